@@ -1,0 +1,13 @@
+using System.Collections.Generic;
+
+public class AchievementInfo : HeaderData
+{
+    /// <summary>
+    /// Holds the achievement list nested under the response's data field.
+    /// </summary>
+    public AchievementInfoDetail data;
+}
+public class AchievementInfoDetail
+{
+    public List<UserAchievement> user_achievement_list;
+}

@@ -1,0 +1,7 @@
+public class ColosseumBattleFinish : HeaderData
+{
+	/// <summary>
+	/// data stays null until assigned, so callers must check before use.
+	/// </summary>
+	public ColosseumBattleFinishDetail data;
+}

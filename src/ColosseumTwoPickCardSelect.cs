@@ -1,0 +1,65 @@
+using System.Collections.Generic;
+using UnityEngine;
+using Cute;
+using Cute.Toolbox;
+using Wizard;
+using Wizard.Data.ArenaData;
+
+public class ColosseumTwoPickCardSelect : TwoPickCardSelectBase
+{
+	protected override CardBasePrm.ClanType GetSelectedClassId()
+	{
+		return (CardBasePrm.ClanType)ColosseumUI.GetInstance().selectClassId;
+	}
+
+	protected override int GetSelectedSkinId()
+	{
+		return ColosseumUI.GetInstance().selectSkinId;
+	}
+
+	protected override global::Wizard.Scripts.Network.Data.TableData.Arena.TwoPick.Deck GetDeckInfo()
+	{
+		return global::Wizard.Data.ArenaData.ColosseumData.TwoPickData.DeckData;
+	}
+
+	protected override global::Wizard.Scripts.Network.Data.TaskData.Arena.TwoPick.CandidateCardInfo GetCardInfo()
+	{
+		return global::Wizard.Data.ArenaData.ColosseumData.TwoPickData.CandidateCard;
+	}
+
+	protected override void CardSelectEndAction()
+	{
+		// Returning to BASE_INIT before copying the deck means the deck list is already updated
+		// when the base screen next runs, as long as that run happens after this method returns.
+		ColosseumUI.GetInstance().Step = ColosseumUI.STEP.BASE_INIT;
+		List<int> list = new List<int>();
+		// The card ids are copied into a new list so the saved deck does not share the two-pick
+		// data's own collection.
+		list.AddRange(global::Wizard.Data.ArenaData.ColosseumData.TwoPickData.DeckData.cardIds);
+		global::Wizard.Data.ArenaData.ColosseumData.DeckList[0].SetCardIdList(list);
+	}
+
+	protected override void ConnectTask(int selectedCardId)
+	{
+		ColosseumTwoPickCardSetTask colosseumTwoPickCardSetTask = new ColosseumTwoPickCardSetTask();
+		colosseumTwoPickCardSetTask.SetParameter(selectedCardId);
+		// "returnPost" is sent whatever result code the server returns, so the receiver must check
+		// the outcome itself.
+		StartCoroutine(NetworkManager.Connect((NetworkTask)colosseumTwoPickCardSetTask, delegate(NetworkTask.ResultCode result)
+		{
+			base.gameObject.SendMessage("returnPost");
+		}, null, null, true, false, true, true));
+	}
+
+	/// <summary>
+	/// Same deck copy as CardSelectEndAction, then the same message that ConnectTask's callback
+	/// sends.
+	/// </summary>
+	private void CardSetSuccess(NetworkTask.ResultCode resultCode)
+	{
+		List<int> list = new List<int>();
+		list.AddRange(global::Wizard.Data.ArenaData.ColosseumData.TwoPickData.DeckData.cardIds);
+		global::Wizard.Data.ArenaData.ColosseumData.DeckList[0].SetCardIdList(list);
+		base.gameObject.SendMessage("returnPost");
+	}
+}

@@ -1,0 +1,19 @@
+using System;
+using Cute;
+using DeckBuilder;
+using Server.Shadowverse.NetworkResponseData.TabooCard;
+using Server.Shadowverse.NetworkResponseData.PlayerStory;
+
+namespace Wizard
+{
+    /// <summary>
+    /// This task sends no parameters, and its response goes through the base parse only.
+    /// </summary>
+    public class AccountDeleteCancelTask : BaseTask
+    {
+        public AccountDeleteCancelTask()
+        {
+            type = ApiType.Type.AccountDeleteCancel;
+        }
+     }
+}

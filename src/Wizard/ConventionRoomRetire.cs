@@ -1,0 +1,17 @@
+namespace Wizard
+{
+    public class ConventionRoomRetire : BaseTask
+    {
+        public ConventionRoomRetire()
+        {
+            type = ApiType.Type.EventRoomRetire;
+        }
+
+        protected override int Parse()
+        {
+            // There are no response fields to read; only the base result code is returned.
+            var ret = base.Parse();
+            return ret;
+        }
+    }
+}

@@ -1,0 +1,103 @@
+namespace Wizard
+{
+    using Cute;
+    using Data.Master;
+    using System;
+    using System.Collections.Generic;
+    using UnityEngine;
+
+    /// <summary>
+    /// Builds asset paths for title badges and applies them to a UITexture. Ids are padded to four
+    /// digits: 7 becomes "0007", while 12345 stays "12345".
+    /// </summary>
+    public class DegreeHelper
+    {
+        public static List<string> GetDegreeResourceList(long id, DegreeType type, bool isFetch)
+        {
+            List<string> list = new List<string> {
+                GetDegreePath(id, type, isFetch)
+            };
+            // Premium badges also need a material and a mask. The list order is texture, material,
+            // mask.
+            if (DegreeMgr.Get((int) id).IsPremium)
+            {
+                list.Add(GetDegreeMaterialPath(id, type, isFetch));
+                list.Add(GetMaskPath(id, isFetch));
+            }
+            return list;
+        }
+
+        private static string GetDegreeMaterialPath(long id, DegreeType type, bool isFetch)
+        {
+            return Cute.Toolbox.ResourcesManager.GetAssetTypePath(id.ToString("0000"), GetMaterialType(type), isFetch);
+        }
+
+        private static string GetDegreePath(long id, DegreeType type, bool isFetch)
+        {
+            return Cute.Toolbox.ResourcesManager.GetAssetTypePath(id.ToString("0000"), GetResourceType(type), isFetch);
+        }
+
+        private static Cute.ResourcesManager.AssetLoadPathType GetMaterialType(DegreeType type)
+        {
+            // Every type other than SMALL uses the medium assets.
+            if (type != DegreeType.SMALL)
+            {
+                return Cute.ResourcesManager.AssetLoadPathType.DegreeMaterial_M;
+            }
+            return Cute.ResourcesManager.AssetLoadPathType.DegreeMaterial_S;
+        }
+
+        private static string GetMaskPath(long id, bool isFetch)
+        {
+            return Cute.Toolbox.ResourcesManager.GetAssetTypePath(id.ToString("0000"), Cute.ResourcesManager.AssetLoadPathType.DegreeMask, isFetch);
+        }
+
+        private static Cute.ResourcesManager.AssetLoadPathType GetResourceType(DegreeType type)
+        {
+            if (type != DegreeType.SMALL)
+            {
+                return Cute.ResourcesManager.AssetLoadPathType.Degree_M;
+            }
+            return Cute.ResourcesManager.AssetLoadPathType.Degree_S;
+        }
+
+        public static void InitializeDegree(UITexture texture, long id, DegreeType type)
+        {
+            string path = GetDegreePath(id, type, true);
+            texture.mainTexture = Cute.Toolbox.ResourcesManager.LoadObject<Texture>(path, true, false);
+            if (DegreeMgr.Get((int) id).IsPremium)
+            {
+                string str2 = GetDegreeMaterialPath(id, type, true);
+                texture.material = Cute.Toolbox.ResourcesManager.LoadObject<Material>(str2, true, false);
+                Texture texture2 = Cute.Toolbox.ResourcesManager.LoadObject<Texture>(GetMaskPath(id, true), true, false);
+                // The mask texture goes into the material's "_MaskTex" slot.
+                texture.material.SetTexture("_MaskTex", texture2);
+            }
+            else
+            {
+                // Clears any material left by a previously shown premium badge, so the same
+                // UITexture can be reused for a plain one.
+                texture.material = null;
+            }
+        }
+
+        /// <summary>
+        /// Loads the badge assets through a UIManager coroutine, then applies them. onFinish
+        /// receives the same path list that was loaded.
+        /// </summary>
+        public static void LoadInstant(UITexture texture, long id, DegreeType type, Action<List<string>> onFinish)
+        {
+            List<string> path = GetDegreeResourceList(id, type, false);
+            UIManager.GetInstance().StartCoroutine(Cute.Toolbox.ResourcesManager.LoadAssetGroupSync(path, delegate {
+                InitializeDegree(texture, id, type);
+                onFinish(path);
+            }, true));
+        }
+
+        public enum DegreeType
+        {
+            SMALL,
+            MIDDLE
+        }
+    }
+}

@@ -1,0 +1,9 @@
+namespace Wizard
+{
+	/// <summary>
+	/// Holds no fields or methods, so an instance carries no data of its own.
+	/// </summary>
+	public class EncryptData
+	{
+	}
+}

@@ -1,0 +1,141 @@
+using UnityEngine;
+using System.Collections;
+using System.Collections.Generic;
+using com.pellarel.Wizard;
+
+namespace Wizard
+{
+	/// <summary>
+	/// Battle backdrop for field 72, with an animated fence that opens during the opening sweep.
+	/// </summary>
+	public class Field72 : BackGroundBase
+	{
+		// ---------  定義
+		// ---------  変数
+		// ---------  構成
+		// コンストラクタ
+
+		// 継承ロード
+		public Field72 (string bgmId = "NONE") : base (bgmId:bgmId)
+		{
+		}
+
+		// フィールドID
+		public override int FieldId
+		{
+			get { return 72; }
+		}
+
+		/// <summary>
+		/// バトルで使用するフィールドビルド
+		/// データ化する際はこの関数の内容を書き換えればOK
+		/// </summary>
+		protected override void BattleFieldBuild()
+		{
+			BattleCoroutine.GetInstance().StartCoroutine(
+				BackGroundBase.ObjectChecker(0.5f, _str3DFieldPath,
+					(() => {
+						this.Field = GameObject.Find(_str3DFieldPath);
+						this.Field.transform.parent = GameMgr.GetIns().m_GameManagerObj.transform;
+
+						// MOC (3D)
+						this._fieldModel = this.Field.transform.Find("md_bf_0072_root").gameObject;
+						this._fieldParticles = this._fieldModel.transform.Find("Particles" + (int)this.FieldId).gameObject;
+						// The fence is added to _fieldObjDictionary, so it also goes through the
+						// UI particle shader pass below.
+						this._fieldObjDictionary.Add("fence", this._fieldModel.transform.Find("md_bf_0072_01_fence").gameObject);
+						// The fence needs an Animator with "Open" and "Close" triggers for the
+						// opening to work.
+						this.m_FieldAnimatorDictionary.Add("fence", this._fieldObjDictionary["fence"].GetComponent<Animator>());
+
+						this._fieldParticleSystemDictionary.Add("opening", this._fieldParticles.transform.Find("opening").GetComponent<ParticleSystem>());
+						this._fieldParticleSystemDictionary.Add("shake", this._fieldParticles.transform.Find("shake").GetComponent<ParticleSystem>());
+
+						// オブジェクトリストを作ってUIパーティクルにshader設定
+						List<string> keys = new List<string>(this._fieldObjDictionary.Keys);
+						List<GameObject> objs = new List<GameObject>();
+						for (int i=0; i<this._fieldObjDictionary.Count; i++)
+						{
+							objs.Add (this._fieldObjDictionary[keys[i]]);
+						}
+						GameMgr.GetIns().GetEffectMgr().SetUIParticleShader(objs, (() => {
+							this.SetShaderGlobalColorBG = this.Field.transform.Find("SetMaterialColorBGManager").GetComponent<SetShaderGlobalColorBG>();
+							this.IsLoadDone = true;
+						}), true, true);
+					})
+				));
+		}
+		
+		/// <summary>
+		/// 敵出現エフェクト生成
+		/// </summary>
+		/// <param name="pos">座標</param>
+		public override void StartFieldSetEffect(Vector3 pos)
+		{
+			GameMgr.GetIns().GetEffectMgr().Start((EffectMgr.EffectType.CMN_FIELD_SET_72), pos, null);
+		}
+
+		/// <summary>
+		/// タップエフェクト再生
+		/// </summary>
+		public override void StartFieldTapEffect(int areaId, Vector3 pos)
+		{
+			base.StartFieldTapEffect(areaId, pos);
+
+			switch (areaId)
+			{
+			case 1:
+				GameMgr.GetIns().GetEffectMgr().Start(EffectMgr.EffectType.CMN_FIELD_TAP_72_1, pos, null);
+				break;
+			}
+		}
+
+		/// <summary>
+		/// フィールド登場時の演出
+		/// </summary>
+		/// <returns>RunFieldOpening</returns>
+		protected override IEnumerator RunFieldOpening () {
+			GameMgr.GetIns().GetSoundMgr().PlaySeByStr("se_field_"+_str3DFieldNo+"_appear_1", "se_field_" + _str3DFieldNo, 0f, 0);
+
+			_fieldParticleSystemDictionary["opening"].Play();
+
+			// 敵が出現した後にカメラ移動するためここで初期位置移動
+			_battleCamera.Camera.transform.localPosition = new Vector3(2508f, -1012f, -111f);
+			_battleCamera.Camera.transform.localRotation = Quaternion.Euler(new Vector3 (-22.5f, -80f, 86f));
+
+			// カメラ移動
+			iTween.MoveTo(_battleCamera.Camera.gameObject, iTween.Hash("position", new Vector3(-25f, 27f, -439f), "time", 2f, "islocal", true, "easetype", iTween.EaseType.easeInOutQuad));
+			iTween.RotateTo(_battleCamera.Camera.gameObject, iTween.Hash("rotation", new Vector3 (-23f, -90f, 90f), "time", 2f, "islocal", true, "easetype", iTween.EaseType.easeInOutQuad));
+			// Opens the fence 0.3 seconds into the 2 second sweep.
+			yield return new WaitForSeconds (0.3f);
+
+			// 幕が開く
+			m_FieldAnimatorDictionary["fence"].SetTrigger("Open");
+			// 0.3 + 1.7 = 2 seconds, so the fence closes exactly as the first camera tween ends.
+			yield return new WaitForSeconds (1.7f);
+
+			// 幕が閉じる
+			m_FieldAnimatorDictionary["fence"].SetTrigger("Close");
+
+			// カメラ移動
+			iTween.MoveTo(_battleCamera.Camera.gameObject, iTween.Hash("position", _battleCamera.BattleCameraPos, "time", 2f, "islocal", true, "easetype", iTween.EaseType.easeInOutExpo));
+			iTween.RotateTo(_battleCamera.Camera.gameObject, iTween.Hash("rotation", _battleCamera.BattleCameraRot, "time", 2f, "islocal", true, "easetype", iTween.EaseType.easeInOutExpo));
+			// The return tween runs on after the coroutine ends.
+			yield return new WaitForSeconds (0f);
+		}
+
+		/// <summary>
+		/// This field has no gimmick; any tag just yields once.
+		/// </summary>
+		protected override IEnumerator RunFieldGimic(GameObject obj)
+		{
+			yield return new WaitForSeconds (0f);
+		}
+
+		protected override IEnumerator RunFieldShake () {
+			// Requires the "shake" particle registered in the build.
+			this._fieldParticleSystemDictionary["shake"].Play();
+			yield return new WaitForSeconds (0f);
+		}
+	}
+}

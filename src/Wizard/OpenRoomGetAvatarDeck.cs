@@ -1,0 +1,38 @@
+using LitJson;
+using System.Collections.Generic;
+
+namespace Wizard
+{
+	/// <summary>
+	/// Fetches Avatar-format decks. Each array element becomes a custom deck.
+	/// </summary>
+	public class OpenRoomGetAvatarDeck : BaseTask
+	{
+		public List<DeckData> DeckList { get; private set; }
+
+		public OpenRoomGetAvatarDeck()
+		{
+			type = ApiType.Type.OpenRoomGetDeckAvatar;
+			// The list is created up front so it is empty, never null, when the call fails.
+			DeckList = new List<DeckData>();
+		}
+
+		protected override int Parse()
+		{
+			int num = base.Parse();
+			if (num != 1)
+			{
+				return num;
+			}
+			JsonData jsonData = ResponseData["data"];
+			for (int i = 0; i < jsonData.Count; i++)
+			{
+				JsonData json = jsonData[i];
+				DeckData deckData = new DeckData(Format.Avatar, DeckAttributeType.CustomDeck);
+				deckData.Initialize(json);
+				DeckList.Add(deckData);
+			}
+			return num;
+		}
+	}
+}

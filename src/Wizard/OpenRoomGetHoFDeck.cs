@@ -1,0 +1,38 @@
+using LitJson;
+using System.Collections.Generic;
+
+namespace Wizard
+{
+	/// <summary>
+	/// Fetches Hall of Fame decks. Each element becomes a custom deck.
+	/// </summary>
+	public class OpenRoomGetHoFDeck : BaseTask
+	{
+		public List<DeckData> DeckList { get; private set; }
+
+		public OpenRoomGetHoFDeck()
+		{
+			type = ApiType.Type.OpenRoomGetDeckHof;
+			// The list is created here so it is empty, not null, on failure.
+			DeckList = new List<DeckData>();
+		}
+
+		protected override int Parse()
+		{
+			int num = base.Parse();
+			if (num != 1)
+			{
+				return num;
+			}
+			JsonData jsonData = ResponseData["data"];
+			for (int i = 0; i < jsonData.Count; i++)
+			{
+				JsonData json = jsonData[i];
+				DeckData deckData = new DeckData(Format.Hof, DeckAttributeType.CustomDeck);
+				deckData.Initialize(json);
+				DeckList.Add(deckData);
+			}
+			return num;
+		}
+	}
+}

@@ -1,0 +1,38 @@
+using LitJson;
+using System.Collections.Generic;
+
+namespace Wizard
+{
+	/// <summary>
+	/// Fetches Windfall-format decks. Each element becomes a custom deck.
+	/// </summary>
+	public class OpenRoomGetWindFallDeck : BaseTask
+	{
+		public List<DeckData> DeckList { get; private set; }
+
+		public OpenRoomGetWindFallDeck()
+		{
+			type = ApiType.Type.OpenRoomGetDeckWindFall;
+			// The list is created here so it is empty, not null, on failure.
+			DeckList = new List<DeckData>();
+		}
+
+		protected override int Parse()
+		{
+			int num = base.Parse();
+			if (num != 1)
+			{
+				return num;
+			}
+			JsonData jsonData = ResponseData["data"];
+			for (int i = 0; i < jsonData.Count; i++)
+			{
+				JsonData json = jsonData[i];
+				DeckData deckData = new DeckData(Format.Windfall, DeckAttributeType.CustomDeck);
+				deckData.Initialize(json);
+				DeckList.Add(deckData);
+			}
+			return num;
+		}
+	}
+}

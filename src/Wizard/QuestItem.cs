@@ -1,0 +1,9 @@
+namespace Wizard
+{
+	/// <summary>
+	/// Adds no members. All behaviour comes from QuestItemBase.
+	/// </summary>
+	public class QuestItem : QuestItemBase
+	{
+	}
+}

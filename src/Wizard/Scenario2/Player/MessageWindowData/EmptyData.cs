@@ -1,0 +1,9 @@
+namespace Wizard.Scenario2.Player.MessageWindowData
+{
+    /// <summary>
+    /// Window content with no name or message.
+    /// </summary>
+    public class EmptyData : IMessageWindowData
+    {
+    }
+}

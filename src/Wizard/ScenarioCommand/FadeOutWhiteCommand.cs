@@ -1,0 +1,23 @@
+namespace Wizard.ScenarioCommand
+{
+    /// <summary>
+    /// In skip mode the fade runs with a time of zero, so the screen state changes at once.
+    /// </summary>
+    public class FadeOutWhiteCommand : CommandBase
+    {
+        public FadeCommandArgs Args { get; }
+
+        public FadeOutWhiteCommand(CommandCtorParam param) : base(param, typeof(FadeCommandArgs))
+        {
+            Args = (FadeCommandArgs)BaseArgs;
+        }
+
+        protected override void DerivedExecute(CommandExecutionMode mode)
+        {
+            FadeOut(mode, Args.TimeSec);
+        }
+
+        private void FadeOut(CommandExecutionMode mode, float timeSec)
+            => ScenarioView.FadeOut_White(mode == CommandExecutionMode.Skip ? 0f : timeSec);
+    }
+}

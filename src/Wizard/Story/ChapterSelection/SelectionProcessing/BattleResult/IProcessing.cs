@@ -1,0 +1,15 @@
+namespace Wizard.Story.ChapterSelection.SelectionProcessing.BattleResult
+{
+    /// <summary>
+    /// 戦闘リザルトで表示するコンテンツ作成処理のインターフェース
+    /// </summary>
+    public interface IProcessing
+    {
+        /// <summary>
+        /// Each processing links to the next, forming a chain.
+        /// </summary>
+        IProcessing NextProcessing { get; set; }
+
+        public void Execute(Parameter param);
+    }
+}

@@ -1,0 +1,15 @@
+using Wizard.Battle.Evaluation;
+
+namespace Wizard
+{
+	/// <summary>
+	/// Default is 0, so an unset selection type reads as Default.
+	/// </summary>
+	public enum TargetSelectType
+	{
+		Default,
+		BurialRite,
+		Choice,
+		NormalRuleBase
+	}
+}

@@ -1,0 +1,20 @@
+namespace Wizard
+{
+    /// <summary>
+    /// Account transfer deletion. The reply has no fields to read, so only the base result code is
+    /// returned.
+    /// </summary>
+    public class TransitionDeleteTask : BaseTask
+    {
+        public TransitionDeleteTask()
+        {
+            this.type = ApiType.Type.TransitionDelete;
+        }
+
+        protected override int Parse()
+        {
+            var _check_point_0 = base.Parse();
+            return _check_point_0;
+        }
+    }
+}

@@ -1,0 +1,29 @@
+namespace Wizard
+{
+    public class TransitionInfoTask : BaseTask
+    {
+        public int Status
+        {
+            get;
+            private set;
+        }
+
+        public TransitionInfoTask()
+        {
+            // Status is set only on success and stays 0 after a failed call.
+            this.type = ApiType.Type.TransitionInfo;
+        }
+
+        protected override int Parse()
+        {
+            int check_point = base.Parse();
+            if (check_point != ReturnCodeDef.Success)
+            {
+                return check_point;
+            }
+
+            Status = this.ResponseData["data"]["status"].ToInt();
+            return check_point;
+        }
+    }
+}
