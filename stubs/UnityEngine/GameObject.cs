@@ -1,0 +1,386 @@
+// Stand-in for the Unity engine's GameObject: components, activation, tags, layers, Find and SendMessage; fills a new component's empty serialized fields as a prefab would.
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
+using UnityEngine.SceneManagement;
+
+namespace UnityEngine
+{
+    public enum SendMessageOptions { RequireReceiver = 0, DontRequireReceiver = 1 }
+    public enum PrimitiveType { Sphere, Capsule, Cylinder, Cube, Plane, Quad }
+
+    public sealed partial class GameObject : Object
+    {
+        internal static readonly List<GameObject> s_all = new List<GameObject>();
+        internal readonly List<Component> m_components = new List<Component>();
+        internal Transform m_transform;
+        internal bool m_activeSelf = true;
+        internal bool m_hierActive = true;
+        internal bool m_dontDestroyOnLoad;
+        internal Scene m_scene;
+        string m_tag = "Untagged";
+
+        public GameObject() : this("New Game Object") { }
+        public GameObject(string name) : this(name, null) { }
+        public GameObject(string name, params Type[] components)
+        {
+            this.name = name;
+            m_transform = new Transform();
+            m_transform.m_gameObject = this;
+            m_components.Add(m_transform);
+            m_scene = SceneManager.GetActiveScene();
+            s_all.Add(this);
+            if (components != null) foreach (var t in components) AddComponent(t);
+        }
+
+        public Transform transform { get { return m_transform; } }
+        public GameObject gameObject { get { return this; } }
+        public int layer { get; set; }
+        public string tag { get { return m_tag; } set { m_tag = value; } }
+        public bool isStatic { get; set; }
+        public Scene scene { get { return m_scene; } }
+        public bool activeSelf { get { return m_activeSelf; } }
+        public bool activeInHierarchy { get { return !m_destroyed && m_hierActive; } }
+        [Obsolete] public bool active { get { return activeInHierarchy; } set { SetActive(value); } }
+        public bool CompareTag(string tag) { return m_tag == tag; }
+
+        public void SetActive(bool value)
+        {
+            if (m_activeSelf == value) return;
+            m_activeSelf = value;
+            RefreshHierarchyActive(this);
+        }
+
+        internal static void RefreshHierarchyActive(GameObject root)
+        {
+            var p = root.m_transform.m_parent;
+            bool parentActive = p == null || p.gameObject.m_hierActive;
+            root.Propagate(parentActive);
+        }
+
+        void Propagate(bool parentActive)
+        {
+            if (m_destroyed) return;
+            bool now = parentActive && m_activeSelf;
+            bool was = m_hierActive;
+            m_hierActive = now;
+            if (was != now || now)
+            {
+                foreach (var c in m_components.ToArray())
+                    if (c is MonoBehaviour mb) { if (was != now || !mb.m_awoken) mb.RefreshState(); }
+                    else if (was != now && c is Behaviour b) b.OnActiveChanged();
+            }
+            if (was != now || now)
+                foreach (var ch in m_transform.m_children.ToArray()) ch.gameObject.Propagate(now);
+        }
+
+        // ---- components ----
+        [ThreadStatic] static int s_fillDepth;
+        const int MaxFillDepth = 3;
+
+        public T AddComponent<T>() where T : Component { return (T)AddComponent(typeof(T)); }
+        public Component AddComponent(Type componentType)
+        {
+            return AddComponentInternal(componentType, true);
+        }
+
+        internal Component AddComponentInternal(Type componentType, bool fillFields)
+        {
+            if (componentType == null || !typeof(Component).IsAssignableFrom(componentType) || componentType.IsAbstract || componentType.IsInterface)
+            {
+                Debug.LogError("AddComponent asking for invalid type " + componentType);
+                return null;
+            }
+            if (componentType == typeof(Transform)) return m_transform;
+            if (typeof(Transform).IsAssignableFrom(componentType))
+            {
+                if (componentType.IsInstanceOfType(m_transform)) return m_transform;
+                var nt = (Transform)Activator.CreateInstance(componentType, true);
+                nt.m_gameObject = this;
+                m_transform.MoveInto(nt);
+                m_components[0] = nt;
+                m_transform = nt;
+                return nt;
+            }
+            if (componentType.GetCustomAttributes(typeof(DisallowMultipleComponent), true).Length > 0)
+            {
+                var existing = GetComponent(componentType);
+                if (existing != null) return null;
+            }
+            foreach (RequireComponent rc in componentType.GetCustomAttributes(typeof(RequireComponent), true))
+                foreach (var rt in new[] { rc.m_Type0, rc.m_Type1, rc.m_Type2 })
+                    if (rt != null && !rt.IsAbstract && GetComponent(rt) == null) AddComponentInternal(rt, fillFields);
+            var c = (Component)Activator.CreateInstance(componentType, true);
+            c.m_gameObject = this;
+            m_components.Add(c);
+            c.OnAdded();
+            if (fillFields && s_fillDepth < MaxFillDepth)
+            {
+                s_fillDepth++;
+                try { FillSerializedFields(c); } finally { s_fillDepth--; }
+            }
+            if (c is MonoBehaviour mb) { PlayerLoopRunner.Register(mb); if (m_hierActive) mb.RefreshState(); }
+            return c;
+        }
+
+        static readonly Dictionary<Type, FieldInfo[]> s_serializedFields = new Dictionary<Type, FieldInfo[]>();
+        static readonly Dictionary<Type, FieldInfo[]> s_cloneFields = new Dictionary<Type, FieldInfo[]>();
+        // Serialized fields: public or [SerializeField]. For cloning, stand-ins of outside code (this assembly) copy every field, as their state is serialized in the engine.
+        internal static FieldInfo[] SerializedFields(Type t, bool forClone = false)
+        {
+            var cache = forClone ? s_cloneFields : s_serializedFields;
+            lock (cache)
+            {
+                if (cache.TryGetValue(t, out var fs)) return fs;
+                var list = new List<FieldInfo>();
+                for (var k = t; k != null && k != typeof(MonoBehaviour) && k != typeof(Behaviour) && k != typeof(Component) && k != typeof(Object) && k != typeof(object); k = k.BaseType)
+                    foreach (var f in k.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+                    {
+                        if (forClone && k.Assembly == typeof(Object).Assembly) { list.Add(f); continue; }
+                        if (f.IsInitOnly || f.IsNotSerialized) continue;
+                        if (f.IsPublic || f.IsDefined(typeof(SerializeField), false)) list.Add(f);
+                    }
+                fs = list.ToArray();
+                cache[t] = fs;
+                return fs;
+            }
+        }
+
+        // The prefab rule: empty serialized fields of a component or GameObject type get a child named after the field.
+        static void FillSerializedFields(Component c)
+        {
+            foreach (var f in SerializedFields(c.GetType()))
+            {
+                var ft = f.FieldType;
+                bool isGo = ft == typeof(GameObject);
+                if (!isGo && (!typeof(Component).IsAssignableFrom(ft) || ft.IsAbstract)) continue;
+                if (!ReferenceEquals(f.GetValue(c), null)) continue;
+                var child = new GameObject(f.Name);
+                child.m_transform.SetParent(c.m_gameObject.m_transform, false);
+                if (isGo) f.SetValue(c, child);
+                else f.SetValue(c, child.AddComponentInternal(ft, true));
+            }
+        }
+
+        public T GetComponent<T>() { return (T)(object)GetComponent(typeof(T)); }
+        public Component GetComponent(Type type)
+        {
+            foreach (var c in m_components) if (!c.m_destroyed && type.IsInstanceOfType(c)) return c;
+            return null;
+        }
+        public Component GetComponent(string type)
+        {
+            foreach (var c in m_components) if (!c.m_destroyed && (c.GetType().Name == type || c.GetType().FullName == type)) return c;
+            return null;
+        }
+        public bool TryGetComponent<T>(out T component) { component = GetComponent<T>(); return component != null; }
+        public T[] GetComponents<T>() { return m_components.Where(c => !c.m_destroyed && c is T).Cast<T>().ToArray(); }
+        public void GetComponents<T>(List<T> results) { results.Clear(); results.AddRange(GetComponents<T>()); }
+        public Component[] GetComponents(Type type) { return m_components.Where(c => !c.m_destroyed && type.IsInstanceOfType(c)).ToArray(); }
+
+        internal IEnumerable<GameObject> SelfAndDescendants(bool includeInactive)
+        {
+            if (m_destroyed || (!includeInactive && !activeInHierarchy)) yield break;
+            yield return this;
+            foreach (var ch in m_transform.m_children.ToArray())
+                foreach (var g in ch.gameObject.SelfAndDescendants(includeInactive)) yield return g;
+        }
+        internal IEnumerable<GameObject> SelfAndAncestors()
+        {
+            for (var t = m_transform; t != null; t = t.m_parent) yield return t.gameObject;
+        }
+
+        public T GetComponentInChildren<T>() { return GetComponentInChildren<T>(false); }
+        public T GetComponentInChildren<T>(bool includeInactive) { return (T)(object)GetComponentInChildren(typeof(T), includeInactive); }
+        public Component GetComponentInChildren(Type type) { return GetComponentInChildren(type, false); }
+        public Component GetComponentInChildren(Type type, bool includeInactive)
+        {
+            foreach (var g in SelfAndDescendants(includeInactive)) { var c = g.GetComponent(type); if (c != null) return c; }
+            return null;
+        }
+        public T[] GetComponentsInChildren<T>() { return GetComponentsInChildren<T>(false); }
+        public T[] GetComponentsInChildren<T>(bool includeInactive) { return SelfAndDescendants(includeInactive).SelectMany(g => g.GetComponents<T>()).ToArray(); }
+        public void GetComponentsInChildren<T>(List<T> results) { GetComponentsInChildren(false, results); }
+        public void GetComponentsInChildren<T>(bool includeInactive, List<T> results) { results.Clear(); results.AddRange(GetComponentsInChildren<T>(includeInactive)); }
+        public Component[] GetComponentsInChildren(Type type, bool includeInactive = false) { return SelfAndDescendants(includeInactive).SelectMany(g => g.GetComponents(type)).ToArray(); }
+
+        public T GetComponentInParent<T>() { return GetComponentInParent<T>(false); }
+        public T GetComponentInParent<T>(bool includeInactive) { return (T)(object)GetComponentInParent(typeof(T), includeInactive); }
+        public Component GetComponentInParent(Type type) { return GetComponentInParent(type, false); }
+        public Component GetComponentInParent(Type type, bool includeInactive)
+        {
+            foreach (var g in SelfAndAncestors()) { if (!includeInactive && !g.activeInHierarchy) continue; var c = g.GetComponent(type); if (c != null) return c; }
+            return null;
+        }
+        public T[] GetComponentsInParent<T>() { return GetComponentsInParent<T>(false); }
+        public T[] GetComponentsInParent<T>(bool includeInactive) { return SelfAndAncestors().Where(g => includeInactive || g.activeInHierarchy).SelectMany(g => g.GetComponents<T>()).ToArray(); }
+        public void GetComponentsInParent<T>(bool includeInactive, List<T> results) { results.Clear(); results.AddRange(GetComponentsInParent<T>(includeInactive)); }
+
+        // ---- messages ----
+        public void SendMessage(string methodName) { SendMessage(methodName, null, SendMessageOptions.RequireReceiver); }
+        public void SendMessage(string methodName, object value) { SendMessage(methodName, value, SendMessageOptions.RequireReceiver); }
+        public void SendMessage(string methodName, SendMessageOptions options) { SendMessage(methodName, null, options); }
+        public void SendMessage(string methodName, object value, SendMessageOptions options)
+        {
+            if (!SendToComponents(methodName, value) && options == SendMessageOptions.RequireReceiver)
+                Debug.LogError("SendMessage " + methodName + " has no receiver!");
+        }
+        public void BroadcastMessage(string methodName) { BroadcastMessage(methodName, null, SendMessageOptions.RequireReceiver); }
+        public void BroadcastMessage(string methodName, object parameter) { BroadcastMessage(methodName, parameter, SendMessageOptions.RequireReceiver); }
+        public void BroadcastMessage(string methodName, SendMessageOptions options) { BroadcastMessage(methodName, null, options); }
+        public void BroadcastMessage(string methodName, object parameter, SendMessageOptions options)
+        {
+            bool any = false;
+            foreach (var g in SelfAndDescendants(false).ToArray()) any |= g.SendToComponents(methodName, parameter);
+            if (!any && options == SendMessageOptions.RequireReceiver) Debug.LogError("BroadcastMessage " + methodName + " has no receiver!");
+        }
+        public void SendMessageUpwards(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver)
+        {
+            bool any = false;
+            foreach (var g in SelfAndAncestors().ToArray()) any |= g.SendToComponents(methodName, value);
+            if (!any && options == SendMessageOptions.RequireReceiver) Debug.LogError("SendMessageUpwards " + methodName + " has no receiver!");
+        }
+
+        internal bool SendToComponents(string methodName, object value)
+        {
+            bool any = false;
+            foreach (var c in m_components.ToArray())
+            {
+                if (c.m_destroyed || !(c is MonoBehaviour)) continue;
+                var m = PlayerLoopRunner.FindMethod(c.GetType(), methodName, value);
+                if (m == null) continue;
+                any = true;
+                var ps = m.GetParameters();
+                PlayerLoopRunner.SafeInvoke(c, m, ps.Length == 0 ? null : new[] { value });
+            }
+            return any;
+        }
+
+        // ---- find ----
+        public static GameObject Find(string name)
+        {
+            if (name == null) return null;
+            if (name.Contains("/"))
+            {
+                var path = name.TrimStart('/');
+                int i = path.IndexOf('/');
+                string first = i < 0 ? path : path.Substring(0, i);
+                foreach (var g in s_all.ToArray())
+                {
+                    if (g.m_destroyed || !g.activeInHierarchy || g.m_transform.m_parent != null || g.name != first) continue;
+                    if (i < 0) return g;
+                    var t = g.m_transform.Find(path.Substring(i + 1));
+                    if (t != null && t.gameObject.activeInHierarchy) return t.gameObject;
+                }
+                if (!name.StartsWith("/"))
+                    foreach (var g in s_all.ToArray())
+                    {
+                        if (g.m_destroyed || !g.activeInHierarchy) continue;
+                        var t = g.m_transform.Find(path);
+                        if (t != null && t.gameObject.activeInHierarchy) return t.gameObject;
+                    }
+                return null;
+            }
+            return s_all.ToArray().FirstOrDefault(g => !g.m_destroyed && g.activeInHierarchy && g.name == name);
+        }
+        public static GameObject FindWithTag(string tag) { return FindGameObjectWithTag(tag); }
+        public static GameObject FindGameObjectWithTag(string tag) { return s_all.ToArray().FirstOrDefault(g => !g.m_destroyed && g.activeInHierarchy && g.m_tag == tag); }
+        public static GameObject[] FindGameObjectsWithTag(string tag) { return s_all.ToArray().Where(g => !g.m_destroyed && g.activeInHierarchy && g.m_tag == tag).ToArray(); }
+
+        public static GameObject CreatePrimitive(PrimitiveType type)
+        {
+            var go = new GameObject(type.ToString());
+            go.AddComponent<MeshFilter>().sharedMesh = new Mesh { name = type.ToString() };
+            go.AddComponent<MeshRenderer>();
+            return go;
+        }
+
+        // ---- destroy ----
+        internal override void DestroyNow()
+        {
+            if (m_destroyed) return;
+            var all = SelfAndDescendants(true).ToList();
+            foreach (var g in all)
+                foreach (var c in g.m_components.ToArray())
+                    if (c is MonoBehaviour mb && mb.m_enabledState) { mb.m_enabledState = false; mb.CallMessage("OnDisable"); }
+            foreach (var g in all)
+                foreach (var c in g.m_components.ToArray())
+                    if (c is MonoBehaviour mb && mb.m_awoken && !mb.m_destroyed) mb.CallMessage("OnDestroy");
+            foreach (var g in all)
+            {
+                foreach (var c in g.m_components) c.MarkDestroyed();
+                g.m_destroyed = true;
+                s_all.Remove(g);
+            }
+            if (m_transform.m_parent != null) m_transform.m_parent.m_children.Remove(m_transform);
+        }
+
+        // ---- instantiate ----
+        internal static GameObject CloneHierarchy(GameObject src, Dictionary<Object, Object> map)
+        {
+            var go = new GameObject(src.name);
+            go.m_activeSelf = src.m_activeSelf;
+            go.m_hierActive = false;
+            go.layer = src.layer; go.m_tag = src.m_tag; go.isStatic = src.isStatic;
+            map[src] = go;
+            if (src.m_transform.GetType() != typeof(Transform)) go.AddComponentInternal(src.m_transform.GetType(), false);
+            go.m_transform.CopyLocalFrom(src.m_transform);
+            map[src.m_transform] = go.m_transform;
+            foreach (var c in src.m_components)
+            {
+                if (c is Transform || c.m_destroyed) continue;
+                var nc = (Component)Activator.CreateInstance(c.GetType(), true);
+                nc.m_gameObject = go;
+                go.m_components.Add(nc);
+                map[c] = nc;
+            }
+            foreach (var ch in src.m_transform.m_children.ToArray())
+            {
+                var cc = CloneHierarchy(ch.gameObject, map);
+                cc.m_transform.m_parent = go.m_transform;
+                go.m_transform.m_children.Add(cc.m_transform);
+            }
+            return go;
+        }
+
+        internal static void FinishClone(GameObject root, Dictionary<Object, Object> map)
+        {
+            foreach (var kv in map.ToArray())
+            {
+                if (!(kv.Key is Component sc) || sc is Transform) continue;
+                var nc = (Component)kv.Value;
+                foreach (var f in SerializedFields(sc.GetType(), true)) f.SetValue(nc, CopyValue(f.GetValue(sc), map));
+                if (sc is Behaviour sb) ((Behaviour)nc).m_enabled = sb.m_enabled;
+            }
+            foreach (var kv in map)
+            {
+                if (kv.Value is Component nc && !(nc is Transform)) nc.OnAdded();
+                if (kv.Value is MonoBehaviour mb) PlayerLoopRunner.Register(mb);
+            }
+            RefreshHierarchyActive(root);
+        }
+
+        static object CopyValue(object v, Dictionary<Object, Object> map)
+        {
+            if (v == null) return null;
+            if (v is Object o) return map.TryGetValue(o, out var m) ? m : o;
+            if (v is Array a && !a.GetType().GetElementType().IsPrimitive)
+            {
+                var na = Array.CreateInstance(a.GetType().GetElementType(), a.Length);
+                for (int i = 0; i < a.Length; i++) na.SetValue(CopyValue(a.GetValue(i), map), i);
+                return na;
+            }
+            if (v is Array pa) return pa.Clone();
+            var t = v.GetType();
+            if (t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>))
+            {
+                var nl = (IList)Activator.CreateInstance(t);
+                foreach (var e in (IList)v) nl.Add(CopyValue(e, map));
+                return nl;
+            }
+            return v;
+        }
+    }
+}
