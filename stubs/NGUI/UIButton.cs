@@ -1,0 +1,368 @@
+// Stand-in for NGUI's UIButtonColor, UIButton and UIToggle: a button keeps its enabled state, colours and sprites and runs its onClick delegates when NGUI's OnClick message reaches it; a toggle keeps its value and runs onChange.
+using System.Collections.Generic;
+using UnityEngine;
+
+public class UIButtonColor : MonoBehaviour
+{
+    public enum State { Normal, Hover, Pressed, Disabled }
+
+    [System.NonSerialized] public GameObject tweenTarget;
+    public Color hover = new Color(225f / 255f, 200f / 255f, 150f / 255f, 1f);
+    public Color pressed = new Color(183f / 255f, 163f / 255f, 123f / 255f, 1f);
+    public Color disabledColor = Color.grey;
+    public float duration = 0.2f;
+
+    [System.NonSerialized] protected Color mStartingColor;
+    [System.NonSerialized] protected Color mDefaultColor;
+    [System.NonSerialized] protected bool mInitDone = false;
+    [System.NonSerialized] protected UIWidget mWidget;
+    [System.NonSerialized] protected State mState = State.Normal;
+
+    public State state { get { return mState; } set { SetState(value, false); } }
+
+    public Color defaultColor
+    {
+        get
+        {
+            if (!mInitDone) OnInit();
+            return mDefaultColor;
+        }
+        set
+        {
+            if (!mInitDone) OnInit();
+            mDefaultColor = value;
+            State st = mState;
+            mState = State.Disabled;
+            SetState(st, false);
+        }
+    }
+
+    public virtual bool isEnabled { get { return enabled; } set { enabled = value; } }
+
+    public void ResetDefaultColor() { defaultColor = mStartingColor; }
+
+    public void CacheDefaultColor() { if (!mInitDone) OnInit(); }
+
+    protected virtual void OnInit()
+    {
+        mInitDone = true;
+        if (tweenTarget == null) tweenTarget = gameObject;
+        mWidget = tweenTarget.GetComponent<UIWidget>();
+        mDefaultColor = mWidget != null ? mWidget.color : Color.white;
+        mStartingColor = mDefaultColor;
+    }
+
+    protected virtual void OnEnable()
+    {
+        if (mInitDone) OnHover(false);
+    }
+
+    protected virtual void OnDisable()
+    {
+        if (mInitDone && mState != State.Normal) SetState(State.Normal, true);
+    }
+
+    protected virtual void OnHover(bool isOver)
+    {
+        if (isEnabled)
+        {
+            if (!mInitDone) OnInit();
+            if (tweenTarget != null) SetState(isOver ? State.Hover : State.Normal, false);
+        }
+    }
+
+    protected virtual void OnPress(bool isPressed)
+    {
+        if (isEnabled)
+        {
+            if (!mInitDone) OnInit();
+            if (tweenTarget != null) SetState(isPressed ? State.Pressed : State.Normal, false);
+        }
+    }
+
+    public virtual void SetState(State state, bool instant)
+    {
+        if (!mInitDone)
+        {
+            mInitDone = true;
+            OnInit();
+        }
+        if (mState != state)
+        {
+            mState = state;
+            UpdateColor(instant);
+        }
+    }
+
+    // Applies the colour of the current state to the target widget (at once: no colour tween).
+    public void UpdateColor(bool instant)
+    {
+        if (!mInitDone) OnInit();
+        if (mWidget == null) return;
+        Color c;
+        switch (mState)
+        {
+            case State.Hover: c = hover; break;
+            case State.Pressed: c = pressed; break;
+            case State.Disabled: c = disabledColor; break;
+            default: c = mDefaultColor; break;
+        }
+        mWidget.color = c;
+    }
+}
+
+public class UIButton : UIButtonColor
+{
+    public static UIButton current;
+
+    public bool dragHighlight = false;
+    public string hoverSprite;
+    public string pressedSprite;
+    public string disabledSprite;
+    public Sprite hoverSprite2D;
+    public Sprite pressedSprite2D;
+    public Sprite disabledSprite2D;
+    public bool pixelSnap = false;
+    public List<EventDelegate> onClick = new List<EventDelegate>();
+
+    [System.NonSerialized] UISprite mSprite;
+    [System.NonSerialized] string mNormalSprite;
+    [System.NonSerialized] Sprite mNormalSprite2D;
+
+    // Enabled when the component is enabled and its collider (if any) is.
+    public override bool isEnabled
+    {
+        get
+        {
+            if (!enabled) return false;
+            Collider col = GetComponent<Collider>();
+            if (col != null && !col.enabled) return false;
+            return true;
+        }
+        set
+        {
+            if (isEnabled != value)
+            {
+                Collider col = GetComponent<Collider>();
+                if (col != null) col.enabled = value;
+                else enabled = value;
+                SetState(value ? State.Normal : State.Disabled, false);
+            }
+        }
+    }
+
+    public string normalSprite
+    {
+        get
+        {
+            if (!mInitDone) OnInit();
+            return mNormalSprite;
+        }
+        set
+        {
+            if (!mInitDone) OnInit();
+            if (mSprite != null && !string.IsNullOrEmpty(mNormalSprite) && mNormalSprite == mSprite.spriteName)
+            {
+                mNormalSprite = value;
+                SetSprite(value);
+            }
+            else
+            {
+                mNormalSprite = value;
+                if (mState == State.Normal) SetSprite(value);
+            }
+        }
+    }
+
+    public Sprite normalSprite2D
+    {
+        get
+        {
+            if (!mInitDone) OnInit();
+            return mNormalSprite2D;
+        }
+        set
+        {
+            if (!mInitDone) OnInit();
+            mNormalSprite2D = value;
+        }
+    }
+
+    protected override void OnInit()
+    {
+        base.OnInit();
+        mSprite = mWidget as UISprite;
+        if (mSprite != null) mNormalSprite = mSprite.spriteName;
+    }
+
+    protected override void OnEnable()
+    {
+        if (isEnabled)
+        {
+            if (mInitDone) OnHover(false);
+        }
+        else SetState(State.Disabled, true);
+    }
+
+    protected override void OnPress(bool isPressed)
+    {
+        if (isEnabled) base.OnPress(isPressed);
+    }
+
+    // NGUI sends OnClick to the clicked object; an enabled button runs its onClick list with
+    // itself as UIButton.current.
+    protected virtual void OnClick()
+    {
+        if (current == null && isEnabled)
+        {
+            current = this;
+            try
+            {
+                EventDelegate.Execute(onClick);
+            }
+            finally
+            {
+                current = null;
+            }
+        }
+    }
+
+    public override void SetState(State state, bool immediate)
+    {
+        base.SetState(state, immediate);
+        switch (state)
+        {
+            case State.Normal: SetSprite(mNormalSprite); break;
+            case State.Hover: SetSprite(string.IsNullOrEmpty(hoverSprite) ? mNormalSprite : hoverSprite); break;
+            case State.Pressed: SetSprite(string.IsNullOrEmpty(pressedSprite) ? mNormalSprite : pressedSprite); break;
+            case State.Disabled: SetSprite(string.IsNullOrEmpty(disabledSprite) ? mNormalSprite : disabledSprite); break;
+        }
+    }
+
+    protected void SetSprite(string sp)
+    {
+        if (mSprite != null && !string.IsNullOrEmpty(sp) && mSprite.spriteName != sp)
+        {
+            mSprite.spriteName = sp;
+            if (pixelSnap) mSprite.MakePixelPerfect();
+        }
+    }
+}
+
+public class UIToggle : MonoBehaviour
+{
+    public static List<UIToggle> list = new List<UIToggle>();
+    public static UIToggle current;
+
+    public int group = 0;
+    [System.NonSerialized] public UIWidget activeSprite;
+    public bool invertSpriteState = false;
+    public bool startsActive = false;
+    public bool instantTween = false;
+    public bool optionCanBeNone = false;
+    public List<EventDelegate> onChange = new List<EventDelegate>();
+
+    public delegate bool Validate(bool choice);
+    public Validate validator;
+
+    [SerializeField] bool mIsActive = true;
+    [System.NonSerialized] bool mStarted = false;
+
+    public bool value
+    {
+        get { return mStarted ? mIsActive : startsActive; }
+        set
+        {
+            if (!mStarted) startsActive = value;
+            else if (group == 0 || value || optionCanBeNone || !mStarted) Set(value);
+        }
+    }
+
+    public bool isColliderEnabled
+    {
+        get
+        {
+            Collider c = GetComponent<Collider>();
+            return c == null || c.enabled;
+        }
+    }
+
+    public static UIToggle GetActiveToggle(int group)
+    {
+        foreach (UIToggle t in list)
+            if (t != null && t.group == group && t.mIsActive) return t;
+        return null;
+    }
+
+    void OnEnable() { if (!list.Contains(this)) list.Add(this); }
+    void OnDisable() { list.Remove(this); }
+
+    public void Start()
+    {
+        if (mStarted) return;
+        if (startsActive)
+        {
+            mIsActive = !startsActive;
+            mStarted = true;
+            Set(startsActive);
+        }
+        else
+        {
+            mIsActive = false;
+            mStarted = true;
+            if (activeSprite != null) activeSprite.alpha = invertSpriteState ? 1f : 0f;
+        }
+    }
+
+    // A click flips the toggle (a grouped toggle only turns on).
+    void OnClick()
+    {
+        if (enabled && isColliderEnabled && UICamera.currentTouchID != -2) value = !value;
+    }
+
+    public void Set(bool state) { Set(state, true); }
+
+    // Changes the value, turns the rest of the group off and runs onChange with this as current.
+    public void Set(bool state, bool notify)
+    {
+        if (validator != null && !validator(state)) return;
+        if (!mStarted)
+        {
+            mIsActive = state;
+            startsActive = state;
+            if (activeSprite != null) activeSprite.alpha = invertSpriteState ? (state ? 0f : 1f) : (state ? 1f : 0f);
+        }
+        else if (mIsActive != state)
+        {
+            if (group != 0 && state)
+            {
+                for (int i = 0, imax = list.Count; i < imax;)
+                {
+                    UIToggle cb = list[i];
+                    if (cb != this && cb.group == group) cb.Set(false);
+                    if (list.Count != imax)
+                    {
+                        imax = list.Count;
+                        i = 0;
+                    }
+                    else ++i;
+                }
+            }
+            mIsActive = state;
+            if (activeSprite != null) activeSprite.alpha = invertSpriteState ? (state ? 0f : 1f) : (state ? 1f : 0f);
+            if (notify && current == null)
+            {
+                UIToggle tog = current;
+                current = this;
+                try
+                {
+                    EventDelegate.Execute(onChange);
+                }
+                finally
+                {
+                    current = tog;
+                }
+            }
+        }
+    }
+}

@@ -1,0 +1,369 @@
+// Stand-in for NGUI's UIGrid and UITable: Reposition lays the children out (grid cells of cellWidth x cellHeight; table rows and columns from each child's widget bounds plus padding), with the pivot offset applied.
+using System;
+using System.Collections.Generic;
+using UnityEngine;
+
+public class UIGrid : MonoBehaviour
+{
+    public delegate void OnReposition();
+
+    public enum Arrangement { Horizontal, Vertical, CellSnap }
+    public enum Sorting { None, Alphabetic, Horizontal, Vertical, Custom }
+
+    public Arrangement arrangement = Arrangement.Horizontal;
+    public Sorting sorting = Sorting.None;
+    public UIWidget.Pivot pivot = UIWidget.Pivot.TopLeft;
+    public int maxPerLine = 0;
+    public float cellWidth = 200f;
+    public float cellHeight = 200f;
+    public bool animateSmoothly = false;
+    public bool hideInactive = false;
+    public bool keepWithinPanel = false;
+    public OnReposition onReposition;
+    public Comparison<Transform> onCustomSort;
+
+    protected bool mReposition = false;
+    protected UIPanel mPanel;
+    protected bool mInitDone = false;
+
+    // Setting it makes the grid lay its children out on its next Update.
+    public bool repositionNow
+    {
+        set
+        {
+            if (value)
+            {
+                mReposition = true;
+                enabled = true;
+            }
+        }
+    }
+
+    // The children to lay out, in layout order.
+    public List<Transform> GetChildList()
+    {
+        Transform myTrans = transform;
+        List<Transform> list = new List<Transform>();
+        for (int i = 0; i < myTrans.childCount; ++i)
+        {
+            Transform t = myTrans.GetChild(i);
+            if (!hideInactive || (t && t.gameObject.activeSelf)) list.Add(t);
+        }
+        if (sorting != Sorting.None && arrangement != Arrangement.CellSnap)
+        {
+            if (sorting == Sorting.Alphabetic) list.Sort(SortByName);
+            else if (sorting == Sorting.Horizontal) list.Sort(SortHorizontal);
+            else if (sorting == Sorting.Vertical) list.Sort(SortVertical);
+            else if (onCustomSort != null) list.Sort(onCustomSort);
+            else Sort(list);
+        }
+        return list;
+    }
+
+    public Transform GetChild(int index)
+    {
+        List<Transform> list = GetChildList();
+        return index < list.Count ? list[index] : null;
+    }
+
+    public int GetIndex(Transform trans) { return GetChildList().IndexOf(trans); }
+
+    public void AddChild(Transform trans) { AddChild(trans, true); }
+
+    public void AddChild(Transform trans, bool sort)
+    {
+        if (trans != null)
+        {
+            trans.SetParent(transform, false);
+            ResetPosition(GetChildList());
+        }
+    }
+
+    public bool RemoveChild(Transform t)
+    {
+        List<Transform> list = GetChildList();
+        if (list.Remove(t))
+        {
+            ResetPosition(list);
+            return true;
+        }
+        return false;
+    }
+
+    protected virtual void Init()
+    {
+        mInitDone = true;
+        mPanel = NGUITools.FindInParents<UIPanel>(gameObject);
+    }
+
+    protected virtual void Start()
+    {
+        if (!mInitDone) Init();
+        bool smooth = animateSmoothly;
+        animateSmoothly = false;
+        Reposition();
+        animateSmoothly = smooth;
+        enabled = false;
+    }
+
+    protected virtual void Update()
+    {
+        Reposition();
+        enabled = false;
+    }
+
+    public static int SortByName(Transform a, Transform b) { return string.Compare(a.name, b.name, StringComparison.Ordinal); }
+    public static int SortHorizontal(Transform a, Transform b) { return a.localPosition.x.CompareTo(b.localPosition.x); }
+    public static int SortVertical(Transform a, Transform b) { return b.localPosition.y.CompareTo(a.localPosition.y); }
+
+    protected virtual void Sort(List<Transform> list) { }
+
+    [ContextMenu("Execute")]
+    public virtual void Reposition()
+    {
+        if (!mInitDone && NGUITools.GetActive(gameObject)) Init();
+        mReposition = false;
+        List<Transform> list = GetChildList();
+        ResetPosition(list);
+        if (keepWithinPanel) ConstrainWithinPanel();
+        if (onReposition != null) onReposition();
+    }
+
+    public void ConstrainWithinPanel()
+    {
+        if (mPanel == null) return;
+        UIScrollView sv = mPanel.GetComponent<UIScrollView>();
+        if (sv != null) sv.RestrictWithinBounds(true);
+    }
+
+    // Cell (x, y) goes to (x * cellWidth, -y * cellHeight), a new line every maxPerLine cells;
+    // then the whole block is shifted by the pivot.
+    protected virtual void ResetPosition(List<Transform> list)
+    {
+        mReposition = false;
+        int x = 0;
+        int y = 0;
+        int maxX = 0;
+        int maxY = 0;
+
+        for (int i = 0, imax = list.Count; i < imax; ++i)
+        {
+            Transform t = list[i];
+            Vector3 pos = t.localPosition;
+            float depth = pos.z;
+            if (arrangement == Arrangement.CellSnap)
+            {
+                if (cellWidth > 0) pos.x = Mathf.Round(pos.x / cellWidth) * cellWidth;
+                if (cellHeight > 0) pos.y = Mathf.Round(pos.y / cellHeight) * cellHeight;
+            }
+            else pos = (arrangement == Arrangement.Horizontal)
+                ? new Vector3(cellWidth * x, -cellHeight * y, depth)
+                : new Vector3(cellWidth * y, -cellHeight * x, depth);
+            t.localPosition = pos;
+
+            maxX = Mathf.Max(maxX, x);
+            maxY = Mathf.Max(maxY, y);
+
+            if (++x >= maxPerLine && maxPerLine > 0)
+            {
+                x = 0;
+                ++y;
+            }
+        }
+
+        if (pivot != UIWidget.Pivot.TopLeft)
+        {
+            Vector2 po = NGUIMath.GetPivotOffset(pivot);
+            float fx, fy;
+            if (arrangement == Arrangement.Horizontal)
+            {
+                fx = Mathf.Lerp(0f, maxX * cellWidth, po.x);
+                fy = Mathf.Lerp(-maxY * cellHeight, 0f, po.y);
+            }
+            else
+            {
+                fx = Mathf.Lerp(0f, maxY * cellWidth, po.x);
+                fy = Mathf.Lerp(-maxX * cellHeight, 0f, po.y);
+            }
+            foreach (Transform t in list)
+            {
+                Vector3 pos = t.localPosition;
+                pos.x -= fx;
+                pos.y -= fy;
+                t.localPosition = pos;
+            }
+        }
+    }
+}
+
+public class UITable : MonoBehaviour
+{
+    public delegate void OnReposition();
+
+    public enum Direction { Down, Up }
+    public enum Sorting { None, Alphabetic, Horizontal, Vertical, Custom }
+
+    public int columns = 0;
+    public Direction direction = Direction.Down;
+    public Sorting sorting = Sorting.None;
+    public UIWidget.Pivot pivot = UIWidget.Pivot.TopLeft;
+    public UIWidget.Pivot cellAlignment = UIWidget.Pivot.TopLeft;
+    public bool hideInactive = true;
+    public bool keepWithinPanel = false;
+    public Vector2 padding = Vector2.zero;
+    public OnReposition onReposition;
+    public Comparison<Transform> onCustomSort;
+
+    protected UIPanel mPanel;
+    protected bool mInitDone = false;
+    protected bool mReposition = false;
+
+    public bool repositionNow
+    {
+        set
+        {
+            if (value)
+            {
+                mReposition = true;
+                enabled = true;
+            }
+        }
+    }
+
+    public List<Transform> GetChildList()
+    {
+        Transform myTrans = transform;
+        List<Transform> list = new List<Transform>();
+        for (int i = 0; i < myTrans.childCount; ++i)
+        {
+            Transform t = myTrans.GetChild(i);
+            if (!hideInactive || (t && t.gameObject.activeSelf)) list.Add(t);
+        }
+        if (sorting != Sorting.None)
+        {
+            if (sorting == Sorting.Alphabetic) list.Sort(UIGrid.SortByName);
+            else if (sorting == Sorting.Horizontal) list.Sort(UIGrid.SortHorizontal);
+            else if (sorting == Sorting.Vertical) list.Sort(UIGrid.SortVertical);
+            else if (onCustomSort != null) list.Sort(onCustomSort);
+            else Sort(list);
+        }
+        return list;
+    }
+
+    protected virtual void Sort(List<Transform> list) { list.Sort(UIGrid.SortByName); }
+
+    protected virtual void Start()
+    {
+        Init();
+        Reposition();
+        enabled = false;
+    }
+
+    protected virtual void Init()
+    {
+        mInitDone = true;
+        mPanel = NGUITools.FindInParents<UIPanel>(gameObject);
+    }
+
+    protected virtual void LateUpdate()
+    {
+        if (mReposition) Reposition();
+        enabled = false;
+    }
+
+    // Lays out the children in rows of `columns` cells, each cell as big as its widgets.
+    protected void RepositionVariableSize(List<Transform> children)
+    {
+        float xOffset = 0;
+        float yOffset = 0;
+        int cols = columns > 0 ? children.Count / columns + 1 : 1;
+        int rows = columns > 0 ? columns : children.Count;
+        Bounds[,] bounds = new Bounds[cols, rows];
+        Bounds[] boundsRows = new Bounds[rows];
+        Bounds[] boundsCols = new Bounds[cols];
+        int x = 0;
+        int y = 0;
+
+        for (int i = 0, imax = children.Count; i < imax; ++i)
+        {
+            Transform t = children[i];
+            Bounds b = NGUIMath.CalculateRelativeWidgetBounds(t, !hideInactive);
+            Vector3 scale = t.localScale;
+            b.min = Vector3.Scale(b.min, scale);
+            b.max = Vector3.Scale(b.max, scale);
+            bounds[y, x] = b;
+            boundsRows[x].Encapsulate(b);
+            boundsCols[y].Encapsulate(b);
+            if (++x >= columns && columns > 0)
+            {
+                x = 0;
+                ++y;
+            }
+        }
+
+        x = 0;
+        y = 0;
+        Vector2 po = NGUIMath.GetPivotOffset(cellAlignment);
+
+        for (int i = 0, imax = children.Count; i < imax; ++i)
+        {
+            Transform t = children[i];
+            Bounds b = bounds[y, x];
+            Bounds br = boundsRows[x];
+            Bounds bc = boundsCols[y];
+            Vector3 pos = t.localPosition;
+            pos.x = xOffset + b.extents.x - b.center.x;
+            pos.x -= Mathf.Lerp(0f, b.max.x - b.min.x - br.max.x + br.min.x, po.x) - padding.x;
+            if (direction == Direction.Down)
+            {
+                pos.y = -yOffset - b.extents.y - b.center.y;
+                pos.y += Mathf.Lerp(b.max.y - b.min.y - bc.max.y + bc.min.y, 0f, po.y) - padding.y;
+            }
+            else
+            {
+                pos.y = yOffset + b.extents.y - b.center.y;
+                pos.y -= Mathf.Lerp(0f, b.max.y - b.min.y - bc.max.y + bc.min.y, po.y) - padding.y;
+            }
+            xOffset += br.size.x + padding.x * 2f;
+            t.localPosition = pos;
+
+            if (++x >= columns && columns > 0)
+            {
+                x = 0;
+                ++y;
+                xOffset = 0f;
+                yOffset += bc.size.y + padding.y * 2f;
+            }
+        }
+
+        if (pivot != UIWidget.Pivot.TopLeft)
+        {
+            po = NGUIMath.GetPivotOffset(pivot);
+            Bounds b = NGUIMath.CalculateRelativeWidgetBounds(transform);
+            float fx = Mathf.Lerp(0f, b.size.x, po.x);
+            float fy = Mathf.Lerp(-b.size.y, 0f, po.y);
+            foreach (Transform t in children)
+            {
+                Vector3 pos = t.localPosition;
+                pos.x -= fx;
+                pos.y -= fy;
+                t.localPosition = pos;
+            }
+        }
+    }
+
+    [ContextMenu("Execute")]
+    public virtual void Reposition()
+    {
+        if (!mInitDone && NGUITools.GetActive(gameObject)) Init();
+        mReposition = false;
+        List<Transform> ch = GetChildList();
+        if (ch.Count > 0) RepositionVariableSize(ch);
+        if (keepWithinPanel && mPanel != null)
+        {
+            UIScrollView sv = mPanel.GetComponent<UIScrollView>();
+            if (sv != null) sv.RestrictWithinBounds(true);
+        }
+        if (onReposition != null) onReposition();
+    }
+}

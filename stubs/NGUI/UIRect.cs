@@ -1,0 +1,172 @@
+// Stand-in for NGUI's UIRect: the base of widgets and panels, with the four anchors, alpha and the cached transform.
+using System;
+using UnityEngine;
+
+public abstract class UIRect : MonoBehaviour
+{
+    [Serializable]
+    public class AnchorPoint
+    {
+        public Transform target;
+        public float relative = 0f;
+        public int absolute = 0;
+        [NonSerialized] public UIRect rect;
+        [NonSerialized] public Camera targetCam;
+
+        public AnchorPoint() { }
+        public AnchorPoint(float relative) { this.relative = relative; }
+
+        public void Set(float relative, float absolute)
+        {
+            this.relative = relative;
+            this.absolute = Mathf.FloorToInt(absolute + 0.5f);
+        }
+
+        public void Set(Transform target, float relative, float absolute)
+        {
+            this.target = target;
+            this.relative = relative;
+            this.absolute = Mathf.FloorToInt(absolute + 0.5f);
+        }
+
+        // Sides of the target (left, top, right, bottom midpoints) in relativeTo's space, or null
+        // when the target is a plain transform.
+        public Vector3[] GetSides(Transform relativeTo)
+        {
+            if (target == null) return null;
+            if (rect == null || rect.transform != target) rect = target.GetComponent<UIRect>();
+            if (rect != null) return rect.GetSides(relativeTo);
+            return null;
+        }
+    }
+
+    public enum AnchorUpdate { OnEnable, OnUpdate, OnStart }
+
+    public AnchorPoint leftAnchor = new AnchorPoint();
+    public AnchorPoint rightAnchor = new AnchorPoint(1f);
+    public AnchorPoint bottomAnchor = new AnchorPoint();
+    public AnchorPoint topAnchor = new AnchorPoint(1f);
+    public AnchorUpdate updateAnchors = AnchorUpdate.OnUpdate;
+
+    protected GameObject mGo;
+    protected Transform mTrans;
+    protected bool mAnchorsCached;
+    protected bool mStarted;
+    protected float mFinalAlpha = 1f;
+
+    public GameObject cachedGameObject { get { if (mGo == null) mGo = gameObject; return mGo; } }
+    public Transform cachedTransform { get { if (mTrans == null) mTrans = transform; return mTrans; } }
+
+    public abstract float alpha { get; set; }
+    public abstract Vector3[] localCorners { get; }
+    public abstract Vector3[] worldCorners { get; }
+
+    // Alpha multiplied by the alpha of every rect above this one.
+    public virtual float CalculateFinalAlpha(int frameID)
+    {
+        UIRect p = parent;
+        mFinalAlpha = p != null ? p.CalculateFinalAlpha(frameID) * alpha : alpha;
+        return mFinalAlpha;
+    }
+
+    public float finalAlpha { get { return CalculateFinalAlpha(0); } }
+
+    public UIRect parent
+    {
+        get
+        {
+            Transform t = cachedTransform.parent;
+            return t != null ? NGUITools.FindInParents<UIRect>(t.gameObject) : null;
+        }
+    }
+
+    public bool isFullyAnchored { get { return leftAnchor.target && rightAnchor.target && topAnchor.target && bottomAnchor.target; } }
+
+    public virtual bool isAnchoredHorizontally { get { return leftAnchor.target || rightAnchor.target; } }
+    public virtual bool isAnchoredVertically { get { return bottomAnchor.target || topAnchor.target; } }
+
+    public bool isAnchored
+    {
+        get { return (leftAnchor.target || rightAnchor.target || topAnchor.target || bottomAnchor.target) && canBeAnchored; }
+    }
+
+    public virtual bool canBeAnchored { get { return true; } }
+
+    public virtual Vector3[] GetSides(Transform relativeTo)
+    {
+        Vector3[] c = worldCorners;
+        Vector3[] sides = new Vector3[4];
+        sides[0] = Vector3.Lerp(c[0], c[1], 0.5f);
+        sides[1] = Vector3.Lerp(c[1], c[2], 0.5f);
+        sides[2] = Vector3.Lerp(c[2], c[3], 0.5f);
+        sides[3] = Vector3.Lerp(c[3], c[0], 0.5f);
+        if (relativeTo != null)
+            for (int i = 0; i < 4; i++) sides[i] = relativeTo.InverseTransformPoint(sides[i]);
+        return sides;
+    }
+
+    // Position of the anchor target in relativeTo's space.
+    protected Vector3 GetLocalPos(AnchorPoint ac, Transform trans)
+    {
+        if (ac.target == null) return Vector3.zero;
+        if (trans == null) return ac.target.position;
+        return trans.InverseTransformPoint(ac.target.position);
+    }
+
+    public void UpdateAnchors()
+    {
+        if (isAnchored) OnAnchor();
+    }
+
+    protected virtual void OnAnchor() { }
+
+    public void ResetAnchors()
+    {
+        mAnchorsCached = true;
+        leftAnchor.rect = leftAnchor.target ? leftAnchor.target.GetComponent<UIRect>() : null;
+        bottomAnchor.rect = bottomAnchor.target ? bottomAnchor.target.GetComponent<UIRect>() : null;
+        rightAnchor.rect = rightAnchor.target ? rightAnchor.target.GetComponent<UIRect>() : null;
+        topAnchor.rect = topAnchor.target ? topAnchor.target.GetComponent<UIRect>() : null;
+    }
+
+    public void ResetAndUpdateAnchors()
+    {
+        ResetAnchors();
+        UpdateAnchors();
+    }
+
+    public void SetAnchor(Transform t)
+    {
+        leftAnchor.target = t;
+        rightAnchor.target = t;
+        topAnchor.target = t;
+        bottomAnchor.target = t;
+        ResetAnchors();
+        UpdateAnchors();
+    }
+
+    public void SetAnchor(GameObject go) { SetAnchor(go != null ? go.transform : null); }
+
+    public virtual void SetRect(float x, float y, float width, float height) { }
+
+    public virtual void Invalidate(bool includeChildren) { }
+
+    public virtual void MarkAsChanged() { }
+
+    protected virtual void OnStart() { }
+
+    protected virtual void Start()
+    {
+        mStarted = true;
+        OnStart();
+        if (updateAnchors != AnchorUpdate.OnUpdate) ResetAndUpdateAnchors();
+    }
+
+    protected virtual void Update()
+    {
+        if (updateAnchors == AnchorUpdate.OnUpdate) UpdateAnchors();
+        OnUpdate();
+    }
+
+    protected virtual void OnUpdate() { }
+}

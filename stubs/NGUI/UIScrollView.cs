@@ -1,0 +1,748 @@
+// Stand-in for NGUI's scrolling: UIScrollView (content offset against the panel's clip region, scroll bars, bounds restriction), UIDragScrollView, SpringPanel, UICenterOnChild, UIWrapContent and the project's UIScrollBarWrapContent.
+using System.Collections.Generic;
+using UnityEngine;
+
+public class UIScrollView : MonoBehaviour
+{
+    public enum Movement { Horizontal, Vertical, Unrestricted, Custom }
+    public enum DragEffect { None, Momentum, MomentumAndSpring }
+    public enum ShowCondition { Always, OnlyIfNeeded, WhenDragging }
+
+    public delegate void OnDragNotification();
+
+    public static List<UIScrollView> list = new List<UIScrollView>();
+
+    public Movement movement = Movement.Horizontal;
+    public DragEffect dragEffect = DragEffect.MomentumAndSpring;
+    public bool restrictWithinPanel = true;
+    public bool constrainOnDrag = false;
+    public bool disableDragIfFits = false;
+    public bool smoothDragStart = true;
+    public bool iOSDragEmulation = true;
+    public float scrollWheelFactor = 0.25f;
+    public float momentumAmount = 35f;
+    public float dampenStrength = 9f;
+    [System.NonSerialized] public UIProgressBar horizontalScrollBar;
+    [System.NonSerialized] public UIProgressBar verticalScrollBar;
+    public ShowCondition showScrollBars = ShowCondition.OnlyIfNeeded;
+    public Vector2 customMovement = new Vector2(1f, 0f);
+    public UIWidget.Pivot contentPivot = UIWidget.Pivot.TopLeft;
+    public OnDragNotification onDragStarted;
+    public OnDragNotification onDragFinished;
+    public OnDragNotification onMomentumMove;
+    public OnDragNotification onStoppedMoving;
+    [System.NonSerialized] public UICenterOnChild centerOnChild = null;
+
+    // Project addition: when set, the view scrolls only along y.
+    public bool IsScrollYAxisOnly = false;
+
+    protected Transform mTrans;
+    protected UIPanel mPanel;
+    protected Vector3 mMomentum = Vector3.zero;
+    protected float mScroll = 0f;
+    protected Bounds mBounds;
+    protected bool mCalculatedBounds = false;
+    protected bool mShouldMove = false;
+    protected bool mIgnoreCallbacks = false;
+    protected int mDragID = -10;
+    protected bool mPressed = false;
+
+    public UIPanel panel { get { Cache(); return mPanel; } }
+
+    public bool isDragging { get { return mPressed; } }
+
+    public Vector3 currentMomentum { get { return mMomentum; } set { mMomentum = value; mShouldMove = true; } }
+
+    void Cache()
+    {
+        if (mTrans == null) mTrans = transform;
+        if (mPanel == null) mPanel = GetComponent<UIPanel>();
+    }
+
+    // Bounds of the content in the scroll view's local space.
+    public virtual Bounds bounds
+    {
+        get
+        {
+            Cache();
+            if (!mCalculatedBounds)
+            {
+                mCalculatedBounds = true;
+                mBounds = NGUIMath.CalculateRelativeWidgetBounds(mTrans, mTrans);
+            }
+            return mBounds;
+        }
+    }
+
+    public bool canMoveHorizontally
+    {
+        get
+        {
+            if (IsScrollYAxisOnly) return false;
+            return movement == Movement.Horizontal || movement == Movement.Unrestricted || (movement == Movement.Custom && customMovement.x != 0f);
+        }
+    }
+
+    public bool canMoveVertically
+    {
+        get { return movement == Movement.Vertical || movement == Movement.Unrestricted || (movement == Movement.Custom && customMovement.y != 0f); }
+    }
+
+    public virtual bool shouldMoveHorizontally
+    {
+        get
+        {
+            float size = bounds.size.x;
+            if (mPanel.clipping == UIDrawCall.Clipping.SoftClip) size += mPanel.clipSoftness.x * 2f;
+            return Mathf.RoundToInt(size - mPanel.width) > 0;
+        }
+    }
+
+    public virtual bool shouldMoveVertically
+    {
+        get
+        {
+            float size = bounds.size.y;
+            if (mPanel.clipping == UIDrawCall.Clipping.SoftClip) size += mPanel.clipSoftness.y * 2f;
+            return Mathf.RoundToInt(size - mPanel.height) > 0;
+        }
+    }
+
+    void Awake()
+    {
+        Cache();
+        if (movement == Movement.Custom && customMovement.sqrMagnitude == 0f) movement = Movement.Unrestricted;
+    }
+
+    void OnEnable() { if (!list.Contains(this)) list.Add(this); }
+    void OnDisable() { list.Remove(this); }
+
+    protected virtual void Start()
+    {
+        if (horizontalScrollBar != null) EventDelegate.Add(horizontalScrollBar.onChange, OnScrollBar);
+        if (verticalScrollBar != null) EventDelegate.Add(verticalScrollBar.onChange, OnScrollBar);
+        UpdateScrollbars(true);
+    }
+
+    // Moves the content back inside the clip region; returns whether it had to move.
+    public bool RestrictWithinBounds(bool instant) { return RestrictWithinBounds(instant, true, true); }
+
+    public bool RestrictWithinBounds(bool instant, bool horizontal, bool vertical)
+    {
+        Cache();
+        if (mPanel == null) return false;
+        Bounds b = bounds;
+        Vector3 constraint = mPanel.CalculateConstrainOffset(b.min, b.max);
+        if (!horizontal) constraint.x = 0f;
+        if (!vertical) constraint.y = 0f;
+        if (constraint.sqrMagnitude > 0.1f)
+        {
+            if (!instant && dragEffect == DragEffect.MomentumAndSpring)
+            {
+                Vector3 pos = mTrans.localPosition + constraint;
+                pos.x = Mathf.Round(pos.x);
+                pos.y = Mathf.Round(pos.y);
+                SpringPanel.Begin(mPanel.gameObject, pos, 8f);
+            }
+            else
+            {
+                MoveRelative(constraint);
+                if (Mathf.Abs(constraint.x) > 0.01f) mMomentum.x = 0f;
+                if (Mathf.Abs(constraint.y) > 0.01f) mMomentum.y = 0f;
+                if (Mathf.Abs(constraint.z) > 0.01f) mMomentum.z = 0f;
+                mScroll = 0f;
+            }
+            return true;
+        }
+        return false;
+    }
+
+    public void DisableSpring()
+    {
+        SpringPanel sp = GetComponent<SpringPanel>();
+        if (sp != null) sp.enabled = false;
+    }
+
+    public void UpdateScrollbars() { UpdateScrollbars(true); }
+
+    // Sets the scroll bars' values and sizes from where the content sits against the view.
+    public virtual void UpdateScrollbars(bool recalculateBounds)
+    {
+        Cache();
+        if (mPanel == null) return;
+        if (horizontalScrollBar != null || verticalScrollBar != null)
+        {
+            if (recalculateBounds) mCalculatedBounds = false;
+            Bounds b = bounds;
+            Vector2 bmin = b.min;
+            Vector2 bmax = b.max;
+            if (horizontalScrollBar != null && bmax.x > bmin.x)
+            {
+                Vector4 clip = mPanel.finalClipRegion;
+                int intViewSize = Mathf.RoundToInt(clip.z);
+                if ((intViewSize & 1) != 0) intViewSize -= 1;
+                float halfViewSize = Mathf.Round(intViewSize * 0.5f);
+                if (mPanel.clipping == UIDrawCall.Clipping.SoftClip) halfViewSize -= mPanel.clipSoftness.x;
+                float contentSize = bmax.x - bmin.x;
+                float viewSize = halfViewSize * 2f;
+                float contentMin = (clip.x - halfViewSize) - bmin.x;
+                float contentMax = bmax.x - (clip.x + halfViewSize);
+                UpdateScrollbars(horizontalScrollBar, contentMin, contentMax, contentSize, viewSize, false);
+            }
+            if (verticalScrollBar != null && bmax.y > bmin.y)
+            {
+                Vector4 clip = mPanel.finalClipRegion;
+                int intViewSize = Mathf.RoundToInt(clip.w);
+                if ((intViewSize & 1) != 0) intViewSize -= 1;
+                float halfViewSize = Mathf.Round(intViewSize * 0.5f);
+                if (mPanel.clipping == UIDrawCall.Clipping.SoftClip) halfViewSize -= mPanel.clipSoftness.y;
+                float contentSize = bmax.y - bmin.y;
+                float viewSize = halfViewSize * 2f;
+                float contentMin = (clip.y - halfViewSize) - bmin.y;
+                float contentMax = bmax.y - (clip.y + halfViewSize);
+                UpdateScrollbars(verticalScrollBar, contentMin, contentMax, contentSize, viewSize, true);
+            }
+        }
+        else if (recalculateBounds) mCalculatedBounds = false;
+    }
+
+    protected virtual void UpdateScrollbars(UIProgressBar slider, float contentMin, float contentMax, float contentSize, float viewSize, bool inverted)
+    {
+        if (slider == null) return;
+        mIgnoreCallbacks = true;
+        float contentPadding;
+        if (viewSize < contentSize)
+        {
+            contentMin = Mathf.Clamp01(contentMin / contentSize);
+            contentMax = Mathf.Clamp01(contentMax / contentSize);
+            contentPadding = contentMin + contentMax;
+            slider.value = inverted ? ((contentPadding > 0.001f) ? 1f - contentMin / contentPadding : 0f) : ((contentPadding > 0.001f) ? contentMin / contentPadding : 1f);
+        }
+        else
+        {
+            contentMin = Mathf.Clamp01(-contentMin / contentSize);
+            contentMax = Mathf.Clamp01(-contentMax / contentSize);
+            contentPadding = contentMin + contentMax;
+            slider.value = inverted ? ((contentPadding > 0.001f) ? 1f - contentMin / contentPadding : 0f) : ((contentPadding > 0.001f) ? contentMin / contentPadding : 1f);
+            if (contentSize > 0)
+            {
+                contentMin = Mathf.Clamp01(contentMin / contentSize);
+                contentMax = Mathf.Clamp01(contentMax / contentSize);
+                contentPadding = contentMin + contentMax;
+            }
+        }
+        UIScrollBar sb = slider as UIScrollBar;
+        if (sb != null) sb.barSize = 1f - contentPadding;
+        mIgnoreCallbacks = false;
+    }
+
+    // Places the content so that (x, y) of its scrollable range (0..1 each) is shown.
+    public virtual void SetDragAmount(float x, float y, bool updateScrollbars)
+    {
+        Cache();
+        if (mPanel == null) return;
+        DisableSpring();
+        Bounds b = bounds;
+        if (b.min.x == b.max.x || b.min.y == b.max.y) return;
+        Vector4 clip = mPanel.finalClipRegion;
+        float hx = clip.z * 0.5f;
+        float hy = clip.w * 0.5f;
+        float left = b.min.x + hx;
+        float right = b.max.x - hx;
+        float bottom = b.min.y + hy;
+        float top = b.max.y - hy;
+        if (mPanel.clipping == UIDrawCall.Clipping.SoftClip)
+        {
+            left -= mPanel.clipSoftness.x;
+            right += mPanel.clipSoftness.x;
+            bottom -= mPanel.clipSoftness.y;
+            top += mPanel.clipSoftness.y;
+        }
+        float ox = Mathf.Lerp(left, right, x);
+        float oy = Mathf.Lerp(top, bottom, y);
+        if (!updateScrollbars)
+        {
+            Vector3 pos = mTrans.localPosition;
+            if (canMoveHorizontally) pos.x += clip.x - ox;
+            if (canMoveVertically) pos.y += clip.y - oy;
+            mTrans.localPosition = pos;
+        }
+        if (canMoveHorizontally) clip.x = ox;
+        if (canMoveVertically) clip.y = oy;
+        Vector4 cr = mPanel.baseClipRegion;
+        mPanel.clipOffset = new Vector2(clip.x - cr.x, clip.y - cr.y);
+        if (updateScrollbars) UpdateScrollbars(mDragID == -10);
+    }
+
+    public void InvalidateBounds() { mCalculatedBounds = false; }
+
+    // Puts the content back at its start (the content pivot's corner).
+    [ContextMenu("Reset Clipping Position")]
+    public void ResetPosition()
+    {
+        if (NGUITools.GetActive(this))
+        {
+            mCalculatedBounds = false;
+            Vector2 pv = NGUIMath.GetPivotOffset(contentPivot);
+            SetDragAmount(pv.x, 1f - pv.y, false);
+            SetDragAmount(pv.x, 1f - pv.y, true);
+        }
+    }
+
+    // Moves the content to where the scroll bars say.
+    public void UpdatePosition()
+    {
+        if (!mIgnoreCallbacks && (horizontalScrollBar != null || verticalScrollBar != null))
+        {
+            mIgnoreCallbacks = true;
+            mCalculatedBounds = false;
+            Vector2 pv = NGUIMath.GetPivotOffset(contentPivot);
+            float x = horizontalScrollBar != null ? horizontalScrollBar.value : pv.x;
+            float y = verticalScrollBar != null ? verticalScrollBar.value : 1f - pv.y;
+            SetDragAmount(x, y, false);
+            UpdateScrollbars(true);
+            mIgnoreCallbacks = false;
+        }
+    }
+
+    public void OnScrollBar()
+    {
+        if (!mIgnoreCallbacks)
+        {
+            mIgnoreCallbacks = true;
+            float x = horizontalScrollBar != null ? horizontalScrollBar.value : 0f;
+            float y = verticalScrollBar != null ? verticalScrollBar.value : 0f;
+            SetDragAmount(x, y, false);
+            mIgnoreCallbacks = false;
+        }
+    }
+
+    // Moves the content by the offset; the clip offset moves the other way so the view stays put.
+    public virtual void MoveRelative(Vector3 relative)
+    {
+        Cache();
+        mTrans.localPosition += relative;
+        Vector2 co = mPanel.clipOffset;
+        co.x -= relative.x;
+        co.y -= relative.y;
+        mPanel.clipOffset = co;
+        UpdateScrollbars(false);
+    }
+
+    public void MoveAbsolute(Vector3 absolute)
+    {
+        Cache();
+        Vector3 a = mTrans.InverseTransformPoint(absolute);
+        Vector3 b = mTrans.InverseTransformPoint(Vector3.zero);
+        MoveRelative(a - b);
+    }
+
+    // Drag by a screen delta: moved along the allowed axes, then kept within bounds.
+    public void Drag(Vector2 delta)
+    {
+        Cache();
+        Vector3 offset = new Vector3(canMoveHorizontally ? delta.x : 0f, canMoveVertically ? delta.y : 0f, 0f);
+        if (movement == Movement.Custom) offset = new Vector3(delta.x * customMovement.x, delta.y * customMovement.y, 0f);
+        MoveRelative(offset);
+        if (restrictWithinPanel) RestrictWithinBounds(true, canMoveHorizontally, canMoveVertically);
+    }
+
+    public void Press(bool pressed)
+    {
+        mPressed = pressed;
+        if (pressed)
+        {
+            DisableSpring();
+            mMomentum = Vector3.zero;
+            mDragID = 0;
+            if (onDragStarted != null) onDragStarted();
+        }
+        else
+        {
+            mDragID = -10;
+            if (restrictWithinPanel) RestrictWithinBounds(dragEffect == DragEffect.None, canMoveHorizontally, canMoveVertically);
+            if (onDragFinished != null) onDragFinished();
+        }
+    }
+
+    // Mouse wheel: scrolls by the delta times scrollWheelFactor (in UI units of 100).
+    public void Scroll(float delta)
+    {
+        if (enabled && NGUITools.GetActive(gameObject) && scrollWheelFactor != 0f)
+        {
+            float amount = delta * scrollWheelFactor * 100f;
+            Vector3 offset = canMoveVertically ? new Vector3(0f, -amount, 0f) : new Vector3(amount, 0f, 0f);
+            MoveRelative(offset);
+            if (restrictWithinPanel) RestrictWithinBounds(true, canMoveHorizontally, canMoveVertically);
+        }
+    }
+}
+
+public class UIDragScrollView : MonoBehaviour
+{
+    [System.NonSerialized] public UIScrollView scrollView;
+
+    // Project addition: when false, drags are not passed on to the scroll view.
+    public bool _dragEnabled = true;
+
+    UIScrollView FindView()
+    {
+        if (scrollView == null) scrollView = NGUITools.FindInParents<UIScrollView>(gameObject);
+        return scrollView;
+    }
+
+    void OnPress(bool pressed)
+    {
+        if (!_dragEnabled) return;
+        UIScrollView sv = FindView();
+        if (sv != null && enabled && NGUITools.GetActive(gameObject)) sv.Press(pressed);
+    }
+
+    void OnDrag(Vector2 delta)
+    {
+        if (!_dragEnabled) return;
+        UIScrollView sv = FindView();
+        if (sv != null && NGUITools.GetActive(this)) sv.Drag(delta);
+    }
+
+    void OnScroll(float delta)
+    {
+        UIScrollView sv = FindView();
+        if (sv != null && NGUITools.GetActive(this)) sv.Scroll(delta);
+    }
+}
+
+public class SpringPanel : MonoBehaviour
+{
+    public delegate void OnFinished();
+
+    public static SpringPanel current;
+
+    public Vector3 target = Vector3.zero;
+    public float strength = 10f;
+    public OnFinished onFinished;
+
+    UIPanel mPanel;
+    Transform mTrans;
+    UIScrollView mDrag;
+
+    void Start()
+    {
+        mPanel = GetComponent<UIPanel>();
+        mDrag = GetComponent<UIScrollView>();
+        mTrans = transform;
+    }
+
+    void Update() { AdvanceTowardsPosition(); }
+
+    // Moves the panel a spring step towards target, shifting the clip offset the other way; at the
+    // target it stops and runs onFinished.
+    protected virtual void AdvanceTowardsPosition()
+    {
+        if (mTrans == null) Start();
+        float delta = RealTime.deltaTime;
+        bool trigger = false;
+        Vector3 before = mTrans.localPosition;
+        Vector3 after = NGUIMath.SpringLerp(before, target, strength, delta);
+        if ((after - target).sqrMagnitude < 0.01f)
+        {
+            after = target;
+            enabled = false;
+            trigger = true;
+        }
+        mTrans.localPosition = after;
+        Vector3 offset = after - before;
+        if (mPanel != null)
+        {
+            Vector2 cr = mPanel.clipOffset;
+            cr.x -= offset.x;
+            cr.y -= offset.y;
+            mPanel.clipOffset = cr;
+        }
+        if (mDrag != null) mDrag.UpdateScrollbars(false);
+        if (trigger && onFinished != null)
+        {
+            current = this;
+            onFinished();
+            current = null;
+        }
+    }
+
+    public static SpringPanel Begin(GameObject go, Vector3 pos, float strength)
+    {
+        SpringPanel sp = go.GetComponent<SpringPanel>();
+        if (sp == null) sp = go.AddComponent<SpringPanel>();
+        sp.target = pos;
+        sp.strength = strength;
+        sp.onFinished = null;
+        sp.enabled = true;
+        return sp;
+    }
+}
+
+public class UICenterOnChild : MonoBehaviour
+{
+    public delegate void OnCenterCallback(GameObject centeredObject);
+
+    public float springStrength = 8f;
+    public float nextPageThreshold = 0f;
+    public SpringPanel.OnFinished onFinished;
+    public OnCenterCallback onCenter;
+
+    UIScrollView mScrollView;
+    GameObject mCenteredObject;
+
+    public GameObject centeredObject { get { return mCenteredObject; } }
+
+    void Start() { Recenter(); }
+
+    void OnEnable()
+    {
+        if (mScrollView)
+        {
+            mScrollView.centerOnChild = this;
+            Recenter();
+        }
+    }
+
+    void OnDisable()
+    {
+        if (mScrollView) mScrollView.centerOnChild = null;
+    }
+
+    bool FindScrollView()
+    {
+        if (mScrollView == null)
+        {
+            mScrollView = NGUITools.FindInParents<UIScrollView>(gameObject);
+            if (mScrollView != null) mScrollView.centerOnChild = this;
+        }
+        return mScrollView != null && mScrollView.panel != null;
+    }
+
+    // Centres the active child nearest to the panel's centre.
+    [ContextMenu("Execute")]
+    public void Recenter()
+    {
+        if (!FindScrollView()) return;
+        Vector3[] corners = mScrollView.panel.worldCorners;
+        Vector3 panelCenter = (corners[2] + corners[0]) * 0.5f;
+        float min = float.MaxValue;
+        Transform closest = null;
+        Transform trans = transform;
+        for (int i = 0, imax = trans.childCount; i < imax; ++i)
+        {
+            Transform t = trans.GetChild(i);
+            if (!t.gameObject.activeInHierarchy) continue;
+            float sqrDist = (t.position - panelCenter).sqrMagnitude;
+            if (sqrDist < min)
+            {
+                min = sqrDist;
+                closest = t;
+            }
+        }
+        CenterOn(closest, panelCenter);
+    }
+
+    void CenterOn(Transform target, Vector3 panelCenter)
+    {
+        if (target != null && mScrollView != null && mScrollView.panel != null)
+        {
+            Transform panelTrans = mScrollView.panel.cachedTransform;
+            mCenteredObject = target.gameObject;
+            Vector3 cp = panelTrans.InverseTransformPoint(target.position);
+            Vector3 cc = panelTrans.InverseTransformPoint(panelCenter);
+            Vector3 localOffset = cp - cc;
+            if (!mScrollView.canMoveHorizontally) localOffset.x = 0f;
+            if (!mScrollView.canMoveVertically) localOffset.y = 0f;
+            localOffset.z = 0f;
+            SpringPanel.Begin(mScrollView.panel.cachedGameObject, panelTrans.localPosition - localOffset, springStrength).onFinished = onFinished;
+        }
+        else mCenteredObject = null;
+        if (onCenter != null) onCenter(mCenteredObject);
+    }
+
+    public void CenterOn(Transform target)
+    {
+        if (FindScrollView())
+        {
+            Vector3[] corners = mScrollView.panel.worldCorners;
+            Vector3 panelCenter = (corners[2] + corners[0]) * 0.5f;
+            CenterOn(target, panelCenter);
+        }
+    }
+}
+
+public class UIWrapContent : MonoBehaviour
+{
+    public delegate void OnInitializeItem(GameObject go, int wrapIndex, int realIndex);
+
+    public int itemSize = 100;
+    public bool cullContent = true;
+    public int minIndex = 0;
+    public int maxIndex = 0;
+    public bool hideInactive = false;
+    // Project addition: with equal minIndex and maxIndex, items wrap without a limit only when set.
+    public bool EnableNoLimit = true;
+    public OnInitializeItem onInitializeItem;
+
+    protected Transform mTrans;
+    protected UIPanel mPanel;
+    protected UIScrollView mScroll;
+    protected bool mHorizontal = false;
+    protected bool mFirstTime = true;
+    protected List<Transform> mChildren = new List<Transform>();
+
+    protected virtual void Start()
+    {
+        SortBasedOnScrollMovement();
+        WrapContent();
+        if (mScroll != null) mScroll.GetComponent<UIPanel>().onClipMove = OnMove;
+        mFirstTime = false;
+    }
+
+    protected virtual void OnMove(UIPanel panel) { WrapContent(); }
+
+    // Takes the children in their current order along the scroll axis and lays them out again.
+    [ContextMenu("Sort Based on Scroll Movement")]
+    public virtual void SortBasedOnScrollMovement()
+    {
+        if (!CacheScrollView()) return;
+        mChildren.Clear();
+        for (int i = 0; i < mTrans.childCount; ++i)
+        {
+            Transform t = mTrans.GetChild(i);
+            if (hideInactive && !t.gameObject.activeInHierarchy) continue;
+            mChildren.Add(t);
+        }
+        if (mHorizontal) mChildren.Sort(UIGrid.SortHorizontal);
+        else mChildren.Sort(UIGrid.SortVertical);
+        ResetChildPositions();
+    }
+
+    [ContextMenu("Sort Alphabetically")]
+    public virtual void SortAlphabetically()
+    {
+        if (!CacheScrollView()) return;
+        mChildren.Clear();
+        for (int i = 0; i < mTrans.childCount; ++i)
+        {
+            Transform t = mTrans.GetChild(i);
+            if (hideInactive && !t.gameObject.activeInHierarchy) continue;
+            mChildren.Add(t);
+        }
+        mChildren.Sort(UIGrid.SortByName);
+        ResetChildPositions();
+    }
+
+    protected bool CacheScrollView()
+    {
+        mTrans = transform;
+        mPanel = NGUITools.FindInParents<UIPanel>(gameObject);
+        mScroll = mPanel != null ? mPanel.GetComponent<UIScrollView>() : null;
+        if (mScroll == null) return false;
+        if (mScroll.movement == UIScrollView.Movement.Horizontal) mHorizontal = true;
+        else if (mScroll.movement == UIScrollView.Movement.Vertical) mHorizontal = false;
+        else return false;
+        return true;
+    }
+
+    // Places child i at i * itemSize along the scroll axis (downwards when vertical).
+    protected virtual void ResetChildPositions()
+    {
+        for (int i = 0, imax = mChildren.Count; i < imax; ++i)
+        {
+            Transform t = mChildren[i];
+            t.localPosition = mHorizontal ? new Vector3(i * itemSize, 0f, 0f) : new Vector3(0f, -i * itemSize, 0f);
+            UpdateItem(t, i);
+        }
+    }
+
+    bool InRange(int realIndex)
+    {
+        return (EnableNoLimit && minIndex == maxIndex) || (minIndex <= realIndex && realIndex <= maxIndex);
+    }
+
+    // Moves children that left the view to the other end; returns whether any child is in view.
+    public virtual bool WrapContent()
+    {
+        if (mPanel == null || mTrans == null || mScroll == null) return false;
+        bool anyVisible = false;
+        float extents = itemSize * mChildren.Count * 0.5f;
+        Vector3[] corners = mPanel.worldCorners;
+        for (int i = 0; i < 4; ++i) corners[i] = mTrans.InverseTransformPoint(corners[i]);
+        Vector3 center = Vector3.Lerp(corners[0], corners[2], 0.5f);
+        bool allWithinRange = true;
+        float ext2 = extents * 2f;
+
+        for (int i = 0, imax = mChildren.Count; i < imax; ++i)
+        {
+            Transform t = mChildren[i];
+            float distance = mHorizontal ? t.localPosition.x - center.x : t.localPosition.y - center.y;
+            if (distance < -extents || distance > extents)
+            {
+                Vector3 pos = t.localPosition;
+                float shift = distance < -extents ? ext2 : -ext2;
+                if (mHorizontal) pos.x += shift; else pos.y += shift;
+                distance = mHorizontal ? pos.x - center.x : pos.y - center.y;
+                int realIndex = Mathf.RoundToInt((mHorizontal ? pos.x : pos.y) / itemSize);
+                if (InRange(realIndex))
+                {
+                    t.localPosition = pos;
+                    UpdateItem(t, i);
+                }
+                else allWithinRange = false;
+            }
+            else
+            {
+                if (mFirstTime) UpdateItem(t, i);
+                anyVisible = true;
+            }
+
+            if (cullContent)
+            {
+                float min = (mHorizontal ? corners[0].x : corners[0].y) - itemSize;
+                float max = (mHorizontal ? corners[2].x : corners[2].y) + itemSize;
+                distance += mHorizontal ? mPanel.clipOffset.x - mTrans.localPosition.x : mPanel.clipOffset.y - mTrans.localPosition.y;
+                if (!UICamera.IsPressed(t.gameObject)) NGUITools.SetActive(t.gameObject, distance > min && distance < max, false);
+            }
+        }
+        mScroll.restrictWithinPanel = !allWithinRange;
+        mScroll.InvalidateBounds();
+        return anyVisible;
+    }
+
+    // Hands the child and its item index (position / itemSize) to onInitializeItem.
+    protected virtual void UpdateItem(Transform item, int index)
+    {
+        if (onInitializeItem != null && mScroll != null)
+        {
+            int realIndex = (mScroll.movement == UIScrollView.Movement.Vertical)
+                ? Mathf.RoundToInt(item.localPosition.y / itemSize)
+                : Mathf.RoundToInt(item.localPosition.x / itemSize);
+            onInitializeItem(item.gameObject, index, realIndex);
+        }
+    }
+}
+
+// Stand-in for the project's NGUI addition UIScrollBarWrapContent: a scroll bar that follows a
+// UIWrapContent, its value being the shown item's place between minIndex and maxIndex.
+public class UIScrollBarWrapContent : UIScrollBar
+{
+    [System.NonSerialized] public UIWrapContent m_WrapContents;
+
+    void LateUpdate()
+    {
+        if (m_WrapContents == null || m_WrapContents.itemSize == 0) return;
+        UIPanel panel = NGUITools.FindInParents<UIPanel>(m_WrapContents.gameObject);
+        UIScrollView sv = panel != null ? panel.GetComponent<UIScrollView>() : null;
+        if (sv == null) return;
+        int range = m_WrapContents.maxIndex - m_WrapContents.minIndex;
+        if (range == 0) return;
+        // Items sit at realIndex * itemSize along the axis; the clip offset tells which one is shown.
+        bool vertical = sv.movement == UIScrollView.Movement.Vertical;
+        float index = (vertical ? panel.clipOffset.y : panel.clipOffset.x) / m_WrapContents.itemSize;
+        float v = vertical ? (m_WrapContents.maxIndex - index) / range : (index - m_WrapContents.minIndex) / range;
+        Set(Mathf.Clamp01(v), false);
+    }
+}
