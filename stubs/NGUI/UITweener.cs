@@ -237,6 +237,14 @@ public abstract class UITweener : MonoBehaviour
         Sample(mFactor, false);
     }
 
+    // Project addition: restarts the tween going back and forth between from and to.
+    public void PlayPingPong()
+    {
+        style = Style.PingPong;
+        ResetToBeginning();
+        PlayForward();
+    }
+
     public void Toggle()
     {
         if (mFactor > 0f) mAmountPerDelta = -amountPerDelta;
