@@ -19,6 +19,7 @@ namespace UnityEngine
         internal bool m_activeSelf = true;
         internal bool m_hierActive = true;
         internal bool m_dontDestroyOnLoad;
+        internal bool m_isAsset;
         internal Scene m_scene;
         string m_tag = "Untagged";
 
@@ -56,7 +57,7 @@ namespace UnityEngine
         internal static void RefreshHierarchyActive(GameObject root)
         {
             var p = root.m_transform.m_parent;
-            bool parentActive = p == null || p.gameObject.m_hierActive;
+            bool parentActive = p == null ? !root.m_isAsset : p.gameObject.m_hierActive;
             root.Propagate(parentActive);
         }
 
@@ -288,6 +289,16 @@ namespace UnityEngine
         public static GameObject FindWithTag(string tag) { return FindGameObjectWithTag(tag); }
         public static GameObject FindGameObjectWithTag(string tag) { return s_all.ToArray().FirstOrDefault(g => !g.m_destroyed && g.activeInHierarchy && g.m_tag == tag); }
         public static GameObject[] FindGameObjectsWithTag(string tag) { return s_all.ToArray().Where(g => !g.m_destroyed && g.activeInHierarchy && g.m_tag == tag).ToArray(); }
+
+        // A prefab asset: kept out of the scene (not found, not updated); Instantiate makes live copies.
+        internal static GameObject CreateAsset(string name)
+        {
+            var go = new GameObject(name);
+            s_all.Remove(go);
+            go.m_hierActive = false;
+            go.m_isAsset = true;
+            return go;
+        }
 
         public static GameObject CreatePrimitive(PrimitiveType type)
         {
