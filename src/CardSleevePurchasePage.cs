@@ -4,7 +4,7 @@ using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 using Cute;
-using Cute.Toolbox;
+using static Cute.Toolbox;
 using Wizard;
 using Wizard.Scripts.Network.Data.TaskData.SleevePurchase;
 using ResultCode = Cute.NetworkTask.ResultCode;

@@ -1,6 +1,6 @@
 using UnityEngine;
 using Cute;
-using Cute.Toolbox;
+using static Cute.Toolbox;
 using Wizard;
 
 /// <summary>

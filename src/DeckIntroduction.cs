@@ -1,6 +1,6 @@
 using Cute;
 using Cute.Sound;
-using Cute.Toolbox;
+using static Cute.Toolbox;
 using SmartLocalization;
 using System;
 using System.Collections;

@@ -4,7 +4,7 @@ using Cute;
 using UnityEngine;
 using System;
 using Cute.Atlas;
-using Cute.Toolbox;
+using static Cute.Toolbox;
 using Wizard.Battle.View.Vfx;
 using MotionType = ClassCharaPrm.MotionType;
 

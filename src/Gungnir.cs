@@ -4,7 +4,7 @@ using System.Collections.Generic;
 using BestHTTP.SocketIO;
 using BestHTTP.SocketIO.Events;
 using Cute;
-using Cute.Toolbox;
+using static Cute.Toolbox;
 using Wizard;
 
 using Debug = UnityEngine.Debug;

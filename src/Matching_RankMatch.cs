@@ -1,5 +1,5 @@
 using System;
-using Cute.Toolbox;
+using static Cute.Toolbox;
 using Wizard;
 using Event = Cute.EventExtension;
 

@@ -1,4 +1,4 @@
-using Cute.Toolbox;
+using static Cute.Toolbox;
 using Wizard;
 using WizardDefine;
 using Event = Cute.EventExtension;

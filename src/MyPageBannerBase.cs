@@ -8,7 +8,7 @@ using Wizard.Bingo;
 using Wizard.Lottery;
 using Wizard.UI.Dialog;
 using Cute;
-using Cute.Toolbox;
+using static Cute.Toolbox;
 using ResourcesManager = Cute.Toolbox.ResourcesManager;
 using NetworkManager = Cute.Toolbox.NetworkManager;
 

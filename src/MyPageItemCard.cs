@@ -5,7 +5,7 @@ using System.Linq;
 using DeckListWizard = Wizard.DeckListUI;
 using SystemTextWizard = Wizard.Data.SystemText;
 using ConvertTimeWizard = Wizard.ConvertTime;
-using Cute.Toolbox;
+using static Cute.Toolbox;
 
 public class MyPageItemCard : MyPageItem
 {

@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using Cute;
 using NetworkTask = Cute.NetworkTask;
-using Cute.Toolbox;
+using static Cute.Toolbox;
 using UnityEngine;
 using Steamworks;
 using Wizard;

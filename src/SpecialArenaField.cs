@@ -2,7 +2,7 @@ using Cute;
 using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
-using Cute.Toolbox;
+using static Cute.Toolbox;
 
 public class SpecialArenaField : BackGroundBase
 {

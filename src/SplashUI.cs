@@ -1,7 +1,7 @@
 using System.Collections;
 using UnityEngine;
 using Cute;
-using Cute.Toolbox;
+using static Cute.Toolbox;
 using Wizard.ToolboxGame;
 
 public class SplashUI : UIBase

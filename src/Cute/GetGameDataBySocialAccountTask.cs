@@ -1,5 +1,5 @@
 using LitJson;
-using Toolbox;
+using static Cute.Toolbox;
 using Wizard;
 namespace Cute
 {

@@ -1,5 +1,5 @@
 using System;
-using Toolbox;
+using static Cute.Toolbox;
 using UnityEngine;
 
 namespace Cute

@@ -1,4 +1,4 @@
-using Toolbox;
+using static Cute.Toolbox;
 using LitJson;
 
 namespace Cute

@@ -1,4 +1,4 @@
-using Toolbox;
+using static Cute.Toolbox;
 using UnityEngine;
 
 namespace Cute

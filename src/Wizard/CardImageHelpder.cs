@@ -1,6 +1,6 @@
 using Bus.Helper.Image;
 using Cute;
-using Cute.Toolbox;
+using static Cute.Toolbox;
 using System;
 using System.Collections;
 using System.Collections.Generic;

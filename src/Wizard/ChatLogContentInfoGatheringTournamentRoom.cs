@@ -1,6 +1,6 @@
 using System.Collections.Generic;
 using Cute.Network;
-using Cute.Toolbox;
+using static Cute.Toolbox;
 using Data;
 using UnityEngine;
 using Wizard.Replay;

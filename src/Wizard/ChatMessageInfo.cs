@@ -2,7 +2,7 @@ using System.Collections.Generic;
 using System.Linq;
 using LitJson;
 using Data;
-using Cute.Toolbox;
+using static Cute.Toolbox;
 using Wizard.RoomMatch;
 
 namespace Wizard

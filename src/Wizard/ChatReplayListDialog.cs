@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Cute.Toolbox;
+using static Cute.Toolbox;
 using Data;
 using Cute;
 using UnityEngine;

@@ -1,5 +1,5 @@
 using LitJson;
-using Cute.Toolbox;
+using static Cute.Toolbox;
 
 using System.Collections.Generic;
 

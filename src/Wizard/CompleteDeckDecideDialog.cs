@@ -1,5 +1,5 @@
 using Cute;
-using Cute.Toolbox;
+using static Cute.Toolbox;
 using System;
 using Wizard.Conductor.Navigation;
 using Wizard.Data;

@@ -5,7 +5,7 @@ namespace Wizard
     using System.Linq;
     using UnityEngine;
     using Cute;
-    using Cute.Toolbox;
+    using static Cute.Toolbox;
 
     /// <summary>
     /// Lists crossover rewards as scroll plates, shows point progress, and offers one button that

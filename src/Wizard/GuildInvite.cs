@@ -4,7 +4,7 @@ using System.Collections.Generic;
 using System.Linq;
 using Cute;
 using UnityEngine;
-using Cute.Toolbox;
+using static Cute.Toolbox;
 using Cute.DbContract.Data;
 using Wizard.Scripts.Network.Data.TaskData.Guild;
 using Wizard.ErrorDialog;

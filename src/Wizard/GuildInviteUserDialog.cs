@@ -4,7 +4,7 @@ using System.Collections.Generic;
 using UnityEngine;
 using Cute;
 using Wizard.Scripts.Network.Data.TaskData.Guild;
-using Cute.Toolbox;
+using static Cute.Toolbox;
 
 namespace Wizard
 {

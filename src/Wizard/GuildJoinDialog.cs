@@ -2,7 +2,7 @@ using UnityEngine;
 using System;
 
 using Cute;
-using Cute.Toolbox;
+using static Cute.Toolbox;
 using Wizard.Scripts.Network.Data.TaskData.Guild;
 
 namespace Wizard

@@ -1,7 +1,7 @@
 using System;
 using UnityEngine;
 using Cute;
-using Cute.Toolbox;
+using static Cute.Toolbox;
 using Wizard.Scripts.Network.Data.TaskData.Guild;
 
 namespace Wizard

@@ -3,7 +3,7 @@ using Cute;
 
 namespace Wizard
 {
-	using Cute.Toolbox;
+	using static Cute.Toolbox;
 	
 	/// <summary>
 	/// ローディング関係のテクスチャ利用数削減目的のクラス。

@@ -4,7 +4,7 @@ using UnityEngine;
 
 namespace Wizard
 {
-	using Cute.Toolbox;
+	using static Cute.Toolbox;
 	
 	/// <summary>
 	/// ムービー再生時の字幕表示

@@ -4,7 +4,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Cute.Network.Parse.Option.JsonData;
-using Cute.Toolbox;
+using static Cute.Toolbox;
 using Wizard.Lottery;
 
 namespace Wizard

@@ -2,7 +2,7 @@ using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 using RedShell;
-using Cute.Toolbox;
+using static Cute.Toolbox;
 using Wizard.Dialog.Setting;
 using Wizard.Battle.View.Vfx;
 using Wizard.Battle.View;

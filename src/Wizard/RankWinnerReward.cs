@@ -2,7 +2,7 @@ using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
 using Cute;
-using Cute.Toolbox;
+using static Cute.Toolbox;
 using ResourcesManager = Cute.Toolbox.ResourcesManager;
 
 namespace Wizard

@@ -1,6 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
-using Cute.Toolbox;
+using static Cute.Toolbox;
 using Wizard;
 using Cute;
 

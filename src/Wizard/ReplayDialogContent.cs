@@ -2,7 +2,7 @@ using UnityEngine;
 using System.Linq;
 using System.Collections.Generic;
 using System.IO;
-using Cute.Toolbox;
+using static Cute.Toolbox;
 using Wizard;
 using Cute;
 using System;

@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using Cute;
-using Cute.Toolbox;
-using Cute.Toolbox.EasingFunction;
+using static Cute.Toolbox;
 using System.Linq;
 using UnityEngine;
 

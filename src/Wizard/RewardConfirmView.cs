@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 using Data.Master;
-using Cute.Toolbox;
+using static Cute.Toolbox;
 using Wizard.Scripts.Network.Data.TaskData.Arena;
 using Wizard.Scripts.UI;
 using Cute;

@@ -1,6 +1,6 @@
 using System.Collections.Generic;
 using Cute;
-using Cute.Toolbox;
+using static Cute.Toolbox;
 using Spine.Unity;
 using UnityEngine;
 

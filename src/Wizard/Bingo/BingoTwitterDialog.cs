@@ -1,6 +1,6 @@
 using System.Collections;
 using Cute;
-using Cute.Toolbox;
+using static Cute.Toolbox;
 using UnityEngine;
 
 using ResourcesManager = Cute.Toolbox.ResourcesManager;

@@ -4,7 +4,7 @@ using Cute;
 using UnityEngine;
 using Data;
 using Coroutine = System.Collections.IEnumerator;
-using Cute.Toolbox;
+using static Cute.Toolbox;
 using Cute.ResourcesManager;
 using CardBasePrm;
 

@@ -5,7 +5,7 @@ namespace Wizard.RoomMatch
     using Cute;
     using Wizard.Scripts.Network.Data.API.ArenaData;
     using UnityEngine;
-    using Cute.Toolbox;
+    using static Cute.Toolbox;
     using Wizard.Scripts.Database;
 
     /// <summary>２ピックバトルのマルチ専用UI</summary>

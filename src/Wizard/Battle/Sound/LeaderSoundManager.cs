@@ -1,5 +1,5 @@
 using Cute;
-using Cute.Toolbox;
+using static Cute.Toolbox;
 using Wizard.Battle.View.Vfx;
 
 namespace Wizard.Battle.Sound

@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 using Cute;
-using Cute.Toolbox;
+using static Cute.Toolbox;
 using UnityEngine;
 using Wizard.Battle.Player.ClassCharacter;
 using Wizard.Battle.Resource;

@@ -1,7 +1,7 @@
 using System;
 using System.Collections;
 using System.Linq;
-using Cute.Toolbox;
+using static Cute.Toolbox;
 using UnityEngine;
 
 namespace Wizard.PopularityVote.Leader

@@ -1,5 +1,5 @@
 using System.IO;
-using Cute.Toolbox;
+using static Cute.Toolbox;
 using UnityEngine;
 
 namespace Wizard.PopularityVote.Neutral

@@ -1,5 +1,5 @@
 using System.Collections;
-using Cute.Toolbox;
+using static Cute.Toolbox;
 using Wizard.Story;
 
 namespace Wizard.Scenario2.EndProcessing

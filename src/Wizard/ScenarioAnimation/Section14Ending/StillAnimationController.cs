@@ -1,6 +1,6 @@
 using System.Collections;
 using System.Collections.Generic;
-using Cute.Toolbox;
+using static Cute.Toolbox;
 using UnityEngine;
 
 namespace Wizard.ScenarioAnimation.Section14Ending

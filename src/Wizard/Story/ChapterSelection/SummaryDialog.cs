@@ -1,5 +1,5 @@
 using Cute;
-using Cute.Toolbox;
+using static Cute.Toolbox;
 using Wizard.Dialog;
 
 namespace Wizard.Story.ChapterSelection

@@ -1,7 +1,7 @@
 namespace Wizard.UI.Profile
 {
     using Cute;
-    using Cute.Toolbox;
+    using static Cute.Toolbox;
     using System;
     using System.Collections;
     using System.Collections.Generic;

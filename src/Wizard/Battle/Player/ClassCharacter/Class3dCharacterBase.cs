@@ -4,7 +4,7 @@ using Wizard.Battle.Player.ClassCharacter;
 using UnityEngine;
 using UnityEngine.Experimental.Rendering;
 using Wizard.Battle.View.Vfx;
-using Cute.Toolbox;
+using static Cute.Toolbox;
 
 namespace Wizard.Battle.Player.ClassCharacter
 {

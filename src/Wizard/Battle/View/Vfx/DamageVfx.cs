@@ -1,5 +1,5 @@
 using System;
-using Cute.Toolbox;
+using static Cute.Toolbox;
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;

@@ -2,7 +2,7 @@ using Cute;
 using UnityEngine;
 using UnityEngine.Serialization;
 using Cute.Cri;
-using Cute.Toolbox;
+using static Cute.Toolbox;
 
 namespace Wizard.Battle.View.Vfx
 {
