@@ -68,23 +68,6 @@ public static class NGUITools
         return comp;
     }
 
-    public static T AddWidget<T>(GameObject go) where T : UIWidget
-    {
-        int depth = CalculateNextDepth(go);
-        T widget = AddChild<T>(go);
-        widget.width = 100;
-        widget.height = 100;
-        widget.depth = depth;
-        return widget;
-    }
-
-    public static int CalculateNextDepth(GameObject go)
-    {
-        int depth = -1;
-        foreach (UIWidget w in go.GetComponentsInChildren<UIWidget>(true)) depth = Mathf.Max(depth, w.depth);
-        return depth + 1;
-    }
-
     // Detaches and destroys every child of t.
     public static void DestroyChildren(this Transform t)
     {
@@ -113,16 +96,8 @@ public static class NGUITools
         else go.SetActive(false);
     }
 
-    public static void SetActiveChildren(GameObject go, bool state)
-    {
-        Transform t = go.transform;
-        for (int i = 0; i < t.childCount; i++) SetActive(t.GetChild(i).gameObject, state);
-    }
-
     public static bool GetActive(Behaviour mb) { return mb != null && mb.enabled && mb.gameObject.activeInHierarchy; }
     public static bool GetActive(GameObject go) { return go != null && go.activeInHierarchy; }
-
-    public static void SetActiveSelf(GameObject go, bool state) { if (go != null) go.SetActive(state); }
 
     public static T FindInParents<T>(GameObject go) where T : Component
     {
@@ -138,13 +113,6 @@ public static class NGUITools
     public static T FindInParents<T>(Transform trans) where T : Component
     {
         return trans == null ? null : FindInParents<T>(trans.gameObject);
-    }
-
-    public static GameObject GetRoot(GameObject go)
-    {
-        Transform t = go.transform;
-        while (t.parent != null) t = t.parent;
-        return t.gameObject;
     }
 
     // Shifts the depth of every panel (when go holds a panel) or every widget below go.
@@ -198,37 +166,6 @@ public static class NGUITools
         }
     }
 
-    public static void MarkParentAsChanged(GameObject go)
-    {
-        foreach (UIRect r in go.GetComponentsInChildren<UIRect>()) r.MarkAsChanged();
-    }
-
-    public static void BringForward(GameObject go)
-    {
-        int val = AdjustDepth(go, 1000);
-        if (val == 1) NormalizePanelDepths();
-        else if (val == 2) NormalizeWidgetDepths();
-    }
-
-    public static void NormalizePanelDepths()
-    {
-        List<UIPanel> panels = new List<UIPanel>(UIPanel.list);
-        panels.Sort(UIPanel.CompareFunc);
-        for (int i = 0; i < panels.Count; i++) panels[i].depth = i;
-    }
-
-    public static void NormalizeWidgetDepths() { }
-
-    public static Color ApplyPMA(Color c)
-    {
-        if (c.a != 1f)
-        {
-            c.r *= c.a;
-            c.g *= c.a;
-            c.b *= c.a;
-        }
-        return c;
-    }
 }
 
 public static class NGUIMath
@@ -340,21 +277,6 @@ public static class NGUIMath
         return b;
     }
 
-    public static Bounds CalculateAbsoluteWidgetBounds(Transform trans)
-    {
-        bool isSet = false;
-        Bounds b = new Bounds(trans.position, Vector3.zero);
-        foreach (UIWidget w in trans.GetComponentsInChildren<UIWidget>())
-        {
-            foreach (Vector3 v in w.worldCorners)
-            {
-                if (!isSet) { b = new Bounds(v, Vector3.zero); isSet = true; }
-                else b.Encapsulate(v);
-            }
-        }
-        return b;
-    }
-
     public static float SpringLerp(float strength, float deltaTime)
     {
         if (deltaTime > 1f) deltaTime = 1f;
@@ -385,7 +307,6 @@ public static class NGUIMath
 public static class NGUIText
 {
     public enum Alignment { Automatic, Left, Center, Right, Justified }
-    public enum SymbolStyle { None, Normal, Colored }
 }
 
 // Stand-in for NGUI's RealTime: time that ignores the time scale.

@@ -410,11 +410,4 @@ public class UILabel : UIWidget
         if (mOverflow == Overflow.ResizeFreely || mOverflow == Overflow.ResizeHeight) ProcessText();
     }
 
-    public void AssumeNaturalSize()
-    {
-        Overflow before = mOverflow;
-        mOverflow = Overflow.ResizeFreely;
-        ProcessText();
-        mOverflow = before;
-    }
 }

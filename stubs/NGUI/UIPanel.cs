@@ -189,11 +189,8 @@ public class UIPanel : UIRect
         return NGUIMath.ConstrainRect(minRect, maxRect, minArea, maxArea);
     }
 
+    // NGUI rebuilds the panel's draw calls here; the stand-in draws nothing, so there is nothing to rebuild.
     public void Refresh() { }
-
-    public void RebuildAllDrawCalls() { }
-
-    public void SetDirty() { }
 
     public override void SetRect(float x, float y, float width, float height)
     {

@@ -149,24 +149,17 @@ public abstract class UIRect : MonoBehaviour
 
     public virtual void SetRect(float x, float y, float width, float height) { }
 
-    public virtual void Invalidate(bool includeChildren) { }
-
     public virtual void MarkAsChanged() { }
-
-    protected virtual void OnStart() { }
 
     protected virtual void Start()
     {
         mStarted = true;
-        OnStart();
         if (updateAnchors != AnchorUpdate.OnUpdate) ResetAndUpdateAnchors();
     }
 
     protected virtual void Update()
     {
         if (updateAnchors == AnchorUpdate.OnUpdate) UpdateAnchors();
-        OnUpdate();
     }
 
-    protected virtual void OnUpdate() { }
 }

@@ -620,21 +620,6 @@ public class UIWrapContent : MonoBehaviour
         ResetChildPositions();
     }
 
-    [ContextMenu("Sort Alphabetically")]
-    public virtual void SortAlphabetically()
-    {
-        if (!CacheScrollView()) return;
-        mChildren.Clear();
-        for (int i = 0; i < mTrans.childCount; ++i)
-        {
-            Transform t = mTrans.GetChild(i);
-            if (hideInactive && !t.gameObject.activeInHierarchy) continue;
-            mChildren.Add(t);
-        }
-        mChildren.Sort(UIGrid.SortByName);
-        ResetChildPositions();
-    }
-
     protected bool CacheScrollView()
     {
         mTrans = transform;

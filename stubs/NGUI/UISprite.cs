@@ -98,8 +98,8 @@ public class UISprite : UIBasicSprite
 
     public override Texture mainTexture
     {
-        get { Material m = material; return m != null ? m.mainTexture : null; }
-        set { }
+        get { Material m = material; return m != null ? m.mainTexture : base.mainTexture; }
+        set { base.mainTexture = value; }
     }
 
     public override Vector4 border
@@ -304,21 +304,6 @@ public class UIAtlas : MonoBehaviour
             if (s != null && s.name == name) return s;
         return null;
     }
-
-    public List<string> GetListOfSprites()
-    {
-        List<string> list = new List<string>();
-        foreach (UISpriteData s in spriteList)
-            if (s != null && !string.IsNullOrEmpty(s.name)) list.Add(s.name);
-        return list;
-    }
-
-    public void SortAlphabetically()
-    {
-        mSprites.Sort((a, b) => string.CompareOrdinal(a.name, b.name));
-    }
-
-    public void MarkAsChanged() { }
 }
 
 // Stand-in for NGUI's UIFont (bitmap font): its size and the atlas it draws from.

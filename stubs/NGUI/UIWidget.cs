@@ -231,16 +231,20 @@ public class UIWidget : UIRect
         set { mMat = value; }
     }
 
+    // A texture or shader set on a widget kind that draws from its material is kept here.
+    [NonSerialized] Texture mOwnTexture;
+    [NonSerialized] Shader mOwnShader;
+
     public virtual Texture mainTexture
     {
-        get { return mMat != null ? mMat.mainTexture : null; }
-        set { throw new NotSupportedException(GetType() + " has no mainTexture setter"); }
+        get { return mOwnTexture != null ? mOwnTexture : (mMat != null ? mMat.mainTexture : null); }
+        set { mOwnTexture = value; MarkAsChanged(); }
     }
 
     public virtual Shader shader
     {
-        get { return mMat != null ? mMat.shader : null; }
-        set { throw new NotSupportedException(GetType() + " has no shader setter"); }
+        get { return mOwnShader != null ? mOwnShader : (mMat != null ? mMat.shader : null); }
+        set { mOwnShader = value; MarkAsChanged(); }
     }
 
     public virtual Vector4 border { get { return Vector4.zero; } set { } }
