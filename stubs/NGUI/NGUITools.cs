@@ -165,14 +165,11 @@ public static class NGUITools
             box.size = new Vector3(b.size.x, b.size.y, 0f);
         }
     }
-
 }
 
 public static class NGUIMath
 {
     public static float Lerp(float from, float to, float factor) { return from * (1f - factor) + to * factor; }
-
-    public static int ClampIndex(int val, int max) { return (val < 0) ? 0 : (val < max ? val : max - 1); }
 
     public static Vector2 GetPivotOffset(UIWidget.Pivot pv)
     {
@@ -184,25 +181,6 @@ public static class NGUIMath
         else if (pv == UIWidget.Pivot.TopLeft || pv == UIWidget.Pivot.Top || pv == UIWidget.Pivot.TopRight) v.y = 1f;
         else v.y = 0f;
         return v;
-    }
-
-    public static UIWidget.Pivot GetPivot(Vector2 offset)
-    {
-        if (offset.x == 0f)
-        {
-            if (offset.y == 0f) return UIWidget.Pivot.BottomLeft;
-            if (offset.y == 1f) return UIWidget.Pivot.TopLeft;
-            return UIWidget.Pivot.Left;
-        }
-        if (offset.x == 1f)
-        {
-            if (offset.y == 0f) return UIWidget.Pivot.BottomRight;
-            if (offset.y == 1f) return UIWidget.Pivot.TopRight;
-            return UIWidget.Pivot.Right;
-        }
-        if (offset.y == 0f) return UIWidget.Pivot.Bottom;
-        if (offset.y == 1f) return UIWidget.Pivot.Top;
-        return UIWidget.Pivot.Center;
     }
 
     // Moves the rect by (x, y) in its parent's space, and its anchors with it.
@@ -291,17 +269,6 @@ public static class NGUIMath
     {
         return Vector3.Lerp(from, to, SpringLerp(strength, deltaTime));
     }
-
-    public static Vector3 SpringDampen(ref Vector3 velocity, float strength, float deltaTime)
-    {
-        if (deltaTime > 1f) deltaTime = 1f;
-        float dampeningFactor = 1f - strength * 0.001f;
-        int ms = Mathf.RoundToInt(deltaTime * 1000f);
-        float totalDampening = Mathf.Pow(dampeningFactor, ms);
-        Vector3 vTotal = velocity * ((totalDampening - 1f) / Mathf.Log(dampeningFactor));
-        velocity = velocity * totalDampening;
-        return vTotal * 0.06f;
-    }
 }
 
 public static class NGUIText
@@ -320,7 +287,6 @@ public class RealTime : MonoBehaviour
 public class UIDrawCall : MonoBehaviour
 {
     public enum Clipping { None = 0, TextureMask = 1, SoftClip = 3, ConstrainButDontClip = 4 }
-    public enum RenderQueue { Automatic, StartAt, Explicit }
     public delegate void OnRenderCallback(Material mat);
 
     static readonly List<UIDrawCall> mInactiveList = new List<UIDrawCall>();

@@ -39,10 +39,6 @@ public class UIButtonColor : MonoBehaviour
 
     public virtual bool isEnabled { get { return enabled; } set { enabled = value; } }
 
-    public void ResetDefaultColor() { defaultColor = mStartingColor; }
-
-    public void CacheDefaultColor() { if (!mInitDone) OnInit(); }
-
     protected virtual void OnInit()
     {
         mInitDone = true;
@@ -127,7 +123,6 @@ public class UIButton : UIButtonColor
 
     [System.NonSerialized] UISprite mSprite;
     [System.NonSerialized] string mNormalSprite;
-    [System.NonSerialized] Sprite mNormalSprite2D;
 
     // Enabled when the component is enabled and its collider (if any) is.
     public override bool isEnabled
@@ -171,20 +166,6 @@ public class UIButton : UIButtonColor
                 mNormalSprite = value;
                 if (mState == State.Normal) SetSprite(value);
             }
-        }
-    }
-
-    public Sprite normalSprite2D
-    {
-        get
-        {
-            if (!mInitDone) OnInit();
-            return mNormalSprite2D;
-        }
-        set
-        {
-            if (!mInitDone) OnInit();
-            mNormalSprite2D = value;
         }
     }
 
@@ -258,7 +239,6 @@ public class UIToggle : MonoBehaviour
     [System.NonSerialized] public UIWidget activeSprite;
     public bool invertSpriteState = false;
     public bool startsActive = false;
-    public bool instantTween = false;
     public bool optionCanBeNone = false;
     public List<EventDelegate> onChange = new List<EventDelegate>();
 
@@ -285,13 +265,6 @@ public class UIToggle : MonoBehaviour
             Collider c = GetComponent<Collider>();
             return c == null || c.enabled;
         }
-    }
-
-    public static UIToggle GetActiveToggle(int group)
-    {
-        foreach (UIToggle t in list)
-            if (t != null && t.group == group && t.mIsActive) return t;
-        return null;
     }
 
     void OnEnable() { if (!list.Contains(this)) list.Add(this); }

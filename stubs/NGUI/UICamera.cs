@@ -4,34 +4,17 @@ using UnityEngine;
 
 public class UICamera : MonoBehaviour
 {
-    public enum ControlScheme { Mouse, Touch, Controller }
-    public enum ClickNotification { None, Always, BasedOnDelta }
-    public enum EventType { World_3D, UI_3D, World_2D, UI_2D }
-
     public delegate void OnScreenResize();
-    public delegate void OnCustomInput();
-    public delegate void VoidDelegate(GameObject go);
-    public delegate void BoolDelegate(GameObject go, bool state);
 
     public class MouseOrTouch
     {
-        public KeyCode key = KeyCode.None;
         public Vector2 pos;
-        public Vector2 lastPos;
         public Vector2 delta;
-        public Vector2 totalDelta;
-        public Camera pressedCam;
         public GameObject last;
         public GameObject current;
         public GameObject pressed;
         public GameObject dragged;
         public float pressTime = 0f;
-        public float clickTime = 0f;
-        public ClickNotification clickNotification = ClickNotification.Always;
-        public bool touchBegan = true;
-        public bool pressStarted = false;
-        public bool dragStarted = false;
-        public int ignoreDelta = 0;
 
         public float deltaTime { get { return RealTime.time - pressTime; } }
         public bool isOverUI { get { return current != null && NGUITools.FindInParents<UIRoot>(current) != null; } }
@@ -40,49 +23,21 @@ public class UICamera : MonoBehaviour
     public static List<UICamera> list = new List<UICamera>();
 
     public static OnScreenResize onScreenResize;
-    public static OnCustomInput onCustomInput;
-    public static VoidDelegate onClick;
-    public static BoolDelegate onPress;
 
     public static Vector2 lastEventPosition = Vector2.zero;
-    public static Vector3 lastWorldPosition = Vector3.zero;
     public static RaycastHit lastHit;
     public static UICamera current = null;
     public static Camera currentCamera = null;
-    public static ControlScheme currentScheme = ControlScheme.Mouse;
     public static int currentTouchID = -100;
-    public static KeyCode currentKey = KeyCode.None;
     public static MouseOrTouch currentTouch = null;
     public static bool inputHasFocus = false;
-    public static GameObject fallThrough;
     public static bool isDragging = false;
-    public static int dragCount = 0;
-    public static bool disableController = false;
 
     static GameObject mSelected;
     static GameObject mHover;
     static readonly MouseOrTouch mMouse = new MouseOrTouch();
 
-    public EventType eventType = EventType.UI_3D;
-    public bool useMouse = true;
-    public bool useTouch = true;
-    public bool allowMultiTouch = true;
-    public bool useKeyboard = true;
-    public bool useController = true;
-    public float dragThreshold = 4f;
-    public float mouseClickThreshold = 10f;
-    public float touchClickThreshold = 40f;
-
     public Camera cachedCamera { get { return GetComponent<Camera>(); } }
-
-    public static Camera mainCamera
-    {
-        get
-        {
-            UICamera mouse = eventHandler;
-            return mouse != null ? mouse.cachedCamera : null;
-        }
-    }
 
     public static UICamera eventHandler
     {
@@ -122,10 +77,6 @@ public class UICamera : MonoBehaviour
         }
     }
 
-    public static GameObject controllerNavigationObject { get { return mSelected; } }
-
-    public static int touchCount { get { return currentTouch != null && currentTouch.pressed != null ? 1 : 0; } }
-
     // True while the object is being pressed by the current touch.
     public static bool IsPressed(GameObject go)
     {
@@ -135,14 +86,6 @@ public class UICamera : MonoBehaviour
     }
 
     public static bool isOverUI { get { return mHover != null; } }
-
-    public static MouseOrTouch GetMouse(int button) { return mMouse; }
-
-    // Sends funcName to obj (and, as NGUI does, nothing more: no bubbling).
-    public static void Notify(GameObject go, string funcName, object obj)
-    {
-        if (go != null && go.activeInHierarchy) go.SendMessage(funcName, obj, SendMessageOptions.DontRequireReceiver);
-    }
 
     static int sLastWidth, sLastHeight;
 

@@ -66,8 +66,6 @@ public class UIGrid : MonoBehaviour
         return index < list.Count ? list[index] : null;
     }
 
-    public int GetIndex(Transform trans) { return GetChildList().IndexOf(trans); }
-
     public void AddChild(Transform trans) { AddChild(trans, true); }
 
     public void AddChild(Transform trans, bool sort)
@@ -77,17 +75,6 @@ public class UIGrid : MonoBehaviour
             trans.SetParent(transform, false);
             ResetPosition(GetChildList());
         }
-    }
-
-    public bool RemoveChild(Transform t)
-    {
-        List<Transform> list = GetChildList();
-        if (list.Remove(t))
-        {
-            ResetPosition(list);
-            return true;
-        }
-        return false;
     }
 
     protected virtual void Init()

@@ -7,7 +7,6 @@ public class UIInput : MonoBehaviour
     public enum InputType { Standard, AutoCorrect, Password }
     public enum Validation { None, Integer, Float, Alphanumeric, Username, Name, Filename }
     public enum KeyboardType { Default = 0, ASCIICapable = 1, NumbersAndPunctuation = 2, URL = 3, NumberPad = 4, PhonePad = 5, NamePhonePad = 6, EmailAddress = 7 }
-    public enum OnReturnKey { Default, Submit, NewLine }
 
     public delegate char OnValidate(string text, int charIndex, char addedChar);
 
@@ -16,16 +15,12 @@ public class UIInput : MonoBehaviour
 
     public UILabel label;
     public InputType inputType = InputType.Standard;
-    public OnReturnKey onReturnKey = OnReturnKey.Default;
-    public KeyboardType keyboardType = KeyboardType.Default;
     public bool hideInput = false;
     public bool selectAllTextOnFocus = true;
     public Validation validation = Validation.None;
     public int characterLimit = 0;
     public string savedAs;
     public Color activeTextColor = Color.white;
-    public Color caretColor = new Color(1f, 1f, 1f, 0.8f);
-    public Color selectionColor = new Color(1f, 223f / 255f, 141f / 255f, 0.5f);
     public List<EventDelegate> onSubmit = new List<EventDelegate>();
     public List<EventDelegate> onChange = new List<EventDelegate>();
     public OnValidate onValidate;
@@ -34,21 +29,6 @@ public class UIInput : MonoBehaviour
     [System.NonSerialized] protected string mDefaultText = "";
     [System.NonSerialized] protected Color mDefaultColor = Color.white;
     [System.NonSerialized] protected bool mDoInit = true;
-
-    public string defaultText
-    {
-        get
-        {
-            if (mDoInit) Init();
-            return mDefaultText;
-        }
-        set
-        {
-            if (mDoInit) Init();
-            mDefaultText = value;
-            UpdateLabel();
-        }
-    }
 
     public string text { get { return value; } set { this.value = value; } }
 
@@ -76,8 +56,6 @@ public class UIInput : MonoBehaviour
     }
 
     public bool isEmpty { get { return string.IsNullOrEmpty(mValue); } }
-
-    public int characterCount { get { return isEmpty ? 0 : mValue.Length; } }
 
     protected void Init()
     {
@@ -200,11 +178,6 @@ public class UIInput : MonoBehaviour
     public void LoadValue()
     {
         if (!string.IsNullOrEmpty(savedAs) && PlayerPrefs.HasKey(savedAs)) value = PlayerPrefs.GetString(savedAs);
-    }
-
-    public void SaveValue()
-    {
-        if (!string.IsNullOrEmpty(savedAs)) PlayerPrefs.SetString(savedAs, mValue ?? "");
     }
 
     protected virtual void Start()

@@ -8,12 +8,10 @@ public class UILabel : UIWidget
 {
     public enum Effect { None, Shadow, Outline, Outline8 }
     public enum Overflow { ShrinkContent, ClampContent, ResizeHeight, ResizeFreely }
-    public enum Crispness { Never, OnDesktop, Always }
     public enum Modifier { None, ToUppercase, ToLowercase, Custom = 255 }
 
     [SerializeField] string mText = "";
     [SerializeField] int mFontSize = 16;
-    [SerializeField] FontStyle mFontStyle = FontStyle.Normal;
     [SerializeField] Font mTrueTypeFont;
     [NonSerialized] UIFont mFont;
     [SerializeField] Effect mEffectStyle = Effect.None;
@@ -29,7 +27,6 @@ public class UILabel : UIWidget
     [SerializeField] int mMaxLineCount = 0;
     [SerializeField] bool mEncoding = true;
 
-    public Crispness keepCrispText = Crispness.OnDesktop;
     public Modifier modifier = Modifier.None;
 
     string mProcessedText;
@@ -68,10 +65,6 @@ public class UILabel : UIWidget
         }
     }
 
-    public int defaultFontSize { get { return mFontSize; } }
-
-    public FontStyle fontStyle { get { return mFontStyle; } set { mFontStyle = value; MarkAsChanged(); } }
-
     public Font trueTypeFont
     {
         get { return mTrueTypeFont; }
@@ -108,7 +101,6 @@ public class UILabel : UIWidget
     public bool applyGradient { get { return mApplyGradient; } set { mApplyGradient = value; MarkAsChanged(); } }
     public Color gradientTop { get { return mGradientTop; } set { mGradientTop = value; MarkAsChanged(); } }
     public Color gradientBottom { get { return mGradientBottom; } set { mGradientBottom = value; MarkAsChanged(); } }
-    public bool supportEncoding { get { return mEncoding; } set { mEncoding = value; MarkAsChanged(); } }
 
     public int spacingX { get { return mSpacingX; } set { mSpacingX = value; MarkAsChanged(); ProcessText(); } }
     public int spacingY { get { return mSpacingY; } set { mSpacingY = value; MarkAsChanged(); ProcessText(); } }
@@ -129,33 +121,12 @@ public class UILabel : UIWidget
 
     public NGUIText.Alignment alignment { get { return mAlignment; } set { mAlignment = value; MarkAsChanged(); } }
 
-    public int maxLineCount
-    {
-        get { return mMaxLineCount; }
-        set { mMaxLineCount = Mathf.Max(value, 0); MarkAsChanged(); ProcessText(); }
-    }
-
-    public bool multiLine
-    {
-        get { return mMaxLineCount != 1; }
-        set { mMaxLineCount = value ? 0 : 1; MarkAsChanged(); ProcessText(); }
-    }
-
     public int finalFontSize
     {
         get
         {
             if (mShouldBeProcessed) ProcessText();
             return mFinalFontSize;
-        }
-    }
-
-    public string processedText
-    {
-        get
-        {
-            if (mShouldBeProcessed) ProcessText();
-            return mProcessedText;
         }
     }
 
@@ -409,5 +380,4 @@ public class UILabel : UIWidget
         base.MakePixelPerfect();
         if (mOverflow == Overflow.ResizeFreely || mOverflow == Overflow.ResizeHeight) ProcessText();
     }
-
 }

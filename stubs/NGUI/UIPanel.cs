@@ -4,22 +4,12 @@ using UnityEngine;
 
 public class UIPanel : UIRect
 {
-    public delegate void OnGeometryUpdated();
     public delegate void OnClippingMoved(UIPanel panel);
 
     public static List<UIPanel> list = new List<UIPanel>();
 
-    public OnGeometryUpdated onGeometryUpdated;
     public OnClippingMoved onClipMove;
-    public bool showInPanelTool = true;
-    public bool generateNormals = false;
-    public bool widgetsAreStatic = false;
-    public bool cullWhileDragging = true;
-    public bool alwaysOnScreen = false;
-    public bool anchorOffset = false;
     public bool softBorderPadding = true;
-    public UIDrawCall.RenderQueue renderQueue = UIDrawCall.RenderQueue.Automatic;
-    public int startingRenderQueue = 3000;
 
     [SerializeField] float mAlpha = 1f;
     [SerializeField] UIDrawCall.Clipping mClipping = UIDrawCall.Clipping.None;
@@ -65,7 +55,6 @@ public class UIPanel : UIRect
     public UIDrawCall.Clipping clipping { get { return mClipping; } set { mClipping = value; } }
 
     public bool hasClipping { get { return mClipping == UIDrawCall.Clipping.SoftClip || mClipping == UIDrawCall.Clipping.TextureMask; } }
-    public bool hasCumulativeClipping { get { return hasClipping; } }
 
     public Vector2 clipOffset
     {
@@ -139,8 +128,6 @@ public class UIPanel : UIRect
             return c;
         }
     }
-
-    public Vector3 drawCallOffset { get { return Vector3.zero; } }
 
     // A point is visible when it lies inside the clip region (always, without clipping).
     public bool IsVisible(Vector3 worldPos)
@@ -237,8 +224,6 @@ public class UIRoot : MonoBehaviour
     public int maximumHeight = 1536;
     public bool fitWidth = false;
     public bool fitHeight = true;
-    public bool adjustByDPI = false;
-    public bool shrinkPortraitUI = false;
 
     // Height of the virtual screen the UI is laid out in.
     public int activeHeight

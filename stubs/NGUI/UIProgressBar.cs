@@ -111,15 +111,11 @@ public class UISlider : UIProgressBar
             return c == null || c.enabled;
         }
     }
-
-    public float sliderValue { get { return value; } set { this.value = value; } }
 }
 
 public class UIScrollBar : UISlider
 {
     [SerializeField] protected float mSize = 1f;
-
-    public float scrollValue { get { return value; } set { this.value = value; } }
 
     public float barSize
     {

@@ -11,7 +11,6 @@ public abstract class UIRect : MonoBehaviour
         public float relative = 0f;
         public int absolute = 0;
         [NonSerialized] public UIRect rect;
-        [NonSerialized] public Camera targetCam;
 
         public AnchorPoint() { }
         public AnchorPoint(float relative) { this.relative = relative; }
@@ -79,11 +78,6 @@ public abstract class UIRect : MonoBehaviour
             return t != null ? NGUITools.FindInParents<UIRect>(t.gameObject) : null;
         }
     }
-
-    public bool isFullyAnchored { get { return leftAnchor.target && rightAnchor.target && topAnchor.target && bottomAnchor.target; } }
-
-    public virtual bool isAnchoredHorizontally { get { return leftAnchor.target || rightAnchor.target; } }
-    public virtual bool isAnchoredVertically { get { return bottomAnchor.target || topAnchor.target; } }
 
     public bool isAnchored
     {
@@ -161,5 +155,4 @@ public abstract class UIRect : MonoBehaviour
     {
         if (updateAnchors == AnchorUpdate.OnUpdate) UpdateAnchors();
     }
-
 }

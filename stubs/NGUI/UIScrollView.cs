@@ -6,7 +6,6 @@ public class UIScrollView : MonoBehaviour
 {
     public enum Movement { Horizontal, Vertical, Unrestricted, Custom }
     public enum DragEffect { None, Momentum, MomentumAndSpring }
-    public enum ShowCondition { Always, OnlyIfNeeded, WhenDragging }
 
     public delegate void OnDragNotification();
 
@@ -15,22 +14,13 @@ public class UIScrollView : MonoBehaviour
     public Movement movement = Movement.Horizontal;
     public DragEffect dragEffect = DragEffect.MomentumAndSpring;
     public bool restrictWithinPanel = true;
-    public bool constrainOnDrag = false;
-    public bool disableDragIfFits = false;
-    public bool smoothDragStart = true;
-    public bool iOSDragEmulation = true;
     public float scrollWheelFactor = 0.25f;
-    public float momentumAmount = 35f;
-    public float dampenStrength = 9f;
     [System.NonSerialized] public UIProgressBar horizontalScrollBar;
     [System.NonSerialized] public UIProgressBar verticalScrollBar;
-    public ShowCondition showScrollBars = ShowCondition.OnlyIfNeeded;
     public Vector2 customMovement = new Vector2(1f, 0f);
     public UIWidget.Pivot contentPivot = UIWidget.Pivot.TopLeft;
     public OnDragNotification onDragStarted;
     public OnDragNotification onDragFinished;
-    public OnDragNotification onMomentumMove;
-    public OnDragNotification onStoppedMoving;
     [System.NonSerialized] public UICenterOnChild centerOnChild = null;
 
     // Project addition: when set, the view scrolls only along y.
@@ -86,26 +76,6 @@ public class UIScrollView : MonoBehaviour
     public bool canMoveVertically
     {
         get { return movement == Movement.Vertical || movement == Movement.Unrestricted || (movement == Movement.Custom && customMovement.y != 0f); }
-    }
-
-    public virtual bool shouldMoveHorizontally
-    {
-        get
-        {
-            float size = bounds.size.x;
-            if (mPanel.clipping == UIDrawCall.Clipping.SoftClip) size += mPanel.clipSoftness.x * 2f;
-            return Mathf.RoundToInt(size - mPanel.width) > 0;
-        }
-    }
-
-    public virtual bool shouldMoveVertically
-    {
-        get
-        {
-            float size = bounds.size.y;
-            if (mPanel.clipping == UIDrawCall.Clipping.SoftClip) size += mPanel.clipSoftness.y * 2f;
-            return Mathf.RoundToInt(size - mPanel.height) > 0;
-        }
     }
 
     void Awake()
@@ -329,14 +299,6 @@ public class UIScrollView : MonoBehaviour
         UpdateScrollbars(false);
     }
 
-    public void MoveAbsolute(Vector3 absolute)
-    {
-        Cache();
-        Vector3 a = mTrans.InverseTransformPoint(absolute);
-        Vector3 b = mTrans.InverseTransformPoint(Vector3.zero);
-        MoveRelative(a - b);
-    }
-
     // Drag by a screen delta: moved along the allowed axes, then kept within bounds.
     public void Drag(Vector2 delta)
     {
@@ -485,7 +447,6 @@ public class UICenterOnChild : MonoBehaviour
     public delegate void OnCenterCallback(GameObject centeredObject);
 
     public float springStrength = 8f;
-    public float nextPageThreshold = 0f;
     public SpringPanel.OnFinished onFinished;
     public OnCenterCallback onCenter;
 

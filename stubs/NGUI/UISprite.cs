@@ -251,7 +251,6 @@ public class UISpriteData
     public int paddingBottom = 0;
 
     public bool hasBorder { get { return (borderLeft | borderRight | borderTop | borderBottom) != 0; } }
-    public bool hasPadding { get { return (paddingLeft | paddingRight | paddingTop | paddingBottom) != 0; } }
 
     public void SetRect(int x, int y, int width, int height)
     {

@@ -8,7 +8,6 @@ public class UIWidget : UIRect
     public enum AspectRatioSource { Free, BasedOnWidth, BasedOnHeight }
 
     public delegate void OnDimensionsChanged();
-    public delegate void OnPostFillCallback(UIWidget widget, int bufferOffset);
 
     [SerializeField] protected Color mColor = Color.white;
     [SerializeField] protected Pivot mPivot = Pivot.Center;
@@ -19,7 +18,6 @@ public class UIWidget : UIRect
     public OnDimensionsChanged onChange;
     public UIDrawCall.OnRenderCallback onRender;
     public bool autoResizeBoxCollider = false;
-    public bool hideIfOffScreen = false;
     public AspectRatioSource keepAspectRatio = AspectRatioSource.Free;
     public float aspectRatio = 1f;
     public Vector4 drawRegion = new Vector4(0f, 0f, 1f, 1f);
@@ -106,8 +104,6 @@ public class UIWidget : UIRect
 
     public bool isVisible { get { return enabled && gameObject.activeInHierarchy && finalAlpha > 0.001f; } }
 
-    public bool hasVertices { get { return isVisible; } }
-
     public Pivot rawPivot
     {
         get { return mPivot; }
@@ -159,15 +155,6 @@ public class UIWidget : UIRect
         }
     }
 
-    public int raycastDepth
-    {
-        get
-        {
-            UIPanel p = panel;
-            return p != null ? mDepth + p.depth * 1000 : mDepth;
-        }
-    }
-
     public Vector2 pivotOffset { get { return NGUIMath.GetPivotOffset(pivot); } }
 
     public virtual Vector2 localSize { get { return new Vector2(mWidth, mHeight); } }
@@ -180,8 +167,6 @@ public class UIWidget : UIRect
             return Vector3.Lerp(c[0], c[2], 0.5f);
         }
     }
-
-    public Vector3 worldCenter { get { return cachedTransform.TransformPoint(localCenter); } }
 
     public override Vector3[] localCorners
     {
@@ -204,24 +189,6 @@ public class UIWidget : UIRect
             Transform t = cachedTransform;
             for (int i = 0; i < 4; i++) c[i] = t.TransformPoint(c[i]);
             return c;
-        }
-    }
-
-    // Drawing dimensions (x0, y0, x1, y1) in local space after drawRegion.
-    public virtual Vector4 drawingDimensions
-    {
-        get
-        {
-            Vector2 offset = pivotOffset;
-            float x0 = -offset.x * mWidth;
-            float y0 = -offset.y * mHeight;
-            float x1 = x0 + mWidth;
-            float y1 = y0 + mHeight;
-            return new Vector4(
-                drawRegion.x == 0f ? x0 : Mathf.Lerp(x0, x1, drawRegion.x),
-                drawRegion.y == 0f ? y0 : Mathf.Lerp(y0, y1, drawRegion.y),
-                drawRegion.z == 1f ? x1 : Mathf.Lerp(x0, x1, drawRegion.z),
-                drawRegion.w == 1f ? y1 : Mathf.Lerp(y0, y1, drawRegion.w));
         }
     }
 
