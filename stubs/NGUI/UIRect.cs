@@ -15,6 +15,11 @@ public abstract class UIRect : MonoBehaviour
         public AnchorPoint() { }
         public AnchorPoint(float relative) { this.relative = relative; }
 
+        public AnchorPoint Copy()
+        {
+            return new AnchorPoint { target = target, relative = relative, absolute = absolute, rect = rect };
+        }
+
         public void Set(float relative, float absolute)
         {
             this.relative = relative;
@@ -52,6 +57,8 @@ public abstract class UIRect : MonoBehaviour
     protected bool mAnchorsCached;
     protected bool mStarted;
     protected float mFinalAlpha = 1f;
+    // Instantiate copies the anchor objects by reference; each rect takes its own copies on Awake.
+    [NonSerialized] int mAnchorOwnerId;
 
     public GameObject cachedGameObject { get { if (mGo == null) mGo = gameObject; return mGo; } }
     public Transform cachedTransform { get { if (mTrans == null) mTrans = transform; return mTrans; } }
@@ -105,6 +112,19 @@ public abstract class UIRect : MonoBehaviour
         if (ac.target == null) return Vector3.zero;
         if (trans == null) return ac.target.position;
         return trans.InverseTransformPoint(ac.target.position);
+    }
+
+    protected virtual void Awake() { OwnAnchors(); }
+
+    void OwnAnchors()
+    {
+        int id = GetInstanceID();
+        if (mAnchorOwnerId == id) return;
+        mAnchorOwnerId = id;
+        leftAnchor = leftAnchor != null ? leftAnchor.Copy() : new AnchorPoint();
+        rightAnchor = rightAnchor != null ? rightAnchor.Copy() : new AnchorPoint(1f);
+        bottomAnchor = bottomAnchor != null ? bottomAnchor.Copy() : new AnchorPoint();
+        topAnchor = topAnchor != null ? topAnchor.Copy() : new AnchorPoint(1f);
     }
 
     public void UpdateAnchors()
