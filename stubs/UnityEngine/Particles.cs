@@ -67,6 +67,7 @@ namespace UnityEngine
         public void Simulate(float t, bool withChildren, bool restart) { Simulate(t, withChildren, restart, true); }
         public void Simulate(float t, bool withChildren, bool restart, bool fixedTimeStep) { foreach (var p in Systems(withChildren)) { p.m_playStart = Time.time - t; p.m_paused = true; } }
         public void Emit(int count) { }
+        [Obsolete] public void Emit(Particle particle) { }
         public void Emit(EmitParams emitParams, int count) { }
         public int GetParticles(Particle[] particles) { return 0; }
         public int GetParticles(Particle[] particles, int size) { return 0; }
@@ -241,6 +242,11 @@ namespace UnityEngine
             public Color32 startColor { get; set; }
             public uint randomSeed { get; set; }
             public float angularVelocity { get; set; }
+            public Vector3 axisOfRotation { get; set; }
+            public Vector3 angularVelocity3D { get; set; }
+            public Color32 color { get { return startColor; } set { startColor = value; } }
+            public float size { get { return startSize; } set { startSize = value; } }
+            public float lifetime { get { return remainingLifetime; } set { remainingLifetime = value; } }
         }
         public partial struct EmitParams
         {

@@ -1,0 +1,214 @@
+// Stand-in for the Unity player: starts the program as the engine would (the boot object with the project's start component) and runs frames; reads commands on standard input.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
+using System.Text;
+using UnityEngine;
+using Object = UnityEngine.Object;
+
+namespace Player
+{
+    public static class Program
+    {
+        const string ServerUrlKey = "ApplicationServerURL";
+        const string ServerUrlEnv = "GAME_SERVER_URL";
+        static bool s_quit;
+        static bool s_pace;
+
+        public static int Main(string[] args)
+        {
+            Console.OutputEncoding = Encoding.UTF8;
+            int startFrames = 60;
+            string server = Environment.GetEnvironmentVariable(ServerUrlEnv);
+            for (int i = 0; i < args.Length; i++)
+            {
+                switch (args[i])
+                {
+                    case "--server": if (i + 1 < args.Length) server = args[++i]; break;
+                    case "--frames": if (i + 1 < args.Length) int.TryParse(args[++i], out startFrames); break;
+                    case "--data": if (i + 1 < args.Length) { Application.DataRoot = System.IO.Path.GetFullPath(args[++i]); PlayerPrefs.Reload(); } break;
+                    case "--pace": s_pace = true; break;
+                    default: Console.Error.WriteLine("unknown argument: " + args[i]); break;
+                }
+            }
+            if (!string.IsNullOrEmpty(server))
+            {
+                Environment.SetEnvironmentVariable(ServerUrlEnv, server);
+                PlayerPrefs.SetString(ServerUrlKey, server);
+                PlayerPrefs.Save();
+            }
+            Application.QuitRequested += code => s_quit = true;
+
+            Boot();
+            RunFrames(startFrames);
+
+            string line;
+            while (!s_quit && (line = Console.ReadLine()) != null)
+            {
+                line = line.Trim();
+                if (line.Length == 0) continue;
+                try { Execute(line); }
+                catch (Exception ex) { Console.WriteLine("error: " + ex.Message); }
+                Console.Out.Flush();
+            }
+            PlayerPrefs.Save();
+            return 0;
+        }
+
+        static Assembly GameAssembly()
+        {
+            try { return Assembly.Load("Game"); } catch (Exception) { return null; }
+        }
+
+        // As Unity: [RuntimeInitializeOnLoadMethod] before and after the first scene, the boot object between.
+        static void Boot()
+        {
+            var game = GameAssembly();
+            RunInitializers(game, true);
+            var bootType = game?.GetType("Cute.BootSystem") ?? game?.GetTypes().FirstOrDefault(t => t.Name == "BootSystem" && typeof(MonoBehaviour).IsAssignableFrom(t));
+            var go = new GameObject("BootSystem");
+            Object.DontDestroyOnLoad(go);
+            if (bootType != null && typeof(Component).IsAssignableFrom(bootType) && !bootType.IsAbstract)
+            {
+                go.AddComponent(bootType);
+                Console.WriteLine("player: started " + bootType.FullName);
+            }
+            else Console.WriteLine("player: no BootSystem component found in the Game assembly; running the loop without it");
+            RunInitializers(game, false);
+        }
+
+        static void RunInitializers(Assembly game, bool beforeScene)
+        {
+            if (game == null) return;
+            Type[] types;
+            try { types = game.GetTypes(); } catch (ReflectionTypeLoadException e) { types = e.Types.Where(t => t != null).ToArray(); }
+            foreach (var t in types)
+                foreach (var m in t.GetMethods(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+                {
+                    var a = m.GetCustomAttribute<RuntimeInitializeOnLoadMethodAttribute>();
+                    if (a == null || m.GetParameters().Length != 0) continue;
+                    bool before = a.loadType != RuntimeInitializeLoadType.AfterSceneLoad;
+                    if (before != beforeScene) continue;
+                    try { m.Invoke(null, null); } catch (TargetInvocationException ex) { Debug.LogException(ex.InnerException ?? ex); }
+                }
+        }
+
+        static void RunFrames(int n)
+        {
+            for (int i = 0; i < n && !s_quit; i++)
+            {
+                PlayerLoopRunner.Step();
+                Input.ClearFrame();
+                if (s_pace) System.Threading.Thread.Sleep((int)(PlayerLoopRunner.FrameTime * 1000));
+            }
+        }
+
+        static void Execute(string line)
+        {
+            int sp = line.IndexOf(' ');
+            string cmd = sp < 0 ? line : line.Substring(0, sp);
+            string rest = sp < 0 ? "" : line.Substring(sp + 1).Trim();
+            switch (cmd)
+            {
+                case "frames":
+                    RunFrames(int.TryParse(rest, out var n) ? n : 1);
+                    Console.WriteLine("ok frame " + Time.frameCount);
+                    break;
+                case "tree":
+                    PrintTree();
+                    break;
+                case "click":
+                    {
+                        var go = FindPath(rest);
+                        if (go == null) { Console.WriteLine("not found: " + rest); break; }
+                        go.SendMessage("OnClick", SendMessageOptions.DontRequireReceiver);
+                        Console.WriteLine("clicked " + PathOf(go.transform));
+                        break;
+                    }
+                case "input":
+                    {
+                        // The path has no spaces: the text is everything after it.
+                        int s2 = rest.IndexOf(' ');
+                        string path = s2 < 0 ? rest : rest.Substring(0, s2);
+                        string text = s2 < 0 ? "" : rest.Substring(s2 + 1);
+                        var go = FindPath(path);
+                        if (go == null) { Console.WriteLine("not found: " + path); break; }
+                        bool set = false;
+                        foreach (var c in go.GetComponents<Component>())
+                        {
+                            var p = c.GetType().GetProperty("value", BindingFlags.Instance | BindingFlags.Public, null, typeof(string), Type.EmptyTypes, null);
+                            if (p == null || !p.CanWrite) continue;
+                            p.SetValue(c, text);
+                            set = true;
+                            break;
+                        }
+                        if (!set) { Console.WriteLine("no text input on " + path); break; }
+                        go.SendMessage("OnSubmit", SendMessageOptions.DontRequireReceiver);
+                        Console.WriteLine("typed into " + PathOf(go.transform));
+                        break;
+                    }
+                case "quit":
+                case "exit":
+                    s_quit = true;
+                    break;
+                default:
+                    Console.WriteLine("commands: frames N | tree | click PATH | input PATH TEXT | quit");
+                    break;
+            }
+        }
+
+        static IEnumerable<Transform> Roots()
+        {
+            return Object.FindObjectsOfType<Transform>().Where(t => t.parent == null);
+        }
+
+        static string PathOf(Transform t)
+        {
+            var parts = new List<string>();
+            for (; t != null; t = t.parent) parts.Add(t.name);
+            parts.Reverse();
+            return string.Join("/", parts);
+        }
+
+        // An exact path from a root first, else the first active object whose path ends with the one given.
+        static GameObject FindPath(string path)
+        {
+            path = path.Trim().Trim('/');
+            if (path.Length == 0) return null;
+            var all = Object.FindObjectsOfType<Transform>();
+            foreach (var t in all) if (PathOf(t) == path) return t.gameObject;
+            foreach (var t in all) if (PathOf(t).EndsWith("/" + path)) return t.gameObject;
+            return null;
+        }
+
+        static void PrintTree()
+        {
+            var sb = new StringBuilder();
+            foreach (var r in Roots()) PrintNode(r, 0, sb);
+            Console.Write(sb.ToString());
+        }
+
+        static void PrintNode(Transform t, int depth, StringBuilder sb)
+        {
+            if (!t.gameObject.activeInHierarchy) return;
+            sb.Append(' ', depth * 2).Append(t.name);
+            foreach (var c in t.GetComponents<Component>())
+            {
+                var text = TextOf(c);
+                if (text != null) sb.Append("  [").Append(c.GetType().Name).Append(": \"").Append(text.Replace("\n", "\\n")).Append("\"]");
+            }
+            sb.Append('\n');
+            foreach (Transform ch in t) PrintNode(ch, depth + 1, sb);
+        }
+
+        // Any component with a readable string "text" property (e.g. NGUI's UILabel), found by reflection.
+        static string TextOf(Component c)
+        {
+            if (c == null) return null;
+            var p = c.GetType().GetProperty("text", BindingFlags.Instance | BindingFlags.Public, null, typeof(string), Type.EmptyTypes, null);
+            if (p == null || !p.CanRead) return null;
+            try { return p.GetValue(c) as string; } catch (Exception) { return null; }
+        }
+    }
+}
