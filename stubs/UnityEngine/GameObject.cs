@@ -54,8 +54,10 @@ namespace UnityEngine
             RefreshHierarchyActive(this);
         }
 
+        [ThreadStatic] internal static int s_suspendActivation;
         internal static void RefreshHierarchyActive(GameObject root)
         {
+            if (s_suspendActivation > 0) return;
             var p = root.m_transform.m_parent;
             bool parentActive = p == null ? !root.m_isAsset : p.gameObject.m_hierActive;
             root.Propagate(parentActive);
@@ -356,7 +358,7 @@ namespace UnityEngine
             return go;
         }
 
-        internal static void FinishClone(GameObject root, Dictionary<Object, Object> map)
+        internal static void CopyClonedFields(Dictionary<Object, Object> map)
         {
             foreach (var kv in map.ToArray())
             {
@@ -365,6 +367,10 @@ namespace UnityEngine
                 foreach (var f in SerializedFields(sc.GetType(), true)) f.SetValue(nc, CopyValue(f.GetValue(sc), map));
                 if (sc is Behaviour sb) ((Behaviour)nc).m_enabled = sb.m_enabled;
             }
+        }
+
+        internal static void FinishClone(GameObject root, Dictionary<Object, Object> map)
+        {
             foreach (var kv in map)
             {
                 if (kv.Value is Component nc && !(nc is Transform)) nc.OnAdded();

@@ -89,9 +89,16 @@ namespace UnityEngine
             var map = new Dictionary<Object, Object>(ReferenceEqualityComparer.Instance);
             GameObject clone = GameObject.CloneHierarchy(srcGo, map);
             clone.name = srcGo.name + "(Clone)";
-            if (parent != null) clone.transform.SetParent(parent, worldStays);
-            if (pos.HasValue) clone.transform.position = pos.Value;
-            if (rot.HasValue) clone.transform.rotation = rot.Value;
+            // Fields are copied and the copy placed before any Awake runs, as in Unity.
+            GameObject.CopyClonedFields(map);
+            GameObject.s_suspendActivation++;
+            try
+            {
+                if (parent != null) clone.transform.SetParent(parent, worldStays);
+                if (pos.HasValue) clone.transform.position = pos.Value;
+                if (rot.HasValue) clone.transform.rotation = rot.Value;
+            }
+            finally { GameObject.s_suspendActivation--; }
             GameObject.FinishClone(clone, map);
             if (original is GameObject) return clone;
             return map[original];

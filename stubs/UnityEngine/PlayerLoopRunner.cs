@@ -55,6 +55,7 @@ namespace UnityEngine
                 CallAll("LateUpdate");
                 ResumeCoroutines(true);
                 s_syncContext.RunPending();
+                while (s_endOfFrame.Count > 0) { var a = s_endOfFrame[0]; s_endOfFrame.RemoveAt(0); try { a(); } catch (Exception ex) { Debug.LogException(ex); } }
                 ProcessDestroys();
             }
             finally { s_inFrame = false; }
@@ -74,7 +75,7 @@ namespace UnityEngine
         public static void Reset()
         {
             foreach (var g in GameObject.s_all.ToArray()) if (g.transform.parent == null) g.DestroyNow();
-            s_behaviours.Clear(); s_coroutines.Clear(); s_operations.Clear(); s_destroyQueue.Clear(); s_scheduled.Clear();
+            s_behaviours.Clear(); s_coroutines.Clear(); s_operations.Clear(); s_destroyQueue.Clear(); s_scheduled.Clear(); s_endOfFrame.Clear();
         }
 
         static MonoBehaviour[] Snapshot()
@@ -137,6 +138,8 @@ namespace UnityEngine
         }
 
         // ---- registration (used by the engine stand-in) ----
+        static readonly List<Action> s_endOfFrame = new List<Action>();
+        internal static void AtEndOfFrame(Action a) { s_endOfFrame.Add(a); }
         internal static void Register(MonoBehaviour b) { s_behaviours.Add(b); }
         internal static void AddCoroutine(Coroutine c) { s_coroutines.Add(c); }
         internal static void AddOperation(AsyncOperation op) { s_operations.Add(op); }

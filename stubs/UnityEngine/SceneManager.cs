@@ -75,8 +75,9 @@ namespace UnityEngine.SceneManagement
         public static Scene LoadScene(string sceneName, LoadSceneParameters parameters) { LoadScene(sceneName, parameters.loadSceneMode); return GetActiveScene(); }
         public static void LoadScene(string sceneName, LoadSceneMode mode)
         {
-            // Unity loads a scene at the end of the frame; here the objects that go are destroyed at once.
-            DoLoad(sceneName, mode);
+            // As in Unity, a load asked for during a frame happens at the end of that frame.
+            if (PlayerLoopRunner.InFrame) PlayerLoopRunner.AtEndOfFrame(() => DoLoad(sceneName, mode));
+            else DoLoad(sceneName, mode);
         }
         public static AsyncOperation LoadSceneAsync(string sceneName) { return LoadSceneAsync(sceneName, LoadSceneMode.Single); }
         public static AsyncOperation LoadSceneAsync(int sceneBuildIndex) { return LoadSceneAsync("Scene" + sceneBuildIndex, LoadSceneMode.Single); }
