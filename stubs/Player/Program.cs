@@ -9,7 +9,7 @@ using Object = UnityEngine.Object;
 
 namespace Player
 {
-    public static class Program
+    public static partial class Program
     {
         const string ServerUrlKey = "ApplicationServerURL";
         const string ServerUrlEnv = "GAME_SERVER_URL";
@@ -41,7 +41,9 @@ namespace Player
             Application.QuitRequested += code => s_quit = true;
 
             Boot();
-            RunFrames(startFrames);
+            PlayerLoopRunner.Step();
+            PlayerLoopRunner.Broadcast("OnApplicationFocus", true);
+            RunFrames(startFrames - 1);
 
             string line;
             while (!s_quit && (line = Console.ReadLine()) != null)
@@ -52,6 +54,7 @@ namespace Player
                 catch (Exception ex) { Console.WriteLine("error: " + ex.Message); }
                 Console.Out.Flush();
             }
+            if (!Application.isQuitting) Application.Quit();
             PlayerPrefs.Save();
             return 0;
         }

@@ -67,6 +67,7 @@ namespace UnityEngine
         {
             if (wantsToQuit != null) foreach (Func<bool> f in wantsToQuit.GetInvocationList()) if (!f()) return;
             isQuitting = true;
+            PlayerLoopRunner.Broadcast("OnApplicationQuit");
             quitting?.Invoke();
             QuitRequested?.Invoke(exitCode);
         }

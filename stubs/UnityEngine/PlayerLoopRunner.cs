@@ -19,7 +19,7 @@ namespace UnityEngine
         static readonly LoopSyncContext s_syncContext = new LoopSyncContext();
         static bool s_inFrame;
 
-        class Scheduled
+        partial class Scheduled
         {
             public float time, repeat;
             public Action action;
@@ -76,6 +76,17 @@ namespace UnityEngine
         {
             foreach (var g in GameObject.s_all.ToArray()) if (g.transform.parent == null) g.DestroyNow();
             s_behaviours.Clear(); s_coroutines.Clear(); s_operations.Clear(); s_destroyQueue.Clear(); s_scheduled.Clear(); s_endOfFrame.Clear();
+        }
+
+        /// <summary>Sends a message (e.g. OnApplicationPause with true) to every active behaviour, as the engine does for application events.</summary>
+        public static void Broadcast(string message, object argument = null)
+        {
+            foreach (var b in Snapshot())
+            {
+                if (b.m_destroyed || b.m_gameObject == null || !b.m_gameObject.activeInHierarchy) continue;
+                var m = FindMethod(b.GetType(), message, argument);
+                if (m != null) SafeInvoke(b, m, m.GetParameters().Length == 0 ? null : new[] { argument });
+            }
         }
 
         static MonoBehaviour[] Snapshot()
@@ -208,7 +219,7 @@ namespace UnityEngine
         }
 
         // Runs continuations posted from other threads (await) on the loop, as Unity's synchronization context does.
-        sealed class LoopSyncContext : SynchronizationContext
+        sealed partial class LoopSyncContext : SynchronizationContext
         {
             readonly ConcurrentQueue<(SendOrPostCallback, object)> m_queue = new ConcurrentQueue<(SendOrPostCallback, object)>();
             public override void Post(SendOrPostCallback d, object state) { m_queue.Enqueue((d, state)); }
