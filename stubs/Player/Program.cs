@@ -137,16 +137,18 @@ namespace Player
                         string text = s2 < 0 ? "" : rest.Substring(s2 + 1);
                         var go = FindPath(path);
                         if (go == null) { Console.WriteLine("not found: " + path); break; }
-                        bool set = false;
+                        Component input = null;
                         foreach (var c in go.GetComponents<Component>())
                         {
                             var p = c.GetType().GetProperty("value", BindingFlags.Instance | BindingFlags.Public, null, typeof(string), Type.EmptyTypes, null);
                             if (p == null || !p.CanWrite) continue;
                             p.SetValue(c, text);
-                            set = true;
+                            input = c;
                             break;
                         }
-                        if (!set) { Console.WriteLine("no text input on " + path); break; }
+                        if (input == null) { Console.WriteLine("no text input on " + path); break; }
+                        // As Enter would: the input's own Submit (NGUI's UIInput), then the OnSubmit message for listeners.
+                        input.GetType().GetMethod("Submit", BindingFlags.Instance | BindingFlags.Public, null, Type.EmptyTypes, null)?.Invoke(input, null);
                         go.SendMessage("OnSubmit", SendMessageOptions.DontRequireReceiver);
                         Console.WriteLine("typed into " + PathOf(go.transform));
                         break;
