@@ -19,6 +19,7 @@ namespace UnityEngine
         internal bool m_activeSelf = true;
         internal bool m_hierActive = true;
         internal bool m_dontDestroyOnLoad;
+        internal bool m_isAsset;
         internal Scene m_scene;
         string m_tag = "Untagged";
 
@@ -53,10 +54,12 @@ namespace UnityEngine
             RefreshHierarchyActive(this);
         }
 
+        [ThreadStatic] internal static int s_suspendActivation;
         internal static void RefreshHierarchyActive(GameObject root)
         {
+            if (s_suspendActivation > 0) return;
             var p = root.m_transform.m_parent;
-            bool parentActive = p == null || p.gameObject.m_hierActive;
+            bool parentActive = p == null ? !root.m_isAsset : p.gameObject.m_hierActive;
             root.Propagate(parentActive);
         }
 
@@ -289,6 +292,16 @@ namespace UnityEngine
         public static GameObject FindGameObjectWithTag(string tag) { return s_all.ToArray().FirstOrDefault(g => !g.m_destroyed && g.activeInHierarchy && g.m_tag == tag); }
         public static GameObject[] FindGameObjectsWithTag(string tag) { return s_all.ToArray().Where(g => !g.m_destroyed && g.activeInHierarchy && g.m_tag == tag).ToArray(); }
 
+        // A prefab asset: kept out of the scene (not found, not updated); Instantiate makes live copies.
+        internal static GameObject CreateAsset(string name)
+        {
+            var go = new GameObject(name);
+            s_all.Remove(go);
+            go.m_hierActive = false;
+            go.m_isAsset = true;
+            return go;
+        }
+
         public static GameObject CreatePrimitive(PrimitiveType type)
         {
             var go = new GameObject(type.ToString());
@@ -345,7 +358,7 @@ namespace UnityEngine
             return go;
         }
 
-        internal static void FinishClone(GameObject root, Dictionary<Object, Object> map)
+        internal static void CopyClonedFields(Dictionary<Object, Object> map)
         {
             foreach (var kv in map.ToArray())
             {
@@ -354,6 +367,10 @@ namespace UnityEngine
                 foreach (var f in SerializedFields(sc.GetType(), true)) f.SetValue(nc, CopyValue(f.GetValue(sc), map));
                 if (sc is Behaviour sb) ((Behaviour)nc).m_enabled = sb.m_enabled;
             }
+        }
+
+        internal static void FinishClone(GameObject root, Dictionary<Object, Object> map)
+        {
             foreach (var kv in map)
             {
                 if (kv.Value is Component nc && !(nc is Transform)) nc.OnAdded();
