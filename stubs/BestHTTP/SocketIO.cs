@@ -19,13 +19,17 @@ namespace BestHTTP.SocketIO.Transports
 	}
 }
 
-namespace BestHTTP.SocketIO
+namespace BestHTTP.SocketIO.Events
 {
-	using BestHTTP.SocketIO.Transports;
-
 	public delegate void SocketIOCallback(Socket socket, Packet packet, params object[] args);
 
 	public delegate void SocketIOAckCallback(Socket socket, Packet originalPacket, params object[] args);
+}
+
+namespace BestHTTP.SocketIO
+{
+	using BestHTTP.SocketIO.Events;
+	using BestHTTP.SocketIO.Transports;
 
 	public enum SocketIOEventTypes
 	{
