@@ -1,7 +1,7 @@
 using Cute;
 using UnityEngine;
 using UnityEngine.Serialization;
-using Cute.Cri;
+// using Cute.Cri; (no type of this namespace is used, and none is in the build)
 using static Cute.Toolbox;
 
 namespace Wizard.Battle.View.Vfx

@@ -1,7 +1,7 @@
 using System;
 using UnityEngine;
 using Wizard.Battle.Resource;
-using Wizard.Battle.View.Vfx.CriManaVfx;
+// using Wizard.Battle.View.Vfx.CriManaVfx; (no type of this namespace is used, and none is in the build)
 
 namespace Wizard.Battle.View.Vfx
 {
