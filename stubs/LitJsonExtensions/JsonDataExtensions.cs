@@ -1,4 +1,4 @@
-// Stand-in for the LitJson additions the project's copy had (JsonData.ToInt, ToLong, ToBoolean, ToDouble, ToFloat): each hands on to the LitJson package's own conversions.
+// Stand-in for the LitJson additions the project's copy had (JsonData.ToInt, ToLong, ToBoolean, ToDouble): each hands on to the LitJson package's own conversions.
 using System.Globalization;
 
 namespace LitJson
@@ -43,11 +43,6 @@ namespace LitJson
 				case JsonType.String: return ParseNumber((string)data);
 			}
 			return (double)data;
-		}
-
-		public static float ToFloat(this JsonData data)
-		{
-			return (float)data.ToDouble();
 		}
 
 		/// <summary>A number is true when not 0; a string is "true"/"false" or a number.</summary>

@@ -29,9 +29,9 @@ namespace Spine
 	{
 		public string Name { get; private set; }
 		public Skeleton Skeleton { get; private set; }
-		public float WorldX { get; internal set; }
-		public float WorldY { get; internal set; }
-		public float WorldRotationX { get; internal set; }
+		public float WorldX { get; private set; }
+		public float WorldY { get; private set; }
+		public float WorldRotationX { get; private set; }
 
 		internal Bone(string name, Skeleton skeleton)
 		{

@@ -84,23 +84,16 @@ public class iTween : MonoBehaviour
 		Launch(target, Hash("time", 0f, "amount", Vector3.zero), "move", "add");
 	}
 
-	public static void MoveTo(GameObject target, Vector3 position, float time) { MoveTo(target, Hash("position", position, "time", time)); }
 	public static void MoveTo(GameObject target, Hashtable args) { Launch(target, args, "move", "to"); }
 	public static void MoveAdd(GameObject target, Hashtable args) { Launch(target, args, "move", "add"); }
-	public static void ScaleTo(GameObject target, Vector3 scale, float time) { ScaleTo(target, Hash("scale", scale, "time", time)); }
 	public static void ScaleTo(GameObject target, Hashtable args) { Launch(target, args, "scale", "to"); }
 	public static void ScaleAdd(GameObject target, Hashtable args) { Launch(target, args, "scale", "add"); }
-	public static void RotateTo(GameObject target, Vector3 rotation, float time) { RotateTo(target, Hash("rotation", rotation, "time", time)); }
 	public static void RotateTo(GameObject target, Hashtable args) { Launch(target, args, "rotate", "to"); }
 	public static void RotateAdd(GameObject target, Hashtable args) { Launch(target, args, "rotate", "add"); }
-	public static void RotateAdd(GameObject target, Vector3 amount, float time) { RotateAdd(target, Hash("amount", amount, "time", time)); }
 	public static void RotateBy(GameObject target, Hashtable args) { Launch(target, args, "rotate", "by"); }
-	public static void RotateBy(GameObject target, Vector3 amount, float time) { RotateBy(target, Hash("amount", amount, "time", time)); }
 	public static void ValueTo(GameObject target, Hashtable args) { Launch(target, args, "value", "to"); }
 	public static void ColorTo(GameObject target, Hashtable args) { Launch(target, args, "color", "to"); }
-	public static void ColorTo(GameObject target, Color color, float time) { ColorTo(target, Hash("color", color, "time", time)); }
 	public static void ShakePosition(GameObject target, Hashtable args) { Launch(target, args, "shake", "position"); }
-	public static void ShakePosition(GameObject target, Vector3 amount, float time) { ShakePosition(target, Hash("amount", amount, "time", time)); }
 
 	public static void FadeTo(GameObject target, float alpha, float time) { FadeTo(target, Hash("alpha", alpha, "time", time)); }
 
