@@ -200,11 +200,6 @@ public class iTween : MonoBehaviour
 		args["target"] = target;
 		args["type"] = type;
 		args["method"] = method;
-		// As in iTween, a new tween of the same kind takes over from one still running.
-		foreach (iTween other in target.GetComponents<iTween>())
-		{
-			if (other.type == type && type != "value" && type != "shake") other.Dispose();
-		}
 		tweens.Insert(0, args);
 		iTween tween = target.AddComponent<iTween>();
 		tween.Setup(args);
@@ -235,7 +230,9 @@ public class iTween : MonoBehaviour
 		delay = Num(args, "delay", 0f);
 		easeType = args.ContainsKey("easetype") ? ToEnum<EaseType>(args["easetype"]) : EaseType.easeOutExpo;
 		loopType = args.ContainsKey("looptype") ? ToEnum<LoopType>(args["looptype"]) : LoopType.none;
-		ease = EaseFunction(easeType);
+		Func<float, float, float, float> curve = EaseFunction(easeType);
+		// As iTween dials in, the ends are met exactly.
+		ease = (s, e, v) => v >= 1f ? e : v <= 0f ? s : curve(s, e, v);
 	}
 
 	void Update()
@@ -266,6 +263,16 @@ public class iTween : MonoBehaviour
 	private void TweenStart()
 	{
 		Message("onstart", args["onstartparams"], args.ContainsKey("onstartparams"));
+		// As in iTween, a tween that starts takes over from a running one of the same kind and
+		// method on its object; tweens still waiting out their delay are left alone.
+		if (type != "value")
+		{
+			foreach (iTween other in GetComponents<iTween>())
+			{
+				if (other.type == "value") break;
+				if (other != this && other.started && other.args != null && other.type == type && other.method == method) other.Dispose();
+			}
+		}
 		Transform t = transform;
 		switch (type)
 		{
@@ -427,6 +434,11 @@ public class iTween : MonoBehaviour
 				r.material.color = c;
 			}
 		}
+	}
+
+	void OnDestroy()
+	{
+		if (args != null) tweens.Remove(args);
 	}
 
 	private void Dispose()
