@@ -1,0 +1,80 @@
+using System.Collections.Generic;
+using Cute;
+using LitJson;
+using UnityEngine;
+
+namespace Wizard
+{
+	/// <summary>
+	/// A request to one of the game's own APIs: its path comes from ApiType.ApiList[type], and the
+	/// common header (result code, server time, maintenance list) is read here before the task
+	/// reads its data.
+	/// </summary>
+	public class BaseTask : NetworkTask
+	{
+		protected const string data_str = "data";
+		protected const string data_headers_str = "data_headers";
+
+		protected ApiType.Type type;
+
+		public ApiType.Type Type { get { return type; } }
+
+		/// <summary>
+		/// Server time of the last answer any task read, in unix seconds.
+		/// </summary>
+		public static double ServerTime { get; private set; }
+
+		public override string Url
+		{
+			get { return string.Format("{0}{1}", CustomPreference.GetApplicationServerURL(), ApiType.ApiList[type]); }
+		}
+
+		protected override int Parse()
+		{
+			int ret = base.Parse();
+			JsonData headers = ResponseData[data_headers_str];
+			if (headers.Keys.Contains("servertime"))
+			{
+				ServerTime = headers["servertime"].ToDouble();
+			}
+			if (headers.Keys.Contains("maintenance_list") && headers["maintenance_list"].IsArray)
+			{
+				Data.UpdateMaintenance(headers["maintenance_list"]);
+			}
+			return ret;
+		}
+
+		/// <summary>
+		/// True when the answer carries a non-empty "data" object.
+		/// </summary>
+		protected bool IsResponseDataExist(JsonData response)
+		{
+			if (response == null || !response.IsObject || !response.Keys.Contains(data_str))
+			{
+				return false;
+			}
+			JsonData data = response[data_str];
+			return data != null && (data.IsObject || data.IsArray) && data.Count > 0;
+		}
+
+		/// <summary>
+		/// Shared failure handler for callers that pass no own: the request failed before the
+		/// server answered (NetworkManager already showed the retry dialog if asked to).
+		/// </summary>
+		public static void OnRequestFailed(ResultCode result)
+		{
+			LocalLog.AccumulateTraceLog("RequestFailed:" + result);
+			Debug.LogWarning("Request failed: " + result);
+		}
+
+		/// <summary>
+		/// Shared handler for an error result code from the server (NetworkManager already showed
+		/// its dialog if asked to): writes the code to the trace log.
+		/// </summary>
+		public static void OnFailedErrorCode(int code)
+		{
+			LocalLog.AccumulateTraceLog("ErrorCode:" + code);
+			Debug.LogWarning("Server error " + code);
+		}
+	}
+}

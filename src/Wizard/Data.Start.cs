@@ -1,0 +1,13 @@
+using System.Collections.Generic;
+
+namespace Wizard
+{
+	/// <summary>
+	/// The holders of Data whose types the start screens define; each is replaced or refilled by the
+	/// task that reads its answer.
+	/// </summary>
+	public partial class Data
+	{
+		public static Load Load = new Load();
+	}
+}

@@ -1,0 +1,16 @@
+using System.Collections.Generic;
+using Wizard.Story;
+
+namespace Wizard
+{
+	/// <summary>
+	/// The holders of Data whose types the story screens define; each is replaced or refilled by the
+	/// task that reads its answer.
+	/// </summary>
+	public partial class Data
+	{
+		public static StoryFinish StoryFinish = new StoryFinish();
+		public static StoryInfo StoryInfo = new StoryInfo();
+		public static StoryWorldDataManager StoryWorldDataManager = new StoryWorldDataManager();
+	}
+}

@@ -1,0 +1,40 @@
+// Stand-in for the game's server: the command line entry. Usage: GameServer <port>
+using System;
+using System.Threading;
+
+namespace GameServer
+{
+	public static class Program
+	{
+		public static int Main(string[] args)
+		{
+			int port;
+			if (args.Length < 1 || !int.TryParse(args[0], out port))
+			{
+				Console.Error.WriteLine("usage: GameServer <port>");
+				return 2;
+			}
+			Server server = new Server();
+			server.Start(port);
+			Console.WriteLine("GameServer listening on " + server.BaseUrl + " (type quit or press Ctrl+C to stop)");
+			ManualResetEvent stop = new ManualResetEvent(false);
+			Console.CancelKeyPress += (s, e) => { e.Cancel = true; stop.Set(); };
+			AppDomain.CurrentDomain.ProcessExit += (s, e) => stop.Set();
+			new Thread(() =>
+			{
+				string line;
+				while ((line = Console.In.ReadLine()) != null)
+				{
+					if (line.Trim() == "quit")
+					{
+						stop.Set();
+						return;
+					}
+				}
+			}) { IsBackground = true }.Start();
+			stop.WaitOne();
+			server.Stop();
+			return 0;
+		}
+	}
+}

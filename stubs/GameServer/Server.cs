@@ -1,0 +1,488 @@
+// Stand-in for the game's server: answers the game's HTTP APIs on 127.0.0.1 from a small in-memory state (users, decks, goods, friends) made from the requests it has seen.
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Net;
+using System.Net.Sockets;
+using System.Text;
+using System.Text.Json.Nodes;
+using System.Threading;
+
+namespace GameServer
+{
+	/// <summary>
+	/// Wire format, as the client's NetworkManager sends it: POST of a JSON object (the task's
+	/// params under their own names) to &lt;base&gt;/&lt;api path&gt;, with the headers UDID, VIEWER-ID
+	/// and SID. Answer: {"data_headers": {"result_code": 1, "servertime": ..., ...}, "data": {...}}.
+	/// Every API but sign-up needs a known VIEWER-ID, else result_code 201 (session error).
+	/// Unknown APIs get a success header with empty data.
+	/// </summary>
+	public class Server
+	{
+		public const int RESULT_SUCCESS = 1;
+		public const int RESULT_SESSION_ERROR = 201;
+		public const int RESULT_BAD_REQUEST = 301;
+
+		// Goods kinds, numbered as the client's UserGoods.Type.
+		public const int GOODS_CARD = 1;
+		public const int GOODS_RUPY = 2;
+		public const int GOODS_RED_ETHER = 3;
+		public const int GOODS_CRYSTAL = 4;
+		public const int GOODS_ITEM = 5;
+		public const int GOODS_SLEEVE = 6;
+		public const int GOODS_EMBLEM = 7;
+		public const int GOODS_DEGREE = 8;
+		public const int GOODS_SKIN = 9;
+
+		public class User
+		{
+			public int ViewerId;
+			public int ShortUdid;
+			public string Udid;
+			public string Name;
+			public string Sid = "";
+			public int TutorialStep;
+			public int MissionReceiveType;
+			public Dictionary<int, JsonObject> Decks = new Dictionary<int, JsonObject>();
+			public Dictionary<(int, long), int> Goods = new Dictionary<(int, long), int>();
+			public HashSet<int> Favorites = new HashSet<int>();
+			public HashSet<int> Friends = new HashSet<int>();
+			public HashSet<int> AppliesFrom = new HashSet<int>();
+		}
+
+		public class Call
+		{
+			public string Path;
+			public JsonObject Body;
+			public User User;
+			public string Udid;
+			public int ResultCode = RESULT_SUCCESS;
+			public JsonObject Headers = new JsonObject();
+		}
+
+		private readonly object gate = new object();
+		private readonly Dictionary<int, User> users = new Dictionary<int, User>();
+		private readonly Dictionary<string, Func<Call, JsonObject>> handlers;
+		private HttpListener listener;
+		private Thread loop;
+		private int nextViewerId = 100000001;
+
+		public int Port { get; private set; }
+		public string BaseUrl { get { return "http://127.0.0.1:" + Port + "/"; } }
+
+		/// <summary>
+		/// The paths of every request answered, oldest first.
+		/// </summary>
+		public List<string> Log { get; } = new List<string>();
+
+		public Server()
+		{
+			handlers = new Dictionary<string, Func<Call, JsonObject>>
+			{
+				{ "tool/signup", SignUp },
+				{ "tool/game_start_check", GameStartCheck },
+				{ "load/index", UserData },
+				{ "profile/index", UserData },
+				{ "account/update_name", UpdateName },
+				{ "tutorial/update", TutorialUpdate },
+				{ "deck/update", DeckUpdate },
+				{ "deck/info", DeckList },
+				{ "deck/my_list", DeckList },
+				{ "open_room/deck_list", DeckList },
+				{ "practice/deck_list", DeckList },
+				{ "deck/get_empty_deck_number", EmptyDeck },
+				{ "deck/update_name", DeckUpdateName },
+				{ "card/create", c => ChangeCards(c, 1) },
+				{ "card/destruct", c => ChangeCards(c, -1) },
+				{ "card/protect", CardProtect },
+				{ "sleeve/buy", SleeveBuy },
+				{ "mission/info", MissionInfo },
+				{ "mission/change_receive_setting", MissionChangeReceiveSetting },
+				{ "friend/info", FriendInfo },
+				{ "friend/send_apply", FriendSendApply },
+				{ "friend/approve_apply", FriendApprove },
+				{ "friend/receive_apply_info", FriendReceiveApplyInfo },
+			};
+		}
+
+		/// <summary>
+		/// A port that is free on loopback now.
+		/// </summary>
+		public static int FreePort()
+		{
+			TcpListener l = new TcpListener(IPAddress.Loopback, 0);
+			l.Start();
+			int port = ((IPEndPoint)l.LocalEndpoint).Port;
+			l.Stop();
+			return port;
+		}
+
+		public void Start(int port)
+		{
+			Port = port;
+			listener = new HttpListener();
+			listener.Prefixes.Add(BaseUrl);
+			listener.Start();
+			loop = new Thread(Run) { IsBackground = true, Name = "GameServer" };
+			loop.Start();
+		}
+
+		public void Stop()
+		{
+			if (listener == null)
+			{
+				return;
+			}
+			listener.Stop();
+			listener.Close();
+			listener = null;
+		}
+
+		private void Run()
+		{
+			HttpListener l = listener;
+			while (l != null && l.IsListening)
+			{
+				HttpListenerContext ctx;
+				try
+				{
+					ctx = l.GetContext();
+				}
+				catch (Exception)
+				{
+					return;
+				}
+				ThreadPool.QueueUserWorkItem(_ => Answer(ctx));
+			}
+		}
+
+		private void Answer(HttpListenerContext ctx)
+		{
+			string body;
+			using (StreamReader reader = new StreamReader(ctx.Request.InputStream, Encoding.UTF8))
+			{
+				body = reader.ReadToEnd();
+			}
+			byte[] bytes = Encoding.UTF8.GetBytes(Handle(ctx.Request.Url.AbsolutePath, body, ctx.Request.Headers["UDID"], ctx.Request.Headers["VIEWER-ID"]));
+			ctx.Response.ContentType = "application/json";
+			ctx.Response.ContentLength64 = bytes.Length;
+			ctx.Response.OutputStream.Write(bytes, 0, bytes.Length);
+			ctx.Response.Close();
+		}
+
+		/// <summary>
+		/// Answers one request: the API path, the JSON body and the identity headers.
+		/// </summary>
+		public string Handle(string path, string body, string udid, string viewerIdHeader)
+		{
+			path = path.Trim('/');
+			Call call = new Call { Path = path, Udid = udid ?? "" };
+			try
+			{
+				call.Body = string.IsNullOrWhiteSpace(body) ? new JsonObject() : JsonNode.Parse(body) as JsonObject ?? new JsonObject();
+			}
+			catch (Exception)
+			{
+				call.Body = new JsonObject();
+				call.ResultCode = RESULT_BAD_REQUEST;
+			}
+			JsonObject data = new JsonObject();
+			lock (gate)
+			{
+				Log.Add(path);
+				int viewerId;
+				int.TryParse(viewerIdHeader, out viewerId);
+				users.TryGetValue(viewerId, out call.User);
+				if (call.ResultCode == RESULT_SUCCESS && path != "tool/signup" && call.User == null)
+				{
+					call.ResultCode = RESULT_SESSION_ERROR;
+				}
+				Func<Call, JsonObject> handler;
+				if (call.ResultCode == RESULT_SUCCESS && handlers.TryGetValue(path, out handler))
+				{
+					data = handler(call) ?? new JsonObject();
+				}
+			}
+			JsonObject headers = call.Headers;
+			headers["result_code"] = call.ResultCode;
+			headers["servertime"] = DateTimeOffset.UtcNow.ToUnixTimeSeconds();
+			if (call.User != null)
+			{
+				headers["viewer_id"] = call.User.ViewerId;
+			}
+			JsonObject answer = new JsonObject { ["data_headers"] = headers, ["data"] = data };
+			return answer.ToJsonString();
+		}
+
+		private static int Int(JsonObject body, string key, int fallback = 0)
+		{
+			JsonNode node;
+			if (!body.TryGetPropertyValue(key, out node) || node == null)
+			{
+				return fallback;
+			}
+			if (node is JsonValue v)
+			{
+				if (v.TryGetValue(out int i)) return i;
+				if (v.TryGetValue(out long l)) return (int)l;
+				if (v.TryGetValue(out bool b)) return b ? 1 : 0;
+				if (v.TryGetValue(out string s) && int.TryParse(s, out i)) return i;
+			}
+			return fallback;
+		}
+
+		private static string Str(JsonObject body, string key, string fallback = "")
+		{
+			JsonNode node;
+			if (!body.TryGetPropertyValue(key, out node) || node == null)
+			{
+				return fallback;
+			}
+			return node is JsonValue v && v.TryGetValue(out string s) ? s : node.ToJsonString();
+		}
+
+		private static JsonObject Goods(int type, long id, int number)
+		{
+			return new JsonObject { ["reward_type"] = type, ["reward_detail_id"] = id, ["reward_number"] = number };
+		}
+
+		private JsonObject UserInfo(User u)
+		{
+			return new JsonObject
+			{
+				["viewer_id"] = u.ViewerId,
+				["name"] = u.Name,
+				["country_code"] = "",
+				["rank"] = 0,
+				["emblem_id"] = 0,
+				["degree_id"] = 0,
+				["is_friend"] = false,
+				["is_guild_member"] = false,
+			};
+		}
+
+		// ---- account ----
+
+		private JsonObject SignUp(Call c)
+		{
+			User u = new User { ViewerId = nextViewerId++, Udid = c.Udid };
+			u.ShortUdid = u.ViewerId % 1000000000;
+			u.Name = "Player" + u.ViewerId;
+			users[u.ViewerId] = u;
+			c.User = u;
+			c.Headers["udid"] = u.Udid;
+			c.Headers["short_udid"] = u.ShortUdid;
+			return new JsonObject();
+		}
+
+		private JsonObject GameStartCheck(Call c)
+		{
+			c.User.Sid = Guid.NewGuid().ToString("N");
+			c.Headers["sid"] = c.User.Sid;
+			return new JsonObject
+			{
+				["is_tutorial_clear"] = c.User.TutorialStep >= 100,
+				["is_set_transition_password"] = false,
+				["is_social_account_data_trans_set"] = false,
+				["has_applied_for_account_deletion"] = false,
+			};
+		}
+
+		private JsonObject UserData(Call c)
+		{
+			JsonArray goods = new JsonArray();
+			foreach (var g in c.User.Goods)
+			{
+				goods.Add(Goods(g.Key.Item1, g.Key.Item2, g.Value));
+			}
+			return new JsonObject
+			{
+				["user_info"] = UserInfo(c.User),
+				["tutorial_step"] = c.User.TutorialStep,
+				["reward_list"] = goods,
+				["deck_list"] = Decks(c.User),
+			};
+		}
+
+		private JsonObject UpdateName(Call c)
+		{
+			c.User.Name = Str(c.Body, "name", c.User.Name);
+			return new JsonObject { ["name"] = c.User.Name };
+		}
+
+		private JsonObject TutorialUpdate(Call c)
+		{
+			c.User.TutorialStep = Int(c.Body, "tutorial_step", c.User.TutorialStep);
+			return new JsonObject { ["tutorial_step"] = c.User.TutorialStep };
+		}
+
+		// ---- decks ----
+
+		private static JsonArray Decks(User u)
+		{
+			return new JsonArray(u.Decks.OrderBy(d => d.Key).Select(d => (JsonNode)d.Value.DeepClone()).ToArray());
+		}
+
+		private JsonObject DeckList(Call c)
+		{
+			return new JsonObject { ["deck_list"] = Decks(c.User), ["maintenance_card_list"] = new JsonArray() };
+		}
+
+		private JsonObject DeckUpdate(Call c)
+		{
+			int deckNo = Int(c.Body, "deck_no");
+			if (Int(c.Body, "is_delete") == 1)
+			{
+				c.User.Decks.Remove(deckNo);
+			}
+			else
+			{
+				JsonObject deck = (JsonObject)c.Body.DeepClone();
+				deck.Remove("is_delete");
+				c.User.Decks[deckNo] = deck;
+			}
+			return new JsonObject { ["deck_list"] = Decks(c.User), ["achieved_info"] = new JsonObject(), ["reward_list"] = new JsonArray() };
+		}
+
+		private JsonObject DeckUpdateName(Call c)
+		{
+			JsonObject deck;
+			if (c.User.Decks.TryGetValue(Int(c.Body, "deck_no"), out deck))
+			{
+				deck["deck_name"] = Str(c.Body, "deck_name");
+			}
+			return new JsonObject { ["deck_list"] = Decks(c.User) };
+		}
+
+		private JsonObject EmptyDeck(Call c)
+		{
+			int no = 1;
+			while (c.User.Decks.ContainsKey(no))
+			{
+				no++;
+			}
+			return new JsonObject { ["empty_deck_num"] = no };
+		}
+
+		// ---- cards ----
+
+		/// <summary>
+		/// card_id_number_array is a JSON object text {card id: count}; the answer lists the new
+		/// counts of the cards named.
+		/// </summary>
+		private JsonObject ChangeCards(Call c, int sign)
+		{
+			JsonArray list = new JsonArray();
+			JsonObject counts;
+			try
+			{
+				counts = JsonNode.Parse(Str(c.Body, "card_id_number_array", "{}")) as JsonObject ?? new JsonObject();
+			}
+			catch (Exception)
+			{
+				c.ResultCode = RESULT_BAD_REQUEST;
+				return new JsonObject();
+			}
+			foreach (var pair in counts)
+			{
+				long cardId = long.Parse(pair.Key);
+				int number = Int(counts, pair.Key);
+				int have;
+				c.User.Goods.TryGetValue((GOODS_CARD, cardId), out have);
+				have = Math.Max(0, have + sign * number);
+				c.User.Goods[(GOODS_CARD, cardId)] = have;
+				list.Add(Goods(GOODS_CARD, cardId, have));
+			}
+			return new JsonObject { ["reward_list"] = list };
+		}
+
+		private JsonObject CardProtect(Call c)
+		{
+			int cardId = Int(c.Body, "card_id");
+			if (Int(c.Body, "is_protected") == 1)
+			{
+				c.User.Favorites.Add(cardId);
+			}
+			else
+			{
+				c.User.Favorites.Remove(cardId);
+			}
+			return new JsonObject { ["card_id"] = cardId, ["is_protected"] = c.User.Favorites.Contains(cardId) };
+		}
+
+		// ---- shop ----
+
+		private JsonObject SleeveBuy(Call c)
+		{
+			long sleeveId = Int(c.Body, "product_id");
+			c.User.Goods[(GOODS_SLEEVE, sleeveId)] = 1;
+			return new JsonObject { ["reward_list"] = new JsonArray(Goods(GOODS_SLEEVE, sleeveId, 1)) };
+		}
+
+		// ---- missions ----
+
+		private JsonObject MissionInfo(Call c)
+		{
+			return new JsonObject { ["mission_receive_type"] = c.User.MissionReceiveType, ["user_mission_list"] = new JsonArray() };
+		}
+
+		private JsonObject MissionChangeReceiveSetting(Call c)
+		{
+			c.User.MissionReceiveType = Int(c.Body, "mission_receive_type");
+			return MissionInfo(c);
+		}
+
+		// ---- friends ----
+
+		private JsonObject FriendInfo(Call c)
+		{
+			JsonArray friends = new JsonArray();
+			foreach (int id in c.User.Friends.OrderBy(i => i))
+			{
+				JsonObject info = UserInfo(users[id]);
+				info["is_friend"] = true;
+				friends.Add(info);
+			}
+			return new JsonObject { ["friends"] = friends, ["friend_count"] = c.User.Friends.Count, ["friend_max_count"] = 100 };
+		}
+
+		private JsonObject FriendSendApply(Call c)
+		{
+			User target;
+			if (!users.TryGetValue(Int(c.Body, "friend_id"), out target) || target == c.User)
+			{
+				c.ResultCode = RESULT_BAD_REQUEST;
+				return new JsonObject();
+			}
+			target.AppliesFrom.Add(c.User.ViewerId);
+			return new JsonObject();
+		}
+
+		private JsonObject FriendApprove(Call c)
+		{
+			int from = Int(c.Body, "apply_id", Int(c.Body, "friend_id"));
+			User other;
+			if (!c.User.AppliesFrom.Remove(from) || !users.TryGetValue(from, out other))
+			{
+				c.ResultCode = RESULT_BAD_REQUEST;
+				return new JsonObject();
+			}
+			c.User.Friends.Add(from);
+			other.Friends.Add(c.User.ViewerId);
+			return new JsonObject { ["rewards"] = new JsonArray(), ["reward_list"] = new JsonArray() };
+		}
+
+		private JsonObject FriendReceiveApplyInfo(Call c)
+		{
+			JsonArray list = new JsonArray();
+			foreach (int id in c.User.AppliesFrom.OrderBy(i => i))
+			{
+				JsonObject info = UserInfo(users[id]);
+				info["apply_id"] = id;
+				list.Add(info);
+			}
+			return new JsonObject { ["apply_list"] = list, ["apply_count"] = list.Count };
+		}
+	}
+}
