@@ -15,6 +15,19 @@ namespace Wizard
 		protected const string data_str = "data";
 		protected const string data_headers_str = "data_headers";
 
+		/// <summary>
+		/// Result codes as tasks compare them.
+		/// </summary>
+		public enum Result
+		{
+			Success = 1,
+		}
+
+		public static class eErrorCode
+		{
+			public const int NORMAL = 1;
+		}
+
 		protected ApiType.Type type;
 
 		public ApiType.Type Type { get { return type; } }
@@ -36,6 +49,7 @@ namespace Wizard
 			if (headers.Keys.Contains("servertime"))
 			{
 				ServerTime = headers["servertime"].ToDouble();
+				PlayerStaticData.UserTime.SetServerTime(ServerTime);
 			}
 			if (headers.Keys.Contains("maintenance_list") && headers["maintenance_list"].IsArray)
 			{

@@ -82,6 +82,16 @@ namespace Wizard
 		}
 
 		/// <summary>
+		/// The last mission list an answer carried.
+		/// </summary>
+		public class MissionInfoData
+		{
+			public MissionInfoDetail data = new MissionInfoDetail();
+		}
+
+		public static MissionInfoData MissionInfo = new MissionInfoData();
+
+		/// <summary>
 		/// One value per format, made by the factory on first read.
 		/// </summary>
 		public class FormatTable<T>

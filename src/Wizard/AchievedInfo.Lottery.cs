@@ -1,0 +1,21 @@
+using LitJson;
+
+namespace Wizard
+{
+	public partial class AchievedInfo
+	{
+		/// <summary>
+		/// The lottery entry an answer applied, if any.
+		/// </summary>
+		public LotteryApplyData _lotteryData;
+
+		partial void ReadLottery(JsonData data)
+		{
+			JsonData lottery;
+			if (data.TryGetValue("lottery_data", out lottery) && lottery != null && lottery.IsObject)
+			{
+				_lotteryData = new LotteryApplyData(lottery);
+			}
+		}
+	}
+}
