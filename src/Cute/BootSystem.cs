@@ -1,0 +1,89 @@
+using System;
+using System.Collections;
+using UnityEngine;
+
+namespace Cute
+{
+	//! ブートシステム: the first scene's start component.
+	/*!
+	Creates the managers that Toolbox holds, each as a component on its own persistent object,
+	waits until Toolbox.isFrameWorkLoaded(), then makes the game's set-up, the UI manager and the
+	title controller, which opens the title screen.
+	 */
+	public class BootSystem : MonoBehaviour, IManager
+	{
+		//! 起動後に作るオブジェクトの型名 (made by name, so a part not yet built is skipped).
+		private const string NETWORK_MANAGER_TYPE = "Cute.NetworkManager";
+		private const string SETUP_TYPE = "Wizard.SetUp";
+
+		public bool IsBootFinished { get; private set; }
+
+		void Awake()
+		{
+			DontDestroyOnLoad(gameObject);
+			Toolbox.BootSystem = this;
+		}
+
+		IEnumerator Start()
+		{
+			CreateManager<SceneManager>("SceneManager");
+			CreateManager<SavedataManager>("SavedataManager");
+			CreateManager<DeviceManager>("DeviceManager");
+			CreateManager<QualityManager>("QualityManager");
+			CreateManager<AssetManager>("AssetManager");
+			CreateManager<ResourcesManager>("ResourcesManager");
+			CreateManager<AudioManager>("AudioManager");
+			CreateManager<MovieManager>("MovieManager");
+			CreateManager<DebugManager>("DebugManager");
+			CreateManager(NETWORK_MANAGER_TYPE, "NetworkManager");
+			CreateManager<BootNetwork>("BootNetwork");
+
+			while (!Toolbox.isFrameWorkLoaded())
+			{
+				yield return null;
+			}
+
+			Component setUp = CreateManager(SETUP_TYPE, "SetUp");
+			CreateManager<UIManager>("UIManager");
+			// The set-up makes GameMgr once the UI manager exists; the title screen reads both.
+			while (Wizard.ToolboxGame.UIManager == null || (setUp != null && GameMgr.GetIns() == null))
+			{
+				yield return null;
+			}
+
+			new GameObject("TitleController").AddComponent<TitleController>();
+			IsBootFinished = true;
+		}
+
+		private static T CreateManager<T>(string objectName) where T : Component
+		{
+			GameObject obj = new GameObject(objectName);
+			DontDestroyOnLoad(obj);
+			return obj.AddComponent<T>();
+		}
+
+		//! 型名から作る; returns null (and logs) while that type is not in the build.
+		private static Component CreateManager(string typeName, string objectName)
+		{
+			Type type = FindType(typeName);
+			if (type == null)
+			{
+				Debug.LogError("BootSystem: " + typeName + " is not in the build");
+				return null;
+			}
+			GameObject obj = new GameObject(objectName);
+			DontDestroyOnLoad(obj);
+			return obj.AddComponent(type);
+		}
+
+		public static Type FindType(string typeName)
+		{
+			Type type = Type.GetType(typeName);
+			if (type == null)
+			{
+				type = typeof(BootSystem).Assembly.GetType(typeName);
+			}
+			return type;
+		}
+	}
+}

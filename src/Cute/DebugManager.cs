@@ -1,0 +1,16 @@
+using UnityEngine;
+
+namespace Cute
+{
+	//! デバッグマネージャー: holds the debug switches; in a release build they stay off.
+	public class DebugManager : MonoBehaviour, IManager
+	{
+		public bool IsDebugMode { get; set; }
+
+		void Awake()
+		{
+			Toolbox.DebugManager = this;
+			IsDebugMode = Debug.isDebugBuild;
+		}
+	}
+}

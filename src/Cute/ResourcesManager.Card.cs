@@ -1,0 +1,14 @@
+using UnityEngine;
+
+namespace Cute
+{
+	public partial class ResourcesManager
+	{
+		//! カードのマテリアルを探す.
+		public Material FindCardMaterial(int resourceCardId, AssetLoadPathType type, bool isEvolve, bool isMutation, CardBasePrm.CharaType charaType)
+		{
+			string name = resourceCardId.ToString() + (isEvolve ? "_1" : "_0") + (isMutation ? "_m" : "");
+			return LoadObject<Material>(GetAssetTypePath(name, type, true), false);
+		}
+	}
+}

@@ -1,0 +1,328 @@
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using UnityEngine;
+
+namespace Cute
+{
+	//! リソースマネージャー: loads asset groups by path, counts their users and releases them.
+	/*!
+	A path names an asset bundle (GetAssetTypePath with isObjectPath false) or the object inside it
+	(isObjectPath true). Loading goes through Resources, so a missing asset is the engine's blank
+	placeholder. Downloads have no server of their own here: every asset counts as present once
+	it has been asked for.
+	 */
+	public partial class ResourcesManager : MonoBehaviour, IManager
+	{
+		public enum AssetLoadPathType
+		{
+			Arena, Background, BattlePass, BattleStage, BattleTexture, Battle_SD_Evolution_Skin, Battle_SD_Skin, Bingo,
+			BossRushSpecialCard, CardFrameClassIcon, CardFrameMaterialPlus, CardFrameMesh, CardFrameTextureCommon, CardMaterial,
+			CardMenu, ClassChara3D, ClassCharaBase, ClassCharaButton, ClassCharaEncampment, ClassCharaEvolveLose,
+			ClassCharaEvolveWin, ClassCharaFrameTexture, ClassCharaHeader, ClassCharaIconLevel, ClassCharaLose,
+			ClassCharaMaterial, ClassCharaMesh, ClassCharaProfile, ClassCharaSkinThumbnail, ClassCharaSpine, ClassCharaStory,
+			ClassCharaTexture, ClassCharaWideThumbnail, ClassCharaWin, Competition, Country_M, Country_S, DeckListTexture,
+			DegreeMask, DegreeMaterial_M, DegreeMaterial_S, Degree_M, Degree_S, Effect2D, Effect2DMaterials, Effect3D,
+			Emblem_M, Emblem_S, FlowChart, FreeCardPack, GrandPrixSpecialAtlas, HandCard, Item, LeaderVote,
+			LeaderVoteThumbnail_S, Lottery, MasterEtc, MyPageBackGround, MyPageCharacter, MyPageCharacterMask, NeutralVote,
+			NeutralVoteThumbnail_M, NeutralVoteThumbnail_S, OtherHeader, PracticePuzzleThumbnail, QuestAtlas, RankIcon_L,
+			RankIcon_S, ShopBuildDeck, ShopBuildDeckThumbnail, ShopCardPack, ShopSleeve, SleeveTexture, SpecialCrystal,
+			SpellCardHD, SpellCardMaterial, SpellCardMutation, SpellCardMutationMaterial, Stamp, StoryBackground,
+			StoryChapterHeader, StoryEndingStill, StoryParam, StoryParamDiff, StorySelectWorldPanel, StorySubChapterBtnTexture,
+			StoryText, UISpine, UiDownLoad, UiDownLoadInfo, UiOtherTexture, UiStory, UiStorySectionSummary, Uilang3DField,
+			UilangOtherTexture, UnitCardMaterial, UnitHeader,
+		}
+
+		public enum BackgroundDownloadState
+		{
+			None,
+			Init,
+			Downloading,
+			Stopping,
+			Finished,
+		}
+
+		public enum StopResult
+		{
+			Finished,
+			WillStop,
+			NotRunning,
+		}
+
+		//! 標準のスリーブID (used when the asked one is not present).
+		public const long DEFAULT_SLEEVE_ID = 3000011;
+
+		public List<string> CardListAssetPathList = new List<string>();
+		public List<string> BattleListAssetPathList = new List<string>();
+		public List<string> Card2DAssetPathList = new List<string>();
+
+		public BackgroundDownloadState BgDownloadState = BackgroundDownloadState.None;
+
+		private readonly Dictionary<string, int> _loadCount = new Dictionary<string, int>();
+		private readonly Dictionary<string, UnityEngine.Object> _cache = new Dictionary<string, UnityEngine.Object>();
+		private readonly HashSet<string> _temporaryAssets = new HashSet<string>();
+		private readonly HashSet<string> _downloaded = new HashSet<string>();
+		private int _loadingMax;
+		private int _loadingCompleted;
+		private long _downloadMaxSize;
+		private long _downloadCompletedSize;
+		private bool _isDownloading;
+		private bool _stopRequested;
+
+		void Awake()
+		{
+			Toolbox.ResourcesManager = this;
+		}
+
+		//! 種別と名前からパスを作る.
+		public string GetAssetTypePath(string name, AssetLoadPathType type, bool isObjectPath = false)
+		{
+			string path = GetTypeFolder(type) + "/" + name;
+			return isObjectPath ? path : path.ToLowerInvariant();
+		}
+
+		private static string GetTypeFolder(AssetLoadPathType type)
+		{
+			return type.ToString().ToLowerInvariant();
+		}
+
+		private static string Key(string path)
+		{
+			return string.IsNullOrEmpty(path) ? "" : path.ToLowerInvariant();
+		}
+
+		public bool IsLoadedAssetBundle(string path)
+		{
+			int count;
+			return _loadCount.TryGetValue(Key(path), out count) && count > 0;
+		}
+
+		private void AddLoad(string path)
+		{
+			string key = Key(path);
+			int count;
+			_loadCount.TryGetValue(key, out count);
+			_loadCount[key] = count + 1;
+			_loadingCompleted++;
+		}
+
+		//! 同期読み込み (as a coroutine that ends at once).
+		public IEnumerator LoadAssetAsync(string path, Action onFinish = null)
+		{
+			_loadingMax++;
+			yield return null;
+			AddLoad(path);
+			onFinish.Call();
+		}
+
+		public IEnumerator LoadAssetGroupAsync(List<string> paths, Action onFinish = null, bool isWarning = true, bool isTemporary = false)
+		{
+			_loadingMax += paths.Count;
+			yield return null;
+			foreach (string path in paths)
+			{
+				AddLoad(path);
+			}
+			onFinish.Call();
+		}
+
+		public IEnumerator LoadAssetGroup(List<string> paths, Action onFinish = null, bool isWarning = true, bool isTemporary = false)
+		{
+			return LoadAssetGroupAsync(paths, onFinish, isWarning, isTemporary);
+		}
+
+		public void LoadAssetGroupSync(List<string> paths, Action onFinish = null, bool isWarning = true)
+		{
+			_loadingMax += paths.Count;
+			foreach (string path in paths)
+			{
+				AddLoad(path);
+			}
+			onFinish.Call();
+		}
+
+		public Coroutine StartCoroutine_LoadAssetGroupSync(List<string> paths, Action onFinish = null)
+		{
+			LoadAssetGroupSync(paths, null);
+			return StartCoroutine(CallNextFrame(onFinish));
+		}
+
+		public Coroutine StartCoroutine_LoadAssetGroupAsync(List<string> paths, Action onFinish = null)
+		{
+			return StartCoroutine(LoadAssetGroupAsync(paths, onFinish));
+		}
+
+		private IEnumerator CallNextFrame(Action action)
+		{
+			yield return null;
+			action.Call();
+		}
+
+		//! 読み込み済みのオブジェクトを取り出す (a blank placeholder when the project has none).
+		public UnityEngine.Object LoadObject(string path, bool isWarning = true, bool isInstantiate = false)
+		{
+			if (string.IsNullOrEmpty(path))
+			{
+				return null;
+			}
+			UnityEngine.Object obj;
+			if (!_cache.TryGetValue(path, out obj) || obj == null)
+			{
+				obj = Resources.Load(path);
+				_cache[path] = obj;
+			}
+			if (obj == null && isWarning)
+			{
+				Debug.LogWarning("ResourcesManager.LoadObject: not found " + path);
+			}
+			return isInstantiate && obj != null ? UnityEngine.Object.Instantiate(obj) : obj;
+		}
+
+		public T LoadObject<T>(string path, bool isWarning = true) where T : UnityEngine.Object
+		{
+			if (string.IsNullOrEmpty(path))
+			{
+				return null;
+			}
+			T obj = LoadObject(path, false) as T;
+			if (obj == null)
+			{
+				obj = Resources.Load<T>(path);
+				_cache[path] = obj;
+			}
+			return obj;
+		}
+
+		//! 参照を外す; the asset is dropped when no one uses it.
+		public void RemoveAsset(string path)
+		{
+			string key = Key(path);
+			int count;
+			if (!_loadCount.TryGetValue(key, out count))
+			{
+				return;
+			}
+			if (count <= 1)
+			{
+				_loadCount.Remove(key);
+				_cache.Remove(path);
+			}
+			else
+			{
+				_loadCount[key] = count - 1;
+			}
+		}
+
+		public void RemoveAssetGroup(List<string> paths)
+		{
+			if (paths == null)
+			{
+				return;
+			}
+			foreach (string path in paths)
+			{
+				RemoveAsset(path);
+			}
+		}
+
+		public void RegistTemporaryAsset(string path)
+		{
+			_temporaryAssets.Add(Key(path));
+		}
+
+		public void ClearLoadCount()
+		{
+			_loadingMax = 0;
+			_loadingCompleted = 0;
+		}
+
+		public int GetLoadingMax()
+		{
+			return _loadingMax;
+		}
+
+		public int GetLoadingCompleted()
+		{
+			return _loadingCompleted;
+		}
+
+		public long GetDownloadMaxSize()
+		{
+			return _downloadMaxSize;
+		}
+
+		public long GetDownloadCompletedSize()
+		{
+			return _downloadCompletedSize;
+		}
+
+		//! スリーブIDが存在すればそのまま、無ければ標準のもの.
+		public long GetExistingSleeveId(long sleeveId)
+		{
+			return sleeveId > 0 ? sleeveId : DEFAULT_SLEEVE_ID;
+		}
+
+		//! ダウンロード: each asset is fetched once; progress moves by one per asset.
+		public IEnumerator DownloadAssetGroup(List<string> names, Action onFinish = null, bool isShowProgress = true, bool isBackground = false)
+		{
+			_isDownloading = true;
+			_stopRequested = false;
+			_downloadMaxSize = names == null ? 0 : names.Count;
+			_downloadCompletedSize = 0;
+			if (names != null)
+			{
+				foreach (string name in names)
+				{
+					if (_stopRequested)
+					{
+						break;
+					}
+					_downloaded.Add(Key(name));
+					_downloadCompletedSize++;
+					yield return null;
+				}
+			}
+			_isDownloading = false;
+			if (!_stopRequested)
+			{
+				onFinish.Call();
+			}
+		}
+
+		public IEnumerator DownloadAssetGroupBackground(List<string> names, Action onFinish = null)
+		{
+			BgDownloadState = BackgroundDownloadState.Downloading;
+			yield return DownloadAssetGroup(names, null, false, true);
+			BgDownloadState = _stopRequested ? BackgroundDownloadState.None : BackgroundDownloadState.Finished;
+			if (!_stopRequested)
+			{
+				onFinish.Call();
+			}
+		}
+
+		public bool CanStartBgDownload()
+		{
+			return !_isDownloading && (BgDownloadState == BackgroundDownloadState.None || BgDownloadState == BackgroundDownloadState.Init);
+		}
+
+		public StopResult Stop()
+		{
+			if (!_isDownloading)
+			{
+				return StopResult.Finished;
+			}
+			_stopRequested = true;
+			return StopResult.WillStop;
+		}
+
+		public void RequestDownloadStopForMovie()
+		{
+			Stop();
+		}
+
+		public void RequestDownloadStopForMainDownload()
+		{
+			Stop();
+		}
+	}
+}

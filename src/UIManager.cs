@@ -1,0 +1,544 @@
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using UnityEngine;
+using Wizard;
+
+/// <summary>
+/// The screen manager: one UI root with its camera and layers (views, front, dialogs, loading),
+/// the screens by ViewScene, the change between them, the fades, the dialogs and the loadings.
+/// A screen is the UIBase component whose type ViewSceneTypeNames names; it is made on first use
+/// by reflection, so a screen whose part is not built yet simply does not open.
+/// </summary>
+public partial class UIManager : MonoBehaviour
+{
+	public enum ViewScene
+	{
+		None = 0,
+		Splash, Title, MyPage, Battle, Room, Gathering, GatheringMygate, AreaSelect, QuestSelectionPage, Scenario, Scenario2,
+		ScenarioClassTutorial, Colosseum, TwoPick, RankMatch, CompetitionLobby, CompetitionJoinStandard, CompetitionJoin2Pick,
+		Competition2Pick, LoginBonus, Gacha, DeckCardEdit, DeckList, ClassSelectionPage, Sealed, SealedDeckEdit,
+		SealedCardPackOpen, CardAllList, CardDestruct, StorySelectionWorld, StorySelectPage, StoryChapterSelectionFlowChart,
+		Ranking, FreePackCampaign, Bingo, Profile, LotteryPage, BuildDeckPurchasePage, BossRushLobby, RedEtherCampaignLobby,
+		Prologue, Ending, PracticePuzzle, Mail, Guild, Friend, ClassSkinPurchasePage, CardSleevePurchasePage, NeutralPopularityVote,
+		Mission, BeginnerMission, Lobby, CrossoverPortal, BattlePass, CommonBackGround,
+	}
+
+	/// <summary>
+	/// How a screen change runs and what it calls on the way.
+	/// </summary>
+	public class ChangeViewSceneParam
+	{
+		//! フェード無しで切り替える.
+		public bool IsSimpleChange = false;
+		//! 今の画面を破棄する (else it is only hidden).
+		public bool IsDestroy_CurrentView = false;
+		public bool IsDestroy_AllDialog = false;
+		public bool IsInactive_AllView = false;
+		public bool IsUpdateFooterMenuTexture = false;
+		public bool IsCutCardMotion = false;
+		public bool IsShow_CardIntroduction = false;
+		public bool NotWait = false;
+		//! 切り替え前の待ち時間 (seconds).
+		public float WaitTime = 0f;
+		//! マイページを開く時のメニュー (-1: keep).
+		public int MyPageMenuIndex = -1;
+		public Action OnBeforeChange;
+		public Action OnChange;
+		public Action OnFinishChangeView;
+		//! 次の画面が開く直前 (its root object).
+		public Action<GameObject> BeforeOpening;
+	}
+
+	/// <summary>
+	/// The screen type of each ViewScene, by name.
+	/// </summary>
+	public static readonly Dictionary<ViewScene, string> ViewSceneTypeNames = new Dictionary<ViewScene, string>
+	{
+		{ ViewScene.Splash, "SplashUI" },
+		{ ViewScene.Title, "TitleUI" },
+		{ ViewScene.MyPage, "MyPageMenu" },
+		{ ViewScene.Battle, "BattleUI" },
+		{ ViewScene.Room, "Wizard.RoomMatch.RoomRoot" },
+		{ ViewScene.Gathering, "Wizard.Gathering" },
+		{ ViewScene.GatheringMygate, "Wizard.GatheringMygate" },
+		{ ViewScene.AreaSelect, "AreaSelectUI" },
+		{ ViewScene.QuestSelectionPage, "Wizard.QuestSelectionPage" },
+		{ ViewScene.Scenario, "Wizard.ScenarioUI" },
+		{ ViewScene.Scenario2, "Wizard.Scenario2.Scenario" },
+		{ ViewScene.ScenarioClassTutorial, "Wizard.ScenarioClassTutorial" },
+		{ ViewScene.Colosseum, "ColosseumUI" },
+		{ ViewScene.TwoPick, "TwoPickUI" },
+		{ ViewScene.RankMatch, "RankMatchUI" },
+		{ ViewScene.CompetitionLobby, "Wizard.CompetitionLobby" },
+		{ ViewScene.CompetitionJoinStandard, "Wizard.CompetitionJoinStandard" },
+		{ ViewScene.CompetitionJoin2Pick, "Wizard.CompetitionJoin2Pick" },
+		{ ViewScene.Competition2Pick, "Wizard.Competition2Pick" },
+		{ ViewScene.LoginBonus, "Wizard.UI.LoginBonus.LoginBonusUI" },
+		{ ViewScene.Gacha, "GachaUI" },
+		{ ViewScene.DeckCardEdit, "Wizard.DeckCardEdit.DeckCardEditUI" },
+		{ ViewScene.DeckList, "Wizard.DeckListUI" },
+		{ ViewScene.ClassSelectionPage, "Wizard.ClassSelectionPage" },
+		{ ViewScene.Sealed, "Wizard.SealedUI" },
+		{ ViewScene.SealedDeckEdit, "Wizard.SealedDeckEdit" },
+		{ ViewScene.SealedCardPackOpen, "Wizard.SealedCardPackOpen" },
+		{ ViewScene.CardAllList, "CardAllListUI" },
+		{ ViewScene.CardDestruct, "Wizard.CardDestruct.CardDestructUI" },
+		{ ViewScene.StorySelectionWorld, "Wizary.StorySelectionWorld.StorySelectionWorldScene" },
+		{ ViewScene.StorySelectPage, "Wizard.StorySelectPage" },
+		{ ViewScene.StoryChapterSelectionFlowChart, "Wizard.Story.ChapterSelection.FlowChart.ChapterSelectionView" },
+		{ ViewScene.Ranking, "Wizard.UI.Ranking.RankingUI" },
+		{ ViewScene.FreePackCampaign, "Wizard.FreePackCampaign" },
+		{ ViewScene.Bingo, "Wizard.Bingo.BingoPage" },
+		{ ViewScene.Profile, "Wizard.UI.Profile.ProfileUI" },
+		{ ViewScene.LotteryPage, "Wizard.Lottery.LotteryPage" },
+		{ ViewScene.BuildDeckPurchasePage, "Wizard.BuildDeckPurchasePage" },
+		{ ViewScene.BossRushLobby, "Wizard.BossRushLobby" },
+		{ ViewScene.RedEtherCampaignLobby, "Wizard.RedEtherCampaignLobby" },
+		{ ViewScene.Prologue, "Wizard.Prologue" },
+		{ ViewScene.Ending, "Wizard.Ending" },
+		{ ViewScene.PracticePuzzle, "Wizard.PracticePuzzleUI" },
+		{ ViewScene.Mail, "Wizard.MailUI" },
+		{ ViewScene.Guild, "Wizard.GuildUI" },
+		{ ViewScene.Friend, "Wizard.UIFriend.FriendUI" },
+		{ ViewScene.ClassSkinPurchasePage, "Wizard.ClassSkinPurchasePage" },
+		{ ViewScene.CardSleevePurchasePage, "Wizard.CardSleevePurchasePage" },
+		{ ViewScene.NeutralPopularityVote, "Wizard.PopularityVote.Neutral.RootView" },
+		{ ViewScene.Mission, "Wizard.MissionUI" },
+		{ ViewScene.BeginnerMission, "Wizard.BeginnerMission" },
+		{ ViewScene.Lobby, "Wizard.LobbyUI" },
+		{ ViewScene.CrossoverPortal, "Wizard.CrossoverPortal" },
+		{ ViewScene.BattlePass, "Wizard.BattlePass" },
+		{ ViewScene.CommonBackGround, "Wizard.CommonBackGround" },
+	};
+
+	private static UIManager _instance;
+
+	public static UIManager GetInstance()
+	{
+		return _instance;
+	}
+
+	[SerializeField]
+	private UIRoot _uiManagerRoot = null;
+	[SerializeField]
+	private Camera _frontCamera = null;
+	[SerializeField]
+	private GameObject _viewLayerObject = null;
+	[SerializeField]
+	private GameObject _frontLayerObject = null;
+	[SerializeField]
+	private GameObject _systemLayerObject = null;
+	[SerializeField]
+	private GameObject _loadingLayerObject = null;
+
+	private readonly Dictionary<ViewScene, UIBase> _views = new Dictionary<ViewScene, UIBase>();
+	private readonly Dictionary<ViewScene, object> _sceneParams = new Dictionary<ViewScene, object>();
+	private readonly List<KeyValuePair<GameObject, ViewScene>> _backScenes = new List<KeyValuePair<GameObject, ViewScene>>();
+	private ViewScene _currentScene = ViewScene.None;
+	private ViewScene _beforeScene = ViewScene.None;
+	private ChangeViewSceneParam _currentParam;
+	private int _lockCountChangeView;
+	private bool _isAssetBundleEnd;
+	private bool _isChangingView;
+
+	// 状態フラグ
+	public bool isBattleRecovery = false;
+	public bool IsRoomRecovery = false;
+	public bool IsAutoCacheClearAfter = false;
+	public bool IsCrystalDialogExe = false;
+	public bool isErrorProc = false;
+	public bool isRetryProc = false;
+	public bool isNoAvailMemory = false;
+	public bool ApplicationHasFocus { get; private set; } = true;
+
+	public UIRoot UIManagerRoot { get { return _uiManagerRoot; } }
+	public UIRoot UIRootSystem { get { return _uiManagerRoot; } }
+	public Camera FrontCamera { get { return _frontCamera; } }
+	public Camera UIRootLoadingCamera { get { return _frontCamera; } }
+	public GameObject MyPageUICameraObj { get { return _frontCamera.gameObject; } }
+	public GameObject FrontLayerObject { get { return _frontLayerObject; } }
+	public GameObject SystemLayerObject { get { return _systemLayerObject; } }
+	public GameObject LoadingLayerObject { get { return _loadingLayerObject; } }
+	public int FrontCameraPixelWidth { get { return _frontCamera.pixelWidth; } }
+	public int FrontCameraPixelHeight { get { return _frontCamera.pixelHeight; } }
+
+	void Awake()
+	{
+		_instance = this;
+		ToolboxGame.UIManager = this;
+		DontDestroyOnLoad(gameObject);
+		_frontCamera.orthographic = true;
+		_viewLayerObject.transform.parent = _uiManagerRoot.transform;
+		_frontLayerObject.transform.parent = _uiManagerRoot.transform;
+		_systemLayerObject.transform.parent = _uiManagerRoot.transform;
+		_loadingLayerObject.transform.parent = _uiManagerRoot.transform;
+		AwakeParts();
+	}
+
+	void OnApplicationFocus(bool hasFocus)
+	{
+		ApplicationHasFocus = hasFocus;
+	}
+
+	void OnDestroy()
+	{
+		if (_instance == this)
+		{
+			_instance = null;
+			ToolboxGame.ClearUIManager();
+		}
+	}
+
+	public Camera getCamera()
+	{
+		return _frontCamera;
+	}
+
+	//! レイヤーを子まで設定.
+	public void SetLayerRecursive(Transform target, int layer)
+	{
+		if (target == null)
+		{
+			return;
+		}
+		target.gameObject.layer = layer;
+		foreach (Transform child in target)
+		{
+			SetLayerRecursive(child, layer);
+		}
+	}
+
+	/// <summary>
+	/// Greys a button out (or back): its colliders and buttons are disabled and its widgets are
+	/// tinted. The last argument is an Action to run afterwards, or a label colour table.
+	/// </summary>
+	public static void SetObjectToGrey(GameObject target, bool isGrey = true, Color? greyColor = null, object option = null)
+	{
+		if (target == null)
+		{
+			return;
+		}
+		Color color = isGrey ? (greyColor ?? new Color(0.5f, 0.5f, 0.5f, 1f)) : Color.white;
+		foreach (UIButton button in target.GetComponentsInChildren<UIButton>(true))
+		{
+			button.isEnabled = !isGrey;
+		}
+		foreach (Collider collider in target.GetComponentsInChildren<Collider>(true))
+		{
+			collider.enabled = !isGrey;
+		}
+		foreach (UISprite sprite in target.GetComponentsInChildren<UISprite>(true))
+		{
+			sprite.color = color;
+		}
+		Action onFinish = option as Action;
+		if (onFinish != null)
+		{
+			onFinish();
+		}
+	}
+
+	//! 指定時間後に実行.
+	public void DelayExecute(float seconds, Action action)
+	{
+		StartCoroutine(DelayExecuteCoroutine(seconds, action));
+	}
+
+	private IEnumerator DelayExecuteCoroutine(float seconds, Action action)
+	{
+		yield return new WaitForSeconds(seconds);
+		action.Call();
+	}
+
+	// ----------------------------------------------------------------
+	// Screens
+	// ----------------------------------------------------------------
+
+	public ViewScene GetCurrentScene()
+	{
+		return _currentScene;
+	}
+
+	public bool IsCurrentScene(ViewScene scene)
+	{
+		return _currentScene == scene;
+	}
+
+	public UIBase GetUiBaseOfCurrentScene()
+	{
+		UIBase view;
+		return _views.TryGetValue(_currentScene, out view) ? view : null;
+	}
+
+	public UIBase GetView(ViewScene scene)
+	{
+		UIBase view;
+		return _views.TryGetValue(scene, out view) ? view : null;
+	}
+
+	//! 画面に渡された引数.
+	public T GetCurrentSceneParam<T>() where T : class
+	{
+		object param;
+		return _sceneParams.TryGetValue(_currentScene, out param) ? param as T : null;
+	}
+
+	public static Type GetViewType(ViewScene scene)
+	{
+		string typeName;
+		if (!ViewSceneTypeNames.TryGetValue(scene, out typeName))
+		{
+			return null;
+		}
+		Type type = Type.GetType(typeName) ?? typeof(UIManager).Assembly.GetType(typeName);
+		return type != null && typeof(UIBase).IsAssignableFrom(type) ? type : null;
+	}
+
+	public bool IsLocked()
+	{
+		return _lockCountChangeView > 0;
+	}
+
+	public void Increment_LockCountChangeView()
+	{
+		_lockCountChangeView++;
+	}
+
+	public void Decrement_LockCountChangeView()
+	{
+		if (_lockCountChangeView > 0)
+		{
+			_lockCountChangeView--;
+		}
+	}
+
+	public void Force_Increment_LockCountChangeView()
+	{
+		_lockCountChangeView++;
+	}
+
+	public void Force_Decrement_LockCountChangeView()
+	{
+		_lockCountChangeView = Mathf.Max(0, _lockCountChangeView - 1);
+	}
+
+	/// <summary>
+	/// Moves to a screen: hides (or destroys) the current one and opens the next, making it on
+	/// first use. Without IsSimpleChange the screen fades out first; the next screen fades in when
+	/// it calls OnReadyViewScene.
+	/// </summary>
+	public void ChangeViewScene(ViewScene scene, ChangeViewSceneParam param = null, object sceneParam = null)
+	{
+		if (param == null)
+		{
+			param = new ChangeViewSceneParam();
+		}
+		StartCoroutine(ChangeViewSceneCoroutine(scene, param, sceneParam));
+	}
+
+	private IEnumerator ChangeViewSceneCoroutine(ViewScene scene, ChangeViewSceneParam param, object sceneParam)
+	{
+		while (_isChangingView)
+		{
+			yield return null;
+		}
+		_isChangingView = true;
+		param.OnBeforeChange.Call();
+		if (param.WaitTime > 0f && !param.NotWait)
+		{
+			yield return new WaitForSeconds(param.WaitTime);
+		}
+		if (!param.IsSimpleChange && !IsFadeClosed)
+		{
+			bool closed = false;
+			CreatFadeClose(() => closed = true);
+			while (!closed)
+			{
+				yield return null;
+			}
+		}
+		SwitchView(scene, param, sceneParam);
+		_isChangingView = false;
+	}
+
+	private void SwitchView(ViewScene scene, ChangeViewSceneParam param, object sceneParam)
+	{
+		if (param.IsDestroy_AllDialog)
+		{
+			dialogAllClear();
+		}
+		ViewScene before = _currentScene;
+		UIBase current = GetView(before);
+		if (current != null && before != scene)
+		{
+			current.CloseView();
+			if (param.IsDestroy_CurrentView)
+			{
+				DestroyView(before);
+			}
+			else
+			{
+				current.gameObject.SetActive(false);
+			}
+		}
+		if (param.IsInactive_AllView)
+		{
+			OffViewAll();
+		}
+
+		_beforeScene = before;
+		_currentScene = scene;
+		_currentParam = param;
+		_sceneParams[scene] = sceneParam;
+		param.OnChange.Call();
+
+		UIBase next = GetView(scene);
+		bool isFirst = next == null;
+		if (isFirst)
+		{
+			Type type = GetViewType(scene);
+			if (type == null)
+			{
+				Debug.LogWarning("UIManager: no screen for " + scene + " in this build");
+				param.OnFinishChangeView.Call();
+				return;
+			}
+			GameObject obj = new GameObject(scene.ToString());
+			obj.transform.parent = _viewLayerObject.transform;
+			obj.layer = _viewLayerObject.layer;
+			next = (UIBase)obj.AddComponent(type);
+			next.ViewScene = scene;
+			_views[scene] = next;
+		}
+		next.gameObject.SetActive(true);
+		if (param.BeforeOpening != null)
+		{
+			param.BeforeOpening(next.gameObject);
+		}
+		if (isFirst)
+		{
+			next.FirstStartView();
+		}
+		next.OpenView();
+		param.OnFinishChangeView.Call();
+	}
+
+	/// <summary>
+	/// A screen calls this once it is built: the fade opens (isFadein) and the callbacks run.
+	/// </summary>
+	public void OnReadyViewScene(bool isFadein = true, Action onReady = null, Action onFadeInEnd = null, bool backKeyDelFlg = false)
+	{
+		onReady.Call();
+		if (isFadein)
+		{
+			CreatFadeOpen(onFadeInEnd);
+		}
+		else
+		{
+			onFadeInEnd.Call();
+		}
+	}
+
+	public void DestroyView(ViewScene scene)
+	{
+		UIBase view = GetView(scene);
+		_views.Remove(scene);
+		_sceneParams.Remove(scene);
+		if (view != null)
+		{
+			Destroy(view.gameObject);
+		}
+		if (_currentScene == scene)
+		{
+			_currentScene = ViewScene.None;
+		}
+	}
+
+	public void DestroyViewAll()
+	{
+		foreach (ViewScene scene in new List<ViewScene>(_views.Keys))
+		{
+			DestroyView(scene);
+		}
+	}
+
+	public void OffView(ViewScene scene)
+	{
+		UIBase view = GetView(scene);
+		if (view != null)
+		{
+			view.gameObject.SetActive(false);
+		}
+	}
+
+	public void OffViewAll()
+	{
+		foreach (UIBase view in _views.Values)
+		{
+			if (view != null)
+			{
+				view.gameObject.SetActive(false);
+			}
+		}
+	}
+
+	//! 指定画面以外を全て隠す.
+	public void OffViewAllOutside(ViewScene keep)
+	{
+		foreach (KeyValuePair<ViewScene, UIBase> pair in _views)
+		{
+			if (pair.Key != keep && pair.Value != null)
+			{
+				pair.Value.gameObject.SetActive(false);
+			}
+		}
+	}
+
+	//! 戻るボタンで戻る先.
+	public void setBackScene(GameObject owner, ViewScene scene)
+	{
+		_backScenes.RemoveAll(x => x.Key == owner);
+		_backScenes.Add(new KeyValuePair<GameObject, ViewScene>(owner, scene));
+	}
+
+	public void RemoveNowSceneBackButtonParameter()
+	{
+		UIBase view = GetUiBaseOfCurrentScene();
+		if (view != null)
+		{
+			_backScenes.RemoveAll(x => x.Key == view.gameObject);
+		}
+	}
+
+	public void setAssetBundleEnd(bool isEnd)
+	{
+		_isAssetBundleEnd = isEnd;
+	}
+
+	public bool getAssetBundleEnd()
+	{
+		return _isAssetBundleEnd;
+	}
+
+	public bool IsWizardSetupFinish()
+	{
+		return Global.IS_LOAD_ALLDONE && _isAssetBundleEnd;
+	}
+
+	//! アセット読み込み: the scene atlases the set-up needs, then the callback.
+	public void AssetBundleLoad(Action onFinish)
+	{
+		StartCoroutine(AssetBundleLoadCoroutine(onFinish));
+	}
+
+	private IEnumerator AssetBundleLoadCoroutine(Action onFinish)
+	{
+		while (!Global.IS_LOAD_ALLDONE)
+		{
+			yield return null;
+		}
+		_isAssetBundleEnd = true;
+		onFinish.Call();
+	}
+}
