@@ -1,0 +1,98 @@
+using System;
+using System.Collections.Generic;
+using UnityEngine;
+using Wizard.Battle.View.Vfx;
+
+namespace Wizard.Battle.View
+{
+    /// <summary>
+    /// 1枚のカードの見た目 (手札・場・プレイ待ちで共通)。BattleCardView とその派生、NullBattleCardView が実装する。
+    /// </summary>
+    public interface IBattleCardView
+    {
+        bool playVoiceOnDeath { get; set; }
+        bool areArrowsForcedOff { get; set; }
+        bool isHiddenFromHandView { get; set; }
+        bool isHiddenFromInPlayView { get; set; }
+        bool _hasCardEnteredPlayQueue { get; set; }
+        bool _isCardQueuedToBePlayed { get; set; }
+        bool IsLoadResorces { get; }
+
+        IReadOnlyBattleCardInfo CardInfo { get; }
+        BattlePlayerReadOnlyInfoPair PlayerInfoPair { get; }
+        IReadOnlyVoiceInfo VoiceInfo { get; }
+
+        GameObject GameObject { get; }
+        GameObject CardWrapObject { get; }
+        Transform Transform { get; }
+        CardTemplate CardTemplate { get; }
+        BoxCollider Collider { get; }
+        BattleCardIconAnimations BattleCardIconAnimations { get; }
+        Func<bool> GetIsOnMove { get; }
+
+        Vector3 ForecastIconPosition { get; }
+        Vector3 ForecastIconScale { get; }
+        float OriginalRootYPosition { get; }
+        bool InPlayModelActive { get; set; }
+
+        BattleCamera m_BattleCamera { get; }
+        BackGroundBase m_BackGround { get; }
+        GameObject _handParameterInfo { get; }
+        HandParameter HandParam { get; }
+        InPlayCardFrameEffectControl _inPlayFrameEffect { get; set; }
+        HandCardFrameEffectControl HandFrameEffect { get; }
+        Coroutine _waitUntilCardIsInQueueCoroutine { get; set; }
+
+        VfxBase LoadResource();
+        VfxBase UnloadResource();
+        void ResetTemplate();
+
+        bool HasChild(string objectName);
+        GameObject GetChild(string objectName);
+        void AttachChild(string objectName, GameObject gameObject, bool isDestoryEarlierAttached = false);
+        void ReserveAttachChild(string objectName);
+        bool HasReservedAttachChild(string objectName);
+        void DestroyChild(string objectName);
+
+        void UpdateMovability();
+        void HideCanPlayEffect();
+        void ShowInHandFrameEffect(bool enable);
+        void ShowInHandFrameEffect(bool enable, HandCardFrameEffectType type);
+        void ShowFusionMetamorphoseFrameEffect(bool enable);
+        GameObject GetCardMeshGameObject();
+
+        VfxBase ResetCardView(CardParameter baseParameter);
+        void UpdateParameterView(int offence, int life, int cost, string name, bool isOnField, bool isRecovery = false, bool useNormalCost = false);
+        void UpdateOffence(int offence);
+        void UpdateLife(int life);
+        void UpdateCost(List<int> costList, bool isGenerateInHand = true, bool playEffect = true, bool isForceUpdate = false, bool isOnlyFixedUseCost = false);
+        List<int> GetUseCostList(int cost, bool useNomalCost = false);
+        void UpdateCostWithoutFixedUse(int cost);
+        void InitCostViewAnim();
+        void SetCostLabelEnable(bool isEnable);
+        void SetNormalLabelEnable(bool isEnable);
+        void SetNotCancelColliderEnable(bool isEnable);
+
+        void PlayVoice(string voiceName);
+        void StopVoice();
+
+        VfxBase RecoveryInPlay();
+        VfxBase RecoveryInHand();
+        VfxBase ShowHandCardInfo(bool isRecovery = false, bool modifyParameterLabel = true);
+        void HideHandCardInfo();
+        VfxBase ShowAttackFinished();
+        VfxBase ShowAttackFinished(SkillBase skill);
+        void HideAttackFinished();
+
+        VfxBase InitializeBattleCardIcon(BattleCardBase card, SkillCollectionBase collection, bool isStackWhiteRitual = false);
+        VfxBase InitializeBattleCardStackIcon(BattleCardBase card, SkillCollectionBase collection);
+        VfxBase UpdateStackWhiteRitualIconNumber();
+        VfxBase ShowBattleCardIcon();
+        VfxBase HideBattleCardIcon();
+        VfxBase AddBattleCardIcon(string iconType, string iconFileName);
+        VfxBase DeleteBattleCardIcon(string iconType);
+        VfxBase LoadEvolveFrameEffect();
+
+        void SetCutInLayerNormalObject();
+    }
+}
