@@ -107,6 +107,161 @@ namespace Wizard.Battle.Card
         }
 
         /// <summary>
+        /// One skill of a card as the master data writes it: its name (the Skill_ class it
+        /// builds), when it activates, the condition, the targets and the options.
+        /// </summary>
+        public class SkillData
+        {
+            public string Skill { get; private set; }
+            public string Timing { get; private set; }
+            public string Condition { get; private set; }
+            public string Target { get; private set; }
+            public string Option { get; private set; }
+
+            public SkillData(string skill, string timing, string condition, string target, string option)
+            {
+                Skill = skill;
+                Timing = string.IsNullOrEmpty(timing) ? "none" : timing;
+                Condition = string.IsNullOrEmpty(condition) ? "none" : condition;
+                Target = string.IsNullOrEmpty(target) ? "none" : target;
+                Option = string.IsNullOrEmpty(option) ? "none" : option;
+            }
+        }
+
+        public int CardId { get; private set; }
+        public int BaseCardId { get; private set; }
+        public int NormalCardId { get; private set; }
+        public int FoilCardId { get { return NormalCardId + 1; } }
+        public int ResourceCardId { get { return BaseCardId; } }
+        public bool IsFoil { get { return CardId != NormalCardId; } }
+        public string CardName { get; private set; }
+        public ClanType Clan { get; private set; }
+        public CharaType CharType { get; private set; }
+        public int Rarity { get; private set; }
+        public int Cost { get; private set; }
+        public int Atk { get; private set; }
+        public int Life { get; private set; }
+        public int EvoAtk { get; private set; }
+        public int EvoLife { get; private set; }
+        public TribeInfo Tribe { get; private set; }
+        public bool IsVariableCost { get; private set; }
+        public string SkillDescription { get; private set; }
+        public string EvoSkillDescription { get; private set; }
+        public IList<SkillData> Skills { get; private set; }
+        public IList<SkillData> EvoSkills { get; private set; }
+
+        public bool IsFollower { get { return IsFollowerCard(CharType); } }
+        public bool IsSpell { get { return IsSpellCard(CharType); } }
+        public bool IsAmulet { get { return IsAmuletCard(CharType); } }
+
+        public CardBasePrm(int cardId, string cardName, ClanType clan, CharaType charType, int cost, int atk, int life,
+            int evoAtk, int evoLife, TribeInfo tribe, IList<SkillData> skills, IList<SkillData> evoSkills,
+            string skillDescription = "", string evoSkillDescription = "", int rarity = 1)
+        {
+            CardId = cardId;
+            // Foil prints have an odd last digit; the normal print and the base card share the id
+            // with the last digit cleared.
+            NormalCardId = cardId - cardId % 2;
+            BaseCardId = NormalCardId;
+            CardName = cardName;
+            Clan = clan;
+            CharType = charType;
+            Cost = cost;
+            Atk = atk;
+            Life = life;
+            EvoAtk = evoAtk;
+            EvoLife = evoLife;
+            Tribe = tribe ?? new TribeInfo(null);
+            Skills = skills ?? new List<SkillData>();
+            EvoSkills = evoSkills ?? new List<SkillData>();
+            SkillDescription = skillDescription ?? "";
+            EvoSkillDescription = evoSkillDescription ?? "";
+            Rarity = rarity;
+        }
+
+        /// <summary>
+        /// The class (leader) card of a clan: 20 life, no cost.
+        /// </summary>
+        public static CardBasePrm CreateClassCard(ClanType clan, int life)
+        {
+            return new CardBasePrm(0, clan.ToString(), clan, CharaType.CLASS, 0, 0, life, 0, 0, null, null, null);
+        }
+
+        // The columns of the card master text, in order.
+        private static readonly string[] MasterColumns =
+        {
+            "card_id", "card_name", "clan", "char_type", "cost", "atk", "life", "evo_atk", "evo_life", "tribe",
+            "skill", "skill_timing", "skill_condition", "skill_target", "skill_option", "skill_disc",
+        };
+
+        /// <summary>
+        /// Reads the card master: one card a line, columns split by tabs, the first line naming
+        /// the columns. A card with several skills lists them in each skill column split by " / ",
+        /// in the same order; skills marked "evo:" in skill_timing belong to the evolved card.
+        /// </summary>
+        public static Dictionary<int, CardBasePrm> ParseMaster(string text)
+        {
+            var result = new Dictionary<int, CardBasePrm>();
+            var lines = text.Replace("\r", "").Split('\n');
+            string[] header = null;
+            foreach (var raw in lines)
+            {
+                if (string.IsNullOrWhiteSpace(raw) || raw.StartsWith("#"))
+                    continue;
+                var cols = raw.Split('\t');
+                if (header == null)
+                {
+                    header = cols;
+                    continue;
+                }
+                Func<string, string> col = name =>
+                {
+                    int i = Array.IndexOf(header, name);
+                    return i >= 0 && i < cols.Length ? cols[i].Trim() : "";
+                };
+                var skills = new List<SkillData>();
+                var evoSkills = new List<SkillData>();
+                var names = SplitSkills(col("skill"));
+                var timings = SplitSkills(col("skill_timing"));
+                var conds = SplitSkills(col("skill_condition"));
+                var targets = SplitSkills(col("skill_target"));
+                var options = SplitSkills(col("skill_option"));
+                for (int i = 0; i < names.Length; i++)
+                {
+                    if (names[i] == "none" || names[i] == "")
+                        continue;
+                    string timing = i < timings.Length ? timings[i] : "none";
+                    bool evo = timing.StartsWith("evo:");
+                    var data = new SkillData(names[i], evo ? timing.Substring(4) : timing,
+                        i < conds.Length ? conds[i] : "none", i < targets.Length ? targets[i] : "none",
+                        i < options.Length ? options[i] : "none");
+                    (evo ? evoSkills : skills).Add(data);
+                }
+                var prm = new CardBasePrm(int.Parse(col("card_id")), col("card_name"),
+                    (ClanType)Enum.Parse(typeof(ClanType), col("clan"), true),
+                    (CharaType)Enum.Parse(typeof(CharaType), col("char_type"), true),
+                    ParseInt(col("cost")), ParseInt(col("atk")), ParseInt(col("life")),
+                    ParseInt(col("evo_atk")), ParseInt(col("evo_life")), TribeInfo.Parse(col("tribe")),
+                    skills, evoSkills, col("skill_disc"));
+                result[prm.CardId] = prm;
+            }
+            return result;
+        }
+
+        private static string[] SplitSkills(string text)
+        {
+            if (string.IsNullOrEmpty(text))
+                return new string[0];
+            return text.Split(new[] { " / " }, StringSplitOptions.None).Select(s => s.Trim()).ToArray();
+        }
+
+        private static int ParseInt(string s)
+        {
+            int v;
+            return int.TryParse(s, out v) ? v : 0;
+        }
+
+        /// <summary>
         /// A class a player can pick (FOREST up to the last class).
         /// </summary>
         public static bool ClanTypeIsUseable(ClanType clan)

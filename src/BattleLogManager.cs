@@ -1,0 +1,165 @@
+using System.Collections.Generic;
+using System.Linq;
+using Wizard.Battle.UI;
+
+/// <summary>
+/// The battle log: what was played, destroyed, banished, discarded and gained in the battle, in
+/// order, for the log window. One log serves the battle in progress.
+/// </summary>
+public class BattleLogManager
+{
+    /// <summary>
+    /// One line of the log: its kind, the cards it names, the skill behind it and a value.
+    /// </summary>
+    public class LogEntry
+    {
+        public string Type { get; private set; }
+        public List<BattleCardBase> Cards { get; private set; }
+        public SkillBase Skill { get; private set; }
+        public int Value { get; private set; }
+        public bool IsPlayer { get; private set; }
+
+        public LogEntry(string type, IEnumerable<BattleCardBase> cards, SkillBase skill, int value, bool isPlayer)
+        {
+            Type = type;
+            Cards = cards != null ? cards.Where(c => c != null).ToList() : new List<BattleCardBase>();
+            Skill = skill;
+            Value = value;
+            IsPlayer = isPlayer;
+        }
+
+        public override string ToString()
+        {
+            return Type + ":" + string.Join(",", Cards.Select(c => c.BaseParameter.CardName)) + (Value != 0 ? "(" + Value + ")" : "");
+        }
+    }
+
+    private static BattleLogManager _instance;
+
+    private readonly List<LogEntry> _entries = new List<LogEntry>();
+    private readonly List<BattleCardBase> _playerDestroyed = new List<BattleCardBase>();
+    private readonly List<BattleCardBase> _enemyDestroyed = new List<BattleCardBase>();
+
+    public static BattleLogManager GetInstance()
+    {
+        if (_instance == null)
+            _instance = new BattleLogManager();
+        return _instance;
+    }
+
+    public IList<LogEntry> Entries { get { return _entries; } }
+
+    public bool IsOpen { get; private set; }
+
+    public bool IsButtonEnabled { get; private set; }
+
+    public List<BattleCardBase> PlayerDestroyedCard { get { return _playerDestroyed; } }
+
+    public List<BattleCardBase> EnemyDestroyedCard { get { return _enemyDestroyed; } }
+
+    private void Add(string type, IEnumerable<BattleCardBase> cards, SkillBase skill, int value = 0, bool isPlayer = true)
+    {
+        // Nothing is logged for an empty list.
+        if (cards != null && !cards.Any() && skill != null)
+            return;
+        var owner = skill != null && skill.SkillPrm.ownerCard != null ? skill.SkillPrm.ownerCard.IsPlayer : isPlayer;
+        _entries.Add(new LogEntry(type, cards, skill, value, owner));
+    }
+
+    public void AddLogSkillGain(List<BattleCardBase> cards, SkillBase skill, SkillGainType type, int value = 0)
+    {
+        Add("gain_" + type, cards, skill, value);
+    }
+
+    public void AddLogSkillDeath(List<BattleCardBase> cards, SkillBase skill)
+    {
+        Add("death", cards, skill);
+        foreach (var c in cards)
+            AddLogDestFollower(c);
+    }
+
+    public void AddLogSkillBanishHand(List<BattleCardBase> cards, bool isPlayer, SkillBase skill)
+    {
+        Add("banish_hand", cards, skill, 0, isPlayer);
+    }
+
+    public void AddLogSkillBanishDeck(List<BattleCardBase> cards, SkillBase skill, bool isOpen)
+    {
+        Add("banish_deck", cards, skill);
+    }
+
+    public void AddLogSkillDiscard(List<BattleCardBase> cards, bool isPlayer, SkillBase skill)
+    {
+        Add("discard", cards, skill, 0, isPlayer);
+    }
+
+    public void AddLogSkillClearSummonedCardList(SkillBase skill)
+    {
+        Add("clear_summoned", null, skill);
+    }
+
+    public void AddLogSkillClearDestroyedCardList(SkillBase skill)
+    {
+        Add("clear_destroyed", null, skill);
+    }
+
+    public void AddLogGiveWhiteRitualStack(BattleCardBase card, int count, SkillBase skill)
+    {
+        Add("give_white_ritual", new[] { card }, skill, count);
+    }
+
+    public void AddLogDepriveWhiteRitualStack(BattleCardBase card, int count, SkillBase skill)
+    {
+        Add("deprive_white_ritual", new[] { card }, skill, count);
+    }
+
+    public void AddLogDestFollower(BattleCardBase card)
+    {
+        if (card == null)
+            return;
+        (card.IsPlayer ? _playerDestroyed : _enemyDestroyed).Add(card);
+    }
+
+    public void PlayerPlayedCard(BattleCardBase card)
+    {
+        Add("play", new[] { card }, null, 0, true);
+    }
+
+    public void EnemyPlayedCard(BattleCardBase card)
+    {
+        Add("play", new[] { card }, null, 0, false);
+    }
+
+    public void ClearDestroyedCardList()
+    {
+        _playerDestroyed.Clear();
+        _enemyDestroyed.Clear();
+    }
+
+    public void Clear()
+    {
+        _entries.Clear();
+        ClearDestroyedCardList();
+        IsOpen = false;
+    }
+
+    public void ShowLog()
+    {
+        IsOpen = true;
+    }
+
+    public void HideLog()
+    {
+        IsOpen = false;
+    }
+
+    public void EnableButton()
+    {
+        IsButtonEnabled = true;
+    }
+
+    public void DisableButton()
+    {
+        IsButtonEnabled = false;
+    }
+}

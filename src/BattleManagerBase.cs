@@ -1,0 +1,309 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using Wizard.Battle.Phase;
+using Wizard.Battle.View.Vfx;
+
+/// <summary>
+/// Runs one battle: the two players, the turn order, the skill processor, the effects and the
+/// phases (loading, opening, mulligan, main, result). The battle in progress is the one GetIns
+/// returns. The battle ends when a class reaches 0 life, a player draws from an empty deck or
+/// retires.
+/// </summary>
+public abstract class BattleManagerBase
+{
+    public enum BATTLE_RESULT_TYPE
+    {
+        NONE,
+        WIN,
+        LOSE,
+        DRAW,
+        CONSISTENCY,
+    }
+
+    public enum FINISH_TYPE
+    {
+        NORMAL,
+        RETIRE,
+        DISCONNECT,
+    }
+
+    private static BattleManagerBase _instance;
+
+    /// <summary>
+    /// Set while the AI or a preview plays out an action in advance; skills then skip logs.
+    /// </summary>
+    public static bool IsForecast { get; set; }
+
+    public static BattleManagerBase GetIns()
+    {
+        return _instance;
+    }
+
+    private IPhase _currentPhase;
+
+    public System.Random Random { get; private set; }
+
+    public int RandomSeed { get; private set; }
+
+    public BattlePlayerBase BattlePlayer { get; protected set; }
+
+    public BattlePlayerBase BattleEnemy { get; protected set; }
+
+    public SkillProcessor SkillProcessor { get; private set; }
+
+    public VfxMgr VfxMgr { get; protected set; }
+
+    public OperateMgr OperateMgr { get; private set; }
+
+    public EnemyAI EnemyAI { get; protected set; }
+
+    public IPhaseCreator PhaseCreator { get; protected set; }
+
+    /// <summary>
+    /// The AI that plays the player's side when auto play is on (null: the player operates).
+    /// </summary>
+    public EnemyAI PlayerAI { get; private set; }
+
+    /// <summary>
+    /// Keep the player's first hand without waiting for a mulligan choice.
+    /// </summary>
+    public bool AutoDecidePlayerMulligan { get; set; }
+
+    /// <summary>
+    /// Lets an AI play the player's side too (auto play), or gives the side back to the player.
+    /// </summary>
+    public void SetAutoPlay(bool isAutoPlay)
+    {
+        if (isAutoPlay)
+        {
+            PlayerAI = new EnemyAI();
+            PlayerAI.InitOnGame(BattlePlayer, BattleEnemy);
+        }
+        else
+        {
+            PlayerAI = null;
+            BattlePlayer.SelectTargetsFunc = null;
+        }
+    }
+
+    /// <summary>
+    /// Whether the player (not the enemy) takes the first turn.
+    /// </summary>
+    public bool IsFirst { get; private set; }
+
+    /// <summary>
+    /// Turns played by both sides together (1 for the first player's first turn).
+    /// </summary>
+    public int CurrentTurn { get; private set; }
+
+    public bool IsBattleEnd { get; private set; }
+
+    public BATTLE_RESULT_TYPE BattleResult { get; private set; }
+
+    public FINISH_TYPE FinishType { get; private set; }
+
+    public int AllPublishedDamageModifierCount { get; set; }
+
+    public virtual bool IsTutorial { get { return false; } }
+
+    public virtual bool IsPuzzleMgr { get { return false; } }
+
+    public virtual bool IsRecovery { get { return false; } }
+
+    public event Action<BATTLE_RESULT_TYPE> OnBattleEnd;
+
+    protected BattleManagerBase(int randomSeed)
+    {
+        RandomSeed = randomSeed;
+        Random = new System.Random(randomSeed);
+        SkillProcessor = new SkillProcessor();
+        VfxMgr = new VfxMgr();
+        OperateMgr = new OperateMgr(this);
+        _instance = this;
+    }
+
+    public BattlePlayerBase GetBattlePlayer(bool isPlayer)
+    {
+        return isPlayer ? BattlePlayer : BattleEnemy;
+    }
+
+    public BattlePlayerPair GetBattlePlayerPair(bool isPlayer)
+    {
+        return isPlayer ? new BattlePlayerPair(BattlePlayer, BattleEnemy) : new BattlePlayerPair(BattleEnemy, BattlePlayer);
+    }
+
+    public BattlePlayerReadOnlyInfoPair GetBattlePlayerInfoPair(bool isPlayer)
+    {
+        return GetBattlePlayerPair(isPlayer).ToReadOnly();
+    }
+
+    public BattlePlayerBase TurnPlayer
+    {
+        get { return BattlePlayer.IsSelfTurn ? BattlePlayer : BattleEnemy; }
+    }
+
+    /// <summary>
+    /// Builds both sides from their classes and decks. isFirst decides who starts; both
+    /// players draw their first hand.
+    /// </summary>
+    public virtual void SetupBattle(CardBasePrm.ClanType playerClan, IEnumerable<CardBasePrm> playerDeck,
+        CardBasePrm.ClanType enemyClan, IEnumerable<CardBasePrm> enemyDeck, bool isFirst)
+    {
+        IsFirst = isFirst;
+        BattlePlayer = CreateBattlePlayer();
+        BattleEnemy = CreateBattleEnemy();
+        BattlePlayer.Setup(BattleEnemy, playerClan, playerDeck, isFirst);
+        BattleEnemy.Setup(BattlePlayer, enemyClan, enemyDeck, !isFirst);
+        BattlePlayer.SetupCards();
+        BattleEnemy.SetupCards();
+        BattlePlayer.Draw(BattlePlayerBase.FIRST_HAND_COUNT);
+        BattleEnemy.Draw(BattlePlayerBase.FIRST_HAND_COUNT);
+        CurrentTurn = 0;
+        IsBattleEnd = false;
+        BattleResult = BATTLE_RESULT_TYPE.NONE;
+    }
+
+    protected virtual BattlePlayerBase CreateBattlePlayer()
+    {
+        return new BattlePlayer(this, null);
+    }
+
+    protected virtual BattlePlayerBase CreateBattleEnemy()
+    {
+        return new BattleEnemy(this, null);
+    }
+
+    // =============================
+    // Turns
+    // =============================
+
+    /// <summary>
+    /// Starts the first turn.
+    /// </summary>
+    public void StartBattle()
+    {
+        var first = IsFirst ? BattlePlayer : BattleEnemy;
+        StartTurn(first);
+    }
+
+    private void StartTurn(BattlePlayerBase player)
+    {
+        CurrentTurn++;
+        player.TurnStart(SkillProcessor);
+        SkillProcessor.Run();
+        player.CheckDestroyAll(SkillProcessor);
+        CheckBattleEnd();
+    }
+
+    /// <summary>
+    /// Ends the turn of the player whose turn it is and starts the other's.
+    /// </summary>
+    public void TurnEnd()
+    {
+        if (IsBattleEnd)
+            return;
+        var player = TurnPlayer;
+        player.TurnEnd(SkillProcessor);
+        SkillProcessor.Run();
+        player.CheckDestroyAll(SkillProcessor);
+        if (CheckBattleEnd())
+            return;
+        StartTurn(player.Opponent);
+    }
+
+    /// <summary>
+    /// Ends the battle when a side has lost. Both losing at once is a draw.
+    /// </summary>
+    public bool CheckBattleEnd()
+    {
+        if (IsBattleEnd)
+            return true;
+        if (BattlePlayer == null || BattleEnemy == null)
+            return false;
+        if (BattlePlayer.Class.Life <= 0)
+            BattlePlayer.SetLose(BattlePlayerBase.LoseReason.Life);
+        if (BattleEnemy.Class.Life <= 0)
+            BattleEnemy.SetLose(BattlePlayerBase.LoseReason.Life);
+        bool playerLost = BattlePlayer.Lose != BattlePlayerBase.LoseReason.None;
+        bool enemyLost = BattleEnemy.Lose != BattlePlayerBase.LoseReason.None;
+        if (!playerLost && !enemyLost)
+            return false;
+        var result = playerLost && enemyLost ? BATTLE_RESULT_TYPE.DRAW : playerLost ? BATTLE_RESULT_TYPE.LOSE : BATTLE_RESULT_TYPE.WIN;
+        FinishBattle(result, BattlePlayer.Lose == BattlePlayerBase.LoseReason.Retire ? FINISH_TYPE.RETIRE : FINISH_TYPE.NORMAL);
+        return true;
+    }
+
+    public void Retire()
+    {
+        BattlePlayer.SetLose(BattlePlayerBase.LoseReason.Retire);
+        CheckBattleEnd();
+    }
+
+    protected virtual void FinishBattle(BATTLE_RESULT_TYPE result, FINISH_TYPE finishType)
+    {
+        IsBattleEnd = true;
+        BattleResult = result;
+        FinishType = finishType;
+        if (OnBattleEnd != null)
+            OnBattleEnd(result);
+    }
+
+    /// <summary>
+    /// The winning side ends the battle at once by a skill.
+    /// </summary>
+    public VfxBase PlaySpecialWin(BattlePlayerBase winner)
+    {
+        winner.Opponent.SetLose(BattlePlayerBase.LoseReason.Special);
+        CheckBattleEnd();
+        return NullVfx.GetInstance();
+    }
+
+    // =============================
+    // Phases
+    // =============================
+
+    public IPhase GetCurrentPhase()
+    {
+        return _currentPhase;
+    }
+
+    /// <summary>
+    /// Leaves the current phase and enters the next; returns the effects of both.
+    /// </summary>
+    public VfxBase ChangePhase(IPhase next)
+    {
+        var vfxs = new List<VfxBase>();
+        if (_currentPhase != null)
+            vfxs.Add(_currentPhase.Teardown());
+        _currentPhase = next;
+        if (next != null)
+            vfxs.Add(next.Setup());
+        return VfxChain.Of(vfxs);
+    }
+
+    /// <summary>
+    /// Starts the phases from the phase creator's first phase.
+    /// </summary>
+    public void StartPhases()
+    {
+        VfxMgr.RegisterSequentialVfx(ChangePhase(PhaseCreator.CreateFirstPhase()));
+    }
+
+    /// <summary>
+    /// One frame: effects play; when none is playing the current phase runs and may hand over
+    /// to the next.
+    /// </summary>
+    public virtual void Update(float dt)
+    {
+        VfxMgr.Update(dt);
+        if (!VfxMgr.IsEnd || _currentPhase == null)
+            return;
+        var result = _currentPhase.Update(dt);
+        if (result == null)
+            return;
+        VfxMgr.RegisterSequentialVfx(result.Vfx);
+        if (result.Value != null && result.Value != _currentPhase)
+            VfxMgr.RegisterSequentialVfx(ChangePhase(result.Value));
+    }
+}

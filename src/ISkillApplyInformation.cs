@@ -1,0 +1,71 @@
+using System.Collections.Generic;
+using Wizard.Battle.View.Vfx;
+
+/// <summary>
+/// The abilities skills have given a card (drain, rush, storm, ward, ambush, bane...). Each
+/// ability counts its grants: Give adds one, Deprive takes one away, the Force variants clear it.
+/// The returned effects show the change.
+/// </summary>
+public interface ISkillApplyInformation
+{
+    bool IsDrain { get; }
+    bool IsRush { get; }
+    bool IsQuick { get; }
+    bool IsGuard { get; }
+    bool IsSneak { get; }
+    bool IsKiller { get; }
+    bool IsIndestructible { get; }
+    bool IsCantAttack { get; }
+    bool IsNotBeDebuffed { get; }
+    bool IsBanishByDestroy { get; }
+    bool IsDestroyByBanish { get; }
+    bool IsForceBerserk { get; }
+    bool IsForceWrath { get; }
+    bool IsTrigger { get; }
+    bool IsEvolveRush { get; }
+    int WhiteRitualCount { get; }
+    List<RushInfo> RushInfo { get; }
+    List<string> AttackByLifeTypes { get; }
+    List<string> CantActivateFanfareTypes { get; }
+    List<DamageModifier> DamageModifierList { get; }
+
+    VfxBase GiveDrain();
+    VfxBase DepriveDrain();
+    VfxBase FourceDepriveDrain();
+    VfxBase GiveRush(RushInfo rushInfo);
+    VfxBase DepriveRush(RushInfo rushInfo);
+    VfxBase ForceDepriveRush();
+    VfxBase GiveEvolveRush();
+    VfxBase GiveQuick();
+    VfxBase DepriveQuick();
+    VfxBase GiveGuard();
+    VfxBase DepriveGuard();
+    VfxBase GiveSneak();
+    VfxBase DepriveSneak();
+    VfxBase FourceDepriveSneak();
+    VfxBase GiveKiller();
+    VfxBase DepriveKiller();
+    VfxBase GiveIndestructible();
+    VfxBase DepriveIndestructible();
+    VfxBase GiveCantAttack();
+    VfxBase DepriveCantAttack();
+    VfxBase GiveNotBeDebuffed();
+    VfxBase DepriveNotBeDebuffed();
+    VfxBase ForceDepriveNotBeDebuffed();
+    VfxBase GiveAttackByLife(string type);
+    VfxBase DepriveAttackByLife(string type);
+    VfxBase FourceDepriveAttackByLife(string type);
+    VfxBase GiveCantActivateFanfare(string type);
+    VfxBase DepriveCantActivateFanfare(string type);
+    VfxBase ForceDepriveCantActivateFanfare(string type);
+    VfxBase GiveAddDamage(DamageModifier modifier);
+    VfxBase DepriveAddDamage(DamageModifier modifier);
+    VfxBase GiveWhiteRitualCount(int count);
+    void SetTrigger(bool isTrigger);
+    void ResetOnTurnEnd();
+
+    /// <summary>
+    /// The damage a skill of this side deals after the damage modifiers on this card.
+    /// </summary>
+    int ModifyDamage(int damage, BattleCardBase sourceCard);
+}

@@ -1,0 +1,86 @@
+using System;
+using System.Collections.Generic;
+using Wizard.Battle.View.Vfx;
+
+/// <summary>
+/// The operations a side performs in a battle, from the screen's input, the AI or a replay:
+/// play a card, attack, evolve, end the turn. Each returns the effect to play; an operation the
+/// rules refuse changes nothing and returns an empty effect.
+/// </summary>
+public class OperateMgr
+{
+    private readonly BattleManagerBase _battleMgr;
+
+    /// <summary>
+    /// Called after every accepted operation with its name ("play", "attack", "evolve",
+    /// "turn_end") and the card it was done with.
+    /// </summary>
+    public event Action<string, BattleCardBase> OnOperate;
+
+    public event Action OnTurnEnd;
+
+    public OperateMgr(BattleManagerBase battleMgr)
+    {
+        _battleMgr = battleMgr;
+    }
+
+    private BattlePlayerBase GetPlayer(bool isPlayer)
+    {
+        return _battleMgr.GetBattlePlayer(isPlayer);
+    }
+
+    private VfxBase Done(bool accepted, string name, BattleCardBase card)
+    {
+        if (!accepted)
+            return NullVfx.GetInstance();
+        if (OnOperate != null)
+            OnOperate(name, card);
+        return InstantVfx.Create(() => { });
+    }
+
+    /// <summary>
+    /// Plays a card from the side's hand; skillTargets are the cards the player picked for the
+    /// card's skills.
+    /// </summary>
+    public VfxBase PlayCard(BattleCardBase card, bool isPlayer, List<BattleCardBase> skillTargets = null, bool isSkipVfx = false,
+        object choiceInfo = null, bool isRecovery = false, bool isChoiceBrave = false)
+    {
+        var player = GetPlayer(isPlayer);
+        bool accepted = player.PlayCard(card, _battleMgr.SkillProcessor, skillTargets);
+        return Done(accepted, "play", card);
+    }
+
+    public VfxBase Attack(BattleCardBase attacker, BattleCardBase target, bool isPlayer)
+    {
+        var player = GetPlayer(isPlayer);
+        bool accepted = player.Attack(attacker, target, _battleMgr.SkillProcessor);
+        return Done(accepted, "attack", attacker);
+    }
+
+    public VfxBase EvolutionCard(BattleCardBase card, bool isPlayer, List<BattleCardBase> skillTargets = null, object choiceInfo = null)
+    {
+        var player = GetPlayer(isPlayer);
+        bool accepted = player.Evolve(card, _battleMgr.SkillProcessor, skillTargets);
+        return Done(accepted, "evolve", card);
+    }
+
+    /// <summary>
+    /// Ends the turn of the side whose turn it is. isPlayer tells which side asks; a side
+    /// cannot end the other's turn.
+    /// </summary>
+    public VfxBase TurnEndOperation(bool isPlayer)
+    {
+        if (_battleMgr.IsBattleEnd || _battleMgr.TurnPlayer.IsPlayer != isPlayer)
+            return NullVfx.GetInstance();
+        var card = _battleMgr.TurnPlayer.Class;
+        _battleMgr.TurnEnd();
+        if (OnTurnEnd != null)
+            OnTurnEnd();
+        return Done(true, "turn_end", card);
+    }
+
+    public VfxBase PlayerTurnEnd()
+    {
+        return TurnEndOperation(true);
+    }
+}

@@ -1,0 +1,291 @@
+using System.Collections.Generic;
+using System.Linq;
+using Wizard.Battle;
+using Wizard.Battle.View.Vfx;
+
+/// <summary>
+/// A skill of a card. The card master gives each skill a name (the Skill_ class), a timing, a
+/// condition, a target and options; SkillCreator builds it, and SkillProcessor activates it when
+/// its timing comes: the condition is checked, the targets are picked by the target filters, and
+/// Start applies the skill. Skills that last (drain, rush...) undo themselves in Stop.
+/// </summary>
+public abstract class SkillBase
+{
+    public const string OPTION_NULL = "_OPT_NULL_";
+    public const string OPTION_TRUE = "true";
+    public const string OPTION_FALSE = "false";
+    public const string OPTION_WHEN_SPECIAL_LOSE = "when_special_lose";
+
+    /// <summary>
+    /// Whether the skill was added to a card by a draw lottery (it applies when drawn).
+    /// </summary>
+    public enum WhenDraw
+    {
+        OFF,
+        ON,
+    }
+
+    /// <summary>
+    /// What Start gets: the targets the filters picked and the processor running the skill.
+    /// </summary>
+    public class CallParameter
+    {
+        public IEnumerable<BattleCardBase> targetCards;
+        public SkillProcessor skillProcessor;
+        public SkillConditionCheckerOption option;
+
+        public CallParameter(IEnumerable<BattleCardBase> targetCards, SkillProcessor skillProcessor, SkillConditionCheckerOption option = null)
+        {
+            this.targetCards = targetCards ?? Enumerable.Empty<BattleCardBase>();
+            this.skillProcessor = skillProcessor;
+            this.option = option ?? new SkillConditionCheckerOption();
+        }
+    }
+
+    /// <summary>
+    /// One card a lasting skill changed, with the buff it put there, so Stop can take it back.
+    /// </summary>
+    public class BuffInfoContainer
+    {
+        public BattleCardBase _targetCard;
+        public BuffInfo _buffInfo;
+        public int _intValue;
+        public string _stringValue;
+        public object _objectValue;
+
+        public BuffInfoContainer(BattleCardBase targetCard, BuffInfo buffInfo)
+            : this(targetCard, buffInfo, -1, "", null)
+        {
+        }
+
+        public BuffInfoContainer(BattleCardBase targetCard, BuffInfo buffInfo, int intValue, string stringValue)
+            : this(targetCard, buffInfo, intValue, stringValue, null)
+        {
+        }
+
+        public BuffInfoContainer(BattleCardBase targetCard, BuffInfo buffInfo, int intValue, string stringValue, object objectValue)
+        {
+            _targetCard = targetCard;
+            _buffInfo = buffInfo;
+            _intValue = intValue;
+            _stringValue = stringValue;
+            _objectValue = objectValue;
+        }
+    }
+
+    protected readonly List<BuffInfoContainer> buffInfoContainer = new List<BuffInfoContainer>();
+
+    public SkillParameter SkillPrm { get; private set; }
+
+    public SkillOptionValue OptionValue { get; private set; }
+
+    /// <summary>
+    /// The filters picking the skill's targets; the first one decides self-targeting checks.
+    /// </summary>
+    public ApplySkillTargetFilterCollection TargetFilter { get; set; }
+
+    public ISkillTargetFilter ApplyingTargetFilter
+    {
+        get { return TargetFilter != null ? TargetFilter.FirstFilter : null; }
+    }
+
+    public ConditionSkillFilterCollection ConditionFilter { get; set; }
+
+    public WhenDraw OnWhenDraw { get; set; }
+
+    /// <summary>
+    /// Set when the targets were picked at random.
+    /// </summary>
+    public bool UsedRandom { get; set; }
+
+    /// <summary>
+    /// Set while the skill's effect lasts.
+    /// </summary>
+    public bool IsActivity { get; set; }
+
+    public string DuplicateBanSkillNum { get; private set; }
+
+    public bool IsDuplicateBanSelfSkill { get; private set; }
+
+    public virtual bool IsBattleLog { get { return !BattleManagerBase.IsForecast; } }
+
+    public virtual bool ShowSideLog { get { return IsBattleLog; } }
+
+    public virtual bool IsTargetIndicate { get { return true; } }
+
+    public virtual bool IsChoiceType { get { return false; } }
+
+    /// <summary>
+    /// The skill's class name without the "Skill_" prefix, as the master data writes it.
+    /// </summary>
+    public string SkillName
+    {
+        get { return SkillPrm.buildInfo != null ? SkillPrm.buildInfo._skill : GetType().Name; }
+    }
+
+    public string Timing
+    {
+        get { return SkillPrm.buildInfo != null ? SkillPrm.buildInfo._timing : "none"; }
+    }
+
+    protected SkillBase(SkillParameter skillPrm, string option)
+    {
+        SkillPrm = skillPrm;
+        OptionValue = new SkillOptionValue(option);
+        DuplicateBanSkillNum = string.Empty;
+        OnWhenDraw = WhenDraw.OFF;
+    }
+
+    public abstract VfxWithLoading Start(CallParameter parameter);
+
+    /// <summary>
+    /// Ends a lasting effect. The base only marks the skill inactive.
+    /// </summary>
+    public virtual VfxWithLoading Stop(SkillProcessor skillProcessor)
+    {
+        IsActivity = false;
+        return VfxWithLoading.Create(NullVfx.GetInstance());
+    }
+
+    /// <summary>
+    /// Registers what happens when the target loses the skill's effect (leaving play, losing
+    /// abilities). The base registers nothing.
+    /// </summary>
+    public virtual void SetOnLoseEvent(BattleCardBase targetCard, BuffInfo buff, BuffInfoContainer container)
+    {
+    }
+
+    /// <summary>
+    /// Whether the skill's effect still sits on a card.
+    /// </summary>
+    public virtual bool IsRemain()
+    {
+        return buffInfoContainer.Count > 0;
+    }
+
+    /// <summary>
+    /// A skill with the option "duplicate_ban" does not grant its effect twice to the same card;
+    /// "duplicate_ban_self" limits that to grants from the same owner card.
+    /// </summary>
+    protected void SetDuplicateBanSkillNum()
+    {
+        var ban = OptionValue.GetOption("duplicate_ban", string.Empty);
+        var banSelf = OptionValue.GetOption("duplicate_ban_self", string.Empty);
+        DuplicateBanSkillNum = !string.IsNullOrEmpty(banSelf) ? banSelf : ban;
+        IsDuplicateBanSelfSkill = !string.IsNullOrEmpty(banSelf);
+    }
+
+    /// <summary>
+    /// Puts a buff record of this skill on the card (or the one given) and returns it.
+    /// </summary>
+    protected BuffInfo AddBuffInfoIfNeeded(BattleCardBase targetCard, BuffInfo buffInfo = null)
+    {
+        var buff = buffInfo ?? new BuffInfo(this, SkillPrm.ownerCard, targetCard);
+        targetCard.AddBuffInfo(buff);
+        return buff;
+    }
+
+    /// <summary>
+    /// Tells the cards' players that the skill's effect on them changed.
+    /// </summary>
+    protected void CallOnUpdateSkillEffect(List<BattleCardBase> targetCards, bool isStart)
+    {
+        foreach (var card in targetCards)
+        {
+            if (card.SelfBattlePlayer != null)
+                card.SelfBattlePlayer.CallOnUpdateSkillEffect(card, this, isStart);
+        }
+    }
+
+    /// <summary>
+    /// The class card shows its buffs in its own panel; refresh it while the skill is active.
+    /// </summary>
+    protected void UpdateClassBuffIfActive(BattleCardBase targetCard)
+    {
+        if (targetCard.IsClass && targetCard.SelfBattlePlayer != null)
+            targetCard.SelfBattlePlayer.CallOnUpdateSkillEffect(targetCard, this, true);
+    }
+
+    /// <summary>
+    /// The skill's effect on its targets: the effect named in the skill's build info, loaded by
+    /// the resource manager. Without a resource manager (no screen) it is empty.
+    /// </summary>
+    protected VfxWithLoading CreateSkillEffect(object resourceMgr, IEnumerable<BattleCardBase> targets,
+        bool isSkipIfNoTarget = false, bool isWaitEffect = false, bool isPlaySe = false)
+    {
+        return VfxWithLoading.Create(NullVfx.GetInstance());
+    }
+
+    // =============================
+    // Activation
+    // =============================
+
+    public BattlePlayerReadOnlyInfoPair GetReadOnlyPair()
+    {
+        return new BattlePlayerReadOnlyInfoPair(SkillPrm.selfBattlePlayer, SkillPrm.opponentBattlePlayer);
+    }
+
+    /// <summary>
+    /// Whether the skill's condition holds now (or, with isPrePlay, as it will once the owner
+    /// card has been played).
+    /// </summary>
+    public virtual bool CheckCondition(BattlePlayerPair pair, SkillConditionCheckerOption option, bool isPrePlay = false)
+    {
+        if (ConditionFilter == null)
+            return true;
+        var readOnlyPair = pair != null ? pair.ToReadOnly() : GetReadOnlyPair();
+        var replace = new SkillOptionValue("");
+        replace.SetupFilterVariable(readOnlyPair, SkillPrm.ownerCard, false, this, option);
+        return isPrePlay
+            ? ConditionFilter.FilteringPrePlay(readOnlyPair, SkillPrm.ownerCard, option, replace)
+            : ConditionFilter.Filtering(readOnlyPair, SkillPrm.ownerCard, option, replace);
+    }
+
+    public bool CheckCondition(SkillConditionCheckerOption option)
+    {
+        return CheckCondition(null, option, false);
+    }
+
+    /// <summary>
+    /// Every card the target filters allow, before any choice or random pick.
+    /// </summary>
+    public virtual IEnumerable<BattleCardBase> GetSelectableCards(BattlePlayerPair pair, SkillConditionCheckerOption option,
+        bool isExceptDuplicatedSkillCondition = false, List<BattleCardBase> selectedCardOnSameSkill = null)
+    {
+        if (TargetFilter == null)
+            return Enumerable.Empty<BattleCardBase>();
+        var readOnlyPair = pair != null ? pair.ToReadOnly() : GetReadOnlyPair();
+        var replace = new SkillOptionValue("");
+        replace.SetupFilterVariable(readOnlyPair, SkillPrm.ownerCard, false, this, option);
+        var cards = TargetFilter.Filtering(readOnlyPair, option, replace).OfType<BattleCardBase>();
+        if (selectedCardOnSameSkill != null && isExceptDuplicatedSkillCondition)
+            cards = cards.Where(c => !selectedCardOnSameSkill.Contains(c));
+        return cards.ToList();
+    }
+
+    public IEnumerable<BattleCardBase> GetSelectableCards(BattlePlayerBase owner, SkillConditionCheckerOption option)
+    {
+        return GetSelectableCards(new BattlePlayerPair(owner, owner.Opponent), option);
+    }
+
+    /// <summary>
+    /// The number of targets the player picks (0: the skill picks them itself).
+    /// </summary>
+    public int SelectCount
+    {
+        get { return TargetFilter != null ? TargetFilter.SelectCount : 0; }
+    }
+
+    /// <summary>
+    /// The number of targets picked at random (0: all of them).
+    /// </summary>
+    public int RandomCount
+    {
+        get { return TargetFilter != null ? TargetFilter.RandomCount : 0; }
+    }
+
+    public override string ToString()
+    {
+        return GetType().Name + "@" + (SkillPrm.ownerCard != null ? SkillPrm.ownerCard.BaseParameter.CardName : "-");
+    }
+}

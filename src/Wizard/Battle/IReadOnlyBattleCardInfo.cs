@@ -1,0 +1,60 @@
+using System.Collections.Generic;
+
+namespace Wizard.Battle
+{
+    /// <summary>
+    /// What skill filters and conditions may read of a card, without changing it.
+    /// </summary>
+    public interface IReadOnlyBattleCardInfo
+    {
+        bool IsPlayer { get; }
+
+        int Index { get; }
+
+        CardBasePrm BaseParameter { get; }
+
+        int Cost { get; }
+
+        int Atk { get; }
+
+        int Life { get; }
+
+        int MaxLife { get; }
+
+        bool IsDead { get; }
+
+        bool IsClass { get; }
+
+        bool IsUnit { get; }
+
+        bool IsField { get; }
+
+        bool IsSpell { get; }
+
+        bool IsEvolution { get; }
+
+        bool IsInHand { get; }
+
+        bool IsInDeck { get; }
+
+        bool IsInplay { get; }
+
+        bool IsInCemetery { get; }
+
+        int DestroyedTurn { get; }
+
+        bool IsDestroySelfTurn { get; }
+
+        int FusionedTurn { get; }
+
+        ISkillApplyInformation SkillApplyInformation { get; }
+
+        Card.BattleCardBase.TransformInformation TransformInfo { get; }
+
+        List<Card.BattleCardBase> FusionIngredients { get; }
+
+        DamagedCounter DamagedCounter { get; }
+
+        bool IsTribe(CardBasePrm.TribeType tribe);
+    }
+}

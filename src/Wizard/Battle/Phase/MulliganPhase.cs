@@ -1,0 +1,57 @@
+using System.Collections.Generic;
+using System.Linq;
+using Wizard.Battle.View.Vfx;
+
+namespace Wizard.Battle.Phase
+{
+    /// <summary>
+    /// Each side may swap cards of its first hand once. The player's choice is set through
+    /// SetPlayerSwapCards (none: keep the hand); the AI swaps cards costing more than 3. Then
+    /// the first turn starts.
+    /// </summary>
+    public class MulliganPhase : IPhase
+    {
+        public const int AI_KEEP_MAX_COST = 3;
+
+        protected readonly BattleManagerBase _battleMgr;
+        private List<BattleCardBase> _playerSwapCards = new List<BattleCardBase>();
+        private bool _isPlayerDecided;
+
+        public MulliganPhase(BattleManagerBase battleMgr)
+        {
+            _battleMgr = battleMgr;
+        }
+
+        public void SetPlayerSwapCards(IEnumerable<BattleCardBase> cards)
+        {
+            _playerSwapCards = cards.ToList();
+            _isPlayerDecided = true;
+        }
+
+        public virtual VfxBase Setup()
+        {
+            return NullVfx.GetInstance();
+        }
+
+        public virtual VfxWith<IPhase> Update(float dt)
+        {
+            // Without a screen to decide on, the player keeps the first hand.
+            if (!_isPlayerDecided && _battleMgr.AutoDecidePlayerMulligan)
+                _isPlayerDecided = true;
+            if (!_isPlayerDecided)
+                return null;
+            _battleMgr.BattlePlayer.Mulligan(_playerSwapCards);
+            _battleMgr.BattleEnemy.Mulligan(_battleMgr.BattleEnemy.HandCardList.Where(c => c.Cost > AI_KEEP_MAX_COST).ToList());
+            return new VfxWith<IPhase>(NullVfx.GetInstance(), _battleMgr.PhaseCreator.CreateMainPhase());
+        }
+
+        public virtual VfxBase Teardown()
+        {
+            return NullVfx.GetInstance();
+        }
+
+        public virtual void Pause()
+        {
+        }
+    }
+}

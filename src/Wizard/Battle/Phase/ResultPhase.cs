@@ -1,0 +1,43 @@
+using System;
+using Wizard.Battle.View.Vfx;
+
+namespace Wizard.Battle.Phase
+{
+    /// <summary>
+    /// The battle has ended; the result stays until the screen leaves the battle.
+    /// </summary>
+    public class ResultPhase : IResultPhase
+    {
+        protected readonly BattleManagerBase _battleMgr;
+
+        public event Action OnSetupEnd;
+
+        public BattleManagerBase.BATTLE_RESULT_TYPE Result { get { return _battleMgr.BattleResult; } }
+
+        public ResultPhase(BattleManagerBase battleMgr)
+        {
+            _battleMgr = battleMgr;
+        }
+
+        public virtual VfxBase Setup()
+        {
+            if (OnSetupEnd != null)
+                OnSetupEnd();
+            return NullVfx.GetInstance();
+        }
+
+        public virtual VfxWith<IPhase> Update(float dt)
+        {
+            return null;
+        }
+
+        public virtual VfxBase Teardown()
+        {
+            return NullVfx.GetInstance();
+        }
+
+        public virtual void Pause()
+        {
+        }
+    }
+}

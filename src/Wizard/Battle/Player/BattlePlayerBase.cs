@@ -1,0 +1,745 @@
+global using BattlePlayerBase = Wizard.Battle.Player.BattlePlayerBase;
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using Wizard.Battle.View.Vfx;
+
+namespace Wizard.Battle.Player
+{
+    /// <summary>
+    /// One side of a battle and its rules: the class (leader) card, the deck, hand, cards in play
+    /// and the cemetery, play points (PP) and evolution points (EP), drawing, playing a card for
+    /// its cost, attacking, evolving, and turn start and end. Skills are activated through the
+    /// battle's SkillProcessor at their timings.
+    /// </summary>
+    public class BattlePlayerBase : IBattlePlayerReadOnlyInfo
+    {
+        public const int CLASS_LIFE = 20;
+        public const int HAND_MAX = 9;
+        public const int INPLAY_MAX = 5;
+        public const int PP_MAX = 10;
+        public const int FIRST_HAND_COUNT = 3;
+
+        /// <summary>
+        /// What CardManagement does to a card.
+        /// </summary>
+        public enum CARD_MANAGEMENT
+        {
+            DESTROY,
+            BANISH,
+            SUMMON,
+            RETURN,
+            DRAW,
+        }
+
+        /// <summary>
+        /// Cards a skill puts into play.
+        /// </summary>
+        public class SummonInfo
+        {
+            public bool IsPlayer { get; private set; }
+
+            public List<BattleCardBase> Cards { get; private set; }
+
+            public SummonInfo(bool isPlayer, IEnumerable<BattleCardBase> cards)
+            {
+                IsPlayer = isPlayer;
+                Cards = cards.ToList();
+            }
+        }
+
+        /// <summary>
+        /// Why a player lost.
+        /// </summary>
+        public enum LoseReason
+        {
+            None,
+            Life,
+            DeckOut,
+            Retire,
+            Special,
+        }
+
+        private readonly List<BattleCardBase> _deck = new List<BattleCardBase>();
+        private readonly List<BattleCardBase> _battleStartDeck = new List<BattleCardBase>();
+        private readonly List<BattleCardBase> _hand = new List<BattleCardBase>();
+        private readonly List<BattleCardBase> _inPlay = new List<BattleCardBase>();
+        private readonly List<BattleCardBase> _cemetery = new List<BattleCardBase>();
+        private readonly List<BattleCardBase> _banished = new List<BattleCardBase>();
+        private readonly List<BattleCardBase> _evolved = new List<BattleCardBase>();
+        private readonly List<BattleCardBase> _skillSummoned = new List<BattleCardBase>();
+        private readonly List<BattleCardBase> _destroyedWhenDestroy = new List<BattleCardBase>();
+        private readonly List<int> _playCountPerTurn = new List<int>();
+        private int _nextIndex;
+
+        public BattleManagerBase BattleMgr { get; private set; }
+
+        public bool IsPlayer { get; private set; }
+
+        public bool IsFirst { get; private set; }
+
+        public BattlePlayerBase Opponent { get; private set; }
+
+        public BattleCardBase Class { get; private set; }
+
+        public object ResourceMgr { get; private set; }
+
+        public List<BattleCardBase> DeckCardList { get { return _deck; } }
+
+        public List<BattleCardBase> HandCardList { get { return _hand; } }
+
+        public List<BattleCardBase> InPlayCards { get { return _inPlay; } }
+
+        public List<BattleCardBase> CemeteryList { get { return _cemetery; } }
+
+        public List<BattleCardBase> BanishedList { get { return _banished; } }
+
+        public IEnumerable<BattleCardBase> ClassAndInPlayCardList
+        {
+            get { return new[] { Class }.Concat(_inPlay); }
+        }
+
+        public List<BattleCardBase> SkillDiscards { get; private set; }
+
+        public List<BattleCardBase> DiscardedCardList { get; private set; }
+
+        public List<BattleCardBase> FusionIngredientAndDiscardedCardList { get; private set; }
+
+        public List<BattleCardBase> SelfDiscardList { get; private set; }
+
+        public List<TurnAndIntValue> GameSkillDiscardCountList { get; private set; }
+
+        /// <summary>
+        /// The number of this player's own turns so far (1 in the first own turn).
+        /// </summary>
+        public int Turn { get; private set; }
+
+        public bool IsSelfTurn { get; set; }
+
+        public int Pp { get; private set; }
+
+        public int PpTotal { get; private set; }
+
+        public int Ep { get; private set; }
+
+        public int EpTotal { get; private set; }
+
+        public int CurrentEpCount { get { return Ep; } }
+
+        /// <summary>
+        /// Own turns before evolving is allowed: the first player evolves from its 5th turn,
+        /// the second from its 4th.
+        /// </summary>
+        public int EvolveWaitTurnCount { get { return IsFirst ? 5 : 4; } }
+
+        public bool IsEpEvolveThisTurn { get; private set; }
+
+        public LoseReason Lose { get; private set; }
+
+        /// <summary>
+        /// Picks the targets of a skill this player chooses for: the cards reserved by the
+        /// operation that played the card come first, else the player's chooser (the AI's pick for
+        /// an AI side).
+        /// </summary>
+        public Func<SkillBase, List<BattleCardBase>, int, List<BattleCardBase>> SelectTargetsFunc { get; set; }
+
+        /// <summary>
+        /// Targets chosen with the current operation, used by the skills that let the player pick.
+        /// </summary>
+        public List<BattleCardBase> ReservedSelectTargets { get; private set; }
+
+        public event Action<BattleCardBase, SkillBase, bool> OnUpdateSkillEffect;
+
+        public BattlePlayerBase(BattleManagerBase battleMgr, bool isPlayer, object resourceMgr)
+        {
+            BattleMgr = battleMgr;
+            IsPlayer = isPlayer;
+            ResourceMgr = resourceMgr;
+            SkillDiscards = new List<BattleCardBase>();
+            DiscardedCardList = new List<BattleCardBase>();
+            FusionIngredientAndDiscardedCardList = new List<BattleCardBase>();
+            SelfDiscardList = new List<BattleCardBase>();
+            GameSkillDiscardCountList = new List<TurnAndIntValue>();
+            ReservedSelectTargets = new List<BattleCardBase>();
+        }
+
+        /// <summary>
+        /// Builds the class card and the deck (shuffled with the battle's random), and joins the
+        /// cards to both players. The opponent must be set up before the battle starts.
+        /// </summary>
+        public void Setup(BattlePlayerBase opponent, CardBasePrm.ClanType clan, IEnumerable<CardBasePrm> deck, bool isFirst)
+        {
+            Opponent = opponent;
+            IsFirst = isFirst;
+            _nextIndex = 0;
+            Class = CreateCard(CardBasePrm.CreateClassCard(clan, CLASS_LIFE));
+            Class.Place = BattleCardBase.CardPlace.Class;
+            _deck.Clear();
+            foreach (var prm in deck)
+                _deck.Add(CreateCard(prm));
+            Shuffle(_deck);
+            _battleStartDeck.AddRange(_deck);
+            EpTotal = isFirst ? 2 : 3;
+            Ep = EpTotal;
+        }
+
+        /// <summary>
+        /// Joins every card to both players once both sides exist.
+        /// </summary>
+        public void SetupCards()
+        {
+            Class.Setup(this, Opponent);
+            foreach (var card in _deck)
+                card.Setup(this, Opponent);
+        }
+
+        protected virtual BattleCardBase CreateCard(CardBasePrm prm)
+        {
+            var card = new BattleCardBase(new BattleCardBase.BuildInfo(prm, IsPlayer, _nextIndex++, ResourceMgr));
+            return card;
+        }
+
+        /// <summary>
+        /// Makes a new card of this side (a token) with the next index.
+        /// </summary>
+        public BattleCardBase CreateNextIndexCard(CardBasePrm prm)
+        {
+            var card = CreateCard(prm);
+            card.Setup(this, Opponent);
+            return card;
+        }
+
+        private void Shuffle(List<BattleCardBase> list)
+        {
+            for (int i = list.Count - 1; i > 0; i--)
+            {
+                int j = BattleMgr.Random.Next(i + 1);
+                var tmp = list[i];
+                list[i] = list[j];
+                list[j] = tmp;
+            }
+        }
+
+        // =============================
+        // Drawing
+        // =============================
+
+        /// <summary>
+        /// Draws cards from the top of the deck. Drawing from an empty deck loses the battle; a
+        /// card drawn into a full hand goes to the cemetery.
+        /// </summary>
+        public List<BattleCardBase> Draw(int count)
+        {
+            var drawn = new List<BattleCardBase>();
+            for (int i = 0; i < count; i++)
+            {
+                if (_deck.Count == 0)
+                {
+                    OnShortageDeck();
+                    break;
+                }
+                var card = _deck[0];
+                _deck.RemoveAt(0);
+                if (_hand.Count >= HAND_MAX)
+                {
+                    card.Place = BattleCardBase.CardPlace.Cemetery;
+                    _cemetery.Add(card);
+                    continue;
+                }
+                MoveToHand(card);
+                drawn.Add(card);
+            }
+            return drawn;
+        }
+
+        public void MoveToHand(BattleCardBase card)
+        {
+            card.ResetParameter();
+            card.Place = BattleCardBase.CardPlace.Hand;
+            _hand.Add(card);
+        }
+
+        /// <summary>
+        /// The deck ran out: this player loses unless the battle already ended.
+        /// </summary>
+        public void OnShortageDeck()
+        {
+            SetLose(LoseReason.DeckOut);
+        }
+
+        public void SetLose(LoseReason reason)
+        {
+            if (Lose == LoseReason.None)
+                Lose = reason;
+        }
+
+        /// <summary>
+        /// Mulligan: the chosen cards go back to the deck and as many are drawn.
+        /// </summary>
+        public void Mulligan(IEnumerable<BattleCardBase> returnCards)
+        {
+            var back = returnCards.Where(c => _hand.Contains(c)).ToList();
+            var drawn = Draw(back.Count);
+            foreach (var card in back)
+            {
+                _hand.Remove(card);
+                card.Place = BattleCardBase.CardPlace.Deck;
+                _deck.Add(card);
+            }
+            Shuffle(_deck);
+        }
+
+        // =============================
+        // Turns
+        // =============================
+
+        /// <summary>
+        /// Turn start: PP grows by one up to 10 and refills, a card is drawn (the second player
+        /// draws two in its first turn), attacks reset, and start-of-turn skills activate.
+        /// </summary>
+        public void TurnStart(SkillProcessor processor)
+        {
+            IsSelfTurn = true;
+            Opponent.IsSelfTurn = false;
+            Turn++;
+            _playCountPerTurn.Add(0);
+            PpTotal = Math.Min(PP_MAX, PpTotal + 1);
+            Pp = PpTotal;
+            IsEpEvolveThisTurn = false;
+            foreach (var card in _inPlay)
+                card.ResetAttackCount();
+            Draw(!IsFirst && Turn == 1 ? 2 : 1);
+            RegisterTiming(processor, ClassAndInPlayCardList.ToList(), SkillTiming.SELF_TURN_START, new SkillConditionCheckerOption());
+            RegisterTiming(processor, Opponent.ClassAndInPlayCardList.ToList(), SkillTiming.OP_TURN_START, new SkillConditionCheckerOption());
+        }
+
+        /// <summary>
+        /// Turn end: end-of-turn skills activate; rush from evolving wears off.
+        /// </summary>
+        public void TurnEnd(SkillProcessor processor)
+        {
+            RegisterTiming(processor, ClassAndInPlayCardList.ToList(), SkillTiming.SELF_TURN_END, new SkillConditionCheckerOption());
+            RegisterTiming(processor, Opponent.ClassAndInPlayCardList.ToList(), SkillTiming.OP_TURN_END, new SkillConditionCheckerOption());
+            foreach (var card in _inPlay)
+                card.SkillApplyInformation.ResetOnTurnEnd();
+        }
+
+        public int GetCurrentTurnPlayCount()
+        {
+            return _playCountPerTurn.Count > 0 ? _playCountPerTurn[_playCountPerTurn.Count - 1] : 0;
+        }
+
+        // =============================
+        // Playing a card
+        // =============================
+
+        /// <summary>
+        /// Whether the card can be played now: this player's turn, a card in hand, enough PP, and
+        /// room in play for a follower or amulet.
+        /// </summary>
+        public bool CanPlay(BattleCardBase card)
+        {
+            if (!IsSelfTurn || !_hand.Contains(card) || card.Cost > Pp || BattleMgr.IsBattleEnd)
+                return false;
+            if (!card.IsSpell && _inPlay.Count >= INPLAY_MAX)
+                return false;
+            if (card.IsSpell)
+            {
+                // A spell that must pick targets needs at least one to pick from.
+                var option = new SkillConditionCheckerOption { PlayedCard = card };
+                foreach (var skill in card.Skills.Where(s => s.Timing == SkillTiming.WHEN_PLAY && s.SelectCount > 0))
+                {
+                    if (!skill.GetSelectableCards(new BattlePlayerPair(this, Opponent), option).Any())
+                        return false;
+                }
+            }
+            return true;
+        }
+
+        /// <summary>
+        /// Plays a card from hand for its cost: a follower or amulet enters play, a spell resolves
+        /// and goes to the cemetery. The card's fanfare (when_play) skills activate; targets the
+        /// player picks come from selectTargets.
+        /// </summary>
+        public bool PlayCard(BattleCardBase card, SkillProcessor processor, List<BattleCardBase> selectTargets = null)
+        {
+            if (!CanPlay(card))
+                return false;
+            Pp -= card.Cost;
+            _hand.Remove(card);
+            _playCountPerTurn[_playCountPerTurn.Count - 1]++;
+            ReservedSelectTargets.Clear();
+            if (selectTargets != null)
+                ReservedSelectTargets.AddRange(selectTargets);
+
+            var option = new SkillConditionCheckerOption { PlayedCard = card };
+            if (card.IsSpell)
+            {
+                card.Place = BattleCardBase.CardPlace.Cemetery;
+                RegisterTiming(processor, new List<BattleCardBase> { card }, SkillTiming.WHEN_PLAY, option);
+                processor.Run();
+                _cemetery.Add(card);
+            }
+            else
+            {
+                EnterPlay(card);
+                RegisterTiming(processor, new List<BattleCardBase> { card }, SkillTiming.WHEN_PLAY, option);
+                RegisterTiming(processor, new List<BattleCardBase> { card }, SkillTiming.WHEN_SUMMON, new SkillConditionCheckerOption { SummonedCard = card });
+                processor.Run();
+            }
+            // Other cards react to the play after it resolved.
+            RegisterTiming(processor, ClassAndInPlayCardList.Where(c => c != card).ToList(), SkillTiming.WHEN_PLAY_OTHER, option);
+            processor.Run();
+            ReservedSelectTargets.Clear();
+            BattleMgr.CheckBattleEnd();
+            return true;
+        }
+
+        /// <summary>
+        /// A card enters play (from hand or summoned by a skill).
+        /// </summary>
+        private void EnterPlay(BattleCardBase card)
+        {
+            card.Place = BattleCardBase.CardPlace.InPlay;
+            card.OnEnterPlay(Turn);
+            _inPlay.Add(card);
+        }
+
+        /// <summary>
+        /// Summons cards by a skill; cards beyond the board's room vanish.
+        /// </summary>
+        public List<BattleCardBase> Summon(IEnumerable<BattleCardBase> cards, SkillProcessor processor)
+        {
+            var summoned = new List<BattleCardBase>();
+            foreach (var card in cards)
+            {
+                if (_inPlay.Count >= INPLAY_MAX)
+                    break;
+                _hand.Remove(card);
+                _deck.Remove(card);
+                EnterPlay(card);
+                _skillSummoned.Add(card);
+                summoned.Add(card);
+                RegisterTiming(processor, new List<BattleCardBase> { card }, SkillTiming.WHEN_SUMMON, new SkillConditionCheckerOption { SummonedCard = card });
+            }
+            return summoned;
+        }
+
+        // =============================
+        // Attacking
+        // =============================
+
+        /// <summary>
+        /// A follower attacks an opposing follower or the class. Its attack skills activate first;
+        /// then both fighters deal their attack to each other (a class deals none). Bane destroys
+        /// a damaged follower, drain heals this player's class by the damage the attacker dealt.
+        /// </summary>
+        public bool Attack(BattleCardBase attacker, BattleCardBase target, SkillProcessor processor)
+        {
+            if (BattleMgr.IsBattleEnd || !_inPlay.Contains(attacker) || !attacker.CanAttackTo(target))
+                return false;
+            attacker.AddAttackCount();
+            var option = new SkillConditionCheckerOption { AttackerCard = attacker, AttackTargetCard = target };
+            RegisterTiming(processor, new List<BattleCardBase> { attacker }, SkillTiming.WHEN_ATTACK, option);
+            if (target.IsUnit)
+            {
+                RegisterTiming(processor, new List<BattleCardBase> { attacker, target }, SkillTiming.WHEN_FIGHT, option);
+            }
+            processor.Run();
+            // The attack skills may have removed either fighter.
+            if (attacker.IsDead || !attacker.IsInplay || target.IsDead || !target.IsInplay || BattleMgr.IsBattleEnd)
+            {
+                BattleMgr.CheckBattleEnd();
+                return true;
+            }
+
+            var dealt = target.Damage(attacker.Atk);
+            if (target.IsUnit)
+            {
+                var counter = attacker.Damage(target.Atk);
+                if (target.SkillApplyInformation.IsKiller && counter.Damage > 0)
+                    attacker.FlagKilledByBane();
+                if (attacker.SkillApplyInformation.IsKiller && dealt.Damage > 0)
+                    target.FlagKilledByBane();
+            }
+            if (attacker.SkillApplyInformation.IsDrain && dealt.Damage > 0)
+                Class.Heal(dealt.Damage);
+            // Ambush ends when the follower attacks.
+            if (attacker.SkillApplyInformation.IsSneak)
+                attacker.SkillApplyInformation.FourceDepriveSneak();
+
+            CheckDestroyAll(processor);
+            processor.Run();
+            BattleMgr.CheckBattleEnd();
+            return true;
+        }
+
+        // =============================
+        // Evolving
+        // =============================
+
+        public bool CanEvolve(BattleCardBase card)
+        {
+            return IsSelfTurn && !BattleMgr.IsBattleEnd && Ep > 0 && !IsEpEvolveThisTurn && Turn >= EvolveWaitTurnCount
+                && _inPlay.Contains(card) && card.IsUnit && !card.IsEvolution;
+        }
+
+        /// <summary>
+        /// Evolves a follower for one EP (once a turn): it takes its evolved attack and life and
+        /// skills, and its evolve skills activate.
+        /// </summary>
+        public bool Evolve(BattleCardBase card, SkillProcessor processor, List<BattleCardBase> selectTargets = null)
+        {
+            if (!CanEvolve(card))
+                return false;
+            Ep--;
+            IsEpEvolveThisTurn = true;
+            card.Evolve();
+            _evolved.Add(card);
+            ReservedSelectTargets.Clear();
+            if (selectTargets != null)
+                ReservedSelectTargets.AddRange(selectTargets);
+            RegisterTiming(processor, new List<BattleCardBase> { card }, SkillTiming.WHEN_EVOLVE,
+                new SkillConditionCheckerOption { EvolutionCards = new List<BattleCardBase> { card } });
+            processor.Run();
+            ReservedSelectTargets.Clear();
+            BattleMgr.CheckBattleEnd();
+            return true;
+        }
+
+        // =============================
+        // Leaving play
+        // =============================
+
+        /// <summary>
+        /// Removes every follower at 0 life (or hit by bane) from both sides, activating their
+        /// last words (when_destroy).
+        /// </summary>
+        public void CheckDestroyAll(SkillProcessor processor)
+        {
+            foreach (var player in new[] { this, Opponent })
+            {
+                foreach (var card in player._inPlay.Where(c => c.IsUnit && (c.Life <= 0 || c.IsKilledByBane)).ToList())
+                    player.Destroy(card, processor);
+            }
+            if (Class.Life <= 0)
+                SetLose(LoseReason.Life);
+            if (Opponent.Class.Life <= 0)
+                Opponent.SetLose(LoseReason.Life);
+        }
+
+        /// <summary>
+        /// Destroys a card: from play it goes to the cemetery and its last words activate; from the
+        /// hand it is discarded; from the deck it goes to the cemetery.
+        /// </summary>
+        public VfxBase Destroy(BattleCardBase card, SkillProcessor processor)
+        {
+            if (card.IsClass)
+                return NullVfx.GetInstance();
+            var lose = card.LoseSkill(null, processor);
+            StopSkillsOf(card, processor);
+            bool wasInPlay = _inPlay.Remove(card);
+            _hand.Remove(card);
+            _deck.Remove(card);
+            card.MarkDead(BattleMgr.CurrentTurn, IsSelfTurn);
+            card.Place = BattleCardBase.CardPlace.Cemetery;
+            _cemetery.Add(card);
+            if (wasInPlay)
+            {
+                var option = new SkillConditionCheckerOption { DestroyedCard = card };
+                RegisterTiming(processor, new List<BattleCardBase> { card }, SkillTiming.WHEN_DESTROY, option);
+                _destroyedWhenDestroy.Add(card);
+            }
+            return lose;
+        }
+
+        /// <summary>
+        /// Banishes a card: it leaves the game without last words.
+        /// </summary>
+        public VfxBase Banish(BattleCardBase card, SkillProcessor processor)
+        {
+            if (card.IsClass)
+                return NullVfx.GetInstance();
+            var place = card.IsInplay ? BattleCardBase.BanishInfo.BanishPlace.Field
+                : card.IsInHand ? BattleCardBase.BanishInfo.BanishPlace.Hand : BattleCardBase.BanishInfo.BanishPlace.Deck;
+            var lose = card.LoseSkill(null, processor);
+            StopSkillsOf(card, processor);
+            _inPlay.Remove(card);
+            _hand.Remove(card);
+            _deck.Remove(card);
+            card.BanishedInfo = new BattleCardBase.BanishInfo(place, BattleMgr.CurrentTurn);
+            card.Place = BattleCardBase.CardPlace.Banished;
+            _banished.Add(card);
+            return lose;
+        }
+
+        /// <summary>
+        /// Returns a card in play to its owner's hand (or the cemetery when the hand is full).
+        /// </summary>
+        public VfxBase ReturnToHand(BattleCardBase card, SkillProcessor processor)
+        {
+            var lose = card.LoseSkill(null, processor);
+            StopSkillsOf(card, processor);
+            _inPlay.Remove(card);
+            if (_hand.Count >= HAND_MAX)
+            {
+                card.Place = BattleCardBase.CardPlace.Cemetery;
+                _cemetery.Add(card);
+            }
+            else
+            {
+                MoveToHand(card);
+            }
+            return lose;
+        }
+
+        private void StopSkillsOf(BattleCardBase card, SkillProcessor processor)
+        {
+            foreach (var skill in card.Skills.Where(s => s.IsActivity).ToList())
+                skill.Stop(processor);
+        }
+
+        /// <summary>
+        /// What skills do to cards: destroy, banish, summon, return to hand. Returns the effect.
+        /// </summary>
+        public VfxBase CardManagement(BattleCardBase card, SkillProcessor skillProcessor, CARD_MANAGEMENT type, bool usedRandom,
+            object attackedDir = null, BattleCardBase skillOwner = null, SkillBase skillBase = null, SummonInfo summonInfo = null, bool isOpen = false)
+        {
+            switch (type)
+            {
+                case CARD_MANAGEMENT.DESTROY:
+                    if (card == null || card.IsDead)
+                        return NullVfx.GetInstance();
+                    // An indestructible card in play ignores destroy effects.
+                    if (card.IsInplay && card.SkillApplyInformation.IsIndestructible)
+                        return NullVfx.GetInstance();
+                    if (card.IsInplay && card.SkillApplyInformation.IsDestroyByBanish)
+                        return Banish(card, skillProcessor);
+                    return Destroy(card, skillProcessor);
+                case CARD_MANAGEMENT.BANISH:
+                    if (card == null || card.IsBanished)
+                        return NullVfx.GetInstance();
+                    return Banish(card, skillProcessor);
+                case CARD_MANAGEMENT.RETURN:
+                    if (card == null || !card.IsInplay)
+                        return NullVfx.GetInstance();
+                    return ReturnToHand(card, skillProcessor);
+                case CARD_MANAGEMENT.SUMMON:
+                    var cards = summonInfo != null ? summonInfo.Cards : new List<BattleCardBase> { card };
+                    Summon(cards.Where(c => c != null), skillProcessor);
+                    return NullVfx.GetInstance();
+                case CARD_MANAGEMENT.DRAW:
+                    Draw(1);
+                    return NullVfx.GetInstance();
+            }
+            return NullVfx.GetInstance();
+        }
+
+        public VfxBase CardManagement(List<BattleCardBase> cards, SkillProcessor skillProcessor, CARD_MANAGEMENT type, bool usedRandom,
+            object attackedDir = null, BattleCardBase skillOwner = null, SkillBase skillBase = null, SummonInfo summonInfo = null, bool isOpen = false)
+        {
+            var vfxs = new List<VfxBase>();
+            foreach (var card in cards)
+                vfxs.Add(card.SelfBattlePlayer.CardManagement(card, skillProcessor, type, usedRandom, attackedDir, skillOwner, skillBase, summonInfo, isOpen));
+            return VfxChain.Of(vfxs);
+        }
+
+        public void CallOnChangeDeckAfterEvent(int beforeDeckCount, SkillProcessor skillProcessor, List<BattleCardBase> addedCards)
+        {
+            RegisterTiming(skillProcessor, ClassAndInPlayCardList.ToList(), SkillTiming.WHEN_CHANGE_DECK, new SkillConditionCheckerOption());
+        }
+
+        public void CallOnUpdateSkillEffect(BattleCardBase card, SkillBase skill, bool isStart)
+        {
+            if (OnUpdateSkillEffect != null)
+                OnUpdateSkillEffect(card, skill, isStart);
+        }
+
+        /// <summary>
+        /// Called when a card of this side took damage.
+        /// </summary>
+        public void OnCardDamaged(BattleCardBase card, int damage)
+        {
+            if (card.IsClass && card.Life <= 0)
+                SetLose(LoseReason.Life);
+        }
+
+        // =============================
+        // Skills
+        // =============================
+
+        /// <summary>
+        /// Queues the skills of the given cards that activate at a timing.
+        /// </summary>
+        public void RegisterTiming(SkillProcessor processor, List<BattleCardBase> cards, string timing, SkillConditionCheckerOption option)
+        {
+            foreach (var card in cards)
+            {
+                foreach (var skill in card.Skills.Where(s => s.Timing == timing).ToList())
+                    processor.Register(skill, option);
+            }
+        }
+
+        /// <summary>
+        /// The targets this player picks for a skill among the candidates.
+        /// </summary>
+        public List<BattleCardBase> SelectTargets(SkillBase skill, List<BattleCardBase> candidates, int count)
+        {
+            var reserved = ReservedSelectTargets.Where(candidates.Contains).Take(count).ToList();
+            if (reserved.Count > 0)
+            {
+                foreach (var c in reserved)
+                    ReservedSelectTargets.Remove(c);
+                return reserved;
+            }
+            if (SelectTargetsFunc != null)
+                return SelectTargetsFunc(skill, candidates, count);
+            return EnemyAI.ChooseSkillTargets(skill, candidates, count);
+        }
+
+        // =============================
+        // Read-only information for skills
+        // =============================
+
+        public BattleCardBase SkillInfoClass { get { return Class; } }
+
+        public IEnumerable<IReadOnlyBattleCardInfo> SkillInfoClassAndInPlayCards { get { return ClassAndInPlayCardList.ToList(); } }
+
+        public IEnumerable<IReadOnlyBattleCardInfo> SkillInfoInPlayCards { get { return _inPlay.ToList(); } }
+
+        public IEnumerable<IReadOnlyBattleCardInfo> SkillInfoHandCards { get { return _hand.ToList(); } }
+
+        public IEnumerable<IReadOnlyBattleCardInfo> SkillInfoDeckCards { get { return _deck.ToList(); } }
+
+        public IEnumerable<IReadOnlyBattleCardInfo> SkillInfoBattleStartDeckCards { get { return _battleStartDeck.ToList(); } }
+
+        public IEnumerable<IReadOnlyBattleCardInfo> SkillInfoCemeterys { get { return _cemetery.ToList(); } }
+
+        public IEnumerable<IReadOnlyBattleCardInfo> SkillInfoNecromanceZoneCards { get { return Enumerable.Empty<IReadOnlyBattleCardInfo>(); } }
+
+        public IEnumerable<IReadOnlyBattleCardInfo> SkillInfoDiscardedCards { get { return DiscardedCardList.ToList(); } }
+
+        public IEnumerable<IReadOnlyBattleCardInfo> SkillInfoEvolvedCards { get { return _evolved.ToList(); } }
+
+        public IEnumerable<IReadOnlyBattleCardInfo> SkillInfoSkillSummonedCards { get { return _skillSummoned.ToList(); } }
+
+        public IEnumerable<IReadOnlyBattleCardInfo> SkillInfoDestroyedWhenDestroyCards { get { return _destroyedWhenDestroy.ToList(); } }
+
+        public IEnumerable<IReadOnlyBattleCardInfo> SkillInfoInplayMetamorphosedCards
+        {
+            get { return _inPlay.Where(c => c.TransformInfo.Type == BattleCardBase.TransformType.Metamorphose).ToList(); }
+        }
+
+        public IEnumerable<TurnAndCard> SkillInfoGameReanimatedCards { get { return Enumerable.Empty<TurnAndCard>(); } }
+
+        public IEnumerable<IReadOnlyBattleCardInfo> SkillInfoGameBurialRiteCards { get { return Enumerable.Empty<IReadOnlyBattleCardInfo>(); } }
+
+        public IEnumerable<IReadOnlyBattleCardInfo> SkillInfoTurnBurialRiteCards { get { return Enumerable.Empty<IReadOnlyBattleCardInfo>(); } }
+
+        public IEnumerable<IReadOnlyBattleCardInfo> SkillInfoFusionIngredientList { get { return Enumerable.Empty<IReadOnlyBattleCardInfo>(); } }
+
+        public IEnumerable<IReadOnlyBattleCardInfo> SkillInfoFusionIngredientAndDiscardedCards { get { return FusionIngredientAndDiscardedCardList.ToList(); } }
+
+        public IEnumerable<IReadOnlyBattleCardInfo> SkillInfoTurnFusionCards { get { return Enumerable.Empty<IReadOnlyBattleCardInfo>(); } }
+    }
+}
