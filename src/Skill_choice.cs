@@ -8,7 +8,6 @@ using static SkillFilterCreator;
 
 using Wizard.Battle;
 using Wizard.Battle.Card;
-using Wizard.Battle.Card.List;
 using static Wizard.Battle.Card.BattleCardBase;
 using static Wizard.Battle.Card.CardBasePrm;
 

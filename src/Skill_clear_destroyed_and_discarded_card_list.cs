@@ -2,7 +2,6 @@ using Wizard.Battle;
 using Wizard.Battle.UI;
 using Wizard.Battle.View.Vfx;
 using Wizard.Common;
-using Wizard.Data.Encount;
 
 /// <summary>
 ///  破壊済・捨て札リスト全消去

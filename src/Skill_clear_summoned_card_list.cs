@@ -4,7 +4,6 @@ using Wizard.Battle;
 using Wizard.Battle.UI;
 using Wizard.Battle.View.Vfx;
 using Wizard.Common;
-using Wizard.Data.Encount;
 
 /// <summary>
 /// 召喚済カードリストから指定カードIDのカードを消去.

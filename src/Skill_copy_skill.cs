@@ -29,7 +29,6 @@ using Wizard.Battle.View.Jukebox;
 
 using Wizard.Battle.View.AutoPlay;
 using static Wizard.Battle.View.Vfx.VfxBase;
-using Wizard.Battle.Card.List;
 using Wizard.Battle.Listener;
 
 using Wizard.Battle.View.ConfigView;

@@ -147,6 +147,17 @@ namespace Wizard.Battle.Card
             }
         }
 
+        /// <summary>
+        /// How skills apply to cards: the zones a skill's effect stays on a card in.
+        /// </summary>
+        public static class SkillApply
+        {
+            public static bool IsEffectZone(BattleCardBase card)
+            {
+                return card.IsInplay || card.IsInHand;
+            }
+        }
+
         protected BuildInfo _buildInfo;
 
         private readonly List<BuffInfo> _buffInfoList = new List<BuffInfo>();
