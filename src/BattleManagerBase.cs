@@ -159,9 +159,21 @@ public abstract class BattleManagerBase
         BattleEnemy.SetupCards();
         BattlePlayer.Draw(BattlePlayerBase.FIRST_HAND_COUNT);
         BattleEnemy.Draw(BattlePlayerBase.FIRST_HAND_COUNT);
+        if (EnemyAI != null)
+            EnemyAI.InitOnGame(BattleEnemy, BattlePlayer);
         CurrentTurn = 0;
         IsBattleEnd = false;
         BattleResult = BATTLE_RESULT_TYPE.NONE;
+    }
+
+    /// <summary>
+    /// Gives the enemy side its AI; the AI learns the two sides when the battle is set up.
+    /// </summary>
+    public virtual void SetupEnemyAI()
+    {
+        EnemyAI = new EnemyAI();
+        if (BattleEnemy != null)
+            EnemyAI.InitOnGame(BattleEnemy, BattlePlayer);
     }
 
     protected virtual BattlePlayerBase CreateBattlePlayer()

@@ -211,7 +211,7 @@ public abstract class SkillBase
     /// the resource manager. Without a resource manager (no screen) it is empty.
     /// </summary>
     protected VfxWithLoading CreateSkillEffect(object resourceMgr, IEnumerable<BattleCardBase> targets,
-        bool isSkipIfNoTarget = false, bool isWaitEffect = false, bool isPlaySe = false)
+        bool isSkipIfNoTarget = false, bool isWaitEffect = false, bool isPlaySe = false, bool isVib = true)
     {
         return VfxWithLoading.Create(NullVfx.GetInstance());
     }

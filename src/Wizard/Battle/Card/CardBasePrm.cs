@@ -248,6 +248,48 @@ namespace Wizard.Battle.Card
             return result;
         }
 
+        /// <summary>
+        /// A deck of the deck master: its class and its cards.
+        /// </summary>
+        public class DeckData
+        {
+            public string Name { get; private set; }
+            public ClanType Clan { get; private set; }
+            public List<CardBasePrm> Cards { get; private set; }
+
+            public DeckData(string name, ClanType clan, List<CardBasePrm> cards)
+            {
+                Name = name;
+                Clan = clan;
+                Cards = cards;
+            }
+        }
+
+        /// <summary>
+        /// Reads the deck master: "deck_name, clan, card_ids" a line (tab separated, ids split
+        /// by ','), the cards looked up in the card master.
+        /// </summary>
+        public static Dictionary<string, DeckData> ParseDeckMaster(string text, Dictionary<int, CardBasePrm> cardMaster)
+        {
+            var result = new Dictionary<string, DeckData>();
+            bool isHeader = true;
+            foreach (var raw in text.Replace("\r", "").Split('\n'))
+            {
+                if (string.IsNullOrWhiteSpace(raw) || raw.StartsWith("#"))
+                    continue;
+                if (isHeader)
+                {
+                    isHeader = false;
+                    continue;
+                }
+                var cols = raw.Split('\t');
+                var cards = cols[2].Split(new[] { ',' }, StringSplitOptions.RemoveEmptyEntries)
+                    .Select(id => cardMaster[int.Parse(id.Trim())]).ToList();
+                result[cols[0]] = new DeckData(cols[0], (ClanType)Enum.Parse(typeof(ClanType), cols[1], true), cards);
+            }
+            return result;
+        }
+
         private static string[] SplitSkills(string text)
         {
             if (string.IsNullOrEmpty(text))
@@ -277,6 +319,18 @@ namespace Wizard.Battle.Card
         public static ClanType GetClanType(int clan)
         {
             return Enum.IsDefined(typeof(ClanType), clan) ? (ClanType)clan : ClanType.NONE;
+        }
+
+        /// <summary>
+        /// A class written as a number or a name; anything else is NONE.
+        /// </summary>
+        public static ClanType GetClanType(string clan)
+        {
+            int number;
+            if (int.TryParse(clan, out number))
+                return GetClanType(number);
+            ClanType type;
+            return Enum.TryParse(clan, true, out type) ? type : ClanType.NONE;
         }
 
         public static bool IsFollowerCard(CharaType type)

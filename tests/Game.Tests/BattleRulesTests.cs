@@ -1,0 +1,288 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using Wizard.Battle.Card;
+using Wizard.Battle.Phase;
+using Wizard.Battle.Player;
+using Xunit;
+
+namespace Game.Tests
+{
+    public class BattleRulesTests
+    {
+        private static string MasterDir()
+        {
+            var dir = AppContext.BaseDirectory;
+            while (dir != null && !Directory.Exists(Path.Combine(dir, "src", "Resources", "Master")))
+                dir = Path.GetDirectoryName(dir);
+            Assert.NotNull(dir);
+            return Path.Combine(dir, "src", "Resources", "Master");
+        }
+
+        private static readonly Dictionary<int, CardBasePrm> Cards =
+            CardBasePrm.ParseMaster(File.ReadAllText(Path.Combine(MasterDir(), "battle_card_master.txt")));
+
+        private static readonly Dictionary<string, CardBasePrm.DeckData> Decks =
+            CardBasePrm.ParseDeckMaster(File.ReadAllText(Path.Combine(MasterDir(), "battle_deck_master.txt")), Cards);
+
+        private static SingleBattleMgr NewBattle(int seed, bool isFirst = true)
+        {
+            var mgr = new SingleBattleMgr(seed);
+            mgr.SetupEnemyAI();
+            var player = Decks["practice_player_forest"];
+            var enemy = Decks["practice_enemy_royal"];
+            mgr.SetupBattle(player.Clan, player.Cards, enemy.Clan, enemy.Cards, isFirst);
+            return mgr;
+        }
+
+        /// <summary>
+        /// A bare battle for rule tests: no cards drawn yet, the player's turn started, hands and
+        /// boards filled by the test.
+        /// </summary>
+        private static SingleBattleMgr NewRuleBattle()
+        {
+            var mgr = new SingleBattleMgr(1);
+            var filler = Enumerable.Repeat(Cards[100011010], 20).ToList();
+            mgr.SetupBattle(CardBasePrm.ClanType.FOREST, filler, CardBasePrm.ClanType.ROYAL, filler, true);
+            mgr.StartBattle();
+            return mgr;
+        }
+
+        private static BattleCardBase GiveToHand(BattlePlayerBase player, int cardId)
+        {
+            var card = player.CreateNextIndexCard(Cards[cardId]);
+            player.MoveToHand(card);
+            return card;
+        }
+
+        private static BattleCardBase PutInPlay(BattleManagerBase mgr, BattlePlayerBase player, int cardId)
+        {
+            var card = player.CreateNextIndexCard(Cards[cardId]);
+            player.Summon(new[] { card }, mgr.SkillProcessor);
+            mgr.SkillProcessor.Run();
+            return card;
+        }
+
+        private static void GivePp(BattlePlayerBase player, int turns)
+        {
+            for (int i = 0; i < turns; i++)
+            {
+                player.TurnStart(new SkillProcessor());
+            }
+        }
+
+        [Fact]
+        public void SoloBattleAgainstTheAiPlaysToAWinner()
+        {
+            var mgr = NewBattle(20261214);
+            mgr.AutoDecidePlayerMulligan = true;
+            mgr.SetAutoPlay(true);
+            mgr.StartPhases();
+
+            for (int frame = 0; frame < 5000 && !(mgr.GetCurrentPhase() is ResultPhase); frame++)
+                mgr.Update(1f / 30f);
+
+            Assert.IsType<ResultPhase>(mgr.GetCurrentPhase());
+            Assert.True(mgr.IsBattleEnd);
+            Assert.Contains(mgr.BattleResult, new[] { BattleManagerBase.BATTLE_RESULT_TYPE.WIN, BattleManagerBase.BATTLE_RESULT_TYPE.LOSE });
+            var loser = mgr.BattleResult == BattleManagerBase.BATTLE_RESULT_TYPE.WIN ? mgr.BattleEnemy : mgr.BattlePlayer;
+            Assert.True(loser.Class.Life <= 0 || loser.Lose == BattlePlayerBase.LoseReason.DeckOut);
+            Assert.True(mgr.CurrentTurn > 4);
+            // The cards' skills resolved through the skill classes during the battle.
+            Assert.Contains(mgr.SkillProcessor.ActivatedSkills, s => s is Skill_guard || s is Skill_quick || s is Skill_killer);
+            Assert.Contains(mgr.SkillProcessor.ActivatedSkills, s => s is Skill_damage || s is Skill_powerup || s is Skill_power_down);
+        }
+
+        [Fact]
+        public void PlayingACardCostsItsPlayPointsAndNeedsThem()
+        {
+            var mgr = NewRuleBattle();
+            var player = mgr.BattlePlayer;
+            Assert.Equal(1, player.Pp);
+            var dragon = GiveToHand(player, 100011030);
+            Assert.False(player.CanPlay(dragon));
+            mgr.VfxMgr.RegisterSequentialVfx(mgr.OperateMgr.PlayCard(dragon, true));
+            Assert.True(dragon.IsInHand);
+
+            var goblin = GiveToHand(player, 100011010);
+            mgr.OperateMgr.PlayCard(goblin, true);
+            Assert.True(goblin.IsInplay);
+            Assert.Equal(0, player.Pp);
+            Assert.Equal(1, player.GetCurrentTurnPlayCount());
+        }
+
+        [Fact]
+        public void FollowersFightAndTheDeadGoToTheCemetery()
+        {
+            var mgr = NewRuleBattle();
+            var player = mgr.BattlePlayer;
+            var enemy = mgr.BattleEnemy;
+            var fighter = PutInPlay(mgr, player, 100011020);
+            var goblin = PutInPlay(mgr, enemy, 100011010);
+
+            // A follower can't attack in the turn it came into play.
+            Assert.False(fighter.CanAttack());
+            mgr.TurnEnd();
+            mgr.TurnEnd();
+
+            mgr.OperateMgr.Attack(fighter, goblin, true);
+            Assert.True(goblin.IsDead);
+            Assert.Contains(goblin, enemy.CemeteryList);
+            Assert.Equal(1, fighter.Life);
+            Assert.False(fighter.CanAttack());
+
+            mgr.TurnEnd();
+            mgr.TurnEnd();
+            mgr.OperateMgr.Attack(fighter, enemy.Class, true);
+            Assert.Equal(18, enemy.Class.Life);
+        }
+
+        [Fact]
+        public void WardMustBeAttackedFirstAndStormHitsTheLeaderAtOnce()
+        {
+            var mgr = NewRuleBattle();
+            var player = mgr.BattlePlayer;
+            var enemy = mgr.BattleEnemy;
+            var warden = PutInPlay(mgr, enemy, 100211010);
+            var rider = PutInPlay(mgr, player, 100011040);
+
+            Assert.True(warden.SkillApplyInformation.IsGuard);
+            Assert.True(rider.CanAttack());
+            Assert.False(rider.CanAttackTo(enemy.Class));
+            Assert.True(rider.CanAttackTo(warden));
+
+            mgr.OperateMgr.Attack(rider, warden, true);
+            Assert.Equal(0, warden.Life);
+            Assert.True(warden.IsDead);
+        }
+
+        [Fact]
+        public void EvolvingNeedsTheTurnAndAnEvolvePointAndActivatesEvolveSkills()
+        {
+            var mgr = NewRuleBattle();
+            var player = mgr.BattlePlayer;
+            var enemy = mgr.BattleEnemy;
+            var captain = PutInPlay(mgr, player, 100211020);
+            var goblin = PutInPlay(mgr, enemy, 100011010);
+
+            Assert.False(player.CanEvolve(captain));
+            while (player.Turn < player.EvolveWaitTurnCount)
+            {
+                mgr.TurnEnd();
+                mgr.TurnEnd();
+            }
+            int ep = player.Ep;
+            mgr.OperateMgr.EvolutionCard(captain, true);
+            Assert.True(captain.IsEvolution);
+            Assert.Equal(5, captain.Atk);
+            Assert.Equal(5, captain.Life);
+            Assert.Equal(ep - 1, player.Ep);
+            // The evolve skill dealt 2 damage to the only enemy follower.
+            Assert.True(goblin.IsDead);
+            Assert.False(player.CanEvolve(PutInPlay(mgr, player, 100011020)));
+        }
+
+        [Fact]
+        public void TargetFilterPicksTheOwnersOtherFollowers()
+        {
+            var mgr = NewRuleBattle();
+            var player = mgr.BattlePlayer;
+            var enemy = mgr.BattleEnemy;
+            var goblin = PutInPlay(mgr, player, 100011010);
+            var enemyGoblin = PutInPlay(mgr, enemy, 100011010);
+            var rallying = player.CreateNextIndexCard(Cards[100111020]);
+            var skill = rallying.Skills.Single();
+
+            Assert.IsType<SkillTargetInPlayOtherSelfFilter>(skill.ApplyingTargetFilter);
+            var targets = skill.GetSelectableCards(new BattlePlayerPair(player, enemy), new SkillConditionCheckerOption()).ToList();
+            Assert.Equal(new[] { goblin }, targets);
+
+            player.MoveToHand(rallying);
+            for (int i = 0; i < 2; i++) { mgr.TurnEnd(); mgr.TurnEnd(); }
+            mgr.OperateMgr.PlayCard(rallying, true);
+            Assert.Equal(2, goblin.Atk);
+            Assert.Equal(3, goblin.Life);
+            Assert.Equal(1, enemyGoblin.Atk);
+            Assert.Equal(2, rallying.Atk);
+        }
+
+        [Fact]
+        public void AwakeConditionHoldsOnlyFromSevenPlayPoints()
+        {
+            var mgr = NewRuleBattle();
+            var player = mgr.BattlePlayer;
+            var treant = player.CreateNextIndexCard(Cards[100111030]);
+            var skill = treant.Skills.Single();
+            var pair = new BattlePlayerPair(player, mgr.BattleEnemy);
+
+            Assert.False(skill.CheckCondition(pair, new SkillConditionCheckerOption()));
+            while (player.PpTotal < 7)
+            {
+                mgr.TurnEnd();
+                mgr.TurnEnd();
+            }
+            Assert.True(skill.CheckCondition(pair, new SkillConditionCheckerOption()));
+            player.MoveToHand(treant);
+            mgr.OperateMgr.PlayCard(treant, true);
+            Assert.Equal(6, treant.Atk);
+            Assert.Equal(7, treant.Life);
+        }
+
+        [Fact]
+        public void DamageModifierAddsToSpellDamage()
+        {
+            var mgr = NewRuleBattle();
+            var enemy = mgr.BattleEnemy;
+            var player = mgr.BattlePlayer;
+            while (player.PpTotal < 5)
+            {
+                mgr.TurnEnd();
+                mgr.TurnEnd();
+            }
+            var banner = GiveToHand(player, 100211040);
+            mgr.OperateMgr.PlayCard(banner, true);
+            Assert.Contains(mgr.SkillProcessor.ActivatedSkills, s => s is Skill_damage_modifier);
+            var volley = GiveToHand(player, 100211050);
+            mgr.OperateMgr.PlayCard(volley, true);
+            Assert.Equal(16, enemy.Class.Life);
+            Assert.Contains(volley, player.CemeteryList);
+        }
+
+        [Fact]
+        public void LastWordsActivateWhenDestroyedAndTheLeaderAtZeroLoses()
+        {
+            var mgr = NewRuleBattle();
+            var player = mgr.BattlePlayer;
+            var enemy = mgr.BattleEnemy;
+            var spirit = PutInPlay(mgr, player, 100111050);
+            enemy.Class.Damage(17);
+
+            player.CardManagement(spirit, mgr.SkillProcessor, BattlePlayerBase.CARD_MANAGEMENT.DESTROY, false);
+            mgr.SkillProcessor.Run();
+            mgr.CheckBattleEnd();
+
+            Assert.True(spirit.IsDead);
+            Assert.Equal(1, enemy.Class.Life);
+            Assert.False(mgr.IsBattleEnd);
+
+            var volley = GiveToHand(player, 100211050);
+            while (player.Pp < 2) { mgr.TurnEnd(); mgr.TurnEnd(); }
+            mgr.OperateMgr.PlayCard(volley, true);
+            Assert.True(mgr.IsBattleEnd);
+            Assert.Equal(BattleManagerBase.BATTLE_RESULT_TYPE.WIN, mgr.BattleResult);
+        }
+
+        [Fact]
+        public void DrawingFromAnEmptyDeckLoses()
+        {
+            var mgr = NewRuleBattle();
+            var enemy = mgr.BattleEnemy;
+            enemy.Draw(enemy.DeckCardList.Count);
+            mgr.TurnEnd();
+            Assert.True(mgr.IsBattleEnd);
+            Assert.Equal(BattlePlayerBase.LoseReason.DeckOut, enemy.Lose);
+            Assert.Equal(BattleManagerBase.BATTLE_RESULT_TYPE.WIN, mgr.BattleResult);
+        }
+    }
+}
