@@ -1,0 +1,107 @@
+using System;
+using System.Collections;
+using UnityEngine;
+
+/// <summary>
+/// バトルシーンの読み込みと進行
+/// バトルマネージャが作られて対戦の準備ができるのを待って読み込み完了とし、
+/// StartBattleScene の後は毎フレーム、バトルマネージャを経過時間で進める (演出の再生とフェーズの進行)。
+/// </summary>
+public class SBattleLoad : MonoBehaviour
+{
+	/// <summary>ターン終了ボタン</summary>
+	public GameObject m_TurnEndBtnUI;
+
+	/// <summary>リーダーのライフの置き場のアイコン (クラスキャラごとに複製する)</summary>
+	public GameObject LifePoolIcon;
+
+	/// <summary>読み込みが終わったか</summary>
+	public bool isLoadEnd { get; private set; }
+
+	/// <summary>バトルシーンを始めたか (以降フレームごとにバトルを進める)</summary>
+	public bool IsBattleSceneStarted { get; private set; }
+
+	/// <summary>WaitCallBack で待っている読み込みが終わったときに呼ばれる</summary>
+	public event Action OnEndWaitCallBack;
+
+	private void Start()
+	{
+		StartCoroutine(Load());
+	}
+
+	/// <summary>
+	/// バトルマネージャが作られ、両プレイヤーが揃うまで待つ
+	/// </summary>
+	private IEnumerator Load()
+	{
+		while (BattleManagerBase.GetIns() == null
+			|| BattleManagerBase.GetIns().BattlePlayer == null
+			|| BattleManagerBase.GetIns().BattleEnemy == null)
+		{
+			yield return null;
+		}
+		isLoadEnd = true;
+	}
+
+	/// <summary>
+	/// 読み込みの終わりを待って OnEndWaitCallBack を呼ぶ
+	/// </summary>
+	public void WaitCallBack()
+	{
+		StartCoroutine(WaitLoadEnd());
+	}
+
+	private IEnumerator WaitLoadEnd()
+	{
+		while (!isLoadEnd)
+		{
+			yield return null;
+		}
+		if (OnEndWaitCallBack != null)
+		{
+			OnEndWaitCallBack();
+		}
+	}
+
+	/// <summary>
+	/// 相手のエンブレムなどを読み込んでから onLoaded を呼ぶ (読み込むものは通常の読み込みで済んでいる)
+	/// </summary>
+	public void LoadOpponentAssets(Action onLoaded)
+	{
+		StartCoroutine(WaitLoadEndThen(onLoaded));
+	}
+
+	private IEnumerator WaitLoadEndThen(Action onLoaded)
+	{
+		while (!isLoadEnd)
+		{
+			yield return null;
+		}
+		if (onLoaded != null)
+		{
+			onLoaded();
+		}
+	}
+
+	/// <summary>
+	/// バトルを始める: 最初のフェーズを登録し、以降フレームごとに進める
+	/// </summary>
+	public void StartBattleScene()
+	{
+		if (IsBattleSceneStarted)
+		{
+			return;
+		}
+		IsBattleSceneStarted = true;
+		BattleManagerBase.GetIns().StartPhases();
+	}
+
+	private void Update()
+	{
+		if (!IsBattleSceneStarted || BattleManagerBase.GetIns() == null)
+		{
+			return;
+		}
+		BattleManagerBase.GetIns().Update(Time.deltaTime);
+	}
+}
