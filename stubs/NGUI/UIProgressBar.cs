@@ -103,6 +103,12 @@ public class UIProgressBar : MonoBehaviour
 
 public class UISlider : UIProgressBar
 {
+    // Releasing the slider ends a drag.
+    protected void OnPress(bool isPressed)
+    {
+        if (!isPressed && isColliderEnabled) NotifyDragFinished();
+    }
+
     public bool isColliderEnabled
     {
         get
