@@ -163,6 +163,7 @@ namespace UnityEngine
         public static float batteryLevel { get { return -1f; } }
         public static bool SupportsRenderTextureFormat(RenderTextureFormat format) { return true; }
         public static bool SupportsTextureFormat(TextureFormat format) { return true; }
+        public static bool IsFormatSupported(UnityEngine.Experimental.Rendering.GraphicsFormat format, UnityEngine.Experimental.Rendering.FormatUsage usage) { return format != UnityEngine.Experimental.Rendering.GraphicsFormat.None; }
     }
     public enum OperatingSystemFamily { Other, MacOSX, Windows, Linux }
     public enum BatteryStatus { Unknown, Charging, Discharging, NotCharging, Full }
