@@ -267,6 +267,8 @@ namespace BestHTTP.SocketIO
 			Options = options ?? new SocketOptions();
 			Socket = new Socket(this, "/");
 			State = States.Initial;
+			// Packets reach handlers only on the next update, so handlers set up after this still hear them all.
+			if (Options.AutoConnect) Open();
 		}
 
 		/// <summary>Keeps the battle agent the game's copy of BestHTTP was given; the transport does not use it.</summary>
