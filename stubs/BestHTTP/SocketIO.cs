@@ -1,7 +1,6 @@
 // Stand-in for BestHTTP's Socket.IO client (BestHTTP.SocketIO): a real Socket.IO 2 client (Engine.IO 3 over a WebSocket) whose events, acks and binary attachments reach their handlers on the main thread, once a frame.
 using System;
 using System.Collections;
-using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.Globalization;
 using System.Net.WebSockets;
