@@ -109,6 +109,9 @@ public partial class DialogBase : MonoBehaviour
 	private Coroutine _autoClose;
 
 	public UIButton closeButton { get { return _closeButton; } }
+	public GameObject backView { get { return _backView; } }
+	//! 閉じるボタンで閉じたか.
+	public bool IsCloseByCloseButton { get; private set; }
 	public GameObject Btn1GameObject { get { return button1.gameObject; } }
 	public GameObject InsideObject { get { return _insideObject; } }
 	public UIScrollView ScrollView { get { return _scrollView; } }
@@ -385,6 +388,7 @@ public partial class DialogBase : MonoBehaviour
 			return;
 		}
 		PlaySe(CloseSe);
+		IsCloseByCloseButton = true;
 		CloseWithoutSelect();
 	}
 
@@ -577,6 +581,39 @@ public partial class DialogBase : MonoBehaviour
 		{
 			SetPanelDepth(below.GetPanelDepth() + 10);
 		}
+	}
+
+	public void SetBackViewPosition(Vector3 position)
+	{
+		_backView.transform.localPosition = position;
+	}
+
+	//! 閉じるボタンの表示.
+	public void CloseOnOff(bool isOn)
+	{
+		_closeButton.gameObject.SetActive(isOn);
+	}
+
+	//! タイトルの表示.
+	public void TitleOnOff(bool isOn)
+	{
+		_titleLabel.gameObject.SetActive(isOn);
+	}
+
+	/// <summary>
+	/// Makes the text's URLs open when tapped: a tap on the text opens the URL under it.
+	/// </summary>
+	public void SetOnClickUrl()
+	{
+		_textLabel.gameObject.AddMissingComponent<BoxCollider>();
+		UIEventListener.Get(_textLabel.gameObject).onClick = g =>
+		{
+			string url = _textLabel.GetUrlAtPosition(UICamera.lastWorldPosition);
+			if (!string.IsNullOrEmpty(url))
+			{
+				Application.OpenURL(url);
+			}
+		};
 	}
 
 	public void SetBackViewLayer(int layer)

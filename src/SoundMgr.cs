@@ -20,6 +20,8 @@ public partial class SoundMgr
 
 	private const string SE_PREFIX = "se_";
 	private const string BGM_PREFIX = "bgm_";
+	private const string BGM_FOLDER = "b/";
+	private const string VOICE_FOLDER = "v/";
 	private const float DEFAULT_BGM_FADE_OUT = 0.5f;
 	private const float MS = 1000f;
 
@@ -122,6 +124,11 @@ public partial class SoundMgr
 		}
 	}
 
+	public void SetAisac(Se.TYPE type, string param, float value)
+	{
+		_se.SetAisac(type, param, value);
+	}
+
 	public void PlayLoopSe(Se.TYPE type)
 	{
 		_se.PlayLoop(type);
@@ -166,7 +173,7 @@ public partial class SoundMgr
 		Bgm.BGM_TYPE preinstalled;
 		if (type != Bgm.BGM_TYPE.NONE && !_bgm.IsPreInstall(BgmCueName(type), out preinstalled))
 		{
-			AddCueSheet(_bgm.GetCueSheet(type), AudioManager.STR_SUBFOLDER_BGM);
+			AddCueSheet(_bgm.GetCueSheet(type), BGM_FOLDER);
 		}
 		onFinish.Call();
 	}
@@ -187,13 +194,13 @@ public partial class SoundMgr
 
 	public void PlayBGM(string cueName, float fadeInTime = 0f, long startTime = 0)
 	{
-		AddCueSheet(cueName, AudioManager.STR_SUBFOLDER_BGM);
+		AddCueSheet(cueName, BGM_FOLDER);
 		_bgm.Play(cueName, fadeInTime, startTime);
 	}
 
 	public void PlayCrossFadeBGM(string cueName, float fadeOutTime, float fadeInTime, long startTime = 0)
 	{
-		AddCueSheet(cueName, AudioManager.STR_SUBFOLDER_BGM);
+		AddCueSheet(cueName, BGM_FOLDER);
 		_bgm.PlayCrossFade(cueName, fadeOutTime, fadeInTime, startTime);
 	}
 
@@ -227,12 +234,12 @@ public partial class SoundMgr
 	//! ボイスのアセットパス.
 	public string GetVoiceLoadPath(string voiceName)
 	{
-		return AudioManager.STR_SUBFOLDER_VOICE + voiceName + AudioManager.ACB_EXTENSION;
+		return VOICE_FOLDER + voiceName + AudioManager.ACB_EXTENSION;
 	}
 
 	public void LoadVoice(string cueSheet, Action onFinish = null)
 	{
-		AddCueSheet(cueSheet, AudioManager.STR_SUBFOLDER_VOICE);
+		AddCueSheet(cueSheet, VOICE_FOLDER);
 		onFinish.Call();
 	}
 

@@ -2,7 +2,6 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
-using Wizard;
 
 /// <summary>
 /// The screen manager: one UI root with its camera and layers (views, front, dialogs, loading),
@@ -139,7 +138,6 @@ public partial class UIManager : MonoBehaviour
 	private ViewScene _beforeScene = ViewScene.None;
 	private ChangeViewSceneParam _currentParam;
 	private int _lockCountChangeView;
-	private bool _isAssetBundleEnd;
 	private bool _isChangingView;
 
 	// 状態フラグ
@@ -166,14 +164,36 @@ public partial class UIManager : MonoBehaviour
 	void Awake()
 	{
 		_instance = this;
-		ToolboxGame.UIManager = this;
 		DontDestroyOnLoad(gameObject);
 		_frontCamera.orthographic = true;
 		_viewLayerObject.transform.parent = _uiManagerRoot.transform;
 		_frontLayerObject.transform.parent = _uiManagerRoot.transform;
 		_systemLayerObject.transform.parent = _uiManagerRoot.transform;
 		_loadingLayerObject.transform.parent = _uiManagerRoot.transform;
+		RegisterToolboxGame();
 		AwakeParts();
+	}
+
+	//! 他の部品の準備 (the partial files of parts that are built).
+	partial void AwakeParts();
+
+	//! Wizard.ToolboxGame への登録.
+	partial void RegisterToolboxGame();
+
+	partial void UnregisterToolboxGame();
+
+	//! フッターの表示切替 (the footer part does it).
+	partial void ApplyFooterMenu(bool isVisible);
+
+	//! 画面を作った/破棄した時.
+	partial void OnViewDestroyed(ViewScene scene);
+
+	public bool IsFooterMenuVisible { get; private set; }
+
+	public void ShowFooterMenu(bool isVisible)
+	{
+		IsFooterMenuVisible = isVisible;
+		ApplyFooterMenu(isVisible);
 	}
 
 	void OnApplicationFocus(bool hasFocus)
@@ -186,7 +206,7 @@ public partial class UIManager : MonoBehaviour
 		if (_instance == this)
 		{
 			_instance = null;
-			ToolboxGame.ClearUIManager();
+			UnregisterToolboxGame();
 		}
 	}
 
@@ -448,6 +468,7 @@ public partial class UIManager : MonoBehaviour
 		if (view != null)
 		{
 			Destroy(view.gameObject);
+			OnViewDestroyed(scene);
 		}
 		if (_currentScene == scene)
 		{
@@ -511,34 +532,4 @@ public partial class UIManager : MonoBehaviour
 		}
 	}
 
-	public void setAssetBundleEnd(bool isEnd)
-	{
-		_isAssetBundleEnd = isEnd;
-	}
-
-	public bool getAssetBundleEnd()
-	{
-		return _isAssetBundleEnd;
-	}
-
-	public bool IsWizardSetupFinish()
-	{
-		return Global.IS_LOAD_ALLDONE && _isAssetBundleEnd;
-	}
-
-	//! アセット読み込み: the scene atlases the set-up needs, then the callback.
-	public void AssetBundleLoad(Action onFinish)
-	{
-		StartCoroutine(AssetBundleLoadCoroutine(onFinish));
-	}
-
-	private IEnumerator AssetBundleLoadCoroutine(Action onFinish)
-	{
-		while (!Global.IS_LOAD_ALLDONE)
-		{
-			yield return null;
-		}
-		_isAssetBundleEnd = true;
-		onFinish.Call();
-	}
 }

@@ -1,0 +1,28 @@
+using Wizard;
+using Wizard.UI.Dialog.ImageSelection;
+
+public partial class DialogBase
+{
+	/// <summary>
+	/// A dialog around an image selection (skins, emblems, countries...): the selection is built
+	/// inside it and opened; button 1 decides.
+	/// </summary>
+	public static DialogBase CreateImageSelectionDialog(ImageSelection selection, string titleTextId, Size size = Size.M)
+	{
+		DialogBase dialog = UIManager.GetInstance().CreateDialogClose();
+		dialog.SetSize(size);
+		dialog.SetTitleLabel(Data.SystemText.Get(titleTextId));
+		dialog.SetButtonLayout(ButtonLayout.BlueBtn_CancelBtn);
+		dialog.SetButtonText(Data.SystemText.Get("Common_0004"), Data.SystemText.Get("Common_0005"));
+		selection.Create(dialog.GetPanelDepth(), dialog);
+		dialog.SetObj(selection.gameObject);
+		selection.Open();
+		return dialog;
+	}
+
+	//! 絞り込み付き (isLarge: the larger dialog for many items).
+	public static DialogBase CreateFilteringImageSelectionDialog(FilteringImageSelection selection, string titleTextId, bool isLarge = false)
+	{
+		return CreateImageSelectionDialog(selection, titleTextId, isLarge ? Size.L : Size.M);
+	}
+}

@@ -1,0 +1,14 @@
+using Wizard;
+
+public partial class UIManager
+{
+	partial void RegisterToolboxGame()
+	{
+		ToolboxGame.UIManager = this;
+	}
+
+	partial void UnregisterToolboxGame()
+	{
+		ToolboxGame.ClearUIManager();
+	}
+}
