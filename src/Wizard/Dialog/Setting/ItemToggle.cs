@@ -3,11 +3,15 @@ using UnityEngine;
 namespace Wizard.Dialog.Setting
 {
 	/// <summary>
-	/// On/off row of the settings: a title, a toggle with its state text (on or off) and a
-	/// separator line. SetValue with isInstant sets the state without the change sound.
+	/// On/off settings row: a title, a check toggle and an optional state text ("on"/"off" words).
+	/// Change callbacks run when the toggle's value changes, except while SetValue is told not to
+	/// notify.
 	/// </summary>
 	public class ItemToggle : Item
 	{
+		private const string SPRITE_ON_NAME = "btn_check_on";
+		private const string SPRITE_OFF_NAME = "btn_check_off";
+
 		#region Variable
 		[SerializeField]
 		private UILabel _titleLabel;
@@ -16,69 +20,56 @@ namespace Wizard.Dialog.Setting
 		[SerializeField]
 		private UIButton _button;
 		[SerializeField]
+		private UISprite _checkSprite;
+		[SerializeField]
 		private UILabel _stateLabel;
-		[SerializeField]
-		private UISprite _onSprite;
-		[SerializeField]
-		private UISprite _offSprite;
 		[SerializeField]
 		private GameObject _separatorLineObj;
 
-		private string _onText = "ON";
-		private string _offText = "OFF";
-		// UIToggleの値変更時でもSEを鳴らさないようにするフラグ
-		private bool _isPlaySe = true;
+		private string _spriteOnName = SPRITE_ON_NAME;
+		private string _spriteOffName = SPRITE_OFF_NAME;
+		private string _stateTextOn = string.Empty;
+		private string _stateTextOff = string.Empty;
+		private bool _isSilent;
+		private readonly System.Collections.Generic.List<EventDelegate.Callback> _callbacks = new System.Collections.Generic.List<EventDelegate.Callback>();
 		#endregion
 
 		#region Life cycle
 		private void Awake()
 		{
-			_titleLabel.text = string.Empty;
-			_separatorLineObj.SetActive(false);
-
-			// Registered first, so the state text and the sound follow every change before the
-			// callbacks added later run.
-			AddChangeCallback(() =>
+			if (_separatorLineObj != null)
 			{
-				UpdateStateText();
-				if (_isPlaySe)
-				{
-					GameMgr.GetIns().GetSoundMgr().PlayToggleSe(_toggle.value);
-				}
-			});
-			UpdateStateText();
+				_separatorLineObj.SetActive(false);
+			}
+			if (_stateLabel != null)
+			{
+				_stateLabel.gameObject.SetActive(false);
+			}
+			EventDelegate.Add(_toggle.onChange, OnToggleChange);
 		}
 		#endregion
 
 		#region Public
-		public void SetTitleLabel(string title)
-		{
-			_titleLabel.text = title;
-		}
-
-		public void SetValue(bool value, bool isInstant = false)
-		{
-			_isPlaySe = !isInstant;
-			_toggle.Set(value, !isInstant);
-			_isPlaySe = true;
-			UpdateStateText();
-		}
-
 		public bool GetValue()
 		{
 			return _toggle.value;
 		}
 
-		public void SetStateText(string onText, string offText)
+		/// <summary>
+		/// Sets the value; with isSilent the change callbacks don't run (as when a screen shows the
+		/// stored setting).
+		/// </summary>
+		public void SetValue(bool value, bool isSilent = false)
 		{
-			_onText = onText;
-			_offText = offText;
-			UpdateStateText();
+			_isSilent = isSilent;
+			_toggle.value = value;
+			_isSilent = false;
+			UpdateLooks();
 		}
 
-		public void SetStateTextLocalPos(Vector3 localPos)
+		public void SetTitleLabel(string title)
 		{
-			_stateLabel.transform.localPosition = localPos;
+			_titleLabel.text = title;
 		}
 
 		public void SetTitleTextLocalPos(Vector3 localPos)
@@ -91,43 +82,74 @@ namespace Wizard.Dialog.Setting
 			_toggle.transform.localPosition = localPos;
 		}
 
-		public void SetButtonEnable(bool isEnable)
-		{
-			_button.isEnabled = isEnable;
-			_toggle.enabled = isEnable;
-		}
-
-		public void SetToggleEnable(bool isEnable)
-		{
-			_toggle.enabled = isEnable;
-			_button.isEnabled = isEnable;
-		}
-
-		//! トグルの見た目 (greyed when off).
-		public void SetToggleLooks(bool isOn)
-		{
-			UIManager.SetObjectToGrey(_toggle.gameObject, !isOn);
-		}
-
-		public void SetLabelLooks(bool isOn)
-		{
-			_titleLabel.alpha = isOn ? 1f : 0.5f;
-			_stateLabel.alpha = isOn ? 1f : 0.5f;
-		}
-
 		public void SetSpriteONName(string spriteName)
 		{
-			_onSprite.spriteName = spriteName;
+			_spriteOnName = spriteName;
+			UpdateLooks();
 		}
 
 		public void SetSpriteOFFName(string spriteName)
 		{
-			_offSprite.spriteName = spriteName;
+			_spriteOffName = spriteName;
+			UpdateLooks();
+		}
+
+		/// <summary>The words the state text shows for on and off.</summary>
+		public void SetStateText(string onText, string offText)
+		{
+			_stateTextOn = onText;
+			_stateTextOff = offText;
+			UpdateLooks();
+		}
+
+		public void SetStateTextLocalPos(Vector3 localPos)
+		{
+			if (_stateLabel != null)
+			{
+				_stateLabel.transform.localPosition = localPos;
+			}
 		}
 
 		public void SetActive_StateText(bool isActive)
 		{
-			_stateLabel.gameObject.SetActive(isActive);
+			if (_stateLabel != null)
+			{
+				_stateLabel.gameObject.SetActive(isActive);
+			}
+		}
+
+		/// <summary>Whether the row can be tapped.</summary>
+		public void SetButtonEnable(bool isEnable)
+		{
+			SetToggleEnable(isEnable);
+			if (_button != null)
+			{
+				_button.isEnabled = isEnable;
+			}
+		}
+
+		public void SetToggleEnable(bool isEnable)
+		{
+			Collider collider = _toggle.GetComponent<Collider>();
+			if (collider != null)
+			{
+				collider.enabled = isEnable;
+			}
+			_toggle.enabled = isEnable;
+		}
+
+		/// <summary>Greys the toggle out when it does not apply.</summary>
+		public void SetToggleLooks(bool isNormal)
+		{
+			if (_checkSprite != null)
+			{
+				_checkSprite.color = isNormal ? Color.white : Color.gray;
+			}
+		}
+
+		public void SetLabelLooks(bool isNormal)
+		{
+			_titleLabel.color = isNormal ? Color.white : Color.gray;
 		}
 
 		public void SetScrollView(UIScrollView view)
@@ -139,18 +161,42 @@ namespace Wizard.Dialog.Setting
 		#region Item members
 		public override void AddChangeCallback(EventDelegate.Callback callback)
 		{
-			EventDelegate.Add(_toggle.onChange, callback);
+			_callbacks.Add(callback);
 		}
 
 		public override void SetActive_SeparatorLine(bool isActive)
 		{
-			_separatorLineObj.SetActive(isActive);
+			if (_separatorLineObj != null)
+			{
+				_separatorLineObj.SetActive(isActive);
+			}
 		}
 		#endregion
 
-		private void UpdateStateText()
+		private void OnToggleChange()
 		{
-			_stateLabel.text = _toggle.value ? _onText : _offText;
+			UpdateLooks();
+			if (_isSilent)
+			{
+				return;
+			}
+			foreach (EventDelegate.Callback callback in _callbacks.ToArray())
+			{
+				callback();
+			}
+		}
+
+		private void UpdateLooks()
+		{
+			bool isOn = _toggle.value;
+			if (_checkSprite != null)
+			{
+				_checkSprite.spriteName = isOn ? _spriteOnName : _spriteOffName;
+			}
+			if (_stateLabel != null)
+			{
+				_stateLabel.text = isOn ? _stateTextOn : _stateTextOff;
+			}
 		}
 	}
 }
