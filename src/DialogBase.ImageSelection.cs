@@ -9,11 +9,7 @@ public partial class DialogBase
 	/// </summary>
 	public static DialogBase CreateImageSelectionDialog(ImageSelection selection, string titleTextId, Size size = Size.M)
 	{
-		DialogBase dialog = UIManager.GetInstance().CreateDialogClose();
-		dialog.SetSize(size);
-		dialog.SetTitleLabel(Data.SystemText.Get(titleTextId));
-		dialog.SetButtonLayout(ButtonLayout.BlueBtn_CancelBtn);
-		dialog.SetButtonText(Data.SystemText.Get("Common_0004"), Data.SystemText.Get("Common_0005"));
+		DialogBase dialog = CreateSelectionDialog(titleTextId, size);
 		selection.Create(dialog.GetPanelDepth(), dialog);
 		dialog.SetObj(selection.gameObject);
 		selection.Open();
@@ -23,6 +19,19 @@ public partial class DialogBase
 	//! 絞り込み付き (isLarge: the larger dialog for many items).
 	public static DialogBase CreateFilteringImageSelectionDialog(FilteringImageSelection selection, string titleTextId, bool isLarge = false)
 	{
-		return CreateImageSelectionDialog(selection, titleTextId, isLarge ? Size.L : Size.M);
+		DialogBase dialog = CreateSelectionDialog(titleTextId, isLarge ? Size.L : Size.M);
+		dialog.SetObj(selection.gameObject);
+		selection.Open();
+		return dialog;
+	}
+
+	private static DialogBase CreateSelectionDialog(string titleTextId, Size size)
+	{
+		DialogBase dialog = UIManager.GetInstance().CreateDialogClose();
+		dialog.SetSize(size);
+		dialog.SetTitleLabel(Data.SystemText.Get(titleTextId));
+		dialog.SetButtonLayout(ButtonLayout.BlueBtn_CancelBtn);
+		dialog.SetButtonText(Data.SystemText.Get("Common_0004"), Data.SystemText.Get("Common_0005"));
+		return dialog;
 	}
 }

@@ -186,6 +186,11 @@ public partial class SoundMgr
 		}
 	}
 
+	public void UnloadBGM(string cueSheet)
+	{
+		RemoveCueSheet(cueSheet);
+	}
+
 	public void PlayBGM(Bgm.BGM_TYPE type, float fadeInTime = 0f, long startTime = 0)
 	{
 		LoadBGM(type);
