@@ -37,7 +37,6 @@ public partial class UIManager : MonoBehaviour
 		public bool IsUpdateFooterMenuTexture = false;
 		public bool IsCutCardMotion = false;
 		public bool IsShow_CardIntroduction = false;
-		public bool NotWait = false;
 		//! 切り替え前の待ち時間 (seconds).
 		public float WaitTime = 0f;
 		//! マイページを開く時のメニュー (-1: keep).
@@ -47,6 +46,12 @@ public partial class UIManager : MonoBehaviour
 		public Action OnFinishChangeView;
 		//! 次の画面が開く直前 (its root object).
 		public Action<GameObject> BeforeOpening;
+
+		//! 待たずに切り替える.
+		public void NotWait()
+		{
+			WaitTime = 0f;
+		}
 	}
 
 	/// <summary>
@@ -365,7 +370,7 @@ public partial class UIManager : MonoBehaviour
 		}
 		_isChangingView = true;
 		param.OnBeforeChange.Call();
-		if (param.WaitTime > 0f && !param.NotWait)
+		if (param.WaitTime > 0f)
 		{
 			yield return new WaitForSeconds(param.WaitTime);
 		}
