@@ -161,7 +161,7 @@ namespace Wizard.Battle.Card
         protected BuildInfo _buildInfo;
 
         private readonly List<BuffInfo> _buffInfoList = new List<BuffInfo>();
-        private readonly List<SkillBase> _skills = new List<SkillBase>();
+        private readonly SkillCollectionBase _skills = new SkillCollectionBase();
         private int _damage;
         private int _costModifier;
 
@@ -188,7 +188,7 @@ namespace Wizard.Battle.Card
         /// <summary>
         /// The skills the card has now; evolving adds the evolved card's skills.
         /// </summary>
-        public IEnumerable<SkillBase> Skills { get { return _skills; } }
+        public SkillCollectionBase Skills { get { return _skills; } }
 
         public IEnumerable<BuffInfo> BuffInfoList { get { return _buffInfoList; } }
 
