@@ -19,3 +19,5 @@ namespace Wizard.Battle.Menu { }
 namespace Wizard.Common { }
 namespace SkUtil { }
 namespace App { }
+namespace ConfigrationPackage { }
+namespace Wizard.Battle.BattleMessage { }
