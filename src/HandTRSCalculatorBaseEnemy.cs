@@ -1,4 +1,5 @@
 using UnityEngine;
+using Wizard.Battle.View;
 
 /// <summary>
 /// 手札の位置計算クラスの共通処理を扱うクラス

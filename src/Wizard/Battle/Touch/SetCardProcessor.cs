@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 using Wizard.Battle.View;
-using Wizard.Battle.View.Effect;
 using Wizard.Battle.View.Popup;
 using Wizard.Battle.View.Vfx;
 using Wizard.Loader;

@@ -113,7 +113,7 @@ namespace Wizard.Battle.View
 			Color col = FRAME_EFFECT_DATA[index]._col;
 			float speed = FRAME_EFFECT_DATA[index]._speed;
 
-			Wizard.Battle.Utility.MotionUtils.ChangeParticleSystemColor( root , col , particleSystem => {
+			MotionUtils.ChangeParticleSystemColor( root , col , particleSystem => {
 				var main = particleSystem.main;
 				main.simulationSpeed = speed;
 			});

@@ -5,7 +5,6 @@ using Wizard.Battle.Card;
 using Wizard.Battle.Parameter;
 using Wizard.Battle.Player;
 using Wizard.Battle.Player.Emotion;
-using Wizard.Battle.View.Effect;
 using Wizard.Battle.View.Vfx;
 using Wizard.UI;
 
