@@ -1,0 +1,81 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using UnityEngine;
+using Wizard.Battle.Card;
+using Wizard.Battle.View.Vfx;
+using Xunit;
+
+// The battle screen drives the battle that BattleManagerBase.GetIns() returns from the player
+// loop, so tests that make battles must not run side by side.
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+namespace Game.Tests
+{
+    public class BattleScreenTests
+    {
+        private static string MasterDir()
+        {
+            var dir = AppContext.BaseDirectory;
+            while (dir != null && !Directory.Exists(Path.Combine(dir, "src", "Resources", "Master")))
+                dir = Path.GetDirectoryName(dir);
+            Assert.NotNull(dir);
+            return Path.Combine(dir, "src", "Resources", "Master");
+        }
+
+        /// <summary>
+        /// The battle scene (SBattleLoad) waits for the battle, then plays its effects frame by
+        /// frame in the player loop: a loading step holds the main effect back, a delayed setup
+        /// runs when its turn comes, a callback wait holds everything after it (the phases too)
+        /// until it is called, and the battle then plays on to its second turn.
+        /// </summary>
+        [Fact]
+        public void BattleEffectsRunOverFramesInThePlayerLoopAndEnd()
+        {
+            PlayerLoopRunner.Reset();
+            var cards = CardBasePrm.ParseMaster(File.ReadAllText(Path.Combine(MasterDir(), "battle_card_master.txt")));
+            var decks = CardBasePrm.ParseDeckMaster(File.ReadAllText(Path.Combine(MasterDir(), "battle_deck_master.txt")), cards);
+
+            var battleLoad = new GameObject("BattleLoad").AddComponent<SBattleLoad>();
+            var loaded = false;
+            battleLoad.OnEndWaitCallBack += () => loaded = true;
+            battleLoad.WaitCallBack();
+            PlayerLoopRunner.RunFrames(3);
+            Assert.False(loaded);
+
+            var mgr = new SingleBattleMgr(20261214);
+            mgr.SetupEnemyAI();
+            var player = decks["practice_player_forest"];
+            var enemy = decks["practice_enemy_royal"];
+            mgr.SetupBattle(player.Clan, player.Cards, enemy.Clan, enemy.Cards, true);
+            mgr.AutoDecidePlayerMulligan = true;
+            mgr.SetAutoPlay(true);
+            Assert.True(PlayerLoopRunner.RunUntil(() => loaded, 10));
+
+            var order = new List<string>();
+            var callback = new WaitCallbackVfx();
+            mgr.VfxMgr.RegisterSequentialVfx(VfxWithLoading.Create(WaitVfx.Create(0.5f), InstantVfx.Create(() => order.Add("main"))));
+            mgr.VfxMgr.RegisterSequentialVfx(new DelaySetupVfx(() => { order.Add("setup"); return WaitVfx.Create(0.2f); }));
+            mgr.VfxMgr.RegisterSequentialVfx(callback);
+            mgr.VfxMgr.RegisterSequentialVfx(InstantVfx.Create(() => order.Add("after callback")));
+            battleLoad.StartBattleScene();
+
+            // 0.5 s of loading is 15 frames at 30 frames a second.
+            PlayerLoopRunner.RunFrames(10);
+            Assert.Empty(order);
+            Assert.True(PlayerLoopRunner.RunUntil(() => order.Count == 2, 20));
+            Assert.Equal(new[] { "main", "setup" }, order);
+
+            PlayerLoopRunner.RunFrames(100);
+            Assert.Equal(2, order.Count);
+            Assert.False(mgr.VfxMgr.IsEnd);
+            Assert.Equal(0, mgr.CurrentTurn);
+
+            callback.Callback();
+            Assert.True(PlayerLoopRunner.RunUntil(() => order.Count == 3, 5));
+            Assert.Equal("after callback", order[2]);
+            Assert.True(PlayerLoopRunner.RunUntil(() => mgr.CurrentTurn >= 2, 3000));
+            PlayerLoopRunner.Reset();
+        }
+    }
+}
