@@ -1,7 +1,9 @@
+global using BattleLogManager = Wizard.Battle.UI.BattleLogManager;
 using System.Collections.Generic;
 using System.Linq;
-using Wizard.Battle.UI;
 
+namespace Wizard.Battle.UI
+{
 /// <summary>
 /// The battle log: what was played, destroyed, banished, discarded and gained in the battle, in
 /// order, for the log window. One log serves the battle in progress.
@@ -93,14 +95,14 @@ public class BattleLogManager
         Add("discard", cards, skill, 0, isPlayer);
     }
 
-    public void AddLogSkillClearSummonedCardList(SkillBase skill)
+    public void AddLogSkillClearSummonedCardList(SkillBase skill, BattlePlayerBase player)
     {
-        Add("clear_summoned", null, skill);
+        _entries.Add(new LogEntry("clear_summoned", null, skill, 0, player.IsPlayer));
     }
 
-    public void AddLogSkillClearDestroyedCardList(SkillBase skill)
+    public void AddLogSkillClearDestroyedCardList(SkillBase skill, BattlePlayerBase player)
     {
-        Add("clear_destroyed", null, skill);
+        _entries.Add(new LogEntry("clear_destroyed", null, skill, 0, player.IsPlayer));
     }
 
     public void AddLogGiveWhiteRitualStack(BattleCardBase card, int count, SkillBase skill)
@@ -136,6 +138,11 @@ public class BattleLogManager
         _enemyDestroyed.Clear();
     }
 
+    public void ClearDestroyedCardList(bool isPlayer)
+    {
+        (isPlayer ? _playerDestroyed : _enemyDestroyed).Clear();
+    }
+
     public void Clear()
     {
         _entries.Clear();
@@ -162,4 +169,5 @@ public class BattleLogManager
     {
         IsButtonEnabled = false;
     }
+}
 }

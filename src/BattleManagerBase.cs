@@ -111,6 +111,11 @@ public abstract class BattleManagerBase
 
     public virtual bool IsRecovery { get { return false; } }
 
+    /// <summary>
+    /// Set for the battles the AI plays out in its head; real battles are not virtual.
+    /// </summary>
+    public virtual bool IsVirtualBattle { get { return false; } }
+
     public event Action<BATTLE_RESULT_TYPE> OnBattleEnd;
 
     protected BattleManagerBase(int randomSeed)

@@ -77,6 +77,13 @@ public abstract class SkillBase
 
     public SkillParameter SkillPrm { get; private set; }
 
+    /// <summary>
+    /// The voice line the skill plays when it activates ("" when the card has none).
+    /// </summary>
+    public string InductionSkillVoice { get; private set; }
+
+    private static int _inductionVoiceQueue;
+
     public SkillOptionValue OptionValue { get; private set; }
 
     /// <summary>
@@ -214,6 +221,34 @@ public abstract class SkillBase
         bool isSkipIfNoTarget = false, bool isWaitEffect = false, bool isPlaySe = false, bool isVib = true)
     {
         return VfxWithLoading.Create(NullVfx.GetInstance());
+    }
+
+    /// <summary>
+    /// Picks the skill's voice line: the card's skill voice, numbered by how many skill voices
+    /// are queued when plusQueue is set.
+    /// </summary>
+    public void SetInductionVoiceIndex(bool plusQueue = false, bool isRecovery = false)
+    {
+        var voice = OptionValue.GetOption(SkillFilterCreator.ContentKeyword.skill, string.Empty);
+        if (string.IsNullOrEmpty(voice))
+            voice = "vo_" + SkillPrm.ownerCard.BaseParameter.NormalCardId + "_skill";
+        if (plusQueue)
+            _inductionVoiceQueue++;
+        InductionSkillVoice = voice + "_" + (_inductionVoiceQueue % 3 + 1);
+    }
+
+    /// <summary>
+    /// The effect that plays the skill's voice line on the owner card.
+    /// </summary>
+    protected VfxBase CreateSkillActivationVoiceVfx()
+    {
+        var voice = InductionSkillVoice;
+        var owner = SkillPrm.ownerCard;
+        return InstantVfx.Create(() =>
+        {
+            if (owner.SelfBattlePlayer != null)
+                owner.SelfBattlePlayer.CallOnPlayVoice(owner, voice);
+        });
     }
 
     // =============================

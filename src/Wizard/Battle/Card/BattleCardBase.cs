@@ -200,6 +200,24 @@ namespace Wizard.Battle.Card
 
         public List<BattleCardBase> FusionIngredients { get; private set; }
 
+        /// <summary>
+        /// One-time handlers called after this card dealt damage (an attack ends ambush).
+        /// </summary>
+        public Func<BattleCardBase, int, VfxBase> OnAfterAddDamage;
+
+        public VfxBase CallOnAfterAddDamage(BattleCardBase damagedCard, int damage)
+        {
+            var handlers = OnAfterAddDamage;
+            OnAfterAddDamage = null;
+            var vfxs = new List<VfxBase>();
+            if (handlers != null)
+            {
+                foreach (Func<BattleCardBase, int, VfxBase> h in handlers.GetInvocationList())
+                    vfxs.Add(h(damagedCard, damage));
+            }
+            return VfxChain.Of(vfxs);
+        }
+
         public DamagedCounter DamagedCounter { get; private set; }
 
         public bool IsEvolution { get; private set; }

@@ -324,6 +324,57 @@ namespace Wizard.Battle.Player
                 card.SkillApplyInformation.ResetOnTurnEnd();
         }
 
+        /// <summary>
+        /// Rally: the followers this player has put into play in the battle, plus the count skills
+        /// added.
+        /// </summary>
+        public int RallyCount { get; private set; }
+
+        public void AddRallyCount(int count)
+        {
+            RallyCount += count;
+        }
+
+        /// <summary>
+        /// Every card this player put into play in the battle, with the turn.
+        /// </summary>
+        public List<TurnAndCard> GameSummonCards { get; private set; } = new List<TurnAndCard>();
+
+        /// <summary>
+        /// Forgets the cards destroyed and discarded so far (for skills that count them).
+        /// </summary>
+        public VfxBase ClearDestroyedAndDiscardedCardList(SkillBase skill)
+        {
+            _destroyedWhenDestroy.Clear();
+            DiscardedCardList.Clear();
+            SkillDiscards.Clear();
+            FusionIngredientAndDiscardedCardList.Clear();
+            return NullVfx.GetInstance();
+        }
+
+        /// <summary>
+        /// The hand's costs follow the cards' parameters; this tells the screen to show them again.
+        /// </summary>
+        public VfxBase UpdateHandCardsCost(bool isPlayEffect)
+        {
+            if (OnUpdateHandCardsCost != null)
+                OnUpdateHandCardsCost(_hand.ToList(), isPlayEffect);
+            return NullVfx.GetInstance();
+        }
+
+        public event Action<List<BattleCardBase>, bool> OnUpdateHandCardsCost;
+
+        /// <summary>
+        /// A card of this side speaks a voice line (the screen plays it).
+        /// </summary>
+        public event Action<BattleCardBase, string> OnPlayVoice;
+
+        public void CallOnPlayVoice(BattleCardBase card, string voice)
+        {
+            if (OnPlayVoice != null && !string.IsNullOrEmpty(voice))
+                OnPlayVoice(card, voice);
+        }
+
         public int GetCurrentTurnPlayCount()
         {
             return _playCountPerTurn.Count > 0 ? _playCountPerTurn[_playCountPerTurn.Count - 1] : 0;
@@ -403,6 +454,9 @@ namespace Wizard.Battle.Player
             card.Place = BattleCardBase.CardPlace.InPlay;
             card.OnEnterPlay(Turn);
             _inPlay.Add(card);
+            GameSummonCards.Add(new TurnAndCard(card, BattleMgr.CurrentTurn, IsSelfTurn));
+            if (card.IsUnit)
+                RallyCount++;
         }
 
         /// <summary>
@@ -464,6 +518,8 @@ namespace Wizard.Battle.Player
             }
             if (attacker.SkillApplyInformation.IsDrain && dealt.Damage > 0)
                 Class.Heal(dealt.Damage);
+            if (dealt.Damage > 0)
+                attacker.CallOnAfterAddDamage(target, dealt.Damage);
             // Ambush ends when the follower attacks.
             if (attacker.SkillApplyInformation.IsSneak)
                 attacker.SkillApplyInformation.FourceDepriveSneak();
