@@ -128,6 +128,18 @@ public abstract class BattleManagerBase
         _instance = this;
     }
 
+    /// <summary>
+    /// Leaves the battle: drops its effects and stops being the battle GetIns returns.
+    /// </summary>
+    public virtual void DisposeBattleGameObj()
+    {
+        VfxMgr.Clear();
+        if (EnemyAI != null)
+            EnemyAI.StopEnemyAI();
+        if (_instance == this)
+            _instance = null;
+    }
+
     public BattlePlayerBase GetBattlePlayer(bool isPlayer)
     {
         return isPlayer ? BattlePlayer : BattleEnemy;

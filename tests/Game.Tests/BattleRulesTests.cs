@@ -9,8 +9,13 @@ using Xunit;
 
 namespace Game.Tests
 {
-    public class BattleRulesTests
+    public class BattleRulesTests : IDisposable
     {
+        public void Dispose()
+        {
+            BattleManagerBase.GetIns()?.DisposeBattleGameObj();
+        }
+
         private static string MasterDir()
         {
             var dir = AppContext.BaseDirectory;

@@ -8,7 +8,6 @@ using Xunit;
 
 // The battle screen drives the battle that BattleManagerBase.GetIns() returns from the player
 // loop, so tests that make battles must not run side by side.
-[assembly: CollectionBehavior(DisableTestParallelization = true)]
 
 namespace Game.Tests
 {
