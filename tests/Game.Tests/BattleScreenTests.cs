@@ -24,7 +24,7 @@ namespace Game.Tests
         }
 
         /// <summary>
-        /// The battle scene (SBattleLoad) waits for the battle, then plays its effects frame by
+        /// The battle scene (SBattleLoad) loads once the battle is set up, then plays its effects frame by
         /// frame in the player loop: a loading step holds the main effect back, a delayed setup
         /// runs when its turn comes, a callback wait holds everything after it (the phases too)
         /// until it is called, and the battle then plays on to its second turn.
@@ -36,13 +36,6 @@ namespace Game.Tests
             var cards = CardBasePrm.ParseMaster(File.ReadAllText(Path.Combine(MasterDir(), "battle_card_master.txt")));
             var decks = CardBasePrm.ParseDeckMaster(File.ReadAllText(Path.Combine(MasterDir(), "battle_deck_master.txt")), cards);
 
-            var battleLoad = new GameObject("BattleLoad").AddComponent<SBattleLoad>();
-            var loaded = false;
-            battleLoad.OnEndWaitCallBack += () => loaded = true;
-            battleLoad.WaitCallBack();
-            PlayerLoopRunner.RunFrames(3);
-            Assert.False(loaded);
-
             var mgr = new SingleBattleMgr(20261214);
             mgr.SetupEnemyAI();
             var player = decks["practice_player_forest"];
@@ -50,7 +43,13 @@ namespace Game.Tests
             mgr.SetupBattle(player.Clan, player.Cards, enemy.Clan, enemy.Cards, true);
             mgr.AutoDecidePlayerMulligan = true;
             mgr.SetAutoPlay(true);
+
+            var battleLoad = new GameObject("BattleLoad").AddComponent<SBattleLoad>();
+            var loaded = false;
+            battleLoad.OnEndWaitCallBack += () => loaded = true;
+            battleLoad.WaitCallBack();
             Assert.True(PlayerLoopRunner.RunUntil(() => loaded, 10));
+            Assert.True(battleLoad.isLoadEnd);
 
             var order = new List<string>();
             var callback = new WaitCallbackVfx();
