@@ -279,6 +279,27 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void CountdownAmuletCountsDownAtItsOwnersTurnStartAndItsLastWordsActivate()
+        {
+            var mgr = NewRuleBattle();
+            var player = mgr.BattlePlayer;
+            var enemy = mgr.BattleEnemy;
+            var siege = PutInPlay(mgr, player, 100211070);
+            Assert.Equal(2, siege.ChantCount);
+
+            mgr.TurnEnd();
+            mgr.TurnEnd();
+            Assert.Equal(1, siege.ChantCount);
+            Assert.Equal(20, enemy.Class.Life);
+
+            mgr.TurnEnd();
+            mgr.TurnEnd();
+            Assert.True(siege.IsDead);
+            Assert.Contains(siege, player.CemeteryList);
+            Assert.Equal(17, enemy.Class.Life);
+        }
+
+        [Fact]
         public void DrawingFromAnEmptyDeckLoses()
         {
             var mgr = NewRuleBattle();

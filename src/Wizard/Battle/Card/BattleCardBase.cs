@@ -240,6 +240,23 @@ namespace Wizard.Battle.Card
         public int AttackCount { get; private set; }
 
         /// <summary>
+        /// A countdown amulet's remaining count (its life column in the master data); it is
+        /// destroyed when the count reaches 0.
+        /// </summary>
+        public int ChantCount { get; private set; }
+
+        /// <summary>
+        /// Lowers the countdown by one; true when it reached 0.
+        /// </summary>
+        public bool CountDown(int count = 1)
+        {
+            if (!IsChantField)
+                return false;
+            ChantCount = Math.Max(0, ChantCount - count);
+            return ChantCount == 0;
+        }
+
+        /// <summary>
         /// Attacks allowed each turn (1, or more through skills).
         /// </summary>
         public int MaxAttackCount { get; set; }
@@ -250,7 +267,16 @@ namespace Wizard.Battle.Card
 
         public int BaseAtk { get { return IsEvolution ? BaseParameter.EvoAtk : BaseParameter.Atk; } }
 
-        public int BaseLife { get { return IsClass ? BaseParameter.Life : (IsEvolution ? BaseParameter.EvoLife : BaseParameter.Life); } }
+        public int BaseLife
+        {
+            get
+            {
+                // An amulet has no life; a countdown amulet's life column is its count.
+                if (!IsUnit && !IsClass)
+                    return 0;
+                return IsClass ? BaseParameter.Life : (IsEvolution ? BaseParameter.EvoLife : BaseParameter.Life);
+            }
+        }
 
         public int Atk { get { return Math.Max(0, BaseAtk + BuffAtk); } }
 
@@ -468,6 +494,7 @@ namespace Wizard.Battle.Card
         {
             SummonedTurn = turn;
             AttackCount = 0;
+            ChantCount = IsChantField ? BaseParameter.Life : 0;
             IsDead = false;
             IsDestroyedBySkill = false;
             IsKilledByBane = false;

@@ -308,6 +308,12 @@ namespace Wizard.Battle.Player
             IsEpEvolveThisTurn = false;
             foreach (var card in _inPlay)
                 card.ResetAttackCount();
+            // Countdown amulets count down first; those that reach 0 are destroyed.
+            foreach (var amulet in _inPlay.Where(c => c.IsChantField).ToList())
+            {
+                if (amulet.CountDown())
+                    Destroy(amulet, processor);
+            }
             Draw(!IsFirst && Turn == 1 ? 2 : 1);
             RegisterTiming(processor, ClassAndInPlayCardList.ToList(), SkillTiming.SELF_TURN_START, new SkillConditionCheckerOption());
             RegisterTiming(processor, Opponent.ClassAndInPlayCardList.ToList(), SkillTiming.OP_TURN_START, new SkillConditionCheckerOption());
