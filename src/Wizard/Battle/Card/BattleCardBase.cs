@@ -161,7 +161,7 @@ namespace Wizard.Battle.Card
         protected BuildInfo _buildInfo;
 
         private readonly List<BuffInfo> _buffInfoList = new List<BuffInfo>();
-        private readonly List<SkillBase> _skills = new List<SkillBase>();
+        private readonly SkillCollectionBase _skills = new SkillCollectionBase();
         private int _damage;
         private int _costModifier;
 
@@ -188,7 +188,7 @@ namespace Wizard.Battle.Card
         /// <summary>
         /// The skills the card has now; evolving adds the evolved card's skills.
         /// </summary>
-        public IEnumerable<SkillBase> Skills { get { return _skills; } }
+        public SkillCollectionBase Skills { get { return _skills; } }
 
         public IEnumerable<BuffInfo> BuffInfoList { get { return _buffInfoList; } }
 
@@ -199,6 +199,24 @@ namespace Wizard.Battle.Card
         public Func<SkillBase, SkillProcessor, BattleCardBase, VfxBase> OnLoseSkillOneTime;
 
         public List<BattleCardBase> FusionIngredients { get; private set; }
+
+        /// <summary>
+        /// One-time handlers called after this card dealt damage (an attack ends ambush).
+        /// </summary>
+        public Func<BattleCardBase, int, VfxBase> OnAfterAddDamage;
+
+        public VfxBase CallOnAfterAddDamage(BattleCardBase damagedCard, int damage)
+        {
+            var handlers = OnAfterAddDamage;
+            OnAfterAddDamage = null;
+            var vfxs = new List<VfxBase>();
+            if (handlers != null)
+            {
+                foreach (Func<BattleCardBase, int, VfxBase> h in handlers.GetInvocationList())
+                    vfxs.Add(h(damagedCard, damage));
+            }
+            return VfxChain.Of(vfxs);
+        }
 
         public DamagedCounter DamagedCounter { get; private set; }
 
@@ -222,6 +240,23 @@ namespace Wizard.Battle.Card
         public int AttackCount { get; private set; }
 
         /// <summary>
+        /// A countdown amulet's remaining count (its life column in the master data); it is
+        /// destroyed when the count reaches 0.
+        /// </summary>
+        public int ChantCount { get; private set; }
+
+        /// <summary>
+        /// Lowers the countdown by one; true when it reached 0.
+        /// </summary>
+        public bool CountDown(int count = 1)
+        {
+            if (!IsChantField)
+                return false;
+            ChantCount = Math.Max(0, ChantCount - count);
+            return ChantCount == 0;
+        }
+
+        /// <summary>
         /// Attacks allowed each turn (1, or more through skills).
         /// </summary>
         public int MaxAttackCount { get; set; }
@@ -232,7 +267,16 @@ namespace Wizard.Battle.Card
 
         public int BaseAtk { get { return IsEvolution ? BaseParameter.EvoAtk : BaseParameter.Atk; } }
 
-        public int BaseLife { get { return IsClass ? BaseParameter.Life : (IsEvolution ? BaseParameter.EvoLife : BaseParameter.Life); } }
+        public int BaseLife
+        {
+            get
+            {
+                // An amulet has no life; a countdown amulet's life column is its count.
+                if (!IsUnit && !IsClass)
+                    return 0;
+                return IsClass ? BaseParameter.Life : (IsEvolution ? BaseParameter.EvoLife : BaseParameter.Life);
+            }
+        }
 
         public int Atk { get { return Math.Max(0, BaseAtk + BuffAtk); } }
 
@@ -450,6 +494,7 @@ namespace Wizard.Battle.Card
         {
             SummonedTurn = turn;
             AttackCount = 0;
+            ChantCount = IsChantField ? BaseParameter.Life : 0;
             IsDead = false;
             IsDestroyedBySkill = false;
             IsKilledByBane = false;
