@@ -111,6 +111,11 @@ public abstract class BattleManagerBase
 
     public virtual bool IsRecovery { get { return false; } }
 
+    /// <summary>
+    /// Set for the battles the AI plays out in its head; real battles are not virtual.
+    /// </summary>
+    public virtual bool IsVirtualBattle { get { return false; } }
+
     public event Action<BATTLE_RESULT_TYPE> OnBattleEnd;
 
     protected BattleManagerBase(int randomSeed)
@@ -121,6 +126,18 @@ public abstract class BattleManagerBase
         VfxMgr = new VfxMgr();
         OperateMgr = new OperateMgr(this);
         _instance = this;
+    }
+
+    /// <summary>
+    /// Leaves the battle: drops its effects and stops being the battle GetIns returns.
+    /// </summary>
+    public virtual void DisposeBattleGameObj()
+    {
+        VfxMgr.Clear();
+        if (EnemyAI != null)
+            EnemyAI.StopEnemyAI();
+        if (_instance == this)
+            _instance = null;
     }
 
     public BattlePlayerBase GetBattlePlayer(bool isPlayer)
