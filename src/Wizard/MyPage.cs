@@ -2,7 +2,7 @@ using LitJson;
 using System;
 using System.Collections.Generic;
 using Wizard.Lottery;
-using DataNotification;
+// using DataNotification;  (no such namespace; nothing here used it)
 using Cute;
 
 namespace Wizard
@@ -103,6 +103,7 @@ namespace Wizard
         public enum BGType
         {
             Deck = 0,
+            DefaultBG = Deck,
             CustomBG,
             RandomBG,
         }
