@@ -84,23 +84,16 @@ public class iTween : MonoBehaviour
 		Launch(target, Hash("time", 0f, "amount", Vector3.zero), "move", "add");
 	}
 
-	public static void MoveTo(GameObject target, Vector3 position, float time) { MoveTo(target, Hash("position", position, "time", time)); }
 	public static void MoveTo(GameObject target, Hashtable args) { Launch(target, args, "move", "to"); }
 	public static void MoveAdd(GameObject target, Hashtable args) { Launch(target, args, "move", "add"); }
-	public static void ScaleTo(GameObject target, Vector3 scale, float time) { ScaleTo(target, Hash("scale", scale, "time", time)); }
 	public static void ScaleTo(GameObject target, Hashtable args) { Launch(target, args, "scale", "to"); }
 	public static void ScaleAdd(GameObject target, Hashtable args) { Launch(target, args, "scale", "add"); }
-	public static void RotateTo(GameObject target, Vector3 rotation, float time) { RotateTo(target, Hash("rotation", rotation, "time", time)); }
 	public static void RotateTo(GameObject target, Hashtable args) { Launch(target, args, "rotate", "to"); }
 	public static void RotateAdd(GameObject target, Hashtable args) { Launch(target, args, "rotate", "add"); }
-	public static void RotateAdd(GameObject target, Vector3 amount, float time) { RotateAdd(target, Hash("amount", amount, "time", time)); }
 	public static void RotateBy(GameObject target, Hashtable args) { Launch(target, args, "rotate", "by"); }
-	public static void RotateBy(GameObject target, Vector3 amount, float time) { RotateBy(target, Hash("amount", amount, "time", time)); }
 	public static void ValueTo(GameObject target, Hashtable args) { Launch(target, args, "value", "to"); }
 	public static void ColorTo(GameObject target, Hashtable args) { Launch(target, args, "color", "to"); }
-	public static void ColorTo(GameObject target, Color color, float time) { ColorTo(target, Hash("color", color, "time", time)); }
 	public static void ShakePosition(GameObject target, Hashtable args) { Launch(target, args, "shake", "position"); }
-	public static void ShakePosition(GameObject target, Vector3 amount, float time) { ShakePosition(target, Hash("amount", amount, "time", time)); }
 
 	public static void FadeTo(GameObject target, float alpha, float time) { FadeTo(target, Hash("alpha", alpha, "time", time)); }
 
@@ -207,11 +200,6 @@ public class iTween : MonoBehaviour
 		args["target"] = target;
 		args["type"] = type;
 		args["method"] = method;
-		// As in iTween, a new tween of the same kind takes over from one still running.
-		foreach (iTween other in target.GetComponents<iTween>())
-		{
-			if (other.type == type && type != "value" && type != "shake") other.Dispose();
-		}
 		tweens.Insert(0, args);
 		iTween tween = target.AddComponent<iTween>();
 		tween.Setup(args);
@@ -242,7 +230,9 @@ public class iTween : MonoBehaviour
 		delay = Num(args, "delay", 0f);
 		easeType = args.ContainsKey("easetype") ? ToEnum<EaseType>(args["easetype"]) : EaseType.easeOutExpo;
 		loopType = args.ContainsKey("looptype") ? ToEnum<LoopType>(args["looptype"]) : LoopType.none;
-		ease = EaseFunction(easeType);
+		Func<float, float, float, float> curve = EaseFunction(easeType);
+		// As iTween dials in, the ends are met exactly.
+		ease = (s, e, v) => v >= 1f ? e : v <= 0f ? s : curve(s, e, v);
 	}
 
 	void Update()
@@ -273,6 +263,16 @@ public class iTween : MonoBehaviour
 	private void TweenStart()
 	{
 		Message("onstart", args["onstartparams"], args.ContainsKey("onstartparams"));
+		// As in iTween, a tween that starts takes over from a running one of the same kind and
+		// method on its object; tweens still waiting out their delay are left alone.
+		if (type != "value")
+		{
+			foreach (iTween other in GetComponents<iTween>())
+			{
+				if (other.type == "value") break;
+				if (other != this && other.started && other.args != null && other.type == type && other.method == method) other.Dispose();
+			}
+		}
 		Transform t = transform;
 		switch (type)
 		{
@@ -434,6 +434,11 @@ public class iTween : MonoBehaviour
 				r.material.color = c;
 			}
 		}
+	}
+
+	void OnDestroy()
+	{
+		if (args != null) tweens.Remove(args);
 	}
 
 	private void Dispose()
