@@ -1,0 +1,101 @@
+using System;
+using System.Collections.Generic;
+using LitJson;
+using UnityEngine;
+using Wizard;
+using Xunit;
+
+namespace Game.Tests
+{
+    /// <summary>
+    /// Home, decks and cards, shop and events. The rules the screens rest on run here; the jobs
+    /// that go through the server stand-in (deck saved with DeckUpdateTask, card create/destroy
+    /// through CardMake, a card pack opened with PackOpenTask, a crystal purchase ending unpaid)
+    /// wait for BaseTask, DeckData and UIManager to enter the build (see the README's left-out
+    /// list).
+    /// </summary>
+    public class HomeTests
+    {
+        [Fact]
+        public void ServerTimeText_IsTakenAsUtcPlusNine()
+        {
+            DateTime serverText = DateTime.Parse("2020-01-01 09:00:00");
+            Assert.Equal(1577836800d, ConvertTime.DateTimeToUnixTime(serverText));
+            Assert.Equal(new DateTime(2020, 1, 1, 0, 0, 0, DateTimeKind.Utc), ConvertTime.UnixTimeToDateTime(1577836800));
+            Assert.Equal("2020/01/01 00:00", ConvertTime.UnixTimeToDateTime(1577836800).ToUniversalTime().ToString("yyyy/MM/dd HH:mm"));
+        }
+
+        [Fact]
+        public void RemainTime_CountsFromTheServerTimeOfTheAnswer()
+        {
+            double serverTime = ConvertTime.DateTimeToUnixTime(DateTime.Parse("2020-01-01 09:00:00"));
+            var twoDays = new RemainTime("2020-01-03 10:00:00", serverTime);
+            Assert.InRange(twoDays.Second, 176399, 176400);
+            Assert.Equal("2 days left", twoDays.GetShowText());
+            var over = new RemainTime("2019-12-31 09:00:00", serverTime);
+            Assert.True(over.IsOver);
+            Assert.Equal("1 min left", over.GetShowText());
+        }
+
+        [Fact]
+        public void ShopNotification_ReadsEachShopAndLeavesMissingOnesEmpty()
+        {
+            JsonData answer = JsonMapper.ToObject(
+                "{\"data_headers\":{\"servertime\":1577836800}," +
+                "\"data\":{\"shop_notification\":{" +
+                "\"sleeve\":{\"is_new\":true}," +
+                "\"card_pack\":{\"is_campaign\":true,\"end_time\":\"2020-01-02 09:00:00\"}}}}");
+            var notification = new ShopNotification();
+            notification.SetShopNotification(answer);
+            Assert.True(notification.AppealSleeve.IsNew);
+            Assert.True(notification.AppealCardPack.NeedsCampaignDisplay);
+            Assert.InRange(notification.AppealCardPack.RemainTime.Second, 86399, 86400);
+            Assert.False(notification.AppealLeaderSkin.HasAppeal);
+            Assert.False(notification.AppealBuildDeck.HasAppeal);
+            Assert.True(notification.HasAnyAppeal);
+
+            notification.SetShopNotification(JsonMapper.ToObject("{\"data_headers\":{\"servertime\":0},\"data\":{}}"));
+            Assert.False(notification.HasAnyAppeal);
+        }
+
+        [Fact]
+        public void DrumRoll_SelectsByIndexWithinItsItems()
+        {
+            var root = new GameObject("Drumroll");
+            var drum = root.AddComponent<DrumrollScrollManager>();
+            var items = new List<GameObject> { new GameObject("A"), new GameObject("B"), new GameObject("C") };
+            var selected = new List<int>();
+            IEnumeratorRunner.Run(drum.CreateDrumrollScroll_Coroutine(items, 5, selected.Add));
+            Assert.Equal(2, drum.CurrentIndex);
+            drum.Prev();
+            drum.Select(-3);
+            drum.Select(0);
+            Assert.Equal(new[] { 2, 1, 0 }, selected.ToArray());
+            Assert.Equal(Vector3.zero, items[0].transform.localPosition);
+        }
+
+        [Fact]
+        public void RewardKeyPairs_CompareByValue()
+        {
+            var counts = new Dictionary<Tuple<int, long>, int>();
+            counts[new Tuple<int, long>(1, 900L)] = 1;
+            counts[new Tuple<int, long>(1, 900L)] += 2;
+            Assert.Single(counts);
+            Assert.Equal(3, counts[new Tuple<int, long>(1, 900L)]);
+        }
+
+        private static class IEnumeratorRunner
+        {
+            public static void Run(System.Collections.IEnumerator routine)
+            {
+                while (routine.MoveNext())
+                {
+                    if (routine.Current is System.Collections.IEnumerator inner)
+                    {
+                        Run(inner);
+                    }
+                }
+            }
+        }
+    }
+}
