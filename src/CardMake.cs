@@ -110,7 +110,11 @@ public class CardMake : MonoBehaviour
             _isConnecting = false;
             onSuccess();
             EventExtension.Call(onEnd);
-        }, null, (int errorCode) =>
+        }, (NetworkTask.ResultCode code) =>
+        {
+            _isConnecting = false;
+            EventExtension.Call(onEnd);
+        }, (int errorCode) =>
         {
             _isConnecting = false;
             EventExtension.Call(onEnd);

@@ -1,5 +1,5 @@
 using Cute;
-using Cute.Sound;
+// using Cute.Sound;  (no such namespace; nothing here used it)
 using static Cute.Toolbox;
 using SmartLocalization;
 using System;

@@ -1,7 +1,7 @@
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
-using Wizard.System.WebAPI;
+// using Wizard.System.WebAPI;  (no such namespace; nothing here used it)
 using Wizard;
 
 /// <summary>

@@ -1,4 +1,4 @@
-using Wizard.Scripts.Converter;
+// using Wizard.Scripts.Converter;  (no such namespace; nothing here used it)
 using MasterData;
 
 namespace DeckBuilder

@@ -1,7 +1,7 @@
 using Cute;
 using static Cute.Toolbox;
 using System;
-using Wizard.Conductor.Navigation;
+// using Wizard.Conductor.Navigation;  (no such namespace; nothing here used it)
 using Wizard.Data;
 
 namespace Wizard

@@ -2,7 +2,7 @@ using Cute;
 using System;
 using System.Collections.Generic;
 using UnityEngine;
-using Wizard.Scripts.Network.Model;
+// using Wizard.Scripts.Network.Model;  (no such namespace; nothing here used it)
 
 namespace Wizard
 {

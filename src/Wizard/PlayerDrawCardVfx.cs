@@ -1,7 +1,7 @@
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
-using Wizard.Battle.Data;
+// using Wizard.Battle.Data;  (no such namespace; nothing here used it)
 
 namespace Wizard
 {

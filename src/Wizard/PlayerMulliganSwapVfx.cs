@@ -1,6 +1,6 @@
 using System.Collections.Generic;
 using UnityEngine;
-using Wizard.Battle.Data;
+// using Wizard.Battle.Data;  (no such namespace; nothing here used it)
 
 namespace Wizard
 {

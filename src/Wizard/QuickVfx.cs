@@ -1,4 +1,4 @@
-using Wizard.Battle.Data;
+// using Wizard.Battle.Data;  (no such namespace; nothing here used it)
 
 namespace Wizard
 {

@@ -1,6 +1,6 @@
 using Cute;
 using UnityEngine;
-using Wizard.Scripts.Network.Data.TaskData.Scenario;
+// using Wizard.Scripts.Network.Data.TaskData.Scenario;  (no such namespace; nothing here used it)
 
 namespace Wizard
 {

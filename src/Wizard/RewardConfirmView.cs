@@ -5,7 +5,7 @@ using UnityEngine;
 using Data.Master;
 using static Cute.Toolbox;
 using Wizard.Scripts.Network.Data.TaskData.Arena;
-using Wizard.Scripts.UI;
+// using Wizard.Scripts.UI;  (no such namespace; nothing here used it)
 using Cute;
 
 namespace Wizard

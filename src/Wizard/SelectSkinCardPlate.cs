@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
-using Wizard.Scripts.Network.Data.CardData;
+// using Wizard.Scripts.Network.Data.CardData;  (no such namespace; nothing here used it)
 using Wizard.Scripts.Network.Data.TaskData.Arena;
 namespace Wizard {
 	/// <summary>

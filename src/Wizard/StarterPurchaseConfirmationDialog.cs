@@ -2,7 +2,7 @@
  using System;
  using Cute;
  using Wizard;
- using GachaUI = Wizard.GachaUI;
+ // using GachaUI = Wizard.GachaUI;  (GachaUI is a global class; the alias was not used)
 
 namespace Wizard
 {

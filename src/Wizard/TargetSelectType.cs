@@ -1,4 +1,4 @@
-using Wizard.Battle.Evaluation;
+// using Wizard.Battle.Evaluation;  (no such namespace; nothing here used it)
 
 namespace Wizard
 {

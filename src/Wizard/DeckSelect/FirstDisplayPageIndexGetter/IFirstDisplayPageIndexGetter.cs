@@ -1,5 +1,5 @@
 using System.Collections.Generic;
-using Wizard.Scripts.UI;
+// using Wizard.Scripts.UI;  (no such namespace; nothing here used it)
 
 namespace Wizard.DeckSelect.FirstDisplayPageIndexGetter
 {

@@ -6,8 +6,8 @@ using System.Linq;
 using UnityEngine;
 using Cute;
 using Wizard.UI.Dialog.ImageSelection;
-using Cute.Crypt;
-using Cute.Threading;
+// using Cute.Crypt;  (no such namespace; nothing here used it)
+// using Cute.Threading;  (no such namespace; nothing here used it)
 using DG.Tweening;
 
 

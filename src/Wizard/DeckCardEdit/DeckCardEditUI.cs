@@ -1,0 +1,158 @@
+using System.Collections.Generic;
+using UnityEngine;
+
+namespace Wizard.DeckCardEdit
+{
+    /// <summary>
+    /// The deck editor: the deck's cards against the cards the player owns, adding and taking out
+    /// copies within the format's rules, naming the deck and saving it to the server.
+    /// </summary>
+    public class DeckCardEditUI : UIBase
+    {
+        private static DeckData _editDeck;
+        private static ConventionDeckList _editConventionDeckList;
+        private static DeckData _buildDeckSource;
+        private static string _buildDeckName;
+
+        [SerializeField] private UILabel _deckNameLabel;
+        [SerializeField] private UILabel _cardNumLabel;
+        [SerializeField] private UIButton _saveButton;
+
+        private CardBundleController _bundle;
+        private string _deckName;
+
+        /// <summary>The battle result's "edit deck and retry" brought the player here.</summary>
+        public bool IsBattleRetry { get; set; }
+
+        public CardBundleController Bundle
+        {
+            get { return _bundle; }
+        }
+
+        public string DeckName
+        {
+            get { return _deckName; }
+            set
+            {
+                _deckName = value;
+                SetLabel(_deckNameLabel, value);
+            }
+        }
+
+        /// <summary>The deck the editor opens next (and the convention's pool, for convention decks).</summary>
+        public static void SetDeckEditParameter(DeckData deck, ConventionDeckList conventionDeckList = null)
+        {
+            _editDeck = deck;
+            _editConventionDeckList = conventionDeckList;
+            _buildDeckSource = null;
+            _buildDeckName = null;
+        }
+
+        /// <summary>
+        /// The editor opens a bought build deck: the new deck takes the build deck's cards and
+        /// name.
+        /// </summary>
+        public static void SetBuildDeckEditParameter(DeckData buildDeck, string deckName, DeckData editDeck)
+        {
+            _editDeck = editDeck;
+            _editConventionDeckList = null;
+            _buildDeckSource = buildDeck;
+            _buildDeckName = deckName;
+        }
+
+        public static void SendConfigUpdateFoilPreferred(bool isFoilPreferred)
+        {
+            var task = new ConfigUpdateFoilPreferredTask();
+            task.SetParameter(isFoilPreferred);
+            UIManager.GetInstance().StartCoroutine(Cute.Toolbox.NetworkManager.Connect(task, null));
+        }
+
+        public static void SendConfigUpdatePrizePreferred(bool isPrizePreferred)
+        {
+            var task = new ConfigUpdatePrizePreferredTask();
+            task.SetParameter(isPrizePreferred);
+            UIManager.GetInstance().StartCoroutine(Cute.Toolbox.NetworkManager.Connect(task, null));
+        }
+
+        protected override void onOpen()
+        {
+            base.onOpen();
+            if (_editDeck == null)
+            {
+                return;
+            }
+            if (_buildDeckSource != null)
+            {
+                _editDeck.SetCardIdList(_buildDeckSource.GetCardIdList());
+                _editDeck.SetDeckClassID(_buildDeckSource.GetDeckClassID());
+                _editDeck.SetDeckName(_buildDeckName);
+            }
+            IFormatBehavior behavior = FormatBehaviorManager.Create(_editDeck.Format, _editConventionDeckList);
+            _bundle = new CardBundleController(_editDeck, behavior);
+            DeckName = string.IsNullOrEmpty(_editDeck.GetDeckName())
+                ? DeckUtil.CreateDefaultDeckName(new ClassSet((CardBasePrm.ClanType)_editDeck.GetDeckClassID(), (CardBasePrm.ClanType)_editDeck.GetDeckSubClassID()), behavior.UseSubClass, new List<string>(), _editDeck.Format, null)
+                : _editDeck.GetDeckName();
+            UpdateCardNum();
+            if (_saveButton != null)
+            {
+                _saveButton.onClick.Clear();
+                _saveButton.onClick.Add(new EventDelegate(OnPushSave));
+            }
+            UIManager.GetInstance().OnReadyViewScene();
+        }
+
+        public int AddCard(int cardId)
+        {
+            int num = _bundle.InsertToSelectionArea(new CardObject(cardId));
+            UpdateCardNum();
+            return num;
+        }
+
+        public int RemoveCard(int cardId)
+        {
+            int num = _bundle.RemoveFromSelectionArea(new CardObject(cardId));
+            UpdateCardNum();
+            return num;
+        }
+
+        public void OnPushSave()
+        {
+            if (_bundle == null || !_bundle.IsSavable)
+            {
+                return;
+            }
+            StartCoroutine(_bundle.Save(_deckName, OnSaved));
+        }
+
+        private void OnSaved(bool isSuccess)
+        {
+            if (!isSuccess)
+            {
+                return;
+            }
+            GameMgr.GetIns().GetSoundMgr().PlaySe(Se.TYPE.SYS_BTN_DECIDE);
+            DeckListUI.ChangeSceneToDeckList(_editDeck.Format);
+        }
+
+        private void UpdateCardNum()
+        {
+            if (_bundle == null)
+            {
+                return;
+            }
+            SetLabel(_cardNumLabel, _bundle.TotalCardNum + "/" + _bundle.FormatBehavior.DeckCardNumMax);
+            if (_saveButton != null)
+            {
+                _saveButton.isEnabled = _bundle.IsSavable;
+            }
+        }
+
+        private static void SetLabel(UILabel label, string text)
+        {
+            if (label != null)
+            {
+                label.text = text ?? string.Empty;
+            }
+        }
+    }
+}

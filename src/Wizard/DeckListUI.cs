@@ -1,0 +1,111 @@
+using System.Collections.Generic;
+using System.Linq;
+using UnityEngine;
+
+namespace Wizard
+{
+    /// <summary>
+    /// The deck list screen: the player's decks of a format, page by page. Tapping a deck opens
+    /// it in the deck editor; the "create new" frame opens an empty deck of the format.
+    /// </summary>
+    public class DeckListUI : UIBase
+    {
+        /// <summary>What the screen is opened with.</summary>
+        public class SceneParam
+        {
+            public Format Format;
+        }
+
+        [SerializeField] private DeckSelectUI _deckSelectUI;
+        [SerializeField] private UILabel _formatLabel;
+
+        private Format _format = Format.Rotation;
+        private DeckGroupListData _deckGroupListData;
+
+        public Format CurrentFormat
+        {
+            get { return _format; }
+        }
+
+        public DeckGroupListData DeckGroupListData
+        {
+            get { return _deckGroupListData; }
+        }
+
+        /// <summary>Opens the deck list on the format's decks.</summary>
+        public static void ChangeSceneToDeckList(Format format, UIManager.ChangeViewSceneParam param = null)
+        {
+            Data.CurrentFormat = format;
+            UIManager.GetInstance().ChangeViewScene(UIManager.ViewScene.DeckList, param, new SceneParam { Format = format });
+        }
+
+        /// <summary>
+        /// Whether a format that is only offered for a time is open: pre-rotation while the
+        /// prerelease runs, my-rotation while periods are offered. Others always are.
+        /// </summary>
+        public static bool CheckSpecialFormatPeriod(Format format)
+        {
+            switch (format)
+            {
+                case Format.PreRotation:
+                    return Prerelease.Status != Prerelease.eStatus.NONE;
+                case Format.MyRotation:
+                    return Data.MyRotationAllInfo.IsMyRotationEnable;
+                default:
+                    return true;
+            }
+        }
+
+        public override void onFirstStart()
+        {
+            IsShowFooterMenu = true;
+            base.onFirstStart();
+        }
+
+        protected override void onOpen()
+        {
+            base.onOpen();
+            SceneParam param = UIManager.GetInstance().GetCurrentSceneParam<SceneParam>();
+            _format = param != null ? param.Format : Data.CurrentFormat;
+            if (_formatLabel != null)
+            {
+                _formatLabel.text = FormatBehaviorManager.GetFormatName(_format);
+            }
+            LoadDeckList();
+        }
+
+        private void LoadDeckList()
+        {
+            DeckInfoTask task = new DeckInfoTask(false);
+            task.SetParameter(_format);
+            StartCoroutine(Cute.Toolbox.NetworkManager.Connect(task, (Cute.NetworkTask.ResultCode code) =>
+            {
+                _deckGroupListData = task.DeckGroupListData;
+                ShowDecks();
+                UIManager.GetInstance().OnReadyViewScene();
+            }));
+        }
+
+        private void ShowDecks()
+        {
+            List<DeckGroup> groups = _deckGroupListData.DeckGroupList.Where(g => g.DeckFormat == _format && g.AttributeType == DeckAttributeType.CustomDeck).ToList();
+            if (_deckSelectUI == null)
+            {
+                return;
+            }
+            _deckSelectUI.Initialize(groups, _format, true, OnSelectDeck, null, null);
+        }
+
+        /// <summary>Opens the deck (or the empty slot) in the deck editor.</summary>
+        public void OnSelectDeck(DeckData deck)
+        {
+            if (deck == null)
+            {
+                return;
+            }
+            GameMgr.GetIns().GetSoundMgr().PlaySe(Se.TYPE.SYS_BTN_DECIDE);
+            DeckCardEdit.DeckCardEditUI.SetDeckEditParameter(deck);
+            UIManager.GetInstance().ChangeViewScene(UIManager.ViewScene.DeckCardEdit);
+        }
+    }
+}
