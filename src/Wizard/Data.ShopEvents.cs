@@ -10,6 +10,7 @@ namespace Wizard
 	{
 		public static PackInfo PackInfo = new PackInfo();
 		public static PackOpen PackOpen = new PackOpen();
+		public static RedEtherCampaignResultData RedEtherCampaignResultData;
 		public static Scripts.Network.Data.TaskData.SleevePurchase.SleevePurchaseInfo SleevePurchaseInfo = new Scripts.Network.Data.TaskData.SleevePurchase.SleevePurchaseInfo();
 		public static Scripts.Network.Data.TaskData.ItemPurchase.ItemPurchaseInfo ItemPurchaseInfo = new Scripts.Network.Data.TaskData.ItemPurchase.ItemPurchaseInfo();
 		public static Scripts.Network.Data.TaskData.BuildDeckPurchase.BuildDeckPurchaseInfo BuildDeckPurchaseInfo = new Scripts.Network.Data.TaskData.BuildDeckPurchase.BuildDeckPurchaseInfo();
