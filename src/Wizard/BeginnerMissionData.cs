@@ -41,7 +41,7 @@ namespace Wizard
             public MissionData(JsonData json)
             {
                 JsonData mission = json.ContainsKey("user_mission") ? json["user_mission"] : json;
-                UserMission = JsonMapper.ToObject<UserMission>(mission.ToJson());
+                UserMission = new UserMission(mission);
                 IsClear = json.ContainsKey("is_clear") && json["is_clear"].ToBoolean();
                 if (json.ContainsKey("friend") && json["friend"] != null && json["friend"].IsObject)
                 {

@@ -1,0 +1,219 @@
+using System;
+using UnityEngine;
+using Wizard;
+
+/// <summary>
+/// One plate of the mission, achievement and reward lists (missions, lottery and bingo missions,
+/// crossover rank rewards, red ether rewards): the title, the progress and its gauge, the reward,
+/// and whether it is cleared or received. A plate can carry a receive button.
+/// </summary>
+public class AchievementWindowBase : MonoBehaviour
+{
+    public enum AchievementType
+    {
+        Running,
+        Clear,
+        Received,
+        PointRunning,
+        PointClear,
+        PointReceived,
+    }
+
+    [SerializeField] private UILabel _labelTitle;
+    [SerializeField] private UILabel _labelProgress;
+    [SerializeField] private UIGauge _gauge;
+    [SerializeField] private GameObject _gaugeRoot;
+    [SerializeField] private UITexture _rewardTexture;
+    [SerializeField] private UILabel _labelReward;
+    [SerializeField] private GameObject _clearMark;
+    [SerializeField] private GameObject _receivedMark;
+    [SerializeField] private GameObject _separatorLine;
+    [SerializeField] private UIButton _receiveButton;
+    public UILabel _labelMissionPeriod;
+
+    public AchievementType Type { get; private set; }
+
+    /// <summary>A mission of the player (battle result, beginner missions).</summary>
+    public void SetMission(UserMission mission, ResourceHandler resourceHandler, bool isReceived, bool isShowSeparator, bool isShowPeriod = false)
+    {
+        SetTitle(mission.achieved_message);
+        SetProgress(0, 0, false);
+        SetActive(_labelMissionPeriod != null ? _labelMissionPeriod.gameObject : null, isShowPeriod);
+        SetState(isReceived ? AchievementType.Received : AchievementType.Running);
+        SetActive(_separatorLine, isShowSeparator);
+        SetRewardVisible(false);
+    }
+
+    /// <summary>A lottery mission: the count done of the count needed, and its reward.</summary>
+    public void SetLottery(Wizard.Lottery.LotteryMissionData mission, bool isShowSeparator)
+    {
+        SetTitle(mission.MissionTitle);
+        SetProgress(mission.MissionCurrent, mission.MissionMax, true);
+        SetReward(mission.UserGoodsType, mission.ItemId, mission.ItemCount, null);
+        SetState(mission.MissionCurrent >= mission.MissionMax ? AchievementType.Clear : AchievementType.Running);
+        SetActive(_separatorLine, isShowSeparator);
+        if (_labelMissionPeriod != null && mission.EndTime != null)
+        {
+            _labelMissionPeriod.text = mission.EndTime.GetShowText();
+        }
+    }
+
+    public void SetBingoMission(Wizard.Bingo.BingoInfoTask.BingoMissionData mission, bool isShowSeparator, ResourceHandler resourceHandler)
+    {
+        SetTitle(mission.MissionTitle);
+        SetProgress(mission.MissionCurrent, mission.MissionMax, true);
+        SetReward(mission.Reward, resourceHandler);
+        SetState(mission.IsCleared ? AchievementType.Clear : AchievementType.Running);
+        SetActive(_separatorLine, isShowSeparator);
+    }
+
+    /// <summary>A bingo reward already received.</summary>
+    public void SetBingoRewardDetails(ReceivedReward reward, bool isShowSeparator, ResourceHandler resourceHandler)
+    {
+        SetTitle(UserGoods.getUserGoodsName((UserGoods.Type)reward.reward_type, reward.rewardUserGoodsId));
+        SetProgress(0, 0, false);
+        SetReward(reward, resourceHandler);
+        SetState(AchievementType.Received);
+        SetActive(_separatorLine, isShowSeparator);
+    }
+
+    /// <summary>The reward of completing so many bingo lines.</summary>
+    public void SetBingoSideBarRewards(string lineNum, ReceivedReward reward, bool isCleared, bool isShowSeparator, ResourceHandler resourceHandler)
+    {
+        SetTitle(lineNum);
+        SetProgress(0, 0, false);
+        SetReward(reward, resourceHandler);
+        SetState(isCleared ? AchievementType.Clear : AchievementType.Running);
+        SetActive(_separatorLine, isShowSeparator);
+    }
+
+    /// <summary>
+    /// A crossover rank reward; a cleared one can be received with its button, after which
+    /// onReceived runs (the list refreshes).
+    /// </summary>
+    public void SetCrossoverReward(CrossoverRewardInfo reward, AchievementType type, ResourceHandler resourceHandler, Action onReceived)
+    {
+        SetTitle("Rank " + reward.Rank);
+        SetProgress(0, 0, false);
+        SetReward((UserGoods.Type)reward.RewardType, reward.RewardDetailId, reward.RewardCount, resourceHandler);
+        SetState(type);
+        if (_receiveButton != null)
+        {
+            _receiveButton.gameObject.SetActive(type == AchievementType.PointClear);
+            _receiveButton.onClick.Clear();
+            _receiveButton.onClick.Add(new EventDelegate(() => ReceiveCrossoverReward(reward, onReceived)));
+        }
+    }
+
+    public void SetRedEtherMission(RedEtherCampaignRewardData reward, ResourceHandler resourceHandler)
+    {
+        SetTitle(reward.MissionText);
+        SetProgress(0, 0, false);
+        SetReward(reward.UserGoodsType, 0, reward.ItemCount, resourceHandler);
+        SetState(reward.IsCleared ? AchievementType.Clear : AchievementType.Running);
+    }
+
+    public void SetActiveGaugeUI(bool isActive)
+    {
+        SetActive(_gaugeRoot != null ? _gaugeRoot : (_gauge != null ? _gauge.gameObject : null), isActive);
+        SetActive(_labelProgress != null ? _labelProgress.gameObject : null, isActive);
+    }
+
+    private void ReceiveCrossoverReward(CrossoverRewardInfo reward, Action onReceived)
+    {
+        var task = new CrossoverReceiveRankRewardTask();
+        task.SetParameter(reward.RewardId);
+        StartCoroutine(Cute.Toolbox.NetworkManager.Connect(task, (Cute.NetworkTask.ResultCode code) =>
+        {
+            SetState(AchievementType.PointReceived);
+            if (_receiveButton != null)
+            {
+                _receiveButton.gameObject.SetActive(false);
+            }
+            if (onReceived != null)
+            {
+                onReceived();
+            }
+        }));
+    }
+
+    private void SetTitle(string title)
+    {
+        if (_labelTitle != null)
+        {
+            _labelTitle.text = title ?? string.Empty;
+        }
+    }
+
+    private void SetProgress(int current, int max, bool isShow)
+    {
+        SetActiveGaugeUI(isShow);
+        if (!isShow)
+        {
+            return;
+        }
+        if (_labelProgress != null)
+        {
+            _labelProgress.text = Mathf.Min(current, max) + "/" + max;
+        }
+        if (_gauge != null)
+        {
+            _gauge.Value = max > 0 ? Mathf.Clamp01((float)current / max) : 0f;
+        }
+    }
+
+    private void SetReward(ReceivedReward reward, ResourceHandler resourceHandler)
+    {
+        if (reward == null)
+        {
+            SetRewardVisible(false);
+            return;
+        }
+        SetReward((UserGoods.Type)reward.reward_type, reward.rewardUserGoodsId, reward.reward_count, resourceHandler);
+    }
+
+    private void SetReward(UserGoods.Type type, long goodsId, int num, ResourceHandler resourceHandler)
+    {
+        SetRewardVisible(true);
+        if (_labelReward != null)
+        {
+            _labelReward.text = UserGoods.getUserGoodsName(type, goodsId) + " ×" + num;
+        }
+        if (_rewardTexture == null)
+        {
+            return;
+        }
+        string path = UserGoods.GetUserGoodsImageName(type, goodsId);
+        if (resourceHandler != null)
+        {
+            resourceHandler.Add(path, () => _rewardTexture.mainTexture = Cute.Toolbox.ResourcesManager.LoadObject(path, true, false) as Texture);
+        }
+        else
+        {
+            _rewardTexture.mainTexture = Cute.Toolbox.ResourcesManager.LoadObject(path, true, false) as Texture;
+        }
+    }
+
+    private void SetRewardVisible(bool isVisible)
+    {
+        SetActive(_rewardTexture != null ? _rewardTexture.gameObject : null, isVisible);
+        SetActive(_labelReward != null ? _labelReward.gameObject : null, isVisible);
+    }
+
+    private void SetState(AchievementType type)
+    {
+        Type = type;
+        bool isClear = type == AchievementType.Clear || type == AchievementType.PointClear;
+        bool isReceived = type == AchievementType.Received || type == AchievementType.PointReceived;
+        SetActive(_clearMark, isClear);
+        SetActive(_receivedMark, isReceived);
+    }
+
+    private static void SetActive(GameObject obj, bool active)
+    {
+        if (obj != null)
+        {
+            obj.SetActive(active);
+        }
+    }
+}
