@@ -1,5 +1,5 @@
 using UnityEngine;
-using Wizard.Data;
+using static Wizard.Data;
 
 public class ActSpellInfo : MonoBehaviour
 {

@@ -8,7 +8,7 @@ using System.Linq;
 /// can destroy while surviving (or the biggest it can destroy at all). It ends its turn when
 /// nothing more can be done, through the same operations the player uses.
 /// </summary>
-public class EnemyAI
+public class EnemyAI : IEnemyAI
 {
     private const int MAX_ACTIONS_PER_TURN = 64;
 
@@ -17,6 +17,72 @@ public class EnemyAI
     private bool _isStopped;
 
     public BattlePlayerBase Self { get { return _self; } }
+
+    public bool IsStackAction { get { return false; } }
+
+    public bool IsConnectNetwork { get; private set; }
+
+    /// <summary>
+    /// Set while the AI is taking its turn.
+    /// </summary>
+    public bool IsAIExecution { get; private set; }
+
+    public int ClassId { get; private set; }
+
+    public Wizard.AI_LOGIC_LV LogicLv { get; private set; }
+
+    public string DeckName { get; private set; }
+
+    public bool SetUpBattleState(int classId, Wizard.AI_LOGIC_LV logicLv, string deckName, string styleName, string emoteName, int enemyAiID = -1)
+    {
+        ClassId = classId;
+        LogicLv = logicLv;
+        DeckName = deckName;
+        return true;
+    }
+
+    /// <summary>
+    /// Puts the cards costing more than 3 into dstList: the AI swaps them in the mulligan.
+    /// </summary>
+    public void Mulligan(List<BattleCardBase> dstList, BattlePlayerBase selfBattlePlayer, BattlePlayerBase opponentBattlePlayer)
+    {
+        dstList.AddRange(selfBattlePlayer.HandCardList.Where(c => c.Cost > Wizard.Battle.Phase.MulliganPhase.AI_KEEP_MAX_COST));
+    }
+
+    public void TurnEnd()
+    {
+        IsAIExecution = false;
+    }
+
+    public void Retire()
+    {
+        _isStopped = true;
+        _self.BattleMgr.Retire();
+    }
+
+    public void Disconnect()
+    {
+        IsConnectNetwork = false;
+    }
+
+    public void Reconnect()
+    {
+        IsConnectNetwork = true;
+    }
+
+    public void CleanupStackedAction()
+    {
+    }
+
+    /// <summary>
+    /// How far ahead the AI's board is: the attack and life of its cards in play and its class's
+    /// life, minus the opponent's.
+    /// </summary>
+    public float CalcFieldAdvantage()
+    {
+        System.Func<BattlePlayerBase, float> score = p => p.InPlayCards.Sum(c => c.Atk + c.Life) + p.Class.Life;
+        return score(_self) - score(_opponent);
+    }
 
     public int ActionCount { get; private set; }
 
@@ -42,6 +108,7 @@ public class EnemyAI
         var mgr = _self.BattleMgr;
         if (mgr.IsBattleEnd || !_self.IsSelfTurn)
             return;
+        IsAIExecution = true;
         int actions = 0;
         while (!_isStopped && !mgr.IsBattleEnd && actions++ < MAX_ACTIONS_PER_TURN)
         {
@@ -49,6 +116,7 @@ public class EnemyAI
                 break;
             ActionCount++;
         }
+        IsAIExecution = false;
         if (!mgr.IsBattleEnd && _self.IsSelfTurn)
             mgr.VfxMgr.RegisterSequentialVfx(mgr.OperateMgr.TurnEndOperation(_self.IsPlayer));
     }

@@ -21,3 +21,5 @@ namespace SkUtil { }
 namespace App { }
 namespace ConfigrationPackage { }
 namespace Wizard.Battle.BattleMessage { }
+namespace Wizard.Battle.Common { }
+namespace WWUtil { }

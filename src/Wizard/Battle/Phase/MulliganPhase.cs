@@ -41,7 +41,10 @@ namespace Wizard.Battle.Phase
             if (!_isPlayerDecided)
                 return null;
             _battleMgr.BattlePlayer.Mulligan(_playerSwapCards);
-            _battleMgr.BattleEnemy.Mulligan(_battleMgr.BattleEnemy.HandCardList.Where(c => c.Cost > AI_KEEP_MAX_COST).ToList());
+            var enemySwap = new List<BattleCardBase>();
+            if (_battleMgr.EnemyAI != null)
+                _battleMgr.EnemyAI.Mulligan(enemySwap, _battleMgr.BattleEnemy, _battleMgr.BattlePlayer);
+            _battleMgr.BattleEnemy.Mulligan(enemySwap);
             return new VfxWith<IPhase>(NullVfx.GetInstance(), _battleMgr.PhaseCreator.CreateMainPhase());
         }
 

@@ -1,6 +1,6 @@
 using System.Collections.Generic;
 using UnityEngine;
-using BattleCardPtr = BattleCardBase;
+using BattleCardPtr = Wizard.Battle.Card.BattleCardBase;
 
 namespace Wizard.Battle.UI
 {
