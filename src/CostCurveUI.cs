@@ -27,8 +27,20 @@ public class CostCurveUI : MonoBehaviour
         _cardMasterId = cardMasterId;
     }
 
+    /// <summary>Where Refresh() reads the deck's cards; unset, it redraws the last cards given.</summary>
+    public System.Func<int[]> CardIdsGetter { get; set; }
+
+    private int[] _lastCardIds = new int[0];
+
+    public void Refresh()
+    {
+        Refresh(CardIdsGetter != null ? CardIdsGetter() : _lastCardIds);
+    }
+
     public void Refresh(int[] cardIds)
     {
+        _lastCardIds = cardIds ?? new int[0];
+        cardIds = _lastCardIds;
         for (int i = 0; i < COST_COLUMN_NUM; i++)
         {
             _counts[i] = 0;
