@@ -1,0 +1,83 @@
+using System.Collections.Generic;
+using UnityEngine;
+using Wizard.Scripts.Network.Data.TaskData.SpotCardExchange;
+
+namespace Wizard
+{
+    /// <summary>
+    /// The spot card exchange of the shop: a dialog listing the cards that spot card points buy,
+    /// each with its exchange button. An exchange goes to the server, then the list reloads.
+    /// </summary>
+    public class SpotCardExchangeDialog : MonoBehaviour
+    {
+        [SerializeField] private SpotCardExchangePlate _plateOriginal;
+        [SerializeField] private UIGrid _plateGrid;
+        [SerializeField] private UILabel _spotCardPointLabel;
+
+        private DialogBase _dialog;
+        private readonly List<SpotCardExchangePlate> _plates = new List<SpotCardExchangePlate>();
+
+        public SpotCardExchangeInfoTask LastInfo { get; private set; }
+
+        /// <summary>Loads the exchange list and opens the dialog with it.</summary>
+        public void CreateSpotCardExchangeDialog()
+        {
+            var task = new SpotCardExchangeInfoTask();
+            UIManager.GetInstance().StartCoroutine(Cute.Toolbox.NetworkManager.Connect(task, (Cute.NetworkTask.ResultCode code) =>
+            {
+                LastInfo = task;
+                if (_dialog == null)
+                {
+                    _dialog = UIManager.GetInstance().CreateDialogClose();
+                    _dialog.SetSize(DialogBase.Size.L);
+                    _dialog.SetTitleLabel(Data.SystemText.Get("Shop_0128"));
+                    _dialog.SetButtonLayout(DialogBase.ButtonLayout.CloseBtn);
+                    _dialog.OnClose = () => _dialog = null;
+                }
+                ShowList(task);
+            }));
+        }
+
+        private void ShowList(SpotCardExchangeInfoTask info)
+        {
+            foreach (SpotCardExchangePlate plate in _plates)
+            {
+                if (plate != null)
+                {
+                    Destroy(plate.gameObject);
+                }
+            }
+            _plates.Clear();
+            if (_spotCardPointLabel != null)
+            {
+                _spotCardPointLabel.text = info.HaveSpotCardPoint.ToString();
+            }
+            if (_plateOriginal == null)
+            {
+                return;
+            }
+            GameObject parent = _plateGrid != null ? _plateGrid.gameObject : gameObject;
+            foreach (SpotCardExchangeInfo card in info.SpotCardExchangeInfoList)
+            {
+                SpotCardExchangePlate plate = NGUITools.AddChild(parent, _plateOriginal.gameObject).GetComponent<SpotCardExchangePlate>();
+                plate.gameObject.SetActive(true);
+                plate.SetData(card, info.HaveSpotCardPoint, info.PrereleaseInfo, OnClickExchange);
+                _plates.Add(plate);
+            }
+            if (_plateGrid != null)
+            {
+                _plateGrid.Reposition();
+            }
+        }
+
+        private void OnClickExchange(SpotCardExchangeInfo card)
+        {
+            var task = new SpotCardExchangeTask();
+            task.SetParameter(card.CardId);
+            UIManager.GetInstance().StartCoroutine(Cute.Toolbox.NetworkManager.Connect(task, (Cute.NetworkTask.ResultCode code) =>
+            {
+                CreateSpotCardExchangeDialog();
+            }));
+        }
+    }
+}
