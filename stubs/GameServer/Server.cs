@@ -104,6 +104,7 @@ namespace GameServer
 				{ "friend/approve_apply", FriendApprove },
 				{ "friend/receive_apply_info", FriendReceiveApplyInfo },
 			};
+			ModesApis.Register(handlers);
 		}
 
 		/// <summary>

@@ -1,0 +1,210 @@
+// Stand-in for the game's server, arena part: the two-pick draft APIs (arena_two_pick/*), a run per user kept in memory.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Runtime.CompilerServices;
+using System.Threading;
+using System.Text.Json.Nodes;
+
+namespace GameServer
+{
+	/// <summary>
+	/// Two-pick run of one user: entry offers three classes, class_choose starts the deck and the
+	/// first two candidate pairs, each card_choose adds the picked pair until the deck holds 30.
+	/// Cards come from a small pool of the client's card master ids (neutral and the class's own).
+	/// </summary>
+	public static class ModesApis
+	{
+		public const int DECK_CARD_NUM = 30;
+		public const int MAX_BATTLE_COUNT = 5;
+
+		private static readonly int[] NeutralCards = { 100011010, 100011020, 100011030, 100011040, 100011050, 100011060 };
+		private static readonly Dictionary<int, int[]> ClassCards = new Dictionary<int, int[]>
+		{
+			{ 1, new[] { 100111010, 100111020, 100111030, 100111040, 100111050 } },
+			{ 2, new[] { 100211010, 100211020, 100211030, 100211040, 100211050, 100211060, 100211070 } },
+		};
+
+		private class Run
+		{
+			public int EntryId;
+			public int[] CandidateClassIds;
+			public int SelectedClassId;
+			public List<int> CardIds = new List<int>();
+			public int Turn;
+			public bool IsRetire;
+			public List<bool> Results = new List<bool>();
+		}
+
+		// Keyed by the server's own user object, so that servers side by side keep apart.
+		private static readonly ConditionalWeakTable<Server.User, Run> runs = new ConditionalWeakTable<Server.User, Run>();
+		private static int nextEntryId;
+
+		/// <summary>
+		/// Adds the arena APIs to the server's table (called from Server's constructor).
+		/// </summary>
+		public static void Register(Dictionary<string, Func<Server.Call, JsonObject>> handlers)
+		{
+			handlers["arena_two_pick/top"] = Top;
+			handlers["arena_two_pick/entry"] = Entry;
+			handlers["arena_two_pick/class_choose"] = ClassChoose;
+			handlers["arena_two_pick/card_choose"] = CardChoose;
+			handlers["arena_two_pick/retire"] = c => End(c, true);
+			handlers["arena_two_pick/finish"] = c => End(c, false);
+		}
+
+		private static int Int(JsonObject body, string key)
+		{
+			JsonNode node;
+			if (body == null || !body.TryGetPropertyValue(key, out node) || !(node is JsonValue v))
+			{
+				return 0;
+			}
+			if (v.TryGetValue(out int i)) return i;
+			if (v.TryGetValue(out long l)) return (int)l;
+			if (v.TryGetValue(out string s) && int.TryParse(s, out i)) return i;
+			return 0;
+		}
+
+		private static Run Current(Server.Call c)
+		{
+			Run run;
+			runs.TryGetValue(c.User, out run);
+			return run;
+		}
+
+		private static JsonObject Top(Server.Call c)
+		{
+			Run run = Current(c);
+			return run == null ? new JsonObject() : State(run);
+		}
+
+		private static JsonObject Entry(Server.Call c)
+		{
+			Run run = new Run { EntryId = Interlocked.Increment(ref nextEntryId) };
+			int first = (run.EntryId - 1) % 8;
+			run.CandidateClassIds = new[] { first % 8 + 1, (first + 1) % 8 + 1, (first + 2) % 8 + 1 };
+			runs.AddOrUpdate(c.User, run);
+			JsonObject data = State(run);
+			data["reward_list"] = new JsonArray();
+			return data;
+		}
+
+		private static JsonObject ClassChoose(Server.Call c)
+		{
+			Run run = Current(c);
+			int classId = Int(c.Body, "class_id");
+			if (run == null || run.SelectedClassId != 0 || !run.CandidateClassIds.Contains(classId))
+			{
+				c.ResultCode = Server.RESULT_BAD_REQUEST;
+				return null;
+			}
+			run.SelectedClassId = classId;
+			run.Turn = 1;
+			return Picks(run);
+		}
+
+		private static JsonObject CardChoose(Server.Call c)
+		{
+			Run run = Current(c);
+			int selectedId = Int(c.Body, "selected_id");
+			if (run == null || run.SelectedClassId == 0 || run.CardIds.Count >= DECK_CARD_NUM
+				|| (selectedId != CandidateId(run.Turn, 0) && selectedId != CandidateId(run.Turn, 1)))
+			{
+				c.ResultCode = Server.RESULT_BAD_REQUEST;
+				return null;
+			}
+			run.CardIds.AddRange(Pair(run, run.Turn, selectedId % 10));
+			run.Turn++;
+			return Picks(run);
+		}
+
+		private static JsonObject End(Server.Call c, bool retire)
+		{
+			Run run = Current(c);
+			if (run == null)
+			{
+				c.ResultCode = Server.RESULT_BAD_REQUEST;
+				return null;
+			}
+			run.IsRetire = retire;
+			runs.Remove(c.User);
+			return new JsonObject { ["rewards"] = new JsonArray(), ["reward_list"] = new JsonArray() };
+		}
+
+		private static int CandidateId(int turn, int side)
+		{
+			return turn * 10 + side;
+		}
+
+		/// <summary>
+		/// The two cards of a side at a turn, walking the pool so the sides differ.
+		/// </summary>
+		private static int[] Pair(Run run, int turn, int side)
+		{
+			int[] own;
+			List<int> pool = new List<int>(NeutralCards);
+			if (ClassCards.TryGetValue(run.SelectedClassId, out own))
+			{
+				pool.AddRange(own);
+			}
+			int at = (turn - 1) * 4 + side * 2;
+			return new[] { pool[at % pool.Count], pool[(at + 1) % pool.Count] };
+		}
+
+		private static JsonObject Picks(Run run)
+		{
+			JsonObject data = State(run);
+			data["candidate_card_list"] = Candidates(run);
+			return data;
+		}
+
+		private static JsonArray Candidates(Run run)
+		{
+			JsonArray list = new JsonArray();
+			if (run.SelectedClassId == 0 || run.CardIds.Count >= DECK_CARD_NUM)
+			{
+				return list;
+			}
+			for (int side = 0; side < 2; side++)
+			{
+				int[] pair = Pair(run, run.Turn, side);
+				list.Add(new JsonObject { ["id"] = CandidateId(run.Turn, side), ["turn"] = run.Turn, ["card_id_1"] = pair[0], ["card_id_2"] = pair[1] });
+			}
+			return list;
+		}
+
+		private static JsonObject State(Run run)
+		{
+			JsonObject classInfo = new JsonObject { ["selected_class_id"] = run.SelectedClassId };
+			for (int i = 0; i < run.CandidateClassIds.Length; i++)
+			{
+				classInfo["class_id_" + (i + 1)] = run.CandidateClassIds[i];
+			}
+			JsonObject data = new JsonObject
+			{
+				["candidate_class_ids"] = new JsonArray(run.CandidateClassIds.Select(id => (JsonNode)id).ToArray()),
+				["entry_info"] = new JsonObject { ["max_battle_count"] = MAX_BATTLE_COUNT, ["is_retire"] = run.IsRetire },
+				["class_info"] = classInfo,
+				["battle_result"] = new JsonObject
+				{
+					["result_list"] = new JsonArray(run.Results.Select(r => (JsonNode)(r ? 1 : 0)).ToArray()),
+					["win_count"] = run.Results.Count(r => r),
+				},
+			};
+			if (run.SelectedClassId != 0)
+			{
+				data["deck_info"] = new JsonObject
+				{
+					["entry_id"] = run.EntryId,
+					["class_id"] = run.SelectedClassId,
+					["skin_id"] = run.SelectedClassId,
+					["card_ids"] = new JsonArray(run.CardIds.Select(id => (JsonNode)id).ToArray()),
+					["is_select_completed"] = run.CardIds.Count >= DECK_CARD_NUM,
+				};
+				data["candidate_card_list"] = Candidates(run);
+			}
+			return data;
+		}
+	}
+}
