@@ -4,7 +4,7 @@ using System.Collections;
 using System.Collections.Generic;
 
 using Wizard;
-using Wizard.TableData;
+// using Wizard.TableData;  (no such namespace; nothing here used it)
 using Wizard.Scripts.Network.Data.TableData.Arena.TwoPick;
 
 using Cute;

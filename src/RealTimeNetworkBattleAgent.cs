@@ -16,7 +16,7 @@ using Wizard.Battle.View;
 using Wizard.Battle.View.Vfx;
 using Wizard.Master;
 using Wizard.Profiler;
-using Wizard.Scene;
+// using Wizard.Scene;  (no such namespace; nothing here used it)
 using Wizard.Server;
 using static Wizard.Define;
 using static Wizard.ServerMaintenance;

@@ -13,7 +13,7 @@ using Wizard.Scripts.Network.Data;
 using Wizard.Scripts.Network.Data.TableData.Arena.Matching;
 using Wizard.Data.ArenaData;
 using Wizard.Scripts.Network;
-using Wizard.Scripts.Network.Received;
+// using Wizard.Scripts.Network.Received;  (no such namespace; nothing here used it)
 
 /// <summary>
 /// Base for the arena class pick screen: fades in three or four leader panels, moves the picked one

@@ -6,8 +6,8 @@ using static Cute.Toolbox;
 using UnityEngine;
 using Wizard;
 using Wizard.Scripts;
-using Wizard.Scripts.Network.Data.TableData.Campaign;
-using Wizard.Scripts.Network.Data.TableData.Treasure;
+// using Wizard.Scripts.Network.Data.TableData.Campaign;  (no such namespace; nothing here used it)
+// using Wizard.Scripts.Network.Data.TableData.Treasure;  (no such namespace; nothing here used it)
 using Wizard.Scripts.Network.Data.TableData.Arena;
 using Wizard.Scripts.Network.Data.TableData.Arena.TwoPick;
 using Wizard.Scripts.Network.Data.TaskData.Arena;

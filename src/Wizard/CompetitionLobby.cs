@@ -5,8 +5,8 @@ using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 using Wizard;
-using Wizard.Scripts.Network.Data.Definition;
-using Wizard.Scripts.Network.Data.Model;
+// using Wizard.Scripts.Network.Data.Definition;  (no such namespace; nothing here used it)
+// using Wizard.Scripts.Network.Data.Model;  (no such namespace; nothing here used it)
 using static Wizard.DeckListUtility;
 
 //===================================================

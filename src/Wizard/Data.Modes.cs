@@ -14,7 +14,7 @@ namespace Wizard
 		public static QuestMissionInfo QuestMissionInfo = new QuestMissionInfo();
 		public static RankingSealedInfo RankingSealedInfo = new RankingSealedInfo();
 		public static RankingTwoPickInfo RankingTwoPickInfo = new RankingTwoPickInfo();
-		public static TwoPickEntry TwoPickEntry = new TwoPickEntry();
+		public static Scripts.Network.Data.TaskData.Arena.TwoPick.Entry TwoPickEntry = new Scripts.Network.Data.TaskData.Arena.TwoPick.Entry();
 		public static UserTutorial UserTutorial = new UserTutorial();
 
 		/// <summary>

@@ -5,11 +5,11 @@ using System.Diagnostics;
 using System.Linq;
 using UnityEngine;
 using Wizard.Battle;
-using Wizard.Battle.Datas;
+// using Wizard.Battle.Datas;  (no such namespace; nothing here used it)
 using Wizard.Battle.View.Vfx;
-using Wizard.Const;
-using Wizard.Scene;
-using Wizard.Scene.Battle;
+// using Wizard.Const;  (no such namespace; nothing here used it)
+// using Wizard.Scene;  (no such namespace; nothing here used it)
+// using Wizard.Scene.Battle;  (no such namespace; nothing here used it)
 using Wizard.Sound;
 
 

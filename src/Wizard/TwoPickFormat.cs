@@ -1,11 +1,11 @@
 using Cute;
 using UnityEngine;
-using Wizard.Battle.DataLink;
-using Wizard.Battle.Necromance;
+// using Wizard.Battle.DataLink;  (no such namespace; nothing here used it)
+// using Wizard.Battle.Necromance;  (no such namespace; nothing here used it)
 using Wizard.Battle.View;
-using Wizard.Battle.View.Effect;
-using Wizard.Battle.View.Emotion;
-using Wizard.Battle.View.View3DObject;
+// using Wizard.Battle.View.Effect;  (no such namespace; nothing here used it)
+// using Wizard.Battle.View.Emotion;  (no such namespace; nothing here used it)
+// using Wizard.Battle.View.View3DObject;  (no such namespace; nothing here used it)
 
 namespace Wizard
 {

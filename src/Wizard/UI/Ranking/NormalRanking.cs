@@ -1,6 +1,6 @@
 using Data;
 using UnityEngine;
-using Modules;
+// using Modules;  (no such namespace; nothing here used it)
 
 namespace Wizard.UI.Ranking {
     /// <summary>

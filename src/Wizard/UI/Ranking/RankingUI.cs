@@ -3,7 +3,7 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
-using Wizard.Scripts.Config;
+// using Wizard.Scripts.Config;  (no such namespace; nothing here used it)
 using Wizard.Scripts.Network.Data.TableData.Ranking;
 using Wizard.Scripts.Network.Data.TaskData.Ranking;
 using Wizard.Scripts.Network.Task.Ranking;
