@@ -1,5 +1,4 @@
 using LitJson;
-using static Cute.Toolbox;
 
 namespace Cute
 {
@@ -38,7 +37,7 @@ namespace Cute
 		{
 			GameStartCheckParams p = new GameStartCheckParams();
 			p.viewer_id = Certification.ViewerId;
-			p.app_version = DeviceManager.GetAppVersionName();
+			p.app_version = UnityEngine.Application.version;
 			Params = p;
 		}
 

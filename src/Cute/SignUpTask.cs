@@ -1,5 +1,6 @@
 using static Cute.Toolbox;
 using UnityEngine;
+using LitJson;
 
 namespace Cute
 {
@@ -22,13 +23,13 @@ namespace Cute
         public void SetParameter()
         {
             LoginPostParams p = new LoginPostParams ();
-            p.device_name = DeviceManager.GetModelName ();
-			p.client_type = DeviceManager.GetDeviceType().ToString();
-            p.os_version = DeviceManager.GetOsVersion ();
-            p.app_version = DeviceManager.GetAppVersionName ();
+            p.device_name = Toolbox.DeviceManager.GetModelName ();
+			p.client_type = Toolbox.DeviceManager.GetDeviceType().ToString();
+            p.os_version = Toolbox.DeviceManager.GetOsVersion ();
+            p.app_version = Toolbox.DeviceManager.GetAppVersionName ();
             // Resource version is always sent as this fixed value at sign-up.
             p.resource_version = "00000000";
-            p.carrier = DeviceManager.GetCarrier ();
+            p.carrier = Toolbox.DeviceManager.GetCarrier ();
             this.Params = p;
         }
 

@@ -18,7 +18,6 @@ namespace Wizard
 		public static RoomMatchFinish RoomMatchFinish = new RoomMatchFinish();
 		public static SearchUserInfo SearchUserInfo = new SearchUserInfo();
 		public static SendFriendApplyInfo SendFriendApplyInfo = new SendFriendApplyInfo();
-		public static EmptyDeckInfo EmptyDeckInfo = new EmptyDeckInfo();
 		public static MyRotationAllInfo MyRotationAllInfo = new MyRotationAllInfo();
 	}
 }

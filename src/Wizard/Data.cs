@@ -82,6 +82,11 @@ namespace Wizard
 		}
 
 		/// <summary>
+		/// The first free deck number, from deck/get_empty_deck_number.
+		/// </summary>
+		public static EmptyDeckInfo EmptyDeckInfo = new EmptyDeckInfo();
+
+		/// <summary>
 		/// The last mission list an answer carried.
 		/// </summary>
 		public class MissionInfoData

@@ -107,6 +107,18 @@ namespace GameServer
 		}
 
 		/// <summary>
+		/// The user of a viewer id, or null.
+		/// </summary>
+		public User GetUser(int viewerId)
+		{
+			lock (gate)
+			{
+				User u;
+				return users.TryGetValue(viewerId, out u) ? u : null;
+			}
+		}
+
+		/// <summary>
 		/// A port that is free on loopback now.
 		/// </summary>
 		public static int FreePort()
