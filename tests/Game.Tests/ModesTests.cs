@@ -1,0 +1,109 @@
+using System.Collections.Generic;
+using LitJson;
+using Wizard;
+using Wizard.Scripts.Network.Data.TaskData.Arena;
+using Xunit;
+
+namespace Game.Tests
+{
+	/// <summary>
+	/// Arena and special modes. The two-pick tasks (ClassCharaChooseTask, CardChooseTask) derive from
+	/// BaseTask, which is still left out with Cute.Toolbox; until it builds, the draft runs against
+	/// the server stand-in's API paths and each answer is read as those tasks' Parse reads it, into
+	/// Data.TwoPickInfo.
+	/// </summary>
+	public class ModesTests
+	{
+		private sealed class Client
+		{
+			private readonly GameServer.Server server = new GameServer.Server();
+			private readonly string udid = System.Guid.NewGuid().ToString("N");
+			private readonly string viewerId;
+
+			public Client()
+			{
+				viewerId = Call("tool/signup", "{}")["data_headers"]["viewer_id"].ToString();
+			}
+
+			public JsonData Call(string path, string body)
+			{
+				return JsonMapper.ToObject(server.Handle(path, body, udid, viewerId));
+			}
+		}
+
+		[Fact]
+		public void TwoPickDraft_PicksClassAndCardsIntoADeck()
+		{
+			Client client = new Client();
+
+			// EntryTask: entry and run info replaced from the answer.
+			JsonData entry = client.Call("arena_two_pick/entry", "{\"consume_item_type\":2}");
+			Data.TwoPickInfo = new TwoPickInfo(entry["data"], entry["data_headers"]);
+			int[] offered = new Wizard.Scripts.Network.Data.TaskData.Arena.TwoPick.Entry(entry["data"]).candidateClassIds;
+			Assert.Equal(3, offered.Length);
+			Assert.Equal(TwoPickInfo.PREPARE_STATE.CLASS_SELECT, Data.TwoPickInfo.GetPrepareState());
+
+			// ClassCharaChooseTask.Parse.
+			int classId = offered[1];
+			JsonData chosen = client.Call("arena_two_pick/class_choose", "{\"class_id\":" + classId + "}");
+			Assert.Equal(1, chosen["data_headers"]["result_code"].ToInt());
+			Data.TwoPickInfo.SetClassInfo(chosen["data"]["class_info"]);
+			Data.TwoPickInfo.SetDeckInfo(chosen["data"]["deck_info"]);
+			Data.TwoPickInfo.SetCandidateCardList(chosen["data"]["candidate_card_list"]);
+			Assert.Equal(classId, Data.TwoPickInfo.classInfo.selectedClassId);
+			Assert.Equal(TwoPickInfo.PREPARE_STATE.CARD_SELECT, Data.TwoPickInfo.GetPrepareState());
+
+			// CardChooseTask.Parse, a pick a turn, always the second side, until the deck is done.
+			List<int> expected = new List<int>();
+			int picks = 0;
+			while (!Data.TwoPickInfo.deckInfo.isSelectCompleted)
+			{
+				var side = Data.TwoPickInfo.candidateCardInfo.candidateCards[1];
+				expected.Add(side.cardId1);
+				expected.Add(side.cardId2);
+				JsonData picked = client.Call("arena_two_pick/card_choose", "{\"selected_id\":" + side.id + "}");
+				Assert.Equal(1, picked["data_headers"]["result_code"].ToInt());
+				Data.TwoPickInfo.SetDeckInfo(picked["data"]["deck_info"]);
+				if (!Data.TwoPickInfo.deckInfo.isSelectCompleted)
+				{
+					Data.TwoPickInfo.SetCandidateCardList(picked["data"]["candidate_card_list"]);
+				}
+				Assert.True(++picks <= 15);
+			}
+
+			Assert.Equal(15, picks);
+			Assert.Equal(classId, Data.TwoPickInfo.deckInfo.classId);
+			Assert.Equal(expected, Data.TwoPickInfo.deckInfo.cardIds);
+			Assert.Equal(TwoPickInfo.PREPARE_STATE.SETTING_COMPLETED, Data.TwoPickInfo.GetPrepareState());
+
+			// TopTask on a later visit finds the run where it stands.
+			JsonData top = client.Call("arena_two_pick/top", "{\"mode\":0}");
+			TwoPickInfo resumed = new TwoPickInfo(top["data"], top["data_headers"]);
+			Assert.Equal(TwoPickInfo.PREPARE_STATE.SETTING_COMPLETED, resumed.GetPrepareState());
+			Assert.Equal(30, resumed.deckInfo.cardIds.Length);
+		}
+
+		[Fact]
+		public void TwoPickDraft_RefusesAClassNotOfferedAndAPickNotOffered()
+		{
+			Client client = new Client();
+			JsonData entry = client.Call("arena_two_pick/entry", "{\"consume_item_type\":2}");
+			TwoPickInfo info = new TwoPickInfo(entry["data"], entry["data_headers"]);
+			int notOffered = 1;
+			while (info.classInfo.IsCandidate(notOffered))
+			{
+				notOffered++;
+			}
+			Assert.NotEqual(1, client.Call("arena_two_pick/class_choose", "{\"class_id\":" + notOffered + "}")["data_headers"]["result_code"].ToInt());
+
+			client.Call("arena_two_pick/class_choose", "{\"class_id\":" + info.candidateClassIds[0] + "}");
+			Assert.NotEqual(1, client.Call("arena_two_pick/card_choose", "{\"selected_id\":999}")["data_headers"]["result_code"].ToInt());
+		}
+
+		[Fact]
+		public void TwoPickInfo_WithoutAnEntryIsNoEntry()
+		{
+			Assert.Equal(TwoPickInfo.PREPARE_STATE.NO_ENTRY, new TwoPickInfo(JsonMapper.ToObject("{}"), null).GetPrepareState());
+		}
+	}
+}
