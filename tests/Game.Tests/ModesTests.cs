@@ -1,4 +1,8 @@
+using System;
 using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using Wizard.Battle.Card;
 using LitJson;
 using Wizard;
 using Wizard.Scripts.Network.Data.TaskData.Arena;
@@ -12,8 +16,76 @@ namespace Game.Tests
 	/// the server stand-in's API paths and each answer is read as those tasks' Parse reads it, into
 	/// Data.TwoPickInfo.
 	/// </summary>
-	public class ModesTests
+	public class ModesTests : IDisposable
 	{
+		public void Dispose()
+		{
+			BattleManagerBase.GetIns()?.DisposeBattleGameObj();
+		}
+
+		private static string MasterFile(string name)
+		{
+			string dir = AppContext.BaseDirectory;
+			while (dir != null && !Directory.Exists(Path.Combine(dir, "src", "Resources", "Master")))
+			{
+				dir = Path.GetDirectoryName(dir);
+			}
+			Assert.NotNull(dir);
+			return File.ReadAllText(Path.Combine(dir, "src", "Resources", "Master", name));
+		}
+
+		private static PuzzleBattleManager StartPuzzle(int id)
+		{
+			var cards = CardBasePrm.ParseMaster(MasterFile("battle_card_master.txt"));
+			var puzzle = PuzzleQuestData.ParseMaster(MasterFile("puzzle_quest_master.txt")).First(p => p.Id == id);
+			var mgr = new PuzzleBattleManager(7);
+			mgr.SetupPuzzle(puzzle, cards);
+			return mgr;
+		}
+
+		[Fact]
+		public void PracticePuzzle_StartsOnItsBoardAndIsClearedByDefeatingTheLeaderThisTurn()
+		{
+			var mgr = StartPuzzle(1);
+			var player = mgr.BattlePlayer;
+			var enemy = mgr.BattleEnemy;
+			Assert.True(BattleManagerBase.GetIns().IsPuzzleMgr);
+			Assert.Equal(5, player.Pp);
+			Assert.Equal(5, enemy.Class.Life);
+
+			var guard = enemy.InPlayCards.Single();
+			var fighter = player.InPlayCards.Single();
+			var thorn = player.HandCardList.First(c => c.BaseParameter.CardId == 100111040);
+			var rider = player.HandCardList.First(c => c.BaseParameter.CardId == 100011040);
+			Assert.False(fighter.CanAttackTo(enemy.Class));
+
+			mgr.OperateMgr.PlayCard(thorn, true, new List<BattleCardBase> { guard });
+			Assert.True(guard.IsDead);
+			mgr.OperateMgr.PlayCard(rider, true);
+			mgr.OperateMgr.Attack(rider, enemy.Class, true);
+			mgr.OperateMgr.Attack(fighter, enemy.Class, true);
+			mgr.Update(0f);
+
+			Assert.True(mgr.IsBattleEnd);
+			Assert.Equal(BattleManagerBase.BATTLE_RESULT_TYPE.WIN, mgr.BattleResult);
+			Assert.Equal("puzzle_clear_001", mgr.PuzzleQuestData.ClearVoiceId);
+		}
+
+		[Fact]
+		public void PracticePuzzle_EndingTheTurnWithTheLeaderStandingFailsAndARetryLaysItOutAgain()
+		{
+			var mgr = StartPuzzle(1);
+			mgr.TurnEnd();
+			mgr.Update(0f);
+			Assert.Equal(BattleManagerBase.BATTLE_RESULT_TYPE.LOSE, mgr.BattleResult);
+
+			mgr.Retry();
+			Assert.Equal(1, mgr.RetryCount);
+			Assert.False(mgr.IsBattleEnd);
+			Assert.Equal(5, mgr.BattlePlayer.Pp);
+			Assert.Equal(5, mgr.BattleEnemy.Class.Life);
+		}
+
 		private sealed class Client
 		{
 			private readonly GameServer.Server server = new GameServer.Server();
