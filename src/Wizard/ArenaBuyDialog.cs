@@ -6,7 +6,7 @@ using Wizard;
 using Data;
 using Cute;
 
-using StoryData;
+// using StoryData;  (no such namespace; nothing here used it)
 
 namespace Wizard
 {

@@ -2,7 +2,7 @@ using UnityEngine;
 
 using Data;
 
-using StoryData;
+// using StoryData;  (no such namespace; nothing here used it)
 
 namespace Wizard
 {
