@@ -10,7 +10,7 @@ using Object = UnityEngine.Object;
 using Wizard.Scripts.Network.Data.TableData.Arena;
 using Wizard.Scripts.Network.Data.TableData;
 using Wizard.Scripts.Network.Data;
-using Wizard.Scripts.Network.Data.TableData.Arena.Matching;
+// using Wizard.Scripts.Network.Data.TableData.Arena.Matching;  (no such namespace; nothing here used it)
 using Wizard.Data.ArenaData;
 using Wizard.Scripts.Network;
 // using Wizard.Scripts.Network.Received;  (no such namespace; nothing here used it)

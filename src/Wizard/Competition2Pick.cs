@@ -4,7 +4,7 @@ using System.Collections;
 using System.Collections.Generic;
 using Wizard.Scripts.Network.Data.TableData.Arena.TwoPick;
 
-using Wizard.Scripts.Network.Data.TaskData.Arena.TwoPickInfo;
+using static Wizard.Scripts.Network.Data.TaskData.Arena.TwoPickInfo;
 using Wizard;
 
 namespace Wizard
