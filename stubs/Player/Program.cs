@@ -9,7 +9,7 @@ using Object = UnityEngine.Object;
 
 namespace Player
 {
-    public static class Program
+    public static partial class Program
     {
         const string ServerUrlKey = "ApplicationServerURL";
         const string ServerUrlEnv = "GAME_SERVER_URL";
@@ -41,7 +41,9 @@ namespace Player
             Application.QuitRequested += code => s_quit = true;
 
             Boot();
-            RunFrames(startFrames);
+            PlayerLoopRunner.Step();
+            PlayerLoopRunner.Broadcast("OnApplicationFocus", true);
+            RunFrames(startFrames - 1);
 
             string line;
             while (!s_quit && (line = Console.ReadLine()) != null)
@@ -52,6 +54,7 @@ namespace Player
                 catch (Exception ex) { Console.WriteLine("error: " + ex.Message); }
                 Console.Out.Flush();
             }
+            if (!Application.isQuitting) Application.Quit();
             PlayerPrefs.Save();
             return 0;
         }
@@ -134,16 +137,18 @@ namespace Player
                         string text = s2 < 0 ? "" : rest.Substring(s2 + 1);
                         var go = FindPath(path);
                         if (go == null) { Console.WriteLine("not found: " + path); break; }
-                        bool set = false;
+                        Component input = null;
                         foreach (var c in go.GetComponents<Component>())
                         {
                             var p = c.GetType().GetProperty("value", BindingFlags.Instance | BindingFlags.Public, null, typeof(string), Type.EmptyTypes, null);
                             if (p == null || !p.CanWrite) continue;
                             p.SetValue(c, text);
-                            set = true;
+                            input = c;
                             break;
                         }
-                        if (!set) { Console.WriteLine("no text input on " + path); break; }
+                        if (input == null) { Console.WriteLine("no text input on " + path); break; }
+                        // As Enter would: the input's own Submit (NGUI's UIInput), then the OnSubmit message for listeners.
+                        input.GetType().GetMethod("Submit", BindingFlags.Instance | BindingFlags.Public, null, Type.EmptyTypes, null)?.Invoke(input, null);
                         go.SendMessage("OnSubmit", SendMessageOptions.DontRequireReceiver);
                         Console.WriteLine("typed into " + PathOf(go.transform));
                         break;
