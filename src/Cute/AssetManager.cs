@@ -36,7 +36,6 @@ namespace Cute
 
 		void Awake()
 		{
-			Toolbox.AssetManager = this;
 			createSavePath();
 			createPackagePath();
 		}
@@ -306,12 +305,19 @@ namespace Cute
 			SaveHashes();
 		}
 
-		//! 全アセットファイル削除.
+		//! 全アセットファイル削除: every saved asset file goes (the manifest stays).
 		public void ClearAllAssetFile()
 		{
+			foreach (string path in Directory.GetFiles(_savePath))
+			{
+				if (Path.GetFileName(path) != MANIFEST_FILE)
+				{
+					File.Delete(path);
+				}
+			}
 			foreach (AssetHandle handle in _handles.Values)
 			{
-				DeleteFile(handle);
+				handle.IsDownloaded = false;
 			}
 			_hashes.Clear();
 			SaveHashes();

@@ -26,15 +26,18 @@ namespace Cute
 
 		IEnumerator Start()
 		{
+			// The framework's own managers are ready once made and are registered here; scene,
+			// audio, movie and network managers register themselves when they have started.
+			Toolbox.SavedataManager = CreateManager<SavedataManager>("SavedataManager");
+			Toolbox.DeviceManager = CreateManager<DeviceManager>("DeviceManager");
+			Toolbox.QualityManager = CreateManager<QualityManager>("QualityManager");
+			Toolbox.AssetManager = CreateManager<AssetManager>("AssetManager");
+			Toolbox.ResourcesManager = CreateManager<ResourcesManager>("ResourcesManager");
+			Toolbox.DebugManager = CreateManager<DebugManager>("DebugManager");
+			Toolbox.ResourcesManager.AssetManager = Toolbox.AssetManager;
 			CreateManager<SceneManager>("SceneManager");
-			CreateManager<SavedataManager>("SavedataManager");
-			CreateManager<DeviceManager>("DeviceManager");
-			CreateManager<QualityManager>("QualityManager");
-			CreateManager<AssetManager>("AssetManager");
-			CreateManager<ResourcesManager>("ResourcesManager");
 			CreateManager<AudioManager>("AudioManager");
 			CreateManager<MovieManager>("MovieManager");
-			CreateManager<DebugManager>("DebugManager");
 			CreateManager(NETWORK_MANAGER_TYPE, "NetworkManager");
 			CreateManager<BootNetwork>("BootNetwork");
 

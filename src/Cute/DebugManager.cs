@@ -9,7 +9,6 @@ namespace Cute
 
 		void Awake()
 		{
-			Toolbox.DebugManager = this;
 			IsDebugMode = Debug.isDebugBuild;
 		}
 	}

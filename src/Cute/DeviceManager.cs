@@ -19,7 +19,6 @@ namespace Cute
 
 		void Awake()
 		{
-			Toolbox.DeviceManager = this;
 			SetVersionName();
 		}
 

@@ -26,11 +26,6 @@ namespace Cute
 
 		private int _frameRate = 30;
 
-		void Awake()
-		{
-			Toolbox.QualityManager = this;
-		}
-
 		public int GetFrameRate()
 		{
 			return _frameRate;

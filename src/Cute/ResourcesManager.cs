@@ -58,21 +58,18 @@ namespace Cute
 
 		public BackgroundDownloadState BgDownloadState = BackgroundDownloadState.None;
 
+		//! 保存先 (set by BootSystem): downloaded assets are saved through it.
+		public AssetManager AssetManager { get; set; }
+
 		private readonly Dictionary<string, int> _loadCount = new Dictionary<string, int>();
 		private readonly Dictionary<string, UnityEngine.Object> _cache = new Dictionary<string, UnityEngine.Object>();
 		private readonly HashSet<string> _temporaryAssets = new HashSet<string>();
-		private readonly HashSet<string> _downloaded = new HashSet<string>();
 		private int _loadingMax;
 		private int _loadingCompleted;
 		private long _downloadMaxSize;
 		private long _downloadCompletedSize;
 		private bool _isDownloading;
 		private bool _stopRequested;
-
-		void Awake()
-		{
-			Toolbox.ResourcesManager = this;
-		}
 
 		//! 種別と名前からパスを作る.
 		public string GetAssetTypePath(string name, AssetLoadPathType type, bool isObjectPath = false)
@@ -262,7 +259,7 @@ namespace Cute
 			return sleeveId > 0 ? sleeveId : DEFAULT_SLEEVE_ID;
 		}
 
-		//! ダウンロード: each asset is fetched once; progress moves by one per asset.
+		//! ダウンロード: each asset is saved once through the AssetManager; progress moves by one per asset.
 		public IEnumerator DownloadAssetGroup(List<string> names, Action onFinish = null, bool isShowProgress = true, bool isBackground = false)
 		{
 			_isDownloading = true;
@@ -277,7 +274,10 @@ namespace Cute
 					{
 						break;
 					}
-					_downloaded.Add(Key(name));
+					if (AssetManager != null)
+					{
+						AssetManager.CacheAsset(name, null);
+					}
 					_downloadCompletedSize++;
 					yield return null;
 				}

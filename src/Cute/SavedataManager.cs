@@ -7,11 +7,6 @@ namespace Cute
 	{
 		public const string LANGUAGE_CHANGE = "LANGUAGE_CHANGE";
 
-		void Awake()
-		{
-			Toolbox.SavedataManager = this;
-		}
-
 		public string GetString(string key, string defaultValue = "")
 		{
 			return PlayerPrefs.GetString(key, defaultValue);

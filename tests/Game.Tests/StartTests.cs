@@ -1,4 +1,7 @@
 using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.IO;
 using Cute;
 using UnityEngine;
 using Xunit;
@@ -85,6 +88,100 @@ namespace Game.Tests
             Assert.Equal("Fanfare: Draw a card.", Global.ConvertToWithoutBBCode("[b]Fanfare[/b]: [ff0000]Draw[-] a card."));
             Assert.Equal(3, Global.GetTextLineCount("a\nb\nc"));
             Assert.Equal(0, Global.GetTextLineCount(""));
+        }
+
+        private static T RunToEnd<T>(MonoBehaviour host, IEnumerator routine, Func<T> result)
+        {
+            bool done = false;
+            host.StartCoroutine(Wrap(routine, () => done = true));
+            Assert.True(UnityEngine.PlayerLoopRunner.RunUntil(() => done, 300));
+            return result();
+        }
+
+        private static IEnumerator Wrap(IEnumerator routine, Action onEnd)
+        {
+            yield return routine;
+            onEnd();
+        }
+
+        [Fact]
+        public void Download_ManifestAssetsNotSavedAreListedThenSaved()
+        {
+            string folder = Path.Combine(Application.persistentDataPath, "a");
+            Directory.CreateDirectory(folder);
+            File.WriteAllLines(Path.Combine(folder, "manifest.csv"), new[]
+            {
+                "ui_title.unity3d,1000,400,tutorial",
+                "card_100011010.unity3d,3000,0,card",
+            });
+            GameObject obj = new GameObject("StartTestsAssets");
+            try
+            {
+                AssetManager assets = obj.AddComponent<AssetManager>();
+                ResourcesManager resources = obj.AddComponent<ResourcesManager>();
+                resources.AssetManager = assets;
+                assets.ClearAllAssetFile();
+
+                RunToEnd(assets, assets.InitializeManifest(null), () => 0);
+                Assert.Equal(4000, assets.GetDownloadSize(true));
+                Assert.Equal(new List<string> { "ui_title.unity3d" }, assets.GetTutorialDownloadList(true));
+
+                List<string> normal = null;
+                List<string> small = null;
+                RunToEnd(assets, assets.PreDownloadListCoroutine((n, s) => { normal = n; small = s; }), () => 0);
+                Assert.Equal(2, normal.Count);
+                Assert.Equal(new List<string> { "ui_title.unity3d" }, small);
+
+                bool finished = false;
+                RunToEnd(resources, resources.DownloadAssetGroup(normal, () => finished = true), () => 0);
+                Assert.True(finished);
+                Assert.Equal(0, assets.GetDownloadSize(true));
+                Assert.True(assets.CheckSavedDataAccuracy(normal));
+
+                // A saved asset whose file went missing fails the check until its hash is dropped,
+                // and is then listed for download again.
+                File.Delete(Path.Combine(folder, "card_100011010.unity3d"));
+                Assert.False(assets.CheckSavedDataAccuracy(normal));
+                assets.DeleteUnity3dAssetHash(new List<string> { "card_100011010.unity3d" });
+                Assert.True(assets.CheckSavedDataAccuracy(normal));
+                Assert.Equal(3000, assets.GetDownloadSize(true));
+            }
+            finally
+            {
+                UnityEngine.Object.DestroyImmediate(obj);
+                File.Delete(Path.Combine(folder, "manifest.csv"));
+            }
+        }
+
+        [Fact]
+        public void LoadedAssets_StayUntilTheirLastUserRemovesThem()
+        {
+            GameObject obj = new GameObject("StartTestsResources");
+            try
+            {
+                ResourcesManager resources = obj.AddComponent<ResourcesManager>();
+                string path = resources.GetAssetTypePath("10", ResourcesManager.AssetLoadPathType.RankIcon_L);
+                Assert.Equal("rankicon_l/10", path);
+                // The bundle path is lowercase as bundle names are; the object path keeps the name.
+                Assert.Equal("emblem_m/emblem_Gold", resources.GetAssetTypePath("emblem_Gold", ResourcesManager.AssetLoadPathType.Emblem_M, true));
+                Assert.Equal("emblem_m/emblem_gold", resources.GetAssetTypePath("emblem_Gold", ResourcesManager.AssetLoadPathType.Emblem_M));
+
+                resources.LoadAssetGroupSync(new List<string> { path });
+                bool loaded = false;
+                RunToEnd(resources, resources.LoadAssetAsync(path, () => loaded = true), () => 0);
+                Assert.True(loaded);
+                Assert.True(resources.IsLoadedAssetBundle(path));
+
+                resources.RemoveAsset(path);
+                Assert.True(resources.IsLoadedAssetBundle(path));
+                resources.RemoveAssetGroup(new List<string> { path });
+                Assert.False(resources.IsLoadedAssetBundle(path));
+                Assert.Equal(2, resources.GetLoadingCompleted());
+            }
+            finally
+            {
+                UnityEngine.Object.DestroyImmediate(obj);
+            }
         }
     }
 }
