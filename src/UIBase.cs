@@ -88,7 +88,7 @@ public class UIBase : MonoBehaviour
 		UIManager manager = UIManager.GetInstance();
 		if (manager != null)
 		{
-			manager.AttachAtlas(gameObject, true);
+			manager.AttachSceneAtlas(gameObject);
 		}
 		assetBundleEnd();
 	}

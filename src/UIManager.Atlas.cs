@@ -23,6 +23,11 @@ public partial class UIManager
 		}
 	}
 
+	partial void AttachAtlasPart(GameObject target)
+	{
+		AttachAtlas(target, true);
+	}
+
 	partial void OnViewDestroyed(ViewScene scene)
 	{
 		UIAtlasManager.OnDestroyView(scene);

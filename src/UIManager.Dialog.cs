@@ -110,6 +110,11 @@ public partial class UIManager
 		DialogManager.dialogAllClear();
 	}
 
+	partial void ClearDialogsPart()
+	{
+		dialogAllClear();
+	}
+
 	public void ActiveChangeDialogAll(bool active)
 	{
 		DialogManager.ActiveChangeDialogAll(active);

@@ -190,8 +190,19 @@ public partial class UIManager : MonoBehaviour
 	//! フッターの表示切替 (the footer part does it).
 	partial void ApplyFooterMenu(bool isVisible);
 
-	//! 画面を作った/破棄した時.
+	//! 画面を破棄した時 (the atlas part frees the screen's atlases).
 	partial void OnViewDestroyed(ViewScene scene);
+
+	//! 全ダイアログを閉じる (the dialog part).
+	partial void ClearDialogsPart();
+
+	//! 画面のアトラスを付ける (the atlas part).
+	partial void AttachAtlasPart(GameObject target);
+
+	public void AttachSceneAtlas(GameObject target)
+	{
+		AttachAtlasPart(target);
+	}
 
 	public bool IsFooterMenuVisible { get; private set; }
 
@@ -368,6 +379,12 @@ public partial class UIManager : MonoBehaviour
 		{
 			yield return null;
 		}
+		if (GetView(scene) == null && GetViewType(scene) == null)
+		{
+			// The screen's part is not in this build: the current screen stays.
+			Debug.LogWarning("UIManager: no screen for " + scene + " in this build");
+			yield break;
+		}
 		_isChangingView = true;
 		param.OnBeforeChange.Call();
 		if (param.WaitTime > 0f)
@@ -391,7 +408,7 @@ public partial class UIManager : MonoBehaviour
 	{
 		if (param.IsDestroy_AllDialog)
 		{
-			dialogAllClear();
+			ClearDialogsPart();
 		}
 		ViewScene before = _currentScene;
 		UIBase current = GetView(before);
@@ -423,12 +440,6 @@ public partial class UIManager : MonoBehaviour
 		if (isFirst)
 		{
 			Type type = GetViewType(scene);
-			if (type == null)
-			{
-				Debug.LogWarning("UIManager: no screen for " + scene + " in this build");
-				param.OnFinishChangeView.Call();
-				return;
-			}
 			GameObject obj = new GameObject(scene.ToString());
 			obj.transform.parent = _viewLayerObject.transform;
 			obj.layer = _viewLayerObject.layer;

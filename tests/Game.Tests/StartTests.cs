@@ -183,5 +183,81 @@ namespace Game.Tests
                 UnityEngine.Object.DestroyImmediate(obj);
             }
         }
+
+        private class TitleScreenForTest : UIBase
+        {
+            [SerializeField]
+            private UILabel VersionIDLabel = null;
+            public readonly List<string> Calls = new List<string>();
+
+            public string VersionText { get { return VersionIDLabel.text; } }
+
+            public override void onFirstStart()
+            {
+                Calls.Add("first");
+                VersionIDLabel.text = "Ver." + Application.version;
+                UIManager.GetInstance().CreatFadeOpen();
+            }
+
+            protected override void onOpen() { Calls.Add("open"); }
+
+            protected override void onClose() { Calls.Add("close"); }
+        }
+
+        private class HomeScreenForTest : UIBase
+        {
+            public override void onFirstStart()
+            {
+                IsShowFooterMenu = true;
+                UIManager.GetInstance().OnReadyViewScene(true);
+            }
+        }
+
+        [Fact]
+        public void UIManager_OpensEachScreenByItsViewScene_WithFades()
+        {
+            var names = UIManager.ViewSceneTypeNames;
+            string title = names[UIManager.ViewScene.Title];
+            string home = names[UIManager.ViewScene.MyPage];
+            names[UIManager.ViewScene.Title] = typeof(TitleScreenForTest).AssemblyQualifiedName;
+            names[UIManager.ViewScene.MyPage] = typeof(HomeScreenForTest).AssemblyQualifiedName;
+            GameObject obj = new GameObject("UIManager");
+            try
+            {
+                UIManager manager = obj.AddComponent<UIManager>();
+                Assert.Same(manager, UIManager.GetInstance());
+                manager.CreatFadeBlack();
+
+                var param = new UIManager.ChangeViewSceneParam { IsSimpleChange = true };
+                manager.ChangeViewScene(UIManager.ViewScene.Title, param);
+                Assert.True(UnityEngine.PlayerLoopRunner.RunUntil(() => manager.IsFadeIn, 100));
+                var titleScreen = (TitleScreenForTest)manager.GetUiBaseOfCurrentScene();
+                Assert.Equal(UIManager.ViewScene.Title, manager.GetCurrentScene());
+                Assert.Equal("Ver." + Application.version, titleScreen.VersionText);
+                Assert.Equal(new[] { "first", "open" }, titleScreen.Calls);
+
+                bool finished = false;
+                manager.ChangeViewScene(UIManager.ViewScene.MyPage, new UIManager.ChangeViewSceneParam { OnFinishChangeView = () => finished = true });
+                Assert.True(UnityEngine.PlayerLoopRunner.RunUntil(() => finished && manager.IsFadeIn, 100));
+                Assert.True(manager.IsCurrentScene(UIManager.ViewScene.MyPage));
+                Assert.Equal(new[] { "first", "open", "close" }, titleScreen.Calls);
+                Assert.False(titleScreen.gameObject.activeSelf);
+                Assert.True(manager.IsFooterMenuVisible);
+
+                // A screen whose part is not in the build does not open; the current one stays.
+                names[UIManager.ViewScene.Mail] = "Wizard.NoSuchScreen";
+                manager.ChangeViewScene(UIManager.ViewScene.Mail, new UIManager.ChangeViewSceneParam { IsSimpleChange = true });
+                UnityEngine.PlayerLoopRunner.RunFrames(2);
+                Assert.True(manager.IsCurrentScene(UIManager.ViewScene.MyPage));
+                Assert.True(manager.GetUiBaseOfCurrentScene().gameObject.activeSelf);
+            }
+            finally
+            {
+                UnityEngine.Object.DestroyImmediate(obj);
+                names[UIManager.ViewScene.Title] = title;
+                names[UIManager.ViewScene.MyPage] = home;
+                names[UIManager.ViewScene.Mail] = "Wizard.MailUI";
+            }
+        }
     }
 }
