@@ -84,11 +84,6 @@ public partial class DialogBase : MonoBehaviour
 	public bool isNotCloseWindowButton2 = false;
 	public bool isNotCloseWindowButton3 = false;
 
-	public Se.TYPE ClickSe_Btn1 = Se.TYPE.SYS_BTN_DECIDE;
-	public Se.TYPE ClickSe_Btn2 = Se.TYPE.SYS_BTN_CANCEL;
-	public Se.TYPE ClickSe_Btn3 = Se.TYPE.SYS_BTN_DECIDE;
-	public Se.TYPE OpenSe = Se.TYPE.SYS_DIALOG_OPEN;
-	public Se.TYPE CloseSe = Se.TYPE.SYS_BTN_CANCEL;
 	public bool IsEnableOpenSe = true;
 	public bool Button2Grey = false;
 
@@ -157,21 +152,17 @@ public partial class DialogBase : MonoBehaviour
 
 	void Start()
 	{
-		if (IsEnableOpenSe && OpenSe != Se.TYPE.NONE)
+		if (IsEnableOpenSe)
 		{
-			PlaySe(OpenSe);
+			PlaySe(DialogSound.Open);
 		}
 		_scene = DialogScene.WAIT;
 	}
 
-	private static void PlaySe(Se.TYPE se)
-	{
-		GameMgr gameMgr = GameMgr.GetIns();
-		if (gameMgr != null && se != Se.TYPE.NONE)
-		{
-			gameMgr.GetSoundMgr().PlaySe(se);
-		}
-	}
+	//! ダイアログの音の種類 (the sound part plays the SE set for each).
+	private enum DialogSound { Button1, Button2, Button3, Open, Close }
+
+	partial void PlaySe(DialogSound sound);
 
 	public DialogScene GetNowScene()
 	{
@@ -369,7 +360,7 @@ public partial class DialogBase : MonoBehaviour
 		{
 			return;
 		}
-		PlaySe(index == 1 ? ClickSe_Btn1 : (index == 2 ? ClickSe_Btn2 : ClickSe_Btn3));
+		PlaySe(index == 1 ? DialogSound.Button1 : (index == 2 ? DialogSound.Button2 : DialogSound.Button3));
 		bool keepOpen = index == 1 ? isNotCloseWindowButton1 : (index == 2 ? isNotCloseWindowButton2 : isNotCloseWindowButton3);
 		_isSelected = true;
 		if (!keepOpen)
@@ -387,7 +378,7 @@ public partial class DialogBase : MonoBehaviour
 		{
 			return;
 		}
-		PlaySe(CloseSe);
+		PlaySe(DialogSound.Close);
 		IsCloseByCloseButton = true;
 		CloseWithoutSelect();
 	}
@@ -470,7 +461,7 @@ public partial class DialogBase : MonoBehaviour
 		gameObject.SetActive(true);
 		if (isPlaySe)
 		{
-			PlaySe(OpenSe);
+			PlaySe(DialogSound.Open);
 		}
 	}
 
@@ -608,7 +599,7 @@ public partial class DialogBase : MonoBehaviour
 		_textLabel.gameObject.AddMissingComponent<BoxCollider>();
 		UIEventListener.Get(_textLabel.gameObject).onClick = g =>
 		{
-			string url = _textLabel.GetUrlAtPosition(UICamera.lastWorldPosition);
+			string url = _textLabel.GetUrlAtPosition(UICamera.lastHit.point);
 			if (!string.IsNullOrEmpty(url))
 			{
 				Application.OpenURL(url);

@@ -60,6 +60,10 @@ public class LoadDetail : HeaderData
 			_userTutorial.tutorial_step = item.GetValueOrDefault("tutorial_step", 0);
 			_userTutorial.tutorial_replay_step = item.GetValueOrDefault("tutorial_replay_step", 0);
 		}
+		else
+		{
+			_userTutorial.tutorial_step = data.GetValueOrDefault("tutorial_step", _userTutorial.tutorial_step);
+		}
 		if (data.TryGetValue("user_config", out item))
 		{
 			_userConfig.Parse(item);

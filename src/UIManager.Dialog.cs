@@ -1,10 +1,10 @@
 using System;
 using System.Collections.Generic;
 using UnityEngine;
-using Wizard;
 
 /// <summary>
-/// Dialogs: UIManager makes them through its DialogManager, which keeps them in open order.
+/// Dialogs: made from DialogPrefab on the front layer and kept in open order; the newest open
+/// one is NowOpenDialog.
 /// </summary>
 public partial class UIManager
 {
@@ -14,36 +14,21 @@ public partial class UIManager
 	//! ダイアログの元.
 	public DialogBase DialogPrefab = null;
 
-	private DialogManager _dialogManager;
-	private ApplicationFinishManager _applicationFinishManager;
+	private readonly List<DialogBase> _dialogs = new List<DialogBase>();
 
-	public DialogManager DialogManager
+	private List<DialogBase> LiveDialogs()
 	{
-		get
-		{
-			if (_dialogManager == null)
-			{
-				_dialogManager = new DialogManager();
-			}
-			return _dialogManager;
-		}
-	}
-
-	public ApplicationFinishManager ApplicationFinishManager
-	{
-		get
-		{
-			if (_applicationFinishManager == null)
-			{
-				_applicationFinishManager = new ApplicationFinishManager();
-			}
-			return _applicationFinishManager;
-		}
+		_dialogs.RemoveAll(x => x == null || !x.IsOpen());
+		return _dialogs;
 	}
 
 	public DialogBase NowOpenDialog
 	{
-		get { return DialogManager.NowOpenDialog; }
+		get
+		{
+			List<DialogBase> dialogs = LiveDialogs();
+			return dialogs.Count > 0 ? dialogs[dialogs.Count - 1] : null;
+		}
 	}
 
 	/// <summary>
@@ -57,16 +42,21 @@ public partial class UIManager
 		{
 			before.InactiveBackView();
 		}
-		DialogBase dialog = DialogManager.CreateDialogClose(false);
+		DialogBase dialog = Instantiate(DialogPrefab);
+		dialog.transform.parent = _frontLayerObject.transform;
+		dialog.transform.localPosition = Vector3.zero;
+		dialog.transform.localScale = Vector3.one;
 		dialog.gameObject.SetActive(true);
 		SetLayerRecursive(dialog.transform, _frontLayerObject.layer);
+		dialog.SetButtonLayout(DialogBase.ButtonLayout.NONE);
 		int depth = DIALOG_BASE_DEPTH;
-		if (readDepth && before != null && before != dialog)
+		if (readDepth && before != null)
 		{
 			depth = before.GetPanelDepth() + DIALOG_DEPTH_STEP;
 		}
 		dialog.SetPanelDepth(depth, false);
 		dialog.SetSize(DialogBase.Size.M);
+		_dialogs.Add(dialog);
 		return dialog;
 	}
 
@@ -97,17 +87,22 @@ public partial class UIManager
 
 	public bool isOpenDialog()
 	{
-		return DialogManager.isOpenDialog();
+		return LiveDialogs().Count > 0;
 	}
 
+	//! 表示中のダイアログがあるか (hidden ones do not count).
 	public bool IsNowOpenActiveDialog()
 	{
-		return DialogManager.IsNowOpenActiveDialog();
+		return LiveDialogs().Exists(x => x.gameObject.activeInHierarchy);
 	}
 
 	public void dialogAllClear()
 	{
-		DialogManager.dialogAllClear();
+		foreach (DialogBase dialog in LiveDialogs())
+		{
+			Destroy(dialog.gameObject);
+		}
+		_dialogs.Clear();
 	}
 
 	partial void ClearDialogsPart()
@@ -117,21 +112,35 @@ public partial class UIManager
 
 	public void ActiveChangeDialogAll(bool active)
 	{
-		DialogManager.ActiveChangeDialogAll(active);
+		foreach (DialogBase dialog in LiveDialogs())
+		{
+			dialog.SetActive(active);
+		}
 	}
 
+	//! 最新以外を閉じる.
 	public void CloseNotLatestDialogAll()
 	{
-		DialogManager.CloseNotLatestDialogAll();
+		DialogBase latest = NowOpenDialog;
+		foreach (DialogBase dialog in new List<DialogBase>(_dialogs))
+		{
+			if (dialog != latest)
+			{
+				Destroy(dialog.gameObject);
+				_dialogs.Remove(dialog);
+			}
+		}
 	}
 
+	//! 最新を選ばずに閉じる.
 	public bool CloseLatestDialog()
 	{
-		return DialogManager.CloseLatestDialog();
-	}
-
-	public bool IsQuitDialog()
-	{
-		return ApplicationFinishManager.IsQuitDialog();
+		DialogBase latest = NowOpenDialog;
+		if (latest == null)
+		{
+			return false;
+		}
+		latest.CloseWithoutSelect();
+		return true;
 	}
 }

@@ -175,6 +175,14 @@ public partial class UIManager : MonoBehaviour
 		_frontLayerObject.transform.parent = _uiManagerRoot.transform;
 		_systemLayerObject.transform.parent = _uiManagerRoot.transform;
 		_loadingLayerObject.transform.parent = _uiManagerRoot.transform;
+		// What is left under this object are the prefabs that screens clone; they stay hidden.
+		foreach (Transform child in new List<Transform>(GetChildren(transform)))
+		{
+			if (child != _uiManagerRoot.transform && child != _frontCamera.transform)
+			{
+				child.gameObject.SetActive(false);
+			}
+		}
 		RegisterToolboxGame();
 		AwakeParts();
 	}
@@ -210,6 +218,14 @@ public partial class UIManager : MonoBehaviour
 	{
 		IsFooterMenuVisible = isVisible;
 		ApplyFooterMenu(isVisible);
+	}
+
+	private static IEnumerable<Transform> GetChildren(Transform parent)
+	{
+		foreach (Transform child in parent)
+		{
+			yield return child;
+		}
 	}
 
 	void OnApplicationFocus(bool hasFocus)

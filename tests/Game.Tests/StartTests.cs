@@ -259,5 +259,44 @@ namespace Game.Tests
                 names[UIManager.ViewScene.Mail] = "Wizard.MailUI";
             }
         }
+
+        [Fact]
+        public void Dialog_ButtonRunsItsCallbackAndCloses()
+        {
+            GameObject obj = new GameObject("UIManager");
+            try
+            {
+                UIManager manager = obj.AddComponent<UIManager>();
+                Assert.False(manager.DialogPrefab.gameObject.activeSelf);
+
+                DialogBase first = manager.CreateDialogClose();
+                first.SetTitleLabel("Account");
+                first.SetButtonLayout(DialogBase.ButtonLayout.BlueBtn_CancelBtn);
+                DialogBase second = manager.CreateConfirmationDialog("Done");
+                Assert.Same(second, manager.NowOpenDialog);
+                Assert.True(second.GetPanelDepth() > first.GetPanelDepth());
+                Assert.Equal("Done", second.GetText());
+
+                bool pushed = false;
+                bool closed = false;
+                second.onPushButton1 = () => pushed = true;
+                second.OnClose = () => closed = true;
+                EventDelegate.Execute(second.button1.onClick);
+                Assert.True(pushed);
+                Assert.True(closed);
+                Assert.Same(first, manager.NowOpenDialog);
+
+                bool withoutSelect = false;
+                first.onCloseWithoutSelect = () => withoutSelect = true;
+                Assert.True(manager.CloseLatestDialog());
+                Assert.True(withoutSelect);
+                Assert.False(manager.isOpenDialog());
+                UnityEngine.PlayerLoopRunner.RunFrames(1);
+            }
+            finally
+            {
+                UnityEngine.Object.DestroyImmediate(obj);
+            }
+        }
     }
 }
