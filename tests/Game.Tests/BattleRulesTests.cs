@@ -97,6 +97,8 @@ namespace Game.Tests
             // The cards' skills resolved through the skill classes during the battle.
             Assert.Contains(mgr.SkillProcessor.ActivatedSkills, s => s is Skill_guard || s is Skill_quick || s is Skill_killer);
             Assert.Contains(mgr.SkillProcessor.ActivatedSkills, s => s is Skill_damage || s is Skill_powerup || s is Skill_power_down);
+            // Among them the first commit's own skill classes.
+            Assert.Contains(mgr.SkillProcessor.ActivatedSkills, s => s is Skill_rob_skill || s is Skill_damage_modifier);
         }
 
         [Fact]
@@ -276,6 +278,26 @@ namespace Game.Tests
             mgr.OperateMgr.PlayCard(volley, true);
             Assert.True(mgr.IsBattleEnd);
             Assert.Equal(BattleManagerBase.BATTLE_RESULT_TYPE.WIN, mgr.BattleResult);
+        }
+
+        [Fact]
+        public void RobbingTakesTheTargetsAbilities()
+        {
+            var mgr = NewRuleBattle();
+            var player = mgr.BattlePlayer;
+            var enemy = mgr.BattleEnemy;
+            var warden = PutInPlay(mgr, enemy, 100211010);
+            var serpent = PutInPlay(mgr, enemy, 100011050);
+            for (int i = 0; i < 2; i++) { mgr.TurnEnd(); mgr.TurnEnd(); }
+
+            var thief = GiveToHand(player, 100111060);
+            mgr.OperateMgr.PlayCard(thief, true, new List<BattleCardBase> { warden });
+
+            Assert.Contains(mgr.SkillProcessor.ActivatedSkills, s => s is Skill_rob_skill);
+            Assert.True(thief.SkillApplyInformation.IsGuard);
+            Assert.False(warden.SkillApplyInformation.IsGuard);
+            Assert.True(serpent.SkillApplyInformation.IsKiller);
+            Assert.Contains(thief.BuffInfoList, b => b.IsCopied && b.PreviousOwner == warden);
         }
 
         [Fact]
