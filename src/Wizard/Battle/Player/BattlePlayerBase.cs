@@ -371,6 +371,23 @@ namespace Wizard.Battle.Player
         public event Action<List<BattleCardBase>, bool> OnUpdateHandCardsCost;
 
         /// <summary>
+        /// Buffs this side's skills gave to cards in play during the battle.
+        /// </summary>
+        public int GameBuffCount { get; set; }
+
+        /// <summary>
+        /// A skill of this side changed attack and life: owner card, targets, the attack and life
+        /// added, the multipliers and the max life added.
+        /// </summary>
+        public event Action<BattleCardBase, List<BattleCardBase>, int, int, int, int, int> OnPowerUp;
+
+        public void CallOnPowerUp(BattleCardBase owner, List<BattleCardBase> targets, int offense, int life, int multiplyOffense, int multiplyLife, int addMaxLife)
+        {
+            if (OnPowerUp != null)
+                OnPowerUp(owner, targets, offense, life, multiplyOffense, multiplyLife, addMaxLife);
+        }
+
+        /// <summary>
         /// A card of this side speaks a voice line (the screen plays it).
         /// </summary>
         public event Action<BattleCardBase, string> OnPlayVoice;
