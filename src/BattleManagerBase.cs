@@ -31,6 +31,11 @@ public abstract class BattleManagerBase
     private static BattleManagerBase _instance;
 
     /// <summary>
+    /// Battle controls by mouse clicks (the settings' mouse control) rather than touch drags.
+    /// </summary>
+    public static bool UseCustomMouse { get { return InputMgr.MouseControl; } }
+
+    /// <summary>
     /// Set while the AI or a preview plays out an action in advance; skills then skip logs.
     /// </summary>
     public static bool IsForecast { get; set; }
@@ -140,6 +145,14 @@ public abstract class BattleManagerBase
             _instance = null;
     }
 
+    /// <summary>
+    /// The card of a list with the given index (null when none has it).
+    /// </summary>
+    public BattleCardBase GetBattleCardIdx(IEnumerable<BattleCardBase> cards, int index)
+    {
+        return cards.FirstOrDefault(c => c != null && c.Index == index);
+    }
+
     public BattlePlayerBase GetBattlePlayer(bool isPlayer)
     {
         return isPlayer ? BattlePlayer : BattleEnemy;
@@ -222,7 +235,8 @@ public abstract class BattleManagerBase
         player.TurnStart(SkillProcessor);
         SkillProcessor.Run();
         player.CheckDestroyAll(SkillProcessor);
-        CheckBattleEnd();
+        if (!CheckBattleEnd())
+            player.TurnStartEffectEnd();
     }
 
     /// <summary>

@@ -328,6 +328,8 @@ namespace Wizard.Battle.Player
             RegisterTiming(processor, Opponent.ClassAndInPlayCardList.ToList(), SkillTiming.OP_TURN_END, new SkillConditionCheckerOption());
             foreach (var card in _inPlay)
                 card.SkillApplyInformation.ResetOnTurnEnd();
+            IsExtraTurn = false;
+            BattleMgr.VfxMgr.RegisterSequentialVfx(CallHandlers(OnTurnEndFinish));
         }
 
         /// <summary>
@@ -369,6 +371,61 @@ namespace Wizard.Battle.Player
         }
 
         public event Action<List<BattleCardBase>, bool> OnUpdateHandCardsCost;
+
+        /// <summary>
+        /// Every card of this side, wherever it is (class, deck, hand, play, cemetery, banished).
+        /// </summary>
+        public List<BattleCardBase> AllCardsWithSkillIngredient
+        {
+            get
+            {
+                return new[] { Class }.Concat(_deck).Concat(_hand).Concat(_inPlay).Concat(_cemetery).Concat(_banished)
+                    .Concat(GameSummonCards.Select(t => t.Card)).Distinct().ToList();
+            }
+        }
+
+        /// <summary>
+        /// Set while this side takes an extra turn given by a skill.
+        /// </summary>
+        public bool IsExtraTurn { get; set; }
+
+        /// <summary>
+        /// Called when this side's turn start has been processed; the returned effects play then.
+        /// </summary>
+        public event Func<VfxBase> OnAfterPlayerTurnStart;
+
+        /// <summary>
+        /// Called when this side's turn end has been processed.
+        /// </summary>
+        public event Func<VfxBase> OnTurnEndFinish;
+
+        /// <summary>
+        /// Tells the screen which hand cards can be played now.
+        /// </summary>
+        public event Action<List<BattleCardBase>> OnUpdateHandCardsPlayability;
+
+        public VfxBase UpdateHandCardsPlayability(bool isForce)
+        {
+            if (OnUpdateHandCardsPlayability != null)
+                OnUpdateHandCardsPlayability(_hand.Where(CanPlay).ToList());
+            return NullVfx.GetInstance();
+        }
+
+        /// <summary>
+        /// The turn start's effects have played: the after-turn-start handlers run.
+        /// </summary>
+        public void TurnStartEffectEnd()
+        {
+            BattleMgr.VfxMgr.RegisterSequentialVfx(CallHandlers(OnAfterPlayerTurnStart));
+            UpdateHandCardsPlayability(false);
+        }
+
+        private static VfxBase CallHandlers(Func<VfxBase> handlers)
+        {
+            if (handlers == null)
+                return NullVfx.GetInstance();
+            return VfxChain.Of(handlers.GetInvocationList().Cast<Func<VfxBase>>().Select(h => h()).ToList());
+        }
 
         /// <summary>
         /// Buffs this side's skills gave to cards in play during the battle.
