@@ -286,6 +286,35 @@ namespace Wizard.Battle.Card
 
         public int Cost { get { return Math.Max(0, BaseParameter.Cost + _costModifier); } }
 
+        /// <summary>
+        /// The cost the card master gives, before any change.
+        /// </summary>
+        public int BaseCost { get { return BaseParameter.Cost; } }
+
+        public int CardId { get { return BaseParameter.CardId; } }
+
+        public string SkillDescription { get { return BaseParameter.SkillDescription; } }
+
+        public string EvoSkillDescription { get { return BaseParameter.EvoSkillDescription; } }
+
+        public DeathTypeInformation DeathTypeInfo { get { return DeathType; } }
+
+        /// <summary>
+        /// The attack the buffs on the card add now.
+        /// </summary>
+        public int GetCurrentAtkBuff()
+        {
+            return Atk - BaseAtk;
+        }
+
+        /// <summary>
+        /// The max life the buffs on the card add now.
+        /// </summary>
+        public int GetCurrentLifeBuff()
+        {
+            return MaxLife - BaseLife;
+        }
+
         public CardBasePrm.CharaType CharType { get { return IsEvolution ? CardBasePrm.CharaType.EVOLUTION : BaseParameter.CharType; } }
 
         public CardBasePrm.ClanType Clan { get { return BaseParameter.Clan; } }

@@ -680,6 +680,9 @@ namespace Wizard.Battle.Player
             card.MarkDead(BattleMgr.CurrentTurn, IsSelfTurn);
             card.Place = BattleCardBase.CardPlace.Cemetery;
             _cemetery.Add(card);
+            card.DeathType.WhenDestroy = wasInPlay && card.Skills.Any(s => s.Timing == SkillTiming.WHEN_DESTROY);
+            card.DeathType.DestroyedByKiller = card.IsKilledByBane;
+            card.DeathType.ChantDestroy = card.IsChantField && card.ChantCount == 0;
             if (wasInPlay)
             {
                 var option = new SkillConditionCheckerOption { DestroyedCard = card };
@@ -704,6 +707,7 @@ namespace Wizard.Battle.Player
             _hand.Remove(card);
             _deck.Remove(card);
             card.BanishedInfo = new BattleCardBase.BanishInfo(place, BattleMgr.CurrentTurn);
+            card.DeathType.BanishDestroy = place == BattleCardBase.BanishInfo.BanishPlace.Field;
             card.Place = BattleCardBase.CardPlace.Banished;
             _banished.Add(card);
             return lose;
