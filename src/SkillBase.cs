@@ -130,6 +130,59 @@ public abstract class SkillBase
         get { return SkillPrm.buildInfo != null ? SkillPrm.buildInfo._skill : GetType().Name; }
     }
 
+    /// <summary>
+    /// Non-zero for a skill that activates when its card is played (a fanfare).
+    /// </summary>
+    public uint OnWhenPlayStart
+    {
+        get { return Timing == SkillTiming.WHEN_PLAY ? 1u : 0u; }
+    }
+
+    /// <summary>
+    /// Non-zero for a skill that activates when its card is discarded.
+    /// </summary>
+    public uint OnDisCardStart
+    {
+        get { return Timing == SkillTiming.WHEN_DISCARD ? 1u : 0u; }
+    }
+
+    /// <summary>
+    /// Non-zero for a choice skill that costs the class's choice points; 0 for card skills.
+    /// </summary>
+    public uint OnWhenChoiceBrave
+    {
+        get { return (uint)OptionValue.GetInt("choice_brave", 0); }
+    }
+
+    /// <summary>
+    /// The skill lets the player pick its targets.
+    /// </summary>
+    public bool IsUserSelectType
+    {
+        get { return SelectCount > 0; }
+    }
+
+    /// <summary>
+    /// The skill's option text as the master data writes it.
+    /// </summary>
+    public string Option
+    {
+        get { return SkillPrm.buildInfo != null ? SkillPrm.buildInfo._option : string.Empty; }
+    }
+
+    /// <summary>
+    /// The card the skill was first written on.
+    /// </summary>
+    public int OriginalCardId
+    {
+        get { return SkillPrm.ownerCard != null ? SkillPrm.ownerCard.BaseParameter.CardId : 0; }
+    }
+
+    /// <summary>
+    /// Set once the skill has activated.
+    /// </summary>
+    public bool IsInvoked { get; set; }
+
     public string Timing
     {
         get { return SkillPrm.buildInfo != null ? SkillPrm.buildInfo._timing : "none"; }

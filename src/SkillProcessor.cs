@@ -109,6 +109,7 @@ public class SkillProcessor
             return null;
 
         _activatedSkills.Add(skill);
+        skill.IsInvoked = true;
         // Brace quantities in the options are read from the battle as it is now.
         skill.OptionValue.SetupFilterVariable(pair.ToReadOnly(), owner, false, skill, activation.Option);
         return skill.Start(new SkillBase.CallParameter(targets, this, activation.Option));

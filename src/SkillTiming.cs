@@ -19,4 +19,6 @@ public static class SkillTiming
     public const string OP_TURN_START = "op_turn_start";
     public const string OP_TURN_END = "op_turn_end";
     public const string WHEN_CHANGE_DECK = "when_change_deck";
+    /// <summary>The card was discarded from hand.</summary>
+    public const string WHEN_DISCARD = "when_discard";
 }
