@@ -675,7 +675,7 @@ namespace Wizard.Battle.Player
             var lose = card.LoseSkill(null, processor);
             StopSkillsOf(card, processor);
             bool wasInPlay = _inPlay.Remove(card);
-            _hand.Remove(card);
+            bool wasInHand = _hand.Remove(card);
             _deck.Remove(card);
             card.MarkDead(BattleMgr.CurrentTurn, IsSelfTurn);
             card.Place = BattleCardBase.CardPlace.Cemetery;
@@ -683,6 +683,10 @@ namespace Wizard.Battle.Player
             card.DeathType.WhenDestroy = wasInPlay && card.Skills.Any(s => s.Timing == SkillTiming.WHEN_DESTROY);
             card.DeathType.DestroyedByKiller = card.IsKilledByBane;
             card.DeathType.ChantDestroy = card.IsChantField && card.ChantCount == 0;
+            if (wasInHand)
+            {
+                RegisterTiming(processor, new List<BattleCardBase> { card }, SkillTiming.WHEN_DISCARD, new SkillConditionCheckerOption());
+            }
             if (wasInPlay)
             {
                 var option = new SkillConditionCheckerOption { DestroyedCard = card };
