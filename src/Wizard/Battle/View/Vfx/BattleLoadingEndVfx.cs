@@ -1,4 +1,3 @@
-using Wizard.Battle.Component;
 using Wizard.Battle.View;
 using Wizard.Route;
 

@@ -1,5 +1,4 @@
 using UnityEngine;
-using Wizard.Battle.Component.Card;
 using Wizard.Battle.Resource;
 
 namespace Wizard.Battle.View.Vfx

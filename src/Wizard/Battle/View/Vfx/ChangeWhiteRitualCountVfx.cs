@@ -1,5 +1,4 @@
 using UnityEngine;
-using Wizard.Battle.Component.Card;
 
 namespace Wizard.Battle.View.Vfx
 {
