@@ -17,3 +17,8 @@ namespace Wizard.GeneralUi { }
 namespace Wizard.Loader { }
 namespace Wizard.Route { }
 namespace Wizard.QuestSpecialResult { }
+namespace DataAPI { }
+namespace BattleMissionModel { }
+namespace Tower { }
+namespace Grove.Gui { }
+namespace Extensions { }

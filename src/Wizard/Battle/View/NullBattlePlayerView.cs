@@ -67,7 +67,7 @@ namespace Wizard.Battle.View
         /// The GameObject argument is ignored because this view has no scene hierarchy. It is null
         /// when called from this constructor.
         /// </summary>
-        protected override global::Wizard.Battle.HandViewBase CreateHandView(GameObject gameObject)
+        protected override global::HandViewBase CreateHandView(GameObject gameObject)
         {
             return new NullHandView();
         }
@@ -138,7 +138,7 @@ namespace Wizard.Battle.View
             bool isResetDetail = true) {
         }
 
-        public global::Wizard.Battle.HandViewBase HandView { get; }
+        public global::HandViewBase HandView { get; }
         public HandControl HandControl => HandView.GetHandControl();
 
         /// <summary>
