@@ -84,6 +84,27 @@ namespace Game.Tests
             Assert.Equal(3, counts[new Tuple<int, long>(1, 900L)]);
         }
 
+        [Fact]
+        public void MyRotationPeriods_OpenOnlyBetweenTheirTimes()
+        {
+            double now = ConvertTime.DateTimeToUnixTime(DateTime.UtcNow);
+            string Server(double unix) => ConvertTime.UnixTimeToDateTime((long)unix).Add(ConvertTime.SERVER_UTC_OFFSET).ToString("yyyy-MM-dd HH:mm:ss");
+            JsonData json = JsonMapper.ToObject(
+                "{\"rotations\":[{\"rotation_id\":\"r1\",\"last_pack_text\":\"Pack 10\",\"abilities\":[{\"ability_id\":7}]}]," +
+                "\"schedules\":{\"free_battle\":{\"begin_time\":\"" + Server(now - 3600) + "\",\"end_time\":\"" + Server(now + 3600) + "\"}," +
+                "\"gathering\":{\"begin_time\":\"" + Server(now + 3600) + "\",\"end_time\":\"" + Server(now + 7200) + "\"}}}");
+            JsonData header = JsonMapper.ToObject("{\"servertime\":" + (long)now + "}");
+            var info = new MyRotationAllInfo();
+            info.Parse(json, header);
+            Assert.True(info.IsMyRotationEnable);
+            Assert.True(info.IsWithinFreeMatchPeriod);
+            Assert.False(info.IsWithinGatheringPeriod);
+            Assert.False(info.IsWithinCopyDeckIntroductionPeriod);
+            Assert.Equal("Pack 10", info.Get("r1").LastPackText);
+            Assert.Equal(7, info.Get("r1").Abilities[0].AbilityId);
+            Assert.Null(info.Get("unknown"));
+        }
+
         private static class IEnumeratorRunner
         {
             public static void Run(System.Collections.IEnumerator routine)
