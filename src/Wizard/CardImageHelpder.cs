@@ -1,4 +1,4 @@
-using Bus.Helper.Image;
+// using Bus.Helper.Image;  (no such namespace; nothing here used it)
 using Cute;
 using static Cute.Toolbox;
 using System;

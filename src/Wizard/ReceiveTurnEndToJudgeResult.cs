@@ -1,6 +1,6 @@
 using System;
 using Cute;
-using Balance;
+// using Balance;  (no such namespace; nothing here used it)
 
 namespace Wizard
 {

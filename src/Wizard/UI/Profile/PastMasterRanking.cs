@@ -1,4 +1,4 @@
-using EventBannerSystem;
+// using EventBannerSystem;  (no such namespace; nothing here used it)
 using UnityEngine;
 using Wizard.Scripts.Network.Data.TableData.Ranking;
 
