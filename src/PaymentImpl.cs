@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using Cute;
 using NetworkTask = Cute.NetworkTask;
 using static Cute.Toolbox;
-using Cute.Payment;
+// using Cute.Payment;  (no such namespace; nothing here used it)
 using UnityEngine;
 using Wizard;
 

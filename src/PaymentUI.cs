@@ -1,11 +1,11 @@
 using System.Collections;
 using System.Collections.Generic;
-using Cute.NetworkTask;
+using static Cute.NetworkTask;
 using static Cute.Toolbox;
 using UnityEngine;
 using Wizard;
 using Wizard.ErrorDialog;
-using Wizard.Task;
+// using Wizard.Task;  (no such namespace; nothing here used it)
 
 public class PaymentUI
 {
