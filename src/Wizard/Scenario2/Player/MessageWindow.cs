@@ -1,7 +1,7 @@
 using System;
 using Cute;
 using UnityEngine;
-using static Wizard.Scenario2.Player.MessageWindowData;
+using Wizard.Scenario2.Player.MessageWindowData;
 
 namespace Wizard.Scenario2.Player
 {
