@@ -103,6 +103,12 @@ public class UIProgressBar : MonoBehaviour
 
 public class UISlider : UIProgressBar
 {
+    // Releasing the slider ends a drag.
+    protected void OnPress(bool isPressed)
+    {
+        if (!isPressed && isColliderEnabled) NotifyDragFinished();
+    }
+
     public bool isColliderEnabled
     {
         get
@@ -111,15 +117,11 @@ public class UISlider : UIProgressBar
             return c == null || c.enabled;
         }
     }
-
-    public float sliderValue { get { return value; } set { this.value = value; } }
 }
 
 public class UIScrollBar : UISlider
 {
     [SerializeField] protected float mSize = 1f;
-
-    public float scrollValue { get { return value; } set { this.value = value; } }
 
     public float barSize
     {

@@ -9,8 +9,13 @@ using Xunit;
 
 namespace Game.Tests
 {
-    public class BattleRulesTests
+    public class BattleRulesTests : IDisposable
     {
+        public void Dispose()
+        {
+            BattleManagerBase.GetIns()?.DisposeBattleGameObj();
+        }
+
         private static string MasterDir()
         {
             var dir = AppContext.BaseDirectory;
@@ -271,6 +276,27 @@ namespace Game.Tests
             mgr.OperateMgr.PlayCard(volley, true);
             Assert.True(mgr.IsBattleEnd);
             Assert.Equal(BattleManagerBase.BATTLE_RESULT_TYPE.WIN, mgr.BattleResult);
+        }
+
+        [Fact]
+        public void CountdownAmuletCountsDownAtItsOwnersTurnStartAndItsLastWordsActivate()
+        {
+            var mgr = NewRuleBattle();
+            var player = mgr.BattlePlayer;
+            var enemy = mgr.BattleEnemy;
+            var siege = PutInPlay(mgr, player, 100211070);
+            Assert.Equal(2, siege.ChantCount);
+
+            mgr.TurnEnd();
+            mgr.TurnEnd();
+            Assert.Equal(1, siege.ChantCount);
+            Assert.Equal(20, enemy.Class.Life);
+
+            mgr.TurnEnd();
+            mgr.TurnEnd();
+            Assert.True(siege.IsDead);
+            Assert.Contains(siege, player.CemeteryList);
+            Assert.Equal(17, enemy.Class.Life);
         }
 
         [Fact]
