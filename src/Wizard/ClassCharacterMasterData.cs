@@ -1,0 +1,22 @@
+namespace Wizard
+{
+	/// <summary>
+	/// One leader of the class character master: the leader (chara), the class it leads, the skin
+	/// it shows and its name. The fields carry the master's column names so the JSON maps onto them.
+	/// </summary>
+	public class ClassCharacterMasterData
+	{
+		public int chara_id;
+		public int class_id;
+		public int skin_id;
+		public string chara_name;
+		public CardBasePrm.ClanType clan;
+		public bool is_usable;
+		public bool hide_class_name;
+
+		/// <summary>
+		/// Whether the user owns this leader, from the user's leader list.
+		/// </summary>
+		public bool IsAcquired { get; set; }
+	}
+}
