@@ -1,4 +1,4 @@
-using ScenarioFormat = Wizard.ScenarioFormat.ScenarioFormat;
+using ScenarioFormat = Wizard.ScenarioFormat;
 
 namespace Wizard.ScenarioCommand
 {

@@ -1,6 +1,6 @@
 using System.Collections.Generic;
 using Wizard.ScenarioData;
-using ScenarioFormat = Wizard.ScenarioFormat.ScenarioFormat;
+using ScenarioFormat = Wizard.ScenarioFormat;
 
 namespace Wizard.ScenarioCommand
 {

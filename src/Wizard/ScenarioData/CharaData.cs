@@ -3,7 +3,7 @@ using Spine.Unity;
 using System;
 using System.Collections;
 using UnityEngine;
-using ScenarioFormat = Wizard.ScenarioFormat.ScenarioFormat;
+using ScenarioFormat = Wizard.ScenarioFormat;
 
 namespace Wizard.ScenarioData
 {

@@ -1,6 +1,6 @@
 using System.Linq;
 using UnityEngine;
-using ScenarioFormat = Wizard.ScenarioFormat.ScenarioFormat;
+using ScenarioFormat = Wizard.ScenarioFormat;
 
 namespace Wizard.ScenarioData
 {

@@ -1,4 +1,4 @@
-using Storage;
+// using Storage;
 using UnityEngine;
 
 namespace Wizard.Story.ChapterSelection.FlowChart
