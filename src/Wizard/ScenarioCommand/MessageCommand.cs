@@ -1,5 +1,5 @@
 using Wizard.ScenarioData;
-using ScenarioFormat;
+using static Wizard.ScenarioFormat;
 
 namespace Wizard.ScenarioCommand
 {

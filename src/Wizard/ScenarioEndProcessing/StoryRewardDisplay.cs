@@ -1,5 +1,5 @@
 using System.Collections;
-using Wizard.Data;
+using static Wizard.Data;
 using Wizard.Story;
 
 namespace Wizard.ScenarioEndProcessing

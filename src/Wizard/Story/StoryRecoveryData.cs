@@ -1,4 +1,4 @@
-using Data;
+using static Wizard.Data;
 
 namespace Wizard.Story
 {

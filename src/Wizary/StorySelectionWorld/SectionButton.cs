@@ -1,7 +1,7 @@
 using System;
 using UnityEngine;
 using Wizard;
-using Wizard.Data;
+using static Wizard.Data;
 using Cute;
 
 namespace Wizary.StorySelectionWorld

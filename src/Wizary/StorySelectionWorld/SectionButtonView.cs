@@ -3,7 +3,7 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
-using Wizard.Data;
+using static Wizard.Data;
 using Wizard.Story;
 
 namespace Wizary.StorySelectionWorld

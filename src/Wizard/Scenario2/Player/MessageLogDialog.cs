@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using Cute;
 using UnityEngine;
-using Wizard.Dialog.Close;
+// using Wizard.Dialog.Close;
 namespace Wizard.Scenario2.Player
 {
     /// <summary>

@@ -1,5 +1,5 @@
 using Cute;
-using Se;
+using static Se;
 using System;
 using System.Collections;
 using System.Collections.Generic;

@@ -4,7 +4,7 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
-using Wizard.Story.ChapterSelection.MapGeneration;
+// using Wizard.Story.ChapterSelection.MapGeneration;
 using Wizard.Story.ChapterSelection.SelectionProcessing.Main;
 
 namespace Wizard.Story.ChapterSelection.FlowChart
