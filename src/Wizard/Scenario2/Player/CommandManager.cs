@@ -12,8 +12,8 @@ namespace Wizard.Scenario2.Player
     public class CommandManager
     {
         /// <summary>
-        /// Command ids in column 0 of a command row index this table; null slots are ids the player
-        /// does not use.
+        /// Command ids in column 0 of a command row index this table, in the order of
+        /// ScenarioFormat.SETTING_TYPE; null slots are setting types this player does not use.
         /// </summary>
         private static readonly Type[] COMMAND_TYPE_TABLE =
         {
@@ -38,7 +38,7 @@ namespace Wizard.Scenario2.Player
             null,                                // 18
             null,                                // 19
             typeof(FadeOutWhiteCommand),         // 20
-            null,                                // 21
+            typeof(BackgroundStagingCommand),    // 21
             typeof(AnimationCommand),            // 22
             null,                                // 23
             typeof(MovieVolumeCommand),          // 24
@@ -55,8 +55,9 @@ namespace Wizard.Scenario2.Player
             typeof(ChoiceCommand),               // 35
             typeof(NarrationCommand),            // 36
             typeof(SkipEndCommand),              // 37
-            typeof(ReverberationTimeAddCommand), // 38
-            typeof(BackgroundStagingCommand),    // 39
+            null,                                // 38
+            null,                                // 39
+            typeof(ReverberationTimeAddCommand), // 40
         };
 
         private readonly ICommand[] _commands;
