@@ -6,6 +6,7 @@ namespace Wizard
 	public enum ScenarioResultType
 	{
 		Failure,
-		Success
+		Success,
+		None
 	}
 }
