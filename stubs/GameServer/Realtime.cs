@@ -1,0 +1,462 @@
+// Stand-in for the game's realtime battle server (the node): Socket.IO 2 over Engine.IO 3 WebSockets at /socket.io/; pairs two clients that ask to match and relays their operations in order.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Net;
+using System.Net.WebSockets;
+using System.Security.Cryptography;
+using System.Text;
+using System.Text.Json.Nodes;
+using System.Threading;
+using System.Threading.Tasks;
+
+namespace GameServer
+{
+	/// <summary>
+	/// Wire format, as the client's RealTimeNetworkAgent sends it: events "msg", "hand" and "alive"
+	/// with one binary attachment, a MessagePack string. A "msg" or "alive" string is the client's
+	/// JSON encrypted as Cute.CryptAES does it (AES-256-CBC, IV in front, Base64); a "hand" string is
+	/// a plain JSON list. An emit with an ack id is acked with its pubSeq.
+	/// A match is keyed by its battle id (the message's battleId, else the BattleId query value);
+	/// a client that names none is paired with the first one waiting. "InitBattle" and
+	/// "InitRoomBattle" answer "Matched" once two are in; two "Loaded" answer "BattleStart". Room
+	/// messages join the room by its battleId and go to the others. Every other message goes to the
+	/// opponent and the watchers, numbered playSeq per receiver, and is kept for watching and replays.
+	/// </summary>
+	public class RealtimeServer
+	{
+		public const string RECEIVE_URI = "uri";
+		public const string SEND_SEQ = "pubSeq";
+		public const string PLAY_SEQ = "playSeq";
+		private static readonly HashSet<string> JoinUris = new HashSet<string> { "InitBattle", "InitRoomBattle", "RoomCreate", "RoomEntry", "GatheringEntry", "Reenter" };
+		private static readonly HashSet<string> MatchUris = new HashSet<string> { "InitBattle", "InitRoomBattle" };
+
+		public class Client
+		{
+			public string Sid;
+			public string QueryBattleId;
+			public int ViewerId;
+			public Match Match;
+			public bool Loaded;
+			public bool Watcher;
+			public int PlaySeq;
+			internal WebSocket Socket;
+			internal readonly SemaphoreSlim SendLock = new SemaphoreSlim(1, 1);
+			internal JsonArray PendingPacket;
+			internal int PendingAck = -1;
+			internal string PendingEvent;
+		}
+
+		public class Match
+		{
+			public string BattleId;
+			public readonly List<Client> Players = new List<Client>();
+			public readonly List<Client> Watchers = new List<Client>();
+			//! What was relayed, oldest first: the JSON of each message as sent.
+			public readonly List<string> Relayed = new List<string>();
+			public bool Started;
+		}
+
+		private readonly object gate = new object();
+		private readonly Dictionary<string, Match> matches = new Dictionary<string, Match>();
+		private HttpListener listener;
+		private int nextBattleId = 1;
+
+		public int Port { get; private set; }
+		public string Url { get { return "http://127.0.0.1:" + Port + "/"; } }
+
+		/// <summary>The selfInfo and selfDeck of a viewer, as the game server holds them; the default gives the viewer id only.</summary>
+		public Func<int, JsonObject> PlayerInfo = viewerId => new JsonObject { ["viewerId"] = viewerId };
+
+		public void Start(int port)
+		{
+			Port = port;
+			listener = new HttpListener();
+			listener.Prefixes.Add(Url + "socket.io/");
+			listener.Start();
+			Task.Run(Accept);
+		}
+
+		public void Stop()
+		{
+			HttpListener l = listener;
+			listener = null;
+			if (l != null) l.Close();
+		}
+
+		/// <summary>The messages relayed in a battle, oldest first (for watching and replays).</summary>
+		public List<string> Relayed(string battleId)
+		{
+			lock (gate)
+			{
+				Match m;
+				return matches.TryGetValue(battleId ?? "", out m) ? new List<string>(m.Relayed) : new List<string>();
+			}
+		}
+
+		public List<string> BattleIds()
+		{
+			lock (gate) return matches.Keys.ToList();
+		}
+
+		private async Task Accept()
+		{
+			HttpListener l = listener;
+			while (l != null && l.IsListening)
+			{
+				HttpListenerContext ctx;
+				try
+				{
+					ctx = await l.GetContextAsync();
+				}
+				catch (Exception)
+				{
+					return;
+				}
+				if (!ctx.Request.IsWebSocketRequest)
+				{
+					ctx.Response.StatusCode = 400;
+					ctx.Response.Close();
+					continue;
+				}
+				_ = Task.Run(() => Serve(ctx));
+			}
+		}
+
+		private async Task Serve(HttpListenerContext ctx)
+		{
+			HttpListenerWebSocketContext wsc;
+			try
+			{
+				wsc = await ctx.AcceptWebSocketAsync(null);
+			}
+			catch (Exception)
+			{
+				return;
+			}
+			Client c = new Client { Socket = wsc.WebSocket, Sid = Guid.NewGuid().ToString("N"), QueryBattleId = ctx.Request.QueryString["BattleId"] ?? "" };
+			int viewerId;
+			if (int.TryParse(Decrypt(ctx.Request.QueryString["viewerId"]), out viewerId)) c.ViewerId = viewerId;
+			await SendText(c, "0{\"sid\":\"" + c.Sid + "\",\"upgrades\":[],\"pingInterval\":25000,\"pingTimeout\":60000}");
+			await SendText(c, "40");
+			await Emit(c, "connect_socket", null);
+			byte[] buffer = new byte[64 * 1024];
+			try
+			{
+				while (c.Socket.State == WebSocketState.Open)
+				{
+					List<byte> data = new List<byte>();
+					WebSocketReceiveResult r;
+					do
+					{
+						r = await c.Socket.ReceiveAsync(new ArraySegment<byte>(buffer), CancellationToken.None);
+						if (r.MessageType == WebSocketMessageType.Close) throw new WebSocketException("closed");
+						data.AddRange(new ArraySegment<byte>(buffer, 0, r.Count));
+					}
+					while (!r.EndOfMessage);
+					if (r.MessageType == WebSocketMessageType.Text) await OnText(c, Encoding.UTF8.GetString(data.ToArray()));
+					else if (data.Count > 0) await OnAttachment(c, data.Skip(1).ToArray());
+				}
+			}
+			catch (Exception)
+			{
+			}
+			await Lost(c);
+		}
+
+		private async Task OnText(Client c, string text)
+		{
+			if (text == "2")
+			{
+				await SendText(c, "3");
+				return;
+			}
+			if (text.Length < 2 || text[0] != '4') return;
+			// Socket.IO: type[attachments-][id][json]
+			int i = 1;
+			char type = text[i++];
+			if (type != '2' && type != '5') return;
+			if (type == '5') i = text.IndexOf('-', i) + 1;
+			int idStart = i;
+			while (i < text.Length && char.IsDigit(text[i])) i++;
+			c.PendingAck = i > idStart ? int.Parse(text.Substring(idStart, i - idStart)) : -1;
+			c.PendingPacket = JsonNode.Parse(text.Substring(i)) as JsonArray;
+			c.PendingEvent = c.PendingPacket != null && c.PendingPacket.Count > 0 ? (string)c.PendingPacket[0] : null;
+			if (type == '2') await OnEvent(c, c.PendingEvent, null, c.PendingAck);
+		}
+
+		private async Task OnAttachment(Client c, byte[] attachment)
+		{
+			if (c.PendingEvent == null) return;
+			string ev = c.PendingEvent;
+			c.PendingEvent = null;
+			await OnEvent(c, ev, ReadMsgPackString(attachment), c.PendingAck);
+		}
+
+		private async Task OnEvent(Client c, string ev, string body, int ackId)
+		{
+			if (ev == "hand")
+			{
+				JsonArray hand = body != null ? JsonNode.Parse(body) as JsonArray : null;
+				if (ackId >= 0) await Ack(c, ackId, hand != null && hand.Count > 3 ? hand[3].ToJsonString() : "0");
+				return;
+			}
+			JsonObject msg = body != null ? JsonNode.Parse(Decrypt(body) is string s && s.Length > 0 ? s : "{}") as JsonObject : null;
+			if (msg == null) return;
+			if (ackId >= 0) await Ack(c, ackId, msg.ContainsKey(SEND_SEQ) ? msg[SEND_SEQ].ToJsonString() : "0");
+			int vid;
+			if (c.ViewerId == 0 && int.TryParse(S(msg["viewerId"]), out vid)) c.ViewerId = vid;
+			string uri = S(msg[RECEIVE_URI]) ?? "";
+			if (ev == "alive")
+			{
+				await Emit(c, "alive", new JsonObject { [RECEIVE_URI] = "Gungnir", ["scs"] = "ONLINE", ["ocs"] = Opponent(c) != null ? "ONLINE" : "WAITING" });
+				return;
+			}
+			List<(Client, JsonObject)> sends = new List<(Client, JsonObject)>();
+			lock (gate)
+			{
+				if (JoinUris.Contains(uri)) Join(c, msg, uri, sends);
+				else if (uri == "Watch") Watch(c, msg, sends);
+				else if (uri == "Loaded") Loaded(c, sends);
+				else if (c.Match != null) Relay(c, msg, sends);
+			}
+			foreach ((Client to, JsonObject m) in sends) await Emit(to, "synchronize", m);
+		}
+
+		private void Join(Client c, JsonObject msg, string uri, List<(Client, JsonObject)> sends)
+		{
+			string id = S(msg["battleId"]) ?? S(msg["bid"]) ?? c.QueryBattleId;
+			Match m = c.Match;
+			if (m == null)
+			{
+				if (string.IsNullOrEmpty(id))
+				{
+					m = matches.Values.FirstOrDefault(x => x.Players.Count == 1 && !x.Started && x.BattleId.StartsWith("auto"));
+					id = m != null ? m.BattleId : "auto" + (nextBattleId++);
+				}
+				if (!matches.TryGetValue(id, out m)) matches[id] = m = new Match { BattleId = id };
+				if (m.Players.Count >= 2) return;
+				m.Players.Add(c);
+				c.Match = m;
+			}
+			if (!MatchUris.Contains(uri))
+			{
+				Relay(c, msg, sends);
+				return;
+			}
+			c.Loaded = false;
+			if (m.Players.Count == 2 && m.Players.All(p => p.Match == m))
+			{
+				foreach (Client p in m.Players) sends.Add((p, Info(p, "Matched")));
+			}
+		}
+
+		private void Loaded(Client c, List<(Client, JsonObject)> sends)
+		{
+			Match m = c.Match;
+			if (m == null) return;
+			c.Loaded = true;
+			if (m.Players.Count < 2 || !m.Players.All(p => p.Loaded) || m.Started) return;
+			m.Started = true;
+			long micro = DateTimeOffset.UtcNow.ToUnixTimeMilliseconds() * 1000;
+			foreach (Client p in m.Players)
+			{
+				JsonObject start = Info(p, "BattleStart");
+				start["battleStartDate"] = micro;
+				sends.Add((p, start));
+			}
+		}
+
+		/// <summary>Matched and BattleStart: both players' info, the own deck, and who goes first (0 first, 1 second: the first to join).</summary>
+		private JsonObject Info(Client p, string uri)
+		{
+			Client o = Opponent(p);
+			JsonObject self = PlayerInfo(p.ViewerId) ?? new JsonObject();
+			JsonObject oppo = PlayerInfo(o.ViewerId) ?? new JsonObject();
+			JsonObject info = new JsonObject
+			{
+				[RECEIVE_URI] = uri,
+				["bid"] = p.Match.BattleId,
+				["turnState"] = p.Match.Players.IndexOf(p),
+				["selfInfo"] = self.DeepClone(),
+				["oppoInfo"] = oppo.DeepClone(),
+			};
+			if (self["deck"] != null) info["selfDeck"] = self["deck"].DeepClone();
+			return info;
+		}
+
+		/// <summary>A watcher gets what was relayed so far as a resume, then each message as it comes.</summary>
+		private void Watch(Client c, JsonObject msg, List<(Client, JsonObject)> sends)
+		{
+			string id = S(msg["battleId"]) ?? S(msg["bid"]) ?? c.QueryBattleId;
+			Match m;
+			if (!matches.TryGetValue(id ?? "", out m)) return;
+			c.Watcher = true;
+			c.Match = m;
+			m.Watchers.Add(c);
+			JsonArray resume = new JsonArray();
+			foreach (string json in m.Relayed) resume.Add(JsonNode.Parse(json));
+			sends.Add((c, new JsonObject { [RECEIVE_URI] = "Resume", ["resume"] = resume }));
+			c.PlaySeq = m.Relayed.Count;
+		}
+
+		private void Relay(Client c, JsonObject msg, List<(Client, JsonObject)> sends)
+		{
+			Match m = c.Match;
+			if (c.Watcher) return;
+			msg.Remove(SEND_SEQ);
+			msg.Remove("try");
+			msg.Remove("uuid");
+			JsonObject kept = (JsonObject)msg.DeepClone();
+			kept[PLAY_SEQ] = m.Relayed.Count + 1;
+			m.Relayed.Add(kept.ToJsonString());
+			foreach (Client to in m.Players.Concat(m.Watchers))
+			{
+				if (to == c) continue;
+				JsonObject copy = (JsonObject)msg.DeepClone();
+				copy[PLAY_SEQ] = ++to.PlaySeq;
+				sends.Add((to, copy));
+			}
+		}
+
+		private static string S(JsonNode n)
+		{
+			return n == null ? null : n is JsonValue v && v.TryGetValue(out string s) ? s : n.ToJsonString();
+		}
+
+		private Client Opponent(Client c)
+		{
+			lock (gate)
+			{
+				return c.Match == null ? null : c.Match.Players.FirstOrDefault(p => p != c);
+			}
+		}
+
+		private async Task Lost(Client c)
+		{
+			Client o;
+			lock (gate)
+			{
+				o = Opponent(c);
+				if (c.Match != null)
+				{
+					c.Match.Watchers.Remove(c);
+					if (!c.Match.Started) c.Match.Players.Remove(c);
+				}
+			}
+			if (o != null) await Emit(o, "opponent_lost", null);
+		}
+
+		// ---- Socket.IO / Engine.IO 3 ----
+
+		private async Task Ack(Client c, int id, string argJson)
+		{
+			await SendText(c, "43" + id + "[" + argJson + "]");
+		}
+
+		private async Task Emit(Client c, string ev, JsonObject body)
+		{
+			if (body == null)
+			{
+				await SendText(c, "42[\"" + ev + "\"]");
+				return;
+			}
+			byte[] attachment = WriteMsgPackString(Encrypt(body.ToJsonString()));
+			await c.SendLock.WaitAsync();
+			try
+			{
+				await Send(c, Encoding.UTF8.GetBytes("451-[\"" + ev + "\",{\"_placeholder\":true,\"num\":0}]"), WebSocketMessageType.Text);
+				byte[] frame = new byte[attachment.Length + 1];
+				frame[0] = 4;
+				Buffer.BlockCopy(attachment, 0, frame, 1, attachment.Length);
+				await Send(c, frame, WebSocketMessageType.Binary);
+			}
+			finally
+			{
+				c.SendLock.Release();
+			}
+		}
+
+		private async Task SendText(Client c, string text)
+		{
+			await c.SendLock.WaitAsync();
+			try
+			{
+				await Send(c, Encoding.UTF8.GetBytes(text), WebSocketMessageType.Text);
+			}
+			finally
+			{
+				c.SendLock.Release();
+			}
+		}
+
+		private static async Task Send(Client c, byte[] bytes, WebSocketMessageType type)
+		{
+			try
+			{
+				if (c.Socket.State == WebSocketState.Open) await c.Socket.SendAsync(new ArraySegment<byte>(bytes), type, true, CancellationToken.None);
+			}
+			catch (Exception)
+			{
+			}
+		}
+
+		// ---- MessagePack strings and the node encryption (as Cute.CryptAES) ----
+
+		public static string ReadMsgPackString(byte[] b)
+		{
+			int len, at;
+			if ((b[0] & 0xe0) == 0xa0) { len = b[0] & 0x1f; at = 1; }
+			else if (b[0] == 0xd9) { len = b[1]; at = 2; }
+			else if (b[0] == 0xda) { len = (b[1] << 8) | b[2]; at = 3; }
+			else if (b[0] == 0xdb) { len = (b[1] << 24) | (b[2] << 16) | (b[3] << 8) | b[4]; at = 5; }
+			else return null;
+			return Encoding.UTF8.GetString(b, at, len);
+		}
+
+		public static byte[] WriteMsgPackString(string s)
+		{
+			byte[] text = Encoding.UTF8.GetBytes(s);
+			int n = text.Length;
+			byte[] head = n < 32 ? new[] { (byte)(0xa0 | n) }
+				: n < 256 ? new[] { (byte)0xd9, (byte)n }
+				: n < 65536 ? new[] { (byte)0xda, (byte)(n >> 8), (byte)n }
+				: new[] { (byte)0xdb, (byte)(n >> 24), (byte)(n >> 16), (byte)(n >> 8), (byte)n };
+			return head.Concat(text).ToArray();
+		}
+
+		public static string NodeKey = "node";
+
+		private static byte[] Key()
+		{
+			return SHA256.HashData(Encoding.UTF8.GetBytes(NodeKey));
+		}
+
+		public static string Encrypt(string plain)
+		{
+			using (Aes aes = Aes.Create())
+			{
+				aes.Key = Key();
+				aes.GenerateIV();
+				return Convert.ToBase64String(aes.IV.Concat(aes.EncryptCbc(Encoding.UTF8.GetBytes(plain), aes.IV)).ToArray());
+			}
+		}
+
+		public static string Decrypt(string text)
+		{
+			try
+			{
+				byte[] all = Convert.FromBase64String(text ?? "");
+				using (Aes aes = Aes.Create())
+				{
+					aes.Key = Key();
+					return Encoding.UTF8.GetString(aes.DecryptCbc(all.Skip(16).ToArray(), all.Take(16).ToArray()));
+				}
+			}
+			catch (Exception)
+			{
+				return "";
+			}
+		}
+	}
+}
