@@ -1,0 +1,178 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Threading;
+using BestHTTP.SocketIO;
+using Cute;
+using GameServer;
+using MessagePack;
+using PlatformSupport.Collections.ObjectModel;
+using UnityEngine;
+using Xunit;
+
+namespace Game.Tests
+{
+	/// <summary>
+	/// Online play over the realtime server stand-in, with messages made and numbered as the
+	/// program's RealTimeNetworkAgent makes them (CryptAES, MessagePack, NetworkBattleDefine's
+	/// names, StockEmitMgr's pubSeq). Matching, the network battle manager and the room screens
+	/// wait on GameMgr, DataMgr and UIManager entering the build (see the README's left-out list).
+	/// </summary>
+	[Collection("PlayerPrefs")]
+	public class OnlineTests : IDisposable
+	{
+		private readonly RealtimeServer node = new RealtimeServer();
+
+		public OnlineTests()
+		{
+			node.Start(Server.FreePort());
+			CustomPreference.SetNodeServerURL(node.Url);
+		}
+
+		public void Dispose()
+		{
+			node.Stop();
+			CustomPreference.SetNodeServerURL("");
+		}
+
+		/// <summary>One client: the agent's socket options, queue of unacked messages and what it received.</summary>
+		private class NodeClient
+		{
+			public readonly SocketManager Manager;
+			public readonly StockEmitMgr Emits = new StockEmitMgr(RealtimeServer.SEND_SEQ);
+			public readonly List<Dictionary<string, object>> Received = new List<Dictionary<string, object>>();
+			public readonly int ViewerId;
+			public bool Connected;
+
+			public NodeClient(int viewerId, string battleId)
+			{
+				ViewerId = viewerId;
+				SocketOptions options = new SocketOptions();
+				options.ConnectWith = BestHTTP.SocketIO.Transports.TransportTypes.WebSocket;
+				options.AdditionalQueryParams = new ObservableDictionary<string, string>();
+				options.AdditionalQueryParams.Add("BattleId", battleId);
+				options.AdditionalQueryParams.Add("viewerId", CryptAES.encryptForNode(viewerId.ToString()));
+				Manager = new SocketManager(new Uri(CustomPreference.GetNodeServerURL()), options);
+				Manager.Socket.On("connect_socket", (s, p, a) => Connected = true);
+				Manager.Socket.On("synchronize", (s, p, a) =>
+					Received.Add(MiniJSON.Json.Deserialize(CryptAES.decryptForNode(MessagePackSerializer.Deserialize<string>(p.Attachments[0]))) as Dictionary<string, object>));
+			}
+
+			public void Emit(NetworkBattleDefine.NetworkBattleURI uri, Dictionary<string, object> info = null)
+			{
+				info = info ?? new Dictionary<string, object>();
+				if (!info.ContainsKey("uri")) info["uri"] = NetworkBattleDefine.NetworkURINames[uri];
+				info["viewerId"] = ViewerId;
+				info["try"] = 0;
+				info[RealtimeServer.SEND_SEQ] = Emits.SequenceNumber + 1;
+				Emits.AddSequenceNumber();
+				Emits.StockData(info);
+				// As the agent: one message in flight; the ack sends the next.
+				if (Emits.GetSequenceDataCount() == 1) SendFront();
+			}
+
+			private void SendFront()
+			{
+				Dictionary<string, object> front = Emits.GetStockDataList().FirstOrDefault();
+				if (front == null) return;
+				byte[] body = MessagePackSerializer.Serialize(CryptAES.encryptForNode(LitJson.JsonMapper.ToJson(front)));
+				Manager.Socket.Emit("msg", (s, p, a) =>
+				{
+					Emits.RemoveSelectData(Emits.GetSelectData(int.Parse(a[0].ToString())));
+					SendFront();
+				}, body);
+			}
+
+			public List<string> Uris()
+			{
+				return Received.Select(r => r["uri"].ToString()).ToList();
+			}
+		}
+
+		private static bool Wait(Func<bool> condition)
+		{
+			return PlayerLoopRunner.RunUntil(() =>
+			{
+				Thread.Sleep(2);
+				return condition();
+			}, 2500);
+		}
+
+		private NodeClient[] MatchedPair(string battleId)
+		{
+			NodeClient a = new NodeClient(1001, battleId);
+			NodeClient b = new NodeClient(1002, battleId);
+			Assert.True(Wait(() => a.Connected && b.Connected));
+			a.Emit(NetworkBattleDefine.NetworkBattleURI.InitBattle);
+			b.Emit(NetworkBattleDefine.NetworkBattleURI.InitBattle);
+			Assert.True(Wait(() => a.Uris().Contains("Matched") && b.Uris().Contains("Matched")));
+			a.Emit(NetworkBattleDefine.NetworkBattleURI.Loaded);
+			b.Emit(NetworkBattleDefine.NetworkBattleURI.Loaded);
+			Assert.True(Wait(() => a.Uris().Contains("BattleStart") && b.Uris().Contains("BattleStart")));
+			return new[] { a, b };
+		}
+
+		[Fact]
+		public void TwoClients_MatchAndPlayTheFirstTurns_InOrder()
+		{
+			NodeClient[] pair = MatchedPair("");
+			NodeClient first = pair.Single(c => Convert.ToInt32(c.Received.Last()["turnState"]) == 0);
+			NodeClient second = pair.Single(c => c != first);
+			Dictionary<string, object> start = first.Received.Last();
+			Assert.Equal(second.ViewerId, Convert.ToInt32(((Dictionary<string, object>)start["oppoInfo"])["viewerId"]));
+			Assert.Equal(start["bid"], second.Received.Last()["bid"]);
+
+			first.Emit(NetworkBattleDefine.NetworkBattleURI.TurnStart);
+			first.Emit(NetworkBattleDefine.NetworkBattleURI.PlayActions, new Dictionary<string, object> { { "card", 1 } });
+			first.Emit(NetworkBattleDefine.NetworkBattleURI.TurnEnd);
+			Assert.True(Wait(() => second.Received.Count == 5 && first.Emits.IsEmpty()));
+			second.Emit(NetworkBattleDefine.NetworkBattleURI.TurnStart);
+			Assert.True(Wait(() => first.Received.Count == 3));
+
+			Assert.Equal(new[] { "TurnStart", "PlayActions", "TurnEnd" }, second.Uris().Skip(2));
+			Assert.Equal(new long[] { 1, 2, 3 }, second.Received.Skip(2).Select(r => Convert.ToInt64(r["playSeq"])));
+			Assert.Equal("TurnStart", first.Received.Last()["uri"]);
+			Assert.Equal(1L, Convert.ToInt64(first.Received.Last()["playSeq"]));
+			Assert.Equal(4, node.Relayed(start["bid"].ToString()).Count);
+			first.Manager.Close();
+			second.Manager.Close();
+		}
+
+		[Fact]
+		public void Watcher_GetsWhatWasRelayed_ThenTheNextOperations()
+		{
+			NodeClient[] pair = MatchedPair("battle-7");
+			pair[0].Emit(NetworkBattleDefine.NetworkBattleURI.TurnStart);
+			Assert.True(Wait(() => pair[1].Received.Count == 3));
+			NodeClient watcher = new NodeClient(2001, "battle-7");
+			Assert.True(Wait(() => watcher.Connected));
+			watcher.Emit(NetworkBattleDefine.NetworkBattleURI.Watch);
+			Assert.True(Wait(() => watcher.Received.Count == 1));
+			Assert.Equal("Resume", watcher.Received[0]["uri"]);
+			Assert.Single((List<object>)watcher.Received[0]["resume"]);
+
+			pair[1].Emit(NetworkBattleDefine.NetworkBattleURI.TurnStart);
+			Assert.True(Wait(() => watcher.Received.Count == 2));
+			Assert.Equal(2L, Convert.ToInt64(watcher.Received[1]["playSeq"]));
+			foreach (NodeClient c in pair.Append(watcher)) c.Manager.Close();
+		}
+
+		[Fact]
+		public void Room_SecondClientEnters_AndTheStampReachesTheOwner()
+		{
+			NodeClient owner = new NodeClient(3001, "");
+			NodeClient guest = new NodeClient(3002, "");
+			Assert.True(Wait(() => owner.Connected && guest.Connected));
+			owner.Emit(NetworkBattleDefine.NetworkBattleURI.None, new Dictionary<string, object> { { "uri", "RoomCreate" }, { "battleId", "room-1" } });
+			Assert.True(Wait(() => owner.Emits.IsEmpty()));
+			guest.Emit(NetworkBattleDefine.NetworkBattleURI.None, new Dictionary<string, object> { { "uri", "RoomEntry" }, { "battleId", "room-1" } });
+			Assert.True(Wait(() => owner.Uris().Contains("RoomEntry")));
+			guest.Emit(NetworkBattleDefine.NetworkBattleURI.ChatStamp, new Dictionary<string, object> { { "stamp", 12 } });
+			Assert.True(Wait(() => owner.Uris().Contains("ChatStamp")));
+			Assert.Equal(12L, Convert.ToInt64(owner.Received.Last()["stamp"]));
+			Assert.Empty(guest.Received);
+			owner.Manager.Close();
+			guest.Manager.Close();
+		}
+	}
+}
