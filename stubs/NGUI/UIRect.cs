@@ -11,10 +11,14 @@ public abstract class UIRect : MonoBehaviour
         public float relative = 0f;
         public int absolute = 0;
         [NonSerialized] public UIRect rect;
-        [NonSerialized] public Camera targetCam;
 
         public AnchorPoint() { }
         public AnchorPoint(float relative) { this.relative = relative; }
+
+        public AnchorPoint Copy()
+        {
+            return new AnchorPoint { target = target, relative = relative, absolute = absolute, rect = rect };
+        }
 
         public void Set(float relative, float absolute)
         {
@@ -53,6 +57,8 @@ public abstract class UIRect : MonoBehaviour
     protected bool mAnchorsCached;
     protected bool mStarted;
     protected float mFinalAlpha = 1f;
+    // Instantiate copies the anchor objects by reference; each rect takes its own copies on Awake.
+    [NonSerialized] int mAnchorOwnerId;
 
     public GameObject cachedGameObject { get { if (mGo == null) mGo = gameObject; return mGo; } }
     public Transform cachedTransform { get { if (mTrans == null) mTrans = transform; return mTrans; } }
@@ -80,11 +86,6 @@ public abstract class UIRect : MonoBehaviour
         }
     }
 
-    public bool isFullyAnchored { get { return leftAnchor.target && rightAnchor.target && topAnchor.target && bottomAnchor.target; } }
-
-    public virtual bool isAnchoredHorizontally { get { return leftAnchor.target || rightAnchor.target; } }
-    public virtual bool isAnchoredVertically { get { return bottomAnchor.target || topAnchor.target; } }
-
     public bool isAnchored
     {
         get { return (leftAnchor.target || rightAnchor.target || topAnchor.target || bottomAnchor.target) && canBeAnchored; }
@@ -111,6 +112,19 @@ public abstract class UIRect : MonoBehaviour
         if (ac.target == null) return Vector3.zero;
         if (trans == null) return ac.target.position;
         return trans.InverseTransformPoint(ac.target.position);
+    }
+
+    protected virtual void Awake() { OwnAnchors(); }
+
+    void OwnAnchors()
+    {
+        int id = GetInstanceID();
+        if (mAnchorOwnerId == id) return;
+        mAnchorOwnerId = id;
+        leftAnchor = leftAnchor != null ? leftAnchor.Copy() : new AnchorPoint();
+        rightAnchor = rightAnchor != null ? rightAnchor.Copy() : new AnchorPoint(1f);
+        bottomAnchor = bottomAnchor != null ? bottomAnchor.Copy() : new AnchorPoint();
+        topAnchor = topAnchor != null ? topAnchor.Copy() : new AnchorPoint(1f);
     }
 
     public void UpdateAnchors()
@@ -149,24 +163,16 @@ public abstract class UIRect : MonoBehaviour
 
     public virtual void SetRect(float x, float y, float width, float height) { }
 
-    public virtual void Invalidate(bool includeChildren) { }
-
     public virtual void MarkAsChanged() { }
-
-    protected virtual void OnStart() { }
 
     protected virtual void Start()
     {
         mStarted = true;
-        OnStart();
         if (updateAnchors != AnchorUpdate.OnUpdate) ResetAndUpdateAnchors();
     }
 
     protected virtual void Update()
     {
         if (updateAnchors == AnchorUpdate.OnUpdate) UpdateAnchors();
-        OnUpdate();
     }
-
-    protected virtual void OnUpdate() { }
 }
