@@ -1,0 +1,44 @@
+using System;
+
+namespace Cute
+{
+	/// <summary>
+	/// Raises an event only when it has a handler, so optional callbacks may stay null.
+	/// Plain static calls (Cute.EventExtension.Call(handler, ...)), not extension methods, so they
+	/// do not compete with ActionExtension's.
+	/// </summary>
+	public static class EventExtension
+	{
+		public static void Call(Action action)
+		{
+			if (action != null)
+			{
+				action();
+			}
+		}
+
+		public static void Call<T>(Action<T> action, T arg)
+		{
+			if (action != null)
+			{
+				action(arg);
+			}
+		}
+
+		public static void Call<T1, T2>(Action<T1, T2> action, T1 arg1, T2 arg2)
+		{
+			if (action != null)
+			{
+				action(arg1, arg2);
+			}
+		}
+
+		public static void Call<T1, T2, T3>(Action<T1, T2, T3> action, T1 arg1, T2 arg2, T3 arg3)
+		{
+			if (action != null)
+			{
+				action(arg1, arg2, arg3);
+			}
+		}
+	}
+}
