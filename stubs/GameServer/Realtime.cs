@@ -23,7 +23,7 @@ namespace GameServer
 	/// messages join the room by its battleId and go to the others. Every other message goes to the
 	/// opponent and the watchers, numbered playSeq per receiver, and is kept for watching and replays.
 	/// </summary>
-	public class RealtimeServer
+	public partial class RealtimeServer
 	{
 		public const string RECEIVE_URI = "uri";
 		public const string SEND_SEQ = "pubSeq";
@@ -55,18 +55,19 @@ namespace GameServer
 			//! What was relayed, oldest first: the JSON of each message as sent.
 			public readonly List<string> Relayed = new List<string>();
 			public bool Started;
+			internal bool Auto;
 		}
 
 		private readonly object gate = new object();
 		private readonly Dictionary<string, Match> matches = new Dictionary<string, Match>();
 		private HttpListener listener;
-		private int nextBattleId = 1;
+		private long nextBattleId = 100001;
 
 		public int Port { get; private set; }
 		public string Url { get { return "http://127.0.0.1:" + Port + "/"; } }
 
 		/// <summary>The selfInfo and selfDeck of a viewer, as the game server holds them; the default gives the viewer id only.</summary>
-		public Func<int, JsonObject> PlayerInfo = viewerId => new JsonObject { ["viewerId"] = viewerId };
+		public Func<int, JsonObject> PlayerInfo = viewerId => new JsonObject { ["viewerId"] = viewerId, ["userName"] = "Player" + viewerId };
 
 		public void Start(int port)
 		{
@@ -231,16 +232,21 @@ namespace GameServer
 			{
 				if (string.IsNullOrEmpty(id))
 				{
-					m = matches.Values.FirstOrDefault(x => x.Players.Count == 1 && !x.Started && x.BattleId.StartsWith("auto"));
-					id = m != null ? m.BattleId : "auto" + (nextBattleId++);
+					m = matches.Values.FirstOrDefault(x => x.Players.Count == 1 && !x.Started && x.Auto);
+					id = m != null ? m.BattleId : (nextBattleId++).ToString();
 				}
-				if (!matches.TryGetValue(id, out m)) matches[id] = m = new Match { BattleId = id };
+				if (!matches.TryGetValue(id, out m)) matches[id] = m = new Match { BattleId = id, Auto = string.IsNullOrEmpty(S(msg["battleId"]) ?? S(msg["bid"]) ?? c.QueryBattleId) };
 				if (m.Players.Count >= 2) return;
 				m.Players.Add(c);
 				c.Match = m;
 			}
 			if (!MatchUris.Contains(uri))
 			{
+				// Who entered, as the room's other seat reads it.
+				foreach (KeyValuePair<string, JsonNode> kv in PlayerInfo(c.ViewerId) ?? new JsonObject())
+				{
+					if (!msg.ContainsKey(kv.Key) && kv.Key != "deck") msg[kv.Key] = kv.Value == null ? null : kv.Value.DeepClone();
+				}
 				Relay(c, msg, sends);
 				return;
 			}

@@ -115,7 +115,24 @@ namespace Game.Tests
 		[Fact]
 		public void TwoClients_MatchAndPlayTheFirstTurns_InOrder()
 		{
-			NodeClient[] pair = MatchedPair("");
+			// do_matching: the first waits, the second is paired, the first's retry gets the same battle.
+			Assert.Equal(RealtimeServer.MATCHING_WAITING, (int)node.Answer("rotation_rank_battle/do_matching", 1001, null)["matching_state"]);
+			System.Text.Json.Nodes.JsonObject second = node.Answer("rotation_rank_battle/do_matching", 1002, null);
+			System.Text.Json.Nodes.JsonObject first = node.Answer("rotation_rank_battle/do_matching", 1001, null);
+			Assert.Equal(RealtimeServer.MATCHING_SUCCEEDED, (int)first["matching_state"]);
+			Assert.Equal((string)second["battle_id"], (string)first["battle_id"]);
+			CustomPreference.SetNodeServerURL((string)first["node_server_url"]);
+			PlayTheFirstTurns(MatchedPair((string)first["battle_id"]));
+		}
+
+		[Fact]
+		public void TwoClients_WithoutABattleId_ArePairedByTheNode()
+		{
+			PlayTheFirstTurns(MatchedPair(""));
+		}
+
+		private void PlayTheFirstTurns(NodeClient[] pair)
+		{
 			NodeClient first = pair.Single(c => Convert.ToInt32(c.Received.Last()["turnState"]) == 0);
 			NodeClient second = pair.Single(c => c != first);
 			Dictionary<string, object> start = first.Received.Last();
@@ -141,10 +158,10 @@ namespace Game.Tests
 		[Fact]
 		public void Watcher_GetsWhatWasRelayed_ThenTheNextOperations()
 		{
-			NodeClient[] pair = MatchedPair("battle-7");
+			NodeClient[] pair = MatchedPair("200007");
 			pair[0].Emit(NetworkBattleDefine.NetworkBattleURI.TurnStart);
 			Assert.True(Wait(() => pair[1].Received.Count == 3));
-			NodeClient watcher = new NodeClient(2001, "battle-7");
+			NodeClient watcher = new NodeClient(2001, "200007");
 			Assert.True(Wait(() => watcher.Connected));
 			watcher.Emit(NetworkBattleDefine.NetworkBattleURI.Watch);
 			Assert.True(Wait(() => watcher.Received.Count == 1));
@@ -160,13 +177,22 @@ namespace Game.Tests
 		[Fact]
 		public void Room_SecondClientEnters_AndTheStampReachesTheOwner()
 		{
+			System.Text.Json.Nodes.JsonObject room = node.Answer("open_room/create_room", 3001, null);
+			System.Text.Json.Nodes.JsonObject entry = node.Answer("open_room/enter_room", 3002, new System.Text.Json.Nodes.JsonObject { ["room_id"] = (string)room["room_id"] });
+			Assert.Equal(0, (int)entry["result_reason"]);
+			Assert.Equal(3001, (int)entry["oppo_info"]["oppoId"]);
+			string battleId = (string)entry["battle_id"];
+			Assert.Equal((string)room["battle_id"], battleId);
+			Assert.Equal(1, (int)node.Answer("open_room/enter_room", 3002, new System.Text.Json.Nodes.JsonObject { ["room_id"] = "1" })["result_reason"]);
+
 			NodeClient owner = new NodeClient(3001, "");
 			NodeClient guest = new NodeClient(3002, "");
 			Assert.True(Wait(() => owner.Connected && guest.Connected));
-			owner.Emit(NetworkBattleDefine.NetworkBattleURI.None, new Dictionary<string, object> { { "uri", "RoomCreate" }, { "battleId", "room-1" } });
+			owner.Emit(NetworkBattleDefine.NetworkBattleURI.None, new Dictionary<string, object> { { "uri", "RoomCreate" }, { "battleId", battleId } });
 			Assert.True(Wait(() => owner.Emits.IsEmpty()));
-			guest.Emit(NetworkBattleDefine.NetworkBattleURI.None, new Dictionary<string, object> { { "uri", "RoomEntry" }, { "battleId", "room-1" } });
+			guest.Emit(NetworkBattleDefine.NetworkBattleURI.None, new Dictionary<string, object> { { "uri", "RoomEntry" }, { "battleId", battleId }, { "isFriend", 0 } });
 			Assert.True(Wait(() => owner.Uris().Contains("RoomEntry")));
+			Assert.Equal("Player3002", owner.Received[0]["userName"]);
 			guest.Emit(NetworkBattleDefine.NetworkBattleURI.ChatStamp, new Dictionary<string, object> { { "stamp", 12 } });
 			Assert.True(Wait(() => owner.Uris().Contains("ChatStamp")));
 			Assert.Equal(12L, Convert.ToInt64(owner.Received.Last()["stamp"]));
