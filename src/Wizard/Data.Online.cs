@@ -8,7 +8,7 @@ namespace Wizard
 	/// </summary>
 	public partial class Data
 	{
-		public static DoMatchingDetail DoMatchingDetail = new DoMatchingDetail();
+		public static DoMatchingData DoMatchingDetail = new DoMatchingData();
 		public static FriendInfo FriendInfo = new FriendInfo();
 		public static InitializeRoomBattle InitializeRoomBattle = new InitializeRoomBattle();
 		public static InviteFriendBattle InviteFriendBattle = new InviteFriendBattle();
