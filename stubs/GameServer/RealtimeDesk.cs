@@ -26,7 +26,66 @@ namespace GameServer
 			if (path.EndsWith("/do_matching")) return DoMatching(viewerId);
 			if (path.EndsWith("/create_room")) return CreateRoom(viewerId);
 			if (path.EndsWith("/enter_room")) return EnterRoom(viewerId, body != null && body["room_id"] != null ? S(body["room_id"]) : "");
+			if (path.EndsWith("_chat/post")) return ChatPost(path.Substring(0, path.IndexOf('/')), viewerId, body ?? new JsonObject());
+			if (path.EndsWith("_chat/messages")) return ChatMessages(path.Substring(0, path.IndexOf('/')), viewerId, body ?? new JsonObject());
 			return null;
+		}
+
+		// Chat: one log per kind (guild_chat, gathering_chat), shared by everyone who posts to it.
+		public const int CHAT_PAGE = 30;
+		public const int CHAT_WAIT_INTERVAL = 5;
+		private const int CHAT_OLD = 1;
+		private readonly Dictionary<string, List<JsonObject>> chats = new Dictionary<string, List<JsonObject>>();
+
+		public JsonObject ChatPost(string channel, int viewerId, JsonObject body)
+		{
+			lock (gate)
+			{
+				List<JsonObject> log;
+				if (!chats.TryGetValue(channel, out log)) chats[channel] = log = new List<JsonObject>();
+				int type;
+				int.TryParse(S(body["type"]), out type);
+				log.Add(new JsonObject
+				{
+					["message_id"] = log.Count + 1,
+					["viewer_id"] = viewerId,
+					["message_type"] = type,
+					["message"] = S(body["message"]) ?? "",
+					["create_time"] = System.DateTimeOffset.UtcNow.ToUnixTimeSeconds(),
+				});
+				return new JsonObject();
+			}
+		}
+
+		/// <summary>
+		/// A page of the log: from start_message_id 0 the newest; direction 1 (old) the messages
+		/// before start_message_id, 2 (new) those after it. Oldest first, with who wrote them.
+		/// </summary>
+		public JsonObject ChatMessages(string channel, int viewerId, JsonObject body)
+		{
+			lock (gate)
+			{
+				List<JsonObject> log;
+				if (!chats.TryGetValue(channel, out log)) log = new List<JsonObject>();
+				int start, direction;
+				int.TryParse(S(body["start_message_id"]), out start);
+				int.TryParse(S(body["direction"]), out direction);
+				IEnumerable<JsonObject> page = direction == CHAT_OLD || start == 0
+					? log.Where(m => start == 0 || (int)m["message_id"] < start).Reverse().Take(CHAT_PAGE).Reverse()
+					: log.Where(m => (int)m["message_id"] > start).Take(CHAT_PAGE);
+				JsonArray messages = new JsonArray();
+				JsonArray users = new JsonArray();
+				HashSet<int> seen = new HashSet<int>();
+				foreach (JsonObject m in page)
+				{
+					messages.Add(m.DeepClone());
+					int writer = (int)m["viewer_id"];
+					if (!seen.Add(writer)) continue;
+					JsonObject info = PlayerInfo(writer) ?? new JsonObject();
+					users.Add(new JsonObject { ["viewer_id"] = writer, ["name"] = info["userName"] != null ? info["userName"].DeepClone() : "", ["emblem_id"] = 0, ["degree_id"] = 0 });
+				}
+				return new JsonObject { ["user_list"] = users, ["message_list"] = messages, ["wait_interval"] = CHAT_WAIT_INTERVAL };
+			}
 		}
 
 		/// <summary>The first to ask waits; the next one is paired with it and both get the battle id.</summary>

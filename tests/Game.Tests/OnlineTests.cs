@@ -199,6 +199,14 @@ namespace Game.Tests
 			Assert.Empty(guest.Received);
 			owner.Manager.Close();
 			guest.Manager.Close();
+
+			// The room's chat: the guest writes, the owner's next poll reads it with its writer.
+			node.Answer("gathering_chat/post", 3002, new System.Text.Json.Nodes.JsonObject { ["type"] = 0, ["message"] = "gg" });
+			System.Text.Json.Nodes.JsonObject page = node.Answer("gathering_chat/messages", 3001, new System.Text.Json.Nodes.JsonObject { ["start_message_id"] = 0, ["direction"] = 1, ["wait_interval"] = 5 });
+			Assert.Equal("gg", (string)page["message_list"][0]["message"]);
+			Assert.Equal(3002, (int)page["message_list"][0]["viewer_id"]);
+			Assert.Equal("Player3002", (string)page["user_list"][0]["name"]);
+			Assert.Empty(node.Answer("gathering_chat/messages", 3001, new System.Text.Json.Nodes.JsonObject { ["start_message_id"] = 1, ["direction"] = 2 })["message_list"].AsArray());
 		}
 	}
 }
