@@ -328,6 +328,8 @@ namespace Wizard.Battle.Player
             RegisterTiming(processor, Opponent.ClassAndInPlayCardList.ToList(), SkillTiming.OP_TURN_END, new SkillConditionCheckerOption());
             foreach (var card in _inPlay)
                 card.SkillApplyInformation.ResetOnTurnEnd();
+            IsExtraTurn = false;
+            BattleMgr.VfxMgr.RegisterSequentialVfx(CallHandlers(OnTurnEndFinish));
         }
 
         /// <summary>
@@ -369,6 +371,78 @@ namespace Wizard.Battle.Player
         }
 
         public event Action<List<BattleCardBase>, bool> OnUpdateHandCardsCost;
+
+        /// <summary>
+        /// Every card of this side, wherever it is (class, deck, hand, play, cemetery, banished).
+        /// </summary>
+        public List<BattleCardBase> AllCardsWithSkillIngredient
+        {
+            get
+            {
+                return new[] { Class }.Concat(_deck).Concat(_hand).Concat(_inPlay).Concat(_cemetery).Concat(_banished)
+                    .Concat(GameSummonCards.Select(t => t.Card)).Distinct().ToList();
+            }
+        }
+
+        /// <summary>
+        /// Set while this side takes an extra turn given by a skill.
+        /// </summary>
+        public bool IsExtraTurn { get; set; }
+
+        /// <summary>
+        /// Called when this side's turn start has been processed; the returned effects play then.
+        /// </summary>
+        public event Func<VfxBase> OnAfterPlayerTurnStart;
+
+        /// <summary>
+        /// Called when this side's turn end has been processed.
+        /// </summary>
+        public event Func<VfxBase> OnTurnEndFinish;
+
+        /// <summary>
+        /// Tells the screen which hand cards can be played now.
+        /// </summary>
+        public event Action<List<BattleCardBase>> OnUpdateHandCardsPlayability;
+
+        public VfxBase UpdateHandCardsPlayability(bool isForce)
+        {
+            if (OnUpdateHandCardsPlayability != null)
+                OnUpdateHandCardsPlayability(_hand.Where(CanPlay).ToList());
+            return NullVfx.GetInstance();
+        }
+
+        /// <summary>
+        /// The turn start's effects have played: the after-turn-start handlers run.
+        /// </summary>
+        public void TurnStartEffectEnd()
+        {
+            BattleMgr.VfxMgr.RegisterSequentialVfx(CallHandlers(OnAfterPlayerTurnStart));
+            UpdateHandCardsPlayability(false);
+        }
+
+        private static VfxBase CallHandlers(Func<VfxBase> handlers)
+        {
+            if (handlers == null)
+                return NullVfx.GetInstance();
+            return VfxChain.Of(handlers.GetInvocationList().Cast<Func<VfxBase>>().Select(h => h()).ToList());
+        }
+
+        /// <summary>
+        /// Buffs this side's skills gave to cards in play during the battle.
+        /// </summary>
+        public int GameBuffCount { get; set; }
+
+        /// <summary>
+        /// A skill of this side changed attack and life: owner card, targets, the attack and life
+        /// added, the multipliers and the max life added.
+        /// </summary>
+        public event Action<BattleCardBase, List<BattleCardBase>, int, int, int, int, int> OnPowerUp;
+
+        public void CallOnPowerUp(BattleCardBase owner, List<BattleCardBase> targets, int offense, int life, int multiplyOffense, int multiplyLife, int addMaxLife)
+        {
+            if (OnPowerUp != null)
+                OnPowerUp(owner, targets, offense, life, multiplyOffense, multiplyLife, addMaxLife);
+        }
 
         /// <summary>
         /// A card of this side speaks a voice line (the screen plays it).
@@ -601,11 +675,18 @@ namespace Wizard.Battle.Player
             var lose = card.LoseSkill(null, processor);
             StopSkillsOf(card, processor);
             bool wasInPlay = _inPlay.Remove(card);
-            _hand.Remove(card);
+            bool wasInHand = _hand.Remove(card);
             _deck.Remove(card);
             card.MarkDead(BattleMgr.CurrentTurn, IsSelfTurn);
             card.Place = BattleCardBase.CardPlace.Cemetery;
             _cemetery.Add(card);
+            card.DeathType.WhenDestroy = wasInPlay && card.Skills.Any(s => s.Timing == SkillTiming.WHEN_DESTROY);
+            card.DeathType.DestroyedByKiller = card.IsKilledByBane;
+            card.DeathType.ChantDestroy = card.IsChantField && card.ChantCount == 0;
+            if (wasInHand)
+            {
+                RegisterTiming(processor, new List<BattleCardBase> { card }, SkillTiming.WHEN_DISCARD, new SkillConditionCheckerOption());
+            }
             if (wasInPlay)
             {
                 var option = new SkillConditionCheckerOption { DestroyedCard = card };
@@ -630,6 +711,7 @@ namespace Wizard.Battle.Player
             _hand.Remove(card);
             _deck.Remove(card);
             card.BanishedInfo = new BattleCardBase.BanishInfo(place, BattleMgr.CurrentTurn);
+            card.DeathType.BanishDestroy = place == BattleCardBase.BanishInfo.BanishPlace.Field;
             card.Place = BattleCardBase.CardPlace.Banished;
             _banished.Add(card);
             return lose;

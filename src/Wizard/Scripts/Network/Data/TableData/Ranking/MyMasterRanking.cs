@@ -3,32 +3,29 @@ using LitJson;
 
 namespace Wizard.Scripts.Network.Data.TableData.Ranking
 {
-	/// <summary>
-	/// The player's own master point result in one season: the points, the place (0 when not
-	/// ranked), the master rank reached and whether the season is counted yet.
-	/// </summary>
-	public class MyMasterRanking
-	{
-		public int periodNum;
-		public DateTime beginTime;
-		public DateTime endTime;
-		public int score;
-		public int rank;
-		public bool isCalculated;
-		public int _masterRankId;
+    /// <summary>
+    /// The player's result in one master ranking season: the season, its period, the master
+    /// points, the rank reached (0 when not ranked) and the master rank held.
+    /// </summary>
+    public class MyMasterRanking
+    {
+        public int periodNum;
+        public DateTime beginTime;
+        public DateTime endTime;
+        public int score;
+        public int rank;
+        public bool isCalculated;
+        public int _masterRankId;
 
-		/// <summary>
-		/// From {period_num, begin_time, end_time, score, rank, is_calculated, master_rank_id}.
-		/// </summary>
-		public MyMasterRanking(JsonData data)
-		{
-			periodNum = data.GetValueOrDefault("period_num", 0);
-			beginTime = RankingPeriod.ReadTime(data, "begin_time");
-			endTime = RankingPeriod.ReadTime(data, "end_time");
-			score = data.GetValueOrDefault("score", 0);
-			rank = data.GetValueOrDefault("rank", 0);
-			isCalculated = data.GetValueOrDefault("is_calculated", false);
-			_masterRankId = data.GetValueOrDefault("master_rank_id", 0);
-		}
-	}
+        public MyMasterRanking(JsonData json)
+        {
+            periodNum = json["period_num"].ToInt();
+            beginTime = DateTime.Parse(json["begin_time"].ToString());
+            endTime = DateTime.Parse(json["end_time"].ToString());
+            score = json.ContainsKey("score") ? json["score"].ToInt() : 0;
+            rank = json.ContainsKey("rank") && json["rank"] != null ? json["rank"].ToInt() : 0;
+            isCalculated = json.ContainsKey("is_calculated") && json["is_calculated"].ToBoolean();
+            _masterRankId = json.ContainsKey("master_rank_id") && json["master_rank_id"] != null ? json["master_rank_id"].ToInt() : 0;
+        }
+    }
 }

@@ -1,0 +1,161 @@
+// Stand-in for the game's server: the HTTP side of online play (do_matching and room create/enter answers) that hands out battle ids and this realtime server's address.
+using System.Collections.Generic;
+using System.Linq;
+using System.Text.Json.Nodes;
+
+namespace GameServer
+{
+	/// <summary>
+	/// Answers to put in "data" of the matching and room APIs. The game server's handlers call
+	/// Answer(path, viewerId, body); a path it does not know gives null.
+	/// </summary>
+	public partial class RealtimeServer
+	{
+		// Matching.DoMatchingResult
+		public const int MATCHING_WAITING = 3003;
+		public const int MATCHING_SUCCEEDED = 3004;
+
+		private readonly List<int> waiting = new List<int>();
+		private readonly Dictionary<int, string> paired = new Dictionary<int, string>();
+		private readonly Dictionary<string, (string BattleId, int Owner)> rooms = new Dictionary<string, (string, int)>();
+		private int nextRoomId = 100001;
+
+		public JsonObject Answer(string path, int viewerId, JsonObject body)
+		{
+			path = path.Trim('/');
+			if (path.EndsWith("/do_matching")) return DoMatching(viewerId);
+			if (path.EndsWith("/create_room")) return CreateRoom(viewerId);
+			if (path.EndsWith("/enter_room")) return EnterRoom(viewerId, body != null && body["room_id"] != null ? S(body["room_id"]) : "");
+			if (path.EndsWith("_chat/post")) return ChatPost(path.Substring(0, path.IndexOf('/')), viewerId, body ?? new JsonObject());
+			if (path.EndsWith("_chat/messages")) return ChatMessages(path.Substring(0, path.IndexOf('/')), viewerId, body ?? new JsonObject());
+			return null;
+		}
+
+		// Chat: one log per kind (guild_chat, gathering_chat), shared by everyone who posts to it.
+		public const int CHAT_PAGE = 30;
+		public const int CHAT_WAIT_INTERVAL = 5;
+		private const int CHAT_OLD = 1;
+		private readonly Dictionary<string, List<JsonObject>> chats = new Dictionary<string, List<JsonObject>>();
+
+		public JsonObject ChatPost(string channel, int viewerId, JsonObject body)
+		{
+			lock (gate)
+			{
+				List<JsonObject> log;
+				if (!chats.TryGetValue(channel, out log)) chats[channel] = log = new List<JsonObject>();
+				int type;
+				int.TryParse(S(body["type"]), out type);
+				log.Add(new JsonObject
+				{
+					["message_id"] = log.Count + 1,
+					["viewer_id"] = viewerId,
+					["message_type"] = type,
+					["message"] = S(body["message"]) ?? "",
+					["create_time"] = System.DateTimeOffset.UtcNow.ToUnixTimeSeconds(),
+				});
+				return new JsonObject();
+			}
+		}
+
+		/// <summary>
+		/// A page of the log: from start_message_id 0 the newest; direction 1 (old) the messages
+		/// before start_message_id, 2 (new) those after it. Oldest first, with who wrote them.
+		/// </summary>
+		public JsonObject ChatMessages(string channel, int viewerId, JsonObject body)
+		{
+			lock (gate)
+			{
+				List<JsonObject> log;
+				if (!chats.TryGetValue(channel, out log)) log = new List<JsonObject>();
+				int start, direction;
+				int.TryParse(S(body["start_message_id"]), out start);
+				int.TryParse(S(body["direction"]), out direction);
+				IEnumerable<JsonObject> page = direction == CHAT_OLD || start == 0
+					? log.Where(m => start == 0 || (int)m["message_id"] < start).Reverse().Take(CHAT_PAGE).Reverse()
+					: log.Where(m => (int)m["message_id"] > start).Take(CHAT_PAGE);
+				JsonArray messages = new JsonArray();
+				JsonArray users = new JsonArray();
+				HashSet<int> seen = new HashSet<int>();
+				foreach (JsonObject m in page)
+				{
+					messages.Add(m.DeepClone());
+					int writer = (int)m["viewer_id"];
+					if (!seen.Add(writer)) continue;
+					JsonObject info = PlayerInfo(writer) ?? new JsonObject();
+					users.Add(new JsonObject { ["viewer_id"] = writer, ["name"] = info["userName"] != null ? info["userName"].DeepClone() : "", ["emblem_id"] = 0, ["degree_id"] = 0 });
+				}
+				return new JsonObject { ["user_list"] = users, ["message_list"] = messages, ["wait_interval"] = CHAT_WAIT_INTERVAL };
+			}
+		}
+
+		/// <summary>The first to ask waits; the next one is paired with it and both get the battle id.</summary>
+		public JsonObject DoMatching(int viewerId)
+		{
+			lock (gate)
+			{
+				string battleId;
+				if (!paired.TryGetValue(viewerId, out battleId))
+				{
+					int other = waiting.FirstOrDefault(v => v != viewerId);
+					if (other == 0)
+					{
+						if (!waiting.Contains(viewerId)) waiting.Add(viewerId);
+						return new JsonObject { ["matching_state"] = MATCHING_WAITING, ["retry_period"] = 1, ["timeout_period"] = 60 };
+					}
+					waiting.Remove(other);
+					waiting.Remove(viewerId);
+					battleId = (nextBattleId++).ToString();
+					paired[other] = battleId;
+					paired[viewerId] = battleId;
+				}
+				paired.Remove(viewerId);
+				return new JsonObject { ["matching_state"] = MATCHING_SUCCEEDED, ["battle_id"] = battleId, ["node_server_url"] = Url, ["retry_period"] = 1, ["timeout_period"] = 60 };
+			}
+		}
+
+		public JsonObject CreateRoom(int viewerId)
+		{
+			lock (gate)
+			{
+				string roomId = (nextRoomId++).ToString();
+				string battleId = (nextBattleId++).ToString();
+				rooms[roomId] = (battleId, viewerId);
+				return new JsonObject { ["room_id"] = roomId, ["display_room_id"] = roomId, ["battle_id"] = battleId, ["node_server_url"] = Url, ["is_invitation_user"] = false };
+			}
+		}
+
+		/// <summary>result_reason 0 with the owner as the opponent, or 1 when there is no such room.</summary>
+		public JsonObject EnterRoom(int viewerId, string roomId)
+		{
+			lock (gate)
+			{
+				(string BattleId, int Owner) room;
+				if (!rooms.TryGetValue(roomId ?? "", out room)) return new JsonObject { ["result_reason"] = 1 };
+				JsonObject owner = PlayerInfo(room.Owner) ?? new JsonObject();
+				return new JsonObject
+				{
+					["result_reason"] = 0,
+					["room_id"] = roomId,
+					["display_room_id"] = roomId,
+					["battle_id"] = room.BattleId,
+					["node_server_url"] = Url,
+					["is_friend"] = 0,
+					["guild_id"] = 0,
+					["oppo_guild_id"] = 0,
+					["oppo_info"] = new JsonObject
+					{
+						["oppoId"] = room.Owner,
+						["userName"] = owner["userName"] != null ? owner["userName"].DeepClone() : "",
+						["battlePoint"] = 0,
+						["degreeId"] = 0,
+						["emblemId"] = 0,
+						["country_code"] = "",
+						["rank"] = 0,
+						["max_rank"] = 0,
+						["isOfficial"] = 0,
+					},
+				};
+			}
+		}
+	}
+}
