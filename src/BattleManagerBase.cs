@@ -194,6 +194,14 @@ public abstract class BattleManagerBase
         CurrentTurn = 0;
         IsBattleEnd = false;
         BattleResult = BATTLE_RESULT_TYPE.NONE;
+        OnSetupBattle();
+    }
+
+    /// <summary>
+    /// Both sides are ready; kinds of battle start their recorders here.
+    /// </summary>
+    protected virtual void OnSetupBattle()
+    {
     }
 
     /// <summary>
