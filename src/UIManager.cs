@@ -391,7 +391,9 @@ public partial class UIManager : MonoBehaviour
 
 	private IEnumerator ChangeViewSceneCoroutine(ViewScene scene, ChangeViewSceneParam param, object sceneParam)
 	{
-		while (_isChangingView)
+		// A change waits while another runs or while a screen holds the lock (as the home screen
+		// does until its cards are made).
+		while (_isChangingView || IsLocked())
 		{
 			yield return null;
 		}

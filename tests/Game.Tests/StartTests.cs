@@ -244,6 +244,17 @@ namespace Game.Tests
                 Assert.False(titleScreen.gameObject.activeSelf);
                 Assert.True(manager.IsFooterMenuVisible);
 
+                // While a screen holds the lock, a change waits for it.
+                manager.Force_Increment_LockCountChangeView();
+                manager.ChangeViewScene(UIManager.ViewScene.Title, new UIManager.ChangeViewSceneParam { IsSimpleChange = true });
+                UnityEngine.PlayerLoopRunner.RunFrames(3);
+                Assert.True(manager.IsCurrentScene(UIManager.ViewScene.MyPage));
+                manager.Force_Decrement_LockCountChangeView();
+                Assert.True(UnityEngine.PlayerLoopRunner.RunUntil(() => manager.IsCurrentScene(UIManager.ViewScene.Title), 10));
+                Assert.Equal(new[] { "first", "open", "close", "open" }, titleScreen.Calls);
+                manager.ChangeViewScene(UIManager.ViewScene.MyPage, new UIManager.ChangeViewSceneParam { IsSimpleChange = true });
+                Assert.True(UnityEngine.PlayerLoopRunner.RunUntil(() => manager.IsCurrentScene(UIManager.ViewScene.MyPage), 10));
+
                 // A screen whose part is not in the build does not open; the current one stays.
                 names[UIManager.ViewScene.Mail] = "Wizard.NoSuchScreen";
                 manager.ChangeViewScene(UIManager.ViewScene.Mail, new UIManager.ChangeViewSceneParam { IsSimpleChange = true });
