@@ -343,6 +343,22 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void SummonTokenPutsNewCardsIntoPlayUpToTheBoardLimit()
+        {
+            var mgr = NewRuleBattle();
+            var player = mgr.BattlePlayer;
+            for (int i = 0; i < 3; i++) PutInPlay(mgr, player, 100011010);
+            mgr.TurnEnd();
+            mgr.TurnEnd();
+            var call = GiveToHand(player, 100211080);
+            mgr.OperateMgr.PlayCard(call, true);
+
+            Assert.Equal(5, player.InPlayCards.Count);
+            Assert.Equal(2, player.InPlayCards.Count(c => c.BaseParameter.CardId == 900011010));
+            Assert.False(player.CanPlay(GiveToHand(player, 100011010)));
+        }
+
+        [Fact]
         public void DrawingFromAnEmptyDeckLoses()
         {
             var mgr = NewRuleBattle();

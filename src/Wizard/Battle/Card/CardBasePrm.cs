@@ -199,6 +199,18 @@ namespace Wizard.Battle.Card
         /// the columns. A card with several skills lists them in each skill column split by " / ",
         /// in the same order; skills marked "evo:" in skill_timing belong to the evolved card.
         /// </summary>
+        private static readonly Dictionary<int, CardBasePrm> LoadedMaster = new Dictionary<int, CardBasePrm>();
+
+        /// <summary>
+        /// A card of the card masters read so far (tokens that skills make are looked up here);
+        /// null when none has the id.
+        /// </summary>
+        public static CardBasePrm GetFromMaster(int cardId)
+        {
+            CardBasePrm prm;
+            return LoadedMaster.TryGetValue(cardId, out prm) ? prm : null;
+        }
+
         public static Dictionary<int, CardBasePrm> ParseMaster(string text)
         {
             var result = new Dictionary<int, CardBasePrm>();
@@ -244,6 +256,7 @@ namespace Wizard.Battle.Card
                     ParseInt(col("evo_atk")), ParseInt(col("evo_life")), TribeInfo.Parse(col("tribe")),
                     skills, evoSkills, col("skill_disc"));
                 result[prm.CardId] = prm;
+                LoadedMaster[prm.CardId] = prm;
             }
             return result;
         }

@@ -209,6 +209,17 @@ namespace Wizard.Battle.Player
             return card;
         }
 
+        /// <summary>
+        /// Makes a new card of this side from the card master by id (a token).
+        /// </summary>
+        public BattleCardBase CreateNextIndexCard(int cardId)
+        {
+            var prm = CardBasePrm.GetFromMaster(cardId);
+            if (prm == null)
+                throw new ArgumentException("card " + cardId + " is not in the card master");
+            return CreateNextIndexCard(prm);
+        }
+
         private void Shuffle(List<BattleCardBase> list)
         {
             for (int i = list.Count - 1; i > 0; i--)
