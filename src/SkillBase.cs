@@ -154,6 +154,10 @@ public abstract class SkillBase
         get { return (uint)OptionValue.GetInt("choice_brave", 0); }
     }
 
+    public bool IsWhenDestroySkill { get { return Timing == SkillTiming.WHEN_DESTROY; } }
+
+    public bool IsWhenEvolveSkill { get { return Timing == SkillTiming.WHEN_EVOLVE; } }
+
     /// <summary>
     /// The skill lets the player pick its targets.
     /// </summary>

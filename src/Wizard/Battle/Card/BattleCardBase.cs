@@ -193,6 +193,16 @@ namespace Wizard.Battle.Card
         public IEnumerable<BuffInfo> BuffInfoList { get { return _buffInfoList; } }
 
         /// <summary>
+        /// The skills of the unevolved card (those it has without evolving).
+        /// </summary>
+        public IEnumerable<SkillBase> NormalSkills { get { return _skills.Where(s => !s.SkillPrm.isEvolveSkill); } }
+
+        /// <summary>
+        /// The skills the card got by evolving.
+        /// </summary>
+        public IEnumerable<SkillBase> EvolutionSkills { get { return _skills.Where(s => s.SkillPrm.isEvolveSkill); } }
+
+        /// <summary>
         /// One-time handlers called when the card loses its skills (leaving play, being
         /// silenced). They are cleared once called.
         /// </summary>
