@@ -10,7 +10,7 @@ using Wizard.Battle.View.Vfx;
 /// returns. The battle ends when a class reaches 0 life, a player draws from an empty deck or
 /// retires.
 /// </summary>
-public abstract class BattleManagerBase
+public abstract partial class BattleManagerBase
 {
     public enum BATTLE_RESULT_TYPE
     {

@@ -10,7 +10,7 @@ namespace Wizard.Battle.Card
     /// A card in a battle: its parameters, where it is, its attack and life with the buffs on it,
     /// its skills, and what happened to it (destroyed, banished, evolved, transformed).
     /// </summary>
-    public class BattleCardBase : IReadOnlyBattleCardInfo, IBattleCardUniqueID
+    public partial class BattleCardBase : IReadOnlyBattleCardInfo, IBattleCardUniqueID
     {
         /// <summary>
         /// The zones a card can be in.

@@ -12,7 +12,7 @@ namespace Wizard.Battle.Player
     /// its cost, attacking, evolving, and turn start and end. Skills are activated through the
     /// battle's SkillProcessor at their timings.
     /// </summary>
-    public class BattlePlayerBase : IBattlePlayerReadOnlyInfo
+    public partial class BattlePlayerBase : IBattlePlayerReadOnlyInfo
     {
         public const int CLASS_LIFE = 20;
         public const int HAND_MAX = 9;
