@@ -5,7 +5,7 @@ using Wizard.Battle.Recovery;
 /// plays the enemy's turns, and the battle's operations are recorded for recovery when a
 /// recorder is given.
 /// </summary>
-public class SingleBattleMgr : BattleManagerBase
+public partial class SingleBattleMgr : BattleManagerBase
 {
     /// <summary>
     /// Records the battle's operations so an interrupted battle can be recovered.
