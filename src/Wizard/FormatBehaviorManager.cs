@@ -1,7 +1,5 @@
 using System.Collections.Generic;
 using System.Linq;
-using Data;
-using Data.Master;
 
 namespace Wizard
 {
@@ -54,17 +52,17 @@ namespace Wizard
             switch (format)
             {
                 case Format.Rotation:
-                    return SystemText.Get("Common_0154");
+                    return Data.SystemText.Get("Common_0154");
                 case Format.Unlimited:
-                    return SystemText.Get("Common_0155");
+                    return Data.SystemText.Get("Common_0155");
                 case Format.PreRotation:
-                    return SystemText.Get("Common_0163");
+                    return Data.SystemText.Get("Common_0163");
                 case Format.Crossover:
-                    return SystemText.Get("Common_0166");
+                    return Data.SystemText.Get("Common_0166");
                 case Format.MyRotation:
-                    return SystemText.Get("Common_0178");
+                    return Data.SystemText.Get("Common_0178");
                 case Format.Avatar:
-                    return SystemText.Get("HeroesBattle_0001");
+                    return Data.SystemText.Get("HeroesBattle_0001");
                 default:
                     return GetDefaultBehaviour(format).Name;
             }
@@ -100,12 +98,12 @@ namespace Wizard
             {
                 switch (_format)
                 {
-                    case Format.Rotation: return SystemText.Get("Common_0154");
-                    case Format.Unlimited: return SystemText.Get("Common_0155");
-                    case Format.PreRotation: return SystemText.Get("Common_0163");
-                    case Format.Crossover: return SystemText.Get("Common_0166");
-                    case Format.MyRotation: return SystemText.Get("Common_0178");
-                    default: return SystemText.Get("Common_0155");
+                    case Format.Rotation: return Data.SystemText.Get("Common_0154");
+                    case Format.Unlimited: return Data.SystemText.Get("Common_0155");
+                    case Format.PreRotation: return Data.SystemText.Get("Common_0163");
+                    case Format.Crossover: return Data.SystemText.Get("Common_0166");
+                    case Format.MyRotation: return Data.SystemText.Get("Common_0178");
+                    default: return Data.SystemText.Get("Common_0155");
                 }
             }
         }
@@ -159,7 +157,7 @@ namespace Wizard
                     return all;
                 }
                 // Rotation plays the cards of the current rotation's sets only.
-                HashSet<string> sets = new HashSet<string>(Load.data.RotationCardSetList.Select(id => id.ToString()));
+                HashSet<string> sets = new HashSet<string>(Data.Load.data.RotationCardSetList.Select(id => id.ToString()));
                 return all.Where(id => sets.Contains(cardMaster.GetCardParameterFromId(id).CardSetId)).ToList();
             }
         }
@@ -250,9 +248,9 @@ namespace Wizard
             {
                 if (_format == Format.Rotation || _format == Format.PreRotation)
                 {
-                    return Load.data.RotationCardSetList.Distinct().Select(id => CardSetNameMgr.Get(id.ToString())).ToList();
+                    return Data.Load.data.RotationCardSetList.Distinct().Select(id => Data.Master.CardSetNameMgr.Get(id.ToString())).ToList();
                 }
-                return CardSetNameMgr.GetListBasicAndPack();
+                return Data.Master.CardSetNameMgr.GetListBasicAndPack();
             }
         }
 
