@@ -19,5 +19,6 @@ namespace Wizard
 		public static SearchUserInfo SearchUserInfo = new SearchUserInfo();
 		public static SendFriendApplyInfo SendFriendApplyInfo = new SendFriendApplyInfo();
 		public static MyRotationAllInfo MyRotationAllInfo = new MyRotationAllInfo();
+		public static MyPageNotifications MyPageNotifications = new MyPageNotifications();
 	}
 }
