@@ -6,12 +6,13 @@ using UnityEngine;
 // using Wizard.Scripts.Config;  (no such namespace; nothing here used it)
 using Wizard.Scripts.Network.Data.TableData.Ranking;
 using Wizard.Scripts.Network.Data.TaskData.Ranking;
-using Wizard.Scripts.Network.Task.Ranking;
-using Wizard.Scripts.Network.Task.Ranking.Challenge;
-using Wizard.Scripts.Network.Task.Ranking.RankMatchClass;
+// using Wizard.Scripts.Network.Task.Ranking;  (no such namespace; nothing here used it)
+// using Wizard.Scripts.Network.Task.Ranking.Challenge;  (no such namespace; nothing here used it)
+// using Wizard.Scripts.Network.Task.Ranking.RankMatchClass;  (no such namespace; nothing here used it)
 
 namespace Wizard.UI.Ranking
 {
+	using Ranking = Wizard.Scripts.Network.Data.TaskData.Ranking.Ranking;
 	/// <summary>
 	/// Loads the season list, builds one info per available ranking type and shows it in one of
 	/// three components. Only the newest selection may apply data, which the counter
