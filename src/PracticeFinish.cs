@@ -1,0 +1,15 @@
+/// <summary>
+/// The answer of practice/finish: the common battle finish detail (class experience, achieved
+/// missions and achievements, their rewards).
+/// </summary>
+public class PracticeFinish : HeaderData
+{
+	public PracticeFinishDetail data = new PracticeFinishDetail();
+}
+
+/// <summary>
+/// A practice battle's finish detail; its fields all come from MatchFinishBase.
+/// </summary>
+public class PracticeFinishDetail : MatchFinishBase
+{
+}
