@@ -1,4 +1,4 @@
-using Wizard.Scripts.Network.Data.Message.StaticData;
+// using Wizard.Scripts.Network.Data.Message.StaticData;  (no such namespace; nothing here used it)
 
 namespace Wizard
 {
