@@ -1,5 +1,5 @@
 using Wizard.Battle.UI;
-using Wizard.Data;
+using static Wizard.Data;
 
 /// <summary>
 /// ログテキスト：プレイ不可

@@ -1,6 +1,6 @@
 using UnityEngine;
 using Cute;
-using Wizard.Data;
+using static Wizard.Data;
 
 public class BuyCrystal : MonoBehaviour {
 

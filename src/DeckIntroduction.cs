@@ -10,7 +10,7 @@ using System.Linq;
 using UnityEngine;
 using Wizard;
 using Wizard.CardMaster;
-using Wizard.Data;
+using static Wizard.Data;
 using Wizard.Dialog;
 using Wizard.UI.Common;
 using Debug = UnityEngine.Debug;

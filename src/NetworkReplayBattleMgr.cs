@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using UnityEngine;
 using Wizard;
 using Wizard.BattleMgr;
-using Wizard.Data;
+using static Wizard.Data;
 using Wizard.Replay;
 
 /// <summary>

@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using static Cute.Toolbox;
 using DataAPI;
 using UnityEngine;
-using Wizard.Data;
+using static Wizard.Data;
 using Wizard.QuestSpecialResult;
 
 public class QuestSpecialBattleResult : MonoBehaviour

@@ -6,7 +6,7 @@ using Wizard.Battle.Touch;
 using Wizard.Battle.UI;
 using Wizard.Battle.View;
 using Wizard.Battle.View.Vfx;
-using Wizard.Data;
+using static Wizard.Data;
 using Wizard.Master;
 using UnityEngine;
 

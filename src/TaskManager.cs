@@ -1,7 +1,7 @@
 using Cute;
 using UnityEngine;
 using Wizard;
-using Wizard.Data;
+using static Wizard.Data;
 using Wizard.Scripts.Network.Task.Arena;
 using Wizard.Scripts.Network.Task.Arena.TwoPick;
 

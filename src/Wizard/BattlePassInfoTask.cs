@@ -2,7 +2,7 @@ using System.Collections.Generic;
 using Cute;
 using LitJson;
 using UnityEngine;
-using Wizard.BattlePass;
+using static Wizard.BattlePass;
 using Wizard.UI;
 using static Wizard.UI.UIBase_CardManager;
 

@@ -2,7 +2,7 @@ using Cute;
 using static Cute.Toolbox;
 using System;
 // using Wizard.Conductor.Navigation;  (no such namespace; nothing here used it)
-using Wizard.Data;
+using static Wizard.Data;
 
 namespace Wizard
 {

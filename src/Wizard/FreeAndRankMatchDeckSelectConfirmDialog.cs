@@ -1,6 +1,6 @@
 using static Cute.Toolbox;
 using System.Collections;
-using Wizard.Data;
+using static Wizard.Data;
 
 namespace Wizard
 {

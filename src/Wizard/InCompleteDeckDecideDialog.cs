@@ -2,7 +2,7 @@ using Cute;
 using static Cute.Toolbox;
 using Cute.Toolbox.NetworkManager;
 using System;
-using Wizard.Data;
+using static Wizard.Data;
 
 namespace Wizard
 {

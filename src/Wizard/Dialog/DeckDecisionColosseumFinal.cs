@@ -1,5 +1,5 @@
 using Wizard;
-using Wizard.Data;
+using static Wizard.Data;
 using Wizard.Window.Factory.UI;
 using Wizard.Window.UI;
 using Wizard.Dialog.Setting;
