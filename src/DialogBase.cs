@@ -331,7 +331,7 @@ public partial class DialogBase : MonoBehaviour
 	/// <summary>
 	/// Names the messages sent to target when button 1, 2, 3 or close is pushed.
 	/// </summary>
-	public void SetReturnMsg(GameObject target, string message1, string message2, string message3, string closeMessage)
+	public void SetReturnMsg(GameObject target = null, string message1 = "", string message2 = "", string message3 = "", string closeMessage = "")
 	{
 		_returnTarget = target;
 		_returnMessages[0] = message1;

@@ -78,6 +78,8 @@ public static class Global
 	private const int SN_COLLAB_SKIN_MAX = 9199;
 
 	// Battle layout
+	//! 2Dカード画像の切り出し範囲 (the whole texture).
+	public static readonly Rect CARD_2D_UV_RECT = new Rect(0f, 0f, 1f, 1f);
 	public static readonly Vector3 CARD_BASE_POS = new Vector3(0f, 0f, 0f);
 	public static readonly Vector3 CARD_BASE_ROT = new Vector3(0f, 0f, 0f);
 	public static readonly Vector3 CARD_BATTLE_SCALE = new Vector3(0.5f, 0.5f, 0.5f);

@@ -53,7 +53,7 @@ public partial class SoundMgr
 	}
 
 	//! リーダーの感情ボイス.
-	public void PlayVoice(ClassCharaPrm.EmotionType emotionType, int skinId, List<string> pathList, string voiceId = "", bool isEvolved = false)
+	public void PlayVoice(ClassCharaPrm.EmotionType emotionType, int skinId, List<string> pathList = null, string voiceId = "", bool isEvolved = false)
 	{
 		if (!IsRejectNewSound())
 		{

@@ -116,8 +116,10 @@ public partial class SoundMgr
 		}
 	}
 
-	public void PlaySeByStr(string seName, string cueSheet, float fadeInTime = 0f, long startTime = 0)
+	//! キュー名で鳴らす (its cue sheet defaults to the sheet of the same name, as LoadSe loads it).
+	public void PlaySeByStr(string seName, string cueSheet = null, float fadeInTime = 0f, long startTime = 0)
 	{
+		cueSheet = cueSheet ?? seName;
 		if (!IsRejectNewSound())
 		{
 			_se.PlayByStr(seName, cueSheet, fadeInTime, startTime);

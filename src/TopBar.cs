@@ -106,7 +106,7 @@ public class TopBar : MonoBehaviour
 	/// The back button moves to scene (with param) unless a delegate is given, in which case it
 	/// runs that; owner, when set, must be alive for the move.
 	/// </summary>
-	public void SetBackButtonEvent(GameObject owner, UIManager.ViewScene scene, EventDelegate onBack, UIManager.ChangeViewSceneParam param = null)
+	public void SetBackButtonEvent(GameObject owner, UIManager.ViewScene scene, EventDelegate onBack = null, UIManager.ChangeViewSceneParam param = null)
 	{
 		_backScene = scene;
 		_backParam = param;

@@ -44,6 +44,15 @@ public partial class UIManager
 		}
 	}
 
+	//! 画面の向き: fixed landscape when the player asks for it, else it follows the device.
+	public void SetDeviceOrientation()
+	{
+		bool isFixed = PlayerPrefsWrapper.GetBool(PlayerPrefsWrapper.DEVICE_ORIENTATION);
+		Screen.autorotateToLandscapeLeft = true;
+		Screen.autorotateToLandscapeRight = !isFixed;
+		Screen.orientation = isFixed ? ScreenOrientation.LandscapeLeft : ScreenOrientation.AutoRotation;
+	}
+
 	public VideoHostingHUD GetVideoHostingHUD()
 	{
 		return _videoHostingHUD;

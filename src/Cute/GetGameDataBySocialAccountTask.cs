@@ -54,7 +54,7 @@ namespace Cute
             SocialAccountParams param = new SocialAccountParams();
             param.social_account_id   = socialAccountId;
             param.social_account_type = socialAccountType;
-            param.device_id           = DeviceManager.GetDeviceUniqueIdentifier();
+            param.device_id           = Toolbox.DeviceManager.GetDeviceUniqueIdentifier();
             param.authentication_token = AuthenticationToken;
             param.firebase_id_token   = firebaseIdToken;
             Params = param;
@@ -66,7 +66,7 @@ namespace Cute
             param.sns_token           = tokenId;
             // The account type is sent as the enum's integer value in string form.
             param.social_account_type = ((int)CuteNetworkDefine.SocialAccountType.APPLEID).ToString();
-            param.device_id           = DeviceManager.GetDeviceUniqueIdentifier();
+            param.device_id           = Toolbox.DeviceManager.GetDeviceUniqueIdentifier();
             Params = param;
         }
 

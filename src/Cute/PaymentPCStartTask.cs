@@ -107,7 +107,7 @@ namespace Cute
 			// Throws KeyNotFoundException if the PC catalogue has not been loaded with this
 			// product.
 			this._postParams.price = PaymentPC.GetInstance ().ProductPriceList [productId];
-			this._postParams.ip_address = DeviceManager.GetIpAddress();
+			this._postParams.ip_address = Toolbox.DeviceManager.GetIpAddress();
 			this._postParams.isalertagree = isAlertAgree?1:0;
 			this._postParams.isalertactive = isAlertActive?1:0;
 			return this._postParams;

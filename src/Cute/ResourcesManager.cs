@@ -94,6 +94,12 @@ namespace Cute
 			return _loadCount.TryGetValue(Key(path), out count) && count > 0;
 		}
 
+		//! 読み込み済みで、中身も取り出せるか.
+		public bool IsLoadedAssetBundleAndObjectArrayExist(string path)
+		{
+			return IsLoadedAssetBundle(path);
+		}
+
 		private void AddLoad(string path)
 		{
 			string key = Key(path);
@@ -138,15 +144,15 @@ namespace Cute
 			onFinish.Call();
 		}
 
-		public Coroutine StartCoroutine_LoadAssetGroupSync(List<string> paths, Action onFinish = null)
+		public Coroutine StartCoroutine_LoadAssetGroupSync(List<string> paths, Action onFinish = null, bool isWarning = true)
 		{
-			LoadAssetGroupSync(paths, null);
+			LoadAssetGroupSync(paths, null, isWarning);
 			return StartCoroutine(CallNextFrame(onFinish));
 		}
 
-		public Coroutine StartCoroutine_LoadAssetGroupAsync(List<string> paths, Action onFinish = null)
+		public Coroutine StartCoroutine_LoadAssetGroupAsync(List<string> paths, Action onFinish = null, bool isWarning = true)
 		{
-			return StartCoroutine(LoadAssetGroupAsync(paths, onFinish));
+			return StartCoroutine(LoadAssetGroupAsync(paths, onFinish, isWarning));
 		}
 
 		private IEnumerator CallNextFrame(Action action)
@@ -175,7 +181,7 @@ namespace Cute
 			return isInstantiate && obj != null ? UnityEngine.Object.Instantiate(obj) : obj;
 		}
 
-		public T LoadObject<T>(string path, bool isWarning = true) where T : UnityEngine.Object
+		public T LoadObject<T>(string path, bool isWarning = true, bool isInstantiate = false) where T : UnityEngine.Object
 		{
 			if (string.IsNullOrEmpty(path))
 			{
@@ -187,7 +193,11 @@ namespace Cute
 				obj = Resources.Load<T>(path);
 				_cache[path] = obj;
 			}
-			return obj;
+			if (obj == null && isWarning)
+			{
+				Debug.LogWarning("ResourcesManager.LoadObject: not found " + path);
+			}
+			return isInstantiate && obj != null ? UnityEngine.Object.Instantiate(obj) : obj;
 		}
 
 		//! 参照を外す; the asset is dropped when no one uses it.
@@ -289,11 +299,12 @@ namespace Cute
 			}
 		}
 
-		public IEnumerator DownloadAssetGroupBackground(List<string> names, Action onFinish = null)
+		public IEnumerator DownloadAssetGroupBackground(List<string> names, Action onFinish = null, bool isShowProgress = false, bool isRetry = true)
 		{
 			BgDownloadState = BackgroundDownloadState.Downloading;
-			yield return DownloadAssetGroup(names, null, false, true);
-			BgDownloadState = _stopRequested ? BackgroundDownloadState.None : BackgroundDownloadState.Finished;
+			yield return DownloadAssetGroup(names, null, isShowProgress, true);
+			// A stopped download that may retry waits in Init for the next start.
+			BgDownloadState = _stopRequested ? (isRetry ? BackgroundDownloadState.Init : BackgroundDownloadState.None) : BackgroundDownloadState.Finished;
 			if (!_stopRequested)
 			{
 				onFinish.Call();

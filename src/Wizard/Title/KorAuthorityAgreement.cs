@@ -1,4 +1,5 @@
 using Cute;
+using static Cute.Toolbox;
 using UnityEngine;
 
 namespace Wizard.Title
