@@ -11,6 +11,10 @@ using Xunit;
 
 namespace Game.Tests
 {
+    // Note: the battle rules don't give cards and players their views yet (no
+    // BattleCardBase.BattleCardView, no BattlePlayerBase.BattleView), so a played card can't be
+    // followed from the hand view to the board here; this test runs the battle screen's effects
+    // through the battle in the player loop instead.
     public class BattleScreenTests
     {
         private static string MasterDir()
