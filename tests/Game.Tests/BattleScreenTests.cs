@@ -6,9 +6,6 @@ using Wizard.Battle.Card;
 using Wizard.Battle.View.Vfx;
 using Xunit;
 
-// The battle screen drives the battle that BattleManagerBase.GetIns() returns from the player
-// loop, so tests that make battles must not run side by side.
-
 namespace Game.Tests
 {
     // Note: the battle rules don't give cards and players their views yet (no
