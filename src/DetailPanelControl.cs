@@ -115,7 +115,7 @@ public class DetailPanelControl : CardDetailBase, IDetailPanelControl
 
 	// Inspectorで設定
 	[SerializeField]
-	private Wizard.BattleButtonControl battleButtonControl;
+	private BattleButtonControl battleButtonControl;
 	[SerializeField]
 	private UIPanel MainPanel;
 	[SerializeField]
