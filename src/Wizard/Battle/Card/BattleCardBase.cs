@@ -10,7 +10,7 @@ namespace Wizard.Battle.Card
     /// A card in a battle: its parameters, where it is, its attack and life with the buffs on it,
     /// its skills, and what happened to it (destroyed, banished, evolved, transformed).
     /// </summary>
-    public class BattleCardBase : IReadOnlyBattleCardInfo, IBattleCardUniqueID
+    public partial class BattleCardBase : IReadOnlyBattleCardInfo, IBattleCardUniqueID
     {
         /// <summary>
         /// The zones a card can be in.
@@ -191,6 +191,16 @@ namespace Wizard.Battle.Card
         public SkillCollectionBase Skills { get { return _skills; } }
 
         public IEnumerable<BuffInfo> BuffInfoList { get { return _buffInfoList; } }
+
+        /// <summary>
+        /// The skills of the unevolved card (those it has without evolving).
+        /// </summary>
+        public IEnumerable<SkillBase> NormalSkills { get { return _skills.Where(s => !s.SkillPrm.isEvolveSkill); } }
+
+        /// <summary>
+        /// The skills the card got by evolving.
+        /// </summary>
+        public IEnumerable<SkillBase> EvolutionSkills { get { return _skills.Where(s => s.SkillPrm.isEvolveSkill); } }
 
         /// <summary>
         /// One-time handlers called when the card loses its skills (leaving play, being
