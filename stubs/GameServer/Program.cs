@@ -1,4 +1,4 @@
-// Stand-in for the game's server: the command line entry. Usage: GameServer <port>
+// Stand-in for the game's server: the command line entry. Usage: GameServer [port]
 using System;
 using System.Threading;
 
@@ -8,10 +8,11 @@ namespace GameServer
 	{
 		public static int Main(string[] args)
 		{
-			int port;
-			if (args.Length < 1 || !int.TryParse(args[0], out port))
+			// Without an argument it takes 8080, the port the client's server setting defaults to.
+			int port = 8080;
+			if (args.Length > 0 && !int.TryParse(args[0], out port))
 			{
-				Console.Error.WriteLine("usage: GameServer <port>");
+				Console.Error.WriteLine("usage: GameServer [port]");
 				return 2;
 			}
 			Server server = new Server();

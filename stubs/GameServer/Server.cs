@@ -301,17 +301,36 @@ namespace GameServer
 			};
 		}
 
+		/// <summary>
+		/// load/index and profile/index: the user, tutorial step, held cards and items, decks.
+		/// </summary>
 		private JsonObject UserData(Call c)
 		{
 			JsonArray goods = new JsonArray();
-			foreach (var g in c.User.Goods)
+			JsonArray cards = new JsonArray();
+			JsonArray items = new JsonArray();
+			foreach (var g in c.User.Goods.OrderBy(g => g.Key))
 			{
 				goods.Add(Goods(g.Key.Item1, g.Key.Item2, g.Value));
+				if (g.Key.Item1 == GOODS_CARD)
+				{
+					cards.Add(new JsonObject { ["card_id"] = g.Key.Item2, ["number"] = g.Value });
+				}
+				else if (g.Key.Item1 == GOODS_ITEM)
+				{
+					items.Add(new JsonObject { ["item_id"] = g.Key.Item2, ["number"] = g.Value });
+				}
 			}
+			JsonObject info = UserInfo(c.User);
+			info["selected_emblem_id"] = 0;
+			info["selected_degree_id"] = 0;
+			info["birth_day"] = "";
 			return new JsonObject
 			{
-				["user_info"] = UserInfo(c.User),
-				["tutorial_step"] = c.User.TutorialStep,
+				["user_info"] = info,
+				["user_tutorial"] = new JsonObject { ["tutorial_step"] = c.User.TutorialStep, ["tutorial_replay_step"] = 0 },
+				["user_card_list"] = cards,
+				["user_item_list"] = items,
 				["reward_list"] = goods,
 				["deck_list"] = Decks(c.User),
 			};
