@@ -1,8 +1,8 @@
 using System;
 using Cute;
 using DeckBuilder;
-using Server.Shadowverse.NetworkResponseData.TabooCard;
-using Server.Shadowverse.NetworkResponseData.PlayerStory;
+// using Server.Shadowverse.NetworkResponseData.TabooCard; (no such namespace in the project)
+// using Server.Shadowverse.NetworkResponseData.PlayerStory; (no such namespace in the project)
 
 namespace Wizard
 {

@@ -1,6 +1,6 @@
 using Wizard;
-using Wizard.Deck;
-using Wizard.Scripts.Network.Data.Message.StaticData;
+// using Wizard.Deck; (no such namespace in the project)
+// using Wizard.Scripts.Network.Data.Message.StaticData; (no such namespace in the project)
 
 namespace Wizard
 {

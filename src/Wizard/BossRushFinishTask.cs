@@ -4,7 +4,7 @@ using System.Collections.Generic;
 using LitJson;
 using Wizard.Battle;
 using Wizard.Battle.Recovery;
-using Wizard.BattleMission;
+// using Wizard.BattleMission; (no such namespace in the project)
 
 namespace Wizard
 {

@@ -5,7 +5,7 @@ using LitJson;
 
 using Wizard.Battle;
 using Wizard.Battle.Recovery;
-using Wizard.BattleQuestDatas;
+// using Wizard.BattleQuestDatas; (no such namespace in the project)
 
 namespace Wizard
 {

@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 
 using LitJson;
-using Wizard.BattleQuestDatas;
+// using Wizard.BattleQuestDatas; (no such namespace in the project)
 
 namespace Wizard
 {

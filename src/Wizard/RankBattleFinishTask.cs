@@ -1,9 +1,9 @@
-using Wizard.View;
-using Wizard.Scripts.User;
+// using Wizard.View; (no such namespace in the project)
+// using Wizard.Scripts.User; (no such namespace in the project)
 using System.Collections.Generic;
 using System;
-using Wizard.Scripts.BasicInfo;
-using Wizard.Scripts.Network.Data.Message.StaticData;
+// using Wizard.Scripts.BasicInfo; (no such namespace in the project)
+// using Wizard.Scripts.Network.Data.Message.StaticData; (no such namespace in the project)
 
 namespace Wizard
 {

@@ -1,5 +1,5 @@
 using System.Collections.Generic;
-using Wizard.Scripts.Network.Define;
+// using Wizard.Scripts.Network.Define; (no such namespace in the project)
 
 namespace Wizard
 {

@@ -1,5 +1,5 @@
 using Wizard.Scripts.Network.Data.TaskData.Arena;
-using Wizard.Scripts.Network.Task.Finish;
+// using Wizard.Scripts.Network.Task.Finish; (no such namespace in the project)
 
 namespace Wizard.Scripts.Network.Task.Arena.TwoPick
 {
