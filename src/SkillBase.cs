@@ -203,6 +203,21 @@ public abstract class SkillBase
     public abstract VfxWithLoading Start(CallParameter parameter);
 
     /// <summary>
+    /// Called after the skill applied, with the cards it applied to.
+    /// </summary>
+    public event System.Func<SkillBase, List<BattleCardBase>, SkillConditionCheckerOption, SkillProcessor, VfxBase> OnSkillEnd;
+
+    protected VfxBase CallOnSkillEnd(List<BattleCardBase> cards, SkillConditionCheckerOption option, SkillProcessor skillProcessor)
+    {
+        var handlers = OnSkillEnd;
+        if (handlers == null)
+            return NullVfx.GetInstance();
+        return VfxChain.Of(handlers.GetInvocationList()
+            .Cast<System.Func<SkillBase, List<BattleCardBase>, SkillConditionCheckerOption, SkillProcessor, VfxBase>>()
+            .Select(h => h(this, cards, option, skillProcessor)).ToList());
+    }
+
+    /// <summary>
     /// Ends a lasting effect. The base only marks the skill inactive.
     /// </summary>
     public virtual VfxWithLoading Stop(SkillProcessor skillProcessor)

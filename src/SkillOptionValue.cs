@@ -209,6 +209,7 @@ public class SkillOptionValue
             case "life": return card.Life;
             case "max_life": return card.MaxLife;
             case "cost": return card.Cost;
+            case "spell_charge": return card.SpellChargeCount;
             default: return card.Atk;
         }
     }

@@ -19,6 +19,8 @@ public static class SkillTiming
     public const string OP_TURN_START = "op_turn_start";
     public const string OP_TURN_END = "op_turn_end";
     public const string WHEN_CHANGE_DECK = "when_change_deck";
+    /// <summary>A spell of the same side was played while the card is in hand (spellboost).</summary>
+    public const string SPELL_CHARGE = "spell_charge";
     /// <summary>The card was discarded from hand.</summary>
     public const string WHEN_DISCARD = "when_discard";
 }

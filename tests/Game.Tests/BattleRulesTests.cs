@@ -359,6 +359,24 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void SpellboostCountsSpellsPlayedWhileInHand()
+        {
+            var mgr = NewRuleBattle();
+            var player = mgr.BattlePlayer;
+            var enemy = mgr.BattleEnemy;
+            var dragon = PutInPlay(mgr, enemy, 100011030);
+            while (player.PpTotal < 7) { mgr.TurnEnd(); mgr.TurnEnd(); }
+            var bolt = GiveToHand(player, 100011070);
+            Assert.True(bolt.HasSpellCharge);
+            mgr.OperateMgr.PlayCard(GiveToHand(player, 100211050), true);
+            mgr.OperateMgr.PlayCard(GiveToHand(player, 100211050), true);
+            Assert.Equal(2, bolt.SpellChargeCount);
+
+            mgr.OperateMgr.PlayCard(bolt, true, new List<BattleCardBase> { dragon });
+            Assert.Equal(1, dragon.Life);
+        }
+
+        [Fact]
         public void DrawingFromAnEmptyDeckLoses()
         {
             var mgr = NewRuleBattle();

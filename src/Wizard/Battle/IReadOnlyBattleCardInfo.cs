@@ -55,6 +55,13 @@ namespace Wizard.Battle
 
         DamagedCounter DamagedCounter { get; }
 
+        /// <summary>
+        /// Spellboost: the spells played while the card was in hand.
+        /// </summary>
+        int SpellChargeCount { get; }
+
+        bool HasSpellCharge { get; }
+
         bool IsTribe(CardBasePrm.TribeType tribe);
     }
 }

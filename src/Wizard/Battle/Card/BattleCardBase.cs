@@ -249,6 +249,18 @@ namespace Wizard.Battle.Card
 
         public int AttackCount { get; private set; }
 
+        public int SpellChargeCount { get; private set; }
+
+        /// <summary>
+        /// The card has spellboost: it counts the spells played while it is in hand.
+        /// </summary>
+        public bool HasSpellCharge { get { return _skills.Any(s => s is Skill_spell_charge); } }
+
+        public void AddSpellCharge(int count)
+        {
+            SpellChargeCount = Math.Max(0, SpellChargeCount + count);
+        }
+
         /// <summary>
         /// A countdown amulet's remaining count (its life column in the master data); it is
         /// destroyed when the count reaches 0.
@@ -547,6 +559,7 @@ namespace Wizard.Battle.Card
             _damage = 0;
             _buffInfoList.Clear();
             _costModifier = 0;
+            SpellChargeCount = 0;
             if (IsEvolution)
             {
                 IsEvolution = false;

@@ -449,6 +449,17 @@ namespace Wizard.Battle.Player
         /// </summary>
         public event Action<BattleCardBase, List<BattleCardBase>, int, int, int, int, int> OnPowerUp;
 
+        /// <summary>
+        /// Cards of this side were spellboosted: the skill's card, the cards, the counts added.
+        /// </summary>
+        public event Action<BattleCardBase, List<BattleCardBase>, List<int>> OnSpellCharge;
+
+        public void CallOnSpellCharge(BattleCardBase owner, List<BattleCardBase> targets, List<int> addList)
+        {
+            if (OnSpellCharge != null)
+                OnSpellCharge(owner, targets, addList);
+        }
+
         public void CallOnPowerUp(BattleCardBase owner, List<BattleCardBase> targets, int offense, int life, int multiplyOffense, int multiplyLife, int addMaxLife)
         {
             if (OnPowerUp != null)
@@ -521,6 +532,8 @@ namespace Wizard.Battle.Player
                 RegisterTiming(processor, new List<BattleCardBase> { card }, SkillTiming.WHEN_PLAY, option);
                 processor.Run();
                 _cemetery.Add(card);
+                // Spellboost: the cards in hand count the spell.
+                RegisterTiming(processor, _hand.ToList(), SkillTiming.SPELL_CHARGE, option);
             }
             else
             {
