@@ -15,6 +15,18 @@ public class SBattleLoad : MonoBehaviour
 	/// <summary>リーダーのライフの置き場のアイコン (クラスキャラごとに複製する)</summary>
 	public GameObject LifePoolIcon;
 
+	/// <summary>バトルのカメラ</summary>
+	public BattleCamera m_BattleCamera;
+
+	/// <summary>バトルの3Dオブジェクトの親</summary>
+	public GameObject m_Battle3DContainer;
+
+	/// <summary>カットイン演出の親</summary>
+	public GameObject m_CutInContainer;
+
+	/// <summary>バトルのUIの親</summary>
+	public GameObject m_BtlContainer;
+
 	/// <summary>読み込みが終わったか</summary>
 	public bool isLoadEnd { get; private set; }
 
@@ -30,7 +42,7 @@ public class SBattleLoad : MonoBehaviour
 	}
 
 	/// <summary>
-	/// バトルマネージャが作られ、両プレイヤーが揃うまで待つ
+	/// バトルマネージャが作られ、両プレイヤーが揃うまで待ち、このシーンのカメラと入れ物をバトルマネージャに渡す
 	/// </summary>
 	private IEnumerator Load()
 	{
@@ -40,6 +52,12 @@ public class SBattleLoad : MonoBehaviour
 		{
 			yield return null;
 		}
+		var battleMgr = BattleManagerBase.GetIns();
+		battleMgr.SBattleLoad = this;
+		battleMgr.Camera = m_BattleCamera;
+		battleMgr.Battle3DContainer = m_Battle3DContainer;
+		battleMgr.CutInContainer = m_CutInContainer;
+		battleMgr.BtlContainer = m_BtlContainer;
 		isLoadEnd = true;
 	}
 

@@ -50,6 +50,9 @@ namespace Game.Tests
             battleLoad.WaitCallBack();
             Assert.True(PlayerLoopRunner.RunUntil(() => loaded, 10));
             Assert.True(battleLoad.isLoadEnd);
+            Assert.Same(battleLoad, mgr.SBattleLoad);
+            Assert.Same(battleLoad.m_BattleCamera, mgr.Camera);
+            Assert.NotNull(mgr.Camera.Camera);
 
             var order = new List<string>();
             var callback = new WaitCallbackVfx();
