@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using LitJson;
 using UnityEngine;
 using Wizard.Scenario2.Player;
 using Xunit;
@@ -98,6 +99,41 @@ namespace Game.Tests
             Assert.Equal(0, clicks);
             timer.ManualUpdate(0.2f);
             Assert.Equal(1, clicks);
+        }
+
+        [Fact]
+        public void ChapterOfTheStoryInfoAnswer_ChoosesItsStoriesAndBattle()
+        {
+            var chapter = new StoryChapterData(JsonMapper.ToObject(
+                "{\"story_id\":100,\"chapter_id\":\"3\",\"clear_status\":1,\"is_skip_battle\":true," +
+                "\"battle_setting_list\":[" +
+                "{\"player_chara_id\":1,\"deck_class_id\":1,\"enemy_chara_id\":9,\"enemy_class_id\":2,\"enemy_ai_id\":50}," +
+                "{\"player_chara_id\":7,\"deck_class_id\":1,\"enemy_chara_id\":9,\"enemy_class_id\":2,\"enemy_ai_id\":51}]," +
+                "\"sub_chapter_list\":[{\"sub_chapter_id\":1,\"story_id\":101},{\"sub_chapter_id\":2,\"story_id\":102}]}"));
+
+            Assert.Equal(new[] { 100 }, chapter.GetStartStoryIds(null));
+            Assert.Equal(new[] { 102 }, chapter.GetStartStoryIds(2));
+            Assert.Equal(new[] { 101, 102 }, chapter.GetStartStoryIds(StoryChapterData.SUB_CHAPTER_ALL));
+            Assert.Equal(102, chapter.GetFinishStoryId(StoryChapterData.SUB_CHAPTER_ALL));
+            Assert.True(chapter.IsPlayedChapter);
+            Assert.False(chapter.IsCleared);
+            // A skipped battle still exists, but is not fought.
+            Assert.True(chapter.ExistsBattle);
+            Assert.False(chapter.IsDoBattle);
+            // Two leaders share class 1, so the leader is chosen by chara, not by class.
+            Assert.True(chapter.IsDuplicateDeckClass);
+            Assert.Equal(51, chapter.FindBattleSettingDataByPlayerCharaId(7).EnemyAiId);
+            Assert.Equal(50, chapter.EnemyAiId);
+        }
+
+        [Fact]
+        public void ScenarioText_ShowsRubyInTheWindow_AndOnlyEmphasisDotsInTheLog()
+        {
+            var text = "[ruby=\u304b\u3093\u3058]\u6f22\u5b57[/ruby] is [dot]ok[/dot]";
+            Assert.Equal("\u6f22\u5b57 is [ruby=\u30fb]o[/ruby][ruby=\u30fb]k[/ruby]",
+                Wizard.RubyText.ReplaceDotTagToRubyTag(Wizard.RubyText.RemoveRubyTag(text)));
+            Assert.StartsWith("[ruby=\u304b\u3093\u3058]\u6f22\u5b57[/ruby]", Wizard.RubyText.ReplaceDotTagToRubyTag(text));
+            Assert.Null(Wizard.RubyText.RemoveRubyTag(null));
         }
     }
 }
