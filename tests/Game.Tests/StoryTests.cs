@@ -7,9 +7,10 @@ using Xunit;
 namespace Game.Tests
 {
     /// <summary>
-    /// The story job's scenario player rests on its state machines and timers. (Playing a whole
-    /// scenario through Wizard.Scenario2.Player.Player needs UIManager, GameMgr, Cute.Toolbox and
-    /// Cute.Utility in the build; see the README's left-out list.)
+    /// The story job rests on the chapters of the story info answer, the scenario player's state
+    /// machines and timers, and the scenario text's markup. (Playing a whole scenario through
+    /// Wizard.Scenario2.Player.Player waits for GameMgr, Se, Cute.Toolbox, Cute.Utility and BaseTask
+    /// to enter the build; see the README's left-out list.)
     /// </summary>
     public class StoryTests
     {
