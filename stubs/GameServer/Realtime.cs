@@ -69,6 +69,16 @@ namespace GameServer
 		/// <summary>The selfInfo and selfDeck of a viewer, as the game server holds them; the default gives the viewer id only.</summary>
 		public Func<int, JsonObject> PlayerInfo = viewerId => new JsonObject { ["viewerId"] = viewerId, ["userName"] = "Player" + viewerId };
 
+		/// <summary>Players are the game server's users: their names come from it.</summary>
+		public void UseUsersOf(Server server)
+		{
+			PlayerInfo = viewerId =>
+			{
+				Server.User u = server.GetUser(viewerId);
+				return new JsonObject { ["viewerId"] = viewerId, ["userName"] = u != null ? u.Name : "Player" + viewerId };
+			};
+		}
+
 		public void Start(int port)
 		{
 			Port = port;
