@@ -14,5 +14,6 @@ namespace Wizard
 		public static InviteFriendBattle InviteFriendBattle = new InviteFriendBattle();
 		public static RoomTwoPickBeforeBattleInfo RoomTwoPickBeforeBattleInfo = new RoomTwoPickBeforeBattleInfo();
 		public static RoomTwoPickInfo RoomTwoPickInfo = new RoomTwoPickInfo();
+		public static RoomTwoPickMultiDeckInfo RoomTwoPickMultiDeckInfo = new RoomTwoPickMultiDeckInfo();
 	}
 }
