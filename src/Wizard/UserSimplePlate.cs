@@ -1,0 +1,29 @@
+using UnityEngine;
+
+namespace Wizard
+{
+    /// <summary>
+    /// A small player badge (chat member table, tournament room notice): name, emblem and, when
+    /// given, the degree.
+    /// </summary>
+    public class UserSimplePlate : MonoBehaviour
+    {
+        [SerializeField]
+        private UILabel _nameLabel = null;
+        [SerializeField]
+        private UITexture _emblemTexture = null;
+        [SerializeField]
+        private UITexture _degreeTexture = null;
+
+        public void SetData(string name, Texture emblem, long? degreeId, DegreeHelper.DegreeType degreeType)
+        {
+            _nameLabel.text = name;
+            _emblemTexture.mainTexture = emblem;
+            _degreeTexture.gameObject.SetActive(degreeId.HasValue);
+            if (degreeId.HasValue)
+            {
+                DegreeHelper.InitializeDegree(_degreeTexture, degreeId.Value, degreeType);
+            }
+        }
+    }
+}
