@@ -2,25 +2,35 @@ using LitJson;
 
 namespace Wizard.Scripts.Network.Data.TableData.Arena.TwoPick
 {
-    /// <summary>
-    /// One of the two card pairs offered at a two-pick turn. The fields keep the server's names, as
-    /// the room sends the list on to the other seat and the watchers unchanged.
-    /// </summary>
-    public class CandidateCard
-    {
-        public int turn;
-        public int cardId1;
-        public int cardId2;
+	/// <summary>
+	/// One side of a pick: a pair of cards offered at a turn (from 1); picking it sends its id.
+	/// Field names are also the keys a room sends it under.
+	/// </summary>
+	public class CandidateCard
+	{
+		public int id;
+		public int turn;
+		public int cardId1;
+		public int cardId2;
 
-        public CandidateCard()
-        {
-        }
+		public CandidateCard()
+		{
+		}
 
-        public CandidateCard(JsonData data)
-        {
-            turn = int.Parse(data["turn"].ToString());
-            cardId1 = int.Parse(data["cardId1"].ToString());
-            cardId2 = int.Parse(data["cardId2"].ToString());
-        }
-    }
+		/// <summary>
+		/// From a candidate_card_list entry: {id, turn, card_id_1, card_id_2}.
+		/// </summary>
+		public CandidateCard(JsonData data)
+		{
+			id = data.GetValueOrDefault("id", 0);
+			turn = data.GetValueOrDefault("turn", 0);
+			cardId1 = data.GetValueOrDefault("card_id_1", 0);
+			cardId2 = data.GetValueOrDefault("card_id_2", 0);
+		}
+
+		public int[] CardIds
+		{
+			get { return new int[] { cardId1, cardId2 }; }
+		}
+	}
 }
