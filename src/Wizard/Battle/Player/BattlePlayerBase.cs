@@ -12,7 +12,7 @@ namespace Wizard.Battle.Player
     /// its cost, attacking, evolving, and turn start and end. Skills are activated through the
     /// battle's SkillProcessor at their timings.
     /// </summary>
-    public class BattlePlayerBase : IBattlePlayerReadOnlyInfo
+    public partial class BattlePlayerBase : IBattlePlayerReadOnlyInfo
     {
         public const int CLASS_LIFE = 20;
         public const int HAND_MAX = 9;
@@ -207,6 +207,17 @@ namespace Wizard.Battle.Player
             var card = CreateCard(prm);
             card.Setup(this, Opponent);
             return card;
+        }
+
+        /// <summary>
+        /// Makes a new card of this side from the card master by id (a token).
+        /// </summary>
+        public BattleCardBase CreateNextIndexCard(int cardId)
+        {
+            var prm = CardBasePrm.GetFromMaster(cardId);
+            if (prm == null)
+                throw new ArgumentException("card " + cardId + " is not in the card master");
+            return CreateNextIndexCard(prm);
         }
 
         private void Shuffle(List<BattleCardBase> list)
