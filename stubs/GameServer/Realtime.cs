@@ -56,6 +56,9 @@ namespace GameServer
 			public readonly List<string> Relayed = new List<string>();
 			public bool Started;
 			internal bool Auto;
+			//! Both players' battles draw from the same seed on the same field.
+			public int Seed = Environment.TickCount & 0x7fffffff;
+			public int FieldId = 1;
 		}
 
 		private readonly object gate = new object();
@@ -67,15 +70,35 @@ namespace GameServer
 		public string Url { get { return "http://127.0.0.1:" + Port + "/"; } }
 
 		/// <summary>The selfInfo and selfDeck of a viewer, as the game server holds them; the default gives the viewer id only.</summary>
-		public Func<int, JsonObject> PlayerInfo = viewerId => new JsonObject { ["viewerId"] = viewerId, ["userName"] = "Player" + viewerId };
+		public Func<int, JsonObject> PlayerInfo = viewerId => new JsonObject { ["viewerId"] = viewerId, ["userName"] = "Player" + viewerId, ["name"] = "Player" + viewerId };
 
-		/// <summary>Players are the game server's users: their names come from it.</summary>
+		/// <summary>
+		/// Players are the game server's users: their names, and the deck they matched with (as
+		/// do_matching named it) as class, sleeve and cards.
+		/// </summary>
 		public void UseUsersOf(Server server)
 		{
 			PlayerInfo = viewerId =>
 			{
 				Server.User u = server.GetUser(viewerId);
-				return new JsonObject { ["viewerId"] = viewerId, ["userName"] = u != null ? u.Name : "Player" + viewerId };
+				string name = u != null ? u.Name : "Player" + viewerId;
+				JsonObject info = new JsonObject { ["viewerId"] = viewerId, ["userName"] = name, ["name"] = name };
+				int deckNo;
+				JsonObject deck;
+				lock (gate)
+				{
+					if (!matchDecks.TryGetValue(viewerId, out deckNo)) deckNo = 0;
+				}
+				if (u != null && u.Decks.TryGetValue(deckNo, out deck))
+				{
+					info["classId"] = deck["class_id"] != null ? deck["class_id"].DeepClone() : 0;
+					info["sleeveId"] = deck["sleeve_id"] != null ? deck["sleeve_id"].DeepClone() : 0;
+					JsonArray cards = new JsonArray();
+					JsonArray ids = deck["card_id_array"] as JsonArray;
+					for (int i = 0; ids != null && i < ids.Count; i++) cards.Add(new JsonObject { ["cardId"] = ids[i].DeepClone(), ["idx"] = i });
+					info["deck"] = cards;
+				}
+				return info;
 			};
 		}
 
@@ -287,8 +310,12 @@ namespace GameServer
 		private JsonObject Info(Client p, string uri)
 		{
 			Client o = Opponent(p);
-			JsonObject self = PlayerInfo(p.ViewerId) ?? new JsonObject();
-			JsonObject oppo = PlayerInfo(o.ViewerId) ?? new JsonObject();
+			JsonObject self = (JsonObject)(PlayerInfo(p.ViewerId) ?? new JsonObject()).DeepClone();
+			JsonObject oppo = (JsonObject)(PlayerInfo(o.ViewerId) ?? new JsonObject()).DeepClone();
+			self["seed"] = p.Match.Seed;
+			self["fieldId"] = p.Match.FieldId;
+			oppo["seed"] = p.Match.Seed;
+			oppo["fieldId"] = p.Match.FieldId;
 			JsonObject info = new JsonObject
 			{
 				[RECEIVE_URI] = uri,

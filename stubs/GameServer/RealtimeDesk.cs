@@ -16,6 +16,8 @@ namespace GameServer
 		public const int MATCHING_SUCCEEDED = 3004;
 
 		private readonly List<int> waiting = new List<int>();
+		//! The deck each viewer asked to match with.
+		private readonly Dictionary<int, int> matchDecks = new Dictionary<int, int>();
 		private readonly Dictionary<int, string> paired = new Dictionary<int, string>();
 		private readonly Dictionary<string, (string BattleId, int Owner)> rooms = new Dictionary<string, (string, int)>();
 		private int nextRoomId = 100001;
@@ -23,7 +25,12 @@ namespace GameServer
 		public JsonObject Answer(string path, int viewerId, JsonObject body)
 		{
 			path = path.Trim('/');
-			if (path.EndsWith("/do_matching")) return DoMatching(viewerId);
+			if (path.EndsWith("/do_matching"))
+			{
+				int deckNo;
+				if (body != null && int.TryParse(S(body["deck_no"]), out deckNo)) lock (gate) matchDecks[viewerId] = deckNo;
+				return DoMatching(viewerId);
+			}
 			if (path.EndsWith("/create_room")) return CreateRoom(viewerId);
 			if (path.EndsWith("/enter_room")) return EnterRoom(viewerId, body != null && body["room_id"] != null ? S(body["room_id"]) : "");
 			if (path.EndsWith("_chat/post")) return ChatPost(path.Substring(0, path.IndexOf('/')), viewerId, body ?? new JsonObject());

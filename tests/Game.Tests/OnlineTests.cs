@@ -98,10 +98,10 @@ namespace Game.Tests
 			}, 2500);
 		}
 
-		private NodeClient[] MatchedPair(string battleId)
+		private NodeClient[] MatchedPair(string battleId, int viewerA = 1001, int viewerB = 1002)
 		{
-			NodeClient a = new NodeClient(1001, battleId);
-			NodeClient b = new NodeClient(1002, battleId);
+			NodeClient a = new NodeClient(viewerA, battleId);
+			NodeClient b = new NodeClient(viewerB, battleId);
 			Assert.True(Wait(() => a.Connected && b.Connected));
 			a.Emit(NetworkBattleDefine.NetworkBattleURI.InitBattle);
 			b.Emit(NetworkBattleDefine.NetworkBattleURI.InitBattle);
@@ -112,17 +112,41 @@ namespace Game.Tests
 			return new[] { a, b };
 		}
 
+		private static int SignUpWithDeck(Server http, string udid, int classId, int cardId)
+		{
+			System.Text.Json.Nodes.JsonNode answer = System.Text.Json.Nodes.JsonNode.Parse(http.Handle("tool/signup", "{}", udid, null));
+			int viewerId = (int)answer["data_headers"]["viewer_id"];
+			http.Handle("deck/update", "{\"deck_no\":1,\"class_id\":" + classId + ",\"sleeve_id\":3000011,\"card_id_array\":[" + cardId + "," + cardId + "]}", udid, viewerId.ToString());
+			return viewerId;
+		}
+
 		[Fact]
 		public void TwoClients_MatchAndPlayTheFirstTurns_InOrder()
 		{
+			// Two users of the game server, each with a deck; the node knows them from it.
+			Server http = new Server();
+			int a = SignUpWithDeck(http, "udid-a", 1, 100011010);
+			int b = SignUpWithDeck(http, "udid-b", 3, 100314010);
+			node.UseUsersOf(http);
+
 			// do_matching: the first waits, the second is paired, the first's retry gets the same battle.
-			Assert.Equal(RealtimeServer.MATCHING_WAITING, (int)node.Answer("rotation_rank_battle/do_matching", 1001, null)["matching_state"]);
-			System.Text.Json.Nodes.JsonObject second = node.Answer("rotation_rank_battle/do_matching", 1002, null);
-			System.Text.Json.Nodes.JsonObject first = node.Answer("rotation_rank_battle/do_matching", 1001, null);
+			System.Text.Json.Nodes.JsonObject withDeck = new System.Text.Json.Nodes.JsonObject { ["deck_no"] = 1 };
+			Assert.Equal(RealtimeServer.MATCHING_WAITING, (int)node.Answer("rotation_rank_battle/do_matching", a, withDeck)["matching_state"]);
+			System.Text.Json.Nodes.JsonObject second = node.Answer("rotation_rank_battle/do_matching", b, withDeck.DeepClone().AsObject());
+			System.Text.Json.Nodes.JsonObject first = node.Answer("rotation_rank_battle/do_matching", a, withDeck.DeepClone().AsObject());
 			Assert.Equal(RealtimeServer.MATCHING_SUCCEEDED, (int)first["matching_state"]);
 			Assert.Equal((string)second["battle_id"], (string)first["battle_id"]);
 			CustomPreference.SetNodeServerURL((string)first["node_server_url"]);
-			PlayTheFirstTurns(MatchedPair((string)first["battle_id"]));
+			NodeClient[] pair = MatchedPair((string)first["battle_id"], a, b);
+
+			// BattleStart: each gets its own deck, the other's class and name, and the same seed.
+			Dictionary<string, object> startA = pair[0].Received.Last();
+			Dictionary<string, object> startB = pair[1].Received.Last();
+			Assert.Equal(100011010L, Convert.ToInt64(((Dictionary<string, object>)((List<object>)startA["selfDeck"])[0])["cardId"]));
+			Assert.Equal(3L, Convert.ToInt64(((Dictionary<string, object>)startA["oppoInfo"])["classId"]));
+			Assert.Equal(http.GetUser(b).Name, ((Dictionary<string, object>)startA["oppoInfo"])["name"]);
+			Assert.Equal(((Dictionary<string, object>)startA["selfInfo"])["seed"], ((Dictionary<string, object>)startB["selfInfo"])["seed"]);
+			PlayTheFirstTurns(pair);
 		}
 
 		[Fact]
