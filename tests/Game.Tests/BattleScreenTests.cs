@@ -6,11 +6,12 @@ using Wizard.Battle.Card;
 using Wizard.Battle.View.Vfx;
 using Xunit;
 
-// The battle screen drives the battle that BattleManagerBase.GetIns() returns from the player
-// loop, so tests that make battles must not run side by side.
-
 namespace Game.Tests
 {
+    // Note: the battle rules don't give cards and players their views yet (no
+    // BattleCardBase.BattleCardView, no BattlePlayerBase.BattleView), so a played card can't be
+    // followed from the hand view to the board here; this test runs the battle screen's effects
+    // through the battle in the player loop instead.
     public class BattleScreenTests
     {
         private static string MasterDir()
@@ -49,6 +50,9 @@ namespace Game.Tests
             battleLoad.WaitCallBack();
             Assert.True(PlayerLoopRunner.RunUntil(() => loaded, 10));
             Assert.True(battleLoad.isLoadEnd);
+            Assert.Same(battleLoad, mgr.SBattleLoad);
+            Assert.Same(battleLoad.m_BattleCamera, mgr.Camera);
+            Assert.NotNull(mgr.Camera.Camera);
 
             var order = new List<string>();
             var callback = new WaitCallbackVfx();
