@@ -23,3 +23,5 @@ namespace ConfigrationPackage { }
 namespace Wizard.Battle.BattleMessage { }
 namespace Wizard.Battle.Common { }
 namespace WWUtil { }
+namespace Wizard.BattleMgr { }
+namespace Wizard.Battle.Tutorial { }
