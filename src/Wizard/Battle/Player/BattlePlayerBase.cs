@@ -94,9 +94,12 @@ namespace Wizard.Battle.Player
 
         public List<BattleCardBase> BanishedList { get { return _banished; } }
 
-        public IEnumerable<BattleCardBase> ClassAndInPlayCardList
+        /// <summary>
+        /// The class card followed by the cards in play (a new list each time).
+        /// </summary>
+        public List<BattleCardBase> ClassAndInPlayCardList
         {
-            get { return new[] { Class }.Concat(_inPlay); }
+            get { return new[] { Class }.Concat(_inPlay).ToList(); }
         }
 
         public List<BattleCardBase> SkillDiscards { get; private set; }
