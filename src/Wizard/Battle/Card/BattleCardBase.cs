@@ -190,7 +190,7 @@ namespace Wizard.Battle.Card
         /// </summary>
         public SkillCollectionBase Skills { get { return _skills; } }
 
-        public IEnumerable<BuffInfo> BuffInfoList { get { return _buffInfoList; } }
+        public List<BuffInfo> BuffInfoList { get { return _buffInfoList; } }
 
         /// <summary>
         /// The skills of the unevolved card (those it has without evolving).
