@@ -1,4 +1,5 @@
 using System;
+using Cute;
 using UnityEngine;
 
 namespace Wizard
