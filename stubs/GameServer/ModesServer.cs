@@ -1,4 +1,4 @@
-// Stand-in for the game's server, arena part: the two-pick draft APIs (arena_two_pick/*), a run per user kept in memory.
+// Stand-in for the game's server, modes part: the two-pick draft APIs (arena_two_pick/*, a run per user kept in memory), practice puzzle start/finish, ranking seasons.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -51,6 +51,75 @@ namespace GameServer
 			handlers["arena_two_pick/card_choose"] = CardChoose;
 			handlers["arena_two_pick/retire"] = c => End(c, true);
 			handlers["arena_two_pick/finish"] = c => End(c, false);
+			handlers["basic_puzzle/start"] = PuzzleStart;
+			handlers["basic_puzzle/finish"] = PuzzleFinish;
+			handlers["ranking/get_viewable_ranking_period_list"] = RankingPeriods;
+		}
+
+		private class PuzzleState
+		{
+			public int Started;
+			public HashSet<int> Cleared = new HashSet<int>();
+		}
+
+		private static readonly ConditionalWeakTable<Server.User, PuzzleState> puzzles = new ConditionalWeakTable<Server.User, PuzzleState>();
+
+		/// <summary>
+		/// basic_puzzle/start {puzzle_id}: the puzzle the next finish reports on.
+		/// </summary>
+		private static JsonObject PuzzleStart(Server.Call c)
+		{
+			int puzzleId = Int(c.Body, "puzzle_id");
+			if (puzzleId <= 0)
+			{
+				c.ResultCode = Server.RESULT_BAD_REQUEST;
+				return null;
+			}
+			puzzles.GetOrCreateValue(c.User).Started = puzzleId;
+			return new JsonObject();
+		}
+
+		/// <summary>
+		/// basic_puzzle/finish {puzzle_id, retry_count, is_win}: a win marks the puzzle cleared.
+		/// Puzzles give no class experience, missions or rewards here.
+		/// </summary>
+		private static JsonObject PuzzleFinish(Server.Call c)
+		{
+			PuzzleState state = puzzles.GetOrCreateValue(c.User);
+			int puzzleId = Int(c.Body, "puzzle_id");
+			if (puzzleId <= 0 || puzzleId != state.Started)
+			{
+				c.ResultCode = Server.RESULT_BAD_REQUEST;
+				return null;
+			}
+			state.Started = 0;
+			if (Int(c.Body, "is_win") != 0)
+			{
+				state.Cleared.Add(puzzleId);
+			}
+			return new JsonObject
+			{
+				["puzzle_id"] = puzzleId,
+				["is_clear"] = state.Cleared.Contains(puzzleId),
+				["get_class_experience"] = 0,
+				["class_experience"] = 0,
+				["class_level"] = 0,
+				["achieved_info"] = new JsonObject(),
+				["reward_list"] = new JsonArray(),
+			};
+		}
+
+		/// <summary>
+		/// The stand-in holds no ranking seasons: every list is empty.
+		/// </summary>
+		private static JsonObject RankingPeriods(Server.Call c)
+		{
+			JsonObject data = new JsonObject();
+			foreach (string key in new[] { "master", "crossover_master_point", "rank_match_class", "crossover_class_win", "two_pick", "sealed" })
+			{
+				data[key] = new JsonArray();
+			}
+			return data;
 		}
 
 		private static int Int(JsonObject body, string key)
@@ -62,6 +131,7 @@ namespace GameServer
 			}
 			if (v.TryGetValue(out int i)) return i;
 			if (v.TryGetValue(out long l)) return (int)l;
+			if (v.TryGetValue(out bool b)) return b ? 1 : 0;
 			if (v.TryGetValue(out string s) && int.TryParse(s, out i)) return i;
 			return 0;
 		}

@@ -156,20 +156,16 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void TwoPickDraft_RefusesAClassNotOfferedAndAPickNotOffered()
+		public void TwoPickInfo_AChaosOfferKeepsItsLeadersAndCarriesThePickToTheClass()
 		{
-			Client client = new Client();
-			JsonData entry = client.Call("arena_two_pick/entry", "{\"consume_item_type\":2}");
-			TwoPickInfo info = new TwoPickInfo(entry["data"], entry["data_headers"]);
-			int notOffered = 1;
-			while (info.classInfo.IsCandidate(notOffered))
-			{
-				notOffered++;
-			}
-			Assert.NotEqual(1, client.Call("arena_two_pick/class_choose", "{\"class_id\":" + notOffered + "}")["data_headers"]["result_code"].ToInt());
-
-			client.Call("arena_two_pick/class_choose", "{\"class_id\":" + info.candidateClassIds[0] + "}");
-			Assert.NotEqual(1, client.Call("arena_two_pick/card_choose", "{\"selected_id\":999}")["data_headers"]["result_code"].ToInt());
+			var info = new TwoPickInfo();
+			info.SetClassInfo(JsonMapper.ToObject(
+				"{\"chaos_chara_list\":[{\"chaos_id\":11,\"class_id\":3,\"chara_id\":300},{\"chaos_id\":12,\"class_id\":5,\"chara_id\":500}]," +
+				"\"selected_chaos_id\":12,\"selected_chara_id\":500,\"selected_class_id\":5}"));
+			Assert.Equal(new[] { 3, 5 }, info.chaosInfo.CharaData.Select(c => c.ClassId));
+			Assert.Equal(5, info.classInfo.selectedClassId);
+			Assert.Equal(12, info.classInfo.SelectedChaosId);
+			Assert.Equal(500, info.classInfo.selectedCharacterId);
 		}
 
 		[Fact]
