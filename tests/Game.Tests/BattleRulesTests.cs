@@ -16,20 +16,35 @@ namespace Game.Tests
             BattleManagerBase.GetIns()?.DisposeBattleGameObj();
         }
 
-        private static string MasterDir()
+        private static string SrcDir()
         {
             var dir = AppContext.BaseDirectory;
             while (dir != null && !Directory.Exists(Path.Combine(dir, "src", "Resources", "Master")))
                 dir = Path.GetDirectoryName(dir);
             Assert.NotNull(dir);
-            return Path.Combine(dir, "src", "Resources", "Master");
+            return Path.Combine(dir, "src");
         }
 
-        private static readonly Dictionary<int, CardBasePrm> Cards =
-            CardBasePrm.ParseMaster(File.ReadAllText(Path.Combine(MasterDir(), "battle_card_master.txt")));
+        private static readonly Dictionary<int, CardBasePrm> Cards;
 
-        private static readonly Dictionary<string, CardBasePrm.DeckData> Decks =
-            CardBasePrm.ParseDeckMaster(File.ReadAllText(Path.Combine(MasterDir(), "battle_deck_master.txt")), Cards);
+        private static readonly Dictionary<string, CardBasePrm.DeckData> Decks;
+
+        // The masters load from the game's resources, as the program loads them; the player's
+        // data folder points at src/ for that.
+        static BattleRulesTests()
+        {
+            var dataRoot = UnityEngine.Application.DataRoot;
+            UnityEngine.Application.DataRoot = SrcDir();
+            try
+            {
+                Cards = CardBasePrm.LoadMaster();
+                Decks = CardBasePrm.LoadDeckMaster(Cards);
+            }
+            finally
+            {
+                UnityEngine.Application.DataRoot = dataRoot;
+            }
+        }
 
         private static SingleBattleMgr NewBattle(int seed, bool isFirst = true)
         {

@@ -202,6 +202,30 @@ namespace Wizard.Battle.Card
         private static readonly Dictionary<int, CardBasePrm> LoadedMaster = new Dictionary<int, CardBasePrm>();
 
         /// <summary>
+        /// The battle's card master and deck master as the game ships them in its resources.
+        /// </summary>
+        public const string CARD_MASTER_PATH = "Master/battle_card_master";
+        public const string DECK_MASTER_PATH = "Master/battle_deck_master";
+
+        /// <summary>
+        /// Reads the card master from the game's resources (empty when it is missing).
+        /// </summary>
+        public static Dictionary<int, CardBasePrm> LoadMaster()
+        {
+            var asset = UnityEngine.Resources.Load<UnityEngine.TextAsset>(CARD_MASTER_PATH);
+            return asset != null && !string.IsNullOrEmpty(asset.text) ? ParseMaster(asset.text) : new Dictionary<int, CardBasePrm>();
+        }
+
+        /// <summary>
+        /// Reads the deck master from the game's resources, its cards from the given card master.
+        /// </summary>
+        public static Dictionary<string, DeckData> LoadDeckMaster(Dictionary<int, CardBasePrm> cardMaster)
+        {
+            var asset = UnityEngine.Resources.Load<UnityEngine.TextAsset>(DECK_MASTER_PATH);
+            return asset != null && !string.IsNullOrEmpty(asset.text) ? ParseDeckMaster(asset.text, cardMaster) : new Dictionary<string, DeckData>();
+        }
+
+        /// <summary>
         /// A card of the card masters read so far (tokens that skills make are looked up here);
         /// null when none has the id.
         /// </summary>
