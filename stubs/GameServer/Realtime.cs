@@ -38,6 +38,7 @@ namespace GameServer
 			public int ViewerId;
 			public Match Match;
 			public bool Loaded;
+			public bool AskedMatch;
 			public bool Watcher;
 			public int PlaySeq;
 			internal WebSocket Socket;
@@ -284,7 +285,9 @@ namespace GameServer
 				return;
 			}
 			c.Loaded = false;
-			if (m.Players.Count == 2 && m.Players.All(p => p.Match == m))
+			c.AskedMatch = true;
+			// A room's two seats are in before their battle is asked for: both must ask.
+			if (m.Players.Count == 2 && m.Players.All(p => p.Match == m && p.AskedMatch))
 			{
 				foreach (Client p in m.Players) sends.Add((p, Info(p, "Matched")));
 			}

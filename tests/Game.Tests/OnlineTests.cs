@@ -221,6 +221,15 @@ namespace Game.Tests
 			Assert.True(Wait(() => owner.Uris().Contains("ChatStamp")));
 			Assert.Equal(12L, Convert.ToInt64(owner.Received.Last()["stamp"]));
 			Assert.Empty(guest.Received);
+
+			// The room's battle: matched once both seats ask for it.
+			owner.Emit(NetworkBattleDefine.NetworkBattleURI.InitRoomBattle, new Dictionary<string, object> { { "battleId", battleId } });
+			Assert.True(Wait(() => owner.Emits.IsEmpty()));
+			Thread.Sleep(100);
+			PlayerLoopRunner.RunFrames(3);
+			Assert.DoesNotContain("Matched", owner.Uris());
+			guest.Emit(NetworkBattleDefine.NetworkBattleURI.InitRoomBattle, new Dictionary<string, object> { { "battleId", battleId } });
+			Assert.True(Wait(() => owner.Uris().Contains("Matched") && guest.Uris().Contains("Matched")));
 			owner.Manager.Close();
 			guest.Manager.Close();
 
