@@ -15,8 +15,10 @@ namespace Game.Tests
 	/// <summary>
 	/// Online play over the realtime server stand-in, with messages made and numbered as the
 	/// program's RealTimeNetworkAgent makes them (CryptAES, MessagePack, NetworkBattleDefine's
-	/// names, StockEmitMgr's pubSeq). Matching, the network battle manager and the room screens
-	/// wait on GameMgr, DataMgr and UIManager entering the build (see the README's left-out list).
+	/// names, StockEmitMgr's pubSeq), and the matching, room and chat answers the HTTP side gives.
+	/// Not yet here: the same run through the program's Matching, RealTimeNetworkAgent, network
+	/// battle manager and room controllers (Player, PlayerController), which wait on GameMgr,
+	/// UIManager, DialogBase, BaseTask and RoomConnectController entering the build.
 	/// </summary>
 	[Collection("PlayerPrefs")]
 	public class OnlineTests : IDisposable
