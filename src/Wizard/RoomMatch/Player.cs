@@ -141,7 +141,8 @@ namespace Wizard.RoomMatch
 		{
 			ViewerId = Int(received, "viewerId", ViewerId);
 			Name = Str(received, "userName", Name);
-			Emblem = Int(received, "emblemId", (int)Emblem);
+			long emblem;
+			Emblem = received != null && received.ContainsKey("emblemId") && received["emblemId"] != null && long.TryParse(received["emblemId"].ToString(), out emblem) ? emblem : Emblem;
 			Degree = Int(received, "degreeId", Degree);
 			Country = Str(received, "countryCode", Country);
 			Rank = Int(received, "rank", Rank);
