@@ -15,8 +15,10 @@ namespace Game.Tests
 	/// <summary>
 	/// Online play over the realtime server stand-in, with messages made and numbered as the
 	/// program's RealTimeNetworkAgent makes them (CryptAES, MessagePack, NetworkBattleDefine's
-	/// names, StockEmitMgr's pubSeq). Matching, the network battle manager and the room screens
-	/// wait on GameMgr, DataMgr and UIManager entering the build (see the README's left-out list).
+	/// names, StockEmitMgr's pubSeq), and the matching, room and chat answers the HTTP side gives.
+	/// Not yet here: the same run through the program's Matching, RealTimeNetworkAgent, network
+	/// battle manager and room controllers (Player, PlayerController), which wait on GameMgr,
+	/// UIManager, DialogBase, BaseTask and RoomConnectController entering the build.
 	/// </summary>
 	[Collection("PlayerPrefs")]
 	public class OnlineTests : IDisposable
@@ -221,6 +223,15 @@ namespace Game.Tests
 			Assert.True(Wait(() => owner.Uris().Contains("ChatStamp")));
 			Assert.Equal(12L, Convert.ToInt64(owner.Received.Last()["stamp"]));
 			Assert.Empty(guest.Received);
+
+			// The room's battle: matched once both seats ask for it.
+			owner.Emit(NetworkBattleDefine.NetworkBattleURI.InitRoomBattle, new Dictionary<string, object> { { "battleId", battleId } });
+			Assert.True(Wait(() => owner.Emits.IsEmpty()));
+			Thread.Sleep(100);
+			PlayerLoopRunner.RunFrames(3);
+			Assert.DoesNotContain("Matched", owner.Uris());
+			guest.Emit(NetworkBattleDefine.NetworkBattleURI.InitRoomBattle, new Dictionary<string, object> { { "battleId", battleId } });
+			Assert.True(Wait(() => owner.Uris().Contains("Matched") && guest.Uris().Contains("Matched")));
 			owner.Manager.Close();
 			guest.Manager.Close();
 
