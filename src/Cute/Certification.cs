@@ -1,5 +1,4 @@
 using System;
-using System.Collections;
 using UnityEngine;
 
 namespace Cute
@@ -7,9 +6,10 @@ namespace Cute
 	/// <summary>
 	/// The account this device plays: a udid made on first start, the viewer id and short udid
 	/// that sign-up returns, and the session id that the server hands out. Ids are kept in
-	/// PlayerPrefs; Login signs up when there is no viewer yet and then runs the game start check.
+	/// PlayerPrefs; Login (Certification.Login.cs) signs up when there is no viewer yet and then
+	/// runs the game start check.
 	/// </summary>
-	public class Certification
+	public partial class Certification
 	{
 		private const string KEY_UDID = "Certification.udid";
 		private const string KEY_VIEWER_ID = "Certification.viewer_id";
@@ -33,16 +33,6 @@ namespace Cute
 		}
 
 		public static string SessionId { get; set; }
-
-		/// <summary>
-		/// True once Login has finished, whatever its result.
-		/// </summary>
-		public bool IsLoginDone { get; private set; }
-
-		/// <summary>
-		/// Result code of the last step Login ran (1 when both succeeded).
-		/// </summary>
-		public int LoginResultCode { get; private set; }
 
 		/// <summary>
 		/// Reads the saved ids; a device without a udid gets a new one.
@@ -69,36 +59,6 @@ namespace Cute
 			viewerId = 0;
 			shortUdid = 0;
 			SessionId = "";
-		}
-
-		/// <summary>
-		/// Signs up when no viewer id is known, then sends the game start check.
-		/// </summary>
-		public IEnumerator Login()
-		{
-			IsLoginDone = false;
-			if (string.IsNullOrEmpty(Udid))
-			{
-				Load();
-			}
-			NetworkManager manager = Toolbox.NetworkManager;
-			if (ViewerId == 0)
-			{
-				SignUpTask signUp = new SignUpTask();
-				signUp.SetParameter();
-				yield return manager.StartCoroutine(manager.Connect(signUp,
-					r => LoginResultCode = 1, r => LoginResultCode = -1, code => LoginResultCode = code));
-				if (LoginResultCode != 1 || ViewerId == 0)
-				{
-					IsLoginDone = true;
-					yield break;
-				}
-			}
-			GameStartCheckTask check = new GameStartCheckTask();
-			check.SetParameter();
-			yield return manager.StartCoroutine(manager.Connect(check,
-				r => LoginResultCode = 1, r => LoginResultCode = -1, code => LoginResultCode = code));
-			IsLoginDone = true;
 		}
 	}
 }

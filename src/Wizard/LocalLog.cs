@@ -11,7 +11,7 @@ namespace Wizard
 	/// settings, the battle connection logs) and sent to the server with SendTraceLogTask when the
 	/// player reports a problem or a battle ends badly.
 	/// </summary>
-	public static class LocalLog
+	public static partial class LocalLog
 	{
 		public enum TRACELOG_TYPE
 		{
@@ -36,9 +36,9 @@ namespace Wizard
 
 		private const string LAST_LOG_KEY = "LocalLog.LastLogKey";
 
-		private static readonly StringBuilder traceLog = new StringBuilder();
+		internal static readonly StringBuilder traceLog = new StringBuilder();
 		private static readonly LinkedList<string> lastTraceLog = new LinkedList<string>();
-		private static readonly StringBuilder settingLog = new StringBuilder();
+		internal static readonly StringBuilder settingLog = new StringBuilder();
 		private static readonly StringBuilder gungnirLog = new StringBuilder();
 		private static readonly StringBuilder roomCreateLog = new StringBuilder();
 		private static readonly StringBuilder disconnectLog = new StringBuilder();
@@ -187,57 +187,9 @@ namespace Wizard
 			lastTraceLogTurn = 0;
 		}
 
-		private static string LastTraceLogText()
+		internal static string LastTraceLogText()
 		{
 			return string.Join("\n", lastTraceLog) + "\n" + gungnirLog + disconnectLog + socketFrameLog;
-		}
-
-		/// <summary>
-		/// Sends the last log, then calls back whatever the result.
-		/// </summary>
-		public static void SendLastTraceLog(Action callback = null)
-		{
-			SendTraceLogTask task = new SendTraceLogTask(TRACELOG_TYPE.TRACE_LAST_LOG);
-			task.SetParameter(LastTraceLogText());
-			Send(task, callback);
-		}
-
-		/// <summary>
-		/// Sends the trace log with the settings.
-		/// </summary>
-		public static void SendClientInfoTraceLog(Action callback = null)
-		{
-			SendTraceLogTask task = new SendTraceLogTask(TRACELOG_TYPE.TRACE_LOG);
-			task.SetParameter(traceLog.ToString(), settingLog.ToString());
-			Send(task, callback);
-		}
-
-		/// <summary>
-		/// Sends the trace log, the last log and the settings.
-		/// </summary>
-		public static void SendAllClientTraceLog(Action callback = null)
-		{
-			SendTraceLogTask task = new SendTraceLogTask(TRACELOG_TYPE.TRACE_ALL_LOG);
-			task.SetParameter(traceLog.ToString(), LastTraceLogText(), settingLog.ToString());
-			Send(task, callback);
-		}
-
-		private static void Send(SendTraceLogTask task, Action callback)
-		{
-			NetworkManager manager = Cute.Toolbox.NetworkManager;
-			if (manager == null)
-			{
-				if (callback != null)
-				{
-					callback();
-				}
-				return;
-			}
-			manager.StartCoroutine(manager.Connect(task,
-				r => { if (callback != null) callback(); },
-				r => { if (callback != null) callback(); },
-				code => { if (callback != null) callback(); },
-				false, false, false, true));
 		}
 	}
 }
