@@ -17,6 +17,9 @@ namespace GameServer
 			}
 			Server server = new Server();
 			server.Start(port);
+			server.Realtime = new RealtimeServer();
+			server.Realtime.UseUsersOf(server);
+			server.Realtime.Start(port + 1);
 			Console.WriteLine("GameServer listening on " + server.BaseUrl + " (type quit or press Ctrl+C to stop)");
 			ManualResetEvent stop = new ManualResetEvent(false);
 			Console.CancelKeyPress += (s, e) => { e.Cancel = true; stop.Set(); };
@@ -34,6 +37,7 @@ namespace GameServer
 				}
 			}) { IsBackground = true }.Start();
 			stop.WaitOne();
+			server.Realtime.Stop();
 			server.Stop();
 			return 0;
 		}

@@ -64,6 +64,9 @@ namespace GameServer
 		private readonly object gate = new object();
 		private readonly Dictionary<int, User> users = new Dictionary<int, User>();
 		private readonly Dictionary<string, Func<Call, JsonObject>> handlers;
+
+		//! The realtime (node) server whose matching, room and chat APIs this server answers with.
+		public RealtimeServer Realtime;
 		private HttpListener listener;
 		private Thread loop;
 		private int nextViewerId = 100000001;
@@ -215,6 +218,10 @@ namespace GameServer
 				if (call.ResultCode == RESULT_SUCCESS && handlers.TryGetValue(path, out handler))
 				{
 					data = handler(call) ?? new JsonObject();
+				}
+				else if (call.ResultCode == RESULT_SUCCESS && Realtime != null)
+				{
+					data = Realtime.Answer(path, call.User.ViewerId, call.Body) ?? data;
 				}
 			}
 			JsonObject headers = call.Headers;
