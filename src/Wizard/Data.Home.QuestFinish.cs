@@ -1,0 +1,13 @@
+using System.Collections.Generic;
+
+namespace Wizard
+{
+	/// <summary>
+	/// Data's holder of QuestFinish (the Home part's answers); in a file of its own so that it enters
+	/// the build as soon as its type does.
+	/// </summary>
+	public partial class Data
+	{
+		public static QuestFinish QuestFinish = new QuestFinish();
+	}
+}

@@ -1,0 +1,13 @@
+using System.Collections.Generic;
+
+namespace Wizard
+{
+	/// <summary>
+	/// Data's holder of RoomMatchFinish (the Home part's answers); in a file of its own so that it enters
+	/// the build as soon as its type does.
+	/// </summary>
+	public partial class Data
+	{
+		public static RoomMatchFinish RoomMatchFinish = new RoomMatchFinish();
+	}
+}

@@ -1,0 +1,13 @@
+using System.Collections.Generic;
+
+namespace Wizard
+{
+	/// <summary>
+	/// Data's holder of SleevePurchaseInfo (the ShopEvents part's answers); in a file of its own so that it enters
+	/// the build as soon as its type does.
+	/// </summary>
+	public partial class Data
+	{
+		public static Scripts.Network.Data.TaskData.SleevePurchase.SleevePurchaseInfo SleevePurchaseInfo = new Scripts.Network.Data.TaskData.SleevePurchase.SleevePurchaseInfo();
+	}
+}
