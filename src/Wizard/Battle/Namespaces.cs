@@ -25,3 +25,8 @@ namespace Wizard.Battle.Common { }
 namespace WWUtil { }
 namespace Wizard.BattleMgr { }
 namespace Wizard.Battle.Tutorial { }
+namespace Foundation { }
+namespace Gear { }
+namespace Bpl { }
+namespace Revengers.Battle { }
+namespace com.pellarel.Wizard { }
