@@ -8,8 +8,9 @@ namespace Wizard.Battle.Resource
     /// <summary>
     /// バトル中のリソース (エフェクト、共有オブジェクト、カードのマテリアル) の読み込みと参照管理
     /// 読み込みは演出 (Vfx) として返り、演出の終了時に読み込みが終わっている。
+    /// エフェクトのインスタンスを扱う部分は IBattleResourceMgr.Effect.cs (EffectMgr が要る)。
     /// </summary>
-    public interface IBattleResourceMgr
+    public partial interface IBattleResourceMgr
     {
         /// <summary>アセットの読み込み。読み込み後に action を呼ぶ</summary>
         VfxBase LoadAsset(string path, ResourcesManager.AssetLoadPathType pathType, Action action);
@@ -20,14 +21,8 @@ namespace Wizard.Battle.Resource
         /// <summary>バトルエフェクトとそのSEの読み込み (参照カウントを増やす)</summary>
         VfxBase LoadEffectBattle(string objectFullPath, string objectPath, string sePath);
 
-        /// <summary>バトルエフェクトを読み込んでインスタンスを作り、loadEndCallback に渡す</summary>
-        VfxBase LoadAndCreateEffectBattleInstance(string objectPath, EffectMgr.EngineType engineType, string sePath, Action<EffectBattle> loadEndCallback);
-
         /// <summary>バトルエフェクトの参照カウントを減らす (0 で解放)</summary>
         VfxBase DecrementEffectBattleRefCount(string objectPath);
-
-        /// <summary>再生の終わったエフェクトのインスタンスを破棄する</summary>
-        void DestroyEffectBattleInstance(EffectBattle effect);
 
         /// <summary>複数の演出で共有するオブジェクトの読み込み</summary>
         VfxBase LoadShardObject(string path, bool isCreateSharedInstance = true);
