@@ -7,8 +7,9 @@ namespace Wizard.Battle.View
 {
     /// <summary>
     /// 1枚のカードの見た目 (手札・場・プレイ待ちで共通)。BattleCardView とその派生、NullBattleCardView が実装する。
+    /// カードのテンプレートや枠のエフェクトなどの部分は IBattleCardView.Parts.cs。
     /// </summary>
-    public interface IBattleCardView
+    public partial interface IBattleCardView
     {
         bool playVoiceOnDeath { get; set; }
         bool areArrowsForcedOff { get; set; }
@@ -25,9 +26,6 @@ namespace Wizard.Battle.View
         GameObject GameObject { get; }
         GameObject CardWrapObject { get; }
         Transform Transform { get; }
-        CardTemplate CardTemplate { get; }
-        BoxCollider Collider { get; }
-        BattleCardIconAnimations BattleCardIconAnimations { get; }
         Func<bool> GetIsOnMove { get; }
 
         Vector3 ForecastIconPosition { get; }
@@ -36,11 +34,7 @@ namespace Wizard.Battle.View
         bool InPlayModelActive { get; set; }
 
         BattleCamera m_BattleCamera { get; }
-        BackGroundBase m_BackGround { get; }
         GameObject _handParameterInfo { get; }
-        HandParameter HandParam { get; }
-        InPlayCardFrameEffectControl _inPlayFrameEffect { get; set; }
-        HandCardFrameEffectControl HandFrameEffect { get; }
         Coroutine _waitUntilCardIsInQueueCoroutine { get; set; }
 
         VfxBase LoadResource();
@@ -61,7 +55,6 @@ namespace Wizard.Battle.View
         void ShowFusionMetamorphoseFrameEffect(bool enable);
         GameObject GetCardMeshGameObject();
 
-        VfxBase ResetCardView(CardParameter baseParameter);
         void UpdateParameterView(int offence, int life, int cost, string name, bool isOnField, bool isRecovery = false, bool useNormalCost = false);
         void UpdateOffence(int offence);
         void UpdateLife(int life);
