@@ -113,7 +113,7 @@ namespace Game.Tests
             Assert.Contains(mgr.SkillProcessor.ActivatedSkills, s => s is Skill_guard || s is Skill_quick || s is Skill_killer);
             Assert.Contains(mgr.SkillProcessor.ActivatedSkills, s => s is Skill_damage || s is Skill_powerup || s is Skill_power_down);
             // Among them the first commit's own skill classes.
-            Assert.Contains(mgr.SkillProcessor.ActivatedSkills, s => s is Skill_rob_skill || s is Skill_damage_modifier);
+            Assert.Contains(mgr.SkillProcessor.ActivatedSkills, s => s is Skill_rob_skill || s is Skill_damage_modifier || s is Skill_destroy || s is Skill_rush || s is Skill_sneak);
         }
 
         [Fact]
@@ -389,6 +389,31 @@ namespace Game.Tests
 
             mgr.OperateMgr.PlayCard(bolt, true, new List<BattleCardBase> { dragon });
             Assert.Equal(1, dragon.Life);
+        }
+
+        [Fact]
+        public void DestroySpellAndRushAndAmbushResolveThroughTheSkillClasses()
+        {
+            var mgr = NewRuleBattle();
+            var player = mgr.BattlePlayer;
+            var enemy = mgr.BattleEnemy;
+            var dragon = PutInPlay(mgr, enemy, 100011030);
+            while (player.PpTotal < 6) { mgr.TurnEnd(); mgr.TurnEnd(); }
+
+            mgr.OperateMgr.PlayCard(GiveToHand(player, 100211090), true, new List<BattleCardBase> { dragon });
+            Assert.True(dragon.IsDead);
+            Assert.Contains(mgr.SkillProcessor.ActivatedSkills, s => s is Skill_destroy);
+
+            var goblin = PutInPlay(mgr, enemy, 100011010);
+            var boar = GiveToHand(player, 100111070);
+            mgr.OperateMgr.PlayCard(boar, true);
+            Assert.True(boar.SkillApplyInformation.IsRush);
+            Assert.False(boar.CanAttackTo(enemy.Class));
+            Assert.True(boar.CanAttackTo(goblin));
+
+            var stalker = PutInPlay(mgr, enemy, 100111080);
+            Assert.True(stalker.SkillApplyInformation.IsSneak);
+            Assert.False(boar.CanAttackTo(stalker));
         }
 
         [Fact]
