@@ -1,0 +1,256 @@
+using System.Collections.Generic;
+
+/// <summary>
+/// The game's running data that GameMgr holds: the kind of the battle being set up, the
+/// special title and special battle settings, the cards the user owns, the current deck and the
+/// leaders of both sides. Other parts add their own data in further partial files.
+/// </summary>
+public partial class DataMgr
+{
+	/// <summary>
+	/// The kind of battle; m_BattleType tells each screen which rules and results apply.
+	/// </summary>
+	public enum BattleType
+	{
+		None,
+		Story,
+		Practice,
+		FreeBattle,
+		RankBattle,
+		RoomBattle,
+		RoomTwoPick,
+		TwoPick,
+		TwoPickBackdraft,
+		Quest,
+		BossRushQuest,
+		SecretBossQuest,
+		ColosseumNormal,
+		ColosseumTwoPick,
+		ColosseumAvatar,
+		ColosseumHof,
+		ColosseumWindFall,
+		Competition,
+		CompetitionNormal,
+		CompetitionTwoPick,
+		Sealed,
+		TwoArena,
+		Avatar,
+		PvE,
+		Matchup,
+		Gathering,
+	}
+
+	/// <summary>
+	/// How a story battle that is skipped ends its special result; NONE and None are the same.
+	/// </summary>
+	public enum SpecialBattleResultType
+	{
+		None = 0,
+		NONE = 0,
+		Nerva,
+	}
+
+	/// <summary>
+	/// A special battle's overrides of the usual effects; Id 0 is no special battle.
+	/// </summary>
+	public class SpecialBattleSetting
+	{
+		public int Id;
+		public bool IsVsEffectOverride;
+		public int ClassDestroyEffectOverride;
+	}
+
+	public BattleType m_BattleType = BattleType.None;
+
+	/// <summary>
+	/// The special title screen's id that CheckSpecialTitleTask sets; "0" is the usual title.
+	/// </summary>
+	public string TitleId = "0";
+
+	public SpecialBattleResultType SkipStorySpecialBattleResult = SpecialBattleResultType.None;
+
+	public SpecialBattleSetting SpecialBattleSettingInfo = new SpecialBattleSetting();
+
+	// card id -> number the user owns
+	private Dictionary<int, int> _userOwnCardData = new Dictionary<int, int>();
+	// card id -> number of spot (lent) cards
+	private Dictionary<int, int> _spotCardData = new Dictionary<int, int>();
+	private List<int> _currentDeckData = new List<int>();
+	private List<int> _currentEnemyDeckData = new List<int>();
+	private int _selectDeckId = -1;
+	private int _playerCharaId;
+	private int _enemyCharaId;
+	private string _playerEmotionId = string.Empty;
+	private string _enemyEmotionId = string.Empty;
+
+	/// <summary>
+	/// Clears the battle-bound data, as at the start; the owned cards stay.
+	/// </summary>
+	public void Load()
+	{
+		m_BattleType = BattleType.None;
+		SkipStorySpecialBattleResult = SpecialBattleResultType.None;
+		SpecialBattleSettingInfo = new SpecialBattleSetting();
+		_currentEnemyDeckData.Clear();
+		_playerEmotionId = string.Empty;
+		_enemyEmotionId = string.Empty;
+	}
+
+	public static bool IsSingleBattleType(BattleType type)
+	{
+		switch (type)
+		{
+		case BattleType.Story:
+		case BattleType.Practice:
+		case BattleType.Quest:
+		case BattleType.BossRushQuest:
+		case BattleType.SecretBossQuest:
+		case BattleType.PvE:
+			return true;
+		}
+		return false;
+	}
+
+	public static bool IsNetworkBattleType(BattleType type)
+	{
+		return type != BattleType.None && !IsSingleBattleType(type);
+	}
+
+	/// <summary>
+	/// The format icon shows in battles fought with the user's own constructed decks.
+	/// </summary>
+	public static bool IsEnableFormatIconBattleType(BattleType type)
+	{
+		switch (type)
+		{
+		case BattleType.FreeBattle:
+		case BattleType.RankBattle:
+		case BattleType.RoomBattle:
+		case BattleType.Practice:
+		case BattleType.ColosseumNormal:
+		case BattleType.CompetitionNormal:
+		case BattleType.Gathering:
+			return true;
+		}
+		return false;
+	}
+
+	public bool IsQuestBattleType()
+	{
+		return m_BattleType == BattleType.Quest || m_BattleType == BattleType.BossRushQuest || m_BattleType == BattleType.SecretBossQuest;
+	}
+
+	public bool IsRoomBattleType()
+	{
+		return m_BattleType == BattleType.RoomBattle || m_BattleType == BattleType.RoomTwoPick;
+	}
+
+	public bool IsTwoPickBattleType()
+	{
+		switch (m_BattleType)
+		{
+		case BattleType.TwoPick:
+		case BattleType.TwoPickBackdraft:
+		case BattleType.RoomTwoPick:
+		case BattleType.ColosseumTwoPick:
+		case BattleType.CompetitionTwoPick:
+			return true;
+		}
+		return false;
+	}
+
+	public void SetUserOwnCardData(Dictionary<int, int> ownCardData)
+	{
+		_userOwnCardData = new Dictionary<int, int>(ownCardData);
+	}
+
+	/// <summary>
+	/// The owned cards; with isIncludingSpotCard the spot cards are added to the counts.
+	/// </summary>
+	public Dictionary<int, int> GetUserOwnCardData(bool isIncludingSpotCard)
+	{
+		Dictionary<int, int> cards = new Dictionary<int, int>(_userOwnCardData);
+		if (isIncludingSpotCard)
+		{
+			foreach (KeyValuePair<int, int> spot in _spotCardData)
+			{
+				int num;
+				cards.TryGetValue(spot.Key, out num);
+				cards[spot.Key] = num + spot.Value;
+			}
+		}
+		return cards;
+	}
+
+	public int GetPossessionCardNum(int cardId, bool isIncludingSpotCard)
+	{
+		int num;
+		_userOwnCardData.TryGetValue(cardId, out num);
+		int spot;
+		if (isIncludingSpotCard && _spotCardData.TryGetValue(cardId, out spot))
+		{
+			num += spot;
+		}
+		return num;
+	}
+
+	public void SetCurrentDeckData(List<int> cardIdList)
+	{
+		_currentDeckData = new List<int>(cardIdList);
+	}
+
+	public List<int> GetCurrentDeckData()
+	{
+		return _currentDeckData;
+	}
+
+	public void SetCurrentEnemyDeckData(List<int> cardIdList)
+	{
+		_currentEnemyDeckData = new List<int>(cardIdList);
+	}
+
+	public void SetSelectDeckId(int deckId)
+	{
+		_selectDeckId = deckId;
+	}
+
+	public int GetSelectDeckId()
+	{
+		return _selectDeckId;
+	}
+
+	public void SetPlayerCharaId(int charaId)
+	{
+		_playerCharaId = charaId;
+	}
+
+	public int GetPlayerCharaId()
+	{
+		return _playerCharaId;
+	}
+
+	public void SetEnemyCharaId(int charaId)
+	{
+		_enemyCharaId = charaId;
+	}
+
+	public int GetEnemyCharaId()
+	{
+		return _enemyCharaId;
+	}
+
+	public void SetPlayerEmotionId(string emotionId)
+	{
+		_playerEmotionId = emotionId ?? string.Empty;
+	}
+
+	public void SetEnemyEmotionId(string emotionId)
+	{
+		_enemyEmotionId = emotionId ?? string.Empty;
+	}
+
+	public string GetEnemyEmotionId()
+	{
+		return _enemyEmotionId;
+	}
+}
