@@ -9,6 +9,7 @@ using Wizard;
 
 using Debug = UnityEngine.Debug;
 using Random = UnityEngine.Random;
+using Coroutine = UnityEngine.Coroutine;
 
 /// <summary>
 /// 通信状態に関する処理

@@ -4,7 +4,7 @@ using System.Collections.Generic;
 using System.Linq;
 using Cute;
 using UnityEngine;
-using ToolboxGame;
+using static Wizard.ToolboxGame;
 using Wizard.UIFriend;
 
 namespace Wizard.RoomMatch

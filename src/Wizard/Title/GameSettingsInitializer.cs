@@ -1,6 +1,6 @@
 using System.Collections;
 using System.Collections.Generic;
-using ToolboxGame;
+using static Wizard.ToolboxGame;
 using UnityEngine;
 
 namespace Wizard.Title
