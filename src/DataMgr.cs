@@ -1,4 +1,6 @@
 using System.Collections.Generic;
+using LitJson;
+using Wizard;
 
 /// <summary>
 /// The game's running data that GameMgr holds: the kind of the battle being set up, the
@@ -75,9 +77,12 @@ public partial class DataMgr
 	private Dictionary<int, int> _userOwnCardData = new Dictionary<int, int>();
 	// card id -> number of spot (lent) cards
 	private Dictionary<int, int> _spotCardData = new Dictionary<int, int>();
+	// cards that the server has put under maintenance
+	private HashSet<int> _maintenanceCardIds = new HashSet<int>();
 	private List<int> _currentDeckData = new List<int>();
 	private List<int> _currentEnemyDeckData = new List<int>();
 	private int _selectDeckId = -1;
+	private Format _selectDeckFormat = Format.Rotation;
 	private int _playerCharaId;
 	private int _enemyCharaId;
 	private string _playerEmotionId = string.Empty;
@@ -194,6 +199,32 @@ public partial class DataMgr
 		return num;
 	}
 
+	/// <summary>
+	/// The deck list of the last deck reply.
+	/// </summary>
+	public DeckGroupListData CurrentDeckListParamData { get; set; }
+
+	/// <summary>
+	/// Takes the card ids of a reply's maintenance_card_list; they replace the earlier ones.
+	/// </summary>
+	public void SetMaintenanceCardIds(JsonData maintenanceCardList)
+	{
+		_maintenanceCardIds.Clear();
+		if (maintenanceCardList == null || !maintenanceCardList.IsArray)
+		{
+			return;
+		}
+		for (int i = 0; i < maintenanceCardList.Count; i++)
+		{
+			_maintenanceCardIds.Add(maintenanceCardList[i].ToInt());
+		}
+	}
+
+	public bool IsMaintenanceCard(int cardId)
+	{
+		return _maintenanceCardIds.Contains(cardId);
+	}
+
 	public void SetCurrentDeckData(List<int> cardIdList)
 	{
 		_currentDeckData = new List<int>(cardIdList);
@@ -218,6 +249,21 @@ public partial class DataMgr
 	{
 		return _selectDeckId;
 	}
+
+	public void SetSelectDeckFormat(Format format)
+	{
+		_selectDeckFormat = format;
+	}
+
+	public Format GetSelectDeckFormat()
+	{
+		return _selectDeckFormat;
+	}
+
+	/// <summary>
+	/// The kind (custom, default, trial...) of the deck selected last.
+	/// </summary>
+	public DeckAttributeType LastSelectDeckAttributeType { get; set; }
 
 	public void SetPlayerCharaId(int charaId)
 	{
