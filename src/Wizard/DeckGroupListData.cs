@@ -59,9 +59,14 @@ namespace Wizard
 				{
 					continue;
 				}
-				DeckGroup parsed = DeckListUtility.CreateDeckGroup(list, format, key.Value);
-				foreach (DeckData deck in parsed.DeckDataList)
+				if (list == null || !list.IsArray)
 				{
+					continue;
+				}
+				for (int i = 0; i < list.Count; i++)
+				{
+					DeckData deck = new DeckData(format, key.Value);
+					deck.Initialize(list[i]);
 					if (format != Format.All && deck.DeckFormat != format)
 					{
 						continue;
