@@ -8,7 +8,7 @@ namespace Wizard.Battle.Card
     /// <summary>
     /// The kinds a card's parameters are sorted by: its class (clan), its card type and its tribes.
     /// </summary>
-    public class CardBasePrm
+    public class CardBasePrm : Wizard.CardParameter
     {
         /// <summary>
         /// Card classes. ALL is neutral; the playable classes run from MIN (FOREST) up to MAX.
@@ -127,32 +127,6 @@ namespace Wizard.Battle.Card
                 Option = string.IsNullOrEmpty(option) ? "none" : option;
             }
         }
-
-        public int CardId { get; private set; }
-        public int BaseCardId { get; private set; }
-        public int NormalCardId { get; private set; }
-        public int FoilCardId { get { return NormalCardId + 1; } }
-        public int ResourceCardId { get { return BaseCardId; } }
-        public bool IsFoil { get { return CardId != NormalCardId; } }
-        public string CardName { get; private set; }
-        public ClanType Clan { get; private set; }
-        public CharaType CharType { get; private set; }
-        public int Rarity { get; private set; }
-        public int Cost { get; private set; }
-        public int Atk { get; private set; }
-        public int Life { get; private set; }
-        public int EvoAtk { get; private set; }
-        public int EvoLife { get; private set; }
-        public TribeInfo Tribe { get; private set; }
-        public bool IsVariableCost { get; private set; }
-        public string SkillDescription { get; private set; }
-        public string EvoSkillDescription { get; private set; }
-        public IList<SkillData> Skills { get; private set; }
-        public IList<SkillData> EvoSkills { get; private set; }
-
-        public bool IsFollower { get { return IsFollowerCard(CharType); } }
-        public bool IsSpell { get { return IsSpellCard(CharType); } }
-        public bool IsAmulet { get { return IsAmuletCard(CharType); } }
 
         public CardBasePrm(int cardId, string cardName, ClanType clan, CharaType charType, int cost, int atk, int life,
             int evoAtk, int evoLife, TribeInfo tribe, IList<SkillData> skills, IList<SkillData> evoSkills,
