@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Linq;
 using Wizard.Battle.Card;
 
 namespace Wizard
@@ -35,5 +36,62 @@ namespace Wizard
         public bool IsFollower { get { return CardBasePrm.IsFollowerCard(CharType); } }
         public bool IsSpell { get { return CardBasePrm.IsSpellCard(CharType); } }
         public bool IsAmulet { get { return CardBasePrm.IsAmuletCard(CharType); } }
+
+        // Card ids read SSSSS C R TTT: the card set, then class, rarity and number.
+        public const int BASIC_CARD_SET_ID = 10000;
+        // Sets from here on hold tokens that only skills make.
+        public const int TOKEN_CARD_SET_ID_MIN = 90000;
+
+        // Red ether to create and got by destroying a card, by rarity (1 bronze .. 4 legend).
+        private static readonly int[] CreateRedEtherByRarity = { 0, 50, 200, 800, 3500 };
+        private static readonly int[] DestroyRedEtherByRarity = { 0, 10, 50, 250, 1000 };
+
+        public int CardSetId { get { return CardId / 10000; } }
+        public bool IsBasicCard { get { return CardSetId == BASIC_CARD_SET_ID; } }
+        public bool IsTokenCard { get { return CardSetId >= TOKEN_CARD_SET_ID_MIN; } }
+
+        /// <summary>
+        /// Basic cards and tokens are neither created nor destroyed.
+        /// </summary>
+        public bool IsNotCraftDestruct { get { return IsBasicCard || IsTokenCard; } }
+
+        public int UseRedEther { get { return RedEtherOf(CreateRedEtherByRarity); } }
+        public int GetRedEther { get { return RedEtherOf(DestroyRedEtherByRarity); } }
+
+        private int RedEtherOf(int[] table)
+        {
+            return Rarity >= 0 && Rarity < table.Length ? table[Rarity] : 0;
+        }
+
+        public string Description { get { return SkillDescription; } }
+        public string EvoDescription { get { return EvoSkillDescription; } }
+        public string CardNormalDesc { get { return SkillDescription; } }
+        public string CardEvolDesc { get { return EvoSkillDescription; } }
+
+        // The texts with the line-break marks of the master turned into line breaks.
+        public string ConvertedSkillDescription { get { return ConvertText(SkillDescription); } }
+        public string ConvertedEvoSkillDescription { get { return ConvertText(EvoSkillDescription); } }
+
+        private static string ConvertText(string text)
+        {
+            return string.IsNullOrEmpty(text) ? string.Empty : text.Replace("<br>", "\n").Replace("\\n", "\n");
+        }
+
+        public string TribeName
+        {
+            get { return string.Join("/", Tribe.Tribes.Select(t => DataMgr.GetTribeNameByKey((int)t)).ToArray()); }
+        }
+
+        // The skill columns of the master, the skills' entries joined by ','.
+        public string Skill { get { return JoinSkills(s => s.Skill); } }
+        public string SkillCondition { get { return JoinSkills(s => s.Condition); } }
+        public string SkillTarget { get { return JoinSkills(s => s.Target); } }
+        public string SkillOption { get { return JoinSkills(s => s.Option); } }
+        public string SkillPreprocess { get { return JoinSkills(s => s.Timing); } }
+
+        private string JoinSkills(System.Func<CardBasePrm.SkillData, string> column)
+        {
+            return string.Join(",", Skills.Concat(EvoSkills).Select(column).ToArray());
+        }
     }
 }
