@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using LitJson;
 using Wizard;
 
 /// <summary>
@@ -77,8 +76,6 @@ public partial class DataMgr
 	private Dictionary<int, int> _userOwnCardData = new Dictionary<int, int>();
 	// card id -> number of spot (lent) cards
 	private Dictionary<int, int> _spotCardData = new Dictionary<int, int>();
-	// cards that the server has put under maintenance
-	private HashSet<int> _maintenanceCardIds = new HashSet<int>();
 	private List<int> _currentDeckData = new List<int>();
 	private List<int> _currentEnemyDeckData = new List<int>();
 	private int _selectDeckId = -1;
@@ -203,27 +200,6 @@ public partial class DataMgr
 	/// The deck list of the last deck reply.
 	/// </summary>
 	public DeckGroupListData CurrentDeckListParamData { get; set; }
-
-	/// <summary>
-	/// Takes the card ids of a reply's maintenance_card_list; they replace the earlier ones.
-	/// </summary>
-	public void SetMaintenanceCardIds(JsonData maintenanceCardList)
-	{
-		_maintenanceCardIds.Clear();
-		if (maintenanceCardList == null || !maintenanceCardList.IsArray)
-		{
-			return;
-		}
-		for (int i = 0; i < maintenanceCardList.Count; i++)
-		{
-			_maintenanceCardIds.Add(maintenanceCardList[i].ToInt());
-		}
-	}
-
-	public bool IsMaintenanceCard(int cardId)
-	{
-		return _maintenanceCardIds.Contains(cardId);
-	}
 
 	public void SetCurrentDeckData(List<int> cardIdList)
 	{
