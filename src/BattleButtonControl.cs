@@ -1,7 +1,7 @@
 using UnityEngine;
 using Wizard.Battle;
 using UnityEngine.SocialPlatforms;
-using Data;
+using static Wizard.Data;
 using LitJson;
 using Wizard;
 

@@ -1,6 +1,6 @@
 using UnityEngine;
 using LitJson;
-using Data;
+using static Wizard.Data;
 
 public static class BattleSceneChangeUtility  {
 

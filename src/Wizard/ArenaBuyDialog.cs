@@ -3,7 +3,7 @@ using UnityEngine;
 
 using Wizard;
 
-using Data;
+using static Wizard.Data;
 using Cute;
 
 // using StoryData;  (no such namespace; nothing here used it)

@@ -1,7 +1,7 @@
 using System;
 using UnityEngine;
 using Cute;
-using Data;
+using static Wizard.Data;
 
 namespace Wizard
 {

@@ -1,6 +1,6 @@
 using System.Collections;
 using System.Collections.Generic;
-using Data;
+using static Wizard.Data;
 using UnityEngine;
 
 namespace Wizard

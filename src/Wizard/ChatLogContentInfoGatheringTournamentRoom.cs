@@ -1,7 +1,7 @@
 using System.Collections.Generic;
 using Cute.Network;
 using static Cute.Toolbox;
-using Data;
+using static Wizard.Data;
 using UnityEngine;
 using Wizard.Replay;
 

@@ -1,6 +1,6 @@
 using System.Collections.Generic;
 using Cute.Network;
-using Data;
+using static Wizard.Data;
 using UnityEngine;
 using Wizard.Replay;
 

@@ -1,7 +1,7 @@
 using System.Collections.Generic;
 using System.Linq;
 using LitJson;
-using Data;
+using static Wizard.Data;
 using static Cute.Toolbox;
 using Wizard.RoomMatch;
 

@@ -1,7 +1,7 @@
 using System;
 using Cute;
 using static Cute.Toolbox;
-using Data;
+using static Wizard.Data;
 using TMPro;
 using Wizard.Sound;
 using UnityEngine;

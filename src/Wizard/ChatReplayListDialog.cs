@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using static Cute.Toolbox;
-using Data;
+using static Wizard.Data;
 using Cute;
 using UnityEngine;
 

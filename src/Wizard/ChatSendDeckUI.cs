@@ -5,7 +5,7 @@ using Cute.NetworkTask;
 using TMPro;
 using UnityEngine;
 using UnityEngine.UI;
-using Data;
+using static Wizard.Data;
 using Wizard.Battle;
 
 namespace Wizard

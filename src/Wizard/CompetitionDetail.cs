@@ -1,6 +1,6 @@
 using UnityEngine;
 
-using Data;
+using static Wizard.Data;
 
 // using StoryData;  (no such namespace; nothing here used it)
 

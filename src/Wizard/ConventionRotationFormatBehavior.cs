@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Data;
+using static Wizard.Data;
 using Data.Master;
 
 namespace Wizard

@@ -1,5 +1,5 @@
 using UnityEngine;
-using Data;
+using static Wizard.Data;
 
 namespace Wizard
 {

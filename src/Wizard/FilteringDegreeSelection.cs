@@ -1,7 +1,7 @@
 using System.Collections.Generic;
 using UnityEngine;
 
-using Data;
+using static Wizard.Data;
 using Data.Master;
 
 namespace Wizard{

@@ -1,6 +1,6 @@
 using System.Collections.Generic;
 
-using Data;
+using static Wizard.Data;
 using Data.Master;
 
 namespace Wizard{

@@ -1,6 +1,6 @@
 using UnityEngine;
 using Cute;
-using Data;
+using static Wizard.Data;
 
 namespace Wizard
 {

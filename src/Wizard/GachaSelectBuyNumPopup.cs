@@ -1,6 +1,6 @@
 using System;
 using Cute;
-using Data;
+using static Wizard.Data;
 using UnityEngine;
 
 namespace Wizard

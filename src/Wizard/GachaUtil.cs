@@ -1,5 +1,5 @@
 using System;
-using Data;
+using static Wizard.Data;
 using Data.Master;
 
 namespace Wizard

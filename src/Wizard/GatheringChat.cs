@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using Cute;
 using static Cute.Toolbox;
-using Data;
+using static Wizard.Data;
 using UnityEngine;
 
 namespace Wizard

@@ -1,4 +1,4 @@
-using Data;
+using static Wizard.Data;
 using LitJson;
 using System.Collections.Generic;
 using Wizard.RoomMatch;

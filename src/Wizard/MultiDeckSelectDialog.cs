@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Cute;
-using Data;
+using static Wizard.Data;
 using UnityEngine;
 
 namespace Wizard

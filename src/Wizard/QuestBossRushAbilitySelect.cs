@@ -3,7 +3,7 @@ using System.Collections;
 using System.Collections.Generic;
 using Cute;
 using Wizard;
-using Data;
+using static Wizard.Data;
 
 namespace Wizard
 {

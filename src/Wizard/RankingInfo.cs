@@ -1,7 +1,7 @@
 using Cute;
 using System;
 using System.Collections.Generic;
-using Data;
+using static Wizard.Data;
 
 namespace Wizard
 {

@@ -1,7 +1,7 @@
 using System;
 using static Cute.Toolbox;
 using UnityEngine;
-using Data;
+using static Wizard.Data;
 using Data.Master;
 using Wizard.Scripts.Network.Data.TaskData.Arena;
 

@@ -2,7 +2,7 @@ using Cute;
 using Wizard;
 using System;
 using DeckUtil = Wizard.DeckUtil;
-using Data;
+using static Wizard.Data;
 using UnityEngine;
 
 namespace Wizard

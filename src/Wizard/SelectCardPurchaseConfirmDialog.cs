@@ -1,5 +1,5 @@
 using Cute;
-using Data;
+using static Wizard.Data;
 using System;
 using System.Collections.Generic;
 using System.Text;

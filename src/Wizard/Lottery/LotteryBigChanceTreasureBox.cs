@@ -1,5 +1,5 @@
 using Cute;
-using Data;
+using static Wizard.Data;
 using LitJson;
 using UnityEngine;
 

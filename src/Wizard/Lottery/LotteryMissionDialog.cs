@@ -1,5 +1,5 @@
 using System.Collections.Generic;
-using Data;
+using static Wizard.Data;
 using UnityEngine;
 using Cute;
 

@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 using Cute;
-using Data;
+using static Wizard.Data;
 using UnityEngine;
 using Wizard.Lottery;
 

@@ -2,7 +2,7 @@ using System.Collections;
 using System.Collections.Generic;
 using Cute;
 using UnityEngine;
-using Data;
+using static Wizard.Data;
 using Coroutine = System.Collections.IEnumerator;
 using static Cute.Toolbox;
 using Cute.ResourcesManager;

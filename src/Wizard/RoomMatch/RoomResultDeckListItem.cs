@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using UnityEngine;
 using Cute;
 using CardBasePrm;
-using Data;
+using static Wizard.Data;
 using Coroutine = System.Collections.IEnumerator;
 
 namespace Wizard.RoomMatch {

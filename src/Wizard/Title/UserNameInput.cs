@@ -1,6 +1,6 @@
 using Cute;
 using static Cute.Toolbox;
-using Data;
+using static Wizard.Data;
 
 namespace Wizard.Title
 {

@@ -11,7 +11,7 @@ using Wizard.Battle.Tutorial;
 using Wizard.Battle.UI;
 using Wizard.Battle.View;
 using Wizard.Battle.View.Vfx;
-using Data;
+using static Wizard.Data;
 using Wizard.Network.Battle;
 
 namespace Wizard.Battle.Touch {

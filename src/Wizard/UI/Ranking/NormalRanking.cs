@@ -1,4 +1,4 @@
-using Data;
+using static Wizard.Data;
 using UnityEngine;
 // using Modules;  (no such namespace; nothing here used it)
 
