@@ -1,12 +1,12 @@
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
-using Cute;
+// using Cute;  (only its ResourcesManager was used here, which means Toolbox's field)
 using static Cute.Toolbox;
 using UnityEngine;
 using Wizard;
 using Wizard.Battle.View.Vfx;
-using ResourcesManager = Cute.Toolbox.ResourcesManager;
+// using ResourcesManager = Cute.Toolbox.ResourcesManager;  (an alias can't name Toolbox's field; without using Cute the static using gives the manager)
 
 public class BattleStartControl : MonoBehaviour
 {

@@ -7,10 +7,10 @@ using Wizard;
 using Wizard.Bingo;
 using Wizard.Lottery;
 using Wizard.UI.Dialog;
-using Cute;
+using NetworkTask = Cute.NetworkTask;
 using static Cute.Toolbox;
-using ResourcesManager = Cute.Toolbox.ResourcesManager;
-using NetworkManager = Cute.Toolbox.NetworkManager;
+// using ResourcesManager = Cute.Toolbox.ResourcesManager;  (an alias can't name Toolbox's field; without using Cute the static using gives the manager)
+// using NetworkManager = Cute.Toolbox.NetworkManager;  (an alias can't name Toolbox's field; without using Cute the static using gives the manager)
 
 public abstract class MyPageBannerBase : MonoBehaviour
 {

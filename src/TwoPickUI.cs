@@ -1,7 +1,7 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using Cute;
+using NetworkTask = Cute.NetworkTask;
 using static Cute.Toolbox;
 using UnityEngine;
 using Wizard;
@@ -11,7 +11,7 @@ using Wizard.Scripts;
 using Wizard.Scripts.Network.Data.TableData.Arena;
 using Wizard.Scripts.Network.Data.TableData.Arena.TwoPick;
 using Wizard.Scripts.Network.Data.TaskData.Arena;
-using ResourcesManager = Cute.Toolbox.ResourcesManager;
+// using ResourcesManager = Cute.Toolbox.ResourcesManager;  (an alias can't name Toolbox's field; without using Cute the static using gives the manager)
 
 public class TwoPickUI : ArenaUIBase
 {

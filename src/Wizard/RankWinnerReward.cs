@@ -3,10 +3,11 @@ using System.Collections;
 using System.Collections.Generic;
 using Cute;
 using static Cute.Toolbox;
-using ResourcesManager = Cute.Toolbox.ResourcesManager;
+// using ResourcesManager = Cute.Toolbox.ResourcesManager;  (an alias can't name Toolbox's field; the static using inside the namespace gives the manager)
 
 namespace Wizard
 {
+	using static Cute.Toolbox;
 	/// <summary>
 	/// Keeps the reward grade and message in fields and also saves both to PlayerPrefs. Some
 	/// members read the saved grade rather than the field.

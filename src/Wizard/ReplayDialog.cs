@@ -4,12 +4,13 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
-using ResMgr = Cute.Toolbox.ResourcesManager;
+// using ResMgr = Cute.Toolbox.ResourcesManager;  (an alias can't name Toolbox's field; ReplayDialog.ResMgr below reads it)
 
 namespace Wizard
 {
     public class ReplayDialog : MonoBehaviour
     {
+        private static Cute.ResourcesManager ResMgr { get { return Cute.Toolbox.ResourcesManager; } }
         #region  メンバ変数
 
         /// <summary>

@@ -3,10 +3,11 @@ using Cute;
 using static Cute.Toolbox;
 using UnityEngine;
 
-using ResourcesManager = Cute.Toolbox.ResourcesManager;
+// using ResourcesManager = Cute.Toolbox.ResourcesManager;  (an alias can't name Toolbox's field; the static using inside the namespace gives the manager)
 
 namespace Wizard.Bingo
 {
+	using static Cute.Toolbox;
     /// <summary>
     /// Small OK dialog that shows a bingo banner with a share button. The banner loads
     /// asynchronously after the object starts.

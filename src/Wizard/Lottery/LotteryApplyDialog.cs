@@ -1,10 +1,11 @@
 using Cute;
 using static Cute.Toolbox;
 using UnityEngine;
-using ResourcesManager = Cute.Toolbox.ResourcesManager;
+// using ResourcesManager = Cute.Toolbox.ResourcesManager;  (an alias can't name Toolbox's field; the static using inside the namespace gives the manager)
 
 namespace Wizard.Lottery
 {
+	using static Cute.Toolbox;
     /// <summary>
     /// Entry dialog that shows a campaign banner and message. It closes itself after
     /// DIALOG_AUTO_CLOSE_TIME unless Create is called with autoClose false.

@@ -4,10 +4,11 @@ using System.Linq;
 using Cute;
 using static Cute.Toolbox;
 using UnityEngine;
-using ResourcesManager = Cute.Toolbox.ResourcesManager;
+// using ResourcesManager = Cute.Toolbox.ResourcesManager;  (an alias can't name Toolbox's field; the static using inside the namespace gives the manager)
 
 namespace Wizard.Story.ChapterSelection.FlowChart
 {
+	using static Cute.Toolbox;
     /// <summary>
     /// Loads, keeps and switches flow-chart background particle effects, releasing their assets on
     /// destroy.

@@ -4,10 +4,11 @@ using System.Collections.Generic;
 using System.Linq;
 using Cute;
 using UnityEngine;
-using ResourcesManager = Cute.Toolbox.ResourcesManager;
+// using ResourcesManager = Cute.Toolbox.ResourcesManager;  (an alias can't name Toolbox's field; the static using inside the namespace gives the manager)
 
 namespace Wizard.Story.ChapterSelection.FlowChart
 {
+	using static Cute.Toolbox;
     /// <summary>
     /// チャプターのフローチャートを表示するビューの制御 (チャプター選択と連結)
     /// </summary>

@@ -5,11 +5,12 @@ using System.Linq;
 using Cute;
 using UnityEngine;
 using Wizard.Lottery;
-using ResourcesManager = Cute.Toolbox.ResourcesManager;
-using NetworkManager = Cute.Toolbox.NetworkManager;
+// using ResourcesManager = Cute.Toolbox.ResourcesManager;  (an alias can't name Toolbox's field; the static using inside the namespace gives the manager)
+// using NetworkManager = Cute.Toolbox.NetworkManager;  (an alias can't name Toolbox's field; the static using inside the namespace gives the manager)
 
 namespace Wizard.Scripts.Network.Data.TaskData.BuildDeckPurchase
 {
+	using static Cute.Toolbox;
 	/// <summary>
 	/// Shop page for ready-made decks. A drumroll picks the series, a wrapped list shows its
 	/// products, and a purchase runs lottery or mission reward dialogs before offering to build the
