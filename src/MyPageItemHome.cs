@@ -434,7 +434,7 @@ public class MyPageItemHome : MyPageItem
 		MailTopTask mailTopTask = GameMgr.GetIns().GetMailTopTask();
 		// The mail task gets true while the tutorial is unfinished (step not 100).
 		mailTopTask.SetParameter(Load.data._userTutorial.TutorialStep != 100);
-		StartCoroutine(NetworkManager.Connect(mailTopTask, OnRequestGift));
+		StartCoroutine(Cute.Toolbox.NetworkManager.Connect(mailTopTask, OnRequestGift));
 	}
 
 	private void OnRequestGift(NetworkTask.ResultCode error)
@@ -447,7 +447,7 @@ public class MyPageItemHome : MyPageItem
 		GameMgr.GetIns().GetSoundMgr().PlaySe(Se.TYPE.SYS_BTN_DECIDE);
 		MissionInfoTask missionInfoTask = GameMgr.GetIns().GetMissionInfoTask();
 		missionInfoTask.SetParameter();
-		StartCoroutine(NetworkManager.Connect(missionInfoTask, OpenMission));
+		StartCoroutine(Cute.Toolbox.NetworkManager.Connect(missionInfoTask, OpenMission));
 	}
 
 	private void OpenMission(NetworkTask.ResultCode error)

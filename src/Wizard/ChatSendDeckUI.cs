@@ -41,7 +41,7 @@ namespace Wizard
     
     private void OnClickDeckShareButton()
     {
-      GameMgr.GetIns().GetSoundMgr().PlaySe(Sound.Se.TYPE.SYS_COMMON_BUTTON);
+      GameMgr.GetIns().GetSoundMgr().PlaySe(Se.TYPE.SYS_COMMON_BUTTON);
     
       var task = new DeckMyListTask();
       task.SetParameter(Format.All);
@@ -100,7 +100,7 @@ namespace Wizard
       dialog.SetObj(deckDecisionUI.gameObject);
 
       dialog.onPushButton2 = deckDecisionUI.OnClickCreateCardList;
-      dialog.ClickSe_Btn2 = Sound.Se.TYPE.SYS_BTN_DECIDE;
+      dialog.ClickSe_Btn2 = Se.TYPE.SYS_BTN_DECIDE;
       dialog.isNotCloseWindowButton2 = true;
 
       deckDecisionUI.DeckName = deckData.GetDeckName();

@@ -42,7 +42,7 @@ namespace Wizard
 
     private void OnClickReplayShareButton()
     {
-      GameMgr.GetIns().GetSoundMgr().PlaySe(Sound.Se.TYPE.SYS_BTN_DECIDE);
+      GameMgr.GetIns().GetSoundMgr().PlaySe(Se.TYPE.SYS_BTN_DECIDE);
 
       var task = new ReplayInfoTask();
       // The list is built only after the replay info request completes, so it shows fresh items.

@@ -48,13 +48,13 @@ namespace Wizard
 
         if (_uiOpenCloseAnimation.IsOpen)
         {
-          GameMgr.GetIns().GetSoundMgr().PlaySe(Wizard.Sound.Se.TYPE.SYS_TOGGLE_ON);
+          GameMgr.GetIns().GetSoundMgr().PlaySe(Se.TYPE.SYS_TOGGLE_ON);
           ResetStampListScroll();
           onOpenStampListUI.Call(_uiOpenCloseAnimation);
         }
         else
         {
-          GameMgr.GetIns().GetSoundMgr().PlaySe(Wizard.Sound.Se.TYPE.SYS_TOGGLE_OFF);
+          GameMgr.GetIns().GetSoundMgr().PlaySe(Se.TYPE.SYS_TOGGLE_OFF);
           _onCloseStampListUI.Call(_uiOpenCloseAnimation);
         }
       }));
@@ -130,7 +130,7 @@ namespace Wizard
       // Assigning, not adding, replaces the click handler from the item's previous sticker.
       UIEventListener.Get(go).onClick = (GameObject g) =>
       {
-        GameMgr.GetIns().GetSoundMgr().PlaySe(Wizard.Sound.Se.TYPE.SYS_COMMON_BUTTON);
+        GameMgr.GetIns().GetSoundMgr().PlaySe(Se.TYPE.SYS_COMMON_BUTTON);
         _OnClickStamp.Invoke(id);
       };
     }

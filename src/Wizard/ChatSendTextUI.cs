@@ -39,13 +39,13 @@ namespace Wizard
         if (_uiOpenCloseAnimation.IsOpen)
         {
           UICamera.selectedObject = _uiInput.gameObject;
-          GameMgr.GetIns().GetSoundMgr().PlaySe(Wizard.Sound.Se.TYPE.SYS_TOGGLE_ON);
+          GameMgr.GetIns().GetSoundMgr().PlaySe(Se.TYPE.SYS_TOGGLE_ON);
           
           onOpenInputUI.Call(_uiOpenCloseAnimation);
         }
         else
         {
-          GameMgr.GetIns().GetSoundMgr().PlaySe(Wizard.Sound.Se.TYPE.SYS_TOGGLE_OFF);
+          GameMgr.GetIns().GetSoundMgr().PlaySe(Se.TYPE.SYS_TOGGLE_OFF);
           _onCloseInputUI.Call(_uiOpenCloseAnimation);
         }
       }));

@@ -5,6 +5,7 @@ using vsjson;
 
 namespace Wizard
 {
+	using static Cute.Toolbox;
 	/// <summary>
 	/// Gathering screen: shows the entry view when the player has no role, otherwise the
 	/// participation view.

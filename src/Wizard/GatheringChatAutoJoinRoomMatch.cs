@@ -10,6 +10,7 @@ using Wizard.RoomMatch.Handler;
 
 namespace Wizard
 {
+	using static Cute.Toolbox;
 	/// <summary>
 	/// Chat action that puts the player into a gathering match: free battle polls for a vacant
 	/// room, tournament retries the room-creation API until it reports no retry is needed.

@@ -6,6 +6,7 @@ using Cute;
 
 namespace Wizard
 {
+	using static Cute.Toolbox;
 	/// <summary>
 	/// Chat action that lists the gathering's registered decks and opens a detail dialog for a
 	/// chosen deck.

@@ -80,13 +80,13 @@ namespace Wizard
 
 		private void OnClickShowIdInputButton()
 		{
-			Wizard.Sound.GameMgr.GetIns().GetSoundMgr().PlaySe(Wizard.Sound.Se.TYPE.SYS_BTN_DECIDE);
+			GameMgr.GetIns().GetSoundMgr().PlaySe(Se.TYPE.SYS_BTN_DECIDE);
 			SetViewMode(ViewMode.ID_INPUT);
 		}
 
         private void OnClickInviteButton()
         {
-            Wizard.Sound.GameMgr.GetIns().GetSoundMgr().PlaySe(Wizard.Sound.Se.TYPE.SYS_BTN_DECIDE);
+            GameMgr.GetIns().GetSoundMgr().PlaySe(Se.TYPE.SYS_BTN_DECIDE);
             SetViewMode(ViewMode.INVITE);
         }
 

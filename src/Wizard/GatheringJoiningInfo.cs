@@ -4,6 +4,7 @@ using UnityEngine;
 
 namespace Wizard
 {
+    using static Cute.Toolbox;
     /// <summary>
     /// Panel for the joined event's info tab: rule view, notice board text, ID copy, and owner-only
     /// board editing and settings.

@@ -7,6 +7,7 @@ using UnityEngine;
 
 namespace Wizard
 {
+    using static Cute.Toolbox;
     /// <summary>
     /// Members tab: lists members, shows the count against the limit, and routes plate buttons to
     /// friend request, kick and leave flows.

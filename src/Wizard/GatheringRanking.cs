@@ -7,6 +7,7 @@ using UnityEngine;
 
 namespace Wizard
 {
+    using static Cute.Toolbox;
     /// <summary>
     /// Ranking tab: members sorted by wins, plus the battle period and the rule and format.
     /// </summary>

@@ -4,6 +4,7 @@ using UnityEngine;
 
 namespace Wizard
 {
+    using static Cute.Toolbox;
     /// <summary>
     /// Preview of an invited event, with join and reject buttons.
     /// </summary>

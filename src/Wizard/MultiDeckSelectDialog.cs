@@ -7,6 +7,7 @@ using UnityEngine;
 
 namespace Wizard
 {
+    using static Cute.Toolbox;
     /// <summary>
     /// Collects _deckCount distinct decks, one after another, from a deck list dialog. It lives on
     /// its own GameObject and destroys itself once the choice is decided.

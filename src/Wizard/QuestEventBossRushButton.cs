@@ -5,6 +5,7 @@ using Wizard.DeckSelect.FirstDisplayPageIndexGetter;
 
 namespace Wizard
 {
+    using static Cute.Toolbox;
     /// <summary>
     /// List entry for the boss challenge. It is greyed out while locked or under boss rush
     /// maintenance, but the release condition text appears only when locked.

@@ -5,6 +5,7 @@ using Wizard.Story;
 
 namespace Wizard
 {
+    using static Cute.Toolbox;
     /// <summary>
     /// List entry for the event story. Deciding it loads the story sections and opens chapter
     /// selection.

@@ -7,6 +7,7 @@ using Cute;
 
 namespace Wizard
 {
+	using static Cute.Toolbox;
     /// <summary>
     /// Campaign lobby. It fetches lobby data, then loads resources, then builds the view. It lays
     /// out the background and icon again whenever the screen size changes.

@@ -6,6 +6,7 @@ using Cute;
 
 namespace Wizard
 {
+    using static Cute.Toolbox;
     /// <summary>
     /// シークレットボス情報ダイアログ
     /// </summary>

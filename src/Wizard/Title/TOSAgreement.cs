@@ -1,4 +1,5 @@
 using UnityEngine;
+using static Cute.Toolbox;
 
 namespace Wizard.Title
 {

@@ -4,6 +4,7 @@ using UnityEngine;
 
 namespace Wizard.Dialog.Setting
 {
+	using static Cute.Toolbox;
 	public class SettingFirstBattle : MonoBehaviour
 	{
 		/// <summary>
