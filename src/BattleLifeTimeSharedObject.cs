@@ -1,5 +1,5 @@
 using System.Collections.Generic;
-using SkillCreator;
+using static SkillCreator;
 
 public class BattleLifeTimeSharedObject
 {

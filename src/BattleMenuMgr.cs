@@ -1,5 +1,5 @@
 using Cute;
-using Global;
+using static Global;
 using Grove.Gui;
 using System;
 using System.Collections.Generic;

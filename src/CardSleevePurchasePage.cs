@@ -11,6 +11,8 @@ using ResultCode = Cute.NetworkTask.ResultCode;
 
 public class CardSleevePurchasePage : BaseShopPurchasePage
 {
+	private static Cute.NetworkManager NetworkManager { get { return Cute.Toolbox.NetworkManager; } }
+	private static Cute.ResourcesManager ResourcesManager { get { return Cute.Toolbox.ResourcesManager; } }
 	[SerializeField] private GameObject SleevePurchaseDialog;
 	[SerializeField] private PurchaseConfirm _PrefabDialogPurchaseConfirm;
 	[SerializeField] private CardSleeveDetailWindow _PrefabDialogSleeveDetail;

@@ -12,6 +12,7 @@ using Wizard;
 /// </summary>
 public class ColosseumEntry : ArenaEntryBase
 {
+	private static Cute.NetworkManager NetworkManager { get { return Cute.Toolbox.NetworkManager; } }
 	[SerializeField]
 	private GameObject _detailPrefab = null;
 

@@ -8,6 +8,7 @@ using Wizard;
 /// </summary>
 public class ColosseumEntryDialog : ArenaEntryDialogBase
 {
+	private static Cute.NetworkManager NetworkManager { get { return Cute.Toolbox.NetworkManager; } }
 	/// <summary>
 	/// 闘技場LeftPanel
 	/// </summary>

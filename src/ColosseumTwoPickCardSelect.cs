@@ -7,6 +7,7 @@ using Wizard.Data.ArenaData;
 
 public class ColosseumTwoPickCardSelect : TwoPickCardSelectBase
 {
+	private static Cute.NetworkManager NetworkManager { get { return Cute.Toolbox.NetworkManager; } }
 	protected override CardBasePrm.ClanType GetSelectedClassId()
 	{
 		return (CardBasePrm.ClanType)ColosseumUI.GetInstance().selectClassId;

@@ -8,6 +8,7 @@ using Wizard.UI;
 
 public class ColosseumTwoPickClassSelect : TwoPickClassSelectBase
 {
+	private static Cute.NetworkManager NetworkManager { get { return Cute.Toolbox.NetworkManager; } }
 	protected override GameObject GetUIBaseGameObject()
 	{
 		return ParentObject;

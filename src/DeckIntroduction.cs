@@ -22,6 +22,8 @@ using Debug = UnityEngine.Debug;
 /// </summary>
 public class DeckIntroduction : MonoBehaviour
 {
+    private static Cute.NetworkManager NetworkManager { get { return Cute.Toolbox.NetworkManager; } }
+    private static Cute.ResourcesManager ResourcesManager { get { return Cute.Toolbox.ResourcesManager; } }
     private const int MAX_WIDTH_ANNOTATION_LABEL = 210;
     private static readonly Vector2 FORMAT_CHANGE_UI_POSITION = new Vector2(-466, 246);
     private const Format DEFAULT_FORMAT = Format.Rotation;

@@ -14,6 +14,7 @@ using MotionType = ClassCharaPrm.MotionType;
 /// </summary>
 public class Effect3dInformation : MonoBehaviour
 {
+    private static Cute.ResourcesManager ResourcesManager { get { return Cute.Toolbox.ResourcesManager; } }
     /// <summary>
     /// One effect entry. Over several frames it moves from loading the instance, to requesting
     /// materials, to swapping shaders, and then to playing.

@@ -7,6 +7,8 @@ using Wizard;
 
 public class FontChanger
 {
+	private static Cute.AssetManager AssetManager { get { return Cute.Toolbox.AssetManager; } }
+	private static Cute.SavedataManager SavedataManager { get { return Cute.Toolbox.SavedataManager; } }
 	public void Start()
 	{
 	}

@@ -10,6 +10,7 @@ using Wizard;
 /// size and lets the player page through class, card or story views.
 /// </summary>
 public class LoadingDownLoad : LoadingBase {
+	private static Cute.ResourcesManager ResourcesManager { get { return Cute.Toolbox.ResourcesManager; } }
 
 	[SerializeField]
 	private BoxCollider[] _flickColliderArray;

@@ -13,6 +13,8 @@ using Wizard.RoomMatch;
 /// </summary>
 public class MyPageItemArena : MyPageItem
 {
+    private static Cute.NetworkManager NetworkManager { get { return Cute.Toolbox.NetworkManager; } }
+    private static Cute.ResourcesManager ResourcesManager { get { return Cute.Toolbox.ResourcesManager; } }
     /// <summary>ヒーローズ開始時は対戦方法選択をスキップ</summary>
     private const int HEROES_SKIP_PAGE                  = 2;
 

@@ -13,6 +13,7 @@ using Wizard;
 /// </summary>
 public class PaymentImpl : PaymentBase, IPaymentCallback
 {
+	private static Cute.NetworkManager NetworkManager { get { return Cute.Toolbox.NetworkManager; } }
 	public enum PaymentOriginalScreen
 	{
 		SHOP_PLUS,

@@ -13,6 +13,7 @@ using Wizard;
 /// </summary>
 public class PaymentPC : PaymentBase
 {
+	private static Cute.NetworkManager NetworkManager { get { return Cute.Toolbox.NetworkManager; } }
 	public event Action ProductListSucceeded;
 	public event Action ProductListFailed;
 	public event Action<string> FinishFailureEvent;

@@ -1,6 +1,6 @@
 using Cute;
 using Cute.Net;
-using Cute.NetworkTask;
+using static Cute.NetworkTask;
 
 using System;
 using System.Collections.Generic;

@@ -2,7 +2,7 @@ using Cute;
 using Cute.Lib;
 using Cute.Lib.Extend;
 using Cute.Net;
-using Cute.NetworkTask;
+using static Cute.NetworkTask;
 
 using System;
 using System.Collections.Generic;

@@ -15,6 +15,7 @@ using Wizard.Lottery;
 /// </summary>
 public class ResultAnimationAgent : MonoBehaviour
 {
+    private static Cute.ResourcesManager ResourcesManager { get { return Cute.Toolbox.ResourcesManager; } }
     /// <summary>
     /// 自動でダイアログを閉じる時間
     /// </summary>

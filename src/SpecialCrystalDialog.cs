@@ -7,6 +7,7 @@ using Wizard;
 
 public class SpecialCrystalDialog : MonoBehaviour
 {
+    private static Cute.NetworkManager NetworkManager { get { return Cute.Toolbox.NetworkManager; } }
     private const int TIME_LIMIT_ERROR_CODE = 4305;
     private const float FLICK_MARGIN = 70f;
 

@@ -2,10 +2,11 @@ using System.Collections;
 using UnityEngine;
 using Cute;
 using static Cute.Toolbox;
-using Wizard.ToolboxGame;
+using static Wizard.ToolboxGame;
 
 public class SplashUI : UIBase
 {
+    private static Cute.SceneManager SceneManager { get { return Cute.Toolbox.SceneManager; } }
     [SerializeField]
     private UITexture DortedorLogo;
 

@@ -1,6 +1,6 @@
 using System.Collections;
 using UnityEngine;
-using Wizard.ToolboxGame;
+using static Wizard.ToolboxGame;
 
 public class SubStoryUI : UIBase
 {

@@ -4,6 +4,7 @@ using UnityEngine;
 
 namespace Wizard
 {
+    using static Cute.Toolbox;
     /// <summary>
     /// Dialog body that enables the red delete button only while the typed text equals the code
     /// shown in the label.

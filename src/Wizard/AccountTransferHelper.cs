@@ -6,6 +6,7 @@ using UnityEngine;
 
 namespace Wizard
 {
+	using static Cute.Toolbox;
 	public class AccountTransferHelper
 	{
 		/// <summary>

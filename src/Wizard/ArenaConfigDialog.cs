@@ -6,6 +6,7 @@ using System.Linq;
 using UnityEngine;
 namespace Wizard
 {
+    using static Cute.Toolbox;
     /// <summary>
     /// 闘技場設定場
     /// </summary>

@@ -8,6 +8,7 @@ using UnityEngine;
 
 namespace Wizard
 {
+	using static Cute.Toolbox;
 	public class CardImageHelpder : MonoBehaviour
 	{
 		private static readonly List<int> BOSS_RUSH_SPECIAL_CARD_ID = new List<int>()

@@ -6,6 +6,7 @@ using UnityEngine;
 
 namespace Wizard
 {
+    using static Cute.Toolbox;
     /// <summary>
     /// History dialog for the current challenge; it is built hidden and shown only after the
     /// Profile atlas has loaded.

@@ -4,6 +4,7 @@ using UnityEngine;
 
 namespace Wizard
 {
+    using static Cute.Toolbox;
     /// <summary>
     /// Ranking dialog with one page for 2Pick and one for Sealed; if one list is empty, only the
     /// other page is shown and paging is disabled.

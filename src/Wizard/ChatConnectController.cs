@@ -5,6 +5,7 @@ using static Cute.Toolbox;
 
 namespace Wizard
 {
+    using static Cute.Toolbox;
     /// <summary>
     /// Runs chat polling on a timer and wraps each request with loading and error handling; a
     /// PollingInterval of 0 means polling is stopped.

@@ -6,6 +6,7 @@ using static Cute.Toolbox;
 
 namespace Wizard
 {
+    using static Cute.Toolbox;
     /// <summary>
     /// Shows a deck from a chat log entry in a card list view, loading card assets on demand and
     /// optionally offering delete.

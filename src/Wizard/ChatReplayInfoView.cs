@@ -3,12 +3,13 @@ using Cute;
 using static Cute.Toolbox;
 using static Wizard.Data;
 using TMPro;
-using Wizard.Sound;
+// using Wizard.Sound;  (no such namespace; nothing here used it)
 using UnityEngine;
 using UnityEngine.EventSystems;
 
 namespace Wizard
 {
+    using static Cute.Toolbox;
   /// <summary>
   /// Shows one shared replay: both players' names, emblems and classes, the format, battle type
   /// with start time, and which side won.

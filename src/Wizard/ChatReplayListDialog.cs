@@ -8,6 +8,7 @@ using UnityEngine;
 
 namespace Wizard
 {
+    using static Cute.Toolbox;
   /// <summary>
   /// Scrolling list of recent replays; preloads opponent emblems and country flags before building
   /// rows, and releases them on destroy.

@@ -1,6 +1,6 @@
 using System;
 using Cute;
-using Wizard.Sound;
+// using Wizard.Sound;  (no such namespace; nothing here used it)
 using UnityEngine;
 
 namespace Wizard

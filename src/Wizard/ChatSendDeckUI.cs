@@ -1,7 +1,7 @@
 using System;
 using System.Linq;
 using Cute;
-using Cute.NetworkTask;
+using static Cute.NetworkTask;
 using TMPro;
 using UnityEngine;
 using UnityEngine.UI;

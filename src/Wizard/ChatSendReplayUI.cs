@@ -1,6 +1,6 @@
 using System;
 using Cute;
-using Cute.NetworkTask;
+using static Cute.NetworkTask;
 using TMPro;
 using UnityEngine;
 using UnityEngine.UI;

@@ -6,6 +6,7 @@ using UnityEngine;
 
 namespace Wizard
 {
+    using static Cute.Toolbox;
   /// <summary>
   /// Sticker picker using a wrap content that recycles a fixed pool of textures over the full
   /// sticker list.

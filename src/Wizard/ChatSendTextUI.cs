@@ -1,7 +1,7 @@
 using System;
 using Cute;
 using TMPro;
-using Wizard.Sound;
+// using Wizard.Sound;  (no such namespace; nothing here used it)
 using UnityEngine;
 
 namespace Wizard

@@ -15,6 +15,7 @@ using static Wizard.DeckListUtility;
 
 namespace Wizard
 {
+    using static Cute.Toolbox;
     public class CompetitionLobby : UIBase
     {
         /// <summary>

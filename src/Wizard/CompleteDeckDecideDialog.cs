@@ -6,6 +6,7 @@ using static Wizard.Data;
 
 namespace Wizard
 {
+    using static Cute.Toolbox;
     /// <summary>
     /// 完成しているデッキを決定するダイアログ
     /// </summary>

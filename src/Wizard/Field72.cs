@@ -1,7 +1,7 @@
 using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
-using com.pellarel.Wizard;
+// using com.pellarel.Wizard;  (no such namespace; nothing here used it)
 
 namespace Wizard
 {

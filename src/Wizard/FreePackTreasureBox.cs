@@ -6,6 +6,7 @@ using UnityEngine;
 
 namespace Wizard
 {
+	using static Cute.Toolbox;
 	/// <summary>
 	/// One selectable treasure box on the free card pack screen; it plays idle and open effects and
 	/// reports the picked box to the server before opening.

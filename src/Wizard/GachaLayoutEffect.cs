@@ -6,6 +6,7 @@ using UnityEngine;
 
 namespace Wizard
 {
+	using static Cute.Toolbox;
 	/// <summary>
 	/// Loads the effect for the pack screen and optionally clips it with an NGUI stencil mask.
 	/// </summary>

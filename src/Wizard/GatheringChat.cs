@@ -8,6 +8,7 @@ using UnityEngine;
 
 namespace Wizard
 {
+	using static Cute.Toolbox;
 	/// <summary>
 	/// Chat screen for a group event. It shows the action buttons allowed at the current stage and
 	/// announces stage changes found in new messages.

@@ -3,7 +3,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
-using Wizard.Sound;
+// using Wizard.Sound;  (no such namespace; nothing here used it)
 using Wizard.Gacha;
 using Wizard.RoomMatch;
 

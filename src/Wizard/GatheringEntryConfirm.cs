@@ -2,10 +2,11 @@ using System.Collections.Generic;
 using UnityEngine;
 using Cute;
 using static Cute.Toolbox;
-using Wizard.Sound;
+// using Wizard.Sound;  (no such namespace; nothing here used it)
 
 namespace Wizard
 {
+    using static Cute.Toolbox;
     public class GatheringEntryConfirm : MonoBehaviour
     {
         [SerializeField]

@@ -6,6 +6,7 @@ using UnityEngine;
 
 namespace Wizard
 {
+	using static Cute.Toolbox;
 	/// <summary>
 	/// Invite tab for organisers: lists pending invitations with cancel, invites friends or users
 	/// by viewer ID, and copies a shareable invite text.

@@ -11,6 +11,7 @@ using Wizard.ErrorDialog;
 
 namespace Wizard
 {
+    using static Cute.Toolbox;
     /// <summary>
     /// Guild category tab that lists pending invitations and lets staff invite players by viewer ID
     /// or from the friend list; it owns every image it loads into _loadedResourceList and frees

@@ -8,6 +8,7 @@ using static Cute.Toolbox;
 
 namespace Wizard
 {
+    using static Cute.Toolbox;
     /// <summary>
     /// Invite-confirmation dialog for one user; it loads that user's images, and after the dialog
     /// closes it unloads them and destroys its own object.

@@ -7,6 +7,7 @@ using Wizard.Scripts.Network.Data.TaskData.Guild;
 
 namespace Wizard
 {
+    using static Cute.Toolbox;
     /// <summary>
     /// Confirm dialog for joining a guild, either from an invitation or by applying; it destroys
     /// its host object when it closes.

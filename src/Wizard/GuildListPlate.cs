@@ -6,6 +6,7 @@ using Wizard.Scripts.Network.Data.TaskData.Guild;
 
 namespace Wizard
 {
+    using static Cute.Toolbox;
     /// <summary>
     /// One row in the guild list showing emblem, name, member count, activity type and join
     /// condition, with one or two action buttons.

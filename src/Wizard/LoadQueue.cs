@@ -5,6 +5,7 @@ using static Cute.Toolbox;
 
 namespace Wizard
 {
+    using static Cute.Toolbox;
     public class LoadQueue
     {
         public delegate void Callback(string id);

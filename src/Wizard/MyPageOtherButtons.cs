@@ -9,6 +9,7 @@ using Wizard.UI.Dialog;
 
 namespace Wizard
 {
+	using static Cute.Toolbox;
 	/// <summary>
 	/// Drives the "other" menu on the home screen. Init must run before _enableOtherButtons is
 	/// read, because the list stays null until then.

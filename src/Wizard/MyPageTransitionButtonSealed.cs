@@ -4,6 +4,7 @@ using UnityEngine;
 
 namespace Wizard
 {
+    using static Cute.Toolbox;
     /// <summary>
     /// マイページ シールドバトル遷移ボタン
     /// </summary>

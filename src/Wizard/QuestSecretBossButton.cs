@@ -6,6 +6,7 @@ using Wizard;
 
 namespace Wizard
 {
+    using static Cute.Toolbox;
     public class QuestSecretBossButton : QuestSelectionButtonBase
     {
         private const int DECK_SELECT_UI_DEPTH = 40;

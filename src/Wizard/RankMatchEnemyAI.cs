@@ -10,7 +10,7 @@ using Wizard.Battle.View.Vfx;
 // using Wizard.Const;  (no such namespace; nothing here used it)
 // using Wizard.Scene;  (no such namespace; nothing here used it)
 // using Wizard.Scene.Battle;  (no such namespace; nothing here used it)
-using Wizard.Sound;
+// using Wizard.Sound;  (no such namespace; nothing here used it)
 
 
 namespace Wizard

@@ -10,6 +10,7 @@ using System.Collections;
 
 namespace Wizard
 {
+    using static Cute.Toolbox;
     /// <summary>
     /// One replay dialog entry. It sets up the list view and, on click, starts the replay from
     /// local files or from the server.

@@ -6,6 +6,7 @@ using UnityEngine;
 
 namespace Wizard
 {
+	using static Cute.Toolbox;
 	//ワールドに返す、スキップアニメーションクラス
 	public class ReplaySkipAnimation : MonoBehaviour
 	{

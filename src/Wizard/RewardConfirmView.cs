@@ -10,6 +10,7 @@ using Cute;
 
 namespace Wizard
 {
+	using static Cute.Toolbox;
 	/// <summary>
 	/// Builds one grid cell per reward once the reward textures are loaded, and releases those
 	/// textures when destroyed.

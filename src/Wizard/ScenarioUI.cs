@@ -7,6 +7,7 @@ using UnityEngine;
 
 namespace Wizard
 {
+	using static Cute.Toolbox;
 	public class ScenarioUI : UIBase
 	{
 		[SerializeField] private GameObject m_objRoot;

@@ -7,6 +7,7 @@ using UnityEngine.UI;
 
 namespace Wizard
 {
+    using static Cute.Toolbox;
     /// <summary>
     /// シールドバトル : カードパックオープン演出
     /// </summary>

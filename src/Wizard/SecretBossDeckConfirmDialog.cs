@@ -7,6 +7,7 @@ using UnityEngine;
 
 namespace Wizard
 {
+    using static Cute.Toolbox;
     public class SecretBossDeckConfirmDialog : MonoBehaviour
     {
         public const string LAYER_NAME = "MyPage";

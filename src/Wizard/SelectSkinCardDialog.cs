@@ -9,6 +9,7 @@ using UnityEngine;
 
 namespace Wizard
 {
+    using static Cute.Toolbox;
     /// <summary>
     /// Dialog for browsing skin cards by class tab, previewing them, and either toggling selections
     /// (returned through onClickOk) or, in acquire mode, picking one card via its acquire button.

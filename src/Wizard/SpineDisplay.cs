@@ -6,6 +6,7 @@ using UnityEngine;
 
 namespace Wizard
 {
+    using static Cute.Toolbox;
     public class SpineDisplay : MonoBehaviour
     {
         // Animation用のTransform名

@@ -8,6 +8,7 @@ using Wizard.Title;
 
 namespace Wizard
 {
+	using static Cute.Toolbox;
 	/// <summary>
 	/// Atlas管理クラス
 	/// </summary>

@@ -2,6 +2,7 @@ using Cute;
 using static Cute.Toolbox;
 
 namespace Wizard {
+	using static Cute.Toolbox;
 	/// <summary>
 	/// ユーザー地域コードを更新するクラス.
 	/// </summary>

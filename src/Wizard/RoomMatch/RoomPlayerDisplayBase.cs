@@ -7,7 +7,7 @@ using Wizard.Scripts.Network.Data;
 using Wizard.RoomMatch.Manager;
 using RoomMatch.RoomMatch.Navigation;
 using System.Collections.Generic;
-using Cute.NetworkTask;
+using static Cute.NetworkTask;
 using Spine;
 
 namespace Wizard.RoomMatch

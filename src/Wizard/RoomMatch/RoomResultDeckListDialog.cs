@@ -5,10 +5,11 @@ using UnityEngine;
 using static Wizard.Data;
 using Coroutine = System.Collections.IEnumerator;
 using static Cute.Toolbox;
-using Cute.ResourcesManager;
+using static Cute.ResourcesManager;
 using CardBasePrm;
 
 namespace Wizard.RoomMatch{
+	using static Cute.Toolbox;
 	//ダイアログ表示用クラス
 	public class RoomResultDeckListDialog : MonoBehaviour {
 		[SerializeField] private SimpleScrollViewUI _scrollView;

@@ -4,6 +4,7 @@ using UnityEngine;
 
 namespace Wizard.Title
 {
+    using static Cute.Toolbox;
     /// <summary>
     /// 選択的個人情報の取扱い.
     /// </summary>

@@ -5,6 +5,7 @@ using Wizard.Battle.Recovery;
 
 namespace Wizard.Title
 {
+    using static Cute.Toolbox;
     /// <summary>
     /// PlayerStaticData の情報をサーバーからリクエストして更新する。
     /// </summary>

@@ -4,6 +4,7 @@ using static Wizard.Data;
 
 namespace Wizard.Title
 {
+    using static Cute.Toolbox;
     /// <summary>
     /// ユーザー名登録ID受付をおこなう。
     /// </summary>

@@ -8,6 +8,7 @@ using Wizard.ErrorDialog;
 
 namespace Wizard.UIFriend
 {
+	using static Cute.Toolbox;
 	/// <summary>
 	/// One row of the friend list; the buttons it shows and the server call each one makes depend
 	/// on the category chosen in FriendClass.

@@ -9,6 +9,7 @@ using Object = UnityEngine.Object;
 
 namespace Wizard.PopularityVote.Neutral
 {
+    using static Cute.Toolbox;
     /// <summary>
     /// 人気投票の中立購入のシーン
     /// </summary>

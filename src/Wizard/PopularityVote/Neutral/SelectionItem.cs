@@ -4,6 +4,7 @@ using UnityEngine;
 
 namespace Wizard.PopularityVote.Neutral
 {
+    using static Cute.Toolbox;
     /// <summary>
     /// CardThumbnail を包む選択要素。
     /// </summary>

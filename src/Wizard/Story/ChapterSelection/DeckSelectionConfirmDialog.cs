@@ -5,6 +5,7 @@ using Wizard.Dialog;
 
 namespace Wizard.Story.ChapterSelection
 {
+    using static Cute.Toolbox;
     /// <summary>
     /// デッキ決定選択ダイアログを生成するクラス
     /// </summary>

@@ -8,6 +8,7 @@ using Wizard.Dialog;
 
 namespace Wizard.Story.ChapterSelection
 {
+    using static Cute.Toolbox;
     /// <summary>
     /// デッキ選択ダイアログを生成するクラス
     /// 冒険ストーリー、イベント、コラボのチャプターで「出陣」を押した際の主な処理

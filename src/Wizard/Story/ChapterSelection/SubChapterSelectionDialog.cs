@@ -8,6 +8,7 @@ using Wizard.Dialog;
 
 namespace Wizard.Story.ChapterSelection
 {
+    using static Cute.Toolbox;
     /// <summary>
     /// サブチャプター選択ダイアログを生成するクラス。ボタンリソースのロードも行う。
     /// </summary>

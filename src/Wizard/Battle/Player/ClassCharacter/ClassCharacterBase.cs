@@ -1,6 +1,6 @@
 using UnityEngine;
 using System.Collections;
-using ClassCharaPrm;
+using static ClassCharaPrm;
 using Wizard.Battle.Sound;
 using Wizard.Battle.View.Vfx;
 

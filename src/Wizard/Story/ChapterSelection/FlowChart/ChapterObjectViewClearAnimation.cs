@@ -8,6 +8,7 @@ using Object = UnityEngine.Object;
 
 namespace Wizard.Story.ChapterSelection.FlowChart
 {
+    using static Cute.Toolbox;
     /// <summary>
     /// Drives the clear sequence for one cleared chapter. Call PrepareCoroutine first, then
     /// PlayClearAnimationCoroutine, then PlayClearFocusAnimationCoroutine; the play methods use the
