@@ -1,5 +1,5 @@
 using UnityEngine;
-using CardBasePrm;
+using static Wizard.Battle.Card.CardBasePrm;
 
 namespace Wizard
 {

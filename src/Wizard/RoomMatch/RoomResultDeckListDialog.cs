@@ -6,7 +6,7 @@ using static Wizard.Data;
 using Coroutine = System.Collections.IEnumerator;
 using static Cute.Toolbox;
 using static Cute.ResourcesManager;
-using CardBasePrm;
+using static Wizard.Battle.Card.CardBasePrm;
 
 namespace Wizard.RoomMatch{
 	using static Cute.Toolbox;

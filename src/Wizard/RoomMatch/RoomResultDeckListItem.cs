@@ -2,7 +2,7 @@ using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 using Cute;
-using CardBasePrm;
+using static Wizard.Battle.Card.CardBasePrm;
 using static Wizard.Data;
 using Coroutine = System.Collections.IEnumerator;
 
