@@ -28,9 +28,15 @@ namespace Player
                     case "--server": if (i + 1 < args.Length) server = args[++i]; break;
                     case "--frames": if (i + 1 < args.Length) int.TryParse(args[++i], out startFrames); break;
                     case "--data": if (i + 1 < args.Length) { Application.DataRoot = System.IO.Path.GetFullPath(args[++i]); PlayerPrefs.Reload(); } break;
+                    case "--resources": if (i + 1 < args.Length) Resources.ResourcesRoot = System.IO.Path.GetFullPath(args[++i]); break;
                     case "--pace": s_pace = true; break;
                     default: Console.Error.WriteLine("unknown argument: " + args[i]); break;
                 }
+            }
+            if (Resources.ResourcesRoot == null && System.IO.Directory.Exists("src/Resources"))
+            {
+                // The game's Resources folder is built into the player: run from the repository root, it is src/Resources.
+                Resources.ResourcesRoot = System.IO.Path.GetFullPath("src/Resources");
             }
             if (!string.IsNullOrEmpty(server))
             {

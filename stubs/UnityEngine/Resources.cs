@@ -20,8 +20,10 @@ namespace UnityEngine
 
         /// <summary>Optional hook: makes the placeholder for a path and type (return null for the default blank one).</summary>
         public static Func<string, Type, Object> PlaceholderFactory { get; set; }
-        /// <summary>The folder where text assets are looked up: playerdata/Resources.</summary>
-        public static string DataFolder { get { return Path.Combine(Application.DataRoot, "Resources"); } }
+        /// <summary>The folder of the game's own resources (the player sets it to src/Resources); null for playerdata/Resources.</summary>
+        public static string ResourcesRoot { get; set; }
+        /// <summary>The folder where text assets are looked up: ResourcesRoot, else playerdata/Resources.</summary>
+        public static string DataFolder { get { return ResourcesRoot ?? Path.Combine(Application.DataRoot, "Resources"); } }
 
         static string FindFile(string path)
         {
