@@ -3,7 +3,7 @@ using System.Collections;
 using System.Collections.Generic;
 using Cute;
 using static Cute.Toolbox;
-using ResourcesManager = Cute.Toolbox.ResourcesManager;
+using ResourcesManager = Cute.ResourcesManager;
 
 namespace Wizard
 {

@@ -4,7 +4,7 @@ using System.Linq;
 using Cute;
 using static Cute.Toolbox;
 using UnityEngine;
-using ResourcesManager = Cute.Toolbox.ResourcesManager;
+using ResourcesManager = Cute.ResourcesManager;
 
 namespace Wizard.Story.ChapterSelection.FlowChart
 {
