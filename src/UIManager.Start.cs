@@ -1,4 +1,5 @@
 using UnityEngine;
+using Cute;
 using Wizard;
 using Wizard.Dialog.Setting;
 using Wizard.UI.ReportToManagement;
