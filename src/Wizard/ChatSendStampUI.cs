@@ -6,6 +6,7 @@ using UnityEngine;
 
 namespace Wizard
 {
+    using static Cute.Toolbox;
   /// <summary>
   /// Sticker picker using a wrap content that recycles a fixed pool of textures over the full
   /// sticker list.
@@ -48,13 +49,13 @@ namespace Wizard
 
         if (_uiOpenCloseAnimation.IsOpen)
         {
-          GameMgr.GetIns().GetSoundMgr().PlaySe(Wizard.Sound.Se.TYPE.SYS_TOGGLE_ON);
+          GameMgr.GetIns().GetSoundMgr().PlaySe(Se.TYPE.SYS_TOGGLE_ON);
           ResetStampListScroll();
           onOpenStampListUI.Call(_uiOpenCloseAnimation);
         }
         else
         {
-          GameMgr.GetIns().GetSoundMgr().PlaySe(Wizard.Sound.Se.TYPE.SYS_TOGGLE_OFF);
+          GameMgr.GetIns().GetSoundMgr().PlaySe(Se.TYPE.SYS_TOGGLE_OFF);
           _onCloseStampListUI.Call(_uiOpenCloseAnimation);
         }
       }));
@@ -130,7 +131,7 @@ namespace Wizard
       // Assigning, not adding, replaces the click handler from the item's previous sticker.
       UIEventListener.Get(go).onClick = (GameObject g) =>
       {
-        GameMgr.GetIns().GetSoundMgr().PlaySe(Wizard.Sound.Se.TYPE.SYS_COMMON_BUTTON);
+        GameMgr.GetIns().GetSoundMgr().PlaySe(Se.TYPE.SYS_COMMON_BUTTON);
         _OnClickStamp.Invoke(id);
       };
     }
