@@ -61,9 +61,23 @@ public partial class DataMgr
 
 	public List<int> FavoriteCardList = new List<int>();
 
+	// The deck list the last deck reply gave.
+	public DeckGroupListData CurrentDeckListParamData = new DeckGroupListData();
+
 	public int PuzzleQuestId;
 
 	public int PracticePuzzleGroupId;
+
+	/// <summary>
+	/// The DataMgr that GameMgr made last (GameMgr holds one); DeckData reads the owned and
+	/// maintenance cards through it.
+	/// </summary>
+	internal static DataMgr Current { get; private set; }
+
+	public DataMgr()
+	{
+		Current = this;
+	}
 
 	public SpotCardList SpotCardData
 	{
