@@ -61,9 +61,6 @@ public partial class DataMgr
 
 	public List<int> FavoriteCardList = new List<int>();
 
-	// The deck list the last deck reply gave.
-	public DeckGroupListData CurrentDeckListParamData = new DeckGroupListData();
-
 	public int PuzzleQuestId;
 
 	public int PracticePuzzleGroupId;

@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using Wizard;
 
 /// <summary>
 /// The game's running data that GameMgr holds: the kind of the battle being set up, the
@@ -78,6 +79,7 @@ public partial class DataMgr
 	private List<int> _currentDeckData = new List<int>();
 	private List<int> _currentEnemyDeckData = new List<int>();
 	private int _selectDeckId = -1;
+	private Format _selectDeckFormat = Format.Rotation;
 	private int _playerCharaId;
 	private int _enemyCharaId;
 	private string _playerEmotionId = string.Empty;
@@ -194,6 +196,11 @@ public partial class DataMgr
 		return num;
 	}
 
+	/// <summary>
+	/// The deck list of the last deck reply.
+	/// </summary>
+	public DeckGroupListData CurrentDeckListParamData { get; set; }
+
 	public void SetCurrentDeckData(List<int> cardIdList)
 	{
 		_currentDeckData = new List<int>(cardIdList);
@@ -218,6 +225,21 @@ public partial class DataMgr
 	{
 		return _selectDeckId;
 	}
+
+	public void SetSelectDeckFormat(Format format)
+	{
+		_selectDeckFormat = format;
+	}
+
+	public Format GetSelectDeckFormat()
+	{
+		return _selectDeckFormat;
+	}
+
+	/// <summary>
+	/// The kind (custom, default, trial...) of the deck selected last.
+	/// </summary>
+	public DeckAttributeType LastSelectDeckAttributeType { get; set; }
 
 	public void SetPlayerCharaId(int charaId)
 	{

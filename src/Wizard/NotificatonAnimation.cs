@@ -5,13 +5,14 @@ using UnityEngine;
 namespace Wizard
 {
 	/// <summary>
-	/// The notice bar that slides in with one message after another (maintenance times, cleared
-	/// missions and achievements, a gathering's match), each shown for a while, then hides.
+	/// The strip that slides in to tell the user of achieved missions, results, maintenance and
+	/// gathering matches. Exec shows the messages one after another, each for a while, and then
+	/// removes the strip.
 	/// </summary>
 	public class NotificatonAnimation : MonoBehaviour
 	{
 		/// <summary>
-		/// One message and its kind; the kind picks the bar's colour.
+		/// One message to show and the kind of notice it is.
 		/// </summary>
 		public class Param
 		{
@@ -30,87 +31,47 @@ namespace Wizard
 			public Param(Type type, string message)
 			{
 				NotificationType = type;
-				Message = message ?? string.Empty;
+				Message = message;
 			}
 		}
 
+		// 1件の表示時間 (秒)
 		private const float DISPLAY_TIME = 2.5f;
-		private const float INTERVAL_TIME = 0.3f;
-
-		// The bar's colours: blue for results and missions, orange for maintenance, green for matches.
-		private static readonly Color ResultColor = new Color(0.2f, 0.45f, 0.9f);
-		private static readonly Color MaintenanceColor = new Color(0.95f, 0.55f, 0.1f);
-		private static readonly Color MatchingColor = new Color(0.2f, 0.75f, 0.35f);
-
-		[SerializeField]
-		private GameObject _root;
+		// メンテナンスのお知らせは長めに出す
+		private const float MAINTENANCE_DISPLAY_TIME = 4f;
 
 		[SerializeField]
 		private UILabel _messageLabel;
 
 		[SerializeField]
-		private UISprite _background;
+		private GameObject _root;
 
-		public bool IsPlaying { get; private set; }
-
-		private void Awake()
-		{
-			if (_root != null)
-			{
-				_root.SetActive(false);
-			}
-		}
-
-		/// <summary>
-		/// Shows the messages in order, each for DISPLAY_TIME, then hides the bar.
-		/// </summary>
 		public IEnumerator Exec(List<Param> paramList)
 		{
-			if (paramList == null || paramList.Count == 0)
+			if (paramList != null)
 			{
-				yield break;
-			}
-			IsPlaying = true;
-			foreach (Param param in paramList)
-			{
-				if (string.IsNullOrEmpty(param.Message))
+				foreach (Param param in paramList)
 				{
-					continue;
-				}
-				if (_messageLabel != null)
-				{
+					if (string.IsNullOrEmpty(param.Message))
+					{
+						continue;
+					}
 					_messageLabel.text = param.Message;
-				}
-				if (_background != null)
-				{
-					_background.color = GetColor(param.NotificationType);
-				}
-				if (_root != null)
-				{
 					_root.SetActive(true);
-				}
-				yield return new WaitForSeconds(DISPLAY_TIME);
-				if (_root != null)
-				{
+					yield return new WaitForSeconds(GetDisplayTime(param.NotificationType));
 					_root.SetActive(false);
 				}
-				yield return new WaitForSeconds(INTERVAL_TIME);
 			}
-			IsPlaying = false;
+			Destroy(gameObject);
 		}
 
-		private static Color GetColor(Param.Type type)
+		private static float GetDisplayTime(Param.Type type)
 		{
-			switch (type)
+			if (type == Param.Type.MaintenanceOnHome || type == Param.Type.MaintenanceOnResult)
 			{
-			case Param.Type.MaintenanceOnHome:
-			case Param.Type.MaintenanceOnResult:
-				return MaintenanceColor;
-			case Param.Type.GatheringMatching:
-				return MatchingColor;
-			default:
-				return ResultColor;
+				return MAINTENANCE_DISPLAY_TIME;
 			}
+			return DISPLAY_TIME;
 		}
 	}
 }
