@@ -26,7 +26,7 @@ namespace Game.Tests
         /// <summary>
         /// The battle scene (SBattleLoad) loads once the battle is set up, then plays its effects frame by
         /// frame in the player loop: a loading step holds the main effect back, a delayed setup
-        /// runs when its turn comes, a callback wait holds everything after it (the phases too)
+        /// runs when its turn comes, a sequence waits for the slowest effect of a parallel player, a callback wait holds everything after it (the phases too)
         /// until it is called, and the battle then plays on to its second turn.
         /// </summary>
         [Fact]
@@ -58,6 +58,10 @@ namespace Game.Tests
             var callback = new WaitCallbackVfx();
             mgr.VfxMgr.RegisterSequentialVfx(VfxWithLoading.Create(WaitVfx.Create(0.5f), InstantVfx.Create(() => order.Add("main"))));
             mgr.VfxMgr.RegisterSequentialVfx(new DelaySetupVfx(() => { order.Add("setup"); return WaitVfx.Create(0.2f); }));
+            // A parallel player ends with its slowest child; the sequence moves on after it.
+            mgr.VfxMgr.RegisterSequentialVfx(SequentialVfxPlayer.Create(
+                ParallelVfxPlayer.Create(WaitVfx.Create(0.1f), WaitVfx.Create(0.3f)),
+                InstantVfx.Create(() => order.Add("after parallel"))));
             mgr.VfxMgr.RegisterSequentialVfx(callback);
             mgr.VfxMgr.RegisterSequentialVfx(InstantVfx.Create(() => order.Add("after callback")));
             battleLoad.StartBattleScene();
@@ -68,14 +72,20 @@ namespace Game.Tests
             Assert.True(PlayerLoopRunner.RunUntil(() => order.Count == 2, 20));
             Assert.Equal(new[] { "main", "setup" }, order);
 
-            PlayerLoopRunner.RunFrames(100);
+            // The 0.2 s of the delayed setup and the 0.3 s of the slower parallel child.
+            PlayerLoopRunner.RunFrames(8);
             Assert.Equal(2, order.Count);
+            Assert.True(PlayerLoopRunner.RunUntil(() => order.Count == 3, 10));
+            Assert.Equal("after parallel", order[2]);
+
+            PlayerLoopRunner.RunFrames(100);
+            Assert.Equal(3, order.Count);
             Assert.False(mgr.VfxMgr.IsEnd);
             Assert.Equal(0, mgr.CurrentTurn);
 
             callback.Callback();
-            Assert.True(PlayerLoopRunner.RunUntil(() => order.Count == 3, 5));
-            Assert.Equal("after callback", order[2]);
+            Assert.True(PlayerLoopRunner.RunUntil(() => order.Count == 4, 5));
+            Assert.Equal("after callback", order[3]);
             Assert.True(PlayerLoopRunner.RunUntil(() => mgr.CurrentTurn >= 2, 3000));
             PlayerLoopRunner.Reset();
         }
