@@ -24,10 +24,11 @@ namespace Game.Tests
         }
 
         /// <summary>
-        /// The battle scene (SBattleLoad) loads once the battle is set up, then plays its effects frame by
-        /// frame in the player loop: a loading step holds the main effect back, a delayed setup
-        /// runs when its turn comes, a sequence waits for the slowest effect of a parallel player, a callback wait holds everything after it (the phases too)
-        /// until it is called, and the battle then plays on to its second turn.
+        /// The battle scene (SBattleLoad) loads once the battle is set up, then plays its effects
+        /// frame by frame in the player loop: a loading step holds the main effect back, a delayed
+        /// setup runs when its turn comes, a sequence waits for the slowest effect of a parallel
+        /// player, a callback wait holds everything after it (the phases too) until it is called,
+        /// and the battle then plays on to its second turn.
         /// </summary>
         [Fact]
         public void BattleEffectsRunOverFramesInThePlayerLoopAndEnd()
