@@ -65,6 +65,17 @@ public partial class DataMgr
 
 	public int PracticePuzzleGroupId;
 
+	/// <summary>
+	/// The DataMgr that GameMgr made last (GameMgr holds one); DeckData reads the owned and
+	/// maintenance cards through it.
+	/// </summary>
+	internal static DataMgr Current { get; private set; }
+
+	public DataMgr()
+	{
+		Current = this;
+	}
+
 	public SpotCardList SpotCardData
 	{
 		get
