@@ -133,7 +133,7 @@ namespace Wizard.Battle.View
 			for ( int i = 0 , iMax = strs.Length; i < iMax ; i++ ) {
 				// Each entry is trimmed, so "A, B" parses as two values. Names that fail to parse
 				// become NONE instead of throwing.
-				d[i] = Wizard.Battle.Skill.SkillFilterCreator.ParseEnum<HandCardFrameEffectType>( strs[i].Trim() , HandCardFrameEffectType.NONE );
+				d[i] = global::SkillFilterCreator.ParseEnum<HandCardFrameEffectType>( strs[i].Trim() , HandCardFrameEffectType.NONE );
 			}
 
 			return d;
