@@ -80,7 +80,7 @@ namespace Wizard.Battle.Player
 
         public BattlePlayerBase Opponent { get; private set; }
 
-        public BattleCardBase Class { get; private set; }
+        public ClassBattleCardBase Class { get; private set; }
 
         public object ResourceMgr { get; private set; }
 
@@ -175,7 +175,7 @@ namespace Wizard.Battle.Player
             Opponent = opponent;
             IsFirst = isFirst;
             _nextIndex = 0;
-            Class = CreateCard(CardBasePrm.CreateClassCard(clan, CLASS_LIFE));
+            Class = CreateClassCard(CardBasePrm.CreateClassCard(clan, CLASS_LIFE));
             Class.Place = BattleCardBase.CardPlace.Class;
             _deck.Clear();
             foreach (var prm in deck)
@@ -194,6 +194,14 @@ namespace Wizard.Battle.Player
             Class.Setup(this, Opponent);
             foreach (var card in _deck)
                 card.Setup(this, Opponent);
+        }
+
+        /// <summary>
+        /// Makes the class (leader) card of this side.
+        /// </summary>
+        protected virtual ClassBattleCardBase CreateClassCard(CardBasePrm prm)
+        {
+            return new ClassBattleCardBase(new BattleCardBase.BuildInfo(prm, IsPlayer, _nextIndex++, ResourceMgr));
         }
 
         protected virtual BattleCardBase CreateCard(CardBasePrm prm)

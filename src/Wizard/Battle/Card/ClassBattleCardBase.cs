@@ -1,0 +1,68 @@
+global using ClassBattleCardBase = Wizard.Battle.Card.ClassBattleCardBase;
+using System;
+using Wizard.Battle.View;
+using Wizard.Battle.View.Vfx;
+
+namespace Wizard.Battle.Card
+{
+    /// <summary>
+    /// The class (leader) card of a player. Besides the card rules it knows its leader character,
+    /// tells listeners when the vengeance (berserk) state may have changed and when it retires.
+    /// </summary>
+    public class ClassBattleCardBase : BattleCardBase
+    {
+        /// <summary>At or below this life the class is in vengeance.</summary>
+        public const int BERSERK_LIFE = 10;
+
+        public ClassBattleCardBase(BuildInfo buildInfo) : base(buildInfo)
+        {
+        }
+
+        /// <summary>The leader character shown for this class.</summary>
+        public int CharaId { get; set; }
+
+        public IClassBattleCardView ClassBattleCardView => BattleCardView as IClassBattleCardView;
+
+        /// <summary>Whether the class is in vengeance: low life or forced by a skill.</summary>
+        public bool IsBerserk => Life <= BERSERK_LIFE || SkillApplyInformation.IsForceBerserk;
+
+        /// <summary>Raised when the vengeance state is checked; the argument is whether it is forced now.</summary>
+        public event Func<bool, VfxBase> OnBerserkCheck;
+
+        /// <summary>Raised when the class leaves the battle (its player lost or retired).</summary>
+        public event Func<BattleCardBase, SkillProcessor, VfxBase> OnRetire;
+
+        /// <summary>Lets every listener react to the current vengeance state; returns their vfx together.</summary>
+        public VfxBase CheckBerserk()
+        {
+            var vfx = ParallelVfxPlayer.Create();
+            if (OnBerserkCheck != null)
+            {
+                bool isNowForceBerserk = SkillApplyInformation.IsForceBerserk;
+                foreach (Func<bool, VfxBase> handler in OnBerserkCheck.GetInvocationList())
+                {
+                    VfxBase result = handler(isNowForceBerserk);
+                    if (result != null)
+                        vfx.Register(result);
+                }
+            }
+            return vfx;
+        }
+
+        /// <summary>Tells every listener that the class retires; returns their vfx together.</summary>
+        public VfxBase Retire(SkillProcessor skill)
+        {
+            var vfx = ParallelVfxPlayer.Create();
+            if (OnRetire != null)
+            {
+                foreach (Func<BattleCardBase, SkillProcessor, VfxBase> handler in OnRetire.GetInvocationList())
+                {
+                    VfxBase result = handler(this, skill);
+                    if (result != null)
+                        vfx.Register(result);
+                }
+            }
+            return vfx;
+        }
+    }
+}
