@@ -9,7 +9,7 @@ using Wizard;
 public partial class UIManager
 {
 	//! フッターメニュー.
-	public FooterMenu _Footer = null;
+	public Footer _Footer = null;
 	[SerializeField]
 	private FirstTips _firstTipsPrefab = null;
 	[SerializeField]

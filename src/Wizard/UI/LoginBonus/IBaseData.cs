@@ -13,7 +13,7 @@ namespace Wizard.UI.LoginBonus
 
         string Title { get; }
 
-        List<Reward> RewardList { get; }
+        List<Wizard.Scripts.Network.Data.TaskData.Arena.Reward> RewardList { get; }
 
         int ThisTimeRewardIndex { get; }
 
