@@ -4,7 +4,7 @@ using LitJson;
 using UnityEngine;
 using static Wizard.BattlePass;
 using Wizard.UI;
-using static Wizard.UI.UIBase_CardManager;
+using static UIBase_CardManager;
 
 namespace Wizard
 {
