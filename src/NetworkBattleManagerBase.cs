@@ -1,0 +1,193 @@
+using System;
+using System.Collections.Generic;
+using Wizard.Battle.Recovery;
+
+/// <summary>
+/// The manager of a battle against a person over the realtime server. The player's accepted
+/// operations go to the opponent through NetworkSender; the opponent's come back through the
+/// receiver and are applied to the battle in order. The server judges the end: its result code
+/// is kept in JudgeResultReceiveCode.
+/// </summary>
+public class NetworkBattleManagerBase : BattleManagerBase
+{
+    private NetworkBattleReceiver _networkBattleReceiver;
+    private bool _isEchoWait;
+    private int _applyingReceivedDepth;
+
+    public NetworkBattleSender NetworkSender { get; protected set; }
+
+    /// <summary>Records the battle's operations so an interrupted battle can be recovered.</summary>
+    public IRecoveryRecordManager RecoveryRecordManager { get; set; }
+
+    /// <summary>Stops the checks of the opponent's answer time (finished or watched battles).</summary>
+    public bool IsStopIntervalCheck { get; set; }
+
+    /// <summary>Set while the opponent picks targets for a skill: the player cannot act.</summary>
+    public bool IsSkillSelectTiming { get; set; }
+
+    public NetworkBattleReceiver.RESULT_CODE JudgeResultReceiveCode { get; protected set; }
+
+    public BATTLE_RESULT_TYPE BattleResultType { get { return BattleResult; } }
+
+    /// <summary>Set once the network side of the battle has ended (no more sends or receives).</summary>
+    public bool IsNetworkBattleEnd { get; private set; }
+
+    /// <summary>True while an operation that came from the opponent is being applied.</summary>
+    public bool IsApplyingReceivedOperation { get { return _applyingReceivedDepth > 0; } }
+
+    public NetworkBattleManagerBase(int randomSeed)
+        : base(randomSeed)
+    {
+        JudgeResultReceiveCode = NetworkBattleReceiver.RESULT_CODE.NoResultReceivedYet;
+        NetworkSender = new NetworkBattleSender(this);
+        _networkBattleReceiver = new NetworkBattleReceiver(this);
+    }
+
+    public NetworkBattleReceiver GetNetworkBattleReceiver()
+    {
+        return _networkBattleReceiver;
+    }
+
+    /// <summary>
+    /// Waiting for the echo of a message sent to the server; received data waits meanwhile.
+    /// </summary>
+    public bool IsEchoWait()
+    {
+        return _isEchoWait;
+    }
+
+    public void SendEcho()
+    {
+        _isEchoWait = true;
+    }
+
+    public void ReceiveEcho()
+    {
+        _isEchoWait = false;
+    }
+
+    /// <summary>
+    /// Applies an operation of the opponent; the sender does not send it back.
+    /// </summary>
+    public bool ApplyReceivedOperation(Func<bool> apply)
+    {
+        _applyingReceivedDepth++;
+        try
+        {
+            return apply();
+        }
+        finally
+        {
+            _applyingReceivedDepth--;
+        }
+    }
+
+    protected override void OnSetupBattle()
+    {
+        StartRecoveryRecording();
+    }
+
+    /// <summary>Starts writing the battle's operations for recovery, when a recorder is given.</summary>
+    public virtual void StartRecoveryRecording()
+    {
+        if (RecoveryRecordManager != null && BattlePlayer != null)
+            RecoveryRecordManager.SetupRecording(this);
+    }
+
+    /// <summary>The server's judgement arrived: the battle ends with it.</summary>
+    public void ReceiveJudgeResult(NetworkBattleReceiver.RESULT_CODE code)
+    {
+        JudgeResultReceiveCode = code;
+        FinishBattleEffect(false);
+    }
+
+    /// <summary>
+    /// The server or the connection failed: the battle ends without a result.
+    /// </summary>
+    public void NodeErrorToNocontest()
+    {
+        JudgeResultReceiveCode = NetworkBattleReceiver.RESULT_CODE.NoContest;
+        SettingNetworkBattleEnd();
+        if (!IsBattleEnd)
+            FinishBattle(BATTLE_RESULT_TYPE.DRAW, FINISH_TYPE.DISCONNECT);
+    }
+
+    /// <summary>No more messages go out or come in.</summary>
+    public void SettingNetworkBattleEnd()
+    {
+        IsNetworkBattleEnd = true;
+        IsStopIntervalCheck = true;
+        NetworkSender.Stop();
+        ReceiveStop();
+    }
+
+    /// <summary>
+    /// Ends the battle by the judged result (if the rules have not ended it already).
+    /// </summary>
+    public virtual void FinishBattleEffect(bool isDimmingFadeOut)
+    {
+        if (IsBattleEnd)
+            return;
+        var result = ToBattleResult(JudgeResultReceiveCode);
+        if (result == BATTLE_RESULT_TYPE.NONE)
+            return;
+        FinishBattle(result, ToFinishType(JudgeResultReceiveCode));
+    }
+
+    public void BattleFinishToStopIntervalChecker()
+    {
+        IsStopIntervalCheck = true;
+    }
+
+    public void BattleFinishToEffectClear()
+    {
+        VfxMgr.Clear();
+    }
+
+    public void ReceiveStop()
+    {
+        _networkBattleReceiver.Stop();
+    }
+
+    /// <summary>The player retires: the opponent is told, then the rules end the battle.</summary>
+    public virtual void PlayRetire()
+    {
+        NetworkSender.SendRetire();
+        Retire();
+    }
+
+    private static BATTLE_RESULT_TYPE ToBattleResult(NetworkBattleReceiver.RESULT_CODE code)
+    {
+        switch (code)
+        {
+            case NetworkBattleReceiver.RESULT_CODE.NoResultReceivedYet:
+            case NetworkBattleReceiver.RESULT_CODE.NotFinish:
+                return BATTLE_RESULT_TYPE.NONE;
+            case NetworkBattleReceiver.RESULT_CODE.NoContest:
+            case NetworkBattleReceiver.RESULT_CODE.Invalid:
+            case NetworkBattleReceiver.RESULT_CODE.Error:
+                return BATTLE_RESULT_TYPE.DRAW;
+            case NetworkBattleReceiver.RESULT_CODE.ConsistencyWin:
+            case NetworkBattleReceiver.RESULT_CODE.ConsistencyLose:
+                return BATTLE_RESULT_TYPE.CONSISTENCY;
+            default:
+                return code.ToString().EndsWith("Win") ? BATTLE_RESULT_TYPE.WIN : BATTLE_RESULT_TYPE.LOSE;
+        }
+    }
+
+    private static FINISH_TYPE ToFinishType(NetworkBattleReceiver.RESULT_CODE code)
+    {
+        switch (code)
+        {
+            case NetworkBattleReceiver.RESULT_CODE.RetireWin:
+            case NetworkBattleReceiver.RESULT_CODE.RetireLose:
+                return FINISH_TYPE.RETIRE;
+            case NetworkBattleReceiver.RESULT_CODE.DisconnectWin:
+            case NetworkBattleReceiver.RESULT_CODE.DisconnectLose:
+            case NetworkBattleReceiver.RESULT_CODE.NoContest:
+                return FINISH_TYPE.DISCONNECT;
+            default:
+                return FINISH_TYPE.NORMAL;
+        }
+    }
+}

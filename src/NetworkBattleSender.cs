@@ -1,0 +1,226 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+
+/// <summary>
+/// Sends the player's side of a realtime battle to the opponent: every operation the player's
+/// OperateMgr accepts (play, evolve, attack, turn end), the mulligan deal, retire, recovery end
+/// and the judge result. Each message is built as URI + parameters and handed to the realtime
+/// agent; the last messages are kept so they can be resent.
+/// </summary>
+public partial class NetworkBattleSender
+{
+    public enum JUDGE_RESULT_STATUS
+    {
+        Normal,
+        SwapTimeoutError,
+        RecoveryError,
+        RecoveryBattleFinishToJudge,
+        ReplayRetireDiff,
+    }
+
+    /// <summary>The kinds of hand data (operations still in progress) the agent sends.</summary>
+    public enum HAND_URI_TYPE
+    {
+        SELECT_SKILL_URI,
+        SELECT_OBJECT_URI,
+        SLIDE_OBJECT_URI,
+        TOUCH_URI,
+    }
+
+    public enum SELECT_SKILL_OPERATION
+    {
+        StartSelect,
+        SelectCard,
+        CancelSelect,
+        CompleteSelect,
+        StartChoiceSelect,
+        SelectChoiceCard,
+        CancelChoiceSelect,
+        CompleteChoiceSelect,
+        StartFusionSelect,
+        SelectFusionIngredient,
+        CompleteFusionSelect,
+    }
+
+    public enum SLIDE_OBJECT_TYPE
+    {
+        Hand,
+        InPlay,
+        Cancel,
+    }
+
+    /// <summary>
+    /// One message as sent: its URI, a copy of its parameters and the sequence number it went
+    /// out after.
+    /// </summary>
+    public class EmitData
+    {
+        public string Uri { get; private set; }
+
+        public Dictionary<string, object> Data { get; private set; }
+
+        public int SeqNumber { get; private set; }
+
+        public EmitData(string uri, Dictionary<string, object> data, int seqNumber)
+        {
+            Uri = uri;
+            Data = data;
+            SeqNumber = seqNumber;
+        }
+    }
+
+    public const string KEY_OPERATION = "operation";
+    public const string KEY_CARD_INDEX = "card_index";
+    public const string KEY_TARGET_INDEX = "target_index";
+    public const string KEY_SKILL_TARGETS = "skill_targets";
+    public const string KEY_STATUS = "status";
+    public const string KEY_RESULT = "result";
+    public const string OPERATION_PLAY = "play";
+    public const string OPERATION_EVOLVE = "evolve";
+    public const string OPERATION_ATTACK = "attack";
+
+    private const int MAX_SENT_LOG = 32;
+
+    /// <summary>Trace of the play actions sent and applied, shown in error reports.</summary>
+    public static string PlayActionLogMsg = "";
+
+    private readonly NetworkBattleManagerBase _battleMgr;
+    private readonly List<EmitData> _sentList = new List<EmitData>();
+    private int _sendCount;
+
+    /// <summary>
+    /// Where messages go. Set to the realtime agent when it is running; without one the
+    /// messages are only kept in SentList.
+    /// </summary>
+    public Action<NetworkBattleDefine.NetworkBattleURI, Dictionary<string, object>> Emitter { get; set; }
+
+    public IList<EmitData> SentList { get { return _sentList; } }
+
+    public bool IsStopped { get; private set; }
+
+    public NetworkBattleSender(NetworkBattleManagerBase battleMgr)
+    {
+        _battleMgr = battleMgr;
+        Emitter = DefaultEmitter();
+        _battleMgr.OperateMgr.OnOperate += OnOperate;
+    }
+
+    /// <summary>
+    /// Sends the player's own accepted operations; attacks are sent by SendAttack since they
+    /// need the target, and the opponent's operations (applied from the receiver) are not
+    /// sent back.
+    /// </summary>
+    private void OnOperate(string operation, BattleCardBase card)
+    {
+        if (card == null || !card.IsPlayer || _battleMgr.IsApplyingReceivedOperation)
+            return;
+        switch (operation)
+        {
+            case OPERATION_PLAY:
+            case OPERATION_EVOLVE:
+                SendPlayActions(operation, card, null);
+                break;
+            case "turn_end":
+                SendTurnEnd();
+                break;
+        }
+    }
+
+    public void SendPlayActions(string operation, BattleCardBase card, IEnumerable<BattleCardBase> skillTargets)
+    {
+        var info = new Dictionary<string, object>
+        {
+            { KEY_OPERATION, operation },
+            { KEY_CARD_INDEX, card.Index },
+        };
+        if (skillTargets != null)
+            info[KEY_SKILL_TARGETS] = skillTargets.Select(c => (object) IndexOf(c)).ToList();
+        PlayActionLogMsg += "Send " + operation + " " + card.Index + " \n";
+        Send(NetworkBattleDefine.NetworkBattleURI.PlayActions, info);
+    }
+
+    public void SendAttack(BattleCardBase attacker, BattleCardBase target)
+    {
+        var info = new Dictionary<string, object>
+        {
+            { KEY_OPERATION, OPERATION_ATTACK },
+            { KEY_CARD_INDEX, attacker.Index },
+            { KEY_TARGET_INDEX, IndexOf(target) },
+        };
+        PlayActionLogMsg += "Send attack " + attacker.Index + " \n";
+        Send(NetworkBattleDefine.NetworkBattleURI.PlayActions, info);
+    }
+
+    public void SendTurnEnd()
+    {
+        Send(NetworkBattleDefine.NetworkBattleURI.TurnEnd, new Dictionary<string, object>());
+    }
+
+    public void SendRetire()
+    {
+        Send(NetworkBattleDefine.NetworkBattleURI.Retire, new Dictionary<string, object>());
+    }
+
+    /// <summary>The player is ready to start: the mulligan hand is dealt.</summary>
+    public void SendDeal()
+    {
+        Send(NetworkBattleDefine.NetworkBattleURI.Ready, new Dictionary<string, object>());
+    }
+
+    public void SendRecoveryEnd()
+    {
+        Send(NetworkBattleDefine.NetworkBattleURI.RecoveryEnd, new Dictionary<string, object>());
+    }
+
+    /// <summary>
+    /// Asks the server to judge the battle, with the reason the client ends it and the result
+    /// the client sees.
+    /// </summary>
+    public void SendJudgeResult(JUDGE_RESULT_STATUS status)
+    {
+        var info = new Dictionary<string, object>
+        {
+            { KEY_STATUS, (int) status },
+            { KEY_RESULT, (int) _battleMgr.BattleResultType },
+        };
+        Send(NetworkBattleDefine.NetworkBattleURI.Judge, info);
+    }
+
+    /// <summary>No more messages go out (the battle is over).</summary>
+    public void Stop()
+    {
+        IsStopped = true;
+    }
+
+    /// <summary>
+    /// Card index as sent: the opponent's cards are told apart from the sender's own by a
+    /// negative index (the opponent's side of the sender is the receiver's own side).
+    /// </summary>
+    private static int IndexOf(BattleCardBase card)
+    {
+        return card.IsPlayer ? card.Index : -card.Index - 1;
+    }
+
+    private void Send(NetworkBattleDefine.NetworkBattleURI uri, Dictionary<string, object> info)
+    {
+        if (IsStopped)
+            return;
+        _sendCount++;
+        _sentList.Add(new EmitData(NetworkBattleDefine.NetworkURINames[uri], new Dictionary<string, object>(info), _sendCount));
+        if (_sentList.Count > MAX_SENT_LOG)
+            _sentList.RemoveAt(0);
+        if (Emitter != null)
+            Emitter(uri, info);
+    }
+
+    private Action<NetworkBattleDefine.NetworkBattleURI, Dictionary<string, object>> DefaultEmitter()
+    {
+        Action<NetworkBattleDefine.NetworkBattleURI, Dictionary<string, object>> emitter = null;
+        GetAgentEmitter(ref emitter);
+        return emitter;
+    }
+
+    /// <summary>Gives the realtime agent's emit when the agent is part of the program.</summary>
+    partial void GetAgentEmitter(ref Action<NetworkBattleDefine.NetworkBattleURI, Dictionary<string, object>> emitter);
+}

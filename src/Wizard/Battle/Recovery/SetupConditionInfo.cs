@@ -1,0 +1,50 @@
+using System.Collections.Generic;
+using LitJson;
+
+namespace Wizard.Battle.Recovery
+{
+	/// <summary>
+	/// The "setup" object of a recovery file: who went first, the mulligan, the background, the
+	/// story deck flags and both sides (BattleConditionInfo).
+	/// </summary>
+	public class SetupConditionInfo : BattleConditionInfo
+	{
+		public int RandomSeed { get; private set; }
+
+		public bool DidPlayerGoFirst { get; private set; }
+
+		public int BackGroundId { get; private set; }
+
+		/// <summary>The mulligan was recorded (the battle got past it).</summary>
+		public bool HasMulliganInfo { get; private set; }
+
+		/// <summary>Indexes of the cards the player put back in the mulligan.</summary>
+		public List<int> PlayerMulliganReplaceCards { get; private set; }
+
+		public bool ScenarioDeckIsPreBuild { get; private set; }
+
+		public bool ScenarioDeckIsTrial { get; private set; }
+
+		public SetupConditionInfo(JsonData jsonData, bool useDefaultInPlayCardValue = true)
+			: base(jsonData, useDefaultInPlayCardValue)
+		{
+			RandomSeed = jsonData.GetValueOrDefault("random_seed", 0);
+			DidPlayerGoFirst = jsonData.GetValueOrDefault("player_start_turn", false);
+			BackGroundId = jsonData.GetValueOrDefault("background_id", 0);
+			ScenarioDeckIsPreBuild = jsonData.GetValueOrDefault("is_prebuild_deck", false);
+			ScenarioDeckIsTrial = jsonData.GetValueOrDefault("is_trial_deck", false);
+			PlayerMulliganReplaceCards = new List<int>();
+			JsonData abandon;
+			HasMulliganInfo = jsonData.TryGetValue("player_mulligan_complete", out abandon);
+			if (jsonData.TryGetValue("player_mulligan_abandon", out abandon) && abandon.IsArray)
+			{
+				for (int i = 0; i < abandon.Count; i++)
+				{
+					int index;
+					if (RecoveryOperationInfo.TryParseIndexName((string) abandon[i], out index))
+						PlayerMulliganReplaceCards.Add(index);
+				}
+			}
+		}
+	}
+}
