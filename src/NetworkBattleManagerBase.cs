@@ -16,6 +16,9 @@ public class NetworkBattleManagerBase : BattleManagerBase
 
     public NetworkBattleSender NetworkSender { get; protected set; }
 
+    /// <summary>Runs when the server has taken one of the player's messages.</summary>
+    public SendIntervalTrigger SendIntervalTriggerMain { get; protected set; }
+
     /// <summary>Records the battle's operations so an interrupted battle can be recovered.</summary>
     public IRecoveryRecordManager RecoveryRecordManager { get; set; }
 
@@ -40,6 +43,7 @@ public class NetworkBattleManagerBase : BattleManagerBase
     {
         JudgeResultReceiveCode = NetworkBattleReceiver.RESULT_CODE.NoResultReceivedYet;
         NetworkSender = new NetworkBattleSender(this);
+        SendIntervalTriggerMain = new SendIntervalTrigger();
         _networkBattleReceiver = new NetworkBattleReceiver(this);
     }
 
@@ -59,6 +63,12 @@ public class NetworkBattleManagerBase : BattleManagerBase
     public void SendEcho()
     {
         _isEchoWait = true;
+    }
+
+    /// <summary>The messages whose taking by the server the battle waits for.</summary>
+    public static bool IsEchoUri(NetworkBattleDefine.NetworkBattleURI uri)
+    {
+        return uri == NetworkBattleDefine.NetworkBattleURI.PlayActions || uri == NetworkBattleDefine.NetworkBattleURI.TurnEnd;
     }
 
     public void ReceiveEcho()

@@ -210,8 +210,11 @@ public partial class NetworkBattleSender
         _sentList.Add(new EmitData(NetworkBattleDefine.NetworkURINames[uri], new Dictionary<string, object>(info), _sendCount));
         if (_sentList.Count > MAX_SENT_LOG)
             _sentList.RemoveAt(0);
-        if (Emitter != null)
-            Emitter(uri, info);
+        if (Emitter == null)
+            return;
+        if (NetworkBattleManagerBase.IsEchoUri(uri))
+            _battleMgr.SendEcho();
+        Emitter(uri, info);
     }
 
     private Action<NetworkBattleDefine.NetworkBattleURI, Dictionary<string, object>> DefaultEmitter()
