@@ -5,8 +5,7 @@ using System.Linq;
 /// <summary>
 /// Takes the opponent's messages of a realtime battle from the agent and applies them to the
 /// battle in the order of their sequence numbers: operations (play, evolve, attack), turn end,
-/// retire, and the server's judge result. Messages that arrive early wait until the ones before
-/// them came; repeats are dropped.
+/// retire, and the server's judge result. Repeats are dropped.
 /// </summary>
 public class NetworkBattleReceiver
 {
@@ -82,12 +81,10 @@ public class NetworkBattleReceiver
         }
     }
 
-    public const string KEY_SEQUENCE = "seq";
+    public const string KEY_SEQUENCE = "playSeq";
     public const string KEY_RESULT_CODE = "resultCode";
 
     private readonly NetworkBattleManagerBase _battleMgr;
-    private readonly SortedDictionary<int, KeyValuePair<NetworkBattleDefine.NetworkBattleURI, Dictionary<string, object>>> _waiting =
-        new SortedDictionary<int, KeyValuePair<NetworkBattleDefine.NetworkBattleURI, Dictionary<string, object>>>();
 
     /// <summary>The sequence number of the last message applied.</summary>
     public int LastAppliedSequence { get; private set; }
@@ -100,36 +97,30 @@ public class NetworkBattleReceiver
     }
 
     /// <summary>
-    /// A message from the agent. With a sequence number it is applied in order (and kept until
-    /// its turn); without one it is applied at once. Returns false for a message refused
+    /// A message from the agent, which hands them on in the order of their sequence numbers
+    /// ("playSeq"). A message with a number at or below the last applied one is a repeat and is
+    /// refused; one without a number is applied at once. Returns false for a message refused
     /// (stopped, a repeat, or an operation the battle cannot take).
     /// </summary>
     public bool ReceivedMessage(NetworkBattleDefine.NetworkBattleURI uri, bool hasSequenceNumber, Dictionary<string, object> data)
     {
         if (IsStopped)
             return false;
-        if (!hasSequenceNumber)
-            return Apply(uri, data);
-        int seq = Convert.ToInt32(data[KEY_SEQUENCE]);
-        if (seq <= LastAppliedSequence || _waiting.ContainsKey(seq))
-            return false;
-        _waiting.Add(seq, new KeyValuePair<NetworkBattleDefine.NetworkBattleURI, Dictionary<string, object>>(uri, data));
-        bool success = true;
-        while (_waiting.Count > 0 && _waiting.Keys.First() == LastAppliedSequence + 1)
+        object seqObj;
+        if (hasSequenceNumber && data.TryGetValue(KEY_SEQUENCE, out seqObj))
         {
-            var next = _waiting.First();
-            _waiting.Remove(next.Key);
-            LastAppliedSequence = next.Key;
-            success &= Apply(next.Value.Key, next.Value.Value);
+            int seq = Convert.ToInt32(seqObj);
+            if (seq <= LastAppliedSequence)
+                return false;
+            LastAppliedSequence = seq;
         }
-        return success;
+        return Apply(uri, data);
     }
 
     /// <summary>Takes no more messages (the battle is over).</summary>
     public void Stop()
     {
         IsStopped = true;
-        _waiting.Clear();
     }
 
     private bool Apply(NetworkBattleDefine.NetworkBattleURI uri, Dictionary<string, object> data)
@@ -150,6 +141,8 @@ public class NetworkBattleReceiver
             case NetworkBattleDefine.NetworkBattleURI.JudgeResult:
                 _battleMgr.ReceiveJudgeResult((RESULT_CODE) Convert.ToInt32(data[KEY_RESULT_CODE]));
                 return true;
+            case NetworkBattleDefine.NetworkBattleURI.SelectSkill:
+                return ApplySelectSkill(data);
             case NetworkBattleDefine.NetworkBattleURI.Echo:
                 _battleMgr.ReceiveEcho();
                 return true;
@@ -159,6 +152,33 @@ public class NetworkBattleReceiver
             default:
                 return true;
         }
+    }
+
+    /// <summary>
+    /// The opponent starts, goes on with, completes or cancels picking skill targets: while it
+    /// picks, the player cannot act. The operation is the first entry of the parameter list.
+    /// </summary>
+    private bool ApplySelectSkill(Dictionary<string, object> data)
+    {
+        var parameters = data.Values.OfType<List<object>>().FirstOrDefault();
+        NetworkBattleSender.SELECT_SKILL_OPERATION operation;
+        if (parameters == null || parameters.Count == 0 || parameters[0] == null
+            || !Enum.TryParse(parameters[0].ToString(), out operation))
+            return false;
+        switch (operation)
+        {
+            case NetworkBattleSender.SELECT_SKILL_OPERATION.CompleteSelect:
+            case NetworkBattleSender.SELECT_SKILL_OPERATION.CancelSelect:
+            case NetworkBattleSender.SELECT_SKILL_OPERATION.CompleteChoiceSelect:
+            case NetworkBattleSender.SELECT_SKILL_OPERATION.CancelChoiceSelect:
+            case NetworkBattleSender.SELECT_SKILL_OPERATION.CompleteFusionSelect:
+                _battleMgr.IsSkillSelectTiming = false;
+                break;
+            default:
+                _battleMgr.IsSkillSelectTiming = true;
+                break;
+        }
+        return true;
     }
 
     private bool ApplyPlayAction(Dictionary<string, object> data)
