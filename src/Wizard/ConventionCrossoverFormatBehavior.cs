@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using static Wizard.Data;
-using Data.Master;
+// using Data.Master;  (no such namespace; CardSetNameMgr below is Master.CardSetNameMgr)
 
 namespace Wizard
 {
@@ -153,7 +153,7 @@ namespace Wizard
                 // Distinct keeps a set id listed twice from showing twice. Ids are looked up by
                 // their string form.
                 return Crossover.CardSetIdList.Distinct()
-                    .Select(id => CardSetNameMgr.Get(id.ToString()))
+                    .Select(id => Master.CardSetNameMgr.Get(id.ToString()))
                     .ToList();
             }
         }

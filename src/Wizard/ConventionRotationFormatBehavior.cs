@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using static Wizard.Data;
-using Data.Master;
+// using Data.Master;  (no such namespace; CardSetNameMgr below is Master.CardSetNameMgr)
 
 namespace Wizard
 {
@@ -148,7 +148,7 @@ namespace Wizard
                 // Sets come from the loaded rotation list. Distinct keeps a repeated id from
                 // showing twice.
                 return Load.data.RotationCardSetList.Distinct()
-                    .Select(id => CardSetNameMgr.Get(id.ToString()))
+                    .Select(id => Master.CardSetNameMgr.Get(id.ToString()))
                     .ToList();
             }
         }
