@@ -219,7 +219,7 @@ public class NetworkBattleReceiver
 
     /// <summary>
     /// A card by the index the opponent sent: as the sender numbers them, its own cards (the
-    /// receiver's enemy) count from 0 and the receiver's own cards are negative.
+    /// receiver's enemy) are negative and the receiver's own cards count from 0.
     /// </summary>
     private BattleCardBase FindCard(int receivedIndex)
     {
@@ -228,6 +228,31 @@ public class NetworkBattleReceiver
         var side = isEnemyCard ? _battleMgr.BattleEnemy : _battleMgr.BattlePlayer;
         if (side == null)
             return null;
-        return _battleMgr.GetBattleCardIdx(side.HandCardList.Concat(side.ClassAndInPlayCardList), index);
+        var card = _battleMgr.GetBattleCardIdx(side.HandCardList.Concat(side.ClassAndInPlayCardList), index);
+        if (card != null || !isEnemyCard)
+            return card;
+        return RevealEnemyHandCard(side, index);
+    }
+
+    /// <summary>
+    /// The opponent's hand is hidden: the receiver's guess of it may hold other cards than the
+    /// opponent's real hand. A card the opponent uses from its hand that the guess has still in
+    /// the deck changes places with a card of the guessed hand, so both hand and deck keep
+    /// their counts.
+    /// </summary>
+    private BattleCardBase RevealEnemyHandCard(Wizard.Battle.Player.BattlePlayerBase enemy, int index)
+    {
+        var deck = enemy.DeckCardList;
+        var hand = enemy.HandCardList;
+        int deckPos = deck.FindIndex(c => c != null && c.Index == index);
+        if (deckPos < 0 || hand.Count == 0)
+            return null;
+        var card = deck[deckPos];
+        var replaced = hand[hand.Count - 1];
+        hand.RemoveAt(hand.Count - 1);
+        replaced.Place = card.Place;
+        deck[deckPos] = replaced;
+        enemy.MoveToHand(card);
+        return card;
     }
 }
