@@ -13,6 +13,8 @@ public class NetworkBattleManagerBase : BattleManagerBase
     private NetworkBattleReceiver _networkBattleReceiver;
     private bool _isEchoWait;
     private int _applyingReceivedDepth;
+    private bool _isJudgeSent;
+    private bool _isRecovering;
 
     public NetworkBattleSender NetworkSender { get; protected set; }
 
@@ -164,6 +166,77 @@ public class NetworkBattleManagerBase : BattleManagerBase
     {
         NetworkSender.SendRetire();
         Retire();
+    }
+
+    /// <summary>The player ends the turn; the sender tells the opponent.</summary>
+    public virtual void SendTurnEnd()
+    {
+        VfxMgr.RegisterSequentialVfx(OperateMgr.PlayerTurnEnd());
+    }
+
+    /// <summary>Asks the server to judge the battle as it stands.</summary>
+    public void SendJudge()
+    {
+        FinishBattleSend(NetworkBattleSender.JUDGE_RESULT_STATUS.Normal);
+    }
+
+    /// <summary>
+    /// Sends the judge request for the end of the battle; isNotRetry: the request is not sent
+    /// again when an earlier one went out.
+    /// </summary>
+    protected virtual void FinishBattleSend(NetworkBattleSender.JUDGE_RESULT_STATUS log, bool isWin = false, bool isNotRetry = false)
+    {
+        if (isNotRetry && _isJudgeSent)
+            return;
+        _isJudgeSent = true;
+        NetworkSender.SendJudgeResult(log);
+    }
+
+    /// <summary>The result code the battle's own state gives (NotFinish while it goes on).</summary>
+    public NetworkBattleReceiver.RESULT_CODE JudgeCurrentFinishStatus()
+    {
+        if (!IsBattleEnd)
+            return NetworkBattleReceiver.RESULT_CODE.NotFinish;
+        if (BattleResult == BATTLE_RESULT_TYPE.DRAW)
+            return FinishType == FINISH_TYPE.DISCONNECT ? NetworkBattleReceiver.RESULT_CODE.NoContest : NetworkBattleReceiver.RESULT_CODE.Invalid;
+        if (BattleResult == BATTLE_RESULT_TYPE.CONSISTENCY)
+            return NetworkBattleReceiver.RESULT_CODE.ConsistencyLose;
+        bool isWin = BattleResult == BATTLE_RESULT_TYPE.WIN;
+        var loser = isWin ? BattleEnemy : BattlePlayer;
+        switch (loser.Lose)
+        {
+            case Wizard.Battle.Player.BattlePlayerBase.LoseReason.DeckOut:
+                return isWin ? NetworkBattleReceiver.RESULT_CODE.DeckoutWin : NetworkBattleReceiver.RESULT_CODE.DeckoutLose;
+            case Wizard.Battle.Player.BattlePlayerBase.LoseReason.Retire:
+                return isWin ? NetworkBattleReceiver.RESULT_CODE.RetireWin : NetworkBattleReceiver.RESULT_CODE.RetireLose;
+            case Wizard.Battle.Player.BattlePlayerBase.LoseReason.Special:
+                return isWin ? NetworkBattleReceiver.RESULT_CODE.SpecialWin : NetworkBattleReceiver.RESULT_CODE.SpecialLose;
+            default:
+                return isWin ? NetworkBattleReceiver.RESULT_CODE.LifeWin : NetworkBattleReceiver.RESULT_CODE.LifeLose;
+        }
+    }
+
+    /// <summary>How the battle finished, by the judged result code.</summary>
+    public FINISH_TYPE GetFinishTypeByStatus()
+    {
+        return ToFinishType(JudgeResultReceiveCode);
+    }
+
+    public override bool IsRecovery { get { return _isRecovering; } }
+
+    /// <summary>The battle is being rebuilt from the server's log after a reconnect.</summary>
+    public virtual void RecoveryStart()
+    {
+        _isRecovering = true;
+    }
+
+    /// <summary>The battle is rebuilt: the opponent is told and play goes on.</summary>
+    public virtual void RecoveryEnd()
+    {
+        if (!_isRecovering)
+            return;
+        _isRecovering = false;
+        NetworkSender.SendRecoveryEnd();
     }
 
     private static BATTLE_RESULT_TYPE ToBattleResult(NetworkBattleReceiver.RESULT_CODE code)
