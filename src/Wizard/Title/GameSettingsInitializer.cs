@@ -30,7 +30,7 @@ namespace Wizard.Title
 
         private IEnumerator Refresh()
         {
-            SetUp.InitGameSetting();
+            ToolboxGame.SetUp.InitGameSetting();
 
             // Waits for all loading, the pre-in effect and asset bundles; if any never completes,
             // setup stalls here.
