@@ -1,0 +1,258 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+
+/// <summary>
+/// Takes the opponent's messages of a realtime battle from the agent and applies them to the
+/// battle in the order of their sequence numbers: operations (play, evolve, attack), turn end,
+/// retire, and the server's judge result. Repeats are dropped.
+/// </summary>
+public class NetworkBattleReceiver
+{
+    /// <summary>The server's verdict on a finished battle.</summary>
+    public enum RESULT_CODE
+    {
+        NoResultReceivedYet = -2,
+        Error = -1,
+        NotFinish = 0,
+        NoContest,
+        Invalid,
+        LifeWin,
+        LifeLose,
+        DeckoutWin,
+        DeckoutLose,
+        RetireWin,
+        RetireLose,
+        DisconnectWin,
+        DisconnectLose,
+        TurnstartWin,
+        TurnstartLose,
+        TurnendWin,
+        TurnendLose,
+        ConsistencyWin,
+        ConsistencyLose,
+        FirstcardWin,
+        FirstcardLose,
+        SpecialWin,
+        SpecialLose,
+        MaxTurnLose,
+        Lose,
+    }
+
+    /// <summary>The kinds of operation a replay records.</summary>
+    public enum ReplayOperationType
+    {
+        MatchStartDraw, MulliganStart, MulliganEnd, TurnStart, TurnStartFinish, TurnEnd, TurnEndFinish,
+        Play, Attack, AttackStart, Evolve, SkillEvolve, Draw, TokenDraw, Discard, Return, DestroyOrBanish,
+        Damage, Heal, PowerUp, GainPowerDown, SetPowerDown, AddBp, AddEp, SetEp, AddPp, AddPpTotal,
+        CostChange, RemoveCostChange, SpellCharge, Necromance, Metamorphose, SummonCard, SummonToken,
+        CreateReservedCard, Select, StartSelect, CancelSelect, CompSelect, StartChoice, CancelChoice,
+        CompChoice, StartFusion, SelectFusion, CancelFusion, CompFusion, FusionCardsInfo, UpdateFusionCardInfo,
+        Unite, Geton, Getoff, OpenCard, IndexChange, ChangeAffiliation, ChangeMaxAttackableCount,
+        ChangeWhiteRitualStack, ChantCountChange, AttachSkill, LoseSkill, DepriveBuff, GiveCantActivateFanfare,
+        DepriveCantActivateFanfare, AttachedCardInfo, UpdateAttachedCardInfo, ClearDestroyedCardList,
+        ClearSideLog, DeckInfo, UpdateDeck, UpdateDeckInfo, UpdateHandInfo, UpdateInplayInfo, UpdateBattleInfo,
+        UpdateClassInfoUi, UpdateStatusPanel, StatusPanelInfo, UpdateSkillEffect, UpdateAttackableEffect,
+        UpdateAvatarBattleDescInfo, UpdateChoiceBraveButtonEffet, UpdateMyRotationBonus,
+        OnChangeUnionBurstAndSkyboundArt, ShowSkillEffect, ShowRepeatSkillEffect, ShowIndependentEffect,
+        ShowSkillInductionEffect, ShowWhenPlayEffect, SkillProcessStart, SkillVfxStart, SkillVfxEnd,
+        PlayEmotion, SpecialWin, SpecialLose, ShortageDeckWin, ShortageDeckLose, AttachShortageDeckWin,
+        BattleFinish,
+    }
+
+    /// <summary>The buff lines a replay shows in a card's buff detail.</summary>
+    public enum ReplayBuffInfoTextType
+    {
+        Cost, StatusBuff, Quick, Rush, Killer, Drain, AttackCount, IgnoreGuard, ConsumeEpModifier,
+        AllDamageShield, NextDamageShield, SkillDamageShield, SpellDamageShield, AllDamageCut,
+        NextDamageCut, SkillDamageCut, DamageClipping,
+    }
+
+    public class ReplayBuffInfoLabel
+    {
+        public ReplayBuffInfoTextType Type { get; private set; }
+
+        public int Value { get; private set; }
+
+        public ReplayBuffInfoLabel(ReplayBuffInfoTextType type, int value)
+        {
+            Type = type;
+            Value = value;
+        }
+    }
+
+    public const string KEY_SEQUENCE = "playSeq";
+    public const string KEY_RESULT_CODE = "resultCode";
+
+    private readonly NetworkBattleManagerBase _battleMgr;
+
+    /// <summary>The sequence number of the last message applied.</summary>
+    public int LastAppliedSequence { get; private set; }
+
+    public bool IsStopped { get; private set; }
+
+    public NetworkBattleReceiver(NetworkBattleManagerBase battleMgr)
+    {
+        _battleMgr = battleMgr;
+    }
+
+    /// <summary>
+    /// A message from the agent, which hands them on in the order of their sequence numbers
+    /// ("playSeq"). A message with a number at or below the last applied one is a repeat and is
+    /// refused; one without a number is applied at once. Returns false for a message refused
+    /// (stopped, a repeat, or an operation the battle cannot take).
+    /// </summary>
+    public bool ReceivedMessage(NetworkBattleDefine.NetworkBattleURI uri, bool hasSequenceNumber, Dictionary<string, object> data)
+    {
+        if (IsStopped)
+            return false;
+        object seqObj;
+        if (hasSequenceNumber && data.TryGetValue(KEY_SEQUENCE, out seqObj))
+        {
+            int seq = Convert.ToInt32(seqObj);
+            if (seq <= LastAppliedSequence)
+                return false;
+            LastAppliedSequence = seq;
+        }
+        return Apply(uri, data);
+    }
+
+    /// <summary>Takes no more messages (the battle is over).</summary>
+    public void Stop()
+    {
+        IsStopped = true;
+    }
+
+    private bool Apply(NetworkBattleDefine.NetworkBattleURI uri, Dictionary<string, object> data)
+    {
+        switch (uri)
+        {
+            case NetworkBattleDefine.NetworkBattleURI.PlayActions:
+                return _battleMgr.ApplyReceivedOperation(() => ApplyPlayAction(data));
+            case NetworkBattleDefine.NetworkBattleURI.TurnEnd:
+                return _battleMgr.ApplyReceivedOperation(() =>
+                    !(_battleMgr.OperateMgr.TurnEndOperation(false) is Wizard.Battle.View.Vfx.NullVfx));
+            case NetworkBattleDefine.NetworkBattleURI.Retire:
+                if (_battleMgr.BattleEnemy == null)
+                    return false;
+                _battleMgr.BattleEnemy.SetLose(Wizard.Battle.Player.BattlePlayerBase.LoseReason.Retire);
+                _battleMgr.CheckBattleEnd();
+                return true;
+            case NetworkBattleDefine.NetworkBattleURI.JudgeResult:
+                _battleMgr.ReceiveJudgeResult((RESULT_CODE) Convert.ToInt32(data[KEY_RESULT_CODE]));
+                return true;
+            case NetworkBattleDefine.NetworkBattleURI.SelectSkill:
+                return ApplySelectSkill(data);
+            case NetworkBattleDefine.NetworkBattleURI.Echo:
+                _battleMgr.ReceiveEcho();
+                return true;
+            case NetworkBattleDefine.NetworkBattleURI.OppoDisconnect:
+                _battleMgr.NodeErrorToNocontest();
+                return true;
+            default:
+                return true;
+        }
+    }
+
+    /// <summary>
+    /// The opponent starts, goes on with, completes or cancels picking skill targets: while it
+    /// picks, the player cannot act. The operation is the first entry of the parameter list.
+    /// </summary>
+    private bool ApplySelectSkill(Dictionary<string, object> data)
+    {
+        var parameters = data.Values.OfType<List<object>>().FirstOrDefault();
+        NetworkBattleSender.SELECT_SKILL_OPERATION operation;
+        if (parameters == null || parameters.Count == 0 || parameters[0] == null
+            || !Enum.TryParse(parameters[0].ToString(), out operation))
+            return false;
+        switch (operation)
+        {
+            case NetworkBattleSender.SELECT_SKILL_OPERATION.CompleteSelect:
+            case NetworkBattleSender.SELECT_SKILL_OPERATION.CancelSelect:
+            case NetworkBattleSender.SELECT_SKILL_OPERATION.CompleteChoiceSelect:
+            case NetworkBattleSender.SELECT_SKILL_OPERATION.CancelChoiceSelect:
+            case NetworkBattleSender.SELECT_SKILL_OPERATION.CompleteFusionSelect:
+                _battleMgr.IsSkillSelectTiming = false;
+                break;
+            default:
+                _battleMgr.IsSkillSelectTiming = true;
+                break;
+        }
+        return true;
+    }
+
+    private bool ApplyPlayAction(Dictionary<string, object> data)
+    {
+        var enemy = _battleMgr.BattleEnemy;
+        string operation = (string) data[NetworkBattleSender.KEY_OPERATION];
+        var card = FindCard(-Convert.ToInt32(data[NetworkBattleSender.KEY_CARD_INDEX]) - 1);
+        if (card == null)
+            return false;
+        NetworkBattleSender.PlayActionLogMsg += "Receive " + operation + " " + card.Index + " \n";
+        List<BattleCardBase> targets = null;
+        object targetList;
+        if (data.TryGetValue(NetworkBattleSender.KEY_SKILL_TARGETS, out targetList) && targetList != null)
+            targets = ((IEnumerable<object>) targetList).Select(i => FindCard(-Convert.ToInt32(i) - 1)).Where(c => c != null).ToList();
+        Wizard.Battle.View.Vfx.VfxBase vfx;
+        switch (operation)
+        {
+            case NetworkBattleSender.OPERATION_PLAY:
+                vfx = _battleMgr.OperateMgr.PlayCard(card, false, targets);
+                break;
+            case NetworkBattleSender.OPERATION_EVOLVE:
+                vfx = _battleMgr.OperateMgr.EvolutionCard(card, false, targets);
+                break;
+            case NetworkBattleSender.OPERATION_ATTACK:
+                var target = FindCard(-Convert.ToInt32(data[NetworkBattleSender.KEY_TARGET_INDEX]) - 1);
+                if (target == null)
+                    return false;
+                vfx = _battleMgr.OperateMgr.Attack(card, target, false);
+                break;
+            default:
+                return false;
+        }
+        if (vfx is Wizard.Battle.View.Vfx.NullVfx)
+            return false;
+        _battleMgr.VfxMgr.RegisterSequentialVfx(vfx);
+        return true;
+    }
+
+    /// <summary>
+    /// A card by the index the opponent sent: as the sender numbers them, its own cards (the
+    /// receiver's enemy) are negative and the receiver's own cards count from 0.
+    /// </summary>
+    private BattleCardBase FindCard(int receivedIndex)
+    {
+        bool isEnemyCard = receivedIndex < 0;
+        int index = isEnemyCard ? -receivedIndex - 1 : receivedIndex;
+        var side = isEnemyCard ? _battleMgr.BattleEnemy : _battleMgr.BattlePlayer;
+        if (side == null)
+            return null;
+        var card = _battleMgr.GetBattleCardIdx(side.HandCardList.Concat(side.ClassAndInPlayCardList), index);
+        if (card != null || !isEnemyCard)
+            return card;
+        return RevealEnemyHandCard(side, index);
+    }
+
+    /// <summary>
+    /// The opponent's hand is hidden: the receiver's guess of it may hold other cards than the
+    /// opponent's real hand. A card the opponent uses from its hand that the guess has still in
+    /// the deck changes places with a card of the guessed hand, so both hand and deck keep
+    /// their counts.
+    /// </summary>
+    private BattleCardBase RevealEnemyHandCard(Wizard.Battle.Player.BattlePlayerBase enemy, int index)
+    {
+        var deck = enemy.DeckCardList;
+        var hand = enemy.HandCardList;
+        int deckPos = deck.FindIndex(c => c != null && c.Index == index);
+        if (deckPos < 0 || hand.Count == 0)
+            return null;
+        var card = deck[deckPos];
+        var replaced = hand[hand.Count - 1];
+        hand.RemoveAt(hand.Count - 1);
+        replaced.Place = card.Place;
+        deck[deckPos] = replaced;
+        enemy.MoveToHand(card);
+        return card;
+    }
+}
