@@ -3,7 +3,6 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using DeckListWizard = Wizard.DeckListUI;
-using SystemTextWizard = Wizard.Data.SystemText;
 using ConvertTimeWizard = Wizard.ConvertTime;
 using static Cute.Toolbox;
 
@@ -196,7 +195,7 @@ public class MyPageItemCard : MyPageItem
 
         var dialog = UIManager.GetInstance().CreateDialogClose();
         dialog.SetTitleLabel(Wizard.Data.SystemText.Get("Dia_Home_001_Title"));
-        dialog.SetText(SystemTextWizard.Get("FirstTips_0035"));
+        dialog.SetText(Wizard.Data.SystemText.Get("FirstTips_0035"));
         dialog.SetButtonLayout(DialogBase.ButtonLayout.OkBtn);
         dialog.SetPanelDepth(3000);
         dialog.OnClose = () =>

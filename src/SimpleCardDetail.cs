@@ -1,4 +1,5 @@
 using UnityEngine;
+using Wizard;
 
 /// <summary>
 /// A small card detail window (the home screen's center card): the card's name, cost, attack,

@@ -2,7 +2,7 @@ using UnityEngine;
 using System.Linq;
 using System.Collections.Generic;
 using Cute;
-using DataMgr;
+using static DataMgr;
 
 namespace Wizard
 {

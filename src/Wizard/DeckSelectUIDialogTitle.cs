@@ -1,7 +1,7 @@
 using UnityEngine;
 using System.Collections;
 using Cute;
-using DataMgr;
+using static DataMgr;
 
 namespace Wizard
 {
