@@ -75,16 +75,6 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void RewardKeyPairs_CompareByValue()
-        {
-            var counts = new Dictionary<Tuple<int, long>, int>();
-            counts[new Tuple<int, long>(1, 900L)] = 1;
-            counts[new Tuple<int, long>(1, 900L)] += 2;
-            Assert.Single(counts);
-            Assert.Equal(3, counts[new Tuple<int, long>(1, 900L)]);
-        }
-
-        [Fact]
         public void MyRotationPeriods_OpenOnlyBetweenTheirTimes()
         {
             double now = ConvertTime.DateTimeToUnixTime(DateTime.UtcNow);

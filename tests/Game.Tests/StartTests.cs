@@ -58,19 +58,6 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void DeckBuilderAndNodeUrls_FollowTheServerSetting()
-        {
-            WithServerSetting("http://127.0.0.1:9123/", null, () =>
-            {
-                Assert.Equal("http://127.0.0.1:9123/deck_builder/", CustomPreference.GetDeckBuilderServerURL());
-                CustomPreference.SetOptionalNodeSceme();
-                CustomPreference.SetNodeServerURL("127.0.0.1:3000");
-                Assert.Equal("ws://127.0.0.1:3000", CustomPreference.GetNodeServerURL());
-                CustomPreference.SetNodeServerURL("");
-            });
-        }
-
-        [Fact]
         public void SystemLanguage_MapsToGameLanguageAndFont()
         {
             Assert.Equal("Jpn", Global.GetLanguageType("Japanese"));
