@@ -1,0 +1,65 @@
+using System;
+using System.IO;
+using LitJson;
+using UnityEngine;
+using Wizard.BattleMgr;
+using Wizard.Battle.Replay;
+
+/// <summary>
+/// Replay battle manager that plays back the operations a NetworkBattleReplayOperationRecorder
+/// wrote to the device, on top of the replay controls of NetworkReplayBattleMgr.
+/// </summary>
+public partial class NewReplayBattleMgr : NetworkReplayBattleMgr
+{
+    /// <summary>What a recorded battle log line shows, so the log can be rebuilt on playback.</summary>
+    public enum BattleLogItemType
+    {
+        Turn,
+        Inner,
+        SkillTiming,
+        SkillTarget,
+        Damage,
+        Heal,
+    }
+
+    /// <summary>A log header texture that was asked for while its card texture was still loading.</summary>
+    public class BattleLogTextureInfo
+    {
+        public string CardAssetPath;
+        public string LogHeaderAssetPath;
+        public UITexture HeaderUITexture;
+        public Action<Texture> OnLoaded;
+
+        public BattleLogTextureInfo(string cardAssetPath, string logHeaderAssetPath, UITexture headerUITexture, Action<Texture> onLoaded)
+        {
+            CardAssetPath = cardAssetPath;
+            LogHeaderAssetPath = logHeaderAssetPath;
+            HeaderUITexture = headerUITexture;
+            OnLoaded = onLoaded;
+        }
+    }
+
+    public NewReplayBattleMgr(IBattleMgrContentsCreator contentsCreator) : base(contentsCreator)
+    {
+    }
+
+    /// <summary>Reads one recorded replay file; the recorder stores it encrypted for the node.</summary>
+    public static JsonData ReadJson(string filePath)
+    {
+        if (string.IsNullOrEmpty(filePath) || !File.Exists(filePath))
+        {
+            return null;
+        }
+        return JsonMapper.ToObject(Cute.CryptAES.decryptForNode(File.ReadAllText(filePath)));
+    }
+
+    /// <summary>Removes every recorded replay from the device.</summary>
+    public static void DeleteReplayFiles()
+    {
+        string directoryPath = NetworkBattleReplayOperationRecorder.RecordDirectoryPath;
+        if (Directory.Exists(directoryPath))
+        {
+            Directory.Delete(directoryPath, true);
+        }
+    }
+}
