@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using LitJson;
 using UnityEngine;
@@ -38,6 +39,12 @@ public partial class NewReplayBattleMgr : NetworkReplayBattleMgr
             OnLoaded = onLoaded;
         }
     }
+
+    /// <summary>Damage number objects still on screen; vfx add them when shown and remove them when done.</summary>
+    public readonly List<GameObject> StopEffectObjectList = new List<GameObject>();
+
+    /// <summary>True from a jump to another turn until the next recorded turn starts.</summary>
+    public bool IsRightAfterMoveTurn { get; set; }
 
     public NewReplayBattleMgr(IBattleMgrContentsCreator contentsCreator) : base(contentsCreator)
     {
