@@ -54,6 +54,64 @@ namespace Wizard.Battle.Recovery
             return File.Exists(GetRecoveryFilePath(SINGLE_RECOVERY_FILE));
         }
 
+        /// <summary>
+        /// A network battle's operation file (NetworkBattleOperationRecorder) is on the device.
+        /// </summary>
+        public static bool IsExistsNetworkRecoveryFile()
+        {
+            return File.Exists(OperationRecorderBase.RecordDirectoryPath + "recovery_network.json");
+        }
+
+        /// <summary>
+        /// A battle against the computer opponent (AINetworkBattleOperationRecorder) left its file.
+        /// </summary>
+        public static bool IsExistsAINetworkRecoveryFile()
+        {
+            return File.Exists(OperationRecorderBase.RecordDirectoryPath + "recovery_ai_network.json");
+        }
+
+        /// <summary>
+        /// The single battle file is a boss rush (or its hidden boss) whose operations end in a
+        /// retirement, so it is closed on the server instead of resumed.
+        /// </summary>
+        public static bool IsBossRushBattleRetired()
+        {
+            string path = OperationRecorderBase.RecordDirectoryPath + "recovery_single.json";
+            if (!File.Exists(path))
+                return false;
+            LitJson.JsonData jsonData = RecoveryOperationInfo.ReadRecoveryFile(path);
+            var battleType = (DataMgr.BattleType) jsonData.GetValueOrDefault("battle_type", 0);
+            if (battleType != DataMgr.BattleType.BossRushQuest && battleType != DataMgr.BattleType.SecretBossQuest)
+                return false;
+            LitJson.JsonData operations;
+            if (!jsonData.TryGetValue("operations", out operations) || !operations.IsArray)
+                return false;
+            for (int i = 0; i < operations.Count; i++)
+            {
+                if (operations[i].GetValueOrDefault("ope", string.Empty) == "retire")
+                    return true;
+            }
+            return false;
+        }
+
+        /// <summary>
+        /// The kind of the battle to resume: the recorded battle_type of the single file, else of
+        /// the AI network file; a network file alone (it records moves only) is a rank battle;
+        /// None when nothing is left to resume.
+        /// </summary>
+        public static DataMgr.BattleType GetRecoveryBattleType()
+        {
+            string singlePath = OperationRecorderBase.RecordDirectoryPath + "recovery_single.json";
+            string aiNetworkPath = OperationRecorderBase.RecordDirectoryPath + "recovery_ai_network.json";
+            if (File.Exists(singlePath))
+                return (DataMgr.BattleType) RecoveryOperationInfo.ReadRecoveryFile(singlePath).GetValueOrDefault("battle_type", 0);
+            if (File.Exists(aiNetworkPath))
+                return (DataMgr.BattleType) RecoveryOperationInfo.ReadRecoveryFile(aiNetworkPath).GetValueOrDefault("battle_type", 0);
+            if (IsExistsNetworkRecoveryFile())
+                return DataMgr.BattleType.RankBattle;
+            return DataMgr.BattleType.None;
+        }
+
         public virtual void SetupRecording(BattleManagerBase battleMgr)
         {
             _battleMgr = battleMgr;
