@@ -1,4 +1,4 @@
-// Stand-in for the game's server, modes part: the two-pick draft APIs (arena_two_pick/*, a run per user kept in memory), practice puzzle start/finish, ranking seasons.
+// Stand-in for the game's server, modes part: the two-pick draft APIs (arena_two_pick/*, a run per user kept in memory, its battles' results; the rooms' two-pick drafts apart), practice puzzles (the shipped puzzle master, start/finish), ranking seasons (none held).
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -11,19 +11,14 @@ namespace GameServer
 	/// <summary>
 	/// Two-pick run of one user: entry offers three classes, class_choose starts the deck and the
 	/// first two candidate pairs, each card_choose adds the picked pair until the deck holds 30.
-	/// Cards come from a small pool of the client's card master ids (neutral and the class's own).
+	/// Cards come from the card master that the client ships (neutral and the class's own). Room
+	/// two-pick battles draft the same way, apart from the arena's run.
 	/// </summary>
 	public static class ModesApis
 	{
 		public const int DECK_CARD_NUM = 30;
 		public const int MAX_BATTLE_COUNT = 5;
 
-		private static readonly int[] NeutralCards = { 100011010, 100011020, 100011030, 100011040, 100011050, 100011060 };
-		private static readonly Dictionary<int, int[]> ClassCards = new Dictionary<int, int[]>
-		{
-			{ 1, new[] { 100111010, 100111020, 100111030, 100111040, 100111050 } },
-			{ 2, new[] { 100211010, 100211020, 100211030, 100211040, 100211050, 100211060, 100211070 } },
-		};
 
 		private class Run
 		{
@@ -38,12 +33,19 @@ namespace GameServer
 
 		// Keyed by the server's own user object, so that servers side by side keep apart.
 		private static readonly ConditionalWeakTable<Server.User, Run> runs = new ConditionalWeakTable<Server.User, Run>();
+		//! The drafts for room two-pick battles (open_room_two_pick*), apart from the arena's runs.
+		private static readonly ConditionalWeakTable<Server.User, Run> roomRuns = new ConditionalWeakTable<Server.User, Run>();
+
+		private static ConditionalWeakTable<Server.User, Run> Table(Server.Call c)
+		{
+			return c.Path.StartsWith("open_room_two_pick") ? roomRuns : runs;
+		}
 		private static int nextEntryId;
 
 		/// <summary>
 		/// Adds the arena APIs to the server's table (called from Server's constructor).
 		/// </summary>
-		public static void Register(Dictionary<string, Func<Server.Call, JsonObject>> handlers)
+		public static void Register(Dictionary<string, Func<Server.Call, JsonNode>> handlers)
 		{
 			handlers["arena_two_pick/top"] = Top;
 			handlers["arena_two_pick/entry"] = Entry;
@@ -51,9 +53,58 @@ namespace GameServer
 			handlers["arena_two_pick/card_choose"] = CardChoose;
 			handlers["arena_two_pick/retire"] = c => End(c, true);
 			handlers["arena_two_pick/finish"] = c => End(c, false);
+			foreach (string room in new[] { "open_room_two_pick_battle", "open_room_two_pick_multiple_battle", "open_room_two_pick_backdraft_battle",
+				"open_room_two_pick_cube_battle", "open_room_two_pick_cube_multiple_battle", "open_room_two_pick_cube_backdraft_battle",
+				"open_room_two_pick_chaos_battle", "open_room_two_pick_chaos_multiple_battle", "open_room_two_pick_chaos_backdraft_battle" })
+			{
+				handlers[room + "/begin_create_deck"] = Entry;
+				handlers[room + "/select_class"] = ClassChoose;
+				handlers[room + "/select_card_set"] = CardChoose;
+				handlers[room + "/reset_deck"] = c => { roomRuns.Remove(c.User); return new JsonObject(); };
+			}
+			foreach (string battle in new[] { "arena_two_pick_battle", "arena_two_pick_chaos_battle", "arena_two_pick_cube_battle" })
+			{
+				handlers[battle + "/finish"] = BattleFinish;
+			}
 			handlers["basic_puzzle/start"] = PuzzleStart;
 			handlers["basic_puzzle/finish"] = PuzzleFinish;
 			handlers["ranking/get_viewable_ranking_period_list"] = RankingPeriods;
+			// No seasons, so no grand master periods or master point histories either.
+			handlers["profile/get_grand_master_data"] = c => new JsonObject();
+			handlers["crossover/get_grand_master_data"] = c => new JsonObject();
+			handlers["ranking/my_master_point_histories"] = c => new JsonObject { ["periods"] = new JsonObject() };
+			handlers["crossover/my_master_point_histories"] = c => new JsonObject { ["periods"] = new JsonObject() };
+			handlers["practice/start"] = c => new JsonObject();
+			handlers["arena/get_challenge_ranking_history"] = c => new JsonObject { ["two_pick"] = new JsonArray(), ["sealed"] = new JsonArray() };
+			handlers["basic_puzzle/info"] = c => new JsonArray(PuzzleGroup(c));
+			handlers["basic_puzzle/open_puzzle_dialog"] = c =>
+			{
+				JsonObject group = PuzzleGroup(c);
+				group["is_display_badge"] = false;
+				return group;
+			};
+			handlers["basic_puzzle/mission"] = c => new JsonArray();
+		}
+
+		public const int PUZZLE_GROUP_ID = 1;
+		public const string PUZZLE_MASTER_PATH = "src/Resources/Master/puzzle_quest_master.txt";
+
+		//! The puzzle ids of the puzzle master that the client ships.
+		private static readonly int[] PuzzleIds = Server.ShippedTable(PUZZLE_MASTER_PATH).Select(cols => int.TryParse(cols[0], out int id) ? id : 0).Where(id => id > 0).ToArray();
+
+		/// <summary>
+		/// All the master's puzzles as one group, each with whether the user cleared it.
+		/// </summary>
+		private static JsonObject PuzzleGroup(Server.Call c)
+		{
+			PuzzleState state = puzzles.GetOrCreateValue(c.User);
+			return new JsonObject
+			{
+				["puzzle_master_id"] = PUZZLE_GROUP_ID,
+				["is_mission_target"] = false,
+				["basic_title_text_id"] = "",
+				["puzzle_data"] = new JsonArray(PuzzleIds.Select(id => (JsonNode)new JsonObject { ["puzzle_id"] = id, ["is_clear"] = state.Cleared.Contains(id) }).ToArray()),
+			};
 		}
 
 		private class PuzzleState
@@ -136,10 +187,20 @@ namespace GameServer
 			return 0;
 		}
 
+		/// <summary>
+		/// The home answer's two-pick entry: whether the user is in a run (entries cost nothing
+		/// here).
+		/// </summary>
+		public static JsonObject TwoPickHome(Server.User u)
+		{
+			Run run;
+			return new JsonObject { ["is_join"] = runs.TryGetValue(u, out run), ["crystal_cost"] = 0, ["rupy_cost"] = 0, ["ticket_cost"] = 0 };
+		}
+
 		private static Run Current(Server.Call c)
 		{
 			Run run;
-			runs.TryGetValue(c.User, out run);
+			Table(c).TryGetValue(c.User, out run);
 			return run;
 		}
 
@@ -154,7 +215,7 @@ namespace GameServer
 			Run run = new Run { EntryId = Interlocked.Increment(ref nextEntryId) };
 			int first = (run.EntryId - 1) % 8;
 			run.CandidateClassIds = new[] { first % 8 + 1, (first + 1) % 8 + 1, (first + 2) % 8 + 1 };
-			runs.AddOrUpdate(c.User, run);
+			Table(c).AddOrUpdate(c.User, run);
 			JsonObject data = State(run);
 			data["reward_list"] = new JsonArray();
 			return data;
@@ -198,8 +259,24 @@ namespace GameServer
 				return null;
 			}
 			run.IsRetire = retire;
-			runs.Remove(c.User);
+			Table(c).Remove(c.User);
 			return new JsonObject { ["rewards"] = new JsonArray(), ["reward_list"] = new JsonArray() };
+		}
+
+		/// <summary>
+		/// A battle of the run ends {battle_result (1 won)}: the run keeps the result, up to its
+		/// battle count. No rewards, so the answer holds no data.
+		/// </summary>
+		private static JsonObject BattleFinish(Server.Call c)
+		{
+			Run run = Current(c);
+			if (run == null || run.CardIds.Count < DECK_CARD_NUM || run.Results.Count >= MAX_BATTLE_COUNT)
+			{
+				c.ResultCode = Server.RESULT_BAD_REQUEST;
+				return null;
+			}
+			run.Results.Add(Int(c.Body, "battle_result") == 1);
+			return new JsonObject();
 		}
 
 		private static int CandidateId(int turn, int side)
@@ -212,12 +289,7 @@ namespace GameServer
 		/// </summary>
 		private static int[] Pair(Run run, int turn, int side)
 		{
-			int[] own;
-			List<int> pool = new List<int>(NeutralCards);
-			if (ClassCards.TryGetValue(run.SelectedClassId, out own))
-			{
-				pool.AddRange(own);
-			}
+			List<int> pool = Server.CardPool.Where(p => p.Clan == 0 || p.Clan == run.SelectedClassId).Select(p => p.Id).ToList();
 			int at = (turn - 1) * 4 + side * 2;
 			return new[] { pool[at % pool.Count], pool[(at + 1) % pool.Count] };
 		}

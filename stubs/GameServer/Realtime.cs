@@ -64,6 +64,38 @@ namespace GameServer
 
 		private readonly object gate = new object();
 		private readonly Dictionary<string, Match> matches = new Dictionary<string, Match>();
+		//! Every pairing of two players, oldest first.
+		private readonly List<(int A, int B, DateTime Time, string BattleId)> played = new List<(int, int, DateTime, string)>();
+
+		/// <summary>
+		/// The viewer's latest pairing: battle id, opponent and time; null when none.
+		/// </summary>
+		public (string BattleId, int Opponent, DateTime Time)? LastPairing(int viewerId)
+		{
+			lock (gate)
+			{
+				for (int i = played.Count - 1; i >= 0; i--)
+				{
+					if (played[i].A == viewerId || played[i].B == viewerId)
+					{
+						return (played[i].BattleId, played[i].A == viewerId ? played[i].B : played[i].A, played[i].Time);
+					}
+				}
+				return null;
+			}
+		}
+
+		/// <summary>
+		/// The players the viewer was paired with, latest first, each once with the latest time.
+		/// </summary>
+		public List<(int Opponent, DateTime Time)> PlayedWith(int viewerId)
+		{
+			lock (gate)
+			{
+				return played.Where(p => p.A == viewerId || p.B == viewerId).Select(p => (p.A == viewerId ? p.B : p.A, p.Time))
+					.GroupBy(p => p.Item1).Select(g => (g.Key, g.Max(p => p.Time))).OrderByDescending(p => p.Item2).ToList();
+			}
+		}
 		private HttpListener listener;
 		private long nextBattleId = 100001;
 
@@ -82,7 +114,7 @@ namespace GameServer
 			PlayerInfo = viewerId =>
 			{
 				Server.User u = server.GetUser(viewerId);
-				string name = u != null ? u.Name : "Player" + viewerId;
+				string name = u != null && u.Name != "" ? u.Name : "Player" + viewerId;
 				JsonObject info = new JsonObject { ["viewerId"] = viewerId, ["userName"] = name, ["name"] = name };
 				int deckNo;
 				JsonObject deck;
@@ -90,7 +122,7 @@ namespace GameServer
 				{
 					if (!matchDecks.TryGetValue(viewerId, out deckNo)) deckNo = 0;
 				}
-				if (u != null && u.Decks.TryGetValue(deckNo, out deck))
+				if (u != null && (deck = Server.DeckOf(u, deckNo)) != null)
 				{
 					info["classId"] = deck["class_id"] != null ? deck["class_id"].DeepClone() : 0;
 					info["sleeveId"] = deck["sleeve_id"] != null ? deck["sleeve_id"].DeepClone() : 0;
@@ -273,6 +305,10 @@ namespace GameServer
 				if (m.Players.Count >= 2) return;
 				m.Players.Add(c);
 				c.Match = m;
+				if (m.Players.Count == 2 && m.Players[0].ViewerId != c.ViewerId)
+				{
+					played.Add((m.Players[0].ViewerId, c.ViewerId, DateTime.UtcNow, m.BattleId));
+				}
 			}
 			if (!MatchUris.Contains(uri))
 			{

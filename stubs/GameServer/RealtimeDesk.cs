@@ -1,4 +1,4 @@
-// Stand-in for the game's server: the HTTP side of online play (do_matching and room create/enter answers) that hands out battle ids and this realtime server's address.
+// Stand-in for the game's server: the HTTP side of online play (do_matching, room create/enter/leave/kick and battle set-up answers) that hands out battle ids and this realtime server's address.
 using System.Collections.Generic;
 using System.Linq;
 using System.Text.Json.Nodes;
@@ -20,6 +20,10 @@ namespace GameServer
 		private readonly Dictionary<int, int> matchDecks = new Dictionary<int, int>();
 		private readonly Dictionary<int, string> paired = new Dictionary<int, string>();
 		private readonly Dictionary<string, (string BattleId, int Owner)> rooms = new Dictionary<string, (string, int)>();
+		//! The player who entered each room.
+		private readonly Dictionary<string, int> roomGuests = new Dictionary<string, int>();
+		//! Each room battle's result as its player reported it (battle_result 1 won, 0 lost).
+		private readonly List<(string Room, int ViewerId, int ClassId, int Result)> roomResults = new List<(string, int, int, int)>();
 		private int nextRoomId = 100001;
 
 		public JsonObject Answer(string path, int viewerId, JsonObject body)
@@ -33,6 +37,37 @@ namespace GameServer
 			}
 			if (path.EndsWith("/create_room")) return CreateRoom(viewerId);
 			if (path.EndsWith("/enter_room")) return EnterRoom(viewerId, body != null && body["room_id"] != null ? S(body["room_id"]) : "");
+			string room = body != null && body["room_id"] != null ? S(body["room_id"]) : null;
+			if (path.EndsWith("/leave_room") || path.EndsWith("/leave_room_for_tournament")) return LeaveRoom(viewerId, room, false);
+			if (path.EndsWith("/kick_room") || path.Contains("/force_kick_room")) return LeaveRoom(viewerId, room, true);
+			if (path.EndsWith("/close_room") || path.EndsWith("/force_release_room")) return CloseRoom(viewerId, room);
+			if (path.EndsWith("/deck_entry"))
+			{
+				int deckNo = 0;
+				string list = body != null ? S(body["deck_no_list"]) ?? "" : "";
+				if (int.TryParse(list.Trim('[', ']', ' ').Split(',')[0], out deckNo) || (body != null && int.TryParse(S(body["deck_no"]), out deckNo))) lock (gate) matchDecks[viewerId] = deckNo;
+				return new JsonObject { ["result_reason"] = 0 };
+			}
+			if (path.EndsWith("/initialize_room_battle")) return InitializeRoomBattle(viewerId, room);
+			if (path.EndsWith("_battle/set_deck"))
+			{
+				int deckNo = 0;
+				if (body != null && int.TryParse(S(body["deck_no"]), out deckNo)) lock (gate) matchDecks[viewerId] = deckNo;
+				return new JsonObject { ["deck_no"] = deckNo };
+			}
+			if (path.EndsWith("/get_score")) return Score(viewerId, room, false);
+			if (path.EndsWith("/initialize_room_battle_history")) return Score(viewerId, room, true);
+			if ((path.StartsWith("open_room") || path.StartsWith("gathering_room")) && path.EndsWith("_battle/finish"))
+			{
+				int classId = 0, result = 0;
+				if (body != null) { int.TryParse(S(body["class_id"]), out classId); int.TryParse(S(body["battle_result"]), out result); }
+				lock (gate)
+				{
+					string id = RoomOf(viewerId, room);
+					if (id != null) roomResults.Add((id, viewerId, classId, result));
+				}
+				return new JsonObject();
+			}
 			if (path.EndsWith("_chat/post")) return ChatPost(path.Substring(0, path.IndexOf('/')), viewerId, body ?? new JsonObject());
 			if (path.EndsWith("_chat/messages")) return ChatMessages(path.Substring(0, path.IndexOf('/')), viewerId, body ?? new JsonObject());
 			return null;
@@ -138,6 +173,7 @@ namespace GameServer
 			{
 				(string BattleId, int Owner) room;
 				if (!rooms.TryGetValue(roomId ?? "", out room)) return new JsonObject { ["result_reason"] = 1 };
+				if (viewerId != room.Owner) roomGuests[roomId] = viewerId;
 				JsonObject owner = PlayerInfo(room.Owner) ?? new JsonObject();
 				return new JsonObject
 				{
@@ -162,6 +198,86 @@ namespace GameServer
 						["isOfficial"] = 0,
 					},
 				};
+			}
+		}
+
+		/// <summary>
+		/// The room of the id, else the room the viewer owns or entered; null when none.
+		/// </summary>
+		private string RoomOf(int viewerId, string roomId)
+		{
+			if (roomId != null && rooms.ContainsKey(roomId)) return roomId;
+			return rooms.Keys.FirstOrDefault(id => rooms[id].Owner == viewerId || (roomGuests.TryGetValue(id, out int guest) && guest == viewerId));
+		}
+
+		/// <summary>
+		/// Leaving: the owner closes the room, a guest frees its seat. Kicking (the owner only)
+		/// frees the guest's seat. room_result 1 when done.
+		/// </summary>
+		public JsonObject LeaveRoom(int viewerId, string roomId, bool kick)
+		{
+			lock (gate)
+			{
+				string id = RoomOf(viewerId, roomId);
+				if (id == null || (kick && rooms[id].Owner != viewerId)) return new JsonObject { ["room_result"] = 0, ["result_reason"] = 1 };
+				if (rooms[id].Owner == viewerId && !kick)
+				{
+					rooms.Remove(id);
+				}
+				roomGuests.Remove(id);
+				return new JsonObject { ["room_result"] = 1, ["result_reason"] = 0 };
+			}
+		}
+
+		/// <summary>
+		/// The room's results so far, the viewer's and the other seat's, as {viewer id: [{class_id,
+		/// battle_result}]}; reset drops them first.
+		/// </summary>
+		public JsonObject Score(int viewerId, string roomId, bool reset)
+		{
+			lock (gate)
+			{
+				string id = RoomOf(viewerId, roomId);
+				if (id != null && reset) roomResults.RemoveAll(r => r.Room == id);
+				JsonObject mine = new JsonObject(), theirs = new JsonObject();
+				foreach (var group in roomResults.Where(r => r.Room == id).GroupBy(r => r.ViewerId))
+				{
+					JsonArray list = new JsonArray(group.Select(r => (JsonNode)new JsonObject { ["class_id"] = r.ClassId, ["battle_result"] = r.Result }).ToArray());
+					(group.Key == viewerId ? mine : theirs)[group.Key.ToString()] = list;
+				}
+				return new JsonObject { ["my_battle_result"] = mine, ["opponent_battle_result"] = theirs };
+			}
+		}
+
+		/// <summary>
+		/// The owner closes the room: room_result 1, else 0.
+		/// </summary>
+		public JsonObject CloseRoom(int viewerId, string roomId)
+		{
+			lock (gate)
+			{
+				string id = RoomOf(viewerId, roomId);
+				if (id == null || rooms[id].Owner != viewerId) return new JsonObject { ["room_result"] = 0 };
+				rooms.Remove(id);
+				roomGuests.Remove(id);
+				return new JsonObject { ["room_result"] = 1 };
+			}
+		}
+
+		/// <summary>
+		/// The room's battle id, the same for both players, with the results so far.
+		/// </summary>
+		public JsonObject InitializeRoomBattle(int viewerId, string roomId)
+		{
+			lock (gate)
+			{
+				string id = RoomOf(viewerId, roomId);
+				if (id == null) return new JsonObject { ["result_reason"] = 1 };
+				(string BattleId, int Owner) room = rooms[id];
+				JsonObject answer = Score(viewerId, id, false);
+				answer["battle_id"] = room.BattleId;
+				answer["room_id"] = id;
+				return answer;
 			}
 		}
 	}

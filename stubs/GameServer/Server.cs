@@ -1,5 +1,6 @@
 // Stand-in for the game's server: answers the game's HTTP APIs on 127.0.0.1 from a small in-memory state (users, decks, goods, friends) made from the requests it has seen.
 using System;
+using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
@@ -16,13 +17,21 @@ namespace GameServer
 	/// params under their own names) to &lt;base&gt;/&lt;api path&gt;, with the headers UDID, VIEWER-ID
 	/// and SID. Answer: {"data_headers": {"result_code": 1, "servertime": ..., ...}, "data": {...}}.
 	/// Every API but sign-up needs a known VIEWER-ID, else result_code 201 (session error).
-	/// Unknown APIs get a success header with empty data.
+	/// A request the state can't take gets 301, and so do the APIs of the features listed in
+	/// NotHeld. Other unknown APIs get a success header with empty data.
+	/// The APIs are grouped by family: this file (account, decks, cards, missions), HomeApis
+	/// (title and home), ShopApis (packs, goods lists), AccountApis (links, transfer, deletion),
+	/// FriendApis, DeckApis, StoryApis, GatheringApis, ModesServer (two-pick, puzzles, rankings)
+	/// and RealtimeDesk (matching, rooms, chat).
 	/// </summary>
-	public class Server
+	public partial class Server
 	{
 		public const int RESULT_SUCCESS = 1;
 		public const int RESULT_SESSION_ERROR = 201;
 		public const int RESULT_BAD_REQUEST = 301;
+		//! A new user starts the tutorial at the prologue; 100 is the tutorial done.
+		public const int TUTORIAL_FIRST_STEP = 1;
+		public const int TUTORIAL_DONE_STEP = 100;
 
 		// Goods kinds, numbered as the client's UserGoods.Type.
 		public const int GOODS_CARD = 1;
@@ -35,7 +44,7 @@ namespace GameServer
 		public const int GOODS_DEGREE = 8;
 		public const int GOODS_SKIN = 9;
 
-		public class User
+		public partial class User
 		{
 			public int ViewerId;
 			public int ShortUdid;
@@ -44,11 +53,11 @@ namespace GameServer
 			public string Sid = "";
 			public int TutorialStep;
 			public int MissionReceiveType;
+			public DateTime SignUpTime = DateTime.UtcNow;
 			public Dictionary<int, JsonObject> Decks = new Dictionary<int, JsonObject>();
 			public Dictionary<(int, long), int> Goods = new Dictionary<(int, long), int>();
 			public HashSet<int> Favorites = new HashSet<int>();
 			public HashSet<int> Friends = new HashSet<int>();
-			public HashSet<int> AppliesFrom = new HashSet<int>();
 		}
 
 		public class Call
@@ -61,9 +70,21 @@ namespace GameServer
 			public JsonObject Headers = new JsonObject();
 		}
 
+		/// <summary>
+		/// API families of features the stand-in holds none of (events, campaigns, guilds and the
+		/// modes not kept here): their APIs without a handler are refused.
+		/// </summary>
+		public static readonly HashSet<string> NotHeld = new HashSet<string>
+		{
+			"bingo", "lottery", "vote", "card_vote", "leader_skin_vote", "battle_pass", "quest", "bossrush",
+			"arena_colosseum", "arena_competition", "arena_sealed", "guild", "red_ether_campaign", "spot_card_exchange",
+			"treasure", "upgrade_treasure_box_campaign", "free_card_pack_box_campaign", "build_deck", "crossover",
+		};
+
 		private readonly object gate = new object();
-		private readonly Dictionary<int, User> users = new Dictionary<int, User>();
-		private readonly Dictionary<string, Func<Call, JsonObject>> handlers;
+		// Concurrent, so the realtime server can look a user up without the request lock.
+		private readonly ConcurrentDictionary<int, User> users = new ConcurrentDictionary<int, User>();
+		private readonly Dictionary<string, Func<Call, JsonNode>> handlers;
 
 		//! The realtime (node) server whose matching, room and chat APIs this server answers with.
 		public RealtimeServer Realtime;
@@ -81,7 +102,7 @@ namespace GameServer
 
 		public Server()
 		{
-			handlers = new Dictionary<string, Func<Call, JsonObject>>
+			handlers = new Dictionary<string, Func<Call, JsonNode>>
 			{
 				{ "tool/signup", SignUp },
 				{ "tool/game_start_check", GameStartCheck },
@@ -102,12 +123,19 @@ namespace GameServer
 				{ "sleeve/buy", SleeveBuy },
 				{ "mission/info", MissionInfo },
 				{ "mission/change_receive_setting", MissionChangeReceiveSetting },
-				{ "friend/info", FriendInfo },
-				{ "friend/send_apply", FriendSendApply },
-				{ "friend/approve_apply", FriendApprove },
-				{ "friend/receive_apply_info", FriendReceiveApplyInfo },
+				{ "mission/retire", MissionInfo },
+				{ "achievement/receive_reward", c => { JsonObject d = MissionInfo(c); d["reward_list"] = new JsonArray(); return d; } },
+				{ "beginner_mission/info", BeginnerMissionInfo },
+				{ "beginner_mission/send_apply", c => FriendSendApply(c) },
 			};
 			ModesApis.Register(handlers);
+			RegisterHome();
+			RegisterShop();
+			RegisterAccount();
+			RegisterFriends();
+			RegisterDecks();
+			RegisterStory();
+			RegisterGatherings();
 		}
 
 		/// <summary>
@@ -115,11 +143,8 @@ namespace GameServer
 		/// </summary>
 		public User GetUser(int viewerId)
 		{
-			lock (gate)
-			{
-				User u;
-				return users.TryGetValue(viewerId, out u) ? u : null;
-			}
+			User u;
+			return users.TryGetValue(viewerId, out u) ? u : null;
 		}
 
 		/// <summary>
@@ -203,25 +228,54 @@ namespace GameServer
 				call.Body = new JsonObject();
 				call.ResultCode = RESULT_BAD_REQUEST;
 			}
-			JsonObject data = new JsonObject();
+			JsonNode data = new JsonObject();
 			lock (gate)
 			{
 				Log.Add(path);
 				int viewerId;
 				int.TryParse(viewerIdHeader, out viewerId);
 				users.TryGetValue(viewerId, out call.User);
+				for (int hops = 0; call.User != null && call.User.MovedTo != 0 && hops < 8; hops++)
+				{
+					users.TryGetValue(call.User.MovedTo, out call.User);
+				}
+				if (call.User != null)
+				{
+					call.User.LastPlayTime = DateTime.UtcNow;
+				}
 				if (call.ResultCode == RESULT_SUCCESS && path != "tool/signup" && call.User == null)
 				{
 					call.ResultCode = RESULT_SESSION_ERROR;
 				}
-				Func<Call, JsonObject> handler;
+				Func<Call, JsonNode> handler;
 				if (call.ResultCode == RESULT_SUCCESS && handlers.TryGetValue(path, out handler))
 				{
-					data = handler(call) ?? new JsonObject();
+					try
+					{
+						data = handler(call) ?? new JsonObject();
+					}
+					catch (Exception e)
+					{
+						// A request the handler can't take (a member of an unexpected kind) is
+						// refused; the server keeps running.
+						Console.Error.WriteLine(path + ": " + e.Message);
+						call.ResultCode = RESULT_BAD_REQUEST;
+						data = new JsonObject();
+					}
 				}
-				else if (call.ResultCode == RESULT_SUCCESS && Realtime != null)
+				else if (call.ResultCode == RESULT_SUCCESS)
 				{
-					data = Realtime.Answer(path, call.User.ViewerId, call.Body) ?? data;
+					JsonObject online = Realtime != null ? Realtime.Answer(path, call.User.ViewerId, call.Body) : null;
+					if (online != null)
+					{
+						data = online;
+					}
+					else if (NotHeld.Contains(path.Split('/')[0]))
+					{
+						// A feature (an event, a mode) that the stand-in holds none of: refused, so
+						// the screen only closes its dialog.
+						call.ResultCode = RESULT_BAD_REQUEST;
+					}
 				}
 			}
 			JsonObject headers = call.Headers;
@@ -273,10 +327,11 @@ namespace GameServer
 			{
 				["viewer_id"] = u.ViewerId,
 				["name"] = u.Name,
-				["country_code"] = "",
+				["country_code"] = u.CountryCode,
 				["rank"] = 0,
-				["emblem_id"] = 0,
-				["degree_id"] = 0,
+				["emblem_id"] = u.EmblemId,
+				["degree_id"] = u.DegreeId,
+				["last_play_time"] = Time(u.LastPlayTime),
 				["is_friend"] = false,
 				["is_guild_member"] = false,
 			};
@@ -288,8 +343,11 @@ namespace GameServer
 		{
 			User u = new User { ViewerId = nextViewerId++, Udid = c.Udid };
 			u.ShortUdid = u.ViewerId % 1000000000;
-			u.Name = "Player" + u.ViewerId;
+			u.Name = "";
+			u.TutorialStep = TUTORIAL_FIRST_STEP;
 			users[u.ViewerId] = u;
+			u.Goods[(GOODS_RUPY, 0)] = START_RUPY;
+			GivePresent(u, GOODS_RUPY, 0, START_RUPY, "Welcome");
 			c.User = u;
 			c.Headers["udid"] = u.Udid;
 			c.Headers["short_udid"] = u.ShortUdid;
@@ -302,10 +360,10 @@ namespace GameServer
 			c.Headers["sid"] = c.User.Sid;
 			return new JsonObject
 			{
-				["is_tutorial_clear"] = c.User.TutorialStep >= 100,
-				["is_set_transition_password"] = false,
-				["is_social_account_data_trans_set"] = false,
-				["has_applied_for_account_deletion"] = false,
+				["is_tutorial_clear"] = c.User.TutorialStep >= TUTORIAL_DONE_STEP,
+				["is_set_transition_password"] = c.User.TransitionPassword != null,
+				["is_social_account_data_trans_set"] = c.User.SocialAccounts.Count > 0,
+				["has_applied_for_account_deletion"] = c.User.DeleteDeadline != null,
 			};
 		}
 
@@ -314,6 +372,14 @@ namespace GameServer
 		/// </summary>
 		private JsonObject UserData(Call c)
 		{
+			if (c.User.DeleteDeadline != null && c.Path == "load/index")
+			{
+				return new JsonObject
+				{
+					["account_delete_reservation_status"] = c.User.DeleteDeadline > DateTime.UtcNow ? 1 : 2,
+					["account_delete_reservation_cancelable_deadline"] = Time(c.User.DeleteDeadline.Value),
+				};
+			}
 			JsonArray goods = new JsonArray();
 			JsonArray cards = new JsonArray();
 			JsonArray items = new JsonArray();
@@ -330,10 +396,10 @@ namespace GameServer
 				}
 			}
 			JsonObject info = UserInfo(c.User);
-			info["selected_emblem_id"] = 0;
-			info["selected_degree_id"] = 0;
-			info["birth_day"] = "";
-			return new JsonObject
+			info["selected_emblem_id"] = c.User.EmblemId;
+			info["selected_degree_id"] = c.User.DegreeId;
+			info["birth_day"] = c.User.Birth;
+			JsonObject data = new JsonObject
 			{
 				["user_info"] = info,
 				["user_tutorial"] = new JsonObject { ["tutorial_step"] = c.User.TutorialStep, ["tutorial_replay_step"] = 0 },
@@ -341,7 +407,23 @@ namespace GameServer
 				["user_item_list"] = items,
 				["reward_list"] = goods,
 				["deck_list"] = Decks(c.User),
+				["user_crystal_count"] = CrystalCount(c.User),
+				["user_config"] = c.User.Config.DeepClone(),
+				["challenge_config"] = c.User.ChallengeConfig.DeepClone(),
+				["class_chara_exp_list"] = ClassExpList(),
+				["user_class_list"] = ClassList(c.User),
+				["user_rank_match_total_win"] = c.User.ClassRecords.Values.Sum(r => r.Win),
+				["rank_info"] = RankTable(),
+				// Every card set of the card pool is in rotation.
+				["rotation_card_set_id_list"] = new JsonArray(CardPool.Select(p => p.Id / 10000).Distinct().OrderBy(id => id).Select(id => (JsonNode)id).ToArray()),
+				["user_rank_list"] = new JsonArray(new[] { 1, 2 }.Select(format => (JsonNode)new JsonObject { ["deck_format"] = format, ["rank"] = 0, ["battle_point"] = 0, ["master_point"] = 0 }).ToArray()),
 			};
+			JsonObject bonus = c.Path == "load/index" ? LoginBonus(c.User) : null;
+			if (bonus != null)
+			{
+				data["login_bonus"] = bonus;
+			}
+			return data;
 		}
 
 		private JsonObject UpdateName(Call c)
@@ -365,12 +447,17 @@ namespace GameServer
 
 		private JsonObject DeckList(Call c)
 		{
-			return new JsonObject { ["deck_list"] = Decks(c.User), ["maintenance_card_list"] = new JsonArray() };
+			return new JsonObject { ["deck_list"] = Decks(c.User), ["default_deck_list"] = DefaultDecks(), ["maintenance_card_list"] = new JsonArray() };
 		}
 
 		private JsonObject DeckUpdate(Call c)
 		{
 			int deckNo = Int(c.Body, "deck_no");
+			if (deckNo <= 0)
+			{
+				c.ResultCode = RESULT_BAD_REQUEST;
+				return null;
+			}
 			if (Int(c.Body, "is_delete") == 1)
 			{
 				c.User.Decks.Remove(deckNo);
@@ -455,7 +542,10 @@ namespace GameServer
 		private JsonObject SleeveBuy(Call c)
 		{
 			long sleeveId = Int(c.Body, "product_id");
-			c.User.Goods[(GOODS_SLEEVE, sleeveId)] = 1;
+			if (Have(c.User, GOODS_SLEEVE, sleeveId) == 0)
+			{
+				Acquire(c.User, GOODS_SLEEVE, sleeveId, 1, "Sleeve");
+			}
 			return new JsonObject { ["reward_list"] = new JsonArray(Goods(GOODS_SLEEVE, sleeveId, 1)) };
 		}
 
@@ -466,62 +556,24 @@ namespace GameServer
 			return new JsonObject { ["mission_receive_type"] = c.User.MissionReceiveType, ["user_mission_list"] = new JsonArray() };
 		}
 
+		/// <summary>
+		/// No beginner missions are held: the schedule is the user's first month, the lists empty.
+		/// </summary>
+		private JsonObject BeginnerMissionInfo(Call c)
+		{
+			DateTime begin = c.User.SignUpTime;
+			return new JsonObject
+			{
+				["schedule"] = new JsonObject { ["id"] = 1, ["begin_time"] = Time(begin), ["end_time"] = Time(begin.AddMonths(1)) },
+				["beginner_mission_info"] = new JsonObject { ["description"] = "", ["mission_list"] = new JsonArray() },
+				["friend_mission_info"] = new JsonObject { ["description"] = "", ["mission_list"] = new JsonArray() },
+			};
+		}
+
 		private JsonObject MissionChangeReceiveSetting(Call c)
 		{
 			c.User.MissionReceiveType = Int(c.Body, "mission_receive_type");
 			return MissionInfo(c);
-		}
-
-		// ---- friends ----
-
-		private JsonObject FriendInfo(Call c)
-		{
-			JsonArray friends = new JsonArray();
-			foreach (int id in c.User.Friends.OrderBy(i => i))
-			{
-				JsonObject info = UserInfo(users[id]);
-				info["is_friend"] = true;
-				friends.Add(info);
-			}
-			return new JsonObject { ["friends"] = friends, ["friend_count"] = c.User.Friends.Count, ["friend_max_count"] = 100 };
-		}
-
-		private JsonObject FriendSendApply(Call c)
-		{
-			User target;
-			if (!users.TryGetValue(Int(c.Body, "friend_id"), out target) || target == c.User)
-			{
-				c.ResultCode = RESULT_BAD_REQUEST;
-				return new JsonObject();
-			}
-			target.AppliesFrom.Add(c.User.ViewerId);
-			return new JsonObject();
-		}
-
-		private JsonObject FriendApprove(Call c)
-		{
-			int from = Int(c.Body, "apply_id", Int(c.Body, "friend_id"));
-			User other;
-			if (!c.User.AppliesFrom.Remove(from) || !users.TryGetValue(from, out other))
-			{
-				c.ResultCode = RESULT_BAD_REQUEST;
-				return new JsonObject();
-			}
-			c.User.Friends.Add(from);
-			other.Friends.Add(c.User.ViewerId);
-			return new JsonObject { ["rewards"] = new JsonArray(), ["reward_list"] = new JsonArray() };
-		}
-
-		private JsonObject FriendReceiveApplyInfo(Call c)
-		{
-			JsonArray list = new JsonArray();
-			foreach (int id in c.User.AppliesFrom.OrderBy(i => i))
-			{
-				JsonObject info = UserInfo(users[id]);
-				info["apply_id"] = id;
-				list.Add(info);
-			}
-			return new JsonObject { ["apply_list"] = list, ["apply_count"] = list.Count };
 		}
 	}
 }

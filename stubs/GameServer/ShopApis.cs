@@ -1,0 +1,249 @@
+// Stand-in for the game's server, shop part: the card pack list and pack opening, drawing from the card ids of the card master that the client ships (src/Resources/Master), paid in rupies, crystals or tickets that the user holds; the lists of sleeves, items and products on sale are empty and purchases are refused.
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Text.Json.Nodes;
+
+namespace GameServer
+{
+	public partial class Server
+	{
+		public const int CARDS_PER_PACK = 8;
+		public const int PACK_COST = 100;
+		public const int TYPE_DETAIL_CRYSTAL = 1;
+		public const int TYPE_DETAIL_RUPY = 6;
+		public const int TYPE_DETAIL_TICKET = 4;
+		//! Pack ids the shop screen knows by range: a legend pack (90001 up), a rotation ticket pack (80001 to 89001).
+		public const int LEGEND_PACK_ID = 90001;
+		public const int ROTATION_TICKET_PACK_ID = 80001;
+		public const string CARD_MASTER_PATH = "src/Resources/Master/battle_card_master.txt";
+
+		public partial class User
+		{
+			//! Packs opened, by pack id.
+			public Dictionary<int, int> PackOpens = new Dictionary<int, int>();
+			public int StarterClassId;
+			public string Birth = "";
+		}
+
+		/// <summary>
+		/// The cards a pack can give: card id and class (0 neutral), tokens left out.
+		/// </summary>
+		public static readonly List<(int Id, int Clan)> CardPool = LoadCardPool();
+
+		private void RegisterShop()
+		{
+			handlers["pack/info"] = PackInfo;
+			handlers["tutorial/pack_info"] = PackInfo;
+			handlers["pack/open"] = c => PackOpen(c, false);
+			handlers["tutorial/pack_open"] = c => PackOpen(c, true);
+			handlers["pack/set_rotation_starter_class"] = c => { c.User.StarterClassId = Int(c.Body, "class_id"); return new JsonObject { ["class_id"] = c.User.StarterClassId }; };
+			handlers["pack/get_leader_skin_owned_status"] = c => new JsonObject(Enumerable.Range(1, CLASS_COUNT).Select(i => new KeyValuePair<string, JsonNode>(i.ToString(), new JsonObject())));
+			handlers["sleeve/sleeve_list"] = c => new JsonArray(OwnedIds(c.User, GOODS_SLEEVE).Select(id => (JsonNode)new JsonObject { ["sleeve_id"] = id }).ToArray());
+			handlers["leader_skin/ids"] = c => new JsonObject { ["user_leader_skin_ids"] = new JsonArray(Enumerable.Range(1, CLASS_COUNT).Select(i => (long)i).Union(OwnedIds(c.User, GOODS_SKIN)).Select(id => (JsonNode)id).ToArray()) };
+			// Nothing is on sale for crystals or items here: the lists are empty and billing unpaid.
+			handlers["sleeve/info"] = c => new JsonObject { ["sleeve_list"] = new JsonArray() };
+			handlers["item_purchase/info"] = c => new JsonObject { ["item_purchase_list"] = new JsonArray() };
+			handlers["payment/item_list"] = c => new JsonArray();
+			handlers["payment_pc/item_list"] = c => new JsonArray();
+			foreach (string api in new[] { "payment/start", "payment/finish", "payment_pc/start", "payment_pc/finish" })
+			{
+				// No product is listed, so no purchase can start or finish.
+				handlers[api] = c => { c.ResultCode = RESULT_BAD_REQUEST; return null; };
+			}
+			handlers["payment/update_birth"] = c => { c.User.Birth = Str(c.Body, "birth"); return new JsonObject { ["birth"] = c.User.Birth }; };
+		}
+
+		private static IEnumerable<long> OwnedIds(User u, int type)
+		{
+			return u.Goods.Where(g => g.Key.Item1 == type && g.Value > 0).Select(g => g.Key.Item2).OrderBy(id => id);
+		}
+
+		/// <summary>
+		/// Reads the card master that the client ships, from the first folder up from here that
+		/// holds it; without it, the few neutral and class cards the modes part names.
+		/// </summary>
+		private static List<(int, int)> LoadCardPool()
+		{
+			string[] clans = { "ALL", "FOREST", "ROYAL", "WITCH", "DRAGON", "NECRO", "VAMPIRE", "BISHOP", "NEMESIS" };
+			List<(int, int)> pool = new List<(int, int)>();
+			foreach (string[] cols in ShippedTable(CARD_MASTER_PATH))
+			{
+				int id;
+				if (cols.Length > 2 && int.TryParse(cols[0], out id) && id < 900000000)
+				{
+					pool.Add((id, Math.Max(0, Array.IndexOf(clans, cols[2]))));
+				}
+			}
+			if (pool.Count == 0)
+			{
+				pool.AddRange(new[] { 100011010, 100011020, 100011030, 100011040 }.Select(id => (id, 0)));
+				pool.AddRange(new[] { 100111010, 100111020 }.Select(id => (id, 1)));
+				pool.AddRange(new[] { 100211010, 100211020 }.Select(id => (id, 2)));
+			}
+			return pool.Distinct().OrderBy(p => p.Item1).ToList();
+		}
+
+		/// <summary>
+		/// The rows (header left out) of a table that the client ships, found in the first folder
+		/// up from the working or program folder that holds it; none when it is not found.
+		/// </summary>
+		public static List<string[]> ShippedTable(string relativePath)
+		{
+			string path = ShippedPath(relativePath);
+			if (path == null || !File.Exists(path))
+			{
+				return new List<string[]>();
+			}
+			return File.ReadLines(path).Skip(1).Where(l => l.Trim() != "").Select(l => l.TrimEnd('\r').Split('\t')).ToList();
+		}
+
+		/// <summary>
+		/// The full path of a file or folder of the client's checkout, or null.
+		/// </summary>
+		public static string ShippedPath(string relativePath)
+		{
+			foreach (string start in new[] { Directory.GetCurrentDirectory(), AppContext.BaseDirectory })
+			{
+				for (DirectoryInfo dir = new DirectoryInfo(start); dir != null; dir = dir.Parent)
+				{
+					string path = Path.Combine(dir.FullName, relativePath);
+					if (File.Exists(path) || Directory.Exists(path))
+					{
+						return path;
+					}
+				}
+			}
+			return null;
+		}
+
+		/// <summary>
+		/// One way to buy a pack: its gacha id, kind (GachaUI.CardPackType), price and what pays it
+		/// (goods type and id).
+		/// </summary>
+		public class PackPrice
+		{
+			public int GachaId;
+			public int TypeDetail;
+			public int Cost;
+			public int PayType;
+			public long PayId;
+		}
+
+		/// <summary>
+		/// The packs on sale, all drawing from the card pool: the card set's pack (rupies or
+		/// crystals), and the ticket packs the shop screen looks for (the legend pack that the
+		/// tutorial opens free, the rotation ticket pack), each paid with its own ticket item.
+		/// </summary>
+		public static readonly Dictionary<int, PackPrice[]> Packs = new Dictionary<int, PackPrice[]>
+		{
+			{ CardPool[0].Id / 10000, new[]
+				{
+					new PackPrice { GachaId = CardPool[0].Id / 10000 * 10 + 1, TypeDetail = TYPE_DETAIL_RUPY, Cost = PACK_COST, PayType = GOODS_RUPY },
+					new PackPrice { GachaId = CardPool[0].Id / 10000 * 10 + 2, TypeDetail = TYPE_DETAIL_CRYSTAL, Cost = PACK_COST, PayType = GOODS_CRYSTAL },
+				} },
+			{ LEGEND_PACK_ID, new[] { new PackPrice { GachaId = LEGEND_PACK_ID * 10 + 1, TypeDetail = TYPE_DETAIL_TICKET, Cost = 1, PayType = GOODS_ITEM, PayId = LEGEND_PACK_ID } } },
+			{ ROTATION_TICKET_PACK_ID, new[] { new PackPrice { GachaId = ROTATION_TICKET_PACK_ID * 10 + 1, TypeDetail = TYPE_DETAIL_TICKET, Cost = 1, PayType = GOODS_ITEM, PayId = ROTATION_TICKET_PACK_ID } } },
+		};
+
+		private JsonObject PackInfo(Call c)
+		{
+			JsonArray list = new JsonArray();
+			foreach (var entry in Packs)
+			{
+				int opens;
+				c.User.PackOpens.TryGetValue(entry.Key, out opens);
+				JsonArray children = new JsonArray();
+				foreach (PackPrice price in entry.Value)
+				{
+					JsonObject child = new JsonObject { ["gacha_id"] = price.GachaId, ["type_detail"] = price.TypeDetail, ["cost"] = price.Cost, ["purchase_limit_count"] = Have(c.User, price.PayType, price.PayId) / price.Cost };
+					if (price.PayType == GOODS_ITEM)
+					{
+						child["item_id"] = price.PayId;
+					}
+					children.Add(child);
+				}
+				list.Add(new JsonObject
+				{
+					["parent_gacha_id"] = entry.Key,
+					["base_pack_id"] = entry.Key,
+					["gacha_type"] = 1,
+					["sales_period_info"] = new JsonObject { ["end_time"] = "", ["is_display_end_time"] = false },
+					["gacha_detail"] = null,
+					["pack_category"] = 0,
+					["complete_date"] = Time(DateTime.UtcNow.AddYears(1)),
+					["is_hide"] = false,
+					["open_count"] = opens,
+					["open_count_limit"] = 0,
+					["override_draw_effect_pack_id"] = null,
+					["override_ui_effect_pack_id"] = null,
+					["cardpack_banner_list"] = new JsonArray(),
+					["gacha_point"] = null,
+					["is_new"] = opens == 0,
+					["child_gacha_info"] = children,
+					["is_pre_release"] = false,
+				});
+			}
+			return new JsonObject { ["pack_config_list"] = list };
+		}
+
+		/// <summary>
+		/// pack/open {pack_id, gacha_id, pack_num, exclude_card_ids, class_id}: takes the price of the
+		/// child gacha named (the tutorial's opening is free, until the tutorial is done), draws CARDS_PER_PACK cards a pack from
+		/// the pool (the class's and neutral ones when a class is named, less the excluded ids) and
+		/// answers the cards drawn and the new counts of every goods touched.
+		/// </summary>
+		private JsonObject PackOpen(Call c, bool tutorial)
+		{
+			int packId = Int(c.Body, "pack_id");
+			int gachaId = Int(c.Body, "gacha_id");
+			int packNum = Math.Max(1, Int(c.Body, "pack_num", 1));
+			int classId = Int(c.Body, "class_id");
+			PackPrice[] prices;
+			PackPrice price = Packs.TryGetValue(packId, out prices) ? prices.FirstOrDefault(p => p.GachaId == gachaId) : null;
+			if (prices == null || (!tutorial && price == null) || (tutorial && c.User.TutorialStep >= TUTORIAL_DONE_STEP))
+			{
+				c.ResultCode = RESULT_BAD_REQUEST;
+				return null;
+			}
+			JsonArray reward = new JsonArray();
+			if (!tutorial)
+			{
+				int have = Have(c.User, price.PayType, price.PayId);
+				if (have < price.Cost * packNum)
+				{
+					c.ResultCode = RESULT_BAD_REQUEST;
+					return null;
+				}
+				c.User.Goods[(price.PayType, price.PayId)] = have - price.Cost * packNum;
+				reward.Add(Goods(price.PayType, price.PayId, have - price.Cost * packNum));
+			}
+			HashSet<int> excluded = new HashSet<int>((c.Body["exclude_card_ids"] as JsonArray ?? new JsonArray()).Select(n => n is JsonValue v && v.TryGetValue(out int i) ? i : 0));
+			List<int> pool = CardPool.Where(p => !excluded.Contains(p.Id) && (classId == 0 || p.Clan == 0 || p.Clan == classId)).Select(p => p.Id).ToList();
+			if (pool.Count == 0)
+			{
+				c.ResultCode = RESULT_BAD_REQUEST;
+				return null;
+			}
+			int opens;
+			c.User.PackOpens.TryGetValue(packId, out opens);
+			c.User.PackOpens[packId] = opens + packNum;
+			Random random = new Random(c.User.ViewerId * 31 + packId * 7 + opens);
+			JsonArray drawn = new JsonArray();
+			SortedSet<int> got = new SortedSet<int>();
+			for (int i = 0; i < packNum * CARDS_PER_PACK; i++)
+			{
+				int cardId = pool[random.Next(pool.Count)];
+				got.Add(cardId);
+				Acquire(c.User, GOODS_CARD, cardId, 1, "Card pack " + packId);
+				drawn.Add(new JsonObject { ["card_id"] = cardId, ["base_card_id"] = cardId, ["rarity"] = cardId / 1000 % 10, ["is_special"] = false });
+			}
+			foreach (int cardId in got)
+			{
+				reward.Add(Goods(GOODS_CARD, cardId, Have(c.User, GOODS_CARD, cardId)));
+			}
+			return new JsonObject { ["pack_list"] = drawn, ["pack_reward_list"] = new JsonArray(), ["reward_list"] = reward };
+		}
+	}
+}
