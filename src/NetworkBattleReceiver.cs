@@ -7,7 +7,7 @@ using System.Linq;
 /// battle in the order of their sequence numbers: operations (play, evolve, attack), turn end,
 /// retire, and the server's judge result. Repeats are dropped.
 /// </summary>
-public class NetworkBattleReceiver
+public partial class NetworkBattleReceiver
 {
     /// <summary>The server's verdict on a finished battle.</summary>
     public enum RESULT_CODE

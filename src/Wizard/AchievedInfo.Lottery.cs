@@ -1,4 +1,5 @@
 using LitJson;
+using Wizard.Lottery;
 
 namespace Wizard
 {

@@ -142,6 +142,6 @@ public class PackOpenDetail
 {
     public List<CardPack> pack_list = new List<CardPack>();
     public List<Wizard.Scripts.Network.Data.TaskData.Arena.Reward> reward_list = new List<Wizard.Scripts.Network.Data.TaskData.Arena.Reward>();
-    public AchievedInfo AchievedInfo;
-    public List<NotificatonAnimation.Param> NotificatonAnimationParams;
+    public Wizard.AchievedInfo AchievedInfo;
+    public List<Wizard.NotificatonAnimation.Param> NotificatonAnimationParams;
 }

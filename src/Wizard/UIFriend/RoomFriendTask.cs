@@ -1,6 +1,6 @@
 using Wizard;
 using Wizard.UIFriend;
-using Friend;
+using static Wizard.UIFriend.Friend;
 using System.Collections.Generic;
 using UnityEngine;
 using Cute;
