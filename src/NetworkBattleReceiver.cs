@@ -39,25 +39,29 @@ public partial class NetworkBattleReceiver
         Lose,
     }
 
-    /// <summary>The kinds of operation a replay records.</summary>
+    /// <summary>
+    /// The kinds of operation a replay records, stored as their numbers: the recorder writes some
+    /// by number (AttachSkill 56 ... ClearDestroyedCardList 82), so the order is fixed.
+    /// </summary>
     public enum ReplayOperationType
     {
-        MatchStartDraw, MulliganStart, MulliganEnd, TurnStart, TurnStartFinish, TurnEnd, TurnEndFinish,
-        Play, Attack, AttackStart, Evolve, SkillEvolve, Draw, TokenDraw, Discard, Return, DestroyOrBanish,
-        Damage, Heal, PowerUp, GainPowerDown, SetPowerDown, AddBp, AddEp, SetEp, AddPp, AddPpTotal,
-        CostChange, RemoveCostChange, SpellCharge, Necromance, Metamorphose, SummonCard, SummonToken,
-        CreateReservedCard, Select, StartSelect, CancelSelect, CompSelect, StartChoice, CancelChoice,
-        CompChoice, StartFusion, SelectFusion, CancelFusion, CompFusion, FusionCardsInfo, UpdateFusionCardInfo,
-        Unite, Geton, Getoff, OpenCard, IndexChange, ChangeAffiliation, ChangeMaxAttackableCount,
-        ChangeWhiteRitualStack, ChantCountChange, AttachSkill, LoseSkill, DepriveBuff, GiveCantActivateFanfare,
-        DepriveCantActivateFanfare, AttachedCardInfo, UpdateAttachedCardInfo, ClearDestroyedCardList,
-        ClearSideLog, DeckInfo, UpdateDeck, UpdateDeckInfo, UpdateHandInfo, UpdateInplayInfo, UpdateBattleInfo,
-        UpdateClassInfoUi, UpdateStatusPanel, StatusPanelInfo, UpdateSkillEffect, UpdateAttackableEffect,
-        UpdateAvatarBattleDescInfo, UpdateChoiceBraveButtonEffet, UpdateMyRotationBonus,
-        OnChangeUnionBurstAndSkyboundArt, ShowSkillEffect, ShowRepeatSkillEffect, ShowIndependentEffect,
-        ShowSkillInductionEffect, ShowWhenPlayEffect, SkillProcessStart, SkillVfxStart, SkillVfxEnd,
-        PlayEmotion, SpecialWin, SpecialLose, ShortageDeckWin, ShortageDeckLose, AttachShortageDeckWin,
-        BattleFinish,
+        MulliganStart, MulliganEnd, TurnStart, TurnStartFinish, TurnEnd, TurnEndFinish, AddPpTotal,
+        AddPp, AddBp, AddEp, SetEp, Draw, TokenDraw, CreateReservedCard, Play, ShowWhenPlayEffect,
+        SummonToken, SummonCard, AttackStart, Attack, CostChange, RemoveCostChange, PowerUp,
+        GainPowerDown, SetPowerDown, DepriveBuff, SpellCharge, Damage, Heal, Discard, DestroyOrBanish,
+        Evolve, SkillEvolve, Return, StartSelect, Select, CompSelect, CancelSelect, StartChoice,
+        CompChoice, CancelChoice, StartFusion, SelectFusion, CompFusion, CancelFusion, ChantCountChange,
+        ChangeWhiteRitualStack, Necromance, ChangeMaxAttackableCount, UpdateDeck, IndexChange,
+        Metamorphose, Geton, Getoff, Unite, OpenCard, AttachSkill, ShowSkillEffect,
+        ShowSkillInductionEffect, ShowIndependentEffect, ChangeAffiliation,
+        OnChangeUnionBurstAndSkyboundArt, ShowRepeatSkillEffect, GiveCantActivateFanfare,
+        DepriveCantActivateFanfare, LoseSkill, UpdateHandInfo,
+        UpdateInplayInfo, UpdateDeckInfo, UpdateAttachedCardInfo, UpdateFusionCardInfo,
+        UpdateStatusPanel, UpdateBattleInfo, UpdateClassInfoUi, UpdateMyRotationBonus,
+        UpdateAvatarBattleDescInfo, UpdateAttackableEffect, UpdateChoiceBraveButtonEffet, SkillProcessStart, SkillVfxStart,
+        SkillVfxEnd, ClearSideLog, ClearDestroyedCardList, PlayEmotion, AttachShortageDeckWin,
+        ShortageDeckWin, ShortageDeckLose, SpecialWin, SpecialLose, BattleFinish, MatchStartDraw,
+        FusionCardsInfo, AttachedCardInfo, DeckInfo, StatusPanelInfo, UpdateSkillEffect,
     }
 
     /// <summary>The buff lines a replay shows in a card's buff detail.</summary>

@@ -1,0 +1,54 @@
+namespace Wizard.Battle.Replay
+{
+    /// <summary>
+    /// Key names of the command entries the recorder writes for a replay: each entry holds its
+    /// command number (GameDefine.RPL_COMMAND_*) under Command and its values under the other
+    /// names, written by their ToString().
+    /// </summary>
+    public static class BattleReplayDefine
+    {
+        public enum ReplayCommand
+        {
+            Command,
+            IsSelf,
+            CardName,
+            CardId,
+            CardIds,
+            CardIndexText,
+            CardInfo,
+            CardList,
+            Index,
+            AddPp,
+            AddBp,
+            ModEp,
+            TargetId,
+            AddTargetId,
+            TargetNames,
+            IsOpen,
+            IsOpenDrawSkill,
+            IsDeckCard,
+            IsReserve,
+            IsEvolve,
+            IsOverride,
+            IsBurialRite,
+            IsOnSummonSkill,
+            IsSkillInvoked,
+            HasOverFlow,
+            HasHideOpponentCard,
+            DestroyedCards,
+            DestroyedTypes,
+            BanishedCards,
+            VanishedCards,
+            PlayDestroyVoiceCardId,
+            SkillEffectLog,
+            SkillHashCode,
+        }
+
+        /// <summary>Key names inside one card entry of a command's card list.</summary>
+        public enum CardInfoKey
+        {
+            Index,
+            CardId,
+        }
+    }
+}
