@@ -8,61 +8,66 @@ using LitJson;
 public partial class NetworkBattleReceiver
 {
     /// <summary>
-    /// Keys of the card, status and skill-effect data of a replay step, written as their
-    /// numbers. The recorder's own keys (NetworkBattleReplayOperationRecorder.Key) take the same
-    /// numbers where they name the same thing (Operation, IsPlayer, IsSelf, Index, Card_Id,
-    /// Card_Name, DetailInfo, InductionNumber).
+    /// Keys of the data of a replay step, written as their numbers. A step is an object whose
+    /// key 0 holds its ReplayOperationType and key 1 whether it is the player's; a card object
+    /// holds its id under 0, its index under 1 and whether it is the player's under 2, so those
+    /// names share numbers. The numbers below 120 are the ones the recorder also writes by number
+    /// (4 a card's cost, 17/18 a field card's skill effects and induction number, 37 a card's name, 43/44/47 the
+    /// cemetery, deck and hand counts of a status panel, 49/50 the two sides' status, 52 the deck,
+    /// 70 the attached cards, 104 the fusion cards, 119 the metamorphose count); the keys only
+    /// written by name take the numbers from 120, clear of them.
     /// </summary>
     public enum ReplayCardInfoKeyType
     {
         Operation = 0,
-        IsPlayer,
-        IsSelf,
-        Index,
-        Card_Id,
-        Card_Name,
-        Card_MetamorphoseCount,
-        CardInfo_Index,
-        CardInfo_IsSelf,
-        DetailInfo,
-        IsEqualTheLastTime,
-        BuffList,
-        BuffListLabel,
-        NoConsumeEpBuffList,
-        BuffOwnerCard,
-        PreviousOwnerCard,
-        BuffCardIDFrom,
-        BuffPreviousOwnerName,
-        BuffIsEvoSkill,
-        BuffIsPlayer,
-        BuffDivergenceId,
-        BuffType,
-        BuffLabelType,
-        BuffLabelValue,
-        BattleInfoLabelPriority,
-        BattleInfoLabelValue,
-        BattleInfoCardIndices,
-        BattleInfoCardIds,
-        InplaySkillEffectList,
-        InductionNumber,
-        CanAttack,
-        CanAttackClass,
-        AttackableCount,
-        ForceHideAttackEffect,
-        IsEffectUsed,
-        UpdateCardInplayEffectList,
-        UpdateSkillEffect_IsUpdateCanAttackEffect,
-        UpdateSkillEffect_IsUpdateCardSkillCanAttackEffect,
-        UpdateSkillEffect_IsUseRecordCanAttackEffect,
-        DeckInfo,
-        AttachedCardInfo,
-        FusionCardsInfo,
-        StatusPanel_PlayerStatus,
-        StatusPanel_EnemyStatus,
-        StatusPanel_HandCount,
-        StatusPanel_DeckCount,
-        StatusPanel_CemeteryCount,
-        StatusPanel_IsDrew,
+        Card_Id = 0,
+        IsSelf = 1,
+        Index = 1,
+        CardInfo_Index = 1,
+        IsPlayer = 2,
+        CardInfo_IsSelf = 2,
+        Card_Cost = 4,
+        InplaySkillEffectList = 17,
+        InductionNumber = 18,
+        Card_Name = 37,
+        StatusPanel_CemeteryCount = 43,
+        StatusPanel_DeckCount = 44,
+        StatusPanel_HandCount = 47,
+        StatusPanel_PlayerStatus = 49,
+        StatusPanel_EnemyStatus = 50,
+        DeckInfo = 52,
+        AttachedCardInfo = 70,
+        FusionCardsInfo = 104,
+        Card_MetamorphoseCount = 119,
+        DetailInfo = 120,
+        IsEqualTheLastTime = 121,
+        BuffList = 122,
+        BuffListLabel = 123,
+        NoConsumeEpBuffList = 124,
+        BuffOwnerCard = 125,
+        PreviousOwnerCard = 126,
+        BuffCardIDFrom = 127,
+        BuffPreviousOwnerName = 128,
+        BuffIsEvoSkill = 129,
+        BuffIsPlayer = 130,
+        BuffDivergenceId = 131,
+        BuffType = 132,
+        BuffLabelType = 133,
+        BuffLabelValue = 134,
+        BattleInfoLabelPriority = 135,
+        BattleInfoLabelValue = 136,
+        BattleInfoCardIndices = 137,
+        BattleInfoCardIds = 138,
+        CanAttack = 139,
+        CanAttackClass = 140,
+        AttackableCount = 141,
+        ForceHideAttackEffect = 142,
+        IsEffectUsed = 143,
+        UpdateCardInplayEffectList = 144,
+        UpdateSkillEffect_IsUpdateCanAttackEffect = 145,
+        UpdateSkillEffect_IsUpdateCardSkillCanAttackEffect = 146,
+        UpdateSkillEffect_IsUseRecordCanAttackEffect = 147,
+        StatusPanel_IsDrew = 148,
     }
 
     /// <summary>The lasting skill effects a card on the field shows; a card's list holds their numbers.</summary>
@@ -133,12 +138,13 @@ public partial class NetworkBattleReceiver
         /// <summary>Reads a card entry written with ReplayCardInfoKeyType keys; missing keys keep their defaults.</summary>
         public CardInfo(JsonData data)
         {
-            Index = GetInt(data, ReplayCardInfoKeyType.Index, GetInt(data, ReplayCardInfoKeyType.CardInfo_Index, 0));
+            Index = GetInt(data, ReplayCardInfoKeyType.Index, 0);
             Id = GetInt(data, ReplayCardInfoKeyType.Card_Id, 0);
-            IsSelf = GetInt(data, ReplayCardInfoKeyType.IsSelf, GetInt(data, ReplayCardInfoKeyType.CardInfo_IsSelf, 0)) == 1;
+            IsSelf = GetInt(data, ReplayCardInfoKeyType.IsPlayer, 0) == 1;
+            Cost = GetInt(data, ReplayCardInfoKeyType.Card_Cost, 0);
             InductionNumber = GetInt(data, ReplayCardInfoKeyType.InductionNumber, 0);
             Attackable = GetInt(data, ReplayCardInfoKeyType.CanAttack, 0) == 1;
-            IsCantAttackClass = GetInt(data, ReplayCardInfoKeyType.CanAttackClass, 1) == 0;
+            IsCantAttackClass = GetInt(data, ReplayCardInfoKeyType.CanAttackClass, 0) == 1;
             string listKey = ((int)ReplayCardInfoKeyType.InplaySkillEffectList).ToString();
             if (data != null && data.IsObject && data.ContainsKey(listKey) && data[listKey] != null && data[listKey].IsArray)
             {

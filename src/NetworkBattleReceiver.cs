@@ -41,18 +41,19 @@ public partial class NetworkBattleReceiver
 
     /// <summary>
     /// The kinds of operation a replay records, stored as their numbers: the recorder writes some
-    /// by number (AttachSkill 56 ... ClearDestroyedCardList 82), so the order is fixed.
+    /// by number (TurnStart 2, AttackStart 17, DepriveBuff 24 ... AttachSkill 56 ... BattleFinish
+    /// 89), so the order is fixed.
     /// </summary>
     public enum ReplayOperationType
     {
         MulliganStart, MulliganEnd, TurnStart, TurnStartFinish, TurnEnd, TurnEndFinish, AddPpTotal,
-        AddPp, AddBp, AddEp, SetEp, Draw, TokenDraw, CreateReservedCard, Play, ShowWhenPlayEffect,
+        AddPp, AddBp, AddEp, SetEp, Draw, TokenDraw, CreateReservedCard, Play,
         SummonToken, SummonCard, AttackStart, Attack, CostChange, RemoveCostChange, PowerUp,
         GainPowerDown, SetPowerDown, DepriveBuff, SpellCharge, Damage, Heal, Discard, DestroyOrBanish,
         Evolve, SkillEvolve, Return, StartSelect, Select, CompSelect, CancelSelect, StartChoice,
         CompChoice, CancelChoice, StartFusion, SelectFusion, CompFusion, CancelFusion, ChantCountChange,
         ChangeWhiteRitualStack, Necromance, ChangeMaxAttackableCount, UpdateDeck, IndexChange,
-        Metamorphose, Geton, Getoff, Unite, OpenCard, AttachSkill, ShowSkillEffect,
+        Metamorphose, Geton, Getoff, Unite, OpenCard, ShowWhenPlayEffect, AttachSkill, ShowSkillEffect,
         ShowSkillInductionEffect, ShowIndependentEffect, ChangeAffiliation,
         OnChangeUnionBurstAndSkyboundArt, ShowRepeatSkillEffect, GiveCantActivateFanfare,
         DepriveCantActivateFanfare, LoseSkill, UpdateHandInfo,
