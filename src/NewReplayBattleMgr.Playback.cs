@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using UnityEngine;
 using Wizard.Battle.View.Vfx;
 
 /// <summary>
@@ -35,5 +36,165 @@ public partial class NewReplayBattleMgr
     public bool IsAnySelecting
     {
         get { return IsSelecting || IsChoiceSelecting || IsFusionSelecting; }
+    }
+
+    /// <summary>
+    /// A recorded turn start: the side becomes the one whose turn it is and any pick left from
+    /// the last turn is over.
+    /// </summary>
+    public void TurnStart(BattlePlayerBase player)
+    {
+        player.IsSelfTurn = true;
+        if (player.Opponent != null)
+        {
+            player.Opponent.IsSelfTurn = false;
+        }
+        ActCard = null;
+        IsEvolve = false;
+        IsSelecting = false;
+        IsChoiceSelecting = false;
+        IsFusionSelecting = false;
+    }
+
+    /// <summary>
+    /// The recorded draw: the cards leave the deck for the hand at once; the returned group is
+    /// where the caller adds the draw's effects.
+    /// </summary>
+    public VfxWithLoadingSequential DrawCard(BattlePlayerBase player, List<BattleCardBase> drawList, List<NetworkBattleReceiver.CardInfo> cardInfoList)
+    {
+        foreach (BattleCardBase card in drawList)
+        {
+            if (card == null)
+            {
+                continue;
+            }
+            player.DeckCardList.Remove(card);
+            if (!player.HandCardList.Contains(card))
+            {
+                player.MoveToHand(card);
+            }
+        }
+        return VfxWithLoadingSequential.Create();
+    }
+
+    /// <summary>A played follower or amulet leaves the hand for the field.</summary>
+    public void HandCardToField(BattlePlayerBase player, BattleCardBase card)
+    {
+        player.HandCardList.Remove(card);
+        if (!player.InPlayCards.Contains(card))
+        {
+            player.InPlayCards.Add(card);
+        }
+        card.Place = BattleCardBase.CardPlace.InPlay;
+        card.OnEnterPlay(CurrentTurn);
+    }
+
+    /// <summary>A played spell leaves the hand for the cemetery.</summary>
+    public void HandCardToCemetery(BattlePlayerBase player, BattleCardBase card)
+    {
+        player.HandCardList.Remove(card);
+        MoveToCemetery(player, card);
+    }
+
+    /// <summary>The recorded discards: each card goes from its side's hand to that side's cemetery.</summary>
+    public VfxBase Discard(List<BattleCardBase> cards)
+    {
+        foreach (BattleCardBase card in cards)
+        {
+            if (card == null || card.SelfBattlePlayer == null)
+            {
+                continue;
+            }
+            card.SelfBattlePlayer.HandCardList.Remove(card);
+            MoveToCemetery(card.SelfBattlePlayer, card);
+        }
+        return NullVfx.GetInstance();
+    }
+
+    /// <summary>Two cards of a deck changed places: they swap their places in the deck.</summary>
+    public VfxBase IndexChange(BattlePlayerBase player, BattleCardBase first, BattleCardBase second)
+    {
+        List<BattleCardBase> deck = player.DeckCardList;
+        int firstPos = deck.IndexOf(first);
+        int secondPos = deck.IndexOf(second);
+        if (firstPos >= 0 && secondPos >= 0)
+        {
+            deck[firstPos] = second;
+            deck[secondPos] = first;
+        }
+        return NullVfx.GetInstance();
+    }
+
+    /// <summary>The recorded heals: each card is healed by the amount at its position, after the skill's effect.</summary>
+    public VfxBase Heal(BattleCardBase ownerCard, List<BattleCardBase> targetCards, List<int> healList, NetworkBattleReceiver.EffectInfo effectInfo)
+    {
+        for (int i = 0; i < targetCards.Count && i < healList.Count; i++)
+        {
+            if (targetCards[i] != null)
+            {
+                targetCards[i].Heal(healList[i]);
+            }
+        }
+        return CreateEffectVfx(effectInfo, ownerCard, targetCards);
+    }
+
+    /// <summary>The recorded spell boosts: each card gains the count at its position, after the skill's effect.</summary>
+    public VfxBase SpellCharge(BattleCardBase ownerCard, List<BattleCardBase> targetCards, List<int> addSpellChargeList, NetworkBattleReceiver.EffectInfo effectInfo)
+    {
+        for (int i = 0; i < targetCards.Count && i < addSpellChargeList.Count; i++)
+        {
+            if (targetCards[i] != null)
+            {
+                targetCards[i].AddSpellCharge(addSpellChargeList[i]);
+            }
+        }
+        return CreateEffectVfx(effectInfo, ownerCard, targetCards);
+    }
+
+    private static void MoveToCemetery(BattlePlayerBase player, BattleCardBase card)
+    {
+        if (!player.CemeteryList.Contains(card))
+        {
+            player.CemeteryList.Add(card);
+        }
+        card.Place = BattleCardBase.CardPlace.Cemetery;
+    }
+
+    /// <summary>
+    /// The recorded effect of a step: on each target (or on the owner card when the effect is not
+    /// aimed at targets), played together; nothing when the step recorded no effect.
+    /// </summary>
+    private VfxBase CreateEffectVfx(NetworkBattleReceiver.EffectInfo effectInfo, BattleCardBase ownerCard, List<BattleCardBase> targetCards)
+    {
+        if (effectInfo == null || !effectInfo.HasEffect)
+        {
+            return NullVfx.GetInstance();
+        }
+        var places = new List<BattleCardBase>();
+        if (effectInfo.IsTargetPosition && targetCards != null)
+        {
+            places.AddRange(targetCards.FindAll(c => c != null && c.BattleCardView != null));
+        }
+        if (places.Count == 0 && ownerCard != null && ownerCard.BattleCardView != null)
+        {
+            places.Add(ownerCard);
+        }
+        var effects = new List<VfxBase>();
+        foreach (BattleCardBase card in places)
+        {
+            BattleCardBase at = card;
+            effects.Add(new LoadAndPlayEffectVfx(effectInfo.EffectPath, string.Empty, () => CardPosition(at), effectInfo.WaitSeconds));
+        }
+        if (effects.Count == 0)
+        {
+            return WaitVfx.Create(effectInfo.WaitSeconds);
+        }
+        return ParallelVfxPlayer.Create(effects.ToArray());
+    }
+
+    private static Vector3 CardPosition(BattleCardBase card)
+    {
+        Transform transform = card.BattleCardView != null ? card.BattleCardView.Transform : null;
+        return transform != null ? transform.position : Vector3.zero;
     }
 }

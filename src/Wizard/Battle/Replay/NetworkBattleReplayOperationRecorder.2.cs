@@ -9,6 +9,7 @@ using Wizard.Battle.AI;
 using Wizard.Battle.AIPreinspect;
 using Wizard.Battle.OrderExecutionFlow;
 using Wizard.Battle.UI;
+using LogType = Wizard.Battle.UI.LogType;
 using Wizard.Effect;
 
 namespace Wizard.Battle.Replay

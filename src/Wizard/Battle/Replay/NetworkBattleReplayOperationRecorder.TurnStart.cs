@@ -1,0 +1,14 @@
+namespace Wizard.Battle.Replay
+{
+    public partial class NetworkBattleReplayOperationRecorder
+    {
+        /// <summary>
+        /// The my-rotation bonus list of a turn-start snapshot (RecordTurnStartInfo): every bonus of
+        /// both sides is written, not only the changed ones.
+        /// </summary>
+        private LitJson.JsonData CreateMyRotationBonusInfoList(BattlePlayerBase player, BattlePlayerBase enemy)
+        {
+            return CreateMyRotationBonusInfoList(player, enemy, true);
+        }
+    }
+}
