@@ -51,9 +51,9 @@ public abstract partial class BattleManagerBase
 
     public int RandomSeed { get; private set; }
 
-    public BattlePlayerBase BattlePlayer { get; protected set; }
+    public BattlePlayer BattlePlayer { get; protected set; }
 
-    public BattlePlayerBase BattleEnemy { get; protected set; }
+    public BattleEnemy BattleEnemy { get; protected set; }
 
     public SkillProcessor SkillProcessor { get; private set; }
 
@@ -110,7 +110,10 @@ public abstract partial class BattleManagerBase
 
     public int AllPublishedDamageModifierCount { get; set; }
 
-    public virtual bool IsTutorial { get { return false; } }
+    /// <summary>Whether the battle in progress is a scripted tutorial.</summary>
+    public static bool IsTutorial { get { return _instance != null && _instance.IsTutorialBattle; } }
+
+    protected virtual bool IsTutorialBattle { get { return false; } }
 
     public virtual bool IsPuzzleMgr { get { return false; } }
 
@@ -155,7 +158,7 @@ public abstract partial class BattleManagerBase
 
     public BattlePlayerBase GetBattlePlayer(bool isPlayer)
     {
-        return isPlayer ? BattlePlayer : BattleEnemy;
+        return isPlayer ? (BattlePlayerBase) BattlePlayer : BattleEnemy;
     }
 
     public BattlePlayerPair GetBattlePlayerPair(bool isPlayer)
@@ -170,7 +173,7 @@ public abstract partial class BattleManagerBase
 
     public BattlePlayerBase TurnPlayer
     {
-        get { return BattlePlayer.IsSelfTurn ? BattlePlayer : BattleEnemy; }
+        get { return BattlePlayer.IsSelfTurn ? (BattlePlayerBase) BattlePlayer : BattleEnemy; }
     }
 
     /// <summary>
@@ -214,12 +217,12 @@ public abstract partial class BattleManagerBase
             EnemyAI.InitOnGame(BattleEnemy, BattlePlayer);
     }
 
-    protected virtual BattlePlayerBase CreateBattlePlayer()
+    protected virtual BattlePlayer CreateBattlePlayer()
     {
         return new BattlePlayer(this, null);
     }
 
-    protected virtual BattlePlayerBase CreateBattleEnemy()
+    protected virtual BattleEnemy CreateBattleEnemy()
     {
         return new BattleEnemy(this, null);
     }
@@ -229,12 +232,15 @@ public abstract partial class BattleManagerBase
     // =============================
 
     /// <summary>
-    /// Starts the first turn.
+    /// Starts the first turn (once: a battle already started is left as it is).
     /// </summary>
-    public void StartBattle()
+    public virtual VfxBase StartBattle()
     {
-        var first = IsFirst ? BattlePlayer : BattleEnemy;
+        if (CurrentTurn > 0)
+            return NullVfx.GetInstance();
+        var first = IsFirst ? (BattlePlayerBase) BattlePlayer : BattleEnemy;
         StartTurn(first);
+        return NullVfx.GetInstance();
     }
 
     private void StartTurn(BattlePlayerBase player)
@@ -322,7 +328,7 @@ public abstract partial class BattleManagerBase
     /// <summary>
     /// Leaves the current phase and enters the next; returns the effects of both.
     /// </summary>
-    public VfxBase ChangePhase(IPhase next)
+    public virtual VfxBase ChangePhase(IPhase next)
     {
         var vfxs = new List<VfxBase>();
         if (_currentPhase != null)

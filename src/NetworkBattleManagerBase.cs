@@ -202,7 +202,7 @@ public class NetworkBattleManagerBase : BattleManagerBase
         if (BattleResult == BATTLE_RESULT_TYPE.CONSISTENCY)
             return NetworkBattleReceiver.RESULT_CODE.ConsistencyLose;
         bool isWin = BattleResult == BATTLE_RESULT_TYPE.WIN;
-        var loser = isWin ? BattleEnemy : BattlePlayer;
+        var loser = isWin ? (BattlePlayerBase) BattleEnemy : BattlePlayer;
         switch (loser.Lose)
         {
             case Wizard.Battle.Player.BattlePlayerBase.LoseReason.DeckOut:

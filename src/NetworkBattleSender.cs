@@ -187,6 +187,22 @@ public partial class NetworkBattleSender
         Send(NetworkBattleDefine.NetworkBattleURI.Judge, info);
     }
 
+    /// <summary>
+    /// Hand data: what the player is doing with a card before the operation is done.
+    /// </summary>
+    public void SendHand(HAND_URI_TYPE type, Dictionary<string, object> info)
+    {
+        Send(HandUris[type], info);
+    }
+
+    private static readonly Dictionary<HAND_URI_TYPE, NetworkBattleDefine.NetworkBattleURI> HandUris = new Dictionary<HAND_URI_TYPE, NetworkBattleDefine.NetworkBattleURI>
+    {
+        { HAND_URI_TYPE.SELECT_SKILL_URI, NetworkBattleDefine.NetworkBattleURI.SelectSkill },
+        { HAND_URI_TYPE.SELECT_OBJECT_URI, NetworkBattleDefine.NetworkBattleURI.SelectObject },
+        { HAND_URI_TYPE.SLIDE_OBJECT_URI, NetworkBattleDefine.NetworkBattleURI.SlideObject },
+        { HAND_URI_TYPE.TOUCH_URI, NetworkBattleDefine.NetworkBattleURI.Touch },
+    };
+
     /// <summary>No more messages go out (the battle is over).</summary>
     public void Stop()
     {

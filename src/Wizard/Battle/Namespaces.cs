@@ -30,3 +30,4 @@ namespace Gear { }
 namespace Bpl { }
 namespace Revengers.Battle { }
 namespace com.pellarel.Wizard { }
+namespace Wizard.Battle.UIBattle { }

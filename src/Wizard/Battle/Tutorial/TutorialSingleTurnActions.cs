@@ -1,0 +1,32 @@
+using System.Collections.Generic;
+
+namespace Wizard.Battle.Tutorial
+{
+    /// <summary>
+    /// The scripted steps of one turn of one side, done in order.
+    /// </summary>
+    public class TutorialSingleTurnActions
+    {
+        private readonly Queue<TutorialAction> _actions;
+
+        public TutorialSingleTurnActions(Queue<TutorialAction> actions)
+        {
+            _actions = actions ?? new Queue<TutorialAction>();
+        }
+
+        /// <summary>The step waited for now (null when the turn's steps are done).</summary>
+        public TutorialAction Current { get { return _actions.Count > 0 ? _actions.Peek() : null; } }
+
+        public bool IsFinished { get { return _actions.Count == 0; } }
+
+        public int RemainingCount { get { return _actions.Count; } }
+
+        /// <summary>The current step succeeded: the next one becomes current (returned).</summary>
+        public TutorialAction Advance()
+        {
+            if (_actions.Count > 0)
+                _actions.Dequeue().Succeed();
+            return Current;
+        }
+    }
+}
