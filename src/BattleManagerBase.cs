@@ -117,7 +117,11 @@ public abstract partial class BattleManagerBase
 
     public virtual bool IsPuzzleMgr { get { return false; } }
 
-    public virtual bool IsRecovery { get { return false; } }
+    /// <summary>Set while the battle is rebuilt from its record (after a reconnect or a restart).</summary>
+    public bool IsRecovery { get; set; }
+
+    /// <summary>Set while the recorded mulligan is replayed, before the rest of the record.</summary>
+    public bool IsPreRecovery { get; set; }
 
     /// <summary>
     /// Set for the battles the AI plays out in its head; real battles are not virtual.

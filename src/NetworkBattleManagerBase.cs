@@ -8,13 +8,12 @@ using Wizard.Battle.Recovery;
 /// receiver and are applied to the battle in order. The server judges the end: its result code
 /// is kept in JudgeResultReceiveCode.
 /// </summary>
-public class NetworkBattleManagerBase : BattleManagerBase
+public partial class NetworkBattleManagerBase : BattleManagerBase
 {
     private NetworkBattleReceiver _networkBattleReceiver;
     private bool _isEchoWait;
     private int _applyingReceivedDepth;
     private bool _isJudgeSent;
-    private bool _isRecovering;
 
     public NetworkBattleSender NetworkSender { get; protected set; }
 
@@ -44,6 +43,12 @@ public class NetworkBattleManagerBase : BattleManagerBase
         : base(randomSeed)
     {
         JudgeResultReceiveCode = NetworkBattleReceiver.RESULT_CODE.NoResultReceivedYet;
+        SetupNetworkSides();
+    }
+
+    /// <summary>The sender, the receiver and the send trigger of the battle.</summary>
+    private void SetupNetworkSides()
+    {
         NetworkSender = new NetworkBattleSender(this);
         SendIntervalTriggerMain = new SendIntervalTrigger();
         _networkBattleReceiver = new NetworkBattleReceiver(this);
@@ -222,20 +227,18 @@ public class NetworkBattleManagerBase : BattleManagerBase
         return ToFinishType(JudgeResultReceiveCode);
     }
 
-    public override bool IsRecovery { get { return _isRecovering; } }
-
     /// <summary>The battle is being rebuilt from the server's log after a reconnect.</summary>
     public virtual void RecoveryStart()
     {
-        _isRecovering = true;
+        IsRecovery = true;
     }
 
     /// <summary>The battle is rebuilt: the opponent is told and play goes on.</summary>
     public virtual void RecoveryEnd()
     {
-        if (!_isRecovering)
+        if (!IsRecovery)
             return;
-        _isRecovering = false;
+        IsRecovery = false;
         NetworkSender.SendRecoveryEnd();
     }
 
