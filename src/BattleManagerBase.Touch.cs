@@ -1,0 +1,13 @@
+/// <summary>
+/// The player's touches on the battle and the preview of what they would do.
+/// </summary>
+public abstract partial class BattleManagerBase
+{
+    /// <summary>Handles the player's touches (null in battles without a screen).</summary>
+    public TouchControl TouchControl { get; protected set; }
+
+    public Prediction Prediction { get; private set; } = new Prediction();
+
+    /// <summary>The battle field (background) the battle is played on.</summary>
+    public BackGroundBase BackGround { get; set; }
+}

@@ -1,0 +1,143 @@
+using System.Collections.Generic;
+using System.Linq;
+using UnityEngine;
+using Wizard.Battle.Touch;
+using Wizard.Battle.View.Vfx;
+
+/// <summary>
+/// The player's touches on the battle screen. One touch processor at a time handles a gesture
+/// (holding a card, dragging it, picking targets...); when it ends it may hand over to the next
+/// one. Touches can be turned off (the opponent is acting, recovery), and a gesture in progress can
+/// be ended from outside (turn end, disconnection).
+/// </summary>
+public class TouchControl
+{
+    protected readonly BattleManagerBase _battleMgr;
+    protected readonly BattleCamera _battleCamera;
+    protected readonly BackGroundBase _backGround;
+    protected readonly Prediction _prediction;
+    private ITouchProcessor _touchProcessor;
+
+    /// <summary>The card the current gesture started on (null: none).</summary>
+    public BattleCardBase _hitCard;
+
+    public TouchControl(BattleManagerBase battleMgr, BattleCamera battleCamera, BackGroundBase backGround)
+    {
+        _battleMgr = battleMgr;
+        _battleCamera = battleCamera;
+        _backGround = backGround;
+        _prediction = battleMgr.Prediction;
+        IsTouchEnabled = true;
+    }
+
+    protected BattlePlayer BattlePlayer { get { return _battleMgr.BattlePlayer; } }
+
+    public bool IsTouchEnabled { get; private set; }
+
+    /// <summary>Set when the gesture in progress is to be given up (the menu opened, the log opened).</summary>
+    public bool IsTouchCancel { get; set; }
+
+    /// <summary>Set while the connection to the opponent is lost.</summary>
+    public bool IsDisconnect { get; set; }
+
+    /// <summary>Set when the gesture in progress must end now (turn over, touches turned off).</summary>
+    public bool IsForceEnd { get; private set; }
+
+    public bool HasTouchProcessor { get { return _touchProcessor != null; } }
+
+    public Prediction GetPrediction()
+    {
+        return _prediction;
+    }
+
+    public void SetEnableTouch()
+    {
+        IsTouchEnabled = true;
+        IsForceEnd = false;
+    }
+
+    /// <summary>Turns touches off; a gesture in progress is ended.</summary>
+    public void SetDisableTouch()
+    {
+        IsTouchEnabled = false;
+        ForceEnd();
+    }
+
+    public void ForceEnd()
+    {
+        if (_touchProcessor != null)
+            IsForceEnd = true;
+    }
+
+    /// <summary>Starts handling a gesture with the processor (when touches are on and none is running).</summary>
+    public VfxBase StartTouchProcessor(ITouchProcessor processor, BattleCardBase hitCard = null)
+    {
+        if (processor == null || !IsTouchEnabled || _touchProcessor != null)
+            return NullVfx.GetInstance();
+        _touchProcessor = processor;
+        _hitCard = hitCard;
+        IsTouchCancel = false;
+        IsForceEnd = false;
+        return processor.Start();
+    }
+
+    /// <summary>
+    /// One frame of the gesture: the processor runs; when it has ended, the next processor it
+    /// hands over to starts.
+    /// </summary>
+    public VfxBase Update(float dt, Camera camera)
+    {
+        if (_touchProcessor == null)
+            return NullVfx.GetInstance();
+        var vfxs = new List<VfxBase> { _touchProcessor.Update(dt, camera) };
+        if (!_touchProcessor.CheckIsEnd() && !IsForceEnd)
+            return VfxChain.Of(vfxs);
+        var end = _touchProcessor.End();
+        vfxs.Add(end.Vfx);
+        _touchProcessor = end.Value;
+        IsForceEnd = false;
+        IsTouchCancel = false;
+        if (_touchProcessor != null)
+            vfxs.Add(_touchProcessor.Start());
+        else
+            _hitCard = null;
+        return VfxChain.Of(vfxs);
+    }
+
+    /// <summary>The card the gesture started on is let go: its pending operation is given up.</summary>
+    public void SelectCancelActCard()
+    {
+        if (_hitCard == null)
+            return;
+        _battleMgr.OperateMgr.SelectCancel(_hitCard);
+        IsTouchCancel = true;
+        _hitCard = null;
+    }
+
+    /// <summary>The card detail shown is closed: the preview is dropped.</summary>
+    public void ResetDetail()
+    {
+        _prediction.Clear();
+    }
+
+    /// <summary>
+    /// The one of the objects under the pointer (seen from the camera), or null. A hit on a child
+    /// of an object counts as a hit on it.
+    /// </summary>
+    public static GameObject FindTouchPositionObject(IEnumerable<GameObject> objects, Camera camera)
+    {
+        if (objects == null || camera == null)
+            return null;
+        var candidates = objects.Where(o => o != null).ToList();
+        var ray = camera.ScreenPointToRay(Input.mousePosition);
+        foreach (var hit in Physics.RaycastAll(ray, Mathf.Infinity))
+        {
+            if (hit.collider == null)
+                continue;
+            var found = candidates.FirstOrDefault(o => hit.collider.gameObject == o || hit.collider.transform.IsChildOf(o.transform));
+            if (found != null)
+                return found;
+        }
+        return null;
+    }
+}
