@@ -74,7 +74,7 @@ public partial class NetworkBattleReceiver
 
         public int Value { get; private set; }
 
-        public ReplayBuffInfoLabel(ReplayBuffInfoTextType type, int value)
+        public ReplayBuffInfoLabel(ReplayBuffInfoTextType type, int value = 0)
         {
             Type = type;
             Value = value;

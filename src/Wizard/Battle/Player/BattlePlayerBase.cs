@@ -266,6 +266,7 @@ namespace Wizard.Battle.Player
                 {
                     card.Place = BattleCardBase.CardPlace.Cemetery;
                     _cemetery.Add(card);
+                    CallOnAddCemeteryAfter();
                     continue;
                 }
                 MoveToHand(card);
@@ -279,6 +280,7 @@ namespace Wizard.Battle.Player
             card.ResetParameter();
             card.Place = BattleCardBase.CardPlace.Hand;
             _hand.Add(card);
+            CallOnAddHandCardAfter();
         }
 
         /// <summary>
@@ -325,8 +327,11 @@ namespace Wizard.Battle.Player
             Opponent.IsSelfTurn = false;
             Turn++;
             _playCountPerTurn.Add(0);
+            int ppBefore = Pp;
             PpTotal = Math.Min(PP_MAX, PpTotal + 1);
             Pp = PpTotal;
+            CallOnChangePP(Pp - ppBefore);
+            OnTurnStartForScreen();
             IsEpEvolveThisTurn = false;
             foreach (var card in _inPlay)
                 card.ResetAttackCount();
@@ -438,6 +443,7 @@ namespace Wizard.Battle.Player
         /// </summary>
         public void TurnStartEffectEnd()
         {
+            _isTurnStartEffectNotFinished = false;
             BattleMgr.VfxMgr.RegisterSequentialVfx(CallHandlers(OnAfterPlayerTurnStart));
             UpdateHandCardsPlayability(false);
         }
@@ -530,6 +536,7 @@ namespace Wizard.Battle.Player
             if (!CanPlay(card))
                 return false;
             Pp -= card.Cost;
+            CallOnChangePP(-card.Cost);
             _hand.Remove(card);
             _playCountPerTurn[_playCountPerTurn.Count - 1]++;
             ReservedSelectTargets.Clear();
@@ -543,6 +550,7 @@ namespace Wizard.Battle.Player
                 RegisterTiming(processor, new List<BattleCardBase> { card }, SkillTiming.WHEN_PLAY, option);
                 processor.Run();
                 _cemetery.Add(card);
+                CallOnAddCemeteryAfter();
                 // Spellboost: the cards in hand count the spell.
                 RegisterTiming(processor, _hand.ToList(), SkillTiming.SPELL_CHARGE, option);
             }
@@ -557,6 +565,7 @@ namespace Wizard.Battle.Player
             RegisterTiming(processor, ClassAndInPlayCardList.Where(c => c != card).ToList(), SkillTiming.WHEN_PLAY_OTHER, option);
             processor.Run();
             ReservedSelectTargets.Clear();
+            CallOnPlayCardAfter(card);
             BattleMgr.CheckBattleEnd();
             return true;
         }
@@ -569,6 +578,7 @@ namespace Wizard.Battle.Player
             card.Place = BattleCardBase.CardPlace.InPlay;
             card.OnEnterPlay(Turn);
             _inPlay.Add(card);
+            CallOnAddPlayCard(card, false, null);
             GameSummonCards.Add(new TurnAndCard(card, BattleMgr.CurrentTurn, IsSelfTurn));
             if (card.IsUnit)
                 RallyCount++;
@@ -667,6 +677,7 @@ namespace Wizard.Battle.Player
             IsEpEvolveThisTurn = true;
             card.Evolve();
             _evolved.Add(card);
+            _cumulativeEvolutionCount++;
             ReservedSelectTargets.Clear();
             if (selectTargets != null)
                 ReservedSelectTargets.AddRange(selectTargets);
@@ -715,6 +726,7 @@ namespace Wizard.Battle.Player
             card.MarkDead(BattleMgr.CurrentTurn, IsSelfTurn);
             card.Place = BattleCardBase.CardPlace.Cemetery;
             _cemetery.Add(card);
+            CallOnAddCemeteryAfter();
             card.DeathType.WhenDestroy = wasInPlay && card.Skills.Any(s => s.Timing == SkillTiming.WHEN_DESTROY);
             card.DeathType.DestroyedByKiller = card.IsKilledByBane;
             card.DeathType.ChantDestroy = card.IsChantField && card.ChantCount == 0;
@@ -749,6 +761,7 @@ namespace Wizard.Battle.Player
             card.DeathType.BanishDestroy = place == BattleCardBase.BanishInfo.BanishPlace.Field;
             card.Place = BattleCardBase.CardPlace.Banished;
             _banished.Add(card);
+            CallOnAddBanishAfter(card);
             return lose;
         }
 
@@ -764,6 +777,7 @@ namespace Wizard.Battle.Player
             {
                 card.Place = BattleCardBase.CardPlace.Cemetery;
                 _cemetery.Add(card);
+                CallOnAddCemeteryAfter();
             }
             else
             {
@@ -826,6 +840,8 @@ namespace Wizard.Battle.Player
         public void CallOnChangeDeckAfterEvent(int beforeDeckCount, SkillProcessor skillProcessor, List<BattleCardBase> addedCards)
         {
             RegisterTiming(skillProcessor, ClassAndInPlayCardList.ToList(), SkillTiming.WHEN_CHANGE_DECK, new SkillConditionCheckerOption());
+            if (OnChangeDeckAfterEvent != null)
+                OnChangeDeckAfterEvent(beforeDeckCount, skillProcessor, addedCards);
         }
 
         public void CallOnUpdateSkillEffect(BattleCardBase card, SkillBase skill, bool isStart)

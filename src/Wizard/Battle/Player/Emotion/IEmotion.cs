@@ -8,6 +8,9 @@ namespace Wizard.Battle.Player.Emotion
     /// </summary>
     public interface IEmotion
     {
+        /// <summary>Emotes are shown (off while a battle is being recovered).</summary>
+        bool Enable { get; set; }
+
         VfxBase PlayEmotion(ClassCharaPrm.EmotionType emotionType, float showTime);
     }
 
@@ -31,6 +34,8 @@ namespace Wizard.Battle.Player.Emotion
     public class NullPlayerEmotion : IPlayerEmotion
     {
         public int PlayCount { get; private set; }
+
+        public bool Enable { get; set; } = true;
 
         public VfxBase PlayEmotion(ClassCharaPrm.EmotionType emotionType, float showTime)
         {

@@ -1,0 +1,378 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using Wizard.Battle.Player.Emotion;
+using Wizard.Battle.View.Vfx;
+
+namespace Wizard.Battle.Player
+{
+    /// <summary>
+    /// What the battle screen reads from a side and the events it follows: the status panel, the
+    /// leader's skin and emotes, the bonuses of the special formats (my rotation, hero battle, boss
+    /// rush) and the moves of cards between zones.
+    /// </summary>
+    public partial class BattlePlayerBase
+    {
+        /// <summary>
+        /// A my-rotation bonus of this side and how much of it is left: turns of extra PP growth and
+        /// skill uses.
+        /// </summary>
+        public class MyRotationBonusCondition
+        {
+            public MyRotationInfo.MyRotationBonus MyRotationBonus { get; private set; }
+
+            public int RemainingIncreaseAddPptotalTurn { get; set; }
+
+            public int RemainingSkillCount { get; set; }
+
+            public bool IsRemainIncreaseAddPptotalTurn { get { return RemainingIncreaseAddPptotalTurn > 0; } }
+
+            public bool IsRemainSkill { get { return RemainingSkillCount > 0; } }
+
+            public MyRotationBonusCondition(MyRotationInfo.MyRotationBonus bonus, int remainingIncreaseAddPptotalTurn, int remainingSkillCount)
+            {
+                MyRotationBonus = bonus;
+                RemainingIncreaseAddPptotalTurn = remainingIncreaseAddPptotalTurn;
+                RemainingSkillCount = remainingSkillCount;
+            }
+        }
+
+        /// <summary>
+        /// A hero-battle ability as the detail shows it: its text, its BP cost (0 for the passive
+        /// ability) and the values last written to the replay.
+        /// </summary>
+        public class AvatarBattleDescInfo
+        {
+            public string DescText { get; private set; }
+
+            public int Cost { get; private set; }
+
+            public List<int> ReplaySkillDescriptionValueList { get; set; }
+
+            public AvatarBattleDescInfo(string descText, int cost)
+            {
+                DescText = descText ?? string.Empty;
+                Cost = cost;
+                ReplaySkillDescriptionValueList = new List<int>();
+            }
+        }
+
+        private bool _isTurnStartEffectNotFinished;
+
+        /// <summary>The status panel (PP, EP, deck, cemetery) of this side's view.</summary>
+        public IStatusPanelControl StatusPanelControl
+        {
+            get
+            {
+                if (BattleView == null || BattleView.StatusParentPanel == null)
+                {
+                    return null;
+                }
+                return BattleView.StatusParentPanel.GetComponent<IStatusPanelControl>();
+            }
+        }
+
+        /// <summary>Evolutions of this side in the whole battle (the leader's voice and skin follow it).</summary>
+        public int _cumulativeEvolutionCount;
+
+        /// <summary>The leader wears an evolve skin and it has changed to its evolved look (at the first evolution).</summary>
+        public bool IsSkinEvolved
+        {
+            get { return _cumulativeEvolutionCount > 0 && GameMgr.GetIns().GetDataMgr().IsEvolveSkin(IsPlayer); }
+        }
+
+        /// <summary>This side can still evolve this turn.</summary>
+        public bool NowTurnEvol
+        {
+            get { return !IsEpEvolveThisTurn; }
+        }
+
+        /// <summary>The turn start of this side is still playing its effects.</summary>
+        public bool IsTurnStartEffectNotFinished
+        {
+            get { return _isTurnStartEffectNotFinished; }
+        }
+
+        /// <summary>The player has had a turn (the battle buttons answer from then on).</summary>
+        public bool _isPlayerActive;
+
+        public event Action OnPlayerActive;
+
+        /// <summary>The detail shows a buff's details (set while the log's buff detail is open).</summary>
+        public bool IsShowBuffDetail { get; set; }
+
+        /// <summary>The leader's emotes; replaced by the screen when it builds the side.</summary>
+        public IEmotion Emotion { get; set; } = new NullPlayerEmotion();
+
+        /// <summary>The emotes that count how many were played (the player's side).</summary>
+        public IPlayerEmotion PlayerEmotion
+        {
+            get { return Emotion as IPlayerEmotion; }
+        }
+
+        // =============================
+        // Special formats
+        // =============================
+
+        /// <summary>The my-rotation bonuses of this side.</summary>
+        public List<MyRotationBonusCondition> BonusConditionList { get; private set; } = new List<MyRotationBonusCondition>();
+
+        /// <summary>The boss-rush special skills of this side.</summary>
+        public List<BossRushSpecialSkill> BossRushSpecialSkillList { get; private set; } = new List<BossRushSpecialSkill>();
+
+        /// <summary>The hero-battle bonus of this side's leader skin (null outside hero battles).</summary>
+        public AvatarBattleInfo AvatarBattleInfo { get; private set; }
+
+        public AvatarBattleDescInfo AvatarBattlePassiveSkillDescInfo { get; private set; } = new AvatarBattleDescInfo(string.Empty, 0);
+
+        public List<AvatarBattleDescInfo> ChoiceBraveSkillDescInfoList { get; private set; } = new List<AvatarBattleDescInfo>();
+
+        /// <summary>The cards bought with BP (choice brave), one per ability.</summary>
+        public List<BattleCardBase> ChoiceBraveCardList { get; private set; } = new List<BattleCardBase>();
+
+        /// <summary>Battle points, spent on choice-brave cards.</summary>
+        public int Bp { get; private set; }
+
+        public event Action<int, bool, BattleCardBase> OnAddBp;
+
+        public bool IsDuringChoiceBrave { get; set; }
+
+        public bool IsChoiceBraveEffectTiming { get; set; }
+
+        /// <summary>Set when a choice brave was refused this turn; the view clears it.</summary>
+        public bool CantPlayChoiceBrave { get; set; }
+
+        private int _choiceBraveTurn = -1;
+
+        /// <summary>The side takes part in choice brave (a hero battle with abilities).</summary>
+        public bool CanChoiceBrave
+        {
+            get { return AvatarBattleInfo != null && ChoiceBraveCardList.Count > 0; }
+        }
+
+        /// <summary>No choice brave was used in this turn yet.</summary>
+        public bool CanChoiceBraveThisTurn
+        {
+            get { return CanChoiceBrave && IsSelfTurn && _choiceBraveTurn != Turn; }
+        }
+
+        public BattleCardBase LowestCostChoiceBraveCard
+        {
+            get { return ChoiceBraveCardList.OrderBy(c => c.Cost).FirstOrDefault(); }
+        }
+
+        public bool CanPlayAnyChoiceBraveCard
+        {
+            get { return CanChoiceBraveThisTurn && !CantPlayChoiceBrave && ChoiceBraveCardList.Any(c => c.Cost <= Bp); }
+        }
+
+        /// <summary>
+        /// The side plays a hero battle: the passive ability and the abilities bought with BP come
+        /// from the leader skin's bonus; the first turn's BP depends on going first or second.
+        /// </summary>
+        public void SetupAvatarBattle(AvatarBattleInfo info, IEnumerable<BattleCardBase> choiceBraveCards)
+        {
+            AvatarBattleInfo = info;
+            var bonus = info.Bonus;
+            AvatarBattlePassiveSkillDescInfo = new AvatarBattleDescInfo(bonus.PassiveAbilityDesc, 0);
+            ChoiceBraveSkillDescInfoList.Clear();
+            for (int i = 0; i < bonus.AbilityDesc.Length; i++)
+            {
+                int cost;
+                int.TryParse(i < bonus.AbilityCosts.Length ? bonus.AbilityCosts[i] : "0", out cost);
+                ChoiceBraveSkillDescInfoList.Add(new AvatarBattleDescInfo(bonus.AbilityDesc[i], cost));
+            }
+            ChoiceBraveCardList.Clear();
+            ChoiceBraveCardList.AddRange(choiceBraveCards);
+            Bp = IsFirst ? bonus.BattleStartFirstPlayerTurnBp : bonus.BattleStartSecondPlayerTurnBp;
+        }
+
+        /// <summary>Adds (or with a negative count spends) BP; it never drops below 0.</summary>
+        public VfxBase AddBp(int count, BattleCardBase ownerCard = null)
+        {
+            int before = Bp;
+            Bp = Math.Max(0, Bp + count);
+            if (OnAddBp != null && Bp != before)
+            {
+                OnAddBp(Bp - before, IsPlayer, ownerCard);
+            }
+            return NullVfx.GetInstance();
+        }
+
+        /// <summary>Pays a choice-brave card's BP; one choice brave a turn.</summary>
+        public bool ChoiceBrave(BattleCardBase card)
+        {
+            if (!CanChoiceBraveThisTurn || !ChoiceBraveCardList.Contains(card) || card.Cost > Bp)
+            {
+                CantPlayChoiceBrave = true;
+                return false;
+            }
+            _choiceBraveTurn = Turn;
+            AddBp(-card.Cost, card);
+            return true;
+        }
+
+        /// <summary>The boss-rush special skills of this side for the battle.</summary>
+        public void SetBossRushSpecialSkills(IEnumerable<BossRushSpecialSkill> skills)
+        {
+            BossRushSpecialSkillList.Clear();
+            BossRushSpecialSkillList.AddRange(skills);
+        }
+
+        /// <summary>The my-rotation bonuses of this side for the battle.</summary>
+        public void SetMyRotationBonuses(MyRotationInfo info, int increaseAddPptotalTurn, int skillCount)
+        {
+            BonusConditionList.Clear();
+            foreach (var bonus in info.Abilities)
+            {
+                BonusConditionList.Add(new MyRotationBonusCondition(bonus, increaseAddPptotalTurn, skillCount));
+            }
+        }
+
+        /// <summary>
+        /// The card evolves without paying EP: a card in play of this side lets it.
+        /// </summary>
+        public bool CheckNotConsumeEpCard(BattleCardBase card)
+        {
+            return ClassAndInPlayCardList.Any(c => c.SkillApplyInformation.NotConsumeEpModifierInfoList.Any(b => b.CheckNotConsumedCard(card)));
+        }
+
+        // =============================
+        // PP
+        // =============================
+
+        /// <summary>Sets the PP maximum (and refills PP to it when refill); the status panel shows it.</summary>
+        public VfxBase SetPpTotal(int ppTotal, bool refill)
+        {
+            int before = Pp;
+            PpTotal = Math.Max(0, Math.Min(PP_MAX, ppTotal));
+            if (refill)
+            {
+                Pp = PpTotal;
+            }
+            else
+            {
+                Pp = Math.Min(Pp, PpTotal);
+            }
+            CallOnChangePP(Pp - before);
+            int pp = Pp, total = PpTotal;
+            return InstantVfx.Create(() =>
+            {
+                var panel = StatusPanelControl;
+                if (panel != null)
+                {
+                    panel.SetPp(pp, total);
+                }
+            });
+        }
+
+        /// <summary>PP went up or down by the count.</summary>
+        public event Action<int> OnChangePP;
+
+        private void CallOnChangePP(int changePpCount)
+        {
+            if (OnChangePP != null && changePpCount != 0)
+            {
+                OnChangePP(changePpCount);
+            }
+        }
+
+        // =============================
+        // Cards moving between zones
+        // =============================
+
+        /// <summary>A card entered play: the card, whether it got off another card, the skill that put it there.</summary>
+        public event Action<BattleCardBase, bool, SkillBase> OnAddPlayCardEvent;
+
+        /// <summary>A card was played from the hand and resolved.</summary>
+        public event Action OnAddPlayCardAfterEvent;
+
+        /// <summary>A spell was played.</summary>
+        public event Action<BattleCardBase> OnSpellPlayEvent;
+
+        /// <summary>Cards came to the hand.</summary>
+        public event Action OnAddHandCardAfterEvent;
+
+        /// <summary>Cards went to the cemetery.</summary>
+        public event Action OnAddCemeteryAfterEvent;
+
+        /// <summary>A card was banished.</summary>
+        public event Action<BattleCardBase> OnAddBanishAfterEvent;
+
+        /// <summary>A card joined a unite.</summary>
+        public event Action<BattleCardBase> OnAddUniteAfterEvent;
+
+        /// <summary>The deck changed: the count before, the skill's processor and the cards put in.</summary>
+        public event Action<int, SkillProcessor, List<BattleCardBase>> OnChangeDeckAfterEvent;
+
+        /// <summary>The cards that joined a unite in this battle.</summary>
+        public List<BattleCardBase> UniteList { get; private set; } = new List<BattleCardBase>();
+
+        public void AddUnite(BattleCardBase card)
+        {
+            UniteList.Add(card);
+            if (OnAddUniteAfterEvent != null)
+            {
+                OnAddUniteAfterEvent(card);
+            }
+        }
+
+        private void CallOnAddPlayCard(BattleCardBase card, bool isGetoff, SkillBase skill)
+        {
+            if (OnAddPlayCardEvent != null)
+            {
+                OnAddPlayCardEvent(card, isGetoff, skill);
+            }
+        }
+
+        private void CallOnPlayCardAfter(BattleCardBase card)
+        {
+            if (card.IsSpell && OnSpellPlayEvent != null)
+            {
+                OnSpellPlayEvent(card);
+            }
+            if (OnAddPlayCardAfterEvent != null)
+            {
+                OnAddPlayCardAfterEvent();
+            }
+        }
+
+        private void CallOnAddHandCardAfter()
+        {
+            if (OnAddHandCardAfterEvent != null)
+            {
+                OnAddHandCardAfterEvent();
+            }
+        }
+
+        private void CallOnAddCemeteryAfter()
+        {
+            if (OnAddCemeteryAfterEvent != null)
+            {
+                OnAddCemeteryAfterEvent();
+            }
+        }
+
+        private void CallOnAddBanishAfter(BattleCardBase card)
+        {
+            if (OnAddBanishAfterEvent != null)
+            {
+                OnAddBanishAfterEvent(card);
+            }
+        }
+
+        /// <summary>Turn start: the player is active from the first one on; its effects are playing.</summary>
+        private void OnTurnStartForScreen()
+        {
+            _isTurnStartEffectNotFinished = true;
+            if (!_isPlayerActive)
+            {
+                _isPlayerActive = true;
+                if (OnPlayerActive != null)
+                {
+                    OnPlayerActive();
+                }
+            }
+        }
+    }
+}
