@@ -7,7 +7,7 @@ using UnityEngine;
 /// colour, model path and flags), its voice lines (EmotionType) and motions, and the player's
 /// level, experience and record with the class.
 /// </summary>
-public class ClassCharaPrm
+public class ClassCharaPrm : Wizard.ClassCharacterMasterData
 {
     /// <summary>
     /// The voice lines and emotes of a leader.
@@ -83,10 +83,6 @@ public class ClassCharaPrm
         { CardBasePrm.ClanType.NEMESIS, new Color(0.4f, 0.85f, 0.9f, 1f) },
     };
 
-    public int chara_id;
-    public string chara_name;
-    public CardBasePrm.ClanType clan;
-    public int skin_id;
     public string _className;
     public string path;
     public bool IsNoEvolveShift;
@@ -106,6 +102,7 @@ public class ClassCharaPrm
         chara_id = charaId;
         chara_name = charaName;
         this.clan = clan;
+        class_id = (int)clan;
         skin_id = skinId;
         _className = GetNameText(clan);
         path = "class_chara_" + skinId;

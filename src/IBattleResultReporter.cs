@@ -1,6 +1,7 @@
 using LitJson;
 using System.Collections.Generic;
 using Wizard.Lottery;
+using Wizard;
 
 public interface IBattleResultReporter
 {

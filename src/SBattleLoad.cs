@@ -27,6 +27,35 @@ public class SBattleLoad : MonoBehaviour
 	/// <summary>バトルのUIの親</summary>
 	public GameObject m_BtlContainer;
 
+	/// <summary>バトルのUIのうちポップアップを載せる親</summary>
+	public GameObject m_BtlUIContainer;
+
+	/// <summary>カード詳細</summary>
+	public DetailMgr m_DetailMgr;
+
+	/// <summary>対象を指す矢印</summary>
+	public ArrowControl m_ArrowControl;
+
+	/// <summary>サイドログ (自分 / 相手 / 相手の選択スキル)</summary>
+	public SideLogControl m_PSideLogControl;
+	public SideLogControl m_ESideLogControl;
+	public SideLogControl m_ESelectSkillSideLogControl;
+
+	/// <summary>選択中にバトルの上に重ねる暗幕</summary>
+	public TweenAlpha m_SubUIOverLayBG;
+
+	/// <summary>メニューボタン</summary>
+	public GameObject m_MenuButtonObject;
+
+	/// <summary>バトル開始の演出</summary>
+	public BattleStartControl m_BattleStartControl;
+
+	/// <summary>デッキの置き場 (自分 / 相手)、チョイスのカードの置き場、進化するカードの置き場</summary>
+	public GameObject m_CardHolder;
+	public GameObject m_ECardHolder;
+	public GameObject m_ChoiceCardHolder;
+	public GameObject m_EvolveCardHolder;
+
 	/// <summary>読み込みが終わったか</summary>
 	public bool isLoadEnd { get; private set; }
 
@@ -58,6 +87,19 @@ public class SBattleLoad : MonoBehaviour
 		battleMgr.Battle3DContainer = m_Battle3DContainer;
 		battleMgr.CutInContainer = m_CutInContainer;
 		battleMgr.BtlContainer = m_BtlContainer;
+		battleMgr.BtlUIContainer = m_BtlUIContainer;
+		battleMgr.DetailMgr = m_DetailMgr;
+		battleMgr.ArrowControl = m_ArrowControl;
+		battleMgr.PSideLogControl = m_PSideLogControl;
+		battleMgr.ESideLogControl = m_ESideLogControl;
+		battleMgr.ESelectSkillSideLogControl = m_ESelectSkillSideLogControl;
+		battleMgr.SubUIOverLayBG = m_SubUIOverLayBG;
+		battleMgr.MenuButtonObject = m_MenuButtonObject;
+		battleMgr.BattleStartControl = m_BattleStartControl;
+		battleMgr.CardHolder = m_CardHolder;
+		battleMgr.ECardHolder = m_ECardHolder;
+		battleMgr.ChoiceCardHolder = m_ChoiceCardHolder;
+		battleMgr.EvolveCardHolder = m_EvolveCardHolder;
 		isLoadEnd = true;
 	}
 

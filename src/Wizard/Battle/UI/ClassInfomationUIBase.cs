@@ -10,7 +10,7 @@ namespace Wizard.Battle.UI
 	/// Status panel shared by all classes: owns the hand-count badge, the class panel built by
 	/// subclasses, and the press-and-hold alert.
 	/// </summary>
-	public class ClassInfomationUIBase : IClassInfomationUI
+	public partial class ClassInfomationUIBase : IClassInfomationUI
 	{
 		public ClassInfomationUIBase(BattlePlayerBase battlePlayerBase, IBattlePlayerView battlePlayerView, int orderNum, int totalInfoNum)
 		{
