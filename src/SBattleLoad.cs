@@ -104,6 +104,27 @@ public class SBattleLoad : MonoBehaviour
 	}
 
 	/// <summary>
+	/// デッキの置き場にダミーのカードを count 枚足す (置き場の先頭のカードを複製して先頭に置く。
+	/// 非表示のカードが先頭に並ぶ並びを崩さないよう、足したカードは表示する)
+	/// </summary>
+	public void AddDeckCards(int count, bool isPlayer)
+	{
+		var battleMgr = BattleManagerBase.GetIns();
+		var holder = isPlayer ? battleMgr.CardHolder : battleMgr.ECardHolder;
+		if (holder.transform.childCount == 0)
+		{
+			return;
+		}
+		var template = holder.transform.GetChild(0).gameObject;
+		for (int i = 0; i < count; i++)
+		{
+			var card = Instantiate(template, holder.transform);
+			card.SetActive(true);
+			card.transform.SetAsFirstSibling();
+		}
+	}
+
+	/// <summary>
 	/// 読み込みの終わりを待って OnEndWaitCallBack を呼ぶ
 	/// </summary>
 	public void WaitCallBack()
