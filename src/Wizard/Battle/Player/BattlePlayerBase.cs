@@ -740,7 +740,7 @@ namespace Wizard.Battle.Player
                 RegisterTiming(processor, new List<BattleCardBase> { card }, SkillTiming.WHEN_DESTROY, option);
                 _destroyedWhenDestroy.Add(card);
             }
-            return lose;
+            return VfxChain.Of(new List<VfxBase> { lose, card.CallOnDestroy(processor) });
         }
 
         /// <summary>
@@ -762,7 +762,7 @@ namespace Wizard.Battle.Player
             card.Place = BattleCardBase.CardPlace.Banished;
             _banished.Add(card);
             CallOnAddBanishAfter(card);
-            return lose;
+            return VfxChain.Of(new List<VfxBase> { lose, card.CallOnBanish(processor) });
         }
 
         /// <summary>
@@ -783,7 +783,7 @@ namespace Wizard.Battle.Player
             {
                 MoveToHand(card);
             }
-            return lose;
+            return VfxChain.Of(new List<VfxBase> { lose, card.CallOnReturnCard(processor) });
         }
 
         private void StopSkillsOf(BattleCardBase card, SkillProcessor processor)
