@@ -1,5 +1,5 @@
 using UnityEngine;
-using Wizard.Battle.Data;
+// using Wizard.Battle.Data; (no such namespace; nothing here used it)
 
 namespace Wizard
 {

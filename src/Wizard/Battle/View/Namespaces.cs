@@ -22,3 +22,7 @@ namespace BattleMissionModel { }
 namespace Tower { }
 namespace Grove.Gui { }
 namespace Extensions { }
+namespace Wizard.Battle.Status { }
+namespace Wizard.Battle.View.Voice { }
+namespace Wizard.Game.Utility { }
+namespace Wizard.GeneralUi.View { }
