@@ -12,5 +12,11 @@ namespace Wizard
 		public static StoryFinish StoryFinish = new StoryFinish();
 		public static StoryInfo StoryInfo = new StoryInfo();
 		public static StoryWorldDataManager StoryWorldDataManager = new StoryWorldDataManager();
+
+		/// <summary>
+		/// The story the player chose (entrance, chapter, section character); set by the screen
+		/// that opens the story and read until the story ends. Null until one is chosen.
+		/// </summary>
+		public static SelectedStoryInfo SelectedStoryInfo;
 	}
 }

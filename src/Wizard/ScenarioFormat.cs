@@ -343,6 +343,7 @@ namespace Wizard {
         public enum PREFAB_TYPE {
             背景エフェクト,
             キャラエフェクト,
+            レイアウトエフェクト,
 
             MAX
         }
@@ -786,7 +787,10 @@ namespace Wizard {
             レイヤー49,
             レイヤー50,
 
-            MAX
+            MAX,
+
+            MESSAGE = 前,
+            NORMAL = 中間
         }
 
         /// <summary>

@@ -65,7 +65,7 @@ namespace Wizard.ScenarioEndProcessing
             }
         }
 
-        static bool HasStoryReward => StoryFinish.data.StoryClearRewards.Count > 0;
-        static bool HasMissionReward => StoryFinish.data.AchievedInfo._rewards.Count > 0;
+        static bool HasStoryReward => Data.StoryFinish.data.StoryClearRewards.Count > 0;
+        static bool HasMissionReward => Data.StoryFinish.data.AchievedInfo._rewards.Count > 0;
     }
 }
