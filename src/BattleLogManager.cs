@@ -8,7 +8,7 @@ namespace Wizard.Battle.UI
 /// The battle log: what was played, destroyed, banished, discarded and gained in the battle, in
 /// order, for the log window. One log serves the battle in progress.
 /// </summary>
-public class BattleLogManager
+public partial class BattleLogManager
 {
     /// <summary>
     /// One line of the log: its kind, the cards it names, the skill behind it and a value.

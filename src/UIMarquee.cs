@@ -10,7 +10,7 @@ public class UIMarquee : MonoBehaviour
 	private UILabel _label;
 
 	[SerializeField]
-	private int _defaultWidthOfNeedsToScroll = 300;
+	private float _defaultWidthOfNeedsToScroll = 300;
 
 	[SerializeField]
 	private float _speed = 60f;
@@ -18,7 +18,7 @@ public class UIMarquee : MonoBehaviour
 	[SerializeField]
 	private float _waitTime = 1.5f;
 
-	private int _widthOfNeedsToScroll;
+	private float _widthOfNeedsToScroll;
 	private Vector3 _startPosition;
 	private bool _isStarted;
 	private bool _isRunning;
@@ -35,7 +35,7 @@ public class UIMarquee : MonoBehaviour
 	/// <summary>
 	/// The room the text has; wider text scrolls.
 	/// </summary>
-	public void SetWidthOfNeedsToScroll(int width)
+	public void SetWidthOfNeedsToScroll(float width)
 	{
 		_widthOfNeedsToScroll = width;
 	}

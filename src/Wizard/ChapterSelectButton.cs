@@ -7,7 +7,7 @@ namespace Wizard
     /// One chapter entry in the scrolling list. Selection changes its depth, alpha, scale and its x
     /// position along an arc.
     /// </summary>
-    public class ChapterSelectButton : MonoBehaviour
+    public partial class ChapterSelectButton : MonoBehaviour
     {
         #region Variables        
         [SerializeField] private UIButton _button = null;

@@ -10,7 +10,9 @@ namespace Wizard {
 		public enum SummaryType {
 			SummaryOnly,
 			ClassNameList,
-			CharaSelect
+			CharaSelect,
+			OnlySelect = ClassNameList,
+			FirstOrRecved = SummaryOnly
 		}
 		[SerializeField] private UILabel _summaryLabel;
 		[SerializeField] private GameObject _toggleParent;
