@@ -18,26 +18,5 @@ namespace Wizard
 		/// Whether the user owns this leader, from the user's leader list.
 		/// </summary>
 		public bool IsAcquired { get; set; }
-
-		/// <summary>
-		/// The master row of a leader that DataMgr holds as a ClassCharaPrm (its class is its
-		/// clan); null stays null.
-		/// </summary>
-		public static implicit operator ClassCharacterMasterData(ClassCharaPrm prm)
-		{
-			if (prm == null)
-			{
-				return null;
-			}
-			return new ClassCharacterMasterData
-			{
-				chara_id = prm.chara_id,
-				class_id = (int)prm.clan,
-				skin_id = prm.skin_id,
-				chara_name = prm.chara_name,
-				clan = prm.clan,
-				is_usable = true,
-			};
-		}
 	}
 }

@@ -12,7 +12,7 @@ namespace Wizard.Battle.UI
 	/// One row of the battle log. Set up is done with Setup, then one Set method, which fills the
 	/// text, icons and labels and records the entry for replays.
 	/// </summary>
-	public class BattleLogItem : MonoBehaviour
+	public partial class BattleLogItem : MonoBehaviour
 	{
 		public const string BATTLE_LOG_ICON_PLAY = "battle_log_icon_play";
 		public const string BATTLE_LOG_ICON_ENHANCE = "battle_log_icon_enhance";

@@ -93,6 +93,9 @@ namespace Wizard.Battle.UI
 		GetonIngredient,
 		GetoffIngredient,
 		ReserveToken,
-		NotConsumeEp
+		NotConsumeEp,
+		ChangeWhiteRitualStack,
+		ChangePP,
+		ChangeMaxPP
 	}
 }
