@@ -52,6 +52,8 @@ public abstract class SkillBase
         public int _intValue;
         public string _stringValue;
         public object _objectValue;
+        /// <summary>The skill an attach skill put on the target card (null for other skills).</summary>
+        public SkillBase _attachSkill;
 
         public BuffInfoContainer(BattleCardBase targetCard, BuffInfo buffInfo)
             : this(targetCard, buffInfo, -1, "", null)
@@ -74,6 +76,14 @@ public abstract class SkillBase
     }
 
     protected readonly List<BuffInfoContainer> buffInfoContainer = new List<BuffInfoContainer>();
+
+    /// <summary>
+    /// The cards the skill's lasting effect sits on, with what it put there.
+    /// </summary>
+    public List<BuffInfoContainer> GetBuffInfoContainer()
+    {
+        return buffInfoContainer;
+    }
 
     public SkillParameter SkillPrm { get; private set; }
 
