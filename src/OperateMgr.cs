@@ -7,7 +7,7 @@ using Wizard.Battle.View.Vfx;
 /// play a card, attack, evolve, end the turn. Each returns the effect to play; an operation the
 /// rules refuse changes nothing and returns an empty effect.
 /// </summary>
-public class OperateMgr
+public partial class OperateMgr
 {
     private readonly BattleManagerBase _battleMgr;
 
