@@ -57,7 +57,7 @@ namespace Wizard
             resMgr.StartCoroutine_LoadAssetGroupAsync(_loadedAsset, () =>
                 {
                     var rt_string = resMgr.LoadObject(resMgr.GetAssetTypePath(fileName, ResourcesManager.AssetLoadPathType.StoryText, true), true) as TextAsset;
-                    var paramData = Utility.ConvertCSV(rt_string.ToString());
+                    var paramData = Cute.Utility.ConvertCSV(rt_string.ToString());
                     // Row layout: class id, chapter id, optional sub-chapter id, title, past,
                     // before and after summary. A short or non-numeric row throws here.
                     foreach (System.Collections.ArrayList tmp in paramData)

@@ -7,7 +7,7 @@ using UnityEngine;
 
 namespace Wizard
 {
-    public static class ScenarioTemporaryVoice
+    public static partial class ScenarioTemporaryVoice
     {
         public class ScenarioInfo
         {
@@ -127,7 +127,7 @@ namespace Wizard
                 effectiveBaseName, pathType,
                 (arg1, arg2) => (asset, assetName) = (arg1, arg2));
 
-            finishCallback(Utility.ConvertCSV(asset.ToString()));
+            finishCallback(Cute.Utility.ConvertCSV(asset.ToString()));
             Toolbox.ResourcesManager.RemoveAsset(assetName);
         }
 
