@@ -3,7 +3,7 @@ using Cute;
 using Wizard;
 using Wizard.Lottery;
 
-public class NoBattleStoryResultAnimationAgent : ResultAnimationAgent
+public partial class NoBattleStoryResultAnimationAgent : ResultAnimationAgent
 {
     /// <summary>
     /// UI演出

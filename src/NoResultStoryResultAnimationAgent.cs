@@ -3,7 +3,7 @@ using System.Collections;
 /// <summary>
 /// プレイ中にストーリーをスキップした場合の演出
 /// </summary>
-public class NoResultStoryResultAnimationAgent : ResultAnimationAgent
+public partial class NoResultStoryResultAnimationAgent : ResultAnimationAgent
 {
     /// <summary>
     /// UI演出
