@@ -11,7 +11,7 @@ namespace Wizard.Story.ChapterSelection
     /// Helpers shared by the story chapter selection screen: header bar, title panels, AI data
     /// loading, maintenance flags and registration of deck and battle data before a story starts.
     /// </summary>
-    public static class StoryChapterSelectionUtility
+    public static partial class StoryChapterSelectionUtility
     {
         public static TopBar CreateTopBar(GameObject parent, SelectedStoryInfo storyInfo, UIManager.ChangeViewSceneParam changeViewSceneParam, int sortingOrder)
         {

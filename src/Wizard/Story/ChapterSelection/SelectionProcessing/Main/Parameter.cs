@@ -6,7 +6,7 @@ namespace Wizard.Story.ChapterSelection.SelectionProcessing.Main
     /// State shared by the whole processing chain. The read-only part is fixed at construction, and
     /// the settable part is written by the steps in order.
     /// </summary>
-    public class Parameter
+    public partial class Parameter
     {
         #region 参照パラメーター
 
