@@ -1,6 +1,6 @@
 using UnityEngine;
 
-public static class GameObjectExtension
+public static partial class GameObjectExtension
 {
 	/// <summary>
 	/// Null is ignored; with isSetChildren the layer is applied recursively to the whole hierarchy.

@@ -274,7 +274,7 @@ public class MyPageItemHome : MyPageItem
 			return;
 		}
 		DialogBase dialogBase = MyPageMenu.CreateDialogForTutorial();
-		dialogBase.SetText(SystemText.Get("Tutorial_0012"));
+		dialogBase.SetText(Data.SystemText.Get("Tutorial_0012"));
 		dialogBase.SetButtonLayout(DialogBase.ButtonLayout.OkBtn);
 		Parent.SetGuideToOkOnlyDialog(dialogBase);
 		UIManager.SetObjectToGrey(_giftButton.gameObject, grey: true);

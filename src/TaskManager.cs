@@ -207,8 +207,8 @@ private void UserData(NetworkTask.ResultCode error)
             // codes keep their sign.
             string keyError = "Error_" + code.ToString("0000");
             string keyHeader = "ErrorHeader_" + code.ToString("0000");
-            msg = SystemText.Get(keyError);
-            title = SystemText.Get(keyHeader);
+            msg = Data.SystemText.Get(keyError);
+            title = Data.SystemText.Get(keyHeader);
         }
 
 

@@ -1,6 +1,6 @@
 using System;
 using static Wizard.Data;
-using Data.Master;
+// using Data.Master;  (no such namespace; nothing here used it)
 
 namespace Wizard
 {
@@ -15,23 +15,23 @@ namespace Wizard
 			case UserGoods.Type.Sleeve:
 				// Looks up the master sleeve by the raw goods id. RewardConfirmView first resolves
 				// an existing sleeve id instead.
-				if (!SleeveMgr.Get (userGoods.Id).IsPremiumSleeve) {
-					return SystemText.Get ("Shop_0227");
+				if (!Data.Master.SleeveMgr.Get (userGoods.Id).IsPremiumSleeve) {
+					return Data.SystemText.Get ("Shop_0227");
 				} else {
-					return SystemText.Get ("Shop_0230");
+					return Data.SystemText.Get ("Shop_0230");
 				}
 			case UserGoods.Type.Emblem:
-				return SystemText.Get ("Shop_0228");
+				return Data.SystemText.Get ("Shop_0228");
 			case UserGoods.Type.Degree:
-				if (!DegreeMgr.Get ((int)userGoods.Id).IsPremium) {
-					return SystemText.Get ("Shop_0231");
+				if (!Data.Master.DegreeMgr.Get ((int)userGoods.Id).IsPremium) {
+					return Data.SystemText.Get ("Shop_0231");
 				} else {
-					return SystemText.Get ("Shop_0250");
+					return Data.SystemText.Get ("Shop_0250");
 				}
 			case UserGoods.Type.Skin:
-				return SystemText.Get ("Shop_0229");
+				return Data.SystemText.Get ("Shop_0229");
 			case UserGoods.Type.MyPageBG:
-				return SystemText.Get ("MyPage_0102");
+				return Data.SystemText.Get ("MyPage_0102");
 			default:
 				Debug.LogError (string.Format ("unsupported UserGoods.Type : {0}", userGoods.GoodsType), null);
 				// An unknown type logs an error and gets an empty name rather than throwing.
@@ -47,7 +47,7 @@ namespace Wizard
 		{
 			switch (userGoods.GoodsType) {
 			case UserGoods.Type.Sleeve:
-				if (!SleeveMgr.Get (userGoods.Id).IsPremiumSleeve) {
+				if (!Data.Master.SleeveMgr.Get (userGoods.Id).IsPremiumSleeve) {
 					return 2;
 				} else {
 					return 3;

@@ -4,6 +4,7 @@ using Wizard.Scripts.Network.Data.TaskData.Arena;
 
 namespace Wizard
 {
+	using Wizard.Scripts.Network.Data.TaskData.Arena;
     /// <summary>
     /// The contents of a reward dialog: one cell (icon, name and count) per goods, laid out in a
     /// grid once EndCreate is called. Card cells open the card details when a card detail view is

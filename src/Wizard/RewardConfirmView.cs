@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
-using Data.Master;
+// using Data.Master;  (no such namespace; nothing here used it)
 using static Cute.Toolbox;
 using Wizard.Scripts.Network.Data.TaskData.Arena;
 // using Wizard.Scripts.UI;  (no such namespace; nothing here used it)
@@ -10,6 +10,7 @@ using Cute;
 
 namespace Wizard
 {
+	using Wizard.Scripts.Network.Data.TaskData.Arena;
 	using static Cute.Toolbox;
 	/// <summary>
 	/// Builds one grid cell per reward once the reward textures are loaded, and releases those
@@ -92,7 +93,7 @@ namespace Wizard
 					long sleeveId = ResourcesManager.GetExistingSleeveId (userGoods.Id);
 					rewardPathList.Add (ResourcesManager.GetAssetTypePath (sleeveId.ToString (), Cute.ResourcesManager.AssetLoadPathType.SleeveTexture));
 
-					Sleeve sleeve = SleeveMgr.Get (sleeveId);
+					Sleeve sleeve = Data.Master.SleeveMgr.Get (sleeveId);
 					if (sleeve.IsPremiumSleeve) {
 						// Premium sleeves need extra assets. The card manager adds their paths to
 						// the same list, which is why the list is passed by ref.

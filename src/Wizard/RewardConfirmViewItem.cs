@@ -2,11 +2,12 @@ using System;
 using static Cute.Toolbox;
 using UnityEngine;
 using static Wizard.Data;
-using Data.Master;
+// using Data.Master;  (no such namespace; nothing here used it)
 using Wizard.Scripts.Network.Data.TaskData.Arena;
 
 namespace Wizard
 {
+	using Wizard.Scripts.Network.Data.TaskData.Arena;
 	/// <summary>
 	/// One reward cell. It shows either a single reward or, in the special layout, two emblems side
 	/// by side.
@@ -58,7 +59,7 @@ namespace Wizard
 
 			// 報酬名を生成
 			string itemName = AreaSelInfo.GetPresentItemName ((int)userGoods.GoodsType, userGoods.Id);
-			_labelRewardItemName.SetWrapText (itemName + SystemText.Get ("Common_0040", new string[] {
+			_labelRewardItemName.SetWrapText (itemName + Data.SystemText.Get ("Common_0040", new string[] {
 				number.ToString ()
 			}));
 		}
@@ -93,12 +94,12 @@ namespace Wizard
 			// 報酬名を生成
 			_labelEmblemRewardItemName1.gameObject.SetActive (true);
 			string itemName1 = AreaSelInfo.GetPresentItemName ((int)emblemReward1.UserGoodsData.GoodsType, emblemReward1.UserGoodsData.Id);
-			_labelEmblemRewardItemName1.SetWrapText (itemName1 + SystemText.Get ("Common_0040", new string[] {
+			_labelEmblemRewardItemName1.SetWrapText (itemName1 + Data.SystemText.Get ("Common_0040", new string[] {
 				emblemReward1.num.ToString ()
 			}));
 			_labelEmblemRewardItemName2.gameObject.SetActive (true);
 			string itemName2 = AreaSelInfo.GetPresentItemName ((int)emblemReward2.UserGoodsData.GoodsType, emblemReward2.UserGoodsData.Id);
-			_labelEmblemRewardItemName2.SetWrapText (itemName2 + SystemText.Get ("Common_0040", new string[] {
+			_labelEmblemRewardItemName2.SetWrapText (itemName2 + Data.SystemText.Get ("Common_0040", new string[] {
 				emblemReward2.num.ToString ()
 			}));
 		}
@@ -126,7 +127,7 @@ namespace Wizard
                 
 				_textureSleeve.gameObject.SetActive (true);
 				long sleeveId = ResourcesManager.GetExistingSleeveId (userGoods.Id);
-				Sleeve sleeve = SleeveMgr.Get (sleeveId);
+				Sleeve sleeve = Data.Master.SleeveMgr.Get (sleeveId);
 
 				if (sleeve.IsPremiumSleeve) {
 					// Premium sleeves are drawn by the card manager from sleeve.sleeve_id. They

@@ -4,6 +4,7 @@ using Wizard.Scripts.Network.Data.TaskData.Arena;
 
 namespace Wizard
 {
+	using Wizard.Scripts.Network.Data.TaskData.Arena;
     /// <summary>
     /// One selectable skin card parsed from server JSON. The class is supplied by the caller, not
     /// read from the data.

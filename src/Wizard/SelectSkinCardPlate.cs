@@ -5,6 +5,7 @@ using UnityEngine;
 // using Wizard.Scripts.Network.Data.CardData;  (no such namespace; nothing here used it)
 using Wizard.Scripts.Network.Data.TaskData.Arena;
 namespace Wizard {
+	using Wizard.Scripts.Network.Data.TaskData.Arena;
 	/// <summary>
 	/// Card tile that shows owned counts and obtainable rewards, and runs in one of two exclusive
 	/// modes: an acquire button, or a select toggle that greys the card out.

@@ -10,6 +10,7 @@ using Wizard.UI.LoginBonus;
 
 namespace Wizard.UI.LoginBonus
 {
+	using Wizard.Scripts.Network.Data.TaskData.Arena;
     /// <summary>
     /// Shared overlay for the whole login bonus screen: title, skip button, tap-to-continue prompt
     /// and the next-reward hint. The other parts drive it through LoginBonusUI.CommonParts.

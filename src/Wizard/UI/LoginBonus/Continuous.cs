@@ -10,6 +10,7 @@ using Wizard.Scripts.Network.Data.TaskData.Arena;
 
 namespace Wizard.UI.LoginBonus
 {
+	using Wizard.Scripts.Network.Data.TaskData.Arena;
     /// <summary>
     /// Presents the streak rewards one dialog at a time. It is a plain class, so its coroutine runs
     /// on the LoginBonusUI given to Build.

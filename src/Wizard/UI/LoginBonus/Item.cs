@@ -8,6 +8,7 @@ using Wizard.Scripts.Network.Data.TaskData.Arena;
 
 namespace Wizard.UI.LoginBonus
 {
+	using Wizard.Scripts.Network.Data.TaskData.Arena;
     public class Item : MonoBehaviour
     {
         [SerializeField]

@@ -12,6 +12,7 @@ using Wizard.Scripts.Network.Data.TaskData.Arena;
 
 namespace Wizard.UI.LoginBonus
 {
+	using Wizard.Scripts.Network.Data.TaskData.Arena;
     /// <summary>
     /// Drives the login bonus screen: load assets, play the regular, streak and event presentations
     /// in that order, then change scene.

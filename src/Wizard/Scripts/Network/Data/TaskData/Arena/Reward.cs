@@ -13,6 +13,9 @@ namespace Wizard.Scripts.Network.Data.TaskData.Arena
         public int num;
         public string _name;
 
+        /// <summary>Which effect shows the reward when it is handed out (login bonus: 2 is the large one).</summary>
+        public int _effectId;
+
         public UserGoods UserGoodsData { get; private set; }
 
         public Reward()
@@ -36,6 +39,10 @@ namespace Wizard.Scripts.Network.Data.TaskData.Arena
                 num = json["num"].ToInt();
             }
             UserGoodsData = new UserGoods((UserGoods.Type)reward_type, reward_detail_id);
+            if (json.ContainsKey("effect_id"))
+            {
+                _effectId = json["effect_id"].ToInt();
+            }
             _name = json.ContainsKey("name") ? json["name"].ToString() : UserGoodsData.Name;
         }
     }
