@@ -58,7 +58,7 @@ public class ArenaCompetition : ArenaEntryDataBase
 	public int MaxBattleCount { get; private set; }
 	public int MaxLoseCount { get; private set; }
 	public int MaxFreebieChallengeCount { get; private set; }
-	public List<Reward> EntryRewardList { get; private set; } = new List<Reward>();
+	public List<Wizard.Scripts.Network.Data.TaskData.Arena.Reward> EntryRewardList { get; private set; } = new List<Wizard.Scripts.Network.Data.TaskData.Arena.Reward>();
 
 	public bool IsEntry { get; private set; }
 	public EntryStatusType EntryStatus { get; private set; }
@@ -150,7 +150,7 @@ public class ArenaCompetition : ArenaEntryDataBase
 		{
 			for (int i = 0; i < rewards.Count; i++)
 			{
-				EntryRewardList.Add(new Reward(rewards[i]));
+				EntryRewardList.Add(new Wizard.Scripts.Network.Data.TaskData.Arena.Reward(rewards[i]));
 			}
 		}
 	}
