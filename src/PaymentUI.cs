@@ -5,6 +5,7 @@ using static Cute.Toolbox;
 using UnityEngine;
 using Wizard;
 using Wizard.ErrorDialog;
+using Data = Wizard.Data;
 // using Wizard.Task;  (no such namespace; nothing here used it)
 
 public class PaymentUI

@@ -269,7 +269,8 @@ namespace Cute
 			isError = !isTimeOut;
 			Wizard.LocalLog.AccumulateTraceLog("Connect failed " + task.Url + " " + www.error);
 			Debug.LogWarning("Connect failed: " + task.Url + " " + www.error);
-			if (isDispErrorDialog && !suppressRetry && NetworkUI != null)
+			bool isSkipPopup = isTimeOut ? task.IsSkipTimeOutPopup : task.IsSkipHttpStatusErrorPopup;
+			if (isDispErrorDialog && !suppressRetry && NetworkUI != null && !isSkipPopup)
 			{
 				// The retry dialog answers with Retry or ReturnToTitle; the caller hears back when
 				// the re-sent request ends.
@@ -278,11 +279,12 @@ namespace Cute
 				NetworkUI.OpenRetryAndToTitleErrorPopUp(NetworkUI.GetText("Error_0002"), NetworkUI.GetText("System_0011"), code);
 				return;
 			}
+			bool timedOut = isTimeOut;
 			isTimeOut = false;
 			isError = false;
 			if (task.CallbackOnFailure != null)
 			{
-				task.CallbackOnFailure(NetworkTask.ResultCode.Error);
+				task.CallbackOnFailure(timedOut ? NetworkTask.ResultCode.TimeOut : NetworkTask.ResultCode.Error);
 			}
 		}
 

@@ -15,6 +15,7 @@ namespace Cute
 		{
 			Success,
 			Error,
+			TimeOut,
 		}
 
 		/// <summary>
@@ -61,6 +62,45 @@ namespace Cute
 		public int TimeOutSeconds = 30;
 
 		public int ResultCodeValue { get { return resultCode; } }
+
+		/// <summary>
+		/// True once an answer was parsed with the success result code.
+		/// </summary>
+		public bool IsResultSuccess { get { return ResponseData != null && resultCode == NetworkManager.RESULT_CODE_SUCCESS; } }
+
+		/// <summary>
+		/// A timed-out request opens no retry dialog: the task fails with ResultCode.TimeOut.
+		/// </summary>
+		public bool IsSkipTimeOutPopup { get; private set; }
+
+		/// <summary>
+		/// A request that failed with an HTTP error opens no retry dialog: the task fails with
+		/// ResultCode.Error.
+		/// </summary>
+		public bool IsSkipHttpStatusErrorPopup { get; private set; }
+
+		public int GetResultCode()
+		{
+			return resultCode;
+		}
+
+		/// <summary>
+		/// No result code of this task opens the error dialog; the caller handles them.
+		/// </summary>
+		public void SkipAllCuteResultCodeCheckErrorPopup()
+		{
+			skipCuteCheckResultCodes.setSkipAll(true);
+		}
+
+		public void SkipCuteTimeOutPopup()
+		{
+			IsSkipTimeOutPopup = true;
+		}
+
+		public void SkipCuteHttpStatusErrorPopup()
+		{
+			IsSkipHttpStatusErrorPopup = true;
+		}
 
 		/// <summary>
 		/// The request body.

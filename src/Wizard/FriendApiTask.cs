@@ -1,7 +1,7 @@
 using LitJson;
 using System;
 using UnityEngine;
-using Wizard.UIFriend.Friend;
+using static Wizard.UIFriend.Friend;
 
 namespace Wizard
 {

@@ -1,6 +1,6 @@
 using System.Collections.Generic;
 using Cute;
-using Wizard.UIFriend.Friend;
+using static Wizard.UIFriend.Friend;
 using UnityEngine;
 using Wizard.UIFriend;
 

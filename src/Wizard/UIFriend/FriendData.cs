@@ -2,13 +2,14 @@ using System;
 using System.Collections.Generic;
 using Cute;
 using static Cute.Toolbox;
-using DB;
+// using DB; (no such namespace; nothing here used it)
 using UnityEngine;
 using Wizard.ErrorDialog;
 
 namespace Wizard.UIFriend
 {
 	using static Cute.Toolbox;
+	using Dialog = Wizard.ErrorDialog.Dialog;
 	/// <summary>
 	/// One row of the friend list; the buttons it shows and the server call each one makes depend
 	/// on the category chosen in FriendClass.

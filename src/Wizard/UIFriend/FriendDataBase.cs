@@ -1,11 +1,12 @@
 using System.Collections;
 using System.Collections.Generic;
-using static Cute.Toolbox;
-using DB;
+using Cute;
+// using DB; (no such namespace; nothing here used it)
 using UnityEngine;
 
 namespace Wizard.UIFriend
 {
+	using static Cute.Toolbox;
 	public class FriendDataBase : UIBase
 	{
 		[SerializeField]
@@ -52,7 +53,7 @@ namespace Wizard.UIFriend
 			string country_file_name = null;
 			string emblem_file_name = ResourcesManager.GetAssetTypePath(in_PlayerData.EmblemId.ToString(), ResourcesManager.AssetLoadPathType.Emblem_S, false);
 			string rank_file_name = ResourcesManager.GetAssetTypePath(in_PlayerData.Rank.ToString("00"), ResourcesManager.AssetLoadPathType.RankIcon_S, false);
-			List<string> degreeList = DegreeHelper.GetDegreeResourceList(in_PlayerData.DegreeId, DegreeHelper.DegreeType.SMALL);
+			List<string> degreeList = DegreeHelper.GetDegreeResourceList(in_PlayerData.DegreeId, DegreeHelper.DegreeType.SMALL, false);
 			if (!string.IsNullOrEmpty(in_PlayerData.Country))
 			{
 				country_file_name = ResourcesManager.GetAssetTypePath(in_PlayerData.Country, ResourcesManager.AssetLoadPathType.Country_S, false);

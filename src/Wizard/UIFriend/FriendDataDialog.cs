@@ -1,5 +1,5 @@
 using System.Collections.Generic;
-using DB;
+// using DB; (no such namespace; nothing here used it)
 using UnityEngine;
 
 namespace Wizard.UIFriend

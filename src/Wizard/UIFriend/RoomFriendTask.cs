@@ -65,7 +65,7 @@ namespace Wizard.UIFriend
 			loadList.Add(Cute.Toolbox.ResourcesManager.GetAssetTypePath(PlayerData.EmblemId.ToString(), Cute.ResourcesManager.AssetLoadPathType.Emblem_S, false));
 
 			// 称号リソースのロード
-			loadList.AddRange(DegreeHelper.GetDegreeResourceList(PlayerData.DegreeId, DegreeHelper.DegreeType.SMALL));
+			loadList.AddRange(DegreeHelper.GetDegreeResourceList(PlayerData.DegreeId, DegreeHelper.DegreeType.SMALL, false));
 
 			// 階級リソースのロード
 			loadList.Add(Cute.Toolbox.ResourcesManager.GetAssetTypePath(PlayerData.Rank.ToString("00"), Cute.ResourcesManager.AssetLoadPathType.RankIcon_S, false));

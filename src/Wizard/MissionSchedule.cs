@@ -1,0 +1,25 @@
+using System;
+
+namespace Wizard
+{
+	/// <summary>
+	/// The period of a mission campaign as an answer sends it (mission_schedule).
+	/// </summary>
+	public class MissionSchedule
+	{
+		public DateTime BeginTime { get; private set; }
+		public DateTime EndTime { get; private set; }
+
+		public MissionSchedule(DateTime beginTime, DateTime endTime)
+		{
+			BeginTime = beginTime;
+			EndTime = endTime;
+		}
+
+		//! True while time lies within the period.
+		public bool IsInPeriod(DateTime time)
+		{
+			return BeginTime <= time && time < EndTime;
+		}
+	}
+}
