@@ -329,6 +329,19 @@ public partial class DialogBase : MonoBehaviour
 	}
 
 	/// <summary>
+	/// The same with plain callbacks; a null one leaves its button without a delegate.
+	/// </summary>
+	public void SetButtonDelegate(Action button1Delegate, Action button2Delegate = null, Action button3Delegate = null, Action closeDelegate = null)
+	{
+		SetButtonDelegate(ToEventDelegate(button1Delegate), ToEventDelegate(button2Delegate), ToEventDelegate(button3Delegate), ToEventDelegate(closeDelegate));
+	}
+
+	private static EventDelegate ToEventDelegate(Action action)
+	{
+		return action == null ? null : new EventDelegate(() => action());
+	}
+
+	/// <summary>
 	/// Names the messages sent to target when button 1, 2, 3 or close is pushed.
 	/// </summary>
 	public void SetReturnMsg(GameObject target = null, string message1 = "", string message2 = "", string message3 = "", string closeMessage = "")

@@ -9,7 +9,7 @@ namespace Wizard
     /// (also evolved), tribes and skills. The battle's CardBasePrm is the card as the master text
     /// reads it; every card of CardMaster is one.
     /// </summary>
-    public class CardParameter
+    public partial class CardParameter
     {
         public int CardId { get; protected set; }
         public int BaseCardId { get; protected set; }

@@ -253,6 +253,7 @@ namespace Wizard.Battle.Card
                     ParseInt(col("cost")), ParseInt(col("atk")), ParseInt(col("life")),
                     ParseInt(col("evo_atk")), ParseInt(col("evo_life")), TribeInfo.Parse(col("tribe")),
                     skills, evoSkills, col("skill_disc"));
+                prm.ReadOptionalColumns(col);
                 result[prm.CardId] = prm;
                 LoadedMaster[prm.CardId] = prm;
             }
