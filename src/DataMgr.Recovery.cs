@@ -12,4 +12,17 @@ public partial class DataMgr
 	{
 		RecoveryData = recoveryData;
 	}
+
+	/// <summary>
+	/// Keeps the single battle's recovery file in memory before the file is deleted, so a finish
+	/// task sent again still has it.
+	/// </summary>
+	public void CacheSingleRecovryData()
+	{
+		string path = Wizard.Battle.Recovery.OperationRecorderBase.RecordDirectoryPath + "recovery_single.json";
+		if (System.IO.File.Exists(path))
+		{
+			RecoveryData = Wizard.Battle.Recovery.RecoveryOperationInfo.ReadRecoveryFile(path);
+		}
+	}
 }
