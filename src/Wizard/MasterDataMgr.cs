@@ -34,6 +34,8 @@ namespace Wizard
 		public Dictionary<int, List<int>> RelationCardSortDic { get; private set; } = new Dictionary<int, List<int>>();
 		public List<string> CardDetailVoiceIgnoreList { get; private set; } = new List<string>();
 
+		public List<Item> ItemList { get; private set; } = new List<Item>();
+
 		public List<PuzzleQuestData> PuzzleQuestDataList { get; private set; } = new List<PuzzleQuestData>();
 
 		public AIDeckFileNameList AIDeckFileNameList { get; private set; } = new AIDeckFileNameList(new List<string[]>());
@@ -108,6 +110,12 @@ namespace Wizard
 			PuzzleQuestDataList = puzzle != null && !string.IsNullOrEmpty(puzzle.text) ? PuzzleQuestData.ParseMaster(puzzle.text) : new List<PuzzleQuestData>();
 
 			AIDeckFileNameList = new AIDeckFileNameList(LoadRows("ai_deck_file_name"));
+
+			ItemList = new List<Item>();
+			foreach (string[] row in LoadRows("item"))
+			{
+				ItemList.Add(new Item(row));
+			}
 
 			_aiCsvDic.Clear();
 			if (addAiCsvLoadingInfo != null)
