@@ -4,6 +4,7 @@ using Cute;
 using static Cute.Toolbox;
 using UnityEngine;
 using Wizard;
+using Font = UnityEngine.Font;
 
 public class FontChanger
 {

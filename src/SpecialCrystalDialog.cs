@@ -96,7 +96,7 @@ public class SpecialCrystalDialog : MonoBehaviour
         // only.
         specialDialog._defaultOpen = _defaultOpenPageStatus;
         _defaultOpenPageStatus = string.Empty;
-        DialogBase dialog = UIManager.GetInstance().CreateDialogClose(suspendDelegates: false, destroyEnd: false);
+        DialogBase dialog = UIManager.GetInstance().CreateDialogClose(false, false);
         dialog.SetButtonLayout(DialogBase.ButtonLayout.BlueBtn_CancelBtn);
         dialog.SetSize(DialogBase.Size.M);
         dialog.SetButtonText(systemText.Get("Dia_BuyCrystal_004_Button"), systemText.Get("MyPage_0054"));
@@ -108,7 +108,7 @@ public class SpecialCrystalDialog : MonoBehaviour
         };
         dialog.onPushButton2 = delegate
         {
-            BuyCrystal.InstantiateCrystalDialog(scrollToProductId, isFree: false, onCancel, onFinish);
+            BuyCrystal.InstantiateCrystalDialog(scrollToProductId, false, onCancel, onFinish);
         };
         dialog.onCloseWithoutSelect = delegate
         {
@@ -192,7 +192,7 @@ public class SpecialCrystalDialog : MonoBehaviour
         else if (_specialCrystalInfo.Count == 0)
         {
             CloseDialogOnErrorFinish();
-            BuyCrystal.InstantiateCrystalDialog(null, isFree: false, _saveOnCancel, _saveOnFinish);
+            BuyCrystal.InstantiateCrystalDialog(null, false, _saveOnCancel, _saveOnFinish);
         }
         else
         {
@@ -376,7 +376,7 @@ public class SpecialCrystalDialog : MonoBehaviour
         GameMgr.GetIns().GetSoundMgr().PlaySe(Se.TYPE.SYS_BTN_DECIDE);
         // Purchase resumes after the birthday is entered, using the page index from when it was
         // decided. Cancelling rebuilds a fresh dialog.
-        BuyCrystal.CreateBuyCrystal(isCoinOpen: false, null, isDisp: true, OnCancelBirthdayDialog, delegate
+        BuyCrystal.CreateBuyCrystal(false, null, true, OnCancelBirthdayDialog, delegate
         {
             OnDecideBirthday(_selectIndex);
         }, isSpecialToggleOn: true);
@@ -410,7 +410,7 @@ public class SpecialCrystalDialog : MonoBehaviour
         }
         else
         {
-            PaymentPC.GetInstance().purchaceStart(info.ProductId, enableCache: false);
+            PaymentPC.GetInstance().purchaceStart(info.ProductId, false);
             // Subscribes after purchaceStart, adding a new handler on every call.
             PaymentPC.GetInstance().ConsumePurchaseSucceeded += purchaceSuccess;
         }

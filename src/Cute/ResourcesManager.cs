@@ -30,7 +30,7 @@ namespace Cute
 			SpellCardHD, SpellCardMaterial, SpellCardMutation, SpellCardMutationMaterial, Stamp, StoryBackground,
 			StoryChapterHeader, StoryEndingStill, StoryParam, StoryParamDiff, StorySelectWorldPanel, StorySubChapterBtnTexture,
 			StoryText, UISpine, UiDownLoad, UiDownLoadInfo, UiOtherTexture, UiStory, UiStorySectionSummary, Uilang3DField,
-			UilangOtherTexture, UnitCardMaterial, UnitHeader,
+			UilangOtherTexture, UnitCardMaterial, UnitHeader, UnitCardTextures, SpellCardTextures, ClassCharaMaterialMain,
 		}
 
 		public enum BackgroundDownloadState
@@ -72,10 +72,19 @@ namespace Cute
 		private bool _stopRequested;
 
 		//! 種別と名前からパスを作る.
-		public string GetAssetTypePath(string name, AssetLoadPathType type, bool isObjectPath = false)
+		/// <summary>
+		/// The path of a named asset of a kind; isRemove registers it as temporary, so it is
+		/// released with the other temporary assets.
+		/// </summary>
+		public string GetAssetTypePath(string name, AssetLoadPathType type, bool isObjectPath = false, bool isRemove = false)
 		{
 			string path = GetTypeFolder(type) + "/" + name;
-			return isObjectPath ? path : path.ToLowerInvariant();
+			path = isObjectPath ? path : path.ToLowerInvariant();
+			if (isRemove)
+			{
+				RegistTemporaryAsset(path);
+			}
+			return path;
 		}
 
 		private static string GetTypeFolder(AssetLoadPathType type)
@@ -162,7 +171,11 @@ namespace Cute
 		}
 
 		//! 読み込み済みのオブジェクトを取り出す (a blank placeholder when the project has none).
-		public UnityEngine.Object LoadObject(string path, bool isWarning = true, bool isInstantiate = false)
+		/// <summary>
+		/// The asset at path (cached). isCheckAssetOnly asks only whether it is there: no warning
+		/// and no copy; isThrownException makes a missing asset an error for the caller.
+		/// </summary>
+		public UnityEngine.Object LoadObject(string path, bool isWarning = true, bool isInstantiate = false, bool isCheckAssetOnly = false, bool isThrownException = false)
 		{
 			if (string.IsNullOrEmpty(path))
 			{
@@ -174,6 +187,19 @@ namespace Cute
 				obj = Resources.Load(path);
 				_cache[path] = obj;
 			}
+			return Finish(path, obj, isWarning, isInstantiate, isCheckAssetOnly, isThrownException);
+		}
+
+		private static T Finish<T>(string path, T obj, bool isWarning, bool isInstantiate, bool isCheckAssetOnly, bool isThrownException) where T : UnityEngine.Object
+		{
+			if (obj == null && isThrownException)
+			{
+				throw new System.IO.FileNotFoundException("ResourcesManager.LoadObject: not found " + path, path);
+			}
+			if (isCheckAssetOnly)
+			{
+				return obj;
+			}
 			if (obj == null && isWarning)
 			{
 				Debug.LogWarning("ResourcesManager.LoadObject: not found " + path);
@@ -181,7 +207,7 @@ namespace Cute
 			return isInstantiate && obj != null ? UnityEngine.Object.Instantiate(obj) : obj;
 		}
 
-		public T LoadObject<T>(string path, bool isWarning = true, bool isInstantiate = false) where T : UnityEngine.Object
+		public T LoadObject<T>(string path, bool isWarning = true, bool isInstantiate = false, bool isCheckAssetOnly = false, bool isThrownException = false) where T : UnityEngine.Object
 		{
 			if (string.IsNullOrEmpty(path))
 			{
@@ -193,11 +219,7 @@ namespace Cute
 				obj = Resources.Load<T>(path);
 				_cache[path] = obj;
 			}
-			if (obj == null && isWarning)
-			{
-				Debug.LogWarning("ResourcesManager.LoadObject: not found " + path);
-			}
-			return isInstantiate && obj != null ? UnityEngine.Object.Instantiate(obj) : obj;
+			return Finish(path, obj, isWarning, isInstantiate, isCheckAssetOnly, isThrownException);
 		}
 
 		//! 参照を外す; the asset is dropped when no one uses it.

@@ -28,6 +28,19 @@ namespace Wizard
 			public const int NORMAL = 1;
 		}
 
+		//! The result code of a successful answer, under the names the tasks use.
+		protected const int eERRCODE_SUCCESS = 1;
+
+		public static class ReturnCode
+		{
+			public const int OK = 1;
+		}
+
+		public static class ReturnCodeDef
+		{
+			public const int Success = 1;
+		}
+
 		protected ApiType.Type type;
 
 		public ApiType.Type Type { get { return type; } }

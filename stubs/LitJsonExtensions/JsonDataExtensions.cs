@@ -33,6 +33,16 @@ public static class JsonDataExtensions
 		return (long)data;
 	}
 
+	/// <summary>The member key of an object as a long; defaultValue when it is missing or null.</summary>
+	public static long ToLongOrDefault(this JsonData data, string key, long defaultValue)
+	{
+		if (data == null || !data.IsObject || !data.ContainsKey(key) || data[key] == null)
+		{
+			return defaultValue;
+		}
+		return data[key].ToLong();
+	}
+
 	public static double ToDouble(this JsonData data)
 	{
 		switch (data.GetJsonType())

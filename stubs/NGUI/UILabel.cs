@@ -299,6 +299,14 @@ public class UILabel : UIWidget
     }
 
     // Re-applies the font settings and lays the text out again.
+    // The project's addition: lays the text out again with the font as it is now (after the
+    // font cache was cleared).
+    public void RefreshCustom()
+    {
+        MarkAsChanged();
+        ProcessText();
+    }
+
     public void InitializeFont()
     {
         MarkAsChanged();

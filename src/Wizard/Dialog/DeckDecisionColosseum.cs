@@ -1,7 +1,7 @@
 using Wizard.Common;
 using static Wizard.Data;
-using Wizard.Window.Factory.UI;
-using Wizard.Window.UI;
+// using Wizard.Window.Factory.UI; (no such namespace; nothing here used it)
+// using Wizard.Window.UI; (no such namespace; nothing here used it)
 using UnityEngine;
 namespace Wizard.Dialog
 {

@@ -882,7 +882,7 @@ namespace Wizard.Dialog.Setting
 
 			item.AddChangeCallback(delegate
 			{
-				GameMgr.GetIns().GetSoundMgr().PlaySe(Se.TYPE.SYS_BTN_DECIDE, isLoopSe: false);
+				GameMgr.GetIns().GetSoundMgr().PlaySe(Se.TYPE.SYS_BTN_DECIDE, false);
 				// Pauses only when actively recording; in any other state, including not recording
 				// at all, this calls resume and closes the topmost dialog.
 				if (SingletonMonoBehaviour<VideoHostingManager>.instance.IsRecording() && !SingletonMonoBehaviour<VideoHostingManager>.instance.IsRecordingPause())
@@ -939,7 +939,7 @@ namespace Wizard.Dialog.Setting
 				// Pressing stop when not recording does nothing, including no sound effect.
 				if (SingletonMonoBehaviour<VideoHostingManager>.instance.IsRecording())
 				{
-					GameMgr.GetIns().GetSoundMgr().PlaySe(Se.TYPE.SYS_BTN_DECIDE, isLoopSe: false);
+					GameMgr.GetIns().GetSoundMgr().PlaySe(Se.TYPE.SYS_BTN_DECIDE, false);
 					SingletonMonoBehaviour<VideoHostingManager>.instance.StopRecording();
 					// Stops first, then opens the stop dialog; whether upload is offered depends
 					// on the current HUD scene.
