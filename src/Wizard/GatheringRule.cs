@@ -45,7 +45,8 @@ namespace Wizard
         {
             NONE,
             OWNER,
-            GUEST
+            GUEST,
+            OTHER = GUEST
         }
 
 

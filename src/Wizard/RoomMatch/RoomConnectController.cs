@@ -11,7 +11,7 @@ namespace Wizard.RoomMatch
 	/// <summary>
 	/// ルームの参加から試合開始までのコネクトシステム
 	/// </summary>
-	public class RoomConnectController
+	public partial class RoomConnectController
 	{
 		/// <summary>
 		/// タイムアウト時間(秒)
@@ -95,6 +95,7 @@ namespace Wizard.RoomMatch
 			Bo5,		// Bo5
 			Bo3Ban,		// Bo3 + BAN
 			Bo5Ban,		// Bo5 + BAN
+			Invalid = None,
 		}
         
 		/// <summary>
@@ -108,6 +109,7 @@ namespace Wizard.RoomMatch
 			ERROR = -3,
 			CONNECT_ERROR = -4,
 			SUCCESS = 0,
+			NONE = SUCCESS,
 		}
 
 		/// <summary>
@@ -131,6 +133,7 @@ namespace Wizard.RoomMatch
 			OWNER_FIRST_TURN = 2,	/// 部屋主先攻
 			OWNER_SECOND_TURN = 3,	/// 部屋主後攻
 			MAX,
+			NONE = INVALID, VISITOR_FIRST_TURN = OWNER_SECOND_TURN,
 		};		
 
 		/// <summary>
