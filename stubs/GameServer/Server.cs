@@ -18,7 +18,7 @@ namespace GameServer
 	/// Every API but sign-up needs a known VIEWER-ID, else result_code 201 (session error).
 	/// Unknown APIs get a success header with empty data.
 	/// </summary>
-	public class Server
+	public partial class Server
 	{
 		public const int RESULT_SUCCESS = 1;
 		public const int RESULT_SESSION_ERROR = 201;
@@ -35,7 +35,7 @@ namespace GameServer
 		public const int GOODS_DEGREE = 8;
 		public const int GOODS_SKIN = 9;
 
-		public class User
+		public partial class User
 		{
 			public int ViewerId;
 			public int ShortUdid;
@@ -108,6 +108,9 @@ namespace GameServer
 				{ "friend/receive_apply_info", FriendReceiveApplyInfo },
 			};
 			ModesApis.Register(handlers);
+			RegisterHome();
+			RegisterShop();
+			RegisterAccount();
 		}
 
 		/// <summary>
@@ -273,7 +276,7 @@ namespace GameServer
 			{
 				["viewer_id"] = u.ViewerId,
 				["name"] = u.Name,
-				["country_code"] = "",
+				["country_code"] = u.CountryCode,
 				["rank"] = 0,
 				["emblem_id"] = 0,
 				["degree_id"] = 0,
@@ -290,6 +293,7 @@ namespace GameServer
 			u.ShortUdid = u.ViewerId % 1000000000;
 			u.Name = "Player" + u.ViewerId;
 			users[u.ViewerId] = u;
+			u.Goods[(GOODS_RUPY, 0)] = START_RUPY;
 			c.User = u;
 			c.Headers["udid"] = u.Udid;
 			c.Headers["short_udid"] = u.ShortUdid;
@@ -303,9 +307,9 @@ namespace GameServer
 			return new JsonObject
 			{
 				["is_tutorial_clear"] = c.User.TutorialStep >= 100,
-				["is_set_transition_password"] = false,
-				["is_social_account_data_trans_set"] = false,
-				["has_applied_for_account_deletion"] = false,
+				["is_set_transition_password"] = c.User.TransitionPassword != null,
+				["is_social_account_data_trans_set"] = c.User.SocialAccounts.Count > 0,
+				["has_applied_for_account_deletion"] = c.User.DeleteDeadline != null,
 			};
 		}
 
@@ -314,6 +318,14 @@ namespace GameServer
 		/// </summary>
 		private JsonObject UserData(Call c)
 		{
+			if (c.User.DeleteDeadline != null && c.Path == "load/index")
+			{
+				return new JsonObject
+				{
+					["account_delete_reservation_status"] = c.User.DeleteDeadline > DateTime.UtcNow ? 1 : 2,
+					["account_delete_reservation_cancelable_deadline"] = Time(c.User.DeleteDeadline.Value),
+				};
+			}
 			JsonArray goods = new JsonArray();
 			JsonArray cards = new JsonArray();
 			JsonArray items = new JsonArray();
@@ -341,6 +353,9 @@ namespace GameServer
 				["user_item_list"] = items,
 				["reward_list"] = goods,
 				["deck_list"] = Decks(c.User),
+				["user_crystal_count"] = CrystalCount(c.User),
+				["user_config"] = c.User.Config.DeepClone(),
+				["class_chara_exp_list"] = ClassExpList(),
 			};
 		}
 

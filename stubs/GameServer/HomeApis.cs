@@ -1,0 +1,184 @@
+// Stand-in for the game's server, title and home part: the start checks, downloads, agreements, settings and the home (mypage) answer, from the user's state.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Text.Json.Nodes;
+
+namespace GameServer
+{
+	public partial class Server
+	{
+		public const int START_RUPY = 1000;
+		public const int CLASS_LEVEL_MAX = 50;
+		public const string TIME_FORMAT = "yyyy-MM-dd HH:mm:ss";
+
+		public partial class User
+		{
+			//! user_config as the client last set it.
+			public JsonObject Config = new JsonObject
+			{
+				["is_received_invite"] = true,
+				["is_received_invite_in_battle"] = true,
+				["is_received_invite_in_offline"] = true,
+				["is_received_friend_apply"] = true,
+				["is_foil_preferred"] = false,
+				["is_prize_preferred"] = false,
+				["is_arrow_adjust_send"] = false,
+			};
+			public JsonObject ChallengeConfig = new JsonObject();
+			public JsonObject MyPageSetting = new JsonObject { ["bg_type"] = 0, ["bg_id"] = null, ["random_bg_id_list"] = new JsonArray() };
+			public HashSet<int> Agreements = new HashSet<int>();
+			public int Downloads;
+			public int ReadAnnounceId;
+			public string CountryCode = "";
+		}
+
+		private void RegisterHome()
+		{
+			handlers["mypage/index"] = MyPage;
+			handlers["mypage/refresh"] = c => new JsonObject { ["friend_battle_invite_count"] = 0, ["gathering_notification"] = new JsonObject { ["matching_established_message"] = "" } };
+			handlers["mypage/finish_battle"] = c => new JsonObject { ["check_unfinished_battle"] = 0, ["reward_list"] = new JsonArray() };
+			handlers["mypage/get_special_crystal_info"] = c => new JsonObject { ["special_crystal_info"] = new JsonArray() };
+			handlers["check/special_title"] = c => new JsonObject { ["title_image_id"] = "" };
+			handlers["tutorial/update_action"] = TutorialUpdate;
+			handlers["user_mypage/update"] = c => { c.User.MyPageSetting["bg_type"] = Int(c.Body, "select_type"); c.User.MyPageSetting["bg_id"] = Str(c.Body, "mypage_id"); return new JsonObject { ["user_mypage_setting"] = c.User.MyPageSetting.DeepClone() }; };
+			handlers["download_time/start"] = c => { c.User.Downloads++; return new JsonObject { ["image_type"] = c.User.Downloads % 2 == 1 ? "card" : "still" }; };
+			handlers["download_time/end"] = c => new JsonObject();
+			handlers["check/accept_agreement"] = AcceptAgreement;
+			handlers["check/check_time_slip_card_master_hash"] = c => new JsonObject { ["card_master_hash"] = Str(c.Body, "card_master_hash") };
+			handlers["config/update"] = c => UpdateConfig(c, c.User.Config);
+			handlers["config/update_foil_preferred"] = c => SetConfig(c, "is_foil_preferred", "is_foil_preferred");
+			handlers["config/update_prize_preferred"] = c => SetConfig(c, "is_prize_preferred", "is_prize_preferred");
+			handlers["config/update_config"] = c =>
+			{
+				SetConfig(c, "is_received_invite", "receive_invitation");
+				SetConfig(c, "is_received_invite_in_battle", "receive_invitation_in_battle");
+				SetConfig(c, "is_received_invite_in_offline", "receive_invitation_in_offline");
+				return SetConfig(c, "is_received_friend_apply", "receive_friend_apply");
+			};
+			handlers["config/update_country_code"] = c => { c.User.CountryCode = Str(c.Body, "country_code"); return new JsonObject { ["country_code"] = c.User.CountryCode }; };
+			handlers["config/update_challenge_config"] = c => UpdateConfig(c, c.User.ChallengeConfig);
+			handlers["adjust/update_adjust_config"] = c => UpdateConfig(c, c.User.Config);
+		}
+
+		/// <summary>
+		/// One on/off setting of user_config, from the request's member of that name.
+		/// </summary>
+		private static JsonObject SetConfig(Call c, string key, string param)
+		{
+			if (c.Body.ContainsKey(param))
+			{
+				c.User.Config[key] = Int(c.Body, param) != 0;
+			}
+			return new JsonObject { ["user_config"] = c.User.Config.DeepClone() };
+		}
+
+		private static string Time(DateTime t)
+		{
+			return t.ToString(TIME_FORMAT, System.Globalization.CultureInfo.InvariantCulture);
+		}
+
+		private static int Have(User u, int type, long id = 0)
+		{
+			int n;
+			u.Goods.TryGetValue((type, id), out n);
+			return n;
+		}
+
+		private static JsonObject CrystalCount(User u)
+		{
+			int crystal = Have(u, GOODS_CRYSTAL);
+			return new JsonObject
+			{
+				["total_crystal"] = crystal,
+				["free_crystal"] = crystal,
+				["crystal"] = 0,
+				["red_ether"] = Have(u, GOODS_RED_ETHER),
+				["rupy"] = Have(u, GOODS_RUPY),
+			};
+		}
+
+		/// <summary>
+		/// The class level table: the experience each level needs, and the sum up to it.
+		/// </summary>
+		private static JsonArray ClassExpList()
+		{
+			JsonArray list = new JsonArray();
+			int sum = 0;
+			for (int level = 1; level <= CLASS_LEVEL_MAX; level++)
+			{
+				int need = level * 100;
+				list.Add(new JsonObject { ["level"] = level, ["necessary_exp"] = need, ["accumulate_exp"] = sum });
+				sum += need;
+			}
+			return list;
+		}
+
+		private JsonObject AcceptAgreement(Call c)
+		{
+			c.User.Agreements.Add(Int(c.Body, "agreement_type"));
+			return new JsonObject { ["agreement_type"] = Int(c.Body, "agreement_type"), ["agreement_id"] = Int(c.Body, "agreement_id") };
+		}
+
+		/// <summary>
+		/// Takes every member the request names (but the common ones) into the kept settings.
+		/// </summary>
+		private static JsonObject UpdateConfig(Call c, JsonObject config)
+		{
+			foreach (var pair in c.Body)
+			{
+				if (pair.Key != "viewer_id" && pair.Key != "steam_id" && pair.Key != "steam_session_ticket")
+				{
+					config[pair.Key] = pair.Value?.DeepClone();
+				}
+			}
+			return (JsonObject)config.DeepClone();
+		}
+
+		/// <summary>
+		/// mypage/index: the home screen's notices and badges, made from the user's friends,
+		/// missions, items and settings; no events, banners or campaigns are held.
+		/// </summary>
+		private JsonObject MyPage(Call c)
+		{
+			User u = c.User;
+			DateTime now = DateTime.UtcNow;
+			JsonArray items = new JsonArray();
+			foreach (var g in u.Goods.Where(g => g.Key.Item1 == GOODS_ITEM).OrderBy(g => g.Key))
+			{
+				items.Add(new JsonObject { ["item_id"] = g.Key.Item2, ["number"] = g.Value });
+			}
+			return new JsonObject
+			{
+				["user_info"] = new JsonObject { ["name"] = u.Name, ["viewer_id"] = u.ViewerId },
+				["unreceived_mission_reward_count"] = 0,
+				["receive_friend_apply_count"] = u.AppliesFrom.Count,
+				["guild_notification"] = new JsonObject { ["guild_id"] = null, ["guild_room_message_id"] = null, ["is_join_request"] = false, ["is_invited"] = false },
+				["unread_present_count"] = 0,
+				["last_announce_id"] = u.ReadAnnounceId,
+				["last_announce_update_time"] = Time(now),
+				["feature_maintenance_list"] = new JsonArray(),
+				["arena_info"] = new JsonObject(),
+				["is_arena_challenge_period"] = false,
+				["convention"] = new JsonObject { ["is_join_tournament"] = false, ["recent_start_date"] = null, ["is_admin_watch_user"] = false },
+				["unfinished_battle_exists"] = false,
+				["is_joined_room"] = false,
+				["can_give_daily_login_bonus"] = false,
+				["user_config"] = u.Config.DeepClone(),
+				["friend_battle_invite_count"] = 0,
+				["quest"] = new JsonObject { ["is_open"] = false, ["name"] = "", ["is_display_badge"] = false, ["end_time"] = "" },
+				["is_hidden_boss_appeared"] = false,
+				["banner"] = new JsonArray(),
+				["sub_banner_list"] = new JsonArray(),
+				["is_available_colosseum_free_entry"] = false,
+				["master_point_ranking_period"] = new JsonObject { ["begin_time"] = Time(now.Date.AddDays(1 - now.Day)), ["end_time"] = Time(now.Date.AddDays(1 - now.Day).AddMonths(1)) },
+				["pre_release_status"] = 0,
+				["room_type_in_session"] = new JsonObject { ["format_list"] = new JsonArray(), ["two_pick_format_list"] = new JsonArray() },
+				["user_item_list"] = items,
+				["is_battle_pass_period"] = false,
+				["user_mypage_info"] = new JsonObject { ["user_mypage_setting"] = u.MyPageSetting.DeepClone() },
+				["basic_puzzle"] = new JsonObject { ["is_display_badge"] = false },
+			};
+		}
+	}
+}

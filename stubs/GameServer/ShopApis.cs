@@ -1,0 +1,167 @@
+// Stand-in for the game's server, shop part: the card pack list and pack opening, drawing from the card ids of the card master that the client ships (src/Resources/Master), paid in rupies or crystals that the user holds.
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Text.Json.Nodes;
+
+namespace GameServer
+{
+	public partial class Server
+	{
+		public const int CARDS_PER_PACK = 8;
+		public const int PACK_COST = 100;
+		public const int TYPE_DETAIL_CRYSTAL = 1;
+		public const int TYPE_DETAIL_RUPY = 6;
+		public const string CARD_MASTER_PATH = "src/Resources/Master/battle_card_master.txt";
+
+		public partial class User
+		{
+			//! Packs opened, by pack id.
+			public Dictionary<int, int> PackOpens = new Dictionary<int, int>();
+		}
+
+		/// <summary>
+		/// The cards a pack can give: card id and class (0 neutral), tokens left out.
+		/// </summary>
+		public static readonly List<(int Id, int Clan)> CardPool = LoadCardPool();
+
+		private void RegisterShop()
+		{
+			handlers["pack/info"] = PackInfo;
+			handlers["tutorial/pack_info"] = PackInfo;
+			handlers["pack/open"] = c => PackOpen(c, false);
+			handlers["tutorial/pack_open"] = c => PackOpen(c, true);
+		}
+
+		/// <summary>
+		/// Reads the card master that the client ships, from the first folder up from here that
+		/// holds it; without it, the few neutral and class cards the modes part names.
+		/// </summary>
+		private static List<(int, int)> LoadCardPool()
+		{
+			string[] clans = { "ALL", "FOREST", "ROYAL", "WITCH", "DRAGON", "NECRO", "VAMPIRE", "BISHOP", "NEMESIS" };
+			List<(int, int)> pool = new List<(int, int)>();
+			foreach (string start in new[] { Directory.GetCurrentDirectory(), AppContext.BaseDirectory })
+			{
+				for (DirectoryInfo dir = new DirectoryInfo(start); dir != null && pool.Count == 0; dir = dir.Parent)
+				{
+					string path = Path.Combine(dir.FullName, CARD_MASTER_PATH);
+					if (!File.Exists(path))
+					{
+						continue;
+					}
+					foreach (string line in File.ReadLines(path).Skip(1))
+					{
+						string[] cols = line.Split('\t');
+						int id;
+						if (cols.Length > 2 && int.TryParse(cols[0], out id) && id < 900000000)
+						{
+							pool.Add((id, Math.Max(0, Array.IndexOf(clans, cols[2]))));
+						}
+					}
+				}
+			}
+			if (pool.Count == 0)
+			{
+				pool.AddRange(new[] { 100011010, 100011020, 100011030, 100011040 }.Select(id => (id, 0)));
+				pool.AddRange(new[] { 100111010, 100111020 }.Select(id => (id, 1)));
+				pool.AddRange(new[] { 100211010, 100211020 }.Select(id => (id, 2)));
+			}
+			return pool.Distinct().OrderBy(p => p.Item1).ToList();
+		}
+
+		//! The one pack on sale: the first card set of the pool.
+		private static int PackId { get { return CardPool[0].Id / 10000; } }
+
+		private JsonObject PackInfo(Call c)
+		{
+			int packId = PackId;
+			int opens;
+			c.User.PackOpens.TryGetValue(packId, out opens);
+			JsonArray children = new JsonArray
+			{
+				new JsonObject { ["gacha_id"] = packId * 10 + 1, ["type_detail"] = TYPE_DETAIL_RUPY, ["cost"] = PACK_COST, ["purchase_limit_count"] = Have(c.User, GOODS_RUPY) / PACK_COST },
+				new JsonObject { ["gacha_id"] = packId * 10 + 2, ["type_detail"] = TYPE_DETAIL_CRYSTAL, ["cost"] = PACK_COST, ["purchase_limit_count"] = Have(c.User, GOODS_CRYSTAL) / PACK_COST },
+			};
+			JsonObject pack = new JsonObject
+			{
+				["parent_gacha_id"] = packId,
+				["base_pack_id"] = packId,
+				["gacha_type"] = 1,
+				["sales_period_info"] = new JsonObject { ["end_time"] = "", ["is_display_end_time"] = false },
+				["gacha_detail"] = null,
+				["pack_category"] = 0,
+				["complete_date"] = Time(DateTime.UtcNow.AddYears(1)),
+				["is_hide"] = false,
+				["open_count"] = opens,
+				["open_count_limit"] = 0,
+				["override_draw_effect_pack_id"] = null,
+				["override_ui_effect_pack_id"] = null,
+				["cardpack_banner_list"] = new JsonArray(),
+				["gacha_point"] = null,
+				["is_new"] = opens == 0,
+				["child_gacha_info"] = children,
+				["is_pre_release"] = false,
+			};
+			return new JsonObject { ["pack_config_list"] = new JsonArray(pack) };
+		}
+
+		/// <summary>
+		/// pack/open {pack_id, gacha_id, pack_num, exclude_card_ids, class_id}: takes the price of the
+		/// child gacha named (the tutorial's opening is free), draws CARDS_PER_PACK cards a pack from
+		/// the pool (the class's and neutral ones when a class is named, less the excluded ids) and
+		/// answers the cards drawn and the new counts of every goods touched.
+		/// </summary>
+		private JsonObject PackOpen(Call c, bool tutorial)
+		{
+			int packId = Int(c.Body, "pack_id");
+			int gachaId = Int(c.Body, "gacha_id");
+			int packNum = Math.Max(1, Int(c.Body, "pack_num", 1));
+			int classId = Int(c.Body, "class_id");
+			int payType = gachaId == PackId * 10 + 1 ? GOODS_RUPY : gachaId == PackId * 10 + 2 ? GOODS_CRYSTAL : 0;
+			if (packId != PackId || (!tutorial && payType == 0))
+			{
+				c.ResultCode = RESULT_BAD_REQUEST;
+				return null;
+			}
+			JsonArray reward = new JsonArray();
+			if (!tutorial)
+			{
+				int have = Have(c.User, payType);
+				if (have < PACK_COST * packNum)
+				{
+					c.ResultCode = RESULT_BAD_REQUEST;
+					return null;
+				}
+				c.User.Goods[(payType, 0)] = have - PACK_COST * packNum;
+				reward.Add(Goods(payType, 0, have - PACK_COST * packNum));
+			}
+			HashSet<int> excluded = new HashSet<int>((c.Body["exclude_card_ids"] as JsonArray ?? new JsonArray()).Select(n => n is JsonValue v && v.TryGetValue(out int i) ? i : 0));
+			List<int> pool = CardPool.Where(p => !excluded.Contains(p.Id) && (classId == 0 || p.Clan == 0 || p.Clan == classId)).Select(p => p.Id).ToList();
+			if (pool.Count == 0)
+			{
+				c.ResultCode = RESULT_BAD_REQUEST;
+				return null;
+			}
+			int opens;
+			c.User.PackOpens.TryGetValue(packId, out opens);
+			c.User.PackOpens[packId] = opens + packNum;
+			Random random = new Random(c.User.ViewerId * 31 + opens);
+			JsonArray drawn = new JsonArray();
+			SortedSet<int> got = new SortedSet<int>();
+			for (int i = 0; i < packNum * CARDS_PER_PACK; i++)
+			{
+				int cardId = pool[random.Next(pool.Count)];
+				got.Add(cardId);
+				c.User.Goods[(GOODS_CARD, cardId)] = Have(c.User, GOODS_CARD, cardId) + 1;
+				drawn.Add(new JsonObject { ["card_id"] = cardId, ["base_card_id"] = cardId, ["rarity"] = cardId / 1000 % 10, ["is_special"] = false });
+			}
+			foreach (int cardId in got)
+			{
+				reward.Add(Goods(GOODS_CARD, cardId, Have(c.User, GOODS_CARD, cardId)));
+			}
+			return new JsonObject { ["pack_list"] = drawn, ["pack_reward_list"] = new JsonArray(), ["reward_list"] = reward };
+		}
+	}
+}
