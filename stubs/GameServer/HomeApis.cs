@@ -152,7 +152,7 @@ namespace GameServer
 			{
 				["user_info"] = new JsonObject { ["name"] = u.Name, ["viewer_id"] = u.ViewerId },
 				["unreceived_mission_reward_count"] = 0,
-				["receive_friend_apply_count"] = u.AppliesFrom.Count,
+				["receive_friend_apply_count"] = applies.Count(a => a.To == u.ViewerId),
 				["guild_notification"] = new JsonObject { ["guild_id"] = null, ["guild_room_message_id"] = null, ["is_join_request"] = false, ["is_invited"] = false },
 				["unread_present_count"] = 0,
 				["last_announce_id"] = u.ReadAnnounceId,

@@ -48,7 +48,6 @@ namespace GameServer
 			public Dictionary<(int, long), int> Goods = new Dictionary<(int, long), int>();
 			public HashSet<int> Favorites = new HashSet<int>();
 			public HashSet<int> Friends = new HashSet<int>();
-			public HashSet<int> AppliesFrom = new HashSet<int>();
 		}
 
 		public class Call
@@ -102,15 +101,12 @@ namespace GameServer
 				{ "sleeve/buy", SleeveBuy },
 				{ "mission/info", MissionInfo },
 				{ "mission/change_receive_setting", MissionChangeReceiveSetting },
-				{ "friend/info", FriendInfo },
-				{ "friend/send_apply", FriendSendApply },
-				{ "friend/approve_apply", FriendApprove },
-				{ "friend/receive_apply_info", FriendReceiveApplyInfo },
 			};
 			ModesApis.Register(handlers);
 			RegisterHome();
 			RegisterShop();
 			RegisterAccount();
+			RegisterFriends();
 		}
 
 		/// <summary>
@@ -213,6 +209,10 @@ namespace GameServer
 				int viewerId;
 				int.TryParse(viewerIdHeader, out viewerId);
 				users.TryGetValue(viewerId, out call.User);
+				if (call.User != null)
+				{
+					call.User.LastPlayTime = DateTime.UtcNow;
+				}
 				if (call.ResultCode == RESULT_SUCCESS && path != "tool/signup" && call.User == null)
 				{
 					call.ResultCode = RESULT_SESSION_ERROR;
@@ -278,8 +278,9 @@ namespace GameServer
 				["name"] = u.Name,
 				["country_code"] = u.CountryCode,
 				["rank"] = 0,
-				["emblem_id"] = 0,
-				["degree_id"] = 0,
+				["emblem_id"] = u.EmblemId,
+				["degree_id"] = u.DegreeId,
+				["last_play_time"] = Time(u.LastPlayTime),
 				["is_friend"] = false,
 				["is_guild_member"] = false,
 			};
@@ -342,8 +343,8 @@ namespace GameServer
 				}
 			}
 			JsonObject info = UserInfo(c.User);
-			info["selected_emblem_id"] = 0;
-			info["selected_degree_id"] = 0;
+			info["selected_emblem_id"] = c.User.EmblemId;
+			info["selected_degree_id"] = c.User.DegreeId;
 			info["birth_day"] = "";
 			return new JsonObject
 			{
@@ -485,58 +486,6 @@ namespace GameServer
 		{
 			c.User.MissionReceiveType = Int(c.Body, "mission_receive_type");
 			return MissionInfo(c);
-		}
-
-		// ---- friends ----
-
-		private JsonObject FriendInfo(Call c)
-		{
-			JsonArray friends = new JsonArray();
-			foreach (int id in c.User.Friends.OrderBy(i => i))
-			{
-				JsonObject info = UserInfo(users[id]);
-				info["is_friend"] = true;
-				friends.Add(info);
-			}
-			return new JsonObject { ["friends"] = friends, ["friend_count"] = c.User.Friends.Count, ["friend_max_count"] = 100 };
-		}
-
-		private JsonObject FriendSendApply(Call c)
-		{
-			User target;
-			if (!users.TryGetValue(Int(c.Body, "friend_id"), out target) || target == c.User)
-			{
-				c.ResultCode = RESULT_BAD_REQUEST;
-				return new JsonObject();
-			}
-			target.AppliesFrom.Add(c.User.ViewerId);
-			return new JsonObject();
-		}
-
-		private JsonObject FriendApprove(Call c)
-		{
-			int from = Int(c.Body, "apply_id", Int(c.Body, "friend_id"));
-			User other;
-			if (!c.User.AppliesFrom.Remove(from) || !users.TryGetValue(from, out other))
-			{
-				c.ResultCode = RESULT_BAD_REQUEST;
-				return new JsonObject();
-			}
-			c.User.Friends.Add(from);
-			other.Friends.Add(c.User.ViewerId);
-			return new JsonObject { ["rewards"] = new JsonArray(), ["reward_list"] = new JsonArray() };
-		}
-
-		private JsonObject FriendReceiveApplyInfo(Call c)
-		{
-			JsonArray list = new JsonArray();
-			foreach (int id in c.User.AppliesFrom.OrderBy(i => i))
-			{
-				JsonObject info = UserInfo(users[id]);
-				info["apply_id"] = id;
-				list.Add(info);
-			}
-			return new JsonObject { ["apply_list"] = list, ["apply_count"] = list.Count };
 		}
 	}
 }

@@ -1,0 +1,183 @@
+// Stand-in for the game's server, friends and profile part: friend applies between the server's users, friend lists, user search, the emblem and degree shown.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Text.Json.Nodes;
+
+namespace GameServer
+{
+	public partial class Server
+	{
+		public const int FRIEND_MAX = 100;
+		public const int SEND_APPLY_MAX = 30;
+
+		public partial class User
+		{
+			public long EmblemId;
+			public int DegreeId;
+			public DateTime LastPlayTime = DateTime.UtcNow;
+			//! Favourite emblems, sleeves and degrees, by API family.
+			public Dictionary<string, HashSet<long>> FavoriteGoods = new Dictionary<string, HashSet<long>>();
+		}
+
+		/// <summary>
+		/// A friend apply from one user to another, waiting for an answer. At most one stands for
+		/// a pair, so each side names it by the other user's viewer id (its apply_id).
+		/// </summary>
+		public class Apply
+		{
+			public int From;
+			public int To;
+			public DateTime Time = DateTime.UtcNow;
+		}
+
+		private readonly List<Apply> applies = new List<Apply>();
+
+		private void RegisterFriends()
+		{
+			handlers["friend/info"] = FriendInfo;
+			handlers["friend/send_apply"] = FriendSendApply;
+			handlers["friend/approve_apply"] = FriendApprove;
+			handlers["friend/receive_apply_info"] = c => ApplyInfo(c, false);
+			handlers["friend/send_apply_info"] = c => ApplyInfo(c, true);
+			handlers["friend/reject_apply"] = c => DropApplies(c, a => a.To == c.User.ViewerId && a.From == Int(c.Body, "apply_id"));
+			handlers["friend/reject_apply_all"] = c => DropApplies(c, a => a.To == c.User.ViewerId);
+			handlers["friend/cancel_apply"] = c => DropApplies(c, a => a.From == c.User.ViewerId && a.To == Int(c.Body, "apply_id"));
+			handlers["friend/cancel_apply_all"] = c => DropApplies(c, a => a.From == c.User.ViewerId);
+			handlers["friend/reject_friend"] = FriendReject;
+			handlers["friend/search_user"] = FriendSearch;
+			handlers["friend/played_together_info"] = c => new JsonObject { ["histories"] = new JsonArray() };
+			handlers["emblem/update_emblem"] = c => { c.User.EmblemId = Int(c.Body, "emblem_id"); return new JsonObject { ["emblem_id"] = c.User.EmblemId }; };
+			handlers["degree/update_degree"] = c => { c.User.DegreeId = Int(c.Body, "degree_id"); return new JsonObject { ["degree_id"] = c.User.DegreeId }; };
+			handlers["emblem/favorite"] = Favorite;
+			handlers["sleeve/favorite"] = Favorite;
+			handlers["degree/favorite"] = Favorite;
+		}
+
+		private JsonObject FriendInfo(Call c)
+		{
+			JsonArray friends = new JsonArray();
+			foreach (int id in c.User.Friends.Where(users.ContainsKey).OrderBy(i => i))
+			{
+				JsonObject info = UserInfo(users[id]);
+				info["is_friend"] = true;
+				friends.Add(info);
+			}
+			return new JsonObject { ["friends"] = friends, ["friend_count"] = friends.Count, ["friend_max_count"] = FRIEND_MAX };
+		}
+
+		private JsonObject FriendSendApply(Call c)
+		{
+			User target;
+			int to = Int(c.Body, "friend_id");
+			if (!users.TryGetValue(to, out target) || target == c.User || c.User.Friends.Contains(to)
+				|| applies.Any(a => a.From == c.User.ViewerId && a.To == to) || applies.Count(a => a.From == c.User.ViewerId) >= SEND_APPLY_MAX)
+			{
+				c.ResultCode = RESULT_BAD_REQUEST;
+				return null;
+			}
+			applies.Add(new Apply { From = c.User.ViewerId, To = to });
+			return new JsonObject();
+		}
+
+		private JsonObject FriendApprove(Call c)
+		{
+			int applyId = Int(c.Body, "apply_id");
+			Apply apply = applies.FirstOrDefault(a => a.From == applyId && a.To == c.User.ViewerId);
+			User other;
+			if (apply == null || !users.TryGetValue(apply.From, out other))
+			{
+				c.ResultCode = RESULT_BAD_REQUEST;
+				return null;
+			}
+			applies.RemoveAll(a => (a.From == apply.From && a.To == apply.To) || (a.From == apply.To && a.To == apply.From));
+			c.User.Friends.Add(other.ViewerId);
+			other.Friends.Add(c.User.ViewerId);
+			return new JsonObject { ["rewards"] = new JsonArray(), ["reward_list"] = new JsonArray() };
+		}
+
+		/// <summary>
+		/// The applies sent by (sent) or sent to the user, each with the other user's card.
+		/// </summary>
+		private JsonObject ApplyInfo(Call c, bool sent)
+		{
+			JsonArray list = new JsonArray();
+			foreach (Apply a in applies.Where(a => (sent ? a.From : a.To) == c.User.ViewerId).OrderBy(a => a.Time))
+			{
+				User other;
+				if (!users.TryGetValue(sent ? a.To : a.From, out other))
+				{
+					continue;
+				}
+				JsonObject info = UserInfo(other);
+				info["id"] = other.ViewerId;
+				info["create_time"] = Time(a.Time);
+				list.Add(info);
+			}
+			if (sent)
+			{
+				return new JsonObject { ["send_applies"] = list, ["remaining_apply_count"] = SEND_APPLY_MAX - list.Count, ["send_apply_max_count"] = SEND_APPLY_MAX };
+			}
+			return new JsonObject { ["receive_applies"] = list, ["approve_apply_count"] = FRIEND_MAX - c.User.Friends.Count };
+		}
+
+		private JsonObject DropApplies(Call c, Predicate<Apply> match)
+		{
+			return new JsonObject { ["count"] = applies.RemoveAll(match) };
+		}
+
+		private JsonObject FriendReject(Call c)
+		{
+			int id = Int(c.Body, "friend_id");
+			User other;
+			if (!c.User.Friends.Remove(id))
+			{
+				c.ResultCode = RESULT_BAD_REQUEST;
+				return null;
+			}
+			if (users.TryGetValue(id, out other))
+			{
+				other.Friends.Remove(c.User.ViewerId);
+			}
+			return FriendInfo(c);
+		}
+
+		/// <summary>
+		/// An unknown viewer id gives an empty user_info.
+		/// </summary>
+		private JsonObject FriendSearch(Call c)
+		{
+			User found;
+			JsonObject info = new JsonObject();
+			if (users.TryGetValue(Int(c.Body, "search_viewer_id"), out found))
+			{
+				info = UserInfo(found);
+				info["is_friend"] = c.User.Friends.Contains(found.ViewerId);
+			}
+			return new JsonObject { ["user_info"] = info };
+		}
+
+		/// <summary>
+		/// emblem/, sleeve/ and degree/favorite: add_favorite_list and remove_favorite_list change
+		/// the user's favourites of that kind.
+		/// </summary>
+		private JsonObject Favorite(Call c)
+		{
+			string kind = c.Path.Substring(0, c.Path.IndexOf('/'));
+			HashSet<long> set;
+			if (!c.User.FavoriteGoods.TryGetValue(kind, out set))
+			{
+				set = c.User.FavoriteGoods[kind] = new HashSet<long>();
+			}
+			foreach (JsonNode n in c.Body["add_favorite_list"] as JsonArray ?? new JsonArray())
+			{
+				set.Add(n is JsonValue v && v.TryGetValue(out long id) ? id : 0);
+			}
+			foreach (JsonNode n in c.Body["remove_favorite_list"] as JsonArray ?? new JsonArray())
+			{
+				set.Remove(n is JsonValue v && v.TryGetValue(out long id) ? id : 0);
+			}
+			return new JsonObject { ["favorite_list"] = new JsonArray(set.OrderBy(i => i).Select(i => (JsonNode)i).ToArray()) };
+		}
+	}
+}
