@@ -107,6 +107,7 @@ namespace GameServer
 			RegisterShop();
 			RegisterAccount();
 			RegisterFriends();
+			RegisterDecks();
 		}
 
 		/// <summary>
@@ -357,6 +358,8 @@ namespace GameServer
 				["user_crystal_count"] = CrystalCount(c.User),
 				["user_config"] = c.User.Config.DeepClone(),
 				["class_chara_exp_list"] = ClassExpList(),
+				["user_class_list"] = ClassList(c.User),
+				["user_rank_match_total_win"] = c.User.ClassRecords.Values.Sum(r => r.Win),
 			};
 		}
 

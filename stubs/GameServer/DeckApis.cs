@@ -1,0 +1,140 @@
+// Stand-in for the game's server, decks and cards part: changes to one member of a kept deck (sleeve, leader skin, order, deletion), the deck set for matching, the classes' records, foil conversion.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Text.Json.Nodes;
+
+namespace GameServer
+{
+	public partial class Server
+	{
+		public const int CLASS_COUNT = 8;
+
+		public partial class User
+		{
+			//! The deck set with deck/set_deck_redis: deck number and class.
+			public int SetDeckNo;
+			public int SetClassId;
+			//! Wins and battles by class id, as battles report them.
+			public Dictionary<int, (int Win, int Battle)> ClassRecords = new Dictionary<int, (int, int)>();
+		}
+
+		private void RegisterDecks()
+		{
+			handlers["deck/update_sleeve"] = c => PatchDeck(c, "sleeve_id");
+			handlers["deck/update_leader_skin"] = c => PatchDeck(c, "leader_skin_id");
+			handlers["deck/update_random_leader_skin"] = c => PatchDeck(c, "is_random_leader_skin", "leader_skin_id_list");
+			handlers["deck/update_order"] = DeckOrder;
+			handlers["deck/delete_deck_list"] = DeckDelete;
+			handlers["deck/set_deck_redis"] = c => { c.User.SetDeckNo = Int(c.Body, "deck_no"); c.User.SetClassId = Int(c.Body, "class_id"); return new JsonObject { ["deck_no"] = c.User.SetDeckNo }; };
+			handlers["card/create_foil_card"] = FoilConversion;
+		}
+
+		/// <summary>
+		/// Sets the members named on the deck of deck_no; an unknown deck is refused.
+		/// </summary>
+		private JsonObject PatchDeck(Call c, params string[] keys)
+		{
+			JsonObject deck;
+			if (!c.User.Decks.TryGetValue(Int(c.Body, "deck_no"), out deck))
+			{
+				c.ResultCode = RESULT_BAD_REQUEST;
+				return null;
+			}
+			foreach (string key in keys.Where(c.Body.ContainsKey))
+			{
+				deck[key] = c.Body[key]?.DeepClone();
+			}
+			return new JsonObject { ["deck_list"] = Decks(c.User) };
+		}
+
+		/// <summary>
+		/// deck_no_list names the decks in their new order: they are renumbered from 1 as listed,
+		/// the others follow.
+		/// </summary>
+		private JsonObject DeckOrder(Call c)
+		{
+			List<int> order = NumberList(c.Body, "deck_no_list");
+			List<JsonObject> decks = order.Where(c.User.Decks.ContainsKey).Select(n => c.User.Decks[n])
+				.Concat(c.User.Decks.Where(d => !order.Contains(d.Key)).OrderBy(d => d.Key).Select(d => d.Value)).ToList();
+			c.User.Decks.Clear();
+			for (int i = 0; i < decks.Count; i++)
+			{
+				decks[i]["deck_no"] = i + 1;
+				c.User.Decks[i + 1] = decks[i];
+			}
+			return new JsonObject { ["deck_list"] = Decks(c.User) };
+		}
+
+		private JsonObject DeckDelete(Call c)
+		{
+			foreach (int no in NumberList(c.Body, "deck_no_list").Concat(NumberList(c.Body, "deck_no_array")))
+			{
+				c.User.Decks.Remove(no);
+			}
+			return new JsonObject { ["deck_list"] = Decks(c.User) };
+		}
+
+		private static List<int> NumberList(JsonObject body, string key)
+		{
+			JsonNode node = body[key];
+			if (node is JsonValue v && v.TryGetValue(out string text))
+			{
+				try
+				{
+					node = JsonNode.Parse(text);
+				}
+				catch (Exception)
+				{
+					return new List<int>();
+				}
+			}
+			return (node as JsonArray ?? new JsonArray()).Select(n => n is JsonValue x && x.TryGetValue(out int i) ? i : 0).Where(i => i > 0).ToList();
+		}
+
+		/// <summary>
+		/// card/create_foil_card {base_card_id, base_card_number, create_number}: the normal
+		/// prints are spent and as many foil prints (the id + 1) got.
+		/// </summary>
+		private JsonObject FoilConversion(Call c)
+		{
+			int baseId = Int(c.Body, "base_card_id");
+			int spend = Int(c.Body, "base_card_number");
+			int make = Int(c.Body, "create_number");
+			int have = Have(c.User, GOODS_CARD, baseId);
+			if (baseId <= 0 || make <= 0 || spend < make || have < spend)
+			{
+				c.ResultCode = RESULT_BAD_REQUEST;
+				return null;
+			}
+			c.User.Goods[(GOODS_CARD, baseId)] = have - spend;
+			c.User.Goods[(GOODS_CARD, baseId + 1)] = Have(c.User, GOODS_CARD, baseId + 1) + make;
+			return new JsonObject { ["reward_list"] = new JsonArray(Goods(GOODS_CARD, baseId, have - spend), Goods(GOODS_CARD, baseId + 1, Have(c.User, GOODS_CARD, baseId + 1))) };
+		}
+
+		/// <summary>
+		/// user_class_list: each class's level (1, no experience is kept), records and leader skin
+		/// (the class's own).
+		/// </summary>
+		private static JsonArray ClassList(User u)
+		{
+			JsonArray list = new JsonArray();
+			for (int classId = 1; classId <= CLASS_COUNT; classId++)
+			{
+				(int Win, int Battle) record;
+				u.ClassRecords.TryGetValue(classId, out record);
+				list.Add(new JsonObject
+				{
+					["class_id"] = classId,
+					["level"] = 1,
+					["exp"] = 0,
+					["win_count"] = record.Win,
+					["battle_count"] = record.Battle,
+					["leader_skin_id"] = classId,
+					["is_random_leader_skin"] = 0,
+				});
+			}
+			return list;
+		}
+	}
+}
