@@ -43,7 +43,7 @@ namespace GameServer
 		/// <summary>
 		/// Adds the arena APIs to the server's table (called from Server's constructor).
 		/// </summary>
-		public static void Register(Dictionary<string, Func<Server.Call, JsonObject>> handlers)
+		public static void Register(Dictionary<string, Func<Server.Call, JsonNode>> handlers)
 		{
 			handlers["arena_two_pick/top"] = Top;
 			handlers["arena_two_pick/entry"] = Entry;

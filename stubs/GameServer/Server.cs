@@ -44,6 +44,7 @@ namespace GameServer
 			public string Sid = "";
 			public int TutorialStep;
 			public int MissionReceiveType;
+			public DateTime SignUpTime = DateTime.UtcNow;
 			public Dictionary<int, JsonObject> Decks = new Dictionary<int, JsonObject>();
 			public Dictionary<(int, long), int> Goods = new Dictionary<(int, long), int>();
 			public HashSet<int> Favorites = new HashSet<int>();
@@ -62,7 +63,7 @@ namespace GameServer
 
 		private readonly object gate = new object();
 		private readonly Dictionary<int, User> users = new Dictionary<int, User>();
-		private readonly Dictionary<string, Func<Call, JsonObject>> handlers;
+		private readonly Dictionary<string, Func<Call, JsonNode>> handlers;
 
 		//! The realtime (node) server whose matching, room and chat APIs this server answers with.
 		public RealtimeServer Realtime;
@@ -80,7 +81,7 @@ namespace GameServer
 
 		public Server()
 		{
-			handlers = new Dictionary<string, Func<Call, JsonObject>>
+			handlers = new Dictionary<string, Func<Call, JsonNode>>
 			{
 				{ "tool/signup", SignUp },
 				{ "tool/game_start_check", GameStartCheck },
@@ -101,6 +102,10 @@ namespace GameServer
 				{ "sleeve/buy", SleeveBuy },
 				{ "mission/info", MissionInfo },
 				{ "mission/change_receive_setting", MissionChangeReceiveSetting },
+				{ "mission/retire", MissionInfo },
+				{ "achievement/receive_reward", c => { JsonObject d = MissionInfo(c); d["reward_list"] = new JsonArray(); return d; } },
+				{ "beginner_mission/info", BeginnerMissionInfo },
+				{ "beginner_mission/send_apply", c => FriendSendApply(c) },
 			};
 			ModesApis.Register(handlers);
 			RegisterHome();
@@ -203,7 +208,7 @@ namespace GameServer
 				call.Body = new JsonObject();
 				call.ResultCode = RESULT_BAD_REQUEST;
 			}
-			JsonObject data = new JsonObject();
+			JsonNode data = new JsonObject();
 			lock (gate)
 			{
 				Log.Add(path);
@@ -218,7 +223,7 @@ namespace GameServer
 				{
 					call.ResultCode = RESULT_SESSION_ERROR;
 				}
-				Func<Call, JsonObject> handler;
+				Func<Call, JsonNode> handler;
 				if (call.ResultCode == RESULT_SUCCESS && handlers.TryGetValue(path, out handler))
 				{
 					data = handler(call) ?? new JsonObject();
@@ -483,6 +488,20 @@ namespace GameServer
 		private JsonObject MissionInfo(Call c)
 		{
 			return new JsonObject { ["mission_receive_type"] = c.User.MissionReceiveType, ["user_mission_list"] = new JsonArray() };
+		}
+
+		/// <summary>
+		/// No beginner missions are held: the schedule is the user's first month, the lists empty.
+		/// </summary>
+		private JsonObject BeginnerMissionInfo(Call c)
+		{
+			DateTime begin = c.User.SignUpTime;
+			return new JsonObject
+			{
+				["schedule"] = new JsonObject { ["id"] = 1, ["begin_time"] = Time(begin), ["end_time"] = Time(begin.AddMonths(1)) },
+				["beginner_mission_info"] = new JsonObject { ["description"] = "", ["mission_list"] = new JsonArray() },
+				["friend_mission_info"] = new JsonObject { ["description"] = "", ["mission_list"] = new JsonArray() },
+			};
 		}
 
 		private JsonObject MissionChangeReceiveSetting(Call c)

@@ -19,6 +19,7 @@ namespace GameServer
 		{
 			//! Packs opened, by pack id.
 			public Dictionary<int, int> PackOpens = new Dictionary<int, int>();
+			public int StarterClassId;
 		}
 
 		/// <summary>
@@ -32,6 +33,20 @@ namespace GameServer
 			handlers["tutorial/pack_info"] = PackInfo;
 			handlers["pack/open"] = c => PackOpen(c, false);
 			handlers["tutorial/pack_open"] = c => PackOpen(c, true);
+			handlers["pack/set_rotation_starter_class"] = c => { c.User.StarterClassId = Int(c.Body, "class_id"); return new JsonObject { ["class_id"] = c.User.StarterClassId }; };
+			handlers["pack/get_leader_skin_owned_status"] = c => new JsonObject(Enumerable.Range(1, CLASS_COUNT).Select(i => new KeyValuePair<string, JsonNode>(i.ToString(), new JsonObject())));
+			handlers["sleeve/sleeve_list"] = c => new JsonArray(OwnedIds(c.User, GOODS_SLEEVE).Select(id => (JsonNode)new JsonObject { ["sleeve_id"] = id }).ToArray());
+			handlers["leader_skin/ids"] = c => new JsonObject { ["user_leader_skin_ids"] = new JsonArray(Enumerable.Range(1, CLASS_COUNT).Select(i => (long)i).Union(OwnedIds(c.User, GOODS_SKIN)).Select(id => (JsonNode)id).ToArray()) };
+			// Nothing is on sale for crystals or items here: the lists are empty and billing unpaid.
+			handlers["sleeve/info"] = c => new JsonObject { ["sleeve_list"] = new JsonArray() };
+			handlers["item_purchase/info"] = c => new JsonObject { ["item_purchase_list"] = new JsonArray() };
+			handlers["payment/item_list"] = c => new JsonArray();
+			handlers["payment_pc/item_list"] = c => new JsonArray();
+		}
+
+		private static IEnumerable<long> OwnedIds(User u, int type)
+		{
+			return u.Goods.Where(g => g.Key.Item1 == type && g.Value > 0).Select(g => g.Key.Item2).OrderBy(id => id);
 		}
 
 		/// <summary>
