@@ -31,6 +31,7 @@ namespace GameServer
 			public int Downloads;
 			public int ReadAnnounceId;
 			public string CountryCode = "";
+			public List<Present> Presents = new List<Present>();
 		}
 
 		private void RegisterHome()
@@ -44,6 +45,10 @@ namespace GameServer
 			handlers["user_mypage/update"] = c => { c.User.MyPageSetting["bg_type"] = Int(c.Body, "select_type"); c.User.MyPageSetting["bg_id"] = Str(c.Body, "mypage_id"); return new JsonObject { ["user_mypage_setting"] = c.User.MyPageSetting.DeepClone() }; };
 			handlers["download_time/start"] = c => { c.User.Downloads++; return new JsonObject { ["image_type"] = c.User.Downloads % 2 == 1 ? "card" : "still" }; };
 			handlers["download_time/end"] = c => new JsonObject();
+			handlers["gift/top"] = GiftTop;
+			handlers["tutorial/gift_top"] = GiftTop;
+			handlers["gift/receive_gift"] = GiftReceive;
+			handlers["tutorial/gift_receive"] = GiftReceive;
 			handlers["check/accept_agreement"] = AcceptAgreement;
 			handlers["check/check_time_slip_card_master_hash"] = c => new JsonObject { ["card_master_hash"] = Str(c.Body, "card_master_hash") };
 			handlers["config/update"] = c => UpdateConfig(c, c.User.Config);
@@ -114,6 +119,81 @@ namespace GameServer
 			return list;
 		}
 
+		/// <summary>
+		/// A present waiting in the user's present box, or received (ReceiveTime set).
+		/// </summary>
+		public class Present
+		{
+			public long Id;
+			public int Type;
+			public long DetailId;
+			public int Number;
+			public string Message = "";
+			public DateTime CreateTime = DateTime.UtcNow;
+			public DateTime? ReceiveTime;
+
+			public JsonObject ToJson()
+			{
+				return new JsonObject
+				{
+					["present_id"] = Id,
+					["reward_type"] = Type,
+					["reward_id"] = DetailId,
+					["reward_count"] = Number,
+					["message"] = Message,
+					["limit_type"] = 0,
+					["reward_limit_time"] = "",
+					["create_time"] = Time(CreateTime),
+					["receive_time"] = ReceiveTime == null ? "" : Time(ReceiveTime.Value),
+				};
+			}
+		}
+
+		private long nextPresentId = 1;
+
+		/// <summary>
+		/// Puts goods in the user's present box (what other APIs give as presents).
+		/// </summary>
+		public void GivePresent(User u, int type, long detailId, int number, string message)
+		{
+			u.Presents.Add(new Present { Id = nextPresentId++, Type = type, DetailId = detailId, Number = number, Message = message });
+		}
+
+		private JsonObject GiftTop(Call c)
+		{
+			return new JsonObject
+			{
+				["present_list"] = new JsonArray(c.User.Presents.Where(p => p.ReceiveTime == null).Select(p => (JsonNode)p.ToJson()).ToArray()),
+				["present_history_list"] = new JsonArray(c.User.Presents.Where(p => p.ReceiveTime != null).Select(p => (JsonNode)p.ToJson()).ToArray()),
+				["limit_over_present_list"] = new JsonArray(),
+			};
+		}
+
+		/// <summary>
+		/// Receives the presents named by present_id_list (all waiting ones when none is named)
+		/// into the user's goods.
+		/// </summary>
+		private JsonObject GiftReceive(Call c)
+		{
+			HashSet<int> named = new HashSet<int>(NumberList(c.Body, "present_id_list"));
+			JsonArray results = new JsonArray();
+			JsonArray rewards = new JsonArray();
+			foreach (Present p in c.User.Presents.Where(p => p.ReceiveTime == null && (named.Count == 0 || named.Contains((int)p.Id))))
+			{
+				p.ReceiveTime = DateTime.UtcNow;
+				int have = Have(c.User, p.Type, p.DetailId) + p.Number;
+				c.User.Goods[(p.Type, p.DetailId)] = have;
+				results.Add(new JsonObject { ["present_id"] = p.Id, ["reward_type"] = p.Type, ["reward_detail_id"] = p.DetailId, ["reward_number"] = p.Number, ["result"] = 0 });
+				rewards.Add(Goods(p.Type, p.DetailId, have));
+			}
+			return new JsonObject
+			{
+				["mail_result_list"] = results,
+				["reward_list"] = rewards,
+				["is_unreceived_present"] = c.User.Presents.Any(p => p.ReceiveTime == null),
+			};
+		}
+
 		private JsonObject AcceptAgreement(Call c)
 		{
 			c.User.Agreements.Add(Int(c.Body, "agreement_type"));
@@ -154,7 +234,7 @@ namespace GameServer
 				["unreceived_mission_reward_count"] = 0,
 				["receive_friend_apply_count"] = applies.Count(a => a.To == u.ViewerId),
 				["guild_notification"] = new JsonObject { ["guild_id"] = null, ["guild_room_message_id"] = null, ["is_join_request"] = false, ["is_invited"] = false },
-				["unread_present_count"] = 0,
+				["unread_present_count"] = u.Presents.Count(p => p.ReceiveTime == null),
 				["last_announce_id"] = u.ReadAnnounceId,
 				["last_announce_update_time"] = Time(now),
 				["feature_maintenance_list"] = new JsonArray(),

@@ -301,6 +301,7 @@ namespace GameServer
 			u.Name = "Player" + u.ViewerId;
 			users[u.ViewerId] = u;
 			u.Goods[(GOODS_RUPY, 0)] = START_RUPY;
+			GivePresent(u, GOODS_RUPY, 0, START_RUPY, "Welcome");
 			c.User = u;
 			c.Headers["udid"] = u.Udid;
 			c.Headers["short_udid"] = u.ShortUdid;
