@@ -82,7 +82,7 @@ namespace GameServer
 			PlayerInfo = viewerId =>
 			{
 				Server.User u = server.GetUser(viewerId);
-				string name = u != null ? u.Name : "Player" + viewerId;
+				string name = u != null && u.Name != "" ? u.Name : "Player" + viewerId;
 				JsonObject info = new JsonObject { ["viewerId"] = viewerId, ["userName"] = name, ["name"] = name };
 				int deckNo;
 				JsonObject deck;

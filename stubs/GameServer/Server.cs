@@ -23,6 +23,9 @@ namespace GameServer
 		public const int RESULT_SUCCESS = 1;
 		public const int RESULT_SESSION_ERROR = 201;
 		public const int RESULT_BAD_REQUEST = 301;
+		//! A new user starts the tutorial at the prologue; 100 is the tutorial done.
+		public const int TUTORIAL_FIRST_STEP = 1;
+		public const int TUTORIAL_DONE_STEP = 100;
 
 		// Goods kinds, numbered as the client's UserGoods.Type.
 		public const int GOODS_CARD = 1;
@@ -298,7 +301,8 @@ namespace GameServer
 		{
 			User u = new User { ViewerId = nextViewerId++, Udid = c.Udid };
 			u.ShortUdid = u.ViewerId % 1000000000;
-			u.Name = "Player" + u.ViewerId;
+			u.Name = "";
+			u.TutorialStep = TUTORIAL_FIRST_STEP;
 			users[u.ViewerId] = u;
 			u.Goods[(GOODS_RUPY, 0)] = START_RUPY;
 			GivePresent(u, GOODS_RUPY, 0, START_RUPY, "Welcome");
@@ -314,7 +318,7 @@ namespace GameServer
 			c.Headers["sid"] = c.User.Sid;
 			return new JsonObject
 			{
-				["is_tutorial_clear"] = c.User.TutorialStep >= 100,
+				["is_tutorial_clear"] = c.User.TutorialStep >= TUTORIAL_DONE_STEP,
 				["is_set_transition_password"] = c.User.TransitionPassword != null,
 				["is_social_account_data_trans_set"] = c.User.SocialAccounts.Count > 0,
 				["has_applied_for_account_deletion"] = c.User.DeleteDeadline != null,
