@@ -33,6 +33,42 @@ namespace GameServer
 
 		private readonly List<Apply> applies = new List<Apply>();
 
+		/// <summary>
+		/// An invitation to a friend battle in a room: who asked whom, to which room.
+		/// </summary>
+		public class Invite
+		{
+			public int From;
+			public int To;
+			public int RoomType;
+			public string RoomId;
+			public DateTime Time = DateTime.UtcNow;
+		}
+
+		private readonly List<Invite> invites = new List<Invite>();
+
+		//! Invitations waiting for the user.
+		private int InviteCount(User u)
+		{
+			return invites.Count(i => i.To == u.ViewerId);
+		}
+
+		/// <summary>
+		/// friend_battle/invite {friend_viewer_id, room_type, room_id}: only friends can be asked.
+		/// </summary>
+		private JsonObject InviteFriend(Call c)
+		{
+			int to = Int(c.Body, "friend_viewer_id");
+			if (!c.User.Friends.Contains(to) || !users.ContainsKey(to))
+			{
+				c.ResultCode = RESULT_BAD_REQUEST;
+				return null;
+			}
+			invites.RemoveAll(i => i.From == c.User.ViewerId && i.To == to);
+			invites.Add(new Invite { From = c.User.ViewerId, To = to, RoomType = Int(c.Body, "room_type"), RoomId = Str(c.Body, "room_id") });
+			return new JsonObject();
+		}
+
 		private void RegisterFriends()
 		{
 			handlers["friend/info"] = FriendInfo;
@@ -47,6 +83,10 @@ namespace GameServer
 			handlers["friend/reject_friend"] = FriendReject;
 			handlers["friend/search_user"] = FriendSearch;
 			handlers["friend/played_together_info"] = c => new JsonObject { ["histories"] = new JsonArray() };
+			handlers["friend_battle/invite"] = InviteFriend;
+			handlers["friend_battle/cancel"] = c => new JsonObject { ["count"] = invites.RemoveAll(i => i.From == Int(c.Body, "invite_viewer_id") && i.To == Int(c.Body, "receive_viewer_id") && (i.From == c.User.ViewerId || i.To == c.User.ViewerId)) };
+			handlers["friend_battle/invitation_list"] = c => new JsonArray(invites.Where(i => i.From == c.User.ViewerId).OrderByDescending(i => i.Time).Select(i => i.To).Distinct()
+				.Where(users.ContainsKey).Select(id => (JsonNode)UserInfo(users[id])).ToArray());
 			handlers["emblem/update_emblem"] = c => { c.User.EmblemId = Int(c.Body, "emblem_id"); return new JsonObject { ["emblem_id"] = c.User.EmblemId }; };
 			handlers["degree/update_degree"] = c => { c.User.DegreeId = Int(c.Body, "degree_id"); return new JsonObject { ["degree_id"] = c.User.DegreeId }; };
 			handlers["emblem/favorite"] = Favorite;

@@ -37,7 +37,7 @@ namespace GameServer
 		private void RegisterHome()
 		{
 			handlers["mypage/index"] = MyPage;
-			handlers["mypage/refresh"] = c => new JsonObject { ["friend_battle_invite_count"] = 0, ["gathering_notification"] = new JsonObject { ["matching_established_message"] = "" } };
+			handlers["mypage/refresh"] = c => new JsonObject { ["friend_battle_invite_count"] = InviteCount(c.User), ["gathering_notification"] = new JsonObject { ["matching_established_message"] = "" } };
 			handlers["mypage/finish_battle"] = c => new JsonObject { ["check_unfinished_battle"] = 0, ["reward_list"] = new JsonArray() };
 			handlers["mypage/get_special_crystal_info"] = c => new JsonObject { ["special_crystal_info"] = new JsonArray() };
 			handlers["check/special_title"] = c => new JsonObject { ["title_image_id"] = "" };
@@ -50,6 +50,10 @@ namespace GameServer
 			handlers["gift/receive_gift"] = GiftReceive;
 			handlers["tutorial/gift_receive"] = GiftReceive;
 			handlers["check/accept_agreement"] = AcceptAgreement;
+			// The stand-in holds no serial codes, tournaments or recorded replays of its own.
+			handlers["campaign/regist_serial_code"] = c => new JsonObject { ["is_complete"] = false, ["serial_code"] = Str(c.Body, "serial_code") };
+			handlers["offline_event/info"] = c => new JsonObject { ["tournament_list"] = new JsonArray() };
+			handlers["replay/info"] = c => new JsonObject { ["replay_list"] = new JsonArray() };
 			handlers["check/check_time_slip_card_master_hash"] = c => new JsonObject { ["card_master_hash"] = Str(c.Body, "card_master_hash") };
 			handlers["config/update"] = c => UpdateConfig(c, c.User.Config);
 			handlers["config/update_foil_preferred"] = c => SetConfig(c, "is_foil_preferred", "is_foil_preferred");
@@ -245,7 +249,7 @@ namespace GameServer
 				["is_joined_room"] = false,
 				["can_give_daily_login_bonus"] = false,
 				["user_config"] = u.Config.DeepClone(),
-				["friend_battle_invite_count"] = 0,
+				["friend_battle_invite_count"] = InviteCount(u),
 				["quest"] = new JsonObject { ["is_open"] = false, ["name"] = "", ["is_display_badge"] = false, ["end_time"] = "" },
 				["is_hidden_boss_appeared"] = false,
 				["banner"] = new JsonArray(),
