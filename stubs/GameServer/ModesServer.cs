@@ -54,6 +54,35 @@ namespace GameServer
 			handlers["basic_puzzle/start"] = PuzzleStart;
 			handlers["basic_puzzle/finish"] = PuzzleFinish;
 			handlers["ranking/get_viewable_ranking_period_list"] = RankingPeriods;
+			handlers["basic_puzzle/info"] = c => new JsonArray(PuzzleGroup(c));
+			handlers["basic_puzzle/open_puzzle_dialog"] = c =>
+			{
+				JsonObject group = PuzzleGroup(c);
+				group["is_display_badge"] = false;
+				return group;
+			};
+			handlers["basic_puzzle/mission"] = c => new JsonArray();
+		}
+
+		public const int PUZZLE_GROUP_ID = 1;
+		public const string PUZZLE_MASTER_PATH = "src/Resources/Master/puzzle_quest_master.txt";
+
+		//! The puzzle ids of the puzzle master that the client ships.
+		private static readonly int[] PuzzleIds = Server.ShippedTable(PUZZLE_MASTER_PATH).Select(cols => int.TryParse(cols[0], out int id) ? id : 0).Where(id => id > 0).ToArray();
+
+		/// <summary>
+		/// All the master's puzzles as one group, each with whether the user cleared it.
+		/// </summary>
+		private static JsonObject PuzzleGroup(Server.Call c)
+		{
+			PuzzleState state = puzzles.GetOrCreateValue(c.User);
+			return new JsonObject
+			{
+				["puzzle_master_id"] = PUZZLE_GROUP_ID,
+				["is_mission_target"] = false,
+				["basic_title_text_id"] = "",
+				["puzzle_data"] = new JsonArray(PuzzleIds.Select(id => (JsonNode)new JsonObject { ["puzzle_id"] = id, ["is_clear"] = state.Cleared.Contains(id) }).ToArray()),
+			};
 		}
 
 		private class PuzzleState

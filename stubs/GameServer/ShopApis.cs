@@ -57,24 +57,12 @@ namespace GameServer
 		{
 			string[] clans = { "ALL", "FOREST", "ROYAL", "WITCH", "DRAGON", "NECRO", "VAMPIRE", "BISHOP", "NEMESIS" };
 			List<(int, int)> pool = new List<(int, int)>();
-			foreach (string start in new[] { Directory.GetCurrentDirectory(), AppContext.BaseDirectory })
+			foreach (string[] cols in ShippedTable(CARD_MASTER_PATH))
 			{
-				for (DirectoryInfo dir = new DirectoryInfo(start); dir != null && pool.Count == 0; dir = dir.Parent)
+				int id;
+				if (cols.Length > 2 && int.TryParse(cols[0], out id) && id < 900000000)
 				{
-					string path = Path.Combine(dir.FullName, CARD_MASTER_PATH);
-					if (!File.Exists(path))
-					{
-						continue;
-					}
-					foreach (string line in File.ReadLines(path).Skip(1))
-					{
-						string[] cols = line.Split('\t');
-						int id;
-						if (cols.Length > 2 && int.TryParse(cols[0], out id) && id < 900000000)
-						{
-							pool.Add((id, Math.Max(0, Array.IndexOf(clans, cols[2]))));
-						}
-					}
+					pool.Add((id, Math.Max(0, Array.IndexOf(clans, cols[2]))));
 				}
 			}
 			if (pool.Count == 0)
@@ -84,6 +72,26 @@ namespace GameServer
 				pool.AddRange(new[] { 100211010, 100211020 }.Select(id => (id, 2)));
 			}
 			return pool.Distinct().OrderBy(p => p.Item1).ToList();
+		}
+
+		/// <summary>
+		/// The rows (header left out) of a table that the client ships, found in the first folder
+		/// up from the working or program folder that holds it; none when it is not found.
+		/// </summary>
+		public static List<string[]> ShippedTable(string relativePath)
+		{
+			foreach (string start in new[] { Directory.GetCurrentDirectory(), AppContext.BaseDirectory })
+			{
+				for (DirectoryInfo dir = new DirectoryInfo(start); dir != null; dir = dir.Parent)
+				{
+					string path = Path.Combine(dir.FullName, relativePath);
+					if (File.Exists(path))
+					{
+						return File.ReadLines(path).Skip(1).Where(l => l.Trim() != "").Select(l => l.TrimEnd('\r').Split('\t')).ToList();
+					}
+				}
+			}
+			return new List<string[]>();
 		}
 
 		//! The one pack on sale: the first card set of the pool.
