@@ -116,6 +116,7 @@ namespace GameServer
 			RegisterAccount();
 			RegisterFriends();
 			RegisterDecks();
+			RegisterStory();
 		}
 
 		/// <summary>

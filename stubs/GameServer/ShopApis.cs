@@ -80,18 +80,31 @@ namespace GameServer
 		/// </summary>
 		public static List<string[]> ShippedTable(string relativePath)
 		{
+			string path = ShippedPath(relativePath);
+			if (path == null || !File.Exists(path))
+			{
+				return new List<string[]>();
+			}
+			return File.ReadLines(path).Skip(1).Where(l => l.Trim() != "").Select(l => l.TrimEnd('\r').Split('\t')).ToList();
+		}
+
+		/// <summary>
+		/// The full path of a file or folder of the client's checkout, or null.
+		/// </summary>
+		public static string ShippedPath(string relativePath)
+		{
 			foreach (string start in new[] { Directory.GetCurrentDirectory(), AppContext.BaseDirectory })
 			{
 				for (DirectoryInfo dir = new DirectoryInfo(start); dir != null; dir = dir.Parent)
 				{
 					string path = Path.Combine(dir.FullName, relativePath);
-					if (File.Exists(path))
+					if (File.Exists(path) || Directory.Exists(path))
 					{
-						return File.ReadLines(path).Skip(1).Where(l => l.Trim() != "").Select(l => l.TrimEnd('\r').Split('\t')).ToList();
+						return path;
 					}
 				}
 			}
-			return new List<string[]>();
+			return null;
 		}
 
 		//! The one pack on sale: the first card set of the pool.

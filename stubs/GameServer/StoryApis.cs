@@ -1,0 +1,172 @@
+// Stand-in for the game's server, story part: the sections and chapters of the scenarios that the client ships (src/Resources/Story/Param/scenario_param_{section}_{class}_{chapter}_{part}), each user's reading and clearing of them; no story battles are set.
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Text.Json.Nodes;
+
+namespace GameServer
+{
+	public partial class Server
+	{
+		public const string SCENARIO_PARAM_DIR = "src/Resources/Story/Param";
+		public const int STORY_NOT_CLEARED = 0;
+		public const int STORY_READ = 1;
+		public const int STORY_CLEARED = 2;
+
+		/// <summary>
+		/// One chapter of a section for one class (0: every class).
+		/// </summary>
+		public class Chapter
+		{
+			public int Section;
+			public int ClassId;
+			public int No;
+			public int StoryId { get { return Section * 10000 + ClassId * 100 + No; } }
+		}
+
+		public partial class User
+		{
+			//! Read or cleared stories, by story id.
+			public Dictionary<int, int> StoryStatus = new Dictionary<int, int>();
+		}
+
+		public static readonly List<Chapter> Chapters = LoadChapters();
+
+		private void RegisterStory()
+		{
+			foreach (string kind in new[] { "main_story", "limited_story", "event_story" })
+			{
+				handlers[kind + "/section"] = StorySections;
+				handlers[kind + "/info"] = StoryInfo;
+				handlers[kind + "/start"] = c => StoryMark(c, STORY_READ);
+				handlers[kind + "/finish"] = c => StoryMark(c, STORY_CLEARED);
+				handlers[kind + "/all_finish"] = c => StoryMark(c, Int(c.Body, "is_finish", 1) != 0 ? STORY_CLEARED : STORY_READ);
+				handlers[kind + "/get_deck_list"] = DeckList;
+				handlers[kind + "/leader_select"] = c => new JsonObject { ["section_id"] = Int(c.Body, "section_id"), ["chara_id"] = Int(c.Body, "chara_id") };
+			}
+			handlers["story/section"] = StorySections;
+		}
+
+		/// <summary>
+		/// The chapters named by the scenario files that the client ships.
+		/// </summary>
+		private static List<Chapter> LoadChapters()
+		{
+			List<Chapter> list = new List<Chapter>();
+			string dir = ShippedPath(SCENARIO_PARAM_DIR);
+			if (dir == null || !Directory.Exists(dir))
+			{
+				return list;
+			}
+			foreach (string file in Directory.GetFiles(dir, "scenario_param_*.txt"))
+			{
+				int[] parts = Path.GetFileNameWithoutExtension(file).Substring("scenario_param_".Length).Split('_')
+					.Select(p => int.TryParse(p, out int n) ? n : -1).ToArray();
+				if (parts.Length == 4 && parts.All(p => p >= 0))
+				{
+					list.Add(new Chapter { Section = parts[0], ClassId = parts[1], No = parts[2] });
+				}
+			}
+			return list.GroupBy(ch => ch.StoryId).Select(g => g.First()).OrderBy(ch => ch.StoryId).ToList();
+		}
+
+		private static int StoryStatusOf(User u, int storyId)
+		{
+			int status;
+			u.StoryStatus.TryGetValue(storyId, out status);
+			return status;
+		}
+
+		private JsonObject StorySections(Call c)
+		{
+			JsonArray list = new JsonArray();
+			foreach (var section in Chapters.GroupBy(ch => ch.Section).OrderBy(g => g.Key))
+			{
+				int classes = section.Select(ch => ch.ClassId).Distinct().Count();
+				int finishedClasses = section.GroupBy(ch => ch.ClassId).Count(g => g.All(ch => StoryStatusOf(c.User, ch.StoryId) == STORY_CLEARED));
+				list.Add(new JsonObject
+				{
+					["section_id"] = section.Key,
+					["all_story_order_id"] = section.Key,
+					["name"] = string.Format("story_section_title_{0:D2}", section.Key),
+					["image_name"] = string.Format("story_section_{0:D2}", section.Key),
+					["is_leader_select"] = classes > 1,
+					["is_finished"] = finishedClasses == classes,
+					["is_under_maintenance"] = false,
+					["released_chara_count"] = classes,
+					["finished_chara_count"] = finishedClasses,
+					["back_ground_id"] = section.Key,
+					["is_new"] = section.All(ch => StoryStatusOf(c.User, ch.StoryId) == STORY_NOT_CLEARED),
+					["story_type_overwrite"] = 1,
+					["chapter_select_type"] = 1,
+					["is_play_another_end_appearance_animation"] = false,
+				});
+			}
+			return new JsonObject { ["section_list"] = list };
+		}
+
+		/// <summary>
+		/// info {section_id, chara_id}: the section's chapters for the class (else the chapters for
+		/// every class), in order; a chapter is open once the one before it is cleared.
+		/// </summary>
+		private JsonObject StoryInfo(Call c)
+		{
+			int sectionId = Int(c.Body, "section_id");
+			int charaId = Int(c.Body, "chara_id");
+			List<Chapter> chapters = Chapters.Where(ch => ch.Section == sectionId && ch.ClassId == charaId).ToList();
+			if (chapters.Count == 0)
+			{
+				chapters = Chapters.Where(ch => ch.Section == sectionId && ch.ClassId == 0).ToList();
+			}
+			chapters = chapters.OrderBy(ch => ch.No).ToList();
+			JsonArray list = new JsonArray();
+			for (int i = 0; i < chapters.Count; i++)
+			{
+				Chapter ch = chapters[i];
+				Chapter next = i + 1 < chapters.Count ? chapters[i + 1] : null;
+				JsonObject chapter = new JsonObject
+				{
+					["story_id"] = ch.StoryId,
+					["section_id"] = ch.Section,
+					["chapter_id"] = ch.No.ToString(),
+					["chapter_row_num"] = ch.No,
+					["next_chapter_row_num"] = next == null ? 0 : next.No,
+					["chara_id"] = ch.ClassId,
+					["clear_status"] = StoryStatusOf(c.User, ch.StoryId),
+					["is_released"] = i == 0 || StoryStatusOf(c.User, chapters[i - 1].StoryId) == STORY_CLEARED,
+					["reward_list"] = new JsonArray(),
+					["battle_setting_list"] = new JsonArray(),
+					["sub_chapter_list"] = new JsonArray(),
+				};
+				if (next != null)
+				{
+					// The last chapter has no next one: the key is left out (the client reads it
+					// with a default).
+					chapter["next_chapter_id"] = next.No.ToString();
+				}
+				list.Add(chapter);
+			}
+			return new JsonObject { ["story_master_list"] = list, ["maintenance_card_list"] = new JsonArray() };
+		}
+
+		/// <summary>
+		/// start, finish and all_finish {story_ids}: the stories known are marked read or cleared
+		/// (never back); start answers no special battle.
+		/// </summary>
+		private JsonObject StoryMark(Call c, int status)
+		{
+			List<int> ids = NumberList(c.Body, "story_ids").Where(id => Chapters.Any(ch => ch.StoryId == id)).ToList();
+			if (ids.Count == 0)
+			{
+				c.ResultCode = RESULT_BAD_REQUEST;
+				return null;
+			}
+			foreach (int id in ids)
+			{
+				c.User.StoryStatus[id] = Math.Max(status, StoryStatusOf(c.User, id));
+			}
+			return new JsonObject { ["special_battle_setting_info"] = new JsonObject(), ["reward_list"] = new JsonArray(), ["story_ids"] = new JsonArray(ids.Select(id => (JsonNode)id).ToArray()) };
+		}
+	}
+}
