@@ -54,6 +54,12 @@ namespace GameServer
 			handlers["basic_puzzle/start"] = PuzzleStart;
 			handlers["basic_puzzle/finish"] = PuzzleFinish;
 			handlers["ranking/get_viewable_ranking_period_list"] = RankingPeriods;
+			// No seasons, so no grand master periods or master point histories either.
+			handlers["profile/get_grand_master_data"] = c => new JsonObject();
+			handlers["crossover/get_grand_master_data"] = c => new JsonObject();
+			handlers["ranking/my_master_point_histories"] = c => new JsonObject { ["periods"] = new JsonObject() };
+			handlers["crossover/my_master_point_histories"] = c => new JsonObject { ["periods"] = new JsonObject() };
+			handlers["practice/start"] = c => new JsonObject();
 			handlers["basic_puzzle/info"] = c => new JsonArray(PuzzleGroup(c));
 			handlers["basic_puzzle/open_puzzle_dialog"] = c =>
 			{
