@@ -28,6 +28,43 @@ namespace GameServer
 			handlers["deck/delete_deck_list"] = DeckDelete;
 			handlers["deck/set_deck_redis"] = c => { c.User.SetDeckNo = Int(c.Body, "deck_no"); c.User.SetClassId = Int(c.Body, "class_id"); return new JsonObject { ["deck_no"] = c.User.SetDeckNo }; };
 			handlers["card/create_foil_card"] = FoilConversion;
+			handlers["introduce_deck/info"] = IntroduceDecks;
+		}
+
+		public const string DECK_MASTER_PATH = "src/Resources/Master/battle_deck_master.txt";
+		public const int API_FORMAT_UNLIMITED = 2;
+		public const int INTRODUCE_SERIES_ID = 1;
+
+		/// <summary>
+		/// introduce_deck/info: the sample decks are the decks of the deck master that the client
+		/// ships (deck_name, clan, card_ids), as one series in the unlimited format.
+		/// </summary>
+		private JsonObject IntroduceDecks(Call c)
+		{
+			string[] clans = { "ALL", "FOREST", "ROYAL", "WITCH", "DRAGON", "NECRO", "VAMPIRE", "BISHOP", "NEMESIS" };
+			JsonArray decks = new JsonArray();
+			foreach (string[] cols in ShippedTable(DECK_MASTER_PATH).Where(cols => cols.Length > 2))
+			{
+				int[] cards = cols[2].Split(',').Select(id => int.TryParse(id, out int n) ? n : 0).Where(n => n > 0).ToArray();
+				decks.Add(new JsonObject
+				{
+					["deck_no"] = decks.Count + 1,
+					["deck_name"] = cols[0],
+					["class_id"] = Math.Max(0, Array.IndexOf(clans, cols[1])),
+					["deck_format"] = API_FORMAT_UNLIMITED,
+					["card_id_array"] = new JsonArray(cards.Select(id => (JsonNode)id).ToArray()),
+					["player_name"] = "",
+					["introduction"] = cols[0],
+					["thumbnail_card_id"] = cards.Length > 0 ? cards[cards.Length - 1] : 0,
+				});
+			}
+			return new JsonObject
+			{
+				["series_id"] = INTRODUCE_SERIES_ID,
+				["display_format"] = API_FORMAT_UNLIMITED,
+				["display_deck_list"] = decks,
+				["series_list"] = new JsonArray(new JsonObject { ["series_id"] = INTRODUCE_SERIES_ID, ["series_name"] = "", ["is_ts_rotation"] = 0 }),
+			};
 		}
 
 		/// <summary>
