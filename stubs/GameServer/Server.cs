@@ -357,7 +357,7 @@ namespace GameServer
 			JsonObject info = UserInfo(c.User);
 			info["selected_emblem_id"] = c.User.EmblemId;
 			info["selected_degree_id"] = c.User.DegreeId;
-			info["birth_day"] = "";
+			info["birth_day"] = c.User.Birth;
 			return new JsonObject
 			{
 				["user_info"] = info,

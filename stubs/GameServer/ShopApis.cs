@@ -20,6 +20,7 @@ namespace GameServer
 			//! Packs opened, by pack id.
 			public Dictionary<int, int> PackOpens = new Dictionary<int, int>();
 			public int StarterClassId;
+			public string Birth = "";
 		}
 
 		/// <summary>
@@ -42,6 +43,12 @@ namespace GameServer
 			handlers["item_purchase/info"] = c => new JsonObject { ["item_purchase_list"] = new JsonArray() };
 			handlers["payment/item_list"] = c => new JsonArray();
 			handlers["payment_pc/item_list"] = c => new JsonArray();
+			foreach (string api in new[] { "payment/start", "payment/finish", "payment_pc/start", "payment_pc/finish" })
+			{
+				// No product is listed, so no purchase can start or finish.
+				handlers[api] = c => { c.ResultCode = RESULT_BAD_REQUEST; return null; };
+			}
+			handlers["payment/update_birth"] = c => { c.User.Birth = Str(c.Body, "birth"); return new JsonObject { ["birth"] = c.User.Birth }; };
 		}
 
 		private static IEnumerable<long> OwnedIds(User u, int type)
