@@ -29,6 +29,52 @@ namespace GameServer
 			handlers["deck/set_deck_redis"] = c => { c.User.SetDeckNo = Int(c.Body, "deck_no"); c.User.SetClassId = Int(c.Body, "class_id"); return new JsonObject { ["deck_no"] = c.User.SetDeckNo }; };
 			handlers["card/create_foil_card"] = FoilConversion;
 			handlers["introduce_deck/info"] = IntroduceDecks;
+			handlers["deck_builder/deck_code"] = DeckCodePublish;
+			handlers["deck_builder/deck"] = DeckCodeRead;
+		}
+
+		//! Decks shared by code (the deck builder's part): the deck as it was sent, by code.
+		private readonly Dictionary<string, JsonObject> deckCodes = new Dictionary<string, JsonObject>();
+
+		/// <summary>
+		/// deck_builder/deck_code {clan, sub_clan, deck_format, cardID, rotation_id}: the same deck
+		/// gets the same code.
+		/// </summary>
+		private JsonObject DeckCodePublish(Call c)
+		{
+			JsonObject deck = new JsonObject();
+			foreach (string key in new[] { "clan", "sub_clan", "deck_format", "cardID", "rotation_id" })
+			{
+				if (c.Body[key] != null)
+				{
+					deck[key] = c.Body[key].DeepClone();
+				}
+			}
+			if (!(deck["cardID"] is JsonArray cards) || cards.Count == 0)
+			{
+				c.ResultCode = RESULT_BAD_REQUEST;
+				return null;
+			}
+			string code = deckCodes.FirstOrDefault(p => JsonNode.DeepEquals(p.Value, deck)).Key;
+			if (code == null)
+			{
+				code = Convert.ToString(deckCodes.Count + 1 + 36 * 36 * 36, 16);
+				deckCodes[code] = deck;
+			}
+			return new JsonObject { ["deck_code"] = code };
+		}
+
+		private JsonObject DeckCodeRead(Call c)
+		{
+			JsonObject deck;
+			if (!deckCodes.TryGetValue(Str(c.Body, "deck_code").Trim().ToLowerInvariant(), out deck))
+			{
+				c.ResultCode = RESULT_BAD_REQUEST;
+				return null;
+			}
+			JsonObject answer = (JsonObject)deck.DeepClone();
+			answer["clan"] = Str(deck, "clan");
+			return new JsonObject { ["deck"] = answer };
 		}
 
 		public const string DECK_MASTER_PATH = "src/Resources/Master/battle_deck_master.txt";
