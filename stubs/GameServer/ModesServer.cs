@@ -171,6 +171,16 @@ namespace GameServer
 			return 0;
 		}
 
+		/// <summary>
+		/// The home answer's two-pick entry: whether the user is in a run (entries cost nothing
+		/// here).
+		/// </summary>
+		public static JsonObject TwoPickHome(Server.User u)
+		{
+			Run run;
+			return new JsonObject { ["is_join"] = runs.TryGetValue(u, out run), ["crystal_cost"] = 0, ["rupy_cost"] = 0, ["ticket_cost"] = 0 };
+		}
+
 		private static Run Current(Server.Call c)
 		{
 			Run run;
