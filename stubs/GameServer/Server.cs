@@ -16,7 +16,11 @@ namespace GameServer
 	/// params under their own names) to &lt;base&gt;/&lt;api path&gt;, with the headers UDID, VIEWER-ID
 	/// and SID. Answer: {"data_headers": {"result_code": 1, "servertime": ..., ...}, "data": {...}}.
 	/// Every API but sign-up needs a known VIEWER-ID, else result_code 201 (session error).
-	/// Unknown APIs get a success header with empty data.
+	/// A request the state can't take gets 301. Unknown APIs get a success header with empty data.
+	/// The APIs are grouped by family: this file (account, decks, cards, missions), HomeApis
+	/// (title and home), ShopApis (packs, goods lists), AccountApis (links, transfer, deletion),
+	/// FriendApis, DeckApis, StoryApis, ModesServer (two-pick, puzzles, rankings) and
+	/// RealtimeDesk (matching, rooms, chat).
 	/// </summary>
 	public partial class Server
 	{
@@ -230,7 +234,18 @@ namespace GameServer
 				Func<Call, JsonNode> handler;
 				if (call.ResultCode == RESULT_SUCCESS && handlers.TryGetValue(path, out handler))
 				{
-					data = handler(call) ?? new JsonObject();
+					try
+					{
+						data = handler(call) ?? new JsonObject();
+					}
+					catch (Exception e)
+					{
+						// A request the handler can't take (a member of an unexpected kind) is
+						// refused; the server keeps running.
+						Console.Error.WriteLine(path + ": " + e.Message);
+						call.ResultCode = RESULT_BAD_REQUEST;
+						data = new JsonObject();
+					}
 				}
 				else if (call.ResultCode == RESULT_SUCCESS && Realtime != null)
 				{
@@ -401,6 +416,11 @@ namespace GameServer
 		private JsonObject DeckUpdate(Call c)
 		{
 			int deckNo = Int(c.Body, "deck_no");
+			if (deckNo <= 0)
+			{
+				c.ResultCode = RESULT_BAD_REQUEST;
+				return null;
+			}
 			if (Int(c.Body, "is_delete") == 1)
 			{
 				c.User.Decks.Remove(deckNo);
