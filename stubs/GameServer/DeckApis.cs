@@ -31,6 +31,29 @@ namespace GameServer
 			handlers["introduce_deck/info"] = IntroduceDecks;
 			handlers["deck_builder/deck_code"] = DeckCodePublish;
 			handlers["deck_builder/deck"] = DeckCodeRead;
+			foreach (string battle in new[] { "rotation_rank_battle", "unlimited_rank_battle", "crossover_rank_battle", "ai_rotation_rank_battle", "ai_unlimited_rank_battle",
+				"rotation_free_battle", "unlimited_free_battle", "crossover_free_battle", "my_rotation_free_battle", "avatar_free_battle", "pre_rotation_free_battle" })
+			{
+				handlers[battle + "/finish"] = BattleFinish;
+			}
+		}
+
+		/// <summary>
+		/// A battle's finish {class_id, battle_result (1 won), is_retire}: the class's record
+		/// counts it. No points or rewards are given, so the answer holds no data.
+		/// </summary>
+		private JsonObject BattleFinish(Call c)
+		{
+			int classId = Int(c.Body, "class_id");
+			if (classId < 1 || classId > CLASS_COUNT)
+			{
+				c.ResultCode = RESULT_BAD_REQUEST;
+				return null;
+			}
+			(int Win, int Battle) record;
+			c.User.ClassRecords.TryGetValue(classId, out record);
+			c.User.ClassRecords[classId] = (record.Win + (Int(c.Body, "battle_result") == 1 ? 1 : 0), record.Battle + 1);
+			return new JsonObject();
 		}
 
 		//! Decks shared by code (the deck builder's part): the deck as it was sent, by code.
