@@ -89,6 +89,8 @@ namespace GameServer
 				.Where(users.ContainsKey).Select(id => (JsonNode)UserInfo(users[id])).ToArray());
 			handlers["emblem/update_emblem"] = c => { c.User.EmblemId = Int(c.Body, "emblem_id"); return new JsonObject { ["emblem_id"] = c.User.EmblemId }; };
 			handlers["degree/update_degree"] = c => { c.User.DegreeId = Int(c.Body, "degree_id"); return new JsonObject { ["degree_id"] = c.User.DegreeId }; };
+			handlers["emblem/emblem_list"] = c => new JsonObject { ["user_emblem_list"] = new JsonArray(OwnedIds(c.User, GOODS_EMBLEM).Select(id => (JsonNode)new JsonObject { ["emblem_id"] = id }).ToArray()) };
+			handlers["degree/degree_list"] = c => new JsonObject { ["user_degree_list"] = new JsonArray(OwnedIds(c.User, GOODS_DEGREE).Select(id => (JsonNode)new JsonObject { ["degree_id"] = (int)id }).ToArray()) };
 			handlers["emblem/favorite"] = Favorite;
 			handlers["sleeve/favorite"] = Favorite;
 			handlers["degree/favorite"] = Favorite;
