@@ -54,6 +54,22 @@ namespace GameServer
 		}
 
 		/// <summary>
+		/// friend_battle/accept {friend_viewer_id}: takes that friend's invitation and answers
+		/// its room.
+		/// </summary>
+		private JsonObject InviteAccept(Call c)
+		{
+			Invite invite = invites.FirstOrDefault(i => i.To == c.User.ViewerId && i.From == Int(c.Body, "friend_viewer_id"));
+			if (invite == null)
+			{
+				c.ResultCode = RESULT_BAD_REQUEST;
+				return null;
+			}
+			invites.Remove(invite);
+			return new JsonObject { ["room_id"] = invite.RoomId ?? "", ["room_type"] = invite.RoomType };
+		}
+
+		/// <summary>
 		/// friend_battle/invite {friend_viewer_id, room_type, room_id}: only friends can be asked.
 		/// </summary>
 		private JsonObject InviteFriend(Call c)
@@ -85,6 +101,8 @@ namespace GameServer
 			handlers["friend/played_together_info"] = c => new JsonObject { ["histories"] = new JsonArray() };
 			handlers["friend_battle/invite"] = InviteFriend;
 			handlers["friend_battle/cancel"] = c => new JsonObject { ["count"] = invites.RemoveAll(i => i.From == Int(c.Body, "invite_viewer_id") && i.To == Int(c.Body, "receive_viewer_id") && (i.From == c.User.ViewerId || i.To == c.User.ViewerId)) };
+			handlers["friend_battle/friend_list"] = FriendInfo;
+			handlers["friend_battle/accept"] = InviteAccept;
 			handlers["friend_battle/invitation_list"] = c => new JsonArray(invites.Where(i => i.From == c.User.ViewerId).OrderByDescending(i => i.Time).Select(i => i.To).Distinct()
 				.Where(users.ContainsKey).Select(id => (JsonNode)UserInfo(users[id])).ToArray());
 			handlers["emblem/update_emblem"] = c => { c.User.EmblemId = Int(c.Body, "emblem_id"); return new JsonObject { ["emblem_id"] = c.User.EmblemId }; };

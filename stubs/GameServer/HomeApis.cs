@@ -42,6 +42,7 @@ namespace GameServer
 			handlers["mypage/get_special_crystal_info"] = c => new JsonObject { ["special_crystal_info"] = new JsonArray() };
 			handlers["check/special_title"] = c => new JsonObject { ["title_image_id"] = "" };
 			handlers["tutorial/update_action"] = TutorialUpdate;
+			handlers["tutorial/debug_update"] = TutorialUpdate;
 			handlers["user_mypage/update"] = c => { c.User.MyPageSetting["bg_type"] = Int(c.Body, "select_type"); c.User.MyPageSetting["bg_id"] = Str(c.Body, "mypage_id"); return new JsonObject { ["user_mypage_setting"] = c.User.MyPageSetting.DeepClone() }; };
 			handlers["download_time/start"] = c => { c.User.Downloads++; return new JsonObject { ["image_type"] = c.User.Downloads % 2 == 1 ? "card" : "still" }; };
 			handlers["download_time/end"] = c => new JsonObject();
