@@ -25,7 +25,7 @@ namespace GameServer
 				["is_prize_preferred"] = false,
 				["is_arrow_adjust_send"] = false,
 			};
-			public JsonObject ChallengeConfig = new JsonObject();
+			public JsonObject ChallengeConfig = new JsonObject { ["use_two_pick_premium_card"] = false, ["two_pick_sleeve_id"] = 0 };
 			public JsonObject MyPageSetting = new JsonObject { ["bg_type"] = 0, ["bg_id"] = null, ["random_bg_id_list"] = new JsonArray() };
 			public HashSet<int> Agreements = new HashSet<int>();
 			public int Downloads;
@@ -44,7 +44,8 @@ namespace GameServer
 			handlers["tutorial/update_action"] = TutorialUpdate;
 			handlers["tutorial/debug_update"] = TutorialUpdate;
 			handlers["user_mypage/update"] = c => { c.User.MyPageSetting["bg_type"] = Int(c.Body, "select_type"); c.User.MyPageSetting["bg_id"] = Str(c.Body, "mypage_id"); return new JsonObject { ["user_mypage_setting"] = c.User.MyPageSetting.DeepClone() }; };
-			handlers["download_time/start"] = c => { c.User.Downloads++; return new JsonObject { ["image_type"] = c.User.Downloads % 2 == 1 ? "card" : "still" }; };
+			// The loading screen shows cards once the user holds some, else story stills.
+			handlers["download_time/start"] = c => { c.User.Downloads++; return new JsonObject { ["image_type"] = OwnedIds(c.User, GOODS_CARD).Any() ? "card" : "still" }; };
 			handlers["download_time/end"] = c => new JsonObject();
 			handlers["gift/top"] = GiftTop;
 			handlers["tutorial/gift_top"] = GiftTop;
@@ -67,8 +68,13 @@ namespace GameServer
 				return SetConfig(c, "is_received_friend_apply", "receive_friend_apply");
 			};
 			handlers["config/update_country_code"] = c => { c.User.CountryCode = Str(c.Body, "country_code"); return new JsonObject { ["country_code"] = c.User.CountryCode }; };
-			handlers["config/update_challenge_config"] = c => UpdateConfig(c, c.User.ChallengeConfig);
-			handlers["adjust/update_adjust_config"] = c => UpdateConfig(c, c.User.Config);
+			handlers["config/update_challenge_config"] = c =>
+			{
+				c.User.ChallengeConfig["use_two_pick_premium_card"] = Int(c.Body, "use_challenge_two_pick_premium_card") != 0;
+				c.User.ChallengeConfig["two_pick_sleeve_id"] = Int(c.Body, "challenge_two_pick_sleeve_id");
+				return new JsonObject { ["challenge_config"] = c.User.ChallengeConfig.DeepClone() };
+			};
+			handlers["adjust/update_adjust_config"] = c => SetConfig(c, "is_arrow_adjust_send", "is_allow_send_adjust");
 		}
 
 		/// <summary>

@@ -383,6 +383,7 @@ namespace GameServer
 				["deck_list"] = Decks(c.User),
 				["user_crystal_count"] = CrystalCount(c.User),
 				["user_config"] = c.User.Config.DeepClone(),
+				["challenge_config"] = c.User.ChallengeConfig.DeepClone(),
 				["class_chara_exp_list"] = ClassExpList(),
 				["user_class_list"] = ClassList(c.User),
 				["user_rank_match_total_win"] = c.User.ClassRecords.Values.Sum(r => r.Win),
