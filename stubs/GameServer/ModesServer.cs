@@ -60,6 +60,7 @@ namespace GameServer
 			handlers["ranking/my_master_point_histories"] = c => new JsonObject { ["periods"] = new JsonObject() };
 			handlers["crossover/my_master_point_histories"] = c => new JsonObject { ["periods"] = new JsonObject() };
 			handlers["practice/start"] = c => new JsonObject();
+			handlers["arena/get_challenge_ranking_history"] = c => new JsonObject { ["two_pick"] = new JsonArray(), ["sealed"] = new JsonArray() };
 			handlers["basic_puzzle/info"] = c => new JsonArray(PuzzleGroup(c));
 			handlers["basic_puzzle/open_puzzle_dialog"] = c =>
 			{

@@ -1,4 +1,4 @@
-// Stand-in for the game's server: the HTTP side of online play (do_matching and room create/enter answers) that hands out battle ids and this realtime server's address.
+// Stand-in for the game's server: the HTTP side of online play (do_matching, room create/enter/leave/kick and battle set-up answers) that hands out battle ids and this realtime server's address.
 using System.Collections.Generic;
 using System.Linq;
 using System.Text.Json.Nodes;
@@ -20,6 +20,8 @@ namespace GameServer
 		private readonly Dictionary<int, int> matchDecks = new Dictionary<int, int>();
 		private readonly Dictionary<int, string> paired = new Dictionary<int, string>();
 		private readonly Dictionary<string, (string BattleId, int Owner)> rooms = new Dictionary<string, (string, int)>();
+		//! The player who entered each room.
+		private readonly Dictionary<string, int> roomGuests = new Dictionary<string, int>();
 		private int nextRoomId = 100001;
 
 		public JsonObject Answer(string path, int viewerId, JsonObject body)
@@ -33,6 +35,20 @@ namespace GameServer
 			}
 			if (path.EndsWith("/create_room")) return CreateRoom(viewerId);
 			if (path.EndsWith("/enter_room")) return EnterRoom(viewerId, body != null && body["room_id"] != null ? S(body["room_id"]) : "");
+			string room = body != null && body["room_id"] != null ? S(body["room_id"]) : null;
+			if (path.EndsWith("/leave_room") || path.EndsWith("/leave_room_for_tournament")) return LeaveRoom(viewerId, room, false);
+			if (path.EndsWith("/kick_room")) return LeaveRoom(viewerId, room, true);
+			if (path.EndsWith("/initialize_room_battle")) return InitializeRoomBattle(viewerId, room);
+			if (path.EndsWith("_battle/set_deck"))
+			{
+				int deckNo = 0;
+				if (body != null && int.TryParse(S(body["deck_no"]), out deckNo)) lock (gate) matchDecks[viewerId] = deckNo;
+				return new JsonObject { ["deck_no"] = deckNo };
+			}
+			if (path.EndsWith("/get_score") || path.EndsWith("/initialize_room_battle_history"))
+			{
+				return new JsonObject { ["my_battle_result"] = new JsonObject(), ["opponent_battle_result"] = new JsonObject() };
+			}
 			if (path.EndsWith("_chat/post")) return ChatPost(path.Substring(0, path.IndexOf('/')), viewerId, body ?? new JsonObject());
 			if (path.EndsWith("_chat/messages")) return ChatMessages(path.Substring(0, path.IndexOf('/')), viewerId, body ?? new JsonObject());
 			return null;
@@ -138,6 +154,7 @@ namespace GameServer
 			{
 				(string BattleId, int Owner) room;
 				if (!rooms.TryGetValue(roomId ?? "", out room)) return new JsonObject { ["result_reason"] = 1 };
+				if (viewerId != room.Owner) roomGuests[roomId] = viewerId;
 				JsonObject owner = PlayerInfo(room.Owner) ?? new JsonObject();
 				return new JsonObject
 				{
@@ -162,6 +179,48 @@ namespace GameServer
 						["isOfficial"] = 0,
 					},
 				};
+			}
+		}
+
+		/// <summary>
+		/// The room of the id, else the room the viewer owns or entered; null when none.
+		/// </summary>
+		private string RoomOf(int viewerId, string roomId)
+		{
+			if (roomId != null && rooms.ContainsKey(roomId)) return roomId;
+			return rooms.Keys.FirstOrDefault(id => rooms[id].Owner == viewerId || (roomGuests.TryGetValue(id, out int guest) && guest == viewerId));
+		}
+
+		/// <summary>
+		/// Leaving: the owner closes the room, a guest frees its seat. Kicking (the owner only)
+		/// frees the guest's seat. room_result 1 when done.
+		/// </summary>
+		public JsonObject LeaveRoom(int viewerId, string roomId, bool kick)
+		{
+			lock (gate)
+			{
+				string id = RoomOf(viewerId, roomId);
+				if (id == null || (kick && rooms[id].Owner != viewerId)) return new JsonObject { ["room_result"] = 0, ["result_reason"] = 1 };
+				if (rooms[id].Owner == viewerId && !kick)
+				{
+					rooms.Remove(id);
+				}
+				roomGuests.Remove(id);
+				return new JsonObject { ["room_result"] = 1, ["result_reason"] = 0 };
+			}
+		}
+
+		/// <summary>
+		/// The room's battle id, the same for both players, with no results kept.
+		/// </summary>
+		public JsonObject InitializeRoomBattle(int viewerId, string roomId)
+		{
+			lock (gate)
+			{
+				string id = RoomOf(viewerId, roomId);
+				if (id == null) return new JsonObject { ["result_reason"] = 1 };
+				(string BattleId, int Owner) room = rooms[id];
+				return new JsonObject { ["battle_id"] = room.BattleId, ["room_id"] = id, ["my_battle_result"] = new JsonObject(), ["opponent_battle_result"] = new JsonObject() };
 			}
 		}
 	}
