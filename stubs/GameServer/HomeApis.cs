@@ -32,6 +32,8 @@ namespace GameServer
 			public int ReadAnnounceId;
 			public string CountryCode = "";
 			public List<Present> Presents = new List<Present>();
+			public DateTime LastBonusDay;
+			public int BonusCount;
 		}
 
 		private void RegisterHome()
@@ -202,6 +204,34 @@ namespace GameServer
 				["mail_result_list"] = results,
 				["reward_list"] = rewards,
 				["is_unreceived_present"] = c.User.Presents.Any(p => p.ReceiveTime == null),
+			};
+		}
+
+		public const int LOGIN_BONUS_DAYS = 7;
+		public const int LOGIN_BONUS_RUPY = 100;
+
+		/// <summary>
+		/// The first load of a day (UTC) after the tutorial counts a login day (1 to 7, then again)
+		/// and puts its rupies in the present box; null when the day was counted already.
+		/// </summary>
+		private JsonObject LoginBonus(User u)
+		{
+			DateTime today = DateTime.UtcNow.Date;
+			if (u.TutorialStep < TUTORIAL_DONE_STEP || u.LastBonusDay == today)
+			{
+				return null;
+			}
+			u.LastBonusDay = today;
+			u.BonusCount = u.BonusCount % LOGIN_BONUS_DAYS + 1;
+			GivePresent(u, GOODS_RUPY, 0, LOGIN_BONUS_RUPY, "Login bonus day " + u.BonusCount);
+			JsonArray rewards = new JsonArray();
+			for (int day = 1; day <= LOGIN_BONUS_DAYS; day++)
+			{
+				rewards.Add(Goods(GOODS_RUPY, 0, LOGIN_BONUS_RUPY));
+			}
+			return new JsonObject
+			{
+				["normal"] = new JsonObject { ["name"] = "Login bonus", ["now_count"] = u.BonusCount, ["is_next_reward"] = true, ["reward"] = rewards },
 			};
 		}
 

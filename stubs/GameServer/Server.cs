@@ -373,7 +373,7 @@ namespace GameServer
 			info["selected_emblem_id"] = c.User.EmblemId;
 			info["selected_degree_id"] = c.User.DegreeId;
 			info["birth_day"] = c.User.Birth;
-			return new JsonObject
+			JsonObject data = new JsonObject
 			{
 				["user_info"] = info,
 				["user_tutorial"] = new JsonObject { ["tutorial_step"] = c.User.TutorialStep, ["tutorial_replay_step"] = 0 },
@@ -388,6 +388,12 @@ namespace GameServer
 				["user_class_list"] = ClassList(c.User),
 				["user_rank_match_total_win"] = c.User.ClassRecords.Values.Sum(r => r.Win),
 			};
+			JsonObject bonus = c.Path == "load/index" ? LoginBonus(c.User) : null;
+			if (bonus != null)
+			{
+				data["login_bonus"] = bonus;
+			}
+			return data;
 		}
 
 		private JsonObject UpdateName(Call c)
