@@ -13,6 +13,10 @@ namespace GameServer
 		public const int PACK_COST = 100;
 		public const int TYPE_DETAIL_CRYSTAL = 1;
 		public const int TYPE_DETAIL_RUPY = 6;
+		public const int TYPE_DETAIL_TICKET = 4;
+		//! Pack ids the shop screen knows by range: a legend pack (90001 up), a rotation ticket pack (80001 to 89001).
+		public const int LEGEND_PACK_ID = 90001;
+		public const int ROTATION_TICKET_PACK_ID = 80001;
 		public const string CARD_MASTER_PATH = "src/Resources/Master/battle_card_master.txt";
 
 		public partial class User
@@ -114,45 +118,79 @@ namespace GameServer
 			return null;
 		}
 
-		//! The one pack on sale: the first card set of the pool.
-		private static int PackId { get { return CardPool[0].Id / 10000; } }
+		/// <summary>
+		/// One way to buy a pack: its gacha id, kind (GachaUI.CardPackType), price and what pays it
+		/// (goods type and id).
+		/// </summary>
+		public class PackPrice
+		{
+			public int GachaId;
+			public int TypeDetail;
+			public int Cost;
+			public int PayType;
+			public long PayId;
+		}
+
+		/// <summary>
+		/// The packs on sale, all drawing from the card pool: the card set's pack (rupies or
+		/// crystals), and the ticket packs the shop screen looks for (the legend pack that the
+		/// tutorial opens free, the rotation ticket pack), each paid with its own ticket item.
+		/// </summary>
+		public static readonly Dictionary<int, PackPrice[]> Packs = new Dictionary<int, PackPrice[]>
+		{
+			{ CardPool[0].Id / 10000, new[]
+				{
+					new PackPrice { GachaId = CardPool[0].Id / 10000 * 10 + 1, TypeDetail = TYPE_DETAIL_RUPY, Cost = PACK_COST, PayType = GOODS_RUPY },
+					new PackPrice { GachaId = CardPool[0].Id / 10000 * 10 + 2, TypeDetail = TYPE_DETAIL_CRYSTAL, Cost = PACK_COST, PayType = GOODS_CRYSTAL },
+				} },
+			{ LEGEND_PACK_ID, new[] { new PackPrice { GachaId = LEGEND_PACK_ID * 10 + 1, TypeDetail = TYPE_DETAIL_TICKET, Cost = 1, PayType = GOODS_ITEM, PayId = LEGEND_PACK_ID } } },
+			{ ROTATION_TICKET_PACK_ID, new[] { new PackPrice { GachaId = ROTATION_TICKET_PACK_ID * 10 + 1, TypeDetail = TYPE_DETAIL_TICKET, Cost = 1, PayType = GOODS_ITEM, PayId = ROTATION_TICKET_PACK_ID } } },
+		};
 
 		private JsonObject PackInfo(Call c)
 		{
-			int packId = PackId;
-			int opens;
-			c.User.PackOpens.TryGetValue(packId, out opens);
-			JsonArray children = new JsonArray
+			JsonArray list = new JsonArray();
+			foreach (var entry in Packs)
 			{
-				new JsonObject { ["gacha_id"] = packId * 10 + 1, ["type_detail"] = TYPE_DETAIL_RUPY, ["cost"] = PACK_COST, ["purchase_limit_count"] = Have(c.User, GOODS_RUPY) / PACK_COST },
-				new JsonObject { ["gacha_id"] = packId * 10 + 2, ["type_detail"] = TYPE_DETAIL_CRYSTAL, ["cost"] = PACK_COST, ["purchase_limit_count"] = Have(c.User, GOODS_CRYSTAL) / PACK_COST },
-			};
-			JsonObject pack = new JsonObject
-			{
-				["parent_gacha_id"] = packId,
-				["base_pack_id"] = packId,
-				["gacha_type"] = 1,
-				["sales_period_info"] = new JsonObject { ["end_time"] = "", ["is_display_end_time"] = false },
-				["gacha_detail"] = null,
-				["pack_category"] = 0,
-				["complete_date"] = Time(DateTime.UtcNow.AddYears(1)),
-				["is_hide"] = false,
-				["open_count"] = opens,
-				["open_count_limit"] = 0,
-				["override_draw_effect_pack_id"] = null,
-				["override_ui_effect_pack_id"] = null,
-				["cardpack_banner_list"] = new JsonArray(),
-				["gacha_point"] = null,
-				["is_new"] = opens == 0,
-				["child_gacha_info"] = children,
-				["is_pre_release"] = false,
-			};
-			return new JsonObject { ["pack_config_list"] = new JsonArray(pack) };
+				int opens;
+				c.User.PackOpens.TryGetValue(entry.Key, out opens);
+				JsonArray children = new JsonArray();
+				foreach (PackPrice price in entry.Value)
+				{
+					JsonObject child = new JsonObject { ["gacha_id"] = price.GachaId, ["type_detail"] = price.TypeDetail, ["cost"] = price.Cost, ["purchase_limit_count"] = Have(c.User, price.PayType, price.PayId) / price.Cost };
+					if (price.PayType == GOODS_ITEM)
+					{
+						child["item_id"] = price.PayId;
+					}
+					children.Add(child);
+				}
+				list.Add(new JsonObject
+				{
+					["parent_gacha_id"] = entry.Key,
+					["base_pack_id"] = entry.Key,
+					["gacha_type"] = 1,
+					["sales_period_info"] = new JsonObject { ["end_time"] = "", ["is_display_end_time"] = false },
+					["gacha_detail"] = null,
+					["pack_category"] = 0,
+					["complete_date"] = Time(DateTime.UtcNow.AddYears(1)),
+					["is_hide"] = false,
+					["open_count"] = opens,
+					["open_count_limit"] = 0,
+					["override_draw_effect_pack_id"] = null,
+					["override_ui_effect_pack_id"] = null,
+					["cardpack_banner_list"] = new JsonArray(),
+					["gacha_point"] = null,
+					["is_new"] = opens == 0,
+					["child_gacha_info"] = children,
+					["is_pre_release"] = false,
+				});
+			}
+			return new JsonObject { ["pack_config_list"] = list };
 		}
 
 		/// <summary>
 		/// pack/open {pack_id, gacha_id, pack_num, exclude_card_ids, class_id}: takes the price of the
-		/// child gacha named (the tutorial's opening is free), draws CARDS_PER_PACK cards a pack from
+		/// child gacha named (the tutorial's opening is free, until the tutorial is done), draws CARDS_PER_PACK cards a pack from
 		/// the pool (the class's and neutral ones when a class is named, less the excluded ids) and
 		/// answers the cards drawn and the new counts of every goods touched.
 		/// </summary>
@@ -162,8 +200,9 @@ namespace GameServer
 			int gachaId = Int(c.Body, "gacha_id");
 			int packNum = Math.Max(1, Int(c.Body, "pack_num", 1));
 			int classId = Int(c.Body, "class_id");
-			int payType = gachaId == PackId * 10 + 1 ? GOODS_RUPY : gachaId == PackId * 10 + 2 ? GOODS_CRYSTAL : 0;
-			if (packId != PackId || (!tutorial && payType == 0))
+			PackPrice[] prices;
+			PackPrice price = Packs.TryGetValue(packId, out prices) ? prices.FirstOrDefault(p => p.GachaId == gachaId) : null;
+			if (prices == null || (!tutorial && price == null) || (tutorial && c.User.TutorialStep >= TUTORIAL_DONE_STEP))
 			{
 				c.ResultCode = RESULT_BAD_REQUEST;
 				return null;
@@ -171,14 +210,14 @@ namespace GameServer
 			JsonArray reward = new JsonArray();
 			if (!tutorial)
 			{
-				int have = Have(c.User, payType);
-				if (have < PACK_COST * packNum)
+				int have = Have(c.User, price.PayType, price.PayId);
+				if (have < price.Cost * packNum)
 				{
 					c.ResultCode = RESULT_BAD_REQUEST;
 					return null;
 				}
-				c.User.Goods[(payType, 0)] = have - PACK_COST * packNum;
-				reward.Add(Goods(payType, 0, have - PACK_COST * packNum));
+				c.User.Goods[(price.PayType, price.PayId)] = have - price.Cost * packNum;
+				reward.Add(Goods(price.PayType, price.PayId, have - price.Cost * packNum));
 			}
 			HashSet<int> excluded = new HashSet<int>((c.Body["exclude_card_ids"] as JsonArray ?? new JsonArray()).Select(n => n is JsonValue v && v.TryGetValue(out int i) ? i : 0));
 			List<int> pool = CardPool.Where(p => !excluded.Contains(p.Id) && (classId == 0 || p.Clan == 0 || p.Clan == classId)).Select(p => p.Id).ToList();
@@ -190,7 +229,7 @@ namespace GameServer
 			int opens;
 			c.User.PackOpens.TryGetValue(packId, out opens);
 			c.User.PackOpens[packId] = opens + packNum;
-			Random random = new Random(c.User.ViewerId * 31 + opens);
+			Random random = new Random(c.User.ViewerId * 31 + packId * 7 + opens);
 			JsonArray drawn = new JsonArray();
 			SortedSet<int> got = new SortedSet<int>();
 			for (int i = 0; i < packNum * CARDS_PER_PACK; i++)
