@@ -1,4 +1,4 @@
-// Stand-in for the game's server, shop part: the card pack list and pack opening, drawing from the card ids of the card master that the client ships (src/Resources/Master), paid in rupies or crystals that the user holds.
+// Stand-in for the game's server, shop part: the card pack list and pack opening, drawing from the card ids of the card master that the client ships (src/Resources/Master), paid in rupies, crystals or tickets that the user holds; the lists of sleeves, items and products on sale are empty and purchases are refused.
 using System;
 using System.Collections.Generic;
 using System.IO;
