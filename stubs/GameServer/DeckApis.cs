@@ -17,6 +17,8 @@ namespace GameServer
 			public int SetClassId;
 			//! Wins and battles by class id, as battles report them.
 			public Dictionary<int, (int Win, int Battle)> ClassRecords = new Dictionary<int, (int, int)>();
+			//! The leader skin set for each class (its own when none is set).
+			public Dictionary<int, int> ClassSkins = new Dictionary<int, int>();
 		}
 
 		private void RegisterDecks()
@@ -29,6 +31,17 @@ namespace GameServer
 			handlers["deck/set_deck_redis"] = c => { c.User.SetDeckNo = Int(c.Body, "deck_no"); c.User.SetClassId = Int(c.Body, "class_id"); return new JsonObject { ["deck_no"] = c.User.SetDeckNo }; };
 			handlers["card/create_foil_card"] = FoilConversion;
 			handlers["introduce_deck/info"] = IntroduceDecks;
+			handlers["leader_skin/set"] = c =>
+			{
+				int classId = Int(c.Body, "class_id");
+				if (classId < 1 || classId > CLASS_COUNT)
+				{
+					c.ResultCode = RESULT_BAD_REQUEST;
+					return null;
+				}
+				c.User.ClassSkins[classId] = Int(c.Body, "leader_skin_id", classId);
+				return new JsonObject { ["user_class_list"] = ClassList(c.User) };
+			};
 			handlers["deck_builder/deck_code"] = DeckCodePublish;
 			handlers["deck_builder/deck"] = DeckCodeRead;
 			foreach (string battle in new[] { "rotation_rank_battle", "unlimited_rank_battle", "crossover_rank_battle", "ai_rotation_rank_battle", "ai_unlimited_rank_battle",
@@ -219,8 +232,7 @@ namespace GameServer
 		}
 
 		/// <summary>
-		/// user_class_list: each class's level (1, no experience is kept), records and leader skin
-		/// (the class's own).
+		/// user_class_list: each class's level (1, no experience is kept), records and leader skin.
 		/// </summary>
 		private static JsonArray ClassList(User u)
 		{
@@ -236,7 +248,7 @@ namespace GameServer
 					["exp"] = 0,
 					["win_count"] = record.Win,
 					["battle_count"] = record.Battle,
-					["leader_skin_id"] = classId,
+					["leader_skin_id"] = u.ClassSkins.TryGetValue(classId, out int skin) ? skin : classId,
 					["is_random_leader_skin"] = 0,
 				});
 			}

@@ -51,6 +51,10 @@ namespace GameServer
 			handlers["arena_two_pick/card_choose"] = CardChoose;
 			handlers["arena_two_pick/retire"] = c => End(c, true);
 			handlers["arena_two_pick/finish"] = c => End(c, false);
+			foreach (string battle in new[] { "arena_two_pick_battle", "arena_two_pick_chaos_battle", "arena_two_pick_cube_battle" })
+			{
+				handlers[battle + "/finish"] = BattleFinish;
+			}
 			handlers["basic_puzzle/start"] = PuzzleStart;
 			handlers["basic_puzzle/finish"] = PuzzleFinish;
 			handlers["ranking/get_viewable_ranking_period_list"] = RankingPeriods;
@@ -246,6 +250,22 @@ namespace GameServer
 			run.IsRetire = retire;
 			runs.Remove(c.User);
 			return new JsonObject { ["rewards"] = new JsonArray(), ["reward_list"] = new JsonArray() };
+		}
+
+		/// <summary>
+		/// A battle of the run ends {battle_result (1 won)}: the run keeps the result, up to its
+		/// battle count. No rewards, so the answer holds no data.
+		/// </summary>
+		private static JsonObject BattleFinish(Server.Call c)
+		{
+			Run run = Current(c);
+			if (run == null || run.CardIds.Count < DECK_CARD_NUM || run.Results.Count >= MAX_BATTLE_COUNT)
+			{
+				c.ResultCode = Server.RESULT_BAD_REQUEST;
+				return null;
+			}
+			run.Results.Add(Int(c.Body, "battle_result") == 1);
+			return new JsonObject();
 		}
 
 		private static int CandidateId(int turn, int side)
