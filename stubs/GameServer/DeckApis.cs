@@ -1,4 +1,4 @@
-// Stand-in for the game's server, decks and cards part: changes to one member of a kept deck (sleeve, leader skin, order, deletion), the deck set for matching, the classes' records, foil conversion.
+// Stand-in for the game's server, decks and cards part: changes to one member of a kept deck (sleeve, leader skin, order, deletion), the deck set for matching, deck codes, sample decks from the shipped deck master, the classes' records and leader skins, battle finishes, foil conversion.
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -1,4 +1,4 @@
-// Stand-in for the game's server, friends and profile part: friend applies between the server's users, friend lists, user search, the emblem and degree shown.
+// Stand-in for the game's server, friends and profile part: friend applies between the server's users, friend lists, user search, friend battle invitations, the emblems and degrees held and shown, favourites.
 using System;
 using System.Collections.Generic;
 using System.Linq;

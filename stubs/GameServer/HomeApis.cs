@@ -1,4 +1,4 @@
-// Stand-in for the game's server, title and home part: the start checks, downloads, agreements, settings and the home (mypage) answer, from the user's state.
+// Stand-in for the game's server, title and home part: the start checks, downloads, agreements, settings, the present box, the daily login bonus and the home (mypage) answer, from the user's state.
 using System;
 using System.Collections.Generic;
 using System.Linq;
