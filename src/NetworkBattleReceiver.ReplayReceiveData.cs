@@ -111,11 +111,13 @@ public partial class NetworkBattleReceiver
         public bool IsPlayerDead;
         public bool IsEnemyDead;
 
-        /// <summary>Status panel, class UI, avatar and rotation bonus blocks, kept as recorded for the UI that shows them.</summary>
+        /// <summary>The two sides' class information panels.</summary>
+        public ClassInfoUiInfo PlayerClassInfo;
+        public ClassInfoUiInfo EnemyClassInfo;
+
+        /// <summary>Status panel, avatar and rotation bonus blocks, kept as recorded for the UI that shows them.</summary>
         public JsonData PlayerStatusPanelInfo;
         public JsonData EnemyStatusPanelInfo;
-        public JsonData PlayerClassInfo;
-        public JsonData EnemyClassInfo;
         public JsonData PlayerAvatarBattleDescInfo;
         public JsonData EnemyAvatarBattleDescInfo;
         public JsonData MyRotationBonusInfoList;

@@ -151,6 +151,62 @@ public partial class NewReplayBattleMgr
         return CreateEffectVfx(effectInfo, ownerCard, targetCards);
     }
 
+    /// <summary>A recorded skill effect shown on its targets (or on its card).</summary>
+    public VfxBase ShowSkillEffect(BattleCardBase ownerCard, List<BattleCardBase> targetCards, NetworkBattleReceiver.EffectInfo effectInfo)
+    {
+        return CreateEffectVfx(effectInfo, ownerCard, targetCards);
+    }
+
+    /// <summary>The named side's deck ran out: it loses.</summary>
+    public VfxBase ShortageDeckLose(bool isSelf)
+    {
+        GetBattlePlayer(isSelf).SetLose(BattlePlayerBase.LoseReason.DeckOut);
+        return NullVfx.GetInstance();
+    }
+
+    /// <summary>The side's deck ran out while a card made running out a win: its opponent loses.</summary>
+    public VfxBase ShortageDeckWin(BattlePlayerBase player)
+    {
+        if (player.Opponent != null)
+        {
+            player.Opponent.SetLose(BattlePlayerBase.LoseReason.Special);
+        }
+        return NullVfx.GetInstance();
+    }
+
+    /// <summary>A card's skill won the battle for its side: the opponent loses, after the card's effect.</summary>
+    public VfxBase SpecialWin(BattleCardBase ownerCard, NetworkBattleReceiver.EffectInfo effectInfo)
+    {
+        if (ownerCard != null && ownerCard.SelfBattlePlayer != null && ownerCard.SelfBattlePlayer.Opponent != null)
+        {
+            ownerCard.SelfBattlePlayer.Opponent.SetLose(BattlePlayerBase.LoseReason.Special);
+        }
+        return CreateEffectVfx(effectInfo, ownerCard, null);
+    }
+
+    /// <summary>A card's skill lost the battle for its side, after the card's effect.</summary>
+    public VfxBase SpecialLose(BattleCardBase ownerCard, NetworkBattleReceiver.EffectInfo effectInfo)
+    {
+        if (ownerCard != null && ownerCard.SelfBattlePlayer != null)
+        {
+            ownerCard.SelfBattlePlayer.SetLose(BattlePlayerBase.LoseReason.Special);
+        }
+        return CreateEffectVfx(effectInfo, ownerCard, null);
+    }
+
+    /// <summary>The recorded state of both sides' class information panels is shown on them.</summary>
+    public void UpdateClassInfoUi(NetworkBattleReceiver.ClassInfoUiInfo playerClassInfo, NetworkBattleReceiver.ClassInfoUiInfo enemyClassInfo)
+    {
+        if (playerClassInfo != null && BattlePlayer != null && BattlePlayer.ClassInformationUIController != null)
+        {
+            BattlePlayer.ClassInformationUIController.NewReplayUpdateInfomation(playerClassInfo);
+        }
+        if (enemyClassInfo != null && BattleEnemy != null && BattleEnemy.ClassInformationUIController != null)
+        {
+            BattleEnemy.ClassInformationUIController.NewReplayUpdateInfomation(enemyClassInfo);
+        }
+    }
+
     private static void MoveToCemetery(BattlePlayerBase player, BattleCardBase card)
     {
         if (!player.CemeteryList.Contains(card))

@@ -1,4 +1,4 @@
-// Stand-in for the LitJson additions the project's copy had (JsonData.ToInt, ToLong, ToBoolean, ToDouble, GetValueOrDefault): each hands on to the LitJson package's own conversions.
+// Stand-in for the LitJson additions the project's copy had (JsonData.ToInt, ToLong, ToBoolean, ToDouble): each hands on to the LitJson package's own conversions.
 using System.Globalization;
 using LitJson;
 
@@ -71,30 +71,6 @@ public static class JsonDataExtensions
 				return ParseNumber((string)data) != 0.0;
 		}
 		return (bool)data;
-	}
-
-	/// <summary>
-	/// The value under a key of an object, converted to the type of the fallback (int, long,
-	/// float, double, bool, string); the fallback when the data is no object, lacks the key or
-	/// holds null there.
-	/// </summary>
-	public static T GetValueOrDefault<T>(this JsonData data, string key, T defaultValue)
-	{
-		if (data == null || !data.IsObject || !data.ContainsKey(key) || data[key] == null)
-		{
-			return defaultValue;
-		}
-		JsonData value = data[key];
-		object result;
-		if (typeof(T) == typeof(int)) result = value.ToInt();
-		else if (typeof(T) == typeof(long)) result = value.ToLong();
-		else if (typeof(T) == typeof(double)) result = value.ToDouble();
-		else if (typeof(T) == typeof(float)) result = (float)value.ToDouble();
-		else if (typeof(T) == typeof(bool)) result = value.ToBoolean();
-		else if (typeof(T) == typeof(string)) result = value.IsString ? (string)value : value.ToJson();
-		else if (typeof(T) == typeof(JsonData)) result = value;
-		else return defaultValue;
-		return (T)result;
 	}
 
 	private static double ParseNumber(string s)
