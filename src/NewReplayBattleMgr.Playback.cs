@@ -207,6 +207,199 @@ public partial class NewReplayBattleMgr
         }
     }
 
+    /// <summary>
+    /// A recorded attack: each side takes the damage the record gives, the attacker's leader is
+    /// healed by the drain, and the cards the record lists leave the field. Nothing of the
+    /// attack's skills runs again: their outcome comes as their own steps.
+    /// </summary>
+    public VfxBase Attack(BattlePlayerBase player, BattleCardBase attackCard, BattleCardBase targetCard, int dealDamage, int receiveDamage,
+        List<BattleCardBase> destroyList, List<NetworkBattleReceiver.DestroyType> destroyTypeList, List<BattleCardBase> banishList, int drain,
+        NetworkBattleReceiver.CardInfo attackCardInfo, List<NetworkBattleReceiver.SideLogSkillInfo> sideLogSkillInfoList, bool isAttackerDead, bool isTargetDead)
+    {
+        if (targetCard != null)
+        {
+            targetCard.Damage(dealDamage);
+        }
+        if (attackCard != null)
+        {
+            attackCard.Damage(receiveDamage);
+            attackCard.AddAttackCount();
+        }
+        if (drain > 0 && player.Class != null)
+        {
+            player.Class.Heal(drain);
+        }
+        LeaveByRecord(destroyList, banishList);
+        return NullVfx.GetInstance();
+    }
+
+    /// <summary>
+    /// Recorded skill damage: each target takes the damage at its position after the skill's
+    /// effect, then the destroyed and banished cards leave.
+    /// </summary>
+    public VfxBase Damage(BattleCardBase ownerCard, List<BattleCardBase> targetCards, List<int> dealDamageList, List<BattleCardBase> destroyList,
+        List<NetworkBattleReceiver.DestroyType> destroyTypeList, List<BattleCardBase> banishList, NetworkBattleReceiver.EffectInfo effectInfo,
+        bool isReflectionDamage, BattleCardBase playVoiceOnDeathCard, List<NetworkBattleReceiver.SideLogSkillInfo> sideLogSkillInfoList,
+        List<BattleCardBase> effectTargetCards)
+    {
+        for (int i = 0; i < targetCards.Count && i < dealDamageList.Count; i++)
+        {
+            if (targetCards[i] != null)
+            {
+                targetCards[i].Damage(dealDamageList[i]);
+            }
+        }
+        LeaveByRecord(destroyList, banishList);
+        return CreateEffectVfx(effectInfo, ownerCard, effectTargetCards != null && effectTargetCards.Count > 0 ? effectTargetCards : targetCards);
+    }
+
+    /// <summary>Recorded destruction and banishment by a skill, after the skill's effect.</summary>
+    public VfxBase DestroyOrBanish(BattleCardBase ownerCard, List<BattleCardBase> destroyList, List<NetworkBattleReceiver.DestroyType> destroyTypeList,
+        List<BattleCardBase> banishList, List<BattleCardBase> indestructibleList, NetworkBattleReceiver.EffectInfo effectInfo,
+        BattleCardBase playVoiceOnDeathCard, bool isBurialRite, bool isOpen, List<NetworkBattleReceiver.SideLogSkillInfo> sideLogSkillInfoList)
+    {
+        var targets = new List<BattleCardBase>(destroyList);
+        targets.AddRange(banishList);
+        VfxBase effect = CreateEffectVfx(effectInfo, ownerCard, targets);
+        LeaveByRecord(destroyList, banishList);
+        return effect;
+    }
+
+    /// <summary>Recorded returns to the hand (a full hand sends the card to the cemetery), with the record's other leaves.</summary>
+    public VfxBase Return(List<BattleCardBase> returnCards, List<BattleCardBase> banishList, List<BattleCardBase> destroyList,
+        List<NetworkBattleReceiver.DestroyType> destroyTypeList, List<NetworkBattleReceiver.SideLogSkillInfo> sideLogSkillInfoList, BattleCardBase playVoiceOnDeathCard)
+    {
+        foreach (BattleCardBase card in returnCards)
+        {
+            BattlePlayerBase owner = card != null ? card.SelfBattlePlayer : null;
+            if (owner == null || card.IsClass)
+            {
+                continue;
+            }
+            owner.InPlayCards.Remove(card);
+            if (owner.HandCardList.Count >= BattlePlayerBase.HAND_MAX)
+            {
+                MoveToCemetery(owner, card);
+            }
+            else if (!owner.HandCardList.Contains(card))
+            {
+                owner.MoveToHand(card);
+            }
+        }
+        LeaveByRecord(destroyList, banishList);
+        return NullVfx.GetInstance();
+    }
+
+    /// <summary>
+    /// A recorded buff: each card gains the attack and life (a multiplier above 1 multiplies the
+    /// current value), after the skill's effect; then the record's leaves.
+    /// </summary>
+    public VfxBase PowerUp(BattleCardBase ownerCard, List<BattleCardBase> targetCards, int attack, int life, int multiplyAttack, int multiplyLife,
+        int maxLife, List<BattleCardBase> destroyList, List<NetworkBattleReceiver.DestroyType> destroyTypeList, List<BattleCardBase> banishList,
+        NetworkBattleReceiver.EffectInfo effectInfo, BattleCardBase playVoiceOnDeathCard, List<NetworkBattleReceiver.SideLogSkillInfo> sideLogSkillInfoList)
+    {
+        foreach (BattleCardBase card in targetCards)
+        {
+            if (card == null)
+            {
+                continue;
+            }
+            int addAttack = attack + (multiplyAttack > 1 ? card.Atk * (multiplyAttack - 1) : 0);
+            int addLife = life + maxLife + (multiplyLife > 1 ? card.MaxLife * (multiplyLife - 1) : 0);
+            if (addAttack != 0 || addLife != 0)
+            {
+                card.AddBuffInfo(new BuffInfo(null, ownerCard, card, addAttack, addLife));
+            }
+        }
+        VfxBase effect = CreateEffectVfx(effectInfo, ownerCard, targetCards);
+        LeaveByRecord(destroyList, banishList);
+        return effect;
+    }
+
+    /// <summary>A recorded debuff: each card loses the attack and life, after the skill's effect; then the record's leaves.</summary>
+    public VfxBase GainPowerDown(BattleCardBase ownerCard, List<BattleCardBase> targetCards, int attack, int life, int maxLife,
+        List<BattleCardBase> destroyList, List<NetworkBattleReceiver.DestroyType> destroyTypeList, List<BattleCardBase> banishList,
+        NetworkBattleReceiver.EffectInfo effectInfo, BattleCardBase playVoiceOnDeathCard, List<NetworkBattleReceiver.SideLogSkillInfo> sideLogSkillInfoList)
+    {
+        foreach (BattleCardBase card in targetCards)
+        {
+            if (card != null && (attack != 0 || life != 0 || maxLife != 0))
+            {
+                card.AddBuffInfo(new BuffInfo(null, ownerCard, card, -attack, -(life + maxLife)));
+            }
+        }
+        VfxBase effect = CreateEffectVfx(effectInfo, ownerCard, targetCards);
+        LeaveByRecord(destroyList, banishList);
+        return effect;
+    }
+
+    /// <summary>
+    /// A recorded "set to" debuff: each card's attack and max life become the given values (a
+    /// negative value leaves that one as it is), after the skill's effect; then the record's leaves.
+    /// </summary>
+    public VfxBase SetPowerDown(BattleCardBase ownerCard, List<BattleCardBase> targetCards, int attack, int life, int maxLife,
+        List<BattleCardBase> destroyList, List<NetworkBattleReceiver.DestroyType> destroyTypeList, List<BattleCardBase> banishList,
+        NetworkBattleReceiver.EffectInfo effectInfo, BattleCardBase playVoiceOnDeathCard, List<NetworkBattleReceiver.SideLogSkillInfo> sideLogSkillInfoList)
+    {
+        int setLife = maxLife > 0 ? maxLife : life;
+        foreach (BattleCardBase card in targetCards)
+        {
+            if (card == null)
+            {
+                continue;
+            }
+            int addAttack = attack >= 0 ? attack - card.Atk : 0;
+            int addLife = setLife >= 0 ? setLife - card.MaxLife : 0;
+            if (addAttack != 0 || addLife != 0)
+            {
+                card.AddBuffInfo(new BuffInfo(null, ownerCard, card, addAttack, addLife));
+            }
+        }
+        VfxBase effect = CreateEffectVfx(effectInfo, ownerCard, targetCards);
+        LeaveByRecord(destroyList, banishList);
+        return effect;
+    }
+
+    /// <summary>The cards a step records as destroyed go to their cemeteries and the banished ones leave the game.</summary>
+    private void LeaveByRecord(List<BattleCardBase> destroyList, List<BattleCardBase> banishList)
+    {
+        if (destroyList != null)
+        {
+            foreach (BattleCardBase card in destroyList)
+            {
+                BattlePlayerBase owner = card != null ? card.SelfBattlePlayer : null;
+                if (owner == null || card.IsClass)
+                {
+                    continue;
+                }
+                owner.InPlayCards.Remove(card);
+                owner.HandCardList.Remove(card);
+                owner.DeckCardList.Remove(card);
+                card.MarkDead(CurrentTurn, owner.IsSelfTurn);
+                MoveToCemetery(owner, card);
+            }
+        }
+        if (banishList != null)
+        {
+            foreach (BattleCardBase card in banishList)
+            {
+                BattlePlayerBase owner = card != null ? card.SelfBattlePlayer : null;
+                if (owner == null || card.IsClass)
+                {
+                    continue;
+                }
+                owner.InPlayCards.Remove(card);
+                owner.HandCardList.Remove(card);
+                owner.DeckCardList.Remove(card);
+                if (!owner.BanishedList.Contains(card))
+                {
+                    owner.BanishedList.Add(card);
+                }
+                card.Place = BattleCardBase.CardPlace.Banished;
+            }
+        }
+    }
+
     private static void MoveToCemetery(BattlePlayerBase player, BattleCardBase card)
     {
         if (!player.CemeteryList.Contains(card))
