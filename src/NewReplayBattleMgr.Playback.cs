@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 using UnityEngine;
 using Wizard.Battle.View.Vfx;
@@ -398,6 +399,57 @@ public partial class NewReplayBattleMgr
                 card.Place = BattleCardBase.CardPlace.Banished;
             }
         }
+    }
+
+    /// <summary>
+    /// A recorded cost change, after the skill's effect: for each card (in the order of the lists)
+    /// a set cost (0 or more) makes the cost that value, otherwise the cost goes up or down by the
+    /// added amount; a halving skill halves the cost, rounding up.
+    /// </summary>
+    public VfxBase CostChange(BattleCardBase ownerCard, List<BattleCardBase> targetCards, List<int> addCostList, List<int> setCostList,
+        List<bool> isCostUpList, bool isHalf, bool isSpellCharge, bool isOpenCard, NetworkBattleReceiver.EffectInfo effectInfo)
+    {
+        for (int i = 0; i < targetCards.Count; i++)
+        {
+            BattleCardBase card = targetCards[i];
+            if (card == null)
+            {
+                continue;
+            }
+            int delta;
+            if (isHalf)
+            {
+                delta = (card.Cost + 1) / 2 - card.Cost;
+            }
+            else if (i < setCostList.Count && setCostList[i] >= 0)
+            {
+                delta = setCostList[i] - card.Cost;
+            }
+            else if (i < addCostList.Count)
+            {
+                int amount = Math.Abs(addCostList[i]);
+                delta = i < isCostUpList.Count && !isCostUpList[i] ? -amount : amount;
+            }
+            else
+            {
+                continue;
+            }
+            card.AddCostModifier(delta);
+        }
+        return CreateEffectVfx(effectInfo, ownerCard, targetCards);
+    }
+
+    /// <summary>A recorded countdown change, after the skill's effect: each amulet counts down by the amount (a negative amount counts up).</summary>
+    public VfxBase ChantCountChange(BattleCardBase ownerCard, List<BattleCardBase> targetCards, int changeCount, NetworkBattleReceiver.EffectInfo effectInfo)
+    {
+        foreach (BattleCardBase card in targetCards)
+        {
+            if (card != null)
+            {
+                card.CountDown(changeCount);
+            }
+        }
+        return CreateEffectVfx(effectInfo, ownerCard, targetCards);
     }
 
     private static void MoveToCemetery(BattlePlayerBase player, BattleCardBase card)
