@@ -452,6 +452,48 @@ public partial class NewReplayBattleMgr
         return CreateEffectVfx(effectInfo, ownerCard, targetCards);
     }
 
+    /// <summary>
+    /// The opponent's cards are hidden until a step shows them: the card the replay holds at the
+    /// recorded index becomes the recorded card (same index, place and view). With showFace the
+    /// returned effect turns the view to the new card's face (at once with immediately). A card
+    /// that already is the recorded one stays.
+    /// </summary>
+    public (BattleCardBase, VfxBase) ReplaceReceivedCard(BattleCardBase card, NetworkBattleReceiver.CardInfo cardInfo, BattlePlayerBase player, bool showFace, bool immediately)
+    {
+        if (card == null || cardInfo == null || card.CardId == cardInfo.Id)
+        {
+            return (card, NullVfx.GetInstance());
+        }
+        CardBasePrm parameter = CardBasePrm.GetFromMaster(cardInfo.Id);
+        if (parameter == null)
+        {
+            return (card, NullVfx.GetInstance());
+        }
+        var replaced = new BattleCardBase(new BattleCardBase.BuildInfo(parameter, player.IsPlayer, card.Index, player.ResourceMgr));
+        replaced.Setup(player, player.Opponent);
+        replaced.Place = card.Place;
+        replaced.BattleCardView = card.BattleCardView;
+        foreach (List<BattleCardBase> zone in new[] { player.DeckCardList, player.HandCardList, player.InPlayCards, player.CemeteryList, player.BanishedList })
+        {
+            int pos = zone.IndexOf(card);
+            if (pos >= 0)
+            {
+                zone[pos] = replaced;
+            }
+        }
+        if (!showFace || replaced.BattleCardView == null)
+        {
+            return (replaced, NullVfx.GetInstance());
+        }
+        Action turnFace = () => replaced.BattleCardView.UpdateParameterView(replaced.Atk, replaced.Life, replaced.Cost, replaced.BaseParameter.CardName, replaced.IsInplay);
+        if (immediately)
+        {
+            turnFace();
+            return (replaced, NullVfx.GetInstance());
+        }
+        return (replaced, InstantVfx.Create(turnFace));
+    }
+
     private static void MoveToCemetery(BattlePlayerBase player, BattleCardBase card)
     {
         if (!player.CemeteryList.Contains(card))
