@@ -131,6 +131,10 @@ public partial class NetworkBattleReceiver
         public bool Attackable;
         public bool IsCantAttackClass;
 
+        /// <summary>A hand card's state (hand info steps): whether it can be played and the frame it shows.</summary>
+        public bool IsPlayable;
+        public Wizard.Battle.View.HandCardFrameEffectType FrameEffectType = Wizard.Battle.View.HandCardFrameEffectType.NONE;
+
         public CardInfo()
         {
         }

@@ -62,7 +62,9 @@ public partial class NetworkBattleReceiver
         UpdateAvatarBattleDescInfo, UpdateAttackableEffect, UpdateChoiceBraveButtonEffet, SkillProcessStart, SkillVfxStart,
         SkillVfxEnd, ClearSideLog, ClearDestroyedCardList, PlayEmotion, AttachShortageDeckWin,
         ShortageDeckWin, ShortageDeckLose, SpecialWin, SpecialLose, BattleFinish, MatchStartDraw,
-        FusionCardsInfo, AttachedCardInfo, DeckInfo, StatusPanelInfo, UpdateSkillEffect,
+        // The names the recorder writes its snapshot steps with, for the steps the replay handles:
+        FusionCardsInfo = UpdateFusionCardInfo, AttachedCardInfo = UpdateAttachedCardInfo, DeckInfo = UpdateDeckInfo,
+        StatusPanelInfo = UpdateStatusPanel, UpdateSkillEffect = UpdateInplayInfo,
     }
 
     /// <summary>The buff lines a replay shows in a card's buff detail.</summary>

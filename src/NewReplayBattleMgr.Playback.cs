@@ -494,6 +494,51 @@ public partial class NewReplayBattleMgr
         return (replaced, InstantVfx.Create(turnFace));
     }
 
+    /// <summary>
+    /// The recorded state of hand cards: each card shows whether it can be played and its frame,
+    /// now (isImmediate) or when the step's turn in the queue comes.
+    /// </summary>
+    public VfxBase UpdateHandInfo(List<BattleCardBase> playerHand, List<BattleCardBase> enemyHand, List<NetworkBattleReceiver.CardInfo> cardInfoList,
+        List<BattleCardBase> allPlayerCards, List<BattleCardBase> allEnemyCards, bool isImmediate)
+    {
+        var infos = new List<NetworkBattleReceiver.CardInfo>(cardInfoList);
+        Action update = () =>
+        {
+            foreach (NetworkBattleReceiver.CardInfo info in infos)
+            {
+                BattleCardBase card = GetBattleCardIdx(info.IsSelf ? playerHand : enemyHand, info.Index)
+                    ?? GetBattleCardIdx(info.IsSelf ? allPlayerCards : allEnemyCards, info.Index);
+                if (card != null && card.BattleCardView != null)
+                {
+                    card.BattleCardView.ShowInHandFrameEffect(info.IsPlayable, info.FrameEffectType);
+                }
+            }
+        };
+        if (isImmediate)
+        {
+            update();
+            return NullVfx.GetInstance();
+        }
+        return InstantVfx.Create(update);
+    }
+
+    /// <summary>
+    /// The recorded deck (or reserved cards) of both sides: a card the replay holds as another
+    /// card than the record says (the opponent's hidden deck) becomes the recorded one.
+    /// </summary>
+    public VfxBase UpdateDeckOrReservedInfo(List<BattleCardBase> playerDeck, List<BattleCardBase> enemyDeck, List<NetworkBattleReceiver.CardInfo> cardInfoList)
+    {
+        foreach (NetworkBattleReceiver.CardInfo info in cardInfoList)
+        {
+            BattleCardBase card = GetBattleCardIdx(info.IsSelf ? playerDeck : enemyDeck, info.Index);
+            if (card != null && info.Id != 0 && card.CardId != info.Id && card.SelfBattlePlayer != null)
+            {
+                ReplaceReceivedCard(card, info, card.SelfBattlePlayer, false, false);
+            }
+        }
+        return NullVfx.GetInstance();
+    }
+
     private static void MoveToCemetery(BattlePlayerBase player, BattleCardBase card)
     {
         if (!player.CemeteryList.Contains(card))
