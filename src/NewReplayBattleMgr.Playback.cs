@@ -539,6 +539,161 @@ public partial class NewReplayBattleMgr
         return NullVfx.GetInstance();
     }
 
+    /// <summary>
+    /// The recorded end of the battle: the dead leaders' sides lose and the battle ends with the
+    /// recorded outcome (a draw when both leaders died and the player did not win).
+    /// </summary>
+    public VfxBase BattleFinish(bool isWin, bool isPlayerDead, bool isEnemyDead, FINISH_TYPE finishType, NetworkBattleReceiver.RESULT_CODE resultCode)
+    {
+        if (isPlayerDead)
+        {
+            BattlePlayer.SetLose(BattlePlayerBase.LoseReason.Life);
+        }
+        if (isEnemyDead)
+        {
+            BattleEnemy.SetLose(BattlePlayerBase.LoseReason.Life);
+        }
+        if (!IsBattleEnd)
+        {
+            BATTLE_RESULT_TYPE result = isWin ? BATTLE_RESULT_TYPE.WIN
+                : isPlayerDead && isEnemyDead ? BATTLE_RESULT_TYPE.DRAW : BATTLE_RESULT_TYPE.LOSE;
+            FinishBattle(result, finishType);
+        }
+        return NullVfx.GetInstance();
+    }
+
+    /// <summary>Recorded tokens go onto the side's field, after the owner's effect.</summary>
+    public VfxWithLoading SummonToken(BattlePlayerBase player, BattleCardBase ownerCard, List<NetworkBattleReceiver.CardInfo> cardInfoList,
+        NetworkBattleReceiver.EffectInfo effectInfo, bool isOwnerEffect, bool isIgnoreVoice, bool isRandomVoice, bool isEvoVoice)
+    {
+        var summoned = new List<BattleCardBase>();
+        foreach (NetworkBattleReceiver.CardInfo info in cardInfoList)
+        {
+            BattleCardBase card = CreateRecordedCard(player, info);
+            if (card == null)
+            {
+                continue;
+            }
+            if (player.InPlayCards.Count >= BattlePlayerBase.INPLAY_MAX)
+            {
+                MoveToCemetery(player, card);
+                continue;
+            }
+            player.InPlayCards.Add(card);
+            card.Place = BattleCardBase.CardPlace.InPlay;
+            card.OnEnterPlay(CurrentTurn);
+            summoned.Add(card);
+        }
+        return VfxWithLoadingSequential.Create(CreateEffectVfx(effectInfo, ownerCard, isOwnerEffect ? null : summoned));
+    }
+
+    /// <summary>Recorded tokens go into the side's hand (a full hand sends them to the cemetery), or into the deck when reserved.</summary>
+    public VfxWithLoading TokenDrawCard(BattlePlayerBase player, BattleCardBase ownerCard, List<NetworkBattleReceiver.CardInfo> cardInfoList,
+        List<BattleCardBase> targets, bool isOpen, bool isReserved, NetworkBattleReceiver.EffectInfo effectInfo)
+    {
+        foreach (NetworkBattleReceiver.CardInfo info in cardInfoList)
+        {
+            BattleCardBase card = CreateRecordedCard(player, info);
+            if (card == null)
+            {
+                continue;
+            }
+            if (isReserved)
+            {
+                card.Place = BattleCardBase.CardPlace.Deck;
+                player.DeckCardList.Add(card);
+            }
+            else if (player.HandCardList.Count >= BattlePlayerBase.HAND_MAX)
+            {
+                MoveToCemetery(player, card);
+            }
+            else
+            {
+                player.MoveToHand(card);
+            }
+        }
+        return VfxWithLoadingSequential.Create(CreateEffectVfx(effectInfo, ownerCard, targets));
+    }
+
+    /// <summary>Recorded cards made for later are put into the side's deck.</summary>
+    public VfxWithLoading CreateReservedCard(BattlePlayerBase player, BattleCardBase ownerCard, List<NetworkBattleReceiver.CardInfo> cardInfoList)
+    {
+        foreach (NetworkBattleReceiver.CardInfo info in cardInfoList)
+        {
+            BattleCardBase card = CreateRecordedCard(player, info);
+            if (card != null)
+            {
+                card.Place = BattleCardBase.CardPlace.Deck;
+                player.DeckCardList.Add(card);
+            }
+        }
+        return VfxWithLoadingSequential.Create();
+    }
+
+    /// <summary>
+    /// Recorded cards summoned from the deck, hand or cemetery go onto the side's field (a full
+    /// field sends them to the cemetery), after the owner's effect.
+    /// </summary>
+    public VfxWithLoading SummonCard(BattlePlayerBase player, BattleCardBase ownerCard, List<BattleCardBase> targets, bool isDeckSelf, bool isBurialRite,
+        NetworkBattleReceiver.EffectInfo effectInfo, bool isIgnoreVoice, List<NetworkBattleReceiver.CardInfo> cardInfoList)
+    {
+        foreach (BattleCardBase card in targets)
+        {
+            if (card == null)
+            {
+                continue;
+            }
+            BattlePlayerBase owner = card.SelfBattlePlayer ?? player;
+            owner.DeckCardList.Remove(card);
+            owner.HandCardList.Remove(card);
+            owner.CemeteryList.Remove(card);
+            if (owner.InPlayCards.Contains(card))
+            {
+                continue;
+            }
+            if (owner.InPlayCards.Count >= BattlePlayerBase.INPLAY_MAX)
+            {
+                MoveToCemetery(owner, card);
+                continue;
+            }
+            owner.InPlayCards.Add(card);
+            card.Place = BattleCardBase.CardPlace.InPlay;
+            card.OnEnterPlay(CurrentTurn);
+        }
+        return VfxWithLoadingSequential.Create(CreateEffectVfx(effectInfo, ownerCard, targets));
+    }
+
+    /// <summary>Recorded transformations: each card becomes the card id at its position, in its place, after the effect.</summary>
+    public VfxBase Metamorphose(BattleCardBase ownerCard, List<BattleCardBase> targetCards, List<int> cardIdList, NetworkBattleReceiver.EffectInfo effectInfo)
+    {
+        var steps = new List<VfxBase> { CreateEffectVfx(effectInfo, ownerCard, targetCards) };
+        for (int i = 0; i < targetCards.Count && i < cardIdList.Count; i++)
+        {
+            BattleCardBase card = targetCards[i];
+            if (card == null || card.SelfBattlePlayer == null)
+            {
+                continue;
+            }
+            var info = new NetworkBattleReceiver.CardInfo { Id = cardIdList[i], Index = card.Index, IsSelf = card.IsPlayer };
+            var (transformed, turnFace) = ReplaceReceivedCard(card, info, card.SelfBattlePlayer, true, false);
+            steps.Add(turnFace);
+        }
+        return SequentialVfxPlayer.Create(steps);
+    }
+
+    /// <summary>A card of the side made from a record (its id and index), or null when the card master lacks the id.</summary>
+    private static BattleCardBase CreateRecordedCard(BattlePlayerBase player, NetworkBattleReceiver.CardInfo info)
+    {
+        CardBasePrm parameter = info != null ? CardBasePrm.GetFromMaster(info.Id) : null;
+        if (parameter == null)
+        {
+            return null;
+        }
+        var card = new BattleCardBase(new BattleCardBase.BuildInfo(parameter, player.IsPlayer, info.Index, player.ResourceMgr));
+        card.Setup(player, player.Opponent);
+        return card;
+    }
+
     private static void MoveToCemetery(BattlePlayerBase player, BattleCardBase card)
     {
         if (!player.CemeteryList.Contains(card))
