@@ -694,6 +694,57 @@ public partial class NewReplayBattleMgr
         return card;
     }
 
+    /// <summary>The recorded BP change of a side (negative spends it).</summary>
+    public VfxBase AddBp(BattleCardBase ownerCard, BattlePlayerBase player, int addBpCount, bool isPlayerSide = false)
+    {
+        return player.AddBp(addBpCount, ownerCard);
+    }
+
+    /// <summary>
+    /// Around an evolution the hand's frames are first put out (isHide) and then shown again as
+    /// the record gives them for each card.
+    /// </summary>
+    public VfxBase UpdateHandEffect(List<BattleCardBase> handCards, List<NetworkBattleReceiver.CardInfo> handCardInfoList, bool isHide)
+    {
+        var hand = new List<BattleCardBase>(handCards);
+        var infos = handCardInfoList != null ? new List<NetworkBattleReceiver.CardInfo>(handCardInfoList) : new List<NetworkBattleReceiver.CardInfo>();
+        return InstantVfx.Create(() =>
+        {
+            foreach (BattleCardBase card in hand)
+            {
+                if (card == null || card.BattleCardView == null)
+                {
+                    continue;
+                }
+                NetworkBattleReceiver.CardInfo info = infos.Find(i => i.Index == card.Index);
+                if (isHide || info == null)
+                {
+                    card.BattleCardView.ShowInHandFrameEffect(false);
+                }
+                else
+                {
+                    card.BattleCardView.ShowInHandFrameEffect(info.IsPlayable, info.FrameEffectType);
+                }
+            }
+        });
+    }
+
+    /// <summary>The player's hand shows again which cards can be played now (after a pick ends).</summary>
+    public VfxBase ShowHandEffect()
+    {
+        BattlePlayerBase player = BattlePlayer;
+        return InstantVfx.Create(() =>
+        {
+            foreach (BattleCardBase card in player.HandCardList)
+            {
+                if (card != null && card.BattleCardView != null)
+                {
+                    card.BattleCardView.ShowInHandFrameEffect(player.CanPlay(card));
+                }
+            }
+        });
+    }
+
     private static void MoveToCemetery(BattlePlayerBase player, BattleCardBase card)
     {
         if (!player.CemeteryList.Contains(card))
