@@ -1,6 +1,6 @@
 using LitJson;
 
-public static class JsonDataExtension
+public static partial class JsonDataExtension
 {
 	/// <summary>
 	/// キーを指定して LitJson.JsonData から値を取得する

@@ -745,6 +745,26 @@ public partial class NewReplayBattleMgr
         });
     }
 
+    /// <summary>A card leaving the deck takes the cost the record gives it (earlier changes are replaced by it).</summary>
+    public void ClearAndUpdateParameterModifier(BattleCardBase card, NetworkBattleReceiver.CardInfo cardInfo)
+    {
+        if (card == null || cardInfo == null)
+        {
+            return;
+        }
+        card.AddCostModifier(cardInfo.Cost - card.Cost);
+    }
+
+    /// <summary>A card takes the cost the record gives it, and its view shows its values.</summary>
+    public void UpdateParameterModifierAndCostView(BattleCardBase card, NetworkBattleReceiver.CardInfo cardInfo)
+    {
+        ClearAndUpdateParameterModifier(card, cardInfo);
+        if (card != null && card.BattleCardView != null)
+        {
+            card.BattleCardView.UpdateParameterView(card.Atk, card.Life, card.Cost, card.BaseParameter.CardName, card.IsInplay);
+        }
+    }
+
     private static void MoveToCemetery(BattlePlayerBase player, BattleCardBase card)
     {
         if (!player.CemeteryList.Contains(card))
