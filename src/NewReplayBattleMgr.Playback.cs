@@ -765,6 +765,70 @@ public partial class NewReplayBattleMgr
         }
     }
 
+    /// <summary>
+    /// A played card turns into another card (accelerate, crystallize, choice): the new card of
+    /// the side takes the played card's view; the caller puts it in the hand in its place.
+    /// </summary>
+    public BattleCardBase CreateTransformCard(BattlePlayerBase player, BattleCardBase playCard, int transformCardId, SequentialVfxPlayer createVfx, bool isTransformPlay)
+    {
+        BattleCardBase transformed = player.CreateNextIndexCard(transformCardId);
+        transformed.Place = playCard.Place;
+        transformed.BattleCardView = playCard.BattleCardView;
+        return transformed;
+    }
+
+    /// <summary>The transformed card's view shows the new card's values.</summary>
+    public VfxBase SetupTransformCard(BattleCardBase playCard, BattleCardBase from, bool isTransformPlay, bool isEnemy)
+    {
+        return InstantVfx.Create(() =>
+        {
+            if (playCard.BattleCardView != null)
+            {
+                playCard.BattleCardView.UpdateParameterView(playCard.Atk, playCard.Life, playCard.Cost, playCard.BaseParameter.CardName, playCard.IsInplay);
+            }
+        });
+    }
+
+    /// <summary>
+    /// A choice brave card played from the leader: a new card of the leader's side, shown in the
+    /// view of the choice card picked for it (when there was one).
+    /// </summary>
+    public BattleCardBase ReplaceChoiceBraveCard(BattleCardBase classCard, int cardId, BattleCardBase from)
+    {
+        BattleCardBase card = classCard.SelfBattlePlayer.CreateNextIndexCard(cardId);
+        card.Place = BattleCardBase.CardPlace.Hand;
+        if (from != null)
+        {
+            card.BattleCardView = from.BattleCardView;
+        }
+        return card;
+    }
+
+    /// <summary>
+    /// A skill changed the side's deck: each recorded card is in the deck as recorded (an
+    /// opponent's hidden card becomes the recorded one, a new card is put in), after the effect.
+    /// </summary>
+    public VfxBase UpdateDeck(BattlePlayerBase player, BattleCardBase ownerCard, List<NetworkBattleReceiver.CardInfo> cardInfoList, bool isChange, bool isOpen,
+        NetworkBattleReceiver.EffectInfo effectInfo)
+    {
+        foreach (NetworkBattleReceiver.CardInfo info in cardInfoList)
+        {
+            BattleCardBase card = GetBattleCardIdx(player.DeckCardList, info.Index);
+            if (card != null)
+            {
+                ReplaceReceivedCard(card, info, player, false, false);
+                continue;
+            }
+            BattleCardBase added = CreateRecordedCard(player, info);
+            if (added != null)
+            {
+                added.Place = BattleCardBase.CardPlace.Deck;
+                player.DeckCardList.Add(added);
+            }
+        }
+        return CreateEffectVfx(effectInfo, ownerCard, null);
+    }
+
     private static void MoveToCemetery(BattlePlayerBase player, BattleCardBase card)
     {
         if (!player.CemeteryList.Contains(card))
