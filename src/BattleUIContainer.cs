@@ -28,14 +28,14 @@ public class BattleUIContainer : MonoBehaviour
             ButtonControl._isBattleMenuOptionsButtonPressable = true;
     }
 
-    /// <summary>Turns the menu off; an open menu is closed.</summary>
-    public void DisableMenu()
+    /// <summary>Turns the menu off; an open menu is closed unless told otherwise.</summary>
+    public void DisableMenu(bool isCloseOpenMenu = true)
     {
         _isEnableMenu = false;
         if (ButtonControl == null)
             return;
         ButtonControl._isBattleMenuOptionsButtonPressable = false;
-        if (ButtonControl.IsBattleMenuOpen)
+        if (isCloseOpenMenu && ButtonControl.IsBattleMenuOpen)
             ButtonControl.HideBattleMenu(true);
     }
 }

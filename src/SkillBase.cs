@@ -159,6 +159,23 @@ public abstract class SkillBase
     public bool IsWhenEvolveSkill { get { return Timing == SkillTiming.WHEN_EVOLVE; } }
 
     /// <summary>
+    /// A burial rite: the player picks a follower of the hand that is put into play and
+    /// destroyed at once, as the cost of the skill (the master data names it in the skill's
+    /// condition, target or option).
+    /// </summary>
+    public bool IsBurialRite
+    {
+        get
+        {
+            var info = SkillPrm != null ? SkillPrm.buildInfo : null;
+            return info != null && ((info._condition ?? "") + "|" + (info._target ?? "") + "|" + (info._option ?? "")).Contains("burial_rite");
+        }
+    }
+
+    /// <summary>Set when the player has finished picking the skill's targets.</summary>
+    public bool SelectCompleteFlag { get; set; }
+
+    /// <summary>
     /// The skill lets the player pick its targets.
     /// </summary>
     public bool IsUserSelectType
