@@ -16,6 +16,7 @@ namespace Wizard.Battle.Tutorial
             POPUP,
             PLAY,
             ATTACK,
+            EVOLVE,
             EVOLVE_DRAG,
             SELECT_SELF,
             SELECT_ENEMY,
@@ -25,30 +26,30 @@ namespace Wizard.Battle.Tutorial
         /// <summary>The target id of an attack on the opposing class (leader).</summary>
         public const int CLASS_TARGET_ID = 0;
 
-        public ActionType Type { get; private set; }
+        public readonly ActionType actionType;
 
-        /// <summary>The card the step is done with (0: none).</summary>
-        public int CardId { get; private set; }
+        /// <summary>The card the step is done with (0: none), by base card id.</summary>
+        public readonly int targetCardID1;
 
-        /// <summary>The card an attack goes at (0: the opposing class).</summary>
-        public int TargetCardId { get; private set; }
+        /// <summary>The card an attack or a pick goes at (0: the opposing class), by base card id.</summary>
+        public readonly int targetCardID2;
 
         public bool IsCurrent { get; private set; }
 
         public bool IsSucceeded { get; private set; }
 
-        public event Action OnBecomeCurrentAction;
+        public Action OnBecomeCurrentAction;
 
         /// <summary>Handlers whose effects play when the step becomes current (popups).</summary>
-        public event Func<VfxBase> OnBecomeCurrentActionFunc;
+        public Func<VfxBase> OnBecomeCurrentActionFunc;
 
-        public event Action OnActionSuccess;
+        public Action OnActionSuccess;
 
         public TutorialAction(ActionType type, int cardId = 0, int targetCardId = CLASS_TARGET_ID)
         {
-            Type = type;
-            CardId = cardId;
-            TargetCardId = targetCardId;
+            actionType = type;
+            targetCardID1 = cardId;
+            targetCardID2 = targetCardId;
         }
 
         /// <summary>The step becomes the one the tutorial waits for; returns its effects.</summary>
@@ -75,7 +76,7 @@ namespace Wizard.Battle.Tutorial
         /// <summary>Whether the step is done with this card (any card when the step names none).</summary>
         public bool IsCard(BattleCardBase card)
         {
-            return card != null && (CardId == 0 || card.CardId == CardId);
+            return card != null && (targetCardID1 == 0 || card.BaseParameter.BaseCardId == targetCardID1);
         }
 
         /// <summary>Whether the card is the target the step names (the class when the id is 0).</summary>
@@ -83,7 +84,7 @@ namespace Wizard.Battle.Tutorial
         {
             if (card == null)
                 return false;
-            return TargetCardId == CLASS_TARGET_ID ? card.IsClass : card.CardId == TargetCardId;
+            return targetCardID2 == CLASS_TARGET_ID ? card.IsClass : card.BaseParameter.BaseCardId == targetCardID2;
         }
     }
 }

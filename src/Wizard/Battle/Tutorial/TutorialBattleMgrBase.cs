@@ -129,6 +129,7 @@ namespace Wizard.Battle.Tutorial
             var enemyDeck = CreateEnemyDeck();
             SetupBattle(ClanOf(PlayerCharaID, playerDeck), ToParameters(playerDeck),
                 ClanOf(EnemyClassID, enemyDeck), ToParameters(enemyDeck), isPlayerFirst);
+            SetupEnemyAI();
             BattleEnemy.EnableEnemyAI = false;
             BattlePlayer.SetupTutorialState(playerDeck, CreateInitialPlayerHand(), BattlePlayerBase.CLASS_LIFE, 0, BattlePlayer.Ep, 0, 0, 0, 0);
             BattleEnemy.SetupTutorialState(enemyDeck, CreateInitialEnemyHand(), BattlePlayerBase.CLASS_LIFE, 0, BattleEnemy.Ep, 0, 0, 0, 0);
@@ -236,14 +237,14 @@ namespace Wizard.Battle.Tutorial
         public bool IsActionTypeExecutable(TutorialAction.ActionType type)
         {
             var action = CurrentPlayerAction;
-            return action != null && action.Type == type;
+            return action != null && action.actionType == type;
         }
 
         /// <summary>Whether the card may be picked (or used) now: the current step is of this kind and names it.</summary>
         public bool IsCardSelectableDuringCurrentAction(BattleCardBase card, TutorialAction.ActionType type)
         {
             var action = CurrentPlayerAction;
-            if (action == null || action.Type != type || card == null)
+            if (action == null || action.actionType != type || card == null)
                 return false;
             switch (type)
             {
@@ -260,7 +261,7 @@ namespace Wizard.Battle.Tutorial
         public bool IsAttackAllowed(BattleCardBase attacker, BattleCardBase target)
         {
             var action = CurrentPlayerAction;
-            return action != null && action.Type == TutorialAction.ActionType.ATTACK && action.IsCard(attacker) && action.IsTarget(target);
+            return action != null && action.actionType == TutorialAction.ActionType.ATTACK && action.IsCard(attacker) && action.IsTarget(target);
         }
 
         /// <summary>
@@ -278,13 +279,13 @@ namespace Wizard.Battle.Tutorial
             switch (operation)
             {
                 case "play":
-                    matches = action.Type == TutorialAction.ActionType.PLAY;
+                    matches = action.actionType == TutorialAction.ActionType.PLAY;
                     break;
                 case "evolve":
-                    matches = action.Type == TutorialAction.ActionType.EVOLVE_DRAG;
+                    matches = action.actionType == TutorialAction.ActionType.EVOLVE_DRAG || action.actionType == TutorialAction.ActionType.EVOLVE;
                     break;
                 case "attack":
-                    matches = action.Type == TutorialAction.ActionType.ATTACK;
+                    matches = action.actionType == TutorialAction.ActionType.ATTACK;
                     break;
                 default:
                     matches = false;
@@ -294,7 +295,7 @@ namespace Wizard.Battle.Tutorial
                 return;
             SucceedCurrentAction();
             var next = CurrentPlayerAction;
-            while (next != null && (next.Type == TutorialAction.ActionType.SELECT_ENEMY || next.Type == TutorialAction.ActionType.SELECT_SELF))
+            while (next != null && (next.actionType == TutorialAction.ActionType.SELECT_ENEMY || next.actionType == TutorialAction.ActionType.SELECT_SELF))
             {
                 SucceedCurrentAction();
                 next = CurrentPlayerAction;
@@ -318,7 +319,7 @@ namespace Wizard.Battle.Tutorial
             if (IsBattleEnd || BattlePlayer == null || !VfxMgr.IsEnd)
                 return;
             var action = CurrentPlayerAction;
-            if (action != null && action.Type == TutorialAction.ActionType.WAIT && BattlePlayer.IsSelfTurn)
+            if (action != null && action.actionType == TutorialAction.ActionType.WAIT && BattlePlayer.IsSelfTurn)
             {
                 SucceedCurrentAction();
                 return;
@@ -330,7 +331,16 @@ namespace Wizard.Battle.Tutorial
         private void PlayEnemyStep()
         {
             if (_enemyTurnActions == null)
+            {
+                if ((_enemyTurns == null || _enemyTurns.Count == 0) && EnemyAI != null)
+                {
+                    // The script is over: the computer plays the enemy on its own from now on.
+                    BattleEnemy.EnableEnemyAI = true;
+                    SetupNextTurnActions();
+                    return;
+                }
                 _enemyTurnActions = _enemyTurns != null && _enemyTurns.Count > 0 ? _enemyTurns.Dequeue() : new TutorialSingleTurnActions(null);
+            }
             var action = _enemyTurnActions.Current;
             if (action == null)
             {
@@ -339,7 +349,7 @@ namespace Wizard.Battle.Tutorial
                 VfxMgr.RegisterSequentialVfx(OperateMgr.TurnEndOperation(false));
                 return;
             }
-            switch (action.Type)
+            switch (action.actionType)
             {
                 case TutorialAction.ActionType.PLAY:
                     var card = BattleEnemy.HandCardList.FirstOrDefault(action.IsCard);
@@ -347,11 +357,12 @@ namespace Wizard.Battle.Tutorial
                         VfxMgr.RegisterSequentialVfx(OperateMgr.PlayCard(card, false));
                     break;
                 case TutorialAction.ActionType.ATTACK:
+                case TutorialAction.ActionType.EVOLVE:
                 case TutorialAction.ActionType.EVOLVE_DRAG:
                     var actor = BattleEnemy.InPlayCards.FirstOrDefault(action.IsCard);
                     if (actor == null)
                         break;
-                    if (action.Type == TutorialAction.ActionType.EVOLVE_DRAG)
+                    if (action.actionType != TutorialAction.ActionType.ATTACK)
                     {
                         VfxMgr.RegisterSequentialVfx(OperateMgr.EvolutionCard(actor, false));
                         break;
@@ -381,7 +392,7 @@ namespace Wizard.Battle.Tutorial
         protected VfxBase CreateTutorialPopupVfx()
         {
             var action = CurrentPlayerAction;
-            if (action == null || action.Type != TutorialAction.ActionType.POPUP || _isPopupShowing)
+            if (action == null || action.actionType != TutorialAction.ActionType.POPUP || _isPopupShowing)
                 return NullVfx.GetInstance();
             return InstantVfx.Create(() => ShowPopup(action));
         }
@@ -408,7 +419,7 @@ namespace Wizard.Battle.Tutorial
         {
             IsSkipEnabled = false;
             var action = CurrentPlayerAction;
-            if (_isPopupShowing && action != null && action.Type == TutorialAction.ActionType.POPUP)
+            if (_isPopupShowing && action != null && action.actionType == TutorialAction.ActionType.POPUP)
             {
                 _isPopupShowing = false;
                 SucceedCurrentAction();

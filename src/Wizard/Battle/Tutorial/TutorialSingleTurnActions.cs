@@ -21,6 +21,12 @@ namespace Wizard.Battle.Tutorial
 
         public int RemainingCount { get { return _actions.Count; } }
 
+        /// <summary>Takes the next step out (null when the turn's steps are done).</summary>
+        public TutorialAction GetNextAction()
+        {
+            return _actions.Count > 0 ? _actions.Dequeue() : null;
+        }
+
         /// <summary>The current step succeeded: the next one becomes current (returned).</summary>
         public TutorialAction Advance()
         {
