@@ -111,6 +111,7 @@ public partial class NetworkBattleReceiver
     {
         if (IsStopped)
             return false;
+        _battleMgr._lastReceivedData = data;
         object seqObj;
         if (hasSequenceNumber && data.TryGetValue(KEY_SEQUENCE, out seqObj))
         {
@@ -230,7 +231,7 @@ public partial class NetworkBattleReceiver
     {
         bool isEnemyCard = receivedIndex < 0;
         int index = isEnemyCard ? -receivedIndex - 1 : receivedIndex;
-        var side = isEnemyCard ? _battleMgr.BattleEnemy : _battleMgr.BattlePlayer;
+        var side = isEnemyCard ? (Wizard.Battle.Player.BattlePlayerBase) _battleMgr.BattleEnemy : _battleMgr.BattlePlayer;
         if (side == null)
             return null;
         var card = _battleMgr.GetBattleCardIdx(side.HandCardList.Concat(side.ClassAndInPlayCardList), index);

@@ -157,6 +157,22 @@ public partial class NetworkBattleSender
         Send(NetworkBattleDefine.NetworkBattleURI.TurnEnd, new Dictionary<string, object>());
     }
 
+    /// <summary>The turn is over for good (the battle ended during it).</summary>
+    public void SendTurnEndFinal(bool isPlayerTurn)
+    {
+        Send(NetworkBattleDefine.NetworkBattleURI.TurnEndFinal, new Dictionary<string, object> { { "isSelf", isPlayerTurn } });
+    }
+
+    /// <summary>Answers a message of the opponent with its sequence number.</summary>
+    public void SendEcho(Dictionary<string, object> receivedData)
+    {
+        var info = new Dictionary<string, object>();
+        object seq;
+        if (receivedData != null && receivedData.TryGetValue(NetworkBattleReceiver.KEY_SEQUENCE, out seq))
+            info[NetworkBattleReceiver.KEY_SEQUENCE] = seq;
+        Send(NetworkBattleDefine.NetworkBattleURI.Echo, info);
+    }
+
     public void SendRetire()
     {
         Send(NetworkBattleDefine.NetworkBattleURI.Retire, new Dictionary<string, object>());

@@ -106,7 +106,7 @@ namespace Game.Tests
             Assert.IsType<ResultPhase>(mgr.GetCurrentPhase());
             Assert.True(mgr.IsBattleEnd);
             Assert.Contains(mgr.BattleResult, new[] { BattleManagerBase.BATTLE_RESULT_TYPE.WIN, BattleManagerBase.BATTLE_RESULT_TYPE.LOSE });
-            var loser = mgr.BattleResult == BattleManagerBase.BATTLE_RESULT_TYPE.WIN ? mgr.BattleEnemy : mgr.BattlePlayer;
+            var loser = mgr.BattleResult == BattleManagerBase.BATTLE_RESULT_TYPE.WIN ? (BattlePlayerBase) mgr.BattleEnemy : mgr.BattlePlayer;
             Assert.True(loser.Class.Life <= 0 || loser.Lose == BattlePlayerBase.LoseReason.DeckOut);
             Assert.True(mgr.CurrentTurn > 4);
             // The cards' skills resolved through the skill classes during the battle.

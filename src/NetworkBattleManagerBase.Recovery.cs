@@ -1,0 +1,135 @@
+using System;
+using System.Collections.Generic;
+using Wizard.Battle.Recovery;
+using Wizard.Battle.View.Vfx;
+
+/// <summary>
+/// The network battle's side of a recovery (a reconnect rebuilds the battle from the server's
+/// log) and of the end: turn starts under the network's control, the time already used, the
+/// server's judgement, the disconnection display.
+/// </summary>
+public partial class NetworkBattleManagerBase
+{
+    /// <summary>The recovery in progress (null when none).</summary>
+    public RecoveryController _recoveryController;
+
+    /// <summary>A special win found while the log was replayed; it plays once the recovery ends.</summary>
+    public VfxBase _specialWinVfx;
+
+    /// <summary>The last message taken from the opponent (the echo after a recovery answers it).</summary>
+    public Dictionary<string, object> _lastReceivedData;
+
+    public bool IsShowDisconnectPanel { get; set; }
+
+    public bool IsShowOpponentDisconnectPanel { get; set; }
+
+    /// <summary>The time of the current turn (or mulligan) already used before the reconnect.</summary>
+    public float RecoveryExtendTime { get; private set; }
+
+    /// <summary>When the AI's recovered turn started (Unix seconds, -1: not known).</summary>
+    public long RecoveryTurnStartTime { get; private set; }
+
+    public bool IsRecoveredAfterMulligan { get; private set; }
+
+    /// <summary>Set when the turn timer counts down from the start of the recovered turn.</summary>
+    public bool IsTimeDecrement { get; private set; }
+
+    /// <summary>Whether the player's turn comes next (it is not the player's turn now).</summary>
+    public bool IsBeforePlayerTurn { get { return !IsBattleEnd && BattlePlayer != null && !BattlePlayer.IsSelfTurn; } }
+
+    public VfxBase ControlTurnStartPlayer()
+    {
+        return StartTurnOf(BattlePlayer);
+    }
+
+    public VfxBase ControlTurnStartOpponent()
+    {
+        return StartTurnOf(BattleEnemy);
+    }
+
+    /// <summary>The battle ended during a turn: the server is told the turn is over for good.</summary>
+    public void BattleFinishToTurnEndFinal(bool isPlayerTurn)
+    {
+        NetworkSender.SendTurnEndFinal(isPlayerTurn);
+    }
+
+    /// <summary>Answers the last message taken from the opponent once the recovery is over.</summary>
+    public void SendEchoRecovery(Dictionary<string, object> lastReceivedData)
+    {
+        NetworkSender.SendEcho(lastReceivedData);
+    }
+
+    /// <summary>
+    /// The field and the hands are rebuilt: what can be played is shown again, then the recovery
+    /// goes on.
+    /// </summary>
+    public virtual void SetupFieldAndHandAfterRecovery(Action onEndRecoveryCallback, RecoveryOperationInfo aiBattleRecoveryData = null)
+    {
+        BattlePlayer.UpdateHandCardsPlayability(true);
+        if (onEndRecoveryCallback != null)
+            onEndRecoveryCallback();
+    }
+
+    /// <summary>The time already used of the turn (or of the mulligan) before the reconnect.</summary>
+    public virtual void RecoveryTimeOutSetting(float extendTime, bool isMulliganEnd, long startTime = -1L)
+    {
+        RecoveryExtendTime = extendTime;
+        IsRecoveredAfterMulligan = isMulliganEnd;
+        RecoveryTurnStartTime = startTime;
+    }
+
+    public void SetTimeDecrementFlag(bool isDecrement)
+    {
+        IsTimeDecrement = isDecrement;
+    }
+
+    /// <summary>
+    /// Judges the battle by its state: when a class is dead the game end sequence starts (both
+    /// dead: the side whose turn it is loses).
+    /// </summary>
+    public virtual VfxBase JudgeBattleResult()
+    {
+        bool playerDead = BattlePlayer.Class.Life <= 0;
+        bool enemyDead = BattleEnemy.Class.Life <= 0;
+        if (!playerDead && !enemyDead)
+            return NullVfx.GetInstance();
+        bool hasWon = playerDead && enemyDead ? !BattlePlayer.IsSelfTurn : enemyDead;
+        return InstantVfx.Create(() => InitiateGameEndSequence(hasWon));
+    }
+
+    /// <summary>The server is asked to judge the end, then the rules end the battle.</summary>
+    public override void InitiateGameEndSequence(bool isPlayer)
+    {
+        FinishBattleSend(NetworkBattleSender.JUDGE_RESULT_STATUS.Normal, isPlayer, true);
+        base.InitiateGameEndSequence(isPlayer);
+    }
+
+    /// <summary>The player lost by staying disconnected too long.</summary>
+    protected virtual void DisconnectLose()
+    {
+        JudgeResultReceiveCode = NetworkBattleReceiver.RESULT_CODE.DisconnectLose;
+        SettingNetworkBattleEnd();
+        if (!IsBattleEnd)
+            FinishBattle(BATTLE_RESULT_TYPE.LOSE, FINISH_TYPE.DISCONNECT);
+    }
+
+    /// <summary>While disconnected the player cannot touch the battle, and the panel says so.</summary>
+    protected virtual void ControlDisconnectOffTouchAndView(bool flag)
+    {
+        IsShowDisconnectPanel = flag;
+        if (TouchControl == null)
+            return;
+        TouchControl.IsDisconnect = flag;
+        if (flag)
+            TouchControl.SetDisableTouch();
+        else
+            TouchControl.SetEnableTouch();
+    }
+
+    /// <summary>A battle that was not recovered starts recording its operations for a later recovery.</summary>
+    protected virtual void FirstRecoverySetting()
+    {
+        if (!IsRecovery)
+            StartRecoveryRecording();
+    }
+}
