@@ -19,6 +19,24 @@ public partial class NetworkBattleManagerBase
     /// <summary>The last message taken from the opponent (the echo after a recovery answers it).</summary>
     public Dictionary<string, object> _lastReceivedData;
 
+    /// <summary>What the battle knows of the exchange with the opponent.</summary>
+    public NetworkBattleData networkBattleData { get; set; }
+
+    /// <summary>
+    /// Answers the server for a message taken: the card and operation it was about, whether it
+    /// was the opponent's turn end, whether the recovery is over.
+    /// </summary>
+    public void SendEcho(int playCardIndex, string actionType, bool isTurnEnd, bool isRecoveryEnd)
+    {
+        NetworkSender.SendEcho(new Dictionary<string, object>
+        {
+            { NetworkBattleSender.KEY_CARD_INDEX, playCardIndex },
+            { NetworkBattleSender.KEY_OPERATION, actionType ?? string.Empty },
+            { "isTurnEnd", isTurnEnd },
+            { "isRecoveryEnd", isRecoveryEnd },
+        });
+    }
+
     public bool IsShowDisconnectPanel { get; set; }
 
     public bool IsShowOpponentDisconnectPanel { get; set; }

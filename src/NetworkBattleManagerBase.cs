@@ -52,6 +52,7 @@ public partial class NetworkBattleManagerBase : BattleManagerBase
         NetworkSender = new NetworkBattleSender(this);
         SendIntervalTriggerMain = new SendIntervalTrigger();
         _networkBattleReceiver = new NetworkBattleReceiver(this);
+        networkBattleData = new NetworkBattleData(this);
     }
 
     public NetworkBattleReceiver GetNetworkBattleReceiver()

@@ -112,6 +112,8 @@ public partial class NetworkBattleReceiver
         if (IsStopped)
             return false;
         _battleMgr._lastReceivedData = data;
+        if (_battleMgr.networkBattleData != null)
+            _battleMgr.networkBattleData.SetReceiveData(new ReceiveData(uri, data));
         object seqObj;
         if (hasSequenceNumber && data.TryGetValue(KEY_SEQUENCE, out seqObj))
         {

@@ -163,13 +163,10 @@ public partial class NetworkBattleSender
         Send(NetworkBattleDefine.NetworkBattleURI.TurnEndFinal, new Dictionary<string, object> { { "isSelf", isPlayerTurn } });
     }
 
-    /// <summary>Answers a message of the opponent with its sequence number.</summary>
+    /// <summary>Answers a message of the opponent (its sequence number and what it was about).</summary>
     public void SendEcho(Dictionary<string, object> receivedData)
     {
-        var info = new Dictionary<string, object>();
-        object seq;
-        if (receivedData != null && receivedData.TryGetValue(NetworkBattleReceiver.KEY_SEQUENCE, out seq))
-            info[NetworkBattleReceiver.KEY_SEQUENCE] = seq;
+        var info = receivedData != null ? new Dictionary<string, object>(receivedData) : new Dictionary<string, object>();
         Send(NetworkBattleDefine.NetworkBattleURI.Echo, info);
     }
 

@@ -31,3 +31,6 @@ namespace Bpl { }
 namespace Revengers.Battle { }
 namespace com.pellarel.Wizard { }
 namespace Wizard.Battle.UIBattle { }
+namespace BattlePackParam { }
+namespace NetworkBattlePackParam { }
+namespace NetworkingParam { }

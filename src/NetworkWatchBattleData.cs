@@ -1,0 +1,28 @@
+using System.Collections.Generic;
+using System.Linq;
+
+/// <summary>
+/// The battle data of a battle whose both sides come from the messages (watching, replay,
+/// recovery): the cards a message reveals take the place of the cards the battle had at their
+/// indexes.
+/// </summary>
+public class NetworkWatchBattleData : NetworkBattleData
+{
+    public NetworkWatchBattleData(NetworkBattleManagerBase battleMgr) : base(battleMgr)
+    {
+    }
+
+    protected virtual ReplaceReceivedCard CreateReplaceReceivedCard(CardDataModel cardData)
+    {
+        return new ReplaceReceivedCard(_battleMgr, cardData);
+    }
+
+    /// <summary>The cards of the last message are put in place; returns them.</summary>
+    public List<BattleCardBase> ReplaceReceivedCards()
+    {
+        return GetReceiveData().GetReceiveCardList()
+            .Select(c => CreateReplaceReceivedCard(c).Replace())
+            .Where(c => c != null)
+            .ToList();
+    }
+}
