@@ -12,6 +12,7 @@ using Wizard.Battle.Touch;
 using Wizard.Battle.UI;
 using Wizard.Battle.View;
 using Wizard.Battle.View.Vfx;
+using LogType = Wizard.Battle.UI.LogType;
 
 #pragma warning disable 0219
 #pragma warning disable 0414

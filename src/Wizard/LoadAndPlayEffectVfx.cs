@@ -14,7 +14,7 @@ namespace Wizard
 				/// Loads an effect and its sound first, then plays both together with a fixed wait,
 				/// so the step lasts at least waitTime.
 				/// </summary>
-				public class LoadAndPlayEffectVfx : VfxWithLoadingSequential
+				public partial class LoadAndPlayEffectVfx : VfxWithLoadingSequential
 				{
 					public string LoadFileName
 					{
