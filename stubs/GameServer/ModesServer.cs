@@ -1,4 +1,4 @@
-// Stand-in for the game's server, modes part: the two-pick draft APIs (arena_two_pick/*, a run per user kept in memory), practice puzzle start/finish, ranking seasons.
+// Stand-in for the game's server, modes part: the two-pick draft APIs (arena_two_pick/*, a run per user kept in memory, its battles' results), practice puzzles (the shipped puzzle master, start/finish), ranking seasons (none held).
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -43,7 +43,7 @@ namespace GameServer
 		/// <summary>
 		/// Adds the arena APIs to the server's table (called from Server's constructor).
 		/// </summary>
-		public static void Register(Dictionary<string, Func<Server.Call, JsonObject>> handlers)
+		public static void Register(Dictionary<string, Func<Server.Call, JsonNode>> handlers)
 		{
 			handlers["arena_two_pick/top"] = Top;
 			handlers["arena_two_pick/entry"] = Entry;
@@ -51,9 +51,49 @@ namespace GameServer
 			handlers["arena_two_pick/card_choose"] = CardChoose;
 			handlers["arena_two_pick/retire"] = c => End(c, true);
 			handlers["arena_two_pick/finish"] = c => End(c, false);
+			foreach (string battle in new[] { "arena_two_pick_battle", "arena_two_pick_chaos_battle", "arena_two_pick_cube_battle" })
+			{
+				handlers[battle + "/finish"] = BattleFinish;
+			}
 			handlers["basic_puzzle/start"] = PuzzleStart;
 			handlers["basic_puzzle/finish"] = PuzzleFinish;
 			handlers["ranking/get_viewable_ranking_period_list"] = RankingPeriods;
+			// No seasons, so no grand master periods or master point histories either.
+			handlers["profile/get_grand_master_data"] = c => new JsonObject();
+			handlers["crossover/get_grand_master_data"] = c => new JsonObject();
+			handlers["ranking/my_master_point_histories"] = c => new JsonObject { ["periods"] = new JsonObject() };
+			handlers["crossover/my_master_point_histories"] = c => new JsonObject { ["periods"] = new JsonObject() };
+			handlers["practice/start"] = c => new JsonObject();
+			handlers["arena/get_challenge_ranking_history"] = c => new JsonObject { ["two_pick"] = new JsonArray(), ["sealed"] = new JsonArray() };
+			handlers["basic_puzzle/info"] = c => new JsonArray(PuzzleGroup(c));
+			handlers["basic_puzzle/open_puzzle_dialog"] = c =>
+			{
+				JsonObject group = PuzzleGroup(c);
+				group["is_display_badge"] = false;
+				return group;
+			};
+			handlers["basic_puzzle/mission"] = c => new JsonArray();
+		}
+
+		public const int PUZZLE_GROUP_ID = 1;
+		public const string PUZZLE_MASTER_PATH = "src/Resources/Master/puzzle_quest_master.txt";
+
+		//! The puzzle ids of the puzzle master that the client ships.
+		private static readonly int[] PuzzleIds = Server.ShippedTable(PUZZLE_MASTER_PATH).Select(cols => int.TryParse(cols[0], out int id) ? id : 0).Where(id => id > 0).ToArray();
+
+		/// <summary>
+		/// All the master's puzzles as one group, each with whether the user cleared it.
+		/// </summary>
+		private static JsonObject PuzzleGroup(Server.Call c)
+		{
+			PuzzleState state = puzzles.GetOrCreateValue(c.User);
+			return new JsonObject
+			{
+				["puzzle_master_id"] = PUZZLE_GROUP_ID,
+				["is_mission_target"] = false,
+				["basic_title_text_id"] = "",
+				["puzzle_data"] = new JsonArray(PuzzleIds.Select(id => (JsonNode)new JsonObject { ["puzzle_id"] = id, ["is_clear"] = state.Cleared.Contains(id) }).ToArray()),
+			};
 		}
 
 		private class PuzzleState
@@ -136,6 +176,16 @@ namespace GameServer
 			return 0;
 		}
 
+		/// <summary>
+		/// The home answer's two-pick entry: whether the user is in a run (entries cost nothing
+		/// here).
+		/// </summary>
+		public static JsonObject TwoPickHome(Server.User u)
+		{
+			Run run;
+			return new JsonObject { ["is_join"] = runs.TryGetValue(u, out run), ["crystal_cost"] = 0, ["rupy_cost"] = 0, ["ticket_cost"] = 0 };
+		}
+
 		private static Run Current(Server.Call c)
 		{
 			Run run;
@@ -200,6 +250,22 @@ namespace GameServer
 			run.IsRetire = retire;
 			runs.Remove(c.User);
 			return new JsonObject { ["rewards"] = new JsonArray(), ["reward_list"] = new JsonArray() };
+		}
+
+		/// <summary>
+		/// A battle of the run ends {battle_result (1 won)}: the run keeps the result, up to its
+		/// battle count. No rewards, so the answer holds no data.
+		/// </summary>
+		private static JsonObject BattleFinish(Server.Call c)
+		{
+			Run run = Current(c);
+			if (run == null || run.CardIds.Count < DECK_CARD_NUM || run.Results.Count >= MAX_BATTLE_COUNT)
+			{
+				c.ResultCode = Server.RESULT_BAD_REQUEST;
+				return null;
+			}
+			run.Results.Add(Int(c.Body, "battle_result") == 1);
+			return new JsonObject();
 		}
 
 		private static int CandidateId(int turn, int side)
