@@ -3,7 +3,7 @@
 /// and the attack and life it adds (0 for effects that grant an ability only). Removing it from
 /// the card takes the change away again.
 /// </summary>
-public class BuffInfo
+public partial class BuffInfo
 {
     public SkillBase SkillFrom { get; private set; }
 

@@ -42,7 +42,7 @@ public abstract class SkillBaseCopy : SkillBase
                 vfxs.Add(copy.Start(new CallParameter(new[] { owner }, parameter.skillProcessor, parameter.option)));
                 SkillType = info._skill;
 
-                var buff = new BuffInfo(this, owner, owner) { IsCopied = true, PreviousOwner = source };
+                var buff = new BuffInfo(this, owner, owner) { IsCopied = true, PreviousOwner = source, IsCopiedEvolutionSkill = ability.SkillPrm.isEvolveSkill };
                 AddBuffInfoIfNeeded(owner, buff);
                 buffInfoContainer.Add(new BuffInfoContainer(owner, buff, -1, info._skill, copy));
 

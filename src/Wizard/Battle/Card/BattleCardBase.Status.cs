@@ -1,0 +1,60 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+
+namespace Wizard.Battle.Card
+{
+    /// <summary>
+    /// The card's state as the screen shows it: life before buffs, tribes, attacks left this turn
+    /// and whether it can evolve.
+    /// </summary>
+    public partial class BattleCardBase
+    {
+        /// <summary>The maximum life before buffs (evolved or not).</summary>
+        public int BaseMaxLife
+        {
+            get { return BaseLife; }
+        }
+
+        /// <summary>The card's tribes.</summary>
+        public List<CardBasePrm.TribeType> Tribe
+        {
+            get { return BaseParameter.Tribe != null ? BaseParameter.Tribe.Tribes.ToList() : new List<CardBasePrm.TribeType>(); }
+        }
+
+        public int MaxAttackableCount
+        {
+            get { return MaxAttackCount; }
+        }
+
+        /// <summary>The attacks the card has left this turn.</summary>
+        public int AttackableCount
+        {
+            get { return Math.Max(0, MaxAttackCount - AttackCount); }
+        }
+
+        /// <summary>The card can attack now.</summary>
+        public bool Attackable
+        {
+            get { return CanAttack(); }
+        }
+
+        /// <summary>The card is a follower that has not evolved yet.</summary>
+        public bool CanEvolution()
+        {
+            return IsUnit && !IsEvolution;
+        }
+
+        /// <summary>Its player can evolve it now (turn, evolution points, once a turn).</summary>
+        public bool AreCanEvolveConditionsFulfilled
+        {
+            get { return SelfBattlePlayer.CanEvolve(this); }
+        }
+
+        /// <summary>A card bought with battle points (choice brave).</summary>
+        public bool IsChoiceBraveSkillCard
+        {
+            get { return CardMaster.IsChoiceBraveCardCheck(BaseParameter.BaseCardId); }
+        }
+    }
+}
