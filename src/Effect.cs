@@ -31,9 +31,9 @@ public class Effect : MonoBehaviour
 	}
 
 	/// <summary>
-	/// 初期化 (isHide なら再生まで非表示にする)
+	/// 初期化 (isHide なら再生まで非表示にする。SE なし、拡大縮小は追わない が既定)
 	/// </summary>
-	public void Init(EffectMgr.EffectType type, bool isHide, string sePath, bool isFollowScale)
+	public void Init(EffectMgr.EffectType type, bool isHide, string sePath = "", bool isFollowScale = false)
 	{
 		Init(type, gameObject, sePath, isFollowScale);
 		if (isHide)

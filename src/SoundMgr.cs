@@ -108,11 +108,18 @@ public partial class SoundMgr
 		RemoveCueSheet(cueSheet);
 	}
 
-	public void PlaySe(Se.TYPE type, bool isSeSysSummonLandingDuplicateCheck = false)
+	public void PlaySe(Se.TYPE type, bool isSeSysSummonLandingDuplicateCheck = false, bool isLoop = false)
 	{
 		if (!IsRejectNewSound())
 		{
-			_se.Play(type, isSeSysSummonLandingDuplicateCheck);
+			if (isLoop)
+			{
+				_se.PlayLoop(type);
+			}
+			else
+			{
+				_se.Play(type, isSeSysSummonLandingDuplicateCheck);
+			}
 		}
 	}
 
