@@ -49,6 +49,12 @@ namespace Wizard.Battle.Card
             return vfx;
         }
 
+        /// <summary>Loads the leader's character and card for the battle screen.</summary>
+        public VfxBase LoadResource()
+        {
+            return BattleCardView != null ? BattleCardView.LoadResource() : NullVfx.GetInstance();
+        }
+
         /// <summary>Tells every listener that the class retires; returns their vfx together.</summary>
         public VfxBase Retire(SkillProcessor skill)
         {

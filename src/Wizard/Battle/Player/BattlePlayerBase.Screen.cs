@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Wizard.Battle.Player.Emotion;
+using Wizard.Battle.Resource;
 using Wizard.Battle.View.Vfx;
 
 namespace Wizard.Battle.Player
@@ -235,6 +236,24 @@ namespace Wizard.Battle.Player
         public bool CheckNotConsumeEpCard(BattleCardBase card)
         {
             return ClassAndInPlayCardList.Any(c => c.SkillApplyInformation.NotConsumeEpModifierInfoList.Any(b => b.CheckNotConsumedCard(card)));
+        }
+
+        /// <summary>
+        /// Loads what the side shows at the battle's start: its hand's cards and the rarity frames
+        /// of the cards in its hand and deck.
+        /// </summary>
+        public VfxBase LoadResources(IBattleResourceMgr resourceMgr)
+        {
+            var vfx = ParallelVfxPlayer.Create();
+            vfx.Register(BattleMgr.LoadCardResources(HandCardList));
+            var frames = HandCardList.Concat(DeckCardList)
+                .Select(c => new { IsSpell = !c.IsUnit && !c.IsField && !c.IsChantField, c.BaseParameter.Rarity, IsChoiceBrave = c.IsChoiceBraveSkillCard })
+                .Distinct();
+            foreach (var frame in frames)
+            {
+                vfx.Register(resourceMgr.LoadRerityMaterial(true, frame.IsSpell, frame.Rarity, frame.IsChoiceBrave));
+            }
+            return vfx;
         }
 
         // =============================
