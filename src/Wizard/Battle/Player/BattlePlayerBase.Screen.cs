@@ -39,21 +39,22 @@ namespace Wizard.Battle.Player
         }
 
         /// <summary>
-        /// A hero-battle ability as the detail shows it: its text, its BP cost (0 for the passive
-        /// ability) and the values last written to the replay.
+        /// A hero-battle ability as the detail shows it: its text, its BP cost as the master writes
+        /// it (a number, or "X" for a variable cost; empty for the passive ability) and the values
+        /// last written to the replay.
         /// </summary>
         public class AvatarBattleDescInfo
         {
             public string DescText { get; private set; }
 
-            public int Cost { get; private set; }
+            public string Cost { get; private set; }
 
             public List<int> ReplaySkillDescriptionValueList { get; set; }
 
-            public AvatarBattleDescInfo(string descText, int cost)
+            public AvatarBattleDescInfo(string descText, string cost)
             {
                 DescText = descText ?? string.Empty;
-                Cost = cost;
+                Cost = cost ?? string.Empty;
                 ReplaySkillDescriptionValueList = new List<int>();
             }
         }
@@ -124,7 +125,7 @@ namespace Wizard.Battle.Player
         /// <summary>The hero-battle bonus of this side's leader skin (null outside hero battles).</summary>
         public AvatarBattleInfo AvatarBattleInfo { get; private set; }
 
-        public AvatarBattleDescInfo AvatarBattlePassiveSkillDescInfo { get; private set; } = new AvatarBattleDescInfo(string.Empty, 0);
+        public AvatarBattleDescInfo AvatarBattlePassiveSkillDescInfo { get; private set; } = new AvatarBattleDescInfo(string.Empty, string.Empty);
 
         public List<AvatarBattleDescInfo> ChoiceBraveSkillDescInfoList { get; private set; } = new List<AvatarBattleDescInfo>();
 
@@ -175,13 +176,11 @@ namespace Wizard.Battle.Player
         {
             AvatarBattleInfo = info;
             var bonus = info.Bonus;
-            AvatarBattlePassiveSkillDescInfo = new AvatarBattleDescInfo(bonus.PassiveAbilityDesc, 0);
+            AvatarBattlePassiveSkillDescInfo = new AvatarBattleDescInfo(bonus.PassiveAbilityDesc, string.Empty);
             ChoiceBraveSkillDescInfoList.Clear();
             for (int i = 0; i < bonus.AbilityDesc.Length; i++)
             {
-                int cost;
-                int.TryParse(i < bonus.AbilityCosts.Length ? bonus.AbilityCosts[i] : "0", out cost);
-                ChoiceBraveSkillDescInfoList.Add(new AvatarBattleDescInfo(bonus.AbilityDesc[i], cost));
+                ChoiceBraveSkillDescInfoList.Add(new AvatarBattleDescInfo(bonus.AbilityDesc[i], i < bonus.AbilityCosts.Length ? bonus.AbilityCosts[i] : string.Empty));
             }
             ChoiceBraveCardList.Clear();
             ChoiceBraveCardList.AddRange(choiceBraveCards);
@@ -312,8 +311,8 @@ namespace Wizard.Battle.Player
         /// <summary>Cards came to the hand.</summary>
         public event Action OnAddHandCardAfterEvent;
 
-        /// <summary>Cards went to the cemetery.</summary>
-        public event Action OnAddCemeteryAfterEvent;
+        /// <summary>Cards went to the cemetery; the handlers' effects play in sequence after.</summary>
+        public event Func<VfxBase> OnAddCemeteryAfterEvent;
 
         /// <summary>A card was banished.</summary>
         public event Action<BattleCardBase> OnAddBanishAfterEvent;
@@ -366,9 +365,9 @@ namespace Wizard.Battle.Player
 
         private void CallOnAddCemeteryAfter()
         {
-            if (OnAddCemeteryAfterEvent != null)
+            if (OnAddCemeteryAfterEvent != null && BattleMgr.VfxMgr != null)
             {
-                OnAddCemeteryAfterEvent();
+                BattleMgr.VfxMgr.RegisterSequentialVfx(CallHandlers(OnAddCemeteryAfterEvent));
             }
         }
 
