@@ -194,6 +194,7 @@ namespace Wizard.Battle.Player
             Class.Setup(this, Opponent);
             foreach (var card in _deck)
                 card.Setup(this, Opponent);
+            CallOnSetupCards();
         }
 
         /// <summary>
@@ -257,7 +258,7 @@ namespace Wizard.Battle.Player
             {
                 if (_deck.Count == 0)
                 {
-                    OnShortageDeck();
+                    ShortageDeck();
                     break;
                 }
                 var card = _deck[0];
@@ -272,6 +273,7 @@ namespace Wizard.Battle.Player
                 MoveToHand(card);
                 drawn.Add(card);
             }
+            CallOnDrawCards(drawn);
             return drawn;
         }
 
@@ -286,9 +288,10 @@ namespace Wizard.Battle.Player
         /// <summary>
         /// The deck ran out: this player loses unless the battle already ended.
         /// </summary>
-        public void OnShortageDeck()
+        public void ShortageDeck()
         {
             SetLose(LoseReason.DeckOut);
+            BattleMgr.VfxMgr.RegisterSequentialVfx(CallOnShortageDeck());
         }
 
         public void SetLose(LoseReason reason)
@@ -303,6 +306,7 @@ namespace Wizard.Battle.Player
         public void Mulligan(IEnumerable<BattleCardBase> returnCards)
         {
             var back = returnCards.Where(c => _hand.Contains(c)).ToList();
+            var before = _hand.ToList();
             var drawn = Draw(back.Count);
             foreach (var card in back)
             {
@@ -311,6 +315,7 @@ namespace Wizard.Battle.Player
                 _deck.Add(card);
             }
             Shuffle(_deck);
+            CallOnMulligan(before, _hand.ToList());
         }
 
         // =============================
@@ -327,6 +332,7 @@ namespace Wizard.Battle.Player
             Opponent.IsSelfTurn = false;
             Turn++;
             _playCountPerTurn.Add(0);
+            BattleMgr.VfxMgr.RegisterSequentialVfx(CallOnTurnStart(processor));
             int ppBefore = Pp;
             PpTotal = Math.Min(PP_MAX, PpTotal + 1);
             Pp = PpTotal;
@@ -356,6 +362,7 @@ namespace Wizard.Battle.Player
             foreach (var card in _inPlay)
                 card.SkillApplyInformation.ResetOnTurnEnd();
             IsExtraTurn = false;
+            BattleMgr.VfxMgr.RegisterSequentialVfx(CallOnTurnEnd(processor));
             BattleMgr.VfxMgr.RegisterSequentialVfx(CallHandlers(OnTurnEndFinish));
         }
 
@@ -444,6 +451,7 @@ namespace Wizard.Battle.Player
         public void TurnStartEffectEnd()
         {
             _isTurnStartEffectNotFinished = false;
+            BattleMgr.VfxMgr.RegisterSequentialVfx(CallOnTurnStartFinish());
             BattleMgr.VfxMgr.RegisterSequentialVfx(CallHandlers(OnAfterPlayerTurnStart));
             UpdateHandCardsPlayability(false);
         }
@@ -537,6 +545,7 @@ namespace Wizard.Battle.Player
                 return false;
             Pp -= card.Cost;
             CallOnChangePP(-card.Cost);
+            CallOnPlayCard(card);
             _hand.Remove(card);
             _playCountPerTurn[_playCountPerTurn.Count - 1]++;
             ReservedSelectTargets.Clear();
@@ -566,6 +575,7 @@ namespace Wizard.Battle.Player
             processor.Run();
             ReservedSelectTargets.Clear();
             CallOnPlayCardAfter(card);
+            CallOnPlayComplete();
             BattleMgr.CheckBattleEnd();
             return true;
         }
@@ -601,6 +611,7 @@ namespace Wizard.Battle.Player
                 summoned.Add(card);
                 RegisterTiming(processor, new List<BattleCardBase> { card }, SkillTiming.WHEN_SUMMON, new SkillConditionCheckerOption { SummonedCard = card });
             }
+            CallOnSummonCards(summoned);
             return summoned;
         }
 
@@ -740,6 +751,7 @@ namespace Wizard.Battle.Player
                 RegisterTiming(processor, new List<BattleCardBase> { card }, SkillTiming.WHEN_DESTROY, option);
                 _destroyedWhenDestroy.Add(card);
             }
+            CallOnDestroyed(card, wasInHand);
             return VfxChain.Of(new List<VfxBase> { lose, card.CallOnDestroy(processor) });
         }
 
@@ -762,6 +774,7 @@ namespace Wizard.Battle.Player
             card.Place = BattleCardBase.CardPlace.Banished;
             _banished.Add(card);
             CallOnAddBanishAfter(card);
+            CallOnBanished(card);
             return VfxChain.Of(new List<VfxBase> { lose, card.CallOnBanish(processor) });
         }
 
@@ -783,6 +796,7 @@ namespace Wizard.Battle.Player
             {
                 MoveToHand(card);
             }
+            CallOnReturned(card);
             return VfxChain.Of(new List<VfxBase> { lose, card.CallOnReturnCard(processor) });
         }
 
@@ -855,6 +869,7 @@ namespace Wizard.Battle.Player
         /// </summary>
         public void OnCardDamaged(BattleCardBase card, int damage)
         {
+            CallOnDamage(card, damage);
             if (card.IsClass && card.Life <= 0)
                 SetLose(LoseReason.Life);
         }
