@@ -55,6 +55,12 @@ namespace Wizard.Battle.Card
             return BattleCardView != null ? BattleCardView.LoadResource() : NullVfx.GetInstance();
         }
 
+        /// <summary>Shows the leader in play again (a recovered battle).</summary>
+        public VfxBase RecoveryInPlay()
+        {
+            return BattleCardView != null ? BattleCardView.RecoveryInPlay() : NullVfx.GetInstance();
+        }
+
         /// <summary>Tells every listener that the class retires; returns their vfx together.</summary>
         public VfxBase Retire(SkillProcessor skill)
         {

@@ -157,12 +157,14 @@ namespace Wizard.Battle.Player
 
         private void CallOnPlayCard(BattleCardBase card)
         {
+            CardOnPlay = card;
             if (OnPlayCard != null)
                 OnPlayCard(card, card, false);
         }
 
         private void CallOnPlayComplete()
         {
+            CardOnPlay = null;
             if (OnPlayComplete != null)
                 OnPlayComplete();
         }

@@ -147,15 +147,22 @@ namespace Wizard.Battle.Player
         private int _choiceBraveTurn = -1;
 
         /// <summary>The side takes part in choice brave (a hero battle with abilities).</summary>
-        public bool CanChoiceBrave
+        public virtual bool CanChoiceBrave
         {
             get { return AvatarBattleInfo != null && ChoiceBraveCardList.Count > 0; }
+        }
+
+        /// <summary>A choice brave was used in this turn.</summary>
+        public bool IsAlreadyChoiceBraveInThisTurn
+        {
+            get { return _choiceBraveTurn == Turn; }
+            set { _choiceBraveTurn = value ? Turn : -1; }
         }
 
         /// <summary>No choice brave was used in this turn yet.</summary>
         public bool CanChoiceBraveThisTurn
         {
-            get { return CanChoiceBrave && IsSelfTurn && _choiceBraveTurn != Turn; }
+            get { return CanChoiceBrave && IsSelfTurn && !IsAlreadyChoiceBraveInThisTurn; }
         }
 
         public BattleCardBase LowestCostChoiceBraveCard
@@ -256,6 +263,59 @@ namespace Wizard.Battle.Player
         }
 
         // =============================
+        // Zones the log and the replay list
+        // =============================
+
+        /// <summary>The targets last chosen for a skill (the selection screens clear it).</summary>
+        public List<BattleCardBase> LastTargetCardsList { get; private set; } = new List<BattleCardBase>();
+
+        /// <summary>Cards skills put into the deck, and cards the deck updates added, in this battle.</summary>
+        public List<BattleCardBase> DeckSkillCardList { get; private set; } = new List<BattleCardBase>();
+
+        public List<BattleCardBase> GameAddUpdateDeckCards { get; private set; } = new List<BattleCardBase>();
+
+        /// <summary>The banished cards (the log's name for BanishedList).</summary>
+        public List<BattleCardBase> BanishList
+        {
+            get { return BanishedList; }
+        }
+
+        /// <summary>Cards out of sight that the replay lists: used for necromancy, boarded, fusion ingredients, reserved, swallowed.</summary>
+        public List<BattleCardBase> NecromanceZoneList { get; private set; } = new List<BattleCardBase>();
+
+        public List<BattleCardBase> GetOnList { get; private set; } = new List<BattleCardBase>();
+
+        public List<BattleCardBase> FusionIngredientList { get; private set; } = new List<BattleCardBase>();
+
+        public List<BattleCardBase> ReservedCardList { get; private set; } = new List<BattleCardBase>();
+
+        public List<BattleCardBase> BlackHole { get; private set; } = new List<BattleCardBase>();
+
+        /// <summary>Every card of the side in the battle's zones (deck, hand, play, cemetery, banished).</summary>
+        public int cardTotalNum
+        {
+            get { return DeckCardList.Count + HandCardList.Count + InPlayCards.Count + CemeteryList.Count + BanishedList.Count; }
+        }
+
+        /// <summary>The card being played (from the play until it resolved).</summary>
+        public BattleCardBase CardOnPlay { get; private set; }
+
+        /// <summary>A skill lets this side win instead of losing when its deck runs out.</summary>
+        public bool IsShortageDeckWin { get; set; }
+
+        /// <summary>The replay is writing this side's buff details (or everything else).</summary>
+        public bool IsRecordingBuffDetail { get; set; }
+
+        public bool IsRecordingExceptBuffDetail { get; set; }
+
+        /// <summary>The deck-out again (a recovered battle): the side loses and the handlers' effects play.</summary>
+        public VfxBase SendShortageDeck()
+        {
+            SetLose(LoseReason.DeckOut);
+            return CallOnShortageDeck();
+        }
+
+        // =============================
         // PP
         // =============================
 
@@ -272,6 +332,23 @@ namespace Wizard.Battle.Player
             {
                 Pp = Math.Min(Pp, PpTotal);
             }
+            CallOnChangePP(Pp - before);
+            int pp = Pp, total = PpTotal;
+            return InstantVfx.Create(() =>
+            {
+                var panel = StatusPanelControl;
+                if (panel != null)
+                {
+                    panel.SetPp(pp, total);
+                }
+            });
+        }
+
+        /// <summary>Spends PP (never below 0); the status panel shows the rest.</summary>
+        public VfxBase UsePp(int cost, bool isSkill = false)
+        {
+            int before = Pp;
+            Pp = Math.Max(0, Pp - cost);
             CallOnChangePP(Pp - before);
             int pp = Pp, total = PpTotal;
             return InstantVfx.Create(() =>

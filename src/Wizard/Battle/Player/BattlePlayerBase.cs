@@ -115,7 +115,7 @@ namespace Wizard.Battle.Player
         /// <summary>
         /// The number of this player's own turns so far (1 in the first own turn).
         /// </summary>
-        public int Turn { get; private set; }
+        public int Turn { get; protected set; }
 
         public bool IsSelfTurn { get; set; }
 
@@ -135,7 +135,7 @@ namespace Wizard.Battle.Player
         /// </summary>
         public int EvolveWaitTurnCount { get { return IsFirst ? 5 : 4; } }
 
-        public bool IsEpEvolveThisTurn { get; private set; }
+        public bool IsEpEvolveThisTurn { get; protected set; }
 
         public LoseReason Lose { get; private set; }
 
