@@ -8,7 +8,7 @@ using Wizard.RoomMatch;
 
 using UnityEngine;
 
-public class DeckDecisionUI : MonoBehaviour
+public partial class DeckDecisionUI : MonoBehaviour
 {
     /// <summary>
     /// When false, the card list opens without the small QR texture.

@@ -8,7 +8,7 @@ namespace Wizard.Scenario2.Player
     /// Plays scenario sound effects and remembers which ids are still playing, so that StopAll can
     /// end them.
     /// </summary>
-    public class SeManager
+    public partial class SeManager
     {
         readonly float _defaultFadeOutTime;
         readonly List<string> _notStopIds = new List<string>();
