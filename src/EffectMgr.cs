@@ -9,7 +9,7 @@ using UnityEngine;
 /// <summary>
 /// エフェクトマネージャ.
 /// </summary>
-public class EffectMgr
+public partial class EffectMgr
 {
     /// <summary>
     /// エフェクト種類.
