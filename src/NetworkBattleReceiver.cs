@@ -39,25 +39,30 @@ public partial class NetworkBattleReceiver
         Lose,
     }
 
-    /// <summary>The kinds of operation a replay records.</summary>
+    /// <summary>
+    /// The kinds of operation a replay records, stored as their numbers: the recorder writes some
+    /// by number (TurnStart 2, AttackStart 17, DepriveBuff 24 ... AttachSkill 56 ... BattleFinish
+    /// 89), so the order is fixed.
+    /// </summary>
     public enum ReplayOperationType
     {
-        MatchStartDraw, MulliganStart, MulliganEnd, TurnStart, TurnStartFinish, TurnEnd, TurnEndFinish,
-        Play, Attack, AttackStart, Evolve, SkillEvolve, Draw, TokenDraw, Discard, Return, DestroyOrBanish,
-        Damage, Heal, PowerUp, GainPowerDown, SetPowerDown, AddBp, AddEp, SetEp, AddPp, AddPpTotal,
-        CostChange, RemoveCostChange, SpellCharge, Necromance, Metamorphose, SummonCard, SummonToken,
-        CreateReservedCard, Select, StartSelect, CancelSelect, CompSelect, StartChoice, CancelChoice,
-        CompChoice, StartFusion, SelectFusion, CancelFusion, CompFusion, FusionCardsInfo, UpdateFusionCardInfo,
-        Unite, Geton, Getoff, OpenCard, IndexChange, ChangeAffiliation, ChangeMaxAttackableCount,
-        ChangeWhiteRitualStack, ChantCountChange, AttachSkill, LoseSkill, DepriveBuff, GiveCantActivateFanfare,
-        DepriveCantActivateFanfare, AttachedCardInfo, UpdateAttachedCardInfo, ClearDestroyedCardList,
-        ClearSideLog, DeckInfo, UpdateDeck, UpdateDeckInfo, UpdateHandInfo, UpdateInplayInfo, UpdateBattleInfo,
-        UpdateClassInfoUi, UpdateStatusPanel, StatusPanelInfo, UpdateSkillEffect, UpdateAttackableEffect,
-        UpdateAvatarBattleDescInfo, UpdateChoiceBraveButtonEffet, UpdateMyRotationBonus,
-        OnChangeUnionBurstAndSkyboundArt, ShowSkillEffect, ShowRepeatSkillEffect, ShowIndependentEffect,
-        ShowSkillInductionEffect, ShowWhenPlayEffect, SkillProcessStart, SkillVfxStart, SkillVfxEnd,
-        PlayEmotion, SpecialWin, SpecialLose, ShortageDeckWin, ShortageDeckLose, AttachShortageDeckWin,
-        BattleFinish,
+        MulliganStart, MulliganEnd, TurnStart, TurnStartFinish, TurnEnd, TurnEndFinish, AddPpTotal,
+        AddPp, AddBp, AddEp, SetEp, Draw, TokenDraw, CreateReservedCard, Play,
+        SummonToken, SummonCard, AttackStart, Attack, CostChange, RemoveCostChange, PowerUp,
+        GainPowerDown, SetPowerDown, DepriveBuff, SpellCharge, Damage, Heal, Discard, DestroyOrBanish,
+        Evolve, SkillEvolve, Return, StartSelect, Select, CompSelect, CancelSelect, StartChoice,
+        CompChoice, CancelChoice, StartFusion, SelectFusion, CompFusion, CancelFusion, ChantCountChange,
+        ChangeWhiteRitualStack, Necromance, ChangeMaxAttackableCount, UpdateDeck, IndexChange,
+        Metamorphose, Geton, Getoff, Unite, OpenCard, ShowWhenPlayEffect, AttachSkill, ShowSkillEffect,
+        ShowSkillInductionEffect, ShowIndependentEffect, ChangeAffiliation,
+        OnChangeUnionBurstAndSkyboundArt, ShowRepeatSkillEffect, GiveCantActivateFanfare,
+        DepriveCantActivateFanfare, LoseSkill, UpdateHandInfo,
+        UpdateInplayInfo, UpdateDeckInfo, UpdateAttachedCardInfo, UpdateFusionCardInfo,
+        UpdateStatusPanel, UpdateBattleInfo, UpdateClassInfoUi, UpdateMyRotationBonus,
+        UpdateAvatarBattleDescInfo, UpdateAttackableEffect, UpdateChoiceBraveButtonEffet, SkillProcessStart, SkillVfxStart,
+        SkillVfxEnd, ClearSideLog, ClearDestroyedCardList, PlayEmotion, AttachShortageDeckWin,
+        ShortageDeckWin, ShortageDeckLose, SpecialWin, SpecialLose, BattleFinish, MatchStartDraw,
+        FusionCardsInfo, AttachedCardInfo, DeckInfo, StatusPanelInfo, UpdateSkillEffect,
     }
 
     /// <summary>The buff lines a replay shows in a card's buff detail.</summary>
@@ -74,7 +79,7 @@ public partial class NetworkBattleReceiver
 
         public int Value { get; private set; }
 
-        public ReplayBuffInfoLabel(ReplayBuffInfoTextType type, int value)
+        public ReplayBuffInfoLabel(ReplayBuffInfoTextType type, int value = 0)
         {
             Type = type;
             Value = value;
