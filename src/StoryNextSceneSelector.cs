@@ -1,7 +1,7 @@
 /// <summary>
 /// ストーリーのバトルのリザルト: シナリオ (バトルの後の話) へ進む
 /// </summary>
-public class StoryNextSceneSelector : NextSceneSelectorBase
+public partial class StoryNextSceneSelector : NextSceneSelectorBase
 {
 	public StoryNextSceneSelector(BattleResultUIController controller) : base(controller)
 	{
