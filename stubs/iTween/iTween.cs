@@ -45,7 +45,7 @@ public class iTween : MonoBehaviour
 	public static List<Hashtable> tweens = new List<Hashtable>();
 
 	private Hashtable args;
-	private string type;
+	public string type;
 	private string method;
 	private float time;
 	private float delay;

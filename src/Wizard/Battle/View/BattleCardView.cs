@@ -8,10 +8,10 @@ using BattleCardFrameEffectExpansions;
 using Wizard.Battle.Resource;
 using Wizard.Battle.View;
 using Wizard.Battle.View.Vfx;
-using Debug = UnityEngine.Debug;
 
 namespace Wizard.Battle.View
 {
+    using Debug = UnityEngine.Debug;
     public class BattleCardView : IBattleCardView
     {
         #region スマートフォン用定数
