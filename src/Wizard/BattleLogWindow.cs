@@ -2,7 +2,7 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
-using Wizard.Utils;
+// using Wizard.Utils; (no such namespace; nothing here used it)
 
 namespace Wizard
 {
