@@ -56,7 +56,7 @@ public partial class BattleLogManager
         {
             return Enumerable.Empty<BattleCardBase>();
         }
-        var player = isPlayer ? battleMgr.BattlePlayer : battleMgr.BattleEnemy;
+        BattlePlayerBase player = isPlayer ? (BattlePlayerBase)battleMgr.BattlePlayer : battleMgr.BattleEnemy;
         if (player == null)
         {
             return Enumerable.Empty<BattleCardBase>();
