@@ -1570,7 +1570,7 @@ public class GachaUI : UIBase
         SelectCardPurchaseConfirmDialog.Create(packConfig, gachaInfo, SPECIAL_CARD_PACK_NUM, new List<int>() { targetCardId }, () =>
         {
             PurchasePack(packConfig, gachaInfo, SPECIAL_CARD_PACK_NUM, targetCardId: targetCardId);
-        }, isAcquireSkinCardMode: true, targetCardHasSkin: hasTargetSkin);
+        }, isAcquireSkinCardPack: true, hasTargetSkin: hasTargetSkin);
     }
 
     private void PurchasePack(PackConfig packConfig, PackChildGachaInfo gachaInfo, int packNum, int[] excludeCardIds = null, CardBasePrm.ClanType selectedClassId = CardBasePrm.ClanType.NONE, int? targetCardId = null)

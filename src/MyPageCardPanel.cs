@@ -4,7 +4,7 @@ using UnityEngine;
 /// Menu panel that loads its texture by path and greys itself out with a plate while a matching
 /// maintenance is active.
 /// </summary>
-public class MyPageCardPanel : MonoBehaviour
+public partial class MyPageCardPanel : MonoBehaviour
 {
 	[SerializeField]
 	private UITexture _texture;

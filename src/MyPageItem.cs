@@ -6,7 +6,7 @@ using UnityEngine;
 /// Base for My Page sub-pages: owns the card panels, their saved positions, and the shared slide
 /// and fade tweens.
 /// </summary>
-public class MyPageItem : MonoBehaviour
+public partial class MyPageItem : MonoBehaviour
 {
 	protected const float APPEAR_ANIMATION_DISTANCE_X = 1000;
 	protected const float APPEAR_ANIMATION_TIME = 0.3f;

@@ -5,7 +5,7 @@ using Cute;
 using static Cute.Toolbox;
 using Wizard;
 
-public class SpecialCrystalDialog : MonoBehaviour
+public partial class SpecialCrystalDialog : MonoBehaviour
 {
     private static Cute.NetworkManager NetworkManager { get { return Cute.Toolbox.NetworkManager; } }
     private const int TIME_LIMIT_ERROR_CODE = 4305;

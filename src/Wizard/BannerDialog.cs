@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using UnityEngine;
 
 namespace Wizard{
-public class BannerDialog : MonoBehaviour {
+public partial class BannerDialog : MonoBehaviour {
 
     [SerializeField] int _widthContentSize = 830;
     [SerializeField] UICenterOnChild _uiCenterOnChild;

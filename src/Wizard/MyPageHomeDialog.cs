@@ -9,7 +9,7 @@ namespace Wizard
     /// Announcement dialog with a downloaded image and up to three buttons that each jump to a
     /// target.
     /// </summary>
-    public class MyPageHomeDialog : MonoBehaviour
+    public partial class MyPageHomeDialog : MonoBehaviour
     {
         private DialogBase _dialog;
         private MyPageHomeDialogData _homeDialogData;

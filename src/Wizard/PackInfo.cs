@@ -19,7 +19,7 @@ namespace Wizard
 		public string BannerTitle { get; set; } 
 	}
 
-	public class PackConfig
+	public partial class PackConfig
 	{
 		#region Properties
 		/// <summary>

@@ -6,7 +6,7 @@ namespace Wizard
     /// Confirms a deck for a practice match. A rematch starts the battle directly; otherwise the
     /// class selection page opens.
     /// </summary>
-    public static class PracticeDeckSelectConfirmDialog
+    public static partial class PracticeDeckSelectConfirmDialog
     {
         private const int DECK_SELECT_DIALOG_PANEL_DEPTH = 15;
         private const string DECK_DECISION_PATH = "UI/DeckList/DeckDecision";

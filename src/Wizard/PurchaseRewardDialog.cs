@@ -3,7 +3,7 @@ using UnityEngine;
 
 namespace Wizard
 {
-    public class PurchaseRewardDialog : MonoBehaviour
+    public partial class PurchaseRewardDialog : MonoBehaviour
     {
         private bool IsFirstPage => _currentPageIndex <= 1;
         private bool IsLastPage => _currentPageIndex >= _lastPageIndex;

@@ -10,7 +10,7 @@ namespace Wizard
     /// <summary>
     /// 選択したカードを表示するカード購入確認ダイアログ
     /// </summary>
-    public class SelectCardPurchaseConfirmDialog : MonoBehaviour
+    public partial class SelectCardPurchaseConfirmDialog : MonoBehaviour
     {
         /// <summary>
         /// Absolute anchor offsets applied to the divider line only when the owned-skin warning is

@@ -14,7 +14,7 @@ namespace Wizard
     /// Dialog for browsing skin cards by class tab, previewing them, and either toggling selections
     /// (returned through onClickOk) or, in acquire mode, picking one card via its acquire button.
     /// </summary>
-    public class SelectSkinCardDialog : MonoBehaviour
+    public partial class SelectSkinCardDialog : MonoBehaviour
     {
         private const int DIALOG_DEPTH = 900;
         private const int DIALOG_SORTING_ORDER = 37;

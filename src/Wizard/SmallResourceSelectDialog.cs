@@ -6,7 +6,7 @@ namespace Wizard {
 	/// <summary>
 	/// 軽量アセットを使用するかどうかを選択するダイアログ.
 	/// </summary>
-	public class SmallResourceSelectDialog : MonoBehaviour {
+	public partial class SmallResourceSelectDialog : MonoBehaviour {
 		/// <summary>
 		/// ダウンロード容量を表示するラベル.
 		/// </summary>

@@ -7,7 +7,7 @@ using UnityEngine;
 namespace Wizard
 {
     [ExecuteAlways]
-    public class TweenAnimationGroup : MonoBehaviour
+    public partial class TweenAnimationGroup : MonoBehaviour
     {
         private List<TweenAnimation> _tweenAnimationList = new List<TweenAnimation>();
 

@@ -7,7 +7,7 @@ namespace Wizard.UI.Common
 	/// Clones a hidden template tab into the grid for each AddTab and keeps exactly the clicked tab
 	/// selected.
 	/// </summary>
-	public class TabList : MonoBehaviour
+	public partial class TabList : MonoBehaviour
 	{
 		[SerializeField] private UIGrid _grid = null;
 		[SerializeField] private Tab _partsTab = null;
