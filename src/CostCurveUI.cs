@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using UnityEngine;
+using Wizard;
 
 /// <summary>
 /// The cost curve of a deck: one bar a play-point cost (0 to 7, 8 and more counted together),

@@ -9,7 +9,7 @@ using System.Diagnostics;
 using System.Linq;
 using UnityEngine;
 using Wizard;
-using Wizard.CardMaster;
+using static Wizard.CardMaster;
 using static Wizard.Data;
 using Wizard.Dialog;
 using Wizard.UI.Common;

@@ -110,7 +110,7 @@ public class MyPageItemHome : MyPageItem
 	/// True for any background other than the default one; the custom view then replaces the home
 	/// deck display.
 	/// </summary>
-	public bool IsCustomMyPage => MyPage.data.BGInfo.BGType != MyPageDetail.BGType.DefaultBG;
+	public bool IsCustomMyPage => Data.MyPage.data.BGInfo.BGType != MyPageDetail.BGType.DefaultBG;
 
 	/// <summary>
 	/// Builds both banners and initializes the home deck, so it must come before
@@ -163,7 +163,7 @@ public class MyPageItemHome : MyPageItem
 		_subBanner.CreateMyPageBanner();
 		UpdateGuildNotification();
 		UpdateMissionNumber();
-		_giftCount = MyPage.data.unread_mail_count;
+		_giftCount = Data.MyPage.data.unread_mail_count;
 		SetUnreadGiftCount(_giftCount);
 		// Notices and the home dialog wait until the treasure box reward dialog has closed, so
 		// they never stack over it; the home dialog always comes after the notices.
@@ -204,7 +204,7 @@ public class MyPageItemHome : MyPageItem
 		_subBannerObject.SetActive(!Parent.IsFirstGuid);
 		// The background choice button appears only after at least one background has been
 		// acquired.
-		_bgCustomButton.gameObject.SetActive(Load.data.AcquiredMyPageBGList.Count > 0);
+		_bgCustomButton.gameObject.SetActive(Data.Load.data.AcquiredMyPageBGList.Count > 0);
 		UpdateMaintenance();
 		CheckShopTutorial();
 		OnUpdateCustomMyPageEnable(isHomeActive: true);
@@ -269,7 +269,7 @@ public class MyPageItemHome : MyPageItem
 	{
 		// Runs only at tutorial step 41; it greys out every other button so that the guide points
 		// to the fifth footer button.
-		if (Load.data._userTutorial.TutorialStep != 41)
+		if (Data.Load.data._userTutorial.TutorialStep != 41)
 		{
 			return;
 		}
@@ -342,11 +342,11 @@ public class MyPageItemHome : MyPageItem
 		{
 			return;
 		}
-		if (Load.data._userTutorial.TutorialStep != 100)
+		if (Data.Load.data._userTutorial.TutorialStep != 100)
 		{
 			return;
 		}
-		DateTime last_announce_time = MyPage.data.last_announce_time;
+		DateTime last_announce_time = Data.MyPage.data.last_announce_time;
 		// A notice is shown only if the server announce time is newer than the stored one; the
 		// stored time is updated first, so each announce is shown once.
 		if (last_announce_time > GameMgr.GetIns().AnnounceTime)
@@ -363,7 +363,7 @@ public class MyPageItemHome : MyPageItem
 
 	private void CheckHomeDialog()
 	{
-		MyPageHomeDialogData myPageHomeDialogData = MyPage.data.MyPageHomeDialogData;
+		MyPageHomeDialogData myPageHomeDialogData = Data.MyPage.data.MyPageHomeDialogData;
 		if (myPageHomeDialogData.IsEnable)
 		{
 			MyPageHomeDialog.Create(_homeDialogPrefab, myPageHomeDialogData);
@@ -433,7 +433,7 @@ public class MyPageItemHome : MyPageItem
 		GameMgr.GetIns().GetSoundMgr().PlaySe(Se.TYPE.SYS_BTN_DECIDE);
 		MailTopTask mailTopTask = GameMgr.GetIns().GetMailTopTask();
 		// The mail task gets true while the tutorial is unfinished (step not 100).
-		mailTopTask.SetParameter(Load.data._userTutorial.TutorialStep != 100);
+		mailTopTask.SetParameter(Data.Load.data._userTutorial.TutorialStep != 100);
 		StartCoroutine(Cute.Toolbox.NetworkManager.Connect(mailTopTask, OnRequestGift));
 	}
 
@@ -460,7 +460,7 @@ public class MyPageItemHome : MyPageItem
 		// Mission badge: hidden at zero, and counts over 99 show as "99+".
 		if (!(_missionNumberLabel.gameObject == null))
 		{
-			int unreceived_mission_reward_count = MyPage.data.unreceived_mission_reward_count;
+			int unreceived_mission_reward_count = Data.MyPage.data.unreceived_mission_reward_count;
 			_missionNumberLabel.gameObject.SetActive(unreceived_mission_reward_count > 0);
 			_missionNumberLabel.text = unreceived_mission_reward_count.ToString();
 			// For example, 120 shows as "99+"; 99 shows as "99".
@@ -534,7 +534,7 @@ public class MyPageItemHome : MyPageItem
 	public void ShowBanner()
 	{
 		// Banners appear only once the tutorial is finished (step 100).
-		if (Load.data._userTutorial.TutorialStep == 100)
+		if (Data.Load.data._userTutorial.TutorialStep == 100)
 		{
 			_banner.Show();
 			_subBanner.Show();

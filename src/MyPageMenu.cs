@@ -20,7 +20,7 @@ using System.Linq;
 
 /// </summary>
 
-public class MyPageMenu : UIBase
+public partial class MyPageMenu : UIBase
 
 {
 

@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using Cute;
+using Wizard;
 
 /// <summary>
 /// The card manager's part for premium sleeves, which also need frame and rarity assets.

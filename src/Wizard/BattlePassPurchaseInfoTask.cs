@@ -1,7 +1,7 @@
 using System.Collections.Generic;
 using Cute;
 using LitJson;
-using Wizard.ToolBox;
+// using Wizard.ToolBox;  (no such namespace; nothing here used it)
 
 namespace Wizard
 {

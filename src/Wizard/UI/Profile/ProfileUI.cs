@@ -164,7 +164,7 @@ namespace Wizard.UI.Profile
                 task.SkipAllCuteResultCodeCheckErrorPopup();
                 // Error popups are skipped above, so every outcome of this request has to reach
                 // one of these handlers and call Unlock.
-                base.StartCoroutine(NetworkManager.Connect(task, new Action<NetworkTask.ResultCode>(this.OnSuccess_GetMasterMenuInfo), new Action<NetworkTask.ResultCode>(this.OnFailure_GetMasterMenuInfo), new Action<int>(this.OnError_GetMasterMenuInfo), true, false, true, true));
+                base.StartCoroutine(Toolbox.NetworkManager.Connect(task, new Action<NetworkTask.ResultCode>(this.OnSuccess_GetMasterMenuInfo), new Action<NetworkTask.ResultCode>(this.OnFailure_GetMasterMenuInfo), new Action<int>(this.OnError_GetMasterMenuInfo), true, false, true, true));
                 // The lock is taken after Connect starts. This relies on the callback not running
                 // before the lock is taken.
                 this.Lock();
@@ -177,7 +177,7 @@ namespace Wizard.UI.Profile
             this._profileTask = new ProfileTask();
             // Any result code ends the wait, so the pages are built even if the profile request
             // fails.
-            base.StartCoroutine(NetworkManager.Connect(this._profileTask, delegate (NetworkTask.ResultCode x) {
+            base.StartCoroutine(Toolbox.NetworkManager.Connect(this._profileTask, delegate (NetworkTask.ResultCode x) {
                 finish = true;
             }, null, null, true, false, true, true));
             while (!finish)
