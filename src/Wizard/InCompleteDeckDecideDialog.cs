@@ -1,6 +1,6 @@
 using Cute;
 using static Cute.Toolbox;
-using Cute.Toolbox.NetworkManager;
+// using Cute.Toolbox.NetworkManager;  (a field, not a namespace: NetworkUI is reached through NetworkManager below)
 using System;
 using static Wizard.Data;
 
@@ -90,7 +90,7 @@ namespace Wizard
                 // list stays open and no scene change happens.
                 if (MaintenanceCodeList.Contains(NetworkDefine.MAINTENANCE_TYPE.DECK_MAINTENANCE))
                 {
-                    NetworkUI.OpenEachFunctionMaintenancePopUp(DECK_MAINTENANCE_FUNCTION_CODE);
+                    NetworkManager.NetworkUI.OpenEachFunctionMaintenancePopUp(DECK_MAINTENANCE_FUNCTION_CODE);
                 }
                 else
                 {

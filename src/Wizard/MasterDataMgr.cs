@@ -10,7 +10,7 @@ namespace Wizard
 	/// table is read from Resources/Master (tab separated, a header line, '#' lines skipped); a
 	/// table without a file stays empty until its loader fills it.
 	/// </summary>
-	public class MasterDataMgr
+	public partial class MasterDataMgr
 	{
 		public const string MASTER_PATH = "Master/";
 		public const string AI_PATH = "ai/";
