@@ -12,6 +12,9 @@ namespace Wizard
 		public int reward_count;
 		public string reward_message;
 
+		/// <summary>The grade of the treasure box the reward came in (bingo boxes), when it came in one.</summary>
+		public int? _gradeId;
+
 		public ReceivedReward(int type, long userGoodsId, int count)
 		{
 			reward_type = type;
@@ -27,6 +30,11 @@ namespace Wizard
 			: this(data.GetValueOrDefault("reward_type", 0), data.GetValueOrDefault("reward_detail_id", 0L), data.GetValueOrDefault("reward_number", 0))
 		{
 			reward_message = data.GetValueOrDefault("reward_message", "");
+			JsonData grade;
+			if (data.TryGetValue("grade_id", out grade) && grade != null)
+			{
+				_gradeId = grade.ToInt();
+			}
 		}
 
 		public UserGoods.Type GoodsType

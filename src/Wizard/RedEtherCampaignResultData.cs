@@ -15,6 +15,12 @@ namespace Wizard
             public string _missionName;
             public int _redEtherCount;
 
+            /// <summary>The cleared mission's text as the result shows it.</summary>
+            public string MissionText { get { return _missionName; } }
+
+            /// <summary>The red ether the mission gave.</summary>
+            public int RedEther { get { return _redEtherCount; } }
+
             public ClearMissionInfo(JsonData json)
             {
                 _missionName = json["mission_name"].ToString();

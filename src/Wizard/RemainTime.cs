@@ -41,6 +41,12 @@ namespace Wizard
             }
         }
 
+        /// <summary>The server's time now, in unix seconds.</summary>
+        public double NowUnixTime
+        {
+            get { return _serverUnixTime + (Time.realtimeSinceStartup - _receiveSinceTime); }
+        }
+
         public bool IsOver
         {
             get { return Second <= 0; }
@@ -60,6 +66,25 @@ namespace Wizard
                 return (int)span.TotalHours + " hours left";
             }
             return Math.Max(1, (int)Math.Ceiling(span.TotalMinutes)) + " min left";
+        }
+
+        /// <summary>
+        /// The time left in its largest unit, with the screen's own texts: dayTextKey, hourTextKey
+        /// or minuteTextKey, each taking the count as {0}.
+        /// </summary>
+        public string GetShowText(string dayTextKey, string hourTextKey, string minuteTextKey)
+        {
+            int second = Math.Max(0, Second);
+            TimeSpan span = TimeSpan.FromSeconds(second);
+            if (span.TotalDays >= 1)
+            {
+                return Data.SystemText.Get(dayTextKey, ((int)span.TotalDays).ToString());
+            }
+            if (span.TotalHours >= 1)
+            {
+                return Data.SystemText.Get(hourTextKey, ((int)span.TotalHours).ToString());
+            }
+            return Data.SystemText.Get(minuteTextKey, Math.Max(1, (int)Math.Ceiling(span.TotalMinutes)).ToString());
         }
     }
 }

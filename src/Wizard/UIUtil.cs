@@ -45,7 +45,7 @@ namespace Wizard
 			SetPositionY(target, y);
 		}
 
-		public static void AddPositionY(Transform target, float y)
+		public static void AddPositionY(this Transform target, float y)
 		{
 			Vector3 pos = target.localPosition;
 			pos.y += y;

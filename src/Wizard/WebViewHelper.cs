@@ -46,6 +46,12 @@ namespace Wizard
             get { return _webViewDialog != null; }
         }
 
+        /// <summary>Whether a web view dialog is on screen now.</summary>
+        public bool IsOpenWebViewDialog()
+        {
+            return IsOpen;
+        }
+
         /// <summary>The path of a page type under the application server's web pages.</summary>
         public static string GetPagePath(WebViewType type)
         {

@@ -10,6 +10,8 @@ namespace Wizard.Scripts.Network.Data.TableData.Ranking
     public class MyMasterRanking
     {
         public int periodNum;
+        /// <summary>The season's id (the ranking APIs' period_id; the season number when the answer gives none).</summary>
+        public int periodId;
         public DateTime beginTime;
         public DateTime endTime;
         public int score;
@@ -20,6 +22,7 @@ namespace Wizard.Scripts.Network.Data.TableData.Ranking
         public MyMasterRanking(JsonData json)
         {
             periodNum = json["period_num"].ToInt();
+            periodId = json.ContainsKey("period_id") ? json["period_id"].ToInt() : periodNum;
             beginTime = DateTime.Parse(json["begin_time"].ToString());
             endTime = DateTime.Parse(json["end_time"].ToString());
             score = json.ContainsKey("score") ? json["score"].ToInt() : 0;
