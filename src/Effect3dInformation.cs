@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using Cute;
 using UnityEngine;
 using System;
-using Cute.Atlas;
+// using Cute.Atlas; (no such namespace; nothing here used it)
 using static Cute.Toolbox;
 using Wizard.Battle.View.Vfx;
 using MotionType = ClassCharaPrm.MotionType;

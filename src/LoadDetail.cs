@@ -43,7 +43,7 @@ public class LoadDetail : HeaderData
 	public long DefaultEmblemId;
 	public List<int> LoadingExclusionCardList = new List<int>();
 	public int ResourceDlViewID;
-	public Dictionary<long, DateTime> UserItemExpireTimeDictionary = new Dictionary<long, DateTime>();
+	public Dictionary<long, string> UserItemExpireTimeDictionary = new Dictionary<long, string>();
 	public List<long> UserItemNotStartList = new List<long>();
 	public List<int> AcquiredMyPageBGList = new List<int>();
 
@@ -95,8 +95,10 @@ public class LoadDetail : HeaderData
 		{
 			long goodsId = row.GetValueOrDefault("item_id", 0L);
 			_userItemDict[goodsId] = row.GetValueOrDefault("number", 0);
-			DateTime expire;
-			if (DateTime.TryParse(row.GetValueOrDefault("expire_time", ""), out expire))
+			// Kept as the server wrote it; items without an expiry have no entry.
+			string expire = row.GetValueOrDefault("expire_time", "");
+			DateTime expireTime;
+			if (DateTime.TryParse(expire, out expireTime))
 			{
 				UserItemExpireTimeDictionary[goodsId] = expire;
 			}
@@ -278,10 +280,10 @@ public class LoadDetail : HeaderData
 /// </summary>
 public class UserConfig
 {
-	public bool ReceivedInvite { get; private set; } = true;
-	public bool ReceivedInviteInBattle { get; private set; } = true;
-	public bool ReceivedInviteInOffline { get; private set; } = true;
-	public bool ReceivedFriendApply { get; private set; } = true;
+	public bool ReceivedInvite { get; set; } = true;
+	public bool ReceivedInviteInBattle { get; set; } = true;
+	public bool ReceivedInviteInOffline { get; set; } = true;
+	public bool ReceivedFriendApply { get; set; } = true;
 	public bool IsFoilPreferred { get; set; }
 	public bool IsPrizePreferred { get; set; }
 	public bool ArrowAdjustSend { get; private set; }

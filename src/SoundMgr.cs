@@ -126,6 +126,12 @@ public partial class SoundMgr
 		}
 	}
 
+	//! キュー名で鳴らす: the cue sheet of the same name, faded in over fadeInTime from startTime (ms).
+	public void PlaySeByStr(string seName, float fadeInTime, long startTime = 0)
+	{
+		PlaySeByStr(seName, null, fadeInTime, startTime);
+	}
+
 	public void SetAisac(Se.TYPE type, string param, float value)
 	{
 		_se.SetAisac(type, param, value);

@@ -143,14 +143,24 @@ namespace Cute
 			return LoadAssetGroupAsync(paths, onFinish, isWarning, isTemporary);
 		}
 
-		public void LoadAssetGroupSync(List<string> paths, Action onFinish = null, bool isWarning = true)
+		/// <summary>
+		/// Loads the group at once, when called; the coroutine it returns calls onFinish and ends,
+		/// so it may be waited on or started like the other loads.
+		/// </summary>
+		public IEnumerator LoadAssetGroupSync(List<string> paths, Action onFinish = null, bool isWarning = true)
 		{
 			_loadingMax += paths.Count;
 			foreach (string path in paths)
 			{
 				AddLoad(path);
 			}
+			return FinishLoad(onFinish);
+		}
+
+		private IEnumerator FinishLoad(Action onFinish)
+		{
 			onFinish.Call();
+			yield break;
 		}
 
 		public Coroutine StartCoroutine_LoadAssetGroupSync(List<string> paths, Action onFinish = null, bool isWarning = true)

@@ -6,11 +6,11 @@ using static Cute.Toolbox;
 using Wizard.Dialog.Setting;
 using Wizard.Battle.View.Vfx;
 using Wizard.Battle.View;
-using Wizard.Battle.Scene;
+// using Wizard.Battle.Scene; (no such namespace; nothing here used it)
 using DG.Tweening;
 using System;
 using Wizard;
-using Wizard.Battle.Model;
+// using Wizard.Battle.Model; (no such namespace; nothing here used it)
 
 namespace Wizard
 {
