@@ -194,12 +194,12 @@ public partial class DialogBase : MonoBehaviour
 		return _textLabel.text;
 	}
 
-	//! 本文; isCenter lays a short text in the middle.
-	public void SetText(string text, bool isCenter = true)
+	//! 本文; isCenter lays a short text in the middle, isHideText keeps the text out of sight.
+	public void SetText(string text, bool isCenter = true, bool isHideText = false)
 	{
 		_textLabel.text = text;
 		_textLabel.alignment = isCenter ? NGUIText.Alignment.Center : NGUIText.Alignment.Left;
-		_textLabel.gameObject.SetActive(true);
+		_textLabel.gameObject.SetActive(!isHideText);
 	}
 
 	public void SetSize(Size size)

@@ -108,8 +108,14 @@ public partial class SoundMgr
 		RemoveCueSheet(cueSheet);
 	}
 
-	public void PlaySe(Se.TYPE type, bool isSeSysSummonLandingDuplicateCheck = false)
+	//! isLoop plays it as a loop (as PlayLoopSe) until it is stopped.
+	public void PlaySe(Se.TYPE type, bool isLoop = false, bool isSeSysSummonLandingDuplicateCheck = false)
 	{
+		if (isLoop)
+		{
+			PlayLoopSe(type);
+			return;
+		}
 		if (!IsRejectNewSound())
 		{
 			_se.Play(type, isSeSysSummonLandingDuplicateCheck);

@@ -291,6 +291,12 @@ public partial class UIManager : MonoBehaviour
 		}
 	}
 
+	//! The same, as the callers that name the flag grey write it.
+	public static void SetObjectToGrey(GameObject target, bool grey)
+	{
+		SetObjectToGrey(target, grey, null, null);
+	}
+
 	//! 指定時間後に実行.
 	public void DelayExecute(float seconds, Action action)
 	{

@@ -127,13 +127,27 @@ namespace Cute
 			onFinish.Call();
 		}
 
-		public IEnumerator LoadAssetGroupAsync(List<string> paths, Action onFinish = null, bool isWarning = true, bool isTemporary = false)
+		//! loadingDialog shows the centre loading mark until the group is in.
+		public IEnumerator LoadAssetGroupAsync(List<string> paths, Action onFinish = null, bool isWarning = true, bool isTemporary = false, bool loadingDialog = false)
 		{
+			UIManager ui = loadingDialog ? UIManager.GetInstance() : null;
+			if (ui != null)
+			{
+				ui.createInSceneCenterLoading(true, false, true);
+			}
 			_loadingMax += paths.Count;
 			yield return null;
 			foreach (string path in paths)
 			{
 				AddLoad(path);
+				if (isTemporary)
+				{
+					RegistTemporaryAsset(path);
+				}
+			}
+			if (ui != null)
+			{
+				ui.closeInSceneCenterLoading(true);
 			}
 			onFinish.Call();
 		}
@@ -185,7 +199,7 @@ namespace Cute
 		/// The asset at path (cached). isCheckAssetOnly asks only whether it is there: no warning
 		/// and no copy; isThrownException makes a missing asset an error for the caller.
 		/// </summary>
-		public UnityEngine.Object LoadObject(string path, bool isWarning = true, bool isInstantiate = false, bool isCheckAssetOnly = false, bool isThrownException = false)
+		public UnityEngine.Object LoadObject(string path, bool isWarning = true, bool isInstantiate = false, bool isCheckAssetOnly = false, bool isThrownException = false, bool cache = true)
 		{
 			if (string.IsNullOrEmpty(path))
 			{
@@ -195,7 +209,10 @@ namespace Cute
 			if (!_cache.TryGetValue(path, out obj) || obj == null)
 			{
 				obj = Resources.Load(path);
-				_cache[path] = obj;
+				if (cache)
+				{
+					_cache[path] = obj;
+				}
 			}
 			return Finish(path, obj, isWarning, isInstantiate, isCheckAssetOnly, isThrownException);
 		}
