@@ -1,0 +1,337 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using UnityEngine;
+using Wizard;
+
+/// <summary>
+/// The deck view: a deck's cards as a list of card plates with the deck's name, class, format
+/// icon and card count, the card detail that a plate opens, and up to three buttons (blue, red,
+/// share) that the screen showing the deck fills. It also tells how many of the deck's cards the
+/// player lacks and the red ether that making them costs.
+/// </summary>
+public class UICardList : MonoBehaviour
+{
+    [SerializeField] private GameObject _cardRoot = null;
+    [SerializeField] private GameObject _cardPlatePrefab = null;
+    [SerializeField] private UILabel _deckNameLabel = null;
+    [SerializeField] private UILabel _classNameLabel = null;
+    [SerializeField] private UILabel _cardNumLabel = null;
+    [SerializeField] private UISprite _formatIcon = null;
+    [SerializeField] private UITexture _qrSmallTexture = null;
+    [SerializeField] private UIButton _blueButton = null;
+    [SerializeField] private UILabel _blueButtonLabel = null;
+    [SerializeField] private UIButton _redButton = null;
+    [SerializeField] private UILabel _redButtonLabel = null;
+    [SerializeField] private UIButton _shareButton = null;
+    [SerializeField] private UIButton _closeButton = null;
+    [SerializeField] private GameObject _deckIntroductionObj = null;
+    [SerializeField] private GameObject _shortageRoot = null;
+    [SerializeField] private UILabel _shortageRedEtherLabel = null;
+    [SerializeField] private GameObject _avatarFormatRoot = null;
+    [SerializeField] private UIPanel _panel = null;
+
+    //! Height of one card plate in the list.
+    private const float CARD_PLATE_HEIGHT = 60f;
+
+    private Action _onClose;
+    private bool _isUseSort;
+    private int _maxCardNum = 30;
+    private ConventionDeckList _conventionDeckList;
+    private Format _format = Format.None;
+    private readonly List<GameObject> _cardPlates = new List<GameObject>();
+    private Camera _camera;
+
+    //! False while the screen is loading the cards of the deck to show.
+    public bool _loadingEnd = true;
+
+    public CardDetailUI CardDetail { get; private set; }
+    public Action OnCardDetailOpen { get; set; }
+    public Action OnCardDetailClose { get; set; }
+
+    public DeckData Deck { get; private set; }
+    public CardBasePrm.ClanType? Clan { get; private set; }
+    public ClassSet ClassSet { get; private set; }
+    public bool IsTwoPick { get; private set; }
+
+    //! A convention deck shows its introduction without the player's shortage.
+    public bool IsConventionDeckIntroduction { get { return _conventionDeckList != null; } }
+
+    //! Rotation decks of the "my rotation" kind show which sets they use.
+    public bool IsEnableMyRotationDisplay { get { return Deck != null && !string.IsNullOrEmpty(Deck.MyRotationId); } }
+
+    //! The lack of cards is shown for the player's own decks of the player's own cards.
+    public bool IsEnableShortageCardVisible { get { return Deck != null && !IsTwoPick && !IsConventionDeckIntroduction && ShortageCardNum > 0; } }
+
+    public int ShortageCardNum { get; private set; }
+    public int ShortageRedEther { get; private set; }
+
+    public void Init(GameObject parent, CardDetailUI cardDetail, string deckName, Action onClose, string layerName,
+        bool isUseSort = true, CardBasePrm.ClanType? clan = null, int max_num = 30, int baseFont = 0)
+    {
+        if (parent != null)
+        {
+            transform.parent = parent.transform;
+            transform.localPosition = Vector3.zero;
+            transform.localScale = Vector3.one;
+        }
+        CardDetail = cardDetail;
+        _onClose = onClose;
+        _isUseSort = isUseSort;
+        _maxCardNum = max_num;
+        Clan = clan;
+        if (!string.IsNullOrEmpty(layerName))
+        {
+            gameObject.SetLayer(LayerMask.NameToLayer(layerName), true);
+        }
+        SetDeckName(deckName ?? "");
+        _closeButton.onClick.Clear();
+        _closeButton.onClick.Add(new EventDelegate(() => _onClose.Call()));
+        SetEnableBlueButton(false, "", null);
+        SetEnableRedButton(false);
+        SetShareButtonUse(false);
+    }
+
+    public void SetCamera(Camera camera)
+    {
+        _camera = camera;
+    }
+
+    public void SetActive(bool isActive)
+    {
+        gameObject.SetActive(isActive);
+    }
+
+    /// <summary>
+    /// Shows a deck: its name, class and cards (same cards together, in id order when sorted).
+    /// </summary>
+    public void SetDeck(DeckData deck, ConventionDeckList conventionDeckList = null, bool isTwoPick = false)
+    {
+        Deck = deck;
+        _conventionDeckList = conventionDeckList;
+        IsTwoPick = isTwoPick;
+        _format = deck.DeckFormat;
+        SetDeckName(deck.GetDeckName());
+        if (Clan == null)
+        {
+            Clan = (CardBasePrm.ClanType)deck.GetDeckClassID();
+        }
+        ClearCardPlates();
+        List<int> cardIds = deck.GetCardIdList();
+        IEnumerable<IGrouping<int, int>> groups = cardIds.GroupBy(id => id);
+        if (_isUseSort)
+        {
+            groups = groups.OrderBy(g => g.Key);
+        }
+        foreach (var group in groups)
+        {
+            GameObject plate = NGUITools.AddChild(_cardRoot, _cardPlatePrefab);
+            plate.name = group.Key.ToString();
+            plate.transform.localPosition = new Vector3(0f, -CARD_PLATE_HEIGHT * _cardPlates.Count, 0f);
+            UILabel countLabel = plate.GetComponentInChildren<UILabel>(true);
+            if (countLabel != null)
+            {
+                countLabel.text = "×" + group.Count();
+            }
+            int cardId = group.Key;
+            UIEventListener.Get(plate).onClick = go => OpenCardDetail(cardId);
+            _cardPlates.Add(plate);
+        }
+        _cardNumLabel.text = string.Format("{0}/{1}", cardIds.Count, _maxCardNum);
+        UpdateShortageRedEther();
+    }
+
+    public void SetFormat(Format format, ConventionDeckList conventionDeckList)
+    {
+        _format = format;
+        _conventionDeckList = conventionDeckList;
+        IFormatBehavior behavior = FormatBehaviorManager.Create(format, conventionDeckList);
+        SetFormatIcon(behavior.SmallIconSpriteName);
+    }
+
+    public void SetFormatIcon(string spriteName)
+    {
+        _formatIcon.gameObject.SetActive(!string.IsNullOrEmpty(spriteName));
+        _formatIcon.spriteName = spriteName;
+    }
+
+    public void SetDeckName(string deckName)
+    {
+        _deckNameLabel.text = deckName;
+    }
+
+    public void SetClassName(string className)
+    {
+        _classNameLabel.text = className;
+    }
+
+    //! A chaos two-pick deck is named after its chaos leader.
+    public void SetChaosDeckName(string deckName)
+    {
+        SetDeckName(deckName);
+        SetLabelPositionToNoDeckName();
+    }
+
+    /// <summary>Without a deck name the class name moves up to the name's line.</summary>
+    public void SetLabelPositionToNoDeckName()
+    {
+        _classNameLabel.transform.localPosition = _deckNameLabel.transform.localPosition;
+        _deckNameLabel.gameObject.SetActive(false);
+    }
+
+    public void SetClan(CardBasePrm.ClanType? clan)
+    {
+        Clan = clan;
+    }
+
+    public void SetClassSet(ClassSet classSet)
+    {
+        ClassSet = classSet;
+        Clan = classSet.MainClass;
+    }
+
+    public void SetMaxCardNum(int maxCardNum)
+    {
+        _maxCardNum = maxCardNum;
+        if (Deck != null)
+        {
+            _cardNumLabel.text = string.Format("{0}/{1}", Deck.GetCardIdList().Count, _maxCardNum);
+        }
+    }
+
+    /// <summary>The small QR code shows for formats that can share decks by code.</summary>
+    public void SetQRSmallTexture()
+    {
+        bool canShow = Deck != null && !IsTwoPick && FormatBehaviorManager.Create(_format, _conventionDeckList).CanShowQRCode;
+        _qrSmallTexture.gameObject.SetActive(canShow);
+    }
+
+    public void UpdataAvatarFormatDisplay(bool isAvatar, DeckData deck)
+    {
+        _avatarFormatRoot.SetActive(isAvatar && deck != null);
+    }
+
+    public void SetActiveDeckIntroductionObj(bool isActive)
+    {
+        _deckIntroductionObj.SetActive(isActive);
+    }
+
+    public void SetShortageCardVisible(bool isVisible)
+    {
+        _shortageRoot.SetActive(isVisible);
+    }
+
+    /// <summary>
+    /// Counts the deck's cards the player lacks in the deck's format and the red ether that
+    /// creating them takes.
+    /// </summary>
+    public void UpdateShortageRedEther()
+    {
+        ShortageCardNum = 0;
+        ShortageRedEther = 0;
+        if (Deck != null)
+        {
+            IFormatBehavior behavior = FormatBehaviorManager.Create(_format, _conventionDeckList);
+            foreach (var group in Deck.GetCardIdList().GroupBy(id => id))
+            {
+                int lack = group.Count() - behavior.GetPossessionCardNum(group.Key, true);
+                if (lack <= 0)
+                {
+                    continue;
+                }
+                ShortageCardNum += lack;
+                CardParameter card = CardMaster.GetInstance().GetCardParameterFromId(group.Key);
+                if (card != null)
+                {
+                    ShortageRedEther += card.UseRedEther * lack;
+                }
+            }
+        }
+        _shortageRedEtherLabel.text = ShortageRedEther.ToString();
+    }
+
+    public void SetEnableBlueButton(bool isEnable, string text, Action onClick)
+    {
+        _blueButton.gameObject.SetActive(isEnable);
+        _blueButtonLabel.text = text;
+        _blueButton.onClick.Clear();
+        if (onClick != null)
+        {
+            _blueButton.onClick.Add(new EventDelegate(() => onClick()));
+        }
+    }
+
+    public void SetEnableRedButton(bool isEnable)
+    {
+        _redButton.gameObject.SetActive(isEnable);
+    }
+
+    public void SetRedButtonOnClickCallBack(string text, Action onClick)
+    {
+        _redButtonLabel.text = text;
+        _redButton.onClick.Clear();
+        _redButton.onClick.Add(new EventDelegate(() => onClick.Call()));
+    }
+
+    public void SetShareButtonUse(bool isUse)
+    {
+        _shareButton.gameObject.SetActive(isUse);
+    }
+
+    public void SetPanelDepthOffset(int offset)
+    {
+        _panel.depth += offset;
+    }
+
+    public void SetPanelSortOrder(int sortOrder)
+    {
+        _panel.sortingOrder = sortOrder;
+    }
+
+    /// <summary>The card images of the given cards, to load before the deck is shown.</summary>
+    public List<string> GetLoadFileList(List<int> cardIdList)
+    {
+        return cardIdList.Distinct()
+            .Select(id => Cute.Toolbox.ResourcesManager.GetAssetTypePath(id.ToString(), Cute.ResourcesManager.AssetLoadPathType.CardMenu))
+            .ToList();
+    }
+
+    /// <summary>Drops the shown deck and its card plates.</summary>
+    public void RemoveData()
+    {
+        ClearCardPlates();
+        Deck = null;
+        _conventionDeckList = null;
+        ShortageCardNum = 0;
+        ShortageRedEther = 0;
+    }
+
+    private void OpenCardDetail(int cardId)
+    {
+        if (CardDetail == null)
+        {
+            return;
+        }
+        CardDetail.gameObject.SetActive(true);
+        OnCardDetailOpen.Call();
+    }
+
+    /// <summary>Called when the card detail opened from the list closes.</summary>
+    public void CloseCardDetail()
+    {
+        if (CardDetail != null)
+        {
+            CardDetail.gameObject.SetActive(false);
+        }
+        OnCardDetailClose.Call();
+    }
+
+    private void ClearCardPlates()
+    {
+        foreach (var plate in _cardPlates)
+        {
+            Destroy(plate);
+        }
+        _cardPlates.Clear();
+    }
+}
