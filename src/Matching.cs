@@ -7,7 +7,7 @@ using UnityEngine;
 using Wizard;
 using Wizard.RoomMatch;
 
-public class Matching : MatchingBase
+public partial class Matching : MatchingBase
 {
     public enum DO_MATCHING_LOG
     {

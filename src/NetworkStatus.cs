@@ -23,6 +23,14 @@ public class NetworkStatus
 
     public event Action<STATE> OnChangeState;
 
+    //! Every keep-alive report (the room checks its timers on each).
+    public event Action OnAlive;
+
+    //! The side went off line, timed out or disconnected (raised when the state becomes so).
+    public event Action OnOffLine;
+    public event Action OnTimeOut;
+    public event Action OnDisconnect;
+
     public NetworkStatus()
     {
         State = STATE.Alive;
@@ -32,30 +40,37 @@ public class NetworkStatus
     public void ToKeepAlive()
     {
         ChangeState(STATE.Alive);
+        if (OnAlive != null)
+            OnAlive();
     }
 
     public void ToOffLine()
     {
-        ChangeState(STATE.OffLine);
+        if (ChangeState(STATE.OffLine) && OnOffLine != null)
+            OnOffLine();
     }
 
     public void ToTimeOut()
     {
-        ChangeState(STATE.TimeOut);
+        if (ChangeState(STATE.TimeOut) && OnTimeOut != null)
+            OnTimeOut();
     }
 
     public void ToDisconnect()
     {
-        ChangeState(STATE.Disconnect);
+        if (ChangeState(STATE.Disconnect) && OnDisconnect != null)
+            OnDisconnect();
     }
 
-    private void ChangeState(STATE state)
+    //! True when the state changed.
+    private bool ChangeState(STATE state)
     {
         LastChangeTime = DateTime.Now;
         if (State == state)
-            return;
+            return false;
         State = state;
         if (OnChangeState != null)
             OnChangeState(state);
+        return true;
     }
 }

@@ -23,6 +23,7 @@ public class RealTimeNetworkAgent : MonoBehaviour
         StartLoad = 30,
         Loaded = 40,
         Prepared = 50,
+        GameStart = 60,
         Disconnected = 80,
         RoomReady = 90,
         Room = 100,

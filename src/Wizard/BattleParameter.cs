@@ -55,6 +55,22 @@ namespace Wizard
 			get { return DeckFormat == Format.Sealed; }
 		}
 
+		//! Two-pick rooms mark their decks with the two-pick icon.
+		public bool IsDisplayTwoPickIcon
+		{
+			get { return IsTwoPick; }
+		}
+
+		//! Takes over every setting of another parameter (as a room's answer gives it).
+		public void SetBattleParameter(BattleParameter other)
+		{
+			BattleType = other.BattleType;
+			DeckFormat = other.DeckFormat;
+			TwoPickFormat = other.TwoPickFormat;
+			Rule = other.Rule;
+			IsOpenDeckRoom = other.IsOpenDeckRoom;
+		}
+
 		/// <summary>
 		/// Reads the parameter from a server answer; a missing key gives a free battle, no format,
 		/// no two pick, no rule and closed decks.

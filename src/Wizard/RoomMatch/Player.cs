@@ -183,6 +183,16 @@ namespace Wizard.RoomMatch
 			ClearWinClassList();
 		}
 
+		//! The two-pick decks of a series are built again for a rematch.
+		public void ClearTwoPickMultiDeckList()
+		{
+			IsTwoPickDeckCreateEnable = true;
+			CandiateClassIds = null;
+			CandidateCard = new List<CandidateCard>();
+			SelectedClassId = 0;
+			DeckCreateNumber = 0;
+		}
+
 		public void ClearWinClassList()
 		{
 			MultiDeckWinClassList = new List<int>();

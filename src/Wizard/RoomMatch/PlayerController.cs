@@ -49,6 +49,12 @@ namespace Wizard.RoomMatch
 
 		protected RoomConnectController _roomConnectController;
 
+		//! Set while the create or enter API of the room is under way.
+		protected bool _isWhileCreateOrEnterRoomServer;
+
+		//! Set while the initialize API of the room's battle is under way.
+		protected bool _isWhileInitializeRoomBattleServer;
+
 		public PlayerController(Player target, RoomConnectController room)
 		{
 			Target = target;
@@ -135,6 +141,28 @@ namespace Wizard.RoomMatch
 			Target.EventHolder.OnKickRoom.Call();
 		}
 
+		//! This seat was put out of the room by the owner: it is empty again.
+		public virtual void OnKick()
+		{
+			Target.ExitRoom();
+		}
+
+		/// <summary>
+		/// The room is made again after a battle: the seat keeps its player but is no longer ready
+		/// and sends its deck again.
+		/// </summary>
+		public virtual void OnRoomReCreate()
+		{
+			Target.CancelReady();
+			Target.IsDeckSelectOpen = false;
+		}
+
+		//! Errors after which the room is gone and the player goes home.
+		protected bool NeedGoToHomeRoomNotFoundError(int resultCode)
+		{
+			return resultCode == Matching_Room.RESULT_CODE_ROOM_NOT_FOUND;
+		}
+
 		//! The room is given up: the seat is left and its events go to no screen any more.
 		public virtual void Release()
 		{
@@ -216,14 +244,14 @@ namespace Wizard.RoomMatch
 			Target.EventHolder.OnFirstTurn.Call(type);
 		}
 
-		protected void ConnectAPI(BaseTask task, Action callback)
+		public void ConnectAPI(BaseTask task, Action callback)
 		{
 			Action<NetworkTask.ResultCode> onSuccess = code => callback.Call();
 			BattleCoroutine.GetInstance().StartCoroutine(Cute.Toolbox.NetworkManager.Connect(task, onSuccess, null, ServerError));
 		}
 
 		//! As ConnectAPI; a failed call runs onFailed before the error is handled.
-		protected void ConnectAPIWithFailedCallBack(BaseTask task, Action callback, Action onFailed)
+		public void ConnectAPIWithFailedCallBack(BaseTask task, Action callback, Action onFailed)
 		{
 			Action<NetworkTask.ResultCode> onSuccess = code => callback.Call();
 			Action<int> onError = code =>

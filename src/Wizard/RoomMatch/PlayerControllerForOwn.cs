@@ -15,7 +15,7 @@ using FixedPoint;
 
 namespace Wizard.RoomMatch
 {
-    public class PlayerControllerForOwn : PlayerController
+    public partial class PlayerControllerForOwn : PlayerController
     {
         private string _battleID = null;
         /// <summary>
@@ -1321,7 +1321,7 @@ namespace Wizard.RoomMatch
             // Init.
             _alreadyEmitList.Add(new NetworkBattleSender.EmitData(uri, logData, ToolboxGame.RealTimeNetworkAgent.LastEmitSeqNumber));
             // The callback is wrapped so a null callback can be passed through safely via Call().
-            _roomConnectController.NetworkAgent.EmitMsgPack(uri, ToolboxGame.RealTimeNetworkAgent.EmitCategory.room, dataList, () => callback.Call(), isGetableAck, true);
+            _roomConnectController.NetworkAgent.EmitMsgPack(uri, RealTimeNetworkAgent.EmitCategory.room, dataList, () => callback.Call(), isGetableAck, true);
         }
 
         void EmitMsg(ROOM_URI uri, Dictionary<string, object> dataList = null, Action callback = null, bool isGetableAck = true)

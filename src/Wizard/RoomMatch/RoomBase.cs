@@ -14,7 +14,7 @@ namespace Wizard.RoomMatch
     /// steps after a battle and the reactions to player events. Only one instance is reachable at a
     /// time, through GetInstance, set in Initialize.
     /// </summary>
-    public abstract class RoomBase : MonoBehaviour
+    public abstract partial class RoomBase : MonoBehaviour
     {
         public delegate void ChangeScene(UIManager.ViewScene in_NextScene, UIManager.ChangeViewSceneParam in_Param, object sceneParam);
         public long SelfSleeveIdForTwoPick { get; private set; } = 3000011L;

@@ -13,12 +13,23 @@ namespace Wizard.Scripts.Network.Data.TableData.Arena.TwoPick
 			public int ChaosId;
 			public int ClassId;
 			public int CharaId;
+			//! The classes whose cards the chaos leader's deck may hold.
+			public int[] SourceClassIds = new int[0];
 
 			public ChaosCharaData(JsonData data)
 			{
 				ChaosId = data.GetValueOrDefault("chaos_id", 0);
 				ClassId = data.GetValueOrDefault("class_id", 0);
 				CharaId = data.GetValueOrDefault("chara_id", 0);
+				JsonData sources;
+				if (data.TryGetValue("source_class_ids", out sources) && sources != null && sources.IsArray)
+				{
+					SourceClassIds = new int[sources.Count];
+					for (int i = 0; i < sources.Count; i++)
+					{
+						SourceClassIds[i] = sources[i].ToInt();
+					}
+				}
 			}
 		}
 

@@ -1,0 +1,8 @@
+public partial class Matching
+{
+    //! Leaves the realtime server with nothing to run once it is left.
+    public void DisConnect()
+    {
+        DisConnect(null);
+    }
+}
