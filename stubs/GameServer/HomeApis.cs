@@ -41,6 +41,7 @@ namespace GameServer
 			handlers["mypage/index"] = MyPage;
 			handlers["mypage/refresh"] = c => new JsonObject { ["friend_battle_invite_count"] = InviteCount(c.User), ["gathering_notification"] = new JsonObject { ["matching_established_message"] = "" } };
 			handlers["mypage/finish_battle"] = c => new JsonObject { ["check_unfinished_battle"] = 0, ["reward_list"] = new JsonArray() };
+			handlers["rank_battle/get_latest_master_point"] = c => new JsonObject { ["master_point_ranking_period"] = MasterPeriod(), ["master_point"] = 0 };
 			handlers["mypage/get_special_crystal_info"] = c => new JsonObject { ["special_crystal_info"] = new JsonArray() };
 			handlers["check/special_title"] = c => new JsonObject { ["title_image_id"] = "" };
 			handlers["tutorial/update_action"] = TutorialUpdate;
@@ -89,6 +90,16 @@ namespace GameServer
 				c.User.Config[key] = Int(c.Body, param) != 0;
 			}
 			return new JsonObject { ["user_config"] = c.User.Config.DeepClone() };
+		}
+
+		/// <summary>
+		/// Master points count by calendar month (UTC).
+		/// </summary>
+		private static JsonObject MasterPeriod()
+		{
+			DateTime now = DateTime.UtcNow;
+			DateTime begin = new DateTime(now.Year, now.Month, 1, 0, 0, 0, DateTimeKind.Utc);
+			return new JsonObject { ["begin_time"] = Time(begin), ["end_time"] = Time(begin.AddMonths(1)) };
 		}
 
 		private static string Time(DateTime t)
@@ -292,7 +303,7 @@ namespace GameServer
 				["banner"] = new JsonArray(),
 				["sub_banner_list"] = new JsonArray(),
 				["is_available_colosseum_free_entry"] = false,
-				["master_point_ranking_period"] = new JsonObject { ["begin_time"] = Time(now.Date.AddDays(1 - now.Day)), ["end_time"] = Time(now.Date.AddDays(1 - now.Day).AddMonths(1)) },
+				["master_point_ranking_period"] = MasterPeriod(),
 				["pre_release_status"] = 0,
 				["room_type_in_session"] = new JsonObject { ["format_list"] = new JsonArray(), ["two_pick_format_list"] = new JsonArray() },
 				["user_item_list"] = items,

@@ -37,7 +37,15 @@ namespace GameServer
 			if (path.EndsWith("/enter_room")) return EnterRoom(viewerId, body != null && body["room_id"] != null ? S(body["room_id"]) : "");
 			string room = body != null && body["room_id"] != null ? S(body["room_id"]) : null;
 			if (path.EndsWith("/leave_room") || path.EndsWith("/leave_room_for_tournament")) return LeaveRoom(viewerId, room, false);
-			if (path.EndsWith("/kick_room")) return LeaveRoom(viewerId, room, true);
+			if (path.EndsWith("/kick_room") || path.Contains("/force_kick_room")) return LeaveRoom(viewerId, room, true);
+			if (path.EndsWith("/close_room") || path.EndsWith("/force_release_room")) return CloseRoom(viewerId, room);
+			if (path.EndsWith("/deck_entry"))
+			{
+				int deckNo = 0;
+				string list = body != null ? S(body["deck_no_list"]) ?? "" : "";
+				if (int.TryParse(list.Trim('[', ']', ' ').Split(',')[0], out deckNo) || (body != null && int.TryParse(S(body["deck_no"]), out deckNo))) lock (gate) matchDecks[viewerId] = deckNo;
+				return new JsonObject { ["result_reason"] = 0 };
+			}
 			if (path.EndsWith("/initialize_room_battle")) return InitializeRoomBattle(viewerId, room);
 			if (path.EndsWith("_battle/set_deck"))
 			{
@@ -207,6 +215,21 @@ namespace GameServer
 				}
 				roomGuests.Remove(id);
 				return new JsonObject { ["room_result"] = 1, ["result_reason"] = 0 };
+			}
+		}
+
+		/// <summary>
+		/// The owner closes the room: room_result 1, else 0.
+		/// </summary>
+		public JsonObject CloseRoom(int viewerId, string roomId)
+		{
+			lock (gate)
+			{
+				string id = RoomOf(viewerId, roomId);
+				if (id == null || rooms[id].Owner != viewerId) return new JsonObject { ["room_result"] = 0 };
+				rooms.Remove(id);
+				roomGuests.Remove(id);
+				return new JsonObject { ["room_result"] = 1 };
 			}
 		}
 

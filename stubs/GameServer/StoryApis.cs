@@ -40,7 +40,7 @@ namespace GameServer
 				handlers[kind + "/section"] = StorySections;
 				handlers[kind + "/info"] = StoryInfo;
 				handlers[kind + "/start"] = c => StoryMark(c, STORY_READ);
-				handlers[kind + "/finish"] = c => StoryMark(c, STORY_CLEARED);
+				handlers[kind + "/finish"] = c => StoryMark(c, Int(c.Body, "is_finish", 1) != 0 ? STORY_CLEARED : STORY_READ);
 				handlers[kind + "/all_finish"] = c => StoryMark(c, Int(c.Body, "is_finish", 1) != 0 ? STORY_CLEARED : STORY_READ);
 				handlers[kind + "/get_deck_list"] = DeckList;
 				handlers[kind + "/leader_select"] = c => new JsonObject { ["section_id"] = Int(c.Body, "section_id"), ["chara_id"] = Int(c.Body, "chara_id") };
@@ -151,12 +151,17 @@ namespace GameServer
 		}
 
 		/// <summary>
-		/// start, finish and all_finish {story_ids}: the stories known are marked read or cleared
-		/// (never back); start answers no special battle.
+		/// start and all_finish {story_ids}, finish {story_id, is_finish}: the stories known are
+		/// marked read or cleared (never back); start answers no special battle.
 		/// </summary>
 		private JsonObject StoryMark(Call c, int status)
 		{
-			List<int> ids = NumberList(c.Body, "story_ids").Where(id => Chapters.Any(ch => ch.StoryId == id)).ToList();
+			List<int> ids = NumberList(c.Body, "story_ids");
+			if (Int(c.Body, "story_id") > 0)
+			{
+				ids.Add(Int(c.Body, "story_id"));
+			}
+			ids = ids.Where(id => Chapters.Any(ch => ch.StoryId == id)).ToList();
 			if (ids.Count == 0)
 			{
 				c.ResultCode = RESULT_BAD_REQUEST;
