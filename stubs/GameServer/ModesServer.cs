@@ -11,19 +11,14 @@ namespace GameServer
 	/// <summary>
 	/// Two-pick run of one user: entry offers three classes, class_choose starts the deck and the
 	/// first two candidate pairs, each card_choose adds the picked pair until the deck holds 30.
-	/// Cards come from a small pool of the client's card master ids (neutral and the class's own).
+	/// Cards come from the card master that the client ships (neutral and the class's own). Room
+	/// two-pick battles draft the same way, apart from the arena's run.
 	/// </summary>
 	public static class ModesApis
 	{
 		public const int DECK_CARD_NUM = 30;
 		public const int MAX_BATTLE_COUNT = 5;
 
-		private static readonly int[] NeutralCards = { 100011010, 100011020, 100011030, 100011040, 100011050, 100011060 };
-		private static readonly Dictionary<int, int[]> ClassCards = new Dictionary<int, int[]>
-		{
-			{ 1, new[] { 100111010, 100111020, 100111030, 100111040, 100111050 } },
-			{ 2, new[] { 100211010, 100211020, 100211030, 100211040, 100211050, 100211060, 100211070 } },
-		};
 
 		private class Run
 		{
@@ -38,6 +33,13 @@ namespace GameServer
 
 		// Keyed by the server's own user object, so that servers side by side keep apart.
 		private static readonly ConditionalWeakTable<Server.User, Run> runs = new ConditionalWeakTable<Server.User, Run>();
+		//! The drafts for room two-pick battles (open_room_two_pick*), apart from the arena's runs.
+		private static readonly ConditionalWeakTable<Server.User, Run> roomRuns = new ConditionalWeakTable<Server.User, Run>();
+
+		private static ConditionalWeakTable<Server.User, Run> Table(Server.Call c)
+		{
+			return c.Path.StartsWith("open_room_two_pick") ? roomRuns : runs;
+		}
 		private static int nextEntryId;
 
 		/// <summary>
@@ -51,6 +53,15 @@ namespace GameServer
 			handlers["arena_two_pick/card_choose"] = CardChoose;
 			handlers["arena_two_pick/retire"] = c => End(c, true);
 			handlers["arena_two_pick/finish"] = c => End(c, false);
+			foreach (string room in new[] { "open_room_two_pick_battle", "open_room_two_pick_multiple_battle", "open_room_two_pick_backdraft_battle",
+				"open_room_two_pick_cube_battle", "open_room_two_pick_cube_multiple_battle", "open_room_two_pick_cube_backdraft_battle",
+				"open_room_two_pick_chaos_battle", "open_room_two_pick_chaos_multiple_battle", "open_room_two_pick_chaos_backdraft_battle" })
+			{
+				handlers[room + "/begin_create_deck"] = Entry;
+				handlers[room + "/select_class"] = ClassChoose;
+				handlers[room + "/select_card_set"] = CardChoose;
+				handlers[room + "/reset_deck"] = c => { roomRuns.Remove(c.User); return new JsonObject(); };
+			}
 			foreach (string battle in new[] { "arena_two_pick_battle", "arena_two_pick_chaos_battle", "arena_two_pick_cube_battle" })
 			{
 				handlers[battle + "/finish"] = BattleFinish;
@@ -189,7 +200,7 @@ namespace GameServer
 		private static Run Current(Server.Call c)
 		{
 			Run run;
-			runs.TryGetValue(c.User, out run);
+			Table(c).TryGetValue(c.User, out run);
 			return run;
 		}
 
@@ -204,7 +215,7 @@ namespace GameServer
 			Run run = new Run { EntryId = Interlocked.Increment(ref nextEntryId) };
 			int first = (run.EntryId - 1) % 8;
 			run.CandidateClassIds = new[] { first % 8 + 1, (first + 1) % 8 + 1, (first + 2) % 8 + 1 };
-			runs.AddOrUpdate(c.User, run);
+			Table(c).AddOrUpdate(c.User, run);
 			JsonObject data = State(run);
 			data["reward_list"] = new JsonArray();
 			return data;
@@ -248,7 +259,7 @@ namespace GameServer
 				return null;
 			}
 			run.IsRetire = retire;
-			runs.Remove(c.User);
+			Table(c).Remove(c.User);
 			return new JsonObject { ["rewards"] = new JsonArray(), ["reward_list"] = new JsonArray() };
 		}
 
@@ -278,12 +289,7 @@ namespace GameServer
 		/// </summary>
 		private static int[] Pair(Run run, int turn, int side)
 		{
-			int[] own;
-			List<int> pool = new List<int>(NeutralCards);
-			if (ClassCards.TryGetValue(run.SelectedClassId, out own))
-			{
-				pool.AddRange(own);
-			}
+			List<int> pool = Server.CardPool.Where(p => p.Clan == 0 || p.Clan == run.SelectedClassId).Select(p => p.Id).ToList();
 			int at = (turn - 1) * 4 + side * 2;
 			return new[] { pool[at % pool.Count], pool[(at + 1) % pool.Count] };
 		}
