@@ -35,7 +35,7 @@ namespace GameServer
 			handlers["account/update_region_code"] = c => { c.User.CountryCode = Str(c.Body, "region_code", c.User.CountryCode); return new JsonObject(); };
 			handlers["account_delete_reservation/reserve"] = c => { c.User.DeleteDeadline = DateTime.UtcNow.AddDays(DELETE_RESERVE_DAYS); return new JsonObject { ["account_delete_reservation_cancelable_deadline"] = Time(c.User.DeleteDeadline.Value) }; };
 			handlers["account_delete_reservation/cancel"] = c => { c.User.DeleteDeadline = null; return new JsonObject(); };
-			handlers["account/delete_user_data"] = c => { users.Remove(c.User.ViewerId); return new JsonObject(); };
+			handlers["account/delete_user_data"] = c => { users.TryRemove(c.User.ViewerId, out _); return new JsonObject(); };
 		}
 
 		/// <summary>

@@ -98,7 +98,7 @@ namespace GameServer
 			handlers["friend/cancel_apply_all"] = c => DropApplies(c, a => a.From == c.User.ViewerId);
 			handlers["friend/reject_friend"] = FriendReject;
 			handlers["friend/search_user"] = FriendSearch;
-			handlers["friend/played_together_info"] = c => new JsonObject { ["histories"] = new JsonArray() };
+			handlers["friend/played_together_info"] = PlayedTogether;
 			handlers["friend_battle/invite"] = InviteFriend;
 			handlers["friend_battle/cancel"] = c => new JsonObject { ["count"] = invites.RemoveAll(i => i.From == Int(c.Body, "invite_viewer_id") && i.To == Int(c.Body, "receive_viewer_id") && (i.From == c.User.ViewerId || i.To == c.User.ViewerId)) };
 			handlers["friend_battle/friend_list"] = FriendInfo;
@@ -200,6 +200,31 @@ namespace GameServer
 				other.Friends.Remove(c.User.ViewerId);
 			}
 			return FriendInfo(c);
+		}
+
+		/// <summary>
+		/// The players the realtime server paired the user with, with where a friendship stands
+		/// (friends, apply sent, apply received) and the apply's id.
+		/// </summary>
+		private JsonObject PlayedTogether(Call c)
+		{
+			JsonArray list = new JsonArray();
+			foreach (var p in Realtime == null ? new List<(int Opponent, DateTime Time)>() : Realtime.PlayedWith(c.User.ViewerId))
+			{
+				User other;
+				if (!users.TryGetValue(p.Opponent, out other))
+				{
+					continue;
+				}
+				bool sent = applies.Any(a => a.From == c.User.ViewerId && a.To == other.ViewerId);
+				bool received = applies.Any(a => a.To == c.User.ViewerId && a.From == other.ViewerId);
+				JsonObject info = UserInfo(other);
+				info["friend_status"] = c.User.Friends.Contains(other.ViewerId) ? 1 : sent ? 2 : received ? 3 : 0;
+				info["played_time"] = Time(p.Time);
+				info["friend_apply_id"] = sent || received ? other.ViewerId : 0;
+				list.Add(info);
+			}
+			return new JsonObject { ["histories"] = list };
 		}
 
 		/// <summary>

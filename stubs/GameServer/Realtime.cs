@@ -64,6 +64,20 @@ namespace GameServer
 
 		private readonly object gate = new object();
 		private readonly Dictionary<string, Match> matches = new Dictionary<string, Match>();
+		//! Every pairing of two players, oldest first.
+		private readonly List<(int A, int B, DateTime Time)> played = new List<(int, int, DateTime)>();
+
+		/// <summary>
+		/// The players the viewer was paired with, latest first, each once with the latest time.
+		/// </summary>
+		public List<(int Opponent, DateTime Time)> PlayedWith(int viewerId)
+		{
+			lock (gate)
+			{
+				return played.Where(p => p.A == viewerId || p.B == viewerId).Select(p => (p.A == viewerId ? p.B : p.A, p.Time))
+					.GroupBy(p => p.Item1).Select(g => (g.Key, g.Max(p => p.Time))).OrderByDescending(p => p.Item2).ToList();
+			}
+		}
 		private HttpListener listener;
 		private long nextBattleId = 100001;
 
@@ -273,6 +287,10 @@ namespace GameServer
 				if (m.Players.Count >= 2) return;
 				m.Players.Add(c);
 				c.Match = m;
+				if (m.Players.Count == 2 && m.Players[0].ViewerId != c.ViewerId)
+				{
+					played.Add((m.Players[0].ViewerId, c.ViewerId, DateTime.UtcNow));
+				}
 			}
 			if (!MatchUris.Contains(uri))
 			{

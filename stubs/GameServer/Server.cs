@@ -1,5 +1,6 @@
 // Stand-in for the game's server: answers the game's HTTP APIs on 127.0.0.1 from a small in-memory state (users, decks, goods, friends) made from the requests it has seen.
 using System;
+using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
@@ -69,7 +70,8 @@ namespace GameServer
 		}
 
 		private readonly object gate = new object();
-		private readonly Dictionary<int, User> users = new Dictionary<int, User>();
+		// Concurrent, so the realtime server can look a user up without the request lock.
+		private readonly ConcurrentDictionary<int, User> users = new ConcurrentDictionary<int, User>();
 		private readonly Dictionary<string, Func<Call, JsonNode>> handlers;
 
 		//! The realtime (node) server whose matching, room and chat APIs this server answers with.
@@ -128,11 +130,8 @@ namespace GameServer
 		/// </summary>
 		public User GetUser(int viewerId)
 		{
-			lock (gate)
-			{
-				User u;
-				return users.TryGetValue(viewerId, out u) ? u : null;
-			}
+			User u;
+			return users.TryGetValue(viewerId, out u) ? u : null;
 		}
 
 		/// <summary>
