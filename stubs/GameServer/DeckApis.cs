@@ -19,6 +19,8 @@ namespace GameServer
 			public Dictionary<int, (int Win, int Battle)> ClassRecords = new Dictionary<int, (int, int)>();
 			//! The leader skin set for each class (its own when none is set).
 			public Dictionary<int, int> ClassSkins = new Dictionary<int, int>();
+			//! The user's finished online battles, as replay/info lists them.
+			public List<JsonObject> Battles = new List<JsonObject>();
 		}
 
 		private void RegisterDecks()
@@ -53,7 +55,8 @@ namespace GameServer
 
 		/// <summary>
 		/// A battle's finish {class_id, battle_result (1 won), is_retire}: the class's record
-		/// counts it. No points or rewards are given, so the answer holds no data.
+		/// counts it, and an online battle (the user's latest pairing on the realtime server) is
+		/// kept for the replay list. No points or rewards are given, so the answer holds no data.
 		/// </summary>
 		private JsonObject BattleFinish(Call c)
 		{
@@ -63,9 +66,29 @@ namespace GameServer
 				c.ResultCode = RESULT_BAD_REQUEST;
 				return null;
 			}
+			bool won = Int(c.Body, "battle_result") == 1;
 			(int Win, int Battle) record;
 			c.User.ClassRecords.TryGetValue(classId, out record);
-			c.User.ClassRecords[classId] = (record.Win + (Int(c.Body, "battle_result") == 1 ? 1 : 0), record.Battle + 1);
+			c.User.ClassRecords[classId] = (record.Win + (won ? 1 : 0), record.Battle + 1);
+			var pairing = Realtime == null || c.Path.StartsWith("ai_") ? null : Realtime.LastPairing(c.User.ViewerId);
+			if (pairing != null && !c.User.Battles.Any(b => Str(b, "battle_id") == pairing.Value.BattleId))
+			{
+				User other;
+				users.TryGetValue(pairing.Value.Opponent, out other);
+				c.User.Battles.Add(new JsonObject
+				{
+					["battle_id"] = long.TryParse(pairing.Value.BattleId, out long id) ? id : 0,
+					["opponent_name"] = other != null ? other.Name : "",
+					["class_id"] = classId,
+					["opponent_class_id"] = other != null && other.SetClassId > 0 ? other.SetClassId : 0,
+					["opponent_country_code"] = other != null ? other.CountryCode : "",
+					["opponent_emblem_id"] = other != null ? other.EmblemId.ToString() : "0",
+					["opponent_degree_id"] = other != null ? other.DegreeId.ToString() : "0",
+					["is_win"] = won ? "1" : "0",
+					["battle_start_time"] = Time(pairing.Value.Time),
+					["deck_format"] = c.Path.StartsWith("unlimited") ? API_FORMAT_UNLIMITED : 1,
+				});
+			}
 			return new JsonObject();
 		}
 

@@ -55,10 +55,10 @@ namespace GameServer
 			handlers["gift/receive_gift"] = GiftReceive;
 			handlers["tutorial/gift_receive"] = GiftReceive;
 			handlers["check/accept_agreement"] = AcceptAgreement;
-			// The stand-in holds no serial codes, tournaments or recorded replays of its own.
+			// The stand-in holds no serial codes or tournaments; replays are the online battles finished.
 			handlers["campaign/regist_serial_code"] = c => new JsonObject { ["is_complete"] = false, ["serial_code"] = Str(c.Body, "serial_code") };
 			handlers["offline_event/info"] = c => new JsonObject { ["tournament_list"] = new JsonArray() };
-			handlers["replay/info"] = c => new JsonObject { ["replay_list"] = new JsonArray() };
+			handlers["replay/info"] = c => new JsonObject { ["replay_list"] = new JsonArray(c.User.Battles.AsEnumerable().Reverse().Select(b => (JsonNode)b.DeepClone()).ToArray()) };
 			handlers["check/check_time_slip_card_master_hash"] = c => new JsonObject { ["card_master_hash"] = Str(c.Body, "card_master_hash") };
 			handlers["config/update"] = c => UpdateConfig(c, c.User.Config);
 			handlers["config/update_foil_preferred"] = c => SetConfig(c, "is_foil_preferred", "is_foil_preferred");

@@ -65,7 +65,25 @@ namespace GameServer
 		private readonly object gate = new object();
 		private readonly Dictionary<string, Match> matches = new Dictionary<string, Match>();
 		//! Every pairing of two players, oldest first.
-		private readonly List<(int A, int B, DateTime Time)> played = new List<(int, int, DateTime)>();
+		private readonly List<(int A, int B, DateTime Time, string BattleId)> played = new List<(int, int, DateTime, string)>();
+
+		/// <summary>
+		/// The viewer's latest pairing: battle id, opponent and time; null when none.
+		/// </summary>
+		public (string BattleId, int Opponent, DateTime Time)? LastPairing(int viewerId)
+		{
+			lock (gate)
+			{
+				for (int i = played.Count - 1; i >= 0; i--)
+				{
+					if (played[i].A == viewerId || played[i].B == viewerId)
+					{
+						return (played[i].BattleId, played[i].A == viewerId ? played[i].B : played[i].A, played[i].Time);
+					}
+				}
+				return null;
+			}
+		}
 
 		/// <summary>
 		/// The players the viewer was paired with, latest first, each once with the latest time.
@@ -289,7 +307,7 @@ namespace GameServer
 				c.Match = m;
 				if (m.Players.Count == 2 && m.Players[0].ViewerId != c.ViewerId)
 				{
-					played.Add((m.Players[0].ViewerId, c.ViewerId, DateTime.UtcNow));
+					played.Add((m.Players[0].ViewerId, c.ViewerId, DateTime.UtcNow, m.BattleId));
 				}
 			}
 			if (!MatchUris.Contains(uri))
