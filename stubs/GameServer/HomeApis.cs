@@ -92,6 +92,32 @@ namespace GameServer
 			return new JsonObject { ["user_config"] = c.User.Config.DeepClone() };
 		}
 
+		public const int RANK_COUNT = 10;
+		public const int RANK_POINT_STEP = 200;
+
+		/// <summary>
+		/// The rank table: ranks 0 to RANK_COUNT - 1, each RANK_POINT_STEP points above the one
+		/// before, no promotion matches. Battles give no points here, so users stay at rank 0.
+		/// </summary>
+		private static JsonArray RankTable()
+		{
+			JsonArray list = new JsonArray();
+			for (int rank = 0; rank < RANK_COUNT; rank++)
+			{
+				list.Add(new JsonObject
+				{
+					["rank_id"] = rank,
+					["rank_name"] = "Rank " + rank,
+					["necessary_point"] = rank == 0 ? 0 : RANK_POINT_STEP,
+					["accumulate_point"] = rank * RANK_POINT_STEP,
+					["match_count"] = 0,
+					["necessary_win"] = 0,
+					["reset_lose"] = 0,
+				});
+			}
+			return list;
+		}
+
 		/// <summary>
 		/// Master points count by calendar month (UTC).
 		/// </summary>

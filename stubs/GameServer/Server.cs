@@ -386,6 +386,8 @@ namespace GameServer
 				["class_chara_exp_list"] = ClassExpList(),
 				["user_class_list"] = ClassList(c.User),
 				["user_rank_match_total_win"] = c.User.ClassRecords.Values.Sum(r => r.Win),
+				["rank_info"] = RankTable(),
+				["user_rank_list"] = new JsonArray(new[] { 1, 2 }.Select(format => (JsonNode)new JsonObject { ["deck_format"] = format, ["rank"] = 0, ["battle_point"] = 0, ["master_point"] = 0 }).ToArray()),
 			};
 			JsonObject bonus = c.Path == "load/index" ? LoginBonus(c.User) : null;
 			if (bonus != null)
