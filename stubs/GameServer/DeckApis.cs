@@ -250,7 +250,7 @@ namespace GameServer
 				return null;
 			}
 			c.User.Goods[(GOODS_CARD, baseId)] = have - spend;
-			c.User.Goods[(GOODS_CARD, baseId + 1)] = Have(c.User, GOODS_CARD, baseId + 1) + make;
+			Acquire(c.User, GOODS_CARD, baseId + 1, make, "Foil conversion");
 			return new JsonObject { ["reward_list"] = new JsonArray(Goods(GOODS_CARD, baseId, have - spend), Goods(GOODS_CARD, baseId + 1, Have(c.User, GOODS_CARD, baseId + 1))) };
 		}
 

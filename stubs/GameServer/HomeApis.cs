@@ -32,6 +32,8 @@ namespace GameServer
 			public int ReadAnnounceId;
 			public string CountryCode = "";
 			public List<Present> Presents = new List<Present>();
+			//! Goods got, oldest first, as item_acquire_history/info lists them.
+			public List<JsonObject> Acquired = new List<JsonObject>();
 			public DateTime LastBonusDay;
 			public int BonusCount;
 		}
@@ -50,6 +52,7 @@ namespace GameServer
 			// The loading screen shows cards once the user holds some, else story stills.
 			handlers["download_time/start"] = c => { c.User.Downloads++; return new JsonObject { ["image_type"] = OwnedIds(c.User, GOODS_CARD).Any() ? "card" : "still" }; };
 			handlers["download_time/end"] = c => new JsonObject();
+			handlers["item_acquire_history/info"] = c => new JsonObject { ["histories"] = new JsonArray(c.User.Acquired.AsEnumerable().Reverse().Select(h => (JsonNode)h.DeepClone()).ToArray()) };
 			handlers["gift/top"] = GiftTop;
 			handlers["tutorial/gift_top"] = GiftTop;
 			handlers["gift/receive_gift"] = GiftReceive;
@@ -200,6 +203,20 @@ namespace GameServer
 		}
 
 		private long nextPresentId = 1;
+		public const int ACQUIRE_HISTORY_MAX = 100;
+
+		/// <summary>
+		/// Adds goods to the user's holdings and writes them in the acquisition history.
+		/// </summary>
+		public static void Acquire(User u, int type, long detailId, int number, string message)
+		{
+			u.Goods[(type, detailId)] = Have(u, type, detailId) + number;
+			u.Acquired.Add(new JsonObject { ["reward_type"] = type, ["reward_detail_id"] = detailId, ["number"] = number, ["message"] = message, ["create_time"] = Time(DateTime.UtcNow) });
+			if (u.Acquired.Count > ACQUIRE_HISTORY_MAX)
+			{
+				u.Acquired.RemoveAt(0);
+			}
+		}
 
 		/// <summary>
 		/// Puts goods in the user's present box (what other APIs give as presents).
@@ -232,7 +249,7 @@ namespace GameServer
 			{
 				p.ReceiveTime = DateTime.UtcNow;
 				int have = Have(c.User, p.Type, p.DetailId) + p.Number;
-				c.User.Goods[(p.Type, p.DetailId)] = have;
+				Acquire(c.User, p.Type, p.DetailId, p.Number, p.Message);
 				results.Add(new JsonObject { ["present_id"] = p.Id, ["reward_type"] = p.Type, ["reward_detail_id"] = p.DetailId, ["reward_number"] = p.Number, ["result"] = 0 });
 				rewards.Add(Goods(p.Type, p.DetailId, have));
 			}

@@ -515,7 +515,10 @@ namespace GameServer
 		private JsonObject SleeveBuy(Call c)
 		{
 			long sleeveId = Int(c.Body, "product_id");
-			c.User.Goods[(GOODS_SLEEVE, sleeveId)] = 1;
+			if (Have(c.User, GOODS_SLEEVE, sleeveId) == 0)
+			{
+				Acquire(c.User, GOODS_SLEEVE, sleeveId, 1, "Sleeve");
+			}
 			return new JsonObject { ["reward_list"] = new JsonArray(Goods(GOODS_SLEEVE, sleeveId, 1)) };
 		}
 

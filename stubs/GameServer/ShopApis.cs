@@ -236,7 +236,7 @@ namespace GameServer
 			{
 				int cardId = pool[random.Next(pool.Count)];
 				got.Add(cardId);
-				c.User.Goods[(GOODS_CARD, cardId)] = Have(c.User, GOODS_CARD, cardId) + 1;
+				Acquire(c.User, GOODS_CARD, cardId, 1, "Card pack " + packId);
 				drawn.Add(new JsonObject { ["card_id"] = cardId, ["base_card_id"] = cardId, ["rarity"] = cardId / 1000 % 10, ["is_special"] = false });
 			}
 			foreach (int cardId in got)
