@@ -19,6 +19,8 @@ namespace GameServer
 			public Dictionary<string, string> SocialAccounts = new Dictionary<string, string>();
 			public string TransitionPassword;
 			public DateTime? DeleteDeadline;
+			//! After a take-over, the account this device moved to: its requests are that user's.
+			public int MovedTo;
 		}
 
 		private void RegisterAccount()
@@ -70,14 +72,27 @@ namespace GameServer
 					c.ResultCode = RESULT_BAD_REQUEST;
 					return null;
 				}
-				owner.Udid = c.Udid;
-				c.User = owner;
+				MoveDevice(c, owner);
 				break;
 			default:
 				c.ResultCode = RESULT_BAD_REQUEST;
 				return null;
 			}
 			return new JsonObject { ["achieved_info"] = new JsonObject(), ["social_account_list"] = new JsonObject(c.User.SocialAccounts.Select(p => new KeyValuePair<string, JsonNode>(p.Key, p.Value))) };
+		}
+
+		/// <summary>
+		/// The device of the asking user now plays the owner's account.
+		/// </summary>
+		private static void MoveDevice(Call c, User owner)
+		{
+			if (owner != c.User)
+			{
+				c.User.MovedTo = owner.ViewerId;
+				owner.MovedTo = 0;
+			}
+			owner.Udid = c.Udid;
+			c.User = owner;
 		}
 
 		private User SocialOwner(Call c)
@@ -112,9 +127,9 @@ namespace GameServer
 			{
 				["chained_viewer_id"] = other.ViewerId.ToString(),
 				["name"] = other.Name,
-				["rank"] = new JsonObject { ["1"] = "", ["2"] = "" },
+				["rank"] = new JsonObject { ["1"] = "Rank 0", ["2"] = "Rank 0" },
 				["now_name"] = c.User.Name,
-				["now_rank"] = new JsonObject { ["1"] = "", ["2"] = "" },
+				["now_rank"] = new JsonObject { ["1"] = "Rank 0", ["2"] = "Rank 0" },
 			};
 			if (password != null)
 			{
@@ -141,8 +156,7 @@ namespace GameServer
 				return null;
 			}
 			owner.TransitionPassword = null;
-			owner.Udid = c.Udid;
-			c.User = owner;
+			MoveDevice(c, owner);
 			return new JsonObject { ["chained_viewer_id"] = owner.ViewerId };
 		}
 	}

@@ -222,6 +222,10 @@ namespace GameServer
 				int viewerId;
 				int.TryParse(viewerIdHeader, out viewerId);
 				users.TryGetValue(viewerId, out call.User);
+				for (int hops = 0; call.User != null && call.User.MovedTo != 0 && hops < 8; hops++)
+				{
+					users.TryGetValue(call.User.MovedTo, out call.User);
+				}
 				if (call.User != null)
 				{
 					call.User.LastPlayTime = DateTime.UtcNow;
