@@ -22,6 +22,8 @@ namespace GameServer
 		private readonly Dictionary<string, (string BattleId, int Owner)> rooms = new Dictionary<string, (string, int)>();
 		//! The player who entered each room.
 		private readonly Dictionary<string, int> roomGuests = new Dictionary<string, int>();
+		//! Each room battle's result as its player reported it (battle_result 1 won, 0 lost).
+		private readonly List<(string Room, int ViewerId, int ClassId, int Result)> roomResults = new List<(string, int, int, int)>();
 		private int nextRoomId = 100001;
 
 		public JsonObject Answer(string path, int viewerId, JsonObject body)
@@ -53,9 +55,18 @@ namespace GameServer
 				if (body != null && int.TryParse(S(body["deck_no"]), out deckNo)) lock (gate) matchDecks[viewerId] = deckNo;
 				return new JsonObject { ["deck_no"] = deckNo };
 			}
-			if (path.EndsWith("/get_score") || path.EndsWith("/initialize_room_battle_history"))
+			if (path.EndsWith("/get_score")) return Score(viewerId, room, false);
+			if (path.EndsWith("/initialize_room_battle_history")) return Score(viewerId, room, true);
+			if ((path.StartsWith("open_room") || path.StartsWith("gathering_room")) && path.EndsWith("_battle/finish"))
 			{
-				return new JsonObject { ["my_battle_result"] = new JsonObject(), ["opponent_battle_result"] = new JsonObject() };
+				int classId = 0, result = 0;
+				if (body != null) { int.TryParse(S(body["class_id"]), out classId); int.TryParse(S(body["battle_result"]), out result); }
+				lock (gate)
+				{
+					string id = RoomOf(viewerId, room);
+					if (id != null) roomResults.Add((id, viewerId, classId, result));
+				}
+				return new JsonObject();
 			}
 			if (path.EndsWith("_chat/post")) return ChatPost(path.Substring(0, path.IndexOf('/')), viewerId, body ?? new JsonObject());
 			if (path.EndsWith("_chat/messages")) return ChatMessages(path.Substring(0, path.IndexOf('/')), viewerId, body ?? new JsonObject());
@@ -219,6 +230,26 @@ namespace GameServer
 		}
 
 		/// <summary>
+		/// The room's results so far, the viewer's and the other seat's, as {viewer id: [{class_id,
+		/// battle_result}]}; reset drops them first.
+		/// </summary>
+		public JsonObject Score(int viewerId, string roomId, bool reset)
+		{
+			lock (gate)
+			{
+				string id = RoomOf(viewerId, roomId);
+				if (id != null && reset) roomResults.RemoveAll(r => r.Room == id);
+				JsonObject mine = new JsonObject(), theirs = new JsonObject();
+				foreach (var group in roomResults.Where(r => r.Room == id).GroupBy(r => r.ViewerId))
+				{
+					JsonArray list = new JsonArray(group.Select(r => (JsonNode)new JsonObject { ["class_id"] = r.ClassId, ["battle_result"] = r.Result }).ToArray());
+					(group.Key == viewerId ? mine : theirs)[group.Key.ToString()] = list;
+				}
+				return new JsonObject { ["my_battle_result"] = mine, ["opponent_battle_result"] = theirs };
+			}
+		}
+
+		/// <summary>
 		/// The owner closes the room: room_result 1, else 0.
 		/// </summary>
 		public JsonObject CloseRoom(int viewerId, string roomId)
@@ -234,7 +265,7 @@ namespace GameServer
 		}
 
 		/// <summary>
-		/// The room's battle id, the same for both players, with no results kept.
+		/// The room's battle id, the same for both players, with the results so far.
 		/// </summary>
 		public JsonObject InitializeRoomBattle(int viewerId, string roomId)
 		{
@@ -243,7 +274,10 @@ namespace GameServer
 				string id = RoomOf(viewerId, roomId);
 				if (id == null) return new JsonObject { ["result_reason"] = 1 };
 				(string BattleId, int Owner) room = rooms[id];
-				return new JsonObject { ["battle_id"] = room.BattleId, ["room_id"] = id, ["my_battle_result"] = new JsonObject(), ["opponent_battle_result"] = new JsonObject() };
+				JsonObject answer = Score(viewerId, id, false);
+				answer["battle_id"] = room.BattleId;
+				answer["room_id"] = id;
+				return answer;
 			}
 		}
 	}
