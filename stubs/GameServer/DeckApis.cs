@@ -146,22 +146,13 @@ namespace GameServer
 		/// </summary>
 		private JsonObject IntroduceDecks(Call c)
 		{
-			string[] clans = { "ALL", "FOREST", "ROYAL", "WITCH", "DRAGON", "NECRO", "VAMPIRE", "BISHOP", "NEMESIS" };
-			JsonArray decks = new JsonArray();
-			foreach (string[] cols in ShippedTable(DECK_MASTER_PATH).Where(cols => cols.Length > 2))
+			JsonArray decks = ShippedDecks(API_FORMAT_UNLIMITED, 1);
+			foreach (JsonObject deck in decks)
 			{
-				int[] cards = cols[2].Split(',').Select(id => int.TryParse(id, out int n) ? n : 0).Where(n => n > 0).ToArray();
-				decks.Add(new JsonObject
-				{
-					["deck_no"] = decks.Count + 1,
-					["deck_name"] = cols[0],
-					["class_id"] = Math.Max(0, Array.IndexOf(clans, cols[1])),
-					["deck_format"] = API_FORMAT_UNLIMITED,
-					["card_id_array"] = new JsonArray(cards.Select(id => (JsonNode)id).ToArray()),
-					["player_name"] = "",
-					["introduction"] = cols[0],
-					["thumbnail_card_id"] = cards.Length > 0 ? cards[cards.Length - 1] : 0,
-				});
+				JsonArray cards = (JsonArray)deck["card_id_array"];
+				deck["player_name"] = "";
+				deck["introduction"] = deck["deck_name"].DeepClone();
+				deck["thumbnail_card_id"] = cards.Count > 0 ? cards[cards.Count - 1].DeepClone() : 0;
 			}
 			return new JsonObject
 			{
@@ -170,6 +161,60 @@ namespace GameServer
 				["display_deck_list"] = decks,
 				["series_list"] = new JsonArray(new JsonObject { ["series_id"] = INTRODUCE_SERIES_ID, ["series_name"] = "", ["is_ts_rotation"] = 0 }),
 			};
+		}
+
+		public const int DEFAULT_DECK_NO_BASE = 1000;
+
+		/// <summary>
+		/// The decks of the deck master that the client ships (deck_name, clan, card_ids) in the
+		/// format given, numbered from firstNo.
+		/// </summary>
+		private static JsonArray ShippedDecks(int apiFormat, int firstNo)
+		{
+			string[] clans = { "ALL", "FOREST", "ROYAL", "WITCH", "DRAGON", "NECRO", "VAMPIRE", "BISHOP", "NEMESIS" };
+			JsonArray decks = new JsonArray();
+			foreach (string[] cols in ShippedTable(DECK_MASTER_PATH).Where(cols => cols.Length > 2))
+			{
+				int[] cards = cols[2].Split(',').Select(id => int.TryParse(id, out int n) ? n : 0).Where(n => n > 0).ToArray();
+				decks.Add(new JsonObject
+				{
+					["deck_no"] = firstNo + decks.Count,
+					["deck_name"] = cols[0],
+					["class_id"] = Math.Max(0, Array.IndexOf(clans, cols[1])),
+					["deck_format"] = apiFormat,
+					["card_id_array"] = new JsonArray(cards.Select(id => (JsonNode)id).ToArray()),
+				});
+			}
+			return decks;
+		}
+
+		/// <summary>
+		/// The user's deck of the number, else the default deck of that number; null when none.
+		/// </summary>
+		public static JsonObject DeckOf(User u, int deckNo)
+		{
+			JsonObject deck;
+			if (u.Decks.TryGetValue(deckNo, out deck))
+			{
+				return deck;
+			}
+			return DefaultDecks().OfType<JsonObject>().FirstOrDefault(d => (int)d["deck_no"] == deckNo);
+		}
+
+		/// <summary>
+		/// The default decks every user may play: the shipped decks in rotation and unlimited.
+		/// </summary>
+		private static JsonArray DefaultDecks()
+		{
+			JsonArray list = new JsonArray();
+			foreach (int format in new[] { 1, API_FORMAT_UNLIMITED })
+			{
+				foreach (JsonNode deck in ShippedDecks(format, DEFAULT_DECK_NO_BASE + format * 100).ToList())
+				{
+					list.Add(deck.DeepClone());
+				}
+			}
+			return list;
 		}
 
 		/// <summary>

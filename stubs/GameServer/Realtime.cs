@@ -122,7 +122,7 @@ namespace GameServer
 				{
 					if (!matchDecks.TryGetValue(viewerId, out deckNo)) deckNo = 0;
 				}
-				if (u != null && u.Decks.TryGetValue(deckNo, out deck))
+				if (u != null && (deck = Server.DeckOf(u, deckNo)) != null)
 				{
 					info["classId"] = deck["class_id"] != null ? deck["class_id"].DeepClone() : 0;
 					info["sleeveId"] = deck["sleeve_id"] != null ? deck["sleeve_id"].DeepClone() : 0;

@@ -424,7 +424,7 @@ namespace GameServer
 
 		private JsonObject DeckList(Call c)
 		{
-			return new JsonObject { ["deck_list"] = Decks(c.User), ["maintenance_card_list"] = new JsonArray() };
+			return new JsonObject { ["deck_list"] = Decks(c.User), ["default_deck_list"] = DefaultDecks(), ["maintenance_card_list"] = new JsonArray() };
 		}
 
 		private JsonObject DeckUpdate(Call c)
