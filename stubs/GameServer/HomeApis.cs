@@ -323,7 +323,7 @@ namespace GameServer
 			{
 				items.Add(new JsonObject { ["item_id"] = g.Key.Item2, ["number"] = g.Value });
 			}
-			return new JsonObject
+			JsonObject data = new JsonObject
 			{
 				["user_info"] = new JsonObject { ["name"] = u.Name, ["viewer_id"] = u.ViewerId },
 				["unreceived_mission_reward_count"] = 0,
@@ -354,6 +354,12 @@ namespace GameServer
 				["user_mypage_info"] = new JsonObject { ["user_mypage_setting"] = u.MyPageSetting.DeepClone() },
 				["basic_puzzle"] = new JsonObject { ["is_display_badge"] = false },
 			};
+			JsonObject gathering = GatheringHome(u);
+			if (gathering != null)
+			{
+				data["gathering_info"] = gathering;
+			}
+			return data;
 		}
 	}
 }

@@ -123,6 +123,7 @@ namespace GameServer
 			RegisterFriends();
 			RegisterDecks();
 			RegisterStory();
+			RegisterGatherings();
 		}
 
 		/// <summary>

@@ -1,0 +1,268 @@
+// Stand-in for the game's server, gatherings part: gatherings that users create, search, join and leave, their members, invitations and descriptions, kept in memory; no battles are ranked.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Text.Json.Nodes;
+
+namespace GameServer
+{
+	public partial class Server
+	{
+		public const int GATHERING_OPEN = 1;
+
+		/// <summary>
+		/// A gathering: its rule as the master sent it, the master and the members (master first
+		/// when joined).
+		/// </summary>
+		public class Gathering
+		{
+			public string Id;
+			public int Master;
+			public JsonObject Rule;
+			public string Description = "";
+			public DateTime BattleBegin;
+			public List<int> Members = new List<int>();
+			public HashSet<int> Banned = new HashSet<int>();
+		}
+
+		/// <summary>
+		/// An invitation to a gathering.
+		/// </summary>
+		public class GatheringInvite
+		{
+			public string Id;
+			public string GatheringId;
+			public int From;
+			public int To;
+			public DateTime Time = DateTime.UtcNow;
+		}
+
+		private readonly Dictionary<string, Gathering> gatherings = new Dictionary<string, Gathering>();
+		private readonly List<GatheringInvite> gatheringInvites = new List<GatheringInvite>();
+		private int nextGatheringId = 1;
+		private int nextGatheringInviteId = 1;
+
+		private void RegisterGatherings()
+		{
+			handlers["gathering/create"] = GatheringCreate;
+			handlers["gathering/search"] = c => GatheringAnswer(c, FindGathering(Str(c.Body, "gathering_id")));
+			handlers["gathering/info"] = c => GatheringAnswer(c, GatheringOf(c.User.ViewerId));
+			handlers["gathering/join"] = GatheringJoin;
+			handlers["gathering/leave"] = GatheringLeave;
+			handlers["gathering/interrupt"] = GatheringLeave;
+			handlers["gathering/kick_member"] = GatheringKick;
+			handlers["gathering/update_description"] = c => GatheringByMaster(c, g => g.Description = Str(c.Body, "description"));
+			handlers["gathering/send_invite"] = GatheringSendInvite;
+			handlers["gathering/cancel_invite"] = c => new JsonObject { ["count"] = gatheringInvites.RemoveAll(i => i.Id == Str(c.Body, "invite_id") && i.From == c.User.ViewerId) };
+			handlers["gathering/reject_invite"] = c => new JsonObject { ["count"] = gatheringInvites.RemoveAll(i => i.Id == Str(c.Body, "invite_id") && i.To == c.User.ViewerId) };
+			handlers["gathering/receive_invite_list"] = c => new JsonObject { ["invite_list"] = InviteList(i => i.To == c.User.ViewerId, i => new JsonObject { ["id"] = i.Id, ["gathering"] = new JsonObject { ["id"] = i.GatheringId, ["master_user"] = UserInfo(users[gatherings[i.GatheringId].Master]) } }) };
+			handlers["gathering/send_invite_list"] = c => new JsonObject { ["invite_list"] = InviteList(i => i.From == c.User.ViewerId, i => new JsonObject { ["id"] = i.Id, ["user_info"] = UserInfo(users[i.To]) }) };
+			handlers["gathering/friend_list"] = GatheringFriends;
+			handlers["gathering/ranking"] = c => new JsonObject { ["ranking"] = new JsonArray() };
+			handlers["gathering/deck_list"] = GatheringDecks;
+			handlers["gathering/confirm_deck_list"] = GatheringDecks;
+		}
+
+		/// <summary>
+		/// The decks for the gathering's format (the user's, the default ones, no trial decks).
+		/// </summary>
+		private JsonObject GatheringDecks(Call c)
+		{
+			Gathering g = GatheringOf(c.User.ViewerId);
+			JsonObject data = DeckList(c);
+			data["trial_deck_list"] = new JsonArray();
+			data["deck_format"] = g == null ? 1 : Int(g.Rule, "deck_format", 1);
+			return data;
+		}
+
+		/// <summary>
+		/// The home answer's gathering_info for a user in a gathering, else null.
+		/// </summary>
+		private JsonObject GatheringHome(User u)
+		{
+			Gathering g = GatheringOf(u.ViewerId);
+			if (g == null)
+			{
+				return null;
+			}
+			DateTime end = g.BattleBegin.AddHours(Math.Max(1, Int(g.Rule, "battle_hours", 1)));
+			return new JsonObject
+			{
+				["is_entry"] = g.Members.Contains(u.ViewerId) ? 1 : 0,
+				["battle_begin_time"] = Time(g.BattleBegin),
+				["battle_end_time"] = Time(end),
+				["deck_entry_end_time"] = Time(g.BattleBegin),
+				["is_battle_finished"] = DateTime.UtcNow > end ? 1 : 0,
+				["has_invite"] = gatheringInvites.Any(i => i.To == u.ViewerId) ? 1 : 0,
+			};
+		}
+
+		private Gathering FindGathering(string id)
+		{
+			Gathering g;
+			return id != null && gatherings.TryGetValue(id, out g) ? g : null;
+		}
+
+		//! The gathering the viewer is master or member of.
+		private Gathering GatheringOf(int viewerId)
+		{
+			return gatherings.Values.FirstOrDefault(g => g.Master == viewerId || g.Members.Contains(viewerId));
+		}
+
+		private JsonArray InviteList(Func<GatheringInvite, bool> match, Func<GatheringInvite, JsonObject> entry)
+		{
+			return new JsonArray(gatheringInvites.Where(i => match(i) && gatherings.ContainsKey(i.GatheringId) && users.ContainsKey(i.From) && users.ContainsKey(i.To))
+				.OrderByDescending(i => i.Time).Select(i => (JsonNode)entry(i)).ToArray());
+		}
+
+		/// <summary>
+		/// gathering/create: the request's rule members make the rule; the battles begin at
+		/// battle_begin_timestamp (unix seconds). One gathering a user.
+		/// </summary>
+		private JsonObject GatheringCreate(Call c)
+		{
+			if (GatheringOf(c.User.ViewerId) != null || Int(c.Body, "join_member_limit") < 2)
+			{
+				c.ResultCode = RESULT_BAD_REQUEST;
+				return null;
+			}
+			Gathering g = new Gathering { Id = (nextGatheringId++).ToString(), Master = c.User.ViewerId, Rule = (JsonObject)c.Body.DeepClone() };
+			long begin;
+			JsonNode node = c.Body["battle_begin_timestamp"];
+			g.BattleBegin = node is JsonValue v && v.TryGetValue(out begin) ? DateTimeOffset.FromUnixTimeSeconds(begin).UtcDateTime : DateTime.UtcNow;
+			if (Int(c.Body, "is_master_joined") == 1)
+			{
+				g.Members.Add(c.User.ViewerId);
+			}
+			gatherings[g.Id] = g;
+			return GatheringAnswer(c, g);
+		}
+
+		private JsonObject GatheringJoin(Call c)
+		{
+			Gathering g = FindGathering(Str(c.Body, "gathering_id"));
+			if (g == null || g.Banned.Contains(c.User.ViewerId) || GatheringOf(c.User.ViewerId) != null || g.Members.Count >= Int(g.Rule, "join_member_limit"))
+			{
+				c.ResultCode = RESULT_BAD_REQUEST;
+				return null;
+			}
+			g.Members.Add(c.User.ViewerId);
+			gatheringInvites.RemoveAll(i => i.To == c.User.ViewerId && i.GatheringId == g.Id);
+			return GatheringAnswer(c, g);
+		}
+
+		/// <summary>
+		/// A member leaves; the master leaving closes the gathering.
+		/// </summary>
+		private JsonObject GatheringLeave(Call c)
+		{
+			Gathering g = GatheringOf(c.User.ViewerId);
+			if (g == null)
+			{
+				c.ResultCode = RESULT_BAD_REQUEST;
+				return null;
+			}
+			if (g.Master == c.User.ViewerId)
+			{
+				gatherings.Remove(g.Id);
+				gatheringInvites.RemoveAll(i => i.GatheringId == g.Id);
+			}
+			else
+			{
+				g.Members.Remove(c.User.ViewerId);
+			}
+			return new JsonObject();
+		}
+
+		/// <summary>
+		/// kick_member {target_viewer_id, is_restrict}: the master removes a member, and with
+		/// is_restrict keeps them out.
+		/// </summary>
+		private JsonObject GatheringKick(Call c)
+		{
+			int target = Int(c.Body, "target_viewer_id");
+			return GatheringByMaster(c, g =>
+			{
+				g.Members.Remove(target);
+				if (Int(c.Body, "is_restrict") == 1)
+				{
+					g.Banned.Add(target);
+				}
+			});
+		}
+
+		private JsonObject GatheringByMaster(Call c, Action<Gathering> change)
+		{
+			Gathering g = GatheringOf(c.User.ViewerId);
+			if (g == null || g.Master != c.User.ViewerId)
+			{
+				c.ResultCode = RESULT_BAD_REQUEST;
+				return null;
+			}
+			change(g);
+			return GatheringAnswer(c, g);
+		}
+
+		/// <summary>
+		/// send_invite {target_viewer_id}: the master or a member invites a friend who is in no
+		/// gathering.
+		/// </summary>
+		private JsonObject GatheringSendInvite(Call c)
+		{
+			Gathering g = GatheringOf(c.User.ViewerId);
+			int target = Int(c.Body, "target_viewer_id");
+			if (g == null || !c.User.Friends.Contains(target) || !users.ContainsKey(target) || GatheringOf(target) != null)
+			{
+				c.ResultCode = RESULT_BAD_REQUEST;
+				return null;
+			}
+			gatheringInvites.RemoveAll(i => i.To == target && i.GatheringId == g.Id);
+			gatheringInvites.Add(new GatheringInvite { Id = (nextGatheringInviteId++).ToString(), GatheringId = g.Id, From = c.User.ViewerId, To = target });
+			return new JsonObject();
+		}
+
+		private JsonArray GatheringFriends(Call c)
+		{
+			Gathering g = GatheringOf(c.User.ViewerId);
+			JsonArray list = new JsonArray();
+			foreach (int id in c.User.Friends.Where(users.ContainsKey).OrderBy(i => i))
+			{
+				JsonObject info = UserInfo(users[id]);
+				info["is_friend"] = true;
+				info["is_join_gathering"] = GatheringOf(id) != null;
+				info["is_invited"] = g != null && gatheringInvites.Any(i => i.To == id && i.GatheringId == g.Id);
+				list.Add(info);
+			}
+			return list;
+		}
+
+		/// <summary>
+		/// The gathering as its readers take it: the gathering (rule members, master, members
+		/// count, times, status), its config and members; none gives empty data but has_invite.
+		/// </summary>
+		private JsonObject GatheringAnswer(Call c, Gathering g)
+		{
+			JsonObject data = new JsonObject { ["has_invite"] = gatheringInvites.Any(i => i.To == c.User.ViewerId) ? 1 : 0 };
+			if (g == null)
+			{
+				return data;
+			}
+			JsonObject gathering = (JsonObject)g.Rule.DeepClone();
+			gathering["id"] = g.Id;
+			gathering["master_viewer_id"] = g.Master;
+			gathering["master_user"] = UserInfo(users[g.Master]);
+			gathering["join_member_count"] = g.Members.Count;
+			gathering["battle_begin_time"] = Time(g.BattleBegin);
+			gathering["battle_end_time"] = Time(g.BattleBegin.AddHours(Math.Max(1, Int(g.Rule, "battle_hours", 1))));
+			gathering["is_battle_finished"] = DateTime.UtcNow > g.BattleBegin.AddHours(Math.Max(1, Int(g.Rule, "battle_hours", 1))) ? 1 : 0;
+			gathering["description"] = g.Description;
+			gathering["status"] = GATHERING_OPEN;
+			data["gathering"] = gathering;
+			data["gathering_config"] = new JsonObject { ["is_deck_entry"] = Int(g.Rule, "is_deck_entry"), ["format"] = Int(g.Rule, "tournament_format"), ["is_reset"] = Int(g.Rule, "is_reset") };
+			data["members"] = new JsonArray(g.Members.Where(users.ContainsKey).Select(id => (JsonNode)UserInfo(users[id])).ToArray());
+			data["usable_stamp_list"] = new JsonArray();
+			data["hash_tag"] = "";
+			return data;
+		}
+	}
+}
