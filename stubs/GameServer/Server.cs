@@ -20,8 +20,8 @@ namespace GameServer
 	/// A request the state can't take gets 301. Unknown APIs get a success header with empty data.
 	/// The APIs are grouped by family: this file (account, decks, cards, missions), HomeApis
 	/// (title and home), ShopApis (packs, goods lists), AccountApis (links, transfer, deletion),
-	/// FriendApis, DeckApis, StoryApis, ModesServer (two-pick, puzzles, rankings) and
-	/// RealtimeDesk (matching, rooms, chat).
+	/// FriendApis, DeckApis, StoryApis, GatheringApis, ModesServer (two-pick, puzzles, rankings)
+	/// and RealtimeDesk (matching, rooms, chat).
 	/// </summary>
 	public partial class Server
 	{
