@@ -27,6 +27,8 @@ namespace GameServer
 		{
 			handlers["account/update_social_account"] = UpdateSocialAccount;
 			handlers["account/get_game_data_by_social_account"] = c => ChainedData(c, SocialOwner(c), null);
+			// The stand-in keeps no iCloud data, so none verifies.
+			handlers["account/check_icloud_user"] = c => new JsonObject { ["icloud_data_verified"] = false };
 			handlers["account/get_facebook_nonce"] = c => new JsonObject { ["nonce"] = Guid.NewGuid().ToString("N") };
 			handlers["account/publish_transition_code"] = PublishPassword;
 			handlers["account/publish_account_transition_code_with_two"] = PublishPassword;
