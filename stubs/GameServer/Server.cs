@@ -17,7 +17,8 @@ namespace GameServer
 	/// params under their own names) to &lt;base&gt;/&lt;api path&gt;, with the headers UDID, VIEWER-ID
 	/// and SID. Answer: {"data_headers": {"result_code": 1, "servertime": ..., ...}, "data": {...}}.
 	/// Every API but sign-up needs a known VIEWER-ID, else result_code 201 (session error).
-	/// A request the state can't take gets 301. Unknown APIs get a success header with empty data.
+	/// A request the state can't take gets 301, and so do the APIs of the features listed in
+	/// NotHeld. Other unknown APIs get a success header with empty data.
 	/// The APIs are grouped by family: this file (account, decks, cards, missions), HomeApis
 	/// (title and home), ShopApis (packs, goods lists), AccountApis (links, transfer, deletion),
 	/// FriendApis, DeckApis, StoryApis, GatheringApis, ModesServer (two-pick, puzzles, rankings)
@@ -68,6 +69,17 @@ namespace GameServer
 			public int ResultCode = RESULT_SUCCESS;
 			public JsonObject Headers = new JsonObject();
 		}
+
+		/// <summary>
+		/// API families of features the stand-in holds none of (events, campaigns, guilds and the
+		/// modes not kept here): their APIs without a handler are refused.
+		/// </summary>
+		public static readonly HashSet<string> NotHeld = new HashSet<string>
+		{
+			"bingo", "lottery", "vote", "card_vote", "leader_skin_vote", "battle_pass", "quest", "bossrush",
+			"arena_colosseum", "arena_competition", "arena_sealed", "guild", "red_ether_campaign", "spot_card_exchange",
+			"treasure", "upgrade_treasure_box_campaign", "free_card_pack_box_campaign", "build_deck", "crossover",
+		};
 
 		private readonly object gate = new object();
 		// Concurrent, so the realtime server can look a user up without the request lock.
@@ -251,9 +263,19 @@ namespace GameServer
 						data = new JsonObject();
 					}
 				}
-				else if (call.ResultCode == RESULT_SUCCESS && Realtime != null)
+				else if (call.ResultCode == RESULT_SUCCESS)
 				{
-					data = Realtime.Answer(path, call.User.ViewerId, call.Body) ?? data;
+					JsonObject online = Realtime != null ? Realtime.Answer(path, call.User.ViewerId, call.Body) : null;
+					if (online != null)
+					{
+						data = online;
+					}
+					else if (NotHeld.Contains(path.Split('/')[0]))
+					{
+						// A feature (an event, a mode) that the stand-in holds none of: refused, so
+						// the screen only closes its dialog.
+						call.ResultCode = RESULT_BAD_REQUEST;
+					}
 				}
 			}
 			JsonObject headers = call.Headers;
