@@ -1,4 +1,4 @@
-// Stand-in for the game's server, modes part: the two-pick draft APIs (arena_two_pick/*, a run per user kept in memory, its battles' results), practice puzzles (the shipped puzzle master, start/finish), ranking seasons (none held).
+// Stand-in for the game's server, modes part: the two-pick draft APIs (arena_two_pick/*, a run per user kept in memory, its battles' results; the rooms' two-pick drafts apart), practice puzzles (the shipped puzzle master, start/finish), ranking seasons (none held).
 using System;
 using System.Collections.Generic;
 using System.Linq;
