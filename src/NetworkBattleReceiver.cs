@@ -113,6 +113,9 @@ public partial class NetworkBattleReceiver
     {
         if (IsStopped)
             return false;
+        _battleMgr._lastReceivedData = data;
+        if (_battleMgr.networkBattleData != null)
+            _battleMgr.networkBattleData.SetReceiveData(new ReceiveData(uri, data));
         object seqObj;
         if (hasSequenceNumber && data.TryGetValue(KEY_SEQUENCE, out seqObj))
         {
@@ -232,7 +235,7 @@ public partial class NetworkBattleReceiver
     {
         bool isEnemyCard = receivedIndex < 0;
         int index = isEnemyCard ? -receivedIndex - 1 : receivedIndex;
-        var side = isEnemyCard ? _battleMgr.BattleEnemy : _battleMgr.BattlePlayer;
+        var side = isEnemyCard ? (Wizard.Battle.Player.BattlePlayerBase) _battleMgr.BattleEnemy : _battleMgr.BattlePlayer;
         if (side == null)
             return null;
         var card = _battleMgr.GetBattleCardIdx(side.HandCardList.Concat(side.ClassAndInPlayCardList), index);

@@ -157,6 +157,19 @@ public partial class NetworkBattleSender
         Send(NetworkBattleDefine.NetworkBattleURI.TurnEnd, new Dictionary<string, object>());
     }
 
+    /// <summary>The turn is over for good (the battle ended during it).</summary>
+    public void SendTurnEndFinal(bool isPlayerTurn)
+    {
+        Send(NetworkBattleDefine.NetworkBattleURI.TurnEndFinal, new Dictionary<string, object> { { "isSelf", isPlayerTurn } });
+    }
+
+    /// <summary>Answers a message of the opponent (its sequence number and what it was about).</summary>
+    public void SendEcho(Dictionary<string, object> receivedData)
+    {
+        var info = receivedData != null ? new Dictionary<string, object>(receivedData) : new Dictionary<string, object>();
+        Send(NetworkBattleDefine.NetworkBattleURI.Echo, info);
+    }
+
     public void SendRetire()
     {
         Send(NetworkBattleDefine.NetworkBattleURI.Retire, new Dictionary<string, object>());

@@ -1,5 +1,6 @@
 // Stand-in for the game's server: answers the game's HTTP APIs on 127.0.0.1 from a small in-memory state (users, decks, goods, friends) made from the requests it has seen.
 using System;
+using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
@@ -16,11 +17,12 @@ namespace GameServer
 	/// params under their own names) to &lt;base&gt;/&lt;api path&gt;, with the headers UDID, VIEWER-ID
 	/// and SID. Answer: {"data_headers": {"result_code": 1, "servertime": ..., ...}, "data": {...}}.
 	/// Every API but sign-up needs a known VIEWER-ID, else result_code 201 (session error).
-	/// A request the state can't take gets 301. Unknown APIs get a success header with empty data.
+	/// A request the state can't take gets 301, and so do the APIs of the features listed in
+	/// NotHeld. Other unknown APIs get a success header with empty data.
 	/// The APIs are grouped by family: this file (account, decks, cards, missions), HomeApis
 	/// (title and home), ShopApis (packs, goods lists), AccountApis (links, transfer, deletion),
-	/// FriendApis, DeckApis, StoryApis, ModesServer (two-pick, puzzles, rankings) and
-	/// RealtimeDesk (matching, rooms, chat).
+	/// FriendApis, DeckApis, StoryApis, GatheringApis, ModesServer (two-pick, puzzles, rankings)
+	/// and RealtimeDesk (matching, rooms, chat).
 	/// </summary>
 	public partial class Server
 	{
@@ -68,8 +70,20 @@ namespace GameServer
 			public JsonObject Headers = new JsonObject();
 		}
 
+		/// <summary>
+		/// API families of features the stand-in holds none of (events, campaigns, guilds and the
+		/// modes not kept here): their APIs without a handler are refused.
+		/// </summary>
+		public static readonly HashSet<string> NotHeld = new HashSet<string>
+		{
+			"bingo", "lottery", "vote", "card_vote", "leader_skin_vote", "battle_pass", "quest", "bossrush",
+			"arena_colosseum", "arena_competition", "arena_sealed", "guild", "red_ether_campaign", "spot_card_exchange",
+			"treasure", "upgrade_treasure_box_campaign", "free_card_pack_box_campaign", "build_deck", "crossover",
+		};
+
 		private readonly object gate = new object();
-		private readonly Dictionary<int, User> users = new Dictionary<int, User>();
+		// Concurrent, so the realtime server can look a user up without the request lock.
+		private readonly ConcurrentDictionary<int, User> users = new ConcurrentDictionary<int, User>();
 		private readonly Dictionary<string, Func<Call, JsonNode>> handlers;
 
 		//! The realtime (node) server whose matching, room and chat APIs this server answers with.
@@ -121,6 +135,7 @@ namespace GameServer
 			RegisterFriends();
 			RegisterDecks();
 			RegisterStory();
+			RegisterGatherings();
 		}
 
 		/// <summary>
@@ -128,11 +143,8 @@ namespace GameServer
 		/// </summary>
 		public User GetUser(int viewerId)
 		{
-			lock (gate)
-			{
-				User u;
-				return users.TryGetValue(viewerId, out u) ? u : null;
-			}
+			User u;
+			return users.TryGetValue(viewerId, out u) ? u : null;
 		}
 
 		/// <summary>
@@ -223,6 +235,10 @@ namespace GameServer
 				int viewerId;
 				int.TryParse(viewerIdHeader, out viewerId);
 				users.TryGetValue(viewerId, out call.User);
+				for (int hops = 0; call.User != null && call.User.MovedTo != 0 && hops < 8; hops++)
+				{
+					users.TryGetValue(call.User.MovedTo, out call.User);
+				}
 				if (call.User != null)
 				{
 					call.User.LastPlayTime = DateTime.UtcNow;
@@ -247,9 +263,19 @@ namespace GameServer
 						data = new JsonObject();
 					}
 				}
-				else if (call.ResultCode == RESULT_SUCCESS && Realtime != null)
+				else if (call.ResultCode == RESULT_SUCCESS)
 				{
-					data = Realtime.Answer(path, call.User.ViewerId, call.Body) ?? data;
+					JsonObject online = Realtime != null ? Realtime.Answer(path, call.User.ViewerId, call.Body) : null;
+					if (online != null)
+					{
+						data = online;
+					}
+					else if (NotHeld.Contains(path.Split('/')[0]))
+					{
+						// A feature (an event, a mode) that the stand-in holds none of: refused, so
+						// the screen only closes its dialog.
+						call.ResultCode = RESULT_BAD_REQUEST;
+					}
 				}
 			}
 			JsonObject headers = call.Headers;
@@ -387,6 +413,10 @@ namespace GameServer
 				["class_chara_exp_list"] = ClassExpList(),
 				["user_class_list"] = ClassList(c.User),
 				["user_rank_match_total_win"] = c.User.ClassRecords.Values.Sum(r => r.Win),
+				["rank_info"] = RankTable(),
+				// Every card set of the card pool is in rotation.
+				["rotation_card_set_id_list"] = new JsonArray(CardPool.Select(p => p.Id / 10000).Distinct().OrderBy(id => id).Select(id => (JsonNode)id).ToArray()),
+				["user_rank_list"] = new JsonArray(new[] { 1, 2 }.Select(format => (JsonNode)new JsonObject { ["deck_format"] = format, ["rank"] = 0, ["battle_point"] = 0, ["master_point"] = 0 }).ToArray()),
 			};
 			JsonObject bonus = c.Path == "load/index" ? LoginBonus(c.User) : null;
 			if (bonus != null)
@@ -417,7 +447,7 @@ namespace GameServer
 
 		private JsonObject DeckList(Call c)
 		{
-			return new JsonObject { ["deck_list"] = Decks(c.User), ["maintenance_card_list"] = new JsonArray() };
+			return new JsonObject { ["deck_list"] = Decks(c.User), ["default_deck_list"] = DefaultDecks(), ["maintenance_card_list"] = new JsonArray() };
 		}
 
 		private JsonObject DeckUpdate(Call c)
@@ -512,7 +542,10 @@ namespace GameServer
 		private JsonObject SleeveBuy(Call c)
 		{
 			long sleeveId = Int(c.Body, "product_id");
-			c.User.Goods[(GOODS_SLEEVE, sleeveId)] = 1;
+			if (Have(c.User, GOODS_SLEEVE, sleeveId) == 0)
+			{
+				Acquire(c.User, GOODS_SLEEVE, sleeveId, 1, "Sleeve");
+			}
 			return new JsonObject { ["reward_list"] = new JsonArray(Goods(GOODS_SLEEVE, sleeveId, 1)) };
 		}
 

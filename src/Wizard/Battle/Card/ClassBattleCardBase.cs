@@ -49,6 +49,18 @@ namespace Wizard.Battle.Card
             return vfx;
         }
 
+        /// <summary>Loads the leader's character and card for the battle screen.</summary>
+        public VfxBase LoadResource()
+        {
+            return BattleCardView != null ? BattleCardView.LoadResource() : NullVfx.GetInstance();
+        }
+
+        /// <summary>Shows the leader in play again (a recovered battle).</summary>
+        public VfxBase RecoveryInPlay()
+        {
+            return BattleCardView != null ? BattleCardView.RecoveryInPlay() : NullVfx.GetInstance();
+        }
+
         /// <summary>Tells every listener that the class retires; returns their vfx together.</summary>
         public VfxBase Retire(SkillProcessor skill)
         {
