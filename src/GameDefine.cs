@@ -1,33 +1,35 @@
 /// <summary>
 /// Game-wide numbers. The RPL_COMMAND_* values name the command of an entry the replay recorder
-/// writes (under BattleReplayDefine.ReplayCommand.Command); each value is distinct. 18 and 21 are
-/// the numbers of two more card removal commands the recorder checks for by number, so no name
-/// here takes them.
+/// writes (under BattleReplayDefine.ReplayCommand.Command). They are the numbers of the replay
+/// steps (NetworkBattleReceiver.ReplayOperationType) they record, as the recorder also checks
+/// some by number (18 an attack, 21 a buff, both of which can destroy cards); the plain
+/// destroy, banish and vanish entries, which have no step of their own, take numbers past the
+/// steps'.
 /// </summary>
 public static class GameDefine
 {
-    public const int RPL_COMMAND_NETWORK_BATTLE_ADD_PP = 1;
-    public const int RPL_COMMAND_NETWORK_BATTLE_ADD_BP = 2;
-    public const int RPL_COMMAND_NETWORK_BATTLE_ADD_EP_MODIFIER = 3;
-    public const int RPL_COMMAND_NETWORK_BATTLE_REMOVE_EP_MODIFIER = 4;
-    public const int RPL_COMMAND_NETWORK_BATTLE_DRAW_CARD = 5;
-    public const int RPL_COMMAND_NETWORK_BATTLE_TOKEN_DRAW_CARD = 6;
-    public const int RPL_COMMAND_NETWORK_BATTLE_DISCARD = 7;
-    public const int RPL_COMMAND_NETWORK_BATTLE_DESTROY = 8;
-    public const int RPL_COMMAND_NETWORK_BATTLE_BANISH = 9;
-    public const int RPL_COMMAND_NETWORK_BATTLE_VANISH = 10;
-    public const int RPL_COMMAND_NETWORK_BATTLE_SKILL_DESTROY_OR_BANISH = 11;
-    public const int RPL_COMMAND_NETWORK_BATTLE_SKILL_RETURN = 12;
-    public const int RPL_COMMAND_NETWORK_BATTLE_METAMORPHOSE = 13;
-    public const int RPL_COMMAND_NETWORK_BATTLE_INDEX_CHANGE = 14;
-    public const int RPL_COMMAND_NETWORK_BATTLE_OPEN_CARD = 15;
-    public const int RPL_COMMAND_NETWORK_BATTLE_UNITE = 16;
-    public const int RPL_COMMAND_NETWORK_BATTLE_GETON = 17;
-    public const int RPL_COMMAND_NETWORK_BATTLE_GETOFF = 19;
-    public const int RPL_COMMAND_NETWORK_BATTLE_CLEAR_SIDE_LOG = 20;
-    public const int RPL_COMMAND_NETWORK_BATTLE_START_SKILL_EFFECT = 22;
-    public const int RPL_COMMAND_NETWORK_BATTLE_START_SKILL_EFFECT_VFX = 23;
-    public const int RPL_COMMAND_NETWORK_BATTLE_END_SKILL_EFFECT_VFX = 24;
-    public const int RPL_COMMAND_NETWORK_CREATE_RESERVATION_CARD = 25;
-    public const int RPL_COMMAND_NETWORK_UPDATE_DECK = 26;
+    public const int RPL_COMMAND_NETWORK_BATTLE_ADD_PP = (int)NetworkBattleReceiver.ReplayOperationType.AddPp;
+    public const int RPL_COMMAND_NETWORK_BATTLE_ADD_BP = (int)NetworkBattleReceiver.ReplayOperationType.AddBp;
+    public const int RPL_COMMAND_NETWORK_BATTLE_ADD_EP_MODIFIER = (int)NetworkBattleReceiver.ReplayOperationType.AddEp;
+    public const int RPL_COMMAND_NETWORK_BATTLE_REMOVE_EP_MODIFIER = (int)NetworkBattleReceiver.ReplayOperationType.SetEp;
+    public const int RPL_COMMAND_NETWORK_BATTLE_DRAW_CARD = (int)NetworkBattleReceiver.ReplayOperationType.Draw;
+    public const int RPL_COMMAND_NETWORK_BATTLE_TOKEN_DRAW_CARD = (int)NetworkBattleReceiver.ReplayOperationType.TokenDraw;
+    public const int RPL_COMMAND_NETWORK_BATTLE_DISCARD = (int)NetworkBattleReceiver.ReplayOperationType.Discard;
+    public const int RPL_COMMAND_NETWORK_BATTLE_SKILL_DESTROY_OR_BANISH = (int)NetworkBattleReceiver.ReplayOperationType.DestroyOrBanish;
+    public const int RPL_COMMAND_NETWORK_BATTLE_SKILL_RETURN = (int)NetworkBattleReceiver.ReplayOperationType.Return;
+    public const int RPL_COMMAND_NETWORK_BATTLE_METAMORPHOSE = (int)NetworkBattleReceiver.ReplayOperationType.Metamorphose;
+    public const int RPL_COMMAND_NETWORK_BATTLE_INDEX_CHANGE = (int)NetworkBattleReceiver.ReplayOperationType.IndexChange;
+    public const int RPL_COMMAND_NETWORK_BATTLE_OPEN_CARD = (int)NetworkBattleReceiver.ReplayOperationType.OpenCard;
+    public const int RPL_COMMAND_NETWORK_BATTLE_UNITE = (int)NetworkBattleReceiver.ReplayOperationType.Unite;
+    public const int RPL_COMMAND_NETWORK_BATTLE_GETON = (int)NetworkBattleReceiver.ReplayOperationType.Geton;
+    public const int RPL_COMMAND_NETWORK_BATTLE_GETOFF = (int)NetworkBattleReceiver.ReplayOperationType.Getoff;
+    public const int RPL_COMMAND_NETWORK_BATTLE_CLEAR_SIDE_LOG = (int)NetworkBattleReceiver.ReplayOperationType.ClearSideLog;
+    public const int RPL_COMMAND_NETWORK_BATTLE_START_SKILL_EFFECT = (int)NetworkBattleReceiver.ReplayOperationType.SkillProcessStart;
+    public const int RPL_COMMAND_NETWORK_BATTLE_START_SKILL_EFFECT_VFX = (int)NetworkBattleReceiver.ReplayOperationType.SkillVfxStart;
+    public const int RPL_COMMAND_NETWORK_BATTLE_END_SKILL_EFFECT_VFX = (int)NetworkBattleReceiver.ReplayOperationType.SkillVfxEnd;
+    public const int RPL_COMMAND_NETWORK_CREATE_RESERVATION_CARD = (int)NetworkBattleReceiver.ReplayOperationType.CreateReservedCard;
+    public const int RPL_COMMAND_NETWORK_UPDATE_DECK = (int)NetworkBattleReceiver.ReplayOperationType.UpdateDeck;
+    public const int RPL_COMMAND_NETWORK_BATTLE_DESTROY = 100;
+    public const int RPL_COMMAND_NETWORK_BATTLE_BANISH = 101;
+    public const int RPL_COMMAND_NETWORK_BATTLE_VANISH = 102;
 }
