@@ -829,6 +829,36 @@ public partial class NewReplayBattleMgr
         return CreateEffectVfx(effectInfo, ownerCard, null);
     }
 
+    /// <summary>
+    /// A recorded evolution by a skill: the field cards the record lists evolve (the one at
+    /// evolveMeWhenAttackIndex, when one is given, being the attacker that evolved itself), after
+    /// the skill's effect.
+    /// </summary>
+    public VfxBase SkillEvolve(BattleCardBase ownerCard, List<BattleCardBase> fieldCards, List<NetworkBattleReceiver.CardInfo> cardInfoList,
+        NetworkBattleReceiver.EffectInfo effectInfo, int evolveMeWhenAttackIndex)
+    {
+        var evolved = new List<BattleCardBase>();
+        foreach (NetworkBattleReceiver.CardInfo info in cardInfoList)
+        {
+            BattleCardBase card = GetBattleCardIdx(fieldCards, info.Index);
+            if (card != null && !card.IsClass && !card.IsEvolution)
+            {
+                card.Evolve();
+                evolved.Add(card);
+            }
+        }
+        if (evolveMeWhenAttackIndex >= 0)
+        {
+            BattleCardBase attacker = GetBattleCardIdx(fieldCards, evolveMeWhenAttackIndex);
+            if (attacker != null && !attacker.IsClass && !attacker.IsEvolution)
+            {
+                attacker.Evolve();
+                evolved.Add(attacker);
+            }
+        }
+        return CreateEffectVfx(effectInfo, ownerCard, evolved);
+    }
+
     private static void MoveToCemetery(BattlePlayerBase player, BattleCardBase card)
     {
         if (!player.CemeteryList.Contains(card))
