@@ -1,3 +1,6 @@
+using System.Collections.Generic;
+using System.Linq;
+
 namespace Wizard.Battle.Replay
 {
     public partial class NetworkBattleReplayOperationRecorder
@@ -9,6 +12,12 @@ namespace Wizard.Battle.Replay
         private LitJson.JsonData CreateMyRotationBonusInfoList(BattlePlayerBase player, BattlePlayerBase enemy)
         {
             return CreateMyRotationBonusInfoList(player, enemy, true);
+        }
+
+        /// <summary>The fusion data of the fused cards the battle log gives, in its order.</summary>
+        private LitJson.JsonData CreateFusionCardData(IEnumerable<BattleCardBase> fusionCards)
+        {
+            return CreateFusionCardData(fusionCards.ToList());
         }
     }
 }
