@@ -859,6 +859,27 @@ public partial class NewReplayBattleMgr
         return CreateEffectVfx(effectInfo, ownerCard, evolved);
     }
 
+    /// <summary>
+    /// A recorded turn end. Unlike a live battle's turn end no skill runs and the next turn is
+    /// not started here: the turn-end skills and the next turn start come as their own steps. The
+    /// side whose turn it was stops being it and any pick still shown is over.
+    /// </summary>
+    public new VfxBase TurnEnd()
+    {
+        foreach (BattlePlayerBase player in new BattlePlayerBase[] { BattlePlayer, BattleEnemy })
+        {
+            if (player != null)
+            {
+                player.IsSelfTurn = false;
+            }
+        }
+        ActCard = null;
+        IsSelecting = false;
+        IsChoiceSelecting = false;
+        IsFusionSelecting = false;
+        return NullVfx.GetInstance();
+    }
+
     private static void MoveToCemetery(BattlePlayerBase player, BattleCardBase card)
     {
         if (!player.CemeteryList.Contains(card))
