@@ -880,6 +880,18 @@ public partial class NewReplayBattleMgr
         return NullVfx.GetInstance();
     }
 
+    /// <summary>The cards offered by a recorded choice, made for the acting card's side in the recorded order.</summary>
+    public List<BattleCardBase> CreateChoiceTokenCards(BattleCardBase actCard, List<int> idList, Wizard.Battle.View.IBattlePlayerView playerView)
+    {
+        var choiceCards = new List<BattleCardBase>();
+        BattlePlayerBase player = actCard.SelfBattlePlayer;
+        foreach (int id in idList)
+        {
+            choiceCards.Add(player.CreateNextIndexCard(id));
+        }
+        return choiceCards;
+    }
+
     private static void MoveToCemetery(BattlePlayerBase player, BattleCardBase card)
     {
         if (!player.CemeteryList.Contains(card))
