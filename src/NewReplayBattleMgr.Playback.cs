@@ -33,12 +33,6 @@ public partial class NewReplayBattleMgr
     /// <summary>The effect groups of the recorded skills now running, innermost on top.</summary>
     public Stack<VfxWithLoadingSequential> SkillVfxStack { get; } = new Stack<VfxWithLoadingSequential>();
 
-    /// <summary>True while any pick (target, choice or fusion) is being shown.</summary>
-    public bool IsAnySelecting
-    {
-        get { return IsSelecting || IsChoiceSelecting || IsFusionSelecting; }
-    }
-
     /// <summary>
     /// A recorded turn start: the side becomes the one whose turn it is and any pick left from
     /// the last turn is over.
