@@ -37,6 +37,19 @@ public partial class NetworkBattleManagerBase
         });
     }
 
+    /// <summary>Applies what the other end tells of the operations.</summary>
+    public OperateReceive OperateReceive { get; set; }
+
+    /// <summary>The actions kept for the battle's record.</summary>
+    public RegisterActionManager RegisterActionManager { get; set; }
+
+    /// <summary>The actions kept for the record are dropped (a new step of the battle begins).</summary>
+    public void ClearRegisterCardList()
+    {
+        if (RegisterActionManager != null)
+            RegisterActionManager.Clear();
+    }
+
     public bool IsShowDisconnectPanel { get; set; }
 
     public bool IsShowOpponentDisconnectPanel { get; set; }

@@ -53,6 +53,8 @@ public partial class NetworkBattleManagerBase : BattleManagerBase
         SendIntervalTriggerMain = new SendIntervalTrigger();
         _networkBattleReceiver = new NetworkBattleReceiver(this);
         networkBattleData = new NetworkBattleData(this);
+        RegisterActionManager = new RegisterActionManager(this);
+        OperateReceive = new OperateReceive(this, RegisterActionManager, OperateMgr, networkBattleData);
     }
 
     public NetworkBattleReceiver GetNetworkBattleReceiver()
