@@ -316,6 +316,7 @@ public abstract partial class BattleManagerBase
     public VfxBase PlaySpecialWin(BattlePlayerBase winner)
     {
         winner.Opponent.SetLose(BattlePlayerBase.LoseReason.Special);
+        OperateMgr.CallOnSpecialResult(winner);
         CheckBattleEnd();
         return NullVfx.GetInstance();
     }

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using Wizard.Battle.View.Vfx;
 
 /// <summary>
@@ -53,15 +54,35 @@ public partial class OperateMgr
     public VfxBase Attack(BattleCardBase attacker, BattleCardBase target, bool isPlayer)
     {
         var player = GetPlayer(isPlayer);
+        int dealAttack = attacker != null ? attacker.Atk : 0;
+        int receiveDamage = target != null && !target.IsClass ? target.Atk : 0;
         bool accepted = player.Attack(attacker, target, _battleMgr.SkillProcessor);
-        return Done(accepted, "attack", attacker);
+        if (!accepted)
+            return NullVfx.GetInstance();
+        if (OnAttackStart != null)
+            OnAttackStart(attacker, target);
+        if (OnAttackDamageExecuted != null)
+            OnAttackDamageExecuted(attacker, target, dealAttack, receiveDamage);
+        if (OnAttackProcessComplete != null)
+            OnAttackProcessComplete(attacker);
+        var vfxs = new List<VfxBase> { Done(true, "attack", attacker) };
+        if (OnAttackAfter != null)
+            vfxs.AddRange(OnAttackAfter.GetInvocationList().Cast<Func<BattleCardBase, BattleCardBase, VfxBase>>().Select(f => f(attacker, target)));
+        return VfxChain.Of(vfxs);
     }
 
     public VfxBase EvolutionCard(BattleCardBase card, bool isPlayer, List<BattleCardBase> skillTargets = null, object choiceInfo = null)
     {
         var player = GetPlayer(isPlayer);
         bool accepted = player.Evolve(card, _battleMgr.SkillProcessor, skillTargets);
-        return Done(accepted, "evolve", card);
+        if (!accepted)
+            return NullVfx.GetInstance();
+        if (OnRightAfterEvolve != null)
+            OnRightAfterEvolve(card);
+        var vfxs = new List<VfxBase> { Done(true, "evolve", card) };
+        if (OnEvoleComplete != null)
+            vfxs.AddRange(OnEvoleComplete.GetInvocationList().Cast<Func<BattleCardBase, VfxBase>>().Select(f => f(card)));
+        return VfxChain.Of(vfxs);
     }
 
     /// <summary>
@@ -76,6 +97,8 @@ public partial class OperateMgr
         _battleMgr.TurnEnd();
         if (OnTurnEnd != null)
             OnTurnEnd();
+        if (OnTurnEndFinish != null && !_battleMgr.IsBattleEnd)
+            OnTurnEndFinish(true, true);
         return Done(true, "turn_end", card);
     }
 
