@@ -358,6 +358,8 @@ public abstract partial class BattleManagerBase
     /// </summary>
     public virtual void Update(float dt)
     {
+        if (IsPaused)
+            return;
         VfxMgr.Update(dt);
         if (!VfxMgr.IsEnd || _currentPhase == null)
             return;

@@ -20,9 +20,6 @@ public partial class NetworkBattleManagerBase : BattleManagerBase
     /// <summary>Runs when the server has taken one of the player's messages.</summary>
     public SendIntervalTrigger SendIntervalTriggerMain { get; protected set; }
 
-    /// <summary>Records the battle's operations so an interrupted battle can be recovered.</summary>
-    public IRecoveryRecordManager RecoveryRecordManager { get; set; }
-
     /// <summary>Stops the checks of the opponent's answer time (finished or watched battles).</summary>
     public bool IsStopIntervalCheck { get; set; }
 
@@ -105,13 +102,6 @@ public partial class NetworkBattleManagerBase : BattleManagerBase
     protected override void OnSetupBattle()
     {
         StartRecoveryRecording();
-    }
-
-    /// <summary>Starts writing the battle's operations for recovery, when a recorder is given.</summary>
-    public virtual void StartRecoveryRecording()
-    {
-        if (RecoveryRecordManager != null && BattlePlayer != null)
-            RecoveryRecordManager.SetupRecording(this);
     }
 
     /// <summary>The server's judgement arrived: the battle ends with it.</summary>

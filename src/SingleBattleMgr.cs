@@ -7,11 +7,6 @@ using Wizard.Battle.Recovery;
 /// </summary>
 public partial class SingleBattleMgr : BattleManagerBase
 {
-    /// <summary>
-    /// Records the battle's operations so an interrupted battle can be recovered.
-    /// </summary>
-    public IRecoveryRecordManager RecoveryRecordManager { get; set; }
-
     public SingleBattleMgr(int randomSeed)
         : base(randomSeed)
     {
@@ -20,7 +15,6 @@ public partial class SingleBattleMgr : BattleManagerBase
 
     protected override void OnSetupBattle()
     {
-        if (RecoveryRecordManager != null)
-            RecoveryRecordManager.SetupRecording(this);
+        StartRecoveryRecording();
     }
 }

@@ -41,6 +41,11 @@ public static class ChoiceUtility
     /// Shows a button as picked or not (the choice frame on it); the detail button stays while
     /// picks are missing, and the button is locked when asked to.
     /// </summary>
+    public static void ToggleChoiceButtonSprite(UIButton clickedButton, GameObject detailButton, bool isSelected, int choiceNumber, bool isLock = false, bool isComplete = false)
+    {
+        ToggleChoiceButtonSprite(clickedButton != null ? clickedButton.gameObject : null, detailButton, isSelected, choiceNumber, isLock, isComplete);
+    }
+
     public static void ToggleChoiceButtonSprite(GameObject clickedButton, GameObject detailButton, bool isSelected, int choiceNumber, bool isLock = false, bool isComplete = false)
     {
         var effectType = choiceNumber > 1 ? EffectMgr.EffectType.CMN_FRAME_CHOICE_2 : EffectMgr.EffectType.CMN_FRAME_CHOICE_1;

@@ -35,7 +35,7 @@ namespace Wizard.Battle.View.Vfx
         /// <summary>
         /// Queues an effect after the ones already queued.
         /// </summary>
-        public virtual void RegisterSequentialVfx(VfxBase vfx)
+        public virtual void RegisterSequentialVfx<T>(T vfx) where T : VfxBase
         {
             if (vfx == null || !vfx.IsVfxNonEmpty())
                 return;
