@@ -1,4 +1,6 @@
+using System;
 using System.Collections.Generic;
+using UnityEngine;
 using Wizard.Battle.View.Vfx;
 
 /// <summary>
@@ -35,5 +37,552 @@ public partial class NewReplayBattleMgr
     public bool IsAnySelecting
     {
         get { return IsSelecting || IsChoiceSelecting || IsFusionSelecting; }
+    }
+
+    /// <summary>
+    /// A recorded turn start: the side becomes the one whose turn it is and any pick left from
+    /// the last turn is over.
+    /// </summary>
+    public void TurnStart(BattlePlayerBase player)
+    {
+        player.IsSelfTurn = true;
+        if (player.Opponent != null)
+        {
+            player.Opponent.IsSelfTurn = false;
+        }
+        ActCard = null;
+        IsEvolve = false;
+        IsSelecting = false;
+        IsChoiceSelecting = false;
+        IsFusionSelecting = false;
+    }
+
+    /// <summary>
+    /// The recorded draw: the cards leave the deck for the hand at once; the returned group is
+    /// where the caller adds the draw's effects.
+    /// </summary>
+    public VfxWithLoadingSequential DrawCard(BattlePlayerBase player, List<BattleCardBase> drawList, List<NetworkBattleReceiver.CardInfo> cardInfoList)
+    {
+        foreach (BattleCardBase card in drawList)
+        {
+            if (card == null)
+            {
+                continue;
+            }
+            player.DeckCardList.Remove(card);
+            if (!player.HandCardList.Contains(card))
+            {
+                player.MoveToHand(card);
+            }
+        }
+        return VfxWithLoadingSequential.Create();
+    }
+
+    /// <summary>A played follower or amulet leaves the hand for the field.</summary>
+    public void HandCardToField(BattlePlayerBase player, BattleCardBase card)
+    {
+        player.HandCardList.Remove(card);
+        if (!player.InPlayCards.Contains(card))
+        {
+            player.InPlayCards.Add(card);
+        }
+        card.Place = BattleCardBase.CardPlace.InPlay;
+        card.OnEnterPlay(CurrentTurn);
+    }
+
+    /// <summary>A played spell leaves the hand for the cemetery.</summary>
+    public void HandCardToCemetery(BattlePlayerBase player, BattleCardBase card)
+    {
+        player.HandCardList.Remove(card);
+        MoveToCemetery(player, card);
+    }
+
+    /// <summary>The recorded discards: each card goes from its side's hand to that side's cemetery.</summary>
+    public VfxBase Discard(List<BattleCardBase> cards)
+    {
+        foreach (BattleCardBase card in cards)
+        {
+            if (card == null || card.SelfBattlePlayer == null)
+            {
+                continue;
+            }
+            card.SelfBattlePlayer.HandCardList.Remove(card);
+            MoveToCemetery(card.SelfBattlePlayer, card);
+        }
+        return NullVfx.GetInstance();
+    }
+
+    /// <summary>Two cards of a deck changed places: they swap their places in the deck.</summary>
+    public VfxBase IndexChange(BattlePlayerBase player, BattleCardBase first, BattleCardBase second)
+    {
+        List<BattleCardBase> deck = player.DeckCardList;
+        int firstPos = deck.IndexOf(first);
+        int secondPos = deck.IndexOf(second);
+        if (firstPos >= 0 && secondPos >= 0)
+        {
+            deck[firstPos] = second;
+            deck[secondPos] = first;
+        }
+        return NullVfx.GetInstance();
+    }
+
+    /// <summary>The recorded heals: each card is healed by the amount at its position, after the skill's effect.</summary>
+    public VfxBase Heal(BattleCardBase ownerCard, List<BattleCardBase> targetCards, List<int> healList, NetworkBattleReceiver.EffectInfo effectInfo)
+    {
+        for (int i = 0; i < targetCards.Count && i < healList.Count; i++)
+        {
+            if (targetCards[i] != null)
+            {
+                targetCards[i].Heal(healList[i]);
+            }
+        }
+        return CreateEffectVfx(effectInfo, ownerCard, targetCards);
+    }
+
+    /// <summary>The recorded spell boosts: each card gains the count at its position, after the skill's effect.</summary>
+    public VfxBase SpellCharge(BattleCardBase ownerCard, List<BattleCardBase> targetCards, List<int> addSpellChargeList, NetworkBattleReceiver.EffectInfo effectInfo)
+    {
+        for (int i = 0; i < targetCards.Count && i < addSpellChargeList.Count; i++)
+        {
+            if (targetCards[i] != null)
+            {
+                targetCards[i].AddSpellCharge(addSpellChargeList[i]);
+            }
+        }
+        return CreateEffectVfx(effectInfo, ownerCard, targetCards);
+    }
+
+    /// <summary>A recorded skill effect shown on its targets (or on its card).</summary>
+    public VfxBase ShowSkillEffect(BattleCardBase ownerCard, List<BattleCardBase> targetCards, NetworkBattleReceiver.EffectInfo effectInfo)
+    {
+        return CreateEffectVfx(effectInfo, ownerCard, targetCards);
+    }
+
+    /// <summary>The named side's deck ran out: it loses.</summary>
+    public VfxBase ShortageDeckLose(bool isSelf)
+    {
+        GetBattlePlayer(isSelf).SetLose(BattlePlayerBase.LoseReason.DeckOut);
+        return NullVfx.GetInstance();
+    }
+
+    /// <summary>The side's deck ran out while a card made running out a win: its opponent loses.</summary>
+    public VfxBase ShortageDeckWin(BattlePlayerBase player)
+    {
+        if (player.Opponent != null)
+        {
+            player.Opponent.SetLose(BattlePlayerBase.LoseReason.Special);
+        }
+        return NullVfx.GetInstance();
+    }
+
+    /// <summary>A card's skill won the battle for its side: the opponent loses, after the card's effect.</summary>
+    public VfxBase SpecialWin(BattleCardBase ownerCard, NetworkBattleReceiver.EffectInfo effectInfo)
+    {
+        if (ownerCard != null && ownerCard.SelfBattlePlayer != null && ownerCard.SelfBattlePlayer.Opponent != null)
+        {
+            ownerCard.SelfBattlePlayer.Opponent.SetLose(BattlePlayerBase.LoseReason.Special);
+        }
+        return CreateEffectVfx(effectInfo, ownerCard, null);
+    }
+
+    /// <summary>A card's skill lost the battle for its side, after the card's effect.</summary>
+    public VfxBase SpecialLose(BattleCardBase ownerCard, NetworkBattleReceiver.EffectInfo effectInfo)
+    {
+        if (ownerCard != null && ownerCard.SelfBattlePlayer != null)
+        {
+            ownerCard.SelfBattlePlayer.SetLose(BattlePlayerBase.LoseReason.Special);
+        }
+        return CreateEffectVfx(effectInfo, ownerCard, null);
+    }
+
+    /// <summary>The recorded state of both sides' class information panels is shown on them.</summary>
+    public void UpdateClassInfoUi(NetworkBattleReceiver.ClassInfoUiInfo playerClassInfo, NetworkBattleReceiver.ClassInfoUiInfo enemyClassInfo)
+    {
+        if (playerClassInfo != null && BattlePlayer != null && BattlePlayer.ClassInformationUIController != null)
+        {
+            BattlePlayer.ClassInformationUIController.NewReplayUpdateInfomation(playerClassInfo);
+        }
+        if (enemyClassInfo != null && BattleEnemy != null && BattleEnemy.ClassInformationUIController != null)
+        {
+            BattleEnemy.ClassInformationUIController.NewReplayUpdateInfomation(enemyClassInfo);
+        }
+    }
+
+    /// <summary>
+    /// A recorded attack: each side takes the damage the record gives, the attacker's leader is
+    /// healed by the drain, and the cards the record lists leave the field. Nothing of the
+    /// attack's skills runs again: their outcome comes as their own steps.
+    /// </summary>
+    public VfxBase Attack(BattlePlayerBase player, BattleCardBase attackCard, BattleCardBase targetCard, int dealDamage, int receiveDamage,
+        List<BattleCardBase> destroyList, List<NetworkBattleReceiver.DestroyType> destroyTypeList, List<BattleCardBase> banishList, int drain,
+        NetworkBattleReceiver.CardInfo attackCardInfo, List<NetworkBattleReceiver.SideLogSkillInfo> sideLogSkillInfoList, bool isAttackerDead, bool isTargetDead)
+    {
+        if (targetCard != null)
+        {
+            targetCard.Damage(dealDamage);
+        }
+        if (attackCard != null)
+        {
+            attackCard.Damage(receiveDamage);
+            attackCard.AddAttackCount();
+        }
+        if (drain > 0 && player.Class != null)
+        {
+            player.Class.Heal(drain);
+        }
+        LeaveByRecord(destroyList, banishList);
+        return NullVfx.GetInstance();
+    }
+
+    /// <summary>
+    /// Recorded skill damage: each target takes the damage at its position after the skill's
+    /// effect, then the destroyed and banished cards leave.
+    /// </summary>
+    public VfxBase Damage(BattleCardBase ownerCard, List<BattleCardBase> targetCards, List<int> dealDamageList, List<BattleCardBase> destroyList,
+        List<NetworkBattleReceiver.DestroyType> destroyTypeList, List<BattleCardBase> banishList, NetworkBattleReceiver.EffectInfo effectInfo,
+        bool isReflectionDamage, BattleCardBase playVoiceOnDeathCard, List<NetworkBattleReceiver.SideLogSkillInfo> sideLogSkillInfoList,
+        List<BattleCardBase> effectTargetCards)
+    {
+        for (int i = 0; i < targetCards.Count && i < dealDamageList.Count; i++)
+        {
+            if (targetCards[i] != null)
+            {
+                targetCards[i].Damage(dealDamageList[i]);
+            }
+        }
+        LeaveByRecord(destroyList, banishList);
+        return CreateEffectVfx(effectInfo, ownerCard, effectTargetCards != null && effectTargetCards.Count > 0 ? effectTargetCards : targetCards);
+    }
+
+    /// <summary>Recorded destruction and banishment by a skill, after the skill's effect.</summary>
+    public VfxBase DestroyOrBanish(BattleCardBase ownerCard, List<BattleCardBase> destroyList, List<NetworkBattleReceiver.DestroyType> destroyTypeList,
+        List<BattleCardBase> banishList, List<BattleCardBase> indestructibleList, NetworkBattleReceiver.EffectInfo effectInfo,
+        BattleCardBase playVoiceOnDeathCard, bool isBurialRite, bool isOpen, List<NetworkBattleReceiver.SideLogSkillInfo> sideLogSkillInfoList)
+    {
+        var targets = new List<BattleCardBase>(destroyList);
+        targets.AddRange(banishList);
+        VfxBase effect = CreateEffectVfx(effectInfo, ownerCard, targets);
+        LeaveByRecord(destroyList, banishList);
+        return effect;
+    }
+
+    /// <summary>Recorded returns to the hand (a full hand sends the card to the cemetery), with the record's other leaves.</summary>
+    public VfxBase Return(List<BattleCardBase> returnCards, List<BattleCardBase> banishList, List<BattleCardBase> destroyList,
+        List<NetworkBattleReceiver.DestroyType> destroyTypeList, List<NetworkBattleReceiver.SideLogSkillInfo> sideLogSkillInfoList, BattleCardBase playVoiceOnDeathCard)
+    {
+        foreach (BattleCardBase card in returnCards)
+        {
+            BattlePlayerBase owner = card != null ? card.SelfBattlePlayer : null;
+            if (owner == null || card.IsClass)
+            {
+                continue;
+            }
+            owner.InPlayCards.Remove(card);
+            if (owner.HandCardList.Count >= BattlePlayerBase.HAND_MAX)
+            {
+                MoveToCemetery(owner, card);
+            }
+            else if (!owner.HandCardList.Contains(card))
+            {
+                owner.MoveToHand(card);
+            }
+        }
+        LeaveByRecord(destroyList, banishList);
+        return NullVfx.GetInstance();
+    }
+
+    /// <summary>
+    /// A recorded buff: each card gains the attack and life (a multiplier above 1 multiplies the
+    /// current value), after the skill's effect; then the record's leaves.
+    /// </summary>
+    public VfxBase PowerUp(BattleCardBase ownerCard, List<BattleCardBase> targetCards, int attack, int life, int multiplyAttack, int multiplyLife,
+        int maxLife, List<BattleCardBase> destroyList, List<NetworkBattleReceiver.DestroyType> destroyTypeList, List<BattleCardBase> banishList,
+        NetworkBattleReceiver.EffectInfo effectInfo, BattleCardBase playVoiceOnDeathCard, List<NetworkBattleReceiver.SideLogSkillInfo> sideLogSkillInfoList)
+    {
+        foreach (BattleCardBase card in targetCards)
+        {
+            if (card == null)
+            {
+                continue;
+            }
+            int addAttack = attack + (multiplyAttack > 1 ? card.Atk * (multiplyAttack - 1) : 0);
+            int addLife = life + maxLife + (multiplyLife > 1 ? card.MaxLife * (multiplyLife - 1) : 0);
+            if (addAttack != 0 || addLife != 0)
+            {
+                card.AddBuffInfo(new BuffInfo(null, ownerCard, card, addAttack, addLife));
+            }
+        }
+        VfxBase effect = CreateEffectVfx(effectInfo, ownerCard, targetCards);
+        LeaveByRecord(destroyList, banishList);
+        return effect;
+    }
+
+    /// <summary>A recorded debuff: each card loses the attack and life, after the skill's effect; then the record's leaves.</summary>
+    public VfxBase GainPowerDown(BattleCardBase ownerCard, List<BattleCardBase> targetCards, int attack, int life, int maxLife,
+        List<BattleCardBase> destroyList, List<NetworkBattleReceiver.DestroyType> destroyTypeList, List<BattleCardBase> banishList,
+        NetworkBattleReceiver.EffectInfo effectInfo, BattleCardBase playVoiceOnDeathCard, List<NetworkBattleReceiver.SideLogSkillInfo> sideLogSkillInfoList)
+    {
+        foreach (BattleCardBase card in targetCards)
+        {
+            if (card != null && (attack != 0 || life != 0 || maxLife != 0))
+            {
+                card.AddBuffInfo(new BuffInfo(null, ownerCard, card, -attack, -(life + maxLife)));
+            }
+        }
+        VfxBase effect = CreateEffectVfx(effectInfo, ownerCard, targetCards);
+        LeaveByRecord(destroyList, banishList);
+        return effect;
+    }
+
+    /// <summary>
+    /// A recorded "set to" debuff: each card's attack and max life become the given values (a
+    /// negative value leaves that one as it is), after the skill's effect; then the record's leaves.
+    /// </summary>
+    public VfxBase SetPowerDown(BattleCardBase ownerCard, List<BattleCardBase> targetCards, int attack, int life, int maxLife,
+        List<BattleCardBase> destroyList, List<NetworkBattleReceiver.DestroyType> destroyTypeList, List<BattleCardBase> banishList,
+        NetworkBattleReceiver.EffectInfo effectInfo, BattleCardBase playVoiceOnDeathCard, List<NetworkBattleReceiver.SideLogSkillInfo> sideLogSkillInfoList)
+    {
+        int setLife = maxLife > 0 ? maxLife : life;
+        foreach (BattleCardBase card in targetCards)
+        {
+            if (card == null)
+            {
+                continue;
+            }
+            int addAttack = attack >= 0 ? attack - card.Atk : 0;
+            int addLife = setLife >= 0 ? setLife - card.MaxLife : 0;
+            if (addAttack != 0 || addLife != 0)
+            {
+                card.AddBuffInfo(new BuffInfo(null, ownerCard, card, addAttack, addLife));
+            }
+        }
+        VfxBase effect = CreateEffectVfx(effectInfo, ownerCard, targetCards);
+        LeaveByRecord(destroyList, banishList);
+        return effect;
+    }
+
+    /// <summary>The cards a step records as destroyed go to their cemeteries and the banished ones leave the game.</summary>
+    private void LeaveByRecord(List<BattleCardBase> destroyList, List<BattleCardBase> banishList)
+    {
+        if (destroyList != null)
+        {
+            foreach (BattleCardBase card in destroyList)
+            {
+                BattlePlayerBase owner = card != null ? card.SelfBattlePlayer : null;
+                if (owner == null || card.IsClass)
+                {
+                    continue;
+                }
+                owner.InPlayCards.Remove(card);
+                owner.HandCardList.Remove(card);
+                owner.DeckCardList.Remove(card);
+                card.MarkDead(CurrentTurn, owner.IsSelfTurn);
+                MoveToCemetery(owner, card);
+            }
+        }
+        if (banishList != null)
+        {
+            foreach (BattleCardBase card in banishList)
+            {
+                BattlePlayerBase owner = card != null ? card.SelfBattlePlayer : null;
+                if (owner == null || card.IsClass)
+                {
+                    continue;
+                }
+                owner.InPlayCards.Remove(card);
+                owner.HandCardList.Remove(card);
+                owner.DeckCardList.Remove(card);
+                if (!owner.BanishedList.Contains(card))
+                {
+                    owner.BanishedList.Add(card);
+                }
+                card.Place = BattleCardBase.CardPlace.Banished;
+            }
+        }
+    }
+
+    /// <summary>
+    /// A recorded cost change, after the skill's effect: for each card (in the order of the lists)
+    /// a set cost (0 or more) makes the cost that value, otherwise the cost goes up or down by the
+    /// added amount; a halving skill halves the cost, rounding up.
+    /// </summary>
+    public VfxBase CostChange(BattleCardBase ownerCard, List<BattleCardBase> targetCards, List<int> addCostList, List<int> setCostList,
+        List<bool> isCostUpList, bool isHalf, bool isSpellCharge, bool isOpenCard, NetworkBattleReceiver.EffectInfo effectInfo)
+    {
+        for (int i = 0; i < targetCards.Count; i++)
+        {
+            BattleCardBase card = targetCards[i];
+            if (card == null)
+            {
+                continue;
+            }
+            int delta;
+            if (isHalf)
+            {
+                delta = (card.Cost + 1) / 2 - card.Cost;
+            }
+            else if (i < setCostList.Count && setCostList[i] >= 0)
+            {
+                delta = setCostList[i] - card.Cost;
+            }
+            else if (i < addCostList.Count)
+            {
+                int amount = Math.Abs(addCostList[i]);
+                delta = i < isCostUpList.Count && !isCostUpList[i] ? -amount : amount;
+            }
+            else
+            {
+                continue;
+            }
+            card.AddCostModifier(delta);
+        }
+        return CreateEffectVfx(effectInfo, ownerCard, targetCards);
+    }
+
+    /// <summary>A recorded countdown change, after the skill's effect: each amulet counts down by the amount (a negative amount counts up).</summary>
+    public VfxBase ChantCountChange(BattleCardBase ownerCard, List<BattleCardBase> targetCards, int changeCount, NetworkBattleReceiver.EffectInfo effectInfo)
+    {
+        foreach (BattleCardBase card in targetCards)
+        {
+            if (card != null)
+            {
+                card.CountDown(changeCount);
+            }
+        }
+        return CreateEffectVfx(effectInfo, ownerCard, targetCards);
+    }
+
+    /// <summary>
+    /// The opponent's cards are hidden until a step shows them: the card the replay holds at the
+    /// recorded index becomes the recorded card (same index, place and view). With showFace the
+    /// returned effect turns the view to the new card's face (at once with immediately). A card
+    /// that already is the recorded one stays.
+    /// </summary>
+    public (BattleCardBase, VfxBase) ReplaceReceivedCard(BattleCardBase card, NetworkBattleReceiver.CardInfo cardInfo, BattlePlayerBase player, bool showFace, bool immediately)
+    {
+        if (card == null || cardInfo == null || card.CardId == cardInfo.Id)
+        {
+            return (card, NullVfx.GetInstance());
+        }
+        CardBasePrm parameter = CardBasePrm.GetFromMaster(cardInfo.Id);
+        if (parameter == null)
+        {
+            return (card, NullVfx.GetInstance());
+        }
+        var replaced = new BattleCardBase(new BattleCardBase.BuildInfo(parameter, player.IsPlayer, card.Index, player.ResourceMgr));
+        replaced.Setup(player, player.Opponent);
+        replaced.Place = card.Place;
+        replaced.BattleCardView = card.BattleCardView;
+        foreach (List<BattleCardBase> zone in new[] { player.DeckCardList, player.HandCardList, player.InPlayCards, player.CemeteryList, player.BanishedList })
+        {
+            int pos = zone.IndexOf(card);
+            if (pos >= 0)
+            {
+                zone[pos] = replaced;
+            }
+        }
+        if (!showFace || replaced.BattleCardView == null)
+        {
+            return (replaced, NullVfx.GetInstance());
+        }
+        Action turnFace = () => replaced.BattleCardView.UpdateParameterView(replaced.Atk, replaced.Life, replaced.Cost, replaced.BaseParameter.CardName, replaced.IsInplay);
+        if (immediately)
+        {
+            turnFace();
+            return (replaced, NullVfx.GetInstance());
+        }
+        return (replaced, InstantVfx.Create(turnFace));
+    }
+
+    /// <summary>
+    /// The recorded state of hand cards: each card shows whether it can be played and its frame,
+    /// now (isImmediate) or when the step's turn in the queue comes.
+    /// </summary>
+    public VfxBase UpdateHandInfo(List<BattleCardBase> playerHand, List<BattleCardBase> enemyHand, List<NetworkBattleReceiver.CardInfo> cardInfoList,
+        List<BattleCardBase> allPlayerCards, List<BattleCardBase> allEnemyCards, bool isImmediate)
+    {
+        var infos = new List<NetworkBattleReceiver.CardInfo>(cardInfoList);
+        Action update = () =>
+        {
+            foreach (NetworkBattleReceiver.CardInfo info in infos)
+            {
+                BattleCardBase card = GetBattleCardIdx(info.IsSelf ? playerHand : enemyHand, info.Index)
+                    ?? GetBattleCardIdx(info.IsSelf ? allPlayerCards : allEnemyCards, info.Index);
+                if (card != null && card.BattleCardView != null)
+                {
+                    card.BattleCardView.ShowInHandFrameEffect(info.IsPlayable, info.FrameEffectType);
+                }
+            }
+        };
+        if (isImmediate)
+        {
+            update();
+            return NullVfx.GetInstance();
+        }
+        return InstantVfx.Create(update);
+    }
+
+    /// <summary>
+    /// The recorded deck (or reserved cards) of both sides: a card the replay holds as another
+    /// card than the record says (the opponent's hidden deck) becomes the recorded one.
+    /// </summary>
+    public VfxBase UpdateDeckOrReservedInfo(List<BattleCardBase> playerDeck, List<BattleCardBase> enemyDeck, List<NetworkBattleReceiver.CardInfo> cardInfoList)
+    {
+        foreach (NetworkBattleReceiver.CardInfo info in cardInfoList)
+        {
+            BattleCardBase card = GetBattleCardIdx(info.IsSelf ? playerDeck : enemyDeck, info.Index);
+            if (card != null && info.Id != 0 && card.CardId != info.Id && card.SelfBattlePlayer != null)
+            {
+                ReplaceReceivedCard(card, info, card.SelfBattlePlayer, false, false);
+            }
+        }
+        return NullVfx.GetInstance();
+    }
+
+    private static void MoveToCemetery(BattlePlayerBase player, BattleCardBase card)
+    {
+        if (!player.CemeteryList.Contains(card))
+        {
+            player.CemeteryList.Add(card);
+        }
+        card.Place = BattleCardBase.CardPlace.Cemetery;
+    }
+
+    /// <summary>
+    /// The recorded effect of a step: on each target (or on the owner card when the effect is not
+    /// aimed at targets), played together; nothing when the step recorded no effect.
+    /// </summary>
+    private VfxBase CreateEffectVfx(NetworkBattleReceiver.EffectInfo effectInfo, BattleCardBase ownerCard, List<BattleCardBase> targetCards)
+    {
+        if (effectInfo == null || !effectInfo.HasEffect)
+        {
+            return NullVfx.GetInstance();
+        }
+        var places = new List<BattleCardBase>();
+        if (effectInfo.IsTargetPosition && targetCards != null)
+        {
+            places.AddRange(targetCards.FindAll(c => c != null && c.BattleCardView != null));
+        }
+        if (places.Count == 0 && ownerCard != null && ownerCard.BattleCardView != null)
+        {
+            places.Add(ownerCard);
+        }
+        var effects = new List<VfxBase>();
+        foreach (BattleCardBase card in places)
+        {
+            BattleCardBase at = card;
+            effects.Add(new LoadAndPlayEffectVfx(effectInfo.EffectPath, string.Empty, () => CardPosition(at), effectInfo.WaitSeconds));
+        }
+        if (effects.Count == 0)
+        {
+            return WaitVfx.Create(effectInfo.WaitSeconds);
+        }
+        return ParallelVfxPlayer.Create(effects.ToArray());
+    }
+
+    private static Vector3 CardPosition(BattleCardBase card)
+    {
+        Transform transform = card.BattleCardView != null ? card.BattleCardView.Transform : null;
+        return transform != null ? transform.position : Vector3.zero;
     }
 }
