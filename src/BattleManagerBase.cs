@@ -316,6 +316,7 @@ public abstract partial class BattleManagerBase
     public VfxBase PlaySpecialWin(BattlePlayerBase winner)
     {
         winner.Opponent.SetLose(BattlePlayerBase.LoseReason.Special);
+        OperateMgr.CallOnSpecialResult(winner);
         CheckBattleEnd();
         return NullVfx.GetInstance();
     }
@@ -357,6 +358,8 @@ public abstract partial class BattleManagerBase
     /// </summary>
     public virtual void Update(float dt)
     {
+        if (IsPaused)
+            return;
         VfxMgr.Update(dt);
         if (!VfxMgr.IsEnd || _currentPhase == null)
             return;
