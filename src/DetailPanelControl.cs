@@ -7,7 +7,7 @@ using System.Text.RegularExpressions;
 using UnityEngine;
 using Wizard;
 using Wizard.Battle;
-using Wizard.Battle.Prediction;
+// using Wizard.Battle.Prediction; (no such namespace; nothing here used it)
 using Wizard.Battle.Touch;
 using Wizard.Battle.UI;
 using Wizard.Battle.View;
