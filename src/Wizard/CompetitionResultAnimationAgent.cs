@@ -1,9 +1,9 @@
 using System.Collections;
 using System.Collections.Generic;
 using BattleMissionModel;
-using BodyPartType = TowerMissionData.BodyPartType;
+// using BodyPartType = TowerMissionData.BodyPartType; (no such type; nothing here used it)
 using UnityEngine;
-using Player;
+// using Player; (no such namespace; nothing here used it)
 using Tower;
 using Wizard.Lottery;
 

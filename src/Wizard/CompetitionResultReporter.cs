@@ -1,6 +1,6 @@
 using LitJson;
 using System.Collections.Generic;
-using Player;
+// using Player; (no such namespace; nothing here used it)
 using Wizard.Lottery;
 
 
