@@ -40,5 +40,11 @@ namespace Cute
 				action(arg1, arg2, arg3);
 			}
 		}
+
+		/// <summary>Calls the function when it is set; without one the result is the type's default.</summary>
+		public static TResult Call<T, TResult>(Func<T, TResult> func, T arg)
+		{
+			return func != null ? func(arg) : default(TResult);
+		}
 	}
 }
