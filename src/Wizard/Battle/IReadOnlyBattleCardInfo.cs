@@ -13,6 +13,9 @@ namespace Wizard.Battle
 
         CardBasePrm BaseParameter { get; }
 
+        /// <summary>The card's id (its parameter's).</summary>
+        int CardId { get; }
+
         int Cost { get; }
 
         int Atk { get; }

@@ -16,7 +16,9 @@ namespace Wizard.Battle.View.Vfx
 		{
 			Default,
 			Choice,
-			ChoiceEvolution
+			ChoiceEvolution,
+			DEFAULT = Default,
+			CHOICE = Choice
 		}
 
 		private BattleManagerBase m_BattleMgrBase;
