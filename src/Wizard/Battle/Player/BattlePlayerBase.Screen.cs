@@ -59,6 +59,20 @@ namespace Wizard.Battle.Player
             }
         }
 
+        /// <summary>
+        /// The skill a side-log notice is about; a card's description built for the side log shows
+        /// only that skill's part (no skill: the whole text).
+        /// </summary>
+        public class SideLogInfo
+        {
+            public SkillBase Skill { get; private set; }
+
+            public SideLogInfo(SkillBase skill = null)
+            {
+                Skill = skill;
+            }
+        }
+
         private bool _isTurnStartEffectNotFinished;
 
         /// <summary>The status panel (PP, EP, deck, cemetery) of this side's view.</summary>
