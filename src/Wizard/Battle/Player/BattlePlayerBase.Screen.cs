@@ -322,6 +322,40 @@ namespace Wizard.Battle.Player
 
         public bool IsRecordingExceptBuffDetail { get; set; }
 
+        /// <summary>A follower of this side in play can still attack this turn.</summary>
+        public bool CheckAttackableCards()
+        {
+            return InPlayCards.Any(c => c.IsUnit && c.Attackable);
+        }
+
+        /// <summary>Hand slots held for cards a burial rite or discard is choosing.</summary>
+        public List<int> BurialRiteOrDiscardCardHandIndexList { get; private set; } = new List<int>();
+
+        /// <summary>The hand positions of the cards after this side's mulligan (as recorded).</summary>
+        public int[] MulliganAfterCardIndexList { get; private set; } = new int[0];
+
+        /// <summary>Records a mulligan: the cards given back and where the hand's cards are after it.</summary>
+        public void CallRecordingMulligan(List<BattleCardBase> changeCards, int[] afterCardIndexList)
+        {
+            MulliganAfterCardIndexList = afterCardIndexList ?? new int[0];
+            if (OnMulliganStart != null)
+            {
+                OnMulliganStart(this, changeCards ?? new List<BattleCardBase>());
+            }
+        }
+
+        /// <summary>The option of showing the fixed use cost changed: the hand's costs are shown again.</summary>
+        public void ApplyFixedUseCostInfo()
+        {
+            UpdateHandCardsCost(false);
+        }
+
+        /// <summary>Rebuilds the side's screen after a recovered battle (hand focused on the player's own turn).</summary>
+        public VfxBase Recovery()
+        {
+            return BattleView != null ? BattleView.Recovery(IsFirst, IsPlayer && IsSelfTurn) : NullVfx.GetInstance();
+        }
+
         /// <summary>The deck-out again (a recovered battle): the side loses and the handlers' effects play.</summary>
         public VfxBase SendShortageDeck()
         {
