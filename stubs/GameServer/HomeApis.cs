@@ -32,6 +32,8 @@ namespace GameServer
 			public int ReadAnnounceId;
 			public string CountryCode = "";
 			public List<Present> Presents = new List<Present>();
+			//! Goods got, oldest first, as item_acquire_history/info lists them.
+			public List<JsonObject> Acquired = new List<JsonObject>();
 			public DateTime LastBonusDay;
 			public int BonusCount;
 		}
@@ -41,6 +43,7 @@ namespace GameServer
 			handlers["mypage/index"] = MyPage;
 			handlers["mypage/refresh"] = c => new JsonObject { ["friend_battle_invite_count"] = InviteCount(c.User), ["gathering_notification"] = new JsonObject { ["matching_established_message"] = "" } };
 			handlers["mypage/finish_battle"] = c => new JsonObject { ["check_unfinished_battle"] = 0, ["reward_list"] = new JsonArray() };
+			handlers["rank_battle/get_latest_master_point"] = c => new JsonObject { ["master_point_ranking_period"] = MasterPeriod(), ["master_point"] = 0 };
 			handlers["mypage/get_special_crystal_info"] = c => new JsonObject { ["special_crystal_info"] = new JsonArray() };
 			handlers["check/special_title"] = c => new JsonObject { ["title_image_id"] = "" };
 			handlers["tutorial/update_action"] = TutorialUpdate;
@@ -49,15 +52,16 @@ namespace GameServer
 			// The loading screen shows cards once the user holds some, else story stills.
 			handlers["download_time/start"] = c => { c.User.Downloads++; return new JsonObject { ["image_type"] = OwnedIds(c.User, GOODS_CARD).Any() ? "card" : "still" }; };
 			handlers["download_time/end"] = c => new JsonObject();
+			handlers["item_acquire_history/info"] = c => new JsonObject { ["histories"] = new JsonArray(c.User.Acquired.AsEnumerable().Reverse().Select(h => (JsonNode)h.DeepClone()).ToArray()) };
 			handlers["gift/top"] = GiftTop;
 			handlers["tutorial/gift_top"] = GiftTop;
 			handlers["gift/receive_gift"] = GiftReceive;
 			handlers["tutorial/gift_receive"] = GiftReceive;
 			handlers["check/accept_agreement"] = AcceptAgreement;
-			// The stand-in holds no serial codes, tournaments or recorded replays of its own.
+			// The stand-in holds no serial codes or tournaments; replays are the online battles finished.
 			handlers["campaign/regist_serial_code"] = c => new JsonObject { ["is_complete"] = false, ["serial_code"] = Str(c.Body, "serial_code") };
 			handlers["offline_event/info"] = c => new JsonObject { ["tournament_list"] = new JsonArray() };
-			handlers["replay/info"] = c => new JsonObject { ["replay_list"] = new JsonArray() };
+			handlers["replay/info"] = c => new JsonObject { ["replay_list"] = new JsonArray(c.User.Battles.AsEnumerable().Reverse().Select(b => (JsonNode)b.DeepClone()).ToArray()) };
 			handlers["check/check_time_slip_card_master_hash"] = c => new JsonObject { ["card_master_hash"] = Str(c.Body, "card_master_hash") };
 			handlers["config/update"] = c => UpdateConfig(c, c.User.Config);
 			handlers["config/update_foil_preferred"] = c => SetConfig(c, "is_foil_preferred", "is_foil_preferred");
@@ -89,6 +93,42 @@ namespace GameServer
 				c.User.Config[key] = Int(c.Body, param) != 0;
 			}
 			return new JsonObject { ["user_config"] = c.User.Config.DeepClone() };
+		}
+
+		public const int RANK_COUNT = 10;
+		public const int RANK_POINT_STEP = 200;
+
+		/// <summary>
+		/// The rank table: ranks 0 to RANK_COUNT - 1, each RANK_POINT_STEP points above the one
+		/// before, no promotion matches. Battles give no points here, so users stay at rank 0.
+		/// </summary>
+		private static JsonArray RankTable()
+		{
+			JsonArray list = new JsonArray();
+			for (int rank = 0; rank < RANK_COUNT; rank++)
+			{
+				list.Add(new JsonObject
+				{
+					["rank_id"] = rank,
+					["rank_name"] = "Rank " + rank,
+					["necessary_point"] = rank == 0 ? 0 : RANK_POINT_STEP,
+					["accumulate_point"] = rank * RANK_POINT_STEP,
+					["match_count"] = 0,
+					["necessary_win"] = 0,
+					["reset_lose"] = 0,
+				});
+			}
+			return list;
+		}
+
+		/// <summary>
+		/// Master points count by calendar month (UTC).
+		/// </summary>
+		private static JsonObject MasterPeriod()
+		{
+			DateTime now = DateTime.UtcNow;
+			DateTime begin = new DateTime(now.Year, now.Month, 1, 0, 0, 0, DateTimeKind.Utc);
+			return new JsonObject { ["begin_time"] = Time(begin), ["end_time"] = Time(begin.AddMonths(1)) };
 		}
 
 		private static string Time(DateTime t)
@@ -163,6 +203,20 @@ namespace GameServer
 		}
 
 		private long nextPresentId = 1;
+		public const int ACQUIRE_HISTORY_MAX = 100;
+
+		/// <summary>
+		/// Adds goods to the user's holdings and writes them in the acquisition history.
+		/// </summary>
+		public static void Acquire(User u, int type, long detailId, int number, string message)
+		{
+			u.Goods[(type, detailId)] = Have(u, type, detailId) + number;
+			u.Acquired.Add(new JsonObject { ["reward_type"] = type, ["reward_detail_id"] = detailId, ["number"] = number, ["message"] = message, ["create_time"] = Time(DateTime.UtcNow) });
+			if (u.Acquired.Count > ACQUIRE_HISTORY_MAX)
+			{
+				u.Acquired.RemoveAt(0);
+			}
+		}
 
 		/// <summary>
 		/// Puts goods in the user's present box (what other APIs give as presents).
@@ -195,7 +249,7 @@ namespace GameServer
 			{
 				p.ReceiveTime = DateTime.UtcNow;
 				int have = Have(c.User, p.Type, p.DetailId) + p.Number;
-				c.User.Goods[(p.Type, p.DetailId)] = have;
+				Acquire(c.User, p.Type, p.DetailId, p.Number, p.Message);
 				results.Add(new JsonObject { ["present_id"] = p.Id, ["reward_type"] = p.Type, ["reward_detail_id"] = p.DetailId, ["reward_number"] = p.Number, ["result"] = 0 });
 				rewards.Add(Goods(p.Type, p.DetailId, have));
 			}
@@ -269,7 +323,7 @@ namespace GameServer
 			{
 				items.Add(new JsonObject { ["item_id"] = g.Key.Item2, ["number"] = g.Value });
 			}
-			return new JsonObject
+			JsonObject data = new JsonObject
 			{
 				["user_info"] = new JsonObject { ["name"] = u.Name, ["viewer_id"] = u.ViewerId },
 				["unreceived_mission_reward_count"] = 0,
@@ -292,7 +346,7 @@ namespace GameServer
 				["banner"] = new JsonArray(),
 				["sub_banner_list"] = new JsonArray(),
 				["is_available_colosseum_free_entry"] = false,
-				["master_point_ranking_period"] = new JsonObject { ["begin_time"] = Time(now.Date.AddDays(1 - now.Day)), ["end_time"] = Time(now.Date.AddDays(1 - now.Day).AddMonths(1)) },
+				["master_point_ranking_period"] = MasterPeriod(),
 				["pre_release_status"] = 0,
 				["room_type_in_session"] = new JsonObject { ["format_list"] = new JsonArray(), ["two_pick_format_list"] = new JsonArray() },
 				["user_item_list"] = items,
@@ -300,6 +354,12 @@ namespace GameServer
 				["user_mypage_info"] = new JsonObject { ["user_mypage_setting"] = u.MyPageSetting.DeepClone() },
 				["basic_puzzle"] = new JsonObject { ["is_display_badge"] = false },
 			};
+			JsonObject gathering = GatheringHome(u);
+			if (gathering != null)
+			{
+				data["gathering_info"] = gathering;
+			}
+			return data;
 		}
 	}
 }
