@@ -19,12 +19,16 @@ namespace GameServer
 			public Dictionary<string, string> SocialAccounts = new Dictionary<string, string>();
 			public string TransitionPassword;
 			public DateTime? DeleteDeadline;
+			//! After a take-over, the account this device moved to: its requests are that user's.
+			public int MovedTo;
 		}
 
 		private void RegisterAccount()
 		{
 			handlers["account/update_social_account"] = UpdateSocialAccount;
 			handlers["account/get_game_data_by_social_account"] = c => ChainedData(c, SocialOwner(c), null);
+			// The stand-in keeps no iCloud data, so none verifies.
+			handlers["account/check_icloud_user"] = c => new JsonObject { ["icloud_data_verified"] = false };
 			handlers["account/get_facebook_nonce"] = c => new JsonObject { ["nonce"] = Guid.NewGuid().ToString("N") };
 			handlers["account/publish_transition_code"] = PublishPassword;
 			handlers["account/publish_account_transition_code_with_two"] = PublishPassword;
@@ -35,7 +39,7 @@ namespace GameServer
 			handlers["account/update_region_code"] = c => { c.User.CountryCode = Str(c.Body, "region_code", c.User.CountryCode); return new JsonObject(); };
 			handlers["account_delete_reservation/reserve"] = c => { c.User.DeleteDeadline = DateTime.UtcNow.AddDays(DELETE_RESERVE_DAYS); return new JsonObject { ["account_delete_reservation_cancelable_deadline"] = Time(c.User.DeleteDeadline.Value) }; };
 			handlers["account_delete_reservation/cancel"] = c => { c.User.DeleteDeadline = null; return new JsonObject(); };
-			handlers["account/delete_user_data"] = c => { users.Remove(c.User.ViewerId); return new JsonObject(); };
+			handlers["account/delete_user_data"] = c => { users.TryRemove(c.User.ViewerId, out _); return new JsonObject(); };
 		}
 
 		/// <summary>
@@ -70,14 +74,27 @@ namespace GameServer
 					c.ResultCode = RESULT_BAD_REQUEST;
 					return null;
 				}
-				owner.Udid = c.Udid;
-				c.User = owner;
+				MoveDevice(c, owner);
 				break;
 			default:
 				c.ResultCode = RESULT_BAD_REQUEST;
 				return null;
 			}
 			return new JsonObject { ["achieved_info"] = new JsonObject(), ["social_account_list"] = new JsonObject(c.User.SocialAccounts.Select(p => new KeyValuePair<string, JsonNode>(p.Key, p.Value))) };
+		}
+
+		/// <summary>
+		/// The device of the asking user now plays the owner's account.
+		/// </summary>
+		private static void MoveDevice(Call c, User owner)
+		{
+			if (owner != c.User)
+			{
+				c.User.MovedTo = owner.ViewerId;
+				owner.MovedTo = 0;
+			}
+			owner.Udid = c.Udid;
+			c.User = owner;
 		}
 
 		private User SocialOwner(Call c)
@@ -112,9 +129,9 @@ namespace GameServer
 			{
 				["chained_viewer_id"] = other.ViewerId.ToString(),
 				["name"] = other.Name,
-				["rank"] = new JsonObject { ["1"] = "", ["2"] = "" },
+				["rank"] = new JsonObject { ["1"] = "Rank 0", ["2"] = "Rank 0" },
 				["now_name"] = c.User.Name,
-				["now_rank"] = new JsonObject { ["1"] = "", ["2"] = "" },
+				["now_rank"] = new JsonObject { ["1"] = "Rank 0", ["2"] = "Rank 0" },
 			};
 			if (password != null)
 			{
@@ -141,8 +158,7 @@ namespace GameServer
 				return null;
 			}
 			owner.TransitionPassword = null;
-			owner.Udid = c.Udid;
-			c.User = owner;
+			MoveDevice(c, owner);
 			return new JsonObject { ["chained_viewer_id"] = owner.ViewerId };
 		}
 	}

@@ -19,6 +19,8 @@ namespace GameServer
 			public Dictionary<int, (int Win, int Battle)> ClassRecords = new Dictionary<int, (int, int)>();
 			//! The leader skin set for each class (its own when none is set).
 			public Dictionary<int, int> ClassSkins = new Dictionary<int, int>();
+			//! The user's finished online battles, as replay/info lists them.
+			public List<JsonObject> Battles = new List<JsonObject>();
 		}
 
 		private void RegisterDecks()
@@ -53,7 +55,8 @@ namespace GameServer
 
 		/// <summary>
 		/// A battle's finish {class_id, battle_result (1 won), is_retire}: the class's record
-		/// counts it. No points or rewards are given, so the answer holds no data.
+		/// counts it, and an online battle (the user's latest pairing on the realtime server) is
+		/// kept for the replay list. No points or rewards are given, so the answer holds no data.
 		/// </summary>
 		private JsonObject BattleFinish(Call c)
 		{
@@ -63,9 +66,29 @@ namespace GameServer
 				c.ResultCode = RESULT_BAD_REQUEST;
 				return null;
 			}
+			bool won = Int(c.Body, "battle_result") == 1;
 			(int Win, int Battle) record;
 			c.User.ClassRecords.TryGetValue(classId, out record);
-			c.User.ClassRecords[classId] = (record.Win + (Int(c.Body, "battle_result") == 1 ? 1 : 0), record.Battle + 1);
+			c.User.ClassRecords[classId] = (record.Win + (won ? 1 : 0), record.Battle + 1);
+			var pairing = Realtime == null || c.Path.StartsWith("ai_") ? null : Realtime.LastPairing(c.User.ViewerId);
+			if (pairing != null && !c.User.Battles.Any(b => Str(b, "battle_id") == pairing.Value.BattleId))
+			{
+				User other;
+				users.TryGetValue(pairing.Value.Opponent, out other);
+				c.User.Battles.Add(new JsonObject
+				{
+					["battle_id"] = long.TryParse(pairing.Value.BattleId, out long id) ? id : 0,
+					["opponent_name"] = other != null ? other.Name : "",
+					["class_id"] = classId,
+					["opponent_class_id"] = other != null && other.SetClassId > 0 ? other.SetClassId : 0,
+					["opponent_country_code"] = other != null ? other.CountryCode : "",
+					["opponent_emblem_id"] = other != null ? other.EmblemId.ToString() : "0",
+					["opponent_degree_id"] = other != null ? other.DegreeId.ToString() : "0",
+					["is_win"] = won ? "1" : "0",
+					["battle_start_time"] = Time(pairing.Value.Time),
+					["deck_format"] = c.Path.StartsWith("unlimited") ? API_FORMAT_UNLIMITED : 1,
+				});
+			}
 			return new JsonObject();
 		}
 
@@ -123,22 +146,13 @@ namespace GameServer
 		/// </summary>
 		private JsonObject IntroduceDecks(Call c)
 		{
-			string[] clans = { "ALL", "FOREST", "ROYAL", "WITCH", "DRAGON", "NECRO", "VAMPIRE", "BISHOP", "NEMESIS" };
-			JsonArray decks = new JsonArray();
-			foreach (string[] cols in ShippedTable(DECK_MASTER_PATH).Where(cols => cols.Length > 2))
+			JsonArray decks = ShippedDecks(API_FORMAT_UNLIMITED, 1);
+			foreach (JsonObject deck in decks)
 			{
-				int[] cards = cols[2].Split(',').Select(id => int.TryParse(id, out int n) ? n : 0).Where(n => n > 0).ToArray();
-				decks.Add(new JsonObject
-				{
-					["deck_no"] = decks.Count + 1,
-					["deck_name"] = cols[0],
-					["class_id"] = Math.Max(0, Array.IndexOf(clans, cols[1])),
-					["deck_format"] = API_FORMAT_UNLIMITED,
-					["card_id_array"] = new JsonArray(cards.Select(id => (JsonNode)id).ToArray()),
-					["player_name"] = "",
-					["introduction"] = cols[0],
-					["thumbnail_card_id"] = cards.Length > 0 ? cards[cards.Length - 1] : 0,
-				});
+				JsonArray cards = (JsonArray)deck["card_id_array"];
+				deck["player_name"] = "";
+				deck["introduction"] = deck["deck_name"].DeepClone();
+				deck["thumbnail_card_id"] = cards.Count > 0 ? cards[cards.Count - 1].DeepClone() : 0;
 			}
 			return new JsonObject
 			{
@@ -147,6 +161,60 @@ namespace GameServer
 				["display_deck_list"] = decks,
 				["series_list"] = new JsonArray(new JsonObject { ["series_id"] = INTRODUCE_SERIES_ID, ["series_name"] = "", ["is_ts_rotation"] = 0 }),
 			};
+		}
+
+		public const int DEFAULT_DECK_NO_BASE = 1000;
+
+		/// <summary>
+		/// The decks of the deck master that the client ships (deck_name, clan, card_ids) in the
+		/// format given, numbered from firstNo.
+		/// </summary>
+		private static JsonArray ShippedDecks(int apiFormat, int firstNo)
+		{
+			string[] clans = { "ALL", "FOREST", "ROYAL", "WITCH", "DRAGON", "NECRO", "VAMPIRE", "BISHOP", "NEMESIS" };
+			JsonArray decks = new JsonArray();
+			foreach (string[] cols in ShippedTable(DECK_MASTER_PATH).Where(cols => cols.Length > 2))
+			{
+				int[] cards = cols[2].Split(',').Select(id => int.TryParse(id, out int n) ? n : 0).Where(n => n > 0).ToArray();
+				decks.Add(new JsonObject
+				{
+					["deck_no"] = firstNo + decks.Count,
+					["deck_name"] = cols[0],
+					["class_id"] = Math.Max(0, Array.IndexOf(clans, cols[1])),
+					["deck_format"] = apiFormat,
+					["card_id_array"] = new JsonArray(cards.Select(id => (JsonNode)id).ToArray()),
+				});
+			}
+			return decks;
+		}
+
+		/// <summary>
+		/// The user's deck of the number, else the default deck of that number; null when none.
+		/// </summary>
+		public static JsonObject DeckOf(User u, int deckNo)
+		{
+			JsonObject deck;
+			if (u.Decks.TryGetValue(deckNo, out deck))
+			{
+				return deck;
+			}
+			return DefaultDecks().OfType<JsonObject>().FirstOrDefault(d => (int)d["deck_no"] == deckNo);
+		}
+
+		/// <summary>
+		/// The default decks every user may play: the shipped decks in rotation and unlimited.
+		/// </summary>
+		private static JsonArray DefaultDecks()
+		{
+			JsonArray list = new JsonArray();
+			foreach (int format in new[] { 1, API_FORMAT_UNLIMITED })
+			{
+				foreach (JsonNode deck in ShippedDecks(format, DEFAULT_DECK_NO_BASE + format * 100).ToList())
+				{
+					list.Add(deck.DeepClone());
+				}
+			}
+			return list;
 		}
 
 		/// <summary>
@@ -227,7 +295,7 @@ namespace GameServer
 				return null;
 			}
 			c.User.Goods[(GOODS_CARD, baseId)] = have - spend;
-			c.User.Goods[(GOODS_CARD, baseId + 1)] = Have(c.User, GOODS_CARD, baseId + 1) + make;
+			Acquire(c.User, GOODS_CARD, baseId + 1, make, "Foil conversion");
 			return new JsonObject { ["reward_list"] = new JsonArray(Goods(GOODS_CARD, baseId, have - spend), Goods(GOODS_CARD, baseId + 1, Have(c.User, GOODS_CARD, baseId + 1))) };
 		}
 

@@ -4,8 +4,8 @@ using UnityEngine;
 public partial class EffectMgr
 {
     /// <summary>
-    /// Sets up a UI effect's particle shaders when nobody waits for it to finish; returns the
-    /// asset paths it loads so the caller can free them.
+    /// Loads the effect's materials and shaders with no callback (the caller only keeps the
+    /// returned asset paths to unload them later).
     /// </summary>
     public List<string> SetUIParticleShader(GameObject effectObj)
     {
