@@ -52,6 +52,8 @@ public class PanelMgr : MonoBehaviour
         DisconnectInfomation,
         DisconnectInfomationMulligan,
         None,
+        SelectMaxFourFusionCard = SelectTargetCardOver,
+        SelectLessThanFourFusionCard = SelectTargetCard,
     }
 
     /// <summary>

@@ -2,7 +2,7 @@ using System;
 using UnityEngine;
 using Wizard.Battle.Resource;
 using Wizard.Battle.UI;
-using Wizard.Battle.View.Vfx.Emotion;
+// using Wizard.Battle.View.Vfx.Emotion; (no such namespace; nothing here used it)
 
 namespace Wizard.Battle.View.Vfx
 {
