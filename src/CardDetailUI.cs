@@ -7,7 +7,7 @@ using System;
 using System.Text.RegularExpressions;
 using System.Linq;
 
-public class CardDetailUI : UIBase
+public partial class CardDetailUI : UIBase
 {
 
     private UnityEngine.GameObject UnitCardObject;

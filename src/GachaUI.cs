@@ -1637,7 +1637,7 @@ public class GachaUI : UIBase
                 // reads it on return to build the result dialogs, then clears it.
                 _packOpenData = Data.PackOpen.data;
                 SuccessPurchasePack(packConfig, task.IsSpecialEffect || task.IsExistFreePackLeaderSkin);
-            }, OnFailedErrorCodePackOpen));
+            }, null, OnFailedErrorCodePackOpen));
         }
         );
     }

@@ -29,7 +29,7 @@ namespace Wizard
         public static readonly KeyValuePair<string, string> BATTLE_WINNER_REWARD_STRING = new KeyValuePair<string, string>("BATTLE_WINNER_REWARD_STRING", "");
         public static readonly KeyValuePair<string, float> BGM_VOLUME = new KeyValuePair<string, float>("BGM_VOLUME", 0.5f);
         public static readonly KeyValuePair<string, string> BOSSRUSH_LAST_USED_DECK_INFO = new KeyValuePair<string, string>("BOSSRUSH_LAST_USED_DECK_INFO", "");
-        public static readonly KeyValuePair<string, int> CARDPACK_CARD_AUTO_OPEN = new KeyValuePair<string, int>("CARDPACK_CARD_AUTO_OPEN", 0);
+        public static readonly KeyValuePair<string, bool> CARDPACK_CARD_AUTO_OPEN = new KeyValuePair<string, bool>("CARDPACK_CARD_AUTO_OPEN", false);
         public static readonly KeyValuePair<string, int> COLLABORATION_SOUND = new KeyValuePair<string, int>("COLLABORATION_SOUND", 0);
         public static readonly KeyValuePair<string, int> COLOSSEUM_PUBLISHED_SETTING = new KeyValuePair<string, int>("COLOSSEUM_PUBLISHED_SETTING", 0);
         public static readonly KeyValuePair<string, int> COMPETITION_JOIN_BUTTON_LATEST_ID = new KeyValuePair<string, int>("COMPETITION_JOIN_BUTTON_LATEST_ID", 0);
@@ -196,6 +196,18 @@ namespace Wizard
         public static void SetValue(KeyValuePair<string, int> id, int value)
         {
             PlayerPrefs.SetInt(id.Key, value);
+            PlayerPrefs.Save();
+        }
+
+        /// <summary>A flag, kept as 1 or 0.</summary>
+        public static bool GetValue(KeyValuePair<string, bool> id)
+        {
+            return PlayerPrefs.GetInt(id.Key, id.Value ? 1 : 0) != 0;
+        }
+
+        public static void SetValue(KeyValuePair<string, bool> id, bool value)
+        {
+            PlayerPrefs.SetInt(id.Key, value ? 1 : 0);
             PlayerPrefs.Save();
         }
 
