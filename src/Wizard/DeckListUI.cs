@@ -14,6 +14,9 @@ namespace Wizard
         public class SceneParam
         {
             public Format Format;
+
+            /// <summary>The convention whose entry deck is chosen (convention mode), or null.</summary>
+            public ConventionInfo Convention;
         }
 
         [SerializeField] private DeckSelectUI _deckSelectUI;
@@ -37,6 +40,13 @@ namespace Wizard
         {
             Data.CurrentFormat = format;
             UIManager.GetInstance().ChangeViewScene(UIManager.ViewScene.DeckList, param, new SceneParam { Format = format });
+        }
+
+        /// <summary>Opens the deck list on the format's decks to choose a convention's entry deck.</summary>
+        public static void ChangeSceneToDeckList(Format format, UIManager.ChangeViewSceneParam param, ConventionInfo convention)
+        {
+            Data.CurrentFormat = format;
+            UIManager.GetInstance().ChangeViewScene(UIManager.ViewScene.DeckList, param, new SceneParam { Format = format, Convention = convention });
         }
 
         /// <summary>

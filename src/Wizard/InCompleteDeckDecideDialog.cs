@@ -90,7 +90,7 @@ namespace Wizard
                 // list stays open and no scene change happens.
                 if (MaintenanceCodeList.Contains(NetworkDefine.MAINTENANCE_TYPE.DECK_MAINTENANCE))
                 {
-                    NetworkManager.NetworkUI.OpenEachFunctionMaintenancePopUp(DECK_MAINTENANCE_FUNCTION_CODE);
+                    Toolbox.NetworkManager.NetworkUI.OpenEachFunctionMaintenancePopUp(DECK_MAINTENANCE_FUNCTION_CODE);
                 }
                 else
                 {
