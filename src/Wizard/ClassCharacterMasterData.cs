@@ -18,5 +18,16 @@ namespace Wizard
 		/// Whether the user owns this leader, from the user's leader list.
 		/// </summary>
 		public bool IsAcquired { get; set; }
+
+		/// <summary>
+		/// Whether the skin is newly acquired and not yet looked at (the skin list marks it NEW).
+		/// </summary>
+		public bool IsNew { get; set; }
+
+		/// <summary>The skin has been looked at: no longer NEW.</summary>
+		public void UnsetNew()
+		{
+			IsNew = false;
+		}
 	}
 }
