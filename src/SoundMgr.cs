@@ -108,11 +108,18 @@ public partial class SoundMgr
 		RemoveCueSheet(cueSheet);
 	}
 
-	public void PlaySe(Se.TYPE type, bool isSeSysSummonLandingDuplicateCheck = false)
+	public void PlaySe(Se.TYPE type, bool isSeSysSummonLandingDuplicateCheck = false, bool isLoop = false)
 	{
 		if (!IsRejectNewSound())
 		{
-			_se.Play(type, isSeSysSummonLandingDuplicateCheck);
+			if (isLoop)
+			{
+				_se.PlayLoop(type);
+			}
+			else
+			{
+				_se.Play(type, isSeSysSummonLandingDuplicateCheck);
+			}
 		}
 	}
 
@@ -124,6 +131,12 @@ public partial class SoundMgr
 		{
 			_se.PlayByStr(seName, cueSheet, fadeInTime, startTime);
 		}
+	}
+
+	//! キュー名で鳴らす: the cue sheet of the same name, faded in over fadeInTime from startTime (ms).
+	public void PlaySeByStr(string seName, float fadeInTime, long startTime = 0)
+	{
+		PlaySeByStr(seName, null, fadeInTime, startTime);
 	}
 
 	public void SetAisac(Se.TYPE type, string param, float value)
