@@ -71,6 +71,15 @@ public class ArenaCompetition : ArenaEntryDataBase
 	public bool IsChampion { get; private set; }
 
 	/// <summary>
+	/// Whether the player plays the free challenge now (its deck registered): the lobby opens
+	/// instead of the entry page.
+	/// </summary>
+	public bool IsInFreeBattleRegistDeck
+	{
+		get { return FreebieStatus == FreebieStatusType.InFreeBattle; }
+	}
+
+	/// <summary>
 	/// 1 once the two-pick deck of the entry is drafted to the end.
 	/// </summary>
 	public int IsCompletedTwoPickDeck { get; private set; }

@@ -40,5 +40,13 @@ namespace Cute
 				action(arg1, arg2, arg3);
 			}
 		}
+
+		public static void Call<T1, T2, T3, T4, T5, T6>(Action<T1, T2, T3, T4, T5, T6> action, T1 arg1, T2 arg2, T3 arg3, T4 arg4, T5 arg5, T6 arg6)
+		{
+			if (action != null)
+			{
+				action(arg1, arg2, arg3, arg4, arg5, arg6);
+			}
+		}
 	}
 }

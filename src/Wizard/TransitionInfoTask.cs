@@ -1,6 +1,6 @@
 namespace Wizard
 {
-    public class TransitionInfoTask : BaseTask
+    public partial class TransitionInfoTask : BaseTask
     {
         public int Status
         {
