@@ -5,6 +5,7 @@ using UnityEngine;
 using Cute;
 using static Cute.Toolbox;
 using Wizard;
+using FormatType = Wizard.Format;
 
 
 public class DeckIntroductionItem : MonoBehaviour

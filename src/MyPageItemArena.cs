@@ -772,7 +772,7 @@ public class MyPageItemArena : MyPageItem
     {
         if (errorCode == GATHERING_CREATE_OLD_TIME_ERROR)
         {
-            ErrorDialog.Dialog.Create(errorCode).OnClose = () =>
+            Wizard.ErrorDialog.Dialog.Create(errorCode).OnClose = () =>
                 {
                     GatheringCreateDialog.Create(_gatheringCreateDialogPrefab).OnDecideRule = OnDecideGatheringRule;
                 };

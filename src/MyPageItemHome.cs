@@ -598,9 +598,9 @@ public class MyPageItemHome : MyPageItem
 	public void SetFirstTips()
 	{
 		_banner._isFirstTips = true;
-		_banner.SetActive(_Active: false);
+		_banner.SetActive(false);
 		_subBanner._isFirstTips = true;
-		_subBanner.SetActive(_Active: false);
+		_subBanner.SetActive(false);
 		_homeStatic.SetTutorialMode();
 	}
 

@@ -1,5 +1,5 @@
 // using Wizard.Scripts.Converter;  (no such namespace; nothing here used it)
-using MasterData;
+// using MasterData;  (no such namespace; nothing here used it)
 
 namespace DeckBuilder
 {
