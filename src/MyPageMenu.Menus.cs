@@ -28,3 +28,15 @@ public partial class MyPageMenu
 		PRACTICE_SELECT = (int)Footer.Category.Story,
 	}
 }
+
+public partial class MyPageMenu
+{
+	/// <summary>
+	/// Leaving the home: the asset manager's count of loads in progress starts again from zero for
+	/// the next screen (the home's own loads were released with its resources).
+	/// </summary>
+	private void resetAssetBaundleSetting()
+	{
+		Cute.Toolbox.AssetManager.ResetLoadCount();
+	}
+}
