@@ -620,6 +620,29 @@ public partial class DialogBase : MonoBehaviour
 		};
 	}
 
+	//! Puts the whole dialog (back view included) on the named layer, to be drawn by that layer's camera.
+	public void SetLayer(string layerName)
+	{
+		int layer = LayerMask.NameToLayer(layerName);
+		if (layer < 0)
+		{
+			return;
+		}
+		UIManager manager = UIManager.GetInstance();
+		if (manager != null)
+		{
+			manager.SetLayerRecursive(transform, layer);
+		}
+		else
+		{
+			gameObject.layer = layer;
+		}
+		if (_backView != null)
+		{
+			_backView.layer = layer;
+		}
+	}
+
 	public void SetBackViewLayer(int layer)
 	{
 		_backView.layer = layer;

@@ -1,6 +1,6 @@
 using System.Collections;
 using System.Collections.Generic;
-using Master;
+// using Master; (no such namespace; nothing here used it)
 using UnityEngine;
 using Wizard;
 

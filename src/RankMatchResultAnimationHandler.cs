@@ -1,5 +1,5 @@
 using System;
-using Master;
+// using Master; (no such namespace; nothing here used it)
 using UnityEngine;
 
 /// <summary>

@@ -14,7 +14,7 @@ using Wizard.Battle;
 using Wizard.Battle.Recovery;
 using Wizard.Battle.View;
 using Wizard.Battle.View.Vfx;
-using Wizard.Master;
+// using Wizard.Master; (no such namespace; nothing here used it)
 using Wizard.Profiler;
 // using Wizard.Scene;  (no such namespace; nothing here used it)
 using Wizard.Server;

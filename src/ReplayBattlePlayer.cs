@@ -7,7 +7,7 @@ using Wizard.Battle.UI;
 using Wizard.Battle.View;
 using Wizard.Battle.View.Vfx;
 using static Wizard.Data;
-using Wizard.Master;
+// using Wizard.Master; (no such namespace; nothing here used it)
 using UnityEngine;
 
 /// <summary>

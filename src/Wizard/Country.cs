@@ -1,5 +1,5 @@
 using System.Collections.Generic;
-using Master;
+// using Master; (no such namespace; nothing here used it)
 using Cute;
 
 namespace Wizard

@@ -1,7 +1,7 @@
 namespace Wizard
 {
     using Cute;
-    using Data.Master;
+    // using Data.Master; (no such namespace; nothing here used it)
     using System;
     using System.Collections.Generic;
     using UnityEngine;

@@ -36,6 +36,11 @@ namespace Wizard
 
 		public List<Item> ItemList { get; private set; } = new List<Item>();
 
+		public SleeveMgr SleeveMgr { get; private set; } = new SleeveMgr();
+
+		//! The countries a profile may show, in master order (country id, text id).
+		public List<Country> CountryList { get; private set; } = new List<Country>();
+
 		public List<PuzzleQuestData> PuzzleQuestDataList { get; private set; } = new List<PuzzleQuestData>();
 
 		public AIDeckFileNameList AIDeckFileNameList { get; private set; } = new AIDeckFileNameList(new List<string[]>());
@@ -110,6 +115,22 @@ namespace Wizard
 			PuzzleQuestDataList = puzzle != null && !string.IsNullOrEmpty(puzzle.text) ? PuzzleQuestData.ParseMaster(puzzle.text) : new List<PuzzleQuestData>();
 
 			AIDeckFileNameList = new AIDeckFileNameList(LoadRows("ai_deck_file_name"));
+
+			CountryList = new List<Country>();
+			Dictionary<string, string> countryTexts = LoadText("text_country");
+			foreach (string[] row in LoadRows("country"))
+			{
+				if (row.Length > 1 && countryTexts.ContainsKey(row[1]))
+				{
+					CountryList.Add(new Country(row, countryTexts));
+				}
+			}
+
+			SleeveMgr = new SleeveMgr();
+			foreach (string[] row in LoadRows("sleeve"))
+			{
+				SleeveMgr.Add(new Sleeve(row));
+			}
 
 			ItemList = new List<Item>();
 			foreach (string[] row in LoadRows("item"))
