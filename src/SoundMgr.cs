@@ -108,17 +108,18 @@ public partial class SoundMgr
 		RemoveCueSheet(cueSheet);
 	}
 
-	//! isLoop plays it as a loop (as PlayLoopSe) until it is stopped.
-	public void PlaySe(Se.TYPE type, bool isLoop = false, bool isSeSysSummonLandingDuplicateCheck = false)
+	public void PlaySe(Se.TYPE type, bool isSeSysSummonLandingDuplicateCheck = false, bool isLoop = false)
 	{
-		if (isLoop)
-		{
-			PlayLoopSe(type);
-			return;
-		}
 		if (!IsRejectNewSound())
 		{
-			_se.Play(type, isSeSysSummonLandingDuplicateCheck);
+			if (isLoop)
+			{
+				_se.PlayLoop(type);
+			}
+			else
+			{
+				_se.Play(type, isSeSysSummonLandingDuplicateCheck);
+			}
 		}
 	}
 
