@@ -36,8 +36,6 @@ namespace Wizard
 
 		public List<Item> ItemList { get; private set; } = new List<Item>();
 
-		public SleeveMgr SleeveMgr { get; private set; } = new SleeveMgr();
-
 		//! The countries a profile may show, in master order (country id, text id).
 		public List<Country> CountryList { get; private set; } = new List<Country>();
 
@@ -124,12 +122,6 @@ namespace Wizard
 				{
 					CountryList.Add(new Country(row, countryTexts));
 				}
-			}
-
-			SleeveMgr = new SleeveMgr();
-			foreach (string[] row in LoadRows("sleeve"))
-			{
-				SleeveMgr.Add(new Sleeve(row));
 			}
 
 			ItemList = new List<Item>();
