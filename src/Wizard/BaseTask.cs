@@ -41,6 +41,21 @@ namespace Wizard
 			public const int Success = 1;
 		}
 
+		//! The server's answer to a finish sent for a battle it has already closed.
+		public const int RESULT_CODE_BATTLE_ALREADY_FINISHED = 3001;
+
+		/// <summary>
+		/// A finish answered "already finished" leaves nothing to resume: the battle's recovery
+		/// file is deleted. Other codes keep it, so the battle can still be resumed.
+		/// </summary>
+		protected void DeleteRecoveryFileIfBattleAlreadyEnded(int resultCode)
+		{
+			if (resultCode == RESULT_CODE_BATTLE_ALREADY_FINISHED)
+			{
+				Wizard.Battle.Recovery.RecoveryRecordManagerBase.DeleteRecoveryFile();
+			}
+		}
+
 		protected ApiType.Type type;
 
 		public ApiType.Type Type { get { return type; } }

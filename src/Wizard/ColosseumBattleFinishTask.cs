@@ -21,11 +21,11 @@ namespace Wizard
         {
             var res = base.Parse();
             if (IsEffectiveErrorCode(res)) { return res; }
-            Data.ColosseumBattleFinish = new View.ColosseumBattleFinish();
+            Data.ColosseumBattleFinish = new ColosseumBattleFinish();
             // If the response has no data, the result object exists but its data stays unset.
             if (!IsResponseDataExist(ResponseData)) { return res; }
 
-            View.ColosseumBattleFinishDetail detail = new View.ColosseumBattleFinishDetail();
+            ColosseumBattleFinishDetail detail = new ColosseumBattleFinishDetail();
             Data.ColosseumBattleFinish.data = detail;
             new BattleFinishResponsProcessing().Processing(ResponseData, detail);
 

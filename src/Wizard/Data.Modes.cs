@@ -12,15 +12,17 @@ namespace Wizard
 		public static CompetitionBattleFinish CompetitionBattleFinish = new CompetitionBattleFinish();
 		public static FreeMatchFinish FreeMatchFinish = new FreeMatchFinish();
 		public static QuestMissionInfo QuestMissionInfo = new QuestMissionInfo();
-		public static RankingSealedInfo RankingSealedInfo = new RankingSealedInfo();
-		public static RankingTwoPickInfo RankingTwoPickInfo = new RankingTwoPickInfo();
+		//! The last sealed and two pick rankings fetched; null until fetched or after a failure.
+		public static Scripts.Network.Data.TaskData.Ranking.Ranking RankingSealedInfo;
+		public static Scripts.Network.Data.TaskData.Ranking.Ranking RankingTwoPickInfo;
 		public static Scripts.Network.Data.TaskData.Arena.TwoPick.Entry TwoPickEntry = new Scripts.Network.Data.TaskData.Arena.TwoPick.Entry();
 		public static UserTutorial UserTutorial = new UserTutorial();
 
 		/// <summary>
-		/// Master point rankings and rank match class rankings, one per format, made on first read.
+		/// Master point rankings and rank match class rankings, one per format; null for a format
+		/// not fetched yet (or whose last fetch failed).
 		/// </summary>
-		public static readonly FormatTable<RankingMasterInfo> RankingMasterInfo = new FormatTable<RankingMasterInfo>(f => new RankingMasterInfo(f));
-		public static readonly FormatTable<RankingRankMatchClassInfo> RankingRankMatchClassInfo = new FormatTable<RankingRankMatchClassInfo>(f => new RankingRankMatchClassInfo(f));
+		public static readonly FormatTable<Scripts.Network.Data.TaskData.Ranking.Ranking> RankingMasterInfo = new FormatTable<Scripts.Network.Data.TaskData.Ranking.Ranking>(f => null);
+		public static readonly FormatTable<Scripts.Network.Data.TaskData.Ranking.Ranking> RankingRankMatchClassInfo = new FormatTable<Scripts.Network.Data.TaskData.Ranking.Ranking>(f => null);
 	}
 }

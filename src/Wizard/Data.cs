@@ -67,6 +67,22 @@ namespace Wizard
 			MaintenanceCodeList = ParseMaintenance(maintenanceList);
 		}
 
+		/// <summary>
+		/// Updates only the maintenance types of targets: each is set when received lists it and
+		/// cleared when it does not; other types stay as they are.
+		/// </summary>
+		public static void UpdateMaintenance(List<NetworkDefine.MAINTENANCE_TYPE> targets, List<NetworkDefine.MAINTENANCE_TYPE> received)
+		{
+			foreach (NetworkDefine.MAINTENANCE_TYPE type in targets)
+			{
+				MaintenanceCodeList.Remove(type);
+				if (received != null && received.Contains(type))
+				{
+					MaintenanceCodeList.Add(type);
+				}
+			}
+		}
+
 		public static List<NetworkDefine.MAINTENANCE_TYPE> ParseMaintenance(JsonData maintenanceList)
 		{
 			List<NetworkDefine.MAINTENANCE_TYPE> list = new List<NetworkDefine.MAINTENANCE_TYPE>();

@@ -1,4 +1,4 @@
-using Wizard.View.Lobby;
+// using Wizard.View.Lobby; (no such namespace; nothing here used it)
 
 namespace Wizard
 {

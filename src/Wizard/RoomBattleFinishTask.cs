@@ -1,5 +1,5 @@
 using Cute;
-using Wizard.ToolBox;
+// using Wizard.ToolBox; (no such namespace; nothing here used it)
 
 namespace Wizard
 {
