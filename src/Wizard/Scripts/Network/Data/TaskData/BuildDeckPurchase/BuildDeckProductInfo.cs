@@ -17,6 +17,25 @@ namespace Wizard.Scripts.Network.Data.TaskData.BuildDeckPurchase
         public ShopCommonSaleInfo saleInfo;
         public List<ShopCommonRewardInfo> rewardInfoList = new List<ShopCommonRewardInfo>();
         public List<BuildDeckCard> cardList = new List<BuildDeckCard>();
+        //! The player bought this deck already (is_purchased_product).
+        public bool is_purchased;
+
+        //! The deck's card ids, one per copy.
+        public List<int> CardIdList
+        {
+            get
+            {
+                List<int> ids = new List<int>();
+                foreach (BuildDeckCard card in cardList)
+                {
+                    for (int i = 0; i < card._number; i++)
+                    {
+                        ids.Add(card._cardId);
+                    }
+                }
+                return ids;
+            }
+        }
 
         /// <summary>The deck holds a card brought back to rotation (a resurgent card).</summary>
         public bool HasResurgentCard
@@ -32,7 +51,7 @@ namespace Wizard.Scripts.Network.Data.TaskData.BuildDeckPurchase
         public bool ContainsOnlyRotationCards()
         {
             CardMaster cardMaster = CardMaster.GetInstance(CardMaster.CardMasterId.Default);
-            HashSet<string> rotationSets = new HashSet<string>(Wizard.Data.Load.data.RotationCardSetList.Select(id => id.ToString()));
+            HashSet<int> rotationSets = new HashSet<int>(Wizard.Data.Load.data.RotationCardSetList);
             return cardList.All(card =>
             {
                 CardParameter param = cardMaster.GetCardParameterFromId(card._cardId);
