@@ -873,7 +873,7 @@ namespace Wizard.Dialog.Setting
 		private ItemButton CreateButton_RecordPlayPause(bool isDispSeparatorLine, GameObject parent)
 		{
 			ItemButton item = CreateButton(ID.RECORD_PAUSE, isDispSeparatorLine: isDispSeparatorLine, parent: parent);
-			item.SetSpriteName("btn_common_04_m_off");
+			item.SetSpriteName("btn_common_04_m_off", false, false);
 			item.SetSpriteNameOnPress("btn_common_04_m_on");
 			item.SetActive_SpriteOnButton(true);
 			ChangeSpriteNameRecordPlayPause(item);
@@ -910,12 +910,12 @@ namespace Wizard.Dialog.Setting
 			if (SingletonMonoBehaviour<VideoHostingManager>.instance.IsRecording() && !SingletonMonoBehaviour<VideoHostingManager>.instance.IsRecordingPause())
 			{
 				item.SetValue(Data.SystemText.Get("VideoHosting_0030"));
-				item.SetSpriteOnButtonName("icon_button_rec_stop");
+				item.SetSpriteOnButtonName("icon_button_rec_stop", false);
 			}
 			else
 			{
 				item.SetValue(Data.SystemText.Get("VideoHosting_0031"));
-				item.SetSpriteOnButtonName("icon_button_rec_resume");
+				item.SetSpriteOnButtonName("icon_button_rec_resume", false);
 			}
 		}
 
@@ -927,9 +927,9 @@ namespace Wizard.Dialog.Setting
 			SystemText systemText = Data.SystemText;
 			ItemButton item = CreateButton(ID.RECORD_STOP, isDispSeparatorLine: isDispSeparatorLine, parent: parent);
 			item.SetValue(systemText.Get("VideoHosting_0020"));
-			item.SetSpriteName("btn_common_02_m_off");
+			item.SetSpriteName("btn_common_02_m_off", false, false);
 			item.SetSpriteNameOnPress("btn_common_02_m_on");
-			item.SetSpriteOnButtonName("icon_button_rec_end");
+			item.SetSpriteOnButtonName("icon_button_rec_end", false);
 			item.SetActive_SpriteOnButton(true);
 			item.SetLabelPos(LABEL_POS_RECORD_STOP);
 			item.SetSpriteOnButtonPos(SPRITE_POS_RECORD_STOP);
