@@ -36,6 +36,9 @@ namespace Wizard
 
 		public List<Item> ItemList { get; private set; } = new List<Item>();
 
+		//! The screens gifts lead to, by reward.
+		public List<GiftTransition> GiftTransitionList { get; private set; } = new List<GiftTransition>();
+
 		//! The countries a profile may show, in master order (country id, text id).
 		public List<Country> CountryList { get; private set; } = new List<Country>();
 
@@ -113,6 +116,12 @@ namespace Wizard
 			PuzzleQuestDataList = puzzle != null && !string.IsNullOrEmpty(puzzle.text) ? PuzzleQuestData.ParseMaster(puzzle.text) : new List<PuzzleQuestData>();
 
 			AIDeckFileNameList = new AIDeckFileNameList(LoadRows("ai_deck_file_name"));
+
+			GiftTransitionList = new List<GiftTransition>();
+			foreach (string[] row in LoadRows("gift_transition"))
+			{
+				GiftTransitionList.Add(new GiftTransition(row));
+			}
 
 			CountryList = new List<Country>();
 			Dictionary<string, string> countryTexts = LoadText("text_country");
