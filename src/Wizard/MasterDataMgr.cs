@@ -36,6 +36,12 @@ namespace Wizard
 
 		public List<Item> ItemList { get; private set; } = new List<Item>();
 
+		//! The screens gifts lead to, by reward.
+		public List<GiftTransition> GiftTransitionList { get; private set; } = new List<GiftTransition>();
+
+		//! The countries a profile may show, in master order (country id, text id).
+		public List<Country> CountryList { get; private set; } = new List<Country>();
+
 		public List<PuzzleQuestData> PuzzleQuestDataList { get; private set; } = new List<PuzzleQuestData>();
 
 		public AIDeckFileNameList AIDeckFileNameList { get; private set; } = new AIDeckFileNameList(new List<string[]>());
@@ -110,6 +116,22 @@ namespace Wizard
 			PuzzleQuestDataList = puzzle != null && !string.IsNullOrEmpty(puzzle.text) ? PuzzleQuestData.ParseMaster(puzzle.text) : new List<PuzzleQuestData>();
 
 			AIDeckFileNameList = new AIDeckFileNameList(LoadRows("ai_deck_file_name"));
+
+			GiftTransitionList = new List<GiftTransition>();
+			foreach (string[] row in LoadRows("gift_transition"))
+			{
+				GiftTransitionList.Add(new GiftTransition(row));
+			}
+
+			CountryList = new List<Country>();
+			Dictionary<string, string> countryTexts = LoadText("text_country");
+			foreach (string[] row in LoadRows("country"))
+			{
+				if (row.Length > 1 && countryTexts.ContainsKey(row[1]))
+				{
+					CountryList.Add(new Country(row, countryTexts));
+				}
+			}
 
 			ItemList = new List<Item>();
 			foreach (string[] row in LoadRows("item"))
