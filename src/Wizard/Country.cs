@@ -1,9 +1,5 @@
 using System.Collections.Generic;
-<<<<<<< HEAD
-// using Master;  (no such namespace; nothing here used it)
-=======
 // using Master; (no such namespace; nothing here used it)
->>>>>>> w-start2
 using Cute;
 
 namespace Wizard
