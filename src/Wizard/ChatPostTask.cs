@@ -9,7 +9,7 @@ namespace Wizard
 	/// Posts a chat message. On success it may also record achievement info and update the player's
 	/// owned goods from the response.
 	/// </summary>
-	public class ChatPostTask : BaseTask
+	public partial class ChatPostTask : BaseTask
 	{
 		public AchievedInfo AchievedInfo
 		{

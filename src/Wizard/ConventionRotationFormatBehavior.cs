@@ -28,7 +28,7 @@ namespace Wizard
 
         public string Name
         {
-            get { return SystemText.Get("Common_0154"); }
+            get { return Data.SystemText.Get("Common_0154"); }
         }
 
         public string SmallIconSpriteName
@@ -147,7 +147,7 @@ namespace Wizard
             {
                 // Sets come from the loaded rotation list. Distinct keeps a repeated id from
                 // showing twice.
-                return Load.data.RotationCardSetList.Distinct()
+                return Data.Load.data.RotationCardSetList.Distinct()
                     .Select(id => Master.CardSetNameMgr.Get(id.ToString()))
                     .ToList();
             }
