@@ -1,6 +1,7 @@
 using UnityEngine;
 using System.Collections.Generic;
 using Wizard;
+using UIFriend = Wizard.UIFriend;
 
 public class RoomInviteFriendColum : UIFriend.FriendDataBase
 {
