@@ -1,0 +1,143 @@
+using System.Collections.Generic;
+using System.Linq;
+using UnityEngine;
+using Wizard;
+using Wizard.Scripts.Network.Data.TableData.Arena.TwoPick;
+using Wizard.Scripts.Network.Data.TaskData.Arena.TwoPick;
+
+/// <summary>
+/// The card picking of a two-pick draft (arena, colosseum, competition, room): each turn two
+/// sets of two cards are offered, one on the left and one on the right; the player takes one
+/// set, the choice goes to the server (ConnectTask), and the server's answer ("returnPost")
+/// brings the next turn's sets or completes the deck. Each mode says where its class, deck and
+/// offered sets are and what picking sends.
+/// </summary>
+public abstract class TwoPickCardSelectBase : MonoBehaviour
+{
+    public enum PICK_SIDE
+    {
+        LEFT,
+        RIGHT,
+    }
+
+    [SerializeField] private UILabel _deckTypeNameLabel = null;
+    [SerializeField] private UILabel _pickCountLabel = null;
+    [SerializeField] private GameObject _titleObject = null;
+    [SerializeField] private UIButton _leftButton = null;
+    [SerializeField] private UIButton _rightButton = null;
+
+    private bool _isWaitingAnswer;
+
+    public UICardList UiCardList { get; set; }
+    public CardDetailUI UiCardDetail { get; set; }
+
+    public bool IsTitleEnable { get; set; } = true;
+    public bool IsButtonEnable { get; set; } = true;
+
+    //! Set once the first sets of the draft have been shown.
+    public bool IsFirstCardDisp { get; private set; }
+
+    //! The two sets offered now: left first.
+    public List<CandidateCard> CurrentCandidates { get; private set; } = new List<CandidateCard>();
+
+    protected abstract CardBasePrm.ClanType GetSelectedClassId();
+    protected abstract int GetSelectedSkinId();
+    protected abstract Deck GetDeckInfo();
+    protected abstract CandidateCardInfo GetCardInfo();
+    protected abstract void CardSelectEndAction();
+    protected abstract void ConnectTask(int selectedCardId);
+
+    protected virtual void Awake()
+    {
+        _leftButton.onClick.Add(new EventDelegate(() => NextCardSelect(PICK_SIDE.LEFT)));
+        _rightButton.onClick.Add(new EventDelegate(() => NextCardSelect(PICK_SIDE.RIGHT)));
+    }
+
+    protected virtual void OnDestroy()
+    {
+    }
+
+    public virtual void StartDestory()
+    {
+        Destroy(gameObject);
+    }
+
+    /// <summary>Starts (or resumes) the draft with the sets the mode holds now.</summary>
+    public void Init()
+    {
+        _isWaitingAnswer = false;
+        ShowCandidates();
+    }
+
+    public void SetDeckTypeName(string deckTypeName)
+    {
+        _deckTypeNameLabel.text = deckTypeName;
+    }
+
+    /// <summary>Takes the set on the given side and sends the choice.</summary>
+    public void NextCardSelect(PICK_SIDE side)
+    {
+        if (_isWaitingAnswer || CurrentCandidates.Count <= (int)side)
+        {
+            return;
+        }
+        _isWaitingAnswer = true;
+        ConnectTask(CurrentCandidates[(int)side].id);
+    }
+
+    /// <summary>The server answered the choice: the deck is complete or the next sets are shown.</summary>
+    public void returnPost()
+    {
+        _isWaitingAnswer = false;
+        Deck deck = GetDeckInfo();
+        if (deck != null && deck.isSelectCompleted)
+        {
+            SetUiCardList();
+            CardSelectEndAction();
+            return;
+        }
+        ShowCandidates();
+    }
+
+    /// <summary>The sets of the lowest turn the server still offers.</summary>
+    private void ShowCandidates()
+    {
+        CandidateCardInfo info = GetCardInfo();
+        CurrentCandidates = info == null || info.candidateCards == null || info.candidateCards.Count == 0
+            ? new List<CandidateCard>()
+            : info.candidateCards.Where(c => c.turn == info.candidateCards.Min(m => m.turn)).OrderBy(c => c.id).Take(2).ToList();
+        Deck deck = GetDeckInfo();
+        int picked = deck == null ? 0 : deck.cardIds.Length;
+        _pickCountLabel.text = string.Format("{0}/{1}", picked, Deck.DECK_CARD_NUM);
+        _titleObject.SetActive(IsTitleEnable);
+        _leftButton.gameObject.SetActive(IsButtonEnable && CurrentCandidates.Count > 0);
+        _rightButton.gameObject.SetActive(IsButtonEnable && CurrentCandidates.Count > 1);
+        IsFirstCardDisp = IsFirstCardDisp || CurrentCandidates.Count > 0;
+        SetUiCardList();
+    }
+
+    /// <summary>The deck so far, in the deck view, with the class and leader of the draft.</summary>
+    protected void SetUiCardList()
+    {
+        Deck deck = GetDeckInfo();
+        if (UiCardList == null || deck == null)
+        {
+            return;
+        }
+        var deckData = new DeckData(Format.None);
+        deckData.SetDeckClassID((int)GetSelectedClassId());
+        deckData.SetSkinId(GetSelectedSkinId());
+        deckData.SetCardIdList(deck.cardIds);
+        UiCardList.SetDeck(deckData, null, true);
+    }
+
+    //! Drops what the deck view shows and the offered sets.
+    protected void RemoveData()
+    {
+        if (UiCardList != null)
+        {
+            UiCardList.RemoveData();
+        }
+        CurrentCandidates = new List<CandidateCard>();
+    }
+}
