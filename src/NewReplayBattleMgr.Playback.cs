@@ -829,6 +829,57 @@ public partial class NewReplayBattleMgr
         return CreateEffectVfx(effectInfo, ownerCard, null);
     }
 
+    /// <summary>
+    /// A recorded evolution by a skill: the field cards the record lists evolve (the one at
+    /// evolveMeWhenAttackIndex, when one is given, being the attacker that evolved itself), after
+    /// the skill's effect.
+    /// </summary>
+    public VfxBase SkillEvolve(BattleCardBase ownerCard, List<BattleCardBase> fieldCards, List<NetworkBattleReceiver.CardInfo> cardInfoList,
+        NetworkBattleReceiver.EffectInfo effectInfo, int evolveMeWhenAttackIndex)
+    {
+        var evolved = new List<BattleCardBase>();
+        foreach (NetworkBattleReceiver.CardInfo info in cardInfoList)
+        {
+            BattleCardBase card = GetBattleCardIdx(fieldCards, info.Index);
+            if (card != null && !card.IsClass && !card.IsEvolution)
+            {
+                card.Evolve();
+                evolved.Add(card);
+            }
+        }
+        if (evolveMeWhenAttackIndex >= 0)
+        {
+            BattleCardBase attacker = GetBattleCardIdx(fieldCards, evolveMeWhenAttackIndex);
+            if (attacker != null && !attacker.IsClass && !attacker.IsEvolution)
+            {
+                attacker.Evolve();
+                evolved.Add(attacker);
+            }
+        }
+        return CreateEffectVfx(effectInfo, ownerCard, evolved);
+    }
+
+    /// <summary>
+    /// A recorded turn end. Unlike a live battle's turn end no skill runs and the next turn is
+    /// not started here: the turn-end skills and the next turn start come as their own steps. The
+    /// side whose turn it was stops being it and any pick still shown is over.
+    /// </summary>
+    public new VfxBase TurnEnd()
+    {
+        foreach (BattlePlayerBase player in new BattlePlayerBase[] { BattlePlayer, BattleEnemy })
+        {
+            if (player != null)
+            {
+                player.IsSelfTurn = false;
+            }
+        }
+        ActCard = null;
+        IsSelecting = false;
+        IsChoiceSelecting = false;
+        IsFusionSelecting = false;
+        return NullVfx.GetInstance();
+    }
+
     private static void MoveToCemetery(BattlePlayerBase player, BattleCardBase card)
     {
         if (!player.CemeteryList.Contains(card))
