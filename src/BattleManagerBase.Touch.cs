@@ -11,3 +11,12 @@ public abstract partial class BattleManagerBase
     /// <summary>The battle field (background) the battle is played on.</summary>
     public BackGroundBase BackGround { get; set; }
 }
+
+public abstract partial class BattleManagerBase
+{
+    /// <summary>The battle camera, as the touch controls are made with it.</summary>
+    protected BattleCamera _battleCamera { get { return Camera; } }
+
+    /// <summary>The battle field, as the touch controls are made with it.</summary>
+    protected BackGroundBase _backGround { get { return BackGround; } }
+}

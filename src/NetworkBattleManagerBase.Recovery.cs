@@ -50,6 +50,27 @@ public partial class NetworkBattleManagerBase
             RegisterActionManager.Clear();
     }
 
+    /// <summary>The receiver of the opponent's messages (kinds of battle give their own).</summary>
+    protected NetworkBattleReceiver networkReceiver
+    {
+        get { return GetNetworkBattleReceiver(); }
+        set { SetNetworkBattleReceiver(value); }
+    }
+
+    /// <summary>The player's touches in this network battle.</summary>
+    protected NetworkTouchControl networkTouchControl;
+
+    /// <summary>The time limit of the player's turn (null until the battle screen makes it).</summary>
+    protected TurnEndTimeController turnEndTimeController;
+
+    /// <summary>One frame: the battle, then the player's turn time.</summary>
+    public override void Update(float dt)
+    {
+        base.Update(dt);
+        if (turnEndTimeController != null && !IsPaused)
+            turnEndTimeController.Update(dt);
+    }
+
     public bool IsShowDisconnectPanel { get; set; }
 
     public bool IsShowOpponentDisconnectPanel { get; set; }

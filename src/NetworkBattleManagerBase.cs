@@ -59,6 +59,11 @@ public partial class NetworkBattleManagerBase : BattleManagerBase
         return _networkBattleReceiver;
     }
 
+    private void SetNetworkBattleReceiver(NetworkBattleReceiver receiver)
+    {
+        _networkBattleReceiver = receiver;
+    }
+
     /// <summary>
     /// Waiting for the echo of a message sent to the server; received data waits meanwhile.
     /// </summary>

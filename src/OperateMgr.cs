@@ -94,12 +94,22 @@ public partial class OperateMgr
         if (_battleMgr.IsBattleEnd || _battleMgr.TurnPlayer.IsPlayer != isPlayer)
             return NullVfx.GetInstance();
         var card = _battleMgr.TurnPlayer.Class;
+        if (_touchControl != null)
+            _touchControl.ForceEnd();
         _battleMgr.TurnEnd();
         if (OnTurnEnd != null)
             OnTurnEnd();
         if (OnTurnEndFinish != null && !_battleMgr.IsBattleEnd)
             OnTurnEndFinish(true, true);
         return Done(true, "turn_end", card);
+    }
+
+    private TouchControl _touchControl;
+
+    /// <summary>The player's touches; a gesture in progress ends when a turn ends.</summary>
+    public void SetTouchControl(TouchControl touchControl)
+    {
+        _touchControl = touchControl;
     }
 
     public VfxBase PlayerTurnEnd()

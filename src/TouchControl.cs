@@ -63,6 +63,12 @@ public class TouchControl
         ForceEnd();
     }
 
+    /// <summary>Whether a new gesture may start now.</summary>
+    protected virtual bool CanStartTouch()
+    {
+        return IsTouchEnabled;
+    }
+
     public void ForceEnd()
     {
         if (_touchProcessor != null)
@@ -72,7 +78,7 @@ public class TouchControl
     /// <summary>Starts handling a gesture with the processor (when touches are on and none is running).</summary>
     public VfxBase StartTouchProcessor(ITouchProcessor processor, BattleCardBase hitCard = null)
     {
-        if (processor == null || !IsTouchEnabled || _touchProcessor != null)
+        if (processor == null || !CanStartTouch() || _touchProcessor != null)
             return NullVfx.GetInstance();
         _touchProcessor = processor;
         _hitCard = hitCard;
