@@ -67,8 +67,36 @@ public partial class NetworkBattleManagerBase
     public override void Update(float dt)
     {
         base.Update(dt);
-        if (turnEndTimeController != null && !IsPaused)
+        if (IsPaused)
+            return;
+        if (turnEndTimeController != null)
             turnEndTimeController.Update(dt);
+        CheckIntervals();
+    }
+
+    /// <summary>The checkers run every frame while the battle goes on (unless the checks are stopped).</summary>
+    protected System.Collections.Generic.List<Wizard.NetworkBattleIntervalCheckerBase> _intervalCheckList = new System.Collections.Generic.List<Wizard.NetworkBattleIntervalCheckerBase>();
+
+    protected Wizard.DisconnectToDispChecker disconnectToDispChecker;
+
+    protected Wizard.DisconnectToLoseChecker disconnectToLoseChecker;
+
+    protected Wizard.OpponentRecoveryToDispChecker opponentRecoveryToDispChecker;
+
+    protected Wizard.NotMulliganEndToJudgeChecker notMulliganEndToJudgeChecker;
+
+    protected Wizard.NotTurnEndToLoseChecker notTurnEndToLoseChecker;
+
+    protected Wizard.NotTurnStartToLoseChecker notTurnStartToLoseChecker;
+
+    protected Wizard.ReceiveTurnEndToJudgeResult receiveTurnEndToJudgeResult;
+
+    private void CheckIntervals()
+    {
+        if (IsStopIntervalCheck)
+            return;
+        foreach (var checker in _intervalCheckList.ToArray())
+            checker.Check();
     }
 
     public bool IsShowDisconnectPanel { get; set; }

@@ -152,6 +152,8 @@ public partial class NetworkBattleManagerBase : BattleManagerBase
     public void BattleFinishToStopIntervalChecker()
     {
         IsStopIntervalCheck = true;
+        foreach (var checker in _intervalCheckList)
+            checker.FinishChecker();
     }
 
     public void BattleFinishToEffectClear()
