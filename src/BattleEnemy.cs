@@ -1,3 +1,5 @@
+using Wizard.Battle.View.Vfx;
+
 /// <summary>
 /// The opposing side. In a solo battle the AI plays it: EnableEnemyAI decides whether the AI
 /// takes its turns.
@@ -10,5 +12,27 @@ public class BattleEnemy : BattlePlayerBase
         : base(battleMgr, false, resourceMgr)
     {
         EnableEnemyAI = true;
+    }
+
+    /// <summary>Starts the enemy's turn (network battles start turns under their control); log says why.</summary>
+    public virtual VfxBase StartTurnControl(string log = "")
+    {
+        Wizard.LocalLog.AccumulateTraceLog("StartTurnControl enemy " + log);
+        return BattleMgr.StartTurnOf(this);
+    }
+
+    /// <summary>The side's state is rebuilt: what can be played is shown again.</summary>
+    public VfxBase Recovery()
+    {
+        return UpdateHandCardsPlayability(true);
+    }
+
+    /// <summary>The enemy's leader shows that the computer is thinking.</summary>
+    public VfxBase CreateThinkingVfx(BattleManagerBase battleMgr)
+    {
+        var view = Class != null ? Class.ClassBattleCardView : null;
+        if (view == null || view.ClassCharacter == null || battleMgr.IsBattleEnd)
+            return NullVfx.GetInstance();
+        return view.ClassCharacter.SetWaiting(true);
     }
 }

@@ -37,7 +37,7 @@ public abstract partial class BattleManagerBase
     }
 
     /// <summary>Starts the turn of the side (a side whose turn it is already is left as it is).</summary>
-    protected VfxBase StartTurnOf(BattlePlayerBase player)
+    public VfxBase StartTurnOf(BattlePlayerBase player)
     {
         if (IsBattleEnd || player == null || player.IsSelfTurn)
             return NullVfx.GetInstance();

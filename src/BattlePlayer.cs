@@ -1,3 +1,5 @@
+using Wizard.Battle.View.Vfx;
+
 /// <summary>
 /// The side the person at the screen plays: its choices come from the operations the screen
 /// sends.
@@ -7,5 +9,18 @@ public class BattlePlayer : BattlePlayerBase
     public BattlePlayer(BattleManagerBase battleMgr, object resourceMgr)
         : base(battleMgr, true, resourceMgr)
     {
+    }
+
+    /// <summary>Starts the player's turn (network battles start turns under their control); log says why.</summary>
+    public virtual VfxBase StartTurnControl(string log = "")
+    {
+        Wizard.LocalLog.AccumulateTraceLog("StartTurnControl player " + log);
+        return BattleMgr.StartTurnOf(this);
+    }
+
+    /// <summary>The side's state is rebuilt: what can be played is shown again.</summary>
+    public VfxBase Recovery()
+    {
+        return UpdateHandCardsPlayability(true);
     }
 }

@@ -74,6 +74,20 @@ public class EnemyAI : IEnemyAI
     {
     }
 
+    /// <summary>The board as the AI last weighed it (see UpdateAICurrentVirtualField).</summary>
+    public float CurrentFieldAdvantage { get; private set; }
+
+    /// <summary>
+    /// The AI weighs the board again (after operations it did not see happen, as a recovery
+    /// replays them); isForce weighs it even while the AI is not playing.
+    /// </summary>
+    public void UpdateAICurrentVirtualField(bool isForce = false)
+    {
+        if (_self == null || (!isForce && !IsAIExecution && !_self.IsSelfTurn))
+            return;
+        CurrentFieldAdvantage = CalcFieldAdvantage();
+    }
+
     /// <summary>
     /// How far ahead the AI's board is: the attack and life of its cards in play and its class's
     /// life, minus the opponent's.
