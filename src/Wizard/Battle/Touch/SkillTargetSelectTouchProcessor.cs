@@ -3,16 +3,16 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
-using Wizard.Battle.Calculator;
-using Wizard.Battle.Data;
-using Wizard.Battle.Option;
+// using Wizard.Battle.Calculator;  (no such namespace; nothing here used it)
+// using Wizard.Battle.Data;  (no such namespace; nothing here used it)
+// using Wizard.Battle.Option;  (no such namespace; nothing here used it)
 using Wizard.Battle.Resource;
 using Wizard.Battle.Tutorial;
 using Wizard.Battle.UI;
 using Wizard.Battle.View;
 using Wizard.Battle.View.Vfx;
 using static Wizard.Data;
-using Wizard.Network.Battle;
+// using Wizard.Network.Battle;  (no such namespace; nothing here used it)
 
 namespace Wizard.Battle.Touch {
 	// スキル対象カードの選択を受け付ける

@@ -1,6 +1,6 @@
 using Cute;
 using UnityEngine;
-using Wizard.Battle.View.Battle.Common;
+// using Wizard.Battle.View.Battle.Common;  (no such namespace; nothing here used it)
 
 namespace Wizard.Battle.Player.ClassCharacter
 {

@@ -1,5 +1,5 @@
 using UnityEngine;
-using Wizard.Battle.View.Battle.Common;
+// using Wizard.Battle.View.Battle.Common;  (no such namespace; nothing here used it)
 using Wizard.Battle.Player;
 
 namespace Wizard.Battle.Player.ClassCharacter

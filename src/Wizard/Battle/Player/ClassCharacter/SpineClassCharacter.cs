@@ -1,6 +1,6 @@
 using System.Collections;
 using UnityEngine;
-using Wizard.Battle.View.Battle.Common;
+// using Wizard.Battle.View.Battle.Common;  (no such namespace; nothing here used it)
 using Wizard.Battle.Player;
 using Wizard.Battle.View.Vfx;
 
