@@ -110,6 +110,37 @@ public class TouchControl
         return VfxChain.Of(vfxs);
     }
 
+    /// <summary>
+    /// A gesture begun from outside the touch (a button of the card detail): it replaces the
+    /// gesture in progress and starts at once.
+    /// </summary>
+    public void RegisterTouchProcessor(ITouchProcessor processor)
+    {
+        if (processor == null || !CanStartTouch())
+            return;
+        _touchProcessor = null;
+        _battleMgr.VfxMgr.RegisterSequentialVfx(StartTouchProcessor(processor, _hitCard));
+    }
+
+    /// <summary>The evolve of a card from its detail panel (with the targets its evolve skills pick).</summary>
+    public EvolutionSimpleProcessor CreateEvolutionSimpleProcessor(BattleCardBase card)
+    {
+        var gameMgr = GameMgr.GetIns();
+        var inputMgr = gameMgr != null ? gameMgr.GetInputMgr() : null;
+        var selectSkills = card.EvolutionSkills.Where(s => s.IsUserSelectType).ToList();
+        return new EvolutionSimpleProcessor(_battleMgr, card, inputMgr, selectSkills);
+    }
+
+    /// <summary>The touches are left (the phase ends): the gesture in progress is dropped and no new one starts until touches are turned on.</summary>
+    public void Exit()
+    {
+        _touchProcessor = null;
+        _hitCard = null;
+        IsTouchCancel = false;
+        IsForceEnd = false;
+        IsTouchEnabled = false;
+    }
+
     /// <summary>The card the gesture started on is let go: its pending operation is given up.</summary>
     public void SelectCancelActCard()
     {
