@@ -12,4 +12,9 @@ public class PracticeFinish : HeaderData
 /// </summary>
 public class PracticeFinishDetail : MatchFinishBase
 {
+	/// <summary>The rewards of the missions the battle achieved.</summary>
+	public System.Collections.Generic.List<Wizard.ReceivedReward> Rewards
+	{
+		get { return _missionRewards; }
+	}
 }

@@ -4,4 +4,9 @@
 /// </summary>
 public class PracticePuzzleFinishData : MatchFinishBase
 {
+	/// <summary>The rewards of the missions the battle achieved.</summary>
+	public System.Collections.Generic.List<Wizard.ReceivedReward> Rewards
+	{
+		get { return _missionRewards; }
+	}
 }
