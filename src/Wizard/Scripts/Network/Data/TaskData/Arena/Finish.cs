@@ -22,7 +22,7 @@ namespace Wizard.Scripts.Network.Data.TaskData.Arena
 	/// <summary>
 	/// 対戦 終了情報詳細
 	/// </summary>
-	public class FinishDetail : MatchFinishBase
+	public partial class FinishDetail : MatchFinishBase
 	{
 		/// <summary>
 		/// コンストラクタ
