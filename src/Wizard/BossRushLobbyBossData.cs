@@ -25,9 +25,16 @@ namespace Wizard
 		public string SkillDescText { get; private set; }
 		public int AI { get; private set; }
 		public BattleStatus Status { get; private set; }
+		public int QuestStageId { get; private set; }
+		public int DegreeId { get; private set; }
+		public int EmblemId { get; private set; }
+		public int BgmId { get; private set; }
+		public int FieldId { get; private set; }
 
 		/// <summary>
-		/// From {chara_id, class_id, name, life, skill, skill_desc_text, ai_id, status}.
+		/// From {chara_id, class_id, name, life, skill, skill_desc_text, ai_id, status} and the
+		/// boss's stage, title, emblem, music and field (quest_stage_id, degree_id, emblem_id,
+		/// bgm_id, field_id; 0 when absent).
 		/// </summary>
 		public BossRushLobbyBossData(JsonData data)
 		{
@@ -39,6 +46,11 @@ namespace Wizard
 			SkillDescText = data.GetValueOrDefault("skill_desc_text", string.Empty);
 			AI = data.GetValueOrDefault("ai_id", 0);
 			Status = (BattleStatus)data.GetValueOrDefault("status", 0);
+			QuestStageId = data.GetValueOrDefault("quest_stage_id", 0);
+			DegreeId = data.GetValueOrDefault("degree_id", 0);
+			EmblemId = data.GetValueOrDefault("emblem_id", 0);
+			BgmId = data.GetValueOrDefault("bgm_id", 0);
+			FieldId = data.GetValueOrDefault("field_id", 0);
 		}
 	}
 }
