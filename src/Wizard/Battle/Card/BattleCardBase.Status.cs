@@ -51,6 +51,30 @@ namespace Wizard.Battle.Card
             get { return SelfBattlePlayer.CanEvolve(this); }
         }
 
+        /// <summary>The card evolves into one of several cards the player chooses.</summary>
+        public bool IsChoiceEvolutionCard
+        {
+            get { return BaseParameter.IsEvolveChoiceCard; }
+        }
+
+        /// <summary>The card was built as a choice-evolution card (before anything replaced its parameter).</summary>
+        public bool IsChoiceEvolutionCardBeforeUpdateBuildInfo
+        {
+            get { return _buildInfo.Parameter.IsEvolveChoiceCard; }
+        }
+
+        /// <summary>The id of the card the card was built as.</summary>
+        public int UpdateBuildInfoBeforeCardId
+        {
+            get { return _buildInfo.Parameter.CardId; }
+        }
+
+        /// <summary>The card stands for a special skill (boss rush) rather than a card of a deck; such cards override this.</summary>
+        public virtual bool IsSpecialSkill
+        {
+            get { return false; }
+        }
+
         /// <summary>A card bought with battle points (choice brave).</summary>
         public bool IsChoiceBraveSkillCard
         {
