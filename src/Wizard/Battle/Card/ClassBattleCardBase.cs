@@ -61,6 +61,12 @@ namespace Wizard.Battle.Card
             return BattleCardView != null ? BattleCardView.RecoveryInPlay() : NullVfx.GetInstance();
         }
 
+        /// <summary>The leader fell to a killer (bane) effect; its death is shown as such.</summary>
+        public void FlagCardAsDestroyedByKiller()
+        {
+            DeathType.DestroyedByKiller = true;
+        }
+
         /// <summary>Tells every listener that the class retires; returns their vfx together.</summary>
         public VfxBase Retire(SkillProcessor skill)
         {

@@ -38,6 +38,9 @@ namespace Wizard.Battle.View
         Coroutine _waitUntilCardIsInQueueCoroutine { get; set; }
 
         VfxBase LoadResource();
+
+        /// <summary>Adds the resources the card's view loads to the list (loaded together with other cards').</summary>
+        VfxBase GetResourcePathes(List<BattleManagerBase.ResourceInfo> resourceInfos);
         VfxBase UnloadResource();
         void ResetTemplate();
 
