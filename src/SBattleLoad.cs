@@ -9,6 +9,18 @@ using UnityEngine;
 /// </summary>
 public class SBattleLoad : MonoBehaviour
 {
+	/// <summary>
+	/// バトルのカードの枠のマテリアル (レアリティごと)。読み込みはバトルのリソース管理が済ませている。
+	/// </summary>
+	public static class CardFrameMaterialHolder
+	{
+		/// <summary>場に出ている進化したフォロワーの枠</summary>
+		public static Material GetInPlayEvolveUnitFrame(int rarity)
+		{
+			return BattleManagerBase.GetIns().BattleResourceMgr.GetRerityMaterial(true, false, rarity);
+		}
+	}
+
 	/// <summary>ターン終了ボタン</summary>
 	public GameObject m_TurnEndBtnUI;
 
