@@ -27,9 +27,15 @@ public partial class SoundMgr
 		_voice.PlayByKey(cueName, forcePlay);
 	}
 
-	public void StopVoiceAll(float fadeOutTime)
+	/// <summary>
+	/// Stops every voice; returns when the fade-out of the playing voices ends (0 when nothing was
+	/// playing or there is no fade-out).
+	/// </summary>
+	public float StopVoiceAll(float fadeOutTime)
 	{
+		bool wasPlaying = _voice.IsPlaying();
 		_voice.StopAll(fadeOutTime);
+		return wasPlaying && fadeOutTime > 0f ? UnityEngine.Time.realtimeSinceStartup + fadeOutTime : 0f;
 	}
 
 	public bool IsVoicePlaying()
