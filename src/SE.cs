@@ -234,6 +234,9 @@ public class Se
 		SERIES_END,
 		SERIES_END_QUIT,
 		SERIES_END_RECORD,
+
+		SYS_WISH_ON,
+		SYS_WISH_OFF,
     }
 
     CriAtomSource m_SeAudioSource;
