@@ -1375,7 +1375,7 @@ public class CardDetailUI : UIBase
                 _shouldResetTextScrollView = false;
             }
         }
-        Wizard.CardBasePrm.CharaType charaType = CardData.CharType;
+        CardBasePrm.CharaType charaType = CardData.CharType;
         bool FollowerCard = CardBasePrm.IsFollowerCard(charaType);
         bool SpellCard = CardBasePrm.IsSpellCard(charaType);
         bool AmuletCard = CardBasePrm.IsAmuletCard(charaType);
@@ -1407,7 +1407,7 @@ public class CardDetailUI : UIBase
 
     private void UpdateCardAbilityText()
     {
-        Wizard.CardBasePrm.CharaType charaType = CardData.CharType;
+        CardBasePrm.CharaType charaType = CardData.CharType;
         string convertedSkillDescription = CardData.ConvertedSkillDescription;
         if (CardBasePrm.IsFollowerCard(charaType))
         {

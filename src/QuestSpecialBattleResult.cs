@@ -799,7 +799,7 @@ public class QuestSpecialBattleResult : MonoBehaviour
         }
     }
 
-    private void CardTemplateCustomize(Wizard.CardListTemplate template)
+    private void CardTemplateCustomize(CardListTemplate template)
     {
         template.SetBossRushSkillFrame();
         template.HideNum();
