@@ -356,6 +356,22 @@ namespace Wizard.Battle.Player
             return BattleView != null ? BattleView.Recovery(IsFirst, IsPlayer && IsSelfTurn) : NullVfx.GetInstance();
         }
 
+        /// <summary>Seconds the hand's view takes to make room for cards joining it.</summary>
+        private const float HAND_REARRANGE_TIME = 0.3f;
+
+        /// <summary>The cards' views join the hand's view (the cards are in the hand already).</summary>
+        public VfxBase MoveToHand(List<BattleCardBase> cards)
+        {
+            var views = cards.Where(c => c.BattleCardView != null).Select(c => c.BattleCardView).ToList();
+            return InstantVfx.Create(() =>
+            {
+                if (BattleView != null && BattleView.HandView != null)
+                {
+                    BattleView.HandView.AddCardsToView(views, HAND_REARRANGE_TIME);
+                }
+            });
+        }
+
         /// <summary>The deck-out again (a recovered battle): the side loses and the handlers' effects play.</summary>
         public VfxBase SendShortageDeck()
         {
