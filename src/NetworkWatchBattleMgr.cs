@@ -15,7 +15,7 @@ using Wizard.Battle.View.UI;
 using Wizard.Battle.View.Vfx;
 using Wizard.RoomMatch;
 
-public class NetworkWatchBattleMgr : NetworkBattleManagerBase
+public partial class NetworkWatchBattleMgr : NetworkBattleManagerBase
 {
     public WatcherDisconnectChecker watcherDisconnectChecker;
     public WatcherLeaveChecker watcherLeaveChecker;
