@@ -38,8 +38,6 @@ namespace Wizard.Battle.View
         Coroutine _waitUntilCardIsInQueueCoroutine { get; set; }
 
         VfxBase LoadResource();
-        /// <summary>Adds the asset paths the card's view loads to the list; the returned effect loads what is needed besides.</summary>
-        VfxBase GetResourcePathes(System.Collections.Generic.List<BattleManagerBase.ResourceInfo> resourceInfos);
         VfxBase UnloadResource();
         void ResetTemplate();
 
