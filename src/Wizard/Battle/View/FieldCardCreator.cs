@@ -3,13 +3,14 @@ using UnityEngine;
 namespace Wizard.Battle.View
 {
     /// <summary>
-    /// Puts an amulet (field) card's art material on the mesh of its in-play object.
+    /// Puts an amulet (field) card's art on the mesh of its in-play object, as the other card
+    /// creators do for theirs.
     /// </summary>
-    public static class FieldCardCreator
+    public class FieldCardCreator : CardCreatorBase
     {
         /// <summary>
-        /// Every renderer under cardObj (the "CardObj" child of the card's object) draws the
-        /// material. Nothing happens without the object or the material.
+        /// The card mesh under cardObj (the "CardObj" child of the card's object) shows the
+        /// material and the card's class icon. Nothing happens without the object or the material.
         /// </summary>
         public static void SetupFieldCardMaterialToCardMesh(Transform cardObj, CardParameter cardParameter, Material material)
         {
@@ -17,10 +18,7 @@ namespace Wizard.Battle.View
             {
                 return;
             }
-            foreach (var renderer in cardObj.GetComponentsInChildren<Renderer>(true))
-            {
-                renderer.sharedMaterial = material;
-            }
+            SetupCardMaterialToCardMesh(cardObj, cardParameter, material);
         }
     }
 }
