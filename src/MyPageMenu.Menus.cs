@@ -22,6 +22,13 @@ public partial class MyPageMenu
 		COMPETITION = (int)Footer.Category.Arena,
 	}
 
+	/// <summary>The pages a watched battle returns to: room matches on the battle page, conventions on the arena page.</summary>
+	public enum Tabs
+	{
+		ROOMMATCH = (int)Footer.Category.Battle,
+		CONVENTION = (int)Footer.Category.Arena,
+	}
+
 	/// <summary>The page that holds the practice selection (the solo play page).</summary>
 	public enum MenuType
 	{
