@@ -376,7 +376,7 @@ namespace Wizard
                 }
             }
             _tabListClass.Reset();
-            _tabListClass.SelectTabByIndex(firstTransableClassIndex, callBack: true);
+            _tabListClass.SelectTabByIndex(firstTransableClassIndex, true);
         }
 
         /// <summary>
@@ -466,7 +466,7 @@ namespace Wizard
                 .Select(p => p.GetComponent<SelectSkinCardPlate>()).ToList();
             for (var i = 0; i < activeCardPlateList.Count; i++)
             {
-                activeCardPlateList[i].SetSelectStatus(_selectCardStateDict, isClickChangeToggle: false);
+                activeCardPlateList[i].SetSelectStatus(_selectCardStateDict, false);
             }
 
             UpdateDialogOkBtn();
@@ -479,7 +479,7 @@ namespace Wizard
         private void OnClickSelectCardToggle(int cardId, bool isSelect, SelectSkinCardPlate plate)
         {
             _selectCardStateDict[cardId] = isSelect;
-            plate.SetSelectStatus(_selectCardStateDict, isClickChangeToggle:true);
+            plate.SetSelectStatus(_selectCardStateDict, true);
             UpdateDialogOkBtn();
             UpdateExcludeBtn();
         }
