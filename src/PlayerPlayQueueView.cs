@@ -92,7 +92,7 @@ public class PlayerPlayQueueView : PlayQueueViewBase
                     this.BattlePlayerBase.ClassInformationUIController.SetInCardFocus(true);
                     this.BattlePlayerBase.ClassInformationUIController.HideOtherInfomation();
                 }));
-            useCardVfx.Register(new PlayerSummonCardFocusVfx(playedCardView, this.RotationAmount, SUMMON_CARD_FOCUS_TIME: .5f));
+            useCardVfx.Register(new PlayerSummonCardFocusVfx(playedCardView, this.RotationAmount, .5f));
             useCardVfx.Register(InstantVfx.Create(
                 () => {
                     // The card is marked queued only after the focus animation has finished.
@@ -161,7 +161,7 @@ public class PlayerPlayQueueView : PlayQueueViewBase
             iTween.Stop(playedCardView.GameObject);
             // Same as the non-instant path, but the focus uses ACCELERATE_REARRANGE_TIME instead
             // of 0.5 s.
-            useCardVfx.Register(new PlayerSummonCardFocusVfx(playedCardView, this.RotationAmount, SUMMON_CARD_FOCUS_TIME: ACCELERATE_REARRANGE_TIME));
+            useCardVfx.Register(new PlayerSummonCardFocusVfx(playedCardView, this.RotationAmount, ACCELERATE_REARRANGE_TIME));
             useCardVfx.Register(InstantVfx.Create(
                 () => {
                     playedCardView._isCardQueuedToBePlayed = true;
