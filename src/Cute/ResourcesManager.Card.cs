@@ -5,7 +5,7 @@ namespace Cute
 	public partial class ResourcesManager
 	{
 		//! カードのマテリアルを探す.
-		public Material FindCardMaterial(int resourceCardId, AssetLoadPathType type, bool isEvolve, bool isMutation, CardBasePrm.CharaType charaType)
+		public Material FindCardMaterial(int resourceCardId, AssetLoadPathType type, bool isEvolve, bool isMutation = false, CardBasePrm.CharaType charaType = CardBasePrm.CharaType.NORMAL)
 		{
 			string name = resourceCardId.ToString() + (isEvolve ? "_1" : "_0") + (isMutation ? "_m" : "");
 			return LoadObject<Material>(GetAssetTypePath(name, type, true), false);

@@ -26,7 +26,7 @@ namespace Cute
 			Emblem_M, Emblem_S, FlowChart, FreeCardPack, GrandPrixSpecialAtlas, HandCard, Item, LeaderVote,
 			LeaderVoteThumbnail_S, Lottery, MasterEtc, MyPageBackGround, MyPageCharacter, MyPageCharacterMask, NeutralVote,
 			NeutralVoteThumbnail_M, NeutralVoteThumbnail_S, OtherHeader, PracticePuzzleThumbnail, QuestAtlas, RankIcon_L,
-			RankIcon_S, ShopBuildDeck, ShopBuildDeckThumbnail, ShopCardPack, ShopSleeve, SleeveTexture, SpecialCrystal,
+			RankIcon_S, ShopBuildDeck, ShopBuildDeckThumbnail, ShopCardPack, ShopSkinThumbnail, ShopSleeve, SleeveTexture, SpecialCrystal,
 			SpellCardHD, SpellCardMaterial, SpellCardMutation, SpellCardMutationMaterial, Stamp, StoryBackground,
 			StoryChapterHeader, StoryEndingStill, StoryParam, StoryParamDiff, StorySelectWorldPanel, StorySubChapterBtnTexture,
 			StoryText, UISpine, UiDownLoad, UiDownLoadInfo, UiOtherTexture, UiStory, UiStorySectionSummary, Uilang3DField,
