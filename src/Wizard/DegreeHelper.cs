@@ -10,7 +10,7 @@ namespace Wizard
     /// Builds asset paths for title badges and applies them to a UITexture. Ids are padded to four
     /// digits: 7 becomes "0007", while 12345 stays "12345".
     /// </summary>
-    public class DegreeHelper
+    public partial class DegreeHelper
     {
         public static List<string> GetDegreeResourceList(long id, DegreeType type, bool isFetch)
         {
@@ -19,7 +19,7 @@ namespace Wizard
             };
             // Premium badges also need a material and a mask. The list order is texture, material,
             // mask.
-            if (DegreeMgr.Get((int) id).IsPremium)
+            if (Data.Master.DegreeMgr.Get((int) id).IsPremium)
             {
                 list.Add(GetDegreeMaterialPath(id, type, isFetch));
                 list.Add(GetMaskPath(id, isFetch));
@@ -65,7 +65,7 @@ namespace Wizard
         {
             string path = GetDegreePath(id, type, true);
             texture.mainTexture = Cute.Toolbox.ResourcesManager.LoadObject<Texture>(path, true, false);
-            if (DegreeMgr.Get((int) id).IsPremium)
+            if (Data.Master.DegreeMgr.Get((int) id).IsPremium)
             {
                 string str2 = GetDegreeMaterialPath(id, type, true);
                 texture.material = Cute.Toolbox.ResourcesManager.LoadObject<Material>(str2, true, false);

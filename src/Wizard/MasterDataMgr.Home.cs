@@ -3,12 +3,14 @@ using System.Collections.Generic;
 namespace Wizard
 {
 	/// <summary>
-	/// The home's masters: sleeves (Master/sleeve) and the home backgrounds (Master/mypage_custom_bg),
+	/// The home's masters: sleeves (Master/sleeve), emblems, titles and the home backgrounds (Master/mypage_custom_bg),
 	/// read the first time they are asked for.
 	/// </summary>
 	public partial class MasterDataMgr
 	{
 		private SleeveMgr _sleeveMgr;
+		private EmblemMgr _emblemMgr;
+		private DegreeMgr _degreeMgr;
 		private Dictionary<string, MyPageCustomBGMasterData> _myPageCustomBGMaster;
 
 		public SleeveMgr SleeveMgr
@@ -24,6 +26,51 @@ namespace Wizard
 					}
 				}
 				return _sleeveMgr;
+			}
+		}
+
+		/// <summary>
+		/// The emblems (Master/emblem). The default emblem (Data.Load.data.DefaultEmblemId) is always
+		/// there, since EmblemMgr.Get falls back to it.
+		/// </summary>
+		public EmblemMgr EmblemMgr
+		{
+			get
+			{
+				if (_emblemMgr == null)
+				{
+					_emblemMgr = new EmblemMgr();
+					long defaultId = Data.Load.data != null ? Data.Load.data.DefaultEmblemId : 0;
+					bool hasDefault = false;
+					foreach (string[] row in LoadRows("emblem"))
+					{
+						Emblem emblem = new Emblem(row);
+						hasDefault |= emblem._id == defaultId;
+						_emblemMgr.Add(emblem);
+					}
+					if (!hasDefault)
+					{
+						_emblemMgr.Add(new Emblem(new[] { defaultId.ToString() }));
+					}
+				}
+				return _emblemMgr;
+			}
+		}
+
+		/// <summary>The titles (Master/degree).</summary>
+		public DegreeMgr DegreeMgr
+		{
+			get
+			{
+				if (_degreeMgr == null)
+				{
+					_degreeMgr = new DegreeMgr();
+					foreach (string[] row in LoadRows("degree"))
+					{
+						_degreeMgr.Add(new Degree(row));
+					}
+				}
+				return _degreeMgr;
 			}
 		}
 
