@@ -161,7 +161,7 @@ namespace Wizard
 
 		private static IEnumerable<string[]> Rows(string text)
 		{
-			foreach (ArrayList line in Utility.ConvertCSV(text, true))
+			foreach (ArrayList line in Cute.Utility.ConvertCSV(text, true))
 			{
 				yield return (string[])line.ToArray(typeof(string));
 			}

@@ -13,7 +13,7 @@ namespace Wizard.Battle.Touch
     /// the choice UI, Update handles clicks until CheckIsEnd is true, and End either commits the
     /// picks or restores the card, then returns the next processor.
     /// </summary>
-    public class ChoiceTouchProcessor : ITouchProcessor
+    public partial class ChoiceTouchProcessor : ITouchProcessor
     {
         // 選択スキルを持つメインとなるカード（選択してカードを引くようなスキルを持っているカード）
         protected readonly BattleCardBase _actCard;
