@@ -5,9 +5,4 @@ public static class StringUtil
 {
 	//! The entry of an action without a voice, effect or sound.
 	public const string NONE = VoiceDictionary.NONE;
-
-	public static bool IsNone(string text)
-	{
-		return string.IsNullOrEmpty(text) || text == NONE;
-	}
 }

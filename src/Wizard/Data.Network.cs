@@ -23,7 +23,6 @@ namespace Wizard
 		public static class RankMatchingFormat
 		{
 			public const Format Rotation = Format.Rotation;
-			public const Format Unlimited = Format.Unlimited;
 		}
 
 		public static VoteData VoteInfo = new VoteData();

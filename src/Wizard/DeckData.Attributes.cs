@@ -44,7 +44,7 @@ namespace Wizard
 			_isComplete = isComplete;
 		}
 
-		public bool IsComplete()
+		public bool GetDeckIsComplete()
 		{
 			return _isComplete || (cardIds != null && cardIds.Length == GetRequiredCardNum());
 		}

@@ -15,11 +15,5 @@ namespace Wizard
 			BeginTime = beginTime;
 			EndTime = endTime;
 		}
-
-		//! True while time lies within the period.
-		public bool IsInPeriod(DateTime time)
-		{
-			return BeginTime <= time && time < EndTime;
-		}
 	}
 }

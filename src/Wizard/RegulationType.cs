@@ -6,6 +6,5 @@ namespace Wizard
 	public static class RegulationType
 	{
 		public const Format ROTATION = Format.Rotation;
-		public const Format UNLIMITED = Format.Unlimited;
 	}
 }
