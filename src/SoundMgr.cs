@@ -123,6 +123,11 @@ public partial class SoundMgr
 		}
 	}
 
+	void SoundManager.PlaySe(Se.TYPE type, bool isSeSysSummonLandingDuplicateCheck)
+	{
+		PlaySe(type, false, isSeSysSummonLandingDuplicateCheck);
+	}
+
 	//! キュー名で鳴らす (its cue sheet defaults to the sheet of the same name, as LoadSe loads it).
 	public void PlaySeByStr(string seName, string cueSheet = null, float fadeInTime = 0f, long startTime = 0)
 	{
