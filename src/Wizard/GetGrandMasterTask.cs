@@ -1,4 +1,5 @@
 using LitJson;
+using ApiFormat = Wizard.Format;
 
 namespace Wizard
 {

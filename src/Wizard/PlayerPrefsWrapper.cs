@@ -168,7 +168,7 @@ namespace Wizard
         public static readonly KeyValuePair<string, int> ROOM_MATCH_RULE = new KeyValuePair<string, int>("ROOM_MATCH_RULE", 0);
         public static readonly KeyValuePair<string, int> SCENE_TRANSITION_VIEW_DECK_SERIES_ID = new KeyValuePair<string, int>("SCENE_TRANSITION_VIEW_DECK_SERIES_ID", -1);
         public static readonly KeyValuePair<string, int> SCENE_TRANSITION_VIEW_SLEEVE_SERIES_ID = new KeyValuePair<string, int>("SCENE_TRANSITION_VIEW_SLEEVE_SERIES_ID", -1);
-        public static readonly KeyValuePair<string, int> SELF_DISCONNECT_OPEN_STATUS_TO_REPLACE_LOG = new KeyValuePair<string, int>("SELF_DISCONNECT_OPEN_STATUS_TO_REPLACE_LOG", 0);
+        public static readonly KeyValuePair<string, float> SELF_DISCONNECT_OPEN_STATUS_TO_REPLACE_LOG = new KeyValuePair<string, float>("SELF_DISCONNECT_OPEN_STATUS_TO_REPLACE_LOG", 0f);
         public static readonly KeyValuePair<string, float> SE_VOLUME = new KeyValuePair<string, float>("SE_VOLUME", 0.5f);
         public static readonly KeyValuePair<string, int> SHOWQRCODE = new KeyValuePair<string, int>("SHOWQRCODE", 0);
         public static readonly KeyValuePair<string, int> SHOW_BATTLE_EFFECT = new KeyValuePair<string, int>("SHOW_BATTLE_EFFECT", 1);

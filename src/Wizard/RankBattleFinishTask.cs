@@ -83,6 +83,7 @@ namespace Wizard
 
             // Every finished battle adds one to the class battle count, and a WIN also adds a win.
             // The early returns above mean an error code or empty response counts nothing.
+            int classId = GameMgr.GetIns().GetDataMgr().GetPlayerClassId();
             ClassCharaPrm classCharaPrm = GameMgr.GetIns().GetDataMgr().GetClassPrm(classId);
             classCharaPrm.AddClassCharaBattleCount();
             if (detail.battleResult == BattleManagerBase.BATTLE_RESULT_TYPE.WIN)
