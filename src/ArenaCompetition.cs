@@ -66,7 +66,7 @@ public class ArenaCompetition : ArenaEntryDataBase
 	public int RestChallangeCount { get; private set; }
 	public int CurrentWinCount { get; private set; }
 	public int FreebieChallengeCount { get; private set; }
-	public FreebieStatusType FreebieStatus { get; private set; }
+	public FreebieStatusType FreebieStatus { get; set; }
 	public bool IsRewardReceived { get; private set; }
 	public bool IsChampion { get; private set; }
 

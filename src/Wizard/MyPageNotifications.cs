@@ -4,7 +4,7 @@ namespace Wizard
     /// The notices of the home answers (mypage/index and its refresh): what the home screen's
     /// badges, ribbons and panels advertise.
     /// </summary>
-    public class MyPageNotifications : HeaderData
+    public partial class MyPageNotifications : HeaderData
     {
         public MyPageNotificationsDetail data = new MyPageNotificationsDetail();
     }
