@@ -194,11 +194,11 @@ public partial class DialogBase : MonoBehaviour
 		return _textLabel.text;
 	}
 
-	//! 本文; isCenter lays a short text in the middle, isHideText keeps the text out of sight.
-	public void SetText(string text, bool isCenter = true, bool isHideText = false)
+	//! 本文; isCenter lays a short text in the middle (isLeftAlignment puts it on the left), isHideText keeps it out of sight.
+	public void SetText(string text, bool isCenter = true, bool isHideText = false, bool isLeftAlignment = false)
 	{
 		_textLabel.text = text;
-		_textLabel.alignment = isCenter ? NGUIText.Alignment.Center : NGUIText.Alignment.Left;
+		_textLabel.alignment = isCenter && !isLeftAlignment ? NGUIText.Alignment.Center : NGUIText.Alignment.Left;
 		_textLabel.gameObject.SetActive(!isHideText);
 	}
 

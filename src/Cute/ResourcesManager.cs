@@ -127,9 +127,13 @@ namespace Cute
 			onFinish.Call();
 		}
 
-		//! loadingDialog shows the centre loading mark until the group is in.
-		public IEnumerator LoadAssetGroupAsync(List<string> paths, Action onFinish = null, bool isWarning = true, bool isTemporary = false, bool loadingDialog = false)
+		//! loadingDialog shows the centre loading mark until the group is in; unloadUnusedAssetFlag first frees the assets nothing holds.
+		public IEnumerator LoadAssetGroupAsync(List<string> paths, Action onFinish = null, bool isWarning = true, bool isTemporary = false, bool loadingDialog = false, bool unloadUnusedAssetFlag = false)
 		{
+			if (unloadUnusedAssetFlag)
+			{
+				yield return Resources.UnloadUnusedAssets();
+			}
 			UIManager ui = loadingDialog ? UIManager.GetInstance() : null;
 			if (ui != null)
 			{
