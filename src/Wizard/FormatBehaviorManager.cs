@@ -157,7 +157,7 @@ namespace Wizard
                     return all;
                 }
                 // Rotation plays the cards of the current rotation's sets only.
-                HashSet<string> sets = new HashSet<string>(Data.Load.data.RotationCardSetList.Select(id => id.ToString()));
+                HashSet<int> sets = new HashSet<int>(Data.Load.data.RotationCardSetList);
                 return all.Where(id => sets.Contains(cardMaster.GetCardParameterFromId(id).CardSetId)).ToList();
             }
         }
