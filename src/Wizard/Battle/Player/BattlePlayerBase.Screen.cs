@@ -59,6 +59,20 @@ namespace Wizard.Battle.Player
             }
         }
 
+        /// <summary>
+        /// The skill a side-log notice is about; a card's description built for the side log shows
+        /// only that skill's part (no skill: the whole text).
+        /// </summary>
+        public class SideLogInfo
+        {
+            public SkillBase Skill { get; private set; }
+
+            public SideLogInfo(SkillBase skill = null)
+            {
+                Skill = skill;
+            }
+        }
+
         private bool _isTurnStartEffectNotFinished;
 
         /// <summary>The status panel (PP, EP, deck, cemetery) of this side's view.</summary>
@@ -307,6 +321,56 @@ namespace Wizard.Battle.Player
         public bool IsRecordingBuffDetail { get; set; }
 
         public bool IsRecordingExceptBuffDetail { get; set; }
+
+        /// <summary>A follower of this side in play can still attack this turn.</summary>
+        public bool CheckAttackableCards()
+        {
+            return InPlayCards.Any(c => c.IsUnit && c.Attackable);
+        }
+
+        /// <summary>Hand slots held for cards a burial rite or discard is choosing.</summary>
+        public List<int> BurialRiteOrDiscardCardHandIndexList { get; private set; } = new List<int>();
+
+        /// <summary>The hand positions of the cards after this side's mulligan (as recorded).</summary>
+        public int[] MulliganAfterCardIndexList { get; private set; } = new int[0];
+
+        /// <summary>Records a mulligan: the cards given back and where the hand's cards are after it.</summary>
+        public void CallRecordingMulligan(List<BattleCardBase> changeCards, int[] afterCardIndexList)
+        {
+            MulliganAfterCardIndexList = afterCardIndexList ?? new int[0];
+            if (OnMulliganStart != null)
+            {
+                OnMulliganStart(this, changeCards ?? new List<BattleCardBase>());
+            }
+        }
+
+        /// <summary>The option of showing the fixed use cost changed: the hand's costs are shown again.</summary>
+        public void ApplyFixedUseCostInfo()
+        {
+            UpdateHandCardsCost(false);
+        }
+
+        /// <summary>Rebuilds the side's screen after a recovered battle (hand focused on the player's own turn).</summary>
+        public VfxBase Recovery()
+        {
+            return BattleView != null ? BattleView.Recovery(IsFirst, IsPlayer && IsSelfTurn) : NullVfx.GetInstance();
+        }
+
+        /// <summary>Seconds the hand's view takes to make room for cards joining it.</summary>
+        private const float HAND_REARRANGE_TIME = 0.3f;
+
+        /// <summary>The cards' views join the hand's view (the cards are in the hand already).</summary>
+        public VfxBase MoveToHand(List<BattleCardBase> cards)
+        {
+            var views = cards.Where(c => c.BattleCardView != null).Select(c => c.BattleCardView).ToList();
+            return InstantVfx.Create(() =>
+            {
+                if (BattleView != null && BattleView.HandView != null)
+                {
+                    BattleView.HandView.AddCardsToView(views, HAND_REARRANGE_TIME);
+                }
+            });
+        }
 
         /// <summary>The deck-out again (a recovered battle): the side loses and the handlers' effects play.</summary>
         public VfxBase SendShortageDeck()
