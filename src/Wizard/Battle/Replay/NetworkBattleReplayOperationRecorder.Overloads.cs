@@ -19,5 +19,17 @@ namespace Wizard.Battle.Replay
         {
             return CreateFusionCardData(fusionCards.ToList());
         }
+
+        /// <summary>The opponent's cards after its mulligan, recorded by their indices.</summary>
+        public void RecordEnemyMulliganReplaceCards(List<BattleCardBase> completeCards)
+        {
+            RecordEnemyMulliganReplaceCards(completeCards.Select(c => c.Index).ToList());
+        }
+
+        /// <summary>An evolution about to happen (the card, the card it becomes, its targets): the record starts from the card.</summary>
+        public void RecordEvolve(BattleCardBase card, BattleCardBase evolveCard, IEnumerable<BattleCardBase> targets)
+        {
+            RecordEvolve(card);
+        }
     }
 }
