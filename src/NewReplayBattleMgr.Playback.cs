@@ -886,6 +886,25 @@ public partial class NewReplayBattleMgr
         return choiceCards;
     }
 
+    /// <summary>The two sides' status panels show the recorded hand, cemetery and deck counts.</summary>
+    public void UpdateStatusPanel(LitJson.JsonData playerStatus, LitJson.JsonData enemyStatus)
+    {
+        ShowRecordedStatus(BattlePlayer, playerStatus);
+        ShowRecordedStatus(BattleEnemy, enemyStatus);
+    }
+
+    private static void ShowRecordedStatus(BattlePlayerBase player, LitJson.JsonData status)
+    {
+        if (player == null || player.StatusPanelControl == null || status == null)
+        {
+            return;
+        }
+        IStatusPanelControl panel = player.StatusPanelControl;
+        panel.SetHandCount(NetworkBattleReceiver.GetInt(status, NetworkBattleReceiver.ReplayCardInfoKeyType.StatusPanel_HandCount, player.HandCardList.Count));
+        panel.SetGrave(NetworkBattleReceiver.GetInt(status, NetworkBattleReceiver.ReplayCardInfoKeyType.StatusPanel_CemeteryCount, player.CemeteryList.Count));
+        panel.SetDeck(NetworkBattleReceiver.GetInt(status, NetworkBattleReceiver.ReplayCardInfoKeyType.StatusPanel_DeckCount, player.DeckCardList.Count));
+    }
+
     private static void MoveToCemetery(BattlePlayerBase player, BattleCardBase card)
     {
         if (!player.CemeteryList.Contains(card))
