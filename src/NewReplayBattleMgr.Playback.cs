@@ -905,6 +905,36 @@ public partial class NewReplayBattleMgr
         panel.SetDeck(NetworkBattleReceiver.GetInt(status, NetworkBattleReceiver.ReplayCardInfoKeyType.StatusPanel_DeckCount, player.DeckCardList.Count));
     }
 
+    /// <summary>
+    /// The player's choice brave button shows whether a choice brave card can be played (isActive)
+    /// now (isImmediate) or when the step's turn in the queue comes.
+    /// </summary>
+    public VfxBase UpdateChoiceBraveButtonEffet(bool isActive, bool isImmediate)
+    {
+        Wizard.Battle.View.IBattlePlayerView view = BattlePlayer != null ? BattlePlayer.BattleView : null;
+        Action update = () =>
+        {
+            if (view == null)
+            {
+                return;
+            }
+            if (isActive)
+            {
+                view.UpdateChoiceBraveButtonPulsateEffectAndSprite();
+            }
+            else
+            {
+                view.HideChoiceBraveButtonPulsateEffect();
+            }
+        };
+        if (isImmediate)
+        {
+            update();
+            return NullVfx.GetInstance();
+        }
+        return InstantVfx.Create(update);
+    }
+
     private static void MoveToCemetery(BattlePlayerBase player, BattleCardBase card)
     {
         if (!player.CemeteryList.Contains(card))
