@@ -216,7 +216,7 @@ public class NtDataTranslateManager
     public void ShowRejectLogin(Action callback = null)
     {
         // 330 is used both as the dialog code and, as text, for the hidden contact button.
-        var dialog = ErrorDialog.Dialog.Create(330);
+        var dialog = Wizard.ErrorDialog.Dialog.Create(330);
         dialog.SetTitleLabel(TranslateInfo.titleTip);
         dialog.SetText(string.Format(TranslateInfo.containTip, curBindEmail), false);
         dialog.SetButtonLayout(DialogBase.ButtonLayout.OkBtn);

@@ -15,7 +15,7 @@ namespace Wizard
 		public CompetitionBattleDoMatchingTask(int deckNo, int needInit, int log)
 		{
 			// コンペの公開中状態か
-			type = Data.ArenaData.CompetitionData.IsRankMatching ? ApiType.Type.CompetitionBattleDoMatchingRank : ApiType.Type.CompetitionBattleDoMatching;
+			type = Data.ArenaData.CompetitionData.IsRankMatching ? ApiType.Type.CompetitionBattleDoMatchingRankMatch : ApiType.Type.CompetitionBattleDoMatching;
 			SetParameter(deckNo, needInit, log, false);
 		}
 
