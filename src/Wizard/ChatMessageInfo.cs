@@ -327,7 +327,7 @@ namespace Wizard
             // The resolved id is used for both the texture path and the master lookup, so the
             // premium check matches the loaded texture.
             var sleeveId = global::Cute.Toolbox.ResourcesManager.GetExistingSleeveId( this.DeckInfo.DeckData.GetDeckSleeveID() );
-            var sleeve = global::Data.Master.SleeveMgr.Get( sleeveId );
+            var sleeve = Data.Master.SleeveMgr.Get( sleeveId );
             pathList.Add( ResourcesManager.GetAssetTypePath( sleeveId.ToString(),
                                 global::Cute.ResourcesManager.AssetLoadPathType.SleeveTexture ) );
             // プレミア化

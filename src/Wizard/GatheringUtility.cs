@@ -5,7 +5,7 @@ using Cute;
 
 namespace Wizard
 {
-    public class GatheringUtility : UnityEngine.MonoBehaviour
+    public partial class GatheringUtility : UnityEngine.MonoBehaviour
     {
         /// <summary>
         /// ゲーム内で用いる全ての集会ルールを返す

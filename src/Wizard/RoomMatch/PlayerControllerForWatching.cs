@@ -1554,7 +1554,7 @@ namespace Wizard.RoomMatch
 			}
 			else
 			{
-				Debug.LogError("未知の通信。2Pickで１度に選択されたカード数が２枚じゃありません(" + oldDeckList.Count + "枚");
+				UnityEngine.Debug.LogError("未知の通信。2Pickで１度に選択されたカード数が２枚じゃありません(" + oldDeckList.Count + "枚");
 			}
 			// Only candidate slot 0 is compared. If both of its cards are among the new ones the
 			// pick was LEFT; any other result, including an unmatched default pickData, is
