@@ -33,6 +33,41 @@ public partial class OperateMgr
     /// <summary>A special loss of the card's side (the class card of the loser).</summary>
     public event Action<BattleCardBase> OnSpecialLose;
 
+    /// <summary>Skills begin to be processed (a chain of activations).</summary>
+    public event Action OnSkillProcessStart;
+
+    /// <summary>The skills of the chain are processed.</summary>
+    public event Action OnSkillProcessEnd;
+
+    /// <summary>The effects of the processed skills begin to play.</summary>
+    public event Action OnSkillVfxStart;
+
+    /// <summary>The effects of the processed skills have played.</summary>
+    public event Action OnSkillVfxEnd;
+
+    public void CallOnSkillProcessStart()
+    {
+        if (OnSkillProcessStart != null)
+            OnSkillProcessStart();
+    }
+
+    public void CallOnSkillProcessEnd()
+    {
+        if (OnSkillProcessEnd != null)
+            OnSkillProcessEnd();
+    }
+
+    /// <summary>The skills' effects, told to the listeners when they start and when they end.</summary>
+    public VfxBase WrapSkillVfx(VfxBase skillVfx)
+    {
+        if (OnSkillVfxStart == null && OnSkillVfxEnd == null)
+            return skillVfx;
+        return VfxChain.Of(
+            InstantVfx.Create(() => { if (OnSkillVfxStart != null) OnSkillVfxStart(); }),
+            skillVfx,
+            InstantVfx.Create(() => { if (OnSkillVfxEnd != null) OnSkillVfxEnd(); }));
+    }
+
     /// <summary>A side won by a skill: the winner's win and the loser's loss are told.</summary>
     public void CallOnSpecialResult(BattlePlayerBase winner)
     {

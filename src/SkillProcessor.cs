@@ -65,6 +65,12 @@ public class SkillProcessor
             return NullVfx.GetInstance();
         _isRunning = true;
         int count = 0;
+        var battleMgr = BattleManagerBase.GetIns();
+        // Forecasts (the AI playing ahead in its head) are not told to the listeners.
+        var operateMgr = battleMgr != null && !BattleManagerBase.IsForecast ? battleMgr.OperateMgr : null;
+        bool hasActivations = _queue.Count > 0;
+        if (hasActivations && operateMgr != null)
+            operateMgr.CallOnSkillProcessStart();
         try
         {
             while (_queue.Count > 0 && count++ < MAX_ACTIVATIONS)
@@ -83,9 +89,12 @@ public class SkillProcessor
         {
             _isRunning = false;
         }
+        if (hasActivations && operateMgr != null)
+            operateMgr.CallOnSkillProcessEnd();
         var result = VfxChain.Of(_vfx);
+        if (_vfx.Count > 0 && operateMgr != null)
+            result = operateMgr.WrapSkillVfx(result);
         _vfx = new List<VfxBase>();
-        var battleMgr = BattleManagerBase.GetIns();
         if (battleMgr != null && battleMgr.VfxMgr != null)
             battleMgr.VfxMgr.RegisterSequentialVfx(result);
         return result;
