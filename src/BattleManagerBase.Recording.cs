@@ -11,4 +11,13 @@ public abstract partial class BattleManagerBase
         if (RecoveryRecordManager != null && BattlePlayer != null)
             RecoveryRecordManager.SetupRecording(this);
     }
+
+    /// <summary>Both sides' evolve points as the recorded first player gives them.</summary>
+    public void SetupEvolCount(bool didPlayerGoFirst)
+    {
+        if (BattlePlayer != null)
+            BattlePlayer.ResetEvolvePoint(didPlayerGoFirst);
+        if (BattleEnemy != null)
+            BattleEnemy.ResetEvolvePoint(!didPlayerGoFirst);
+    }
 }

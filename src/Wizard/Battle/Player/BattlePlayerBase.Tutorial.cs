@@ -7,6 +7,15 @@ namespace Wizard.Battle.Player
     public partial class BattlePlayerBase
     {
         /// <summary>
+        /// The evolve points of the side by who goes first (the second player gets one more).
+        /// </summary>
+        public void ResetEvolvePoint(bool isFirst)
+        {
+            EpTotal = isFirst ? 2 : 3;
+            Ep = EpTotal;
+        }
+
+        /// <summary>
         /// Puts a scripted tutorial side in its starting state: the scripted cards at the top of the
         /// deck in order, exactly the given hand (the cards dealt go back to the deck), the class's
         /// life, the PP and EP and the turns already played (the next turn start adds one turn and

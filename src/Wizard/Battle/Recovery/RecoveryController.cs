@@ -2,12 +2,12 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
-using CardTextResource;
+// using CardTextResource;  (no such namespace; nothing here used it)
 using Cute;
 using UnityEngine;
 using Wizard.RoomMatch;
 using Wizard.Scripts.Network;
-using Wizard.Scripts.Network.Api.NetworkBattle.Recovery;
+// using Wizard.Scripts.Network.Api.NetworkBattle.Recovery;  (no such namespace; nothing here used it)
 using Wizard.Scripts.Network.Data.TableData.Arena.TwoPick;
 
 namespace Wizard.Battle.Recovery {
@@ -347,7 +347,7 @@ namespace Wizard.Battle.Recovery {
         /// </summary>
         private void SoftwareReset()
         {
-            Wizard.SoftwareReset.exec(null, false);
+            global::SoftwareReset.exec(null, false);
         }
 
         /// <summary>

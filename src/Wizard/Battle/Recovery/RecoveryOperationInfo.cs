@@ -99,7 +99,9 @@ namespace Wizard.Battle.Recovery
 			if (jsonData.TryGetValue("operations", out operations) && operations.IsArray)
 			{
 				for (int i = 0; i < operations.Count; i++)
-					commands.Add(new RecordedOperationCommand(operations[i]));
+					commands.Add(operations[i].GetValueOrDefault("ope", string.Empty) == "turn_end"
+						? (IOperationCommand) new TurnEndOperationCommand()
+						: new RecordedOperationCommand(operations[i]));
 			}
 			ActionCommands = commands;
 		}
