@@ -40,5 +40,19 @@ namespace Cute
 				action(arg1, arg2, arg3);
 			}
 		}
+
+		/// <summary>Calls the function when it is set; without one the result is the type's default.</summary>
+		public static TResult Call<T, TResult>(Func<T, TResult> func, T arg)
+		{
+			return func != null ? func(arg) : default(TResult);
+		}
+
+		public static void Call<T1, T2, T3, T4, T5, T6>(Action<T1, T2, T3, T4, T5, T6> action, T1 arg1, T2 arg2, T3 arg3, T4 arg4, T5 arg5, T6 arg6)
+		{
+			if (action != null)
+			{
+				action(arg1, arg2, arg3, arg4, arg5, arg6);
+			}
+		}
 	}
 }

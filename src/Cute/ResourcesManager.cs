@@ -26,7 +26,7 @@ namespace Cute
 			Emblem_M, Emblem_S, FlowChart, FreeCardPack, GrandPrixSpecialAtlas, HandCard, Item, LeaderVote,
 			LeaderVoteThumbnail_S, Lottery, MasterEtc, MyPageBackGround, MyPageCharacter, MyPageCharacterMask, NeutralVote,
 			NeutralVoteThumbnail_M, NeutralVoteThumbnail_S, OtherHeader, PracticePuzzleThumbnail, QuestAtlas, RankIcon_L,
-			RankIcon_S, ShopBuildDeck, ShopBuildDeckThumbnail, ShopCardPack, ShopSleeve, SleeveTexture, SpecialCrystal,
+			RankIcon_S, ShopBuildDeck, ShopBuildDeckThumbnail, ShopCardPack, ShopSkinThumbnail, ShopSleeve, SleeveTexture, SpecialCrystal,
 			SpellCardHD, SpellCardMaterial, SpellCardMutation, SpellCardMutationMaterial, Stamp, StoryBackground,
 			StoryChapterHeader, StoryEndingStill, StoryParam, StoryParamDiff, StorySelectWorldPanel, StorySubChapterBtnTexture,
 			StoryText, UISpine, UiDownLoad, UiDownLoadInfo, UiOtherTexture, UiStory, UiStorySectionSummary, Uilang3DField,
@@ -127,9 +127,13 @@ namespace Cute
 			onFinish.Call();
 		}
 
-		//! loadingDialog shows the centre loading mark until the group is in.
-		public IEnumerator LoadAssetGroupAsync(List<string> paths, Action onFinish = null, bool isWarning = true, bool isTemporary = false, bool loadingDialog = false)
+		//! loadingDialog shows the centre loading mark until the group is in; unloadUnusedAssetFlag first frees the assets nothing holds.
+		public IEnumerator LoadAssetGroupAsync(List<string> paths, Action onFinish = null, bool isWarning = true, bool isTemporary = false, bool loadingDialog = false, bool unloadUnusedAssetFlag = false)
 		{
+			if (unloadUnusedAssetFlag)
+			{
+				yield return Resources.UnloadUnusedAssets();
+			}
 			UIManager ui = loadingDialog ? UIManager.GetInstance() : null;
 			if (ui != null)
 			{
