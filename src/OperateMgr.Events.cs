@@ -33,17 +33,8 @@ public partial class OperateMgr
     /// <summary>A special loss of the card's side (the class card of the loser).</summary>
     public event Action<BattleCardBase> OnSpecialLose;
 
-    /// <summary>Skills begin to be processed (a chain of activations).</summary>
-    public event Action OnSkillProcessStart;
-
-    /// <summary>The skills of the chain are processed.</summary>
-    public event Action OnSkillProcessEnd;
-
-    /// <summary>The effects of the processed skills begin to play.</summary>
-    public event Action OnSkillVfxStart;
-
-    /// <summary>The effects of the processed skills have played.</summary>
-    public event Action OnSkillVfxEnd;
+    // The skill process and skill effect events themselves are declared with the replay
+    // recording hooks (OperateMgr.ReplayRecord.cs); these raise them.
 
     public void CallOnSkillProcessStart()
     {
