@@ -73,6 +73,15 @@ namespace Wizard.Battle.Player
             }
         }
 
+        /// <summary>The other side (as the side classes of replays name it).</summary>
+        protected BattlePlayerBase _opponentBattlePlayer
+        {
+            get { return Opponent; }
+        }
+
+        /// <summary>The block on touching the hand a side keeps while its turn's effects play.</summary>
+        protected CanNotTouchCardVfx _canNotTouchCardVfx;
+
         private bool _isTurnStartEffectNotFinished;
 
         /// <summary>The status panel (PP, EP, deck, cemetery) of this side's view.</summary>
