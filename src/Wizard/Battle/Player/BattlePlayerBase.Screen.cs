@@ -118,6 +118,9 @@ namespace Wizard.Battle.Player
             get { return _isTurnStartEffectNotFinished; }
         }
 
+        /// <summary>The turn is being ended because its time ran out (set by the turn timer while it ends the turn).</summary>
+        public bool IsTimeOverTurnEndProcessing { get; set; }
+
         /// <summary>The player has had a turn (the battle buttons answer from then on).</summary>
         public bool _isPlayerActive;
 
