@@ -37,6 +37,68 @@ public partial class NetworkBattleManagerBase
         });
     }
 
+    /// <summary>Applies what the other end tells of the operations.</summary>
+    public OperateReceive OperateReceive { get; set; }
+
+    /// <summary>The actions kept for the battle's record.</summary>
+    public RegisterActionManager RegisterActionManager { get; set; }
+
+    /// <summary>The actions kept for the record are dropped (a new step of the battle begins).</summary>
+    public void ClearRegisterCardList()
+    {
+        if (RegisterActionManager != null)
+            RegisterActionManager.Clear();
+    }
+
+    /// <summary>The receiver of the opponent's messages (kinds of battle give their own).</summary>
+    protected NetworkBattleReceiver networkReceiver
+    {
+        get { return GetNetworkBattleReceiver(); }
+        set { SetNetworkBattleReceiver(value); }
+    }
+
+    /// <summary>The player's touches in this network battle.</summary>
+    protected NetworkTouchControl networkTouchControl;
+
+    /// <summary>The time limit of the player's turn (null until the battle screen makes it).</summary>
+    protected TurnEndTimeController turnEndTimeController;
+
+    /// <summary>One frame: the battle, then the player's turn time.</summary>
+    public override void Update(float dt)
+    {
+        base.Update(dt);
+        if (IsPaused)
+            return;
+        if (turnEndTimeController != null)
+            turnEndTimeController.Update(dt);
+        CheckIntervals();
+    }
+
+    /// <summary>The checkers run every frame while the battle goes on (unless the checks are stopped).</summary>
+    protected System.Collections.Generic.List<Wizard.NetworkBattleIntervalCheckerBase> _intervalCheckList = new System.Collections.Generic.List<Wizard.NetworkBattleIntervalCheckerBase>();
+
+    protected Wizard.DisconnectToDispChecker disconnectToDispChecker;
+
+    protected Wizard.DisconnectToLoseChecker disconnectToLoseChecker;
+
+    protected Wizard.OpponentRecoveryToDispChecker opponentRecoveryToDispChecker;
+
+    protected Wizard.NotMulliganEndToJudgeChecker notMulliganEndToJudgeChecker;
+
+    protected Wizard.NotTurnEndToLoseChecker notTurnEndToLoseChecker;
+
+    protected Wizard.NotTurnStartToLoseChecker notTurnStartToLoseChecker;
+
+    protected Wizard.ReceiveTurnEndToJudgeResult receiveTurnEndToJudgeResult;
+
+    private void CheckIntervals()
+    {
+        if (IsStopIntervalCheck)
+            return;
+        foreach (var checker in _intervalCheckList.ToArray())
+            checker.Check();
+    }
+
     public bool IsShowDisconnectPanel { get; set; }
 
     public bool IsShowOpponentDisconnectPanel { get; set; }
