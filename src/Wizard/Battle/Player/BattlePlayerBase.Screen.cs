@@ -362,12 +362,6 @@ namespace Wizard.Battle.Player
             UpdateHandCardsCost(false);
         }
 
-        /// <summary>Rebuilds the side's screen after a recovered battle (hand focused on the player's own turn).</summary>
-        public VfxBase Recovery()
-        {
-            return BattleView != null ? BattleView.Recovery(IsFirst, IsPlayer && IsSelfTurn) : NullVfx.GetInstance();
-        }
-
         /// <summary>Seconds the hand's view takes to make room for cards joining it.</summary>
         private const float HAND_REARRANGE_TIME = 0.3f;
 
