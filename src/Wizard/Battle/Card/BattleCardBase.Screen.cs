@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using Wizard.Battle.Resource;
 using Wizard.Battle.View.Vfx;
+using UnityEngine;
 
 namespace Wizard.Battle.Card
 {
@@ -66,6 +67,35 @@ namespace Wizard.Battle.Card
             {
                 OnStartDraw();
             }
+        }
+
+        /// <summary>Seconds a drawn card takes to reach its place.</summary>
+        private const float DRAW_MOVE_TIME = 0.3f;
+
+        /// <summary>
+        /// The draw animation: the card's object shows and moves to the position (local to its
+        /// parent); the card counts as being drawn until it arrives.
+        /// </summary>
+        public VfxBase Draw(Vector3 toPosition)
+        {
+            var view = BattleCardView;
+            if (view == null || view.GameObject == null)
+            {
+                return NullVfx.GetInstance();
+            }
+            return SequentialVfxPlayer.Create(
+                InstantVfx.Create(() =>
+                {
+                    SetOnDraw(true);
+                    view.GameObject.SetActive(true);
+                    iTween.MoveTo(view.GameObject, iTween.Hash("position", toPosition, "time", DRAW_MOVE_TIME, "islocal", true, "easetype", iTween.EaseType.easeOutCubic));
+                }),
+                WaitVfx.Create(DRAW_MOVE_TIME),
+                InstantVfx.Create(() =>
+                {
+                    view.GameObject.transform.localPosition = toPosition;
+                    SetOnDraw(false);
+                }));
         }
 
         /// <summary>The card is being moved by the player's finger.</summary>
