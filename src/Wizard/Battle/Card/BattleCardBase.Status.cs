@@ -75,6 +75,26 @@ namespace Wizard.Battle.Card
             get { return false; }
         }
 
+        /// <summary>The card has a fusion skill (it can fuse other hand cards into itself).</summary>
+        public bool HasFusionSkill
+        {
+            get { return Skills.Any(s => s.SkillName == "fusion"); }
+        }
+
+        /// <summary>
+        /// The card can fuse now: it is in the hand on its player's turn, has not fused this turn,
+        /// and another card is in the hand to fuse.
+        /// </summary>
+        public bool IsFusionable
+        {
+            get
+            {
+                return HasFusionSkill && IsInHand && SelfBattlePlayer.IsSelfTurn
+                    && FusionedTurn != SelfBattlePlayer.Turn
+                    && SelfBattlePlayer.HandCardList.Any(c => c != this);
+            }
+        }
+
         /// <summary>A card bought with battle points (choice brave).</summary>
         public bool IsChoiceBraveSkillCard
         {
