@@ -6,7 +6,7 @@ using UnityEngine;
 /// far), a double click, a long press and a flick. Also holds the input options of the settings
 /// screen and whether the back key may act.
 /// </summary>
-public class InputMgr
+public partial class InputMgr
 {
     private enum State
     {
