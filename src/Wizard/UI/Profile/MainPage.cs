@@ -335,7 +335,7 @@ namespace Wizard.UI.Profile
 					this._degreeSelection.AddItem( key, degree._categoryId, true, resourceList, null, false, degree._name, null,
 						isNewFunc, unsetNewAction, InitializeDegreeTexture, degree._id, degree.IsFavorite );
 				} else {//未取得の称号
-					this._degreeSelection.AddItem( key, degree._categoryId, false, null, null, true, degree._name, new string[] { Data.SystemText.Get( "Profile_0030" ) },
+					this._degreeSelection.AddItem( key, degree._categoryId, false, (List<string>)null, null, true, degree._name, new string[] { Data.SystemText.Get( "Profile_0030" ) },
 						isNewFunc, unsetNewAction, InitializeNonAcquiredDegreeTexture, null, false );
 				}
 			}
