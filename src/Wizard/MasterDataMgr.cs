@@ -36,6 +36,10 @@ namespace Wizard
 
 		public List<Item> ItemList { get; private set; } = new List<Item>();
 
+		//! The computer opponents of the story and of the quests: deck, style, emotes and logic level by AI id.
+		public StoryAISettingDataSet StoryAISettingList { get; private set; } = new StoryAISettingDataSet();
+		public StoryAISettingDataSet QuestAISettingList { get; private set; } = new StoryAISettingDataSet();
+
 		//! The screens gifts lead to, by reward.
 		public List<GiftTransition> GiftTransitionList { get; private set; } = new List<GiftTransition>();
 
@@ -117,6 +121,9 @@ namespace Wizard
 
 			AIDeckFileNameList = new AIDeckFileNameList(LoadRows("ai_deck_file_name"));
 
+			StoryAISettingList = LoadAISettings("story_ai_setting");
+			QuestAISettingList = LoadAISettings("quest_ai_setting");
+
 			GiftTransitionList = new List<GiftTransition>();
 			foreach (string[] row in LoadRows("gift_transition"))
 			{
@@ -164,6 +171,40 @@ namespace Wizard
 			{
 				onLoaded();
 			}
+		}
+
+		/// <summary>
+		/// The card ids of an AI deck file read by LoadAICsv: every number of the file that names
+		/// a card of the card master, in file order; empty when the file was not read or has none.
+		/// </summary>
+		public List<int> GetAIDeckCardIds(int deckId)
+		{
+			List<int> ids = new List<int>();
+			string text;
+			if (!_aiCsvDic.TryGetValue(AI_PATH + AIDeckFileNameList.GetFileName(deckId), out text) || string.IsNullOrEmpty(text))
+			{
+				return ids;
+			}
+			CardMaster master = CardMaster.GetInstance();
+			foreach (string token in text.Split(new[] { ',', '\t', '\n', '\r', ' ' }, StringSplitOptions.RemoveEmptyEntries))
+			{
+				int id;
+				if (int.TryParse(token, out id) && master.CardExists(id))
+				{
+					ids.Add(id);
+				}
+			}
+			return ids;
+		}
+
+		private static StoryAISettingDataSet LoadAISettings(string name)
+		{
+			StoryAISettingDataSet set = new StoryAISettingDataSet();
+			foreach (string[] row in LoadRows(name))
+			{
+				set.AddData(new StoryAISettingData(row));
+			}
+			return set;
 		}
 
 		public void LoadAICsvList(List<AICsvLoadingInfo> infos, Action onLoaded)
