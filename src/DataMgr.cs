@@ -59,6 +59,48 @@ public partial class DataMgr
 		public int Id;
 		public bool IsVsEffectOverride;
 		public int ClassDestroyEffectOverride;
+		//! Who goes first (null: drawn as usual).
+		public bool? IsPlayerFirstTurn;
+		//! Skills attached to each leader at the start, as the card master writes skills.
+		public string PlayerAttachSkill = string.Empty;
+		public string EnemyAttachSkill = string.Empty;
+		public int PlayerStartPp;
+		public int EnemyStartPp;
+		public int PlayerStartLife;
+		public int PlayerMaxLife;
+		public int EnemyStartLife;
+		public string IdOverrideInBattleLog = string.Empty;
+		public string BanishEffectOverride = string.Empty;
+		public string PlayerTokenDrawEffectOverride = string.Empty;
+		public string PlayerSpecialTokenDrawEffectOverride = string.Empty;
+		public int ResultSkip;
+	}
+
+	/// <summary>
+	/// The rules a special (story or boss) battle changes, as its start answer gives them.
+	/// </summary>
+	public void SetSpecialBattleSetting(bool? isPlayerFirstTurn, string playerAttachSkill, string enemyAttachSkill, int playerStartPp, int enemyStartPp,
+		int playerStartLife, int playerMaxLife, int enemyStartLife, string idOverrideInBattleLog, string id, string banishEffectOverride,
+		string playerTokenDrawEffectOverride, string playerSpecialTokenDrawEffectOverride, int resultSkip, bool isVsEffectOverride, int classDestroyEffectOverride)
+	{
+		SpecialBattleSetting setting = new SpecialBattleSetting();
+		int.TryParse(id, out setting.Id);
+		setting.IsVsEffectOverride = isVsEffectOverride;
+		setting.ClassDestroyEffectOverride = classDestroyEffectOverride;
+		setting.IsPlayerFirstTurn = isPlayerFirstTurn;
+		setting.PlayerAttachSkill = playerAttachSkill ?? string.Empty;
+		setting.EnemyAttachSkill = enemyAttachSkill ?? string.Empty;
+		setting.PlayerStartPp = playerStartPp;
+		setting.EnemyStartPp = enemyStartPp;
+		setting.PlayerStartLife = playerStartLife;
+		setting.PlayerMaxLife = playerMaxLife;
+		setting.EnemyStartLife = enemyStartLife;
+		setting.IdOverrideInBattleLog = idOverrideInBattleLog ?? string.Empty;
+		setting.BanishEffectOverride = banishEffectOverride ?? string.Empty;
+		setting.PlayerTokenDrawEffectOverride = playerTokenDrawEffectOverride ?? string.Empty;
+		setting.PlayerSpecialTokenDrawEffectOverride = playerSpecialTokenDrawEffectOverride ?? string.Empty;
+		setting.ResultSkip = resultSkip;
+		SpecialBattleSettingInfo = setting;
 	}
 
 	public BattleType m_BattleType = BattleType.None;
