@@ -1463,7 +1463,7 @@ public class MyPageItemBattle : MyPageItem
 	{
 		var systemText = Data.SystemText;
 
-		DialogBase dialog = UIManager.GetInstance().CreateDialogClose(showUI: false, isSquare: false);
+		DialogBase dialog = UIManager.GetInstance().CreateDialogClose(false, false);
 
 		dialog.SetSize(DialogBase.Size.XL);
 		dialog.SetTitleLabel(systemText.Get("RoomBattle_0006"));

@@ -127,7 +127,7 @@ namespace Wizard
 
         public static GatheringCreateDialog Create(GameObject prefab)
         {
-            DialogBase dialog = UIManager.GetInstance().CreateDialogClose(isTouchBack: false, isTouchBackButton: false);
+            DialogBase dialog = UIManager.GetInstance().CreateDialogClose(false, false);
             GatheringCreateDialog instance = GameObject.Instantiate(prefab).GetComponent<GatheringCreateDialog>();
             instance._dialog = dialog;
 

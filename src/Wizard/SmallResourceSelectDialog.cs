@@ -134,7 +134,7 @@ namespace Wizard {
 			}
 
 			// 再起動を促す
-			DialogBase newDialog = UIManager.GetInstance().CreateDialogClose(showMask: false, quadMaskPanel: false);
+			DialogBase newDialog = UIManager.GetInstance().CreateDialogClose(false, false);
 			string selectText = Data.SystemText.Get(isUseSmallResourceNow ? "System_0062" : "System_0061");
 			newDialog.SetText(Data.SystemText.Get("MyPage_0089", selectText), isLeftAlignment: false);
 			newDialog.SetButtonLayout(DialogBase.ButtonLayout.BlueBtn_CancelBtn);

@@ -772,8 +772,8 @@ namespace Wizard.Battle.View
 
             SoundMgr.PlaySe(Se.TYPE.SYS_TURN_END_CONFIRM, false);
             DialogBase dialogTurnEnd = UIManager.GetInstance().CreateDialogClose (
-                suspendNum: false,
-                closeOnTouch: false
+                false,
+                false
             );
 
             dialogTurnEnd.SetTitleLabel(text.Get("Dia_Battle_001_Title"));
