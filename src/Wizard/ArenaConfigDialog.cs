@@ -152,7 +152,7 @@ namespace Wizard
                 _loadedSleeveTexturePathList.AddRange(loadPathList);
 
                 onFinish.Call();
-            }, isNetworkResource:true));
+            }, true));
         }
         // ロード済みの着せ替えアセットをすべて解放する
         private void UnloadAllSleeves()

@@ -56,7 +56,7 @@ namespace Wizard
                      OnClickEntryButton();
                  };
                  _ownerPlate.InitializeSimplePlate(ownerInfo);
-             }, isNeedDispRemainTime:true));
+             }, true));
         }
 
         private void OnClickEntryButton()

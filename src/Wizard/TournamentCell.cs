@@ -142,7 +142,7 @@ namespace Wizard {
 			_nameLabel.gameObject.SetActive(data.Name != string.Empty);
 			_nameLabel.text = data.Name;
 			_emblemTexture.gameObject.SetActive(data.EmblemId > 0);
-			_emblemTexture.mainTexture = ResourcesManager.LoadObject(Data.GetEmblemPath(), isCache: true) as Texture;
+			_emblemTexture.mainTexture = ResourcesManager.LoadObject(Data.GetEmblemPath(), true) as Texture;
 			_isFinalMatchResetLabel.gameObject.SetActive(data.IsFinalMatchReset);
 			// This runs after the name and emblem visibility is set, because Blank and
 			// LoseByDefault override that and hide both.

@@ -904,7 +904,7 @@ namespace Wizard.RoomMatch
 				yield break;
 			}
 
-			UIManager.GetInstance().createInSceneCenterLoading(isDispOnLoad:false, isDispLater:false, isForceDisp:true);
+			UIManager.GetInstance().createInSceneCenterLoading(false, false, true);
 			// The real-time connection is started only after the room server accepted the create
 			// or enter request.
 			yield return ConnectRealTimeNetworkAgent();

@@ -816,7 +816,7 @@ namespace Wizard.Scenario2.Player
             if (_isShowingLoadingIcon == false)
             {
 				_isShowingLoadingIcon = true;
-				UIManager.GetInstance().createInSceneCenterLoading(false, false, useGameIconAnimation: true);
+				UIManager.GetInstance().createInSceneCenterLoading(false, false, true);
 			}
         }
 

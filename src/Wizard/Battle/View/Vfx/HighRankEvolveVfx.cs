@@ -63,7 +63,7 @@ namespace Wizard.Battle.View.Vfx
 			// All four loads run in parallel behind the loading indicator; the effect callbacks
 			// assign the captured locals, which later steps dereference without null checks, so
 			// they must finish before the first layer step.
-			ParallelVfxPlayer parallelVfxPlayer = ParallelVfxPlayer.Create(new WaitLoadResourceVfx(new string[1] { Cute.Toolbox.ResourcesManager.GetAssetTypePath(myEffectName, Cute.ResourcesManager.AssetLoadPathType.Effect2D, isAbMode: false) }, delegate
+			ParallelVfxPlayer parallelVfxPlayer = ParallelVfxPlayer.Create(new WaitLoadResourceVfx(new string[1] { Cute.Toolbox.ResourcesManager.GetAssetTypePath(myEffectName, Cute.ResourcesManager.AssetLoadPathType.Effect2D, false) }, delegate
 			{
 			}), new WaitLoadEffectVfx("cmn_card_evo_1", delegate(GameObject e)
 			{
@@ -93,7 +93,7 @@ namespace Wizard.Battle.View.Vfx
 			// give 3. A count of 0 gives 0 and falls to the default EVOLUTION_1 branch.
 			int evolutionCount = (card.SelfBattlePlayer._cumulativeEvolutionCount - 1) % 3 + 1;
 			string evolReplaceColor = "";
-			if (GameMgr.GetIns().GetDataMgr().IsEvolveSkin(isEvolution: true))
+			if (GameMgr.GetIns().GetDataMgr().IsEvolveSkin(true))
 			{
 				if (card.SelfBattlePlayer._cumulativeEvolutionCount == 1)
 				{

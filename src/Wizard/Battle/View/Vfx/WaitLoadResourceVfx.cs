@@ -51,7 +51,7 @@ namespace Wizard.Battle.View.Vfx
                 _callbackImmediately.Call();
                 // Paths that finished loading are appended to the battle asset path list.
                 Cute.Toolbox.ResourcesManager.BattleListAssetPathList.AddRange(resourcePathCollection.ToList());
-            }, _isSharedAsset: true);
+            }, true);
         }
 
         public override void Update(float dt, List<IEffectVfx> effectVfxList)
