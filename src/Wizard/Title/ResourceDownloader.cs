@@ -667,7 +667,7 @@ namespace Wizard.Title
 
 			Wizard.RoomMatch.RoomConnectController.InitializeParameter roomConnectParam
 				 = new Wizard.RoomMatch.RoomConnectController.InitializeParameter(
-					recoveryTask.IsOwner ? Wizard.RoomMatch.RoomConnectController.PositionMode.HOST : Wizard.RoomMatch.RoomConnectController.PositionMode.MEMBER,
+					recoveryTask.IsOwner ? Wizard.RoomMatch.RoomConnectController.PositionMode.OWNER : Wizard.RoomMatch.RoomConnectController.PositionMode.VISITOR,
 					recoveryTask.BattleParameterInstance,
 					recoveryTask.RoomID
 				);
