@@ -164,6 +164,15 @@ namespace Wizard.Dialog.Setting
 			_callbacks.Add(callback);
 		}
 
+		//! The same with an NGUI delegate, run when the value changes.
+		public void AddChangeCallback(EventDelegate onChange)
+		{
+			if (onChange != null)
+			{
+				_callbacks.Add(() => onChange.Execute());
+			}
+		}
+
 		public override void SetActive_SeparatorLine(bool isActive)
 		{
 			if (_separatorLineObj != null)
