@@ -722,7 +722,7 @@ namespace Wizard.RoomMatch
 				Data.CurrentFormat = param.BattleParameterInstance.DeckFormat;
 			}
 
-			Wizard.Convention.Offline.IsConventionMode = IsConvention;
+			Convention.Offline.IsConventionMode = IsConvention;
 			
 			RoomDialog = new RoomDialog();
             FormatEventHandler = new RoomFormatEventHandler(this);
