@@ -66,9 +66,18 @@ public class ArenaCompetition : ArenaEntryDataBase
 	public int RestChallangeCount { get; private set; }
 	public int CurrentWinCount { get; private set; }
 	public int FreebieChallengeCount { get; private set; }
-	public FreebieStatusType FreebieStatus { get; private set; }
+	public FreebieStatusType FreebieStatus { get; set; }
 	public bool IsRewardReceived { get; private set; }
 	public bool IsChampion { get; private set; }
+
+	/// <summary>
+	/// Whether the player plays the free challenge now (its deck registered): the lobby opens
+	/// instead of the entry page.
+	/// </summary>
+	public bool IsInFreeBattleRegistDeck
+	{
+		get { return FreebieStatus == FreebieStatusType.InFreeBattle; }
+	}
 
 	/// <summary>
 	/// 1 once the two-pick deck of the entry is drafted to the end.

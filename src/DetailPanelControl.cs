@@ -7,11 +7,12 @@ using System.Text.RegularExpressions;
 using UnityEngine;
 using Wizard;
 using Wizard.Battle;
-using Wizard.Battle.Prediction;
+// using Wizard.Battle.Prediction; (no such namespace; nothing here used it)
 using Wizard.Battle.Touch;
 using Wizard.Battle.UI;
 using Wizard.Battle.View;
 using Wizard.Battle.View.Vfx;
+using LogType = Wizard.Battle.UI.LogType;
 
 #pragma warning disable 0219
 #pragma warning disable 0414

@@ -108,12 +108,24 @@ public partial class SoundMgr
 		RemoveCueSheet(cueSheet);
 	}
 
-	public void PlaySe(Se.TYPE type, bool isSeSysSummonLandingDuplicateCheck = false)
+	public void PlaySe(Se.TYPE type, bool isSeSysSummonLandingDuplicateCheck = false, bool isLoop = false)
 	{
 		if (!IsRejectNewSound())
 		{
-			_se.Play(type, isSeSysSummonLandingDuplicateCheck);
+			if (isLoop)
+			{
+				_se.PlayLoop(type);
+			}
+			else
+			{
+				_se.Play(type, isSeSysSummonLandingDuplicateCheck);
+			}
 		}
+	}
+
+	void SoundManager.PlaySe(Se.TYPE type, bool isSeSysSummonLandingDuplicateCheck)
+	{
+		PlaySe(type, false, isSeSysSummonLandingDuplicateCheck);
 	}
 
 	//! キュー名で鳴らす (its cue sheet defaults to the sheet of the same name, as LoadSe loads it).
@@ -124,6 +136,12 @@ public partial class SoundMgr
 		{
 			_se.PlayByStr(seName, cueSheet, fadeInTime, startTime);
 		}
+	}
+
+	//! キュー名で鳴らす: the cue sheet of the same name, faded in over fadeInTime from startTime (ms).
+	public void PlaySeByStr(string seName, float fadeInTime, long startTime = 0)
+	{
+		PlaySeByStr(seName, null, fadeInTime, startTime);
 	}
 
 	public void SetAisac(Se.TYPE type, string param, float value)

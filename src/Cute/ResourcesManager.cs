@@ -26,7 +26,7 @@ namespace Cute
 			Emblem_M, Emblem_S, FlowChart, FreeCardPack, GrandPrixSpecialAtlas, HandCard, Item, LeaderVote,
 			LeaderVoteThumbnail_S, Lottery, MasterEtc, MyPageBackGround, MyPageCharacter, MyPageCharacterMask, NeutralVote,
 			NeutralVoteThumbnail_M, NeutralVoteThumbnail_S, OtherHeader, PracticePuzzleThumbnail, QuestAtlas, RankIcon_L,
-			RankIcon_S, ShopBuildDeck, ShopBuildDeckThumbnail, ShopCardPack, ShopSleeve, SleeveTexture, SpecialCrystal,
+			RankIcon_S, ShopBuildDeck, ShopBuildDeckThumbnail, ShopCardPack, ShopSkinThumbnail, ShopSleeve, SleeveTexture, SpecialCrystal,
 			SpellCardHD, SpellCardMaterial, SpellCardMutation, SpellCardMutationMaterial, Stamp, StoryBackground,
 			StoryChapterHeader, StoryEndingStill, StoryParam, StoryParamDiff, StorySelectWorldPanel, StorySubChapterBtnTexture,
 			StoryText, UISpine, UiDownLoad, UiDownLoadInfo, UiOtherTexture, UiStory, UiStorySectionSummary, Uilang3DField,
@@ -127,13 +127,31 @@ namespace Cute
 			onFinish.Call();
 		}
 
-		public IEnumerator LoadAssetGroupAsync(List<string> paths, Action onFinish = null, bool isWarning = true, bool isTemporary = false)
+		//! loadingDialog shows the centre loading mark until the group is in; unloadUnusedAssetFlag first frees the assets nothing holds.
+		public IEnumerator LoadAssetGroupAsync(List<string> paths, Action onFinish = null, bool isWarning = true, bool isTemporary = false, bool loadingDialog = false, bool unloadUnusedAssetFlag = false)
 		{
+			if (unloadUnusedAssetFlag)
+			{
+				yield return Resources.UnloadUnusedAssets();
+			}
+			UIManager ui = loadingDialog ? UIManager.GetInstance() : null;
+			if (ui != null)
+			{
+				ui.createInSceneCenterLoading(true, false, true);
+			}
 			_loadingMax += paths.Count;
 			yield return null;
 			foreach (string path in paths)
 			{
 				AddLoad(path);
+				if (isTemporary)
+				{
+					RegistTemporaryAsset(path);
+				}
+			}
+			if (ui != null)
+			{
+				ui.closeInSceneCenterLoading(true);
 			}
 			onFinish.Call();
 		}
@@ -143,14 +161,24 @@ namespace Cute
 			return LoadAssetGroupAsync(paths, onFinish, isWarning, isTemporary);
 		}
 
-		public void LoadAssetGroupSync(List<string> paths, Action onFinish = null, bool isWarning = true)
+		/// <summary>
+		/// Loads the group at once, when called; the coroutine it returns calls onFinish and ends,
+		/// so it may be waited on or started like the other loads.
+		/// </summary>
+		public IEnumerator LoadAssetGroupSync(List<string> paths, Action onFinish = null, bool isWarning = true)
 		{
 			_loadingMax += paths.Count;
 			foreach (string path in paths)
 			{
 				AddLoad(path);
 			}
+			return FinishLoad(onFinish);
+		}
+
+		private IEnumerator FinishLoad(Action onFinish)
+		{
 			onFinish.Call();
+			yield break;
 		}
 
 		public Coroutine StartCoroutine_LoadAssetGroupSync(List<string> paths, Action onFinish = null, bool isWarning = true)
@@ -175,7 +203,7 @@ namespace Cute
 		/// The asset at path (cached). isCheckAssetOnly asks only whether it is there: no warning
 		/// and no copy; isThrownException makes a missing asset an error for the caller.
 		/// </summary>
-		public UnityEngine.Object LoadObject(string path, bool isWarning = true, bool isInstantiate = false, bool isCheckAssetOnly = false, bool isThrownException = false)
+		public UnityEngine.Object LoadObject(string path, bool isWarning = true, bool isInstantiate = false, bool isCheckAssetOnly = false, bool isThrownException = false, bool cache = true)
 		{
 			if (string.IsNullOrEmpty(path))
 			{
@@ -185,7 +213,10 @@ namespace Cute
 			if (!_cache.TryGetValue(path, out obj) || obj == null)
 			{
 				obj = Resources.Load(path);
-				_cache[path] = obj;
+				if (cache)
+				{
+					_cache[path] = obj;
+				}
 			}
 			return Finish(path, obj, isWarning, isInstantiate, isCheckAssetOnly, isThrownException);
 		}

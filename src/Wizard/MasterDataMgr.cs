@@ -10,7 +10,7 @@ namespace Wizard
 	/// table is read from Resources/Master (tab separated, a header line, '#' lines skipped); a
 	/// table without a file stays empty until its loader fills it.
 	/// </summary>
-	public class MasterDataMgr
+	public partial class MasterDataMgr
 	{
 		public const string MASTER_PATH = "Master/";
 		public const string AI_PATH = "ai/";
@@ -35,6 +35,12 @@ namespace Wizard
 		public List<string> CardDetailVoiceIgnoreList { get; private set; } = new List<string>();
 
 		public List<Item> ItemList { get; private set; } = new List<Item>();
+
+		//! The screens gifts lead to, by reward.
+		public List<GiftTransition> GiftTransitionList { get; private set; } = new List<GiftTransition>();
+
+		//! The countries a profile may show, in master order (country id, text id).
+		public List<Country> CountryList { get; private set; } = new List<Country>();
 
 		public List<PuzzleQuestData> PuzzleQuestDataList { get; private set; } = new List<PuzzleQuestData>();
 
@@ -110,6 +116,22 @@ namespace Wizard
 			PuzzleQuestDataList = puzzle != null && !string.IsNullOrEmpty(puzzle.text) ? PuzzleQuestData.ParseMaster(puzzle.text) : new List<PuzzleQuestData>();
 
 			AIDeckFileNameList = new AIDeckFileNameList(LoadRows("ai_deck_file_name"));
+
+			GiftTransitionList = new List<GiftTransition>();
+			foreach (string[] row in LoadRows("gift_transition"))
+			{
+				GiftTransitionList.Add(new GiftTransition(row));
+			}
+
+			CountryList = new List<Country>();
+			Dictionary<string, string> countryTexts = LoadText("text_country");
+			foreach (string[] row in LoadRows("country"))
+			{
+				if (row.Length > 1 && countryTexts.ContainsKey(row[1]))
+				{
+					CountryList.Add(new Country(row, countryTexts));
+				}
+			}
 
 			ItemList = new List<Item>();
 			foreach (string[] row in LoadRows("item"))

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Wizard.Battle.Player.Emotion;
+using Wizard.Battle.Resource;
 using Wizard.Battle.View.Vfx;
 
 namespace Wizard.Battle.Player
@@ -38,22 +39,37 @@ namespace Wizard.Battle.Player
         }
 
         /// <summary>
-        /// A hero-battle ability as the detail shows it: its text, its BP cost (0 for the passive
-        /// ability) and the values last written to the replay.
+        /// A hero-battle ability as the detail shows it: its text, its BP cost as the master writes
+        /// it (a number, or "X" for a variable cost; empty for the passive ability) and the values
+        /// last written to the replay.
         /// </summary>
         public class AvatarBattleDescInfo
         {
             public string DescText { get; private set; }
 
-            public int Cost { get; private set; }
+            public string Cost { get; private set; }
 
             public List<int> ReplaySkillDescriptionValueList { get; set; }
 
-            public AvatarBattleDescInfo(string descText, int cost)
+            public AvatarBattleDescInfo(string descText, string cost)
             {
                 DescText = descText ?? string.Empty;
-                Cost = cost;
+                Cost = cost ?? string.Empty;
                 ReplaySkillDescriptionValueList = new List<int>();
+            }
+        }
+
+        /// <summary>
+        /// The skill a side-log notice is about; a card's description built for the side log shows
+        /// only that skill's part (no skill: the whole text).
+        /// </summary>
+        public class SideLogInfo
+        {
+            public SkillBase Skill { get; private set; }
+
+            public SideLogInfo(SkillBase skill = null)
+            {
+                Skill = skill;
             }
         }
 
@@ -123,7 +139,7 @@ namespace Wizard.Battle.Player
         /// <summary>The hero-battle bonus of this side's leader skin (null outside hero battles).</summary>
         public AvatarBattleInfo AvatarBattleInfo { get; private set; }
 
-        public AvatarBattleDescInfo AvatarBattlePassiveSkillDescInfo { get; private set; } = new AvatarBattleDescInfo(string.Empty, 0);
+        public AvatarBattleDescInfo AvatarBattlePassiveSkillDescInfo { get; private set; } = new AvatarBattleDescInfo(string.Empty, string.Empty);
 
         public List<AvatarBattleDescInfo> ChoiceBraveSkillDescInfoList { get; private set; } = new List<AvatarBattleDescInfo>();
 
@@ -145,15 +161,22 @@ namespace Wizard.Battle.Player
         private int _choiceBraveTurn = -1;
 
         /// <summary>The side takes part in choice brave (a hero battle with abilities).</summary>
-        public bool CanChoiceBrave
+        public virtual bool CanChoiceBrave
         {
             get { return AvatarBattleInfo != null && ChoiceBraveCardList.Count > 0; }
+        }
+
+        /// <summary>A choice brave was used in this turn.</summary>
+        public bool IsAlreadyChoiceBraveInThisTurn
+        {
+            get { return _choiceBraveTurn == Turn; }
+            set { _choiceBraveTurn = value ? Turn : -1; }
         }
 
         /// <summary>No choice brave was used in this turn yet.</summary>
         public bool CanChoiceBraveThisTurn
         {
-            get { return CanChoiceBrave && IsSelfTurn && _choiceBraveTurn != Turn; }
+            get { return CanChoiceBrave && IsSelfTurn && !IsAlreadyChoiceBraveInThisTurn; }
         }
 
         public BattleCardBase LowestCostChoiceBraveCard
@@ -174,13 +197,11 @@ namespace Wizard.Battle.Player
         {
             AvatarBattleInfo = info;
             var bonus = info.Bonus;
-            AvatarBattlePassiveSkillDescInfo = new AvatarBattleDescInfo(bonus.PassiveAbilityDesc, 0);
+            AvatarBattlePassiveSkillDescInfo = new AvatarBattleDescInfo(bonus.PassiveAbilityDesc, string.Empty);
             ChoiceBraveSkillDescInfoList.Clear();
             for (int i = 0; i < bonus.AbilityDesc.Length; i++)
             {
-                int cost;
-                int.TryParse(i < bonus.AbilityCosts.Length ? bonus.AbilityCosts[i] : "0", out cost);
-                ChoiceBraveSkillDescInfoList.Add(new AvatarBattleDescInfo(bonus.AbilityDesc[i], cost));
+                ChoiceBraveSkillDescInfoList.Add(new AvatarBattleDescInfo(bonus.AbilityDesc[i], i < bonus.AbilityCosts.Length ? bonus.AbilityCosts[i] : string.Empty));
             }
             ChoiceBraveCardList.Clear();
             ChoiceBraveCardList.AddRange(choiceBraveCards);
@@ -237,6 +258,127 @@ namespace Wizard.Battle.Player
             return ClassAndInPlayCardList.Any(c => c.SkillApplyInformation.NotConsumeEpModifierInfoList.Any(b => b.CheckNotConsumedCard(card)));
         }
 
+        /// <summary>
+        /// Loads what the side shows at the battle's start: its hand's cards and the rarity frames
+        /// of the cards in its hand and deck.
+        /// </summary>
+        public VfxBase LoadResources(IBattleResourceMgr resourceMgr)
+        {
+            var vfx = ParallelVfxPlayer.Create();
+            vfx.Register(BattleMgr.LoadCardResources(HandCardList));
+            var frames = HandCardList.Concat(DeckCardList)
+                .Select(c => new { IsSpell = !c.IsUnit && !c.IsField && !c.IsChantField, c.BaseParameter.Rarity, IsChoiceBrave = c.IsChoiceBraveSkillCard })
+                .Distinct();
+            foreach (var frame in frames)
+            {
+                vfx.Register(resourceMgr.LoadRerityMaterial(true, frame.IsSpell, frame.Rarity, frame.IsChoiceBrave));
+            }
+            return vfx;
+        }
+
+        // =============================
+        // Zones the log and the replay list
+        // =============================
+
+        /// <summary>The targets last chosen for a skill (the selection screens clear it).</summary>
+        public List<BattleCardBase> LastTargetCardsList { get; private set; } = new List<BattleCardBase>();
+
+        /// <summary>Cards skills put into the deck, and cards the deck updates added, in this battle.</summary>
+        public List<BattleCardBase> DeckSkillCardList { get; private set; } = new List<BattleCardBase>();
+
+        public List<BattleCardBase> GameAddUpdateDeckCards { get; private set; } = new List<BattleCardBase>();
+
+        /// <summary>The banished cards (the log's name for BanishedList).</summary>
+        public List<BattleCardBase> BanishList
+        {
+            get { return BanishedList; }
+        }
+
+        /// <summary>Cards out of sight that the replay lists: used for necromancy, boarded, fusion ingredients, reserved, swallowed.</summary>
+        public List<BattleCardBase> NecromanceZoneList { get; private set; } = new List<BattleCardBase>();
+
+        public List<BattleCardBase> GetOnList { get; private set; } = new List<BattleCardBase>();
+
+        public List<BattleCardBase> FusionIngredientList { get; private set; } = new List<BattleCardBase>();
+
+        public List<BattleCardBase> ReservedCardList { get; private set; } = new List<BattleCardBase>();
+
+        public List<BattleCardBase> BlackHole { get; private set; } = new List<BattleCardBase>();
+
+        /// <summary>Every card of the side in the battle's zones (deck, hand, play, cemetery, banished).</summary>
+        public int cardTotalNum
+        {
+            get { return DeckCardList.Count + HandCardList.Count + InPlayCards.Count + CemeteryList.Count + BanishedList.Count; }
+        }
+
+        /// <summary>The card being played (from the play until it resolved).</summary>
+        public BattleCardBase CardOnPlay { get; private set; }
+
+        /// <summary>A skill lets this side win instead of losing when its deck runs out.</summary>
+        public bool IsShortageDeckWin { get; set; }
+
+        /// <summary>The replay is writing this side's buff details (or everything else).</summary>
+        public bool IsRecordingBuffDetail { get; set; }
+
+        public bool IsRecordingExceptBuffDetail { get; set; }
+
+        /// <summary>A follower of this side in play can still attack this turn.</summary>
+        public bool CheckAttackableCards()
+        {
+            return InPlayCards.Any(c => c.IsUnit && c.Attackable);
+        }
+
+        /// <summary>Hand slots held for cards a burial rite or discard is choosing.</summary>
+        public List<int> BurialRiteOrDiscardCardHandIndexList { get; private set; } = new List<int>();
+
+        /// <summary>The hand positions of the cards after this side's mulligan (as recorded).</summary>
+        public int[] MulliganAfterCardIndexList { get; private set; } = new int[0];
+
+        /// <summary>Records a mulligan: the cards given back and where the hand's cards are after it.</summary>
+        public void CallRecordingMulligan(List<BattleCardBase> changeCards, int[] afterCardIndexList)
+        {
+            MulliganAfterCardIndexList = afterCardIndexList ?? new int[0];
+            if (OnMulliganStart != null)
+            {
+                OnMulliganStart(this, changeCards ?? new List<BattleCardBase>());
+            }
+        }
+
+        /// <summary>The option of showing the fixed use cost changed: the hand's costs are shown again.</summary>
+        public void ApplyFixedUseCostInfo()
+        {
+            UpdateHandCardsCost(false);
+        }
+
+        /// <summary>Rebuilds the side's screen after a recovered battle (hand focused on the player's own turn).</summary>
+        public VfxBase Recovery()
+        {
+            return BattleView != null ? BattleView.Recovery(IsFirst, IsPlayer && IsSelfTurn) : NullVfx.GetInstance();
+        }
+
+        /// <summary>Seconds the hand's view takes to make room for cards joining it.</summary>
+        private const float HAND_REARRANGE_TIME = 0.3f;
+
+        /// <summary>The cards' views join the hand's view (the cards are in the hand already).</summary>
+        public VfxBase MoveToHand(List<BattleCardBase> cards)
+        {
+            var views = cards.Where(c => c.BattleCardView != null).Select(c => c.BattleCardView).ToList();
+            return InstantVfx.Create(() =>
+            {
+                if (BattleView != null && BattleView.HandView != null)
+                {
+                    BattleView.HandView.AddCardsToView(views, HAND_REARRANGE_TIME);
+                }
+            });
+        }
+
+        /// <summary>The deck-out again (a recovered battle): the side loses and the handlers' effects play.</summary>
+        public VfxBase SendShortageDeck()
+        {
+            SetLose(LoseReason.DeckOut);
+            return CallOnShortageDeck();
+        }
+
         // =============================
         // PP
         // =============================
@@ -254,6 +396,23 @@ namespace Wizard.Battle.Player
             {
                 Pp = Math.Min(Pp, PpTotal);
             }
+            CallOnChangePP(Pp - before);
+            int pp = Pp, total = PpTotal;
+            return InstantVfx.Create(() =>
+            {
+                var panel = StatusPanelControl;
+                if (panel != null)
+                {
+                    panel.SetPp(pp, total);
+                }
+            });
+        }
+
+        /// <summary>Spends PP (never below 0); the status panel shows the rest.</summary>
+        public VfxBase UsePp(int cost, bool isSkill = false)
+        {
+            int before = Pp;
+            Pp = Math.Max(0, Pp - cost);
             CallOnChangePP(Pp - before);
             int pp = Pp, total = PpTotal;
             return InstantVfx.Create(() =>
@@ -293,8 +452,8 @@ namespace Wizard.Battle.Player
         /// <summary>Cards came to the hand.</summary>
         public event Action OnAddHandCardAfterEvent;
 
-        /// <summary>Cards went to the cemetery.</summary>
-        public event Action OnAddCemeteryAfterEvent;
+        /// <summary>Cards went to the cemetery; the handlers' effects play in sequence after.</summary>
+        public event Func<VfxBase> OnAddCemeteryAfterEvent;
 
         /// <summary>A card was banished.</summary>
         public event Action<BattleCardBase> OnAddBanishAfterEvent;
@@ -347,9 +506,9 @@ namespace Wizard.Battle.Player
 
         private void CallOnAddCemeteryAfter()
         {
-            if (OnAddCemeteryAfterEvent != null)
+            if (OnAddCemeteryAfterEvent != null && BattleMgr.VfxMgr != null)
             {
-                OnAddCemeteryAfterEvent();
+                BattleMgr.VfxMgr.RegisterSequentialVfx(CallHandlers(OnAddCemeteryAfterEvent));
             }
         }
 
