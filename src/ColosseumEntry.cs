@@ -4,6 +4,7 @@ using System.Collections.Generic;
 using Cute;
 using static Cute.Toolbox;
 using Wizard;
+using Wizard.Dialog;
 
 /// <summary>
 /// Arena menu panel for the colosseum entry; wires the base class hooks to colosseum data and lays
