@@ -160,7 +160,7 @@ public partial class NetworkBattleReceiver
                 _battleMgr.NodeErrorToNocontest();
                 return true;
             default:
-                return true;
+                return ApplyOther(uri, data);
         }
     }
 

@@ -4,18 +4,18 @@ using UnityEngine;
 
 using Wizard;
 using Wizard.Battle;
-using Wizard.Battle.Content;
-using Wizard.Battle.PassiveSkill;
-using Wizard.Battle.PassiveSkill.Info;
-using Wizard.Battle.Target;
+// using Wizard.Battle.Content; (no such namespace; nothing here used it)
+// using Wizard.Battle.PassiveSkill; (no such namespace; nothing here used it)
+// using Wizard.Battle.PassiveSkill.Info; (no such namespace; nothing here used it)
+// using Wizard.Battle.Target; (no such namespace; nothing here used it)
 using Wizard.Battle.View;
-using Wizard.Battle.View.Animation;
-using Wizard.Battle.View.Sound;
-using Wizard.Battle.View.UI;
+// using Wizard.Battle.View.Animation; (no such namespace; nothing here used it)
+// using Wizard.Battle.View.Sound; (no such namespace; nothing here used it)
+// using Wizard.Battle.View.UI; (no such namespace; nothing here used it)
 using Wizard.Battle.View.Vfx;
 using Wizard.RoomMatch;
 
-public class NetworkWatchBattleMgr : NetworkBattleManagerBase
+public partial class NetworkWatchBattleMgr : NetworkBattleManagerBase
 {
     public WatcherDisconnectChecker watcherDisconnectChecker;
     public WatcherLeaveChecker watcherLeaveChecker;

@@ -1,8 +1,8 @@
 using System.Collections.Generic;
 using System.Linq;
 using Cute;
-using Reqest;
-using Wizard.Battle.Presenter;
+// using Reqest; (no such namespace; nothing here used it)
+// using Wizard.Battle.Presenter; (no such namespace; nothing here used it)
 using Wizard.Battle.Touch;
 using Wizard.Battle.View.Vfx;
 
