@@ -5,8 +5,9 @@
 /// </summary>
 public class WatchTurnEndTimeController : TurnEndTimeController
 {
-    public WatchTurnEndTimeController(NetworkBattleManagerBase battleMgr, BattlePlayer battlePlayer, TurnEndButtonUI turnEndButtonUI)
-        : base(battleMgr, battlePlayer, turnEndButtonUI)
+    /// <summary>The button of the player's view (a view without the button shows no warning).</summary>
+    public WatchTurnEndTimeController(NetworkBattleManagerBase battleMgr, BattlePlayer battlePlayer, Wizard.Battle.View.ITurnEndButtonUI turnEndButtonUI)
+        : base(battleMgr, battlePlayer, turnEndButtonUI as TurnEndButtonUI)
     {
     }
 
