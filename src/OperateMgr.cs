@@ -48,7 +48,8 @@ public partial class OperateMgr
     {
         var player = GetPlayer(isPlayer);
         bool accepted = player.PlayCard(card, _battleMgr.SkillProcessor, skillTargets);
-        return Done(accepted, "play", card);
+        var done = Done(accepted, "play", card);
+        return accepted ? VfxChain.Of(new List<VfxBase> { done, card.CallOnPlay() }) : done;
     }
 
     public VfxBase Attack(BattleCardBase attacker, BattleCardBase target, bool isPlayer)
