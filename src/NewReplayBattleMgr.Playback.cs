@@ -33,12 +33,6 @@ public partial class NewReplayBattleMgr
     /// <summary>The effect groups of the recorded skills now running, innermost on top.</summary>
     public Stack<VfxWithLoadingSequential> SkillVfxStack { get; } = new Stack<VfxWithLoadingSequential>();
 
-    /// <summary>True while any pick (target, choice or fusion) is being shown.</summary>
-    public bool IsAnySelecting
-    {
-        get { return IsSelecting || IsChoiceSelecting || IsFusionSelecting; }
-    }
-
     /// <summary>
     /// A recorded turn start: the side becomes the one whose turn it is and any pick left from
     /// the last turn is over.
@@ -878,6 +872,67 @@ public partial class NewReplayBattleMgr
         IsChoiceSelecting = false;
         IsFusionSelecting = false;
         return NullVfx.GetInstance();
+    }
+
+    /// <summary>The cards offered by a recorded choice, made for the acting card's side in the recorded order.</summary>
+    public List<BattleCardBase> CreateChoiceTokenCards(BattleCardBase actCard, List<int> idList, Wizard.Battle.View.IBattlePlayerView playerView)
+    {
+        var choiceCards = new List<BattleCardBase>();
+        BattlePlayerBase player = actCard.SelfBattlePlayer;
+        foreach (int id in idList)
+        {
+            choiceCards.Add(player.CreateNextIndexCard(id));
+        }
+        return choiceCards;
+    }
+
+    /// <summary>The two sides' status panels show the recorded hand, cemetery and deck counts.</summary>
+    public void UpdateStatusPanel(LitJson.JsonData playerStatus, LitJson.JsonData enemyStatus)
+    {
+        ShowRecordedStatus(BattlePlayer, playerStatus);
+        ShowRecordedStatus(BattleEnemy, enemyStatus);
+    }
+
+    private static void ShowRecordedStatus(BattlePlayerBase player, LitJson.JsonData status)
+    {
+        if (player == null || player.StatusPanelControl == null || status == null)
+        {
+            return;
+        }
+        IStatusPanelControl panel = player.StatusPanelControl;
+        panel.SetHandCount(NetworkBattleReceiver.GetInt(status, NetworkBattleReceiver.ReplayCardInfoKeyType.StatusPanel_HandCount, player.HandCardList.Count));
+        panel.SetGrave(NetworkBattleReceiver.GetInt(status, NetworkBattleReceiver.ReplayCardInfoKeyType.StatusPanel_CemeteryCount, player.CemeteryList.Count));
+        panel.SetDeck(NetworkBattleReceiver.GetInt(status, NetworkBattleReceiver.ReplayCardInfoKeyType.StatusPanel_DeckCount, player.DeckCardList.Count));
+    }
+
+    /// <summary>
+    /// The player's choice brave button shows whether a choice brave card can be played (isActive)
+    /// now (isImmediate) or when the step's turn in the queue comes.
+    /// </summary>
+    public VfxBase UpdateChoiceBraveButtonEffet(bool isActive, bool isImmediate)
+    {
+        Wizard.Battle.View.IBattlePlayerView view = BattlePlayer != null ? BattlePlayer.BattleView : null;
+        Action update = () =>
+        {
+            if (view == null)
+            {
+                return;
+            }
+            if (isActive)
+            {
+                view.UpdateChoiceBraveButtonPulsateEffectAndSprite();
+            }
+            else
+            {
+                view.HideChoiceBraveButtonPulsateEffect();
+            }
+        };
+        if (isImmediate)
+        {
+            update();
+            return NullVfx.GetInstance();
+        }
+        return InstantVfx.Create(update);
     }
 
     private static void MoveToCemetery(BattlePlayerBase player, BattleCardBase card)
