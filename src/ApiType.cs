@@ -715,6 +715,17 @@ public class ApiType
         TransitionDelete,           // 引き継ぎ予約の削除
 
         CheckTimeSlipRotationPeriod,// タイムスリップカードマスターハッシュの存在確認(ローテーション期間)
+
+        // Names the tasks use for the requests above, and the My Rotation and pack-list variants.
+        AIBattleStart = AIRotationRankBattleStart,
+        RankMatchFinishAIRotation = AIRotationRankBattleFinish,
+        GatheringGetSelf = GatheringSelfInfo,
+        GetTutorialMail = MailTopTutorial,
+        GetCrystalPackInfo = PackInfo,
+        AIBattleStartMyRotation = CheckTimeSlipRotationPeriod + 1,
+        RankMatchFinishAIMyRotation,
+        GatheringGetSelfWithoutInfo,
+        GetCrystalPackInfoNotGetFinishedRewardList,
     }
 
     // ---------------------------------
@@ -1255,7 +1266,11 @@ public class ApiType
         {Type.TransitionInfo, "account/get_account_transition_status_with_two"},   // 引き継ぎ予約の取得
         {Type.TransitionPublish, "account/publish_account_transition_code_with_two"},  // 引き継ぎ予約の発行
         {Type.TransitionDelete, "account/delete_account_transition_code_with_two"},  // 引き継ぎ予約の削除
-        {Type.CheckTimeSlipRotationPeriod,"check/check_time_slip_card_master_hash"}
+        {Type.CheckTimeSlipRotationPeriod,"check/check_time_slip_card_master_hash"},
+        {Type.AIBattleStartMyRotation, "ai_my_rotation_rank_battle/start"},
+        {Type.RankMatchFinishAIMyRotation, "ai_my_rotation_rank_battle/finish"},
+        {Type.GatheringGetSelfWithoutInfo, "gathering/info_without_gathering"},
+        {Type.GetCrystalPackInfoNotGetFinishedRewardList, "pack/info_not_get_finished_reward_list"}
     };
 
 }

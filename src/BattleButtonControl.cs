@@ -370,7 +370,7 @@ public class BattleButtonControl : MonoBehaviour
 
         DialogBase dialog = UIManager.GetInstance().CreateDialogClose();
         dialog.SetSize(DialogBase.Size.M);
-        dialog.SetTitleLabel(SystemText.Get("Quest_0005"));
+        dialog.SetTitleLabel(Data.SystemText.Get("Quest_0005"));
         dialog.SetButtonLayout(DialogBase.ButtonLayout.CloseBtn);
         dialog.OnClose += () =>
         {

@@ -472,6 +472,7 @@ namespace Wizard
         {
             TITLE,
             OTHER,
+            Setting,
         }
 
         public enum DisplayType

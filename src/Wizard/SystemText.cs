@@ -103,6 +103,14 @@ namespace Wizard
 			}
 			return true;
 		}
+
+		/// <summary>
+		/// Data.SystemText の文言 (型名から呼ぶ形: SystemText.Get(key))
+		/// </summary>
+		public static string Get(string key, params object[] args)
+		{
+			return Data.SystemText.Get(key, System.Array.ConvertAll(args ?? new object[0], arg => arg?.ToString()));
+		}
 	}
 
 	public partial class Data
