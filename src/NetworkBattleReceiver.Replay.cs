@@ -134,43 +134,14 @@ public partial class NetworkBattleReceiver
         /// <summary>A hand card's state (hand info steps): whether it can be played and the frame it shows.</summary>
         public bool IsPlayable;
         public Wizard.Battle.View.HandCardFrameEffectType FrameEffectType = Wizard.Battle.View.HandCardFrameEffectType.NONE;
-
-        public CardInfo()
-        {
-        }
-
-        /// <summary>Reads a card entry written with ReplayCardInfoKeyType keys; missing keys keep their defaults.</summary>
-        public CardInfo(JsonData data)
-        {
-            Index = GetInt(data, ReplayCardInfoKeyType.Index, 0);
-            Id = GetInt(data, ReplayCardInfoKeyType.Card_Id, 0);
-            IsSelf = GetInt(data, ReplayCardInfoKeyType.IsPlayer, 0) == 1;
-            Cost = GetInt(data, ReplayCardInfoKeyType.Card_Cost, 0);
-            InductionNumber = GetInt(data, ReplayCardInfoKeyType.InductionNumber, 0);
-            Attackable = GetInt(data, ReplayCardInfoKeyType.CanAttack, 0) == 1;
-            IsCantAttackClass = GetInt(data, ReplayCardInfoKeyType.CanAttackClass, 0) == 1;
-            string listKey = ((int)ReplayCardInfoKeyType.InplaySkillEffectList).ToString();
-            if (data != null && data.IsObject && data.ContainsKey(listKey) && data[listKey] != null && data[listKey].IsArray)
-            {
-                for (int i = 0; i < data[listKey].Count; i++)
-                {
-                    InplaySkillEffectList.Add((int)data[listKey][i]);
-                }
-            }
-        }
     }
 
-    /// <summary>The effect a replay step shows, as the recorder wrote it (resource path, engine, motion, time).</summary>
+    /// <summary>The effect a replay step shows, as the recorder wrote it: its resource, how long it plays, whether at the targets.</summary>
     public class EffectInfo
     {
         public string EffectPath;
-        public EffectMgr.EngineType EngineType;
-        public EffectMgr.MoveType MoveType;
-        public EffectMgr.TargetType TargetType;
         public float WaitSeconds;
-        public bool FollowInHand;
         public bool IsTargetPosition;
-        public bool IsWhenFusioned;
 
         public bool HasEffect
         {
@@ -181,10 +152,6 @@ public partial class NetworkBattleReceiver
     /// <summary>A skill that a replay step shows in the side log.</summary>
     public class SideLogSkillInfo
     {
-        public string CardName;
-        public bool IsPlayer;
-        public bool IsEvolve;
-
         /// <summary>True when the skill's card was still in the deck when the skill worked.</summary>
         public bool IsInDeck;
     }
