@@ -1,7 +1,7 @@
 using Cute;
-using Cute.Lib;
-using Cute.Lib.Extend;
-using Cute.Net;
+// using Cute.Lib;  (no such namespace; nothing here used it)
+// using Cute.Lib.Extend;  (no such namespace; nothing here used it)
+// using Cute.Net;  (no such namespace; nothing here used it)
 using static Cute.NetworkTask;
 
 using System;
@@ -15,11 +15,11 @@ using Wizard.Battle.Recovery;
 using Wizard.Battle.View;
 using Wizard.Battle.View.Vfx;
 // using Wizard.Master; (no such namespace; nothing here used it)
-using Wizard.Profiler;
+// using Wizard.Profiler;  (no such namespace; nothing here used it)
 // using Wizard.Scene;  (no such namespace; nothing here used it)
-using Wizard.Server;
-using static Wizard.Define;
-using static Wizard.ServerMaintenance;
+// using Wizard.Server;  (no such namespace; nothing here used it)
+// using static Wizard.Define;  (no such type; nothing here used it)
+// using static Wizard.ServerMaintenance;  (no such type; nothing here used it)
 using CardInfo = GameMgr.UseCardDetailInfo;
 using CardInfoList = System.Collections.Generic.List<GameMgr.UseCardDetailInfo>;
 using Data = Wizard.Data;
