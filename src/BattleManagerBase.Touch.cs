@@ -19,4 +19,7 @@ public abstract partial class BattleManagerBase
 
     /// <summary>The battle field, as the touch controls are made with it.</summary>
     protected BackGroundBase _backGround { get { return BackGround; } }
+
+    /// <summary>The current phase, as the kinds of battle look at it.</summary>
+    protected Wizard.Battle.Phase.IPhase _phase { get { return _currentPhase; } }
 }

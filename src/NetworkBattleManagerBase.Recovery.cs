@@ -99,6 +99,71 @@ public partial class NetworkBattleManagerBase
             checker.Check();
     }
 
+    /// <summary>Cards (id and index) a message must not put in place of the battle's cards.</summary>
+    protected List<ReplaceReceivedCard.CardIdAndIndex> NotReplaceCardList { get; set; } = new List<ReplaceReceivedCard.CardIdAndIndex>();
+
+    /// <summary>The indexes of the select skills registered for the record (of the card being played).</summary>
+    protected List<int> registerSelectTypeSkillIndexList = new List<int>();
+
+    /// <summary>Whether a message may put its card in place of the battle's card at that index.</summary>
+    public bool IsReplaceableCard(int cardId, int index)
+    {
+        return !NotReplaceCardList.Exists(c => c.CardId == cardId && c.Index == index);
+    }
+
+    /// <summary>
+    /// Follows the connection of both ends: while the player's own connection is lost the
+    /// disconnection checkers count (panel, then loss); the opponent's state shows on its panel.
+    /// </summary>
+    protected void SettingOpponentAliveEvent()
+    {
+        var agent = Wizard.ToolboxGame.RealTimeNetworkAgent;
+        if (agent == null)
+            return;
+        agent.OpponentNetworkStatus.OnAlive -= OpponentAliveCallback;
+        agent.OpponentNetworkStatus.OnAlive += OpponentAliveCallback;
+        agent.OpponentNetworkStatus.OnDisconnect -= OpponentDisconnectCallback;
+        agent.OpponentNetworkStatus.OnDisconnect += OpponentDisconnectCallback;
+        agent.OpponentNetworkStatus.OnOffLine -= OpponentDisconnectCallback;
+        agent.OpponentNetworkStatus.OnOffLine += OpponentDisconnectCallback;
+        agent.PlayerNetworkStatus.OnAlive -= PlayerAliveCallback;
+        agent.PlayerNetworkStatus.OnAlive += PlayerAliveCallback;
+        agent.PlayerNetworkStatus.OnDisconnect -= PlayerDisconnectCallback;
+        agent.PlayerNetworkStatus.OnDisconnect += PlayerDisconnectCallback;
+        agent.PlayerNetworkStatus.OnOffLine -= PlayerDisconnectCallback;
+        agent.PlayerNetworkStatus.OnOffLine += PlayerDisconnectCallback;
+    }
+
+    protected virtual void OpponentAliveCallback()
+    {
+        IsShowOpponentDisconnectPanel = false;
+        if (opponentRecoveryToDispChecker != null)
+            opponentRecoveryToDispChecker.StopChecker();
+    }
+
+    protected virtual void OpponentDisconnectCallback()
+    {
+        IsShowOpponentDisconnectPanel = true;
+    }
+
+    private void PlayerAliveCallback()
+    {
+        if (disconnectToDispChecker != null)
+            disconnectToDispChecker.StopChecker();
+        if (disconnectToLoseChecker != null)
+            disconnectToLoseChecker.StopChecker();
+    }
+
+    private void PlayerDisconnectCallback()
+    {
+        if (IsNetworkBattleEnd)
+            return;
+        if (disconnectToDispChecker != null && !disconnectToDispChecker.IsChecking)
+            disconnectToDispChecker.StartChecker("PlayerDisconnect");
+        if (disconnectToLoseChecker != null && !disconnectToLoseChecker.IsChecking)
+            disconnectToLoseChecker.StartChecker("PlayerDisconnect");
+    }
+
     public bool IsShowDisconnectPanel { get; set; }
 
     public bool IsShowOpponentDisconnectPanel { get; set; }

@@ -38,6 +38,8 @@ public class ReplaceReceivedCard
         var enemy = _battleMgr.BattleEnemy;
         if (enemy == null || _cardData == null)
             return null;
+        if (!_battleMgr.IsReplaceableCard(_cardData.CardId, _cardData.Index))
+            return null;
         var cards = enemy.HandCardList.Concat(enemy.DeckCardList).Concat(enemy.InPlayCards);
         var current = cards.FirstOrDefault(c => c.Index == _cardData.Index);
         if (current == null || current.CardId == _cardData.CardId)

@@ -5,7 +5,7 @@ using Wizard;
 using Wizard.Battle;
 using Wizard.Battle.Phase;
 using Wizard.Battle.View.Vfx;
-using Wizard.Battle.UI.Control;
+// using Wizard.Battle.UI.Control;  (no such namespace; nothing here used it)
 using Wizard.BattleMgr;
 using Wizard.Battle.Recovery;
 
