@@ -241,7 +241,7 @@ namespace Wizard
 
             string title = Data.SystemText.Get("Mission_0095");
 
-            TopBarUI topBar = UIManager.GetInstance().CreateTopBar(gameObject, title, UIManager.ViewScene.MyPage, false, param, false);
+            TopBar topBar = UIManager.GetInstance().CreateTopBar(gameObject, title, UIManager.ViewScene.MyPage, false, param, false);
             topBar.gameObject.layer = LayerMask.NameToLayer("FrontUI");
         }
 
