@@ -7,6 +7,12 @@ public partial class NetworkWatchBattleMgr
 
     private readonly SlideObjectReceiveCtrl _slideObjectReceiveCtrl = new SlideObjectReceiveCtrl();
 
+    /// <summary>The side log of the skills the enemy side picks for (shown to admin watchers).</summary>
+    protected UnityEngine.GameObject ESelectSkillSideLog
+    {
+        get { return ESelectSkillSideLogControl.gameObject; }
+    }
+
     /// <summary>Shows the watched players' drags of their cards.</summary>
     public SlideObjectReceiveCtrl SlideObjectReceiveCtrl { get { return _slideObjectReceiveCtrl; } }
 
