@@ -68,4 +68,36 @@ public interface ISkillApplyInformation
     /// The damage a skill of this side deals after the damage modifiers on this card.
     /// </summary>
     int ModifyDamage(int damage, BattleCardBase sourceCard);
+
+    List<ICardOffenseModifier> OffenseModifierList { get; }
+    List<ICardLifeModifier> LifeModifierList { get; }
+    List<NotConsumeEpModifierInfo> NotConsumeEpModifierInfoList { get; }
+    List<FusionIngredientInfo> FusionIngredients { get; }
+    List<SkillBase> NotBeAttackedInfoList { get; }
+    bool IsShortageDeckWin { get; }
+    bool IsSkillCantAtkAll { get; }
+    bool IsUntouchable { get; }
+    bool IsIndependent { get; }
+    bool IsDamageCutProtection { get; }
+    bool IsReflectionClass { get; }
+    int CantActivateFanfareUnitCount { get; }
+    int ForceBerserkCount { get; }
+
+    /// <summary>Called with whether the leader is now in forced berserk when a skill changes its combat values.</summary>
+    event System.Func<bool, VfxBase> OnGiveCombatValueModifire;
+
+    /// <summary>Whether a skill on this leader forbids playing spells.</summary>
+    bool HasCantPlaySpellFilter();
+
+    /// <summary>Whether a skill on this leader forbids playing the card.</summary>
+    bool IsCantPlay(BattleCardBase card, BattleCardBase.CHECK_CONDITION_MUTATIONSKILL_TYPE type);
+
+    /// <summary>Stops showing the card's lasting skill effects (before it evolves or leaves).</summary>
+    VfxBase AllSkillEffectStop(bool isEvolve = false, bool isDestroy = false, bool isBanish = false, bool isReturn = false);
+
+    /// <summary>Shows the card's lasting skill effects again.</summary>
+    VfxBase AllSkillEffectRestart();
+
+    /// <summary>Sets the abilities a replay recorded for the card (ReplayInplaySkillEffectType values).</summary>
+    VfxBase UpdateAllSkillEffectInReplay(List<int> inplaySkillEffectList, int inductionNumber, bool isEvolve = false, bool isRecovery = false);
 }

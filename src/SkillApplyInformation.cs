@@ -7,7 +7,7 @@ using Wizard.Battle.View.Vfx;
 /// the same ability need two removals. The effects returned are empty: a screen shows the icons
 /// from the card's state.
 /// </summary>
-public class SkillApplyInformation : ISkillApplyInformation
+public partial class SkillApplyInformation : ISkillApplyInformation
 {
     private readonly BattleCardBase _card;
     private int _drain, _quick, _guard, _sneak, _killer, _indestructible, _cantAttack, _notBeDebuffed;

@@ -9,7 +9,7 @@ using Wizard.Battle.View.Vfx;
 /// its timing comes: the condition is checked, the targets are picked by the target filters, and
 /// Start applies the skill. Skills that last (drain, rush...) undo themselves in Stop.
 /// </summary>
-public abstract class SkillBase
+public abstract partial class SkillBase
 {
     public const string OPTION_NULL = "_OPT_NULL_";
     public const string OPTION_TRUE = "true";
@@ -45,7 +45,7 @@ public abstract class SkillBase
     /// <summary>
     /// One card a lasting skill changed, with the buff it put there, so Stop can take it back.
     /// </summary>
-    public class BuffInfoContainer
+    public partial class BuffInfoContainer
     {
         public BattleCardBase _targetCard;
         public BuffInfo _buffInfo;

@@ -7,7 +7,7 @@ using System.Linq;
 /// activate them at special moments (a granted ability, a special loss) and the option values
 /// worked out from the battle.
 /// </summary>
-public class SkillCollectionBase : IEnumerable<SkillBase>
+public partial class SkillCollectionBase : IEnumerable<SkillBase>
 {
     /// <summary>
     /// What a fanfare did when the card was played (for records).

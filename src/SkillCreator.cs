@@ -7,12 +7,12 @@ using System.Reflection;
 /// Builds a card's skills from its master data. The skill name picks the class (Skill_ plus the
 /// name); the target and condition texts become the skill's filters.
 /// </summary>
-public class SkillCreator
+public partial class SkillCreator
 {
     /// <summary>
     /// The master data of one skill, kept on the skill for logs and effects.
     /// </summary>
-    public class SkillBuildInfo
+    public partial class SkillBuildInfo
     {
         public string _skill;
         public string _type;

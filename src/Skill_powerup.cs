@@ -17,11 +17,15 @@ public class Skill_powerup : SkillBase
 
         public int Life { get; private set; }
 
+        public BattleCardBase TargetCard { get { return _targetCard; } }
+
         public PowerUpModifierContainer(BattleCardBase card, BuffInfo buff, int offense, int life)
             : base(card, buff)
         {
             Offense = offense;
             Life = life;
+            OffenseModifier = new OffenseAddModifier(offense);
+            LifeModifier = new MaxLifeAddModifier(life);
         }
     }
 
@@ -41,6 +45,8 @@ public class Skill_powerup : SkillBase
         {
             var buff = AddBuffInfoIfNeeded(card, new BuffInfo(this, SkillPrm.ownerCard, card, offense, life));
             var container = new PowerUpModifierContainer(card, buff, offense, life);
+            card.SkillApplyInformation.OffenseModifierList.Add(container.OffenseModifier);
+            card.SkillApplyInformation.LifeModifierList.Add(container.LifeModifier);
             buffInfoContainer.Add(container);
             SetOnLoseEvent(card, buff, container);
         }
@@ -55,6 +61,8 @@ public class Skill_powerup : SkillBase
         foreach (var container in buffInfoContainer)
         {
             container._targetCard.RemoveBuffInfo(container._buffInfo);
+            container._targetCard.SkillApplyInformation.OffenseModifierList.Remove(container.OffenseModifier);
+            container._targetCard.SkillApplyInformation.LifeModifierList.Remove(container.LifeModifier);
             cards.Add(container._targetCard);
         }
         buffInfoContainer.Clear();
@@ -68,6 +76,8 @@ public class Skill_powerup : SkillBase
         targetCard.OnLoseSkillOneTime += (loseSkill, skillProcessor, card) =>
         {
             buffInfoContainer.Remove(container);
+            card.SkillApplyInformation.OffenseModifierList.Remove(container.OffenseModifier);
+            card.SkillApplyInformation.LifeModifierList.Remove(container.LifeModifier);
             return NullVfx.GetInstance();
         };
     }

@@ -1,0 +1,24 @@
+using Wizard.Battle.View.Vfx;
+
+/// <summary>
+/// A play restriction: the owner card can be played only while the skill's condition holds.
+/// Activating it changes nothing.
+/// </summary>
+public class Skill_can_play_self : SkillBase
+{
+    public Skill_can_play_self(SkillParameter skillPrm, string option)
+        : base(skillPrm, option)
+    {
+    }
+
+    /// <summary>Whether the owner card may be played now.</summary>
+    public bool CanPlay()
+    {
+        return CheckCondition(new SkillConditionCheckerOption());
+    }
+
+    public override VfxWithLoading Start(CallParameter parameter)
+    {
+        return NullVfxWithLoading.GetInstance();
+    }
+}
