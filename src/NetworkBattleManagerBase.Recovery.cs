@@ -164,6 +164,16 @@ public partial class NetworkBattleManagerBase
             disconnectToLoseChecker.StartChecker("PlayerDisconnect");
     }
 
+    /// <summary>The side drew from an empty deck: it loses (unless the battle is over already).</summary>
+    protected VfxBase OnShortageDeck(BattlePlayerBase player)
+    {
+        if (IsBattleEnd || player == null)
+            return NullVfx.GetInstance();
+        player.SetLose(Wizard.Battle.Player.BattlePlayerBase.LoseReason.DeckOut);
+        CheckBattleEnd();
+        return NullVfx.GetInstance();
+    }
+
     public bool IsShowDisconnectPanel { get; set; }
 
     public bool IsShowOpponentDisconnectPanel { get; set; }
