@@ -144,14 +144,14 @@ namespace Wizard
             {
                 return;
             }
-            string key = LastSelectDeckIdKey(format);
+            KeyValuePair<string, int>? key = LastSelectDeckIdKey(format);
             if (key != null)
             {
-                PlayerPrefsWrapper.SetValue(key, deckId);
+                PlayerPrefsWrapper.SetValue(key.Value, deckId);
             }
         }
 
-        private static string LastSelectDeckIdKey(Format format)
+        private static KeyValuePair<string, int>? LastSelectDeckIdKey(Format format)
         {
             switch (format)
             {
