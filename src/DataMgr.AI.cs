@@ -17,6 +17,8 @@ public partial class DataMgr
 	public int m_EnemyAIEmoteId = -1;
 	public bool m_EnemyAIUseInnerEmote;
 	public int m_EnemyAIId = -1;
+	//! The AI deck files read so far.
+	public AIDataLibrary m_AIDataLibrary = new AIDataLibrary();
 	//! The boss skills the player takes into the battle (boss rush), as card ids.
 	public List<int> m_PlayerSkillCardIds = new List<int>();
 

@@ -226,7 +226,7 @@ public partial class DataMgr
 		return cards;
 	}
 
-	public int GetPossessionCardNum(int cardId, bool isIncludingSpotCard)
+	public int GetPossessionCardNum(int cardId, bool isIncludingSpotCard = false)
 	{
 		int num;
 		_userOwnCardData.TryGetValue(cardId, out num);

@@ -1552,7 +1552,7 @@ public class MyPageItemBattle : MyPageItem
 		RoomConnectControllerInstance = new RoomConnectController(param);
 
 		yield return UIManager.GetInstance().StartCoroutine(RoomConnectControllerInstance.StartConnect(""));
-		if (RoomConnectControllerInstance.ConnectRoomResultType == RoomConnectController.ConnectRoomResultType.SUCCESS)
+		if (RoomConnectControllerInstance.ConnectRoomResultType == RoomConnectController.ConnectRoomResult.SUCCESS)
 		{
 			UIManager.GetInstance()._Footer.InviteIconDisp(false);
 			UIManager.GetInstance().ChangeViewScene(UIManager.ViewScene.Room);

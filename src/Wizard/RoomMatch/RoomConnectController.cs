@@ -120,6 +120,7 @@ namespace Wizard.RoomMatch
 			OWNER,		// 0. 部屋主
 			VISITOR,	// 1. 部屋主以外
 			WATCHER,    // 2. 観戦者
+			INPUT = VISITOR, Host = OWNER, Guest = VISITOR, // names used by the typed-ID entry and the recovery return
 
         };	
 

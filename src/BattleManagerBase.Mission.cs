@@ -1,0 +1,75 @@
+using System.Collections.Generic;
+using LitJson;
+using Wizard;
+
+public abstract partial class BattleManagerBase
+{
+	/// <summary>
+	/// The values the server's missions need from a single battle ("mission_parameter" of the
+	/// start response): the names it asks for, each with the value it starts from, counted up
+	/// during the battle and sent back with the finish request.
+	/// </summary>
+	public class MissionNecessaryInformation
+	{
+		private readonly Dictionary<string, int> _values = new Dictionary<string, int>();
+
+		public MissionNecessaryInformation()
+		{
+		}
+
+		/// <summary>
+		/// An object gives name/start value pairs; an array gives names starting at 0.
+		/// </summary>
+		public MissionNecessaryInformation(JsonData parameter)
+		{
+			if (parameter == null)
+			{
+				return;
+			}
+			if (parameter.IsObject)
+			{
+				foreach (string key in parameter.Keys)
+				{
+					JsonData value = parameter[key];
+					_values[key] = (value != null && (value.IsInt || value.IsLong || value.IsDouble || value.IsString)) ? value.ToInt() : 0;
+				}
+			}
+			else if (parameter.IsArray)
+			{
+				for (int i = 0; i < parameter.Count; i++)
+				{
+					_values[parameter[i].ToString()] = 0;
+				}
+			}
+		}
+
+		public IEnumerable<string> Names { get { return _values.Keys; } }
+
+		/// <summary>Adds to a value the server asked for; names it did not ask for are not kept.</summary>
+		public void Add(string name, int amount)
+		{
+			int value;
+			if (_values.TryGetValue(name, out value))
+			{
+				_values[name] = value + amount;
+			}
+		}
+
+		/// <summary>
+		/// The values at the end of the battle for the player's side. The leader's remaining life
+		/// ("class_life") is read from it; the rest are the counted values.
+		/// </summary>
+		public Dictionary<string, int> GetMissionNecessaryInfo(BattlePlayerPair playerPair, ClassBattleCardBase playerClass)
+		{
+			Dictionary<string, int> info = new Dictionary<string, int>(_values);
+			if (playerClass != null)
+			{
+				if (info.ContainsKey("class_life"))
+				{
+					info["class_life"] = playerClass.Life;
+				}
+			}
+			return info;
+		}
+	}
+}
