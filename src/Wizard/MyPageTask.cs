@@ -12,7 +12,7 @@ namespace Wizard
     /// <summary>
     /// マイページ通信クラス
     /// </summary>
-    public class MyPageTask : BaseTask
+    public partial class MyPageTask : BaseTask
     {
         private const string MAINTENANCE_TIME_KEY = "maintenance_time";
 
