@@ -83,10 +83,6 @@ public class ClassCharaPrm : Wizard.ClassCharacterMasterData
         { CardBasePrm.ClanType.NEMESIS, new Color(0.4f, 0.85f, 0.9f, 1f) },
     };
 
-    public string _className;
-    public string path;
-    public bool IsNoEvolveShift;
-    public bool IsOpponentReverse;
     public bool IsRandomLeaderSkin;
     public List<int> LeaderSkinIdList = new List<int>();
 
@@ -94,8 +90,6 @@ public class ClassCharaPrm : Wizard.ClassCharacterMasterData
     private int _classCharaExp;
     private int _classCharaWin;
     private int _classCharaBattleCount;
-
-    public int ClassColorId { get { return (int)clan; } }
 
     public ClassCharaPrm(int charaId, string charaName, CardBasePrm.ClanType clan, int skinId)
     {

@@ -64,6 +64,7 @@ namespace Wizard
             IsPreReleaseCard = Flag(col, "is_pre_release", IsPreReleaseCard);
             IsPhantomCard = Flag(col, "is_phantom", IsPhantomCard);
             IsEnableFavorite = Flag(col, "is_enable_favorite", IsEnableFavorite);
+            ReadBattleColumns(col);
             int max;
             if (int.TryParse(col("same_kind_num_max_unlimited"), out max) && max > 0)
             {

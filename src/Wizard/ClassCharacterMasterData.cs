@@ -13,6 +13,16 @@ namespace Wizard
 		public CardBasePrm.ClanType clan;
 		public bool is_usable;
 		public bool hide_class_name;
+		public string _className;
+		// The name of the class character's mesh and images.
+		public string path;
+		// The character keeps its pose when its class evolves.
+		public bool IsNoEvolveShift;
+		// The character is mirrored when it stands on the opponent's side.
+		public bool IsOpponentReverse;
+
+		// The colour set of a class's frames and names: one a class.
+		public int ClassColorId { get { return (int)clan; } }
 
 		/// <summary>
 		/// Whether the user owns this leader, from the user's leader list.

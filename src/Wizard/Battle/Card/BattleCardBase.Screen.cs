@@ -63,6 +63,8 @@ namespace Wizard.Battle.Card
         public void SetOnDraw(bool isOnDraw)
         {
             IsOnDraw = isOnDraw;
+            if (isOnDraw)
+                RecordDrawOpen();
             if (isOnDraw && OnStartDraw != null)
             {
                 OnStartDraw();

@@ -24,7 +24,7 @@ namespace Wizard.Battle.Card
 
         public int MaxAttackableCount
         {
-            get { return MaxAttackCount; }
+            get { return attackCountinfo.Count > 0 ? attackCountinfo[attackCountinfo.Count - 1].Count : MaxAttackCount; }
         }
 
         /// <summary>The attacks the card has left this turn.</summary>

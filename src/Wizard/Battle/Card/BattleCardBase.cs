@@ -89,6 +89,7 @@ namespace Wizard.Battle.Card
             public bool BurialRite;
             public bool UseFusionIngredient;
             public bool UseFusionMetamorphoseIngredient;
+            public bool MysteriesDestroy;
         }
 
         /// <summary>
@@ -117,6 +118,11 @@ namespace Wizard.Battle.Card
             public int Damage { get; private set; }
 
             public bool IsKilled { get; private set; }
+
+            public int DamageApplied { get { return Damage; } }
+
+            // The damage was turned back onto its source.
+            public bool IsReflectedDamage { get; set; }
 
             public DamageResult(int damage, bool isKilled)
             {
@@ -165,7 +171,7 @@ namespace Wizard.Battle.Card
         private int _damage;
         private int _costModifier;
 
-        public CardBasePrm BaseParameter { get; private set; }
+        public CardBasePrm BaseParameter { get; protected set; }
 
         public bool IsPlayer { get { return _buildInfo.IsPlayer; } }
 
@@ -179,7 +185,21 @@ namespace Wizard.Battle.Card
 
         public ISkillApplyInformation SkillApplyInformation { get; private set; }
 
-        public TransformInformation TransformInfo { get; set; }
+        private TransformInformation _transformInfo;
+
+        /// <summary>
+        /// How the card was made from another; each metamorphosis is counted.
+        /// </summary>
+        public TransformInformation TransformInfo
+        {
+            get { return _transformInfo; }
+            set
+            {
+                _transformInfo = value;
+                if (value != null && value.Type == TransformType.Metamorphose)
+                    MetamorphoseCount++;
+            }
+        }
 
         public BanishInfo BanishedInfo { get; set; }
 
@@ -315,10 +335,6 @@ namespace Wizard.Battle.Card
 
         public int CardId { get { return BaseParameter.CardId; } }
 
-        public string SkillDescription { get { return BaseParameter.SkillDescription; } }
-
-        public string EvoSkillDescription { get { return BaseParameter.EvoSkillDescription; } }
-
         public DeathTypeInformation DeathTypeInfo { get { return DeathType; } }
 
         /// <summary>
@@ -416,7 +432,7 @@ namespace Wizard.Battle.Card
         {
             if (!IsUnit || !IsInplay || IsDead)
                 return false;
-            if (!SelfBattlePlayer.IsSelfTurn || AttackCount >= MaxAttackCount)
+            if (!SelfBattlePlayer.IsSelfTurn || AttackCount >= MaxAttackableCount)
                 return false;
             if (SkillApplyInformation.IsCantAttack)
                 return false;

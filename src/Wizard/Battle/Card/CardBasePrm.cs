@@ -71,6 +71,25 @@ namespace Wizard.Battle.Card
 
             public IEnumerable<TribeType> Tribes { get { return _tribes; } }
 
+            /// <summary>
+            /// How a skill's tribe list changes a card's tribes: added to them or in their place.
+            /// </summary>
+            public enum TribeChangeType
+            {
+                None,
+                Add,
+                Replace,
+            }
+
+            public TribeChangeType ChangeType { get; private set; }
+
+            public List<TribeType> TribeTypeList { get { return _tribes; } }
+
+            public TribeInfo(IEnumerable<TribeType> tribes, TribeChangeType changeType) : this(tribes)
+            {
+                ChangeType = changeType;
+            }
+
             public TribeInfo(IEnumerable<TribeType> tribes)
             {
                 if (tribes != null)
@@ -102,7 +121,7 @@ namespace Wizard.Battle.Card
 
             public TribeInfo Clone()
             {
-                return new TribeInfo(_tribes);
+                return new TribeInfo(_tribes, ChangeType);
             }
         }
 

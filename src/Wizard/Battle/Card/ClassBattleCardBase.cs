@@ -49,22 +49,36 @@ namespace Wizard.Battle.Card
             return vfx;
         }
 
-        /// <summary>Loads the leader's character and card for the battle screen.</summary>
-        public VfxBase LoadResource()
-        {
-            return BattleCardView != null ? BattleCardView.LoadResource() : NullVfx.GetInstance();
-        }
-
         /// <summary>Shows the leader in play again (a recovered battle).</summary>
         public VfxBase RecoveryInPlay()
         {
             return BattleCardView != null ? BattleCardView.RecoveryInPlay() : NullVfx.GetInstance();
         }
 
-        /// <summary>The leader fell to a killer (bane) effect; its death is shown as such.</summary>
-        public void FlagCardAsDestroyedByKiller()
+        /// <summary>
+        /// The leader is destroyed (its life is gone): it is marked dead and its listeners are told
+        /// it leaves the battle. isForce: the destruction comes from the server's result, not a hit.
+        /// </summary>
+        public VfxBase DestroyInPlay(SkillProcessor skill, bool isForce)
         {
-            DeathType.DestroyedByKiller = true;
+            if (!isForce && Life > 0)
+                return NullVfx.GetInstance();
+            int turn = SelfBattlePlayer != null ? SelfBattlePlayer.Turn : 0;
+            MarkDead(turn, IsSelfTurn);
+            return SequentialVfxPlayer.Create(CallOnDestroy(skill), Retire(skill));
+        }
+
+        /// <summary>
+        /// Makes the leader's parameters again for the class the data keeps for its side (the
+        /// opponent's may change once the match is made); life and damage stay.
+        /// </summary>
+        public void CreateParameter()
+        {
+            var dataMgr = GameMgr.GetIns().GetDataMgr();
+            var clan = CardBasePrm.GetClanType(IsPlayer ? dataMgr.GetPlayerCharaId() : dataMgr.GetEnemyCharaId());
+            if (clan == CardBasePrm.ClanType.NONE)
+                return;
+            BaseParameter = CardBasePrm.CreateClassCard(clan, BaseParameter.Life);
         }
 
         /// <summary>Tells every listener that the class retires; returns their vfx together.</summary>

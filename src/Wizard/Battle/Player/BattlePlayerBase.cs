@@ -202,12 +202,13 @@ namespace Wizard.Battle.Player
         /// </summary>
         protected virtual ClassBattleCardBase CreateClassCard(CardBasePrm prm)
         {
-            return new ClassBattleCardBase(new BattleCardBase.BuildInfo(prm, IsPlayer, _nextIndex++, ResourceMgr));
+            var buildInfo = new BattleCardBase.BuildInfo(prm, IsPlayer, _nextIndex++, ResourceMgr);
+            return IsPlayer ? new ClassBattleCardBase(buildInfo) : new EnemyClassBattleCard(buildInfo);
         }
 
         protected virtual BattleCardBase CreateCard(CardBasePrm prm)
         {
-            var card = new BattleCardBase(new BattleCardBase.BuildInfo(prm, IsPlayer, _nextIndex++, ResourceMgr));
+            var card = BattleCardBase.CreateByType(new BattleCardBase.BuildInfo(prm, IsPlayer, _nextIndex++, ResourceMgr));
             return card;
         }
 
