@@ -174,6 +174,40 @@ public partial class NetworkBattleManagerBase
         return NullVfx.GetInstance();
     }
 
+    /// <summary>The network side's events on both players (once both exist).</summary>
+    protected virtual void SetupEvent()
+    {
+        SetupBattlePlayersEvent();
+        SetupNetworkEvent(IsRecovery);
+    }
+
+    /// <summary>A side that draws from an empty deck loses.</summary>
+    public virtual void SetupBattlePlayersEvent()
+    {
+        BattlePlayer.OnShortageDeck += () => OnShortageDeck(BattlePlayer);
+        BattleEnemy.OnShortageDeck += () => OnShortageDeck(BattleEnemy);
+    }
+
+    /// <summary>
+    /// The turn time runs while the player is active and stops when the player's turn is over;
+    /// while a battle is recovered the time is set by the recovery instead.
+    /// </summary>
+    protected virtual void SetupNetworkEvent(bool isRecovery)
+    {
+        BattlePlayer.OnAfterPlayerTurnStart += () =>
+        {
+            if (turnEndTimeController != null && !IsRecovery)
+                turnEndTimeController.StartCountDown("OnPlayerActive");
+            return NullVfx.GetInstance();
+        };
+        BattlePlayer.OnTurnEndFinish += () =>
+        {
+            if (turnEndTimeController != null)
+                turnEndTimeController.EndCountDown("OnTurnEndFinish");
+            return NullVfx.GetInstance();
+        };
+    }
+
     public bool IsShowDisconnectPanel { get; set; }
 
     public bool IsShowOpponentDisconnectPanel { get; set; }

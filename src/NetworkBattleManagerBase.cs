@@ -106,6 +106,7 @@ public partial class NetworkBattleManagerBase : BattleManagerBase
 
     protected override void OnSetupBattle()
     {
+        SetupEvent();
         StartRecoveryRecording();
     }
 
