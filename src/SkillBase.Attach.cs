@@ -79,3 +79,12 @@ public abstract partial class SkillBase
             : ConditionFilter.Filtering(readOnlyPair, SkillPrm.ownerCard, option, replace);
     }
 }
+
+public abstract partial class SkillBase
+{
+    /// <summary>
+    /// What a network battle builds of the skill's execution (the picks the server makes);
+    /// set by the network battle when it sets the card up, null elsewhere.
+    /// </summary>
+    public object _executionInfoCreator;
+}

@@ -18,11 +18,15 @@ public class Skill_fusion_metamorphose : SkillBase
     }
 
     /// <summary>
-    /// The hand card shows the metamorphose frame while a fusion now would change it.
+    /// The hand card shows the metamorphose frame while a fusion with the picked ingredients
+    /// would change it.
     /// </summary>
-    public bool IsShowFusionMetamorphoseFrameEffect
+    public bool IsShowFusionMetamorphoseFrameEffect(List<BattleCardBase> selectedCards)
     {
-        get { return MetamorphoseId != 0 && CheckCondition(new SkillConditionCheckerOption()); }
+        if (MetamorphoseId == 0)
+            return false;
+        var option = new SkillConditionCheckerOption { FusionIngredientCards = new List<BattleCardBase>(selectedCards ?? new List<BattleCardBase>()) };
+        return CheckCondition(option);
     }
 
     public override VfxWithLoading Start(CallParameter parameter)

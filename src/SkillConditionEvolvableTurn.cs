@@ -1,0 +1,26 @@
+/// <summary>
+/// "evolvable_turn=true": the owner's side has reached the turn from which it may evolve (turn 5
+/// going first, 4 going second); "false" asks for a turn before it.
+/// </summary>
+public class SkillConditionEvolvableTurn : ISkillConditionChecker
+{
+    public bool IsEvolvableTurn { get; private set; }
+
+    public SkillConditionEvolvableTurn(string flag)
+    {
+        this.IsEvolvableTurn = flag == "true";
+    }
+
+    public bool IsRight(BattlePlayerReadOnlyInfoPair playerInfoPair, SkillConditionCheckerOption option, bool PreexecutionCheck = false)
+    {
+        var self = playerInfoPair.ReadOnlySelf;
+        var player = self as Wizard.Battle.Player.BattlePlayerBase;
+        int waitTurn = player != null ? player.EvolveWaitTurnCount : 5;
+        return (self.Turn >= waitTurn) == this.IsEvolvableTurn;
+    }
+
+    public bool IsRightPrePlay(BattlePlayerReadOnlyInfoPair playerInfoPair, SkillConditionCheckerOption option, bool PreexecutionCheck = false)
+    {
+        return this.IsRight(playerInfoPair, option);
+    }
+}
