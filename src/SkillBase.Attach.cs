@@ -88,3 +88,31 @@ public abstract partial class SkillBase
     /// </summary>
     public object _executionInfoCreator;
 }
+
+public abstract partial class SkillBase
+{
+    private List<ISkillCardFilter> _applyCardFilterList;
+
+    /// <summary>
+    /// The filters of the target text that narrow the picked cards by kind and clan.
+    /// </summary>
+    public List<ISkillCardFilter> ApplyCardFilterList
+    {
+        get
+        {
+            if (_applyCardFilterList == null)
+            {
+                _applyCardFilterList = new List<ISkillCardFilter>();
+                var target = SkillPrm != null && SkillPrm.buildInfo != null ? SkillPrm.buildInfo._target : string.Empty;
+                foreach (var info in SkillCreator.ParseContentInfos(target))
+                {
+                    if (info.Key == "card_type" && info.Value == "all")
+                        _applyCardFilterList.Add(new SkillAllCardFilter());
+                    else if (info.Key == "clan")
+                        _applyCardFilterList.Add(SkillClanFilter.Create(info, SkillPrm.ownerCard));
+                }
+            }
+            return _applyCardFilterList;
+        }
+    }
+}
