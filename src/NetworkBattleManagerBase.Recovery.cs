@@ -164,6 +164,50 @@ public partial class NetworkBattleManagerBase
             disconnectToLoseChecker.StartChecker("PlayerDisconnect");
     }
 
+    /// <summary>The side drew from an empty deck: it loses (unless the battle is over already).</summary>
+    protected VfxBase OnShortageDeck(BattlePlayerBase player)
+    {
+        if (IsBattleEnd || player == null)
+            return NullVfx.GetInstance();
+        player.SetLose(Wizard.Battle.Player.BattlePlayerBase.LoseReason.DeckOut);
+        CheckBattleEnd();
+        return NullVfx.GetInstance();
+    }
+
+    /// <summary>The network side's events on both players (once both exist).</summary>
+    protected virtual void SetupEvent()
+    {
+        SetupBattlePlayersEvent();
+        SetupNetworkEvent(IsRecovery);
+    }
+
+    /// <summary>A side that draws from an empty deck loses.</summary>
+    public virtual void SetupBattlePlayersEvent()
+    {
+        BattlePlayer.OnShortageDeck += () => OnShortageDeck(BattlePlayer);
+        BattleEnemy.OnShortageDeck += () => OnShortageDeck(BattleEnemy);
+    }
+
+    /// <summary>
+    /// The turn time runs while the player is active and stops when the player's turn is over;
+    /// while a battle is recovered the time is set by the recovery instead.
+    /// </summary>
+    protected virtual void SetupNetworkEvent(bool isRecovery)
+    {
+        BattlePlayer.OnAfterPlayerTurnStart += () =>
+        {
+            if (turnEndTimeController != null && !IsRecovery)
+                turnEndTimeController.StartCountDown("OnPlayerActive");
+            return NullVfx.GetInstance();
+        };
+        BattlePlayer.OnTurnEndFinish += () =>
+        {
+            if (turnEndTimeController != null)
+                turnEndTimeController.EndCountDown("OnTurnEndFinish");
+            return NullVfx.GetInstance();
+        };
+    }
+
     public bool IsShowDisconnectPanel { get; set; }
 
     public bool IsShowOpponentDisconnectPanel { get; set; }
