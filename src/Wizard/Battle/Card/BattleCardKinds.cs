@@ -32,6 +32,14 @@ namespace Wizard.Battle.Card
         /// The turn the follower evolved in (-1: not evolved by its own player's action).
         /// </summary>
         public int EvolvedTurn { get; private set; } = -1;
+
+        /// <summary>
+        /// The follower's normal or evolved description (the side log asks by isEvol).
+        /// </summary>
+        public string SkillDescription(BattlePlayerBase.SideLogInfo sideLogInfo, bool isEvol, BuffInfo buff, string divergenceId)
+        {
+            return isEvol ? EvoSkillDescription(sideLogInfo, false, buff, divergenceId) : base.SkillDescription(sideLogInfo, false, buff, divergenceId);
+        }
     }
 
     /// <summary>
