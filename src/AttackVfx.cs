@@ -2,7 +2,7 @@ using Wizard;
 using Wizard.Battle.Resource;
 using Wizard.Battle.View;
 using Wizard.Battle.View.Vfx;
-using Wizard.CardParameter;
+using static Wizard.CardParameter;
 using UnityEngine;
 
 /// <summary>

@@ -55,6 +55,48 @@ namespace Wizard
 
         public EffectMgr.EngineType EvoEffectType { get; protected set; }
 
+        //! How the summon effect moves and how long it takes; the destroy effect.
+        public EffectMgr.MoveType SummonMoveType { get; protected set; }
+
+        public float SummonTime { get; protected set; }
+
+        public string DestroyEffectPath { get; protected set; } = string.Empty;
+
+        // The letters a card hash is written in, 64 of them: each one holds 6 bits of the id.
+        private const string HashDigits = "0123456789abcdefghijklmnopqrstuvwxyzABCDEFGHIJKLMNOPQRSTUVWXYZ-_";
+
+        /// <summary>
+        /// The card's id written short for deck codes; CardIdFromHashId reads it back.
+        /// </summary>
+        public string CardHashId
+        {
+            get
+            {
+                var text = new System.Text.StringBuilder();
+                int id = CardId;
+                do
+                {
+                    text.Insert(0, HashDigits[id % HashDigits.Length]);
+                    id /= HashDigits.Length;
+                }
+                while (id > 0);
+                return text.ToString();
+            }
+        }
+
+        public static int CardIdFromHashId(string hashId)
+        {
+            int id = 0;
+            foreach (char c in hashId ?? string.Empty)
+            {
+                int digit = HashDigits.IndexOf(c);
+                if (digit < 0)
+                    return 0;
+                id = id * HashDigits.Length + digit;
+            }
+            return id;
+        }
+
         public bool IsChoiceEvolutionCard { get { return IsEvolveChoiceCard; } }
 
         //! Copies a Crossover deck may hold in its main and in its sub class (0: not allowed).
@@ -90,6 +132,12 @@ namespace Wizard
                 EvolTime = time;
             EvolTilling = Vector(col("evo_tilling"), EvolTilling);
             EvolOffset = Vector(col("evo_offset"), EvolOffset);
+            string move = col("summon_move_type");
+            if (!string.IsNullOrEmpty(move))
+                SummonMoveType = EffectMgr.ToStrMoveType(move.ToUpperInvariant());
+            if (float.TryParse(col("summon_time"), System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out time))
+                SummonTime = time;
+            DestroyEffectPath = Text(col, "destroy_effect", DestroyEffectPath);
             string engine = col("evo_effect_type");
             if (!string.IsNullOrEmpty(engine))
                 EvoEffectType = EffectMgr.ToStrEngineType(engine.ToUpperInvariant());

@@ -35,6 +35,16 @@ namespace Wizard
 		public bool IsNew { get; set; }
 
 		/// <summary>The skin has been looked at: no longer NEW.</summary>
+		// The player got the character (a leader skin): new until seen.
+		public void Acquired()
+		{
+			if (!IsAcquired)
+			{
+				IsNew = true;
+			}
+			IsAcquired = true;
+		}
+
 		public void UnsetNew()
 		{
 			IsNew = false;

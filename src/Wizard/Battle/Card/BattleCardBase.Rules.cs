@@ -448,6 +448,65 @@ namespace Wizard.Battle.Card
             });
         }
 
+        /// <summary>
+        /// The hand card's cost label shows its cost now. playEffect: the change is shown with its
+        /// effect; isForceUpdate: the label is written even when it shows that cost already.
+        /// </summary>
+        public VfxBase CalcHandCost(bool playEffect, bool isForceUpdate)
+        {
+            var view = BattleCardView;
+            if (view == null || !IsInHand)
+                return NullVfx.GetInstance();
+            return InstantVfx.Create(() => view.UpdateCost(view.GetUseCostList(Cost), true, playEffect, isForceUpdate, false));
+        }
+
+        /// <summary>
+        /// The card acts once and leaves (a spell); followers and amulets stay in play.
+        /// </summary>
+        public bool IsActionCard { get { return IsSpell; } }
+
+        /// <summary>
+        /// The card's in-play model goes (it leaves play).
+        /// </summary>
+        public VfxBase RemoveFromInPlay()
+        {
+            var view = BattleCardView;
+            if (view == null)
+                return NullVfx.GetInstance();
+            return InstantVfx.Create(() => view.InPlayModelActive = false);
+        }
+
+        /// <summary>
+        /// A card drawn into a full hand is destroyed: its view goes and its resources are freed.
+        /// </summary>
+        public VfxBase DestroyInHand()
+        {
+            var view = BattleCardView;
+            if (view == null)
+                return NullVfx.GetInstance();
+            return SequentialVfxPlayer.Create(
+                InstantVfx.Create(() =>
+                {
+                    if (view.GameObject != null)
+                        view.GameObject.SetActive(false);
+                }),
+                view.UnloadResource());
+        }
+
+        public bool HasUnionBurst { get { return Skills.Any(s => s.SkillName == "union_burst"); } }
+
+        public bool HasSuperSkyboundArt { get { return Skills.Any(s => s.SkillName == "super_skybound_art"); } }
+
+        public bool HasSkillStackWhiteRitual { get { return Skills.Any(s => s is Skill_stack_white_ritual); } }
+
+        /// <summary>
+        /// The description the side log shows for the card as it is now (evolved or not).
+        /// </summary>
+        public string GetCardSkillDescription(BattlePlayerBase.SideLogInfo sideLogInfo)
+        {
+            return IsEvolution ? EvoSkillDescription(sideLogInfo) : SkillDescription(sideLogInfo);
+        }
+
         public void FlagCardAsDestroyedByKiller()
         {
             DeathType.DestroyedByKiller = true;

@@ -104,6 +104,14 @@ namespace Wizard.Battle.Card
             public int MaxLifeBefore;
             public int MaxLifeAfter;
 
+            // The card's attack and max life without buffs, to tell buffs from debuffs.
+            public int BaseAtk;
+            public int BaseHealth;
+
+            public int CurrentAtk { get { return AtkAfter; } }
+            public int CurrentHealth { get { return LifeAfter; } }
+            public int MaxHealth { get { return MaxLifeAfter; } }
+
             public bool IsAtkUp { get { return AtkAfter > AtkBefore; } }
             public bool IsAtkDown { get { return AtkAfter < AtkBefore; } }
             public bool IsLifeUp { get { return MaxLifeAfter > MaxLifeBefore || LifeAfter > LifeBefore; } }
