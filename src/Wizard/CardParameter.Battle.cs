@@ -10,36 +10,62 @@ namespace Wizard
     public partial class CardParameter
     {
         /// <summary>
-        /// The effect and sound of a follower's attack, before and after it evolves.
+        /// The effect of a follower's attack (its path, sound, how long it flies, its engine and
+        /// how it moves), before and after it evolves.
         /// </summary>
         public class AttackEffectParameter
         {
-            private readonly string _effectPath;
-            private readonly string _se;
-            private readonly string _evoEffectPath;
-            private readonly string _evoSe;
-
-            public AttackEffectParameter(string effectPath, string se, string evoEffectPath, string evoSe)
+            /// <summary>One side's attack effect.</summary>
+            public class Effect
             {
-                _effectPath = effectPath ?? string.Empty;
-                _se = se ?? string.Empty;
+                public string Path = string.Empty;
+                public string Se = string.Empty;
+                public float Time;
+                public EffectMgr.EngineType EngineType;
+                public EffectMgr.MoveType MoveType;
+            }
+
+            private readonly Effect _normal;
+            private readonly Effect _evolve;
+
+            public AttackEffectParameter(Effect normal, Effect evolve)
+            {
+                _normal = normal ?? new Effect();
                 // An evolved follower without its own attack effect keeps the normal one.
-                _evoEffectPath = string.IsNullOrEmpty(evoEffectPath) ? _effectPath : evoEffectPath;
-                _evoSe = string.IsNullOrEmpty(evoSe) ? _se : evoSe;
+                _evolve = evolve == null || string.IsNullOrEmpty(evolve.Path) ? _normal : evolve;
             }
 
-            public string GetEffectPath(bool isEvolve)
+            private Effect Of(bool isEvolve)
             {
-                return isEvolve ? _evoEffectPath : _effectPath;
+                return isEvolve ? _evolve : _normal;
             }
 
-            public string GetSe(bool isEvolve)
+            public string GetEffectPath(bool isEvolve) { return Of(isEvolve).Path; }
+
+            public string GetSe(bool isEvolve) { return Of(isEvolve).Se; }
+
+            public float GetTime(bool isEvolve) { return Of(isEvolve).Time; }
+
+            public EffectMgr.EngineType GetEffectEnginType(bool isEvolve) { return Of(isEvolve).EngineType; }
+
+            public EffectMgr.MoveType GetMoveType(bool isEvolve) { return Of(isEvolve).MoveType; }
+
+            // The columns prefix + "effect", "se", "time", "engine", "move" of the card master.
+            public static Effect Read(Func<string, string> col, string prefix)
             {
-                return isEvolve ? _evoSe : _se;
+                var effect = new Effect { Path = col(prefix + "effect") ?? string.Empty, Se = col(prefix + "se") ?? string.Empty };
+                float.TryParse(col(prefix + "time"), System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out effect.Time);
+                string engine = col(prefix + "engine");
+                if (!string.IsNullOrEmpty(engine))
+                    effect.EngineType = EffectMgr.ToStrEngineType(engine.ToUpperInvariant());
+                string move = col(prefix + "move");
+                if (!string.IsNullOrEmpty(move))
+                    effect.MoveType = EffectMgr.ToStrMoveType(move.ToUpperInvariant());
+                return effect;
             }
         }
 
-        public AttackEffectParameter AtkEffectParameter { get; protected set; } = new AttackEffectParameter("", "", "", "");
+        public AttackEffectParameter AtkEffectParameter { get; protected set; } = new AttackEffectParameter(null, null);
 
         public string[] EvoSkillEffectPath { get; protected set; } = new string[0];
 
@@ -124,7 +150,7 @@ namespace Wizard
 
         private void ReadBattleColumns(Func<string, string> col)
         {
-            AtkEffectParameter = new AttackEffectParameter(col("atk_effect"), col("atk_se"), col("evo_atk_effect"), col("evo_atk_se"));
+            AtkEffectParameter = new AttackEffectParameter(AttackEffectParameter.Read(col, "atk_"), AttackEffectParameter.Read(col, "evo_atk_"));
             EvoSkillEffectPath = List(col, "evo_skill_effect", EvoSkillEffectPath);
             EvoSkillSe = List(col, "evo_skill_se", EvoSkillSe);
             float time;
