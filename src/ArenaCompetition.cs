@@ -97,6 +97,15 @@ public class ArenaCompetition : ArenaEntryDataBase
 	/// RemainingSinceTime).
 	/// </summary>
 	public double EntryRemainingUnixTime { get; private set; }
+
+	//! The end of the current round (unix time).
+	public double RemainingUnixTime { get; private set; }
+
+	//! Whether the entry period is over, on the server's clock.
+	public bool IsEntryTimeEnd
+	{
+		get { return RemainingServerUnixTime + (Time.realtimeSinceStartup - RemainingSinceTime) >= EntryRemainingUnixTime; }
+	}
 	public double RemainingServerUnixTime { get; private set; }
 	public float RemainingSinceTime { get; private set; }
 
@@ -154,6 +163,7 @@ public class ArenaCompetition : ArenaEntryDataBase
 		MaxLoseCount = info.GetValueOrDefault("max_lose_count", 0);
 		MaxFreebieChallengeCount = info.GetValueOrDefault("max_freebie_challenge_count", 0);
 		EntryRemainingUnixTime = info.GetValueOrDefault("entry_end_unix_time", 0L);
+		RemainingUnixTime = info.GetValueOrDefault("round_end_unix_time", 0L);
 		JsonData rewards;
 		if (info.TryGetValue("entry_reward_list", out rewards) && rewards != null && rewards.IsArray)
 		{
