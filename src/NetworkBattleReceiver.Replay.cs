@@ -12,7 +12,7 @@ public partial class NetworkBattleReceiver
     /// key 0 holds its ReplayOperationType and key 1 whether it is the player's; a card object
     /// holds its id under 0, its index under 1 and whether it is the player's under 2, so those
     /// names share numbers. The numbers below 120 are the ones the recorder also writes by number
-    /// (4 a card's cost, 17/18 a field card's skill effects and induction number, 37 a card's name, 43/44/47 the
+    /// (17/18 a field card's skill effects and induction number, 37 a card's name, 43/44/47 the
     /// cemetery, deck and hand counts of a status panel, 49/50 the two sides' status, 52 the deck,
     /// 70 the attached cards, 104 the fusion cards, 119 the metamorphose count); the keys only
     /// written by name take the numbers from 120, clear of them.
@@ -26,7 +26,6 @@ public partial class NetworkBattleReceiver
         CardInfo_Index = 1,
         IsPlayer = 2,
         CardInfo_IsSelf = 2,
-        Card_Cost = 4,
         InplaySkillEffectList = 17,
         InductionNumber = 18,
         Card_Name = 37,
@@ -134,43 +133,14 @@ public partial class NetworkBattleReceiver
         /// <summary>A hand card's state (hand info steps): whether it can be played and the frame it shows.</summary>
         public bool IsPlayable;
         public Wizard.Battle.View.HandCardFrameEffectType FrameEffectType = Wizard.Battle.View.HandCardFrameEffectType.NONE;
-
-        public CardInfo()
-        {
-        }
-
-        /// <summary>Reads a card entry written with ReplayCardInfoKeyType keys; missing keys keep their defaults.</summary>
-        public CardInfo(JsonData data)
-        {
-            Index = GetInt(data, ReplayCardInfoKeyType.Index, 0);
-            Id = GetInt(data, ReplayCardInfoKeyType.Card_Id, 0);
-            IsSelf = GetInt(data, ReplayCardInfoKeyType.IsPlayer, 0) == 1;
-            Cost = GetInt(data, ReplayCardInfoKeyType.Card_Cost, 0);
-            InductionNumber = GetInt(data, ReplayCardInfoKeyType.InductionNumber, 0);
-            Attackable = GetInt(data, ReplayCardInfoKeyType.CanAttack, 0) == 1;
-            IsCantAttackClass = GetInt(data, ReplayCardInfoKeyType.CanAttackClass, 0) == 1;
-            string listKey = ((int)ReplayCardInfoKeyType.InplaySkillEffectList).ToString();
-            if (data != null && data.IsObject && data.ContainsKey(listKey) && data[listKey] != null && data[listKey].IsArray)
-            {
-                for (int i = 0; i < data[listKey].Count; i++)
-                {
-                    InplaySkillEffectList.Add((int)data[listKey][i]);
-                }
-            }
-        }
     }
 
-    /// <summary>The effect a replay step shows, as the recorder wrote it (resource path, engine, motion, time).</summary>
+    /// <summary>The effect a replay step shows, as the recorder wrote it: its resource, how long it plays, whether at the targets.</summary>
     public class EffectInfo
     {
         public string EffectPath;
-        public EffectMgr.EngineType EngineType;
-        public EffectMgr.MoveType MoveType;
-        public EffectMgr.TargetType TargetType;
         public float WaitSeconds;
-        public bool FollowInHand;
         public bool IsTargetPosition;
-        public bool IsWhenFusioned;
 
         public bool HasEffect
         {
@@ -181,10 +151,6 @@ public partial class NetworkBattleReceiver
     /// <summary>A skill that a replay step shows in the side log.</summary>
     public class SideLogSkillInfo
     {
-        public string CardName;
-        public bool IsPlayer;
-        public bool IsEvolve;
-
         /// <summary>True when the skill's card was still in the deck when the skill worked.</summary>
         public bool IsInDeck;
     }

@@ -73,6 +73,15 @@ namespace Wizard.Battle.Player
             }
         }
 
+        /// <summary>The other side (as the side classes of replays name it).</summary>
+        protected BattlePlayerBase _opponentBattlePlayer
+        {
+            get { return Opponent; }
+        }
+
+        /// <summary>The block on touching the hand a side keeps while its turn's effects play.</summary>
+        protected CanNotTouchCardVfx _canNotTouchCardVfx;
+
         private bool _isTurnStartEffectNotFinished;
 
         /// <summary>The status panel (PP, EP, deck, cemetery) of this side's view.</summary>
@@ -108,6 +117,9 @@ namespace Wizard.Battle.Player
         {
             get { return _isTurnStartEffectNotFinished; }
         }
+
+        /// <summary>The turn is being ended because its time ran out (set by the turn timer while it ends the turn).</summary>
+        public bool IsTimeOverTurnEndProcessing { get; set; }
 
         /// <summary>The player has had a turn (the battle buttons answer from then on).</summary>
         public bool _isPlayerActive;
@@ -348,12 +360,6 @@ namespace Wizard.Battle.Player
         public void ApplyFixedUseCostInfo()
         {
             UpdateHandCardsCost(false);
-        }
-
-        /// <summary>Rebuilds the side's screen after a recovered battle (hand focused on the player's own turn).</summary>
-        public VfxBase Recovery()
-        {
-            return BattleView != null ? BattleView.Recovery(IsFirst, IsPlayer && IsSelfTurn) : NullVfx.GetInstance();
         }
 
         /// <summary>Seconds the hand's view takes to make room for cards joining it.</summary>
