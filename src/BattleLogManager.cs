@@ -105,12 +105,12 @@ public partial class BattleLogManager
         _entries.Add(new LogEntry("clear_destroyed", null, skill, 0, player.IsPlayer));
     }
 
-    public void AddLogGiveWhiteRitualStack(BattleCardBase card, int count, SkillBase skill)
+    public void AddLogGiveWhiteRitualStack(int count, BattleCardBase card, SkillBase skill)
     {
         Add("give_white_ritual", new[] { card }, skill, count);
     }
 
-    public void AddLogDepriveWhiteRitualStack(BattleCardBase card, int count, SkillBase skill)
+    public void AddLogDepriveWhiteRitualStack(int count, BattleCardBase card, SkillBase skill)
     {
         Add("deprive_white_ritual", new[] { card }, skill, count);
     }

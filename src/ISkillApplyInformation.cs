@@ -100,4 +100,13 @@ public interface ISkillApplyInformation
 
     /// <summary>Sets the abilities a replay recorded for the card (ReplayInplaySkillEffectType values).</summary>
     VfxBase UpdateAllSkillEffectInReplay(List<int> inplaySkillEffectList, int inductionNumber, bool isEvolve = false, bool isRecovery = false);
+
+    /// <summary>The count a union burst (skybound art, super skybound art) still waits for, after the modifiers.</summary>
+    int UnionBurstCount { get; }
+    int SkyboundArtCount { get; }
+    int SuperSkyboundArtCount { get; }
+
+    VfxBase GiveUnionBurstCount(ICardUnionBurstCountModifier modifier);
+    VfxBase GiveSkyboundArtCount(ICardSkyboundArtCountModifier modifier);
+    VfxBase GiveSuperSkyboundArtCount(ICardSuperSkyboundArtCountModifier modifier);
 }
