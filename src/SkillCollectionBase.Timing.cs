@@ -21,6 +21,15 @@ public partial class SkillCollectionBase
         }
     }
 
+    /// <summary>A collection of the given skills, in their order (e.g. the evolve skills of a card).</summary>
+    public static SkillCollectionBase Of(System.Collections.Generic.IEnumerable<SkillBase> skills)
+    {
+        var collection = new SkillCollectionBase();
+        foreach (var skill in skills)
+            collection.Add(skill);
+        return collection;
+    }
+
     private SkillTimingInfo _timingInfo;
 
     public SkillTimingInfo _skillTimingInfo

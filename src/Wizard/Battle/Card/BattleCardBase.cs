@@ -220,7 +220,7 @@ namespace Wizard.Battle.Card
         /// <summary>
         /// The skills the card got by evolving.
         /// </summary>
-        public IEnumerable<SkillBase> EvolutionSkills { get { return _skills.Where(s => s.SkillPrm.isEvolveSkill); } }
+        public SkillCollectionBase EvolutionSkills { get { return SkillCollectionBase.Of(_skills.Where(s => s.SkillPrm.isEvolveSkill)); } }
 
         /// <summary>
         /// One-time handlers called when the card loses its skills (leaving play, being
