@@ -73,7 +73,7 @@ public interface ISkillApplyInformation
     List<ICardLifeModifier> LifeModifierList { get; }
     List<NotConsumeEpModifierInfo> NotConsumeEpModifierInfoList { get; }
     List<FusionIngredientInfo> FusionIngredients { get; }
-    List<SkillBase> NotBeAttackedInfoList { get; }
+    List<BuffInfo> NotBeAttackedInfoList { get; }
     bool IsShortageDeckWin { get; }
     bool IsSkillCantAtkAll { get; }
     bool IsUntouchable { get; }

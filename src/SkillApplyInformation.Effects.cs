@@ -59,8 +59,8 @@ public partial class SkillApplyInformation
     public List<NotConsumeEpModifierInfo> NotConsumeEpModifierInfoList { get; } = new List<NotConsumeEpModifierInfo>();
     public List<FusionIngredientInfo> FusionIngredients { get; } = new List<FusionIngredientInfo>();
 
-    /// <summary>The skills that keep this card from being attacked.</summary>
-    public List<SkillBase> NotBeAttackedInfoList { get; } = new List<SkillBase>();
+    /// <summary>The buffs that keep this card from being attacked.</summary>
+    public List<BuffInfo> NotBeAttackedInfoList { get; } = new List<BuffInfo>();
 
     /// <summary>Locks on playing cards this leader's skills set; each tells whether it forbids a card.</summary>
     public List<Func<BattleCardBase, bool>> CantPlayFilterList { get; } = new List<Func<BattleCardBase, bool>>();
@@ -162,7 +162,7 @@ public partial class SkillApplyInformation
         _reflectionClass = has(NetworkBattleReceiver.ReplayInplaySkillEffectType.ReflectionClass);
         NotBeAttackedInfoList.Clear();
         if (has(NetworkBattleReceiver.ReplayInplaySkillEffectType.NotBeAttacked) > 0)
-            NotBeAttackedInfoList.Add(null);
+            NotBeAttackedInfoList.Add(new BuffInfo(null, _card, _card));
         InductionNumber = inductionNumber;
         return Done();
     }

@@ -21,6 +21,7 @@ public class Skill_fusion : SkillBase
         {
             hand.Remove(card);
             owner.SkillApplyInformation.FusionIngredients.Add(new FusionIngredientInfo(card));
+            owner.FusionIngredients.Add(card);
         }
         IsActivity = ingredients.Count > 0;
         CallOnUpdateSkillEffect(ingredients, true);

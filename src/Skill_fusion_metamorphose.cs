@@ -39,6 +39,7 @@ public class Skill_fusion_metamorphose : SkillBase
         {
             var newCard = SkillPrm.selfBattlePlayer.CreateNextIndexCard(MetamorphoseId);
             newCard.SkillApplyInformation.FusionIngredients.AddRange(owner.SkillApplyInformation.FusionIngredients);
+            newCard.Place = BattleCardBase.CardPlace.Hand;
             hand[index] = newCard;
             changed.Add(newCard);
         }

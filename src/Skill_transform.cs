@@ -29,6 +29,7 @@ public class Skill_transform : SkillBase
             if (index < 0 || TransformId == 0)
                 continue;
             var newCard = card.SelfBattlePlayer.CreateNextIndexCard(TransformId);
+            newCard.Place = BattleCardBase.CardPlace.Hand;
             hand[index] = newCard;
             transformed.Add(newCard);
         }

@@ -26,6 +26,7 @@ public class Skill_update_deck : SkillBase
         foreach (var id in Enumerable.Range(0, count).SelectMany(_ => ids))
         {
             var card = player.CreateNextIndexCard(id);
+            card.Place = BattleCardBase.CardPlace.Deck;
             deck.Insert(random.Next(deck.Count + 1), card);
             added.Add(card);
         }
