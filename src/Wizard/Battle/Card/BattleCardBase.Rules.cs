@@ -493,12 +493,6 @@ namespace Wizard.Battle.Card
                 view.UnloadResource());
         }
 
-        public bool HasUnionBurst { get { return Skills.Any(s => s.SkillName == "union_burst"); } }
-
-        public bool HasSuperSkyboundArt { get { return Skills.Any(s => s.SkillName == "super_skybound_art"); } }
-
-        public bool HasSkillStackWhiteRitual { get { return Skills.Any(s => s is Skill_stack_white_ritual); } }
-
         /// <summary>
         /// The description the side log shows for the card as it is now (evolved or not).
         /// </summary>
