@@ -14,6 +14,13 @@ public class BattleEnemy : BattlePlayerBase
         EnableEnemyAI = true;
     }
 
+    /// <summary>The opposing side shown by the battle camera on the field, with its kind of opponent's options.</summary>
+    public BattleEnemy(BattleManagerBase battleMgr, BattleCamera battleCamera, BackGroundBase backGround, Wizard.Battle.IInnerOptionsBuilder innerOptionsBuilder)
+        : base(battleMgr, false, backGround, innerOptionsBuilder)
+    {
+        EnableEnemyAI = true;
+    }
+
     /// <summary>Starts the enemy's turn (network battles start turns under their control); log says why.</summary>
     public virtual VfxBase StartTurnControl(string log = "")
     {

@@ -59,7 +59,7 @@ public abstract partial class BattleManagerBase
 
     public VfxMgr VfxMgr { get; protected set; }
 
-    public OperateMgr OperateMgr { get; private set; }
+    public OperateMgr OperateMgr { get; protected set; }
 
     public EnemyAI EnemyAI { get; protected set; }
 
@@ -190,6 +190,7 @@ public abstract partial class BattleManagerBase
         IsFirst = isFirst;
         BattlePlayer = CreateBattlePlayer();
         BattleEnemy = CreateBattleEnemy();
+        OnBattlePlayersCreated();
         BattlePlayer.Setup(BattleEnemy, playerClan, playerDeck, isFirst);
         BattleEnemy.Setup(BattlePlayer, enemyClan, enemyDeck, !isFirst);
         BattlePlayer.SetupCards();
@@ -202,6 +203,13 @@ public abstract partial class BattleManagerBase
         IsBattleEnd = false;
         BattleResult = BATTLE_RESULT_TYPE.NONE;
         OnSetupBattle();
+    }
+
+    /// <summary>
+    /// Both sides exist (before their decks are built); kinds of battle hook their events here.
+    /// </summary>
+    protected virtual void OnBattlePlayersCreated()
+    {
     }
 
     /// <summary>

@@ -11,6 +11,12 @@ public class BattlePlayer : BattlePlayerBase
     {
     }
 
+    /// <summary>The player's side shown by the battle camera on the field, with its options.</summary>
+    public BattlePlayer(BattleManagerBase battleMgr, BattleCamera battleCamera, BackGroundBase backGround, Wizard.Battle.IInnerOptionsBuilder innerOptionsBuilder)
+        : base(battleMgr, true, backGround, innerOptionsBuilder)
+    {
+    }
+
     /// <summary>Starts the player's turn (network battles start turns under their control); log says why.</summary>
     public virtual VfxBase StartTurnControl(string log = "")
     {

@@ -18,6 +18,7 @@ public partial class NetworkBattleManagerBase
         BattleResourceMgr = contentsCreator.CreateResourceMgr();
         PhaseCreator = contentsCreator.CreatePhaseCreator(this);
         RecoveryRecordManager = contentsCreator.RecoveryRecordManager;
+        ReplayRecordManager = contentsCreator.ReplayRecordManager;
         NetworkBattleManagerSetup();
     }
 

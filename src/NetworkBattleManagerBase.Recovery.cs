@@ -61,7 +61,7 @@ public partial class NetworkBattleManagerBase
     protected NetworkTouchControl networkTouchControl;
 
     /// <summary>The time limit of the player's turn (null until the battle screen makes it).</summary>
-    protected TurnEndTimeController turnEndTimeController;
+    public TurnEndTimeController turnEndTimeController;
 
     /// <summary>One frame: the battle, then the player's turn time.</summary>
     public override void Update(float dt)
@@ -115,7 +115,7 @@ public partial class NetworkBattleManagerBase
     /// Follows the connection of both ends: while the player's own connection is lost the
     /// disconnection checkers count (panel, then loss); the opponent's state shows on its panel.
     /// </summary>
-    protected void SettingOpponentAliveEvent()
+    public void SettingOpponentAliveEvent()
     {
         var agent = Wizard.ToolboxGame.RealTimeNetworkAgent;
         if (agent == null)

@@ -167,7 +167,7 @@ public partial class NetworkBattleManagerBase : BattleManagerBase
     }
 
     /// <summary>The player retires: the opponent is told, then the rules end the battle.</summary>
-    public virtual void PlayRetire()
+    public override void PlayRetire()
     {
         NetworkSender.SendRetire();
         Retire();

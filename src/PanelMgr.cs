@@ -54,6 +54,8 @@ public class PanelMgr : MonoBehaviour
         None,
         SelectMaxFourFusionCard = SelectTargetCardOver,
         SelectLessThanFourFusionCard = SelectTargetCard,
+        SELECT_ENEMY_CARD_LONG = SelectTargetCardOver,
+        SELECT_ENEMY_CARD = SelectTargetCard,
     }
 
     /// <summary>

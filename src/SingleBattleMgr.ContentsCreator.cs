@@ -17,5 +17,6 @@ public partial class SingleBattleMgr
         BattleResourceMgr = contentsCreator.CreateResourceMgr();
         PhaseCreator = contentsCreator.CreatePhaseCreator(this);
         RecoveryRecordManager = contentsCreator.RecoveryRecordManager;
+        ReplayRecordManager = contentsCreator.ReplayRecordManager;
     }
 }

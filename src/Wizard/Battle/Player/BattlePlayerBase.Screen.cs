@@ -129,8 +129,23 @@ namespace Wizard.Battle.Player
         /// <summary>The detail shows a buff's details (set while the log's buff detail is open).</summary>
         public bool IsShowBuffDetail { get; set; }
 
-        /// <summary>The leader's emotes; replaced by the screen when it builds the side.</summary>
-        public IEmotion Emotion { get; set; } = new NullPlayerEmotion();
+        private IEmotion _emotion;
+
+        /// <summary>
+        /// The leader's emotes; replaced by the screen when it builds the side. A side made with
+        /// inner options builds them from its options once its class card has a view.
+        /// </summary>
+        public IEmotion Emotion
+        {
+            get
+            {
+                if (_emotion == null && InnerOptionsBuilder != null && Class != null && Class.ClassBattleCardView != null)
+                    _emotion = IsPlayer ? InnerOptionsBuilder.CreatePlayerEmotion(Class.ClassBattleCardView) : InnerOptionsBuilder.CreateEnemyEmotion(Class.ClassBattleCardView);
+                return _emotion ?? (_emotion = new NullPlayerEmotion());
+            }
+            set { _emotion = value; }
+        }
+
 
         /// <summary>The emotes that count how many were played (the player's side).</summary>
         public IPlayerEmotion PlayerEmotion

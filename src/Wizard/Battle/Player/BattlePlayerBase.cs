@@ -397,7 +397,7 @@ namespace Wizard.Battle.Player
         /// <summary>
         /// The hand's costs follow the cards' parameters; this tells the screen to show them again.
         /// </summary>
-        public VfxBase UpdateHandCardsCost(bool isPlayEffect)
+        public VfxBase UpdateHandCardsCost(bool isPlayEffect = true)
         {
             if (OnUpdateHandCardsCost != null)
                 OnUpdateHandCardsCost(_hand.ToList(), isPlayEffect);

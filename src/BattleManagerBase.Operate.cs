@@ -1,0 +1,171 @@
+using System.Collections.Generic;
+using UnityEngine;
+using Wizard.Battle.Phase;
+using Wizard.Battle.Replay;
+
+/// <summary>
+/// What the battle screen asks of the battle: whether the player may operate, the mulligan
+/// submit, retiring, the cards a transformation shows, the screen objects (alert, particle
+/// camera, card place) and the field the battle is played on.
+/// </summary>
+public abstract partial class BattleManagerBase
+{
+    /// <summary>Where a card is added to a side: the index it takes (-1: the side's next index).</summary>
+    public class IndexInfo
+    {
+        public int AddIndex { get; private set; }
+
+        public IndexInfo(int addIndex = -1)
+        {
+            AddIndex = addIndex;
+        }
+    }
+
+    /// <summary>A card a skill or a message makes: its id, side, and how it comes into the battle.</summary>
+    public class CardCreateInfo
+    {
+        public int Id { get; private set; }
+
+        public bool IsPlayer { get; private set; }
+
+        /// <summary>The card is made for cards chosen by the skill (it is not seen by the opponent yet).</summary>
+        public bool IsChosen { get; private set; }
+
+        public NetworkBattleDefine.NetworkCardPlaceState PlaceState { get; private set; }
+
+        public bool IsFusion { get; private set; }
+
+        /// <summary>The skill that makes the card (null: a message or the rules).</summary>
+        public SkillBase Skill { get; private set; }
+
+        public CardCreateInfo(int id, bool isPlayer, bool isChosen, NetworkBattleDefine.NetworkCardPlaceState placeState, bool isFusion = false, SkillBase skill = null)
+        {
+            Id = id;
+            IsPlayer = isPlayer;
+            IsChosen = isChosen;
+            PlaceState = placeState;
+            IsFusion = isFusion;
+            Skill = skill;
+        }
+    }
+
+    private int _backgroundId = int.MinValue;
+    private PanelMgr _panelMgr;
+    private readonly List<BattleCardBase> _mulliganSwapCards = new List<BattleCardBase>();
+
+    /// <summary>The player cannot operate: the battle is paused or over, or the connection is lost.</summary>
+    public bool IsStopOperate
+    {
+        get { return IsPaused || IsBattleEnd || (TouchControl != null && TouchControl.IsDisconnect); }
+    }
+
+    /// <summary>The player's turn is over (it is the opponent's turn, or the battle ended).</summary>
+    public bool IsTurnEnd
+    {
+        get { return IsBattleEnd || BattlePlayer == null || !BattlePlayer.IsSelfTurn; }
+    }
+
+    /// <summary>The mulligan is over once the main phase has come or a turn has started.</summary>
+    public bool IsMulliganEnd
+    {
+        get { return CurrentTurn > 0 || _currentPhase is MainPhase; }
+    }
+
+    /// <summary>The hand cards the player marked to give back in the mulligan.</summary>
+    public List<BattleCardBase> MulliganSwapCards { get { return _mulliganSwapCards; } }
+
+    /// <summary>The player submits the mulligan: the marked cards go back and new ones are drawn.</summary>
+    public virtual void MulliganSubmit()
+    {
+        var phase = _currentPhase as MulliganPhase;
+        if (phase == null || IsMulliganEnd)
+            return;
+        phase.SetPlayerSwapCards(_mulliganSwapCards);
+        _mulliganSwapCards.Clear();
+    }
+
+    /// <summary>Makes the battle's OperateMgr (a recovered battle makes a new one when it goes on live).</summary>
+    protected virtual OperateMgr CreateOperateMgr()
+    {
+        return new OperateMgr(this);
+    }
+
+    /// <summary>The player retires from the menu (network battles tell the opponent first).</summary>
+    public virtual void PlayRetire()
+    {
+        Retire();
+    }
+
+    /// <summary>
+    /// The card a transformation would make of originalCard (cardId, on the given side), built
+    /// so its look can be loaded and shown; it shares the view of the card it comes from and does
+    /// not take a new index of the side.
+    /// </summary>
+    public BattleCardBase CreateTransformCardRegisterVfx(BattleCardBase originalCard, int cardId, bool isPlayer, SkillBase skill = null, bool isRecoveryFinish = false, bool isResourceOnly = false)
+    {
+        var player = GetBattlePlayer(isPlayer);
+        var prm = CardBasePrm.GetFromMaster(cardId);
+        if (prm == null)
+            return originalCard;
+        int index = originalCard != null ? originalCard.Index : -1;
+        var card = new BattleCardBase(new BattleCardBase.BuildInfo(prm, isPlayer, index, player.ResourceMgr));
+        card.Setup(player, player.Opponent);
+        if (originalCard != null)
+        {
+            card.Place = originalCard.Place;
+            card.BattleCardView = originalCard.BattleCardView;
+        }
+        return card;
+    }
+
+    /// <summary>The label of the alert panel.</summary>
+    public UILabel AlertDialogueLabel
+    {
+        get { return AlertDialogue.GetComponent<NguiObjs>().labels[0]; }
+    }
+
+    /// <summary>The alert panel's manager (the one on the alert panel unless the scene sets another).</summary>
+    public PanelMgr PanelMgr
+    {
+        get
+        {
+            if (_panelMgr == null && AlertDialogue != null)
+                _panelMgr = AlertDialogue.GetComponent<PanelMgr>();
+            return _panelMgr;
+        }
+        set { _panelMgr = value; }
+    }
+
+    /// <summary>The camera that draws particles over the board (set by the battle scene).</summary>
+    public UnityEngine.Camera SubParticleCamera { get; set; }
+
+    /// <summary>The place the player's cards are put under while they move (set by the battle scene).</summary>
+    public GameObject PCardPlace { get; set; }
+
+    /// <summary>The recorder of the battle for replays (null: not recorded).</summary>
+    public IReplayRecordManager ReplayRecordManager { get; set; }
+
+    /// <summary>The replay recorder starts filtering what it writes of both sides.</summary>
+    public void SetupReplayBattleInfoFilter()
+    {
+        if (ReplayRecordManager != null)
+            ReplayRecordManager.SetupBattleInfoFilter();
+    }
+
+    /// <summary>The field the battle is played on (chosen once, by the kind of battle).</summary>
+    public int BackgroundId
+    {
+        get
+        {
+            if (_backgroundId == int.MinValue)
+                _backgroundId = CreateBackgroundId();
+            return _backgroundId;
+        }
+    }
+
+    /// <summary>Chooses the field; -1: none chosen (the screen's default).</summary>
+    protected virtual int CreateBackgroundId()
+    {
+        return -1;
+    }
+}
