@@ -320,8 +320,8 @@ namespace Wizard.Battle.View
             IEnumerable<SkillBase> skills = card.Skills.Where(x => x.IsChoiceType || x is Skill_choice);
             foreach (var x in skills)
             {
-                BattlePlayer selfPlayer = x.SkillPrm.selfBattlePlayer;
-                BattlePlayer oppPlayer = x.SkillPrm.opponentBattlePlayer;
+                BattlePlayerBase selfPlayer = x.SkillPrm.selfBattlePlayer;
+                BattlePlayerBase oppPlayer = x.SkillPrm.opponentBattlePlayer;
                 BattlePlayerReadOnlyInfoPair playerPair = new BattlePlayerReadOnlyInfoPair(selfPlayer, oppPlayer);
                 var selectCards = x.GetSelectableCards(playerPair, new SkillConditionCheckerOption(), false, null);
                 foreach(BattleCardBase card_ in selectCards)

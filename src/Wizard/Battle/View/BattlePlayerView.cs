@@ -537,7 +537,7 @@ namespace Wizard.Battle.View
 
             // This path is skipped while a touch-blocking vfx is active, so no drag starts during
             // a blocked state.
-            moveCardVfx.Register(new StartCardMoveVfx(moveCard, _battlePlayer, isEffectAndSoundOn));
+            moveCardVfx.Register(new StartCardMoveVfx(moveCard, (BattlePlayer)_battlePlayer, isEffectAndSoundOn));
             BattleMgr.VfxMgr.RegisterImmediateVfx(moveCardVfx);
 
             OnStartMoveCard.Call();
