@@ -136,6 +136,9 @@ public abstract partial class BattleManagerBase
         set { _panelMgr = value; }
     }
 
+    /// <summary>The result screen's control (set by the battle scene when it builds the result UI).</summary>
+    public BattleResultUIController BattleResultControl { get; set; }
+
     /// <summary>The camera that draws particles over the board (set by the battle scene).</summary>
     public UnityEngine.Camera SubParticleCamera { get; set; }
 
