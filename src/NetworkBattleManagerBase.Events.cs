@@ -4,7 +4,7 @@ using Wizard.Battle.View.Vfx;
 
 /// <summary>
 /// The network battle's hooks on both sides once they exist: the sides' cards are known by
-/// index, the player's turn time follows the turn, the skills the server validates are
+/// index, the skills the server validates are
 /// looked up, and a watcher's decks take the cards the server reveals.
 /// </summary>
 public partial class NetworkBattleManagerBase
@@ -31,25 +31,11 @@ public partial class NetworkBattleManagerBase
 
     private readonly Dictionary<KeyValuePair<bool, int>, BattleCardBase> _setupCards = new Dictionary<KeyValuePair<bool, int>, BattleCardBase>();
 
-    protected override void OnBattlePlayersCreated()
-    {
-        SetupEvent();
-    }
-
-    /// <summary>Hooks the battle to both sides: their cards, then the network's events.</summary>
-    protected virtual void SetupEvent()
-    {
-        SetupBattlePlayersEvent();
-        SetupNetworkEvent(IsRecovery);
-    }
-
     /// <summary>Every card of both sides passes SetupCardEvent when it is set up.</summary>
-    public virtual void SetupBattlePlayersEvent()
+    protected override void OnBattlePlayersCreated()
     {
         BattlePlayer.OnSetupCardEvent += SetupCardEvent;
         BattleEnemy.OnSetupCardEvent += SetupCardEvent;
-        BattlePlayer.Setup(BattleEnemy);
-        BattleEnemy.Setup(BattlePlayer);
     }
 
     /// <summary>A card of either side is set up: the battle knows it by side and index.</summary>
@@ -63,21 +49,6 @@ public partial class NetworkBattleManagerBase
     {
         BattleCardBase card;
         return _setupCards.TryGetValue(new KeyValuePair<bool, int>(isPlayer, index), out card) ? card : null;
-    }
-
-    /// <summary>The player's turn time runs from the player being able to act until the turn is ended.</summary>
-    protected virtual void SetupNetworkEvent(bool isRecovery)
-    {
-        BattlePlayer.OnPlayerActive += delegate
-        {
-            if (turnEndTimeController != null)
-                turnEndTimeController.StartCountDown("OnPlayerActive");
-        };
-        BattlePlayer.OnPostTurnEndComplete += delegate
-        {
-            if (turnEndTimeController != null)
-                turnEndTimeController.EndCountDown("OnTurnEndComplete");
-        };
     }
 
     /// <summary>Whether a skill of the card (index) has its condition checked by the other end.</summary>
