@@ -54,3 +54,37 @@ public class OperateReceiveChecker
         _networkBattleData = networkBattleData;
     }
 }
+
+/// <summary>
+/// The network battle's answers that kinds of network battle change: whether the connection is
+/// open, whether received operations are checked, the menu button, the opponent's retirement.
+/// </summary>
+public partial class NetworkBattleManagerBase
+{
+    /// <summary>Whether the player's connection to the battle server is up.</summary>
+    protected virtual bool isNetworkOepn()
+    {
+        var agent = Wizard.ToolboxGame.RealTimeNetworkAgent;
+        return agent != null && agent.PlayerNetworkStatus.IsAlive;
+    }
+
+    /// <summary>Whether operations received from the other end are checked (not while a recovery replays them).</summary>
+    protected virtual bool IsOperateReceiveCheck()
+    {
+        return operateReceiveChecker != null && !IsRecovery;
+    }
+
+    /// <summary>The battle menu button shows while the battle goes on.</summary>
+    public virtual void SetBattleMenuBtnVisibility()
+    {
+        if (MenuButtonObject != null)
+            MenuButtonObject.SetActive(!IsBattleEnd);
+    }
+
+    /// <summary>A side retired (isWin: the opponent did, so the player wins); the battle ends with that result.</summary>
+    public virtual void ReceiveRetire(bool isWin)
+    {
+        JudgeResultReceiveCode = isWin ? NetworkBattleReceiver.RESULT_CODE.RetireWin : NetworkBattleReceiver.RESULT_CODE.RetireLose;
+        FinishBattleEffect(false);
+    }
+}
