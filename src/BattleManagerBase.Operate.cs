@@ -118,6 +118,43 @@ public abstract partial class BattleManagerBase
         return card;
     }
 
+    /// <summary>
+    /// A card of the side with the given id and index (a card as a message or the log knows it),
+    /// joined to both sides; it is not put in any zone. cardObject is the object the screen made
+    /// for it (null: the card has none yet) and param the card's master entry as the caller read
+    /// it; the battle card itself is built from the battle's card master by id.
+    /// </summary>
+    public BattleCardBase CreateBattleCard(int id, bool isPlayer, GameObject cardObject, Wizard.CardParameter param, BattlePlayerBase player, int index)
+    {
+        var prm = CardBasePrm.GetFromMaster(id);
+        if (prm == null)
+            return null;
+        if (player == null)
+            player = GetBattlePlayer(isPlayer);
+        var card = new BattleCardBase(new BattleCardBase.BuildInfo(prm, isPlayer, index, player.ResourceMgr));
+        card.Setup(player, player.Opponent);
+        return card;
+    }
+
+    /// <summary>
+    /// A card a skill or a message makes for a side: at the index given (AddIndex), or at the
+    /// side's next index when none is given.
+    /// </summary>
+    public virtual BattleCardBase CreateBattleCardWithGameObject(CardCreateInfo info, IndexInfo indexInfo, int repeatCount = -1, bool isVirtual = false, bool isActualCard = false)
+    {
+        var player = GetBattlePlayer(info.IsPlayer);
+        if (indexInfo.AddIndex >= 0)
+            return CreateBattleCard(info.Id, info.IsPlayer, null, null, player, indexInfo.AddIndex);
+        var prm = CardBasePrm.GetFromMaster(info.Id);
+        return prm != null ? player.CreateNextIndexCard(prm) : null;
+    }
+
+    /// <summary>The card a skill turns a card into (cardId, on the side, at addIndex).</summary>
+    public virtual BattleCardBase MetamorphoseCard(int cardId, bool isPlayer, int addIndex, SkillBase skill, bool isFusion = false)
+    {
+        return CreateBattleCardWithGameObject(new CardCreateInfo(cardId, isPlayer, false, NetworkBattleDefine.NetworkCardPlaceState.None, isFusion, skill), new IndexInfo(addIndex));
+    }
+
     /// <summary>The label of the alert panel.</summary>
     public UILabel AlertDialogueLabel
     {
