@@ -1,0 +1,228 @@
+using System.Collections.Generic;
+using Wizard.Battle.Mulligan;
+using Wizard.Battle.View.Vfx;
+
+namespace Wizard.Battle.Phase
+{
+    /// <summary>
+    /// The mulligan screen as a phase: Setup opens the screen and deals the first hands; the
+    /// player's touches go through the operate control; once the mulligan manager has completed,
+    /// the main phase follows.
+    /// </summary>
+    public abstract class MulliganPhaseBase : IPhase
+    {
+        public const string MULLIGAN_INFO_PREFAB = "Prefab/UI/MulliganInfo";
+
+        protected readonly BattleManagerBase _battleMgr;
+        protected MulliganMgrBase _mulliganMgr;
+        protected MulliganOperateControl _mulliganOperateControl;
+        private bool _isDealt;
+
+        protected MulliganPhaseBase(BattleManagerBase battleMgr)
+        {
+            _battleMgr = battleMgr;
+        }
+
+        public MulliganMgrBase MulliganMgr { get { return _mulliganMgr; } }
+
+        public MulliganOperateControl OperateControl { get { return _mulliganOperateControl; } }
+
+        protected void Initialize(MulliganMgrBase mulliganMgr)
+        {
+            _mulliganMgr = mulliganMgr;
+        }
+
+        protected abstract MulliganOperateControl CreateMulliganOperateControl();
+
+        protected virtual void ShowMulliganInfo()
+        {
+            _mulliganMgr.GetMulliganInfo().Show(MulliganInfoControl.ViewType.Player);
+        }
+
+        public virtual VfxBase Setup()
+        {
+            var infoObject = GameMgr.GetIns().GetGameObjMgr().AddUIContainerChildPrefab(MULLIGAN_INFO_PREFAB);
+            var info = infoObject != null ? infoObject.GetComponent<MulliganInfoControl>() : null;
+            if (info == null && infoObject != null)
+                info = infoObject.AddComponent<MulliganInfoControl>();
+            var vfx = SequentialVfxPlayer.Create();
+            vfx.Register(_mulliganMgr.InitMulligan(info, _battleMgr.BattlePlayer.PlayerBattleView));
+            _mulliganOperateControl = CreateMulliganOperateControl();
+            if (info != null)
+                ShowMulliganInfo();
+            if (IsDealOnSetup())
+                vfx.Register(Deal());
+            return vfx;
+        }
+
+        /// <summary>A watched battle is dealt when the server says so (StartDeal).</summary>
+        protected virtual bool IsDealOnSetup()
+        {
+            return !(this is WatchMulliganPhase);
+        }
+
+        /// <summary>Deals the first hands once.</summary>
+        protected VfxBase Deal()
+        {
+            if (_isDealt)
+                return NullVfx.GetInstance();
+            _isDealt = true;
+            return _mulliganMgr.MulliganStartDraw(_battleMgr.IsFirst, _battleMgr.SkillProcessor);
+        }
+
+        /// <summary>The server's deal: both sides' first hands by card index; the cards are moved to the hands.</summary>
+        protected void StartDeal(List<int> playerCardIndexes, List<int> opponentCardIndexes)
+        {
+            TakeToHand(_battleMgr.BattlePlayer, playerCardIndexes);
+            TakeToHand(_battleMgr.BattleEnemy, opponentCardIndexes);
+            _battleMgr.VfxMgr.RegisterSequentialVfx(Deal());
+        }
+
+        private static void TakeToHand(BattlePlayerBase player, List<int> cardIndexes)
+        {
+            if (cardIndexes == null)
+                return;
+            foreach (int cardIndex in cardIndexes)
+            {
+                var card = player.DeckCardList.Find(c => c.Index == cardIndex);
+                if (card == null)
+                    continue;
+                player.DeckCardList.Remove(card);
+                player.MoveToHand(card);
+            }
+        }
+
+        public virtual VfxWith<IPhase> Update(float dt)
+        {
+            var info = _mulliganMgr.GetMulliganInfo();
+            if (info != null)
+                info.UpdateTimer(dt);
+            if (!_mulliganMgr.IsSubmitted && _isDealt && _battleMgr.AutoDecidePlayerMulligan)
+                _battleMgr.VfxMgr.RegisterSequentialVfx(_mulliganMgr.Submit(_battleMgr));
+            if (!_mulliganMgr.IsComplete)
+                return null;
+            return new VfxWith<IPhase>(NullVfx.GetInstance(), _battleMgr.PhaseCreator.CreateMainPhase());
+        }
+
+        public virtual VfxBase Teardown()
+        {
+            var info = _mulliganMgr.GetMulliganInfo();
+            if (info != null)
+                info.StopTimer();
+            return NullVfx.GetInstance();
+        }
+
+        public virtual void Pause()
+        {
+            var info = _mulliganMgr.GetMulliganInfo();
+            if (info != null)
+                info.StopTimer();
+        }
+    }
+
+    /// <summary>
+    /// The mulligan of a network battle: the player's submit goes to the server; the swaps and the
+    /// end of the mulligan come back through OperateReceive.
+    /// </summary>
+    public class NetworkMulliganPhase : MulliganPhaseBase
+    {
+        protected readonly NetworkBattleManagerBase _networkBattleMgr;
+        protected readonly NetworkBattleSender _networkBattleSender;
+        private readonly NetworkMulliganMgr _networkMulliganMgr;
+        private bool _isEventSet;
+        private bool _isSubmitEventSet;
+
+        public NetworkMulliganPhase(NetworkBattleManagerBase networkBattleMgr, NetworkBattleSender networkBattleSender) : base(networkBattleMgr)
+        {
+            _networkBattleMgr = networkBattleMgr;
+            _networkBattleSender = networkBattleSender;
+            _networkMulliganMgr = new NetworkMulliganMgr();
+            Initialize(_networkMulliganMgr);
+        }
+
+        protected override MulliganOperateControl CreateMulliganOperateControl()
+        {
+            return new MulliganOperateControl(_mulliganMgr.PlayerMlgCtrl);
+        }
+
+        public override VfxBase Setup()
+        {
+            var vfx = base.Setup();
+            MulliganEventSetting();
+            // Recovery before the submit reports the end of recovery instead and arms the submit later.
+            if (!(this is RecoveryNetworkBeforeSubmitMulliganPhase))
+                SetUpSubmitEvent();
+            return vfx;
+        }
+
+        /// <summary>Listens to the server's mulligan messages (once).</summary>
+        public void MulliganEventSetting()
+        {
+            if (_isEventSet || _networkBattleMgr.OperateReceive == null)
+                return;
+            _isEventSet = true;
+            _networkBattleMgr.OperateReceive.OnReceivePlayerMulligan += ReceivePlayerMulligan;
+            _networkBattleMgr.OperateReceive.OnReceiveOpponentMulligan += ReceiveOpponentMulligan;
+            _networkBattleMgr.OperateReceive.OnEndMulligan += EndMulligan;
+        }
+
+        /// <summary>The player's submit is sent to the server (once).</summary>
+        protected void SetUpSubmitEvent()
+        {
+            if (_isSubmitEventSet)
+                return;
+            _isSubmitEventSet = true;
+            _mulliganMgr.OnSubmit += SendSubmit;
+        }
+
+        private void SendSubmit(List<BattleCardBase> abandonCards)
+        {
+            _networkBattleSender.SendMulligan(abandonCards.ConvertAll(c => c.Index));
+        }
+
+        private VfxBase ReceivePlayerMulligan(List<int> mulliganAfterCardIndexes)
+        {
+            _mulliganMgr.PlayerMlgCtrl.SetMulliganAfterCardIndexList(mulliganAfterCardIndexes);
+            return _mulliganMgr.PlayerChangeCardVfx(_networkBattleMgr);
+        }
+
+        private VfxBase ReceiveOpponentMulligan(List<int> mulliganAfterCardIndexes)
+        {
+            var opponent = _mulliganMgr.OpponentMlgCtrl;
+            opponent.SetMulliganAfterCardIndexList(mulliganAfterCardIndexes);
+            // The cards of the first hand not named any more are the ones the opponent sent back.
+            foreach (var card in opponent.FirstDrawList)
+            {
+                if (!mulliganAfterCardIndexes.Contains(card.Index))
+                    opponent.RegisterAbandonCard(card);
+            }
+            return _mulliganMgr.EnemyChangeCardVfx(_networkBattleMgr);
+        }
+
+        private VfxBase EndMulligan()
+        {
+            var vfx = SequentialVfxPlayer.Create();
+            vfx.Register(_mulliganMgr.CompleteMulligan(_networkBattleMgr));
+            vfx.Register(_networkBattleMgr.StartBattle());
+            return vfx;
+        }
+
+        public override VfxBase Teardown()
+        {
+            var vfx = base.Teardown();
+            if (_isEventSet && _networkBattleMgr.OperateReceive != null)
+            {
+                _networkBattleMgr.OperateReceive.OnReceivePlayerMulligan -= ReceivePlayerMulligan;
+                _networkBattleMgr.OperateReceive.OnReceiveOpponentMulligan -= ReceiveOpponentMulligan;
+                _networkBattleMgr.OperateReceive.OnEndMulligan -= EndMulligan;
+                _isEventSet = false;
+            }
+            if (_isSubmitEventSet)
+            {
+                _mulliganMgr.OnSubmit -= SendSubmit;
+                _isSubmitEventSet = false;
+            }
+            return vfx;
+        }
+    }
+}
