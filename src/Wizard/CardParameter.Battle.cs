@@ -10,36 +10,62 @@ namespace Wizard
     public partial class CardParameter
     {
         /// <summary>
-        /// The effect and sound of a follower's attack, before and after it evolves.
+        /// The effect of a follower's attack (its path, sound, how long it flies, its engine and
+        /// how it moves), before and after it evolves.
         /// </summary>
         public class AttackEffectParameter
         {
-            private readonly string _effectPath;
-            private readonly string _se;
-            private readonly string _evoEffectPath;
-            private readonly string _evoSe;
-
-            public AttackEffectParameter(string effectPath, string se, string evoEffectPath, string evoSe)
+            /// <summary>One side's attack effect.</summary>
+            public class Effect
             {
-                _effectPath = effectPath ?? string.Empty;
-                _se = se ?? string.Empty;
+                public string Path = string.Empty;
+                public string Se = string.Empty;
+                public float Time;
+                public EffectMgr.EngineType EngineType;
+                public EffectMgr.MoveType MoveType;
+            }
+
+            private readonly Effect _normal;
+            private readonly Effect _evolve;
+
+            public AttackEffectParameter(Effect normal, Effect evolve)
+            {
+                _normal = normal ?? new Effect();
                 // An evolved follower without its own attack effect keeps the normal one.
-                _evoEffectPath = string.IsNullOrEmpty(evoEffectPath) ? _effectPath : evoEffectPath;
-                _evoSe = string.IsNullOrEmpty(evoSe) ? _se : evoSe;
+                _evolve = evolve == null || string.IsNullOrEmpty(evolve.Path) ? _normal : evolve;
             }
 
-            public string GetEffectPath(bool isEvolve)
+            private Effect Of(bool isEvolve)
             {
-                return isEvolve ? _evoEffectPath : _effectPath;
+                return isEvolve ? _evolve : _normal;
             }
 
-            public string GetSe(bool isEvolve)
+            public string GetEffectPath(bool isEvolve) { return Of(isEvolve).Path; }
+
+            public string GetSe(bool isEvolve) { return Of(isEvolve).Se; }
+
+            public float GetTime(bool isEvolve) { return Of(isEvolve).Time; }
+
+            public EffectMgr.EngineType GetEffectEnginType(bool isEvolve) { return Of(isEvolve).EngineType; }
+
+            public EffectMgr.MoveType GetMoveType(bool isEvolve) { return Of(isEvolve).MoveType; }
+
+            // The columns prefix + "effect", "se", "time", "engine", "move" of the card master.
+            public static Effect Read(Func<string, string> col, string prefix)
             {
-                return isEvolve ? _evoSe : _se;
+                var effect = new Effect { Path = col(prefix + "effect") ?? string.Empty, Se = col(prefix + "se") ?? string.Empty };
+                float.TryParse(col(prefix + "time"), System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out effect.Time);
+                string engine = col(prefix + "engine");
+                if (!string.IsNullOrEmpty(engine))
+                    effect.EngineType = EffectMgr.ToStrEngineType(engine.ToUpperInvariant());
+                string move = col(prefix + "move");
+                if (!string.IsNullOrEmpty(move))
+                    effect.MoveType = EffectMgr.ToStrMoveType(move.ToUpperInvariant());
+                return effect;
             }
         }
 
-        public AttackEffectParameter AtkEffectParameter { get; protected set; } = new AttackEffectParameter("", "", "", "");
+        public AttackEffectParameter AtkEffectParameter { get; protected set; } = new AttackEffectParameter(null, null);
 
         public string[] EvoSkillEffectPath { get; protected set; } = new string[0];
 
@@ -54,6 +80,48 @@ namespace Wizard
         public Vector2 EvolOffset { get; protected set; } = Vector2.zero;
 
         public EffectMgr.EngineType EvoEffectType { get; protected set; }
+
+        //! How the summon effect moves and how long it takes; the destroy effect.
+        public EffectMgr.MoveType SummonMoveType { get; protected set; }
+
+        public float SummonTime { get; protected set; }
+
+        public string DestroyEffectPath { get; protected set; } = string.Empty;
+
+        // The letters a card hash is written in, 64 of them: each one holds 6 bits of the id.
+        private const string HashDigits = "0123456789abcdefghijklmnopqrstuvwxyzABCDEFGHIJKLMNOPQRSTUVWXYZ-_";
+
+        /// <summary>
+        /// The card's id written short for deck codes; CardIdFromHashId reads it back.
+        /// </summary>
+        public string CardHashId
+        {
+            get
+            {
+                var text = new System.Text.StringBuilder();
+                int id = CardId;
+                do
+                {
+                    text.Insert(0, HashDigits[id % HashDigits.Length]);
+                    id /= HashDigits.Length;
+                }
+                while (id > 0);
+                return text.ToString();
+            }
+        }
+
+        public static int CardIdFromHashId(string hashId)
+        {
+            int id = 0;
+            foreach (char c in hashId ?? string.Empty)
+            {
+                int digit = HashDigits.IndexOf(c);
+                if (digit < 0)
+                    return 0;
+                id = id * HashDigits.Length + digit;
+            }
+            return id;
+        }
 
         public bool IsChoiceEvolutionCard { get { return IsEvolveChoiceCard; } }
 
@@ -82,7 +150,7 @@ namespace Wizard
 
         private void ReadBattleColumns(Func<string, string> col)
         {
-            AtkEffectParameter = new AttackEffectParameter(col("atk_effect"), col("atk_se"), col("evo_atk_effect"), col("evo_atk_se"));
+            AtkEffectParameter = new AttackEffectParameter(AttackEffectParameter.Read(col, "atk_"), AttackEffectParameter.Read(col, "evo_atk_"));
             EvoSkillEffectPath = List(col, "evo_skill_effect", EvoSkillEffectPath);
             EvoSkillSe = List(col, "evo_skill_se", EvoSkillSe);
             float time;
@@ -90,6 +158,12 @@ namespace Wizard
                 EvolTime = time;
             EvolTilling = Vector(col("evo_tilling"), EvolTilling);
             EvolOffset = Vector(col("evo_offset"), EvolOffset);
+            string move = col("summon_move_type");
+            if (!string.IsNullOrEmpty(move))
+                SummonMoveType = EffectMgr.ToStrMoveType(move.ToUpperInvariant());
+            if (float.TryParse(col("summon_time"), System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out time))
+                SummonTime = time;
+            DestroyEffectPath = Text(col, "destroy_effect", DestroyEffectPath);
             string engine = col("evo_effect_type");
             if (!string.IsNullOrEmpty(engine))
                 EvoEffectType = EffectMgr.ToStrEngineType(engine.ToUpperInvariant());

@@ -104,6 +104,14 @@ namespace Wizard.Battle.Card
             public int MaxLifeBefore;
             public int MaxLifeAfter;
 
+            // The card's attack and max life without buffs, to tell buffs from debuffs.
+            public int BaseAtk;
+            public int BaseHealth;
+
+            public int CurrentAtk { get { return AtkAfter; } }
+            public int CurrentHealth { get { return LifeAfter; } }
+            public int MaxHealth { get { return MaxLifeAfter; } }
+
             public bool IsAtkUp { get { return AtkAfter > AtkBefore; } }
             public bool IsAtkDown { get { return AtkAfter < AtkBefore; } }
             public bool IsLifeUp { get { return MaxLifeAfter > MaxLifeBefore || LifeAfter > LifeBefore; } }
@@ -220,7 +228,7 @@ namespace Wizard.Battle.Card
         /// <summary>
         /// The skills the card got by evolving.
         /// </summary>
-        public IEnumerable<SkillBase> EvolutionSkills { get { return _skills.Where(s => s.SkillPrm.isEvolveSkill); } }
+        public SkillCollectionBase EvolutionSkills { get { return SkillCollectionBase.Of(_skills.Where(s => s.SkillPrm.isEvolveSkill)); } }
 
         /// <summary>
         /// One-time handlers called when the card loses its skills (leaving play, being
