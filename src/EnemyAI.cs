@@ -8,7 +8,7 @@ using System.Linq;
 /// can destroy while surviving (or the biggest it can destroy at all). It ends its turn when
 /// nothing more can be done, through the same operations the player uses.
 /// </summary>
-public class EnemyAI : IEnemyAI
+public partial class EnemyAI : IEnemyAI
 {
     private const int MAX_ACTIONS_PER_TURN = 64;
 
@@ -18,9 +18,9 @@ public class EnemyAI : IEnemyAI
 
     public BattlePlayerBase Self { get { return _self; } }
 
-    public bool IsStackAction { get { return false; } }
+    public virtual bool IsStackAction { get { return _isStackAction; } }
 
-    public bool IsConnectNetwork { get; private set; }
+    public virtual bool IsConnectNetwork { get { return _isConnectNetwork; } }
 
     /// <summary>
     /// Set while the AI is taking its turn.
@@ -52,26 +52,28 @@ public class EnemyAI : IEnemyAI
     public void TurnEnd()
     {
         IsAIExecution = false;
+        StopWeakLogicTimer();
     }
 
-    public void Retire()
+    public virtual void Retire()
     {
         _isStopped = true;
         _self.BattleMgr.Retire();
     }
 
-    public void Disconnect()
+    public virtual void Disconnect()
     {
-        IsConnectNetwork = false;
+        _isConnectNetwork = false;
     }
 
-    public void Reconnect()
+    public virtual void Reconnect()
     {
-        IsConnectNetwork = true;
+        _isConnectNetwork = true;
     }
 
-    public void CleanupStackedAction()
+    public virtual void CleanupStackedAction()
     {
+        ExecuteActionOperationQueue();
     }
 
     /// <summary>The board as the AI last weighed it (see UpdateAICurrentVirtualField).</summary>
@@ -105,7 +107,12 @@ public class EnemyAI : IEnemyAI
         _self = self;
         _opponent = opponent;
         _isStopped = false;
-        _self.SelectTargetsFunc = ChooseSkillTargets;
+        _self.SelectTargetsFunc = (skill, candidates, count) =>
+        {
+            var targets = ChooseSkillTargets(skill, candidates, count);
+            OnFinishOprTargetSelect();
+            return targets;
+        };
     }
 
     public void StopEnemyAI()
@@ -123,6 +130,8 @@ public class EnemyAI : IEnemyAI
         if (mgr.IsBattleEnd || !_self.IsSelfTurn)
             return;
         IsAIExecution = true;
+        IsRunWeakLogic = true;
+        StartWeakLogicTimer();
         int actions = 0;
         while (!_isStopped && !mgr.IsBattleEnd && actions++ < MAX_ACTIONS_PER_TURN)
         {
@@ -131,8 +140,13 @@ public class EnemyAI : IEnemyAI
             ActionCount++;
         }
         IsAIExecution = false;
+        IsRunWeakLogic = false;
         if (!mgr.IsBattleEnd && _self.IsSelfTurn)
-            mgr.VfxMgr.RegisterSequentialVfx(mgr.OperateMgr.TurnEndOperation(_self.IsPlayer));
+        {
+            OnBeforeTurnEnd();
+            RegistActionOperationQueue(() => mgr.VfxMgr.RegisterSequentialVfx(mgr.OperateMgr.TurnEndOperation(_self.IsPlayer)));
+            ExecuteActionOperationQueue();
+        }
     }
 
     /// <summary>
@@ -144,7 +158,8 @@ public class EnemyAI : IEnemyAI
             .OrderByDescending(c => c.Cost).ThenByDescending(c => c.IsUnit).FirstOrDefault();
         if (play != null)
         {
-            mgr.VfxMgr.RegisterSequentialVfx(mgr.OperateMgr.PlayCard(play, _self.IsPlayer));
+            RegistActionOperationQueue(() => mgr.VfxMgr.RegisterSequentialVfx(mgr.OperateMgr.PlayCard(play, _self.IsPlayer)));
+            ExecuteActionOperationQueue();
             return true;
         }
 
@@ -152,7 +167,8 @@ public class EnemyAI : IEnemyAI
             .OrderByDescending(c => c.CanAttack()).ThenByDescending(c => c.Atk).FirstOrDefault();
         if (evolve != null)
         {
-            mgr.VfxMgr.RegisterSequentialVfx(mgr.OperateMgr.EvolutionCard(evolve, _self.IsPlayer));
+            RegistActionOperationQueue(() => mgr.VfxMgr.RegisterSequentialVfx(mgr.OperateMgr.EvolutionCard(evolve, _self.IsPlayer)));
+            ExecuteActionOperationQueue();
             return true;
         }
 
@@ -161,7 +177,9 @@ public class EnemyAI : IEnemyAI
             var target = ChooseAttackTarget(attacker);
             if (target != null)
             {
-                mgr.VfxMgr.RegisterSequentialVfx(mgr.OperateMgr.Attack(attacker, target, _self.IsPlayer));
+                RegistActionOperationQueue(() => mgr.VfxMgr.RegisterSequentialVfx(mgr.OperateMgr.Attack(attacker, target, _self.IsPlayer)));
+                ExecuteActionOperationQueue();
+                OnFinishOprAttack();
                 return true;
             }
         }
