@@ -202,12 +202,13 @@ namespace Wizard.Battle.Player
         /// </summary>
         protected virtual ClassBattleCardBase CreateClassCard(CardBasePrm prm)
         {
-            return new ClassBattleCardBase(new BattleCardBase.BuildInfo(prm, IsPlayer, _nextIndex++, ResourceMgr));
+            var buildInfo = new BattleCardBase.BuildInfo(prm, IsPlayer, _nextIndex++, ResourceMgr);
+            return IsPlayer ? new ClassBattleCardBase(buildInfo) : new EnemyClassBattleCard(buildInfo);
         }
 
         protected virtual BattleCardBase CreateCard(CardBasePrm prm)
         {
-            var card = new BattleCardBase(new BattleCardBase.BuildInfo(prm, IsPlayer, _nextIndex++, ResourceMgr));
+            var card = BattleCardBase.CreateByType(new BattleCardBase.BuildInfo(prm, IsPlayer, _nextIndex++, ResourceMgr));
             return card;
         }
 
@@ -397,7 +398,7 @@ namespace Wizard.Battle.Player
         /// <summary>
         /// The hand's costs follow the cards' parameters; this tells the screen to show them again.
         /// </summary>
-        public VfxBase UpdateHandCardsCost(bool isPlayEffect)
+        public VfxBase UpdateHandCardsCost(bool isPlayEffect = true)
         {
             if (OnUpdateHandCardsCost != null)
                 OnUpdateHandCardsCost(_hand.ToList(), isPlayEffect);
