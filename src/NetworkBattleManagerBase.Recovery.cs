@@ -61,7 +61,7 @@ public partial class NetworkBattleManagerBase
     protected NetworkTouchControl networkTouchControl;
 
     /// <summary>The time limit of the player's turn (null until the battle screen makes it).</summary>
-    protected TurnEndTimeController turnEndTimeController;
+    public TurnEndTimeController turnEndTimeController;
 
     /// <summary>One frame: the battle, then the player's turn time.</summary>
     public override void Update(float dt)
@@ -115,7 +115,7 @@ public partial class NetworkBattleManagerBase
     /// Follows the connection of both ends: while the player's own connection is lost the
     /// disconnection checkers count (panel, then loss); the opponent's state shows on its panel.
     /// </summary>
-    protected void SettingOpponentAliveEvent()
+    public void SettingOpponentAliveEvent()
     {
         var agent = Wizard.ToolboxGame.RealTimeNetworkAgent;
         if (agent == null)
@@ -172,6 +172,40 @@ public partial class NetworkBattleManagerBase
         player.SetLose(Wizard.Battle.Player.BattlePlayerBase.LoseReason.DeckOut);
         CheckBattleEnd();
         return NullVfx.GetInstance();
+    }
+
+    /// <summary>The network side's events on both players (once both exist).</summary>
+    protected virtual void SetupEvent()
+    {
+        SetupBattlePlayersEvent();
+        SetupNetworkEvent(IsRecovery);
+    }
+
+    /// <summary>A side that draws from an empty deck loses.</summary>
+    public virtual void SetupBattlePlayersEvent()
+    {
+        BattlePlayer.OnShortageDeck += () => OnShortageDeck(BattlePlayer);
+        BattleEnemy.OnShortageDeck += () => OnShortageDeck(BattleEnemy);
+    }
+
+    /// <summary>
+    /// The turn time runs while the player is active and stops when the player's turn is over;
+    /// while a battle is recovered the time is set by the recovery instead.
+    /// </summary>
+    protected virtual void SetupNetworkEvent(bool isRecovery)
+    {
+        BattlePlayer.OnAfterPlayerTurnStart += () =>
+        {
+            if (turnEndTimeController != null && !IsRecovery)
+                turnEndTimeController.StartCountDown("OnPlayerActive");
+            return NullVfx.GetInstance();
+        };
+        BattlePlayer.OnTurnEndFinish += () =>
+        {
+            if (turnEndTimeController != null)
+                turnEndTimeController.EndCountDown("OnTurnEndFinish");
+            return NullVfx.GetInstance();
+        };
     }
 
     public bool IsShowDisconnectPanel { get; set; }
