@@ -287,11 +287,12 @@ namespace Wizard.Battle.Card
         }
 
         /// <summary>
-        /// Notes what the play paid; called when the play is accepted.
+        /// Notes what the play paid; called once the play is accepted and its cost is paid, so the
+        /// PP before the play is the PP now and the cost.
         /// </summary>
         private void RecordPlayedCost()
         {
-            int pp = SelfBattlePlayer != null ? SelfBattlePlayer.Pp : Cost;
+            int pp = SelfBattlePlayer != null ? SelfBattlePlayer.Pp + Cost : Cost;
             var skill = GetAccelerateOrCrystallizeSkill(pp);
             ExecutedFixedUseCostIndex = skill != null ? Skills.ToList().IndexOf(skill) : -1;
             PlayedCost = skill != null ? skill._fixedUsePP : Cost;
