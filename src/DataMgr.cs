@@ -313,6 +313,17 @@ public partial class DataMgr
 		_enemyEmotionId = emotionId ?? string.Empty;
 	}
 
+	//! Emotion ids given as numbers (story settings); 0 or less means the leader skin's own.
+	public void SetPlayerEmotionId(int emotionId)
+	{
+		SetPlayerEmotionId(emotionId > 0 ? emotionId.ToString() : string.Empty);
+	}
+
+	public void SetEnemyEmotionId(int emotionId)
+	{
+		SetEnemyEmotionId(emotionId > 0 ? emotionId.ToString() : string.Empty);
+	}
+
 	public string GetEnemyEmotionId()
 	{
 		return _enemyEmotionId;

@@ -97,6 +97,19 @@ namespace Wizard
 			return _skinId;
 		}
 
+		/// <summary>
+		/// The leader skin to show: with random leader skins on, a random one of the chosen list
+		/// when isPickRandom, else the first of the list (the one shown outside battle).
+		/// </summary>
+		public int GetSkinId(bool isPickRandom)
+		{
+			if (isPickRandom || !IsRandomLeaderSkin || LeaderSkinIdList.Count == 0)
+			{
+				return GetSkinId();
+			}
+			return LeaderSkinIdList[0];
+		}
+
 		public List<int> GetCardIdList()
 		{
 			return new List<int>(cardIds);
