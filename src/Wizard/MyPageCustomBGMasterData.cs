@@ -6,7 +6,7 @@ namespace Wizard
 	/// <summary>
 	/// マイページ背景 (着せ替え) のマスター1行: キャラクターの拡大率と位置 (16:9 と 13:6 の画面それぞれ)、
 	/// エフェクトをキャラクターに付けるか、Spine カメラの大きさ、シェーダーの境界値。
-	/// 行は「ID, Scale, Scale2, X, Y, X2, Y2, 前エフェクト付け(0/1), 後エフェクト付け(0/1), カードシェーダー(0/1), カメラサイズ, 境界, 分割」。
+	/// 行は「ID, Scale, Scale2, X, Y, X2, Y2, 前エフェクト付け(0/1), 後エフェクト付け(0/1), カードシェーダー(0/1), カメラサイズ, 境界, 分割, 名前」。名前の列がなければ ID を名前とする。
 	/// </summary>
 	public class MyPageCustomBGMasterData
 	{
@@ -21,6 +21,7 @@ namespace Wizard
 		public float SpineCameraSize { get; private set; } = 1f;
 		public float ShaderAlphaBorder { get; private set; }
 		public float ShaderAlphaDevide { get; private set; } = 1f;
+		public string Name { get; private set; }
 
 		public MyPageCustomBGMasterData(string[] columns)
 		{
@@ -38,6 +39,7 @@ namespace Wizard
 			SpineCameraSize = ReadFloat(columns, i++, SpineCameraSize);
 			ShaderAlphaBorder = ReadFloat(columns, i++, ShaderAlphaBorder);
 			ShaderAlphaDevide = ReadFloat(columns, i++, ShaderAlphaDevide);
+			Name = i < columns.Length && columns[i].Length > 0 ? columns[i] : Id;
 		}
 
 		private static float ReadFloat(string[] columns, int index, float defaultValue)
