@@ -294,15 +294,20 @@ public partial class DialogBase : MonoBehaviour
 		_closeButton.isEnabled = !disableClose;
 	}
 
-	//! ボタンを足す (one more of the given kind).
-	public void AddButton(ButtonType type, bool isClose = true, Action onPush = null)
+	//! ボタンを足す (one more of the given kind): text replaces its label, onPush2 runs when it is pushed.
+	public void AddButton(ButtonType type, bool isClose = true, string text = null, Action onPush2 = null)
 	{
+		Action onPush = onPush2;
 		UIButton button = !button1.gameObject.activeSelf ? button1 : (!button2.gameObject.activeSelf ? button2 : button3);
 		int index = button == button1 ? 1 : (button == button2 ? 2 : 3);
 		button.gameObject.SetActive(true);
 		_closeButton.gameObject.SetActive(type == ButtonType.Close);
 		UILabel label = index == 1 ? _button1Label : (index == 2 ? _button2Label : _button3Label);
 		label.text = type == ButtonType.OK ? "OK" : (type == ButtonType.BackToTitle ? "Title" : label.text);
+		if (text != null)
+		{
+			label.text = text;
+		}
 		if (index == 1)
 		{
 			isNotCloseWindowButton1 = !isClose;

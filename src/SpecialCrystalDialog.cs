@@ -379,7 +379,7 @@ public partial class SpecialCrystalDialog : MonoBehaviour
         BuyCrystal.CreateBuyCrystal(false, null, true, OnCancelBirthdayDialog, delegate
         {
             OnDecideBirthday(_selectIndex);
-        }, isSpecialToggleOn: true);
+        }, isSpecialCrystal: true);
     }
 
     private static void OnCancelBirthdayDialog()
