@@ -76,8 +76,8 @@ public class Skill_powerup : SkillBase
         targetCard.OnLoseSkillOneTime += (loseSkill, skillProcessor, card) =>
         {
             buffInfoContainer.Remove(container);
-            card.SkillApplyInformation.OffenseModifierList.Remove(container.OffenseModifier);
-            card.SkillApplyInformation.LifeModifierList.Remove(container.LifeModifier);
+            targetCard.SkillApplyInformation.OffenseModifierList.Remove(container.OffenseModifier);
+            targetCard.SkillApplyInformation.LifeModifierList.Remove(container.LifeModifier);
             return NullVfx.GetInstance();
         };
     }
