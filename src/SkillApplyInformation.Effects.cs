@@ -85,6 +85,14 @@ public partial class SkillApplyInformation
 
     public event Func<bool, VfxBase> OnGiveCombatValueModifire;
 
+    private int _attractSkillTarget;
+
+    /// <summary>The opponent's skills that pick a target must pick this card.</summary>
+    public bool IsAttractSkillTarget { get { return _attractSkillTarget > 0; } }
+
+    public VfxBase GiveAttractSkillTarget() { _attractSkillTarget++; return Done(); }
+    public VfxBase DepriveAttractSkillTarget() { _attractSkillTarget = Down(_attractSkillTarget); return Done(); }
+
     public VfxBase GiveCantAtkAll() { _cantAtkAll++; return Done(); }
     public VfxBase DepriveCantAtkAll() { _cantAtkAll = Down(_cantAtkAll); return Done(); }
     public VfxBase GiveUntouchable() { _untouchable++; return Done(); }
