@@ -403,7 +403,7 @@ public class GameMgr
 		return _shaderLevelMgr;
 	}
 
-	public void SettingOpponentInfo( System.Collections.Generic.Dictionary<string,object> info, bool isWatchReplayRecovery )
+	public void SettingOpponentInfo( System.Collections.Generic.Dictionary<string,object> info, bool isWatchReplayRecovery = false )
 	{
 		_networkUserInfoData.SetOpponentInfo( info, isWatchReplayRecovery );
 	}
@@ -418,7 +418,7 @@ public class GameMgr
 		_networkUserInfoData.InitializeSelfInfo();
 	}
 
-	public void SettingSelfInfo( System.Collections.Generic.Dictionary<string,object> info, bool isWatchReplayRecovery )
+	public void SettingSelfInfo( System.Collections.Generic.Dictionary<string,object> info, bool isWatchReplayRecovery = false )
 	{
 		_networkUserInfoData.SetSelfInfo( info, isWatchReplayRecovery );
 	}

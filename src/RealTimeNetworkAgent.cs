@@ -10,6 +10,7 @@ using PlatformSupport.Collections.ObjectModel;
 using UnityEngine;
 using LitJson;
 using Wizard;
+using ErrorDialog = Wizard.ErrorDialog;
 using MiniJSON;
 using Wizard.Battle.Recovery;
 using Wizard.RoomMatch;

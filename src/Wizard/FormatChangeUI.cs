@@ -38,6 +38,7 @@ namespace Wizard
             MyRotation = 7,
             Avatar = 8,
             Other = 9,
+            Hide = Invalid,     // no other format: the third button is hidden
         }
 
         [SerializeField] private UIButton _btnRotation = default;

@@ -9,6 +9,9 @@ namespace Wizard
         {
             Default,
             Crossover,
+            // The names MasterMenu uses.
+            Cross = Crossover,
+            BB = Default,
         }
 
         /// <summary>

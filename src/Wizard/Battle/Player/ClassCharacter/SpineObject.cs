@@ -323,7 +323,7 @@ namespace Wizard.Battle.Player.ClassCharacter
 		/// <summary>
 		/// キャラクターが覚醒演出に入った時にリソースをフレーム外に再配置
 		/// </summary>
-		public void OutFrame(bool isHighRank)
+		public void OutFrame(bool isHighRank = true)
 		{
 			if (_maskOutSprite == null)
 			{
@@ -415,7 +415,7 @@ namespace Wizard.Battle.Player.ClassCharacter
 		/// <summary>
 		/// ユニットのObjをもとの位置に戻す
 		/// </summary>
-		public System.Collections.IEnumerator WaitReturnFrame(Vector3 position, bool isHighRank)
+		public System.Collections.IEnumerator WaitReturnFrame(Vector3 position, bool isHighRank = true)
 		{
 			if (_spineObject != null && !IsNoEvolveShift)
 			{
