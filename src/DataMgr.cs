@@ -313,6 +313,16 @@ public partial class DataMgr
 		_enemyEmotionId = emotionId ?? string.Empty;
 	}
 
+	public void SetPlayerEmotionId(int emotionId)
+	{
+		SetPlayerEmotionId(emotionId.ToString());
+	}
+
+	public void SetEnemyEmotionId(int emotionId)
+	{
+		SetEnemyEmotionId(emotionId.ToString());
+	}
+
 	public string GetEnemyEmotionId()
 	{
 		return _enemyEmotionId;

@@ -669,6 +669,11 @@ public partial class DialogBase : MonoBehaviour
 		_contactButton.SetActive(isVisible);
 	}
 
+	public void SetVisibleContactButton(bool isVisible, string errorCode)
+	{
+		SetVisibleContactButton(isVisible);
+	}
+
 	//! キーボードでの選択を表す.
 	public void KeyboardSelectButton(KeyboardDialogSelect select, bool isSelect)
 	{
