@@ -196,6 +196,7 @@ public partial class DataMgr
 	public int GetSoroPlay3DFieldID() { return _soroPlay3DFieldId; }
 
 	public void SetStoryBgmID(string bgmId) { _storyBgmId = string.IsNullOrEmpty(bgmId) ? "NONE" : bgmId; }
+	public void SetStoryBgmID(int bgmId) { SetStoryBgmID(bgmId.ToString()); }
 	public string GetStoryBgmID() { return _storyBgmId; }
 
 	public void SetQuestBattleData(QuestBattleData questBattleData)
