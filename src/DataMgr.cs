@@ -226,7 +226,7 @@ public partial class DataMgr
 		return cards;
 	}
 
-	public int GetPossessionCardNum(int cardId, bool isIncludingSpotCard)
+	public int GetPossessionCardNum(int cardId, bool isIncludingSpotCard = false)
 	{
 		int num;
 		_userOwnCardData.TryGetValue(cardId, out num);
@@ -311,6 +311,16 @@ public partial class DataMgr
 	public void SetEnemyEmotionId(string emotionId)
 	{
 		_enemyEmotionId = emotionId ?? string.Empty;
+	}
+
+	public void SetPlayerEmotionId(int emotionId)
+	{
+		SetPlayerEmotionId(emotionId.ToString());
+	}
+
+	public void SetEnemyEmotionId(int emotionId)
+	{
+		SetEnemyEmotionId(emotionId.ToString());
 	}
 
 	public string GetEnemyEmotionId()
