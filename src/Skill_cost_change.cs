@@ -25,6 +25,7 @@ public class Skill_cost_change : SkillBase
                 : new CostAddModifier(OptionValue.GetInt(SkillFilterCreator.ContentKeyword.add, 0));
             int delta = modifier.CalcCost(before) - before;
             card.AddCostModifier(delta);
+            card.CostModifierList.Add(modifier);
             var buff = AddBuffInfoIfNeeded(card);
             buffInfoContainer.Add(new BuffInfoContainer(card, buff, delta, string.Empty) { CostModifier = modifier });
         }
@@ -39,6 +40,7 @@ public class Skill_cost_change : SkillBase
         foreach (var container in buffInfoContainer)
         {
             container._targetCard.AddCostModifier(-container._intValue);
+            container._targetCard.CostModifierList.Remove(container.CostModifier);
             container._targetCard.RemoveBuffInfo(container._buffInfo);
             cards.Add(container._targetCard);
         }
