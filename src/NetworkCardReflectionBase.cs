@@ -8,7 +8,7 @@ using Wizard.Battle.View.Vfx;
 /// given up. The steps are shown on the side's view and kept, and the completed pick is turned
 /// into the operation itself. During a recovery the steps are only recorded (no view).
 /// </summary>
-public abstract class NetworkCardReflectionBase
+public abstract class NetworkCardReflectionBase : ReceivePlayActionsReflectionBase
 {
     protected readonly BattleManagerBase _battleMgr;
     protected readonly OperateMgr _operateMgr;
