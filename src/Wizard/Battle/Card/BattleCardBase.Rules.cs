@@ -287,11 +287,12 @@ namespace Wizard.Battle.Card
         }
 
         /// <summary>
-        /// Notes what the play paid; called when the play is accepted.
+        /// Notes what the play paid; called once the play is accepted and its cost is paid, so the
+        /// PP before the play is the PP now and the cost.
         /// </summary>
         private void RecordPlayedCost()
         {
-            int pp = SelfBattlePlayer != null ? SelfBattlePlayer.Pp : Cost;
+            int pp = SelfBattlePlayer != null ? SelfBattlePlayer.Pp + Cost : Cost;
             var skill = GetAccelerateOrCrystallizeSkill(pp);
             ExecutedFixedUseCostIndex = skill != null ? Skills.ToList().IndexOf(skill) : -1;
             PlayedCost = skill != null ? skill._fixedUsePP : Cost;
@@ -492,12 +493,6 @@ namespace Wizard.Battle.Card
                 }),
                 view.UnloadResource());
         }
-
-        public bool HasUnionBurst { get { return Skills.Any(s => s.SkillName == "union_burst"); } }
-
-        public bool HasSuperSkyboundArt { get { return Skills.Any(s => s.SkillName == "super_skybound_art"); } }
-
-        public bool HasSkillStackWhiteRitual { get { return Skills.Any(s => s is Skill_stack_white_ritual); } }
 
         /// <summary>
         /// The description the side log shows for the card as it is now (evolved or not).
