@@ -1,7 +1,7 @@
 using BattlePackParam;
-using BattleResultData;
-using BattleSkillData;
-using BattleSkillEffect;
+// using BattleResultData; (no such namespace; nothing here used it)
+// using BattleSkillData; (no such namespace; nothing here used it)
+// using BattleSkillEffect; (no such namespace; nothing here used it)
 using Foundation;
 using UnityEngine;
 /// <summary>
