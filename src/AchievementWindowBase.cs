@@ -113,6 +113,20 @@ public class AchievementWindowBase : MonoBehaviour
         SetState(reward.IsCleared ? AchievementType.Clear : AchievementType.Running);
     }
 
+    /// <summary>
+    /// A practice puzzle mission: puzzles cleared of those it asks for, and its reward. A received
+    /// mission shows as received; otherwise a cleared one shows as clear.
+    /// </summary>
+    public void SetPracticePuzzleMission(Wizard.PracticePuzzleMissionData mission, ResourceHandler resourceHandler, bool isReceived, bool isShowSeparator, bool isShowPeriod = false)
+    {
+        SetTitle(mission.Name);
+        SetProgress(mission.CurrentClearCount, mission.TotalMissionCount, true);
+        SetReward(mission.UserGoodsType, mission.ItemId, mission.ItemCount, resourceHandler);
+        SetState(isReceived ? AchievementType.Received : (mission.IsCleared ? AchievementType.Clear : AchievementType.Running));
+        SetActive(_labelMissionPeriod != null ? _labelMissionPeriod.gameObject : null, isShowPeriod);
+        SetActive(_separatorLine, isShowSeparator);
+    }
+
     public void SetActiveGaugeUI(bool isActive)
     {
         SetActive(_gaugeRoot != null ? _gaugeRoot : (_gauge != null ? _gauge.gameObject : null), isActive);

@@ -132,7 +132,7 @@ public class ArenaColosseum : ArenaEntryDataBase
 	public string AnnounceNo { get; private set; } = string.Empty;
 	public eRule Rule { get; private set; }
 	public Format DeckFormat { get; private set; } = Format.Rotation;
-	public int ColorCodeId { get; private set; }
+	public string ColorCodeId { get; private set; } = "0";
 	public string ColosseumTimeText { get; private set; } = string.Empty;
 	public string NowRoundTimeText { get; private set; } = string.Empty;
 	public string CardPool { get; private set; } = string.Empty;

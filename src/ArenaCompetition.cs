@@ -19,12 +19,41 @@ public class ArenaCompetition : ArenaEntryDataBase
 		EntryWithFree = 2,
 	}
 
-	public enum CostTypes
+	/// <summary>
+	/// The currency an entry is paid in, as the cards speak of it. Only a crystal entry has a free
+	/// period before it, so CRYSTAL stands for an entry of EntryCostType.EntryWithFree and compares
+	/// with the competition's CostType.
+	/// </summary>
+	public sealed class CostTypes
 	{
-		NONE = 0,
-		RUPY = 2,
-		CRYSTAL = 4,
-		TICKET = 5,
+		public static readonly CostTypes CRYSTAL = new CostTypes(EntryCostType.EntryWithFree);
+
+		private readonly EntryCostType _entryCostType;
+
+		private CostTypes(EntryCostType entryCostType)
+		{
+			_entryCostType = entryCostType;
+		}
+
+		public static bool operator ==(EntryCostType entryCostType, CostTypes costType)
+		{
+			return !ReferenceEquals(costType, null) && entryCostType == costType._entryCostType;
+		}
+
+		public static bool operator !=(EntryCostType entryCostType, CostTypes costType)
+		{
+			return !(entryCostType == costType);
+		}
+
+		public override bool Equals(object obj)
+		{
+			return ReferenceEquals(this, obj);
+		}
+
+		public override int GetHashCode()
+		{
+			return (int)_entryCostType;
+		}
 	}
 
 	public enum EntryStatusType

@@ -97,10 +97,12 @@ public partial class SoundMgr
 
 	// ---------------------------------------------------------------- SE
 
-	public void LoadSe(string cueSheet, Action onFinish = null)
+	/// <summary>Loads an SE cue sheet and returns its name, the key that unloads it again.</summary>
+	public string LoadSe(string cueSheet, Action onFinish = null)
 	{
 		AddCueSheet(cueSheet, AudioManager.STR_SUBFOLDER_SE);
 		onFinish.Call();
+		return cueSheet;
 	}
 
 	public void UnloadSe(string cueSheet)

@@ -85,8 +85,8 @@ namespace Wizard
                 // the request sets both fields together.
                 ArenaConfigUpdateTask updateConfigTask = new ArenaConfigUpdateTask();
                 updateConfigTask.SetParameter(
-                    challengeTwoUsePremiumCard: Data.Load.data._challengeConfig.UseTwoPickPremiumCard,
-                    challengeTwoSleeveID: Data.Load.data._challengeConfig.TwoPickSleeveId);
+                    Data.Load.data._challengeConfig.UseTwoPickPremiumCard,
+                    Data.Load.data._challengeConfig.TwoPickSleeveId);
                 UIManager.GetInstance().StartCoroutine(NetworkManager.Connect(updateConfigTask));
             }
 
@@ -278,8 +278,8 @@ namespace Wizard
             // fields.
             long sleeveIdTwo = type == DataMgr.BattleType.ColosseumTwoPick ? id : Data.Load.data._challengeConfig.TwoPickSleeveId;
             updateConfigTask.SetParameter(
-                challengeTwoUsePremiumCard: Data.Load.data._challengeConfig.UseTwoPickPremiumCard,
-                challengeTwoSleeveID: sleeveIdTwo);
+                Data.Load.data._challengeConfig.UseTwoPickPremiumCard,
+                sleeveIdTwo);
             UIManager.GetInstance().StartCoroutine(NetworkManager.Connect(updateConfigTask, callBack));
         }
         // 着せ替え設定更新成功時の挙動

@@ -38,6 +38,12 @@ namespace Wizard
             return (ToUtc(time) - UNIX_EPOCH).TotalSeconds;
         }
 
+        /// <summary>A time to unix seconds, as DateTimeToUnixTime.</summary>
+        public static double ToUnixTime(this DateTime time)
+        {
+            return DateTimeToUnixTime(time);
+        }
+
         /// <summary>A server time (or a UTC time) in the player's time zone.</summary>
         public static DateTime ToLocalByDateTime(DateTime time)
         {
