@@ -15,7 +15,7 @@ using MiniJSON;
 using Wizard.Battle.Recovery;
 using Wizard.RoomMatch;
 
-public class RealTimeNetworkAgent : MonoBehaviour
+public partial class RealTimeNetworkAgent : MonoBehaviour
 {
     public enum MatchingStatus
     {
