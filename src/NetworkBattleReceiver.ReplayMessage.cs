@@ -1,0 +1,192 @@
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Reflection;
+using LitJson;
+using Wizard.Battle.Replay;
+
+/// <summary>
+/// The entry of a recorded replay: one recorded step (its keys as the recorder wrote them, by
+/// number or by name) becomes a ReplayReceiveData and runs through NewReplayOperationCollection.
+/// </summary>
+public partial class NetworkBattleReceiver
+{
+    /// <summary>Recorder key names that fill a ReplayReceiveData field of another name.</summary>
+    private static readonly Dictionary<string, string> ReplayFieldAliases = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase)
+    {
+        { "ReplayOperationType", "Operation" },
+        { "IsPlayer", "isSelf" },
+        { "IsSelf", "isSelf" },
+        { "Card_Name", "OwnerCardName" },
+        { "TargetCardNameList", "CardNameList" },
+        { "CardData", "CardInfo" },
+        { "CardDataList", "CardInfoList" },
+        { "EffectData", "EffectInfo" },
+        { "IndexList", "CardIndexList" },
+        { "AddList", "AddCostList" },
+        { "SetList", "SetCostList" },
+        { "IsWhenPlayEffectInvoked", "IsInvoked" },
+        { "EffectWaitSeconds", "WaitSeconds" },
+        { "Card_Id", "Id" },
+        { "CardInfo_Index", "Index" },
+        { "CardInfo_IsSelf", "IsSelf" },
+        { "InductionLabelNumber", "InductionNumber" },
+    };
+
+    /// <summary>
+    /// Plays one recorded step: reads it into a ReplayReceiveData and hands it to the replay's
+    /// operation receiver, which runs the step's handler.
+    /// </summary>
+    public bool ReceivedReplayMessage(Dictionary<string, object> param)
+    {
+        if (IsStopped || param == null)
+        {
+            return false;
+        }
+        var replayMgr = _battleMgr as NetworkReplayBattleMgr;
+        var operateReceive = _battleMgr.OperateReceive as NewReplayOperateReceive;
+        if (replayMgr == null || operateReceive == null)
+        {
+            return false;
+        }
+        ReplayReceiveData data = CreateReplayReceiveData(param);
+        operateReceive.StartReplayOperate(new NewReplayOperationCollection(replayMgr, data, _battleMgr.networkBattleData), data);
+        return true;
+    }
+
+    /// <summary>Reads a recorded step: every key that names a field of the step data fills it.</summary>
+    public static ReplayReceiveData CreateReplayReceiveData(Dictionary<string, object> param)
+    {
+        var data = new ReplayReceiveData();
+        foreach (KeyValuePair<string, object> pair in param)
+        {
+            SetReplayField(data, pair.Key, pair.Value);
+        }
+        return data;
+    }
+
+    /// <summary>The field name a recorder key stands for: numbered keys by their Key (or card info key) name.</summary>
+    private static string ReplayKeyName(string key)
+    {
+        int number;
+        if (int.TryParse(key, out number))
+        {
+            if (Enum.IsDefined(typeof(NetworkBattleReplayOperationRecorder.Key), number))
+            {
+                key = ((NetworkBattleReplayOperationRecorder.Key)number).ToString();
+            }
+            else if (Enum.IsDefined(typeof(ReplayCardInfoKeyType), number))
+            {
+                key = ((ReplayCardInfoKeyType)number).ToString();
+            }
+        }
+        string alias;
+        return ReplayFieldAliases.TryGetValue(key, out alias) ? alias : key;
+    }
+
+    private static void SetReplayField(object target, string key, object value)
+    {
+        FieldInfo field = target.GetType().GetField(ReplayKeyName(key), BindingFlags.Public | BindingFlags.Instance | BindingFlags.IgnoreCase);
+        if (field == null || value == null)
+        {
+            return;
+        }
+        object converted = ConvertReplayValue(value, field.FieldType);
+        if (converted != null)
+        {
+            field.SetValue(target, converted);
+        }
+    }
+
+    /// <summary>A recorded value (JsonData, or a list of them) as the field's type; null when it does not fit.</summary>
+    private static object ConvertReplayValue(object value, Type type)
+    {
+        JsonData json = value as JsonData;
+        if (json == null && !(value is IList))
+        {
+            json = new JsonData(value is bool || value is int || value is long || value is double || value is string ? value : value.ToString());
+        }
+        if (type.IsGenericType && type.GetGenericTypeDefinition() == typeof(List<>))
+        {
+            Type itemType = type.GetGenericArguments()[0];
+            IList list = (IList)Activator.CreateInstance(type);
+            IEnumerable items = value as IList;
+            if (items == null)
+            {
+                if (json == null || !json.IsArray)
+                {
+                    return null;
+                }
+                var jsonItems = new List<object>();
+                for (int i = 0; i < json.Count; i++)
+                {
+                    jsonItems.Add(json[i]);
+                }
+                items = jsonItems;
+            }
+            foreach (object item in items)
+            {
+                object converted = item != null ? ConvertReplayValue(item, itemType) : null;
+                if (converted != null)
+                {
+                    list.Add(converted);
+                }
+            }
+            return list;
+        }
+        if (json == null)
+        {
+            return null;
+        }
+        if (type == typeof(CardInfo) || type == typeof(EffectInfo))
+        {
+            if (!json.IsObject)
+            {
+                return null;
+            }
+            object info = Activator.CreateInstance(type);
+            foreach (string key in json.Keys)
+            {
+                SetReplayField(info, key, json[key]);
+            }
+            return info;
+        }
+        string text = json.IsString ? (string)json : json.ToJson();
+        if (type == typeof(string))
+        {
+            return json.IsString ? (string)json : text;
+        }
+        if (type == typeof(bool))
+        {
+            if (json.IsBoolean)
+            {
+                return (bool)json;
+            }
+            int flag;
+            bool parsedBool;
+            if (int.TryParse(text, out flag))
+            {
+                return flag != 0;
+            }
+            return bool.TryParse(text, out parsedBool) && parsedBool;
+        }
+        if (type.IsEnum || type == typeof(int) || type == typeof(long) || type == typeof(float) || type == typeof(double))
+        {
+            double number;
+            if (!double.TryParse(text, System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out number))
+            {
+                if (type.IsEnum && Enum.IsDefined(type, text))
+                {
+                    return Enum.Parse(type, text);
+                }
+                return null;
+            }
+            if (type.IsEnum)
+            {
+                return Enum.ToObject(type, (int)number);
+            }
+            return Convert.ChangeType(number, type, System.Globalization.CultureInfo.InvariantCulture);
+        }
+        return null;
+    }
+}
