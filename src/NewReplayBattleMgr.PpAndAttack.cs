@@ -36,4 +36,11 @@ public partial class NewReplayBattleMgr
         IsFusionSelecting = false;
         return NullVfx.GetInstance();
     }
+
+    /// <summary>The recorded EP change of a side by a card's skill (isAdd adds the count, otherwise sets it), after the skill's effect.</summary>
+    public VfxBase EpModifier(BattleCardBase ownerCard, BattlePlayerBase player, int count, bool isAdd, NetworkBattleReceiver.EffectInfo effectInfo)
+    {
+        VfxBase effect = CreateEffectVfx(effectInfo, ownerCard, null);
+        return SequentialVfxPlayer.Create(effect, player.ModifyEp(count, isAdd));
+    }
 }

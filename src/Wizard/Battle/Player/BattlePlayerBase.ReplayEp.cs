@@ -1,0 +1,34 @@
+using System;
+using Wizard.Battle.View.Vfx;
+
+namespace Wizard.Battle.Player
+{
+    public partial class BattlePlayerBase
+    {
+        /// <summary>Spends the count of evolve points (an evolution that uses EP spends 1); never below 0.</summary>
+        public void GainCurrentEpCount(int count)
+        {
+            Ep = Math.Max(0, Ep - count);
+        }
+
+        /// <summary>
+        /// A skill's EP change: with isAdd the points go up by the count (and the total with
+        /// them when they pass it), otherwise they become the count. The status panel shows them.
+        /// </summary>
+        public VfxBase ModifyEp(int count, bool isAdd)
+        {
+            Ep = Math.Max(0, isAdd ? Ep + count : count);
+            EpTotal = Math.Max(EpTotal, Ep);
+            int ep = Ep;
+            int wait = Math.Max(0, EvolveWaitTurnCount - Turn);
+            return InstantVfx.Create(() =>
+            {
+                var panel = StatusPanelControl;
+                if (panel != null)
+                {
+                    panel.SetEp(wait, ep);
+                }
+            });
+        }
+    }
+}
