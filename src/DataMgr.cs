@@ -203,7 +203,7 @@ public partial class DataMgr
 		return false;
 	}
 
-	public void SetUserOwnCardData(Dictionary<int, int> ownCardData)
+	public void SetUserOwnCardData(IDictionary<int, int> ownCardData)
 	{
 		_userOwnCardData = new Dictionary<int, int>(ownCardData);
 	}

@@ -11,4 +11,21 @@ public partial class EffectMgr
     {
         return SetUIParticleShader(effectObj, null);
     }
+
+    /// <summary>
+    /// The same load; isBack puts the effect's renderers one sorting step behind the others so
+    /// it is drawn under the panel it sits in.
+    /// </summary>
+    public List<string> SetUIParticleShader(GameObject effectObj, bool isBack)
+    {
+        var paths = SetUIParticleShader(effectObj, null);
+        if (isBack && effectObj != null)
+        {
+            foreach (var renderer in effectObj.GetComponentsInChildren<Renderer>(true))
+            {
+                renderer.sortingOrder -= 1;
+            }
+        }
+        return paths;
+    }
 }

@@ -367,7 +367,18 @@ public abstract partial class SkillBase
     {
         if (ConditionFilter == null)
             return true;
-        var readOnlyPair = pair != null ? pair.ToReadOnly() : GetReadOnlyPair();
+        return GetSelectableCards(pair != null ? pair.ToReadOnly() : null, option, isExceptDuplicatedSkillCondition, selectedCardOnSameSkill);
+    }
+
+    /// <summary>
+    /// The same, with the players given read-only (null: the skill's own players).
+    /// </summary>
+    public IEnumerable<BattleCardBase> GetSelectableCards(BattlePlayerReadOnlyInfoPair pair, SkillConditionCheckerOption option,
+        bool isExceptDuplicatedSkillCondition = false, List<BattleCardBase> selectedCardOnSameSkill = null)
+    {
+        if (TargetFilter == null)
+            return Enumerable.Empty<BattleCardBase>();
+        var readOnlyPair = pair ?? GetReadOnlyPair();
         var replace = new SkillOptionValue("");
         replace.SetupFilterVariable(readOnlyPair, SkillPrm.ownerCard, false, this, option);
         return isPrePlay

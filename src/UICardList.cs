@@ -55,10 +55,14 @@ public class UICardList : MonoBehaviour
     public bool IsTwoPick { get; private set; }
 
     //! A convention deck shows its introduction without the player's shortage.
-    public bool IsConventionDeckIntroduction { get { return _conventionDeckList != null; } }
+    //! It can also be marked so (a convention deck's introduction shown without its list).
+    public bool IsConventionDeckIntroduction { get { return _conventionDeckList != null || _isConventionDeckIntroduction; } set { _isConventionDeckIntroduction = value; } }
+    private bool _isConventionDeckIntroduction;
 
     //! Rotation decks of the "my rotation" kind show which sets they use.
-    public bool IsEnableMyRotationDisplay { get { return Deck != null && !string.IsNullOrEmpty(Deck.MyRotationId); } }
+    //! Setting it false hides that display for whatever deck is shown.
+    public bool IsEnableMyRotationDisplay { get { return _isMyRotationDisplayAllowed && Deck != null && !string.IsNullOrEmpty(Deck.MyRotationId); } set { _isMyRotationDisplayAllowed = value; } }
+    private bool _isMyRotationDisplayAllowed = true;
 
     //! The lack of cards is shown for the player's own decks of the player's own cards.
     public bool IsEnableShortageCardVisible { get { return Deck != null && !IsTwoPick && !IsConventionDeckIntroduction && ShortageCardNum > 0; } }
@@ -302,6 +306,8 @@ public class UICardList : MonoBehaviour
         ClearCardPlates();
         Deck = null;
         _conventionDeckList = null;
+        _isConventionDeckIntroduction = false;
+        _isMyRotationDisplayAllowed = true;
         ShortageCardNum = 0;
         ShortageRedEther = 0;
     }

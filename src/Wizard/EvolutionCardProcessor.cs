@@ -15,7 +15,7 @@ namespace Wizard
             /// Carries out the evolution itself. It ends on its first check and never returns a
             /// next processor.
             /// </summary>
-            public class EvolutionCardProcessor : ITouchProcessor
+            public partial class EvolutionCardProcessor : ITouchProcessor
             {
                 protected BattleCardBase _selectedCard;
                 protected InputMgr _inputMgr;

@@ -104,7 +104,7 @@ namespace Wizard
                 UIManager.GetInstance()
                     .GetSceneAssetPath(
                         UIAtlasManager.AssetBundleNames.Arena,
-                        pIsHighReso: false);
+                        null, false);
             _loadFileList.Add(atlasName);
 
             // The atlas and sprite names are assigned only when the load finishes. Until then the
@@ -116,7 +116,7 @@ namespace Wizard
                     UIManager.GetInstance()
                         .GetSceneAssetPath(
                             UIAtlasManager.AssetBundleNames.Arena,
-                            pIsHighReso: true);
+                            null, true);
 
                 _arenaAtlas =
                     Toolbox.ResourcesManager.LoadObject<GameObject>(

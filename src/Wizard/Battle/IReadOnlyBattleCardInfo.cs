@@ -50,6 +50,9 @@ namespace Wizard.Battle
 
         int FusionedTurn { get; }
 
+        /// <summary>The normal cost then the fixed-use (accelerate/crystallize) cost; empty when the card has none.</summary>
+        List<int> UseCostList { get; }
+
         ISkillApplyInformation SkillApplyInformation { get; }
 
         Card.BattleCardBase.TransformInformation TransformInfo { get; }

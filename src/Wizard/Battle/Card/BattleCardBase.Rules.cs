@@ -281,6 +281,23 @@ namespace Wizard.Battle.Card
             return SelfBattlePlayer != null && (isPrePlay || IsInHand) && GetAccelerateOrCrystallizeSkill(SelfBattlePlayer.Pp) != null;
         }
 
+        /// <summary>
+        /// The costs the hand shows for a card with a fixed-use cost: its cost, then the fixed-use
+        /// cost that applies at the player's PP (or the lowest one); empty for other cards.
+        /// </summary>
+        public List<int> UseCostList
+        {
+            get
+            {
+                var fixedUses = Skills.OfType<Skill_pp_fixeduse>().ToList();
+                if (fixedUses.Count == 0)
+                    return new List<int>();
+                var skill = SelfBattlePlayer != null ? GetAccelerateOrCrystallizeSkill(SelfBattlePlayer.Pp) : null;
+                int fixedUseCost = skill != null ? skill._fixedUsePP : fixedUses.Min(s => s._fixedUsePP);
+                return new List<int> { Cost, fixedUseCost };
+            }
+        }
+
         public int FixedUseCost
         {
             get { return SelfBattlePlayer != null ? CalcFixedUseCost(SelfBattlePlayer.Pp) : Cost; }

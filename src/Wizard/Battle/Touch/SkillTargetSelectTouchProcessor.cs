@@ -16,7 +16,7 @@ using static Wizard.Data;
 
 namespace Wizard.Battle.Touch {
 	// スキル対象カードの選択を受け付ける
-	public class SkillTargetSelectTouchProcessor : ITouchProcessor {
+	public partial class SkillTargetSelectTouchProcessor : ITouchProcessor {
 		// 選択されたカード
 		protected BattleCardBase _selectedCard;
 		// 行動カード

@@ -4,7 +4,7 @@ using System.Collections.Generic;
 using UnityEngine;
 using System.Linq;
 using CriWare;
-using BattleCardFrameEffectExpansions;
+// using BattleCardFrameEffectExpansions; // (no such namespace; nothing here used it)
 using Wizard.Battle.Resource;
 using Wizard.Battle.View;
 using Wizard.Battle.View.Vfx;
