@@ -127,6 +127,24 @@ public class AchievementWindowBase : MonoBehaviour
         SetActive(_separatorLine, isShowSeparator);
     }
 
+    /// <summary>
+    /// A line of the item acquisition history: why the item came, the item and count got, and
+    /// when (in the player's time).
+    /// </summary>
+    public void SetHistoryItem(Wizard.Scripts.Network.Data.TableData.ItemAcquireHistory history, bool isShowSeparator, ResourceHandler resourceHandler)
+    {
+        SetTitle(history.Message);
+        SetProgress(0, 0, false);
+        SetReward((UserGoods.Type)history.RewardType, history.RewardDetailId, history.Number, resourceHandler);
+        SetState(AchievementType.Received);
+        if (_labelMissionPeriod != null)
+        {
+            _labelMissionPeriod.text = Wizard.ConvertTime.ToLocal(history.AcquiredTime, Wizard.ConvertTime.FORMAT.TIME_DATE_SHORT);
+        }
+        SetActive(_labelMissionPeriod != null ? _labelMissionPeriod.gameObject : null, true);
+        SetActive(_separatorLine, isShowSeparator);
+    }
+
     public void SetActiveGaugeUI(bool isActive)
     {
         SetActive(_gaugeRoot != null ? _gaugeRoot : (_gauge != null ? _gauge.gameObject : null), isActive);
