@@ -88,6 +88,26 @@ public partial class NewReplayBattleMgr
         return NullVfx.GetInstance();
     }
 
+    /// <summary>A skill's induction shows on its card: the card's view shows its values again as the record leaves them.</summary>
+    public VfxBase ShowSkillInductionEffect(BattleCardBase ownerCard, string skillVoice, bool isIgnoreVoice, NetworkBattleReceiver.CardInfo cardInfo)
+    {
+        if (ownerCard != null && cardInfo != null)
+        {
+            ClearAndUpdateParameterModifier(ownerCard, cardInfo);
+        }
+        return ShowCardsFace(new List<BattleCardBase> { ownerCard });
+    }
+
+    /// <summary>A white ritual stack changed by the count: the card takes the recorded cost and its view shows its values; its leaving comes as its own step.</summary>
+    public VfxBase ChangeWhiteRitualStack(BattleCardBase card, int changeCount, bool isDestroy, NetworkBattleReceiver.CardInfo cardInfo)
+    {
+        if (card != null && cardInfo != null)
+        {
+            ClearAndUpdateParameterModifier(card, cardInfo);
+        }
+        return ShowCardsFace(new List<BattleCardBase> { card });
+    }
+
     /// <summary>Each card's view shows its current attack, life and cost.</summary>
     private static VfxBase ShowCardsFace(List<BattleCardBase> cards)
     {
