@@ -365,8 +365,35 @@ public abstract partial class SkillBase
     /// </summary>
     public virtual bool CheckCondition(BattlePlayerPair pair, SkillConditionCheckerOption option, bool isPrePlay = false)
     {
+        return CheckCondition(pair != null ? pair.ToReadOnly() : null, option, isPrePlay);
+    }
+
+    /// <summary>
+    /// The same, with the players given read-only (null: the skill's own players).
+    /// </summary>
+    public bool CheckCondition(BattlePlayerReadOnlyInfoPair pair, SkillConditionCheckerOption option, bool isPrePlay = false)
+    {
         if (ConditionFilter == null)
             return true;
+        var readOnlyPair = pair ?? GetReadOnlyPair();
+        var replace = new SkillOptionValue("");
+        replace.SetupFilterVariable(readOnlyPair, SkillPrm.ownerCard, false, this, option);
+        return isPrePlay
+            ? ConditionFilter.FilteringPrePlay(readOnlyPair, SkillPrm.ownerCard, option, replace)
+            : ConditionFilter.Filtering(readOnlyPair, SkillPrm.ownerCard, option, replace);
+    }
+
+    public bool CheckCondition(SkillConditionCheckerOption option)
+    {
+        return CheckCondition((BattlePlayerPair)null, option, false);
+    }
+
+    /// <summary>
+    /// Every card the target filters allow, before any choice or random pick.
+    /// </summary>
+    public virtual IEnumerable<BattleCardBase> GetSelectableCards(BattlePlayerPair pair, SkillConditionCheckerOption option,
+        bool isExceptDuplicatedSkillCondition = false, List<BattleCardBase> selectedCardOnSameSkill = null)
+    {
         return GetSelectableCards(pair != null ? pair.ToReadOnly() : null, option, isExceptDuplicatedSkillCondition, selectedCardOnSameSkill);
     }
 
@@ -379,27 +406,6 @@ public abstract partial class SkillBase
         if (TargetFilter == null)
             return Enumerable.Empty<BattleCardBase>();
         var readOnlyPair = pair ?? GetReadOnlyPair();
-        var replace = new SkillOptionValue("");
-        replace.SetupFilterVariable(readOnlyPair, SkillPrm.ownerCard, false, this, option);
-        return isPrePlay
-            ? ConditionFilter.FilteringPrePlay(readOnlyPair, SkillPrm.ownerCard, option, replace)
-            : ConditionFilter.Filtering(readOnlyPair, SkillPrm.ownerCard, option, replace);
-    }
-
-    public bool CheckCondition(SkillConditionCheckerOption option)
-    {
-        return CheckCondition(null, option, false);
-    }
-
-    /// <summary>
-    /// Every card the target filters allow, before any choice or random pick.
-    /// </summary>
-    public virtual IEnumerable<BattleCardBase> GetSelectableCards(BattlePlayerPair pair, SkillConditionCheckerOption option,
-        bool isExceptDuplicatedSkillCondition = false, List<BattleCardBase> selectedCardOnSameSkill = null)
-    {
-        if (TargetFilter == null)
-            return Enumerable.Empty<BattleCardBase>();
-        var readOnlyPair = pair != null ? pair.ToReadOnly() : GetReadOnlyPair();
         var replace = new SkillOptionValue("");
         replace.SetupFilterVariable(readOnlyPair, SkillPrm.ownerCard, false, this, option);
         var cards = TargetFilter.Filtering(readOnlyPair, option, replace).OfType<BattleCardBase>();

@@ -6,10 +6,12 @@ namespace Wizard.Battle.Touch {
 
 		/// <summary>
 		/// The target selection that follows a choice: onCompleteChoice runs when the last selection
-		/// completes, cancelAction when it is cancelled.
+		/// completes, cancelAction when it is cancelled; selectCardsOnSameSkill carries the cards
+		/// already picked for the same skill (none: a fresh chain).
 		/// </summary>
-		public static SkillTargetSelectTouchProcessor Create( BattleManagerBase battleMgr, BattleCardBase actCard, List<SkillBase> selectSkills, Prediction prediction, List<BattleCardBase> selectCards, bool isEvolve, bool isChoiceBrave, BattleCardBase transformCard, Action onCompleteChoice, Action cancelAction ) {
-			return Create( battleMgr, actCard, selectSkills, prediction, selectCards, isEvolve, isChoiceBrave, transformCard, onCompleteLastProcess: onCompleteChoice, onCancelLastProcess: cancelAction );
+		public static SkillTargetSelectTouchProcessor Create( BattleManagerBase battleMgr, BattleCardBase actCard, List<SkillBase> selectSkills, Prediction prediction, List<BattleCardBase> selectCards, bool isEvolve, bool isChoiceBrave, BattleCardBase transformCard, Action onCompleteChoice, Action cancelAction, List<BattleCardBase> selectCardsOnSameSkill = null ) {
+			List<SkillBase> selectSkillsDuplication = actCard.GetSelectSkillsNoDuplication( selectSkills );
+			return new SkillTargetSelectTouchProcessor( battleMgr, actCard, selectSkills, selectSkillsDuplication, prediction, selectCards, isEvolve, isChoiceBrave, transformCard, selectCardsOnSameSkill, onCompleteChoice, cancelAction );
 		}
 	}
 }
