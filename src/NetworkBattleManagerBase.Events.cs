@@ -42,6 +42,10 @@ public partial class NetworkBattleManagerBase
     public virtual void SetupCardEvent(BattleCardBase card)
     {
         _setupCards[new KeyValuePair<bool, int>(card.IsPlayer, card.Index)] = card;
+        if (_networkBattleSetupCardEventBase != null)
+        {
+            _networkBattleSetupCardEventBase.SetupCardSkillEvent(card);
+        }
     }
 
     /// <summary>The card of the side with the index, as it was set up (null: none).</summary>

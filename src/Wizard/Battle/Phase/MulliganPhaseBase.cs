@@ -138,6 +138,7 @@ namespace Wizard.Battle.Phase
             _networkBattleSender = networkBattleSender;
             _networkMulliganMgr = new NetworkMulliganMgr();
             Initialize(_networkMulliganMgr);
+            networkBattleMgr.MulliganMgr = _networkMulliganMgr;
         }
 
         protected override MulliganOperateControl CreateMulliganOperateControl()
