@@ -1,7 +1,7 @@
-using Base.Common;
-using Base.Common.Reader;
-using Base.Manager;
-using Base.UI;
+// using Base.Common; (no such namespace; nothing here used it)
+// using Base.Common.Reader; (no such namespace; nothing here used it)
+// using Base.Manager; (no such namespace; nothing here used it)
+// using Base.UI; (no such namespace; nothing here used it)
 using LitJson;
 using Spine;
 using System;

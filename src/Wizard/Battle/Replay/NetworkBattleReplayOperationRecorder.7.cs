@@ -2,17 +2,17 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using WizardPrm;
+// using WizardPrm; (no such namespace; nothing here used it)
 using Wizard.Battle.UI;
 using LitJson;
 using Wizard.Battle.Utility;
-using Utility;
+// using Utility; (no such namespace; nothing here used it)
 using ModestTree;
 using UniRx;
-using WizardShared.WizardPlayer;
+// using WizardShared.WizardPlayer; (no such namespace; nothing here used it)
 using Gear;
-using Wizard.Player;
-using WizardShared.Util;
+// using Wizard.Player; (no such namespace; nothing here used it)
+// using WizardShared.Util; (no such namespace; nothing here used it)
 using Cute;
 
 namespace Wizard.Battle.Replay
