@@ -178,6 +178,8 @@ public partial class NetworkBattleManagerBase
     protected virtual void SetupEvent()
     {
         SetupBattlePlayersEvent();
+        SetupBattlePlayerRegisterEvents(BattlePlayer);
+        SetupBattlePlayerRegisterEvents(BattleEnemy);
         SetupNetworkEvent(IsRecovery);
     }
 

@@ -235,6 +235,7 @@ public partial class NetworkBattleSender
     {
         if (IsStopped)
             return;
+        AttachRegistered(uri, info);
         _sendCount++;
         _sentList.Add(new EmitData(NetworkBattleDefine.NetworkURINames[uri], new Dictionary<string, object>(info), _sendCount));
         if (_sentList.Count > MAX_SENT_LOG)

@@ -10,6 +10,7 @@ public abstract class RegisterActionBase
     public enum ActionBaseParameter
     {
         buffUnit,
+        playCard,
     }
 
     public bool IsPlayer { get; private set; }

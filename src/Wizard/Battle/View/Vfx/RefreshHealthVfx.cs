@@ -9,7 +9,7 @@ namespace Wizard.Battle.View.Vfx
     /// Refreshes the life label in three places at once: on the field card, on the hand card, and
     /// in the unenlarged hand detail view.
     /// </summary>
-    public class RefreshHealthVfx : VfxBase
+    public partial class RefreshHealthVfx : VfxBase
     {
         public RefreshHealthVfx(IBattleCardView _targetCardView,int _currentHealth,int _maxHealth, int _baseHealth, bool isNewReplayMoveTurn = false)
         {
