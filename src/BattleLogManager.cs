@@ -122,12 +122,21 @@ public partial class BattleLogManager
         (card.IsPlayer ? _playerDestroyed : _enemyDestroyed).Add(card);
     }
 
-    public void PlayerPlayedCard(BattleCardBase card)
+    public List<BattleCardBase> PlayerPlayedCard { get { return PlayedCards(true); } }
+
+    public List<BattleCardBase> EnemyPlayedCard { get { return PlayedCards(false); } }
+
+    private List<BattleCardBase> PlayedCards(bool isPlayer)
+    {
+        return _entries.Where(e => e.Type == "play" && e.IsPlayer == isPlayer).SelectMany(e => e.Cards).ToList();
+    }
+
+    public void AddLogPlayerPlayedCard(BattleCardBase card)
     {
         Add("play", new[] { card }, null, 0, true);
     }
 
-    public void EnemyPlayedCard(BattleCardBase card)
+    public void AddLogEnemyPlayedCard(BattleCardBase card)
     {
         Add("play", new[] { card }, null, 0, false);
     }

@@ -38,7 +38,7 @@ public partial class OperateMgr
 
     public event Action<BattleCardBase, List<BattleCardBase>> OnStartFusion;
 
-    public event Action<BattleCardBase> OnSelectFusion;
+    public event Action<int, bool, int, bool> OnSelectFusion;
 
     public event Action<BattleCardBase> OnCancelFusion;
 
@@ -175,7 +175,7 @@ public partial class OperateMgr
     public void SelectFusion(int selectedIndex, bool isSelect, bool isFusionMetamorphoseFrameEffect, int maxSelectCount, BattleCardBase selectedCard)
     {
         if (OnSelectFusion != null)
-            OnSelectFusion(selectedCard);
+            OnSelectFusion(selectedIndex, isSelect, maxSelectCount, isFusionMetamorphoseFrameEffect);
     }
 
     public void CancelFusion(BattleCardBase actCard)

@@ -2,9 +2,9 @@ using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
 using Wizard.RoomMatch;
-using UI.Option;
-using Wizard.Matching;
-using Wizard.Evolve;
+// using UI.Option; (no such namespace; nothing here used it)
+// using Wizard.Matching; (no such namespace; nothing here used it)
+// using Wizard.Evolve; (no such namespace; nothing here used it)
 
 namespace Wizard.Replay
 {

@@ -5,12 +5,12 @@ using System.Linq;
 using LitJson;
 using UnityEngine;
 using Wizard.Battle;
-using Wizard.Battle.AI;
-using Wizard.Battle.AIPreinspect;
-using Wizard.Battle.OrderExecutionFlow;
+// using Wizard.Battle.AI; (no such namespace; nothing here used it)
+// using Wizard.Battle.AIPreinspect; (no such namespace; nothing here used it)
+// using Wizard.Battle.OrderExecutionFlow; (no such namespace; nothing here used it)
 using Wizard.Battle.UI;
 using LogType = Wizard.Battle.UI.LogType;
-using Wizard.Effect;
+// using Wizard.Effect; (no such namespace; nothing here used it)
 
 namespace Wizard.Battle.Replay
 {
