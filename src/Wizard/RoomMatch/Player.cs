@@ -40,6 +40,9 @@ namespace Wizard.RoomMatch
 		public int HighFormatRank { get; set; }
 		public int BattlePoint { get; set; }
 		public bool IsOfficialUser { get; set; }
+		//! The chaos (class skin) the seat plays with, and whether it overrides the leader skin.
+		public int ChaosId { get; set; }
+		public bool IsChaosSkinOverride { get; set; }
 		public bool IsFriend { get; set; }
 		public bool IsSameGuildMember { get; set; }
 		public bool IsJoinGuild { get; set; }
