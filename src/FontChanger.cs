@@ -6,7 +6,7 @@ using UnityEngine;
 using Wizard;
 using Font = UnityEngine.Font;
 
-public class FontChanger
+public partial class FontChanger
 {
 	private static Cute.AssetManager AssetManager { get { return Cute.Toolbox.AssetManager; } }
 	private static Cute.SavedataManager SavedataManager { get { return Cute.Toolbox.SavedataManager; } }
