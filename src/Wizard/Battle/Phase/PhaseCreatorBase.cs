@@ -42,6 +42,11 @@ namespace Wizard.Battle.Phase
             return new ResultPhase(_battleMgr);
         }
 
+        public virtual IResultPhase CreateResultPhase(bool winnerIsPlayer)
+        {
+            return new ResultPhase(_battleMgr, winnerIsPlayer);
+        }
+
         /// <summary>
         /// Starts a fresh battle log for this battle.
         /// </summary>

@@ -185,9 +185,9 @@ namespace Wizard.Battle.Phase
         {
             var vfx = SequentialVfxPlayer.Create(new VfxBase[0]);
 
-            vfx.Register(!battleMgr.BattlePlayer.NowTurnEvol ? InstantVfx.Create(() => battleMgr.BattlePlayer.BattleView.EpIcon.GetComponent<UISprite>().spriteName = "battle_icon_evo_off") : NullVfx.GetInstance());
+            vfx.Register(!battleMgr.BattlePlayer.NowTurnEvol ? (VfxBase)InstantVfx.Create(() => battleMgr.BattlePlayer.BattleView.EpIcon.GetComponent<UISprite>().spriteName = "battle_icon_evo_off") : NullVfx.GetInstance());
 
-            vfx.Register(!battleMgr.BattleEnemy.NowTurnEvol ? InstantVfx.Create(() => battleMgr.BattleEnemy.BattleView.EpIcon.GetComponent<UISprite>().spriteName = "battle_icon_evo_off") : NullVfx.GetInstance());
+            vfx.Register(!battleMgr.BattleEnemy.NowTurnEvol ? (VfxBase)InstantVfx.Create(() => battleMgr.BattleEnemy.BattleView.EpIcon.GetComponent<UISprite>().spriteName = "battle_icon_evo_off") : NullVfx.GetInstance());
 
             // The first argument selects the player side (true) or the enemy side (false). The
             // count is the deck size at the moment of recovery.

@@ -19,6 +19,14 @@ namespace Wizard.Battle.Phase
             _battleMgr = battleMgr;
         }
 
+        /// <summary>Which side won, when the phase is told it (a watched battle ends by the server's word).</summary>
+        protected readonly bool? _winnerIsPlayer;
+
+        public ResultPhase(BattleManagerBase battleMgr, bool winnerIsPlayer) : this(battleMgr)
+        {
+            _winnerIsPlayer = winnerIsPlayer;
+        }
+
         public virtual VfxBase Setup()
         {
             if (OnSetupEnd != null)
