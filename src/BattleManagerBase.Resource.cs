@@ -5,5 +5,5 @@ using Wizard.Battle.Resource;
 /// </summary>
 public abstract partial class BattleManagerBase
 {
-    public IBattleResourceMgr BattleResourceMgr { get; protected set; }
+    public BattleResourceMgr BattleResourceMgr { get; protected set; }
 }

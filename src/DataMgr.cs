@@ -56,7 +56,7 @@ public partial class DataMgr
 	/// </summary>
 	public class SpecialBattleSetting
 	{
-		public int Id;
+		public string Id = "0";
 		public bool IsVsEffectOverride;
 		public int ClassDestroyEffectOverride;
 		//! Who goes first (null: drawn as usual).
@@ -84,7 +84,7 @@ public partial class DataMgr
 		string playerTokenDrawEffectOverride, string playerSpecialTokenDrawEffectOverride, int resultSkip, bool isVsEffectOverride, int classDestroyEffectOverride)
 	{
 		SpecialBattleSetting setting = new SpecialBattleSetting();
-		int.TryParse(id, out setting.Id);
+		setting.Id = string.IsNullOrEmpty(id) ? "0" : id;
 		setting.IsVsEffectOverride = isVsEffectOverride;
 		setting.ClassDestroyEffectOverride = classDestroyEffectOverride;
 		setting.IsPlayerFirstTurn = isPlayerFirstTurn;

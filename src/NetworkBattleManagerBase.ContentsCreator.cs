@@ -15,7 +15,7 @@ public partial class NetworkBattleManagerBase
         _contentsCreator = contentsCreator;
         JudgeResultReceiveCode = NetworkBattleReceiver.RESULT_CODE.NoResultReceivedYet;
         VfxMgr = contentsCreator.CreateVfxMgr();
-        BattleResourceMgr = contentsCreator.CreateResourceMgr();
+        BattleResourceMgr = (Wizard.Battle.Resource.BattleResourceMgr)contentsCreator.CreateResourceMgr();
         PhaseCreator = contentsCreator.CreatePhaseCreator(this);
         RecoveryRecordManager = contentsCreator.RecoveryRecordManager;
         ReplayRecordManager = contentsCreator.ReplayRecordManager;

@@ -113,8 +113,12 @@ public partial class OperateMgr
         _touchControl = touchControl;
     }
 
-    public VfxBase PlayerTurnEnd()
+    /// <summary>Whether the player's last turn end came by itself (time over, auto) rather than by the button.</summary>
+    public bool IsLastTurnEndAuto { get; private set; }
+
+    public VfxBase PlayerTurnEnd(bool isAuto = true)
     {
+        IsLastTurnEndAuto = isAuto;
         return TurnEndOperation(true);
     }
 }

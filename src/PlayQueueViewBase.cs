@@ -65,6 +65,23 @@ public abstract class PlayQueueViewBase
 
     public abstract VfxBase InstantAddCardToViewVfx(IBattleCardView playedCardView, bool forceCardIntoPlayQueue, bool isChoice);
 
+    /// <summary>
+    /// The card as it is put into play: hasPut forces it into the queue, forMulliganFlag marks it
+    /// as waiting for a target pick, isAugment as a choice that adds to the card.
+    /// </summary>
+    public VfxBase AddCardToViewVfx(IBattleCardView playedCardView, bool hasPut, bool forMulliganFlag, bool isAugment)
+    {
+        return AddCardToViewVfx(playedCardView, hasPut, forMulliganFlag, isAugment, false);
+    }
+
+    /// <summary>
+    /// A card the opponent plays (playCard: it goes into the queue even when the queue would pass it by).
+    /// </summary>
+    public VfxBase AddCardToViewVfx(IBattleCardView playedCardView, bool playCard)
+    {
+        return AddCardToViewVfx(playedCardView, playCard, false, false, false);
+    }
+
     /// <summary>待っているカードの数</summary>
     public int QueueCount()
     {

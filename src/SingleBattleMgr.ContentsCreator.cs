@@ -14,7 +14,7 @@ public partial class SingleBattleMgr
     {
         ContentsCreator = contentsCreator;
         VfxMgr = contentsCreator.CreateVfxMgr();
-        BattleResourceMgr = contentsCreator.CreateResourceMgr();
+        BattleResourceMgr = (Wizard.Battle.Resource.BattleResourceMgr)contentsCreator.CreateResourceMgr();
         PhaseCreator = contentsCreator.CreatePhaseCreator(this);
         RecoveryRecordManager = contentsCreator.RecoveryRecordManager;
         ReplayRecordManager = contentsCreator.ReplayRecordManager;

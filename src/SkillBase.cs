@@ -365,19 +365,16 @@ public abstract partial class SkillBase
     /// </summary>
     public virtual bool CheckCondition(BattlePlayerPair pair, SkillConditionCheckerOption option, bool isPrePlay = false)
     {
-        if (ConditionFilter == null)
-            return true;
-        return GetSelectableCards(pair != null ? pair.ToReadOnly() : null, option, isExceptDuplicatedSkillCondition, selectedCardOnSameSkill);
+        return CheckCondition(pair != null ? pair.ToReadOnly() : null, option, isPrePlay);
     }
 
     /// <summary>
     /// The same, with the players given read-only (null: the skill's own players).
     /// </summary>
-    public IEnumerable<BattleCardBase> GetSelectableCards(BattlePlayerReadOnlyInfoPair pair, SkillConditionCheckerOption option,
-        bool isExceptDuplicatedSkillCondition = false, List<BattleCardBase> selectedCardOnSameSkill = null)
+    public bool CheckCondition(BattlePlayerReadOnlyInfoPair pair, SkillConditionCheckerOption option, bool isPrePlay = false)
     {
-        if (TargetFilter == null)
-            return Enumerable.Empty<BattleCardBase>();
+        if (ConditionFilter == null)
+            return true;
         var readOnlyPair = pair ?? GetReadOnlyPair();
         var replace = new SkillOptionValue("");
         replace.SetupFilterVariable(readOnlyPair, SkillPrm.ownerCard, false, this, option);
@@ -388,7 +385,7 @@ public abstract partial class SkillBase
 
     public bool CheckCondition(SkillConditionCheckerOption option)
     {
-        return CheckCondition(null, option, false);
+        return CheckCondition((BattlePlayerPair)null, option, false);
     }
 
     /// <summary>
@@ -400,6 +397,23 @@ public abstract partial class SkillBase
         if (TargetFilter == null)
             return Enumerable.Empty<BattleCardBase>();
         var readOnlyPair = pair != null ? pair.ToReadOnly() : GetReadOnlyPair();
+        var replace = new SkillOptionValue("");
+        replace.SetupFilterVariable(readOnlyPair, SkillPrm.ownerCard, false, this, option);
+        var cards = TargetFilter.Filtering(readOnlyPair, option, replace).OfType<BattleCardBase>();
+        if (selectedCardOnSameSkill != null && isExceptDuplicatedSkillCondition)
+            cards = cards.Where(c => !selectedCardOnSameSkill.Contains(c));
+        return cards.ToList();
+    }
+
+    /// <summary>
+    /// The same, with the players given read-only (null: the skill's own players).
+    /// </summary>
+    public IEnumerable<BattleCardBase> GetSelectableCards(BattlePlayerReadOnlyInfoPair pair, SkillConditionCheckerOption option,
+        bool isExceptDuplicatedSkillCondition = false, List<BattleCardBase> selectedCardOnSameSkill = null)
+    {
+        if (TargetFilter == null)
+            return Enumerable.Empty<BattleCardBase>();
+        var readOnlyPair = pair ?? GetReadOnlyPair();
         var replace = new SkillOptionValue("");
         replace.SetupFilterVariable(readOnlyPair, SkillPrm.ownerCard, false, this, option);
         var cards = TargetFilter.Filtering(readOnlyPair, option, replace).OfType<BattleCardBase>();

@@ -74,7 +74,7 @@ public partial class SkillCreator
             ownerCard = _ownerCard,
             selfBattlePlayer = _self,
             opponentBattlePlayer = _opponent,
-            resourceMgr = _resourceMgr,
+            resourceMgr = _resourceMgr as Wizard.Battle.Resource.IBattleResourceMgr,
             buildInfo = new SkillBuildInfo(data.Skill, data.Timing, data.Condition, data.Target, data.Option),
             isEvolveSkill = isEvolveSkill,
         };

@@ -8,7 +8,7 @@ public class SkillParameter
     public BattleCardBase ownerCard;
     public BattlePlayerBase selfBattlePlayer;
     public BattlePlayerBase opponentBattlePlayer;
-    public object resourceMgr;
+    public Wizard.Battle.Resource.IBattleResourceMgr resourceMgr;
     public SkillCreator.SkillBuildInfo buildInfo;
 
     /// <summary>

@@ -273,6 +273,7 @@ namespace UnityEngine
         public Vector3 pivot { get; set; }
         public Material trailMaterial { get; set; }
         public float sortingFudge { get; set; }
+        public SpriteMaskInteraction maskInteraction { get; set; }
     }
 
     [Serializable]

@@ -8,7 +8,7 @@ using Wizard.Battle.View.Vfx;
 
 namespace Wizard.Battle.View
 {
-    public class BattlePlayerView : BattlePlayerViewBase, IPlayerView, IBattlePlayerView
+    public partial class BattlePlayerView : BattlePlayerViewBase, IPlayerView, IBattlePlayerView
     {
         public bool moveSeFirst;
         public bool isDetailRotating;

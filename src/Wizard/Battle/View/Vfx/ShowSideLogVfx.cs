@@ -5,7 +5,7 @@ namespace Wizard.Battle.View.Vfx {
     /// Shows a skill notice in the side log, then hides it after time seconds when time is
     /// positive.
     /// </summary>
-    public class ShowSideLogVfx : SequentialVfxPlayer
+    public partial class ShowSideLogVfx : SequentialVfxPlayer
     {
         public ShowSideLogVfx(BattleCardBase card, SkillBase skill, SideLogControl sideLogControl, string skillDescription, float time, bool isEvol = false, BattlePlayerBase.SideLogInfo info = null, NetworkBattleReceiver.SideLogSkillInfo newReplaySkillInfo = null)
         {
