@@ -394,15 +394,7 @@ public abstract partial class SkillBase
     public virtual IEnumerable<BattleCardBase> GetSelectableCards(BattlePlayerPair pair, SkillConditionCheckerOption option,
         bool isExceptDuplicatedSkillCondition = false, List<BattleCardBase> selectedCardOnSameSkill = null)
     {
-        if (TargetFilter == null)
-            return Enumerable.Empty<BattleCardBase>();
-        var readOnlyPair = pair != null ? pair.ToReadOnly() : GetReadOnlyPair();
-        var replace = new SkillOptionValue("");
-        replace.SetupFilterVariable(readOnlyPair, SkillPrm.ownerCard, false, this, option);
-        var cards = TargetFilter.Filtering(readOnlyPair, option, replace).OfType<BattleCardBase>();
-        if (selectedCardOnSameSkill != null && isExceptDuplicatedSkillCondition)
-            cards = cards.Where(c => !selectedCardOnSameSkill.Contains(c));
-        return cards.ToList();
+        return GetSelectableCards(pair != null ? pair.ToReadOnly() : null, option, isExceptDuplicatedSkillCondition, selectedCardOnSameSkill);
     }
 
     /// <summary>
