@@ -25,6 +25,9 @@ namespace Wizard.Battle.Recovery
 
 		public bool ScenarioDeckIsTrial { get; private set; }
 
+		/// <summary>Where a story battle was entered from (null: not a story battle).</summary>
+		public Wizard.Story.StoryRecoveryData StoryRecoveryData { get; private set; }
+
 		public SetupConditionInfo(JsonData jsonData, bool useDefaultInPlayCardValue = true)
 			: base(jsonData, useDefaultInPlayCardValue)
 		{
@@ -34,6 +37,9 @@ namespace Wizard.Battle.Recovery
 			ScenarioDeckIsPreBuild = jsonData.GetValueOrDefault("is_prebuild_deck", false);
 			ScenarioDeckIsTrial = jsonData.GetValueOrDefault("is_trial_deck", false);
 			PlayerMulliganReplaceCards = new List<int>();
+			JsonData story;
+			if (jsonData.TryGetValue("story_recovery_data", out story) && story != null && story.IsObject)
+				StoryRecoveryData = new Wizard.Story.StoryRecoveryData(story);
 			JsonData abandon;
 			HasMulliganInfo = jsonData.TryGetValue("player_mulligan_complete", out abandon);
 			if (jsonData.TryGetValue("player_mulligan_abandon", out abandon) && abandon.IsArray)
