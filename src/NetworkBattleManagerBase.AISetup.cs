@@ -46,3 +46,20 @@ public partial class NetworkBattleManagerBase
         return base.CreateBattleCardWithGameObject(info, indexInfo, repeatCount, isVirtual || (IsCreateCardWithVirtualValue && !isActualCard), isActualCard);
     }
 }
+
+public partial class NetworkBattleManagerBase
+{
+    /// <summary>
+    /// The operations of the opponent applied from the network go into the play-action trace
+    /// shown in error reports (the player's own are traced as they are sent).
+    /// </summary>
+    protected virtual void SetupNetworkActionProcessorEvent(ActionProcessor processor, bool isPlayer)
+    {
+        if (isPlayer)
+            return;
+        processor.OnAction += (operation, card) =>
+        {
+            NetworkBattleSender.PlayActionLogMsg += "Apply " + operation + " " + card.Index + " \n";
+        };
+    }
+}

@@ -180,6 +180,11 @@ public partial class NetworkBattleManagerBase
         SetupBattlePlayersEvent();
         SetupBattlePlayerRegisterEvents(BattlePlayer);
         SetupBattlePlayerRegisterEvents(BattleEnemy);
+        if (OperateMgr != null)
+        {
+            SetupNetworkActionProcessorEvent(new ActionProcessor(OperateMgr, true), true);
+            SetupNetworkActionProcessorEvent(new ActionProcessor(OperateMgr, false), false);
+        }
         SetupNetworkEvent(IsRecovery);
     }
 
