@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -27,5 +28,21 @@ public partial class EffectMgr
             }
         }
         return paths;
+    }
+
+    /// <summary>
+    /// The load for effects shown outside a battle's field. Without sufficient time the caller
+    /// goes on at once and the materials finish loading behind it; ranking effects sit on the
+    /// ranking screen, so they never count as battle effects.
+    /// </summary>
+    public List<string> SetUIParticleShader(List<GameObject> effectObjList, Action callback, bool isSufficientTime, bool isRanking, bool isBattle = false)
+    {
+        if (!isSufficientTime)
+        {
+            if (callback != null)
+                callback();
+            callback = () => { };
+        }
+        return SetUIParticleShader(effectObjList, callback, isBattle && !isRanking, false);
     }
 }

@@ -46,6 +46,9 @@ public partial class NewReplayBattleMgr : NetworkReplayBattleMgr
     /// <summary>True from a jump to another turn until the next recorded turn starts.</summary>
     public bool IsRightAfterMoveTurn { get; set; }
 
+    /// <summary>True while a jump to another turn is booked and not yet made; the turn end button stays off meanwhile.</summary>
+    public bool IsMoveTurnScheduled { get; set; }
+
     public NewReplayBattleMgr(IBattleMgrContentsCreator contentsCreator) : base(contentsCreator)
     {
     }

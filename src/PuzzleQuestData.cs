@@ -14,9 +14,9 @@ public class PuzzleQuestData
 	public int Id { get; private set; }
 	public string Title { get; private set; }
 	public string ClearVoiceId { get; private set; }
-	public long PlayerEmblemId { get; private set; }
+	public int PlayerEmblemId { get; private set; }
 	public int PlayerDegreeId { get; private set; }
-	public long EnemyEmblemId { get; private set; }
+	public int EnemyEmblemId { get; private set; }
 	public int EnemyDegreeId { get; private set; }
 
 	public CardBasePrm.ClanType PlayerClan { get; private set; }

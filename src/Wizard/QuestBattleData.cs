@@ -14,7 +14,7 @@ namespace Wizard
 		public bool IsMockBattle { get; private set; }
 		public bool IsExtra { get; private set; }
 		public int DegreeId { get; private set; }
-		public long EmblemId { get; private set; }
+		public int EmblemId { get; private set; }
 
 		/// <summary>
 		/// From {quest_stage_id, chara_id, class_id, is_mock_battle, is_extra, degree_id, emblem_id}.
@@ -27,7 +27,7 @@ namespace Wizard
 			IsMockBattle = data.GetValueOrDefault("is_mock_battle", false);
 			IsExtra = data.GetValueOrDefault("is_extra", false);
 			DegreeId = data.GetValueOrDefault("degree_id", 0);
-			EmblemId = data.GetValueOrDefault("emblem_id", 0L);
+			EmblemId = data.GetValueOrDefault("emblem_id", 0);
 		}
 	}
 }

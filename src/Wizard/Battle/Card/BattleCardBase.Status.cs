@@ -45,6 +45,17 @@ namespace Wizard.Battle.Card
             return IsUnit && !IsEvolution;
         }
 
+        /// <summary>
+        /// The card is a follower that can evolve: with isCheckPlayerConditions its player must
+        /// also be able to evolve it now, with isCheckNotEvolved it must not have evolved yet.
+        /// </summary>
+        public bool CanEvolution(bool isCheckPlayerConditions, bool isCheckNotEvolved)
+        {
+            if (!IsUnit || (isCheckNotEvolved && IsEvolution))
+                return false;
+            return !isCheckPlayerConditions || AreCanEvolveConditionsFulfilled;
+        }
+
         /// <summary>Its player can evolve it now (turn, evolution points, once a turn).</summary>
         public bool AreCanEvolveConditionsFulfilled
         {

@@ -396,12 +396,13 @@ namespace Wizard.Battle.Player
         }
 
         /// <summary>
-        /// The hand's costs follow the cards' parameters; this tells the screen to show them again.
+        /// The hand's costs follow the cards' parameters; this tells the screen to show them again
+        /// (during a recovery without the change effect).
         /// </summary>
-        public VfxBase UpdateHandCardsCost(bool isPlayEffect = true)
+        public VfxBase UpdateHandCardsCost(bool isPlayEffect = true, bool isRecovery = false)
         {
             if (OnUpdateHandCardsCost != null)
-                OnUpdateHandCardsCost(_hand.ToList(), isPlayEffect);
+                OnUpdateHandCardsCost(_hand.ToList(), isPlayEffect && !isRecovery);
             return NullVfx.GetInstance();
         }
 

@@ -30,9 +30,10 @@ public partial class BattleLogManager
 
     /// <summary>
     /// A row of a buff on a card: ownerCard is the card the row shows, detailCard the one its
-    /// detail opens; buffMomentCardId is the card the buff came from (-1: none).
+    /// detail opens; isPlayer the side (null: the log item decides); buffMomentCardId is the card
+    /// the buff came from (-1: none).
     /// </summary>
-    public static BattleLogItem CreateBuffLogItem(BattleCardBase ownerCard, BattleCardBase detailCard, BuffInfo buff, bool isPlayer, bool isReserveTokenDraw, BattleLogItem.CardTextureOption textureOption, int buffMomentCardId)
+    public static BattleLogItem CreateBuffLogItem(BattleCardBase ownerCard, BattleCardBase detailCard, BuffInfo buff, bool? isPlayer, bool isReserveTokenDraw, BattleLogItem.CardTextureOption textureOption, int buffMomentCardId)
     {
         var item = CreateLogItem();
         if (item == null)

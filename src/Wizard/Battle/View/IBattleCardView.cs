@@ -59,6 +59,15 @@ namespace Wizard.Battle.View
         GameObject GetCardMeshGameObject();
 
         void UpdateParameterView(int offence, int life, int cost, string name, bool isOnField, bool isRecovery = false, bool useNormalCost = false);
+        /// <summary>
+        /// The same, choosing whether the trademark sign stays in the card name; the class name
+        /// is not part of the card's parameter view, so isShowTMInClassName changes nothing here.
+        /// </summary>
+        void UpdateParameterView(int offence, int life, int cost, string name, bool isOnField, bool isShowTMInCardName, bool isShowTMInClassName, bool isRecovery = false)
+        {
+            var shownName = isShowTMInCardName || name == null ? name : name.Replace("\u2122", string.Empty).Replace("(TM)", string.Empty);
+            UpdateParameterView(offence, life, cost, shownName, isOnField, isRecovery);
+        }
         void UpdateOffence(int offence);
         void UpdateLife(int life);
         void UpdateCost(List<int> costList, bool isGenerateInHand = true, bool playEffect = true, bool isForceUpdate = false, bool isOnlyFixedUseCost = false);
