@@ -554,12 +554,12 @@ public partial class DialogBase : MonoBehaviour
 		return _panel.depth;
 	}
 
-	//! パネル深度 (the inside object's panels follow; isRelative adds to them).
-	public void SetPanelDepth(int depth, bool isRelative = true)
+	//! パネル深度 (with isEnableNGUI the inside object's NGUI panels follow by the same step).
+	public void SetPanelDepth(int depth, bool isEnableNGUI = true)
 	{
 		int diff = depth - _panel.depth;
 		_panel.depth = depth;
-		if (!isRelative)
+		if (!isEnableNGUI)
 		{
 			return;
 		}

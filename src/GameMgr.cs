@@ -10,7 +10,7 @@ using Wizard.Battle.Tutorial;
 /// This singleton exists only after CreateIns, and GetIns returns null before that call or after
 /// Destroy.
 /// </summary>
-public class GameMgr
+public partial class GameMgr
 {
     private static GameMgr _instance;
 

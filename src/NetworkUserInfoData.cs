@@ -176,7 +176,7 @@ public class NetworkUserInfoData
 	public int GetSelfClassId() { return _self.Int("classId"); }
 	public int GetSelfCharaId() { return _self.Int("charaId"); }
 	public int GetSelfSubClassId() { return _self.Int("subClassId"); }
-	public int GetSelfMyRotationId() { return _self.Int("myRotationId"); }
+	public string GetSelfMyRotationId() { return _self.Str("myRotationId"); }
 	public long GetSelfSleeveId() { return _self.Long("sleeveId"); }
 	public int GetSelfChaosId() { return _self.Int("chaosId"); }
 
@@ -193,7 +193,7 @@ public class NetworkUserInfoData
 	public int GetOpponentClassId() { return _opponent.Int("classId"); }
 	public int GetOpponentCharaId() { return _opponent.Int("charaId"); }
 	public int GetOpponentSubClassId() { return _opponent.Int("subClassId"); }
-	public int GetOpponentMyRotationId() { return _opponent.Int("myRotationId"); }
+	public string GetOpponentMyRotationId() { return _opponent.Str("myRotationId"); }
 	public long GetOpponentSleeveId() { return _opponent.Long("sleeveId"); }
 	public int GetOpponentChaosId() { return _opponent.Int("chaosId"); }
 	public bool GetOpponentChaosOverrideSkin() { return _opponent.Bool("chaosOverrideSkin"); }

@@ -82,6 +82,11 @@ public class StoryChapterData
 	public bool IsEnableBattleSkip { get; private set; }
 	public bool IsFixedDeck { get; private set; }
 	public bool IsClassTutorial { get; private set; }
+	/// <summary>
+	/// The tutorial step this chapter plays (a tutorial chapter replayed from the story sets it as
+	/// the replay step).
+	/// </summary>
+	public int TutorialStep { get; private set; }
 	public string ChapterEffectPath { get; private set; }
 	public int ChapterButtonBgId { get; private set; }
 	public bool IsDisplayMapIcon { get; private set; }
@@ -154,6 +159,7 @@ public class StoryChapterData
 		IsEnableBattleSkip = data.GetValueOrDefault("is_enable_battle_skip", false);
 		IsFixedDeck = data.GetValueOrDefault("is_fixed_deck", false);
 		IsClassTutorial = data.GetValueOrDefault("is_class_tutorial", false);
+		TutorialStep = data.GetValueOrDefault("tutorial_step", 0);
 		ChapterEffectPath = data.GetValueOrDefault("chapter_effect_path", (string)null);
 		ChapterButtonBgId = data.GetValueOrDefault("chapter_button_bg_id", 0);
 		IsDisplayMapIcon = data.GetValueOrDefault("is_display_map_icon", false);

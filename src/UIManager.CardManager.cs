@@ -59,13 +59,13 @@ public partial class UIManager
 	/// caller to release; isSelectList puts the result in the selection list instead of the
 	/// shared one. onFinish runs once every card is built.
 	/// </summary>
-	public void CardLoadSelect(GameObject parent, List<int> cardIds, int layer, bool isLoadAssets = false, Action onFinish = null, bool isSelectList = false, CardMaster.CardMasterId cardMasterId = CardMaster.CardMasterId.Default)
+	public void CardLoadSelect(GameObject parent, IList<int> cardIds, int layer, bool isLoadAssets = false, Action onFinish = null, bool isSelectList = false, CardMaster.CardMasterId cardMasterId = CardMaster.CardMasterId.Default)
 	{
 		if (isSelectList)
 		{
 			_selectCardListObjs = null;
 		}
-		StartCoroutine(CardLoad(parent, cardIds, layer, isLoadAssets, onFinish, isSelectList, cardMasterId, -1));
+		StartCoroutine(CardLoad(parent, cardIds == null ? null : new List<int>(cardIds), layer, isLoadAssets, onFinish, isSelectList, cardMasterId, -1));
 	}
 
 	/// <summary>Builds the cards of an opened pack, shown with the pack's sleeve.</summary>

@@ -170,6 +170,17 @@ namespace Cute
 		}
 
 		/// <summary>
+		/// Chat form: an async request blocks no input; isShowIcon shows the timer icon while it
+		/// runs. isDialogClose and isDelayRunningFalse keep the open dialogs and let the request
+		/// finish its own clean-up, which the plain form already does.
+		/// </summary>
+		public IEnumerator Connect(NetworkTask netWorkTask, Action<NetworkTask.ResultCode> onSuccess, Action<NetworkTask.ResultCode> onFailure,
+			Action<int> onGameServerError, bool isAsync, bool isDialogClose, bool isShowIcon, bool isDelayRunningFalse)
+		{
+			return Connect(netWorkTask, onSuccess, onFailure, onGameServerError, isBlockInput: !isAsync, isEnableTimerIcon: isShowIcon);
+		}
+
+		/// <summary>
 		/// Drops the requests that are under way: they end without calling back.
 		/// </summary>
 		public void StopConnectCoroutine()

@@ -161,6 +161,14 @@ namespace Cute
 			skipCuteCheckResultCodes.Add(code);
 		}
 
+		/// <summary>
+		/// The task handles this result code itself: no error dialog opens for it.
+		/// </summary>
+		public void AddSkipCuteCheckResultCode(int code)
+		{
+			SkipResultCode(code);
+		}
+
 		internal bool IsSkippedResultCode(int code)
 		{
 			return skipCuteCheckResultCodes.isSkipAll() || skipCuteCheckResultCodes.Contains(code);

@@ -37,7 +37,7 @@ namespace Wizard
 
 		private static readonly ConditionalWeakTable<UILabel, OriginalColor> _originalColors = new ConditionalWeakTable<UILabel, OriginalColor>();
 
-		public static void ChangeAllLabel(GameObject target, Dictionary<Color32, Color32> colorTable)
+		public static void ChangeAllLabel(this GameObject target, Dictionary<Color32, Color32> colorTable = null)
 		{
 			if (target == null)
 			{

@@ -1,3 +1,5 @@
+using System;
+using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -21,6 +23,11 @@ namespace Wizard
         protected List<int> _cacheRefCountList = new List<int>();
         protected List<string> _cacheResourceList = new List<string>();
 
+        /// <summary>The series pictures loaded by loadSeriesImages; released when the page closes.</summary>
+        protected List<string> _loadedResourceList = new List<string>();
+
+        protected TopBar _topBar;
+
         public override void onFirstStart()
         {
             if (_wrapContent != null)
@@ -33,6 +40,7 @@ namespace Wizard
         protected override void onClose()
         {
             ReleaseCache();
+            ReleaseSeriesImages();
             base.onClose();
         }
 
@@ -48,6 +56,72 @@ namespace Wizard
             }
             _wrapContent.minIndex = -(count - 1);
             _wrapContent.maxIndex = 0;
+        }
+
+        /// <summary>
+        /// Makes the page's top bar with title; its back button runs onBack.
+        /// </summary>
+        protected void CreateTopBar(string title, Action onBack)
+        {
+            _topBar = UIManager.GetInstance().CreateTopBar(gameObject, title, UIManager.ViewScene.None);
+            _topBar.SetBackButtonEvent(gameObject, UIManager.ViewScene.None, new EventDelegate(() => onBack?.Invoke()));
+        }
+
+        /// <summary>
+        /// Loads the drum roll and title pictures of each series (in seriesIdList's order, a series
+        /// missing from seriesDataDic keeps its place with no picture) from the pathType folder,
+        /// then runs onFinish.
+        /// </summary>
+        protected IEnumerator loadSeriesImages(Cute.ResourcesManager.AssetLoadPathType pathType, List<int> seriesIdList, Dictionary<int, BaseSeriesData> seriesDataDic, Action onFinish = null)
+        {
+            Cute.ResourcesManager resources = Cute.Toolbox.ResourcesManager;
+            List<string> drumrollPaths = new List<string>();
+            List<string> titlePaths = new List<string>();
+            foreach (int seriesId in seriesIdList)
+            {
+                BaseSeriesData series;
+                bool exists = seriesDataDic != null && seriesDataDic.TryGetValue(seriesId, out series) && series != null;
+                drumrollPaths.Add(exists ? resources.GetAssetTypePath(seriesDataDic[seriesId].DrumrollPath, pathType) : null);
+                titlePaths.Add(exists ? resources.GetAssetTypePath(seriesDataDic[seriesId].TitlePath, pathType) : null);
+            }
+            List<string> paths = new List<string>();
+            paths.AddRange(drumrollPaths.FindAll(path => path != null));
+            paths.AddRange(titlePaths.FindAll(path => path != null));
+            yield return StartCoroutine(resources.LoadAssetGroupAsync(paths));
+            _loadedResourceList.AddRange(paths);
+
+            _drumrollSeriesImageList = drumrollPaths.ConvertAll(path => path == null ? null : resources.LoadObject<Texture>(path));
+            _seriesTitleImageList = titlePaths.ConvertAll(path => path == null ? null : resources.LoadObject<Texture>(path));
+            onFinish?.Invoke();
+        }
+
+        /// <summary>
+        /// Shows count product plates from the top of the list again.
+        /// </summary>
+        protected void ResetProductListScroll(int count)
+        {
+            SetProductCount(count);
+            if (_wrapContent == null)
+            {
+                return;
+            }
+            UIScrollView scrollView = NGUITools.FindInParents<UIScrollView>(_wrapContent.gameObject);
+            if (scrollView != null)
+            {
+                scrollView.ResetPosition();
+            }
+            _wrapContent.SortBasedOnScrollMovement();
+        }
+
+        private void ReleaseSeriesImages()
+        {
+            if (_loadedResourceList.Count > 0)
+            {
+                Cute.Toolbox.ResourcesManager.RemoveAssetGroup(new List<string>(_loadedResourceList));
+            }
+            _loadedResourceList.Clear();
+            _drumrollSeriesImageList.Clear();
+            _seriesTitleImageList.Clear();
         }
 
         protected void ReleaseCache()

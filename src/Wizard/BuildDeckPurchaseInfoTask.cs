@@ -42,6 +42,8 @@ namespace Wizard
                 BuildDeckSeriesPurchaseInfo series = new BuildDeckSeriesPurchaseInfo();
                 series._seriesId = seriesJson.GetValueOrDefault("series_id", 0);
                 series._introduction = Data.Master.GetBuildDeckSeriesText(seriesJson.GetValueOrDefault("introduction", string.Empty));
+                // is_new is optional and counts as false when absent.
+                series._isNew = seriesJson.GetValueOrDefault("is_new", false);
                 foreach (JsonData productJson in Array(seriesJson, "product_list"))
                 {
                     series.productList.Add(ParseProduct(productJson));

@@ -22,6 +22,11 @@ namespace Wizard
 			return IsUsable(canUseNonPossessionCard, out reason);
 		}
 
+		public bool IsUsable(out UnusableReason reason, bool canUseNonPossessionCard = false)
+		{
+			return IsUsable(canUseNonPossessionCard, out reason);
+		}
+
 		public bool IsUsable(bool canUseNonPossessionCard, out UnusableReason reason)
 		{
 			int cardNum = cardIds == null ? 0 : cardIds.Length;

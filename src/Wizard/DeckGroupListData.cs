@@ -137,6 +137,35 @@ namespace Wizard
 			}
 		}
 
+		/// <summary>
+		/// Every deck in the format (Format.All: in every format), of every kind, in the reply's order.
+		/// </summary>
+		public List<DeckData> GetDeckListByFormat(Format format)
+		{
+			return DeckGroupList
+				.Where(g => IsFormatMatch(g, format))
+				.SelectMany(g => g.DeckDataList)
+				.ToList();
+		}
+
+		/// <summary>
+		/// True while the pre-rotation format shows even with no deck in it.
+		/// </summary>
+		public bool IsForceVisiblePreRotation { get; private set; }
+
+		/// <summary>
+		/// With isVisible, the pre-rotation format gets an (empty) custom deck group if it has none,
+		/// so the deck selection lists its tab.
+		/// </summary>
+		public void ForceVisiblePreRotation(bool isVisible)
+		{
+			IsForceVisiblePreRotation = isVisible;
+			if (isVisible)
+			{
+				GetOrAddGroup(Format.PreRotation, DeckAttributeType.CustomDeck);
+			}
+		}
+
 		public void RemoveFormat(Format format)
 		{
 			DeckGroupList.RemoveAll(g => g.DeckFormat == format);

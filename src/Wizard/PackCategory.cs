@@ -13,5 +13,6 @@ namespace Wizard
         RotationStarterCardPack = 5,
         LeaderSkinPack = 6,  //リーダースキンドロップのみ
         LegendAndLeaderSkinSinglePack = 7,
+        Character = 8,  //キャラクターパック (ガチャポイント対象)
     }
 }

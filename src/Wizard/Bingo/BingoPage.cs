@@ -549,7 +549,7 @@ namespace Wizard.Bingo
             {
                 // Every SE used by this page is registered as its own cue sheet, named after
                 // itself, so PlaySeByStr can pass the same string as both sheet and cue.
-                Toolbox.AudioManager.AddCueSheet(seName, seName + ".acb", anArcPath: "s/");
+                Toolbox.AudioManager.AddCueSheet(seName, seName + ".acb", "s/");
             }
         }
 

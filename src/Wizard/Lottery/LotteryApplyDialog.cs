@@ -36,9 +36,10 @@ namespace Wizard.Lottery
 
         /// <summary>
         /// Builds the banner path in the Lottery asset folder from data.BannerFileName. isFetch
-        /// chooses the path form, and Start passes true to read the texture.
+        /// chooses the path form, and Start passes true to read the texture; loaders of the asset
+        /// bundle take the default (false).
         /// </summary>
-        public static string GetLotteryTexturePath(LotteryApplyData data, bool isFetch)
+        public static string GetLotteryTexturePath(LotteryApplyData data, bool isFetch = false)
         {
             return ResourcesManager.GetAssetTypePath(data.BannerFileName, global::Cute.ResourcesManager.AssetLoadPathType.Lottery, isFetch);
         }

@@ -30,10 +30,10 @@ namespace Wizard.ScenarioCommand
             var unlockedChaptersByChoice = ScenarioView.UnlockedChaptersByChoice;
             var data = new ScenarioChoiceData
                 (
-                    id: textId,
-                    text: GetText(textId),
-                    isUnlocked: unlockedChaptersByChoice?.Contains(unlockChapterId) ?? false,
-                    onChoose: () => OnChoose(tag, result, unlockChapterId)
+                    textId,
+                    GetText(textId),
+                    unlockedChaptersByChoice?.Contains(unlockChapterId) ?? false,
+                    () => OnChoose(tag, result, unlockChapterId)
                 );
 
             ScenarioView.ChoicesManager.AddChoiceData(data);

@@ -10,6 +10,8 @@ namespace Wizard.Scripts.Network.Data.TaskData.BuildDeckPurchase
     {
         public int _seriesId;
         public string _introduction = string.Empty;
+        // The drum roll marks a new series.
+        public bool _isNew;
         public List<BuildDeckProductInfo> productList = new List<BuildDeckProductInfo>();
         public List<PurchaseRewardInfo> SeriesRewardList = new List<PurchaseRewardInfo>();
     }

@@ -1,0 +1,9 @@
+public partial class GameMgr
+{
+    /// <summary>
+    /// One card played in a battle, as the network battle agents list them.
+    /// </summary>
+    public class UseCardDetailInfo
+    {
+    }
+}
