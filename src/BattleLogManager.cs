@@ -122,6 +122,13 @@ public partial class BattleLogManager
         (card.IsPlayer ? _playerDestroyed : _enemyDestroyed).Add(card);
     }
 
+    public void AddLogDestFollower(BattleLogWindow.BattleLogType logType, BattleCardBase card, BattleCardBase target = null)
+    {
+        AddLogDestFollower(card);
+        if (target != null)
+            AddLogDestFollower(target);
+    }
+
     public void PlayerPlayedCard(BattleCardBase card)
     {
         Add("play", new[] { card }, null, 0, true);

@@ -1,0 +1,75 @@
+using System;
+using System.Collections.Generic;
+using UnityEngine;
+using Wizard.Battle.Card;
+using Wizard.Battle.View.Vfx;
+
+namespace Wizard.Battle.Player
+{
+    public partial class BattlePlayerBase
+    {
+        /// <summary>
+        /// The turn's evolve-gauge step: the EP panel next to the icon shows the points and the
+        /// turns still to wait before evolving is allowed.
+        /// </summary>
+        public SequentialVfxPlayer TurnEvolveControl(GameObject epIcon)
+        {
+            var vfx = SequentialVfxPlayer.Create();
+            int wait = Math.Max(0, EvolveWaitTurnCount - Turn);
+            if (BattleView != null)
+            {
+                vfx.Register(new UpdateEpVfx(BattleView, Ep, wait));
+            }
+            return vfx;
+        }
+
+        /// <summary>The player becomes active (its turn can be operated); fires OnPlayerActive once.</summary>
+        public void PlayerActive()
+        {
+            if (_isPlayerActive)
+                return;
+            _isPlayerActive = true;
+            if (OnPlayerActive != null)
+                OnPlayerActive();
+        }
+
+        /// <summary>The replay's opponent skips its turn-start effect and is made active at once.</summary>
+        public void SetActive()
+        {
+            PlayerActive();
+        }
+
+        /// <summary>The draw effect of the drawn cards (the deck shuffle is not shown here).</summary>
+        public VfxBase CardDrawVfx(List<BattleCardBase> drawList, bool isSkipShuffle, bool isOpenDrawSkill)
+        {
+            if (BattleView == null || drawList == null || drawList.Count == 0)
+                return SequentialVfxPlayer.Create();
+            var vfx = SequentialVfxPlayer.Create();
+            foreach (var card in drawList)
+            {
+                // The drawn card shows its current cost, not its base one.
+                if (card.BaseCost != card.Cost)
+                {
+                    var costList = card.BattleCardView.GetUseCostList(card.Cost, false);
+                    var isInHand = card.IsInHand;
+                    vfx.Register(InstantVfx.Create(() => card.BattleCardView.UpdateCost(costList, true, true, isInHand)));
+                }
+            }
+            vfx.Register(new PlayerDrawCardVfx(drawList, isOpenDrawSkill));
+            vfx.Register(new PlayerEndDrawVfx(drawList));
+            return vfx;
+        }
+
+        /// <summary>Spends BP for a choice brave card (never below 0); the panel shows the rest.</summary>
+        public VfxBase UseBp(int cost, bool isVariableCost, bool isSelf = false)
+        {
+            int before = Bp;
+            Bp = Math.Max(0, Bp - cost);
+            if (OnAddBp != null && Bp != before)
+                OnAddBp(Bp - before, IsPlayer, null);
+            if (BattleView == null)
+                return SequentialVfxPlayer.Create();
+            return BattleView.SetBp(Bp);
+        }
+    }
+}
