@@ -122,19 +122,30 @@ public partial class BattleLogManager
         (card.IsPlayer ? _playerDestroyed : _enemyDestroyed).Add(card);
     }
 
+    /// <summary>A log entry of the type for the card and, when given, the follower it went to.</summary>
     public void AddLogDestFollower(BattleLogWindow.BattleLogType logType, BattleCardBase card, BattleCardBase target = null)
     {
-        AddLogDestFollower(card);
-        if (target != null)
-            AddLogDestFollower(target);
+        if (card == null)
+            return;
+        var cards = target != null ? new[] { card, target } : new[] { card };
+        Add(logType == BattleLogWindow.BattleLogType.PlayCardLog ? "play" : logType.ToString(), cards, null, 0, card.IsPlayer);
     }
 
-    public void PlayerPlayedCard(BattleCardBase card)
+    public List<BattleCardBase> PlayerPlayedCard { get { return PlayedCards(true); } }
+
+    public List<BattleCardBase> EnemyPlayedCard { get { return PlayedCards(false); } }
+
+    private List<BattleCardBase> PlayedCards(bool isPlayer)
+    {
+        return _entries.Where(e => e.Type == "play" && e.IsPlayer == isPlayer).SelectMany(e => e.Cards).ToList();
+    }
+
+    public void AddLogPlayerPlayedCard(BattleCardBase card)
     {
         Add("play", new[] { card }, null, 0, true);
     }
 
-    public void EnemyPlayedCard(BattleCardBase card)
+    public void AddLogEnemyPlayedCard(BattleCardBase card)
     {
         Add("play", new[] { card }, null, 0, false);
     }
