@@ -26,6 +26,18 @@ namespace Wizard.Battle.View
         /// 攻撃できるかで枠のエフェクトを出し直す。getIsUnableToAttackClass を渡すとそれで
         /// リーダーに攻撃できないかを決める。isForce なら同じエフェクトでも出し直す。
         /// </summary>
+        /// <summary>frameType picks the frame; null leaves it to the card's own state.</summary>
+        public void UpdateCanAttackEffect(BattleCardView.CanAttackFrameType? frameType, bool isForce)
+        {
+            Func<bool> getIsUnableToAttackClass = null;
+            if (frameType.HasValue)
+            {
+                bool isUnable = frameType.Value == BattleCardView.CanAttackFrameType.UnableToAttackClass;
+                getIsUnableToAttackClass = () => isUnable;
+            }
+            UpdateCanAttackEffect(getIsUnableToAttackClass, isForce);
+        }
+
         public virtual void UpdateCanAttackEffect(Func<bool> getIsUnableToAttackClass = null, bool isForce = false)
         {
             bool canAttack = _getIsAbleToAttack != null && _getIsAbleToAttack();

@@ -10,7 +10,7 @@ namespace Wizard.Battle.View.Vfx
     /// Builds the opening sequence for a choose-one selection: dim the background, load the card
     /// resources, move the candidate cards to the choice holder, then show the choice UI.
     /// </summary>
-    public class StartChoiceSelectVfx : SequentialVfxPlayer
+    public partial class StartChoiceSelectVfx : SequentialVfxPlayer
     {
         private IList<BattleCardBase> _targetCards;
         private BattleCardBase _actCard;
