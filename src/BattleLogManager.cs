@@ -122,11 +122,13 @@ public partial class BattleLogManager
         (card.IsPlayer ? _playerDestroyed : _enemyDestroyed).Add(card);
     }
 
+    /// <summary>A log entry of the type for the card and, when given, the follower it went to.</summary>
     public void AddLogDestFollower(BattleLogWindow.BattleLogType logType, BattleCardBase card, BattleCardBase target = null)
     {
-        AddLogDestFollower(card);
-        if (target != null)
-            AddLogDestFollower(target);
+        if (card == null)
+            return;
+        var cards = target != null ? new[] { card, target } : new[] { card };
+        Add(logType == BattleLogWindow.BattleLogType.PlayCardLog ? "play" : logType.ToString(), cards, null, 0, card.IsPlayer);
     }
 
     public List<BattleCardBase> PlayerPlayedCard { get { return PlayedCards(true); } }
