@@ -6,7 +6,7 @@ namespace Wizard.Battle.View.Vfx
     /// <summary>
     /// 手札に触れないようにするエフェクト
     /// </summary>
-    public class CanNotTouchCardVfx : VfxBase
+    public partial class CanNotTouchCardVfx : VfxBase
     {
         /// <summary>
         /// The effect ends once touching is allowed again; the setter does nothing.
