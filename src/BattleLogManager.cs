@@ -122,6 +122,13 @@ public partial class BattleLogManager
         (card.IsPlayer ? _playerDestroyed : _enemyDestroyed).Add(card);
     }
 
+    public void AddLogDestFollower(BattleLogWindow.BattleLogType logType, BattleCardBase card, BattleCardBase target = null)
+    {
+        AddLogDestFollower(card);
+        if (target != null)
+            AddLogDestFollower(target);
+    }
+
     public List<BattleCardBase> PlayerPlayedCard { get { return PlayedCards(true); } }
 
     public List<BattleCardBase> EnemyPlayedCard { get { return PlayedCards(false); } }
