@@ -1,0 +1,20 @@
+using LitJson;
+
+/// <summary>
+/// The sealed mode's part of the home and recovery answers ("sealed_info"), kept as sent.
+/// </summary>
+public partial class ArenaData
+{
+	public JsonData SealedMyPageResponseJson { get; private set; }
+
+	/// <summary>
+	/// Keeps the answer's "sealed_info" (null when the answer has none: no sealed event open).
+	/// </summary>
+	public void SetSealedMyPageResponseData(JsonData data)
+	{
+		JsonData sealedInfo;
+		SealedMyPageResponseJson = data != null && data.IsObject && data.TryGetValue("sealed_info", out sealedInfo) && sealedInfo != null && sealedInfo.IsObject
+			? sealedInfo
+			: null;
+	}
+}
