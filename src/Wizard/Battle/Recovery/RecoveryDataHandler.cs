@@ -10,6 +10,7 @@ using Wizard.Battle.View.Vfx;
 using Wizard.Battle.Operation;
 using Wizard.Battle.Mulligan;
 using Wizard.Battle.Phase;
+using Wizard.Battle.View;
 
 namespace Wizard.Battle.Recovery
 {

@@ -141,6 +141,15 @@ namespace Wizard.Battle.Recovery
             File.AppendAllLines(FilePath, new[] { line });
         }
 
+        /// <summary>The targets a skill chose, one "skill_target" line each.</summary>
+        public void RecordSkillTargets(IEnumerable<BattleCardBase> targetCards)
+        {
+            foreach (BattleCardBase card in targetCards)
+            {
+                RecordOperation("skill_target", card);
+            }
+        }
+
         public List<string> ReadRecords()
         {
             return File.Exists(FilePath) ? new List<string>(File.ReadAllLines(FilePath)) : new List<string>();

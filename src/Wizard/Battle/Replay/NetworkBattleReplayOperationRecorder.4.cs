@@ -3,6 +3,7 @@ using System.Linq;
 using System.Collections.Generic;
 using LitJson;
 using Wizard.Battle.UI;
+using BattleCardView = Wizard.Battle.View.IBattleCardView;
 
 namespace Wizard.Battle.Replay
 {
