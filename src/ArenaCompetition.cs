@@ -19,12 +19,41 @@ public class ArenaCompetition : ArenaEntryDataBase
 		EntryWithFree = 2,
 	}
 
-	public enum CostTypes
+	/// <summary>
+	/// The currency an entry is paid in, as the cards speak of it. Only a crystal entry has a free
+	/// period before it, so CRYSTAL stands for an entry of EntryCostType.EntryWithFree and compares
+	/// with the competition's CostType.
+	/// </summary>
+	public sealed class CostTypes
 	{
-		NONE = 0,
-		RUPY = 2,
-		CRYSTAL = 4,
-		TICKET = 5,
+		public static readonly CostTypes CRYSTAL = new CostTypes(EntryCostType.EntryWithFree);
+
+		private readonly EntryCostType _entryCostType;
+
+		private CostTypes(EntryCostType entryCostType)
+		{
+			_entryCostType = entryCostType;
+		}
+
+		public static bool operator ==(EntryCostType entryCostType, CostTypes costType)
+		{
+			return !ReferenceEquals(costType, null) && entryCostType == costType._entryCostType;
+		}
+
+		public static bool operator !=(EntryCostType entryCostType, CostTypes costType)
+		{
+			return !(entryCostType == costType);
+		}
+
+		public override bool Equals(object obj)
+		{
+			return ReferenceEquals(this, obj);
+		}
+
+		public override int GetHashCode()
+		{
+			return (int)_entryCostType;
+		}
 	}
 
 	public enum EntryStatusType
@@ -58,7 +87,7 @@ public class ArenaCompetition : ArenaEntryDataBase
 	public int MaxBattleCount { get; private set; }
 	public int MaxLoseCount { get; private set; }
 	public int MaxFreebieChallengeCount { get; private set; }
-	public List<Reward> EntryRewardList { get; private set; } = new List<Reward>();
+	public List<Wizard.Scripts.Network.Data.TaskData.Arena.Reward> EntryRewardList { get; private set; } = new List<Wizard.Scripts.Network.Data.TaskData.Arena.Reward>();
 
 	public bool IsEntry { get; private set; }
 	public EntryStatusType EntryStatus { get; private set; }
@@ -66,9 +95,18 @@ public class ArenaCompetition : ArenaEntryDataBase
 	public int RestChallangeCount { get; private set; }
 	public int CurrentWinCount { get; private set; }
 	public int FreebieChallengeCount { get; private set; }
-	public FreebieStatusType FreebieStatus { get; private set; }
+	public FreebieStatusType FreebieStatus { get; set; }
 	public bool IsRewardReceived { get; private set; }
 	public bool IsChampion { get; private set; }
+
+	/// <summary>
+	/// Whether the player plays the free challenge now (its deck registered): the lobby opens
+	/// instead of the entry page.
+	/// </summary>
+	public bool IsInFreeBattleRegistDeck
+	{
+		get { return FreebieStatus == FreebieStatusType.InFreeBattle; }
+	}
 
 	/// <summary>
 	/// 1 once the two-pick deck of the entry is drafted to the end.
@@ -88,6 +126,15 @@ public class ArenaCompetition : ArenaEntryDataBase
 	/// RemainingSinceTime).
 	/// </summary>
 	public double EntryRemainingUnixTime { get; private set; }
+
+	//! The end of the current round (unix time).
+	public double RemainingUnixTime { get; private set; }
+
+	//! Whether the entry period is over, on the server's clock.
+	public bool IsEntryTimeEnd
+	{
+		get { return RemainingServerUnixTime + (Time.realtimeSinceStartup - RemainingSinceTime) >= EntryRemainingUnixTime; }
+	}
 	public double RemainingServerUnixTime { get; private set; }
 	public float RemainingSinceTime { get; private set; }
 
@@ -145,12 +192,13 @@ public class ArenaCompetition : ArenaEntryDataBase
 		MaxLoseCount = info.GetValueOrDefault("max_lose_count", 0);
 		MaxFreebieChallengeCount = info.GetValueOrDefault("max_freebie_challenge_count", 0);
 		EntryRemainingUnixTime = info.GetValueOrDefault("entry_end_unix_time", 0L);
+		RemainingUnixTime = info.GetValueOrDefault("round_end_unix_time", 0L);
 		JsonData rewards;
 		if (info.TryGetValue("entry_reward_list", out rewards) && rewards != null && rewards.IsArray)
 		{
 			for (int i = 0; i < rewards.Count; i++)
 			{
-				EntryRewardList.Add(new Reward(rewards[i]));
+				EntryRewardList.Add(new Wizard.Scripts.Network.Data.TaskData.Arena.Reward(rewards[i]));
 			}
 		}
 	}

@@ -8,7 +8,7 @@ namespace Wizard.Battle.UI
 /// The battle log: what was played, destroyed, banished, discarded and gained in the battle, in
 /// order, for the log window. One log serves the battle in progress.
 /// </summary>
-public class BattleLogManager
+public partial class BattleLogManager
 {
     /// <summary>
     /// One line of the log: its kind, the cards it names, the skill behind it and a value.
@@ -105,12 +105,12 @@ public class BattleLogManager
         _entries.Add(new LogEntry("clear_destroyed", null, skill, 0, player.IsPlayer));
     }
 
-    public void AddLogGiveWhiteRitualStack(BattleCardBase card, int count, SkillBase skill)
+    public void AddLogGiveWhiteRitualStack(int count, BattleCardBase card, SkillBase skill)
     {
         Add("give_white_ritual", new[] { card }, skill, count);
     }
 
-    public void AddLogDepriveWhiteRitualStack(BattleCardBase card, int count, SkillBase skill)
+    public void AddLogDepriveWhiteRitualStack(int count, BattleCardBase card, SkillBase skill)
     {
         Add("deprive_white_ritual", new[] { card }, skill, count);
     }
@@ -122,12 +122,30 @@ public class BattleLogManager
         (card.IsPlayer ? _playerDestroyed : _enemyDestroyed).Add(card);
     }
 
-    public void PlayerPlayedCard(BattleCardBase card)
+    /// <summary>A log entry of the type for the card and, when given, the follower it went to.</summary>
+    public void AddLogDestFollower(BattleLogWindow.BattleLogType logType, BattleCardBase card, BattleCardBase target = null)
+    {
+        if (card == null)
+            return;
+        var cards = target != null ? new[] { card, target } : new[] { card };
+        Add(logType == BattleLogWindow.BattleLogType.PlayCardLog ? "play" : logType.ToString(), cards, null, 0, card.IsPlayer);
+    }
+
+    public List<BattleCardBase> PlayerPlayedCard { get { return PlayedCards(true); } }
+
+    public List<BattleCardBase> EnemyPlayedCard { get { return PlayedCards(false); } }
+
+    private List<BattleCardBase> PlayedCards(bool isPlayer)
+    {
+        return _entries.Where(e => e.Type == "play" && e.IsPlayer == isPlayer).SelectMany(e => e.Cards).ToList();
+    }
+
+    public void AddLogPlayerPlayedCard(BattleCardBase card)
     {
         Add("play", new[] { card }, null, 0, true);
     }
 
-    public void EnemyPlayedCard(BattleCardBase card)
+    public void AddLogEnemyPlayedCard(BattleCardBase card)
     {
         Add("play", new[] { card }, null, 0, false);
     }

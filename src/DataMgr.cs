@@ -56,9 +56,51 @@ public partial class DataMgr
 	/// </summary>
 	public class SpecialBattleSetting
 	{
-		public int Id;
+		public string Id = "0";
 		public bool IsVsEffectOverride;
 		public int ClassDestroyEffectOverride;
+		//! Who goes first (null: drawn as usual).
+		public bool? IsPlayerFirstTurn;
+		//! Skills attached to each leader at the start, as the card master writes skills.
+		public string PlayerAttachSkill = string.Empty;
+		public string EnemyAttachSkill = string.Empty;
+		public int PlayerStartPp;
+		public int EnemyStartPp;
+		public int PlayerStartLife;
+		public int PlayerMaxLife;
+		public int EnemyStartLife;
+		public string IdOverrideInBattleLog = string.Empty;
+		public string BanishEffectOverride = string.Empty;
+		public string PlayerTokenDrawEffectOverride = string.Empty;
+		public string PlayerSpecialTokenDrawEffectOverride = string.Empty;
+		public int ResultSkip;
+	}
+
+	/// <summary>
+	/// The rules a special (story or boss) battle changes, as its start answer gives them.
+	/// </summary>
+	public void SetSpecialBattleSetting(bool? isPlayerFirstTurn, string playerAttachSkill, string enemyAttachSkill, int playerStartPp, int enemyStartPp,
+		int playerStartLife, int playerMaxLife, int enemyStartLife, string idOverrideInBattleLog, string id, string banishEffectOverride,
+		string playerTokenDrawEffectOverride, string playerSpecialTokenDrawEffectOverride, int resultSkip, bool isVsEffectOverride, int classDestroyEffectOverride)
+	{
+		SpecialBattleSetting setting = new SpecialBattleSetting();
+		setting.Id = string.IsNullOrEmpty(id) ? "0" : id;
+		setting.IsVsEffectOverride = isVsEffectOverride;
+		setting.ClassDestroyEffectOverride = classDestroyEffectOverride;
+		setting.IsPlayerFirstTurn = isPlayerFirstTurn;
+		setting.PlayerAttachSkill = playerAttachSkill ?? string.Empty;
+		setting.EnemyAttachSkill = enemyAttachSkill ?? string.Empty;
+		setting.PlayerStartPp = playerStartPp;
+		setting.EnemyStartPp = enemyStartPp;
+		setting.PlayerStartLife = playerStartLife;
+		setting.PlayerMaxLife = playerMaxLife;
+		setting.EnemyStartLife = enemyStartLife;
+		setting.IdOverrideInBattleLog = idOverrideInBattleLog ?? string.Empty;
+		setting.BanishEffectOverride = banishEffectOverride ?? string.Empty;
+		setting.PlayerTokenDrawEffectOverride = playerTokenDrawEffectOverride ?? string.Empty;
+		setting.PlayerSpecialTokenDrawEffectOverride = playerSpecialTokenDrawEffectOverride ?? string.Empty;
+		setting.ResultSkip = resultSkip;
+		SpecialBattleSettingInfo = setting;
 	}
 
 	public BattleType m_BattleType = BattleType.None;
@@ -161,7 +203,7 @@ public partial class DataMgr
 		return false;
 	}
 
-	public void SetUserOwnCardData(Dictionary<int, int> ownCardData)
+	public void SetUserOwnCardData(IDictionary<int, int> ownCardData)
 	{
 		_userOwnCardData = new Dictionary<int, int>(ownCardData);
 	}
@@ -184,7 +226,7 @@ public partial class DataMgr
 		return cards;
 	}
 
-	public int GetPossessionCardNum(int cardId, bool isIncludingSpotCard)
+	public int GetPossessionCardNum(int cardId, bool isIncludingSpotCard = false)
 	{
 		int num;
 		_userOwnCardData.TryGetValue(cardId, out num);
@@ -269,6 +311,17 @@ public partial class DataMgr
 	public void SetEnemyEmotionId(string emotionId)
 	{
 		_enemyEmotionId = emotionId ?? string.Empty;
+	}
+
+	//! Emotion ids given as numbers (story settings); 0 or less means the leader skin's own.
+	public void SetPlayerEmotionId(int emotionId)
+	{
+		SetPlayerEmotionId(emotionId > 0 ? emotionId.ToString() : string.Empty);
+	}
+
+	public void SetEnemyEmotionId(int emotionId)
+	{
+		SetEnemyEmotionId(emotionId > 0 ? emotionId.ToString() : string.Empty);
 	}
 
 	public string GetEnemyEmotionId()

@@ -194,12 +194,12 @@ public partial class DialogBase : MonoBehaviour
 		return _textLabel.text;
 	}
 
-	//! 本文; isCenter lays a short text in the middle.
-	public void SetText(string text, bool isCenter = true)
+	//! 本文; isCenter lays a short text in the middle (isLeftAlignment puts it on the left), isHideText keeps it out of sight.
+	public void SetText(string text, bool isCenter = true, bool isHideText = false, bool isLeftAlignment = false)
 	{
 		_textLabel.text = text;
-		_textLabel.alignment = isCenter ? NGUIText.Alignment.Center : NGUIText.Alignment.Left;
-		_textLabel.gameObject.SetActive(true);
+		_textLabel.alignment = isCenter && !isLeftAlignment ? NGUIText.Alignment.Center : NGUIText.Alignment.Left;
+		_textLabel.gameObject.SetActive(!isHideText);
 	}
 
 	public void SetSize(Size size)
@@ -294,15 +294,20 @@ public partial class DialogBase : MonoBehaviour
 		_closeButton.isEnabled = !disableClose;
 	}
 
-	//! ボタンを足す (one more of the given kind).
-	public void AddButton(ButtonType type, bool isClose = true, Action onPush = null)
+	//! ボタンを足す (one more of the given kind): text replaces its label, onPush2 runs when it is pushed.
+	public void AddButton(ButtonType type, bool isClose = true, string text = null, Action onPush2 = null)
 	{
+		Action onPush = onPush2;
 		UIButton button = !button1.gameObject.activeSelf ? button1 : (!button2.gameObject.activeSelf ? button2 : button3);
 		int index = button == button1 ? 1 : (button == button2 ? 2 : 3);
 		button.gameObject.SetActive(true);
 		_closeButton.gameObject.SetActive(type == ButtonType.Close);
 		UILabel label = index == 1 ? _button1Label : (index == 2 ? _button2Label : _button3Label);
 		label.text = type == ButtonType.OK ? "OK" : (type == ButtonType.BackToTitle ? "Title" : label.text);
+		if (text != null)
+		{
+			label.text = text;
+		}
 		if (index == 1)
 		{
 			isNotCloseWindowButton1 = !isClose;
@@ -326,6 +331,19 @@ public partial class DialogBase : MonoBehaviour
 		_buttonDelegates[1] = button2Delegate;
 		_buttonDelegates[2] = button3Delegate;
 		_buttonDelegates[3] = closeDelegate;
+	}
+
+	/// <summary>
+	/// The same with plain callbacks; a null one leaves its button without a delegate.
+	/// </summary>
+	public void SetButtonDelegate(Action button1Delegate, Action button2Delegate = null, Action button3Delegate = null, Action closeDelegate = null)
+	{
+		SetButtonDelegate(ToEventDelegate(button1Delegate), ToEventDelegate(button2Delegate), ToEventDelegate(button3Delegate), ToEventDelegate(closeDelegate));
+	}
+
+	private static EventDelegate ToEventDelegate(Action action)
+	{
+		return action == null ? null : new EventDelegate(() => action());
 	}
 
 	/// <summary>
@@ -536,12 +554,12 @@ public partial class DialogBase : MonoBehaviour
 		return _panel.depth;
 	}
 
-	//! パネル深度 (the inside object's panels follow; isRelative adds to them).
-	public void SetPanelDepth(int depth, bool isRelative = true)
+	//! パネル深度 (with isEnableNGUI the inside object's NGUI panels follow by the same step).
+	public void SetPanelDepth(int depth, bool isEnableNGUI = true)
 	{
 		int diff = depth - _panel.depth;
 		_panel.depth = depth;
-		if (!isRelative)
+		if (!isEnableNGUI)
 		{
 			return;
 		}
@@ -607,6 +625,29 @@ public partial class DialogBase : MonoBehaviour
 		};
 	}
 
+	//! Puts the whole dialog (back view included) on the named layer, to be drawn by that layer's camera.
+	public void SetLayer(string layerName)
+	{
+		int layer = LayerMask.NameToLayer(layerName);
+		if (layer < 0)
+		{
+			return;
+		}
+		UIManager manager = UIManager.GetInstance();
+		if (manager != null)
+		{
+			manager.SetLayerRecursive(transform, layer);
+		}
+		else
+		{
+			gameObject.layer = layer;
+		}
+		if (_backView != null)
+		{
+			_backView.layer = layer;
+		}
+	}
+
 	public void SetBackViewLayer(int layer)
 	{
 		_backView.layer = layer;
@@ -631,6 +672,11 @@ public partial class DialogBase : MonoBehaviour
 	public void SetVisibleContactButton(bool isVisible, int errorCode = 0)
 	{
 		_contactButton.SetActive(isVisible);
+	}
+
+	public void SetVisibleContactButton(bool isVisible, string errorCode)
+	{
+		SetVisibleContactButton(isVisible);
 	}
 
 	//! キーボードでの選択を表す.

@@ -10,7 +10,7 @@ using Wizard.Battle.Tutorial;
 /// This singleton exists only after CreateIns, and GetIns returns null before that call or after
 /// Destroy.
 /// </summary>
-public class GameMgr
+public partial class GameMgr
 {
     private static GameMgr _instance;
 
@@ -403,7 +403,7 @@ public class GameMgr
 		return _shaderLevelMgr;
 	}
 
-	public void SettingOpponentInfo( System.Collections.Generic.Dictionary<string,object> info, bool isWatchReplayRecovery )
+	public void SettingOpponentInfo( System.Collections.Generic.Dictionary<string,object> info, bool isWatchReplayRecovery = false )
 	{
 		_networkUserInfoData.SetOpponentInfo( info, isWatchReplayRecovery );
 	}
@@ -418,7 +418,7 @@ public class GameMgr
 		_networkUserInfoData.InitializeSelfInfo();
 	}
 
-	public void SettingSelfInfo( System.Collections.Generic.Dictionary<string,object> info, bool isWatchReplayRecovery )
+	public void SettingSelfInfo( System.Collections.Generic.Dictionary<string,object> info, bool isWatchReplayRecovery = false )
 	{
 		_networkUserInfoData.SetSelfInfo( info, isWatchReplayRecovery );
 	}

@@ -8,21 +8,17 @@ using Wizard.Battle.Recovery;
 /// receiver and are applied to the battle in order. The server judges the end: its result code
 /// is kept in JudgeResultReceiveCode.
 /// </summary>
-public class NetworkBattleManagerBase : BattleManagerBase
+public partial class NetworkBattleManagerBase : BattleManagerBase
 {
     private NetworkBattleReceiver _networkBattleReceiver;
     private bool _isEchoWait;
     private int _applyingReceivedDepth;
     private bool _isJudgeSent;
-    private bool _isRecovering;
 
     public NetworkBattleSender NetworkSender { get; protected set; }
 
     /// <summary>Runs when the server has taken one of the player's messages.</summary>
     public SendIntervalTrigger SendIntervalTriggerMain { get; protected set; }
-
-    /// <summary>Records the battle's operations so an interrupted battle can be recovered.</summary>
-    public IRecoveryRecordManager RecoveryRecordManager { get; set; }
 
     /// <summary>Stops the checks of the opponent's answer time (finished or watched battles).</summary>
     public bool IsStopIntervalCheck { get; set; }
@@ -44,14 +40,28 @@ public class NetworkBattleManagerBase : BattleManagerBase
         : base(randomSeed)
     {
         JudgeResultReceiveCode = NetworkBattleReceiver.RESULT_CODE.NoResultReceivedYet;
+        SetupNetworkSides();
+    }
+
+    /// <summary>The sender, the receiver and the send trigger of the battle.</summary>
+    private void SetupNetworkSides()
+    {
         NetworkSender = new NetworkBattleSender(this);
         SendIntervalTriggerMain = new SendIntervalTrigger();
         _networkBattleReceiver = new NetworkBattleReceiver(this);
+        networkBattleData = new NetworkBattleData(this);
+        RegisterActionManager = new RegisterActionManager(this);
+        OperateReceive = new OperateReceive(this, RegisterActionManager, OperateMgr, networkBattleData);
     }
 
     public NetworkBattleReceiver GetNetworkBattleReceiver()
     {
         return _networkBattleReceiver;
+    }
+
+    private void SetNetworkBattleReceiver(NetworkBattleReceiver receiver)
+    {
+        _networkBattleReceiver = receiver;
     }
 
     /// <summary>
@@ -96,14 +106,8 @@ public class NetworkBattleManagerBase : BattleManagerBase
 
     protected override void OnSetupBattle()
     {
+        SetupEvent();
         StartRecoveryRecording();
-    }
-
-    /// <summary>Starts writing the battle's operations for recovery, when a recorder is given.</summary>
-    public virtual void StartRecoveryRecording()
-    {
-        if (RecoveryRecordManager != null && BattlePlayer != null)
-            RecoveryRecordManager.SetupRecording(this);
     }
 
     /// <summary>The server's judgement arrived: the battle ends with it.</summary>
@@ -149,6 +153,8 @@ public class NetworkBattleManagerBase : BattleManagerBase
     public void BattleFinishToStopIntervalChecker()
     {
         IsStopIntervalCheck = true;
+        foreach (var checker in _intervalCheckList)
+            checker.FinishChecker();
     }
 
     public void BattleFinishToEffectClear()
@@ -162,7 +168,7 @@ public class NetworkBattleManagerBase : BattleManagerBase
     }
 
     /// <summary>The player retires: the opponent is told, then the rules end the battle.</summary>
-    public virtual void PlayRetire()
+    public override void PlayRetire()
     {
         NetworkSender.SendRetire();
         Retire();
@@ -202,7 +208,7 @@ public class NetworkBattleManagerBase : BattleManagerBase
         if (BattleResult == BATTLE_RESULT_TYPE.CONSISTENCY)
             return NetworkBattleReceiver.RESULT_CODE.ConsistencyLose;
         bool isWin = BattleResult == BATTLE_RESULT_TYPE.WIN;
-        var loser = isWin ? BattleEnemy : BattlePlayer;
+        var loser = isWin ? (BattlePlayerBase) BattleEnemy : BattlePlayer;
         switch (loser.Lose)
         {
             case Wizard.Battle.Player.BattlePlayerBase.LoseReason.DeckOut:
@@ -222,20 +228,18 @@ public class NetworkBattleManagerBase : BattleManagerBase
         return ToFinishType(JudgeResultReceiveCode);
     }
 
-    public override bool IsRecovery { get { return _isRecovering; } }
-
     /// <summary>The battle is being rebuilt from the server's log after a reconnect.</summary>
     public virtual void RecoveryStart()
     {
-        _isRecovering = true;
+        IsRecovery = true;
     }
 
     /// <summary>The battle is rebuilt: the opponent is told and play goes on.</summary>
     public virtual void RecoveryEnd()
     {
-        if (!_isRecovering)
+        if (!IsRecovery)
             return;
-        _isRecovering = false;
+        IsRecovery = false;
         NetworkSender.SendRecoveryEnd();
     }
 

@@ -7,7 +7,7 @@ using System.Linq;
 /// battle in the order of their sequence numbers: operations (play, evolve, attack), turn end,
 /// retire, and the server's judge result. Repeats are dropped.
 /// </summary>
-public class NetworkBattleReceiver
+public partial class NetworkBattleReceiver
 {
     /// <summary>The server's verdict on a finished battle.</summary>
     public enum RESULT_CODE
@@ -39,25 +39,32 @@ public class NetworkBattleReceiver
         Lose,
     }
 
-    /// <summary>The kinds of operation a replay records.</summary>
+    /// <summary>
+    /// The kinds of operation a replay records, stored as their numbers: the recorder writes some
+    /// by number (TurnStart 2, AttackStart 17, DepriveBuff 24 ... AttachSkill 56 ... BattleFinish
+    /// 89), so the order is fixed.
+    /// </summary>
     public enum ReplayOperationType
     {
-        MatchStartDraw, MulliganStart, MulliganEnd, TurnStart, TurnStartFinish, TurnEnd, TurnEndFinish,
-        Play, Attack, AttackStart, Evolve, SkillEvolve, Draw, TokenDraw, Discard, Return, DestroyOrBanish,
-        Damage, Heal, PowerUp, GainPowerDown, SetPowerDown, AddBp, AddEp, SetEp, AddPp, AddPpTotal,
-        CostChange, RemoveCostChange, SpellCharge, Necromance, Metamorphose, SummonCard, SummonToken,
-        CreateReservedCard, Select, StartSelect, CancelSelect, CompSelect, StartChoice, CancelChoice,
-        CompChoice, StartFusion, SelectFusion, CancelFusion, CompFusion, FusionCardsInfo, UpdateFusionCardInfo,
-        Unite, Geton, Getoff, OpenCard, IndexChange, ChangeAffiliation, ChangeMaxAttackableCount,
-        ChangeWhiteRitualStack, ChantCountChange, AttachSkill, LoseSkill, DepriveBuff, GiveCantActivateFanfare,
-        DepriveCantActivateFanfare, AttachedCardInfo, UpdateAttachedCardInfo, ClearDestroyedCardList,
-        ClearSideLog, DeckInfo, UpdateDeck, UpdateDeckInfo, UpdateHandInfo, UpdateInplayInfo, UpdateBattleInfo,
-        UpdateClassInfoUi, UpdateStatusPanel, StatusPanelInfo, UpdateSkillEffect, UpdateAttackableEffect,
-        UpdateAvatarBattleDescInfo, UpdateChoiceBraveButtonEffet, UpdateMyRotationBonus,
-        OnChangeUnionBurstAndSkyboundArt, ShowSkillEffect, ShowRepeatSkillEffect, ShowIndependentEffect,
-        ShowSkillInductionEffect, ShowWhenPlayEffect, SkillProcessStart, SkillVfxStart, SkillVfxEnd,
-        PlayEmotion, SpecialWin, SpecialLose, ShortageDeckWin, ShortageDeckLose, AttachShortageDeckWin,
-        BattleFinish,
+        MulliganStart, MulliganEnd, TurnStart, TurnStartFinish, TurnEnd, TurnEndFinish, AddPpTotal,
+        AddPp, AddBp, AddEp, SetEp, Draw, TokenDraw, CreateReservedCard, Play,
+        SummonToken, SummonCard, AttackStart, Attack, CostChange, RemoveCostChange, PowerUp,
+        GainPowerDown, SetPowerDown, DepriveBuff, SpellCharge, Damage, Heal, Discard, DestroyOrBanish,
+        Evolve, SkillEvolve, Return, StartSelect, Select, CompSelect, CancelSelect, StartChoice,
+        CompChoice, CancelChoice, StartFusion, SelectFusion, CompFusion, CancelFusion, ChantCountChange,
+        ChangeWhiteRitualStack, Necromance, ChangeMaxAttackableCount, UpdateDeck, IndexChange,
+        Metamorphose, Geton, Getoff, Unite, OpenCard, ShowWhenPlayEffect, AttachSkill, ShowSkillEffect,
+        ShowSkillInductionEffect, ShowIndependentEffect, ChangeAffiliation,
+        OnChangeUnionBurstAndSkyboundArt, ShowRepeatSkillEffect, GiveCantActivateFanfare,
+        DepriveCantActivateFanfare, LoseSkill, UpdateHandInfo,
+        UpdateInplayInfo, UpdateDeckInfo, UpdateAttachedCardInfo, UpdateFusionCardInfo,
+        UpdateStatusPanel, UpdateBattleInfo, UpdateClassInfoUi, UpdateMyRotationBonus,
+        UpdateAvatarBattleDescInfo, UpdateAttackableEffect, UpdateChoiceBraveButtonEffet, SkillProcessStart, SkillVfxStart,
+        SkillVfxEnd, ClearSideLog, ClearDestroyedCardList, PlayEmotion, AttachShortageDeckWin,
+        ShortageDeckWin, ShortageDeckLose, SpecialWin, SpecialLose, BattleFinish, MatchStartDraw,
+        // The names the recorder writes its snapshot steps with, for the steps the replay handles:
+        FusionCardsInfo = UpdateFusionCardInfo, AttachedCardInfo = UpdateAttachedCardInfo, DeckInfo = UpdateDeckInfo,
+        StatusPanelInfo = UpdateStatusPanel, UpdateSkillEffect = UpdateInplayInfo,
     }
 
     /// <summary>The buff lines a replay shows in a card's buff detail.</summary>
@@ -74,7 +81,7 @@ public class NetworkBattleReceiver
 
         public int Value { get; private set; }
 
-        public ReplayBuffInfoLabel(ReplayBuffInfoTextType type, int value)
+        public ReplayBuffInfoLabel(ReplayBuffInfoTextType type, int value = 0)
         {
             Type = type;
             Value = value;
@@ -106,6 +113,9 @@ public class NetworkBattleReceiver
     {
         if (IsStopped)
             return false;
+        _battleMgr._lastReceivedData = data;
+        if (_battleMgr.networkBattleData != null)
+            _battleMgr.networkBattleData.SetReceiveData(new ReceiveData(uri, data));
         object seqObj;
         if (hasSequenceNumber && data.TryGetValue(KEY_SEQUENCE, out seqObj))
         {
@@ -150,7 +160,7 @@ public class NetworkBattleReceiver
                 _battleMgr.NodeErrorToNocontest();
                 return true;
             default:
-                return true;
+                return ApplyOther(uri, data);
         }
     }
 
@@ -225,7 +235,7 @@ public class NetworkBattleReceiver
     {
         bool isEnemyCard = receivedIndex < 0;
         int index = isEnemyCard ? -receivedIndex - 1 : receivedIndex;
-        var side = isEnemyCard ? _battleMgr.BattleEnemy : _battleMgr.BattlePlayer;
+        var side = isEnemyCard ? (Wizard.Battle.Player.BattlePlayerBase) _battleMgr.BattleEnemy : _battleMgr.BattlePlayer;
         if (side == null)
             return null;
         var card = _battleMgr.GetBattleCardIdx(side.HandCardList.Concat(side.ClassAndInPlayCardList), index);

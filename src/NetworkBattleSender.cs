@@ -157,6 +157,19 @@ public partial class NetworkBattleSender
         Send(NetworkBattleDefine.NetworkBattleURI.TurnEnd, new Dictionary<string, object>());
     }
 
+    /// <summary>The turn is over for good (the battle ended during it).</summary>
+    public void SendTurnEndFinal(bool isPlayerTurn)
+    {
+        Send(NetworkBattleDefine.NetworkBattleURI.TurnEndFinal, new Dictionary<string, object> { { "isSelf", isPlayerTurn } });
+    }
+
+    /// <summary>Answers a message of the opponent (its sequence number and what it was about).</summary>
+    public void SendEcho(Dictionary<string, object> receivedData)
+    {
+        var info = receivedData != null ? new Dictionary<string, object>(receivedData) : new Dictionary<string, object>();
+        Send(NetworkBattleDefine.NetworkBattleURI.Echo, info);
+    }
+
     public void SendRetire()
     {
         Send(NetworkBattleDefine.NetworkBattleURI.Retire, new Dictionary<string, object>());
@@ -187,6 +200,22 @@ public partial class NetworkBattleSender
         Send(NetworkBattleDefine.NetworkBattleURI.Judge, info);
     }
 
+    /// <summary>
+    /// Hand data: what the player is doing with a card before the operation is done.
+    /// </summary>
+    public void SendHand(HAND_URI_TYPE type, Dictionary<string, object> info)
+    {
+        Send(HandUris[type], info);
+    }
+
+    private static readonly Dictionary<HAND_URI_TYPE, NetworkBattleDefine.NetworkBattleURI> HandUris = new Dictionary<HAND_URI_TYPE, NetworkBattleDefine.NetworkBattleURI>
+    {
+        { HAND_URI_TYPE.SELECT_SKILL_URI, NetworkBattleDefine.NetworkBattleURI.SelectSkill },
+        { HAND_URI_TYPE.SELECT_OBJECT_URI, NetworkBattleDefine.NetworkBattleURI.SelectObject },
+        { HAND_URI_TYPE.SLIDE_OBJECT_URI, NetworkBattleDefine.NetworkBattleURI.SlideObject },
+        { HAND_URI_TYPE.TOUCH_URI, NetworkBattleDefine.NetworkBattleURI.Touch },
+    };
+
     /// <summary>No more messages go out (the battle is over).</summary>
     public void Stop()
     {
@@ -206,6 +235,7 @@ public partial class NetworkBattleSender
     {
         if (IsStopped)
             return;
+        AttachRegistered(uri, info);
         _sendCount++;
         _sentList.Add(new EmitData(NetworkBattleDefine.NetworkURINames[uri], new Dictionary<string, object>(info), _sendCount));
         if (_sentList.Count > MAX_SENT_LOG)

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using Wizard.Battle.View.Vfx;
 
 /// <summary>
@@ -7,7 +8,7 @@ using Wizard.Battle.View.Vfx;
 /// play a card, attack, evolve, end the turn. Each returns the effect to play; an operation the
 /// rules refuse changes nothing and returns an empty effect.
 /// </summary>
-public class OperateMgr
+public partial class OperateMgr
 {
     private readonly BattleManagerBase _battleMgr;
 
@@ -47,21 +48,42 @@ public class OperateMgr
     {
         var player = GetPlayer(isPlayer);
         bool accepted = player.PlayCard(card, _battleMgr.SkillProcessor, skillTargets);
-        return Done(accepted, "play", card);
+        var done = Done(accepted, "play", card);
+        return accepted ? VfxChain.Of(new List<VfxBase> { done, card.CallOnPlay() }) : done;
     }
 
     public VfxBase Attack(BattleCardBase attacker, BattleCardBase target, bool isPlayer)
     {
         var player = GetPlayer(isPlayer);
+        int dealAttack = attacker != null ? attacker.Atk : 0;
+        int receiveDamage = target != null && !target.IsClass ? target.Atk : 0;
         bool accepted = player.Attack(attacker, target, _battleMgr.SkillProcessor);
-        return Done(accepted, "attack", attacker);
+        if (!accepted)
+            return NullVfx.GetInstance();
+        if (OnAttackStart != null)
+            OnAttackStart(attacker, target);
+        if (OnAttackDamageExecuted != null)
+            OnAttackDamageExecuted(attacker, target, dealAttack, receiveDamage);
+        if (OnAttackProcessComplete != null)
+            OnAttackProcessComplete(attacker);
+        var vfxs = new List<VfxBase> { Done(true, "attack", attacker) };
+        if (OnAttackAfter != null)
+            vfxs.AddRange(OnAttackAfter.GetInvocationList().Cast<Func<BattleCardBase, BattleCardBase, VfxBase>>().Select(f => f(attacker, target)));
+        return VfxChain.Of(vfxs);
     }
 
     public VfxBase EvolutionCard(BattleCardBase card, bool isPlayer, List<BattleCardBase> skillTargets = null, object choiceInfo = null)
     {
         var player = GetPlayer(isPlayer);
         bool accepted = player.Evolve(card, _battleMgr.SkillProcessor, skillTargets);
-        return Done(accepted, "evolve", card);
+        if (!accepted)
+            return NullVfx.GetInstance();
+        if (OnRightAfterEvolve != null)
+            OnRightAfterEvolve(card);
+        var vfxs = new List<VfxBase> { Done(true, "evolve", card) };
+        if (OnEvoleComplete != null)
+            vfxs.AddRange(OnEvoleComplete.GetInvocationList().Cast<Func<BattleCardBase, VfxBase>>().Select(f => f(card)));
+        return VfxChain.Of(vfxs);
     }
 
     /// <summary>
@@ -73,14 +95,30 @@ public class OperateMgr
         if (_battleMgr.IsBattleEnd || _battleMgr.TurnPlayer.IsPlayer != isPlayer)
             return NullVfx.GetInstance();
         var card = _battleMgr.TurnPlayer.Class;
+        if (_touchControl != null)
+            _touchControl.ForceEnd();
         _battleMgr.TurnEnd();
         if (OnTurnEnd != null)
             OnTurnEnd();
+        if (OnTurnEndFinish != null && !_battleMgr.IsBattleEnd)
+            OnTurnEndFinish(true, true);
         return Done(true, "turn_end", card);
     }
 
-    public VfxBase PlayerTurnEnd()
+    private TouchControl _touchControl;
+
+    /// <summary>The player's touches; a gesture in progress ends when a turn ends.</summary>
+    public void SetTouchControl(TouchControl touchControl)
     {
+        _touchControl = touchControl;
+    }
+
+    /// <summary>Whether the player's last turn end came by itself (time over, auto) rather than by the button.</summary>
+    public bool IsLastTurnEndAuto { get; private set; }
+
+    public VfxBase PlayerTurnEnd(bool isAuto = true)
+    {
+        IsLastTurnEndAuto = isAuto;
         return TurnEndOperation(true);
     }
 }

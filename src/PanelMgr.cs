@@ -52,6 +52,10 @@ public class PanelMgr : MonoBehaviour
         DisconnectInfomation,
         DisconnectInfomationMulligan,
         None,
+        SelectMaxFourFusionCard = SelectTargetCardOver,
+        SelectLessThanFourFusionCard = SelectTargetCard,
+        SELECT_ENEMY_CARD_LONG = SelectTargetCardOver,
+        SELECT_ENEMY_CARD = SelectTargetCard,
     }
 
     /// <summary>

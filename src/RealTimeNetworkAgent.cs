@@ -10,11 +10,12 @@ using PlatformSupport.Collections.ObjectModel;
 using UnityEngine;
 using LitJson;
 using Wizard;
+using ErrorDialog = Wizard.ErrorDialog;
 using MiniJSON;
 using Wizard.Battle.Recovery;
 using Wizard.RoomMatch;
 
-public class RealTimeNetworkAgent : MonoBehaviour
+public partial class RealTimeNetworkAgent : MonoBehaviour
 {
     public enum MatchingStatus
     {
@@ -23,6 +24,7 @@ public class RealTimeNetworkAgent : MonoBehaviour
         StartLoad = 30,
         Loaded = 40,
         Prepared = 50,
+        GameStart = 60,
         Disconnected = 80,
         RoomReady = 90,
         Room = 100,

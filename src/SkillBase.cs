@@ -9,7 +9,7 @@ using Wizard.Battle.View.Vfx;
 /// its timing comes: the condition is checked, the targets are picked by the target filters, and
 /// Start applies the skill. Skills that last (drain, rush...) undo themselves in Stop.
 /// </summary>
-public abstract class SkillBase
+public abstract partial class SkillBase
 {
     public const string OPTION_NULL = "_OPT_NULL_";
     public const string OPTION_TRUE = "true";
@@ -45,13 +45,15 @@ public abstract class SkillBase
     /// <summary>
     /// One card a lasting skill changed, with the buff it put there, so Stop can take it back.
     /// </summary>
-    public class BuffInfoContainer
+    public partial class BuffInfoContainer
     {
         public BattleCardBase _targetCard;
         public BuffInfo _buffInfo;
         public int _intValue;
         public string _stringValue;
         public object _objectValue;
+        /// <summary>The skill an attach skill put on the target card (null for other skills).</summary>
+        public SkillBase _attachSkill;
 
         public BuffInfoContainer(BattleCardBase targetCard, BuffInfo buffInfo)
             : this(targetCard, buffInfo, -1, "", null)
@@ -74,6 +76,14 @@ public abstract class SkillBase
     }
 
     protected readonly List<BuffInfoContainer> buffInfoContainer = new List<BuffInfoContainer>();
+
+    /// <summary>
+    /// The cards the skill's lasting effect sits on, with what it put there.
+    /// </summary>
+    public List<BuffInfoContainer> GetBuffInfoContainer()
+    {
+        return buffInfoContainer;
+    }
 
     public SkillParameter SkillPrm { get; private set; }
 
@@ -157,6 +167,23 @@ public abstract class SkillBase
     public bool IsWhenDestroySkill { get { return Timing == SkillTiming.WHEN_DESTROY; } }
 
     public bool IsWhenEvolveSkill { get { return Timing == SkillTiming.WHEN_EVOLVE; } }
+
+    /// <summary>
+    /// A burial rite: the player picks a follower of the hand that is put into play and
+    /// destroyed at once, as the cost of the skill (the master data names it in the skill's
+    /// condition, target or option).
+    /// </summary>
+    public bool IsBurialRite
+    {
+        get
+        {
+            var info = SkillPrm != null ? SkillPrm.buildInfo : null;
+            return info != null && ((info._condition ?? "") + "|" + (info._target ?? "") + "|" + (info._option ?? "")).Contains("burial_rite");
+        }
+    }
+
+    /// <summary>Set when the player has finished picking the skill's targets.</summary>
+    public bool SelectCompleteFlag { get; set; }
 
     /// <summary>
     /// The skill lets the player pick its targets.
@@ -338,9 +365,17 @@ public abstract class SkillBase
     /// </summary>
     public virtual bool CheckCondition(BattlePlayerPair pair, SkillConditionCheckerOption option, bool isPrePlay = false)
     {
+        return CheckCondition(pair != null ? pair.ToReadOnly() : null, option, isPrePlay);
+    }
+
+    /// <summary>
+    /// The same, with the players given read-only (null: the skill's own players).
+    /// </summary>
+    public bool CheckCondition(BattlePlayerReadOnlyInfoPair pair, SkillConditionCheckerOption option, bool isPrePlay = false)
+    {
         if (ConditionFilter == null)
             return true;
-        var readOnlyPair = pair != null ? pair.ToReadOnly() : GetReadOnlyPair();
+        var readOnlyPair = pair ?? GetReadOnlyPair();
         var replace = new SkillOptionValue("");
         replace.SetupFilterVariable(readOnlyPair, SkillPrm.ownerCard, false, this, option);
         return isPrePlay
@@ -350,7 +385,7 @@ public abstract class SkillBase
 
     public bool CheckCondition(SkillConditionCheckerOption option)
     {
-        return CheckCondition(null, option, false);
+        return CheckCondition((BattlePlayerPair)null, option, false);
     }
 
     /// <summary>
@@ -359,9 +394,18 @@ public abstract class SkillBase
     public virtual IEnumerable<BattleCardBase> GetSelectableCards(BattlePlayerPair pair, SkillConditionCheckerOption option,
         bool isExceptDuplicatedSkillCondition = false, List<BattleCardBase> selectedCardOnSameSkill = null)
     {
+        return GetSelectableCards(pair != null ? pair.ToReadOnly() : null, option, isExceptDuplicatedSkillCondition, selectedCardOnSameSkill);
+    }
+
+    /// <summary>
+    /// The same, with the players given read-only (null: the skill's own players).
+    /// </summary>
+    public IEnumerable<BattleCardBase> GetSelectableCards(BattlePlayerReadOnlyInfoPair pair, SkillConditionCheckerOption option,
+        bool isExceptDuplicatedSkillCondition = false, List<BattleCardBase> selectedCardOnSameSkill = null)
+    {
         if (TargetFilter == null)
             return Enumerable.Empty<BattleCardBase>();
-        var readOnlyPair = pair != null ? pair.ToReadOnly() : GetReadOnlyPair();
+        var readOnlyPair = pair ?? GetReadOnlyPair();
         var replace = new SkillOptionValue("");
         replace.SetupFilterVariable(readOnlyPair, SkillPrm.ownerCard, false, this, option);
         var cards = TargetFilter.Filtering(readOnlyPair, option, replace).OfType<BattleCardBase>();

@@ -170,6 +170,17 @@ namespace Cute
 		}
 
 		/// <summary>
+		/// Chat form: an async request blocks no input; isShowIcon shows the timer icon while it
+		/// runs. isDialogClose and isDelayRunningFalse keep the open dialogs and let the request
+		/// finish its own clean-up, which the plain form already does.
+		/// </summary>
+		public IEnumerator Connect(NetworkTask netWorkTask, Action<NetworkTask.ResultCode> onSuccess, Action<NetworkTask.ResultCode> onFailure,
+			Action<int> onGameServerError, bool isAsync, bool isDialogClose, bool isShowIcon, bool isDelayRunningFalse)
+		{
+			return Connect(netWorkTask, onSuccess, onFailure, onGameServerError, isBlockInput: !isAsync, isEnableTimerIcon: isShowIcon);
+		}
+
+		/// <summary>
 		/// Drops the requests that are under way: they end without calling back.
 		/// </summary>
 		public void StopConnectCoroutine()
@@ -269,7 +280,8 @@ namespace Cute
 			isError = !isTimeOut;
 			Wizard.LocalLog.AccumulateTraceLog("Connect failed " + task.Url + " " + www.error);
 			Debug.LogWarning("Connect failed: " + task.Url + " " + www.error);
-			if (isDispErrorDialog && !suppressRetry && NetworkUI != null)
+			bool isSkipPopup = isTimeOut ? task.IsSkipTimeOutPopup : task.IsSkipHttpStatusErrorPopup;
+			if (isDispErrorDialog && !suppressRetry && NetworkUI != null && !isSkipPopup)
 			{
 				// The retry dialog answers with Retry or ReturnToTitle; the caller hears back when
 				// the re-sent request ends.
@@ -278,11 +290,12 @@ namespace Cute
 				NetworkUI.OpenRetryAndToTitleErrorPopUp(NetworkUI.GetText("Error_0002"), NetworkUI.GetText("System_0011"), code);
 				return;
 			}
+			bool timedOut = isTimeOut;
 			isTimeOut = false;
 			isError = false;
 			if (task.CallbackOnFailure != null)
 			{
-				task.CallbackOnFailure(NetworkTask.ResultCode.Error);
+				task.CallbackOnFailure(timedOut ? NetworkTask.ResultCode.TimeOut : NetworkTask.ResultCode.Error);
 			}
 		}
 

@@ -26,11 +26,11 @@ namespace Cute
 			Emblem_M, Emblem_S, FlowChart, FreeCardPack, GrandPrixSpecialAtlas, HandCard, Item, LeaderVote,
 			LeaderVoteThumbnail_S, Lottery, MasterEtc, MyPageBackGround, MyPageCharacter, MyPageCharacterMask, NeutralVote,
 			NeutralVoteThumbnail_M, NeutralVoteThumbnail_S, OtherHeader, PracticePuzzleThumbnail, QuestAtlas, RankIcon_L,
-			RankIcon_S, ShopBuildDeck, ShopBuildDeckThumbnail, ShopCardPack, ShopSleeve, SleeveTexture, SpecialCrystal,
+			RankIcon_S, ShopBuildDeck, ShopBuildDeckThumbnail, ShopCardPack, ShopSkinThumbnail, ShopSleeve, SleeveTexture, SpecialCrystal,
 			SpellCardHD, SpellCardMaterial, SpellCardMutation, SpellCardMutationMaterial, Stamp, StoryBackground,
 			StoryChapterHeader, StoryEndingStill, StoryParam, StoryParamDiff, StorySelectWorldPanel, StorySubChapterBtnTexture,
 			StoryText, UISpine, UiDownLoad, UiDownLoadInfo, UiOtherTexture, UiStory, UiStorySectionSummary, Uilang3DField,
-			UilangOtherTexture, UnitCardMaterial, UnitHeader,
+			UilangOtherTexture, UnitCardMaterial, UnitHeader, UnitCardTextures, SpellCardTextures, ClassCharaMaterialMain,
 		}
 
 		public enum BackgroundDownloadState
@@ -72,10 +72,19 @@ namespace Cute
 		private bool _stopRequested;
 
 		//! 種別と名前からパスを作る.
-		public string GetAssetTypePath(string name, AssetLoadPathType type, bool isObjectPath = false)
+		/// <summary>
+		/// The path of a named asset of a kind; isRemove registers it as temporary, so it is
+		/// released with the other temporary assets.
+		/// </summary>
+		public string GetAssetTypePath(string name, AssetLoadPathType type, bool isObjectPath = false, bool isRemove = false)
 		{
 			string path = GetTypeFolder(type) + "/" + name;
-			return isObjectPath ? path : path.ToLowerInvariant();
+			path = isObjectPath ? path : path.ToLowerInvariant();
+			if (isRemove)
+			{
+				RegistTemporaryAsset(path);
+			}
+			return path;
 		}
 
 		private static string GetTypeFolder(AssetLoadPathType type)
@@ -118,13 +127,31 @@ namespace Cute
 			onFinish.Call();
 		}
 
-		public IEnumerator LoadAssetGroupAsync(List<string> paths, Action onFinish = null, bool isWarning = true, bool isTemporary = false)
+		//! loadingDialog shows the centre loading mark until the group is in; unloadUnusedAssetFlag first frees the assets nothing holds.
+		public IEnumerator LoadAssetGroupAsync(List<string> paths, Action onFinish = null, bool isWarning = true, bool isTemporary = false, bool loadingDialog = false, bool unloadUnusedAssetFlag = false)
 		{
+			if (unloadUnusedAssetFlag)
+			{
+				yield return Resources.UnloadUnusedAssets();
+			}
+			UIManager ui = loadingDialog ? UIManager.GetInstance() : null;
+			if (ui != null)
+			{
+				ui.createInSceneCenterLoading(true, false, true);
+			}
 			_loadingMax += paths.Count;
 			yield return null;
 			foreach (string path in paths)
 			{
 				AddLoad(path);
+				if (isTemporary)
+				{
+					RegistTemporaryAsset(path);
+				}
+			}
+			if (ui != null)
+			{
+				ui.closeInSceneCenterLoading(true);
 			}
 			onFinish.Call();
 		}
@@ -134,14 +161,24 @@ namespace Cute
 			return LoadAssetGroupAsync(paths, onFinish, isWarning, isTemporary);
 		}
 
-		public void LoadAssetGroupSync(List<string> paths, Action onFinish = null, bool isWarning = true)
+		/// <summary>
+		/// Loads the group at once, when called; the coroutine it returns calls onFinish and ends,
+		/// so it may be waited on or started like the other loads.
+		/// </summary>
+		public IEnumerator LoadAssetGroupSync(List<string> paths, Action onFinish = null, bool isWarning = true)
 		{
 			_loadingMax += paths.Count;
 			foreach (string path in paths)
 			{
 				AddLoad(path);
 			}
+			return FinishLoad(onFinish);
+		}
+
+		private IEnumerator FinishLoad(Action onFinish)
+		{
 			onFinish.Call();
+			yield break;
 		}
 
 		public Coroutine StartCoroutine_LoadAssetGroupSync(List<string> paths, Action onFinish = null, bool isWarning = true)
@@ -162,7 +199,11 @@ namespace Cute
 		}
 
 		//! 読み込み済みのオブジェクトを取り出す (a blank placeholder when the project has none).
-		public UnityEngine.Object LoadObject(string path, bool isWarning = true, bool isInstantiate = false)
+		/// <summary>
+		/// The asset at path (cached). isCheckAssetOnly asks only whether it is there: no warning
+		/// and no copy; isThrownException makes a missing asset an error for the caller.
+		/// </summary>
+		public UnityEngine.Object LoadObject(string path, bool isWarning = true, bool isInstantiate = false, bool isCheckAssetOnly = false, bool isThrownException = false, bool cache = true)
 		{
 			if (string.IsNullOrEmpty(path))
 			{
@@ -172,7 +213,23 @@ namespace Cute
 			if (!_cache.TryGetValue(path, out obj) || obj == null)
 			{
 				obj = Resources.Load(path);
-				_cache[path] = obj;
+				if (cache)
+				{
+					_cache[path] = obj;
+				}
+			}
+			return Finish(path, obj, isWarning, isInstantiate, isCheckAssetOnly, isThrownException);
+		}
+
+		private static T Finish<T>(string path, T obj, bool isWarning, bool isInstantiate, bool isCheckAssetOnly, bool isThrownException) where T : UnityEngine.Object
+		{
+			if (obj == null && isThrownException)
+			{
+				throw new System.IO.FileNotFoundException("ResourcesManager.LoadObject: not found " + path, path);
+			}
+			if (isCheckAssetOnly)
+			{
+				return obj;
 			}
 			if (obj == null && isWarning)
 			{
@@ -181,7 +238,7 @@ namespace Cute
 			return isInstantiate && obj != null ? UnityEngine.Object.Instantiate(obj) : obj;
 		}
 
-		public T LoadObject<T>(string path, bool isWarning = true, bool isInstantiate = false) where T : UnityEngine.Object
+		public T LoadObject<T>(string path, bool isWarning = true, bool isInstantiate = false, bool isCheckAssetOnly = false, bool isThrownException = false) where T : UnityEngine.Object
 		{
 			if (string.IsNullOrEmpty(path))
 			{
@@ -193,11 +250,7 @@ namespace Cute
 				obj = Resources.Load<T>(path);
 				_cache[path] = obj;
 			}
-			if (obj == null && isWarning)
-			{
-				Debug.LogWarning("ResourcesManager.LoadObject: not found " + path);
-			}
-			return isInstantiate && obj != null ? UnityEngine.Object.Instantiate(obj) : obj;
+			return Finish(path, obj, isWarning, isInstantiate, isCheckAssetOnly, isThrownException);
 		}
 
 		//! 参照を外す; the asset is dropped when no one uses it.

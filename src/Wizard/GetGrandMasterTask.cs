@@ -1,4 +1,5 @@
 using LitJson;
+using ApiFormat = Wizard.Format;
 
 namespace Wizard
 {
@@ -8,6 +9,9 @@ namespace Wizard
         {
             Default,
             Crossover,
+            // The names MasterMenu uses.
+            Cross = Crossover,
+            BB = Default,
         }
 
         /// <summary>

@@ -10,7 +10,7 @@ namespace Wizard
 	/// table is read from Resources/Master (tab separated, a header line, '#' lines skipped); a
 	/// table without a file stays empty until its loader fills it.
 	/// </summary>
-	public class MasterDataMgr
+	public partial class MasterDataMgr
 	{
 		public const string MASTER_PATH = "Master/";
 		public const string AI_PATH = "ai/";
@@ -33,6 +33,18 @@ namespace Wizard
 		//! 通常カード ID → 関連カード ID の並び.
 		public Dictionary<int, List<int>> RelationCardSortDic { get; private set; } = new Dictionary<int, List<int>>();
 		public List<string> CardDetailVoiceIgnoreList { get; private set; } = new List<string>();
+
+		public List<Item> ItemList { get; private set; } = new List<Item>();
+
+		//! The computer opponents of the story and of the quests: deck, style, emotes and logic level by AI id.
+		public StoryAISettingDataSet StoryAISettingList { get; private set; } = new StoryAISettingDataSet();
+		public StoryAISettingDataSet QuestAISettingList { get; private set; } = new StoryAISettingDataSet();
+
+		//! The screens gifts lead to, by reward.
+		public List<GiftTransition> GiftTransitionList { get; private set; } = new List<GiftTransition>();
+
+		//! The countries a profile may show, in master order (country id, text id).
+		public List<Country> CountryList { get; private set; } = new List<Country>();
 
 		public List<PuzzleQuestData> PuzzleQuestDataList { get; private set; } = new List<PuzzleQuestData>();
 
@@ -109,6 +121,31 @@ namespace Wizard
 
 			AIDeckFileNameList = new AIDeckFileNameList(LoadRows("ai_deck_file_name"));
 
+			StoryAISettingList = LoadAISettings("story_ai_setting");
+			QuestAISettingList = LoadAISettings("quest_ai_setting");
+
+			GiftTransitionList = new List<GiftTransition>();
+			foreach (string[] row in LoadRows("gift_transition"))
+			{
+				GiftTransitionList.Add(new GiftTransition(row));
+			}
+
+			CountryList = new List<Country>();
+			Dictionary<string, string> countryTexts = LoadText("text_country");
+			foreach (string[] row in LoadRows("country"))
+			{
+				if (row.Length > 1 && countryTexts.ContainsKey(row[1]))
+				{
+					CountryList.Add(new Country(row, countryTexts));
+				}
+			}
+
+			ItemList = new List<Item>();
+			foreach (string[] row in LoadRows("item"))
+			{
+				ItemList.Add(new Item(row));
+			}
+
 			_aiCsvDic.Clear();
 			if (addAiCsvLoadingInfo != null)
 			{
@@ -134,6 +171,40 @@ namespace Wizard
 			{
 				onLoaded();
 			}
+		}
+
+		/// <summary>
+		/// The card ids of an AI deck file read by LoadAICsv: every number of the file that names
+		/// a card of the card master, in file order; empty when the file was not read or has none.
+		/// </summary>
+		public List<int> GetAIDeckCardIds(int deckId)
+		{
+			List<int> ids = new List<int>();
+			string text;
+			if (!_aiCsvDic.TryGetValue(AI_PATH + AIDeckFileNameList.GetFileName(deckId), out text) || string.IsNullOrEmpty(text))
+			{
+				return ids;
+			}
+			CardMaster master = CardMaster.GetInstance();
+			foreach (string token in text.Split(new[] { ',', '\t', '\n', '\r', ' ' }, StringSplitOptions.RemoveEmptyEntries))
+			{
+				int id;
+				if (int.TryParse(token, out id) && master.CardExists(id))
+				{
+					ids.Add(id);
+				}
+			}
+			return ids;
+		}
+
+		private static StoryAISettingDataSet LoadAISettings(string name)
+		{
+			StoryAISettingDataSet set = new StoryAISettingDataSet();
+			foreach (string[] row in LoadRows(name))
+			{
+				set.AddData(new StoryAISettingData(row));
+			}
+			return set;
 		}
 
 		public void LoadAICsvList(List<AICsvLoadingInfo> infos, Action onLoaded)

@@ -13,6 +13,9 @@ namespace Wizard.Battle
 
         CardBasePrm BaseParameter { get; }
 
+        /// <summary>The card's id (its parameter's).</summary>
+        int CardId { get; }
+
         int Cost { get; }
 
         int Atk { get; }
@@ -46,6 +49,9 @@ namespace Wizard.Battle
         bool IsDestroySelfTurn { get; }
 
         int FusionedTurn { get; }
+
+        /// <summary>The normal cost then the fixed-use (accelerate/crystallize) cost; empty when the card has none.</summary>
+        List<int> UseCostList { get; }
 
         ISkillApplyInformation SkillApplyInformation { get; }
 

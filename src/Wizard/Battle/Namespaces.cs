@@ -30,3 +30,7 @@ namespace Gear { }
 namespace Bpl { }
 namespace Revengers.Battle { }
 namespace com.pellarel.Wizard { }
+namespace Wizard.Battle.UIBattle { }
+namespace BattlePackParam { }
+namespace NetworkBattlePackParam { }
+namespace NetworkingParam { }

@@ -40,6 +40,9 @@ namespace Wizard.RoomMatch
 		public int HighFormatRank { get; set; }
 		public int BattlePoint { get; set; }
 		public bool IsOfficialUser { get; set; }
+		//! The chaos (class skin) the seat plays with, and whether it overrides the leader skin.
+		public int ChaosId { get; set; }
+		public bool IsChaosSkinOverride { get; set; }
 		public bool IsFriend { get; set; }
 		public bool IsSameGuildMember { get; set; }
 		public bool IsJoinGuild { get; set; }
@@ -181,6 +184,16 @@ namespace Wizard.RoomMatch
 			BanDeckStatus = eBanDeckStatus.None;
 			IsDeckListSendFinish = false;
 			ClearWinClassList();
+		}
+
+		//! The two-pick decks of a series are built again for a rematch.
+		public void ClearTwoPickMultiDeckList()
+		{
+			IsTwoPickDeckCreateEnable = true;
+			CandiateClassIds = null;
+			CandidateCard = new List<CandidateCard>();
+			SelectedClassId = 0;
+			DeckCreateNumber = 0;
 		}
 
 		public void ClearWinClassList()

@@ -11,7 +11,7 @@ namespace Wizard.RoomMatch
 	/// <summary>
 	/// ルームの参加から試合開始までのコネクトシステム
 	/// </summary>
-	public class RoomConnectController
+	public partial class RoomConnectController
 	{
 		/// <summary>
 		/// タイムアウト時間(秒)
@@ -95,6 +95,7 @@ namespace Wizard.RoomMatch
 			Bo5,		// Bo5
 			Bo3Ban,		// Bo3 + BAN
 			Bo5Ban,		// Bo5 + BAN
+			Invalid = None,
 		}
         
 		/// <summary>
@@ -108,6 +109,7 @@ namespace Wizard.RoomMatch
 			ERROR = -3,
 			CONNECT_ERROR = -4,
 			SUCCESS = 0,
+			NONE = SUCCESS,
 		}
 
 		/// <summary>
@@ -118,6 +120,7 @@ namespace Wizard.RoomMatch
 			OWNER,		// 0. 部屋主
 			VISITOR,	// 1. 部屋主以外
 			WATCHER,    // 2. 観戦者
+			INPUT = VISITOR, Host = OWNER, Guest = VISITOR, // names used by the typed-ID entry and the recovery return
 
         };	
 
@@ -131,6 +134,7 @@ namespace Wizard.RoomMatch
 			OWNER_FIRST_TURN = 2,	/// 部屋主先攻
 			OWNER_SECOND_TURN = 3,	/// 部屋主後攻
 			MAX,
+			NONE = INVALID, VISITOR_FIRST_TURN = OWNER_SECOND_TURN,
 		};		
 
 		/// <summary>
@@ -719,7 +723,7 @@ namespace Wizard.RoomMatch
 				Data.CurrentFormat = param.BattleParameterInstance.DeckFormat;
 			}
 
-			Wizard.Convention.Offline.IsConventionMode = IsConvention;
+			Convention.Offline.IsConventionMode = IsConvention;
 			
 			RoomDialog = new RoomDialog();
             FormatEventHandler = new RoomFormatEventHandler(this);
@@ -901,7 +905,7 @@ namespace Wizard.RoomMatch
 				yield break;
 			}
 
-			UIManager.GetInstance().createInSceneCenterLoading(isDispOnLoad:false, isDispLater:false, isForceDisp:true);
+			UIManager.GetInstance().createInSceneCenterLoading(false, false, true);
 			// The real-time connection is started only after the room server accepted the create
 			// or enter request.
 			yield return ConnectRealTimeNetworkAgent();

@@ -115,7 +115,7 @@ namespace Wizard.Battle.Player
         /// <summary>
         /// The number of this player's own turns so far (1 in the first own turn).
         /// </summary>
-        public int Turn { get; private set; }
+        public int Turn { get; protected set; }
 
         public bool IsSelfTurn { get; set; }
 
@@ -135,7 +135,7 @@ namespace Wizard.Battle.Player
         /// </summary>
         public int EvolveWaitTurnCount { get { return IsFirst ? 5 : 4; } }
 
-        public bool IsEpEvolveThisTurn { get; private set; }
+        public bool IsEpEvolveThisTurn { get; protected set; }
 
         public LoseReason Lose { get; private set; }
 
@@ -194,6 +194,7 @@ namespace Wizard.Battle.Player
             Class.Setup(this, Opponent);
             foreach (var card in _deck)
                 card.Setup(this, Opponent);
+            CallOnSetupCards();
         }
 
         /// <summary>
@@ -201,12 +202,13 @@ namespace Wizard.Battle.Player
         /// </summary>
         protected virtual ClassBattleCardBase CreateClassCard(CardBasePrm prm)
         {
-            return new ClassBattleCardBase(new BattleCardBase.BuildInfo(prm, IsPlayer, _nextIndex++, ResourceMgr));
+            var buildInfo = new BattleCardBase.BuildInfo(prm, IsPlayer, _nextIndex++, ResourceMgr);
+            return IsPlayer ? new ClassBattleCardBase(buildInfo) : new EnemyClassBattleCard(buildInfo);
         }
 
         protected virtual BattleCardBase CreateCard(CardBasePrm prm)
         {
-            var card = new BattleCardBase(new BattleCardBase.BuildInfo(prm, IsPlayer, _nextIndex++, ResourceMgr));
+            var card = BattleCardBase.CreateByType(new BattleCardBase.BuildInfo(prm, IsPlayer, _nextIndex++, ResourceMgr));
             return card;
         }
 
@@ -257,7 +259,7 @@ namespace Wizard.Battle.Player
             {
                 if (_deck.Count == 0)
                 {
-                    OnShortageDeck();
+                    ShortageDeck();
                     break;
                 }
                 var card = _deck[0];
@@ -266,11 +268,13 @@ namespace Wizard.Battle.Player
                 {
                     card.Place = BattleCardBase.CardPlace.Cemetery;
                     _cemetery.Add(card);
+                    CallOnAddCemeteryAfter();
                     continue;
                 }
                 MoveToHand(card);
                 drawn.Add(card);
             }
+            CallOnDrawCards(drawn);
             return drawn;
         }
 
@@ -279,14 +283,16 @@ namespace Wizard.Battle.Player
             card.ResetParameter();
             card.Place = BattleCardBase.CardPlace.Hand;
             _hand.Add(card);
+            CallOnAddHandCardAfter();
         }
 
         /// <summary>
         /// The deck ran out: this player loses unless the battle already ended.
         /// </summary>
-        public void OnShortageDeck()
+        public void ShortageDeck()
         {
             SetLose(LoseReason.DeckOut);
+            BattleMgr.VfxMgr.RegisterSequentialVfx(CallOnShortageDeck());
         }
 
         public void SetLose(LoseReason reason)
@@ -301,6 +307,7 @@ namespace Wizard.Battle.Player
         public void Mulligan(IEnumerable<BattleCardBase> returnCards)
         {
             var back = returnCards.Where(c => _hand.Contains(c)).ToList();
+            var before = _hand.ToList();
             var drawn = Draw(back.Count);
             foreach (var card in back)
             {
@@ -309,6 +316,7 @@ namespace Wizard.Battle.Player
                 _deck.Add(card);
             }
             Shuffle(_deck);
+            CallOnMulligan(before, _hand.ToList());
         }
 
         // =============================
@@ -325,8 +333,12 @@ namespace Wizard.Battle.Player
             Opponent.IsSelfTurn = false;
             Turn++;
             _playCountPerTurn.Add(0);
+            BattleMgr.VfxMgr.RegisterSequentialVfx(CallOnTurnStart(processor));
+            int ppBefore = Pp;
             PpTotal = Math.Min(PP_MAX, PpTotal + 1);
             Pp = PpTotal;
+            CallOnChangePP(Pp - ppBefore);
+            OnTurnStartForScreen();
             IsEpEvolveThisTurn = false;
             foreach (var card in _inPlay)
                 card.ResetAttackCount();
@@ -351,6 +363,7 @@ namespace Wizard.Battle.Player
             foreach (var card in _inPlay)
                 card.SkillApplyInformation.ResetOnTurnEnd();
             IsExtraTurn = false;
+            BattleMgr.VfxMgr.RegisterSequentialVfx(CallOnTurnEnd(processor));
             BattleMgr.VfxMgr.RegisterSequentialVfx(CallHandlers(OnTurnEndFinish));
         }
 
@@ -383,12 +396,13 @@ namespace Wizard.Battle.Player
         }
 
         /// <summary>
-        /// The hand's costs follow the cards' parameters; this tells the screen to show them again.
+        /// The hand's costs follow the cards' parameters; this tells the screen to show them again
+        /// (during a recovery without the change effect).
         /// </summary>
-        public VfxBase UpdateHandCardsCost(bool isPlayEffect)
+        public VfxBase UpdateHandCardsCost(bool isPlayEffect = true, bool isRecovery = false)
         {
             if (OnUpdateHandCardsCost != null)
-                OnUpdateHandCardsCost(_hand.ToList(), isPlayEffect);
+                OnUpdateHandCardsCost(_hand.ToList(), isPlayEffect && !isRecovery);
             return NullVfx.GetInstance();
         }
 
@@ -438,6 +452,8 @@ namespace Wizard.Battle.Player
         /// </summary>
         public void TurnStartEffectEnd()
         {
+            _isTurnStartEffectNotFinished = false;
+            BattleMgr.VfxMgr.RegisterSequentialVfx(CallOnTurnStartFinish());
             BattleMgr.VfxMgr.RegisterSequentialVfx(CallHandlers(OnAfterPlayerTurnStart));
             UpdateHandCardsPlayability(false);
         }
@@ -530,6 +546,8 @@ namespace Wizard.Battle.Player
             if (!CanPlay(card))
                 return false;
             Pp -= card.Cost;
+            CallOnChangePP(-card.Cost);
+            CallOnPlayCard(card);
             _hand.Remove(card);
             _playCountPerTurn[_playCountPerTurn.Count - 1]++;
             ReservedSelectTargets.Clear();
@@ -543,6 +561,7 @@ namespace Wizard.Battle.Player
                 RegisterTiming(processor, new List<BattleCardBase> { card }, SkillTiming.WHEN_PLAY, option);
                 processor.Run();
                 _cemetery.Add(card);
+                CallOnAddCemeteryAfter();
                 // Spellboost: the cards in hand count the spell.
                 RegisterTiming(processor, _hand.ToList(), SkillTiming.SPELL_CHARGE, option);
             }
@@ -557,6 +576,8 @@ namespace Wizard.Battle.Player
             RegisterTiming(processor, ClassAndInPlayCardList.Where(c => c != card).ToList(), SkillTiming.WHEN_PLAY_OTHER, option);
             processor.Run();
             ReservedSelectTargets.Clear();
+            CallOnPlayCardAfter(card);
+            CallOnPlayComplete();
             BattleMgr.CheckBattleEnd();
             return true;
         }
@@ -569,6 +590,7 @@ namespace Wizard.Battle.Player
             card.Place = BattleCardBase.CardPlace.InPlay;
             card.OnEnterPlay(Turn);
             _inPlay.Add(card);
+            CallOnAddPlayCard(card, false, null);
             GameSummonCards.Add(new TurnAndCard(card, BattleMgr.CurrentTurn, IsSelfTurn));
             if (card.IsUnit)
                 RallyCount++;
@@ -591,6 +613,7 @@ namespace Wizard.Battle.Player
                 summoned.Add(card);
                 RegisterTiming(processor, new List<BattleCardBase> { card }, SkillTiming.WHEN_SUMMON, new SkillConditionCheckerOption { SummonedCard = card });
             }
+            CallOnSummonCards(summoned);
             return summoned;
         }
 
@@ -667,6 +690,7 @@ namespace Wizard.Battle.Player
             IsEpEvolveThisTurn = true;
             card.Evolve();
             _evolved.Add(card);
+            _cumulativeEvolutionCount++;
             ReservedSelectTargets.Clear();
             if (selectTargets != null)
                 ReservedSelectTargets.AddRange(selectTargets);
@@ -715,6 +739,7 @@ namespace Wizard.Battle.Player
             card.MarkDead(BattleMgr.CurrentTurn, IsSelfTurn);
             card.Place = BattleCardBase.CardPlace.Cemetery;
             _cemetery.Add(card);
+            CallOnAddCemeteryAfter();
             card.DeathType.WhenDestroy = wasInPlay && card.Skills.Any(s => s.Timing == SkillTiming.WHEN_DESTROY);
             card.DeathType.DestroyedByKiller = card.IsKilledByBane;
             card.DeathType.ChantDestroy = card.IsChantField && card.ChantCount == 0;
@@ -728,7 +753,8 @@ namespace Wizard.Battle.Player
                 RegisterTiming(processor, new List<BattleCardBase> { card }, SkillTiming.WHEN_DESTROY, option);
                 _destroyedWhenDestroy.Add(card);
             }
-            return lose;
+            CallOnDestroyed(card, wasInHand);
+            return VfxChain.Of(new List<VfxBase> { lose, card.CallOnDestroy(processor) });
         }
 
         /// <summary>
@@ -749,7 +775,9 @@ namespace Wizard.Battle.Player
             card.DeathType.BanishDestroy = place == BattleCardBase.BanishInfo.BanishPlace.Field;
             card.Place = BattleCardBase.CardPlace.Banished;
             _banished.Add(card);
-            return lose;
+            CallOnAddBanishAfter(card);
+            CallOnBanished(card);
+            return VfxChain.Of(new List<VfxBase> { lose, card.CallOnBanish(processor) });
         }
 
         /// <summary>
@@ -764,12 +792,14 @@ namespace Wizard.Battle.Player
             {
                 card.Place = BattleCardBase.CardPlace.Cemetery;
                 _cemetery.Add(card);
+                CallOnAddCemeteryAfter();
             }
             else
             {
                 MoveToHand(card);
             }
-            return lose;
+            CallOnReturned(card);
+            return VfxChain.Of(new List<VfxBase> { lose, card.CallOnReturnCard(processor) });
         }
 
         private void StopSkillsOf(BattleCardBase card, SkillProcessor processor)
@@ -826,6 +856,8 @@ namespace Wizard.Battle.Player
         public void CallOnChangeDeckAfterEvent(int beforeDeckCount, SkillProcessor skillProcessor, List<BattleCardBase> addedCards)
         {
             RegisterTiming(skillProcessor, ClassAndInPlayCardList.ToList(), SkillTiming.WHEN_CHANGE_DECK, new SkillConditionCheckerOption());
+            if (OnChangeDeckAfterEvent != null)
+                OnChangeDeckAfterEvent(beforeDeckCount, skillProcessor, addedCards);
         }
 
         public void CallOnUpdateSkillEffect(BattleCardBase card, SkillBase skill, bool isStart)
@@ -839,6 +871,7 @@ namespace Wizard.Battle.Player
         /// </summary>
         public void OnCardDamaged(BattleCardBase card, int damage)
         {
+            CallOnDamage(card, damage);
             if (card.IsClass && card.Life <= 0)
                 SetLose(LoseReason.Life);
         }

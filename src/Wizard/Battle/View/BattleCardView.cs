@@ -4,16 +4,23 @@ using System.Collections.Generic;
 using UnityEngine;
 using System.Linq;
 using CriWare;
-using BattleCardFrameEffectExpansions;
+// using BattleCardFrameEffectExpansions; // (no such namespace; nothing here used it)
 using Wizard.Battle.Resource;
 using Wizard.Battle.View;
 using Wizard.Battle.View.Vfx;
-using Debug = UnityEngine.Debug;
 
 namespace Wizard.Battle.View
 {
+    using Debug = UnityEngine.Debug;
     public class BattleCardView : IBattleCardView
     {
+        /// <summary>The in-play frame: the normal one, or the one of a card that cannot attack the leader.</summary>
+        public enum CanAttackFrameType
+        {
+            Normal,
+            UnableToAttackClass,
+        }
+
         #region スマートフォン用定数
         /// <summary>
         /// Applied after AttachChild, so these are local to CardWrapObject, not world values;
@@ -320,8 +327,8 @@ namespace Wizard.Battle.View
             IEnumerable<SkillBase> skills = card.Skills.Where(x => x.IsChoiceType || x is Skill_choice);
             foreach (var x in skills)
             {
-                BattlePlayer selfPlayer = x.SkillPrm.selfBattlePlayer;
-                BattlePlayer oppPlayer = x.SkillPrm.opponentBattlePlayer;
+                BattlePlayerBase selfPlayer = x.SkillPrm.selfBattlePlayer;
+                BattlePlayerBase oppPlayer = x.SkillPrm.opponentBattlePlayer;
                 BattlePlayerReadOnlyInfoPair playerPair = new BattlePlayerReadOnlyInfoPair(selfPlayer, oppPlayer);
                 var selectCards = x.GetSelectableCards(playerPair, new SkillConditionCheckerOption(), false, null);
                 foreach(BattleCardBase card_ in selectCards)

@@ -8,7 +8,7 @@ using Wizard.Battle.View.Vfx;
 
 namespace Wizard.Battle.View
 {
-    public class BattlePlayerView : BattlePlayerViewBase, IPlayerView, IBattlePlayerView
+    public partial class BattlePlayerView : BattlePlayerViewBase, IPlayerView, IBattlePlayerView
     {
         public bool moveSeFirst;
         public bool isDetailRotating;
@@ -537,7 +537,7 @@ namespace Wizard.Battle.View
 
             // This path is skipped while a touch-blocking vfx is active, so no drag starts during
             // a blocked state.
-            moveCardVfx.Register(new StartCardMoveVfx(moveCard, _battlePlayer, isEffectAndSoundOn));
+            moveCardVfx.Register(new StartCardMoveVfx(moveCard, (BattlePlayer)_battlePlayer, isEffectAndSoundOn));
             BattleMgr.VfxMgr.RegisterImmediateVfx(moveCardVfx);
 
             OnStartMoveCard.Call();
@@ -772,8 +772,8 @@ namespace Wizard.Battle.View
 
             SoundMgr.PlaySe(Se.TYPE.SYS_TURN_END_CONFIRM, false);
             DialogBase dialogTurnEnd = UIManager.GetInstance().CreateDialogClose (
-                suspendNum: false,
-                closeOnTouch: false
+                false,
+                false
             );
 
             dialogTurnEnd.SetTitleLabel(text.Get("Dia_Battle_001_Title"));
