@@ -81,7 +81,7 @@ namespace Wizard
             // Steps shared by both modes. The mode-specific initializer runs afterwards and sets
             // the buttons and text.
             Dialog = UIManager.GetInstance().CreateDialogClose();
-            Dialog.SetTitleLabel(Data.SystemText.Get("Dia_DeckSelect_001_Title"));
+            Dialog.SetTitleLabel(SystemText.Get("Dia_DeckSelect_001_Title"));
             Dialog.SetPanelDepth(DECK_SELECT_DIALOG_PANEL_DEPTH);
             // A fresh copy of the prefab is created for each dialog, so dialogs never share a
             // DecisionUI instance.
@@ -100,7 +100,7 @@ namespace Wizard
         void InitializeForSingleDeck(DialogBase dialogDeckList, DeckData deck, Action onDecide, ConventionDeckList conventionDeckList = null)
         {
             // Button 1 (blue) confirms the deck. Button 2 (gray) opens the card list.
-            Dialog.SetButtonText(Data.SystemText.Get("Common_0004"), Data.SystemText.Get("Card_0083"));
+            Dialog.SetButtonText(SystemText.Get("Common_0004"), SystemText.Get("Card_0083"));
             Dialog.SetButtonLayout(DialogBase.ButtonLayout.BlueBtn_GrayBtn);
             // The dialog plays no click sound for confirm. Any sound comes from the handler:
             // onDecide in single-deck mode, the explicit PlaySe in multi-deck mode.
@@ -139,7 +139,7 @@ namespace Wizard
         /// <param name="onCancel">キャンセルボタンを押した時の処理</param>
         void InitializeForMultiDeck(DialogBase dialogDeckList, string textBody, Action onDecide, Action onCancel)
         {
-            Dialog.SetButtonText(Data.SystemText.Get("Common_0004"));
+            Dialog.SetButtonText(SystemText.Get("Common_0004"));
             Dialog.SetButtonLayout(DialogBase.ButtonLayout.BlueBtn_CancelBtn);
             Dialog.ClickSe_Btn1 = Se.TYPE.NONE;
 

@@ -28,7 +28,7 @@ namespace Wizard
 
         public string Name
         {
-            get { return Data.SystemText.Get("Common_0154"); }
+            get { return SystemText.Get("Common_0154"); }
         }
 
         public string SmallIconSpriteName

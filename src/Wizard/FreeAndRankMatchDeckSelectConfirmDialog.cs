@@ -41,7 +41,7 @@ namespace Wizard
                 {
                     return;
                 }
-                uiCardList.SetEnableBlueButton(true, Data.SystemText.Get("Card_0007"), () =>
+                uiCardList.SetEnableBlueButton(true, SystemText.Get("Card_0007"), () =>
                 {
                     GameMgr.GetIns().GetSoundMgr().PlaySe(Se.TYPE.SYS_BTN_DECIDE);
                     // The edit target is stored before the scene change so the editor opens on

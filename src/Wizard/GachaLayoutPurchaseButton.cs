@@ -132,7 +132,7 @@ namespace Wizard
 
 			if(!string.IsNullOrEmpty(staticTextId))
 			{
-				costStr = Data.SystemText.Get(staticTextId, costStr);
+				costStr = SystemText.Get(staticTextId, costStr);
 			}
 
 			_buyCostLabel.text = costStr;
@@ -172,7 +172,7 @@ namespace Wizard
 			{
 				return;
 			}
-			_purchasedLabel.text = Data.SystemText.Get(textId);
+			_purchasedLabel.text = SystemText.Get(textId);
 		}
 
 		/// <summary>

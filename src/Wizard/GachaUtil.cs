@@ -16,22 +16,22 @@ namespace Wizard
 				// Looks up the master sleeve by the raw goods id. RewardConfirmView first resolves
 				// an existing sleeve id instead.
 				if (!Data.Master.SleeveMgr.Get (userGoods.Id).IsPremiumSleeve) {
-					return Data.SystemText.Get ("Shop_0227");
+					return SystemText.Get ("Shop_0227");
 				} else {
-					return Data.SystemText.Get ("Shop_0230");
+					return SystemText.Get ("Shop_0230");
 				}
 			case UserGoods.Type.Emblem:
-				return Data.SystemText.Get ("Shop_0228");
+				return SystemText.Get ("Shop_0228");
 			case UserGoods.Type.Degree:
 				if (!Data.Master.DegreeMgr.Get ((int)userGoods.Id).IsPremium) {
-					return Data.SystemText.Get ("Shop_0231");
+					return SystemText.Get ("Shop_0231");
 				} else {
-					return Data.SystemText.Get ("Shop_0250");
+					return SystemText.Get ("Shop_0250");
 				}
 			case UserGoods.Type.Skin:
-				return Data.SystemText.Get ("Shop_0229");
+				return SystemText.Get ("Shop_0229");
 			case UserGoods.Type.MyPageBG:
-				return Data.SystemText.Get ("MyPage_0102");
+				return SystemText.Get ("MyPage_0102");
 			default:
 				Debug.LogError (string.Format ("unsupported UserGoods.Type : {0}", userGoods.GoodsType), null);
 				// An unknown type logs an error and gets an empty name rather than throwing.

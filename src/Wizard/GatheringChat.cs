@@ -256,10 +256,10 @@ namespace Wizard
 			string message = string.Empty;
 			switch (state) {
 			case GatheringInfo.eState.ACTIVE_BATTLE:
-				message = Data.SystemText.Get ("Gathering_Chat_0009");
+				message = SystemText.Get ("Gathering_Chat_0009");
 				break;
 			case GatheringInfo.eState.AFTER_BATTLE:
-				message = Data.SystemText.Get ("Gathering_Chat_0010");
+				message = SystemText.Get ("Gathering_Chat_0010");
 				break;
 			}
 

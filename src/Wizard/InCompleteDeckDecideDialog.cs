@@ -69,9 +69,9 @@ namespace Wizard
             // offered the editor, since it cannot be edited.
             if (unusableReason == DeckData.UnusableReason.MaintenanceCard && deck.IsRentalDeck)
             {
-                DialogBase descriptionDialog = UIManager.GetInstance().CreateConfirmationDialog(Data.SystemText.Get("Story_0060"));
+                DialogBase descriptionDialog = UIManager.GetInstance().CreateConfirmationDialog(SystemText.Get("Story_0060"));
                 descriptionDialog.SetButtonLayout(DialogBase.ButtonLayout.CloseBtn);
-                descriptionDialog.SetTitleLabel(Data.SystemText.Get("System_0022"));
+                descriptionDialog.SetTitleLabel(SystemText.Get("System_0022"));
                 descriptionDialog.SetPanelDepth(DIALOG_PANEL_DEPTH);
                 return;
             }
@@ -82,7 +82,7 @@ namespace Wizard
             dialog.SetTitleLabel(texts.Title);
             dialog.SetText(texts.Content);
             dialog.SetButtonLayout(DialogBase.ButtonLayout.BlueBtn_CancelBtn);
-            dialog.SetButtonText(Data.SystemText.Get("Dia_DeckSelect_002_Button"));
+            dialog.SetButtonText(SystemText.Get("Dia_DeckSelect_002_Button"));
 
             dialog.onPushButton1 = () =>
             {
@@ -133,38 +133,38 @@ namespace Wizard
             switch (unusableReason)
             {
                 case DeckData.UnusableReason.MaintenanceCard:
-                    title = Data.SystemText.Get("System_0022");
-                    content = Data.SystemText.Get("System_0039");
+                    title = SystemText.Get("System_0022");
+                    content = SystemText.Get("System_0039");
                     break;
                 // FormatRestrictCard and NonPossessionCard share this title key but have different
                 // content texts.
                 case DeckData.UnusableReason.FormatRestrictCard:
-                    title = Data.SystemText.Get("Dia_DeckSelect_004_Title");
-                    content = Data.SystemText.Get("Card_0192");
+                    title = SystemText.Get("Dia_DeckSelect_004_Title");
+                    content = SystemText.Get("Card_0192");
                     break;
                 case DeckData.UnusableReason.TooLittleCards:
-                    title = Data.SystemText.Get("Dia_DeckSelect_002_Title");
-                    content = Data.SystemText.Get("Card_0069");
+                    title = SystemText.Get("Dia_DeckSelect_002_Title");
+                    content = SystemText.Get("Card_0069");
                     break;
                 case DeckData.UnusableReason.TooMuchCards:
-                    title = Data.SystemText.Get("Dia_DeckSelect_003_Title");
-                    content = Data.SystemText.Get("Card_0140");
+                    title = SystemText.Get("Dia_DeckSelect_003_Title");
+                    content = SystemText.Get("Card_0140");
                     break;
                 case DeckData.UnusableReason.NonPossessionCard:
-                    title = Data.SystemText.Get("Dia_DeckSelect_004_Title");
-                    content = Data.SystemText.Get("Card_0254");
+                    title = SystemText.Get("Dia_DeckSelect_004_Title");
+                    content = SystemText.Get("Card_0254");
                     break;
                 case DeckData.UnusableReason.ShortageMainClassCards:
-                    title = Data.SystemText.Get("Dia_DeckSelect_005_Title");
-                    content = Data.SystemText.Get("Card_0289");
+                    title = SystemText.Get("Dia_DeckSelect_005_Title");
+                    content = SystemText.Get("Card_0289");
                     break;
                 case DeckData.UnusableReason.ShortageSubClassCards:
-                    title = Data.SystemText.Get("Dia_DeckSelect_006_Title");
-                    content = Data.SystemText.Get("Card_0290");
+                    title = SystemText.Get("Dia_DeckSelect_006_Title");
+                    content = SystemText.Get("Card_0290");
                     break;
                 case DeckData.UnusableReason.ShortageBothClassCards:
-                    title = Data.SystemText.Get("Dia_DeckSelect_007_Title");
-                    content = Data.SystemText.Get("Card_0291");
+                    title = SystemText.Get("Dia_DeckSelect_007_Title");
+                    content = SystemText.Get("Card_0291");
                     break;
                 case DeckData.UnusableReason.Unknown:
                     Debug.LogError("unknown deck unusable reason.");

@@ -84,18 +84,18 @@ namespace Wizard
                 // cancelling clears it.
                 if (_deckIndex >= _deckCount)
                 {
-                    string message = Data.SystemText.Get("RoomBattle_0091");
+                    string message = SystemText.Get("RoomBattle_0091");
                     message += "\n\n";
 
                     var completeDialog = CompleteDeckDecideDialog.CreateForMultiDeck(dialogDeckList, message, false, OnDecideDeckList, OnCancelDeckList);
                     var decisionUI = completeDialog.DecisionUI;
-                    decisionUI.OptionLabel.text = Data.SystemText.Get("Gathering_0027");
+                    decisionUI.OptionLabel.text = SystemText.Get("Gathering_0027");
                     // With a single deck, the second button shows that deck's card list instead of
                     // closing the dialog.
                     if (_deckCount == 1)
                     {
                         var dialog = completeDialog.Dialog;
-                        dialog.SetButtonText(null, Data.SystemText.Get("Card_0083"), null);
+                        dialog.SetButtonText(null, SystemText.Get("Card_0083"), null);
                         dialog.onPushButton2 = decisionUI.OnClickCreateCardList;
                         dialog.ClickSe_Btn2 = Se.TYPE.SYS_BTN_DECIDE;
                         dialog.isNotCloseWindowButton2 = true;
@@ -167,7 +167,7 @@ namespace Wizard
             int deckIndex = SearchDeckIndex(deck);
             if (deckIndex >= 0)
             {
-                deckUI.SetTextCenterLabe(Data.SystemText.Get("RoomBattle_0084", new string[] { (deckIndex + 1).ToString() }));
+                deckUI.SetTextCenterLabe(SystemText.Get("RoomBattle_0084", new string[] { (deckIndex + 1).ToString() }));
                 // A chosen deck shows its 1-based order and stays selectable, so picking it again
                 // removes it.
                 deckUI.SetSelectable(true);
@@ -177,7 +177,7 @@ namespace Wizard
 
             if ((IsSelectedClass(deck)))
             {
-                deckUI.SetTextCenterLabe(Data.SystemText.Get("RoomBattle_0085"));
+                deckUI.SetTextCenterLabe(SystemText.Get("RoomBattle_0085"));
                 deckUI.SetSelectable(false);
                 return;
             }

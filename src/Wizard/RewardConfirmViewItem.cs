@@ -59,7 +59,7 @@ namespace Wizard
 
 			// 報酬名を生成
 			string itemName = AreaSelInfo.GetPresentItemName ((int)userGoods.GoodsType, userGoods.Id);
-			_labelRewardItemName.SetWrapText (itemName + Data.SystemText.Get ("Common_0040", new string[] {
+			_labelRewardItemName.SetWrapText (itemName + SystemText.Get ("Common_0040", new string[] {
 				number.ToString ()
 			}));
 		}
@@ -94,12 +94,12 @@ namespace Wizard
 			// 報酬名を生成
 			_labelEmblemRewardItemName1.gameObject.SetActive (true);
 			string itemName1 = AreaSelInfo.GetPresentItemName ((int)emblemReward1.UserGoodsData.GoodsType, emblemReward1.UserGoodsData.Id);
-			_labelEmblemRewardItemName1.SetWrapText (itemName1 + Data.SystemText.Get ("Common_0040", new string[] {
+			_labelEmblemRewardItemName1.SetWrapText (itemName1 + SystemText.Get ("Common_0040", new string[] {
 				emblemReward1.num.ToString ()
 			}));
 			_labelEmblemRewardItemName2.gameObject.SetActive (true);
 			string itemName2 = AreaSelInfo.GetPresentItemName ((int)emblemReward2.UserGoodsData.GoodsType, emblemReward2.UserGoodsData.Id);
-			_labelEmblemRewardItemName2.SetWrapText (itemName2 + Data.SystemText.Get ("Common_0040", new string[] {
+			_labelEmblemRewardItemName2.SetWrapText (itemName2 + SystemText.Get ("Common_0040", new string[] {
 				emblemReward2.num.ToString ()
 			}));
 		}

@@ -56,7 +56,7 @@ namespace Wizard
             InitDialog(onDecide);
             SetPurchaseConfirm(packConfig, gachaInfo, buyPackNum);
             var headerLabelId = isAcquireSkinCardPack ? "Shop_0259" : "Shop_0199";
-            _listHeaderLabel.text = Data.SystemText.Get(headerLabelId);
+            _listHeaderLabel.text = SystemText.Get(headerLabelId);
             SetSelectCardList(selectCardIdList, hasTargetSkin);
 
             _scrollView.ResetPosition();
@@ -66,7 +66,7 @@ namespace Wizard
         {
             _dialog.SetSize(DialogBase.Size.M);
             _dialog.SetButtonLayout(DialogBase.ButtonLayout.BlueBtn_CancelBtn);
-            _dialog.SetButtonText(Data.SystemText.Get("Shop_0082"));
+            _dialog.SetButtonText(SystemText.Get("Shop_0082"));
             _dialog.ClickSe_Btn1 = Se.TYPE.SYS_BTN_DECIDE_TRANS;
             // The lambda invokes onDecide when clicked, so a null onDecide throws only at click
             // time.
@@ -85,7 +85,7 @@ namespace Wizard
 
             // クリスタル購入
             int consumeCrystalNum = gachaInfo.Cost * buyPackNum;
-            string itemName = Data.SystemText.Get("Shop_0101", packConfig.Title);
+            string itemName = SystemText.Get("Shop_0101", packConfig.Title);
             _objPurchaseConfirm.SetClystalConfirmDialog(consumeCrystalNum, itemName, PlayerStaticData.UserCrystalCount, packConfig.ExpirtyInfo);
 
             // カードパックガシャポイント
@@ -147,7 +147,7 @@ namespace Wizard
             if (hasTargetSkin)
             {
                 _labelAcquiredSkinWarning.gameObject.SetActive(true);
-                _labelAcquiredSkinWarning.text = Data.SystemText.Get("Shop_0166");
+                _labelAcquiredSkinWarning.text = SystemText.Get("Shop_0166");
                 _spriteLine.bottomAnchor.absolute = SKIN_WARNING_LINE_BOTTOM_ANCHOR_ABSOLUTE;
                 _spriteLine.topAnchor.absolute = SKIN_WARNING_LINE_TOP_ANCHOR_ABSOLUTE;
             }

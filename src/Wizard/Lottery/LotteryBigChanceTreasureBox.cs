@@ -42,28 +42,28 @@ namespace Wizard.Lottery
 		{
 			switch (_lotteryRewardData.state) {
 			case LotteryRewardData.eLotteryRewardState.Unapplied:
-				_labelStatus.text = Data.SystemText.Get ("Mission_0087");
+				_labelStatus.text = SystemText.Get ("Mission_0087");
 				_labelInfoText.color = LabelDefine.TEXT_COLOR_ORANGE;
 				// Only the Unapplied state writes the text above the box; other states leave its
 				// previous text in place.
-				_labelOverTrasureBox.text = Data.SystemText.Get ("Mission_0010");
+				_labelOverTrasureBox.text = SystemText.Get ("Mission_0010");
 				break;
 			case LotteryRewardData.eLotteryRewardState.Applied:
 			case LotteryRewardData.eLotteryRewardState.WaitResult:
-				_labelStatus.text = Data.SystemText.Get ("Mission_0089");
+				_labelStatus.text = SystemText.Get ("Mission_0089");
 				_labelStatus.color = LabelDefine.TEXT_COLOR_ORANGE;
 				break;
 			case LotteryRewardData.eLotteryRewardState.NotReceived:
 				// Won-but-unclaimed, received and missed show their text on the center label
 				// instead of the status label, which keeps its previous text.
-				_labelCenter.text = Data.SystemText.Get ("Mission_0091");
+				_labelCenter.text = SystemText.Get ("Mission_0091");
 				_labelCenter.color = LabelDefine.TEXT_COLOR_ORANGE;
 				break;
 			case LotteryRewardData.eLotteryRewardState.Received:
-				_labelCenter.text = Data.SystemText.Get ("Mission_0092");
+				_labelCenter.text = SystemText.Get ("Mission_0092");
 				break;
 			case LotteryRewardData.eLotteryRewardState.NotAchieved:
-				_labelCenter.text = Data.SystemText.Get ("Mission_0059");
+				_labelCenter.text = SystemText.Get ("Mission_0059");
 				break;
 			default:
 				// Resetting to empty only covers states not listed above.

@@ -62,12 +62,12 @@ namespace Wizard.Lottery
 			base.UpdateStatusText ();
 			//目標未達成
 			if (state == LotteryRewardData.eLotteryRewardState.NotAchieved) {
-				_labelStatus.text = Data.SystemText.Get ("Mission_0059");
+				_labelStatus.text = SystemText.Get ("Mission_0059");
 			}
 			// The time-over text takes precedence over the missed text; MissionData is
 			// null-checked here, whereas Initialize reads it without a check.
 			if(_lotteryRewardData.MissionData != null && _lotteryRewardData.MissionData.IsTimeOver) {
-				_labelStatus.text = Data.SystemText.Get ("Mission_0078");
+				_labelStatus.text = SystemText.Get ("Mission_0078");
 			}
 		}
 

@@ -174,8 +174,8 @@ namespace Wizard.RoomMatch
 			base.ConnectAPI(task, delegate
 			{
 				DialogBase dialogBase = UIManager.GetInstance().CreateDialogClose(false, false);
-				dialogBase.SetTitleLabel(Data.SystemText.Get("Common_0021"));
-				dialogBase.SetText(Data.SystemText.Get("RoomBattle_0026"), false);
+				dialogBase.SetTitleLabel(SystemText.Get("Common_0021"));
+				dialogBase.SetText(SystemText.Get("RoomBattle_0026"), false);
 				dialogBase.SetButtonLayout(DialogBase.ButtonLayout.OkBtn);
 				dialogBase.SetSize(DialogBase.Size.S);
 				dialogBase.SetFadeButtonEnabled(false);
