@@ -1,7 +1,7 @@
 namespace Wizard
 {
     using Cute;
-    // using Data.Master; (no such namespace; nothing here used it)
+    // using Data.Master;  (Data.Master is a field, not a namespace: its managers are reached through it below)
     using System;
     using System.Collections.Generic;
     using UnityEngine;

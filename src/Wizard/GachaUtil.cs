@@ -1,6 +1,6 @@
 using System;
 using static Wizard.Data;
-// using Data.Master;  (no such namespace; nothing here used it)
+// using Data.Master;  (Data.Master is a field, not a namespace: its managers are reached through it below)
 
 namespace Wizard
 {

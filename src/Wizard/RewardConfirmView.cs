@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
-// using Data.Master;  (no such namespace; nothing here used it)
+// using Data.Master;  (Data.Master is a field, not a namespace: its managers are reached through it below)
 using static Cute.Toolbox;
 using Wizard.Scripts.Network.Data.TaskData.Arena;
 // using Wizard.Scripts.UI;  (no such namespace; nothing here used it)

@@ -2,7 +2,7 @@ using System;
 using static Cute.Toolbox;
 using UnityEngine;
 using static Wizard.Data;
-// using Data.Master;  (no such namespace; nothing here used it)
+// using Data.Master;  (Data.Master is a field, not a namespace: its managers are reached through it below)
 using Wizard.Scripts.Network.Data.TaskData.Arena;
 
 namespace Wizard
