@@ -296,7 +296,7 @@ public partial class DataMgr
 		return _skinKinds.TryGetValue(skinId, out kind) ? kind : new SkinKind();
 	}
 
-	private static Dictionary<string, Dictionary<ClassCharaPrm.EmotionType, EmotionVoiceData>> LoadEmotionMaster()
+	internal static Dictionary<string, Dictionary<ClassCharaPrm.EmotionType, EmotionVoiceData>> LoadEmotionMaster()
 	{
 		var master = new Dictionary<string, Dictionary<ClassCharaPrm.EmotionType, EmotionVoiceData>>();
 		foreach (Func<string, string> col in ReadMaster(EMOTION_MASTER_PATH))

@@ -340,4 +340,35 @@ public class UICardList : MonoBehaviour
         }
         _cardPlates.Clear();
     }
+    public void SetCameraEnable(bool enable)
+    {
+        if (_camera != null)
+        {
+            _camera.enabled = enable;
+        }
+    }
+
+    public bool IsDeckNull()
+    {
+        return Deck == null;
+    }
+
+    //! The cards of the deck shown.
+    public int getCardNum()
+    {
+        return Deck == null ? 0 : Deck.GetCardIdList().Count;
+    }
+
+    //! A deck of a sub class format shows its code only once both classes are chosen.
+    public bool CanShowQRCodeUseSubclass()
+    {
+        return ClassSet != null && ClassSet.SubClass != CardBasePrm.ClanType.ALL;
+    }
+
+    //! Every card of the deck is one its format allows.
+    public bool IsAllCardCorrectMyRotation()
+    {
+        CardMaster master = CardMaster.GetInstance();
+        return Deck.GetCardIdList().All(id => master.GetCardParameterFromId(id) != null && master.GetCardParameterFromId(id).IsAvailableFormat(Deck.Format));
+    }
 }

@@ -125,6 +125,12 @@ namespace Wizard
             return null;
         }
 
+        //! The card a deck code's hash names (null when the master has none).
+        public CardParameter GetCardParamFromCardHashId(string hashId)
+        {
+            return GetCardParameterFromId(CardParameter.CardIdFromHashId(hashId));
+        }
+
         public bool CardExists(int cardId)
         {
             return _cards.ContainsKey(cardId);

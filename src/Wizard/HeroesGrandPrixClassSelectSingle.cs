@@ -96,7 +96,7 @@ namespace Wizard
         loadList.Add(HeroesGrandPrixDeckSingle.GetIconPath(deck.CharacterId, false));
     }
 
-    public void StartTransformAnimation(Vector3 position, Vector3 scale, Action onFinish)
+    public void StartTransformAnimation(Vector3 position, Vector3 scale, Action onFinish = null)
     {
       this._onFinishTransAnimation = onFinish;
       // Raised by one so the moving card draws above its sibling cards during the animation.

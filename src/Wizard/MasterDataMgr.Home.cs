@@ -13,6 +13,14 @@ namespace Wizard
 		private DegreeMgr _degreeMgr;
 		private Dictionary<string, MyPageCustomBGMasterData> _myPageCustomBGMaster;
 
+		private Dictionary<string, Dictionary<ClassCharaPrm.EmotionType, EmotionVoiceData>> _emotionDicCache;
+
+		/// <summary>The leader skins' voice lines by skin id (the emotion master DataMgr reads).</summary>
+		public Dictionary<string, Dictionary<ClassCharaPrm.EmotionType, EmotionVoiceData>> _emotionDic
+		{
+			get { return _emotionDicCache ?? (_emotionDicCache = DataMgr.LoadEmotionMaster()); }
+		}
+
 		public SleeveMgr SleeveMgr
 		{
 			get

@@ -27,7 +27,7 @@ namespace Game.Tests
             Environment.SetEnvironmentVariable(CustomPreference.ENV_APPLICATION_SERVER_URL, _server.BaseUrl);
             PlayerLoopRunner.Reset();
             GameObject boot = new GameObject("Network");
-            boot.AddComponent<DeviceManager>();
+            Toolbox.DeviceManager = boot.AddComponent<DeviceManager>();
             _manager = boot.AddComponent<NetworkManager>();
             Certification.InitializeFileds();
             PlayerPrefs.DeleteAll();
