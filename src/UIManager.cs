@@ -116,6 +116,14 @@ public partial class UIManager : MonoBehaviour
 		{ ViewScene.CommonBackGround, "Wizard.CommonBackGround" },
 	};
 
+	/// <summary>
+	/// The components that a screen's prefab carries on a child beside its screen class, by name.
+	/// </summary>
+	public static readonly Dictionary<ViewScene, string[]> ViewScenePrefabParts = new Dictionary<ViewScene, string[]>
+	{
+		{ ViewScene.Title, new[] { "NtDataTranslate" } },
+	};
+
 	private static UIManager _instance;
 
 	public static UIManager GetInstance()
@@ -458,6 +466,8 @@ public partial class UIManager : MonoBehaviour
 		_currentParam = param;
 		_sceneParams[scene] = sceneParam;
 		param.OnChange.Call();
+		// The screen's atlases load with it; getAssetBundleEnd turns true when they are in.
+		UIAtlasManager.LoadCurrentScene();
 
 		UIBase next = GetView(scene);
 		bool isFirst = next == null;
@@ -470,6 +480,16 @@ public partial class UIManager : MonoBehaviour
 			next = (UIBase)obj.AddComponent(type);
 			next.ViewScene = scene;
 			_views[scene] = next;
+			string[] parts;
+			if (ViewScenePrefabParts.TryGetValue(scene, out parts))
+			{
+				foreach (string part in parts)
+				{
+					GameObject partObj = new GameObject(part);
+					partObj.transform.parent = obj.transform;
+					partObj.AddComponent(typeof(UIManager).Assembly.GetType(part));
+				}
+			}
 		}
 		next.gameObject.SetActive(true);
 		if (param.BeforeOpening != null)

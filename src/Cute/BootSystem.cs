@@ -36,7 +36,11 @@ namespace Cute
 			Toolbox.DebugManager = CreateManager<DebugManager>("DebugManager");
 			Toolbox.ResourcesManager.AssetManager = Toolbox.AssetManager;
 			CreateManager<SceneManager>("SceneManager");
-			CreateManager<AudioManager>("AudioManager");
+			AudioManager audio = CreateManager<AudioManager>("AudioManager");
+			// The audio object holds its players under its pools, as its prefab did: BGM, SE, voices.
+			AddAudioSources(audio.transform.Find("_bgmParent"), 2);
+			AddAudioSources(audio.transform.Find("_seParent"), 8);
+			AddAudioSources(audio.transform.Find("_voiceParent"), 4);
 			CreateManager<MovieManager>("MovieManager");
 			CreateManager(NETWORK_MANAGER_TYPE, "NetworkManager");
 			CreateManager<BootNetwork>("BootNetwork");
@@ -63,6 +67,16 @@ namespace Cute
 			GameObject obj = new GameObject(objectName);
 			DontDestroyOnLoad(obj);
 			return obj.AddComponent<T>();
+		}
+
+		private static void AddAudioSources(Transform pool, int count)
+		{
+			for (int i = 0; i < count; i++)
+			{
+				GameObject source = new GameObject(pool.name + i);
+				source.transform.parent = pool;
+				source.AddComponent<CriWare.CriAtomSource>();
+			}
 		}
 
 		//! 型名から作る; returns null (and logs) while that type is not in the build.

@@ -1,4 +1,4 @@
-// Stand-in for the game's server: the command line entry. Usage: GameServer [port]
+// Stand-in for the game's server: the command line entry. Usage: GameServer [port] [--tutorial-done]
 using System;
 using System.Threading;
 
@@ -12,10 +12,14 @@ namespace GameServer
 			int port = 8080;
 			if (args.Length > 0 && !int.TryParse(args[0], out port))
 			{
-				Console.Error.WriteLine("usage: GameServer [port]");
+				Console.Error.WriteLine("usage: GameServer [port] [--tutorial-done]");
 				return 2;
 			}
 			Server server = new Server();
+			if (Array.IndexOf(args, "--tutorial-done") >= 0)
+			{
+				server.NewUserTutorialStep = Server.TUTORIAL_DONE_STEP;
+			}
 			server.Start(port);
 			server.Realtime = new RealtimeServer();
 			server.Realtime.UseUsersOf(server);

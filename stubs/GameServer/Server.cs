@@ -32,6 +32,8 @@ namespace GameServer
 		//! A new user starts the tutorial at the prologue; 100 is the tutorial done.
 		public const int TUTORIAL_FIRST_STEP = 1;
 		public const int TUTORIAL_DONE_STEP = 100;
+		//! The tutorial step a user made at sign-up starts at (--tutorial-done: the tutorial is behind it).
+		public int NewUserTutorialStep = TUTORIAL_FIRST_STEP;
 
 		// Goods kinds, numbered as the client's UserGoods.Type.
 		public const int GOODS_CARD = 1;
@@ -344,7 +346,12 @@ namespace GameServer
 			User u = new User { ViewerId = nextViewerId++, Udid = c.Udid };
 			u.ShortUdid = u.ViewerId % 1000000000;
 			u.Name = "";
-			u.TutorialStep = TUTORIAL_FIRST_STEP;
+			u.TutorialStep = NewUserTutorialStep;
+			if (u.TutorialStep >= TUTORIAL_DONE_STEP)
+			{
+				// The sign-up day is the day its tutorial ended: login days count from the next one.
+				u.LastBonusDay = DateTime.UtcNow.Date;
+			}
 			users[u.ViewerId] = u;
 			u.Goods[(GOODS_RUPY, 0)] = START_RUPY;
 			GivePresent(u, GOODS_RUPY, 0, START_RUPY, "Welcome");

@@ -20,6 +20,8 @@ namespace UnityEngine
         internal bool m_hierActive = true;
         internal bool m_dontDestroyOnLoad;
         internal bool m_isAsset;
+        // A copy of a blank prefab placeholder: it answers for the content the real prefab had (a child asked for by name, a component asked for).
+        internal bool m_blank;
         internal Scene m_scene;
         string m_tag = "Untagged";
 
@@ -109,12 +111,12 @@ namespace UnityEngine
             }
             if (componentType.GetCustomAttributes(typeof(DisallowMultipleComponent), true).Length > 0)
             {
-                var existing = GetComponent(componentType);
+                var existing = FindComponent(componentType);
                 if (existing != null) return null;
             }
             foreach (RequireComponent rc in componentType.GetCustomAttributes(typeof(RequireComponent), true))
                 foreach (var rt in new[] { rc.m_Type0, rc.m_Type1, rc.m_Type2 })
-                    if (rt != null && !rt.IsAbstract && GetComponent(rt) == null) AddComponentInternal(rt, fillFields);
+                    if (rt != null && !rt.IsAbstract && FindComponent(rt) == null) AddComponentInternal(rt, fillFields);
             var c = (Component)Activator.CreateInstance(componentType, true);
             c.m_gameObject = this;
             m_components.Add(c);
@@ -160,8 +162,15 @@ namespace UnityEngine
                 bool isGo = ft == typeof(GameObject);
                 if (!isGo && (!typeof(Component).IsAssignableFrom(ft) || ft.IsAbstract)) continue;
                 if (!ReferenceEquals(f.GetValue(c), null)) continue;
-                var child = new GameObject(f.Name);
-                child.m_transform.SetParent(c.m_gameObject.m_transform, false);
+                // A prefab's reference to a component of its own (not the engine's) that a parent object carries points at it.
+                var up = !isGo && ft.Assembly != typeof(Object).Assembly && c.m_gameObject.m_transform.m_parent != null
+                    ? c.m_gameObject.m_transform.m_parent.gameObject.GetComponentInParent(ft, true) : null;
+                if (up != null) { f.SetValue(c, up); continue; }
+                // A field named as a prefab holds a prefab asset: not live, cloned by Instantiate.
+                bool isPrefab = f.Name.IndexOf("prefab", StringComparison.OrdinalIgnoreCase) >= 0;
+                var child = isPrefab ? CreateAsset(f.Name) : new GameObject(f.Name);
+                if (!isPrefab) child.m_transform.SetParent(c.m_gameObject.m_transform, false);
+                child.m_blank = isPrefab || c.m_gameObject.m_blank;
                 if (isGo) f.SetValue(c, child);
                 else f.SetValue(c, child.AddComponentInternal(ft, true));
             }
@@ -169,6 +178,15 @@ namespace UnityEngine
 
         public T GetComponent<T>() { return (T)(object)GetComponent(typeof(T)); }
         public Component GetComponent(Type type)
+        {
+            foreach (var c in m_components) if (!c.m_destroyed && type.IsInstanceOfType(c)) return c;
+            return BlankAnswer(type);
+        }
+        internal Component BlankAnswer(Type type)
+        {
+            return m_blank && !m_isAsset && !m_destroyed && typeof(Component).IsAssignableFrom(type) && !type.IsAbstract ? AddComponent(type) : null;
+        }
+        Component FindComponent(Type type)
         {
             foreach (var c in m_components) if (!c.m_destroyed && type.IsInstanceOfType(c)) return c;
             return null;
@@ -200,8 +218,8 @@ namespace UnityEngine
         public Component GetComponentInChildren(Type type) { return GetComponentInChildren(type, false); }
         public Component GetComponentInChildren(Type type, bool includeInactive)
         {
-            foreach (var g in SelfAndDescendants(includeInactive)) { var c = g.GetComponent(type); if (c != null) return c; }
-            return null;
+            foreach (var g in SelfAndDescendants(includeInactive)) { var c = g.FindComponent(type); if (c != null) return c; }
+            return BlankAnswer(type);
         }
         public T[] GetComponentsInChildren<T>() { return GetComponentsInChildren<T>(false); }
         public T[] GetComponentsInChildren<T>(bool includeInactive) { return SelfAndDescendants(includeInactive).SelectMany(g => g.GetComponents<T>()).ToArray(); }
@@ -214,7 +232,7 @@ namespace UnityEngine
         public Component GetComponentInParent(Type type) { return GetComponentInParent(type, false); }
         public Component GetComponentInParent(Type type, bool includeInactive)
         {
-            foreach (var g in SelfAndAncestors()) { if (!includeInactive && !g.activeInHierarchy) continue; var c = g.GetComponent(type); if (c != null) return c; }
+            foreach (var g in SelfAndAncestors()) { if (!includeInactive && !g.activeInHierarchy) continue; var c = g.FindComponent(type); if (c != null) return c; }
             return null;
         }
         public T[] GetComponentsInParent<T>() { return GetComponentsInParent<T>(false); }
@@ -336,7 +354,7 @@ namespace UnityEngine
             var go = new GameObject(src.name);
             go.m_activeSelf = src.m_activeSelf;
             go.m_hierActive = false;
-            go.layer = src.layer; go.m_tag = src.m_tag; go.isStatic = src.isStatic;
+            go.layer = src.layer; go.m_tag = src.m_tag; go.isStatic = src.isStatic; go.m_blank = src.m_blank;
             map[src] = go;
             if (src.m_transform.GetType() != typeof(Transform)) go.AddComponentInternal(src.m_transform.GetType(), false);
             go.m_transform.CopyLocalFrom(src.m_transform);

@@ -59,7 +59,7 @@ namespace UnityEngine
         static Object MakePlaceholder(string path, Type type)
         {
             string name = Path.GetFileName(path.TrimEnd('/'));
-            if (type == typeof(GameObject)) return GameObject.CreateAsset(name);
+            if (type == typeof(GameObject)) { var blank = GameObject.CreateAsset(name); blank.m_blank = true; return blank; }
             if (typeof(Component).IsAssignableFrom(type))
             {
                 if (type.IsAbstract) return null;

@@ -155,6 +155,12 @@ namespace UnityEngine
                 if (part == "..") { t = t.m_parent; if (t == null) return null; continue; }
                 Transform found = null;
                 foreach (var c in t.m_children) if (!c.m_destroyed && c.name == part) { found = c; break; }
+                if (found == null && t.gameObject.m_blank && !t.gameObject.m_isAsset)
+                {
+                    var child = new GameObject(part) { m_blank = true };
+                    child.m_transform.SetParent(t, false);
+                    found = child.m_transform;
+                }
                 if (found == null) return null;
                 t = found;
             }

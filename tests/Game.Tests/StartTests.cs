@@ -211,6 +211,9 @@ namespace Game.Tests
             GameObject obj = new GameObject("UIManager");
             try
             {
+                // The boot makes the managers before the UI manager; a screen's atlases load through them.
+                Toolbox.ResourcesManager = obj.AddComponent<ResourcesManager>();
+                Toolbox.ResourcesManager.AssetManager = Toolbox.AssetManager = obj.AddComponent<AssetManager>();
                 UIManager manager = obj.AddComponent<UIManager>();
                 Assert.Same(manager, UIManager.GetInstance());
                 manager.CreatFadeBlack();
@@ -255,6 +258,8 @@ namespace Game.Tests
                 names[UIManager.ViewScene.Title] = title;
                 names[UIManager.ViewScene.MyPage] = home;
                 names[UIManager.ViewScene.Mail] = "Wizard.MailUI";
+                Toolbox.ResourcesManager = null;
+                Toolbox.AssetManager = null;
             }
         }
 
@@ -265,7 +270,7 @@ namespace Game.Tests
             try
             {
                 UIManager manager = obj.AddComponent<UIManager>();
-                Assert.False(manager.DialogPrefab.gameObject.activeSelf);
+                Assert.False(manager.DialogPrefab.gameObject.activeInHierarchy);
 
                 DialogBase first = manager.CreateDialogClose();
                 first.SetTitleLabel("Account");

@@ -1,0 +1,97 @@
+using System;
+using System.Diagnostics;
+using System.IO;
+using Cute;
+using UnityEngine;
+using Xunit;
+
+namespace Game.Tests
+{
+    /// <summary>
+    /// The start job as the player runs it: BootSystem boots to the title, a tap starts sign-up
+    /// with the server stand-in, the first-start dialogs are answered, and the home screen opens.
+    /// </summary>
+    [Collection("PlayerPrefs")]
+    public class BootToHomeTests : IDisposable
+    {
+        private readonly GameServer.Server _server = new GameServer.Server { NewUserTutorialStep = GameServer.Server.TUTORIAL_DONE_STEP };
+        private readonly string _oldUrl = Environment.GetEnvironmentVariable(CustomPreference.ENV_APPLICATION_SERVER_URL);
+        private readonly string _oldRoot = Application.DataRoot;
+
+        public BootToHomeTests()
+        {
+            _server.Start(GameServer.Server.FreePort());
+            Environment.SetEnvironmentVariable(CustomPreference.ENV_APPLICATION_SERVER_URL, _server.BaseUrl);
+            Application.DataRoot = Path.Combine(Path.GetTempPath(), "boot-" + Guid.NewGuid().ToString("N"));
+            PlayerPrefs.Reload();
+            string dir = AppContext.BaseDirectory;
+            while (dir != null && !Directory.Exists(Path.Combine(dir, "src", "Resources")))
+            {
+                dir = Path.GetDirectoryName(dir);
+            }
+            Resources.ResourcesRoot = Path.Combine(dir, "src", "Resources");
+            PlayerLoopRunner.Reset();
+        }
+
+        public void Dispose()
+        {
+            PlayerLoopRunner.Reset();
+            Environment.SetEnvironmentVariable(CustomPreference.ENV_APPLICATION_SERVER_URL, _oldUrl);
+            Application.DataRoot = _oldRoot;
+            PlayerPrefs.Reload();
+            Resources.ResourcesRoot = null;
+            _server.Stop();
+        }
+
+        private static void Step(Func<bool> done)
+        {
+            Stopwatch watch = Stopwatch.StartNew();
+            while (!done() && watch.ElapsedMilliseconds < 30000)
+            {
+                PlayerLoopRunner.Step();
+                System.Threading.Thread.Sleep(1);
+            }
+            if (!done()) File.WriteAllLines("/tmp/tdbg.txt", Array.ConvertAll(UnityEngine.Object.FindObjectsOfType<Transform>(), t => t.name + " <" + (t.parent ? t.parent.name : "") + " " + t.gameObject.activeInHierarchy + " " + t.gameObject.activeSelf ));
+            Assert.True(done(), "timed out");
+        }
+
+        [Fact]
+        public void BootShowsTheTitle_AndATapSignsUpThroughToTheHomeScreen()
+        {
+            new GameObject("BootSystem").AddComponent<BootSystem>();
+            Step(() => GameObject.Find("BtnTouchStart") != null);
+            Assert.StartsWith("Ver.", GameObject.Find("VersionIDLabel").GetComponent<UILabel>().text);
+            // The start button takes a tap once the title has shown its notices.
+            Step(() =>
+            {
+                GameObject.Find("BtnTouchStart").SendMessage("OnClick");
+                return UIManager.GetInstance().NowOpenDialog != null;
+            });
+
+            // The first start asks for the language (and confirms it), offers the account link
+            // (skipped), asks for the player's name and confirms it; each is a dialog.
+            string named = null;
+            Func<bool> home = () => UIManager.GetInstance().IsCurrentScene(UIManager.ViewScene.MyPage);
+            while (true)
+            {
+                Step(() => home() || UIManager.GetInstance().NowOpenDialog != null);
+                DialogBase dialog = UIManager.GetInstance().NowOpenDialog;
+                if (dialog == null)
+                {
+                    break;
+                }
+                string title = dialog.transform.Find("_titleLabel").GetComponent<UILabel>().text;
+                if (title == "Title_0001")
+                {
+                    dialog.InputAreaObjs.GetComponent<UIInput>().value = named = "Taro";
+                }
+                dialog.transform.Find(title == "Account_0082" ? "button2" : "button1").gameObject.SendMessage("OnClick");
+                Step(() => dialog == null || !dialog.IsOpen());
+            }
+            Assert.Equal("Taro", named);
+            Assert.Equal("Taro", Wizard.PlayerStaticData.UserName);
+            Assert.NotNull(UIManager.GetInstance().GetView(UIManager.ViewScene.MyPage));
+            Assert.Equal(100, Wizard.Data.Load.data._userTutorial.tutorial_step);
+        }
+    }
+}
