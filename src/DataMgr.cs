@@ -226,6 +226,12 @@ public partial class DataMgr
 		return cards;
 	}
 
+	//! A card's count after it was made, destroyed or got.
+	public void SetPossessionCardNum(int cardId, int number)
+	{
+		_userOwnCardData[cardId] = number;
+	}
+
 	public int GetPossessionCardNum(int cardId, bool isIncludingSpotCard = false)
 	{
 		int num;

@@ -90,15 +90,28 @@ namespace Wizard
             task.SetParameter(_format);
             StartCoroutine(Cute.Toolbox.NetworkManager.Connect(task, (Cute.NetworkTask.ResultCode code) =>
             {
-                _deckGroupListData = task.DeckGroupListData;
-                ShowDecks();
-                UIManager.GetInstance().OnReadyViewScene();
+                // The "create new" frame is the first free deck number of the format.
+                EmptyDeckInfoTask emptyTask = new EmptyDeckInfoTask();
+                emptyTask.SetParameter(_format);
+                StartCoroutine(Cute.Toolbox.NetworkManager.Connect(emptyTask, (Cute.NetworkTask.ResultCode emptyCode) =>
+                {
+                    _deckGroupListData = task.DeckGroupListData;
+                    ShowDecks();
+                    UIManager.GetInstance().OnReadyViewScene();
+                }));
             }));
         }
 
         private void ShowDecks()
         {
             List<DeckGroup> groups = _deckGroupListData.DeckGroupList.Where(g => g.DeckFormat == _format && g.AttributeType == DeckAttributeType.CustomDeck).ToList();
+            DeckData newDeck = new DeckData(_format, DeckAttributeType.CustomDeck);
+            newDeck.SetDeckID(Data.EmptyDeckInfo.EmptyDeckID);
+            if (groups.Count == 0)
+            {
+                groups.Add(new DeckGroup(new List<DeckData>(), _format, DeckAttributeType.CustomDeck));
+            }
+            groups[0].Add(newDeck);
             if (_deckSelectUI == null)
             {
                 return;

@@ -109,6 +109,11 @@ namespace Wizard
 				haveGoods[type] = byId;
 			}
 			byId[id] = number;
+			// The cards held are also the deck screens' own cards (DataMgr's, set at the start from the load).
+			if (type == UserGoods.Type.Card && GameMgr.GetIns() != null)
+			{
+				GameMgr.GetIns().GetDataMgr().SetPossessionCardNum((int)id, number);
+			}
 		}
 
 		public static int GetItemNum(int itemId)

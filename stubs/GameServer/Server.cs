@@ -473,6 +473,11 @@ namespace GameServer
 			{
 				JsonObject deck = (JsonObject)c.Body.DeepClone();
 				deck.Remove("is_delete");
+				// Fields the client left unset (null) are not kept: a deck answers without them.
+				foreach (string key in deck.Where(p => p.Value == null).Select(p => p.Key).ToList())
+				{
+					deck.Remove(key);
+				}
 				c.User.Decks[deckNo] = deck;
 			}
 			return new JsonObject { ["deck_list"] = Decks(c.User), ["achieved_info"] = new JsonObject(), ["reward_list"] = new JsonArray() };

@@ -124,7 +124,7 @@ namespace UnityEngine
             if (fillFields && s_fillDepth < MaxFillDepth)
             {
                 s_fillDepth++;
-                try { FillSerializedFields(c); } finally { s_fillDepth--; }
+                try { FillSerializedFields(c); FillSerializedArrays(c); } finally { s_fillDepth--; }
             }
             if (c is MonoBehaviour mb) { PlayerLoopRunner.Register(mb); if (m_hierActive) mb.RefreshState(); }
             return c;
@@ -173,6 +173,24 @@ namespace UnityEngine
                 child.m_blank = isPrefab || c.m_gameObject.m_blank;
                 if (isGo) f.SetValue(c, child);
                 else f.SetValue(c, child.AddComponentInternal(ft, true));
+            }
+        }
+
+        // A fixed-size array the code sets up (new UIGrid[2]) gets its empty places filled as the prefab filled them, a child each.
+        static void FillSerializedArrays(Component c)
+        {
+            foreach (var f in SerializedFields(c.GetType()))
+            {
+                var et = f.FieldType.IsArray ? f.FieldType.GetElementType() : null;
+                if (et == null || et.IsAbstract || (et != typeof(GameObject) && !typeof(Component).IsAssignableFrom(et)) || !(f.GetValue(c) is Array arr)) continue;
+                for (int i = 0; i < arr.Length; i++)
+                {
+                    if (!ReferenceEquals(arr.GetValue(i), null)) continue;
+                    var item = new GameObject(f.Name + i);
+                    item.m_transform.SetParent(c.m_gameObject.m_transform, false);
+                    item.m_blank = c.m_gameObject.m_blank;
+                    arr.SetValue(et == typeof(GameObject) ? (object)item : item.AddComponentInternal(et, true), i);
+                }
             }
         }
 

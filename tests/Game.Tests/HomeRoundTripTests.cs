@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;
+using System.Linq;
 using Cute;
 using UnityEngine;
 using Wizard;
@@ -95,6 +96,110 @@ namespace Game.Tests
             Assert.True(finished);
             Assert.True(closed);
             Assert.False(make.IsConnecting);
+        }
+    }
+}
+
+namespace Game.Tests
+{
+    /// <summary>
+    /// The home screens in the player loop: the program boots as the player starts it, logs in
+    /// against the server stand-in, and its screens open through UIManager.
+    /// </summary>
+    [Collection("PlayerPrefs")]
+    public class HomeScreenTests : IDisposable
+    {
+        private readonly GameServer.Server _server = new GameServer.Server();
+        private readonly string _oldUrl = Environment.GetEnvironmentVariable(CustomPreference.ENV_APPLICATION_SERVER_URL);
+
+        private const int CARD_ID = 100011010;
+        private const int OTHER_CARD_ID = 100011020;
+
+        public HomeScreenTests()
+        {
+            _server.Start(GameServer.Server.FreePort());
+            Environment.SetEnvironmentVariable(CustomPreference.ENV_APPLICATION_SERVER_URL, _server.BaseUrl);
+            PlayerLoopRunner.Reset();
+            PlayerPrefs.DeleteAll();
+            string dir = AppContext.BaseDirectory;
+            while (!System.IO.Directory.Exists(System.IO.Path.Combine(dir, "src", "Resources")))
+            {
+                dir = System.IO.Path.GetDirectoryName(dir);
+            }
+            Resources.ResourcesRoot = System.IO.Path.Combine(dir, "src", "Resources");
+            Certification.InitializeFileds();
+            BootSystem boot = new GameObject("BootSystem").AddComponent<BootSystem>();
+            RunFramesUntil(() => boot.IsBootFinished);
+            NetworkManager manager = Toolbox.NetworkManager;
+            manager.Certification();
+            manager.StartCoroutine(manager._certification.Login());
+            RunFramesUntil(() => manager._certification.IsLoginDone);
+            var load = new LoadTask();
+            load.SetParameter();
+            Send(load);
+            // Two copies of one card and one of another, made through the card screen's CardMake.
+            CardMake make = new GameObject("CardDetail").AddComponent<CardMake>();
+            int bought = 0;
+            make.OnCardBuy = () => bought++;
+            foreach (int id in new[] { CARD_ID, CARD_ID, OTHER_CARD_ID })
+            {
+                make.StartCardCraft(id);
+                int expected = bought + 1;
+                RunFramesUntil(() => bought == expected);
+            }
+        }
+
+        public void Dispose()
+        {
+            PlayerLoopRunner.Reset();
+            Resources.ResourcesRoot = null;
+            Environment.SetEnvironmentVariable(CustomPreference.ENV_APPLICATION_SERVER_URL, _oldUrl);
+            _server.Stop();
+        }
+
+        private static void RunFramesUntil(Func<bool> done)
+        {
+            Stopwatch watch = Stopwatch.StartNew();
+            while (!done() && watch.ElapsedMilliseconds < 10000)
+            {
+                PlayerLoopRunner.Step();
+                System.Threading.Thread.Sleep(1);
+            }
+            Assert.True(done(), "timed out");
+        }
+
+        private static void Send(NetworkTask task)
+        {
+            bool ended = false;
+            Toolbox.NetworkManager.StartCoroutine(Toolbox.NetworkManager.Connect(task, r => ended = true));
+            RunFramesUntil(() => ended);
+        }
+
+        [Fact]
+        public void DeckList_OpensFromUIManager_AndADeckBuiltFromCardsIsSaved()
+        {
+            UIManager ui = UIManager.GetInstance();
+            DeckListUI.ChangeSceneToDeckList(Format.Rotation);
+            RunFramesUntil(() => ui.IsCurrentScene(UIManager.ViewScene.DeckList) && ((DeckListUI)ui.GetUiBaseOfCurrentScene()).DeckGroupListData != null);
+
+            // The "create new" frame opens an empty deck in the editor.
+            DeckUI createNew = null;
+            RunFramesUntil(() => (createNew = ui.GetUiBaseOfCurrentScene().GetComponentsInChildren<DeckUI>().FirstOrDefault(d => d.ViewType == DeckUI.eViewType.CreateNew)) != null);
+            createNew.gameObject.SendMessage("OnClick", SendMessageOptions.DontRequireReceiver);
+            RunFramesUntil(() => ui.IsCurrentScene(UIManager.ViewScene.DeckCardEdit));
+            var edit = (Wizard.DeckCardEdit.DeckCardEditUI)ui.GetUiBaseOfCurrentScene();
+            int deckNo = edit.Bundle.Deck.GetDeckID();
+            edit.DeckName = "Forest";
+            Assert.Equal(1, edit.AddCard(CARD_ID));
+            Assert.Equal(2, edit.AddCard(CARD_ID));
+            Assert.Equal(-1, edit.AddCard(CARD_ID)); // a third copy is not owned
+            Assert.Equal(1, edit.AddCard(OTHER_CARD_ID));
+
+            edit.OnPushSave();
+            RunFramesUntil(() => ui.IsCurrentScene(UIManager.ViewScene.DeckList) && ((DeckListUI)ui.GetUiBaseOfCurrentScene()).DeckGroupListData != null);
+            DeckData saved = DeckListUtility.DeckGroupDataBaseClone().SelectMany(g => g.DeckDataList).Single(d => d.GetDeckID() == deckNo && d.Format == Format.Rotation);
+            Assert.Equal("Forest", saved.GetDeckName());
+            Assert.Equal(new[] { CARD_ID, CARD_ID, OTHER_CARD_ID }.OrderBy(id => id), saved.GetCardIdList().OrderBy(id => id));
         }
     }
 }
