@@ -565,7 +565,11 @@ namespace GameServer
 
 		private JsonObject MissionInfo(Call c)
 		{
-			return new JsonObject { ["mission_receive_type"] = c.User.MissionReceiveType, ["user_mission_list"] = new JsonArray() };
+			// Every player has the same two daily missions.
+			JsonArray missions = new JsonArray(
+				new JsonObject { ["mission_id"] = 1, ["achieved_message"] = "Win 1 battle" },
+				new JsonObject { ["mission_id"] = 2, ["achieved_message"] = "Play 10 followers" });
+			return new JsonObject { ["mission_receive_type"] = c.User.MissionReceiveType, ["user_mission_list"] = missions };
 		}
 
 		/// <summary>

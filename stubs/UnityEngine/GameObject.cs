@@ -170,17 +170,21 @@ namespace UnityEngine
                 bool isPrefab = f.Name.IndexOf("prefab", StringComparison.OrdinalIgnoreCase) >= 0;
                 var child = isPrefab ? CreateAsset(f.Name) : new GameObject(f.Name);
                 if (!isPrefab) child.m_transform.SetParent(c.m_gameObject.m_transform, false);
-                child.m_blank = isPrefab || c.m_gameObject.m_blank;
+                // A plain object a prefab points at (a part to clone, a root) answers for what it carried.
+                child.m_blank = isPrefab || isGo || c.m_gameObject.m_blank;
                 if (isGo) f.SetValue(c, child);
                 else f.SetValue(c, child.AddComponentInternal(ft, true));
             }
         }
 
-        // A fixed-size array the code sets up (new UIGrid[2]) gets its empty places filled as the prefab filled them, a child each.
+        // Serialized arrays and lists: a fixed-size array the code sets up (new UIGrid[2]) gets its empty places filled as the prefab filled them, a child each.
         static void FillSerializedArrays(Component c)
         {
             foreach (var f in SerializedFields(c.GetType()))
             {
+                // The engine never leaves a serialized array or list null: it is at least empty.
+                if (f.FieldType.IsArray && f.FieldType.GetArrayRank() == 1 && f.GetValue(c) == null) f.SetValue(c, Array.CreateInstance(f.FieldType.GetElementType(), 0));
+                if (f.FieldType.IsGenericType && f.FieldType.GetGenericTypeDefinition() == typeof(List<>) && f.GetValue(c) == null) f.SetValue(c, Activator.CreateInstance(f.FieldType));
                 var et = f.FieldType.IsArray ? f.FieldType.GetElementType() : null;
                 if (et == null || et.IsAbstract || (et != typeof(GameObject) && !typeof(Component).IsAssignableFrom(et)) || !(f.GetValue(c) is Array arr)) continue;
                 for (int i = 0; i < arr.Length; i++)

@@ -201,5 +201,32 @@ namespace Game.Tests
             Assert.Equal("Forest", saved.GetDeckName());
             Assert.Equal(new[] { CARD_ID, CARD_ID, OTHER_CARD_ID }.OrderBy(id => id), saved.GetCardIdList().OrderBy(id => id));
         }
+
+        [Fact]
+        public void ProfileMissionsAndSettings_OpenFromTheHomeMenus()
+        {
+            UIManager ui = UIManager.GetInstance();
+            // The other-menu's profile button.
+            ui.ChangeViewScene(UIManager.ViewScene.Profile);
+            RunFramesUntil(() => ui.IsCurrentScene(UIManager.ViewScene.Profile) && ((Wizard.UI.Profile.ProfileUI)ui.GetUiBaseOfCurrentScene()).DispPageNo == 0);
+            Assert.True(ui.IsFooterMenuVisible);
+
+            // The home's mission button: the missions are asked for, then the screen opens on them.
+            MissionInfoTask missionTask = GameMgr.GetIns().GetMissionInfoTask();
+            missionTask.SetParameter();
+            bool opened = false;
+            Toolbox.NetworkManager.StartCoroutine(Toolbox.NetworkManager.Connect(missionTask, r =>
+                ui.ChangeViewScene(UIManager.ViewScene.Mission, new UIManager.ChangeViewSceneParam { OnFinishChangeView = () => opened = true })));
+            RunFramesUntil(() => opened);
+            var missions = (MissionUI)ui.GetUiBaseOfCurrentScene();
+            Assert.Equal(new[] { "Win 1 battle", "Play 10 followers" }, missions.Items.Select(m => m.GetComponentsInChildren<UILabel>(true)[0].text).ToArray());
+            Assert.All(missions.Items, m => Assert.Equal(AchievementWindowBase.AchievementType.Running, m.Type));
+
+            // The other-menu's settings button opens the options dialog over the screen.
+            DialogBase settings = Wizard.Dialog.Setting.SettingBase.CreateDialog(Wizard.Dialog.Setting.SettingBase.Type.NORMAL);
+            RunFramesUntil(() => settings.IsOpen());
+            Assert.Same(settings, ui.NowOpenDialog);
+            Assert.NotNull(settings.GetComponentInChildren<Wizard.Dialog.Setting.SettingBase>(true));
+        }
     }
 }
