@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using Wizard;
 
 public class AchievementInfo : HeaderData
 {

@@ -1,3 +1,4 @@
+using Master = Wizard.MasterDataMgr;
 namespace Wizard
 {
     public class CrossOverClassInfomationOrder : Master.ReadFromCsv

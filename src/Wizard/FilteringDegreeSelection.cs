@@ -2,7 +2,7 @@ using System.Collections.Generic;
 using UnityEngine;
 
 using static Wizard.Data;
-using Data.Master;
+// using Data.Master;  (no such namespace; DegreeMgr below is Master.DegreeMgr)
 
 namespace Wizard{
 	/// <summary>
@@ -68,18 +68,18 @@ namespace Wizard{
         {
             foreach ( long item in added ) {
                 // Ids are narrowed to int here; they must fit in int range.
-                DegreeMgr.SetFavorite((int)item, true);
+                Master.DegreeMgr.SetFavorite((int)item, true);
             }
 
             foreach ( long item in removed ) {
-                DegreeMgr.SetFavorite((int)item, false);
+                Master.DegreeMgr.SetFavorite((int)item, false);
             }
         }
 
 
         protected override IEnumerable<long> GetFavorites()
         {
-            return DegreeMgr.GetFavorites();
+            return Master.DegreeMgr.GetFavorites();
         }
     } 
 }

@@ -1,7 +1,7 @@
 using System.Collections.Generic;
 
 using static Wizard.Data;
-using Data.Master;
+// using Data.Master;  (no such namespace; EmblemMgr below is Master.EmblemMgr)
 
 namespace Wizard{
 	public class FilteringEmblemSelection : FilteringImageSelection {
@@ -23,18 +23,18 @@ namespace Wizard{
         protected override void UpdateFavoriteFlag( IEnumerable<long> added, IEnumerable<long> removed )
         {
             foreach ( long item in added ) {
-                EmblemMgr.SetFavorite(item, true);
+                Master.EmblemMgr.SetFavorite(item, true);
             }
 
             foreach ( long item in removed ) {
-                EmblemMgr.SetFavorite(item, false);
+                Master.EmblemMgr.SetFavorite(item, false);
             }
         }
 
 
         protected override IEnumerable<long> GetFavorites()
         {
-            return EmblemMgr.GetFavorites();
+            return Master.EmblemMgr.GetFavorites();
         }
     } 
 }

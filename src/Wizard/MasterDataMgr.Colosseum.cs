@@ -22,18 +22,30 @@ namespace Wizard
 			}
 		}
 
+		/// <summary>A master row type that reads itself from its columns.</summary>
+		public interface ReadFromCsv
+		{
+			void ReadCsvColumns(string[] columns);
+		}
+
+		/// <summary>The rows of a master table, each read by its type.</summary>
+		public List<T> ReadCsv<T>(string name) where T : ReadFromCsv, new()
+		{
+			var list = new List<T>();
+			foreach (string[] row in LoadRows(name))
+			{
+				T item = new T();
+				item.ReadCsvColumns(row);
+				list.Add(item);
+			}
+			return list;
+		}
+
 		/// <summary>Rows of class_infomation_order: chaos id, class ids separated by '|'.</summary>
 		public void SetColosseumClassInfomationOrder(int chaosNum)
 		{
-			ColosseumClassInfomationOrder = new List<int>();
-			foreach (string[] row in LoadRows("class_infomation_order"))
-			{
-				int chaosId;
-				if (row.Length > 1 && int.TryParse(row[0], out chaosId) && chaosId == chaosNum)
-				{
-					ColosseumClassInfomationOrder = row[1].Split('|').Select(int.Parse).ToList();
-				}
-			}
+			ClassInfomationOrder order = ReadCsv<ClassInfomationOrder>("class_infomation_order").LastOrDefault(x => x.ChaosId == chaosNum);
+			ColosseumClassInfomationOrder = order != null ? order.ClassIds : new List<int>();
 		}
 	}
 }
