@@ -198,6 +198,11 @@ public class CardListTemplate : MonoBehaviour
         HideNum();
     }
 
+    public void HideNewLabel()
+    {
+        SetActive(_newLabel, false);
+    }
+
     public void SetNewLabelPos(Vector3 position)
     {
         if (_newLabel != null)

@@ -4,6 +4,7 @@ using System;
 using System.Collections;
 using Wizard.UI.Profile;
 using Cute;
+using RankingMasterHistory = Wizard.Scripts.Network.Data.TaskData.Ranking.MyMasterPointHistories;
 
 namespace Wizard
 {

@@ -13,6 +13,7 @@ namespace Wizard
     /// </summary>
     public class CrossoverRewardListDialog : MonoBehaviour
     {
+        private static Cute.NetworkManager NetworkManager { get { return Cute.Toolbox.NetworkManager; } }
         [SerializeField]
         private SimpleScrollViewUI _scrollView = null;
         [SerializeField]

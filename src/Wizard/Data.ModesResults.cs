@@ -39,6 +39,12 @@ namespace Wizard
 				get { return this[(Format)format]; }
 				set { this[(Format)format] = value; }
 			}
+
+			public bool TryGetValue(int format, out Scripts.Network.Data.TaskData.Ranking.MyMasterPointHistories value)
+			{
+				value = this[format];
+				return value != null;
+			}
 		}
 	}
 }

@@ -7,6 +7,8 @@ using UnityEngine;
 namespace Wizard
 {
 	using static Cute.Toolbox;
+	using Layer = LayerNameDefine;
+	using SortingLayerName = SortingLayerNameDefine;
 	/// <summary>
 	/// One selectable treasure box on the free card pack screen; it plays idle and open effects and
 	/// reports the picked box to the server before opening.

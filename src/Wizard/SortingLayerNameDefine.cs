@@ -1,6 +1,6 @@
 namespace Wizard
 {
-	public static class SortingLayerNameDefine
+	public static partial class SortingLayerNameDefine
 	{
 		public static readonly string ScenarioFilter = "Scenario_Filter";
 	}

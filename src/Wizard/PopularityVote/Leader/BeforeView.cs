@@ -54,16 +54,16 @@ namespace Wizard.PopularityVote.Leader
             var initSlotIndex = 0;
             // Slot 0 is focused first, so at least one class is required; an empty candidate list
             // throws at the _classIds[initSlotIndex] lookup below.
-            yield return _voteSlotView.InitCoroutine(slotCount: _classIds.Length, initIndex: initSlotIndex, clickCallback: OnClickVoteSlot);
+            yield return _voteSlotView.InitCoroutine(_classIds.Length, initSlotIndex, OnClickVoteSlot);
             _voteSlotView.UpdateView(_slotInfoManager.SlotInfos);
 
             // The selection view receives every class's candidates at once; ChangeClass later
             // narrows it to one class.
             var cardInfos = sceneInfo.CandidateCardInfosPerClass.SelectMany(x => x.CardInfos);
             yield return _selectionView.InitCoroutine(
-                changePageCallback: OnChangeSelectionPage,
-                clickItemCallback: OnClickSelectionItem,
-                cardInfos: cardInfos,
+                OnChangeSelectionPage,
+                OnClickSelectionItem,
+                cardInfos,
                 isDisplayPlemiumCard: _isDisplayPremiumCard,
                 cardClickCallback: cardClickCallback
                 );

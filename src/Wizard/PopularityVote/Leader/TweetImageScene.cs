@@ -51,9 +51,9 @@ namespace Wizard.PopularityVote.Leader
             // times.
             yield return LeaderVoteUtility.Create2dCardsCoroutine(
                 cardInfos: resultCardInfos.Select(x => x.CardInfo),
-                isDisplayPlemiumCard: isDisplayPlemiumCard,
-                scale: 1.0f,
-                asyncKey: null,
+                isDisplayPlemiumCard,
+                1.0f,
+                null,
                 finishCallback: (cards, assets) =>
                 {
                     createdCards = resultCardInfos
