@@ -414,6 +414,7 @@ namespace GameServer
 				["user_class_list"] = ClassList(c.User),
 				["user_rank_match_total_win"] = c.User.ClassRecords.Values.Sum(r => r.Win),
 				["rank_info"] = RankTable(),
+				["battle_pass_level_info"] = BattlePassLevels(),
 				// Every card set of the card pool is in rotation.
 				["rotation_card_set_id_list"] = new JsonArray(CardPool.Select(p => p.Id / 10000).Distinct().OrderBy(id => id).Select(id => (JsonNode)id).ToArray()),
 				["user_rank_list"] = new JsonArray(new[] { 1, 2 }.Select(format => (JsonNode)new JsonObject { ["deck_format"] = format, ["rank"] = 0, ["battle_point"] = 0, ["master_point"] = 0 }).ToArray()),

@@ -1,4 +1,4 @@
-// Stand-in for the game's server, shop part: the card pack list and pack opening, drawing from the card ids of the card master that the client ships (src/Resources/Master), paid in rupies, crystals or tickets that the user holds; the lists of sleeves, items and products on sale are empty and purchases are refused.
+// Stand-in for the game's server, shop part: the card pack list and pack opening, drawing from the card ids of the card master that the client ships (src/Resources/Master), paid in rupies, crystals or tickets that the user holds; the lists of sleeves and items on sale are empty; the PC store lists crystal products whose orders stay unpaid (no store takes a payment), so crystal purchases end unpaid.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -46,13 +46,117 @@ namespace GameServer
 			handlers["sleeve/info"] = c => new JsonObject { ["sleeve_list"] = new JsonArray() };
 			handlers["item_purchase/info"] = c => new JsonObject { ["item_purchase_list"] = new JsonArray() };
 			handlers["payment/item_list"] = c => new JsonArray();
-			handlers["payment_pc/item_list"] = c => new JsonArray();
-			foreach (string api in new[] { "payment/start", "payment/finish", "payment_pc/start", "payment_pc/finish" })
+			foreach (string api in new[] { "payment/start", "payment/finish" })
 			{
-				// No product is listed, so no purchase can start or finish.
+				// No store product is listed, so no store purchase can start or finish.
 				handlers[api] = c => { c.ResultCode = RESULT_BAD_REQUEST; return null; };
 			}
+			handlers["payment_pc/item_list"] = c => new JsonArray(CrystalProducts.Select(p => (JsonNode)p.ToJson(c.User)).ToArray());
+			handlers["payment_pc/start"] = PaymentPcStart;
+			handlers["payment_pc/steam_init_txn"] = PaymentPcInitTxn;
+			handlers["payment_pc/finish"] = PaymentPcFinish;
+			RegisterEvents();
 			handlers["payment/update_birth"] = c => { c.User.Birth = Str(c.Body, "birth"); return new JsonObject { ["birth"] = c.User.Birth }; };
+		}
+
+		/// <summary>
+		/// A crystal product of the PC store: its store id, csv id, shown price and crystals.
+		/// </summary>
+		public class CrystalProduct
+		{
+			public string ProductId;
+			public int Id;
+			public string Price;
+			public int Crystal;
+
+			public JsonObject ToJson(User u)
+			{
+				int bought;
+				u.CrystalPurchases.TryGetValue(ProductId, out bought);
+				return new JsonObject
+				{
+					["store_product_id"] = ProductId, ["id"] = Id, ["name"] = Crystal + " Crystals", ["text"] = "", ["price"] = Price, ["purchase_limit"] = 0,
+					["image_name"] = "", ["end_time"] = "", ["special_shop_flag"] = 0, ["purchase_num_current"] = bought,
+				};
+			}
+		}
+
+		public static readonly CrystalProduct[] CrystalProducts =
+		{
+			new CrystalProduct { ProductId = "crystal_60", Id = 1, Price = "$0.99", Crystal = 60 },
+			new CrystalProduct { ProductId = "crystal_600", Id = 2, Price = "$9.99", Crystal = 600 },
+		};
+
+		/// <summary>
+		/// The PC store's orders of the user: opened by payment_pc/steam_init_txn, paid only when the
+		/// store says so; the store here never takes a payment, so every order stays unpaid.
+		/// </summary>
+		public class CrystalOrder
+		{
+			public string OrderId;
+			public string ProductId;
+			public bool Paid;
+		}
+
+		public partial class User
+		{
+			public string StartedProductId;
+			public List<CrystalOrder> CrystalOrders = new List<CrystalOrder>();
+			public Dictionary<string, int> CrystalPurchases = new Dictionary<string, int>();
+		}
+
+		private long nextOrderId = 1;
+
+		/// <summary>payment_pc/start {product_id, price}: a listed product at its price starts a purchase.</summary>
+		private JsonObject PaymentPcStart(Call c)
+		{
+			CrystalProduct product = CrystalProducts.FirstOrDefault(p => p.ProductId == Str(c.Body, "product_id") && p.Price == Str(c.Body, "price"));
+			if (product == null)
+			{
+				c.ResultCode = RESULT_BAD_REQUEST;
+				return null;
+			}
+			c.User.StartedProductId = product.ProductId;
+			return new JsonObject
+			{
+				["steam_user_info"] = new JsonObject { ["state"] = "", ["country"] = c.User.CountryCode, ["currency"] = "USD", ["status"] = "Active" },
+				["refund_penalty_type"] = 0,
+			};
+		}
+
+		/// <summary>payment_pc/steam_init_txn {product_id}: opens an unpaid order of the purchase started.</summary>
+		private JsonObject PaymentPcInitTxn(Call c)
+		{
+			if (c.User.StartedProductId == null || c.User.StartedProductId != Str(c.Body, "product_id"))
+			{
+				c.ResultCode = RESULT_BAD_REQUEST;
+				return null;
+			}
+			CrystalOrder order = new CrystalOrder { OrderId = (nextOrderId++).ToString(), ProductId = c.User.StartedProductId };
+			c.User.CrystalOrders.Add(order);
+			return new JsonObject { ["order_id"] = order.OrderId };
+		}
+
+		/// <summary>
+		/// payment_pc/finish {product_id, steam_order_id}: credits the crystals of a paid order of
+		/// that product once; an unpaid or unknown order is refused.
+		/// </summary>
+		private JsonObject PaymentPcFinish(Call c)
+		{
+			CrystalOrder order = c.User.CrystalOrders.FirstOrDefault(o => o.OrderId == Str(c.Body, "steam_order_id") && o.ProductId == Str(c.Body, "product_id"));
+			if (order == null || !order.Paid)
+			{
+				c.ResultCode = RESULT_BAD_REQUEST;
+				return null;
+			}
+			CrystalProduct product = CrystalProducts.First(p => p.ProductId == order.ProductId);
+			c.User.CrystalOrders.Remove(order);
+			int bought;
+			c.User.CrystalPurchases.TryGetValue(product.ProductId, out bought);
+			c.User.CrystalPurchases[product.ProductId] = bought + 1;
+			Acquire(c.User, GOODS_CRYSTAL, 0, product.Crystal, "Crystal purchase");
+			int crystal = Have(c.User, GOODS_CRYSTAL);
+			return new JsonObject { ["purchased_times_data"] = new JsonObject { ["number_of_product_purchased"] = bought + 1, ["csv_data_id"] = product.Id.ToString() }, ["after_free_crystal"] = 0, ["after_crystal"] = crystal };
 		}
 
 		private static IEnumerable<long> OwnedIds(User u, int type)

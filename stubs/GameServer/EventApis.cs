@@ -1,0 +1,187 @@
+// Stand-in for the game's server, events part: one bingo sheet, one lottery campaign and one battle pass season, each kept per user from the requests seen (bingo tickets and opened squares, lottery rewards received, battle pass points).
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Text.Json.Nodes;
+
+namespace GameServer
+{
+	public partial class Server
+	{
+		public const int BINGO_CAMPAIGN_ID = 1;
+		public const int BINGO_SIDE = 5;
+		public const int BINGO_DRAW_COST = 1;
+		public const int BINGO_LINE_RUPY = 100;
+		public const int LOTTERY_CAMPAIGN_ID = 1;
+		//! Lottery missions: the login days that enter a draw, the rupies of each grade (1 the best).
+		public static readonly int[] LOTTERY_MISSION_DAYS = { 1, 3, 5 };
+		public static readonly int[] LOTTERY_GRADE_RUPY = { 0, 1000, 300, 100 };
+		public const int BATTLE_PASS_SEASON_ID = 1;
+		public const int BATTLE_PASS_MAX_LEVEL = 10;
+		public const int BATTLE_PASS_LEVEL_POINT = 100;
+
+		public partial class User
+		{
+			public int BingoTickets;
+			public SortedSet<int> BingoOpened = new SortedSet<int>();
+			public HashSet<int> LotteryReceived = new HashSet<int>();
+			public int BattlePassPoint;
+			public bool BattlePassPremium;
+		}
+
+		private void RegisterEvents()
+		{
+			handlers["bingo/info"] = BingoInfo;
+			handlers["bingo/draw"] = BingoDraw;
+			handlers["lottery/info"] = LotteryInfo;
+			handlers["lottery/Receive"] = LotteryReceive;
+			handlers["battle_pass/info"] = BattlePassInfo;
+		}
+
+		/// <summary>The squares of every line of the sheet (rows, columns, the two diagonals), squares numbered from 1.</summary>
+		private static readonly List<int[]> BingoLines = Enumerable.Range(0, BINGO_SIDE).Select(r => Enumerable.Range(0, BINGO_SIDE).Select(i => r * BINGO_SIDE + i + 1).ToArray())
+			.Concat(Enumerable.Range(0, BINGO_SIDE).Select(col => Enumerable.Range(0, BINGO_SIDE).Select(i => i * BINGO_SIDE + col + 1).ToArray()))
+			.Concat(new[] { Enumerable.Range(0, BINGO_SIDE).Select(i => i * BINGO_SIDE + i + 1).ToArray(), Enumerable.Range(0, BINGO_SIDE).Select(i => i * BINGO_SIDE + BINGO_SIDE - i).ToArray() }).ToList();
+
+		private JsonObject BingoInfo(Call c)
+		{
+			DateTime now = DateTime.UtcNow;
+			// square_list's first entry is not a square (the client starts at 1).
+			JsonArray squares = new JsonArray { new JsonObject() };
+			for (int id = 1; id <= BINGO_SIDE * BINGO_SIDE; id++)
+			{
+				squares.Add(new JsonObject { ["square_id"] = id, ["display_id"] = id, ["is_open"] = c.User.BingoOpened.Contains(id) ? 1 : 0, ["treasure_box_grade_id"] = 0 });
+			}
+			JsonArray lineRewards = new JsonArray(BingoLines.Select(l => (JsonNode)new JsonArray(Goods(GOODS_RUPY, 0, BINGO_LINE_RUPY))).ToArray());
+			JsonArray current = new JsonArray(BingoLines.Select((l, i) => (JsonNode)new JsonObject { ["line_num"] = (i + 1).ToString(), ["is_achieved"] = l.All(c.User.BingoOpened.Contains) ? 1 : 0, ["reward_type"] = GOODS_RUPY, ["reward_detail_id"] = 0, ["reward_number"] = BINGO_LINE_RUPY }).ToArray());
+			return new JsonObject
+			{
+				["campaign_id"] = BINGO_CAMPAIGN_ID, ["sheet_num"] = 1, ["bingo_ticket_num"] = c.User.BingoTickets, ["max_square_num"] = BINGO_SIDE * BINGO_SIDE,
+				["max_sheet_num"] = 1, ["bingo_draw_cost"] = BINGO_DRAW_COST, ["notice_text_id"] = "", ["start_time"] = Time(now.AddDays(-1)), ["end_time"] = Time(now.AddDays(7)),
+				["mission_end_time"] = Time(now.AddDays(7)), ["is_mission_active_period"] = true, ["square_list"] = squares, ["all_line_reward_list"] = lineRewards,
+				["mission_list"] = new JsonArray(), ["current_line_reward_list"] = current,
+			};
+		}
+
+		/// <summary>
+		/// bingo/draw {draw_num}: spends the tickets of draw_num draws and opens that many closed
+		/// squares; each line completed by them gives its rupies.
+		/// </summary>
+		private JsonObject BingoDraw(Call c)
+		{
+			User u = c.User;
+			int drawNum = Int(c.Body, "draw_num");
+			List<int> closed = Enumerable.Range(1, BINGO_SIDE * BINGO_SIDE).Where(id => !u.BingoOpened.Contains(id)).ToList();
+			if (drawNum < 1 || drawNum > closed.Count || u.BingoTickets < drawNum * BINGO_DRAW_COST)
+			{
+				c.ResultCode = RESULT_BAD_REQUEST;
+				return null;
+			}
+			u.BingoTickets -= drawNum * BINGO_DRAW_COST;
+			Random random = new Random(u.ViewerId * 31 + u.BingoOpened.Count);
+			JsonArray hits = new JsonArray();
+			for (int i = 0; i < drawNum; i++)
+			{
+				int id = closed[random.Next(closed.Count)];
+				closed.Remove(id);
+				u.BingoOpened.Add(id);
+				hits.Add(id);
+			}
+			JsonArray lines = new JsonArray();
+			JsonArray lineRewards = new JsonArray();
+			foreach (int[] line in BingoLines.Where(l => l.All(u.BingoOpened.Contains) && l.Any(id => hits.Any(h => (int)h == id))))
+			{
+				lines.Add(new JsonArray(line.Select(id => (JsonNode)id).ToArray()));
+				Acquire(u, GOODS_RUPY, 0, BINGO_LINE_RUPY, "Bingo line");
+				lineRewards.Add(Goods(GOODS_RUPY, 0, BINGO_LINE_RUPY));
+			}
+			JsonArray reward = new JsonArray();
+			if (lines.Count > 0)
+			{
+				reward.Add(Goods(GOODS_RUPY, 0, Have(u, GOODS_RUPY)));
+			}
+			return new JsonObject { ["hit_square_id_list"] = hits, ["completed_line_condition_list"] = lines, ["line_reward_list"] = lineRewards, ["treasure_box_reward_list"] = new JsonArray(), ["reward_list"] = reward };
+		}
+
+		/// <summary>
+		/// A lottery entry of the user: reached when the user has logged in on the mission's days
+		/// (the login bonus count), its grade drawn from the viewer and mission.
+		/// </summary>
+		private static JsonObject LotteryEntry(User u, int missionId)
+		{
+			bool reached = Math.Max(1, u.BonusCount) >= LOTTERY_MISSION_DAYS[missionId - 1];
+			int grade = new Random(u.ViewerId * 17 + missionId).Next(1, LOTTERY_GRADE_RUPY.Length);
+			int status = u.LotteryReceived.Contains(missionId) ? 5 : reached ? 4 : 6;
+			JsonArray got = new JsonArray();
+			if (status != 6)
+			{
+				got.Add(new JsonObject { ["reward_type"] = GOODS_RUPY, ["reward_id"] = 0, ["reward_got_num"] = LOTTERY_GRADE_RUPY[grade] });
+			}
+			return new JsonObject
+			{
+				["mission_id"] = missionId, ["status"] = status, ["grade_id"] = status == 6 ? 0 : grade, ["is_current"] = 0, ["lottery_id"] = 0, ["lottery_url"] = "",
+				["dialog_message"] = "", ["got_reward_list"] = got, ["description_message"] = "Login on " + LOTTERY_MISSION_DAYS[missionId - 1] + " days",
+			};
+		}
+
+		private JsonObject LotteryInfo(Call c)
+		{
+			if (Int(c.Body, "campaign_id") != LOTTERY_CAMPAIGN_ID)
+			{
+				c.ResultCode = RESULT_BAD_REQUEST;
+				return null;
+			}
+			DateTime now = DateTime.UtcNow;
+			return new JsonObject
+			{
+				["campaign_id"] = LOTTERY_CAMPAIGN_ID, ["info_url"] = "", ["start_time"] = Time(now.AddDays(-1)), ["open_time"] = Time(now.AddDays(-1)),
+				["end_time"] = Time(now.AddDays(7)), ["close_time"] = Time(now.AddDays(14)), ["campaign_banner"] = "", ["campaign_bg_image"] = "",
+				["lottery_reward_list"] = new JsonArray(Enumerable.Range(1, LOTTERY_MISSION_DAYS.Length).Select(id => (JsonNode)LotteryEntry(c.User, id)).ToArray()),
+			};
+		}
+
+		/// <summary>
+		/// lottery/Receive {mission_id}: hands over a reached and not yet received reward.
+		/// </summary>
+		private JsonObject LotteryReceive(Call c)
+		{
+			int missionId = Int(c.Body, "mission_id");
+			if (missionId < 1 || missionId > LOTTERY_MISSION_DAYS.Length || Int(LotteryEntry(c.User, missionId), "status") != 4)
+			{
+				c.ResultCode = RESULT_BAD_REQUEST;
+				return null;
+			}
+			int rupy = LOTTERY_GRADE_RUPY[Int(LotteryEntry(c.User, missionId), "grade_id")];
+			c.User.LotteryReceived.Add(missionId);
+			Acquire(c.User, GOODS_RUPY, 0, rupy, "Lottery");
+			JsonObject entry = LotteryEntry(c.User, missionId);
+			entry["reward_list"] = new JsonArray(Goods(GOODS_RUPY, 0, Have(c.User, GOODS_RUPY)));
+			return new JsonObject { ["lottery_reward"] = entry };
+		}
+
+		/// <summary>The battle pass level table: level 0 up, the total points each needs.</summary>
+		public static JsonArray BattlePassLevels()
+		{
+			return new JsonArray(Enumerable.Range(0, BATTLE_PASS_MAX_LEVEL + 1).Select(l => (JsonNode)new JsonObject { ["level"] = l, ["required_point"] = l * BATTLE_PASS_LEVEL_POINT }).ToArray());
+		}
+
+		private JsonObject BattlePassInfo(Call c)
+		{
+			User u = c.User;
+			int level = Math.Min(BATTLE_PASS_MAX_LEVEL, u.BattlePassPoint / BATTLE_PASS_LEVEL_POINT);
+			Func<bool, JsonArray> rewards = premium => new JsonArray(Enumerable.Range(1, BATTLE_PASS_MAX_LEVEL).Select(l => (JsonNode)new JsonObject
+			{
+				["reward_level"] = l, ["reward_type"] = premium ? GOODS_CRYSTAL : GOODS_RUPY, ["reward_detail_id"] = 0, ["reward_number"] = premium ? 10 : 100,
+				["is_received"] = l <= level && (!premium || u.BattlePassPremium),
+			}).ToArray());
+			DateTime now = DateTime.UtcNow;
+			return new JsonObject
+			{
+				["season_info"] = new JsonObject { ["id"] = BATTLE_PASS_SEASON_ID, ["season_name"] = "Season " + BATTLE_PASS_SEASON_ID, ["max_level"] = BATTLE_PASS_MAX_LEVEL, ["start_date"] = Time(now.AddDays(-1)), ["end_date"] = Time(now.AddDays(30)), ["can_purchase"] = !u.BattlePassPremium },
+				["reward_info"] = new JsonObject { ["normal"] = new JsonObject { ["reward"] = rewards(false) }, ["premium"] = new JsonObject { ["reward"] = rewards(true) } },
+				["gauge_info"] = new JsonObject { ["current_point"] = Math.Min(u.BattlePassPoint, BATTLE_PASS_MAX_LEVEL * BATTLE_PASS_LEVEL_POINT), ["current_level"] = level },
+				["premium_appeal_level"] = new JsonArray(),
+			};
+		}
+	}
+}

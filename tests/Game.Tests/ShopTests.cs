@@ -1,0 +1,154 @@
+using System;
+using System.Diagnostics;
+using System.Linq;
+using Cute;
+using UnityEngine;
+using Wizard;
+using Wizard.Bingo;
+using Wizard.Lottery;
+using Xunit;
+
+namespace Game.Tests
+{
+    /// <summary>
+    /// Shop and events against the server stand-in: a card pack bought with rupies, a crystal
+    /// purchase through the PC payment path, a bingo draw and a lottery reward, through the
+    /// program's own tasks while the player loop runs frames.
+    /// </summary>
+    [Collection("PlayerPrefs")]
+    public class ShopTests : IDisposable
+    {
+        private readonly GameServer.Server _server = new GameServer.Server();
+        private readonly string _oldUrl = Environment.GetEnvironmentVariable(CustomPreference.ENV_APPLICATION_SERVER_URL);
+        private readonly NetworkManager _manager;
+
+        public ShopTests()
+        {
+            _server.Start(GameServer.Server.FreePort());
+            Environment.SetEnvironmentVariable(CustomPreference.ENV_APPLICATION_SERVER_URL, _server.BaseUrl);
+            PlayerLoopRunner.Reset();
+            GameObject boot = new GameObject("Network");
+            Toolbox.DeviceManager = boot.AddComponent<DeviceManager>();
+            _manager = Toolbox.NetworkManager = boot.AddComponent<NetworkManager>();
+            Certification.InitializeFileds();
+            PlayerPrefs.DeleteAll();
+            _manager.Certification();
+            Certification certification = _manager._certification;
+            _manager.StartCoroutine(certification.Login());
+            RunFramesUntil(() => certification.IsLoginDone);
+        }
+
+        public void Dispose()
+        {
+            PlayerLoopRunner.Reset();
+            Toolbox.NetworkManager = null;
+            Toolbox.DeviceManager = null;
+            Environment.SetEnvironmentVariable(CustomPreference.ENV_APPLICATION_SERVER_URL, _oldUrl);
+            _server.Stop();
+        }
+
+        private GameServer.Server.User User
+        {
+            get { return _server.GetUser(Certification.ViewerId); }
+        }
+
+        private static void RunFramesUntil(Func<bool> done)
+        {
+            Stopwatch watch = Stopwatch.StartNew();
+            while (!done() && watch.ElapsedMilliseconds < 10000)
+            {
+                PlayerLoopRunner.Step();
+                System.Threading.Thread.Sleep(1);
+            }
+            Assert.True(done(), "timed out");
+        }
+
+        /// <summary>
+        /// Sends one task and runs frames until it ends; returns 1, or the result code it failed with.
+        /// </summary>
+        private int Send(NetworkTask task)
+        {
+            int code = 0;
+            _manager.StartCoroutine(_manager.Connect(task, r => code = 1, r => code = -1, c => code = c, false, false, false, true));
+            RunFramesUntil(() => code != 0);
+            return code;
+        }
+
+        [Fact]
+        public void CardPackBoughtWithRupies_OpensAndItsCardsReachTheCollection()
+        {
+            var pack = GameServer.Server.Packs.First(p => p.Value.Any(x => x.PayType == GameServer.Server.GOODS_RUPY));
+            var price = pack.Value.First(x => x.PayType == GameServer.Server.GOODS_RUPY);
+            int rupies = User.Goods[(GameServer.Server.GOODS_RUPY, 0)];
+
+            PackOpenTask task = new PackOpenTask(false, null);
+            task.SetParameter(pack.Key, price.GachaId, 1, 1, null);
+            Assert.Equal(1, Send(task));
+
+            var cards = Data.PackOpen.data.pack_list;
+            Assert.Equal(GameServer.Server.CARDS_PER_PACK, cards.Count);
+            Assert.Equal(rupies - price.Cost, PlayerStaticData.GetHaveUserGoods(UserGoods.Type.Rupy, 0));
+            foreach (int cardId in cards.Select(c => c.card_id).Distinct())
+            {
+                int held = User.Goods[(GameServer.Server.GOODS_CARD, cardId)];
+                Assert.Equal(cards.Count(c => c.card_id == cardId), held);
+                Assert.Equal(held, PlayerStaticData.GetHaveUserGoods(UserGoods.Type.Card, cardId));
+            }
+        }
+
+        [Fact]
+        public void CrystalPurchase_StartsAnOrderThatStaysUnpaid()
+        {
+            PaymentPC payment = PaymentPC.GetInstance();
+            bool listed = false;
+            bool consumed = false;
+            payment.initialize();
+            payment.ProductListSucceeded += () => listed = true;
+            RunFramesUntil(() => listed);
+            string productId = payment.ProductIdList[0];
+
+            payment.ConsumePurchaseSucceeded += () => consumed = true;
+            payment.purchaceStart(productId);
+            RunFramesUntil(() => User.CrystalOrders.Count == 1);
+            PlayerLoopRunner.RunFrames(30);
+
+            // No store authorizes the order: nothing finishes it and no crystal is given.
+            Assert.False(consumed);
+            Assert.Equal(productId, User.CrystalOrders[0].ProductId);
+            Assert.False(User.CrystalOrders[0].Paid);
+            Assert.False(User.Goods.ContainsKey((GameServer.Server.GOODS_CRYSTAL, 0)));
+        }
+
+        [Fact]
+        public void BingoDrawAndLotteryReward_RunThroughTheirTasks()
+        {
+            User.BingoTickets = 3;
+            BingoInfoTask info = new BingoInfoTask();
+            info.SetParameter(false);
+            Assert.Equal(1, Send(info));
+            Assert.Equal(3, info.Result.BingoTicketNum);
+            Assert.Equal(25, info.Result.SquareDataList.Count);
+            Assert.DoesNotContain(info.Result.SquareDataList, s => s.IsOpen);
+
+            BingoDrawTask draw = new BingoDrawTask();
+            draw.SetParameter(2, Certification.ViewerId);
+            Assert.Equal(1, Send(draw));
+            Assert.Equal(2, draw.Result.HitSquareIdList.Distinct().Count());
+            Assert.Equal(1, User.BingoTickets);
+            Assert.Equal(draw.Result.HitSquareIdList.OrderBy(id => id), User.BingoOpened);
+
+            LotteryInfoTask lottery = new LotteryInfoTask();
+            lottery.SetParameter(GameServer.Server.LOTTERY_CAMPAIGN_ID);
+            Assert.Equal(1, Send(lottery));
+            LotteryRewardData entry = lottery.Result.LotteryRewardList[0];
+            Assert.Equal(LotteryRewardData.eLotteryRewardState.NotReceived, entry.state);
+
+            LotteryReceiveTask receive = new LotteryReceiveTask();
+            receive.SetParameter(entry.MissionId);
+            Assert.Equal(1, Send(receive));
+            Assert.Equal(LotteryRewardData.eLotteryRewardState.Received, receive.Result.state);
+            receive.Result.UpdateHaveUserGoodsByNormalRwardList();
+            Assert.Equal(User.Goods[(GameServer.Server.GOODS_RUPY, 0)], PlayerStaticData.GetHaveUserGoods(UserGoods.Type.Rupy, 0));
+        }
+    }
+}
