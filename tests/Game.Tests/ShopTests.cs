@@ -43,6 +43,7 @@ namespace Game.Tests
             PlayerLoopRunner.Reset();
             Toolbox.NetworkManager = null;
             Toolbox.DeviceManager = null;
+            Toolbox.ResourcesManager = null;
             Environment.SetEnvironmentVariable(CustomPreference.ENV_APPLICATION_SERVER_URL, _oldUrl);
             _server.Stop();
         }
@@ -149,6 +150,29 @@ namespace Game.Tests
             Assert.Equal(LotteryRewardData.eLotteryRewardState.Received, receive.Result.state);
             receive.Result.UpdateHaveUserGoodsByNormalRwardList();
             Assert.Equal(User.Goods[(GameServer.Server.GOODS_RUPY, 0)], PlayerStaticData.GetHaveUserGoods(UserGoods.Type.Rupy, 0));
+        }
+        [Fact]
+        public void BattlePassScreen_OpensFromUIManagerWithTheUsersSeason()
+        {
+            User.BattlePassPoint = 250;
+            LoadTask load = new LoadTask();
+            load.SetParameter();
+            Assert.Equal(1, Send(load));
+
+            GameObject ui = new GameObject("UIManager");
+            Toolbox.ResourcesManager = ui.AddComponent<ResourcesManager>();
+            UIManager manager = ui.AddComponent<UIManager>();
+            manager.CreatFadeBlack();
+            manager.ChangeViewScene(UIManager.ViewScene.BattlePass, new UIManager.ChangeViewSceneParam { IsSimpleChange = true });
+            RunFramesUntil(() => manager.IsCurrentScene(UIManager.ViewScene.BattlePass) && manager.IsFadeIn);
+
+            Transform screen = manager.GetUiBaseOfCurrentScene().transform;
+            Assert.IsType<BattlePass>(manager.GetUiBaseOfCurrentScene());
+            Transform header = screen.Find("_battlePassHeader");
+            Assert.Equal("Season " + GameServer.Server.BATTLE_PASS_SEASON_ID, header.Find("_seasonNameLabel").GetComponent<UILabel>().text);
+            Assert.Equal("2/" + GameServer.Server.BATTLE_PASS_MAX_LEVEL, header.Find("_levelLabel").GetComponent<UILabel>().text);
+            Assert.Equal("50", header.Find("_nextLevelPointLabel").GetComponent<UILabel>().text);
+            Assert.True(screen.Find("_premiumPassPurchaseButton").gameObject.activeSelf);
         }
     }
 }
