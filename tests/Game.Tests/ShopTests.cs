@@ -98,6 +98,23 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void CardPackWithoutEnoughRupies_IsRefusedAndNothingIsTakenOrGiven()
+        {
+            var pack = GameServer.Server.Packs.First(p => p.Value.Any(x => x.PayType == GameServer.Server.GOODS_RUPY));
+            var price = pack.Value.First(x => x.PayType == GameServer.Server.GOODS_RUPY);
+            User.Goods[(GameServer.Server.GOODS_RUPY, 0)] = price.Cost - 1;
+            Data.PackOpen.data = new PackOpenDetail();
+
+            PackOpenTask task = new PackOpenTask(false, null);
+            task.SetParameter(pack.Key, price.GachaId, 1, 1, null);
+            Assert.Equal(GameServer.Server.RESULT_BAD_REQUEST, Send(task));
+
+            Assert.Empty(Data.PackOpen.data.pack_list);
+            Assert.Equal(price.Cost - 1, User.Goods[(GameServer.Server.GOODS_RUPY, 0)]);
+            Assert.DoesNotContain(User.Goods.Keys, k => k.Item1 == GameServer.Server.GOODS_CARD);
+        }
+
+        [Fact]
         public void CrystalPurchase_StartsAnOrderThatStaysUnpaid()
         {
             PaymentPC payment = PaymentPC.GetInstance();
@@ -111,9 +128,11 @@ namespace Game.Tests
             payment.ConsumePurchaseSucceeded += () => consumed = true;
             payment.purchaceStart(productId);
             RunFramesUntil(() => User.CrystalOrders.Count == 1);
+            // The store's answer is a refusal: the order is not finished and no crystal is given.
+            Steamworks.SteamAPI.Post(new Steamworks.MicroTxnAuthorizationResponse_t { m_ulOrderID = ulong.Parse(User.CrystalOrders[0].OrderId), m_bAuthorized = 0 });
             PlayerLoopRunner.RunFrames(30);
 
-            // No store authorizes the order: nothing finishes it and no crystal is given.
+            Assert.DoesNotContain("payment_pc/finish", _server.Log);
             Assert.False(consumed);
             Assert.Equal(productId, User.CrystalOrders[0].ProductId);
             Assert.False(User.CrystalOrders[0].Paid);
