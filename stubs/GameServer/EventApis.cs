@@ -1,4 +1,4 @@
-// Stand-in for the game's server, events part: one bingo sheet, one lottery campaign and one battle pass season, each kept per user from the requests seen (bingo tickets and opened squares, lottery rewards received, battle pass points).
+// Stand-in for the game's server, events part: one bingo sheet, one lottery campaign, one battle pass season and one leader popularity vote, each kept per user from the requests seen (bingo tickets and opened squares, lottery rewards received, battle pass points, the cards voted for).
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -19,6 +19,8 @@ namespace GameServer
 		public const int BATTLE_PASS_SEASON_ID = 1;
 		public const int BATTLE_PASS_MAX_LEVEL = 10;
 		public const int BATTLE_PASS_LEVEL_POINT = 100;
+		public const int LEADER_VOTE_CAMPAIGN_ID = 1;
+		public const int LEADER_VOTE_CANDIDATES = 3;
 
 		public partial class User
 		{
@@ -27,6 +29,7 @@ namespace GameServer
 			public HashSet<int> LotteryReceived = new HashSet<int>();
 			public int BattlePassPoint;
 			public bool BattlePassPremium;
+			public List<int> LeaderVotes = new List<int>();
 		}
 
 		private void RegisterEvents()
@@ -36,6 +39,8 @@ namespace GameServer
 			handlers["lottery/info"] = LotteryInfo;
 			handlers["lottery/Receive"] = LotteryReceive;
 			handlers["battle_pass/info"] = BattlePassInfo;
+			handlers["leader_skin_vote/info"] = LeaderVoteInfo;
+			handlers["leader_skin_vote/vote"] = LeaderVote;
 		}
 
 		/// <summary>The squares of every line of the sheet (rows, columns, the two diagonals), squares numbered from 1.</summary>
@@ -182,6 +187,44 @@ namespace GameServer
 				["gauge_info"] = new JsonObject { ["current_point"] = Math.Min(u.BattlePassPoint, BATTLE_PASS_MAX_LEVEL * BATTLE_PASS_LEVEL_POINT), ["current_level"] = level },
 				["premium_appeal_level"] = new JsonArray(),
 			};
+		}
+
+		/// <summary>The vote's candidates: the first cards of each class in the card pool.</summary>
+		private static Dictionary<int, int[]> LeaderVoteCandidates()
+		{
+			return CardPool.Where(p => p.Clan > 0).GroupBy(p => p.Clan).OrderBy(g => g.Key).ToDictionary(g => g.Key, g => g.Take(LEADER_VOTE_CANDIDATES).Select(p => p.Id).ToArray());
+		}
+
+		private JsonObject LeaderVoteInfo(Call c)
+		{
+			DateTime now = DateTime.UtcNow;
+			JsonObject candidates = new JsonObject();
+			foreach (var entry in LeaderVoteCandidates())
+			{
+				candidates[entry.Key.ToString()] = new JsonArray(entry.Value.Select(id => (JsonNode)new JsonObject { ["card_id"] = id }).ToArray());
+			}
+			return new JsonObject
+			{
+				["campaign_id"] = LEADER_VOTE_CAMPAIGN_ID, ["begin_time"] = Time(now.AddDays(-1)), ["end_time"] = Time(now.AddDays(7)), ["announce_id"] = -1,
+				["is_premium_card_vote"] = 0, ["is_premium_card_tweet"] = 0, ["candidate_leader_skin_list"] = candidates,
+				["voted_leader_skin_list"] = new JsonArray(c.User.LeaderVotes.Select(id => (JsonNode)new JsonObject { ["card_id"] = id }).ToArray()),
+			};
+		}
+
+		/// <summary>
+		/// leader_skin_vote/vote {leader_skin_vote_list}: one candidate of every class, once.
+		/// </summary>
+		private JsonObject LeaderVote(Call c)
+		{
+			int[] votes = (c.Body["leader_skin_vote_list"] as JsonArray ?? new JsonArray()).Select(n => (int)n).ToArray();
+			Dictionary<int, int[]> candidates = LeaderVoteCandidates();
+			if (c.User.LeaderVotes.Count > 0 || votes.Length != candidates.Count || candidates.Any(e => votes.Count(e.Value.Contains) != 1))
+			{
+				c.ResultCode = RESULT_BAD_REQUEST;
+				return null;
+			}
+			c.User.LeaderVotes.AddRange(votes);
+			return new JsonObject { ["reward_list"] = new JsonArray() };
 		}
 	}
 }

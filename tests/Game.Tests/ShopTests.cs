@@ -21,6 +21,7 @@ namespace Game.Tests
         private readonly GameServer.Server _server = new GameServer.Server();
         private readonly string _oldUrl = Environment.GetEnvironmentVariable(CustomPreference.ENV_APPLICATION_SERVER_URL);
         private readonly NetworkManager _manager;
+        private readonly string _oldResourcesRoot = Resources.ResourcesRoot;
 
         public ShopTests()
         {
@@ -44,6 +45,7 @@ namespace Game.Tests
             Toolbox.NetworkManager = null;
             Toolbox.DeviceManager = null;
             Toolbox.ResourcesManager = null;
+            Resources.ResourcesRoot = _oldResourcesRoot;
             Environment.SetEnvironmentVariable(CustomPreference.ENV_APPLICATION_SERVER_URL, _oldUrl);
             _server.Stop();
         }
@@ -192,6 +194,25 @@ namespace Game.Tests
             Assert.Equal("2/" + GameServer.Server.BATTLE_PASS_MAX_LEVEL, header.Find("_levelLabel").GetComponent<UILabel>().text);
             Assert.Equal("50", header.Find("_nextLevelPointLabel").GetComponent<UILabel>().text);
             Assert.True(screen.Find("_premiumPassPurchaseButton").gameObject.activeSelf);
+        }
+        [Fact]
+        public void LeaderPopularityVote_TheVoteOfEachClassComesBackInTheInfo()
+        {
+            // The candidates' card data come from the card master the game ships, as in the player.
+            Resources.ResourcesRoot = GameServer.Server.ShippedPath("src/Resources");
+            Toolbox.ResourcesManager = new GameObject("Resources").AddComponent<ResourcesManager>();
+            var info = new Wizard.PopularityVote.Leader.InfoTask();
+            Assert.Equal(1, Send(info));
+            Assert.False(info.SceneInfo.IsCompleteVote);
+            var candidates = info.SceneInfo.CandidateCardInfosPerClass;
+            int[] votes = candidates.Select(c => c.CardInfos[c.CardInfos.Count - 1].CardId).ToArray();
+
+            Assert.Equal(1, Send(new Wizard.PopularityVote.Leader.VoteTask(votes)));
+            var after = new Wizard.PopularityVote.Leader.InfoTask();
+            Assert.Equal(1, Send(after));
+            Assert.True(after.SceneInfo.IsCompleteVote);
+            Assert.Equal(candidates.Select(c => c.ClassId), after.SceneInfo.VotedCardInfos.Select(v => v.ClassId));
+            Assert.Equal(votes, after.SceneInfo.VotedCardInfos.Select(v => v.CardInfo.CardId));
         }
     }
 }
