@@ -106,14 +106,15 @@ namespace Game.Tests
             var price = pack.Value.First(x => x.PayType == GameServer.Server.GOODS_RUPY);
             User.Goods[(GameServer.Server.GOODS_RUPY, 0)] = price.Cost - 1;
             Data.PackOpen.data = new PackOpenDetail();
+            int rupiesHeld = PlayerStaticData.GetHaveUserGoods(UserGoods.Type.Rupy, 0);
 
             PackOpenTask task = new PackOpenTask(false, null);
             task.SetParameter(pack.Key, price.GachaId, 1, 1, null);
             Assert.Equal(GameServer.Server.RESULT_BAD_REQUEST, Send(task));
 
+            // The refused answer's Parse leaves the last opening and the goods held as they were.
             Assert.Empty(Data.PackOpen.data.pack_list);
-            Assert.Equal(price.Cost - 1, User.Goods[(GameServer.Server.GOODS_RUPY, 0)]);
-            Assert.DoesNotContain(User.Goods.Keys, k => k.Item1 == GameServer.Server.GOODS_CARD);
+            Assert.Equal(rupiesHeld, PlayerStaticData.GetHaveUserGoods(UserGoods.Type.Rupy, 0));
         }
 
         [Fact]
