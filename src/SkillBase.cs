@@ -411,7 +411,18 @@ public abstract partial class SkillBase
         var cards = TargetFilter.Filtering(readOnlyPair, option, replace).OfType<BattleCardBase>();
         if (selectedCardOnSameSkill != null && isExceptDuplicatedSkillCondition)
             cards = cards.Where(c => !selectedCardOnSameSkill.Contains(c));
-        return cards.ToList();
+        // A skill that picks a target must pick among the opponent's attracting cards, if any.
+        var list = cards.ToList();
+        var owner = SkillPrm.ownerCard;
+        if (SelectCount > 0 && owner != null && list.Any(c => c.IsPlayer != owner.IsPlayer && IsAttracting(c)))
+            list = list.Where(c => c.IsPlayer == owner.IsPlayer || IsAttracting(c)).ToList();
+        return list;
+    }
+
+    private static bool IsAttracting(BattleCardBase card)
+    {
+        var info = card.SkillApplyInformation as SkillApplyInformation;
+        return info != null && info.IsAttractSkillTarget;
     }
 
     public IEnumerable<BattleCardBase> GetSelectableCards(BattlePlayerBase owner, SkillConditionCheckerOption option)

@@ -21,7 +21,7 @@ public class Skill_damage : SkillBase
         var damaged = new List<BattleCardBase>();
         foreach (var card in parameter.targetCards.ToList())
         {
-            var result = card.Damage(damage);
+            var result = card.Damage(damage, this);
             if (result.Damage > 0)
                 damaged.Add(card);
         }

@@ -417,6 +417,72 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void BarrierAndDamageCutLessenTheDamageFollowersTake()
+        {
+            var mgr = NewRuleBattle();
+            var player = mgr.BattlePlayer;
+            var enemy = mgr.BattleEnemy;
+            var sprite = PutInPlay(mgr, enemy, 100111090);
+            var bearer = PutInPlay(mgr, enemy, 100211100);
+            var fighter = PutInPlay(mgr, player, 100011020);
+            while (player.PpTotal < 8) { mgr.TurnEnd(); mgr.TurnEnd(); }
+
+            // The barrier takes the next damage whole, then it is gone; the cut takes 1 off each.
+            mgr.OperateMgr.PlayCard(GiveToHand(player, 100211060), true);
+            Assert.Equal(2, sprite.Life);
+            Assert.Equal(3, bearer.Life);
+            mgr.OperateMgr.PlayCard(GiveToHand(player, 100211060), true);
+            Assert.True(sprite.IsDead);
+            Assert.Equal(2, bearer.Life);
+
+            // Combat damage is cut too.
+            mgr.OperateMgr.Attack(fighter, bearer, true);
+            Assert.Equal(1, bearer.Life);
+            Assert.Equal(0, fighter.Life);
+        }
+
+        [Fact]
+        public void GrantedAbilitiesIgnoreWardEvolveForNoPointAttractTargetsAndAccelerate()
+        {
+            var mgr = NewRuleBattle();
+            var player = mgr.BattlePlayer;
+            var enemy = mgr.BattleEnemy;
+
+            // Accelerate: at 1 PP the card plays as its spell for the fixed cost.
+            var knight = GiveToHand(player, 100211120);
+            Assert.True(player.CanPlay(knight));
+            mgr.OperateMgr.PlayCard(knight, true);
+            Assert.Equal(0, player.Pp);
+            Assert.Equal(18, enemy.Class.Life);
+            Assert.DoesNotContain(knight, player.HandCardList);
+            Assert.Contains(player.CemeteryList, c => c.BaseParameter.CardId == 900211010 && c.TransformInfo.Type == BattleCardBase.TransformType.Accelerate && c.TransformInfo.OriginalCard == knight);
+
+            PutInPlay(mgr, enemy, 100211010);
+            var fox = PutInPlay(mgr, player, 100111100);
+            var marshal = PutInPlay(mgr, player, 100211110);
+            while (player.Turn < player.EvolveWaitTurnCount) { mgr.TurnEnd(); mgr.TurnEnd(); }
+
+            // Ignoring Ward, the fox may hit the leader past the guard.
+            Assert.True(fox.CanAttackTo(enemy.Class));
+            mgr.OperateMgr.Attack(fox, enemy.Class, true);
+            Assert.Equal(16, enemy.Class.Life);
+
+            // Evolving the marshal takes no evolution point.
+            int ep = player.Ep;
+            mgr.OperateMgr.EvolutionCard(marshal, true);
+            Assert.True(marshal.IsEvolution);
+            Assert.Equal(ep, player.Ep);
+
+            // The opponent's picking skills must pick the scarecrow.
+            var goblin = PutInPlay(mgr, enemy, 100011010);
+            var scarecrow = PutInPlay(mgr, enemy, 100111110);
+            var burst = player.CreateNextIndexCard(Cards[100111040]);
+            var targets = burst.Skills.Single().GetSelectableCards(new BattlePlayerPair(player, enemy), new SkillConditionCheckerOption()).ToList();
+            Assert.Equal(new[] { scarecrow }, targets);
+            Assert.Contains(goblin, enemy.InPlayCards);
+        }
+
+        [Fact]
         public void DrawingFromAnEmptyDeckLoses()
         {
             var mgr = NewRuleBattle();

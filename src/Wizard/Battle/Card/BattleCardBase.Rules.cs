@@ -246,7 +246,7 @@ namespace Wizard.Battle.Card
         {
             if (pp >= Cost)
                 return null;
-            return Skills.OfType<Skill_pp_fixeduse>().Where(s => s._fixedUsePP <= pp).OrderByDescending(s => s._fixedUsePP).FirstOrDefault();
+            return Skills.OfType<Skill_pp_fixeduse>().Where(s => s._fixedUsePP <= pp && s.CheckCondition(new SkillConditionCheckerOption())).OrderByDescending(s => s._fixedUsePP).FirstOrDefault();
         }
 
         /// <summary>

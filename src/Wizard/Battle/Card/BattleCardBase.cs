@@ -465,7 +465,7 @@ namespace Wizard.Battle.Card
             if (target.IsUnit && target.SkillApplyInformation.IsSneak)
                 return false;
             bool wardExists = target.SelfBattlePlayer.InPlayCards.Any(c => c.IsUnit && !c.IsDead && c.SkillApplyInformation.IsGuard && !c.SkillApplyInformation.IsSneak);
-            if (wardExists && !(target.IsUnit && target.SkillApplyInformation.IsGuard))
+            if (wardExists && !(target.IsUnit && target.SkillApplyInformation.IsGuard) && !Skill_ignore_guard.IsIgnoreGuard(this))
                 return false;
             return true;
         }
@@ -485,12 +485,16 @@ namespace Wizard.Battle.Card
         // =============================
 
         /// <summary>
-        /// Deals damage. A card with a barrier or damage cut takes less; the class loses life;
-        /// a follower at 0 life is marked dead (its owner removes it when the action ends).
+        /// Deals damage from sourceSkill (null: combat). A card with a barrier or damage cut takes
+        /// less; the class loses life; a follower at 0 life is marked dead (its owner removes it
+        /// when the action ends).
         /// </summary>
-        public DamageResult Damage(int damage)
+        public DamageResult Damage(int damage, SkillBase sourceSkill = null)
         {
             if (damage <= 0 || IsDead)
+                return new DamageResult(0, false);
+            damage = Skill_damage_cut.ModifyReceivedDamage(this, Skill_shield.ModifyReceivedDamage(this, damage, sourceSkill), sourceSkill);
+            if (damage <= 0)
                 return new DamageResult(0, false);
             int before = Life;
             _damage += damage;

@@ -514,13 +514,17 @@ namespace Wizard.Battle.Player
         // =============================
 
         /// <summary>
-        /// Whether the card can be played now: this player's turn, a card in hand, enough PP, and
-        /// room in play for a follower or amulet.
+        /// Whether the card can be played now: this player's turn, a card in hand, enough PP (or
+        /// the fixed cost of its accelerate or crystallize), and room in play for a follower or
+        /// amulet (an accelerated card plays as a spell).
         /// </summary>
         public bool CanPlay(BattleCardBase card)
         {
-            if (!IsSelfTurn || !_hand.Contains(card) || card.Cost > Pp || BattleMgr.IsBattleEnd)
+            var mutation = _hand.Contains(card) ? card.GetAccelerateOrCrystallizeSkill(Pp) : null;
+            if (!IsSelfTurn || !_hand.Contains(card) || (mutation == null && card.Cost > Pp) || BattleMgr.IsBattleEnd)
                 return false;
+            if (mutation != null)
+                return mutation.OnWhenAccelerate != 0U || _inPlay.Count < INPLAY_MAX;
             if (!card.IsSpell && _inPlay.Count >= INPLAY_MAX)
                 return false;
             if (card.IsSpell)
@@ -545,8 +549,10 @@ namespace Wizard.Battle.Player
         {
             if (!CanPlay(card))
                 return false;
-            Pp -= card.Cost;
-            CallOnChangePP(-card.Cost);
+            int cost = card.CalcFixedUseCost(Pp);
+            card = PlayAsAccelerateOrCrystallize(card);
+            Pp -= cost;
+            CallOnChangePP(-cost);
             CallOnPlayCard(card);
             _hand.Remove(card);
             _playCountPerTurn[_playCountPerTurn.Count - 1]++;
@@ -580,6 +586,24 @@ namespace Wizard.Battle.Player
             CallOnPlayComplete();
             BattleMgr.CheckBattleEnd();
             return true;
+        }
+
+        /// <summary>
+        /// A card played for its accelerate or crystallize cost turns, in its place in the hand,
+        /// into the card its transform names, which is played instead; other cards play as they are.
+        /// </summary>
+        private BattleCardBase PlayAsAccelerateOrCrystallize(BattleCardBase card)
+        {
+            var mutation = card.GetAccelerateOrCrystallizeSkill(Pp);
+            var transform = card.GetAccelerateOrCrystallizeTransformSkill();
+            if (mutation == null || transform == null)
+                return card;
+            var played = CreateNextIndexCard(transform.TransformId);
+            played.Place = BattleCardBase.CardPlace.Hand;
+            played.TransformInfo = new BattleCardBase.TransformInformation(mutation.OnWhenAccelerate != 0U ? BattleCardBase.TransformType.Accelerate : BattleCardBase.TransformType.Crystallize, card);
+            _hand[_hand.IndexOf(card)] = played;
+            mutation.IsInvoked = true;
+            return played;
         }
 
         /// <summary>
@@ -674,7 +698,7 @@ namespace Wizard.Battle.Player
 
         public bool CanEvolve(BattleCardBase card)
         {
-            return IsSelfTurn && !BattleMgr.IsBattleEnd && Ep > 0 && !IsEpEvolveThisTurn && Turn >= EvolveWaitTurnCount
+            return IsSelfTurn && !BattleMgr.IsBattleEnd && Ep >= Skill_consume_ep_modifier.GetConsumeEp(card) && !IsEpEvolveThisTurn && Turn >= EvolveWaitTurnCount
                 && _inPlay.Contains(card) && card.IsUnit && !card.IsEvolution;
         }
 
@@ -686,7 +710,7 @@ namespace Wizard.Battle.Player
         {
             if (!CanEvolve(card))
                 return false;
-            Ep--;
+            Ep -= Skill_consume_ep_modifier.GetConsumeEp(card);
             IsEpEvolveThisTurn = true;
             card.Evolve();
             _evolved.Add(card);
