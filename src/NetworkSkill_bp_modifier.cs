@@ -1,5 +1,5 @@
 using Wizard.Battle.Common;
-using Wizard.Battle.Define;
+// using Wizard.Battle.Define; (no such namespace; nothing here used it)
 using Wizard.Battle.View;
 using Wizard.Battle.View.Vfx;
 

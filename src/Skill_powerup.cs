@@ -39,7 +39,7 @@ public class Skill_powerup : SkillBase
     public override VfxWithLoading Start(CallParameter parameter)
     {
         int offense = Sign * OptionValue.GetInt(SkillFilterCreator.ContentKeyword.add_offense, 0);
-        int life = Sign * OptionValue.GetInt(SkillFilterCreator.ContentKeyword.add_life, 0);
+        int life = Sign * (OptionValue.GetInt(SkillFilterCreator.ContentKeyword.add_life, 0) + OptionValue.GetInt("add_max_life", 0));
         var targets = parameter.targetCards.Where(c => !(Sign < 0 && c.SkillApplyInformation.IsNotBeDebuffed)).ToList();
         foreach (var card in targets)
         {

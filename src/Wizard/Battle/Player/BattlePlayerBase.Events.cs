@@ -207,6 +207,55 @@ namespace Wizard.Battle.Player
             CallOnLeave(card, false, OnReturn);
         }
 
+        // =============================
+        // Raised by the network skills, for the replay record
+        // =============================
+
+        /// <summary>A skill changed this side's BP by value (reported before the change).</summary>
+        public void CallOnAddBp(int value, BattleCardBase ownerCard)
+        {
+            if (OnAddBp != null)
+                OnAddBp(value, IsPlayer, ownerCard);
+        }
+
+        public void CallOnSkillDestroyOrBanish(BattleCardBase ownerCard, bool isDestroy, bool isBounce)
+        {
+            if (OnSkillDestroyOrBanish != null)
+                OnSkillDestroyOrBanish(ownerCard, isDestroy, isBounce);
+        }
+
+        public void CallOnClearDestroyedCardList(bool isPlayer)
+        {
+            if (OnClearDestroyedCardList != null)
+                OnClearDestroyedCardList(isPlayer);
+        }
+
+        public void CallOnPowerDownStart()
+        {
+            if (OnPowerDownStart != null)
+                OnPowerDownStart();
+        }
+
+        /// <summary>A power down on targets: the attack, life and max life changes, or with isSet the values set.</summary>
+        public void CallOnPowerDown(BattleCardBase ownerCard, List<BattleCardBase> targets, int offense, int life, int maxLife, bool isSet)
+        {
+            if (OnPowerDown != null)
+                OnPowerDown(ownerCard, targets, offense, life, maxLife, isSet);
+        }
+
+        public void CallOnDeprivePowerDown(List<SkillBase.BuffInfoContainer> containers)
+        {
+            if (OnDeprivePowerDown != null)
+                OnDeprivePowerDown(containers);
+        }
+
+        /// <summary>The last recorded operation of the type is dropped (it turned out to do nothing).</summary>
+        public void CallOnRemoveLatestOperationJsonData(NetworkBattleReceiver.ReplayOperationType type)
+        {
+            if (OnRemoveLatestOperationJsonData != null)
+                OnRemoveLatestOperationJsonData(type);
+        }
+
         private static VfxBase CallSkillHandlers(Func<SkillProcessor, VfxBase> handlers, SkillProcessor processor)
         {
             if (handlers == null)

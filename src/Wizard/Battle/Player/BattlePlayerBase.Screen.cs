@@ -235,12 +235,12 @@ namespace Wizard.Battle.Player
             Bp = IsFirst ? bonus.BattleStartFirstPlayerTurnBp : bonus.BattleStartSecondPlayerTurnBp;
         }
 
-        /// <summary>Adds (or with a negative count spends) BP; it never drops below 0.</summary>
-        public VfxBase AddBp(int count, BattleCardBase ownerCard = null)
+        /// <summary>Adds (or with a negative count spends) BP; it never drops below 0. isNotify: the change is reported.</summary>
+        public VfxBase AddBp(int count, BattleCardBase ownerCard = null, bool isNotify = true)
         {
             int before = Bp;
             Bp = Math.Max(0, Bp + count);
-            if (OnAddBp != null && Bp != before)
+            if (isNotify && OnAddBp != null && Bp != before)
             {
                 OnAddBp(Bp - before, IsPlayer, ownerCard);
             }
