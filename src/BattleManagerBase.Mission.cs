@@ -13,6 +13,8 @@ public abstract partial class BattleManagerBase
 	{
 		private readonly Dictionary<string, int> _values = new Dictionary<string, int>();
 
+		private readonly Dictionary<string, string> _originalTargets = new Dictionary<string, string>();
+
 		public MissionNecessaryInformation()
 		{
 		}
@@ -32,6 +34,7 @@ public abstract partial class BattleManagerBase
 				{
 					JsonData value = parameter[key];
 					_values[key] = (value != null && (value.IsInt || value.IsLong || value.IsDouble || value.IsString)) ? value.ToInt() : 0;
+					_originalTargets[key] = value != null ? value.ToString() : string.Empty;
 				}
 			}
 			else if (parameter.IsArray)
@@ -39,11 +42,18 @@ public abstract partial class BattleManagerBase
 				for (int i = 0; i < parameter.Count; i++)
 				{
 					_values[parameter[i].ToString()] = 0;
+					_originalTargets[parameter[i].ToString()] = string.Empty;
 				}
 			}
 		}
 
 		public IEnumerable<string> Names { get { return _values.Keys; } }
+
+		/// <summary>The names the server asked for with the values it gave, as it gave them (a recovery records them).</summary>
+		public Dictionary<string, string> GetOriginalTargetDictionary()
+		{
+			return new Dictionary<string, string>(_originalTargets);
+		}
 
 		/// <summary>Adds to a value the server asked for; names it did not ask for are not kept.</summary>
 		public void Add(string name, int amount)

@@ -54,7 +54,7 @@ public partial class DataMgr
 	/// <summary>
 	/// A special battle's overrides of the usual effects; Id 0 is no special battle.
 	/// </summary>
-	public class SpecialBattleSetting
+	public partial class SpecialBattleSetting
 	{
 		public string Id = "0";
 		public bool IsVsEffectOverride;

@@ -51,14 +51,14 @@ namespace Wizard
         #region 演出設定
         public override void StartFieldSetEffect(Vector3 pos)
         {
-            GameMgr.GetIns().GetEffectMgr().Start(Wizard.EffectMgr.EffectType.CMN_FIELD_SET_1005, pos);
+            GameMgr.GetIns().GetEffectMgr().Start(global::EffectMgr.EffectType.CMN_FIELD_SET_1005, pos);
         }
 
         public override void StartFieldTapEffect(int areaId, Vector3 pos)
         {
             base.StartFieldTapEffect(areaId, pos);
 
-            GameMgr.GetIns().GetEffectMgr().Start(Wizard.EffectMgr.EffectType.CMN_FIELD_TAP_1005_1, pos);
+            GameMgr.GetIns().GetEffectMgr().Start(global::EffectMgr.EffectType.CMN_FIELD_TAP_1005_1, pos);
         }
         #endregion
         /// <summary>

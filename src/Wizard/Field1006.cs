@@ -60,7 +60,7 @@ namespace Wizard
         #region 演出設定
         public override void StartFieldSetEffect(Vector3 pos)
         {
-            GameMgr.GetIns().GetEffectMgr().Start(Wizard.EffectMgr.EffectType.CMN_FIELD_SET_1006, pos);
+            GameMgr.GetIns().GetEffectMgr().Start(global::EffectMgr.EffectType.CMN_FIELD_SET_1006, pos);
         }
 
         public override void StartFieldTapEffect(int areaId, Vector3 pos)
@@ -68,7 +68,7 @@ namespace Wizard
             base.StartFieldTapEffect(areaId, pos);
 
             // This stage plays the same tap effect whatever the areaId.
-            GameMgr.GetIns().GetEffectMgr().Start(Wizard.EffectMgr.EffectType.CMN_FIELD_TAP_1006_1, pos);
+            GameMgr.GetIns().GetEffectMgr().Start(global::EffectMgr.EffectType.CMN_FIELD_TAP_1006_1, pos);
         }
         #endregion
         /// <summary>

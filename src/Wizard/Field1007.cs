@@ -44,7 +44,7 @@ namespace Wizard
         #region 演出設定
         public override void StartFieldSetEffect(Vector3 pos)
         {
-            GameMgr.GetIns().GetEffectMgr().Start(Wizard.EffectMgr.EffectType.CMN_FIELD_SET_1007, pos);
+            GameMgr.GetIns().GetEffectMgr().Start(global::EffectMgr.EffectType.CMN_FIELD_SET_1007, pos);
         }
 
         public override void StartFieldTapEffect(int areaId, Vector3 pos)
@@ -55,10 +55,10 @@ namespace Wizard
             switch (areaId)
             {
                 case 1:
-                    GameMgr.GetIns().GetEffectMgr().Start(Wizard.EffectMgr.EffectType.CMN_FIELD_TAP_1007_1, pos);
+                    GameMgr.GetIns().GetEffectMgr().Start(global::EffectMgr.EffectType.CMN_FIELD_TAP_1007_1, pos);
                     break;
                 case 2:
-                    GameMgr.GetIns().GetEffectMgr().Start(Wizard.EffectMgr.EffectType.CMN_FIELD_TAP_1007_2, pos);
+                    GameMgr.GetIns().GetEffectMgr().Start(global::EffectMgr.EffectType.CMN_FIELD_TAP_1007_2, pos);
                     break;
             }
         }

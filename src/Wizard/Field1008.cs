@@ -103,14 +103,14 @@ namespace Wizard
         #region 演出設定
         public override void StartFieldSetEffect(Vector3 pos)
         {
-            GameMgr.GetIns().GetEffectMgr().Start(Wizard.EffectMgr.EffectType.CMN_FIELD_SET_1008, pos);
+            GameMgr.GetIns().GetEffectMgr().Start(global::EffectMgr.EffectType.CMN_FIELD_SET_1008, pos);
         }
 
         public override void StartFieldTapEffect(int areaId, Vector3 pos)
         {
             base.StartFieldTapEffect(areaId, pos);
             // Only areaId 1 has its own effect on this stage.
-            if (areaId == 1) GameMgr.GetIns().GetEffectMgr().Start(Wizard.EffectMgr.EffectType.CMN_FIELD_TAP_1008_1, pos);
+            if (areaId == 1) GameMgr.GetIns().GetEffectMgr().Start(global::EffectMgr.EffectType.CMN_FIELD_TAP_1008_1, pos);
         }
         #endregion
         /// <summary>

@@ -49,7 +49,7 @@ namespace Wizard
 						this.Setup(fileName, criSeName, () => position, waitTime, layer);
 					}
 
-					public LoadAndPlayEffectVfx(string fileName, string criSeName, System.Func<Vector3> getPosition, float waitTime, int layer = -1)
+					public LoadAndPlayEffectVfx(string fileName, string criSeName, System.Func<Vector3> getPosition, float waitTime = 0f, int layer = -1)
 					{
 						this.Setup(fileName, criSeName, getPosition, waitTime, layer);
 					}

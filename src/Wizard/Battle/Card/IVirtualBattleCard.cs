@@ -1,9 +1,9 @@
 using Cute;
 using UnityEngine;
-using Wizard.Battle.Card.Parameter;
-using Wizard.Battle.Exp;
-using Wizard.Battle.FirstTurn;
-using Wizard.Battle.Modifier;
+// using Wizard.Battle.Card.Parameter; (no such namespace; nothing here used it)
+// using Wizard.Battle.Exp; (no such namespace; nothing here used it)
+// using Wizard.Battle.FirstTurn; (no such namespace; nothing here used it)
+// using Wizard.Battle.Modifier; (no such namespace; nothing here used it)
 using Wizard.Battle.Parameter;
 
 namespace Wizard.Battle.Card

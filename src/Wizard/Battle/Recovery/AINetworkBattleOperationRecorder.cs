@@ -1,6 +1,6 @@
 using Wizard.Battle.View.Vfx;
-using BossRushBattlePreview;
-using DataMgr;
+// using BossRushBattlePreview; (no such namespace; nothing here used it)
+using static DataMgr;
 using LitJson;
 using System;
 using System.Collections.Generic;

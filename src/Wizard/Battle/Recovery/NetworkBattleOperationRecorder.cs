@@ -1,6 +1,6 @@
 namespace Wizard.Battle.Recovery
 {
-    using DataMgr;
+    using static DataMgr;
     using LitJson;
     using System;
     using System.Collections.Generic;

@@ -469,7 +469,7 @@ namespace Wizard.Battle.Touch {
 		/// </summary>
 		/// <param name="nextTouchProcessor">次の入力処理</param>
 		/// <returns>当演出の</returns>
-		protected VfxBase CreateCanNotTouchCardVfxEnd( ITouchProcessor nextTouchProcessor ) {
+		protected VfxBase CreateCanNotTouchCardVfxEnd( ITouchProcessor nextTouchProcessor = null ) {
 			return InstantVfx.Create( () => {
 				if ( _canNotTouchCardVfx != null ) {
 					_canNotTouchCardVfx.End( false );

@@ -1331,7 +1331,7 @@ namespace Wizard.Battle.View
         /// <summary>
         /// Alertを表示する
         /// </summary>
-        public void ShowAlert(PanelMgr.BattleAlertType AlertType, bool isClass, string text = null)
+        public void ShowAlert(PanelMgr.BattleAlertType AlertType, bool isClass = false, string text = null)
         {
             PanelMgr.ShowAlert(AlertType, isClass, text);
         }

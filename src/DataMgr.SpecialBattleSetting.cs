@@ -1,0 +1,20 @@
+public partial class DataMgr
+{
+	public partial class SpecialBattleSetting
+	{
+		/// <summary>The skills given to the player's leader, as the start answer wrote them.</summary>
+		public string PlayerAttachSkillText { get { return PlayerAttachSkill; } }
+
+		public string EnemyAttachSkillText { get { return EnemyAttachSkill; } }
+
+		/// <summary>The max life the player's leader starts the battle with.</summary>
+		public int PlayerStartMaxLife { get { return PlayerMaxLife; } }
+
+		/// <summary>The enemy's leader starts at its full life, so its start life is its max.</summary>
+		public int EnemyStartMaxLife { get { return EnemyStartLife; } }
+
+		public string IdOverrideInBattleLogText { get { return IdOverrideInBattleLog; } }
+
+		public string TokenDrawEffectOverrideText { get { return PlayerTokenDrawEffectOverride; } }
+	}
+}
