@@ -1,5 +1,5 @@
 using Cute;
-using Cute.Net;
+// using Cute.Net;  (no such namespace; nothing here used it)
 using static Cute.NetworkTask;
 
 using System;
@@ -10,9 +10,9 @@ using Wizard.Battle;
 using Wizard.Battle.Recovery;
 using Wizard.Battle.View;
 using Wizard.Battle.View.Vfx;
-using Wizard.Server;
-using static Wizard.Define;
-using static Wizard.ServerMaintenance;
+// using Wizard.Server;  (no such namespace; nothing here used it)
+// using static Wizard.Define;  (no such type; nothing here used it)
+// using static Wizard.ServerMaintenance;  (no such type; nothing here used it)
 using CardInfo = GameMgr.UseCardDetailInfo;
 using CardInfoList = System.Collections.Generic.List<GameMgr.UseCardDetailInfo>;
 using Data = Wizard.Data;
