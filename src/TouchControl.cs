@@ -10,7 +10,7 @@ using Wizard.Battle.View.Vfx;
 /// one. Touches can be turned off (the opponent is acting, recovery), and a gesture in progress can
 /// be ended from outside (turn end, disconnection).
 /// </summary>
-public class TouchControl
+public partial class TouchControl
 {
     protected readonly BattleManagerBase _battleMgr;
     protected readonly BattleCamera _battleCamera;
@@ -78,7 +78,7 @@ public class TouchControl
     /// <summary>Starts handling a gesture with the processor (when touches are on and none is running).</summary>
     public VfxBase StartTouchProcessor(ITouchProcessor processor, BattleCardBase hitCard = null)
     {
-        if (processor == null || !CanStartTouch() || _touchProcessor != null)
+        if (processor == null || !CanStartTouch() || !IsFeasible(processor) || _touchProcessor != null)
             return NullVfx.GetInstance();
         _touchProcessor = processor;
         _hitCard = hitCard;
@@ -116,7 +116,7 @@ public class TouchControl
     /// </summary>
     public void RegisterTouchProcessor(ITouchProcessor processor)
     {
-        if (processor == null || !CanStartTouch())
+        if (processor == null || !CanStartTouch() || !IsFeasible(processor))
             return;
         _touchProcessor = null;
         _battleMgr.VfxMgr.RegisterSequentialVfx(StartTouchProcessor(processor, _hitCard));
@@ -128,7 +128,7 @@ public class TouchControl
         var gameMgr = GameMgr.GetIns();
         var inputMgr = gameMgr != null ? gameMgr.GetInputMgr() : null;
         var selectSkills = card.EvolutionSkills.Where(s => s.IsUserSelectType).ToList();
-        return new EvolutionSimpleProcessor(_battleMgr, card, inputMgr, selectSkills);
+        return new EvolutionSimpleProcessor(_battleMgr, card, inputMgr, selectSkills, CreateSkillTargetSelectTouchProcessorFunc(inputMgr));
     }
 
     /// <summary>The touches are left (the phase ends): the gesture in progress is dropped and no new one starts until touches are turned on.</summary>

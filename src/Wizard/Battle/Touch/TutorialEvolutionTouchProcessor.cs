@@ -2,6 +2,7 @@ using System.Collections.Generic;
 using Wizard.Battle.Resource;
 using Wizard.Battle.Tutorial;
 using Wizard.Battle.View;
+using Wizard.Battle.View.Vfx;
 
 namespace Wizard.Battle.Touch {
 	// チュートリアル 進化起動の処理
