@@ -480,6 +480,13 @@ namespace Game.Tests
             var targets = burst.Skills.Single().GetSelectableCards(new BattlePlayerPair(player, enemy), new SkillConditionCheckerOption()).ToList();
             Assert.Equal(new[] { scarecrow }, targets);
             Assert.Contains(goblin, enemy.InPlayCards);
+
+            // Crystallize: short of the cost, the card plays as its amulet for the fixed cost.
+            int pp = player.Pp;
+            Assert.True(pp < 6);
+            mgr.OperateMgr.PlayCard(GiveToHand(player, 100111120), true);
+            Assert.Equal(pp - 1, player.Pp);
+            Assert.Contains(player.InPlayCards, c => c.BaseParameter.CardId == 900111010 && c.TransformInfo.Type == BattleCardBase.TransformType.Crystallize);
         }
 
         [Fact]
