@@ -7,6 +7,8 @@ public partial class ArenaData
 {
 	public JsonData SealedMyPageResponseJson { get; private set; }
 
+	public Wizard.SealedMyPageResponseData SealedMyPageResponseData { get; private set; } = new Wizard.SealedMyPageResponseData(null);
+
 	/// <summary>
 	/// Keeps the answer's "sealed_info" (null when the answer has none: no sealed event open).
 	/// </summary>
@@ -16,5 +18,6 @@ public partial class ArenaData
 		SealedMyPageResponseJson = data != null && data.IsObject && data.TryGetValue("sealed_info", out sealedInfo) && sealedInfo != null && sealedInfo.IsObject
 			? sealedInfo
 			: null;
+		SealedMyPageResponseData = new Wizard.SealedMyPageResponseData(SealedMyPageResponseJson);
 	}
 }
