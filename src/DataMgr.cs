@@ -1,3 +1,4 @@
+using System.Linq;
 using System.Collections.Generic;
 using Wizard;
 
@@ -224,6 +225,12 @@ public partial class DataMgr
 			}
 		}
 		return cards;
+	}
+
+	//! The ids of the cards held (with isIncludingSpotCard, lent spot cards too).
+	public List<int> GetPossessionCardIdList(bool isIncludingSpotCard)
+	{
+		return GetUserOwnCardData(isIncludingSpotCard).Where(pair => pair.Value > 0).Select(pair => pair.Key).OrderBy(id => id).ToList();
 	}
 
 	//! A card's count after it was made, destroyed or got.

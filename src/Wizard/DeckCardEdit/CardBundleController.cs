@@ -6,16 +6,34 @@ using UnityEngine;
 
 namespace Wizard.DeckCardEdit
 {
-    /// <summary>One card shown by a card bundle: the card and its object on screen.</summary>
+    /// <summary>
+    /// One card shown by a card bundle: the card, its object on screen and the copies shown on it
+    /// (held, and spot copies lent).
+    /// </summary>
     public class CardObject
     {
         public int CardId { get; private set; }
-        public GameObject Obj { get; set; }
+        public GameObject CardObj { get; set; }
+        public int MainCardNum { get; set; }
+        public int SubCardNum { get; set; }
 
         public CardObject(int cardId, GameObject obj = null)
         {
             CardId = cardId;
-            Obj = obj;
+            CardObj = obj;
+        }
+
+        //! The card's picture back on its own material (after a greyed or highlighted look).
+        public void ResetMaterial()
+        {
+            if (CardObj == null)
+            {
+                return;
+            }
+            foreach (UIWidget widget in CardObj.GetComponentsInChildren<UIWidget>(true))
+            {
+                widget.color = Color.white;
+            }
         }
     }
 

@@ -1,0 +1,24 @@
+using Wizard;
+using UnityEngine;
+
+/// <summary>
+/// Makes the object of one card of a card list: a card plate (CardListTemplate) that knows its
+/// card and shows its name and stats.
+/// </summary>
+public class CardCreator
+{
+	public GameObject Create(int cardId, Transform parent, CardMaster.CardMasterId cardMasterId = CardMaster.CardMasterId.Default)
+	{
+		GameObject obj = new GameObject(cardId.ToString());
+		obj.transform.parent = parent;
+		obj.transform.localScale = Vector3.one;
+		CardListTemplate template = obj.AddComponent<CardListTemplate>();
+		template.SetId(cardId);
+		var data = new UIBase_CardManager.CardObjData(obj, cardId, cardMasterId);
+		template._nameLabel.text = data.Names ?? string.Empty;
+		template._costLabel.text = data.Cost ?? string.Empty;
+		template._atkLabel.text = data.Atks ?? string.Empty;
+		template._lifeLabel.text = data.lifes ?? string.Empty;
+		return obj;
+	}
+}
