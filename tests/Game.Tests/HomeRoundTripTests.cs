@@ -228,5 +228,15 @@ namespace Game.Tests
             Assert.Same(settings, ui.NowOpenDialog);
             Assert.NotNull(settings.GetComponentInChildren<Wizard.Dialog.Setting.SettingBase>(true));
         }
+
+        [Fact]
+        public void CardList_OpensFromUIManager_OnTheCardsHeld()
+        {
+            UIManager ui = UIManager.GetInstance();
+            ui.ChangeViewScene(UIManager.ViewScene.CardAllList);
+            RunFramesUntil(() => ui.IsCurrentScene(UIManager.ViewScene.CardAllList) && ui.GetUiBaseOfCurrentScene().GetComponentsInChildren<CardListTemplate>().Length > 0);
+            CardListTemplate[] shown = ui.GetUiBaseOfCurrentScene().GetComponentsInChildren<CardListTemplate>();
+            Assert.Equal(new[] { CARD_ID, OTHER_CARD_ID }, shown.Select(c => c.Id).OrderBy(id => id).ToArray());
+        }
     }
 }
