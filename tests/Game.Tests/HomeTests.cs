@@ -8,11 +8,9 @@ using Xunit;
 namespace Game.Tests
 {
     /// <summary>
-    /// Home, decks and cards, shop and events. The rules the screens rest on run here; the jobs
-    /// that go through the server stand-in (deck saved with DeckUpdateTask, card create/destroy
-    /// through CardMake, a card pack opened with PackOpenTask, a crystal purchase ending unpaid)
-    /// wait for BaseTask, DeckData and UIManager to enter the build (see the README's left-out
-    /// list).
+    /// Home, decks and cards: the rules the screens rest on (server times, shop notices, the drum
+    /// roll, my-rotation periods). The jobs that go through the server stand-in and UIManager are
+    /// in HomeRoundTripTests.cs.
     /// </summary>
     public class HomeTests
     {
