@@ -21,6 +21,9 @@ public partial class BattleManagerBase
     /// <summary>The layer of cut-in effects (played cards waiting in the play queue in watch mode).</summary>
     public GameObject CutInContainer { get; set; }
 
+    /// <summary>The damage numbers shown so far (each new one is drawn above the earlier ones).</summary>
+    public int DamageCount { get; set; }
+
     /// <summary>The battle's UI.</summary>
     public GameObject BtlContainer { get; set; }
 }

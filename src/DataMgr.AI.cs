@@ -46,7 +46,7 @@ public partial class DataMgr
 		SetCurrentEnemyDeckDataFromAIDeck(enemyClassId, m_EnemyAIDifficulty, setting.LogicLevel, m_EnemyAIMaxLife, setting.DeckId, setting.StyleId, setting.EmoteId, setting.UseInnerEmote, enemyAiId);
 	}
 
-	public void SetCurrentEnemyDeckDataFromAIDeck(int classId, int difficulty, int logicLevel, int maxLife, int deckId, int styleId, int emoteId, bool useInnerEmote, int enemyAiId = -1, List<int> playerSkillCardIds = null)
+	public void SetCurrentEnemyDeckDataFromAIDeck(int classId, int difficulty, int logicLevel, int maxLife, int deckId, int styleId, int emoteId = -1, bool useInnerEmote = false, int enemyAiId = -1, List<int> playerSkillCardIds = null)
 	{
 		m_EnemyAIDifficulty = difficulty;
 		m_EnemyAILogicLevel = logicLevel;

@@ -74,6 +74,8 @@ public partial class DataMgr
 		public string PlayerTokenDrawEffectOverride = string.Empty;
 		public string PlayerSpecialTokenDrawEffectOverride = string.Empty;
 		public int ResultSkip;
+		//! The card ids (comma-separated in BanishEffectOverride) whose banish effect is replaced.
+		public List<string> BanishEffectOverRideIds { get { return new List<string>(BanishEffectOverride.Split(new[] { ',' }, System.StringSplitOptions.RemoveEmptyEntries)); } }
 	}
 
 	/// <summary>

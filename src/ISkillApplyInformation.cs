@@ -76,6 +76,11 @@ public interface ISkillApplyInformation
     List<BuffInfo> NotBeAttackedInfoList { get; }
     bool IsShortageDeckWin { get; }
     bool IsSkillCantAtkAll { get; }
+    /// <summary>A skill keeps the card from attacking followers / the leader.</summary>
+    bool IsSkillCantAtkUnit { get; }
+    bool IsSkillCantAtkClass { get; }
+    /// <summary>The effect that takes down the card's protection shown on the board (as it leaves play).</summary>
+    VfxBase CreateVfxSkillProtection();
     bool IsUntouchable { get; }
     bool IsIndependent { get; }
     bool IsDamageCutProtection { get; }

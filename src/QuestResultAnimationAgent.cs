@@ -47,7 +47,7 @@ public class QuestResultAnimationAgent : ResultAnimationAgent
 		battleResultControl.MainPanel.alpha = 1f;
 		yield return new WaitForSeconds(6f / 60f);
 		// This is shown right after the first delay, before the title animates, for every outcome.
-		battleResultControl.SetBackGroundNeedBattlePoint(isShow: true);
+		battleResultControl.SetBackGroundNeedBattlePoint(true);
 		if (battleResultControl.IsDraw)
 		{
 			TweenAlpha.Begin(battleResultControl.TitleDraw.gameObject, 12f / 60f, 1f);

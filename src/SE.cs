@@ -253,6 +253,8 @@ public class Se
 		SYS_UNUSE_SMALLRESOURCE,
 		LOGIN_BONUS_EFFECT_LARGE,
 		LOGIN_BONUS_EFFECT_NORMAL,
+		SYS_SKILL_POP,
+		SYS_SKILL_CLOSE,
     }
 
     CriAtomSource m_SeAudioSource;

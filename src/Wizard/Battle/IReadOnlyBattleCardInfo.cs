@@ -7,6 +7,21 @@ namespace Wizard.Battle
     /// </summary>
     public interface IReadOnlyBattleCardInfo
     {
+        /// <summary>The card's earth rite ran (its destroy voice is the earth rite one).</summary>
+        bool IsExecutedEarthRite { get; }
+
+        /// <summary>A leader's skill keeps this card's fanfare from activating.</summary>
+        bool IsCantActivateFanfare { get; }
+
+        /// <summary>Which fixed-use (accelerate/crystallize) cost the card was played with (-1: none).</summary>
+        int ExecutedFixedUseCostIndex { get; }
+
+        bool HasUnionBurst { get; }
+
+        bool HasSkyboundArt { get; }
+
+        bool HasSuperSkyboundArt { get; }
+
         bool IsPlayer { get; }
 
         int Index { get; }

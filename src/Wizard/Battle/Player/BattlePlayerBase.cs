@@ -440,7 +440,7 @@ namespace Wizard.Battle.Player
         /// </summary>
         public event Action<List<BattleCardBase>> OnUpdateHandCardsPlayability;
 
-        public VfxBase UpdateHandCardsPlayability(bool isForce)
+        public VfxBase UpdateHandCardsPlayability(bool isForce = false)
         {
             if (OnUpdateHandCardsPlayability != null)
                 OnUpdateHandCardsPlayability(_hand.Where(CanPlay).ToList());

@@ -12,7 +12,7 @@ namespace Wizard.Battle.View
 		/// プレイしたときのボイス。fixedUseCostIndex は確定使用したコストの番号、voiceIndex は同じ場面の何番目のボイスか。
 		/// ボイスがなければ null。
 		/// </summary>
-		VoiceAndWaitTime GetPlayVoice(IReadOnlyBattleCardInfo cardInfo, BattlePlayerReadOnlyInfoPair playerInfoPair, int fixedUseCostIndex, int voiceIndex);
+		VoiceAndWaitTime GetPlayVoice(IReadOnlyBattleCardInfo cardInfo, BattlePlayerReadOnlyInfoPair playerInfoPair, int fixedUseCostIndex, int voiceIndex = 0);
 
 		/// <summary>進化したときのボイス</summary>
 		VoiceAndWaitTime GetEvolutionVoice();

@@ -26,3 +26,4 @@ namespace Wizard.Battle.Status { }
 namespace Wizard.Battle.View.Voice { }
 namespace Wizard.Game.Utility { }
 namespace Wizard.GeneralUi.View { }
+namespace Wizard.Battle.View.Popup { }

@@ -34,7 +34,7 @@ namespace Wizard.Battle.View
 		/// プレイしたときのボイス。確定使用したコストがあればその番号のボイス (足りなければ最後)、
 		/// なければ voiceIndex 番目 (一巡したら先頭から)。
 		/// </summary>
-		public VoiceAndWaitTime GetPlayVoice(IReadOnlyBattleCardInfo cardInfo, BattlePlayerReadOnlyInfoPair playerInfoPair, int fixedUseCostIndex, int voiceIndex)
+		public VoiceAndWaitTime GetPlayVoice(IReadOnlyBattleCardInfo cardInfo, BattlePlayerReadOnlyInfoPair playerInfoPair, int fixedUseCostIndex, int voiceIndex = 0)
 		{
 			if (_playVoices.Count == 0)
 			{

@@ -50,5 +50,67 @@ namespace Wizard.Battle.View.Vfx
 				}
 			}, effect, _resourceMgr);
 		}
+
+		/// <summary>
+		/// The move of the effect object: it starts at the start position (the side's deck holder
+		/// for the moves from the deck) and, for the moving kinds, goes to the target over the
+		/// time; the other kinds appear at the target.
+		/// </summary>
+		protected VfxBase CreateStartTweenVfx(EffectMgr.MoveType moveType, EffectMgr.TargetType targetType, Func<Vector3> startPosition, float time, bool isPlayer, IBattleCardView targetCardView = null)
+		{
+			var effectObject = _effectObject;
+			return InstantVfx.Create(() =>
+			{
+				if (effectObject == null)
+				{
+					return;
+				}
+				var battleMgr = BattleManagerBase.GetIns();
+				var deck = isPlayer ? battleMgr.CardHolder : battleMgr.ECardHolder;
+				bool fromDeck = moveType == EffectMgr.MoveType.LINEAR_FROM_DECK || moveType == EffectMgr.MoveType.SKIP_WAIT_75_FROM_DECK;
+				var start = fromDeck && deck != null ? deck.transform.position : startPosition != null ? startPosition() : Vector3.zero;
+				var target = targetCardView != null && targetCardView.GameObject != null ? targetCardView.Transform.position : _getTargetPositionFunc != null ? _getTargetPositionFunc() : start;
+				switch (moveType)
+				{
+					case EffectMgr.MoveType.LINEAR:
+					case EffectMgr.MoveType.LINEAR_REF:
+					case EffectMgr.MoveType.LINEAR_LOOK:
+					case EffectMgr.MoveType.LINEAR_WAIT_75:
+					case EffectMgr.MoveType.LINEAR_FROM_DECK:
+					case EffectMgr.MoveType.PARABOLA:
+					case EffectMgr.MoveType.HOMING:
+					case EffectMgr.MoveType.HOMING_WAIT:
+					case EffectMgr.MoveType.ARC:
+						effectObject.transform.position = start;
+						iTween.MoveTo(effectObject, iTween.Hash("position", target, "time", time, "easetype", iTween.EaseType.linear));
+						break;
+					case EffectMgr.MoveType.REVERSE:
+					case EffectMgr.MoveType.REVERSE_CLASS:
+						effectObject.transform.position = target;
+						iTween.MoveTo(effectObject, iTween.Hash("position", start, "time", time, "easetype", iTween.EaseType.linear));
+						break;
+					case EffectMgr.MoveType.SKIP_TO_DECK:
+						effectObject.transform.position = deck != null ? deck.transform.position : target;
+						break;
+					default:
+						effectObject.transform.position = target;
+						break;
+				}
+			});
+		}
+
+		/// <summary>The step after the move: the moving kinds end at the target (the tween is stopped there).</summary>
+		protected VfxBase CreateAnimationAfterVfx(EffectMgr.MoveType moveType)
+		{
+			var effectObject = _effectObject;
+			return InstantVfx.Create(() =>
+			{
+				if (effectObject != null && moveType != EffectMgr.MoveType.NONE && _getTargetPositionFunc != null && moveType != EffectMgr.MoveType.REVERSE && moveType != EffectMgr.MoveType.REVERSE_CLASS)
+				{
+					iTween.Stop(effectObject);
+					effectObject.transform.position = _getTargetPositionFunc();
+				}
+			});
+		}
 	}
 }
