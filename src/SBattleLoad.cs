@@ -112,6 +112,7 @@ public class SBattleLoad : MonoBehaviour
 		battleMgr.ECardHolder = m_ECardHolder;
 		battleMgr.ChoiceCardHolder = m_ChoiceCardHolder;
 		battleMgr.EvolveCardHolder = m_EvolveCardHolder;
+		battleMgr.SetupBattleViews(CreateStatusPanel<PlayerStatusPanelControl>("PlayerStatusPanel"), CreateStatusPanel<EnemyStatusPanelControl>("EnemyStatusPanel"), CreateUIParts());
 		isLoadEnd = true;
 	}
 
@@ -196,5 +197,62 @@ public class SBattleLoad : MonoBehaviour
 			return;
 		}
 		BattleManagerBase.GetIns().Update(Time.deltaTime);
+	}
+	/// <summary>
+	/// シーンのプレハブが持つ、各プレイヤーのステータスパネル (墓地・デッキのアイコン、EP、PP の欄)
+	/// </summary>
+	private GameObject CreateStatusPanel<T>(string name) where T : Component
+	{
+		var panel = new GameObject(name);
+		panel.AddComponent<T>();
+		ScenePart<UISprite>(panel, "AnchorL/StatusPanel/GraveIcon");
+		ScenePart<UISprite>(panel, "AnchorL/StatusPanel/DeckIcon");
+		ScenePart<UISprite>(panel, "AnchorL/StatusPanel");
+		ScenePart(panel, "AnchorB/EpPanel/EpIcon");
+		ScenePart(panel, "AnchorB/PPPanel");
+		return panel;
+	}
+
+	/// <summary>
+	/// シーンのプレハブが持つ、手札と場の並び、墓地と消滅の置き場、選択勇者ボタン。UI の親を返す
+	/// </summary>
+	private GameObject CreateUIParts()
+	{
+		foreach (var grid in new[] { "HandDeck", "FieldCard", "EHandDeck", "EFieldCard" })
+		{
+			ScenePart<UIGrid>(m_BtlContainer, grid);
+		}
+		foreach (var place in new[] { "PlayerCemetery", "PlayerBanish", "EnemyCemetery", "EnemyBanish" })
+		{
+			ScenePart(m_BtlUIContainer, place);
+		}
+		ScenePart<PlayerChoiceBraveButtonUI>(m_BtlUIContainer, "PlayerChoiceBraveBtn");
+		ScenePart<UIWidget>(m_BtlUIContainer, "EnemyChoiceBraveBtn");
+		ScenePart<EnemyChoiceBraveButtonUI>(m_BtlUIContainer, "EnemyChoiceBraveBtn");
+		return m_BtlUIContainer;
+	}
+
+	/// <summary>root の下の path (名前を / で区切る) のオブジェクト。無い段は作る</summary>
+	private static GameObject ScenePart(GameObject root, string path)
+	{
+		var parent = root.transform;
+		foreach (var name in path.Split('/'))
+		{
+			var child = parent.Find(name);
+			if (child == null)
+			{
+				child = new GameObject(name).transform;
+				child.SetParent(parent, false);
+			}
+			parent = child;
+		}
+		return parent.gameObject;
+	}
+
+	private static T ScenePart<T>(GameObject root, string path) where T : Component
+	{
+		var part = ScenePart(root, path);
+		var component = part.GetComponent<T>();
+		return component != null ? component : part.AddComponent<T>();
 	}
 }

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using UnityEngine;
 using Wizard.Battle.Card;
 using Wizard.Battle.View.Vfx;
@@ -8,12 +9,83 @@ using Xunit;
 
 namespace Game.Tests
 {
-    // Note: the battle rules don't give cards and players their views yet (no
-    // BattleCardBase.BattleCardView, no BattlePlayerBase.BattleView), so a played card can't be
-    // followed from the hand view to the board here; this test runs the battle screen's effects
-    // through the battle in the player loop instead.
-    public class BattleScreenTests
+    public class BattleScreenTests : IDisposable
     {
+        private readonly string _resourcesRoot = Resources.ResourcesRoot;
+
+        public void Dispose()
+        {
+            BattleManagerBase.GetIns()?.DisposeBattleGameObj();
+            PlayerLoopRunner.Reset();
+            GameMgr.Destroy();
+            Resources.ResourcesRoot = _resourcesRoot;
+        }
+
+        /// <summary>
+        /// Boots the program as the player does (its managers, GameMgr), with the game's resources
+        /// (the card masters) read from src/, and sets up a solo battle against the AI played by
+        /// the AI on both sides.
+        /// </summary>
+        private static SingleBattleMgr BootAndSetUpSoloBattle()
+        {
+            PlayerLoopRunner.Reset();
+            Resources.ResourcesRoot = Path.GetDirectoryName(MasterDir());
+            var boot = new GameObject("Boot").AddComponent<Cute.BootSystem>();
+            Assert.True(PlayerLoopRunner.RunUntil(() => boot.IsBootFinished, 600));
+
+            var decks = CardBasePrm.LoadDeckMaster(CardBasePrm.LoadMaster());
+            var mgr = new SingleBattleMgr(20261214);
+            mgr.SetupEnemyAI();
+            var player = decks["practice_player_forest"];
+            var enemy = decks["practice_enemy_royal"];
+            mgr.SetupBattle(player.Clan, player.Cards, enemy.Clan, enemy.Cards, true);
+            mgr.AutoDecidePlayerMulligan = true;
+            mgr.SetAutoPlay(true);
+            return mgr;
+        }
+
+        /// <summary>
+        /// The program boots as in the player (its managers, GameMgr), then a solo battle against
+        /// the AI is shown on the battle scene: each side's hand and board views and every card's
+        /// view follow the battle. The player's first played follower leaves the hand's view for
+        /// the board's, and its play effect ends in the player loop.
+        /// </summary>
+        [Fact]
+        public void APlayedCardsViewGoesFromTheHandToTheBoardInThePlayerLoop()
+        {
+            var mgr = BootAndSetUpSoloBattle();
+            var battleLoad = new GameObject("BattleLoad").AddComponent<SBattleLoad>();
+            Assert.True(PlayerLoopRunner.RunUntil(() => battleLoad.isLoadEnd, 10));
+            var playerView = mgr.BattlePlayer.BattleView;
+            Assert.NotNull(playerView);
+            Assert.All(mgr.BattlePlayer.AllCards, c => Assert.NotNull(c.BattleCardView));
+
+            BattleCardBase played = null;
+            Transform parentInHand = null;
+            List<VfxBase> queuedBefore = null;
+            mgr.BattlePlayer.OnPlayCard += (card, original, isOpen) =>
+            {
+                if (played == null && card.IsUnit)
+                {
+                    played = card;
+                    parentInHand = card.BattleCardView.Transform.parent;
+                    queuedBefore = mgr.VfxMgr.GetVfxList<VfxBase>();
+                }
+            };
+            battleLoad.StartBattleScene();
+            Assert.True(PlayerLoopRunner.RunUntil(() => played != null, 6000));
+            Assert.Same(playerView.HandDeck.transform, parentInHand);
+            // The play's effect is queued on the battle's effects (with the play) and moves the view
+            // as it plays over frames.
+            var playVfx = mgr.VfxMgr.GetVfxList<VfxBase>().Except(queuedBefore).ToList();
+            Assert.NotEmpty(playVfx);
+            Assert.Contains(playVfx, v => !v.IsEnd);
+            Assert.True(PlayerLoopRunner.RunUntil(() => playVfx.All(v => v.IsEnd), 300));
+            Assert.Same(playerView.SetDeck.transform, played.BattleCardView.Transform.parent);
+            Assert.True(played.BattleCardView.GameObject.activeSelf);
+            Assert.True(played.IsInplay);
+        }
+
         private static string MasterDir()
         {
             var dir = AppContext.BaseDirectory;
@@ -33,18 +105,7 @@ namespace Game.Tests
         [Fact]
         public void BattleEffectsRunOverFramesInThePlayerLoopAndEnd()
         {
-            PlayerLoopRunner.Reset();
-            var cards = CardBasePrm.ParseMaster(File.ReadAllText(Path.Combine(MasterDir(), "battle_card_master.txt")));
-            var decks = CardBasePrm.ParseDeckMaster(File.ReadAllText(Path.Combine(MasterDir(), "battle_deck_master.txt")), cards);
-
-            var mgr = new SingleBattleMgr(20261214);
-            mgr.SetupEnemyAI();
-            var player = decks["practice_player_forest"];
-            var enemy = decks["practice_enemy_royal"];
-            mgr.SetupBattle(player.Clan, player.Cards, enemy.Clan, enemy.Cards, true);
-            mgr.AutoDecidePlayerMulligan = true;
-            mgr.SetAutoPlay(true);
-
+            var mgr = BootAndSetUpSoloBattle();
             var battleLoad = new GameObject("BattleLoad").AddComponent<SBattleLoad>();
             var loaded = false;
             battleLoad.OnEndWaitCallBack += () => loaded = true;
@@ -88,7 +149,6 @@ namespace Game.Tests
             Assert.True(PlayerLoopRunner.RunUntil(() => order.Count == 4, 5));
             Assert.Equal("after callback", order[3]);
             Assert.True(PlayerLoopRunner.RunUntil(() => mgr.CurrentTurn >= 2, 3000));
-            PlayerLoopRunner.Reset();
         }
     }
 }
