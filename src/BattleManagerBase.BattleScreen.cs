@@ -7,12 +7,12 @@ using Wizard.Battle.View.Vfx;
 /// <summary>
 /// The battle screen joined to the battle: once the battle scene has handed over its objects,
 /// each side gets its view (status, hand, play queue, board) and each card its view; drawn cards
-/// are put in their hand and join its view, and a card played from the hand leaves the hand's view for the board's
-/// (followers and amulets) or for the cemetery (spells) as its play effect.
+/// are put in their hand and join its view, and a card played from the hand plays its pick effect
+/// (its view leaves the hand for the board, or a spell's for the cemetery).
 /// </summary>
 public abstract partial class BattleManagerBase
 {
-    /// <summary>Seconds a card takes to move between the hand and the board.</summary>
+    /// <summary>Seconds a drawn card takes to join the hand.</summary>
     private const float VIEW_MOVE_TIME = 0.3f;
 
     public void SetupBattleViews(GameObject playerStatusPanel, GameObject enemyStatusPanel, GameObject uiContainer)
@@ -33,12 +33,12 @@ public abstract partial class BattleManagerBase
             foreach (var card in side.AllCards.Where(c => !c.IsClass))
             {
                 var played = card;
-                card.OnPlay += () => CreatePlayViewVfx(played);
+                card.OnPlay += () => played.VfxCreator.CreatePick();
             }
         }
     }
 
-    /// <summary>The card's view on an object of its own (a follower, amulet, spell or leader view).</summary>
+    /// <summary>The card's view (a follower, amulet, spell or leader view) on an object of its own.</summary>
     private IBattleCardView CreateBattleCardView(BattleCardBase card)
     {
         var cardObject = CreateBaseCardGameObject(card.BaseParameter, card.IsPlayer, card.Index);
@@ -50,10 +50,8 @@ public abstract partial class BattleManagerBase
             () => card.IsInHand || card.IsInplay, () => card.IsInHand && card.SelfBattlePlayer.CanPlay(card), () => card.IsOnMove,
             index => false, () => card.SelfBattlePlayer.CardOnPlay == card, () => card.CanAttack(), () => card.IsCantAttackClass,
             () => HandCardFrameEffectType.NONE);
-        IBattleCardView view = card.IsClass ? (card.IsPlayer ? new PlayerClassBattleCardView(info) : (IBattleCardView)new EnemyClassBattleCardView(info))
-            : card.IsUnit ? new UnitBattleCardView(info) : card.IsField ? new FieldBattleCardView(info) : (IBattleCardView)new SpellBattleCardView(info);
-        card.BattleCardView = view;
-        return view;
+        card.SetupView(info);
+        return card.BattleCardView;
     }
 
     /// <summary>The drawn cards show and join the hand's view.</summary>
@@ -71,29 +69,5 @@ public abstract partial class BattleManagerBase
                 side.BattleView.HandView.AddCardsToView(views, VIEW_MOVE_TIME);
             }),
             WaitVfx.Create(VIEW_MOVE_TIME));
-    }
-
-    /// <summary>
-    /// The played card leaves the hand's view; a follower or amulet is made ready on the board
-    /// and shown there once the board is rearranged, a spell goes to the cemetery.
-    /// </summary>
-    private VfxBase CreatePlayViewVfx(BattleCardBase card)
-    {
-        var view = card.BattleCardView;
-        var side = card.SelfBattlePlayer.BattleView;
-        var leave = InstantVfx.Create(() => side.HandView.RemoveCardFromView(view, VIEW_MOVE_TIME));
-        if (card.IsSpell)
-        {
-            return SequentialVfxPlayer.Create(leave, WaitVfx.Create(VIEW_MOVE_TIME), InstantVfx.Create(() => view.GameObject.SetActive(false)));
-        }
-        return SequentialVfxPlayer.Create(
-            leave,
-            new SummonCardPreperationVfx(card),
-            InstantVfx.Create(() =>
-            {
-                view.isHiddenFromInPlayView = false;
-                view.GameObject.SetActive(true);
-            }),
-            new DelaySetupVfx(() => side.InPlayView.OneTimeRearrangeInplay(VIEW_MOVE_TIME)));
     }
 }

@@ -1,14 +1,62 @@
 using System.Linq;
+using Wizard.Battle.Resource;
 using Wizard.Battle.View;
+using Wizard.Battle.View.Vfx;
 
 namespace Wizard.Battle.Card
 {
     /// <summary>
-    /// The card's view on the battle screen; null while the rules run without a screen.
+    /// The card's view on the battle screen and the maker of its effects; null while the rules run
+    /// without a screen.
     /// </summary>
     public partial class BattleCardBase
     {
         public IBattleCardView BattleCardView { get; set; }
+
+        public ICardVfxCreator VfxCreator { get; private set; }
+
+        /// <summary>The battle screen gives the card its view (on the object in the build info) and its effects' maker.</summary>
+        public void SetupView(BattleCardView.BuildInfo buildInfo, bool isNullView = false)
+        {
+            BattleCardView = CreateView(buildInfo, isNullView);
+            VfxCreator = CreateVfxCreator(IsPlayer, BattleCardView, isNullView);
+        }
+
+        /// <summary>The view of the card's kind: leader, follower, amulet or spell.</summary>
+        protected virtual IBattleCardView CreateView(BattleCardView.BuildInfo buildInfo, bool isNullView)
+        {
+            if (IsClass)
+            {
+                return IsPlayer ? new PlayerClassBattleCardView(buildInfo) : (IBattleCardView)new EnemyClassBattleCardView(buildInfo);
+            }
+            if (IsUnit)
+            {
+                return new UnitBattleCardView(buildInfo);
+            }
+            if (IsField)
+            {
+                return isNullView ? new NullFieldBattleCardView(buildInfo) : new FieldBattleCardView(buildInfo);
+            }
+            return new SpellBattleCardView(buildInfo);
+        }
+
+        protected virtual ICardVfxCreator CreateVfxCreator(bool isPlayer, IBattleCardView battleCardView, bool isNullView)
+        {
+            if (isNullView)
+            {
+                return NullCardVfxCreator.GetInstance();
+            }
+            var resourceMgr = _buildInfo.ResourceMgr as IBattleResourceMgr;
+            if (IsUnit)
+            {
+                return new UnitCardVfxCreator(isPlayer, this, battleCardView, resourceMgr);
+            }
+            if (IsSpell)
+            {
+                return new SpellCardVfxCreator(isPlayer, this, battleCardView, resourceMgr, () => SelfBattlePlayer.CardOnPlay == this);
+            }
+            return new CardVfxCreatorBase(isPlayer, this, battleCardView, resourceMgr);
+        }
 
         /// <summary>The card's earth rite ran (no earth rite skill sets it in these rules yet).</summary>
         public bool IsExecutedEarthRite { get; set; }
