@@ -7,8 +7,9 @@ using Wizard.Battle.View.Vfx;
 /// <summary>
 /// The battle screen joined to the battle: once the battle scene has handed over its objects,
 /// each side gets its view (status, hand, play queue, board) and each card its view; drawn cards
-/// are put in their hand and join its view, and a card played from the hand plays its pick effect
-/// (its view leaves the hand for the board, or a spell's for the cemetery).
+/// are put in their hand and join its view, a card played from the hand plays its pick effect
+/// (its view leaves the hand for the board, or a spell's for the cemetery), and a damaged card or
+/// leader shows the damage and its new life.
 /// </summary>
 public abstract partial class BattleManagerBase
 {
@@ -30,6 +31,8 @@ public abstract partial class BattleManagerBase
             view.HandView.AddCardsToView(side.HandCardList.Select(c => c.BattleCardView).ToList(), 0f);
             view.InPlayView.AddCardsToView(side.InPlayCards.Select(c => c.BattleCardView).ToList());
             side.OnDrawCards += (before, count, drawn, player, isOpen) => VfxMgr.RegisterSequentialVfx(CreateDrawViewVfx(player, drawn));
+            side.OnDamage += (targets, damaged, results) => VfxMgr.RegisterSequentialVfx(ParallelVfxPlayer.Create(targets.Zip(results, (card, result) =>
+                card.VfxCreator == null ? NullVfx.GetInstance() : card.VfxCreator.CreateDamage(result.Damage, card.Life, card.MaxLife, card.BaseMaxLife, result.IsReflectedDamage, false)).ToArray()));
             foreach (var card in side.AllCards.Where(c => !c.IsClass))
             {
                 var played = card;

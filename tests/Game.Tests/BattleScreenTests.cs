@@ -48,7 +48,8 @@ namespace Game.Tests
         /// The program boots as in the player (its managers, GameMgr), then a solo battle against
         /// the AI is shown on the battle scene: each side's hand and board views and every card's
         /// view follow the battle. The player's first played follower leaves the hand's view for
-        /// the board's, and its play effect ends in the player loop.
+        /// the board's, and its play effect ends in the player loop; a follower's life shows the hits
+        /// it takes.
         /// </summary>
         [Fact]
         public void APlayedCardsViewGoesFromTheHandToTheBoardInThePlayerLoop()
@@ -84,6 +85,15 @@ namespace Game.Tests
             Assert.Same(playerView.SetDeck.transform, played.BattleCardView.Transform.parent);
             Assert.True(played.BattleCardView.GameObject.activeSelf);
             Assert.True(played.IsInplay);
+
+            // The battle plays on: a follower that survives a hit shows its new life on its view.
+            BattleCardBase damaged = null;
+            Action<List<BattleCardBase>, List<BattleCardBase>, List<BattleCardBase.DamageResult>> onDamage = (targets, all, results) =>
+                damaged = damaged ?? targets.FirstOrDefault(c => c.IsUnit && c.IsInplay && c.Life > 0 && c.Life < c.MaxLife);
+            mgr.BattlePlayer.OnDamage += onDamage;
+            mgr.BattleEnemy.OnDamage += onDamage;
+            Assert.True(PlayerLoopRunner.RunUntil(() => damaged != null, 6000));
+            Assert.True(PlayerLoopRunner.RunUntil(() => damaged.BattleCardView.CardTemplate.LifeLabelTemp.text == damaged.Life.ToString(), 300));
         }
 
         private static string MasterDir()
