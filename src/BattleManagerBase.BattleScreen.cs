@@ -16,6 +16,20 @@ public abstract partial class BattleManagerBase
     /// <summary>Seconds a drawn card takes to join the hand.</summary>
     private const float VIEW_MOVE_TIME = 0.3f;
 
+    /// <summary>
+    /// A battle the program made for the battle scene (GameMgr.CreateBattleMgr) is set up from the
+    /// decks and classes the program chose for both sides; who goes first is the special battle's
+    /// setting, else drawn.
+    /// </summary>
+    public void SetupBattleFromData(DataMgr data)
+    {
+        var master = Wizard.CardMaster.GetInstanceForBattle();
+        System.Func<List<int>, List<CardBasePrm>> deck = ids => ids.Select(id => master.GetCardParameterFromId(id) as CardBasePrm).Where(c => c != null).ToList();
+        var isFirst = data.SpecialBattleSettingInfo.IsPlayerFirstTurn ?? Random.Next(2) == 0;
+        SetupBattle((CardBasePrm.ClanType)data.GetPlayerClassId(), deck(data.GetCurrentDeckData()),
+            (CardBasePrm.ClanType)data.GetEnemyClassId(), deck(data.GetCurrentEnemyDeckData()), isFirst);
+    }
+
     public void SetupBattleViews(GameObject playerStatusPanel, GameObject enemyStatusPanel, GameObject uiContainer)
     {
         foreach (var side in new[] { (BattlePlayerBase)BattlePlayer, BattleEnemy })

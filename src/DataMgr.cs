@@ -260,6 +260,11 @@ public partial class DataMgr
 		_currentEnemyDeckData = new List<int>(cardIdList);
 	}
 
+	public List<int> GetCurrentEnemyDeckData()
+	{
+		return _currentEnemyDeckData;
+	}
+
 	public void SetSelectDeckId(int deckId)
 	{
 		_selectDeckId = deckId;

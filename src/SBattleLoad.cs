@@ -83,17 +83,24 @@ public class SBattleLoad : MonoBehaviour
 	}
 
 	/// <summary>
-	/// バトルマネージャが作られ、両プレイヤーが揃うまで待ち、このシーンのカメラと入れ物をバトルマネージャに渡す
+	/// バトルマネージャが作られるのを待ち (プログラムが選んだデッキがあればそれで対戦を準備する)、両プレイヤーが揃ったら
+	/// このシーンのカメラと入れ物をバトルマネージャに渡し、両陣営とカードのビューを作る
 	/// </summary>
 	private IEnumerator Load()
 	{
-		while (BattleManagerBase.GetIns() == null
-			|| BattleManagerBase.GetIns().BattlePlayer == null
-			|| BattleManagerBase.GetIns().BattleEnemy == null)
+		while (BattleManagerBase.GetIns() == null)
 		{
 			yield return null;
 		}
 		var battleMgr = BattleManagerBase.GetIns();
+		if (battleMgr.BattlePlayer == null && GameMgr.GetIns() != null && GameMgr.GetIns().GetDataMgr().GetCurrentDeckData().Count > 0)
+		{
+			battleMgr.SetupBattleFromData(GameMgr.GetIns().GetDataMgr());
+		}
+		while (battleMgr.BattlePlayer == null || battleMgr.BattleEnemy == null)
+		{
+			yield return null;
+		}
 		battleMgr.SBattleLoad = this;
 		battleMgr.Camera = m_BattleCamera;
 		battleMgr.Battle3DContainer = m_Battle3DContainer;
