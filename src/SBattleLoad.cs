@@ -5,7 +5,7 @@ using UnityEngine;
 /// <summary>
 /// バトルシーンの読み込みと進行
 /// バトルマネージャが作られて対戦の準備ができるのを待って読み込み完了とし、
-/// StartBattleScene の後は毎フレーム、バトルマネージャを経過時間で進める (演出の再生とフェーズの進行)。
+/// StartBattleScene の後は毎フレーム、バトルマネージャを経過時間で進め (演出の再生とフェーズの進行)、決着がつけばリザルト画面を始める。
 /// </summary>
 public class SBattleLoad : MonoBehaviour
 {
@@ -67,6 +67,9 @@ public class SBattleLoad : MonoBehaviour
 	public GameObject m_ECardHolder;
 	public GameObject m_ChoiceCardHolder;
 	public GameObject m_EvolveCardHolder;
+
+	/// <summary>バトルのリザルト画面 (決着がついたら始める)</summary>
+	public BattleResultUIController m_BattleResultUI;
 
 	/// <summary>読み込みが終わったか</summary>
 	public bool isLoadEnd { get; private set; }
@@ -203,7 +206,13 @@ public class SBattleLoad : MonoBehaviour
 		{
 			return;
 		}
-		BattleManagerBase.GetIns().Update(Time.deltaTime);
+		var battleMgr = BattleManagerBase.GetIns();
+		battleMgr.Update(Time.deltaTime);
+		// 決着がついて結果のフェーズに入ったら、リザルト画面を勝敗で始める
+		if (battleMgr.IsBattleEnd && battleMgr.GetCurrentPhase() is Wizard.Battle.Phase.IResultPhase && !m_BattleResultUI.IsResultOn)
+		{
+			m_BattleResultUI.StartUI(battleMgr.BattleResult == BattleManagerBase.BATTLE_RESULT_TYPE.WIN, m_BattleCamera);
+		}
 	}
 	/// <summary>
 	/// シーンのプレハブが持つ、各プレイヤーのステータスパネル (墓地・デッキのアイコン、EP、PP の欄)

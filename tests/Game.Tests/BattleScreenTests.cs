@@ -94,6 +94,11 @@ namespace Game.Tests
             mgr.BattleEnemy.OnDamage += onDamage;
             Assert.True(PlayerLoopRunner.RunUntil(() => damaged != null, 6000));
             Assert.True(PlayerLoopRunner.RunUntil(() => damaged.BattleCardView.CardTemplate.LifeLabelTemp.text == damaged.Life.ToString(), 300));
+
+            // At the end the battle scene starts the result screen with the outcome.
+            Assert.True(PlayerLoopRunner.RunUntil(() => battleLoad.m_BattleResultUI.IsResultOn, 20000));
+            Assert.True(mgr.IsBattleEnd);
+            Assert.True(battleLoad.m_BattleResultUI.gameObject.activeSelf);
         }
 
         private static string MasterDir()
