@@ -1,6 +1,6 @@
 using UnityEngine;
 using LitJson;
-using static Wizard.Data;
+using Wizard; using static Wizard.Data;
 
 public static class BattleSceneChangeUtility  {
 
