@@ -74,6 +74,8 @@ public partial class DataMgr
 		public string PlayerTokenDrawEffectOverride = string.Empty;
 		public string PlayerSpecialTokenDrawEffectOverride = string.Empty;
 		public int ResultSkip;
+		//! The card ids (comma-separated in BanishEffectOverride) whose banish effect is replaced.
+		public List<string> BanishEffectOverRideIds { get { return new List<string>(BanishEffectOverride.Split(new[] { ',' }, System.StringSplitOptions.RemoveEmptyEntries)); } }
 	}
 
 	/// <summary>
@@ -256,6 +258,11 @@ public partial class DataMgr
 	public void SetCurrentEnemyDeckData(List<int> cardIdList)
 	{
 		_currentEnemyDeckData = new List<int>(cardIdList);
+	}
+
+	public List<int> GetCurrentEnemyDeckData()
+	{
+		return _currentEnemyDeckData;
 	}
 
 	public void SetSelectDeckId(int deckId)

@@ -256,6 +256,8 @@ public class Se
 
 		SYS_TARGET_MOVE,
 		SYS_SCREEN_SHAKE,
+		SYS_SKILL_POP,
+		SYS_SKILL_CLOSE,
     }
 
     CriAtomSource m_SeAudioSource;
