@@ -37,6 +37,12 @@ public static class ActionExtension
 		}
 	}
 
+	/// <summary>The function's result, or the type's default when there is no function.</summary>
+	public static TResult Call<T, TResult>(this Func<T, TResult> func, T arg)
+	{
+		return func != null ? func(arg) : default(TResult);
+	}
+
 	public static void Call<T1, T2, T3, T4>(this Action<T1, T2, T3, T4> action, T1 arg1, T2 arg2, T3 arg3, T4 arg4)
 	{
 		if (action != null)

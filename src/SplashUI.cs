@@ -7,6 +7,7 @@ using static Wizard.ToolboxGame;
 public class SplashUI : UIBase
 {
     private static Cute.SceneManager SceneManager { get { return Cute.Toolbox.SceneManager; } }
+    private static UIManager UIManager { get { return Wizard.ToolboxGame.UIManager; } }
     [SerializeField]
     private UITexture DortedorLogo;
 

@@ -67,7 +67,7 @@ public class StoryChapterData
 	public ChapterClearStatus ClearStatus { get; private set; }
 	public bool IsReleased { get; private set; }
 	public bool IsLocked { get; private set; }
-	public bool IsNotReleasedDisplayChapter { get; private set; }
+	public bool IsNotReleasedDisplayChapter { get; set; }
 	public bool IsBranchChapter { get; private set; }
 	public string SelectionDisplayPosition { get; private set; }
 	public string SelectionTextId { get; private set; }
@@ -109,6 +109,8 @@ public class StoryChapterData
 	public bool IsCleared => ClearStatus == ChapterClearStatus.Cleared;
 	public bool IsPlayedChapter => ClearStatus != ChapterClearStatus.NotCleared;
 	public bool IsExistNextChapter => !string.IsNullOrEmpty(NextChapterId);
+	/// <summary>The next chapter ids: a chapter that branches names each branch, comma separated.</summary>
+	public string[] NextChapterSplitted => IsExistNextChapter ? NextChapterId.Split(',') : new string[0];
 	public bool ExistsBattle => BattleSettingDatas.Count > 0;
 	public bool IsDoBattle => ExistsBattle && !IsSkipBattle;
 	public bool ExistsSubChapter => SubChapterDatas.Count > 0;

@@ -2,7 +2,7 @@ using UnityEngine;
 
 
 using Wizard;
-using Asset;
+// using Asset;  (no such namespace; nothing here used it)
 
 
 

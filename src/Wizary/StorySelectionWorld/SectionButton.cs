@@ -1,7 +1,7 @@
 using System;
 using UnityEngine;
 using Wizard;
-using static Wizard.Data;
+// using Wizard.Data;  (Data is a class: SystemText here is Wizard.SystemText's static Get)
 using Cute;
 
 namespace Wizary.StorySelectionWorld

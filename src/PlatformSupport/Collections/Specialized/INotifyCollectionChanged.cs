@@ -1,3 +1,4 @@
+using System.Collections.Specialized;
 namespace PlatformSupport.Collections.Specialized
 {
 	public interface INotifyCollectionChanged

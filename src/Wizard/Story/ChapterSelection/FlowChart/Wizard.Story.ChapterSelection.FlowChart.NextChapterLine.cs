@@ -170,7 +170,7 @@ namespace Wizard.Story.ChapterSelection.FlowChart
 				{
 					// When the centre target is unlocked, the trunk fill runs into the cross
 					// piece. For length 1 that is min(60 + 12 + 2, 156) = 74.
-					this._firstLine.SetInsideDimensions(24, Mathf.Min((float)(180 * (this._lineLength - 1) + 60 + this.HALF_LINE_TEXTURE_WIDTH + 2), (float)(180 * this._lineLength - 24)));
+					this._firstLine.SetInsideDimensions(24, (int)Mathf.Min((float)(180 * (this._lineLength - 1) + 60 + this.HALF_LINE_TEXTURE_WIDTH + 2), (float)(180 * this._lineLength - 24)));
 				}
 				this._extraLine.SetActive(true);
 				this._extraLine.SetRawPivot(UIWidget.Pivot.Bottom);
@@ -180,7 +180,7 @@ namespace Wizard.Story.ChapterSelection.FlowChart
 				// The extra line fills what is left of the span above the cross. For length 1 that
 				// is 180 - (60 + 24) = 96.
 				this._extraLine.SetDimensions(24, 180 * this._lineLength - (this._firstLine.Height + this._secondLine.Height));
-				this._extraLine.SetInsideDimensions(24, 180 * this._lineLength - this._firstLine.Height - (float)this.HALF_LINE_TEXTURE_WIDTH);
+				this._extraLine.SetInsideDimensions(24, (int)(180 * this._lineLength - this._firstLine.Height - (float)this.HALF_LINE_TEXTURE_WIDTH));
 				break;
 			case NextChapterLine.LineType.OneToThreeLine:
 			{
@@ -192,7 +192,7 @@ namespace Wizard.Story.ChapterSelection.FlowChart
 				// The trunk fill is extended when any of the three targets is unlocked.
 				if (!flag2 || !flag || !flag3)
 				{
-					this._firstLine.SetInsideDimensions(this._firstLine.Width, this._firstLine.Height + (float)this.HALF_LINE_TEXTURE_WIDTH + 2f);
+					this._firstLine.SetInsideDimensions(this._firstLine.Width, (int)(this._firstLine.Height + (float)this.HALF_LINE_TEXTURE_WIDTH + 2f));
 				}
 				this._extraLine.SetActive(true);
 				this._extraLine.SetRawPivot(UIWidget.Pivot.Bottom);
@@ -322,7 +322,7 @@ namespace Wizard.Story.ChapterSelection.FlowChart
 		private void SetHightBeforeNode()
 		{
 			int height = 60 + 180 * (this._lineLength - 1);
-			this._firstLine.SetDimensions(24, Mathf.Min((float)height, (float)(180 * this._lineLength - 24)));
+			this._firstLine.SetDimensions(24, (int)Mathf.Min((float)height, (float)(180 * this._lineLength - 24)));
 			this._secondLine.SetDimensions(24, 24);
 			this._secondLine.SetPos(0f, Mathf.Min((float)(180 * this._lineLength - 24), this._firstLine.Height));
 		}

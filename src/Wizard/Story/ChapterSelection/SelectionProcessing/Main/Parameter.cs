@@ -71,7 +71,7 @@ namespace Wizard.Story.ChapterSelection.SelectionProcessing.Main
         /// UnlockedSelections and ReplayChapterIndex are passed straight on to
         /// SelectedStoryInfo.SetOtherInfo when the story starts.
         /// </summary>
-        public Parameter(MonoBehaviour coroutineObject, CommonPrefabContainer commonPrefabContainer, ScenarioSummary scenarioSummary, SelectedStoryInfo selectedStoryInfo, StoryChapterData chapterData, int releasedChapterNum, string[] unlockedSelections, int? replayChapterIndex)
+        public Parameter(MonoBehaviour coroutineObject, CommonPrefabContainer commonPrefabContainer, ScenarioSummary scenarioSummary, SelectedStoryInfo selectedStoryInfo, StoryChapterData chapterData, int releasedChapterNum, string[] unlockedSelections, int? replayChapterIndex = null)
         {
             CoroutineObject                 = coroutineObject;
             CommonPrefabContainer           = commonPrefabContainer;
