@@ -99,11 +99,20 @@ namespace GameServer
 					["back_ground_id"] = section.Key,
 					["is_new"] = section.All(ch => StoryStatusOf(c.User, ch.StoryId) == STORY_NOT_CLEARED),
 					["story_type_overwrite"] = 1,
-					["chapter_select_type"] = 1,
+					["chapter_select_type"] = 2,
 					["is_play_another_end_appearance_animation"] = false,
 				});
 			}
-			return new JsonObject { ["section_list"] = list };
+			// One world holds every section; its panel and title are named after the first world.
+			JsonObject world = new JsonObject
+			{
+				["title_text_id"] = "story_world_title_01",
+				["panel_image_name"] = "story_world_01",
+				["ribbon_text"] = "",
+				["is_complete"] = list.All(s => (bool)s["is_finished"]),
+				["section_list"] = list.DeepClone(),
+			};
+			return new JsonObject { ["section_list"] = list, ["world_list"] = new JsonObject { ["1"] = world } };
 		}
 
 		/// <summary>

@@ -81,7 +81,7 @@ namespace UnityEngine
 
         // ---- components ----
         [ThreadStatic] static int s_fillDepth;
-        const int MaxFillDepth = 3;
+        const int MaxFillDepth = 6;
 
         public T AddComponent<T>() where T : Component { return (T)AddComponent(typeof(T)); }
         public Component AddComponent(Type componentType)
@@ -158,13 +158,25 @@ namespace UnityEngine
             {
                 var ft = f.FieldType;
                 bool isGo = ft == typeof(GameObject);
-                if (!isGo && (!typeof(Component).IsAssignableFrom(ft) || ft.IsAbstract)) continue;
+                if (!isGo && ft.IsAbstract && typeof(Component).IsAssignableFrom(ft)) ft = NamedKind(ft, f.Name);
+                if (!isGo && (ft == null || !typeof(Component).IsAssignableFrom(ft) || ft.IsAbstract)) continue;
                 if (!ReferenceEquals(f.GetValue(c), null)) continue;
                 var child = new GameObject(f.Name);
                 child.m_transform.SetParent(c.m_gameObject.m_transform, false);
                 if (isGo) f.SetValue(c, child);
                 else f.SetValue(c, child.AddComponentInternal(ft, true));
             }
+        }
+
+        // An abstract field holds the one kind whose name begins with the field's first word (_nullStagingPrefab: NullBackgroundStaging).
+        internal static Type NamedKind(Type ft, string field)
+        {
+            var word = field.TrimStart('_').Split(new[] { '_' }, StringSplitOptions.RemoveEmptyEntries).FirstOrDefault() ?? "";
+            int i = 1; while (i < word.Length && !char.IsUpper(word[i])) i++;
+            word = word.Substring(0, i);
+            if (word.Length < 2) return null;
+            var kinds = ft.Assembly.GetTypes().Where(t => !t.IsAbstract && ft.IsAssignableFrom(t) && t.Name.StartsWith(word, StringComparison.OrdinalIgnoreCase)).ToArray();
+            return kinds.Length == 1 ? kinds[0] : null;
         }
 
         public T GetComponent<T>() { return (T)(object)GetComponent(typeof(T)); }
