@@ -257,6 +257,9 @@ public class Se
 		LOGIN_BONUS_EFFECT_NORMAL,
 		WIN001,
 		LOGIN001,
+
+		SYS_TARGET_MOVE,
+		SYS_SCREEN_SHAKE,
     }
 
     CriAtomSource m_SeAudioSource;

@@ -111,7 +111,7 @@ namespace Game.Tests
         /// and after the last line the end processing reports the chapter cleared and goes back to
         /// the chapter selection.
         /// </summary>
-        [Fact(Skip = "Waits for the start part's boot (GameMgr's UI containers and the answers of blank prefab copies); passes on top of it")]
+        [Fact]
         public void ChapterFromTheChapterSelection_PlaysItsScenario_ToItsEndProcessing()
         {
             var server = new GameServer.Server();
