@@ -15,7 +15,7 @@ public class UIScrollView : MonoBehaviour
     public DragEffect dragEffect = DragEffect.MomentumAndSpring;
     public bool restrictWithinPanel = true;
     public float scrollWheelFactor = 0.25f;
-    [System.NonSerialized] public UIProgressBar horizontalScrollBar;
+    public UIProgressBar horizontalScrollBar;
     [System.NonSerialized] public UIProgressBar verticalScrollBar;
     public Vector2 customMovement = new Vector2(1f, 0f);
     public UIWidget.Pivot contentPivot = UIWidget.Pivot.TopLeft;

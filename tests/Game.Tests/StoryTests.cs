@@ -96,6 +96,23 @@ namespace Game.Tests
             then();
         }
 
+        // Clicks the object at the path (its end) every half second of frames until done.
+        private static bool ClickUntil(string path, Func<bool> done)
+        {
+            int frames = 0;
+            return RunFramesUntil(() =>
+            {
+                if (frames++ % 15 == 0)
+                {
+                    Transform target = UnityEngine.Object.FindObjectsOfType<Transform>()
+                        .FirstOrDefault(t => t.gameObject.activeInHierarchy && (t.parent != null ? t.parent.name + "/" + t.name : t.name) == path);
+                    if (target != null)
+                        target.gameObject.SendMessage("OnClick");
+                }
+                return done();
+            });
+        }
+
         private static string LabelText(string name)
         {
             UILabel label = UnityEngine.Object.FindObjectsOfType<UILabel>().FirstOrDefault(x => x.gameObject.activeInHierarchy && x.name == name);
@@ -103,26 +120,29 @@ namespace Game.Tests
         }
 
         /// <summary>
-        /// The program boots and signs in with the server stand-in; the story's sections and the
-        /// chapters of section 1 come from the server, and the chapter selection's last step
-        /// (StoryStarter) starts chapter 1 (no battle): the server is told, UIManager opens the
-        /// scenario screen and its player plays the shipped scenario (Resources/Story, Storylang):
-        /// each message shows in the message window's labels, a click on the reading area moves on,
-        /// and after the last line the end processing reports the chapter cleared and goes back to
-        /// the chapter selection.
+        /// The program boots and signs in with the server stand-in; the story opens on its world
+        /// selection (as the home screen's story card opens it), a click on the world and one on
+        /// section 1 open the section's chapter selection with the chapters the server gives, and
+        /// the selection's last step (StoryStarter) starts chapter 1 (no battle): the server is
+        /// told, UIManager opens the scenario screen and its player plays the shipped scenario
+        /// (Resources/Story, Storylang): each message shows in the message window's labels, a click
+        /// on the reading area moves on, and after the last line the end processing reports the
+        /// chapter cleared and goes back to the chapter selection.
         /// </summary>
         [Fact]
-        public void ChapterFromTheChapterSelection_PlaysItsScenario_ToItsEndProcessing()
+        public void Story_OpensToAChapter_WhoseScenarioPlaysToItsEndProcessing()
         {
             var server = new GameServer.Server();
             string oldUrl = Environment.GetEnvironmentVariable(CustomPreference.ENV_APPLICATION_SERVER_URL);
             string oldResources = Resources.ResourcesRoot;
+            string oldRoot = Application.DataRoot;
             try
             {
                 server.Start(GameServer.Server.FreePort());
                 Environment.SetEnvironmentVariable(CustomPreference.ENV_APPLICATION_SERVER_URL, server.BaseUrl);
                 PlayerLoopRunner.Reset();
-                PlayerPrefs.DeleteAll();
+                Application.DataRoot = Path.Combine(Path.GetTempPath(), "story-" + Guid.NewGuid().ToString("N"));
+                PlayerPrefs.Reload();
                 string dir = AppContext.BaseDirectory;
                 while (!Directory.Exists(Path.Combine(dir, "src", "Resources")))
                     dir = Path.GetDirectoryName(dir);
@@ -136,20 +156,21 @@ namespace Game.Tests
                 Toolbox.NetworkManager.StartCoroutine(certification.Login());
                 Assert.True(RunFramesUntil(() => certification.IsLoginDone));
 
-                // As the home screen's story card does, then the sections and the chapters.
+                // The story opens as the home screen's story card opens it; a world, then a section
+                // is chosen, and the section's chapter selection opens with its chapters.
                 UIManager ui = UIManager.GetInstance();
                 var info = new Wizard.Story.SelectedStoryInfo(Wizard.Story.StoryEntranceType.AllStory);
                 Data.SelectedStoryInfo = info;
-                var sectionTask = new StorySectionTask(info);
-                ui.StartCoroutine(Toolbox.NetworkManager.Connect(sectionTask));
-                Assert.True(RunFramesUntil(() => sectionTask.IsResultSuccess));
-                info.SetSection(Data.StoryWorldDataManager.FindSectionData(1));
-                bool loaded = false;
-                ui.StartCoroutine(Then(Wizard.Story.ChapterSelection.StoryChapterSelectionUtility.StoryInfoTaskCoroutine(info), () => loaded = true));
-                Assert.True(RunFramesUntil(() => loaded));
+                Data.StoryInfo.ChapterDataList = null;
+                ui.ChangeViewScene(UIManager.ViewScene.StorySelectionWorld);
+                Assert.True(ClickUntil("world_1/_button", () => GameObject.Find("section_1") != null));
+                Assert.True(ClickUntil("section_1/_button", () => ui.GetCurrentScene() == UIManager.ViewScene.StoryChapterSelectionFlowChart));
+                Assert.Equal(1, info.SectionId);
+                Assert.True(RunFramesUntil(() => Data.StoryInfo.ChapterDataList != null && Data.StoryInfo.ChapterDataList.Count > 0));
                 StoryChapterData chapter = Data.StoryInfo.ChapterDataList.First(x => x.ChapterId == "1");
                 Assert.False(chapter.IsDoBattle);
 
+                // Chapter 1 is chosen: the selection's last step starts it.
                 var container = new GameObject("CommonPrefabContainer").AddComponent<Wizard.Story.ChapterSelection.CommonPrefabContainer>();
                 var param = new Parameter(ui, container, new ScenarioSummary(info.SectionId, info.SectionClassId), info, chapter, 0, new string[0]);
                 param.IsPlayVoice = false;
@@ -185,6 +206,8 @@ namespace Game.Tests
                 GameMgr.Destroy();
                 Data.SelectedStoryInfo = null;
                 Resources.ResourcesRoot = oldResources;
+                Application.DataRoot = oldRoot;
+                PlayerPrefs.Reload();
                 Environment.SetEnvironmentVariable(CustomPreference.ENV_APPLICATION_SERVER_URL, oldUrl);
                 server.Stop();
             }
