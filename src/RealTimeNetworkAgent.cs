@@ -26,8 +26,8 @@ public partial class RealTimeNetworkAgent : MonoBehaviour
         Prepared = 50,
         GameStart = 60,
         Disconnected = 80,
-        RoomReady = 90,
-        Room = 100,
+        RoomReady = 44,
+        Room = 45,
     };
 
     public enum EmitCategory

@@ -21,7 +21,8 @@ namespace GameServer
 	/// a client that names none is paired with the first one waiting. "InitBattle" and
 	/// "InitRoomBattle" answer "Matched" once two are in; two "Loaded" answer "BattleStart". Room
 	/// messages join the room by its battleId and go to the others. Every other message goes to the
-	/// opponent and the watchers, numbered playSeq per receiver, and is kept for watching and replays.
+	/// opponent, numbered playSeq per receiver, and is kept for watching and replays: a watcher polls
+	/// "Watch" and reads it as a playlist. "InitNetwork" is answered at once.
 	/// </summary>
 	public partial class RealtimeServer
 	{
@@ -282,8 +283,9 @@ namespace GameServer
 			List<(Client, JsonObject)> sends = new List<(Client, JsonObject)>();
 			lock (gate)
 			{
-				if (JoinUris.Contains(uri)) Join(c, msg, uri, sends);
-				else if (uri == "Watch") Watch(c, msg, sends);
+				if (uri == "InitNetwork") sends.Add((c, new JsonObject { [RECEIVE_URI] = uri }));
+				else if (JoinUris.Contains(uri)) Join(c, msg, uri, sends);
+				else if (uri == "InitWatch" || uri == "Watch") Watch(c, msg, uri, sends);
 				else if (uri == "Loaded") Loaded(c, sends);
 				else if (c.Match != null) Relay(c, msg, sends);
 			}
@@ -367,19 +369,55 @@ namespace GameServer
 			return info;
 		}
 
-		/// <summary>A watcher gets what was relayed so far as a resume, then each message as it comes.</summary>
-		private void Watch(Client c, JsonObject msg, List<(Client, JsonObject)> sends)
+		/// <summary>
+		/// A watcher asks by polling. "InitWatch" is answered with the leave counts; each "Watch"
+		/// with each seat's state (200 in the room, 400 once the battle started), the players'
+		/// info once the battle is on, and the relayed messages after its wSeq as the playlist,
+		/// each numbered seq with its sender's vid.
+		/// </summary>
+		private void Watch(Client c, JsonObject msg, string uri, List<(Client, JsonObject)> sends)
 		{
 			string id = S(msg["battleId"]) ?? S(msg["bid"]) ?? c.QueryBattleId;
-			Match m;
-			if (!matches.TryGetValue(id ?? "", out m)) return;
-			c.Watcher = true;
-			c.Match = m;
-			m.Watchers.Add(c);
-			JsonArray resume = new JsonArray();
-			foreach (string json in m.Relayed) resume.Add(JsonNode.Parse(json));
-			sends.Add((c, new JsonObject { [RECEIVE_URI] = "Resume", ["resume"] = resume }));
-			c.PlaySeq = m.Relayed.Count;
+			Match m = c.Match;
+			if (m == null && !matches.TryGetValue(id ?? "", out m)) return;
+			if (!c.Watcher)
+			{
+				c.Watcher = true;
+				c.Match = m;
+				m.Watchers.Add(c);
+			}
+			JsonObject answer = new JsonObject { [RECEIVE_URI] = uri };
+			if (uri == "InitWatch")
+			{
+				answer["leaveCount"] = new JsonArray(0, 0);
+				answer["waitTime"] = 0;
+				sends.Add((c, answer));
+				return;
+			}
+			JsonObject roomInfo = new JsonObject();
+			foreach (Client p in m.Players) roomInfo[p.ViewerId.ToString()] = m.Started ? 400 : 200;
+			answer["roomInfo"] = roomInfo;
+			answer["battleNum"] = m.Started ? 1 : 0;
+			if (m.Started)
+			{
+				JsonArray infos = new JsonArray();
+				foreach (Client p in m.Players) infos.Add((PlayerInfo(p.ViewerId) ?? new JsonObject()).DeepClone());
+				answer["uinfoList"] = infos;
+				answer["fieldId"] = m.FieldId;
+				answer["seed"] = m.Seed;
+				answer["firstTurn"] = m.Players.Count > 0 ? m.Players[0].ViewerId : 0;
+			}
+			int from;
+			int.TryParse(S(msg["wSeq"]), out from);
+			JsonArray playlist = new JsonArray();
+			for (int i = Math.Max(0, from); i < m.Relayed.Count; i++)
+			{
+				JsonObject entry = (JsonObject)JsonNode.Parse(m.Relayed[i]);
+				entry["seq"] = i + 1;
+				playlist.Add(entry);
+			}
+			answer["playlist"] = playlist;
+			sends.Add((c, answer));
 		}
 
 		private void Relay(Client c, JsonObject msg, List<(Client, JsonObject)> sends)
@@ -391,8 +429,10 @@ namespace GameServer
 			msg.Remove("uuid");
 			JsonObject kept = (JsonObject)msg.DeepClone();
 			kept[PLAY_SEQ] = m.Relayed.Count + 1;
+			kept["vid"] = c.ViewerId;
 			m.Relayed.Add(kept.ToJsonString());
-			foreach (Client to in m.Players.Concat(m.Watchers))
+			// Watchers read the relayed messages by polling "Watch".
+			foreach (Client to in m.Players)
 			{
 				if (to == c) continue;
 				JsonObject copy = (JsonObject)msg.DeepClone();
@@ -419,7 +459,7 @@ namespace GameServer
 			Client o;
 			lock (gate)
 			{
-				o = Opponent(c);
+				o = c.Watcher ? null : Opponent(c);
 				if (c.Match != null)
 				{
 					c.Match.Watchers.Remove(c);

@@ -33,6 +33,7 @@ namespace GameServer
 			{
 				int deckNo;
 				if (body != null && int.TryParse(S(body["deck_no"]), out deckNo)) lock (gate) matchDecks[viewerId] = deckNo;
+				if (path.StartsWith("open_room") || path.StartsWith("gathering_room")) return RoomMatching(viewerId, body != null ? S(body["room_id"]) : null);
 				return DoMatching(viewerId);
 			}
 			if (path.EndsWith("/create_room")) return CreateRoom(viewerId);
@@ -152,6 +153,18 @@ namespace GameServer
 				}
 				paired.Remove(viewerId);
 				return new JsonObject { ["matching_state"] = MATCHING_SUCCEEDED, ["battle_id"] = battleId, ["node_server_url"] = Url, ["retry_period"] = 1, ["timeout_period"] = 60 };
+			}
+		}
+
+		/// <summary>A room's battle: both seats are paired at once on the room's battle id (3007 the owner, 3004 the guest).</summary>
+		public JsonObject RoomMatching(int viewerId, string roomId)
+		{
+			lock (gate)
+			{
+				string id = RoomOf(viewerId, roomId);
+				if (id == null) return new JsonObject { ["matching_state"] = 5316 };
+				bool owner = rooms[id].Owner == viewerId;
+				return new JsonObject { ["matching_state"] = owner ? 3007 : MATCHING_SUCCEEDED, ["battle_id"] = rooms[id].BattleId, ["node_server_url"] = Url, ["retry_period"] = 1, ["timeout_period"] = 60 };
 			}
 		}
 

@@ -1,0 +1,318 @@
+using System;
+using System.Collections.Generic;
+using System.Diagnostics;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Runtime.Loader;
+using Cute;
+using UnityEngine;
+using Wizard;
+using Xunit;
+
+namespace Game.Tests
+{
+    /// <summary>
+    /// Online play against the server stand-in with two clients of the program in one process:
+    /// each client is the program loaded in its own assembly load context, so each has its own
+    /// engine, statics (Toolbox, GameMgr, the realtime agent, the battle) and player data. The
+    /// test steps both player loops in turn.
+    /// </summary>
+    [Collection("PlayerPrefs")]
+    public class OnlineTests : IDisposable
+    {
+        private readonly GameServer.Server _server = new GameServer.Server();
+        private readonly string _oldUrl = Environment.GetEnvironmentVariable(CustomPreference.ENV_APPLICATION_SERVER_URL);
+        private readonly string _dataDir = Path.Combine(Path.GetTempPath(), "online-tests-" + Guid.NewGuid().ToString("N"));
+
+        public OnlineTests()
+        {
+            int port = GameServer.Server.FreePort();
+            _server.Realtime = new GameServer.RealtimeServer();
+            _server.Realtime.UseUsersOf(_server);
+            _server.Realtime.Start(GameServer.Server.FreePort());
+            _server.Start(port);
+            Environment.SetEnvironmentVariable(CustomPreference.ENV_APPLICATION_SERVER_URL, _server.BaseUrl);
+        }
+
+        public void Dispose()
+        {
+            Environment.SetEnvironmentVariable(CustomPreference.ENV_APPLICATION_SERVER_URL, _oldUrl);
+            _server.Stop();
+            _server.Realtime.Stop();
+            try { Directory.Delete(_dataDir, true); } catch (IOException) { }
+        }
+
+        /// <summary>The program (Game, its stand-ins and this test assembly's client) loaded apart.</summary>
+        private sealed class ClientContext : AssemblyLoadContext
+        {
+            private static readonly string[] Own = { "Game", "Stubs", "Game.Tests", "LitJson", "MessagePack" };
+
+            public ClientContext(string name) : base(name) { }
+
+            protected override Assembly Load(AssemblyName name)
+            {
+                return Own.Contains(name.Name) ? LoadFromAssemblyPath(Path.Combine(AppContext.BaseDirectory, name.Name + ".dll")) : null;
+            }
+        }
+
+        private dynamic NewClient(string name)
+        {
+            var context = new ClientContext(name);
+            var type = context.LoadFromAssemblyPath(typeof(OnlineClient).Assembly.Location).GetType(typeof(OnlineClient).FullName);
+            dynamic client = Activator.CreateInstance(type, Path.Combine(_dataDir, name), SrcResources());
+            _clients.Add(client);
+            return client;
+        }
+
+        private static string SrcResources()
+        {
+            var dir = AppContext.BaseDirectory;
+            while (dir != null && !Directory.Exists(Path.Combine(dir, "src", "Resources", "Master")))
+                dir = Path.GetDirectoryName(dir);
+            Assert.NotNull(dir);
+            return Path.Combine(dir, "src", "Resources");
+        }
+
+        private readonly List<dynamic> _clients = new List<dynamic>();
+
+        private void StepUntil(Func<bool> done)
+        {
+            var watch = Stopwatch.StartNew();
+            while (!done() && watch.ElapsedMilliseconds < 20000)
+            {
+                foreach (var c in _clients)
+                    c.Step();
+                System.Threading.Thread.Sleep(1);
+            }
+            Assert.True(done(), "timed out: " + string.Join(" | ", _clients.Select(c => (string)c.State)));
+        }
+
+        [Fact]
+        public void TwoClientsMatchAndPlayTheFirstTurnsOfANetworkBattle()
+        {
+            dynamic a = NewClient("a"), b = NewClient("b");
+            a.Login();
+            b.Login();
+            StepUntil(() => a.IsLoggedIn && b.IsLoggedIn);
+
+            // Both ask the server to match with a shipped deck; the second is paired with the first.
+            a.StartMatching(1100);
+            StepUntil(() => a.MatchingState == 3003);
+            b.StartMatching(1101);
+            StepUntil(() => a.IsBattleStarted && b.IsBattleStarted);
+            Assert.Equal(a.BattleId, b.BattleId);
+            Assert.Equal(b.ViewerId, a.OpponentViewerId);
+            Assert.Equal(a.ViewerId, b.OpponentViewerId);
+            // One goes first (the first on the node); both battles hold the two decks.
+            Assert.NotEqual((bool)a.IsFirst, (bool)b.IsFirst);
+            Assert.Equal(1, a.PlayerClan);
+            Assert.Equal(2, a.EnemyClan);
+            Assert.Equal(2, b.PlayerClan);
+            Assert.Equal(1, b.EnemyClan);
+            dynamic first = a.IsFirst ? a : b, second = a.IsFirst ? b : a;
+
+            // Three turns each: the player whose turn it is plays a card when its play points
+            // allow; the card reaches the other's board as the enemy's. The turn end hands the
+            // turn over on both sides.
+            var plays = new Dictionary<object, int> { { first, 0 }, { second, 0 } };
+            for (int turn = 1; turn <= 6; turn++)
+            {
+                dynamic active = turn % 2 == 1 ? first : second, other = turn % 2 == 1 ? second : first;
+                int played = active.PlayFirstPlayableCard();
+                if (played != 0)
+                {
+                    StepUntil(() => other.EnemyInPlayIds.Contains(played));
+                    Assert.Contains(played, (List<int>)active.PlayerInPlayIds);
+                    plays[active]++;
+                }
+                active.EndTurn();
+                StepUntil(() => other.IsPlayerTurn && !active.IsPlayerTurn);
+            }
+            Assert.True(plays[first] > 0 && plays[second] > 0);
+            Assert.Equal(4, (int)first.PlayerTurnCount);
+            Assert.Equal(3, (int)second.PlayerTurnCount);
+
+            // The node kept what it relayed, in order, for watching and replays.
+            var relayed = _server.Realtime.Relayed((string)a.BattleId).Select(m => LitJson.JsonMapper.ToObject(m)["uri"].ToString()).ToList();
+            Assert.Equal(6, relayed.Count(u => u == "TurnEnd"));
+            Assert.Equal(plays[first] + plays[second], relayed.Count(u => u == "PlayActions"));
+        }
+    }
+
+    /// <summary>
+    /// One client of the program, run in its own load context: the account (Certification), the
+    /// matching task, the realtime agent, and the network battle that the program builds after
+    /// the server's BattleStart.
+    /// </summary>
+    public class OnlineClient
+    {
+        private readonly NetworkManager _manager;
+        private RealTimeNetworkBattleAgent _agent;
+        private NetworkBattleManagerBase _battle;
+
+        public bool IsLoggedIn { get; private set; }
+        public int MatchingState { get; private set; }
+        public string BattleId { get; private set; }
+        public bool IsBattleStarted { get { return _battle != null; } }
+
+        public OnlineClient(string dataDir, string resourcesDir)
+        {
+            PlayerLoopRunner.Reset();
+            Application.DataRoot = dataDir;
+            Resources.ResourcesRoot = resourcesDir;
+            // The sub UI container's prefab holds its camera (the stand-in's prefabs are blank).
+            Resources.PlaceholderFactory = (path, type) =>
+            {
+                if (!path.EndsWith("_SubUIContainer") || type != typeof(GameObject))
+                    return null;
+                var container = new GameObject("_SubUIContainer");
+                new GameObject("Camera").AddComponent<Camera>().transform.parent = container.transform;
+                container.SetActive(false);
+                return container;
+            };
+            var boot = new GameObject("Boot");
+            Toolbox.DeviceManager = boot.AddComponent<DeviceManager>();
+            _manager = boot.AddComponent<NetworkManager>();
+            boot.AddComponent<TaskManager>();
+            Certification.InitializeFileds();
+            PlayerPrefs.DeleteAll();
+            _manager.Certification();
+            GameMgr.CreateIns();
+            GameMgr.GetIns().CreateMgrIns(new GameObject("_Game"));
+            Global.IS_LOAD_ALLDONE = true;
+            Wizard.Battle.Card.CardBasePrm.LoadMaster();
+        }
+
+        public void Step()
+        {
+            PlayerLoopRunner.Step();
+            if (_battle != null)
+                _battle.Update(Time.deltaTime);
+        }
+
+        public int ViewerId { get { return Certification.ViewerId; } }
+
+        public void Login()
+        {
+            var certification = _manager._certification;
+            _manager.StartCoroutine(certification.Login());
+            _manager.StartCoroutine(Wait(() => certification.IsLoginDone, () => IsLoggedIn = certification.LoginResultCode == 1));
+        }
+
+        private static System.Collections.IEnumerator Wait(Func<bool> done, Action then)
+        {
+            while (!done())
+                yield return null;
+            then();
+        }
+
+        /// <summary>
+        /// Asks the server to match (do_matching) until it pairs this player, then joins the
+        /// battle on the realtime node: InitNetwork, InitBattle, Loaded once matched.
+        /// </summary>
+        public void StartMatching(int deckNo)
+        {
+            Data.CurrentFormat = Format.Rotation;
+            GameMgr.GetIns().GetDataMgr().m_BattleType = DataMgr.BattleType.FreeBattle;
+            _manager.StartCoroutine(Matching(deckNo));
+        }
+
+        private System.Collections.IEnumerator Matching(int deckNo)
+        {
+            int needInit = 1;
+            while (MatchingState != (int)global::Matching.DoMatchingResult.RC_BATTLE_MATCHING_SUCCEEDED)
+            {
+                var task = new FreeBattleDoMatchingTask();
+                task.SetParameter(deckNo, needInit, needInit == 1 ? 1 : 2);
+                needInit = 0;
+                bool done = false;
+                yield return _manager.Connect(task, r => done = true, r => done = true, c => done = true);
+                MatchingState = Data.DoMatchingDetail.data.matchingState;
+                if (MatchingState != (int)global::Matching.DoMatchingResult.RC_BATTLE_MATCHING_SUCCEEDED)
+                    yield return new WaitForSeconds(0.2f);
+            }
+            BattleId = Data.DoMatchingDetail.data.battleId;
+
+            // The turn-based manager's prefab carries the agent; the stand-in's prefabs are blank.
+            _agent = new GameObject("_TurnBaseManager").AddComponent<RealTimeNetworkBattleAgent>();
+            _agent.OnMatchingReceiveUri += OnMatchingReceive;
+            _agent.Connect(ViewerId, BattleId, null, null);
+            while (!_agent.IsOpen())
+                yield return null;
+            _agent.EmitMsgPack(NetworkBattleDefine.NetworkBattleURI.InitNetwork, new Dictionary<string, object>(), null, false, -1, false, false);
+            while (!_agent.IsInitNetworkSuccess())
+                yield return null;
+            _agent.SetCurrentMatchingStatus(RealTimeNetworkAgent.MatchingStatus.Connect);
+            _agent.EmitMsgPack(NetworkBattleDefine.NetworkBattleURI.InitBattle);
+            _agent.StartGungnir();
+        }
+
+        private void OnMatchingReceive(NetworkBattleDefine.NetworkBattleURI uri, Dictionary<string, object> data)
+        {
+            switch (uri)
+            {
+                case NetworkBattleDefine.NetworkBattleURI.Matched:
+                    _agent.SetCurrentMatchingStatus(RealTimeNetworkAgent.MatchingStatus.StartLoad);
+                    _agent.EmitMsgPack(NetworkBattleDefine.NetworkBattleURI.Loaded);
+                    break;
+                case NetworkBattleDefine.NetworkBattleURI.BattleStart:
+                    _agent.SetNetworkInfo(data, ref uri);
+                    _agent.SetCurrentMatchingStatus(RealTimeNetworkAgent.MatchingStatus.Prepared);
+                    StartBattle();
+                    break;
+            }
+        }
+
+        /// <summary>The battle as the program builds it once the server has started it.</summary>
+        private void StartBattle()
+        {
+            var game = GameMgr.GetIns();
+            game.IsNetworkBattle = true;
+            game.CreateBattleMgr();
+            var battle = (NetworkBattleManagerBase)BattleManagerBase.GetIns();
+            var info = game.GetNetworkUserInfoData();
+            Func<List<CardDataModel>, List<Wizard.Battle.Card.CardBasePrm>> cards = deck =>
+                deck.Select(c => Wizard.Battle.Card.CardBasePrm.GetFromMaster(c.CardId)).ToList();
+            battle.SetupBattle((Wizard.Battle.Card.CardBasePrm.ClanType)info.GetSelfClassId(), cards(info.GetSelfDeck()),
+                (Wizard.Battle.Card.CardBasePrm.ClanType)info.GetOpponentClassId(), cards(info.GetOpponentDeck()), info.TurnState == 0);
+            _agent.SetNetworkBattleMgr(battle);
+            battle.StartBattle();
+            _battle = battle;
+        }
+
+        public string State
+        {
+            get
+            {
+                return _agent == null ? "no agent" : "status " + _agent.CurrentMatchingStatus + " stock " + _agent.StockReceiveCount + " emit " + _agent.StockEmitCount
+                    + (_battle == null ? "" : " vfxEnd " + _battle.VfxMgr.IsEnd + " echo " + _battle.IsEchoWait() + " turn " + _battle.CurrentTurn + " self " + _battle.BattlePlayer.IsSelfTurn + " recvSeq " + _battle.GetNetworkBattleReceiver().LastAppliedSequence);
+            }
+        }
+
+        public bool IsFirst { get { return _battle.IsFirst; } }
+        public int PlayerClan { get { return (int)_battle.BattlePlayer.Class.Clan; } }
+        public int EnemyClan { get { return (int)_battle.BattleEnemy.Class.Clan; } }
+        public int OpponentViewerId { get { return GameMgr.GetIns().GetNetworkUserInfoData().GetOpponentUserID(); } }
+        public bool IsPlayerTurn { get { return _battle.BattlePlayer.IsSelfTurn; } }
+        public int PlayerTurnCount { get { return _battle.BattlePlayer.Turn; } }
+        public List<int> PlayerInPlayIds { get { return _battle.BattlePlayer.InPlayCards.Select(c => c.CardId).ToList(); } }
+        public List<int> EnemyInPlayIds { get { return _battle.BattleEnemy.InPlayCards.Select(c => c.CardId).ToList(); } }
+
+        /// <summary>Plays the first follower in hand the play points allow, as the player would; its card id (0: none).</summary>
+        public int PlayFirstPlayableCard()
+        {
+            var player = _battle.BattlePlayer;
+            var card = player.HandCardList.FirstOrDefault(c => c.IsUnit && c.Cost <= player.Pp);
+            if (card == null)
+                return 0;
+            _battle.VfxMgr.RegisterSequentialVfx(_battle.OperateMgr.PlayCard(card, true));
+            return card.CardId;
+        }
+
+        public void EndTurn()
+        {
+            _battle.VfxMgr.RegisterSequentialVfx(_battle.OperateMgr.PlayerTurnEnd());
+        }
+    }
+}
