@@ -319,19 +319,26 @@ namespace BestHTTP.SocketIO
 		{
 			ClientWebSocket ws = webSocket;
 			if (State != States.Open || ws == null) return;
-			Task.Run(async () =>
+			// Packets go out one after another, each with its attachments right behind it.
+			lock (sendOrder)
 			{
-				try
+				sendChain = sendChain.ContinueWith(async _ =>
 				{
-					await SendFrame(ws, "4" + socketIOPacket, null);
-					foreach (byte[] a in attachments) await SendFrame(ws, null, a);
-				}
-				catch (Exception e)
-				{
-					HTTPManager.Post(this, () => Lost(e.Message));
-				}
-			});
+					try
+					{
+						await SendFrame(ws, "4" + socketIOPacket, null);
+						foreach (byte[] a in attachments) await SendFrame(ws, null, a);
+					}
+					catch (Exception e)
+					{
+						HTTPManager.Post(this, () => Lost(e.Message));
+					}
+				}).Unwrap();
+			}
 		}
+
+		private readonly object sendOrder = new object();
+		private Task sendChain = Task.CompletedTask;
 
 		private async Task SendFrame(ClientWebSocket ws, string text, byte[] binary)
 		{

@@ -319,6 +319,8 @@ namespace GameServer
 				{
 					if (!msg.ContainsKey(kv.Key) && kv.Key != "deck") msg[kv.Key] = kv.Value == null ? null : kv.Value.DeepClone();
 				}
+				// The seat is taken: the sender is told (resultCode 1), the others see who came.
+				sends.Add((c, new JsonObject { [RECEIVE_URI] = uri, ["resultCode"] = 1 }));
 				Relay(c, msg, sends);
 				return;
 			}
@@ -427,6 +429,8 @@ namespace GameServer
 			msg.Remove(SEND_SEQ);
 			msg.Remove("try");
 			msg.Remove("uuid");
+			// A chat stamp reaches the others as {chatStamp: {stamp}}.
+			if (S(msg[RECEIVE_URI]) == "ChatStamp" && msg["stamp"] != null) msg["chatStamp"] = new JsonObject { ["stamp"] = msg["stamp"].DeepClone() };
 			JsonObject kept = (JsonObject)msg.DeepClone();
 			kept[PLAY_SEQ] = m.Relayed.Count + 1;
 			kept["vid"] = c.ViewerId;

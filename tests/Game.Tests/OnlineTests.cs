@@ -138,6 +138,34 @@ namespace Game.Tests
             Assert.Equal(6, relayed.Count(u => u == "TurnEnd"));
             Assert.Equal(plays[first] + plays[second], relayed.Count(u => u == "PlayActions"));
         }
+
+        [Fact]
+        public void ARoomIsMadeASecondClientEntersAndAChatStampReachesTheOther()
+        {
+            dynamic owner = NewClient("owner"), guest = NewClient("guest");
+            owner.Login();
+            guest.Login();
+            StepUntil(() => owner.IsLoggedIn && guest.IsLoggedIn);
+
+            // The owner makes a room as the home screen's room menu does; the guest enters it by its id.
+            owner.JoinRoom(null);
+            StepUntil(() => owner.RoomResult != "IDLE" && owner.IsRoomConnected);
+            Assert.Equal("SUCCESS", (string)owner.RoomResult);
+            string roomId = owner.RoomId;
+            Assert.False(string.IsNullOrEmpty(roomId));
+            guest.JoinRoom(roomId);
+            StepUntil(() => guest.RoomResult != "IDLE" && guest.IsRoomConnected);
+            Assert.Equal("SUCCESS", (string)guest.RoomResult);
+
+            // Each sees the other seated.
+            StepUntil(() => owner.OpponentViewerId == guest.ViewerId && guest.OpponentViewerId == owner.ViewerId);
+
+            // A chat stamp of one reaches the other as the opponent's.
+            guest.SendStamp(3);
+            StepUntil(() => owner.OpponentStamp == 3);
+            owner.SendStamp(5);
+            StepUntil(() => guest.OpponentStamp == 5);
+        }
     }
 
     /// <summary>
@@ -161,9 +189,12 @@ namespace Game.Tests
             PlayerLoopRunner.Reset();
             Application.DataRoot = dataDir;
             Resources.ResourcesRoot = resourcesDir;
-            // The sub UI container's prefab holds its camera (the stand-in's prefabs are blank).
+            // The sub UI container's prefab holds its camera, the turn-based manager's prefab the
+            // realtime agent (the stand-in's prefabs are blank).
             Resources.PlaceholderFactory = (path, type) =>
             {
+                if (path.EndsWith("_TurnBaseManager") && type == typeof(GameObject))
+                    return Resources.Load<RealTimeNetworkBattleAgent>(path).gameObject;
                 if (!path.EndsWith("_SubUIContainer") || type != typeof(GameObject))
                     return null;
                 var container = new GameObject("_SubUIContainer");
@@ -285,15 +316,59 @@ namespace Game.Tests
         {
             get
             {
+                if (_room != null)
+                    return "room " + _room.ConnectRoomResultType + " id " + _room.RoomID + " agent " + (ToolboxGame.RealTimeNetworkAgent != null ? ToolboxGame.RealTimeNetworkAgent.IsOpen() + "/" + ToolboxGame.RealTimeNetworkAgent.IsInitNetworkSuccess() + "/" + ToolboxGame.RealTimeNetworkAgent.CurrentMatchingStatus : "none")
+                        + " oppo " + _room.OppoCtrl?.Target?.ViewerId + " connected " + _roomConnected;
                 return _agent == null ? "no agent" : "status " + _agent.CurrentMatchingStatus + " stock " + _agent.StockReceiveCount + " emit " + _agent.StockEmitCount
                     + (_battle == null ? "" : " vfxEnd " + _battle.VfxMgr.IsEnd + " echo " + _battle.IsEchoWait() + " turn " + _battle.CurrentTurn + " self " + _battle.BattlePlayer.IsSelfTurn + " recvSeq " + _battle.GetNetworkBattleReceiver().LastAppliedSequence);
             }
         }
 
+        private Wizard.RoomMatch.RoomConnectController _room;
+        private bool _roomConnected;
+
+        /// <summary>
+        /// Makes a room (roomId null) or enters one, as the home screen's room menu joins it
+        /// (MyPageItemBattle.JoinRoomSub): a room connection controller that creates or enters the
+        /// room on the server, then on the realtime node.
+        /// </summary>
+        public void JoinRoom(string roomId)
+        {
+            if (ToolboxGame.UIManager == null)
+                new GameObject("UIManager").AddComponent<UIManager>();
+            var load = new LoadTask();
+            load.SetParameter();
+            _manager.StartCoroutine(JoinRoomAfter(load, roomId));
+        }
+
+        private System.Collections.IEnumerator JoinRoomAfter(LoadTask load, string roomId)
+        {
+            yield return _manager.Connect(load, null, null, null);
+            GameMgr.GetIns().GetDataMgr().m_BattleType = DataMgr.BattleType.RoomBattle;
+            var parameter = new Wizard.BattleParameter(NetworkDefine.ServerBattleType.OpenRoom, Format.Rotation, TwoPickFormat.None, Wizard.RoomMatch.RoomConnectController.BattleRule.Bo1, false);
+            _room = new Wizard.RoomMatch.RoomConnectController(new Wizard.RoomMatch.RoomConnectController.InitializeParameter(
+                roomId == null ? Wizard.RoomMatch.RoomConnectController.PositionMode.OWNER : Wizard.RoomMatch.RoomConnectController.PositionMode.VISITOR, parameter, roomId));
+            _room.OnConnectDone += () => _roomConnected = true;
+            yield return _room.StartConnect("");
+            // The room screen (RoomBase's set-up, not in the build yet) starts taking the room's messages.
+            if (_roomConnected)
+                ((Wizard.RoomMatch.PlayerControllerForOpponent)_room.OppoCtrl).StartReceive();
+        }
+
+        public string RoomResult { get { return _room == null ? "IDLE" : _room.ConnectRoomResultType.ToString(); } }
+        public bool IsRoomConnected { get { return _roomConnected || (_room != null && _room.ConnectRoomResultType != Wizard.RoomMatch.RoomConnectController.ConnectRoomResult.SUCCESS && _room.ConnectRoomResultType != Wizard.RoomMatch.RoomConnectController.ConnectRoomResult.IDLE); } }
+        public string RoomId { get { return _room.RoomID; } }
+        public int OpponentStamp { get { return _room.OppoCtrl.Target.LastEmoteId; } }
+
+        public void SendStamp(int id)
+        {
+            _room.OwnCtrl.Emote(id);
+        }
+
         public bool IsFirst { get { return _battle.IsFirst; } }
         public int PlayerClan { get { return (int)_battle.BattlePlayer.Class.Clan; } }
         public int EnemyClan { get { return (int)_battle.BattleEnemy.Class.Clan; } }
-        public int OpponentViewerId { get { return GameMgr.GetIns().GetNetworkUserInfoData().GetOpponentUserID(); } }
+        public int OpponentViewerId { get { return _room != null ? _room.OppoCtrl.Target.ViewerId : GameMgr.GetIns().GetNetworkUserInfoData().GetOpponentUserID(); } }
         public bool IsPlayerTurn { get { return _battle.BattlePlayer.IsSelfTurn; } }
         public int PlayerTurnCount { get { return _battle.BattlePlayer.Turn; } }
         public List<int> PlayerInPlayIds { get { return _battle.BattlePlayer.InPlayCards.Select(c => c.CardId).ToList(); } }
