@@ -66,7 +66,7 @@ namespace Wizard
                             RoomMatch.RoomConnectController.InitializeParameter param = new RoomMatch.RoomConnectController.InitializeParameter(
                                 positionMode: RoomMatch.RoomConnectController.PositionMode.OWNER,
                                 battleParameter: setting.BattleParameterInstance,
-                                battleId: "")
+                                "")
                             {
                                 IsPermitFriendWatch = setting.EnableFriendWatch,
                                 IsPermitGuildWatch = setting.EnableGuildWatch,

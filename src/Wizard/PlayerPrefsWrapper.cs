@@ -83,10 +83,10 @@ namespace Wizard
         public static readonly KeyValuePair<string, int> LAST_BATTLE_DECK_ID_MULTI_DECK_ROOM4 = new KeyValuePair<string, int>("LAST_BATTLE_DECK_ID_MULTI_DECK_ROOM4", 0);
         public static readonly KeyValuePair<string, string> LAST_BATTLE_DECK_SLEEVE_ID = new KeyValuePair<string, string>("LAST_BATTLE_DECK_SLEEVE_ID", "0");
         public static readonly KeyValuePair<string, int> LAST_BATTLE_ENEMY_BAN_DECK_ID = new KeyValuePair<string, int>("LAST_BATTLE_ENEMY_BAN_DECK_ID", 0);
-        public static readonly KeyValuePair<string, string> LAST_BATTLE_ENEMY_CARD_ID_FORMAT1 = new KeyValuePair<string, string>("LAST_BATTLE_ENEMY_CARD_ID_FORMAT1", "");
-        public static readonly KeyValuePair<string, string> LAST_BATTLE_ENEMY_CARD_ID_FORMAT2 = new KeyValuePair<string, string>("LAST_BATTLE_ENEMY_CARD_ID_FORMAT2", "");
-        public static readonly KeyValuePair<string, string> LAST_BATTLE_ENEMY_CARD_ID_FORMAT3 = new KeyValuePair<string, string>("LAST_BATTLE_ENEMY_CARD_ID_FORMAT3", "");
-        public static readonly KeyValuePair<string, string> LAST_BATTLE_ENEMY_CARD_ID_FORMAT4 = new KeyValuePair<string, string>("LAST_BATTLE_ENEMY_CARD_ID_FORMAT4", "");
+        public static readonly KeyValuePair<string, int> LAST_BATTLE_ENEMY_CARD_ID_FORMAT1 = new KeyValuePair<string, int>("LAST_BATTLE_ENEMY_CARD_ID_FORMAT1", 0);
+        public static readonly KeyValuePair<string, int> LAST_BATTLE_ENEMY_CARD_ID_FORMAT2 = new KeyValuePair<string, int>("LAST_BATTLE_ENEMY_CARD_ID_FORMAT2", 0);
+        public static readonly KeyValuePair<string, int> LAST_BATTLE_ENEMY_CARD_ID_FORMAT3 = new KeyValuePair<string, int>("LAST_BATTLE_ENEMY_CARD_ID_FORMAT3", 0);
+        public static readonly KeyValuePair<string, int> LAST_BATTLE_ENEMY_CARD_ID_FORMAT4 = new KeyValuePair<string, int>("LAST_BATTLE_ENEMY_CARD_ID_FORMAT4", 0);
         public static readonly KeyValuePair<string, string> LAST_BATTLE_ENEMY_CARD_ID_ROOM1 = new KeyValuePair<string, string>("LAST_BATTLE_ENEMY_CARD_ID_ROOM1", "");
         public static readonly KeyValuePair<string, string> LAST_BATTLE_ENEMY_CARD_ID_ROOM2 = new KeyValuePair<string, string>("LAST_BATTLE_ENEMY_CARD_ID_ROOM2", "");
         public static readonly KeyValuePair<string, string> LAST_BATTLE_ENEMY_CARD_ID_ROOM3 = new KeyValuePair<string, string>("LAST_BATTLE_ENEMY_CARD_ID_ROOM3", "");

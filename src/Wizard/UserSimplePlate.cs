@@ -15,6 +15,16 @@ namespace Wizard
         [SerializeField]
         private UITexture _degreeTexture = null;
 
+        //! The plate's height in the table: its widget's height.
+        public int Height
+        {
+            get
+            {
+                UIWidget widget = GetComponent<UIWidget>();
+                return widget != null ? widget.height : 0;
+            }
+        }
+
         public void SetData(string name, Texture emblem, long? degreeId, DegreeHelper.DegreeType degreeType)
         {
             _nameLabel.text = name;

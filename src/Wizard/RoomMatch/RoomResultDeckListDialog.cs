@@ -90,7 +90,7 @@ namespace Wizard.RoomMatch{
 				|| RoomBase.ConnectController.BattleParameterInstance.TwoPickFormat == TwoPickFormat.BackdraftChaos;
 			// Chaos formats show a deck name chosen by the room's chaos number; other formats use
 			// the class name.
-			string name = isChaos ? ChaosUtil.GetDeckName(info._classId, MyPageNotifications.data.RoomRule.RoomChaosNum) : ClassCharaPrm.GetNameText(clanType);
+			string name = isChaos ? ChaosUtil.GetDeckName(info._classId, Data.MyPageNotifications.data.RoomRule.RoomChaosNum) : ClassCharaPrm.GetNameText(clanType);
 			DeckData deckData = new DeckData(Format.Max, DeckAttributeType.Invalid);
 			deckData.SetCardIdList(info._cardIds);
 			deckData.SetDeckClassID(info._classId);
@@ -99,7 +99,7 @@ namespace Wizard.RoomMatch{
 			_cardList.SetDeck(deckData);
 			_cardList.SetLabelPositionToNoDeckName();
 			if (isChaos) {
-				_cardList.SetClassName(ChaosUtil.GetDeckName(info._classId, MyPageNotifications.data.RoomRule.RoomChaosNum));
+				_cardList.SetClassName(ChaosUtil.GetDeckName(info._classId, Data.MyPageNotifications.data.RoomRule.RoomChaosNum));
 			}
 			if (RoomBase.ConnectController.BattleParameterInstance.IsDisplayTwoPickIcon) {
 				_cardList.SetFormatIcon("icon_2pick");

@@ -49,13 +49,13 @@ namespace Wizard.RoomMatch {
 					|| RoomBase.ConnectController.BattleParameterInstance.TwoPickFormat == TwoPickFormat.BackdraftChaos;
 				ClanType classType = (ClanType)resultInfo._classId;
 				_classIconSprite.spriteName = ClassCharaPrm.GetIconSpriteName(classType);
-				var className = isChaos ? ChaosUtil.GetDeckName(resultInfo._classId, MyPageNotifications.data.RoomRule.RoomChaosNum) : ClassCharaPrm.GetNameText(classType);
+				var className = isChaos ? ChaosUtil.GetDeckName(resultInfo._classId, Data.MyPageNotifications.data.RoomRule.RoomChaosNum) : ClassCharaPrm.GetNameText(classType);
 				_classNameLabel.text = className;
 				ClassCharaPrm.SetClassLabelSetting(_classNameLabel, classType);
 				// The grid is repositioned after the class name changes so its width is laid out
 				// again.
 				_grid.Reposition();
-				var opponentName = isChaos ? ChaosUtil.GetDeckName(resultInfo._opponentClassId, MyPageNotifications.data.RoomRule.RoomChaosNum) : ClassCharaPrm.GetNameText((ClanType)resultInfo._opponentClassId);
+				var opponentName = isChaos ? ChaosUtil.GetDeckName(resultInfo._opponentClassId, Data.MyPageNotifications.data.RoomRule.RoomChaosNum) : ClassCharaPrm.GetNameText((ClanType)resultInfo._opponentClassId);
 				_opponentClassLabel.text = string.Format(SystemText.Get("RoomBattle_0133"), opponentName);
 
 				_resultWinObj.SetActive(resultInfo._isWin);

@@ -939,7 +939,7 @@ namespace Wizard.RoomMatch
         /// <summary>
         /// ルールをPREFからもらってくる
         /// </summary>
-        public static RoomConnectController.BattleRule GetLastRule(KeyValuePair<string, int> key, RoomConnectController.BattleRule defaultRule)
+        public static RoomConnectController.BattleRule GetLastRule(KeyValuePair<string, int> key, RoomConnectController.BattleRule defaultRule = RoomConnectController.BattleRule.Bo1)
         {
             RoomConnectController.BattleRule rule = (RoomConnectController.BattleRule)PlayerPrefsWrapper.GetValue(key);
             // A stored Bo1 is replaced by defaultRule. With Bo1 as the default, the stored value
@@ -952,7 +952,7 @@ namespace Wizard.RoomMatch
         }
 
 
-        public static TwoPickFormat GetLastTwoPickFormat(KeyValuePair<string, int> key, TwoPickFormat defaultTwoPickFormatType)
+        public static TwoPickFormat GetLastTwoPickFormat(KeyValuePair<string, int> key, TwoPickFormat defaultTwoPickFormatType = TwoPickFormat.Normal)
         {
             TwoPickFormat twoPickFormatType = (TwoPickFormat)PlayerPrefsWrapper.GetValue(key);
             // A stored None is replaced by the given default. For example, with the default
