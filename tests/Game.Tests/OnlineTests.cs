@@ -112,12 +112,15 @@ namespace Game.Tests
             Assert.Equal(1, b.EnemyClan);
             dynamic first = a.IsFirst ? a : b, second = a.IsFirst ? b : a;
 
-            // Three turns each: the player whose turn it is plays a card when its play points
+            // Turn after turn: the player whose turn it is plays a follower when its play points
             // allow; the card reaches the other's board as the enemy's. The turn end hands the
-            // turn over on both sides.
+            // turn over on both sides. Until both have played (the hands are drawn at random).
             var plays = new Dictionary<object, int> { { first, 0 }, { second, 0 } };
-            for (int turn = 1; turn <= 6; turn++)
+            int turn = 0;
+            while (turn < 4 || plays[first] == 0 || plays[second] == 0)
             {
+                turn++;
+                Assert.True(turn <= 16);
                 dynamic active = turn % 2 == 1 ? first : second, other = turn % 2 == 1 ? second : first;
                 int played = active.PlayFirstPlayableCard();
                 if (played != 0)
@@ -129,13 +132,12 @@ namespace Game.Tests
                 active.EndTurn();
                 StepUntil(() => other.IsPlayerTurn && !active.IsPlayerTurn);
             }
-            Assert.True(plays[first] > 0 && plays[second] > 0);
-            Assert.Equal(4, (int)first.PlayerTurnCount);
-            Assert.Equal(3, (int)second.PlayerTurnCount);
+            Assert.Equal((turn + 2) / 2, (int)first.PlayerTurnCount);
+            Assert.Equal((turn + 1) / 2, (int)second.PlayerTurnCount);
 
             // The node kept what it relayed, in order, for watching and replays.
             var relayed = _server.Realtime.Relayed((string)a.BattleId).Select(m => LitJson.JsonMapper.ToObject(m)["uri"].ToString()).ToList();
-            Assert.Equal(6, relayed.Count(u => u == "TurnEnd"));
+            Assert.Equal(turn, relayed.Count(u => u == "TurnEnd"));
             Assert.Equal(plays[first] + plays[second], relayed.Count(u => u == "PlayActions"));
         }
 
