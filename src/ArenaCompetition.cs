@@ -82,6 +82,7 @@ public class ArenaCompetition : ArenaEntryDataBase
 	public bool IsCompetitionPeriod { get; private set; }
 	public string EntryTimeText { get; private set; } = string.Empty;
 	public string NowRoundTimeText { get; private set; } = string.Empty;
+	public string EndTimeText { get; private set; } = string.Empty;
 	public int MaxEntryCount { get; private set; }
 	public int MaxChallengeCount { get; private set; }
 	public int MaxBattleCount { get; private set; }
@@ -94,6 +95,7 @@ public class ArenaCompetition : ArenaEntryDataBase
 	public int RestEntryCount { get; private set; }
 	public int RestChallangeCount { get; private set; }
 	public int CurrentWinCount { get; private set; }
+	public int BestWinCount { get; private set; }
 	public int FreebieChallengeCount { get; private set; }
 	public FreebieStatusType FreebieStatus { get; set; }
 	public bool IsRewardReceived { get; private set; }
@@ -186,6 +188,7 @@ public class ArenaCompetition : ArenaEntryDataBase
 		ticketCost = info.GetValueOrDefault("ticket_cost", 0);
 		EntryTimeText = info.GetValueOrDefault("entry_time_text", string.Empty);
 		NowRoundTimeText = info.GetValueOrDefault("now_round_time_text", string.Empty);
+		EndTimeText = info.GetValueOrDefault("end_time_text", string.Empty);
 		MaxEntryCount = info.GetValueOrDefault("max_entry_count", 0);
 		MaxChallengeCount = info.GetValueOrDefault("max_challenge_count", 0);
 		MaxBattleCount = info.GetValueOrDefault("max_battle_count", 0);
@@ -211,6 +214,7 @@ public class ArenaCompetition : ArenaEntryDataBase
 		RestEntryCount = entry.GetValueOrDefault("rest_entry_count", MaxEntryCount);
 		SetRestChallangeCountByEntry(entry);
 		CurrentWinCount = entry.GetValueOrDefault("win_count", 0);
+		BestWinCount = entry.GetValueOrDefault("best_win_count", 0);
 		FreebieChallengeCount = entry.GetValueOrDefault("freebie_challenge_count", 0);
 		FreebieStatus = (FreebieStatusType)entry.GetValueOrDefault("freebie_status", 0);
 		IsRewardReceived = entry.GetValueOrDefault("is_reward_received", false);

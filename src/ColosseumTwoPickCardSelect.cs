@@ -3,7 +3,7 @@ using UnityEngine;
 using Cute;
 using static Cute.Toolbox;
 using Wizard;
-using Wizard.Data.ArenaData;
+// using Wizard.Data.ArenaData;  (Data.ArenaData is a field, not a namespace: reached through it below)
 
 public class ColosseumTwoPickCardSelect : TwoPickCardSelectBase
 {

@@ -243,7 +243,7 @@ public partial class DataMgr
 	/// </summary>
 	public DeckGroupListData CurrentDeckListParamData { get; set; }
 
-	public void SetCurrentDeckData(List<int> cardIdList)
+	public void SetCurrentDeckData(IEnumerable<int> cardIdList)
 	{
 		_currentDeckData = new List<int>(cardIdList);
 	}

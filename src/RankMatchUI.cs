@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using UnityEngine;
 using Wizard;
+using FORMAT_TYPE = Wizard.Format;
 /// <summary>
 /// Wait screen shown while matchmaking runs. Picks a Matching subclass from the battle type, loads
 /// textures, then starts matching once the scene reports ready.

@@ -132,7 +132,7 @@ public abstract class TwoPickCardSelectBase : MonoBehaviour
     }
 
     //! Drops what the deck view shows and the offered sets.
-    protected void RemoveData()
+    public void RemoveData()
     {
         if (UiCardList != null)
         {

@@ -11,7 +11,7 @@ using Wizard.Scripts.Network.Data.TableData.Arena;
 using Wizard.Scripts.Network.Data.TableData;
 using Wizard.Scripts.Network.Data;
 // using Wizard.Scripts.Network.Data.TableData.Arena.Matching;  (no such namespace; nothing here used it)
-using Wizard.Data.ArenaData;
+// using Wizard.Data.ArenaData;  (Data.ArenaData is a field, not a namespace: reached through it below)
 using Wizard.Scripts.Network;
 // using Wizard.Scripts.Network.Received;  (no such namespace; nothing here used it)
 
@@ -834,7 +834,7 @@ public abstract class TwoPickClassSelectBase : MonoBehaviour
 		{
 			if(_isChaos)
 			{
-				CandidateChaos candidateChaos = ColosseumData.TwoPickData.CandidateChaos;
+				CandidateChaos candidateChaos = Wizard.Data.ArenaData.ColosseumData.TwoPickData.CandidateChaos;
 
 				// 0 means no chaos pick is stored yet, so the server is called; else the stored
 				// ids are used.

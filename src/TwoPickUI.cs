@@ -281,9 +281,9 @@ public class TwoPickUI : ArenaUIBase
 		DeckViewBtnObj.buttons[0].onClick.Add(new EventDelegate(delegate() { OnPushDetailBtnOpen(); } ));
 		DeckCodeBtnObj.buttons[0].onClick.Clear();
 		DeckCodeBtnObj.buttons[0].onClick.Add(new EventDelegate(delegate() {
-			GameMgr.GetIns().GetSoundMgr().PlaySe(se: Se.TYPE.SYS_COMMON_BUTTON);
+			GameMgr.GetIns().GetSoundMgr().PlaySe(Se.TYPE.SYS_COMMON_BUTTON);
 			// The loading shown here is closed in GenerateDeckCodeSuccessful.
-			UIManager.GetInstance().createInSceneCenterLoading(new1: true);
+			UIManager.GetInstance().createInSceneCenterLoading(true);
 
 			// デッキコード発行APIと通信
 			GenerateDeckCodeTask task = new GenerateDeckCodeTask();
@@ -762,7 +762,7 @@ public class TwoPickUI : ArenaUIBase
 		) as GameObject;
 		tresureEffectObject.transform.SetParent(RewardGrpObj.objs[4].transform);
 		tresureEffectObject.transform.localPosition = Vector3.zero;
-		assetPathList.AddRange( GameMgr.GetIns().GetEffectMgr().SetUIParticleShader( tresureEffectObject, null, isBonusEffect: false ) );
+		assetPathList.AddRange( GameMgr.GetIns().GetEffectMgr().SetUIParticleShader( tresureEffectObject, null, false ) );
 		tresureEffectObject.SetActive(false);
 
 		if(isRetire == true) {
@@ -804,7 +804,7 @@ public class TwoPickUI : ArenaUIBase
 	/// </summary>
 	void GenerateDeckCodeSuccessful(NetworkTask.ResultCode error)
 	{
-		UIManager.GetInstance().closeInSceneCenterLoading(stopPlaySoundLoop: true);
+		UIManager.GetInstance().closeInSceneCenterLoading(true);
 		string deckCode = Wizard.Data.GenerateDeckCode.deck_code;
 		DialogBase dialogBase = UIManager.GetInstance().CreateDialogClose();
 		dialogBase.SetSize(DialogBase.Size.S);
@@ -814,7 +814,7 @@ public class TwoPickUI : ArenaUIBase
 		dialogBase.SetButtonText(Data.SystemText.Get("Card_0133"), Data.SystemText.Get("Common_0008"));
 		dialogBase.onPushButton1 = delegate()
 		{
-			NativePluginWrapper.SetStringToClipboard(deckCode);
+			Cute.NativePluginWrapper.SetStringToClipboard(deckCode);
 			UIManager.GetInstance().CreateConfirmationDialog(Data.SystemText.Get("Card_0132", new string[] { deckCode }));
 		};
 	}
@@ -1119,7 +1119,7 @@ public class TwoPickUI : ArenaUIBase
 									"islocal", true,
 									"easetype", iTween.EaseType.easeOutExpo));
 
-		assetPathList.AddRange( GameMgr.GetIns().GetEffectMgr().SetUIParticleShader( BattleBtnObj.objs[(int)eBattleButtonObjIndex.WaitEffect].gameObject, ActiveButtonEffect, isBonusEffect: false ) );
+		assetPathList.AddRange( GameMgr.GetIns().GetEffectMgr().SetUIParticleShader( BattleBtnObj.objs[(int)eBattleButtonObjIndex.WaitEffect].gameObject, ActiveButtonEffect, false ) );
 	}
 
 	/// <summary>
@@ -1132,7 +1132,7 @@ public class TwoPickUI : ArenaUIBase
 
 	void OnClickWinReward()
 	{
-		GameMgr.GetIns().GetSoundMgr().PlaySe(se: Se.TYPE.SYS_BTN_DECIDE);
+		GameMgr.GetIns().GetSoundMgr().PlaySe(Se.TYPE.SYS_BTN_DECIDE);
 
 		_rewardDetailCamera.SetActive(true);
 
@@ -1145,10 +1145,10 @@ public class TwoPickUI : ArenaUIBase
 		var dialog = PurchaseRewardDialog.Create(
 			infoList,
 			CardDetail,
-			isCutCardMotion: true,
-			layout: PurchaseRewardDialog.Layout.TITLE_BOTTOM,
-			left_bottom_object: should_display,
-			left_bottom_label_text: Data.SystemText.Get("Mission_0025"));
+			true,
+			PurchaseRewardDialog.Layout.TITLE_BOTTOM,
+			should_display,
+			Data.SystemText.Get("Mission_0025"));
 		dialog.SetTitleLabel(Data.SystemText.Get("MyPage_0081"));
 		dialog.OnClose = delegate ()
 		{
@@ -1201,7 +1201,7 @@ public class TwoPickUI : ArenaUIBase
 
 	void OnClickTreasureCp()
 	{
-		GameMgr.GetIns().GetSoundMgr().PlaySe(se: Se.TYPE.SYS_COMMON_BUTTON);
+		GameMgr.GetIns().GetSoundMgr().PlaySe(Se.TYPE.SYS_COMMON_BUTTON);
 		_treasureCpDialog = TreasureBoxCpDialog.CreateDialog();
 	}
 	

@@ -129,17 +129,7 @@ public class UICardList : MonoBehaviour
         }
         foreach (var group in groups)
         {
-            GameObject plate = NGUITools.AddChild(_cardRoot, _cardPlatePrefab);
-            plate.name = group.Key.ToString();
-            plate.transform.localPosition = new Vector3(0f, -CARD_PLATE_HEIGHT * _cardPlates.Count, 0f);
-            UILabel countLabel = plate.GetComponentInChildren<UILabel>(true);
-            if (countLabel != null)
-            {
-                countLabel.text = "×" + group.Count();
-            }
-            int cardId = group.Key;
-            UIEventListener.Get(plate).onClick = go => OpenCardDetail(cardId);
-            _cardPlates.Add(plate);
+            AddCardPlate(group.Key, group.Count());
         }
         _cardNumLabel.text = string.Format("{0}/{1}", cardIds.Count, _maxCardNum);
         UpdateShortageRedEther();
@@ -332,8 +322,74 @@ public class UICardList : MonoBehaviour
         OnCardDetailClose.Call();
     }
 
+    private GameObject AddCardPlate(int cardId, int count)
+    {
+        GameObject plate = NGUITools.AddChild(_cardRoot, _cardPlatePrefab);
+        plate.name = cardId.ToString();
+        plate.transform.localPosition = new Vector3(0f, -CARD_PLATE_HEIGHT * _cardPlates.Count, 0f);
+        SetPlateCount(plate, count);
+        UIEventListener.Get(plate).onClick = go => OpenCardDetail(cardId);
+        _cardPlates.Add(plate);
+        return plate;
+    }
+
+    private static void SetPlateCount(GameObject plate, int count)
+    {
+        UILabel countLabel = plate.GetComponentInChildren<UILabel>(true);
+        if (countLabel != null)
+        {
+            countLabel.text = "×" + count;
+        }
+    }
+
+    //! What a deck code of the shown deck is made as (two-pick decks name their own kinds).
+    public GenerateDeckCodeTask.SubmitDeckType SubmitDeckType { get; set; }
+
+    private readonly Dictionary<int, int> _scrollItemCounts = new Dictionary<int, int>();
+
+    /// <summary>
+    /// Adds one card to the list as a screen builds it card by card (a two-pick deck): a copy of
+    /// a card already listed raises its plate's count, another card gets a plate below the last.
+    /// </summary>
+    public void addScrollItem(int cardId)
+    {
+        int count;
+        _scrollItemCounts.TryGetValue(cardId, out count);
+        _scrollItemCounts[cardId] = ++count;
+        GameObject plate = _cardPlates.Find(p => p.name == cardId.ToString());
+        if (plate == null)
+        {
+            AddCardPlate(cardId, count);
+        }
+        else
+        {
+            SetPlateCount(plate, count);
+        }
+        _cardNumLabel.text = string.Format("{0}/{1}", _scrollItemCounts.Values.Sum(), _maxCardNum);
+    }
+
+    /// <summary>After the list is put under another screen, its widgets anchor to that screen's root.</summary>
+    public void ReSearchUIRoot()
+    {
+        foreach (UIRect rect in GetComponentsInChildren<UIRect>(true))
+        {
+            rect.ResetAndUpdateAnchors();
+        }
+    }
+
+    /// <summary>Scrolls the card list back to its first card.</summary>
+    public void ResetScroll()
+    {
+        UIScrollView scrollView = NGUITools.FindInParents<UIScrollView>(_cardRoot);
+        if (scrollView != null)
+        {
+            scrollView.ResetPosition();
+        }
+    }
+
     private void ClearCardPlates()
     {
+        _scrollItemCounts.Clear();
         foreach (var plate in _cardPlates)
         {
             Destroy(plate);

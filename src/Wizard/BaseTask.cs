@@ -14,6 +14,7 @@ namespace Wizard
 	{
 		protected const string data_str = "data";
 		protected const string data_headers_str = "data_headers";
+		protected const string rewards_str = "rewards";
 
 		/// <summary>
 		/// Result codes as tasks compare them.

@@ -33,5 +33,20 @@ namespace Wizard
 			CurrentWinCount = lobbyData.WinCount;
 			MaxBattleCount = lobbyData.BossDataList.Count;
 		}
+
+		/// <summary>The hidden boss: a run of its own single battle.</summary>
+		public BossRushBattleData(QuestBossData boss, List<BossRushSpecialSkill> playerSkillList, BossRushSpecialSkill enemySkill)
+		{
+			QuestStageId = boss.QuestStageId;
+			CharaId = boss.CharacterId;
+			DegreeId = boss.DegreeId;
+			EmblemId = boss.EmblemId;
+			BgmId = boss.BgmId;
+			Battle3dFieldID = boss.FieldId;
+			PlayerSkillList = playerSkillList ?? new List<BossRushSpecialSkill>();
+			EnemySkill = enemySkill;
+			CurrentWinCount = 0;
+			MaxBattleCount = 1;
+		}
 	}
 }

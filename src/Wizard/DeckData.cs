@@ -156,7 +156,15 @@ namespace Wizard
 			{
 				ParseCardIdList(value);
 			}
+			System.DateTime createdTime;
+			if (json.TryGetValue("create_time", out value) && value != null && System.DateTime.TryParse(value.ToString(), out createdTime))
+			{
+				CreatedTime = createdTime;
+			}
 		}
+
+		/// <summary>When the server made the deck (its create_time); null when not sent.</summary>
+		public System.DateTime? CreatedTime { get; private set; }
 
 		/// <summary>
 		/// Takes the card ids of a card_id_array (numbers or numeric strings).

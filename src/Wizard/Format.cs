@@ -15,7 +15,7 @@ namespace Wizard
 		/// アンリミテッド
 		/// </summary>
 		Unlimited = 1,
-		Standard = Unlimited, Rotate = Rotation, TeinsiveRotated = Rotation, // other names callers use
+		Standard = Unlimited, UNLIMITED = Unlimited, Rotate = Rotation, TeinsiveRotated = Rotation, // other names callers use
 		/// <summary>
 		/// Max = 2 counts Rotation and Unlimited. None shares the value 2, so Format.None ==
 		/// Format.Max. PreRotation, Sealed and MyRotation follow as 3, 4 and 5.

@@ -15,9 +15,14 @@ namespace Wizard
 		public bool IsExtra { get; private set; }
 		public int DegreeId { get; private set; }
 		public int EmblemId { get; private set; }
+		public int EnemyAiId { get; private set; }
+		public int BgmId { get; private set; }
+		public int Battle3dFieldID { get; private set; }
+		public int ExtraDeckScheduleId { get; private set; }
 
 		/// <summary>
-		/// From {quest_stage_id, chara_id, class_id, is_mock_battle, is_extra, degree_id, emblem_id}.
+		/// From {quest_stage_id, chara_id, class_id, is_mock_battle, is_extra, degree_id, emblem_id,
+		/// ai_id, bgm_id, field_id, extra_deck_schedule_id}.
 		/// </summary>
 		public QuestBattleData(JsonData data)
 		{
@@ -28,6 +33,10 @@ namespace Wizard
 			IsExtra = data.GetValueOrDefault("is_extra", false);
 			DegreeId = data.GetValueOrDefault("degree_id", 0);
 			EmblemId = data.GetValueOrDefault("emblem_id", 0);
+			EnemyAiId = data.GetValueOrDefault("ai_id", 0);
+			BgmId = data.GetValueOrDefault("bgm_id", 0);
+			Battle3dFieldID = data.GetValueOrDefault("field_id", 0);
+			ExtraDeckScheduleId = data.GetValueOrDefault("extra_deck_schedule_id", 0);
 		}
 	}
 }

@@ -21,6 +21,7 @@ namespace Wizard
 		Cube,
 		Chaos,
 		BackdraftCube,
-		BackdraftChaos
+		BackdraftChaos,
+		Cube2
 	}
 }

@@ -1,7 +1,7 @@
 using Wizard;
 using static Wizard.Data;
-using Wizard.Window.Factory.UI;
-using Wizard.Window.UI;
+// using Wizard.Window.Factory.UI; (no such namespace; nothing here used it)
+// using Wizard.Window.UI; (no such namespace; nothing here used it)
 using Wizard.Dialog.Setting;
 using UnityEngine;
 namespace Wizard.Dialog

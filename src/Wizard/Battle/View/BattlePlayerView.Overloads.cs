@@ -13,6 +13,12 @@ namespace Wizard.Battle.View
         {
             return CreateKeyPanel(label, keywordList, CardMaster.CardMasterId.Default);
         }
+
+        /// <summary>The keyword panel of a text's keywords (an ability's text), from the default card master.</summary>
+        public static DialogBase CreateKeyPanel(string skillDescription, UILabel label)
+        {
+            return CreateKeyPanel(skillDescription, label, CardMaster.CardMasterId.Default);
+        }
     
         /// <summary>
         /// The detail panel opened from a battle log line, whose card picture is the log's texture.
