@@ -1,4 +1,4 @@
-// Stand-in for the game's server, modes part: the two-pick draft APIs (arena_two_pick/*, a run per user kept in memory, its battles' results; the rooms' two-pick drafts apart), practice puzzles (the shipped puzzle master, start/finish), ranking seasons (none held).
+// Stand-in for the game's server, modes part: the two-pick draft APIs (arena_two_pick/*, a run per user kept in memory, its battles' results; the rooms' two-pick drafts apart), practice puzzles (the shipped puzzle master, start/finish), ranking seasons (none held), quest stages and the boss rush (quest/*, bossrush/*: a run per user).
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -84,6 +84,7 @@ namespace GameServer
 				return group;
 			};
 			handlers["basic_puzzle/mission"] = c => new JsonArray();
+			QuestApis.Register(handlers);
 		}
 
 		public const int PUZZLE_GROUP_ID = 1;
@@ -347,6 +348,155 @@ namespace GameServer
 				data["candidate_card_list"] = Candidates(run);
 			}
 			return data;
+		}
+	}
+}
+
+namespace GameServer
+{
+	public partial class Server
+	{
+		public partial class User
+		{
+			//! The boss rush run (from register_deck on), null before.
+			public QuestApis.BossRushRun BossRush;
+			//! The quest stage whose battle quest/start began last (0: none).
+			public int QuestStageStarted;
+		}
+	}
+
+	/// <summary>
+	/// Quest stages (the deck list for a stage, a stage's start) and the boss rush: register_deck
+	/// begins a run with one of the user's decks, set_ability adds an ability picked from the
+	/// offered candidates (the shipped card master's cards with a skill) with the life changes the
+	/// client sends, base shows the run, start marks the next boss's battle as begun. The bosses
+	/// are the first leaders of the shipped class master. No battle is judged here.
+	/// </summary>
+	public static class QuestApis
+	{
+		public const int BOSS_COUNT = 3;
+		public const int START_LIFE = 20;
+		private static readonly string[] Clans = { "FOREST", "ROYAL", "WITCH", "DRAGON", "NECRO", "VAMPIRE", "BISHOP", "NEMESIS" };
+
+		public class BossRushRun
+		{
+			public JsonObject Deck;
+			public List<JsonObject> Abilities = new List<JsonObject>();
+			public int CurrentLife = START_LIFE;
+			public int MaxLife = START_LIFE;
+			public int WinCount;
+			public bool InBattle;
+		}
+
+		private static readonly List<string[]> Bosses = Server.ShippedTable("src/Resources/Master/class_chara_master.txt").Where(cols => cols.Length > 2 && int.TryParse(cols[0], out _)).Take(BOSS_COUNT).ToList();
+		private static readonly List<string[]> SkillCards = Server.ShippedTable(Server.CARD_MASTER_PATH).Where(cols => cols.Length > 10 && int.TryParse(cols[0], out _) && cols[10] != "").ToList();
+
+		public static void Register(Dictionary<string, Func<Server.Call, JsonNode>> handlers)
+		{
+			handlers["quest/get_deck_list"] = c => new JsonObject
+			{
+				["deck_list"] = new JsonArray(c.User.Decks.OrderBy(d => d.Key).Select(d => (JsonNode)d.Value.DeepClone()).ToArray()),
+				["maintenance_card_list"] = new JsonArray(), ["bonus_deck_format"] = new JsonArray(), ["bonus_class_id"] = new JsonArray(),
+			};
+			handlers["quest/start"] = c =>
+			{
+				c.User.QuestStageStarted = Int(c.Body, "quest_stage_id");
+				return new JsonObject { ["mission_parameter"] = new JsonObject { ["class_life"] = 0 } };
+			};
+			handlers["bossrush/register_deck"] = RegisterDeck;
+			handlers["bossrush/set_ability"] = SetAbility;
+			handlers["bossrush/base"] = c => Lobby(c.User.BossRush);
+			handlers["bossrush/start"] = c =>
+			{
+				BossRushRun run = c.User.BossRush;
+				if (run == null || run.WinCount >= BOSS_COUNT)
+				{
+					c.ResultCode = Server.RESULT_BAD_REQUEST;
+					return null;
+				}
+				run.InBattle = true;
+				return new JsonObject { ["mission_parameter"] = new JsonObject { ["class_life"] = 0 } };
+			};
+		}
+
+		/// <summary>register_deck {deck_no_list "[n]", deck_format}: a new run with that kept deck.</summary>
+		private static JsonNode RegisterDeck(Server.Call c)
+		{
+			JsonArray numbers = JsonNode.Parse(c.Body["deck_no_list"]?.ToString() ?? "[]") as JsonArray;
+			JsonObject deck;
+			if (numbers == null || numbers.Count != 1 || !c.User.Decks.TryGetValue((int)numbers[0], out deck))
+			{
+				c.ResultCode = Server.RESULT_BAD_REQUEST;
+				return null;
+			}
+			deck = (JsonObject)deck.DeepClone();
+			deck["deck_format"] = Int(c.Body, "deck_format");
+			c.User.BossRush = new BossRushRun { Deck = deck };
+			return new JsonObject();
+		}
+
+		/// <summary>set_ability {ability_id, is_foil, max_life_change, life_change}: one of the offered abilities.</summary>
+		private static JsonNode SetAbility(Server.Call c)
+		{
+			BossRushRun run = c.User.BossRush;
+			string[] card = SkillCards.Find(cols => cols[0] == Int(c.Body, "ability_id").ToString());
+			if (run == null || card == null || run.Abilities.Count > run.WinCount)
+			{
+				c.ResultCode = Server.RESULT_BAD_REQUEST;
+				return null;
+			}
+			run.Abilities.Add(new JsonObject
+			{
+				["card_id"] = int.Parse(card[0]), ["name"] = card[1], ["skill"] = card[10], ["skill_desc_text"] = Desc(card), ["is_foil"] = Int(c.Body, "is_foil") == 1,
+			});
+			run.MaxLife += Int(c.Body, "max_life_change");
+			run.CurrentLife = Math.Min(run.MaxLife, run.CurrentLife + Int(c.Body, "life_change"));
+			return new JsonObject();
+		}
+
+		private static string Desc(string[] card)
+		{
+			return card.Length > 15 ? card[15] : "";
+		}
+
+		private static JsonObject Lobby(BossRushRun run)
+		{
+			JsonObject data = new JsonObject { ["status"] = 0 };
+			if (run == null)
+			{
+				return data;
+			}
+			data["deck"] = run.Deck.DeepClone();
+			data["current_life"] = run.CurrentLife;
+			data["max_life"] = run.MaxLife;
+			data["win_count"] = run.WinCount;
+			data["ability_list"] = new JsonArray(run.Abilities.Select(a => a.DeepClone()).ToArray());
+			// Candidates are offered until an ability is picked for the coming battle.
+			data["ability_candidate_list"] = run.Abilities.Count > run.WinCount ? new JsonArray() : new JsonArray(SkillCards.Select(cols => (JsonNode)new JsonObject
+			{
+				["ability_id"] = int.Parse(cols[0]), ["card_name"] = cols[1], ["ability_detail"] = Desc(cols), ["is_foil"] = false,
+			}).ToArray());
+			data["boss_list"] = new JsonArray(Bosses.Select((cols, i) => (JsonNode)new JsonObject
+			{
+				["chara_id"] = int.Parse(cols[0]), ["class_id"] = Array.IndexOf(Clans, cols[2]) + 1, ["name"] = cols[1], ["life"] = START_LIFE,
+				["skill"] = "", ["skill_desc_text"] = "", ["ai_id"] = 1, ["quest_stage_id"] = i + 1,
+				["status"] = i < run.WinCount ? 2 : i == run.WinCount && run.InBattle ? 1 : 0,
+			}).ToArray());
+			return data;
+		}
+
+		private static int Int(JsonObject body, string key)
+		{
+			JsonNode node;
+			if (body == null || !body.TryGetPropertyValue(key, out node) || !(node is JsonValue v))
+			{
+				return 0;
+			}
+			if (v.TryGetValue(out int i)) return i;
+			if (v.TryGetValue(out long l)) return (int)l;
+			if (v.TryGetValue(out bool b)) return b ? 1 : 0;
+			if (v.TryGetValue(out string s) && int.TryParse(s, out i)) return i;
+			return 0;
 		}
 	}
 }

@@ -174,4 +174,148 @@ namespace Game.Tests
 			Assert.Equal(TwoPickInfo.PREPARE_STATE.NO_ENTRY, new TwoPickInfo(JsonMapper.ToObject("{}"), null).GetPrepareState());
 		}
 	}
+
+	/// <summary>
+	/// Boss rush and quests through the program's tasks and NetworkManager against the server
+	/// stand-in on loopback, the player loop running frames.
+	/// </summary>
+	[Collection("PlayerPrefs")]
+	public class ModesRoundTripTests : IDisposable
+	{
+		private readonly GameServer.Server _server = new GameServer.Server();
+		private readonly string _oldUrl = Environment.GetEnvironmentVariable(Cute.CustomPreference.ENV_APPLICATION_SERVER_URL);
+		private readonly Cute.NetworkManager _manager;
+
+		public ModesRoundTripTests()
+		{
+			_server.Start(GameServer.Server.FreePort());
+			Environment.SetEnvironmentVariable(Cute.CustomPreference.ENV_APPLICATION_SERVER_URL, _server.BaseUrl);
+			UnityEngine.PlayerLoopRunner.Reset();
+			var boot = new UnityEngine.GameObject("Modes");
+			Cute.Toolbox.DeviceManager = boot.AddComponent<Cute.DeviceManager>();
+			_manager = boot.AddComponent<Cute.NetworkManager>();
+			Cute.Toolbox.NetworkManager = _manager;
+			Cute.Certification.InitializeFileds();
+			UnityEngine.PlayerPrefs.DeleteAll();
+			_manager.Certification();
+			GameMgr.CreateIns();
+			try
+			{
+				GameMgr.GetIns().CreateMgrIns(new UnityEngine.GameObject("GameMgr"));
+			}
+			catch (NullReferenceException)
+			{
+				// The UI container prefab is blank in the engine stand-in (no camera child); the
+				// data manager that the tasks use is made before it.
+			}
+			Assert.NotNull(GameMgr.GetIns().GetDataMgr());
+			var certification = _manager._certification;
+			_manager.StartCoroutine(certification.Login());
+			RunFramesUntil(() => certification.IsLoginDone);
+			// A kept deck of the player's, as deck/update left it.
+			_server.GetUser(Cute.Certification.ViewerId).Decks[1] = (System.Text.Json.Nodes.JsonObject)System.Text.Json.Nodes.JsonNode.Parse(
+				"{\"deck_no\":1,\"deck_name\":\"Mine\",\"class_id\":1,\"deck_format\":1,\"card_id_array\":[100011010,100011020]}");
+		}
+
+		public void Dispose()
+		{
+			GameMgr.Destroy();
+			UnityEngine.PlayerLoopRunner.Reset();
+			Environment.SetEnvironmentVariable(Cute.CustomPreference.ENV_APPLICATION_SERVER_URL, _oldUrl);
+			_server.Stop();
+		}
+
+		private static void RunFramesUntil(Func<bool> done)
+		{
+			var watch = System.Diagnostics.Stopwatch.StartNew();
+			while (!done() && watch.ElapsedMilliseconds < 10000)
+			{
+				UnityEngine.PlayerLoopRunner.Step();
+				System.Threading.Thread.Sleep(1);
+			}
+			Assert.True(done(), "timed out");
+		}
+
+		private int Send(Cute.NetworkTask task)
+		{
+			int code = 0;
+			_manager.StartCoroutine(_manager.Connect(task, r => code = 1, r => code = -1, c => code = c, false, false, false, true));
+			RunFramesUntil(() => code != 0);
+			return code;
+		}
+
+		private static DeckData Deck()
+		{
+			var deck = new DeckData(Format.Rotation, DeckAttributeType.CustomDeck);
+			deck.Initialize(JsonMapper.ToObject("{\"deck_no\":1,\"class_id\":1,\"card_id_array\":[100011010,100011020]}"));
+			return deck;
+		}
+
+		[Fact]
+		public void BossRush_OpensWithTheRegisteredDeckAndStartsTheBossBattleWithThePickedAbility()
+		{
+			var register = new QuestBossRushRegisterDeckTask();
+			register.SetParameter(Deck());
+			Assert.Equal(1, Send(register));
+
+			var lobby = new BossRushLobbyInfoTask();
+			Assert.Equal(1, Send(lobby));
+			Assert.Equal(1, lobby.Data.Deck.GetDeckID());
+			Assert.True(lobby.Data.NeedAbilityDecideFinish);
+			BossRushLobbyAbilityCandidateData candidate = lobby.Data.AbilityCandidateData[0];
+
+			var ability = new QuestBossRushSetAbilityTask();
+			ability.SetParameter(candidate.AbilityId, false, 5, 5);
+			Assert.Equal(1, Send(ability));
+			lobby = new BossRushLobbyInfoTask();
+			Assert.Equal(1, Send(lobby));
+			Assert.False(lobby.Data.NeedAbilityDecideFinish);
+			Assert.Equal(candidate.CardName, lobby.Data.AbilityList.Single().Name);
+			BossRushLobbyBossData boss = lobby.Data.CurrentBattleBossData;
+			Assert.Same(lobby.Data.BossDataList[0], boss);
+
+			var start = new BossRushStartTask(lobby.Data);
+			Assert.Equal(1, Send(start));
+			DataMgr.SpecialBattleSetting setting = GameMgr.GetIns().GetDataMgr().SpecialBattleSettingInfo;
+			Assert.Equal(lobby.Data.AbilityList[0].Skill, setting.PlayerAttachSkill);
+			Assert.Equal(25, setting.PlayerStartLife);
+			Assert.Equal(25, setting.PlayerMaxLife);
+			Assert.Equal(boss.Life, setting.EnemyStartLife);
+			Assert.Contains("class_life", GameMgr.GetIns().GetDataMgr().MissionNecessaryInformation.Names);
+
+			lobby = new BossRushLobbyInfoTask();
+			Assert.Equal(1, Send(lobby));
+			Assert.Equal(BossRushLobbyBossData.BattleStatus.CURRENT_BATTLE, lobby.Data.CurrentBattleBossData.Status);
+		}
+
+		[Fact]
+		public void BossRush_StartWithoutARegisteredDeckIsRefusedAndLeavesNoBattleSetting()
+		{
+			var lobby = new BossRushLobbyInfoTask();
+			Assert.Equal(1, Send(lobby));
+			Assert.Null(lobby.Data.Deck);
+			GameMgr.GetIns().GetDataMgr().SetSpecialBattleSetting(null, "old", "", 0, 0, 1, 1, 1, "", "", "", "", "", 0, false, 0);
+			Assert.NotEqual(1, Send(new BossRushStartTask(lobby.Data)));
+			Assert.Equal(string.Empty, GameMgr.GetIns().GetDataMgr().SpecialBattleSettingInfo.PlayerAttachSkill);
+		}
+
+		[Fact]
+		public void Quest_OpensItsStageDeckListAndStartsTheStageBattle()
+		{
+			var decks = new QuestDeckListTask();
+			decks.SetParameter(3);
+			Assert.Equal(1, Send(decks));
+			DeckData deck = decks.DeckGroupListData.DeckGroupList.SelectMany(g => g.DeckDataList).Single();
+			Assert.Equal("Mine", deck.GetDeckName());
+
+			new QuestLastUsedDeckSaveDataManager().SaveDeck(3, deck);
+			Assert.Equal(1, new QuestLastUsedDeckSaveDataManager().GetDeck(3).ID);
+
+			var start = new QuestStartTask(false);
+			start.SetParameter(3, 0);
+			Assert.Equal(1, Send(start));
+			Assert.Equal(3, _server.GetUser(Cute.Certification.ViewerId).QuestStageStarted);
+			Assert.Contains("class_life", GameMgr.GetIns().GetDataMgr().MissionNecessaryInformation.Names);
+		}
+	}
 }
