@@ -317,5 +317,53 @@ namespace Game.Tests
 			Assert.Equal(3, _server.GetUser(Cute.Certification.ViewerId).QuestStageStarted);
 			Assert.Contains("class_life", GameMgr.GetIns().GetDataMgr().MissionNecessaryInformation.Names);
 		}
+
+		[Fact]
+		public void TwoPick_ADraftedDeckIsLoadedByTopAndMatchesIntoItsBattle()
+		{
+			// A finished draft on the server (the draft itself is tested above).
+			var user = _server.GetUser(Cute.Certification.ViewerId);
+			Func<string, string, JsonData> call = (path, body) => JsonMapper.ToObject(_server.Handle(path, body, user.Udid, user.ViewerId.ToString()));
+			int classId = call("arena_two_pick/entry", "{}")["data"]["candidate_class_ids"][0].ToInt();
+			JsonData picks = call("arena_two_pick/class_choose", "{\"class_id\":" + classId + "}")["data"];
+			while (!picks["deck_info"]["is_select_completed"].ToBoolean())
+			{
+				picks = call("arena_two_pick/card_choose", "{\"selected_id\":" + picks["candidate_card_list"][0]["id"] + "}")["data"];
+			}
+
+			var top = new Wizard.Scripts.Network.Task.Arena.TwoPick.TopTask();
+			top.SetParameter();
+			Assert.Equal(1, Send(top));
+			Assert.Equal(TwoPickInfo.PREPARE_STATE.SETTING_COMPLETED, Data.TwoPickInfo.GetPrepareState());
+			Assert.Equal(30, Data.TwoPickInfo.deckInfo.cardIds.Length);
+
+			// The battle button's matching: the first ask waits, another player's ask pairs them.
+			_server.Realtime = new GameServer.RealtimeServer();
+			_server.Realtime.UseUsersOf(_server);
+			_server.Realtime.Start(GameServer.Server.FreePort());
+			try
+			{
+				GameMgr.GetIns().GetDataMgr().TwoPickFormat = TwoPickFormat.Normal;
+				var matching = new Wizard.Scripts.Network.Task.Arena.TwoPick.TwoPickDoMatchingTask();
+				matching.SetParameter(Data.TwoPickInfo.deckInfo.entryId, 1, 0);
+				Assert.Equal(1, Send(matching));
+				Assert.Equal(GameServer.RealtimeServer.MATCHING_WAITING, Data.DoMatchingDetail.data.matchingState);
+
+				JsonData other = JsonMapper.ToObject(_server.Handle("tool/signup", "{}", "other-udid", "0"));
+				string otherId = other["data_headers"]["viewer_id"].ToString();
+				JsonData paired = JsonMapper.ToObject(_server.Handle("arena_two_pick_battle/do_matching", "{\"deck_no\":1}", "other-udid", otherId))["data"];
+
+				matching = new Wizard.Scripts.Network.Task.Arena.TwoPick.TwoPickDoMatchingTask();
+				matching.SetParameter(Data.TwoPickInfo.deckInfo.entryId, 0, 1);
+				Assert.Equal(1, Send(matching));
+				Assert.Equal(GameServer.RealtimeServer.MATCHING_SUCCEEDED, Data.DoMatchingDetail.data.matchingState);
+				Assert.Equal(paired["battle_id"].ToString(), Data.DoMatchingDetail.data.battleId);
+				Assert.Equal(_server.Realtime.Url, Cute.CustomPreference.GetNodeServerURL());
+			}
+			finally
+			{
+				_server.Realtime.Stop();
+			}
+		}
 	}
 }
