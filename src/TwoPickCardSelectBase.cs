@@ -28,6 +28,13 @@ public abstract class TwoPickCardSelectBase : MonoBehaviour
 
     private bool _isWaitingAnswer;
 
+    //! The card info block beside the sets: the cost curve of the cards picked so far.
+    [SerializeField] protected TwoPickCardSelectView _viewData = null;
+    //! Followers, spells and amulets among the cards picked so far.
+    protected int _followerNum;
+    protected int _spellNum;
+    protected int _amuletNum;
+
     public UICardList UiCardList { get; set; }
     public CardDetailUI UiCardDetail { get; set; }
 
@@ -109,11 +116,31 @@ public abstract class TwoPickCardSelectBase : MonoBehaviour
         Deck deck = GetDeckInfo();
         int picked = deck == null ? 0 : deck.cardIds.Length;
         _pickCountLabel.text = string.Format("{0}/{1}", picked, Deck.DECK_CARD_NUM);
+        CountCardTypes(deck == null ? new int[0] : deck.cardIds);
         _titleObject.SetActive(IsTitleEnable);
         _leftButton.gameObject.SetActive(IsButtonEnable && CurrentCandidates.Count > 0);
         _rightButton.gameObject.SetActive(IsButtonEnable && CurrentCandidates.Count > 1);
         IsFirstCardDisp = IsFirstCardDisp || CurrentCandidates.Count > 0;
         SetUiCardList();
+    }
+
+    private void CountCardTypes(int[] cardIds)
+    {
+        _followerNum = 0;
+        _spellNum = 0;
+        _amuletNum = 0;
+        CardMaster master = CardMaster.GetInstance();
+        foreach (int cardId in cardIds)
+        {
+            CardParameter param = master.GetCardParameterFromId(cardId);
+            _followerNum += param != null && param.IsFollower ? 1 : 0;
+            _spellNum += param != null && param.IsSpell ? 1 : 0;
+            _amuletNum += param != null && param.IsAmulet ? 1 : 0;
+        }
+        if (_viewData != null && _viewData.CostCurveClass != null)
+        {
+            _viewData.CostCurveClass.Refresh(cardIds);
+        }
     }
 
     /// <summary>The deck so far, in the deck view, with the class and leader of the draft.</summary>

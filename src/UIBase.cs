@@ -41,6 +41,12 @@ public class UIBase : MonoBehaviour
 		onClose();
 	}
 
+	//! Closes a screen that another screen holds inside it, as the holder closes.
+	public void Close()
+	{
+		CloseView();
+	}
+
 	//! 初回だけ呼ばれる.
 	public virtual void onFirstStart()
 	{

@@ -19,7 +19,8 @@ namespace Wizard
             /// <summary> 勝利 </summary>
             Victory,
             /// <summary> 敗北 </summary>
-            Lose
+            Lose,
+            None = NotShow, // another name callers use
         }
 
         /// <summary> 大会の情報 </summary>

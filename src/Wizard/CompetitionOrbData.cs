@@ -10,7 +10,8 @@ namespace Wizard
             /// <summary> 勝利 </summary>
             Win,
             /// <summary> 敗北 </summary>
-            Lose
+            Lose,
+            ON = Win, OFF = Empty, BAD = Lose, // other names callers use
         }
 
         /// <summary> オーブの状態 </summary>
