@@ -94,6 +94,12 @@ public partial class DataMgr
 		}
 	}
 
+	//! Loads the enemy once its AI deck is set: its leader, as LoadEnemyClassData settles it.
+	public void LoadEnemy()
+	{
+		LoadEnemyClassData();
+	}
+
 	public int GetEnemyClassId()
 	{
 		return (int)GetEnemyCharaData().clan;

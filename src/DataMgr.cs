@@ -128,11 +128,11 @@ public partial class DataMgr
 	private string _enemyEmotionId = string.Empty;
 
 	/// <summary>
-	/// Clears the battle-bound data, as at the start; the owned cards stay.
+	/// Clears the battle-bound data, as at the start; the owned cards and the battle type that
+	/// the caller set before (story, boss rush, matching) stay.
 	/// </summary>
 	public void Load()
 	{
-		m_BattleType = BattleType.None;
 		SkipStorySpecialBattleResult = SpecialBattleResultType.None;
 		SpecialBattleSettingInfo = new SpecialBattleSetting();
 		_currentEnemyDeckData.Clear();

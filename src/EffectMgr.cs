@@ -1436,7 +1436,7 @@ public partial class EffectMgr
         return effectPathList;
     }
 
-    public List<string> LoadUIParticleShader(GameObject effectObj, Action callback, bool isBattle)
+    public List<string> LoadUIParticleShader(GameObject effectObj, Action callback, bool isBattle = false)
     {
         List<string> effectPathList = new List<string>();
 

@@ -370,7 +370,8 @@ namespace GameServer
 	/// begins a run with one of the user's decks, set_ability adds an ability picked from the
 	/// offered candidates (the shipped card master's cards with a skill) with the life changes the
 	/// client sends, base shows the run, start marks the next boss's battle as begun. The bosses
-	/// are the first leaders of the shipped class master. No battle is judged here.
+	/// are the first leaders of the shipped class master, the hidden boss the one after them. No
+	/// battle is judged here.
 	/// </summary>
 	public static class QuestApis
 	{
@@ -389,6 +390,7 @@ namespace GameServer
 		}
 
 		private static readonly List<string[]> Bosses = Server.ShippedTable("src/Resources/Master/class_chara_master.txt").Where(cols => cols.Length > 2 && int.TryParse(cols[0], out _)).Take(BOSS_COUNT).ToList();
+		private static readonly string[] HiddenBoss = Server.ShippedTable("src/Resources/Master/class_chara_master.txt").Where(cols => cols.Length > 2 && int.TryParse(cols[0], out _)).ElementAt(BOSS_COUNT);
 		private static readonly List<string[]> SkillCards = Server.ShippedTable(Server.CARD_MASTER_PATH).Where(cols => cols.Length > 10 && int.TryParse(cols[0], out _) && cols[10] != "").ToList();
 
 		public static void Register(Dictionary<string, Func<Server.Call, JsonNode>> handlers)
@@ -406,6 +408,19 @@ namespace GameServer
 			handlers["bossrush/register_deck"] = RegisterDeck;
 			handlers["bossrush/set_ability"] = SetAbility;
 			handlers["bossrush/base"] = c => Lobby(c.User.BossRush);
+			// The hidden boss: the class master's leader after the run's bosses.
+			handlers["bossrush/start_hidden_boss_battle"] = c =>
+			{
+				string[] cols = HiddenBoss;
+				return new JsonObject
+				{
+					["hidden_boss_info"] = new JsonObject
+					{
+						["chara_id"] = int.Parse(cols[0]), ["name"] = cols[1], ["life"] = START_LIFE, ["skill"] = "", ["skill_desc_text"] = "",
+						["ai_id"] = 1, ["quest_stage_id"] = BOSS_COUNT + 1,
+					},
+				};
+			};
 			handlers["bossrush/start"] = c =>
 			{
 				BossRushRun run = c.User.BossRush;

@@ -289,6 +289,21 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void BossRush_HiddenBossBattleKeepsItsBattleTypeThroughTheDataReloadAndStartsAtFullLife()
+		{
+			var ability = new BossRushLobbyAbilityData(JsonMapper.ToObject("{\"card_id\":117031020,\"name\":\"Life\",\"skill\":\"life_up\"}"));
+			var start = new BossRushHiddenBattleStartTask(Deck(), new List<BossRushLobbyAbilityData> { ability, ability });
+			Assert.Equal(1, Send(start));
+			DataMgr dataMgr = GameMgr.GetIns().GetDataMgr();
+			Assert.Equal(DataMgr.BattleType.SecretBossQuest, dataMgr.m_BattleType);
+			Assert.Equal(1, dataMgr.BossRushBattleData.MaxBattleCount);
+			Assert.Equal(start.QuestBossData.CharacterId, dataMgr.BossRushBattleData.CharaId);
+			Assert.Equal(30, dataMgr.SpecialBattleSettingInfo.PlayerStartLife);
+			Assert.Equal(30, dataMgr.SpecialBattleSettingInfo.PlayerMaxLife);
+			Assert.Equal("life_up,life_up", dataMgr.SpecialBattleSettingInfo.PlayerAttachSkill);
+		}
+
+		[Fact]
 		public void BossRush_StartWithoutARegisteredDeckIsRefusedAndLeavesNoBattleSetting()
 		{
 			var lobby = new BossRushLobbyInfoTask();
