@@ -29,7 +29,7 @@ public class ColosseumTwoPickClassSelect : TwoPickClassSelectBase
 		if (_topBar != null)
 		{
 			// Without a top bar no back button is wired; with one, back leads to MyPage.
-			_topBar.SetBackButtonEvent(GetUIBaseGameObject(), Wizard.UI.UIManager.ViewScene.MyPage, null);
+			_topBar.SetBackButtonEvent(GetUIBaseGameObject(), global::UIManager.ViewScene.MyPage, null);
 		}
 	}
 

@@ -135,7 +135,7 @@ public class UICardList : MonoBehaviour
         UpdateShortageRedEther();
     }
 
-    public void SetFormat(Format format, ConventionDeckList conventionDeckList)
+    public void SetFormat(Format format, ConventionDeckList conventionDeckList = null)
     {
         _format = format;
         _conventionDeckList = conventionDeckList;

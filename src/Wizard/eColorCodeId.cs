@@ -118,6 +118,7 @@ namespace Wizard
 		/// MAX equals the number of members before it (96 here), so it works as a count rather than
 		/// a color.
 		/// </summary>
-		MAX
+		MAX,
+		ASC_DECISION_BTN_2_COLOR = DECISION_BTN_2_COLOR, ASC_SP_DECISION_BTN_2_COLOR = GP_SP_DECISION_BTN_2_COLOR, // other names callers use
 	}
 }
