@@ -191,27 +191,18 @@ namespace Game.Tests
 			_server.Start(GameServer.Server.FreePort());
 			Environment.SetEnvironmentVariable(Cute.CustomPreference.ENV_APPLICATION_SERVER_URL, _server.BaseUrl);
 			UnityEngine.PlayerLoopRunner.Reset();
-			var boot = new UnityEngine.GameObject("Modes");
-			Cute.Toolbox.DeviceManager = boot.AddComponent<Cute.DeviceManager>();
-			_manager = boot.AddComponent<Cute.NetworkManager>();
-			Cute.Toolbox.NetworkManager = _manager;
-			Cute.Certification.InitializeFileds();
 			UnityEngine.PlayerPrefs.DeleteAll();
+			UnityEngine.Resources.ResourcesRoot = Path.Combine(Path.GetDirectoryName(Path.GetDirectoryName(MasterDir())), "Resources");
+			Cute.Certification.InitializeFileds();
+			// The program boots as the player starts it; its managers (network, GameMgr) are the ones used here.
+			var boot = new UnityEngine.GameObject("BootSystem").AddComponent<Cute.BootSystem>();
+			RunFramesUntil(() => boot.IsBootFinished);
+			_manager = Cute.Toolbox.NetworkManager;
 			_manager.Certification();
-			GameMgr.CreateIns();
-			try
-			{
-				GameMgr.GetIns().CreateMgrIns(new UnityEngine.GameObject("GameMgr"));
-			}
-			catch (NullReferenceException)
-			{
-				// The UI container prefab is blank in the engine stand-in (no camera child); the
-				// data manager that the tasks use is made before it.
-			}
-			Assert.NotNull(GameMgr.GetIns().GetDataMgr());
 			var certification = _manager._certification;
 			_manager.StartCoroutine(certification.Login());
 			RunFramesUntil(() => certification.IsLoginDone);
+			Assert.NotNull(GameMgr.GetIns().GetDataMgr());
 			// A kept deck of the player's, as deck/update left it.
 			_server.GetUser(Cute.Certification.ViewerId).Decks[1] = (System.Text.Json.Nodes.JsonObject)System.Text.Json.Nodes.JsonNode.Parse(
 				"{\"deck_no\":1,\"deck_name\":\"Mine\",\"class_id\":1,\"deck_format\":1,\"card_id_array\":[100011010,100011020]}");
@@ -219,10 +210,20 @@ namespace Game.Tests
 
 		public void Dispose()
 		{
-			GameMgr.Destroy();
 			UnityEngine.PlayerLoopRunner.Reset();
+			UnityEngine.Resources.ResourcesRoot = null;
 			Environment.SetEnvironmentVariable(Cute.CustomPreference.ENV_APPLICATION_SERVER_URL, _oldUrl);
 			_server.Stop();
+		}
+
+		private static string MasterDir()
+		{
+			string dir = AppContext.BaseDirectory;
+			while (dir != null && !Directory.Exists(Path.Combine(dir, "src", "Resources", "Master")))
+			{
+				dir = Path.GetDirectoryName(dir);
+			}
+			return Path.Combine(dir, "src", "Resources", "Master");
 		}
 
 		private static void RunFramesUntil(Func<bool> done)
