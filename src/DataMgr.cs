@@ -54,7 +54,7 @@ public partial class DataMgr
 	/// <summary>
 	/// A special battle's overrides of the usual effects; Id 0 is no special battle.
 	/// </summary>
-	public class SpecialBattleSetting
+	public partial class SpecialBattleSetting
 	{
 		public string Id = "0";
 		public bool IsVsEffectOverride;
@@ -74,6 +74,8 @@ public partial class DataMgr
 		public string PlayerTokenDrawEffectOverride = string.Empty;
 		public string PlayerSpecialTokenDrawEffectOverride = string.Empty;
 		public int ResultSkip;
+		//! The card ids (comma-separated in BanishEffectOverride) whose banish effect is replaced.
+		public List<string> BanishEffectOverRideIds { get { return new List<string>(BanishEffectOverride.Split(new[] { ',' }, System.StringSplitOptions.RemoveEmptyEntries)); } }
 	}
 
 	/// <summary>
@@ -226,6 +228,12 @@ public partial class DataMgr
 		return cards;
 	}
 
+	//! A card's count after it was made, destroyed or got.
+	public void SetPossessionCardNum(int cardId, int number)
+	{
+		_userOwnCardData[cardId] = number;
+	}
+
 	public int GetPossessionCardNum(int cardId, bool isIncludingSpotCard = false)
 	{
 		int num;
@@ -256,6 +264,11 @@ public partial class DataMgr
 	public void SetCurrentEnemyDeckData(List<int> cardIdList)
 	{
 		_currentEnemyDeckData = new List<int>(cardIdList);
+	}
+
+	public List<int> GetCurrentEnemyDeckData()
+	{
+		return _currentEnemyDeckData;
 	}
 
 	public void SetSelectDeckId(int deckId)

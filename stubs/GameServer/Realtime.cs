@@ -21,7 +21,8 @@ namespace GameServer
 	/// a client that names none is paired with the first one waiting. "InitBattle" and
 	/// "InitRoomBattle" answer "Matched" once two are in; two "Loaded" answer "BattleStart". Room
 	/// messages join the room by its battleId and go to the others. Every other message goes to the
-	/// opponent and the watchers, numbered playSeq per receiver, and is kept for watching and replays.
+	/// opponent, numbered playSeq per receiver, and is kept for watching and replays: a watcher polls
+	/// "Watch" and reads it as a playlist. "InitNetwork" is answered at once.
 	/// </summary>
 	public partial class RealtimeServer
 	{
@@ -282,8 +283,9 @@ namespace GameServer
 			List<(Client, JsonObject)> sends = new List<(Client, JsonObject)>();
 			lock (gate)
 			{
-				if (JoinUris.Contains(uri)) Join(c, msg, uri, sends);
-				else if (uri == "Watch") Watch(c, msg, sends);
+				if (uri == "InitNetwork") sends.Add((c, new JsonObject { [RECEIVE_URI] = uri }));
+				else if (JoinUris.Contains(uri)) Join(c, msg, uri, sends);
+				else if (uri == "InitWatch" || uri == "Watch") Watch(c, msg, uri, sends);
 				else if (uri == "Loaded") Loaded(c, sends);
 				else if (c.Match != null) Relay(c, msg, sends);
 			}
@@ -317,6 +319,8 @@ namespace GameServer
 				{
 					if (!msg.ContainsKey(kv.Key) && kv.Key != "deck") msg[kv.Key] = kv.Value == null ? null : kv.Value.DeepClone();
 				}
+				// The seat is taken: the sender is told (resultCode 1), the others see who came.
+				sends.Add((c, new JsonObject { [RECEIVE_URI] = uri, ["resultCode"] = 1 }));
 				Relay(c, msg, sends);
 				return;
 			}
@@ -367,19 +371,55 @@ namespace GameServer
 			return info;
 		}
 
-		/// <summary>A watcher gets what was relayed so far as a resume, then each message as it comes.</summary>
-		private void Watch(Client c, JsonObject msg, List<(Client, JsonObject)> sends)
+		/// <summary>
+		/// A watcher asks by polling. "InitWatch" is answered with the leave counts; each "Watch"
+		/// with each seat's state (200 in the room, 400 once the battle started), the players'
+		/// info once the battle is on, and the relayed messages after its wSeq as the playlist,
+		/// each numbered seq with its sender's vid.
+		/// </summary>
+		private void Watch(Client c, JsonObject msg, string uri, List<(Client, JsonObject)> sends)
 		{
 			string id = S(msg["battleId"]) ?? S(msg["bid"]) ?? c.QueryBattleId;
-			Match m;
-			if (!matches.TryGetValue(id ?? "", out m)) return;
-			c.Watcher = true;
-			c.Match = m;
-			m.Watchers.Add(c);
-			JsonArray resume = new JsonArray();
-			foreach (string json in m.Relayed) resume.Add(JsonNode.Parse(json));
-			sends.Add((c, new JsonObject { [RECEIVE_URI] = "Resume", ["resume"] = resume }));
-			c.PlaySeq = m.Relayed.Count;
+			Match m = c.Match;
+			if (m == null && !matches.TryGetValue(id ?? "", out m)) return;
+			if (!c.Watcher)
+			{
+				c.Watcher = true;
+				c.Match = m;
+				m.Watchers.Add(c);
+			}
+			JsonObject answer = new JsonObject { [RECEIVE_URI] = uri };
+			if (uri == "InitWatch")
+			{
+				answer["leaveCount"] = new JsonArray(0, 0);
+				answer["waitTime"] = 0;
+				sends.Add((c, answer));
+				return;
+			}
+			JsonObject roomInfo = new JsonObject();
+			foreach (Client p in m.Players) roomInfo[p.ViewerId.ToString()] = m.Started ? 400 : 200;
+			answer["roomInfo"] = roomInfo;
+			answer["battleNum"] = m.Started ? 1 : 0;
+			if (m.Started)
+			{
+				JsonArray infos = new JsonArray();
+				foreach (Client p in m.Players) infos.Add((PlayerInfo(p.ViewerId) ?? new JsonObject()).DeepClone());
+				answer["uinfoList"] = infos;
+				answer["fieldId"] = m.FieldId;
+				answer["seed"] = m.Seed;
+				answer["firstTurn"] = m.Players.Count > 0 ? m.Players[0].ViewerId : 0;
+			}
+			int from;
+			int.TryParse(S(msg["wSeq"]), out from);
+			JsonArray playlist = new JsonArray();
+			for (int i = Math.Max(0, from); i < m.Relayed.Count; i++)
+			{
+				JsonObject entry = (JsonObject)JsonNode.Parse(m.Relayed[i]);
+				entry["seq"] = i + 1;
+				playlist.Add(entry);
+			}
+			answer["playlist"] = playlist;
+			sends.Add((c, answer));
 		}
 
 		private void Relay(Client c, JsonObject msg, List<(Client, JsonObject)> sends)
@@ -389,10 +429,14 @@ namespace GameServer
 			msg.Remove(SEND_SEQ);
 			msg.Remove("try");
 			msg.Remove("uuid");
+			// A chat stamp reaches the others as {chatStamp: {stamp}}.
+			if (S(msg[RECEIVE_URI]) == "ChatStamp" && msg["stamp"] != null) msg["chatStamp"] = new JsonObject { ["stamp"] = msg["stamp"].DeepClone() };
 			JsonObject kept = (JsonObject)msg.DeepClone();
 			kept[PLAY_SEQ] = m.Relayed.Count + 1;
+			kept["vid"] = c.ViewerId;
 			m.Relayed.Add(kept.ToJsonString());
-			foreach (Client to in m.Players.Concat(m.Watchers))
+			// Watchers read the relayed messages by polling "Watch".
+			foreach (Client to in m.Players)
 			{
 				if (to == c) continue;
 				JsonObject copy = (JsonObject)msg.DeepClone();
@@ -419,7 +463,7 @@ namespace GameServer
 			Client o;
 			lock (gate)
 			{
-				o = Opponent(c);
+				o = c.Watcher ? null : Opponent(c);
 				if (c.Match != null)
 				{
 					c.Match.Watchers.Remove(c);

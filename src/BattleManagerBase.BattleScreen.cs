@@ -1,0 +1,90 @@
+using System.Collections.Generic;
+using System.Linq;
+using UnityEngine;
+using Wizard.Battle.View;
+using Wizard.Battle.View.Vfx;
+
+/// <summary>
+/// The battle screen joined to the battle: once the battle scene has handed over its objects,
+/// each side gets its view (status, hand, play queue, board) and each card its view; drawn cards
+/// are put in their hand and join its view, a card played from the hand plays its pick effect
+/// (its view leaves the hand for the board, or a spell's for the cemetery), and a damaged card or
+/// leader shows the damage and its new life.
+/// </summary>
+public abstract partial class BattleManagerBase
+{
+    /// <summary>Seconds a drawn card takes to join the hand.</summary>
+    private const float VIEW_MOVE_TIME = 0.3f;
+
+    /// <summary>
+    /// A battle the program made for the battle scene (GameMgr.CreateBattleMgr) is set up from the
+    /// decks and classes the program chose for both sides; who goes first is the special battle's
+    /// setting, else drawn.
+    /// </summary>
+    public void SetupBattleFromData(DataMgr data)
+    {
+        var master = Wizard.CardMaster.GetInstanceForBattle();
+        System.Func<List<int>, List<CardBasePrm>> deck = ids => ids.Select(id => master.GetCardParameterFromId(id) as CardBasePrm).Where(c => c != null).ToList();
+        var isFirst = data.SpecialBattleSettingInfo.IsPlayerFirstTurn ?? Random.Next(2) == 0;
+        SetupBattle((CardBasePrm.ClanType)data.GetPlayerClassId(), deck(data.GetCurrentDeckData()),
+            (CardBasePrm.ClanType)data.GetEnemyClassId(), deck(data.GetCurrentEnemyDeckData()), isFirst);
+    }
+
+    public void SetupBattleViews(GameObject playerStatusPanel, GameObject enemyStatusPanel, GameObject uiContainer)
+    {
+        foreach (var side in new[] { (BattlePlayerBase)BattlePlayer, BattleEnemy })
+        {
+            foreach (var card in side.AllCards.ToList())
+            {
+                CreateBattleCardView(card);
+            }
+            var view = side.IsPlayer ? (BattlePlayerViewBase)new BattlePlayerView(BattlePlayer) : new BattleEnemyView(BattleEnemy);
+            view.Setup(side.IsPlayer ? playerStatusPanel : enemyStatusPanel, uiContainer, BtlContainer, Battle3DContainer);
+            side.BattleView = view;
+            side.HandCardList.ForEach(c => side.HandControl.AttachCardView(c.BattleCardView));
+            view.HandView.AddCardsToView(side.HandCardList.Select(c => c.BattleCardView).ToList(), 0f);
+            view.InPlayView.AddCardsToView(side.InPlayCards.Select(c => c.BattleCardView).ToList());
+            side.OnDrawCards += (before, count, drawn, player, isOpen) => VfxMgr.RegisterSequentialVfx(CreateDrawViewVfx(player, drawn));
+            side.OnDamage += (targets, damaged, results) => VfxMgr.RegisterSequentialVfx(ParallelVfxPlayer.Create(targets.Zip(results, (card, result) =>
+                card.VfxCreator == null ? NullVfx.GetInstance() : card.VfxCreator.CreateDamage(result.Damage, card.Life, card.MaxLife, card.BaseMaxLife, result.IsReflectedDamage, false)).ToArray()));
+            foreach (var card in side.AllCards.Where(c => !c.IsClass))
+            {
+                var played = card;
+                card.OnPlay += () => played.VfxCreator.CreatePick();
+            }
+        }
+    }
+
+    /// <summary>The card's view (a follower, amulet, spell or leader view) on an object of its own.</summary>
+    private IBattleCardView CreateBattleCardView(BattleCardBase card)
+    {
+        var cardObject = CreateBaseCardGameObject(card.BaseParameter, card.IsPlayer, card.Index);
+        cardObject.transform.SetParent(Battle3DContainer.transform, false);
+        cardObject.AddComponent<CardTemplate>();
+        cardObject.SetActive(!card.IsInDeck);
+        var info = new BattleCardView.BuildInfo(card, new BattlePlayerReadOnlyInfoPair(card.SelfBattlePlayer, card.OpponentBattlePlayer),
+            cardObject, Camera, BackGround, BattleResourceMgr,
+            () => card.IsInHand || card.IsInplay, () => card.IsInHand && card.SelfBattlePlayer.CanPlay(card), () => card.IsOnMove,
+            index => false, () => card.SelfBattlePlayer.CardOnPlay == card, () => card.CanAttack(), () => card.IsCantAttackClass,
+            () => HandCardFrameEffectType.NONE);
+        card.SetupView(info);
+        return card.BattleCardView;
+    }
+
+    /// <summary>The drawn cards show and join the hand's view.</summary>
+    private VfxBase CreateDrawViewVfx(BattlePlayerBase side, List<BattleCardBase> drawn)
+    {
+        var views = drawn.Where(c => c.BattleCardView != null).Select(c => c.BattleCardView).ToList();
+        return SequentialVfxPlayer.Create(
+            InstantVfx.Create(() =>
+            {
+                views.ForEach(v =>
+                {
+                    v.GameObject.SetActive(true);
+                    side.HandControl.AttachCardView(v);
+                });
+                side.BattleView.HandView.AddCardsToView(views, VIEW_MOVE_TIME);
+            }),
+            WaitVfx.Create(VIEW_MOVE_TIME));
+    }
+}
