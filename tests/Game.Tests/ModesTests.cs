@@ -11,10 +11,9 @@ using Xunit;
 namespace Game.Tests
 {
 	/// <summary>
-	/// Arena and special modes. The two-pick tasks (ClassCharaChooseTask, CardChooseTask) derive from
-	/// BaseTask, which is still left out with Cute.Toolbox; until it builds, the draft runs against
-	/// the server stand-in's API paths and each answer is read as those tasks' Parse reads it, into
-	/// Data.TwoPickInfo.
+	/// Arena and special modes: the practice puzzle's battle, and the two-pick draft against the
+	/// server stand-in's API paths, each answer read as the draft tasks' Parse reads it, into
+	/// Data.TwoPickInfo. The tasks' own round trips are in ModesRoundTripTests below.
 	/// </summary>
 	public class ModesTests : IDisposable
 	{
