@@ -172,7 +172,10 @@ namespace Game.Tests
 
                 // Chapter 1 is chosen: the selection's last step starts it.
                 var container = new GameObject("CommonPrefabContainer").AddComponent<Wizard.Story.ChapterSelection.CommonPrefabContainer>();
-                var param = new Parameter(ui, container, new ScenarioSummary(info.SectionId, info.SectionClassId), info, chapter, 0, new string[0]);
+                var summary = new ScenarioSummary(info.SectionId, info.SectionClassId);
+                Assert.True(RunFramesUntil(() => summary.IsValid));
+                Assert.Equal("The Journey Begins", summary.GetData(chapter.ChapterId).Title);
+                var param = new Parameter(ui, container, summary, info, chapter, 0, new string[0]);
                 param.IsPlayVoice = false;
                 new StoryStarter().Execute(param);
 
