@@ -94,6 +94,12 @@ public partial class DataMgr
 		}
 	}
 
+	//! Loads the enemy once its AI deck is set: its leader, as LoadEnemyClassData settles it.
+	public void LoadEnemy()
+	{
+		LoadEnemyClassData();
+	}
+
 	public int GetEnemyClassId()
 	{
 		return (int)GetEnemyCharaData().clan;
@@ -296,7 +302,7 @@ public partial class DataMgr
 		return _skinKinds.TryGetValue(skinId, out kind) ? kind : new SkinKind();
 	}
 
-	private static Dictionary<string, Dictionary<ClassCharaPrm.EmotionType, EmotionVoiceData>> LoadEmotionMaster()
+	internal static Dictionary<string, Dictionary<ClassCharaPrm.EmotionType, EmotionVoiceData>> LoadEmotionMaster()
 	{
 		var master = new Dictionary<string, Dictionary<ClassCharaPrm.EmotionType, EmotionVoiceData>>();
 		foreach (Func<string, string> col in ReadMaster(EMOTION_MASTER_PATH))

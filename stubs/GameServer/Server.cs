@@ -474,6 +474,11 @@ namespace GameServer
 			{
 				JsonObject deck = (JsonObject)c.Body.DeepClone();
 				deck.Remove("is_delete");
+				// Fields the client left unset (null) are not kept: a deck answers without them.
+				foreach (string key in deck.Where(p => p.Value == null).Select(p => p.Key).ToList())
+				{
+					deck.Remove(key);
+				}
 				c.User.Decks[deckNo] = deck;
 			}
 			return new JsonObject { ["deck_list"] = Decks(c.User), ["achieved_info"] = new JsonObject(), ["reward_list"] = new JsonArray() };
@@ -561,7 +566,11 @@ namespace GameServer
 
 		private JsonObject MissionInfo(Call c)
 		{
-			return new JsonObject { ["mission_receive_type"] = c.User.MissionReceiveType, ["user_mission_list"] = new JsonArray() };
+			// Every player has the same two daily missions.
+			JsonArray missions = new JsonArray(
+				new JsonObject { ["mission_id"] = 1, ["achieved_message"] = "Win 1 battle" },
+				new JsonObject { ["mission_id"] = 2, ["achieved_message"] = "Play 10 followers" });
+			return new JsonObject { ["mission_receive_type"] = c.User.MissionReceiveType, ["user_mission_list"] = missions };
 		}
 
 		/// <summary>
