@@ -32,6 +32,8 @@ namespace GameServer
 		//! A new user starts the tutorial at the prologue; 100 is the tutorial done.
 		public const int TUTORIAL_FIRST_STEP = 1;
 		public const int TUTORIAL_DONE_STEP = 100;
+		//! The tutorial step a user made at sign-up starts at (--tutorial-done: the tutorial is behind it).
+		public int NewUserTutorialStep = TUTORIAL_FIRST_STEP;
 
 		// Goods kinds, numbered as the client's UserGoods.Type.
 		public const int GOODS_CARD = 1;
@@ -344,7 +346,12 @@ namespace GameServer
 			User u = new User { ViewerId = nextViewerId++, Udid = c.Udid };
 			u.ShortUdid = u.ViewerId % 1000000000;
 			u.Name = "";
-			u.TutorialStep = TUTORIAL_FIRST_STEP;
+			u.TutorialStep = NewUserTutorialStep;
+			if (u.TutorialStep >= TUTORIAL_DONE_STEP)
+			{
+				// The sign-up day is the day its tutorial ended: login days count from the next one.
+				u.LastBonusDay = DateTime.UtcNow.Date;
+			}
 			users[u.ViewerId] = u;
 			u.Goods[(GOODS_RUPY, 0)] = START_RUPY;
 			GivePresent(u, GOODS_RUPY, 0, START_RUPY, "Welcome");
@@ -414,6 +421,7 @@ namespace GameServer
 				["user_class_list"] = ClassList(c.User),
 				["user_rank_match_total_win"] = c.User.ClassRecords.Values.Sum(r => r.Win),
 				["rank_info"] = RankTable(),
+				["battle_pass_level_info"] = BattlePassLevels(),
 				// Every card set of the card pool is in rotation.
 				["rotation_card_set_id_list"] = new JsonArray(CardPool.Select(p => p.Id / 10000).Distinct().OrderBy(id => id).Select(id => (JsonNode)id).ToArray()),
 				["user_rank_list"] = new JsonArray(new[] { 1, 2 }.Select(format => (JsonNode)new JsonObject { ["deck_format"] = format, ["rank"] = 0, ["battle_point"] = 0, ["master_point"] = 0 }).ToArray()),
