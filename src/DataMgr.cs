@@ -75,6 +75,8 @@ public partial class DataMgr
 		public string PlayerTokenDrawEffectOverride = string.Empty;
 		public string PlayerSpecialTokenDrawEffectOverride = string.Empty;
 		public int ResultSkip;
+		//! The card ids (comma-separated in BanishEffectOverride) whose banish effect is replaced.
+		public List<string> BanishEffectOverRideIds { get { return new List<string>(BanishEffectOverride.Split(new[] { ',' }, System.StringSplitOptions.RemoveEmptyEntries)); } }
 	}
 
 	/// <summary>
@@ -129,11 +131,11 @@ public partial class DataMgr
 	private string _enemyEmotionId = string.Empty;
 
 	/// <summary>
-	/// Clears the battle-bound data, as at the start; the owned cards stay.
+	/// Clears the battle-bound data, as at the start; the owned cards and the battle type that
+	/// the caller set before (story, boss rush, matching) stay.
 	/// </summary>
 	public void Load()
 	{
-		m_BattleType = BattleType.None;
 		SkipStorySpecialBattleResult = SpecialBattleResultType.None;
 		SpecialBattleSettingInfo = new SpecialBattleSetting();
 		_currentEnemyDeckData.Clear();
@@ -256,7 +258,7 @@ public partial class DataMgr
 	/// </summary>
 	public DeckGroupListData CurrentDeckListParamData { get; set; }
 
-	public void SetCurrentDeckData(List<int> cardIdList)
+	public void SetCurrentDeckData(IEnumerable<int> cardIdList)
 	{
 		_currentDeckData = new List<int>(cardIdList);
 	}
@@ -269,6 +271,11 @@ public partial class DataMgr
 	public void SetCurrentEnemyDeckData(List<int> cardIdList)
 	{
 		_currentEnemyDeckData = new List<int>(cardIdList);
+	}
+
+	public List<int> GetCurrentEnemyDeckData()
+	{
+		return _currentEnemyDeckData;
 	}
 
 	public void SetSelectDeckId(int deckId)

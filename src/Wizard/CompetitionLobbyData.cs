@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using MasterData;
+// using MasterData;  (no such namespace; nothing here used it)
 using Wizard.Scripts.Network.Data;
 using Wizard.Scripts.Network.Data.TableData.Arena.TwoPick;
 using Wizard.Scripts.Network.Data.TaskData.Arena;
@@ -19,7 +19,8 @@ namespace Wizard
             /// <summary> 勝利 </summary>
             Victory,
             /// <summary> 敗北 </summary>
-            Lose
+            Lose,
+            None = NotShow, // another name callers use
         }
 
         /// <summary> 大会の情報 </summary>
