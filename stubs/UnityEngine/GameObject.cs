@@ -257,10 +257,26 @@ namespace UnityEngine
             return BlankAnswer(type);
         }
         public T[] GetComponentsInChildren<T>() { return GetComponentsInChildren<T>(false); }
-        public T[] GetComponentsInChildren<T>(bool includeInactive) { return SelfAndDescendants(includeInactive).SelectMany(g => g.GetComponents<T>()).ToArray(); }
+        public T[] GetComponentsInChildren<T>(bool includeInactive) { return GetComponentsInChildren(typeof(T), includeInactive).Cast<T>().ToArray(); }
         public void GetComponentsInChildren<T>(List<T> results) { GetComponentsInChildren(false, results); }
         public void GetComponentsInChildren<T>(bool includeInactive, List<T> results) { results.Clear(); results.AddRange(GetComponentsInChildren<T>(includeInactive)); }
-        public Component[] GetComponentsInChildren(Type type, bool includeInactive = false) { return SelfAndDescendants(includeInactive).SelectMany(g => g.GetComponents(type)).ToArray(); }
+        public Component[] GetComponentsInChildren(Type type, bool includeInactive = false)
+        {
+            var found = SelfAndDescendants(includeInactive).SelectMany(g => g.GetComponents(type)).ToArray();
+            return found.Length > 0 || !m_blank || m_isAsset || m_destroyed || type != typeof(MeshFilter) || SelfAndDescendants(true).Any(g => g.FindComponent(type) != null) ? found : BlankModelLevels();
+        }
+        // A blank model copy asked for its meshes answers its two levels of detail, the detailed one first and the low one, each a child
+        // with its mesh and renderer (the card models' layout: CardDetailUI and the battle card views set a mesh on each).
+        Component[] BlankModelLevels()
+        {
+            return new[] { "LOD0", "LOD1" }.Select(n =>
+            {
+                var level = new GameObject(n) { m_blank = true };
+                level.m_transform.SetParent(m_transform, false);
+                level.AddComponent<MeshRenderer>();
+                return (Component)level.AddComponent<MeshFilter>();
+            }).ToArray();
+        }
 
         public T GetComponentInParent<T>() { return GetComponentInParent<T>(false); }
         public T GetComponentInParent<T>(bool includeInactive) { return (T)(object)GetComponentInParent(typeof(T), includeInactive); }

@@ -105,7 +105,7 @@ namespace Game.Tests
                 if (frames++ % 15 == 0)
                 {
                     Transform target = UnityEngine.Object.FindObjectsOfType<Transform>()
-                        .FirstOrDefault(t => t.gameObject.activeInHierarchy && (t.parent != null ? t.parent.name + "/" + t.name : t.name) == path);
+                        .FirstOrDefault(t => t.gameObject.activeInHierarchy && ("/" + PathOf(t)).EndsWith("/" + path));
                     if (target != null)
                         target.gameObject.SendMessage("OnClick");
                 }
@@ -113,18 +113,23 @@ namespace Game.Tests
             });
         }
 
+        private static string PathOf(Transform t)
+        {
+            return t.parent == null ? t.name : PathOf(t.parent) + "/" + t.name;
+        }
+
         private static string LabelText(string name)
         {
-            UILabel label = UnityEngine.Object.FindObjectsOfType<UILabel>().FirstOrDefault(x => x.gameObject.activeInHierarchy && x.name == name);
+            UILabel label = UnityEngine.Object.FindObjectsOfType<UILabel>().FirstOrDefault(x => x.gameObject.activeInHierarchy && ("/" + PathOf(x.transform)).EndsWith("/" + name));
             return label == null ? null : label.text;
         }
 
         /// <summary>
         /// The program boots and signs in with the server stand-in; the story opens on its world
         /// selection (as the home screen's story card opens it), a click on the world and one on
-        /// section 1 open the section's chapter selection with the chapters the server gives, and
-        /// the selection's last step (StoryStarter) starts chapter 1 (no battle): the server is
-        /// told, UIManager opens the scenario screen and its player plays the shipped scenario
+        /// section 1 open the section's chapter selection with the chapters the server gives; a
+        /// click on chapter 1 (no battle) opens its summary dialog, whose first button starts it:
+        /// the server is told, UIManager opens the scenario screen and its player plays the shipped scenario
         /// (Resources/Story, Storylang): each message shows in the message window's labels, a click
         /// on the reading area moves on, and after the last line the end processing reports the
         /// chapter cleared and goes back to the chapter selection.
@@ -170,14 +175,12 @@ namespace Game.Tests
                 StoryChapterData chapter = Data.StoryInfo.ChapterDataList.First(x => x.ChapterId == "1");
                 Assert.False(chapter.IsDoBattle);
 
-                // Chapter 1 is chosen: the selection's last step starts it.
-                var container = new GameObject("CommonPrefabContainer").AddComponent<Wizard.Story.ChapterSelection.CommonPrefabContainer>();
-                var summary = new ScenarioSummary(info.SectionId, info.SectionClassId);
-                Assert.True(RunFramesUntil(() => summary.IsValid));
-                Assert.Equal("The Journey Begins", summary.GetData(chapter.ChapterId).Title);
-                var param = new Parameter(ui, container, summary, info, chapter, 0, new string[0]);
-                param.IsPlayVoice = false;
-                new StoryStarter().Execute(param);
+                // Chapter 1 is chosen: its summary dialog opens, and its first button starts it
+                // (the server is told, UIManager opens the scenario screen).
+                Assert.True(RunFramesUntil(() => LabelText("_chapterTitleLabel") == "The Journey Begins"));
+                Assert.Equal("Chapter1", LabelText("_focusedParts/_chapterNumberLabel"));
+                Assert.True(ClickUntil("Chapter 1/_focusedParts/_collider", () => LabelText("DialogPrefab(Clone)/_titleLabel") == "Story_0028"));
+                Assert.True(ClickUntil("button1", () => ui.GetCurrentScene() == UIManager.ViewScene.Scenario2));
 
                 Assert.True(RunFramesUntil(() => LabelText("_messageLabel") == "The wind carried the first cards across the plain."));
                 Assert.Equal(UIManager.ViewScene.Scenario2, ui.GetCurrentScene());
