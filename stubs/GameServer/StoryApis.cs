@@ -1,4 +1,4 @@
-// Stand-in for the game's server, story part: the sections and chapters of the scenarios that the client ships (src/Resources/Story/Param/scenario_param_{section}_{class}_{chapter}_{part}), each user's reading and clearing of them; no story battles are set.
+// Stand-in for the game's server, story part: the sections and chapters of the scenarios that the client ships (src/Resources/Story/Param/scenario_param_{section}_{class}_{chapter}_{part}), each user's reading and clearing of them; the battles of the chapters that have one.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -30,6 +30,16 @@ namespace GameServer
 			//! Read or cleared stories, by story id.
 			public Dictionary<int, int> StoryStatus = new Dictionary<int, int>();
 		}
+
+		/// <summary>
+		/// The chapters that have a battle, by story id: section 1's chapter 2 is fought with a
+		/// Forest deck (leader 1) against the Royal leader 2, played by story AI 101
+		/// (Resources/Master/story_ai_setting).
+		/// </summary>
+		public static readonly IReadOnlyDictionary<int, string> ChapterBattles = new Dictionary<int, string>
+		{
+			[10002] = "{\"player_chara_id\":1,\"deck_class_id\":1,\"enemy_chara_id\":2,\"enemy_class_id\":2,\"enemy_ai_id\":101}",
+		};
 
 		public static readonly List<Chapter> Chapters = LoadChapters();
 
@@ -65,7 +75,10 @@ namespace GameServer
 					.Select(p => int.TryParse(p, out int n) ? n : -1).ToArray();
 				if (parts.Length == 4 && parts.All(p => p >= 0))
 				{
-					list.Add(new Chapter { Section = parts[0], ClassId = parts[1], No = parts[2] });
+					// A battle chapter's scenario is named with the class of the deck it is played
+					// with: it is the chapter of every class.
+					bool battleClass = ChapterBattles.TryGetValue(parts[0] * 10000 + parts[2], out string battle) && (int)JsonNode.Parse(battle)["deck_class_id"] == parts[1];
+					list.Add(new Chapter { Section = parts[0], ClassId = battleClass ? 0 : parts[1], No = parts[2] });
 				}
 			}
 			return list.GroupBy(ch => ch.StoryId).Select(g => g.First()).OrderBy(ch => ch.StoryId).ToList();
@@ -145,7 +158,7 @@ namespace GameServer
 					["clear_status"] = StoryStatusOf(c.User, ch.StoryId),
 					["is_released"] = i == 0 || StoryStatusOf(c.User, chapters[i - 1].StoryId) == STORY_CLEARED,
 					["reward_list"] = new JsonArray(),
-					["battle_setting_list"] = new JsonArray(),
+					["battle_setting_list"] = ChapterBattles.TryGetValue(ch.StoryId, out string battle) ? new JsonArray(JsonNode.Parse(battle)) : new JsonArray(),
 					["sub_chapter_list"] = new JsonArray(),
 				};
 				if (next != null)

@@ -127,15 +127,10 @@ namespace Game.Tests
         /// <summary>
         /// The program boots and signs in with the server stand-in; the story opens on its world
         /// selection (as the home screen's story card opens it), a click on the world and one on
-        /// section 1 open the section's chapter selection with the chapters the server gives; a
-        /// click on chapter 1 (no battle) opens its summary dialog, whose first button starts it:
-        /// the server is told, UIManager opens the scenario screen and its player plays the shipped scenario
-        /// (Resources/Story, Storylang): each message shows in the message window's labels, a click
-        /// on the reading area moves on, and after the last line the end processing reports the
-        /// chapter cleared and goes back to the chapter selection.
+        /// section 1 open the section's chapter selection with the chapters the server gives; then
+        /// the story runs.
         /// </summary>
-        [Fact]
-        public void Story_OpensToAChapter_WhoseScenarioPlaysToItsEndProcessing()
+        private static void InChapterSelection(Action<UIManager, Wizard.Story.SelectedStoryInfo> story)
         {
             var server = new GameServer.Server();
             string oldUrl = Environment.GetEnvironmentVariable(CustomPreference.ENV_APPLICATION_SERVER_URL);
@@ -160,9 +155,9 @@ namespace Game.Tests
                 Certification certification = Toolbox.NetworkManager._certification;
                 Toolbox.NetworkManager.StartCoroutine(certification.Login());
                 Assert.True(RunFramesUntil(() => certification.IsLoginDone));
+                // The start's loading after login (SetUp) is behind the player.
+                Global.IS_LOAD_ALLDONE = true;
 
-                // The story opens as the home screen's story card opens it; a world, then a section
-                // is chosen, and the section's chapter selection opens with its chapters.
                 UIManager ui = UIManager.GetInstance();
                 var info = new Wizard.Story.SelectedStoryInfo(Wizard.Story.StoryEntranceType.AllStory);
                 Data.SelectedStoryInfo = info;
@@ -171,19 +166,58 @@ namespace Game.Tests
                 Assert.True(ClickUntil("world_1/_button", () => GameObject.Find("section_1") != null));
                 Assert.True(ClickUntil("section_1/_button", () => ui.GetCurrentScene() == UIManager.ViewScene.StoryChapterSelectionFlowChart));
                 Assert.Equal(1, info.SectionId);
-                Assert.True(RunFramesUntil(() => Data.StoryInfo.ChapterDataList != null && Data.StoryInfo.ChapterDataList.Count > 0));
-                StoryChapterData chapter = Data.StoryInfo.ChapterDataList.First(x => x.ChapterId == "1");
-                Assert.False(chapter.IsDoBattle);
-
-                // Chapter 1 is chosen: its summary dialog opens, and its first button starts it
-                // (the server is told, UIManager opens the scenario screen).
                 Assert.True(RunFramesUntil(() => LabelText("_chapterTitleLabel") == "The Journey Begins"));
-                Assert.Equal("Chapter1", LabelText("_focusedParts/_chapterNumberLabel"));
+                story(ui, info);
+            }
+            finally
+            {
+                BattleManagerBase.GetIns()?.DisposeBattleGameObj();
+                PlayerLoopRunner.Reset();
+                Toolbox.Clear();
+                ToolboxGame.Clear();
+                GameMgr.Destroy();
+                Data.SelectedStoryInfo = null;
+                Global.IS_LOAD_ALLDONE = false;
+                Resources.ResourcesRoot = oldResources;
+                Application.DataRoot = oldRoot;
+                PlayerPrefs.Reload();
+                Environment.SetEnvironmentVariable(CustomPreference.ENV_APPLICATION_SERVER_URL, oldUrl);
+                server.Stop();
+            }
+        }
+
+        // Clicks the scenario's reading area on until the scenario screen is left.
+        private static void ReadToTheEnd(UIManager ui)
+        {
+            GameObject reading = UnityEngine.Object.FindObjectsOfType<Transform>().First(x => x.name == "_readingCollider").gameObject;
+            int frames = 0;
+            RunFramesUntil(() =>
+            {
+                if (frames++ % 30 == 0 && reading != null)
+                    reading.SendMessage("OnClick");
+                return ui.GetCurrentScene() != UIManager.ViewScene.Scenario2;
+            });
+        }
+
+        /// <summary>
+        /// In the chapter selection, a click on chapter 1 (no battle) opens its summary dialog,
+        /// whose first button starts it: the server is told, UIManager opens the scenario screen
+        /// and its player plays the shipped scenario (Resources/Story, Storylang): each message
+        /// shows in the message window's labels, a click on the reading area moves on, and after
+        /// the last line the end processing reports the chapter cleared and goes back to the
+        /// chapter selection.
+        /// </summary>
+        [Fact]
+        public void Story_OpensToAChapter_WhoseScenarioPlaysToItsEndProcessing()
+        {
+            InChapterSelection((ui, info) =>
+            {
+                Assert.False(Data.StoryInfo.ChapterDataList.First(x => x.ChapterId == "1").IsDoBattle);
+                Assert.Equal("Chapter1", LabelText("Chapter 1/_focusedParts/_chapterNumberLabel"));
                 Assert.True(ClickUntil("Chapter 1/_focusedParts/_collider", () => LabelText("DialogPrefab(Clone)/_titleLabel") == "Story_0028"));
                 Assert.True(ClickUntil("button1", () => ui.GetCurrentScene() == UIManager.ViewScene.Scenario2));
 
                 Assert.True(RunFramesUntil(() => LabelText("_messageLabel") == "The wind carried the first cards across the plain."));
-                Assert.Equal(UIManager.ViewScene.Scenario2, ui.GetCurrentScene());
                 Assert.Equal("", LabelText("_nameLabel"));
                 GameObject reading = UnityEngine.Object.FindObjectsOfType<Transform>().First(x => x.name == "_readingCollider").gameObject;
                 reading.SendMessage("OnClick");
@@ -191,32 +225,47 @@ namespace Game.Tests
                 Assert.Equal("Arisa", LabelText("_nameLabel"));
                 Assert.Equal(UIManager.ViewScene.Scenario2, ui.GetCurrentScene());
 
-                // The last line waits for its reverberation before a click ends the scenario: the
-                // reader clicks on until it does.
-                int frames = 0;
-                RunFramesUntil(() =>
-                {
-                    if (frames++ % 30 == 0 && reading != null)
-                        reading.SendMessage("OnClick");
-                    return ui.GetCurrentScene() == UIManager.ViewScene.StoryChapterSelectionFlowChart
-                        && Data.StoryInfo.ChapterDataList.Any(x => x.ChapterId == "1" && x.IsCleared);
-                });
+                // The last line waits for its reverberation before a click ends the scenario.
+                ReadToTheEnd(ui);
                 Assert.Equal(UIManager.ViewScene.StoryChapterSelectionFlowChart, ui.GetCurrentScene());
-                Assert.Equal(StoryChapterData.ChapterClearStatus.Cleared, Data.StoryInfo.ChapterDataList.First(x => x.ChapterId == "1").ClearStatus);
-            }
-            finally
+                Assert.True(RunFramesUntil(() => Data.StoryInfo.ChapterDataList.Any(x => x.ChapterId == "1" && x.IsCleared)));
+            });
+        }
+
+        /// <summary>
+        /// Chapter 2 has a battle (the server's answer): started with the Forest deck of the
+        /// story's deck list, its first half plays, and its end processing opens the battle screen
+        /// with a solo battle against the story AI's deck (Resources/ai).
+        /// </summary>
+        [Fact]
+        public void ChapterWithABattle_EndProcessingOpensTheStoryBattle()
+        {
+            InChapterSelection((ui, info) =>
             {
-                PlayerLoopRunner.Reset();
-                Toolbox.Clear();
-                ToolboxGame.Clear();
-                GameMgr.Destroy();
-                Data.SelectedStoryInfo = null;
-                Resources.ResourcesRoot = oldResources;
-                Application.DataRoot = oldRoot;
-                PlayerPrefs.Reload();
-                Environment.SetEnvironmentVariable(CustomPreference.ENV_APPLICATION_SERVER_URL, oldUrl);
-                server.Stop();
-            }
+                StoryChapterData chapter = Data.StoryInfo.ChapterDataList.First(x => x.ChapterId == "2");
+                Assert.True(chapter.IsDoBattle);
+                var deckList = new StoryDeckListTask(info, chapter.StoryId);
+                Toolbox.NetworkManager.StartCoroutine(Toolbox.NetworkManager.Connect(deckList));
+                Assert.True(RunFramesUntil(() => deckList.IsResultSuccess));
+                var view = UnityEngine.Object.FindObjectOfType<Wizard.Story.ChapterSelection.FlowChart.ChapterSelectionView>();
+                var param = new Parameter(view, null, null, info, chapter, 1, new string[0]);
+                param.IsPlayVoice = false;
+                param.DeckData = deckList.DeckGroupListData.GetDeckListByAttribute(DeckAttributeType.DefaultDeck, Format.All).First(d => d.GetDeckClassID() == 1);
+                param.ChapterCharaData = GameMgr.GetIns().GetDataMgr().GetCharaPrmByCharaId(chapter.FindBattleSettingDataByDeckClassId(1).PlayerCharaId);
+                new StoryStarter().Execute(param);
+
+                Assert.True(RunFramesUntil(() => LabelText("_messageLabel") == "A knight of the royal guard stood before the gate."));
+                ReadToTheEnd(ui);
+                Assert.Equal(UIManager.ViewScene.Battle, ui.GetCurrentScene());
+                Assert.True(RunFramesUntil(() => BattleManagerBase.GetIns() != null));
+                Assert.IsType<SingleBattleMgr>(BattleManagerBase.GetIns());
+                DataMgr data = GameMgr.GetIns().GetDataMgr();
+                Assert.Equal(DataMgr.BattleType.Story, data.m_BattleType);
+                Assert.Equal(2, data.GetEnemyClassId());
+                // The AI's deck file, not the class's shipped deck: it holds the Order Knights.
+                Assert.Equal(30, data.GetCurrentEnemyDeckData().Count);
+                Assert.Contains(100211120, data.GetCurrentEnemyDeckData());
+            });
         }
 
         [Fact]
