@@ -263,7 +263,7 @@ namespace Game.Tests
                 Assert.Equal(DataMgr.BattleType.Story, data.m_BattleType);
                 Assert.Equal(2, data.GetEnemyClassId());
                 // The AI's deck file, not the class's shipped deck: it holds the Order Knights.
-                Assert.Equal(30, data.GetCurrentEnemyDeckData().Count);
+                Assert.Equal(40, data.GetCurrentEnemyDeckData().Count);
                 Assert.Contains(100211120, data.GetCurrentEnemyDeckData());
             });
         }
