@@ -30,6 +30,8 @@ public partial class UIManager : MonoBehaviour
 	{
 		//! フェード無しで切り替える.
 		public bool IsSimpleChange = false;
+		//! 今の画面をフェードアウトしてから切り替える (false: the next screen comes without the fade out).
+		public bool IsFadeout = true;
 		//! 今の画面を破棄する (else it is only hidden).
 		public bool IsDestroy_CurrentView = false;
 		public bool IsDestroy_AllDialog = false;
@@ -423,7 +425,7 @@ public partial class UIManager : MonoBehaviour
 		{
 			yield return new WaitForSeconds(param.WaitTime);
 		}
-		if (!param.IsSimpleChange && !IsFadeClosed)
+		if (!param.IsSimpleChange && param.IsFadeout && !IsFadeClosed)
 		{
 			bool closed = false;
 			CreatFadeClose(() => closed = true);

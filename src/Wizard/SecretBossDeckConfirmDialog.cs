@@ -31,7 +31,7 @@ namespace Wizard
         private bool _isBattleAgain;
         private List<string> _loadPathList = new List<string>();
 
-        public static void Create(DeckData deck, List<BossRushLobbyAbilityData> abilityList, bool isBattleAgain)
+        public static void Create(DeckData deck, List<BossRushLobbyAbilityData> abilityList, bool isBattleAgain = false)
         {
             DialogBase dialog = UIManager.GetInstance().CreateDialogClose(false, false);
             dialog.SetSize(DialogBase.Size.M);
