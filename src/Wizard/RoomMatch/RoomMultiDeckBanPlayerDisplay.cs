@@ -30,7 +30,7 @@ namespace Wizard.RoomMatch
 
 		private void OnClickDeckSelectButton()
 		{
-			GameMgr.GetIns().GetSoundMgr().PlaySe(Wizard.Se.TYPE.SYS_BTN_DECIDE, false);
+			GameMgr.GetIns().GetSoundMgr().PlaySe(Se.TYPE.SYS_BTN_DECIDE, false);
 			this.OnClickEmptyDeck.Call();
 		}
 
@@ -42,7 +42,7 @@ namespace Wizard.RoomMatch
 			{
 				return;
 			}
-			GameMgr.GetIns().GetSoundMgr().PlaySe(Wizard.Se.TYPE.SYS_BTN_DECIDE, false);
+			GameMgr.GetIns().GetSoundMgr().PlaySe(Se.TYPE.SYS_BTN_DECIDE, false);
 			this.OnClickSelectedDeck.Call(this._deckButtonList[index].DeckData);
 		}
 

@@ -190,7 +190,7 @@ namespace Wizard.RoomMatch
             Player opponent = ConnectController.OppoCtrl.Target;
 
             // Watchers never get the player display's ready controls, whatever the state.
-            bool can_interact = !(this.ConnectController.PositionModeValue == RoomConnectController.PositionMode.WATCHER);
+            bool can_interact = !(ConnectController.PositionModeValue == RoomConnectController.PositionMode.WATCHER);
             SelectState state = GetState();
             _playerDisplay.UpdateUI(own, (state == SelectState.WaitReadyCommand || state == SelectState.WaitReadyPush) && can_interact);
 
