@@ -1,3 +1,4 @@
+using RoomTwoPickDraftUI = Wizard.RoomMatch.RoomTwoPickUICommon;
 using UnityEngine;
 
 namespace Wizard.RoomMatch
