@@ -1,0 +1,98 @@
+using LitJson;
+
+namespace Wizard
+{
+	/// <summary>A new guild with its name, activity and join condition; the player leads it.</summary>
+	public class GuildCreateTask : BaseTask
+	{
+		public class GuildSettingParam : BaseParam
+		{
+			public string guild_name;
+			public int activity_type;
+			public int join_condition;
+		}
+
+		public GuildCreateTask()
+		{
+			type = ApiType.Type.GuildCreate;
+		}
+
+		public void SetParameter(string guildName, int activityType, int joinCondition)
+		{
+			Params = new GuildSettingParam { guild_name = guildName, activity_type = activityType, join_condition = joinCondition };
+		}
+	}
+
+	/// <summary>The leader changes the guild's name, activity and join condition; the guild comes back as it is now.</summary>
+	public class GuildUpdateTask : BaseTask
+	{
+		public GuildDetailInfo DetailInfo { get; private set; }
+
+		public GuildUpdateTask()
+		{
+			type = ApiType.Type.GuildUpdate;
+		}
+
+		public void SetParameter(string guildName, int activityType, int joinCondition)
+		{
+			Params = new GuildCreateTask.GuildSettingParam { guild_name = guildName, activity_type = activityType, join_condition = joinCondition };
+		}
+
+		protected override int Parse()
+		{
+			int ret = base.Parse();
+			if (ret != eERRCODE_SUCCESS)
+			{
+				return ret;
+			}
+			DetailInfo = new GuildDetailInfo(ResponseData[data_str]["guild"]);
+			return ret;
+		}
+	}
+
+	/// <summary>The leader breaks the guild up.</summary>
+	public class GuildBreakupTask : BaseTask
+	{
+		public GuildBreakupTask()
+		{
+			type = ApiType.Type.GuildBreakup;
+			Params = new BaseParam();
+		}
+	}
+
+	/// <summary>
+	/// Joins a guild, or asks to (a guild that approves its members); an invitation's guild is
+	/// joined at once. The player's status with the guild comes back.
+	/// </summary>
+	public class GuildJoinTask : BaseTask
+	{
+		public class GuildJoinParam : BaseParam
+		{
+			public long guild_id;
+			public int is_invite;
+		}
+
+		public GuildInfo.eGUILD_STATUS GuildStatus { get; private set; }
+
+		public GuildJoinTask()
+		{
+			type = ApiType.Type.GuildJoin;
+		}
+
+		public void SetParameter(long guildId, bool isInvite)
+		{
+			Params = new GuildJoinParam { guild_id = guildId, is_invite = isInvite ? 1 : 0 };
+		}
+
+		protected override int Parse()
+		{
+			int ret = base.Parse();
+			if (ret != eERRCODE_SUCCESS)
+			{
+				return ret;
+			}
+			GuildStatus = (GuildInfo.eGUILD_STATUS)ResponseData[data_str].GetValueOrDefault("guild_status", 0);
+			return ret;
+		}
+	}
+}
