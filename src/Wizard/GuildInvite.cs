@@ -191,7 +191,7 @@ namespace Wizard
                 OnSuccessCancelInviteTask(NetworkTask.ResultCode.Success);
                 return;
             }
-            Dialog.Create(errorId);
+            ErrorDialog.Dialog.Create(errorId);
         }
         //////////////////////////////////////////////////
         // リソースの管理

@@ -11,14 +11,14 @@ namespace Wizard
     {
         public class InviteUserInfo
         {
-            public long InviteId { get; private set; }
+            public int InviteId { get; private set; }
             public GuildUserInfo UserData { get; private set; }
             //! When the invitation was sent, as local time text.
             public string InviteTimeText { get; private set; }
 
             public InviteUserInfo(JsonData data)
             {
-                InviteId = long.Parse(data["invite_id"].ToString());
+                InviteId = int.Parse(data["invite_id"].ToString());
                 UserData = new GuildUserInfo(data["user"]);
                 InviteTimeText = ConvertTime.ToLocal(data["create_time"].ToString(), ConvertTime.FORMAT.TIME_DATE_SHORT);
             }

@@ -96,3 +96,84 @@ namespace Wizard
 		}
 	}
 }
+
+namespace Wizard
+{
+	/// <summary>The emblems a guild may take.</summary>
+	public class GuildEmblemListTask : BaseTask
+	{
+		public System.Collections.Generic.List<long> GuildEmblemIdList { get; private set; } = new System.Collections.Generic.List<long>();
+
+		public GuildEmblemListTask()
+		{
+			type = ApiType.Type.GuildEmblemList;
+			Params = new BaseParam();
+		}
+
+		protected override int Parse()
+		{
+			int ret = base.Parse();
+			if (ret != eERRCODE_SUCCESS)
+			{
+				return ret;
+			}
+			JsonData list = ResponseData[data_str]["emblem_id_list"];
+			for (int i = 0; list != null && list.IsArray && i < list.Count; i++)
+			{
+				GuildEmblemIdList.Add(list[i].ToLong());
+			}
+			return ret;
+		}
+	}
+
+	/// <summary>The leader gives the guild another emblem; the guild comes back as it is now.</summary>
+	public class GuildEmblemUpdateTask : BaseTask
+	{
+		public class GuildEmblemParam : BaseParam
+		{
+			public long emblem_id;
+		}
+
+		public GuildDetailInfo DetailInfo { get; private set; }
+
+		public GuildEmblemUpdateTask()
+		{
+			type = ApiType.Type.GuildEmblemUpdate;
+		}
+
+		public void SetParameter(long emblemId)
+		{
+			Params = new GuildEmblemParam { emblem_id = emblemId };
+		}
+
+		protected override int Parse()
+		{
+			int ret = base.Parse();
+			if (ret != eERRCODE_SUCCESS)
+			{
+				return ret;
+			}
+			DetailInfo = new GuildDetailInfo(ResponseData[data_str]["guild"]);
+			return ret;
+		}
+	}
+
+	/// <summary>The leader rewrites the guild's description.</summary>
+	public class GuildUpdateDescriptionTask : BaseTask
+	{
+		public class GuildDescriptionParam : BaseParam
+		{
+			public string description;
+		}
+
+		public GuildUpdateDescriptionTask()
+		{
+			type = ApiType.Type.GuildUpdateDescription;
+		}
+
+		public void SetParameter(string description)
+		{
+			Params = new GuildDescriptionParam { description = description };
+		}
+	}
+}
