@@ -3,7 +3,7 @@ using UnityEngine;
 using Cute;
 using static Cute.Toolbox;
 using Wizard;
-using Wizard.Data.ArenaData;
+// using Wizard.Data.ArenaData;  (Data.ArenaData is a field, not a namespace: reached through it below)
 using Wizard.UI;
 
 public class ColosseumTwoPickClassSelect : TwoPickClassSelectBase
@@ -29,7 +29,7 @@ public class ColosseumTwoPickClassSelect : TwoPickClassSelectBase
 		if (_topBar != null)
 		{
 			// Without a top bar no back button is wired; with one, back leads to MyPage.
-			_topBar.SetBackButtonEvent(GetUIBaseGameObject(), Wizard.UI.UIManager.ViewScene.MyPage, null);
+			_topBar.SetBackButtonEvent(GetUIBaseGameObject(), global::UIManager.ViewScene.MyPage, null);
 		}
 	}
 

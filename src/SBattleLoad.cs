@@ -5,7 +5,7 @@ using UnityEngine;
 /// <summary>
 /// バトルシーンの読み込みと進行
 /// バトルマネージャが作られて対戦の準備ができるのを待って読み込み完了とし、
-/// StartBattleScene の後は毎フレーム、バトルマネージャを経過時間で進める (演出の再生とフェーズの進行)。
+/// StartBattleScene の後は毎フレーム、バトルマネージャを経過時間で進め (演出の再生とフェーズの進行)、決着がつけばリザルト画面を始める。
 /// </summary>
 public class SBattleLoad : MonoBehaviour
 {
@@ -68,6 +68,9 @@ public class SBattleLoad : MonoBehaviour
 	public GameObject m_ChoiceCardHolder;
 	public GameObject m_EvolveCardHolder;
 
+	/// <summary>バトルのリザルト画面 (決着がついたら始める)</summary>
+	public BattleResultUIController m_BattleResultUI;
+
 	/// <summary>読み込みが終わったか</summary>
 	public bool isLoadEnd { get; private set; }
 
@@ -83,17 +86,24 @@ public class SBattleLoad : MonoBehaviour
 	}
 
 	/// <summary>
-	/// バトルマネージャが作られ、両プレイヤーが揃うまで待ち、このシーンのカメラと入れ物をバトルマネージャに渡す
+	/// バトルマネージャが作られるのを待ち (プログラムが選んだデッキがあればそれで対戦を準備する)、両プレイヤーが揃ったら
+	/// このシーンのカメラと入れ物をバトルマネージャに渡し、両陣営とカードのビューを作る
 	/// </summary>
 	private IEnumerator Load()
 	{
-		while (BattleManagerBase.GetIns() == null
-			|| BattleManagerBase.GetIns().BattlePlayer == null
-			|| BattleManagerBase.GetIns().BattleEnemy == null)
+		while (BattleManagerBase.GetIns() == null)
 		{
 			yield return null;
 		}
 		var battleMgr = BattleManagerBase.GetIns();
+		if (battleMgr.BattlePlayer == null && GameMgr.GetIns() != null && GameMgr.GetIns().GetDataMgr().GetCurrentDeckData().Count > 0)
+		{
+			battleMgr.SetupBattleFromData(GameMgr.GetIns().GetDataMgr());
+		}
+		while (battleMgr.BattlePlayer == null || battleMgr.BattleEnemy == null)
+		{
+			yield return null;
+		}
 		battleMgr.SBattleLoad = this;
 		battleMgr.Camera = m_BattleCamera;
 		battleMgr.Battle3DContainer = m_Battle3DContainer;
@@ -112,6 +122,7 @@ public class SBattleLoad : MonoBehaviour
 		battleMgr.ECardHolder = m_ECardHolder;
 		battleMgr.ChoiceCardHolder = m_ChoiceCardHolder;
 		battleMgr.EvolveCardHolder = m_EvolveCardHolder;
+		battleMgr.SetupBattleViews(CreateStatusPanel<PlayerStatusPanelControl>("PlayerStatusPanel"), CreateStatusPanel<EnemyStatusPanelControl>("EnemyStatusPanel"), CreateUIParts());
 		isLoadEnd = true;
 	}
 
@@ -195,6 +206,69 @@ public class SBattleLoad : MonoBehaviour
 		{
 			return;
 		}
-		BattleManagerBase.GetIns().Update(Time.deltaTime);
+		var battleMgr = BattleManagerBase.GetIns();
+		battleMgr.Update(Time.deltaTime);
+		// 決着がついて結果のフェーズに入ったら、リザルト画面を勝敗で始める
+		if (battleMgr.IsBattleEnd && battleMgr.GetCurrentPhase() is Wizard.Battle.Phase.IResultPhase && !m_BattleResultUI.IsResultOn)
+		{
+			m_BattleResultUI.StartUI(battleMgr.BattleResult == BattleManagerBase.BATTLE_RESULT_TYPE.WIN, m_BattleCamera);
+		}
+	}
+	/// <summary>
+	/// シーンのプレハブが持つ、各プレイヤーのステータスパネル (墓地・デッキのアイコン、EP、PP の欄)
+	/// </summary>
+	private GameObject CreateStatusPanel<T>(string name) where T : Component
+	{
+		var panel = new GameObject(name);
+		panel.AddComponent<T>();
+		ScenePart<UISprite>(panel, "AnchorL/StatusPanel/GraveIcon");
+		ScenePart<UISprite>(panel, "AnchorL/StatusPanel/DeckIcon");
+		ScenePart<UISprite>(panel, "AnchorL/StatusPanel");
+		ScenePart(panel, "AnchorB/EpPanel/EpIcon");
+		ScenePart(panel, "AnchorB/PPPanel");
+		return panel;
+	}
+
+	/// <summary>
+	/// シーンのプレハブが持つ、手札と場の並び、墓地と消滅の置き場、選択勇者ボタン。UI の親を返す
+	/// </summary>
+	private GameObject CreateUIParts()
+	{
+		foreach (var grid in new[] { "HandDeck", "FieldCard", "EHandDeck", "EFieldCard" })
+		{
+			ScenePart<UIGrid>(m_BtlContainer, grid);
+		}
+		foreach (var place in new[] { "PlayerCemetery", "PlayerBanish", "EnemyCemetery", "EnemyBanish" })
+		{
+			ScenePart(m_BtlUIContainer, place);
+		}
+		ScenePart<PlayerChoiceBraveButtonUI>(m_BtlUIContainer, "PlayerChoiceBraveBtn");
+		ScenePart<UIWidget>(m_BtlUIContainer, "EnemyChoiceBraveBtn");
+		ScenePart<EnemyChoiceBraveButtonUI>(m_BtlUIContainer, "EnemyChoiceBraveBtn");
+		return m_BtlUIContainer;
+	}
+
+	/// <summary>root の下の path (名前を / で区切る) のオブジェクト。無い段は作る</summary>
+	private static GameObject ScenePart(GameObject root, string path)
+	{
+		var parent = root.transform;
+		foreach (var name in path.Split('/'))
+		{
+			var child = parent.Find(name);
+			if (child == null)
+			{
+				child = new GameObject(name).transform;
+				child.SetParent(parent, false);
+			}
+			parent = child;
+		}
+		return parent.gameObject;
+	}
+
+	private static T ScenePart<T>(GameObject root, string path) where T : Component
+	{
+		var part = ScenePart(root, path);
+		var component = part.GetComponent<T>();
+		return component != null ? component : part.AddComponent<T>();
 	}
 }

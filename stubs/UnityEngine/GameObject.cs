@@ -20,6 +20,8 @@ namespace UnityEngine
         internal bool m_hierActive = true;
         internal bool m_dontDestroyOnLoad;
         internal bool m_isAsset;
+        // A copy of a blank prefab placeholder: it answers for the content the real prefab had (a child asked for by name, a component asked for).
+        internal bool m_blank;
         internal Scene m_scene;
         string m_tag = "Untagged";
 
@@ -81,7 +83,7 @@ namespace UnityEngine
 
         // ---- components ----
         [ThreadStatic] static int s_fillDepth;
-        const int MaxFillDepth = 3;
+        const int MaxFillDepth = 6;
 
         public T AddComponent<T>() where T : Component { return (T)AddComponent(typeof(T)); }
         public Component AddComponent(Type componentType)
@@ -109,12 +111,12 @@ namespace UnityEngine
             }
             if (componentType.GetCustomAttributes(typeof(DisallowMultipleComponent), true).Length > 0)
             {
-                var existing = GetComponent(componentType);
+                var existing = FindComponent(componentType);
                 if (existing != null) return null;
             }
             foreach (RequireComponent rc in componentType.GetCustomAttributes(typeof(RequireComponent), true))
                 foreach (var rt in new[] { rc.m_Type0, rc.m_Type1, rc.m_Type2 })
-                    if (rt != null && !rt.IsAbstract && GetComponent(rt) == null) AddComponentInternal(rt, fillFields);
+                    if (rt != null && !rt.IsAbstract && FindComponent(rt) == null) AddComponentInternal(rt, fillFields);
             var c = (Component)Activator.CreateInstance(componentType, true);
             c.m_gameObject = this;
             m_components.Add(c);
@@ -122,7 +124,7 @@ namespace UnityEngine
             if (fillFields && s_fillDepth < MaxFillDepth)
             {
                 s_fillDepth++;
-                try { FillSerializedFields(c); } finally { s_fillDepth--; }
+                try { FillSerializedFields(c); FillSerializedArrays(c); } finally { s_fillDepth--; }
             }
             if (c is MonoBehaviour mb) { PlayerLoopRunner.Register(mb); if (m_hierActive) mb.RefreshState(); }
             return c;
@@ -158,17 +160,68 @@ namespace UnityEngine
             {
                 var ft = f.FieldType;
                 bool isGo = ft == typeof(GameObject);
-                if (!isGo && (!typeof(Component).IsAssignableFrom(ft) || ft.IsAbstract)) continue;
+                if (!isGo && ft.IsAbstract && typeof(Component).IsAssignableFrom(ft)) ft = NamedKind(ft, f.Name);
+                if (!isGo && (ft == null || !typeof(Component).IsAssignableFrom(ft) || ft.IsAbstract)) continue;
                 if (!ReferenceEquals(f.GetValue(c), null)) continue;
-                var child = new GameObject(f.Name);
-                child.m_transform.SetParent(c.m_gameObject.m_transform, false);
+                // A prefab's reference to a component of its own (not the engine's) that a parent object carries points at it.
+                var up = !isGo && ft.Assembly != typeof(Object).Assembly && c.m_gameObject.m_transform.m_parent != null
+                    ? c.m_gameObject.m_transform.m_parent.gameObject.GetComponentInParent(ft, true) : null;
+                if (up != null) { f.SetValue(c, up); continue; }
+                // A field named as a prefab holds a prefab asset: not live, cloned by Instantiate.
+                bool isPrefab = f.Name.IndexOf("prefab", StringComparison.OrdinalIgnoreCase) >= 0;
+                var child = isPrefab ? CreateAsset(f.Name) : new GameObject(f.Name);
+                if (!isPrefab) child.m_transform.SetParent(c.m_gameObject.m_transform, false);
+                // A plain object a prefab points at (a part to clone, a root) answers for what it carried.
+                child.m_blank = isPrefab || isGo || c.m_gameObject.m_blank;
                 if (isGo) f.SetValue(c, child);
                 else f.SetValue(c, child.AddComponentInternal(ft, true));
             }
         }
 
+        // An abstract field holds the one kind whose name begins with the field's first word (_nullStagingPrefab: NullBackgroundStaging).
+        internal static Type NamedKind(Type ft, string field)
+        {
+            var word = field.TrimStart('_').Split(new[] { '_' }, StringSplitOptions.RemoveEmptyEntries).FirstOrDefault() ?? "";
+            int i = 1; while (i < word.Length && !char.IsUpper(word[i])) i++;
+            word = word.Substring(0, i);
+            if (word.Length < 2) return null;
+            var kinds = ft.Assembly.GetTypes().Where(t => !t.IsAbstract && ft.IsAssignableFrom(t) && t.Name.StartsWith(word, StringComparison.OrdinalIgnoreCase)).ToArray();
+            return kinds.Length == 1 ? kinds[0] : null;
+        }
+
+        // Serialized arrays and lists: a fixed-size array the code sets up (new UIGrid[2]) gets its empty places filled as the prefab filled them, a child each.
+        static void FillSerializedArrays(Component c)
+        {
+            foreach (var f in SerializedFields(c.GetType()))
+            {
+                // The engine never leaves a serialized array or list null: it is at least empty.
+                if (f.FieldType.IsArray && f.FieldType.GetArrayRank() == 1 && f.GetValue(c) == null) f.SetValue(c, Array.CreateInstance(f.FieldType.GetElementType(), 0));
+                if (f.FieldType.IsGenericType && f.FieldType.GetGenericTypeDefinition() == typeof(List<>) && f.GetValue(c) == null) f.SetValue(c, Activator.CreateInstance(f.FieldType));
+                var et = f.FieldType.IsArray ? f.FieldType.GetElementType() : null;
+                if (et == null || et.IsAbstract || (et != typeof(GameObject) && !typeof(Component).IsAssignableFrom(et)) || !(f.GetValue(c) is Array arr)) continue;
+                for (int i = 0; i < arr.Length; i++)
+                {
+                    if (!ReferenceEquals(arr.GetValue(i), null)) continue;
+                    var item = new GameObject(f.Name + i);
+                    item.m_transform.SetParent(c.m_gameObject.m_transform, false);
+                    item.m_blank = c.m_gameObject.m_blank;
+                    arr.SetValue(et == typeof(GameObject) ? (object)item : item.AddComponentInternal(et, true), i);
+                }
+            }
+        }
+
         public T GetComponent<T>() { return (T)(object)GetComponent(typeof(T)); }
         public Component GetComponent(Type type)
+        {
+            foreach (var c in m_components) if (!c.m_destroyed && type.IsInstanceOfType(c)) return c;
+            return BlankAnswer(type);
+        }
+        internal Component BlankAnswer(Type type)
+        {
+            if (type.IsAbstract && typeof(Component).IsAssignableFrom(type)) type = NamedKind(type, name) ?? type;
+            return m_blank && !m_isAsset && !m_destroyed && typeof(Component).IsAssignableFrom(type) && !type.IsAbstract ? AddComponent(type) : null;
+        }
+        Component FindComponent(Type type)
         {
             foreach (var c in m_components) if (!c.m_destroyed && type.IsInstanceOfType(c)) return c;
             return null;
@@ -200,8 +253,8 @@ namespace UnityEngine
         public Component GetComponentInChildren(Type type) { return GetComponentInChildren(type, false); }
         public Component GetComponentInChildren(Type type, bool includeInactive)
         {
-            foreach (var g in SelfAndDescendants(includeInactive)) { var c = g.GetComponent(type); if (c != null) return c; }
-            return null;
+            foreach (var g in SelfAndDescendants(includeInactive)) { var c = g.FindComponent(type); if (c != null) return c; }
+            return BlankAnswer(type);
         }
         public T[] GetComponentsInChildren<T>() { return GetComponentsInChildren<T>(false); }
         public T[] GetComponentsInChildren<T>(bool includeInactive) { return SelfAndDescendants(includeInactive).SelectMany(g => g.GetComponents<T>()).ToArray(); }
@@ -214,7 +267,7 @@ namespace UnityEngine
         public Component GetComponentInParent(Type type) { return GetComponentInParent(type, false); }
         public Component GetComponentInParent(Type type, bool includeInactive)
         {
-            foreach (var g in SelfAndAncestors()) { if (!includeInactive && !g.activeInHierarchy) continue; var c = g.GetComponent(type); if (c != null) return c; }
+            foreach (var g in SelfAndAncestors()) { if (!includeInactive && !g.activeInHierarchy) continue; var c = g.FindComponent(type); if (c != null) return c; }
             return null;
         }
         public T[] GetComponentsInParent<T>() { return GetComponentsInParent<T>(false); }
@@ -336,7 +389,7 @@ namespace UnityEngine
             var go = new GameObject(src.name);
             go.m_activeSelf = src.m_activeSelf;
             go.m_hierActive = false;
-            go.layer = src.layer; go.m_tag = src.m_tag; go.isStatic = src.isStatic;
+            go.layer = src.layer; go.m_tag = src.m_tag; go.isStatic = src.isStatic; go.m_blank = src.m_blank;
             map[src] = go;
             if (src.m_transform.GetType() != typeof(Transform)) go.AddComponentInternal(src.m_transform.GetType(), false);
             go.m_transform.CopyLocalFrom(src.m_transform);

@@ -174,4 +174,212 @@ namespace Game.Tests
 			Assert.Equal(TwoPickInfo.PREPARE_STATE.NO_ENTRY, new TwoPickInfo(JsonMapper.ToObject("{}"), null).GetPrepareState());
 		}
 	}
+
+	/// <summary>
+	/// Boss rush and quests through the program's tasks and NetworkManager against the server
+	/// stand-in on loopback, the player loop running frames.
+	/// </summary>
+	[Collection("PlayerPrefs")]
+	public class ModesRoundTripTests : IDisposable
+	{
+		private readonly GameServer.Server _server = new GameServer.Server();
+		private readonly string _oldUrl = Environment.GetEnvironmentVariable(Cute.CustomPreference.ENV_APPLICATION_SERVER_URL);
+		private readonly Cute.NetworkManager _manager;
+
+		public ModesRoundTripTests()
+		{
+			_server.Start(GameServer.Server.FreePort());
+			Environment.SetEnvironmentVariable(Cute.CustomPreference.ENV_APPLICATION_SERVER_URL, _server.BaseUrl);
+			UnityEngine.PlayerLoopRunner.Reset();
+			UnityEngine.PlayerPrefs.DeleteAll();
+			UnityEngine.Resources.ResourcesRoot = Path.Combine(Path.GetDirectoryName(Path.GetDirectoryName(MasterDir())), "Resources");
+			Cute.Certification.InitializeFileds();
+			// The program boots as the player starts it; its managers (network, GameMgr) are the ones used here.
+			var boot = new UnityEngine.GameObject("BootSystem").AddComponent<Cute.BootSystem>();
+			RunFramesUntil(() => boot.IsBootFinished);
+			_manager = Cute.Toolbox.NetworkManager;
+			_manager.Certification();
+			var certification = _manager._certification;
+			_manager.StartCoroutine(certification.Login());
+			RunFramesUntil(() => certification.IsLoginDone);
+			Assert.NotNull(GameMgr.GetIns().GetDataMgr());
+			// A kept deck of the player's, as deck/update left it.
+			_server.GetUser(Cute.Certification.ViewerId).Decks[1] = (System.Text.Json.Nodes.JsonObject)System.Text.Json.Nodes.JsonNode.Parse(
+				"{\"deck_no\":1,\"deck_name\":\"Mine\",\"class_id\":1,\"deck_format\":1,\"card_id_array\":[100011010,100011020]}");
+		}
+
+		public void Dispose()
+		{
+			UnityEngine.PlayerLoopRunner.Reset();
+			UnityEngine.Resources.ResourcesRoot = null;
+			Environment.SetEnvironmentVariable(Cute.CustomPreference.ENV_APPLICATION_SERVER_URL, _oldUrl);
+			_server.Stop();
+		}
+
+		private static string MasterDir()
+		{
+			string dir = AppContext.BaseDirectory;
+			while (dir != null && !Directory.Exists(Path.Combine(dir, "src", "Resources", "Master")))
+			{
+				dir = Path.GetDirectoryName(dir);
+			}
+			return Path.Combine(dir, "src", "Resources", "Master");
+		}
+
+		private static void RunFramesUntil(Func<bool> done)
+		{
+			var watch = System.Diagnostics.Stopwatch.StartNew();
+			while (!done() && watch.ElapsedMilliseconds < 10000)
+			{
+				UnityEngine.PlayerLoopRunner.Step();
+				System.Threading.Thread.Sleep(1);
+			}
+			Assert.True(done(), "timed out");
+		}
+
+		private int Send(Cute.NetworkTask task)
+		{
+			int code = 0;
+			_manager.StartCoroutine(_manager.Connect(task, r => code = 1, r => code = -1, c => code = c, false, false, false, true));
+			RunFramesUntil(() => code != 0);
+			return code;
+		}
+
+		private static DeckData Deck()
+		{
+			var deck = new DeckData(Format.Rotation, DeckAttributeType.CustomDeck);
+			deck.Initialize(JsonMapper.ToObject("{\"deck_no\":1,\"class_id\":1,\"card_id_array\":[100011010,100011020]}"));
+			return deck;
+		}
+
+		[Fact]
+		public void BossRush_OpensWithTheRegisteredDeckAndStartsTheBossBattleWithThePickedAbility()
+		{
+			var register = new QuestBossRushRegisterDeckTask();
+			register.SetParameter(Deck());
+			Assert.Equal(1, Send(register));
+
+			var lobby = new BossRushLobbyInfoTask();
+			Assert.Equal(1, Send(lobby));
+			Assert.Equal(1, lobby.Data.Deck.GetDeckID());
+			Assert.True(lobby.Data.NeedAbilityDecideFinish);
+			BossRushLobbyAbilityCandidateData candidate = lobby.Data.AbilityCandidateData[0];
+
+			var ability = new QuestBossRushSetAbilityTask();
+			ability.SetParameter(candidate.AbilityId, false, 5, 5);
+			Assert.Equal(1, Send(ability));
+			lobby = new BossRushLobbyInfoTask();
+			Assert.Equal(1, Send(lobby));
+			Assert.False(lobby.Data.NeedAbilityDecideFinish);
+			Assert.Equal(candidate.CardName, lobby.Data.AbilityList.Single().Name);
+			BossRushLobbyBossData boss = lobby.Data.CurrentBattleBossData;
+			Assert.Same(lobby.Data.BossDataList[0], boss);
+
+			var start = new BossRushStartTask(lobby.Data);
+			Assert.Equal(1, Send(start));
+			DataMgr.SpecialBattleSetting setting = GameMgr.GetIns().GetDataMgr().SpecialBattleSettingInfo;
+			Assert.Equal(lobby.Data.AbilityList[0].Skill, setting.PlayerAttachSkill);
+			Assert.Equal(25, setting.PlayerStartLife);
+			Assert.Equal(25, setting.PlayerMaxLife);
+			Assert.Equal(boss.Life, setting.EnemyStartLife);
+			Assert.Contains("class_life", GameMgr.GetIns().GetDataMgr().MissionNecessaryInformation.Names);
+
+			lobby = new BossRushLobbyInfoTask();
+			Assert.Equal(1, Send(lobby));
+			Assert.Equal(BossRushLobbyBossData.BattleStatus.CURRENT_BATTLE, lobby.Data.CurrentBattleBossData.Status);
+		}
+
+		[Fact]
+		public void BossRush_HiddenBossBattleKeepsItsBattleTypeThroughTheDataReloadAndStartsAtFullLife()
+		{
+			var ability = new BossRushLobbyAbilityData(JsonMapper.ToObject("{\"card_id\":117031020,\"name\":\"Life\",\"skill\":\"life_up\"}"));
+			var start = new BossRushHiddenBattleStartTask(Deck(), new List<BossRushLobbyAbilityData> { ability, ability });
+			Assert.Equal(1, Send(start));
+			DataMgr dataMgr = GameMgr.GetIns().GetDataMgr();
+			Assert.Equal(DataMgr.BattleType.SecretBossQuest, dataMgr.m_BattleType);
+			Assert.Equal(1, dataMgr.BossRushBattleData.MaxBattleCount);
+			Assert.Equal(start.QuestBossData.CharacterId, dataMgr.BossRushBattleData.CharaId);
+			Assert.Equal(30, dataMgr.SpecialBattleSettingInfo.PlayerStartLife);
+			Assert.Equal(30, dataMgr.SpecialBattleSettingInfo.PlayerMaxLife);
+			Assert.Equal("life_up,life_up", dataMgr.SpecialBattleSettingInfo.PlayerAttachSkill);
+		}
+
+		[Fact]
+		public void BossRush_StartWithoutARegisteredDeckIsRefusedAndLeavesNoBattleSetting()
+		{
+			var lobby = new BossRushLobbyInfoTask();
+			Assert.Equal(1, Send(lobby));
+			Assert.Null(lobby.Data.Deck);
+			GameMgr.GetIns().GetDataMgr().SetSpecialBattleSetting(null, "old", "", 0, 0, 1, 1, 1, "", "", "", "", "", 0, false, 0);
+			Assert.NotEqual(1, Send(new BossRushStartTask(lobby.Data)));
+			Assert.Equal(string.Empty, GameMgr.GetIns().GetDataMgr().SpecialBattleSettingInfo.PlayerAttachSkill);
+		}
+
+		[Fact]
+		public void Quest_OpensItsStageDeckListAndStartsTheStageBattle()
+		{
+			var decks = new QuestDeckListTask();
+			decks.SetParameter(3);
+			Assert.Equal(1, Send(decks));
+			DeckData deck = decks.DeckGroupListData.DeckGroupList.SelectMany(g => g.DeckDataList).Single();
+			Assert.Equal("Mine", deck.GetDeckName());
+
+			new QuestLastUsedDeckSaveDataManager().SaveDeck(3, deck);
+			Assert.Equal(1, new QuestLastUsedDeckSaveDataManager().GetDeck(3).ID);
+
+			var start = new QuestStartTask(false);
+			start.SetParameter(3, 0);
+			Assert.Equal(1, Send(start));
+			Assert.Equal(3, _server.GetUser(Cute.Certification.ViewerId).QuestStageStarted);
+			Assert.Contains("class_life", GameMgr.GetIns().GetDataMgr().MissionNecessaryInformation.Names);
+		}
+
+		[Fact]
+		public void TwoPick_ADraftedDeckIsLoadedByTopAndMatchesIntoItsBattle()
+		{
+			// A finished draft on the server (the draft itself is tested above).
+			var user = _server.GetUser(Cute.Certification.ViewerId);
+			Func<string, string, JsonData> call = (path, body) => JsonMapper.ToObject(_server.Handle(path, body, user.Udid, user.ViewerId.ToString()));
+			int classId = call("arena_two_pick/entry", "{}")["data"]["candidate_class_ids"][0].ToInt();
+			JsonData picks = call("arena_two_pick/class_choose", "{\"class_id\":" + classId + "}")["data"];
+			while (!picks["deck_info"]["is_select_completed"].ToBoolean())
+			{
+				picks = call("arena_two_pick/card_choose", "{\"selected_id\":" + picks["candidate_card_list"][0]["id"] + "}")["data"];
+			}
+
+			var top = new Wizard.Scripts.Network.Task.Arena.TwoPick.TopTask();
+			top.SetParameter();
+			Assert.Equal(1, Send(top));
+			Assert.Equal(TwoPickInfo.PREPARE_STATE.SETTING_COMPLETED, Data.TwoPickInfo.GetPrepareState());
+			Assert.Equal(30, Data.TwoPickInfo.deckInfo.cardIds.Length);
+
+			// The battle button's matching: the first ask waits, another player's ask pairs them.
+			_server.Realtime = new GameServer.RealtimeServer();
+			_server.Realtime.UseUsersOf(_server);
+			_server.Realtime.Start(GameServer.Server.FreePort());
+			try
+			{
+				GameMgr.GetIns().GetDataMgr().TwoPickFormat = TwoPickFormat.Normal;
+				var matching = new Wizard.Scripts.Network.Task.Arena.TwoPick.TwoPickDoMatchingTask();
+				matching.SetParameter(Data.TwoPickInfo.deckInfo.entryId, 1, 0);
+				Assert.Equal(1, Send(matching));
+				Assert.Equal(GameServer.RealtimeServer.MATCHING_WAITING, Data.DoMatchingDetail.data.matchingState);
+
+				JsonData other = JsonMapper.ToObject(_server.Handle("tool/signup", "{}", "other-udid", "0"));
+				string otherId = other["data_headers"]["viewer_id"].ToString();
+				JsonData paired = JsonMapper.ToObject(_server.Handle("arena_two_pick_battle/do_matching", "{\"deck_no\":1}", "other-udid", otherId))["data"];
+
+				matching = new Wizard.Scripts.Network.Task.Arena.TwoPick.TwoPickDoMatchingTask();
+				matching.SetParameter(Data.TwoPickInfo.deckInfo.entryId, 0, 1);
+				Assert.Equal(1, Send(matching));
+				Assert.Equal(GameServer.RealtimeServer.MATCHING_SUCCEEDED, Data.DoMatchingDetail.data.matchingState);
+				Assert.Equal(paired["battle_id"].ToString(), Data.DoMatchingDetail.data.battleId);
+				Assert.Equal(_server.Realtime.Url, Cute.CustomPreference.GetNodeServerURL());
+			}
+			finally
+			{
+				_server.Realtime.Stop();
+			}
+		}
+	}
 }

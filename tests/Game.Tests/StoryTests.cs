@@ -1,17 +1,25 @@
+using System;
+using System.Collections;
 using System.Collections.Generic;
+using System.Diagnostics;
+using System.IO;
+using System.Linq;
+using Cute;
 using LitJson;
 using UnityEngine;
+using Wizard;
 using Wizard.Scenario2.Player;
+using Wizard.Story.ChapterSelection.SelectionProcessing.Main;
 using Xunit;
 
 namespace Game.Tests
 {
     /// <summary>
-    /// The story job rests on the chapters of the story info answer, the scenario player's state
-    /// machines and timers, and the scenario text's markup. (Playing a whole scenario through
-    /// Wizard.Scenario2.Player.Player waits for GameMgr, Se, Cute.Toolbox, Cute.Utility and BaseTask
-    /// to enter the build; see the README's left-out list.)
+    /// The story job: a chapter started from the chapter selection plays its scenario in the player
+    /// loop to its end processing; and the pieces it rests on: the chapters of the story info
+    /// answer, the scenario player's state machines and timers, and the scenario text's markup.
     /// </summary>
+    [Collection("PlayerPrefs")]
     public class StoryTests
     {
         /// <summary>
@@ -68,7 +76,144 @@ namespace Game.Tests
 
             machine.SetTrigger(ExecutionTriggerType.Click);
             Assert.True(ended);
-            Object.DestroyImmediate(driver.gameObject);
+            UnityEngine.Object.DestroyImmediate(driver.gameObject);
+        }
+
+        private static bool RunFramesUntil(Func<bool> done)
+        {
+            Stopwatch watch = Stopwatch.StartNew();
+            while (!done() && watch.ElapsedMilliseconds < 15000)
+            {
+                PlayerLoopRunner.Step();
+                System.Threading.Thread.Sleep(1);
+            }
+            return done();
+        }
+
+        private static IEnumerator Then(IEnumerator routine, Action then)
+        {
+            yield return routine;
+            then();
+        }
+
+        // Clicks the object at the path (its end) every half second of frames until done.
+        private static bool ClickUntil(string path, Func<bool> done)
+        {
+            int frames = 0;
+            return RunFramesUntil(() =>
+            {
+                if (frames++ % 15 == 0)
+                {
+                    Transform target = UnityEngine.Object.FindObjectsOfType<Transform>()
+                        .FirstOrDefault(t => t.gameObject.activeInHierarchy && (t.parent != null ? t.parent.name + "/" + t.name : t.name) == path);
+                    if (target != null)
+                        target.gameObject.SendMessage("OnClick");
+                }
+                return done();
+            });
+        }
+
+        private static string LabelText(string name)
+        {
+            UILabel label = UnityEngine.Object.FindObjectsOfType<UILabel>().FirstOrDefault(x => x.gameObject.activeInHierarchy && x.name == name);
+            return label == null ? null : label.text;
+        }
+
+        /// <summary>
+        /// The program boots and signs in with the server stand-in; the story opens on its world
+        /// selection (as the home screen's story card opens it), a click on the world and one on
+        /// section 1 open the section's chapter selection with the chapters the server gives, and
+        /// the selection's last step (StoryStarter) starts chapter 1 (no battle): the server is
+        /// told, UIManager opens the scenario screen and its player plays the shipped scenario
+        /// (Resources/Story, Storylang): each message shows in the message window's labels, a click
+        /// on the reading area moves on, and after the last line the end processing reports the
+        /// chapter cleared and goes back to the chapter selection.
+        /// </summary>
+        [Fact]
+        public void Story_OpensToAChapter_WhoseScenarioPlaysToItsEndProcessing()
+        {
+            var server = new GameServer.Server();
+            string oldUrl = Environment.GetEnvironmentVariable(CustomPreference.ENV_APPLICATION_SERVER_URL);
+            string oldResources = Resources.ResourcesRoot;
+            string oldRoot = Application.DataRoot;
+            try
+            {
+                server.Start(GameServer.Server.FreePort());
+                Environment.SetEnvironmentVariable(CustomPreference.ENV_APPLICATION_SERVER_URL, server.BaseUrl);
+                PlayerLoopRunner.Reset();
+                Application.DataRoot = Path.Combine(Path.GetTempPath(), "story-" + Guid.NewGuid().ToString("N"));
+                PlayerPrefs.Reload();
+                string dir = AppContext.BaseDirectory;
+                while (!Directory.Exists(Path.Combine(dir, "src", "Resources")))
+                    dir = Path.GetDirectoryName(dir);
+                Resources.ResourcesRoot = Path.Combine(dir, "src", "Resources");
+
+                var boot = new GameObject("BootSystem").AddComponent<BootSystem>();
+                Assert.True(RunFramesUntil(() => boot.IsBootFinished));
+                if (Toolbox.NetworkManager._certification == null)
+                    Toolbox.NetworkManager.Certification();
+                Certification certification = Toolbox.NetworkManager._certification;
+                Toolbox.NetworkManager.StartCoroutine(certification.Login());
+                Assert.True(RunFramesUntil(() => certification.IsLoginDone));
+
+                // The story opens as the home screen's story card opens it; a world, then a section
+                // is chosen, and the section's chapter selection opens with its chapters.
+                UIManager ui = UIManager.GetInstance();
+                var info = new Wizard.Story.SelectedStoryInfo(Wizard.Story.StoryEntranceType.AllStory);
+                Data.SelectedStoryInfo = info;
+                Data.StoryInfo.ChapterDataList = null;
+                ui.ChangeViewScene(UIManager.ViewScene.StorySelectionWorld);
+                Assert.True(ClickUntil("world_1/_button", () => GameObject.Find("section_1") != null));
+                Assert.True(ClickUntil("section_1/_button", () => ui.GetCurrentScene() == UIManager.ViewScene.StoryChapterSelectionFlowChart));
+                Assert.Equal(1, info.SectionId);
+                Assert.True(RunFramesUntil(() => Data.StoryInfo.ChapterDataList != null && Data.StoryInfo.ChapterDataList.Count > 0));
+                StoryChapterData chapter = Data.StoryInfo.ChapterDataList.First(x => x.ChapterId == "1");
+                Assert.False(chapter.IsDoBattle);
+
+                // Chapter 1 is chosen: the selection's last step starts it.
+                var container = new GameObject("CommonPrefabContainer").AddComponent<Wizard.Story.ChapterSelection.CommonPrefabContainer>();
+                var summary = new ScenarioSummary(info.SectionId, info.SectionClassId);
+                Assert.True(RunFramesUntil(() => summary.IsValid));
+                Assert.Equal("The Journey Begins", summary.GetData(chapter.ChapterId).Title);
+                var param = new Parameter(ui, container, summary, info, chapter, 0, new string[0]);
+                param.IsPlayVoice = false;
+                new StoryStarter().Execute(param);
+
+                Assert.True(RunFramesUntil(() => LabelText("_messageLabel") == "The wind carried the first cards across the plain."));
+                Assert.Equal(UIManager.ViewScene.Scenario2, ui.GetCurrentScene());
+                Assert.Equal("", LabelText("_nameLabel"));
+                GameObject reading = UnityEngine.Object.FindObjectsOfType<Transform>().First(x => x.name == "_readingCollider").gameObject;
+                reading.SendMessage("OnClick");
+                Assert.True(RunFramesUntil(() => LabelText("_messageLabel") == "So this is where the journey starts."));
+                Assert.Equal("Arisa", LabelText("_nameLabel"));
+                Assert.Equal(UIManager.ViewScene.Scenario2, ui.GetCurrentScene());
+
+                // The last line waits for its reverberation before a click ends the scenario: the
+                // reader clicks on until it does.
+                int frames = 0;
+                RunFramesUntil(() =>
+                {
+                    if (frames++ % 30 == 0 && reading != null)
+                        reading.SendMessage("OnClick");
+                    return ui.GetCurrentScene() == UIManager.ViewScene.StoryChapterSelectionFlowChart
+                        && Data.StoryInfo.ChapterDataList.Any(x => x.ChapterId == "1" && x.IsCleared);
+                });
+                Assert.Equal(UIManager.ViewScene.StoryChapterSelectionFlowChart, ui.GetCurrentScene());
+                Assert.Equal(StoryChapterData.ChapterClearStatus.Cleared, Data.StoryInfo.ChapterDataList.First(x => x.ChapterId == "1").ClearStatus);
+            }
+            finally
+            {
+                PlayerLoopRunner.Reset();
+                Toolbox.Clear();
+                ToolboxGame.Clear();
+                GameMgr.Destroy();
+                Data.SelectedStoryInfo = null;
+                Resources.ResourcesRoot = oldResources;
+                Application.DataRoot = oldRoot;
+                PlayerPrefs.Reload();
+                Environment.SetEnvironmentVariable(CustomPreference.ENV_APPLICATION_SERVER_URL, oldUrl);
+                server.Stop();
+            }
         }
 
         [Fact]
