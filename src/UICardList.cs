@@ -283,7 +283,7 @@ public class UICardList : MonoBehaviour
     }
 
     /// <summary>The card images of the given cards, to load before the deck is shown.</summary>
-    public List<string> GetLoadFileList(List<int> cardIdList)
+    public List<string> GetLoadFileList(IEnumerable<int> cardIdList)
     {
         return cardIdList.Distinct()
             .Select(id => Cute.Toolbox.ResourcesManager.GetAssetTypePath(id.ToString(), Cute.ResourcesManager.AssetLoadPathType.CardMenu))
