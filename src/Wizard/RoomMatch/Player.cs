@@ -55,8 +55,8 @@ namespace Wizard.RoomMatch
 		public bool IsDeckSelectOpen { get; set; }
 		public int LastEmoteId { get; set; } = -1;
 
-		//! Applied to a deck as it is selected (a two-pick deck gets its name, skin and sleeve).
-		public Action<DeckData> SelectedDeckCustomize;
+		//! Applied to a deck as it is selected (a two-pick deck gets its name, skin and sleeve); gives the deck kept.
+		public Func<DeckData, DeckData> SelectedDeckCustomize;
 		private DeckData _selectedDeck;
 		public DeckData SelectedDeck
 		{
@@ -65,7 +65,7 @@ namespace Wizard.RoomMatch
 			{
 				if (value != null && SelectedDeckCustomize != null)
 				{
-					SelectedDeckCustomize(value);
+					value = SelectedDeckCustomize(value);
 				}
 				_selectedDeck = value;
 			}

@@ -199,7 +199,7 @@ namespace Wizard.RoomMatch
         /// The room is needed by the card-list button and by resource loading; without it those
         /// paths dereference null.
         /// </summary>
-        public void Initialize(RoomBase room, int deckIndex)
+        public void Initialize(RoomBase room, int deckIndex = 0)
         {
             this._roomUI = room;
             this._deckIndex = deckIndex;

@@ -436,7 +436,7 @@ namespace Wizard.RoomMatch
         /// Adds click handlers with Add, not after Clear, so calling this more than once would fire
         /// each handler multiple times.
         /// </summary>
-        protected void InitializeBase(RoomBase room, Player player)
+        protected void InitializeBase(RoomBase room, Player player = null)
         {
             //参照先親クラス設定
             parent = room;

@@ -4,6 +4,7 @@ using System.Collections.Generic;
 using UnityEngine;
 using Wizard.Scripts.Network;
 using Wizard.Scripts.Network.Data.TableData.Arena.TwoPick;
+using RoomCardList = UICardList;
 
 namespace Wizard.RoomMatch {
 	/// <summary>
@@ -521,7 +522,7 @@ namespace Wizard.RoomMatch {
 			}
 		}
 
-		public void CardLoad(List<int> inCardList, bool isUiCardSet)
+		public void CardLoad(List<int> inCardList, bool isUiCardSet = true)
 		{
 			StartCoroutine(_cardSelectClass.CardLoad(inCardList, isUiCardSet));
 		}

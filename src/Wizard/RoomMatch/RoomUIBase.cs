@@ -1,5 +1,6 @@
 using System.Collections;
 using System.Collections.Generic;
+using UnityEngine;
 
 namespace Wizard.RoomMatch
 {
@@ -13,6 +14,40 @@ namespace Wizard.RoomMatch
 	{
 		protected RoomPlayerDisplayBase _roomDisplayBasePlayer;
 		protected RoomPlayerDisplayBase _roomDisplayBaseEnemy;
+
+		//! The room id block: its frame and title (a draft moves them aside and puts them back).
+		[SerializeField]
+		public UIWidget _roomIdFrame;
+		[SerializeField]
+		public UILabel _roomIdTitleLabel;
+		[SerializeField]
+		private GameObject _roomIdCopyButton;
+
+		//! Where the room id block stood as the screen was built.
+		public Vector3 RoomIdFrameDefaultPosition { get; private set; }
+		public int RoomIdFrameDefaultHeight { get; private set; }
+		public Vector3 RoomIdTitleLabelDefaultPosition { get; private set; }
+		public Vector3 RoomIdLabelDefaultPosition { get; private set; }
+
+		public bool RoomIdCopyButtonVisible
+		{
+			set
+			{
+				if (_roomIdCopyButton != null)
+				{
+					_roomIdCopyButton.SetActive(value);
+				}
+			}
+		}
+
+		public override void Initialize()
+		{
+			base.Initialize();
+			RoomIdFrameDefaultPosition = _roomIdFrame.transform.localPosition;
+			RoomIdFrameDefaultHeight = _roomIdFrame.height;
+			RoomIdTitleLabelDefaultPosition = _roomIdTitleLabel.transform.localPosition;
+			RoomIdLabelDefaultPosition = m_labelRoomID.transform.localPosition;
+		}
 
 		//! Node messages wait while a dialog is loading its resources.
 		public override bool IsNeedStopNodeReceive()
