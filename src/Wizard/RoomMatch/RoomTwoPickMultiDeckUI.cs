@@ -3,7 +3,9 @@ namespace Wizard.RoomMatch
     using System.Collections;
     using System.Collections.Generic;
     using Cute;
-    using Wizard.Scripts.Network.Data.API.ArenaData;
+    // using Wizard.Scripts.Network.Data.API.ArenaData;  (no such namespace: its two class-candidate types are the two-pick tables')
+    using TwoPickClassInfo = Wizard.Scripts.Network.Data.TableData.Arena.TwoPick.CandidateClass;
+    using TwoPickChaosClassInfo = Wizard.Scripts.Network.Data.TableData.Arena.TwoPick.CandidateChaos;
     using UnityEngine;
     using static Cute.Toolbox;
     using Wizard.Scripts.Database;
@@ -686,7 +688,7 @@ namespace Wizard.RoomMatch
                 yield return null;
             }
             OpenRoomInitializeOwnerRoomRelationsTask task = new OpenRoomInitializeOwnerRoomRelationsTask();
-            StartCoroutine(NetworkManager.Connect(task, null, null, null, true, false, true, true));
+            StartCoroutine(Cute.Toolbox.NetworkManager.Connect(task, null, null, null, true, false, true, true));
         }
 
         /// <summary>再戦の処理</summary>
