@@ -106,7 +106,7 @@ public partial class UIManager : MonoBehaviour
 		{ ViewScene.PracticePuzzle, "Wizard.PracticePuzzleUI" },
 		{ ViewScene.Mail, "Wizard.MailUI" },
 		{ ViewScene.Guild, "Wizard.GuildUI" },
-		{ ViewScene.Friend, "Wizard.UIFriend.FriendUI" },
+		{ ViewScene.Friend, "Wizard.UIFriend.Friend" },
 		{ ViewScene.ClassSkinPurchasePage, "Wizard.ClassSkinPurchasePage" },
 		{ ViewScene.CardSleevePurchasePage, "Wizard.CardSleevePurchasePage" },
 		{ ViewScene.NeutralPopularityVote, "Wizard.PopularityVote.Neutral.RootView" },
