@@ -181,7 +181,8 @@ namespace Wizard
 		{
 			List<int> ids = new List<int>();
 			string text;
-			if (!_aiCsvDic.TryGetValue(AI_PATH + AIDeckFileNameList.GetFileName(deckId), out text) || string.IsNullOrEmpty(text))
+			// A negative id is no AI deck (the opponent plays its class's shipped deck).
+			if (deckId < 0 || !_aiCsvDic.TryGetValue(AI_PATH + AIDeckFileNameList.GetFileName(deckId), out text) || string.IsNullOrEmpty(text))
 			{
 				return ids;
 			}
