@@ -96,9 +96,12 @@ public class SBattleLoad : MonoBehaviour
 			yield return null;
 		}
 		var battleMgr = BattleManagerBase.GetIns();
+		// 通信しない対戦 (ソロ・練習) をここで準備したら、読み込み後にこのシーンが始める (通信対戦・観戦・リプレイ・復帰はそれぞれの制御が始める)
+		bool isStartOnLoad = false;
 		if (battleMgr.BattlePlayer == null && GameMgr.GetIns() != null && GameMgr.GetIns().GetDataMgr().GetCurrentDeckData().Count > 0)
 		{
 			battleMgr.SetupBattleFromData(GameMgr.GetIns().GetDataMgr());
+			isStartOnLoad = !GameMgr.GetIns().IsNetworkBattle;
 		}
 		while (battleMgr.BattlePlayer == null || battleMgr.BattleEnemy == null)
 		{
@@ -124,6 +127,10 @@ public class SBattleLoad : MonoBehaviour
 		battleMgr.EvolveCardHolder = m_EvolveCardHolder;
 		battleMgr.SetupBattleViews(CreateStatusPanel<PlayerStatusPanelControl>("PlayerStatusPanel"), CreateStatusPanel<EnemyStatusPanelControl>("EnemyStatusPanel"), CreateUIParts());
 		isLoadEnd = true;
+		if (isStartOnLoad)
+		{
+			StartBattleScene();
+		}
 	}
 
 	/// <summary>

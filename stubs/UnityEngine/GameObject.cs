@@ -176,24 +176,6 @@ namespace UnityEngine
                 if (isGo) f.SetValue(c, child);
                 else f.SetValue(c, child.AddComponentInternal(ft, true));
             }
-            FillPresetArrays(c);
-        }
-
-        // An array that the code gives a length (new UIGrid[2]) holds, in the prefab, an object in each place: a child each.
-        static void FillPresetArrays(Component c)
-        {
-            foreach (var f in SerializedFields(c.GetType()))
-            {
-                var et = f.FieldType.GetElementType();
-                if (et == null || !(f.GetValue(c) is Array a) || a.Length == 0 || (et != typeof(GameObject) && (!typeof(Component).IsAssignableFrom(et) || et.IsAbstract))) continue;
-                if (a.Cast<object>().Any(e => !ReferenceEquals(e, null))) continue;
-                for (int i = 0; i < a.Length; i++)
-                {
-                    var item = new GameObject(f.Name + i) { m_blank = c.m_gameObject.m_blank };
-                    item.m_transform.SetParent(c.m_gameObject.m_transform, false);
-                    a.SetValue(et == typeof(GameObject) ? item : item.AddComponentInternal(et, true), i);
-                }
-            }
         }
 
         // An abstract field holds the one kind whose name begins with the field's first word (_nullStagingPrefab: NullBackgroundStaging).

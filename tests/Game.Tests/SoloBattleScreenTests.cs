@@ -5,7 +5,6 @@ using System.Linq;
 using Cute;
 using UnityEngine;
 using Xunit;
-using Xunit.Abstractions;
 
 namespace Game.Tests
 {
@@ -15,11 +14,8 @@ namespace Game.Tests
         private readonly GameServer.Server _server = new GameServer.Server { NewUserTutorialStep = GameServer.Server.TUTORIAL_DONE_STEP };
         private readonly string _oldUrl = Environment.GetEnvironmentVariable(CustomPreference.ENV_APPLICATION_SERVER_URL);
         private readonly string _oldRoot = Application.DataRoot;
-        private readonly ITestOutputHelper _out;
-
-        public SoloBattleScreenTests(ITestOutputHelper output)
+        public SoloBattleScreenTests()
         {
-            _out = output;
             _server.Start(GameServer.Server.FreePort());
             Environment.SetEnvironmentVariable(CustomPreference.ENV_APPLICATION_SERVER_URL, _server.BaseUrl);
             Application.DataRoot = Path.Combine(Path.GetTempPath(), "solo-" + Guid.NewGuid().ToString("N"));
@@ -38,6 +34,7 @@ namespace Game.Tests
             BattleManagerBase.GetIns()?.DisposeBattleGameObj();
             PlayerLoopRunner.Reset();
             GameMgr.Destroy();
+            Wizard.PlayerStaticData.UserName = "";
             Environment.SetEnvironmentVariable(CustomPreference.ENV_APPLICATION_SERVER_URL, _oldUrl);
             Application.DataRoot = _oldRoot;
             PlayerPrefs.Reload();
@@ -89,15 +86,15 @@ namespace Game.Tests
             }
         }
 
-        private void Dump(string what)
-        {
-            _out.WriteLine("== " + what + " scene " + UIManager.GetInstance().GetCurrentScene() + " dialog " + UIManager.GetInstance().NowOpenDialog);
-            foreach (var t in UnityEngine.Object.FindObjectsOfType<Transform>().Where(t => t.parent == null))
-            {
-                _out.WriteLine(t.name);
-            }
-        }
-
+        /// <summary>
+        /// The solo job in the player loop: after the start (title, sign-up, home), the Solo Play
+        /// panel's practice battle button asks the server for the practice decks and opens the deck
+        /// selection; a complete deck is chosen and confirmed, the class selection opens and the
+        /// opponent's class is tapped; the practice start goes to the server and the battle scene
+        /// opens (BattleUI, which makes the program's solo battle manager). The scene shows both
+        /// sides' hands and leaders, the player ends each turn while the AI plays its side, and at
+        /// the end the result screen shows the outcome.
+        /// </summary>
         [Fact]
         public void SoloPlayPracticeOpensTheBattleScreenAndABattlePlaysToTheResult()
         {
@@ -108,32 +105,48 @@ namespace Game.Tests
             {
                 UIManager.GetInstance().Force_Decrement_LockCountChangeView();
             }
-            Dump("home");
-            // The home screen's Solo Play panel (a prefab of the home screen's page list) and its
+            // The home screen's Solo Play panel (a page of the home screen's prefab) and its
             // practice battle button.
             var soloPlay = new GameObject("SoloPlay").AddComponent<MyPageItemSoroPlay>();
             PlayerLoopRunner.Step();
             soloPlay.transform.Find("_practiceBattleButton").gameObject.SendMessage("OnClick");
-            Step(() => UIManager.GetInstance().NowOpenDialog != null);
-            Dump("deck dialog");
             Step(() => UnityEngine.Object.FindObjectsOfType<Wizard.DeckUI>().Any(d => d.Deck != null && d.Deck.IsUsable()));
-            var deckUi = UnityEngine.Object.FindObjectsOfType<Wizard.DeckUI>().First(d => d.Deck != null && d.Deck.IsUsable());
-            deckUi.gameObject.SendMessage("OnClick");
+            Assert.Equal(DataMgr.BattleType.Practice, GameMgr.GetIns().GetDataMgr().m_BattleType);
+            Wizard.DeckData deck = UnityEngine.Object.FindObjectsOfType<Wizard.DeckUI>().First(d => d.Deck != null && d.Deck.IsUsable()).Deck;
+            UnityEngine.Object.FindObjectsOfType<Wizard.DeckUI>().First(d => d.Deck == deck).gameObject.SendMessage("OnClick");
             Step(() => UIManager.GetInstance().NowOpenDialog != null && UIManager.GetInstance().NowOpenDialog.transform.Find("_titleLabel").GetComponent<UILabel>().text == "Dia_DeckSelect_001_Title");
-            var decide = UIManager.GetInstance().NowOpenDialog;
-            Dump("decide");
-            decide.transform.Find("button1").gameObject.SendMessage("OnClick");
-            Step(() => UIManager.GetInstance().IsCurrentScene(UIManager.ViewScene.ClassSelectionPage));
-            Step(() => GameObject.Find("ClassButton2") != null);
+            UIManager.GetInstance().NowOpenDialog.transform.Find("button1").gameObject.SendMessage("OnClick");
+            Step(() => UIManager.GetInstance().IsCurrentScene(UIManager.ViewScene.ClassSelectionPage) && GameObject.Find("ClassButton2") != null);
             Click("ClassButton2");
+
             Step(() => UIManager.GetInstance().IsCurrentScene(UIManager.ViewScene.Battle));
-            Dump("battle");
             Step(() => BattleManagerBase.GetIns() != null && BattleManagerBase.GetIns().SBattleLoad != null && BattleManagerBase.GetIns().SBattleLoad.isLoadEnd);
-            Dump("loaded");
-            PlayerLoopRunner.RunFrames(300);
             var mgr = BattleManagerBase.GetIns();
-            _out.WriteLine("turn " + mgr.CurrentTurn + " phase " + mgr.GetCurrentPhase());
-            Dump("after deck click " + UIManager.GetInstance().NowOpenDialog?.transform.Find("_titleLabel").GetComponent<UILabel>().text + " deck " + GameMgr.GetIns().GetDataMgr().GetCurrentDeckData().Count + " decide open " + decide.IsOpen());
+            Assert.IsType<SingleBattleMgr>(mgr);
+            Assert.NotNull(mgr.EnemyAI);
+            Assert.Equal(deck.GetDeckClassID(), (int)mgr.BattlePlayer.Class.Clan);
+            Assert.Equal(Wizard.Battle.Card.CardBasePrm.ClanType.ROYAL, mgr.BattleEnemy.Class.Clan);
+            Assert.All(mgr.BattlePlayer.HandCardList, c => Assert.Same(mgr.BattlePlayer.BattleView.HandDeck.transform, c.BattleCardView.Transform.parent));
+            Assert.Equal(20, mgr.BattleEnemy.Class.Life);
+
+            // The mulligan keeps the first hand; then the player ends each turn and the AI plays.
+            Step(() => mgr.GetCurrentPhase() is Wizard.Battle.Phase.MulliganPhase);
+            mgr.MulliganSubmit();
+            Step(() =>
+            {
+                if (mgr.BattlePlayer.IsSelfTurn && mgr.VfxMgr.IsEnd)
+                {
+                    mgr.VfxMgr.RegisterSequentialVfx(mgr.OperateMgr.PlayerTurnEnd(false));
+                }
+                return mgr.IsBattleEnd;
+            }, 120000);
+            Assert.Equal(BattleManagerBase.BATTLE_RESULT_TYPE.LOSE, mgr.BattleResult);
+            Assert.True(mgr.BattlePlayer.Class.Life <= 0);
+
+            var result = UnityEngine.Object.FindObjectsOfType<BattleResultUIController>(true).Single();
+            Step(() => result.IsResultOn);
+            Assert.True(result.gameObject.activeInHierarchy);
+            Assert.True(UIManager.GetInstance().IsCurrentScene(UIManager.ViewScene.Battle));
         }
     }
 }
