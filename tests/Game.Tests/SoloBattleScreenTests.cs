@@ -1,0 +1,152 @@
+using System;
+using System.Diagnostics;
+using System.IO;
+using System.Linq;
+using Cute;
+using UnityEngine;
+using Xunit;
+
+namespace Game.Tests
+{
+    [Collection("PlayerPrefs")]
+    public class SoloBattleScreenTests : IDisposable
+    {
+        private readonly GameServer.Server _server = new GameServer.Server { NewUserTutorialStep = GameServer.Server.TUTORIAL_DONE_STEP };
+        private readonly string _oldUrl = Environment.GetEnvironmentVariable(CustomPreference.ENV_APPLICATION_SERVER_URL);
+        private readonly string _oldRoot = Application.DataRoot;
+        public SoloBattleScreenTests()
+        {
+            _server.Start(GameServer.Server.FreePort());
+            Environment.SetEnvironmentVariable(CustomPreference.ENV_APPLICATION_SERVER_URL, _server.BaseUrl);
+            Application.DataRoot = Path.Combine(Path.GetTempPath(), "solo-" + Guid.NewGuid().ToString("N"));
+            PlayerPrefs.Reload();
+            string dir = AppContext.BaseDirectory;
+            while (dir != null && !Directory.Exists(Path.Combine(dir, "src", "Resources")))
+            {
+                dir = Path.GetDirectoryName(dir);
+            }
+            Resources.ResourcesRoot = Path.Combine(dir, "src", "Resources");
+            PlayerLoopRunner.Reset();
+        }
+
+        public void Dispose()
+        {
+            BattleManagerBase.GetIns()?.DisposeBattleGameObj();
+            PlayerLoopRunner.Reset();
+            GameMgr.Destroy();
+            Wizard.PlayerStaticData.UserName = "";
+            Environment.SetEnvironmentVariable(CustomPreference.ENV_APPLICATION_SERVER_URL, _oldUrl);
+            Application.DataRoot = _oldRoot;
+            PlayerPrefs.Reload();
+            Resources.ResourcesRoot = null;
+            _server.Stop();
+        }
+
+        private static void Step(Func<bool> done, int ms = 30000)
+        {
+            Stopwatch watch = Stopwatch.StartNew();
+            while (!done() && watch.ElapsedMilliseconds < ms)
+            {
+                PlayerLoopRunner.Step();
+            }
+            Assert.True(done(), "timed out");
+        }
+
+        private static void Click(string path)
+        {
+            GameObject.Find(path).SendMessage("OnClick");
+        }
+
+        private static void Home()
+        {
+            // The background the home screen draws on (a screen of its own in the game).
+            new GameObject("CommonBackGround").AddComponent<Wizard.CommonBackGround>();
+            new GameObject("BootSystem").AddComponent<BootSystem>();
+            Step(() => GameObject.Find("BtnTouchStart") != null);
+            Step(() =>
+            {
+                Click("BtnTouchStart");
+                return UIManager.GetInstance().NowOpenDialog != null;
+            });
+            while (!UIManager.GetInstance().IsCurrentScene(UIManager.ViewScene.MyPage) || UIManager.GetInstance().NowOpenDialog != null)
+            {
+                Step(() => UIManager.GetInstance().IsCurrentScene(UIManager.ViewScene.MyPage) || UIManager.GetInstance().NowOpenDialog != null);
+                DialogBase dialog = UIManager.GetInstance().NowOpenDialog;
+                if (dialog == null)
+                {
+                    break;
+                }
+                string title = dialog.transform.Find("_titleLabel").GetComponent<UILabel>().text;
+                if (title == "Title_0001")
+                {
+                    dialog.InputAreaObjs.GetComponent<UIInput>().value = "Taro";
+                }
+                dialog.transform.Find(title == "Account_0082" ? "button2" : "button1").gameObject.SendMessage("OnClick");
+                Step(() => dialog == null || !dialog.IsOpen());
+            }
+        }
+
+        /// <summary>
+        /// The solo job in the player loop: after the start (title, sign-up, home), the Solo Play
+        /// panel's practice battle button asks the server for the practice decks and opens the deck
+        /// selection; a complete deck is chosen and confirmed, the class selection opens and the
+        /// opponent's class is tapped; the practice start goes to the server and the battle scene
+        /// opens (BattleUI, which makes the program's solo battle manager). The scene shows both
+        /// sides' hands and leaders, the player ends each turn while the AI plays its side, and at
+        /// the end the result screen shows the outcome.
+        /// </summary>
+        [Fact]
+        public void SoloPlayPracticeOpensTheBattleScreenAndABattlePlaysToTheResult()
+        {
+            Home();
+            // The home screen does not finish its setup in this build yet (its page cards), so the
+            // screen-change lock the title took for it is let go as the finished setup would.
+            if (!UIManager.GetInstance().GetView(UIManager.ViewScene.MyPage).GetComponent<MyPageMenu>().IsSetupComplete)
+            {
+                UIManager.GetInstance().Force_Decrement_LockCountChangeView();
+            }
+            // The home screen's Solo Play panel (a page of the home screen's prefab) and its
+            // practice battle button.
+            var soloPlay = new GameObject("SoloPlay").AddComponent<MyPageItemSoroPlay>();
+            PlayerLoopRunner.Step();
+            soloPlay.transform.Find("_practiceBattleButton").gameObject.SendMessage("OnClick");
+            Step(() => UnityEngine.Object.FindObjectsOfType<Wizard.DeckUI>().Any(d => d.Deck != null && d.Deck.IsUsable()));
+            Assert.Equal(DataMgr.BattleType.Practice, GameMgr.GetIns().GetDataMgr().m_BattleType);
+            Wizard.DeckData deck = UnityEngine.Object.FindObjectsOfType<Wizard.DeckUI>().First(d => d.Deck != null && d.Deck.IsUsable()).Deck;
+            UnityEngine.Object.FindObjectsOfType<Wizard.DeckUI>().First(d => d.Deck == deck).gameObject.SendMessage("OnClick");
+            Step(() => UIManager.GetInstance().NowOpenDialog != null && UIManager.GetInstance().NowOpenDialog.transform.Find("_titleLabel").GetComponent<UILabel>().text == "Dia_DeckSelect_001_Title");
+            UIManager.GetInstance().NowOpenDialog.transform.Find("button1").gameObject.SendMessage("OnClick");
+            Step(() => UIManager.GetInstance().IsCurrentScene(UIManager.ViewScene.ClassSelectionPage) && GameObject.Find("ClassButton2") != null);
+            Click("ClassButton2");
+
+            Step(() => UIManager.GetInstance().IsCurrentScene(UIManager.ViewScene.Battle));
+            Step(() => BattleManagerBase.GetIns() != null && BattleManagerBase.GetIns().SBattleLoad != null && BattleManagerBase.GetIns().SBattleLoad.isLoadEnd);
+            var mgr = BattleManagerBase.GetIns();
+            Assert.IsType<SingleBattleMgr>(mgr);
+            Assert.NotNull(mgr.EnemyAI);
+            Assert.Equal(deck.GetDeckClassID(), (int)mgr.BattlePlayer.Class.Clan);
+            Assert.Equal(Wizard.Battle.Card.CardBasePrm.ClanType.ROYAL, mgr.BattleEnemy.Class.Clan);
+            Assert.All(mgr.BattlePlayer.HandCardList, c => Assert.Same(mgr.BattlePlayer.BattleView.HandDeck.transform, c.BattleCardView.Transform.parent));
+            Assert.Equal(20, mgr.BattleEnemy.Class.Life);
+
+            // The mulligan keeps the first hand; then the player ends each turn and the AI plays.
+            Step(() => mgr.GetCurrentPhase() is Wizard.Battle.Phase.MulliganPhase);
+            mgr.MulliganSubmit();
+            Step(() =>
+            {
+                if (mgr.BattlePlayer.IsSelfTurn && mgr.VfxMgr.IsEnd)
+                {
+                    mgr.VfxMgr.RegisterSequentialVfx(mgr.OperateMgr.PlayerTurnEnd(false));
+                }
+                return mgr.IsBattleEnd;
+            }, 120000);
+            Assert.Equal(BattleManagerBase.BATTLE_RESULT_TYPE.LOSE, mgr.BattleResult);
+            Assert.True(mgr.BattlePlayer.Class.Life <= 0);
+
+            var result = UnityEngine.Object.FindObjectsOfType<BattleResultUIController>(true).Single();
+            Step(() => result.IsResultOn);
+            Assert.True(result.gameObject.activeInHierarchy);
+            Assert.True(UIManager.GetInstance().IsCurrentScene(UIManager.ViewScene.Battle));
+        }
+    }
+}
