@@ -105,7 +105,7 @@ public partial class UIManager : MonoBehaviour
 		{ ViewScene.Ending, "Wizard.Ending" },
 		{ ViewScene.PracticePuzzle, "Wizard.PracticePuzzleUI" },
 		{ ViewScene.Mail, "Wizard.MailUI" },
-		{ ViewScene.Guild, "Wizard.GuildUI" },
+		{ ViewScene.Guild, "Wizard.GuildManager" },
 		{ ViewScene.Friend, "Wizard.UIFriend.Friend" },
 		{ ViewScene.ClassSkinPurchasePage, "Wizard.ClassSkinPurchasePage" },
 		{ ViewScene.CardSleevePurchasePage, "Wizard.CardSleevePurchasePage" },

@@ -4,10 +4,12 @@ using UnityEngine;
 namespace Wizard
 {
 	/// <summary>
-	/// The guild screen's state shared by its category pages: the player's guild as guild/info
-	/// last told it, and the pages (one a category, in the order of eCATEGORY), one open at a time.
+	/// The guild screen (ViewScene.Guild) and its state shared by its category pages: the player's
+	/// guild as guild/info last told it, and the pages (one a category, in the order of eCATEGORY),
+	/// one open at a time. A page is a copy of its template made when it is chosen (a page destroys
+	/// itself when closed). A player in no guild sees the part that makes one.
 	/// </summary>
-	public class GuildManager : MonoBehaviour
+	public class GuildManager : UIBase
 	{
 		public enum eCATEGORY
 		{
@@ -17,39 +19,86 @@ namespace Wizard
 		}
 
 		[SerializeField]
-		private GuildCategoryBase[] _categories = new GuildCategoryBase[0];
+		private GuildInfomation _guildInfomation;
+
+		[SerializeField]
+		private GuildChat _guildChat;
+
+		[SerializeField]
+		private GuildInvite _guildInvite;
+
+		//! The tab of each category, in the order of eCATEGORY.
+		[SerializeField]
+		private UIButton _btnGuildInfo;
+
+		[SerializeField]
+		private UIButton _btnChat;
+
+		[SerializeField]
+		private UIButton _btnInvite;
+
+		//! Shown while the player is in no guild: the button that makes one.
+		[SerializeField]
+		private GameObject _rootNotJoined;
+
+		[SerializeField]
+		private UIButton _btnCreateGuild;
 
 		private GuildCategoryBase _openCategory;
+		private eCATEGORY _openIndex;
 
 		public GuildInfo GuildInfo { get; private set; } = new GuildInfo(null);
+
+		public GuildCategoryBase OpenedCategory
+		{
+			get { return _openCategory; }
+		}
+
+		private GuildCategoryBase[] Categories
+		{
+			get { return new GuildCategoryBase[] { _guildInfomation, _guildChat, _guildInvite }; }
+		}
+
+		public override void onFirstStart()
+		{
+			IsShowFooterMenu = true;
+			foreach (GuildCategoryBase template in Categories)
+			{
+				template.gameObject.SetActive(false);
+			}
+			UIButton[] tabs = { _btnGuildInfo, _btnChat, _btnInvite };
+			for (int i = 0; i < tabs.Length; i++)
+			{
+				eCATEGORY category = (eCATEGORY)i;
+				tabs[i].onClick.Add(new EventDelegate(() => UpdateCategoryMenu(category)));
+			}
+			_btnCreateGuild.onClick.Add(new EventDelegate(() => GuildSettingDialog.Create_GuildCreate(RefreshGuildInfo)));
+			UIManager.GetInstance().CreateTopBar(gameObject, Data.SystemText.Get("Guild_0001"), UIManager.ViewScene.MyPage);
+			base.onFirstStart();
+		}
+
+		protected override void onOpen()
+		{
+			base.onOpen();
+			ShowGuild(null, () => UIManager.GetInstance().OnReadyViewScene());
+		}
+
+		protected override void onClose()
+		{
+			CloseOpenCategory();
+			base.onClose();
+		}
 
 		//! The category's page is shown again from the guild as it is now (the open one is closed first).
 		public void UpdateCategoryMenu(eCATEGORY category)
 		{
-			if ((int)category >= _categories.Length || _categories[(int)category] == null)
-			{
-				return;
-			}
-			if (_openCategory != null)
-			{
-				_openCategory.ReadyCloseCategory();
-				_openCategory.CloseCategory();
-			}
-			_openCategory = _categories[(int)category];
-			_openCategory.OpenCategory(null);
+			OpenCategory(category, null);
 		}
 
-		//! Asks guild/info again (the guild may be gone), then shows the open page again.
+		//! Asks guild/info again (the guild may be gone), then shows the open page again, or the part for no guild.
 		public void RefreshGuildInfo()
 		{
-			UpdateGuildInfo(() =>
-			{
-				int open = Array.IndexOf(_categories, _openCategory);
-				if (open >= 0)
-				{
-					UpdateCategoryMenu((eCATEGORY)open);
-				}
-			});
+			ShowGuild(_openCategory != null ? (eCATEGORY?)_openIndex : null, null);
 		}
 
 		//! Asks guild/info again; onFinish runs once the answer is in GuildInfo.
@@ -61,6 +110,47 @@ namespace Wizard
 				GuildInfo = task.GuildInfo;
 				onFinish.Call();
 			}));
+		}
+
+		private void ShowGuild(eCATEGORY? category, Action onShown)
+		{
+			UpdateGuildInfo(() =>
+			{
+				bool isJoined = GuildInfo.GuildStatus == GuildInfo.eGUILD_STATUS.JOINING;
+				_rootNotJoined.SetActive(!isJoined);
+				if (isJoined)
+				{
+					OpenCategory(category ?? eCATEGORY.GUILD_INFO, onShown);
+					return;
+				}
+				CloseOpenCategory();
+				onShown.Call();
+			});
+		}
+
+		private void OpenCategory(eCATEGORY category, Action onOpened)
+		{
+			CloseOpenCategory();
+			GuildCategoryBase template = Categories[(int)category];
+			GameObject page = NGUITools.AddChild(template.transform.parent.gameObject, template.gameObject);
+			page.SetActive(true);
+			_openCategory = page.GetComponent<GuildCategoryBase>();
+			_openIndex = category;
+			_openCategory.OpenCategory(onOpened);
+		}
+
+		private void CloseOpenCategory()
+		{
+			if (_openCategory == null)
+			{
+				return;
+			}
+			GuildCategoryBase closing = _openCategory;
+			_openCategory = null;
+			closing.ReadyCloseCategory();
+			closing.CloseCategory();
+			// The chat page leaves its object; the others destroy theirs already.
+			Destroy(closing.gameObject);
 		}
 	}
 }

@@ -139,6 +139,7 @@ namespace GameServer
 			RegisterDecks();
 			RegisterStory();
 			RegisterGatherings();
+			RegisterGuilds();
 		}
 
 		/// <summary>

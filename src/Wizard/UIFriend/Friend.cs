@@ -125,6 +125,7 @@ namespace Wizard.UIFriend
 			{
 				_categoryMenu.FriendCategoryMenuInit();
 			}
+			UIManager.GetInstance().OnReadyViewScene();
 		}
 
 		//! True when the category's list came from the server and is still current.

@@ -1,0 +1,115 @@
+using System;
+using System.Diagnostics;
+using System.Linq;
+using Cute;
+using UnityEngine;
+using Wizard;
+using Xunit;
+
+namespace Game.Tests
+{
+    /// <summary>
+    /// The friend list, guild and mail screens in the player loop: the program boots, logs in
+    /// against the server stand-in, and the screens open through UIManager on what the program's
+    /// own tasks made there.
+    /// </summary>
+    [Collection("PlayerPrefs")]
+    public class SocialTests : IDisposable
+    {
+        private readonly GameServer.Server _server = new GameServer.Server();
+        private readonly string _oldUrl = Environment.GetEnvironmentVariable(CustomPreference.ENV_APPLICATION_SERVER_URL);
+
+        public SocialTests()
+        {
+            _server.Start(GameServer.Server.FreePort());
+            Environment.SetEnvironmentVariable(CustomPreference.ENV_APPLICATION_SERVER_URL, _server.BaseUrl);
+            PlayerLoopRunner.Reset();
+            PlayerPrefs.DeleteAll();
+            string dir = AppContext.BaseDirectory;
+            while (!System.IO.Directory.Exists(System.IO.Path.Combine(dir, "src", "Resources")))
+            {
+                dir = System.IO.Path.GetDirectoryName(dir);
+            }
+            Resources.ResourcesRoot = System.IO.Path.Combine(dir, "src", "Resources");
+            Certification.InitializeFileds();
+            BootSystem boot = new GameObject("BootSystem").AddComponent<BootSystem>();
+            RunFramesUntil(() => boot.IsBootFinished);
+            NetworkManager manager = Toolbox.NetworkManager;
+            manager.Certification();
+            manager.StartCoroutine(manager._certification.Login());
+            RunFramesUntil(() => manager._certification.IsLoginDone);
+        }
+
+        public void Dispose()
+        {
+            PlayerLoopRunner.Reset();
+            Resources.ResourcesRoot = null;
+            Environment.SetEnvironmentVariable(CustomPreference.ENV_APPLICATION_SERVER_URL, _oldUrl);
+            _server.Stop();
+        }
+
+        private static void RunFramesUntil(Func<bool> done)
+        {
+            Stopwatch watch = Stopwatch.StartNew();
+            while (!done() && watch.ElapsedMilliseconds < 10000)
+            {
+                PlayerLoopRunner.Step();
+                System.Threading.Thread.Sleep(1);
+            }
+            Assert.True(done(), "timed out");
+        }
+
+        private static void Send(NetworkTask task)
+        {
+            bool ended = false;
+            Toolbox.NetworkManager.StartCoroutine(Toolbox.NetworkManager.Connect(task, r => ended = true));
+            RunFramesUntil(() => ended);
+        }
+
+        private static UILabel[] Labels(UIBase screen)
+        {
+            return screen.GetComponentsInChildren<UILabel>(true);
+        }
+
+        [Fact]
+        public void FriendGuildAndMailScreens_OpenFromUIManager_OnWhatTheTasksMade()
+        {
+            UIManager ui = UIManager.GetInstance();
+
+            // Friends: this player applies to a second user, who approves (straight to the server).
+            string other = _server.Handle("tool/signup", "{}", "other-udid", "0");
+            int otherId = int.Parse(LitJson.JsonMapper.ToObject(other)["data_headers"]["viewer_id"].ToString());
+            _server.GetUser(otherId).Name = "Rival";
+            FriendApplySendTask apply = new FriendApplySendTask();
+            apply.SetParameter(otherId);
+            Send(apply);
+            _server.Handle("friend/approve_apply", "{\"apply_id\":" + Certification.ViewerId + "}", "other-udid", otherId.ToString());
+            ui.ChangeViewScene(UIManager.ViewScene.Friend);
+            RunFramesUntil(() => ui.IsCurrentScene(UIManager.ViewScene.Friend) && ui.GetUiBaseOfCurrentScene().GetComponentsInChildren<Wizard.UIFriend.FriendData>().Length > 0);
+            var friends = (Wizard.UIFriend.Friend)ui.GetUiBaseOfCurrentScene();
+            Assert.Equal(new[] { otherId }, friends.PlayerList.Select(p => p.ViewerId).ToArray());
+            Assert.Contains(Labels(friends), l => l.text == "Rival");
+
+            // Guild: made through the guild task, then shown on the guild screen's information page.
+            GuildCreateTask create = new GuildCreateTask();
+            create.SetParameter("Knights", (int)GuildDetailInfo.ActivityType.ALL, (int)GuildDetailInfo.JoinConditionType.FREE);
+            Send(create);
+            ui.ChangeViewScene(UIManager.ViewScene.Guild);
+            RunFramesUntil(() => ui.IsCurrentScene(UIManager.ViewScene.Guild) && Labels(ui.GetUiBaseOfCurrentScene()).Any(l => l.text == "Knights"));
+            var guild = (GuildManager)ui.GetUiBaseOfCurrentScene();
+            Assert.IsType<GuildInfomation>(guild.OpenedCategory);
+            Assert.Equal(GuildMemberInfo.RoleType.LEADER, guild.GuildInfo.OwnRole);
+            Assert.Equal(1, guild.GuildInfo.DetailInfo.MemberNum);
+
+            // Mail: the home's gift button asks for the present box, then opens it on the sign-up present.
+            MailTopTask mail = GameMgr.GetIns().GetMailTopTask();
+            mail.SetParameter(false);
+            bool opened = false;
+            Toolbox.NetworkManager.StartCoroutine(Toolbox.NetworkManager.Connect(mail, r =>
+                ui.ChangeViewScene(UIManager.ViewScene.Mail, new UIManager.ChangeViewSceneParam { OnFinishChangeView = () => opened = true })));
+            RunFramesUntil(() => opened);
+            var box = (MailUI)ui.GetUiBaseOfCurrentScene();
+            Assert.Equal(new[] { "Welcome" }, box.Items.Select(i => i.MessageText).ToArray());
+        }
+    }
+}
