@@ -39,9 +39,6 @@ namespace Wizard
 
 		//! Shown while the player is in no guild: the button that makes one.
 		[SerializeField]
-		private GameObject _rootNotJoined;
-
-		[SerializeField]
 		private UIButton _btnCreateGuild;
 
 		private GuildCategoryBase _openCategory;
@@ -59,6 +56,11 @@ namespace Wizard
 			get { return new GuildCategoryBase[] { _guildInfomation, _guildChat, _guildInvite }; }
 		}
 
+		private UIButton[] Tabs
+		{
+			get { return new UIButton[] { _btnGuildInfo, _btnChat, _btnInvite }; }
+		}
+
 		public override void onFirstStart()
 		{
 			IsShowFooterMenu = true;
@@ -66,7 +68,7 @@ namespace Wizard
 			{
 				template.gameObject.SetActive(false);
 			}
-			UIButton[] tabs = { _btnGuildInfo, _btnChat, _btnInvite };
+			UIButton[] tabs = Tabs;
 			for (int i = 0; i < tabs.Length; i++)
 			{
 				eCATEGORY category = (eCATEGORY)i;
@@ -117,7 +119,11 @@ namespace Wizard
 			UpdateGuildInfo(() =>
 			{
 				bool isJoined = GuildInfo.GuildStatus == GuildInfo.eGUILD_STATUS.JOINING;
-				_rootNotJoined.SetActive(!isJoined);
+				_btnCreateGuild.gameObject.SetActive(!isJoined);
+				foreach (UIButton tab in Tabs)
+				{
+					tab.gameObject.SetActive(isJoined);
+				}
 				if (isJoined)
 				{
 					OpenCategory(category ?? eCATEGORY.GUILD_INFO, onShown);

@@ -127,7 +127,7 @@ namespace GameServer
 					JsonObject info = PlayerInfo(writer) ?? new JsonObject();
 					users.Add(new JsonObject { ["viewer_id"] = writer, ["name"] = info["userName"] != null ? info["userName"].DeepClone() : "", ["emblem_id"] = 0, ["degree_id"] = 0 });
 				}
-				return new JsonObject { ["user_list"] = users, ["message_list"] = messages, ["wait_interval"] = CHAT_WAIT_INTERVAL };
+				return new JsonObject { ["user_list"] = users, ["message_list"] = messages, ["wait_interval"] = CHAT_WAIT_INTERVAL, ["maintenance_card_list"] = new JsonArray() };
 			}
 		}
 

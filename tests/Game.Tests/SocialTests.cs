@@ -71,6 +71,11 @@ namespace Game.Tests
             return screen.GetComponentsInChildren<UILabel>(true);
         }
 
+        private static GameObject Child(Component root, string name)
+        {
+            return root.GetComponentsInChildren<Transform>(true).Select(t => t.gameObject).FirstOrDefault(g => g.name == name);
+        }
+
         [Fact]
         public void FriendGuildAndMailScreens_OpenFromUIManager_OnWhatTheTasksMade()
         {
@@ -90,13 +95,18 @@ namespace Game.Tests
             Assert.Equal(new[] { otherId }, friends.PlayerList.Select(p => p.ViewerId).ToArray());
             Assert.Contains(Labels(friends), l => l.text == "Rival");
 
-            // Guild: made through the guild task, then shown on the guild screen's information page.
-            GuildCreateTask create = new GuildCreateTask();
-            create.SetParameter("Knights", (int)GuildDetailInfo.ActivityType.ALL, (int)GuildDetailInfo.JoinConditionType.FREE);
-            Send(create);
+            // Guild: the screen offers a player in no guild to make one; once made, it shows it.
             ui.ChangeViewScene(UIManager.ViewScene.Guild);
-            RunFramesUntil(() => ui.IsCurrentScene(UIManager.ViewScene.Guild) && Labels(ui.GetUiBaseOfCurrentScene()).Any(l => l.text == "Knights"));
+            GameObject create = null;
+            RunFramesUntil(() => ui.IsCurrentScene(UIManager.ViewScene.Guild) && (create = Child(ui.GetUiBaseOfCurrentScene(), "_btnCreateGuild")) != null && create.activeInHierarchy);
+            // The create dialog's guild/create, then what its success calls on the screen.
+            GuildCreateTask task = new GuildCreateTask();
+            task.SetParameter("Knights", (int)GuildDetailInfo.ActivityType.ALL, (int)GuildDetailInfo.JoinConditionType.FREE);
+            Send(task);
             var guild = (GuildManager)ui.GetUiBaseOfCurrentScene();
+            guild.RefreshGuildInfo();
+            RunFramesUntil(() => Labels(guild).Any(l => l.text == "Knights" && l.gameObject.activeInHierarchy));
+            Assert.False(create.activeInHierarchy);
             Assert.IsType<GuildInfomation>(guild.OpenedCategory);
             Assert.Equal(GuildMemberInfo.RoleType.LEADER, guild.GuildInfo.OwnRole);
             Assert.Equal(1, guild.GuildInfo.DetailInfo.MemberNum);
