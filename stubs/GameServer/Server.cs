@@ -21,7 +21,7 @@ namespace GameServer
 	/// NotHeld. Other unknown APIs get a success header with empty data.
 	/// The APIs are grouped by family: this file (account, decks, cards, missions), HomeApis
 	/// (title and home), ShopApis (packs, goods lists), AccountApis (links, transfer, deletion),
-	/// FriendApis, DeckApis, StoryApis, GatheringApis, ModesServer (two-pick, puzzles, rankings)
+	/// FriendApis, GuildApis, DeckApis, StoryApis, GatheringApis, ModesServer (two-pick, puzzles, rankings)
 	/// and RealtimeDesk (matching, rooms, chat).
 	/// </summary>
 	public partial class Server
@@ -73,8 +73,8 @@ namespace GameServer
 		}
 
 		/// <summary>
-		/// API families of features the stand-in holds none of (events, campaigns, guilds and the
-		/// modes not kept here): their APIs without a handler are refused.
+		/// API families of features the stand-in holds none of (events, campaigns, the guild APIs
+		/// GuildApis does not answer, and the modes not kept here): their APIs without a handler are refused.
 		/// </summary>
 		public static readonly HashSet<string> NotHeld = new HashSet<string>
 		{
