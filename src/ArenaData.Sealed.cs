@@ -9,6 +9,9 @@ public partial class ArenaData
 
 	public Wizard.SealedMyPageResponseData SealedMyPageResponseData { get; private set; } = new Wizard.SealedMyPageResponseData(null);
 
+	//! The sealed run's drawn cards (SealedSelectClassTask's answer).
+	public Wizard.SealedData SealedData { get; set; } = new Wizard.SealedData();
+
 	/// <summary>
 	/// Keeps the answer's "sealed_info" (null when the answer has none: no sealed event open).
 	/// </summary>

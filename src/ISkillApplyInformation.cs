@@ -28,6 +28,7 @@ public interface ISkillApplyInformation
     List<string> AttackByLifeTypes { get; }
     List<string> CantActivateFanfareTypes { get; }
     List<DamageModifier> DamageModifierList { get; }
+    List<Wizard.RepeatSkillInfo> RepeatSkillTimingList { get; }
 
     VfxBase GiveDrain();
     VfxBase DepriveDrain();

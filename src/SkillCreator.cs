@@ -24,6 +24,7 @@ public partial class SkillCreator
         public string _sePath;
         public float _effectTime;
         public List<string> _parsedConditionNew;
+        public List<string> _parsedTargetNew;
 
         public SkillBuildInfo(string skill, string timing, string condition, string target, string option)
         {
@@ -39,6 +40,7 @@ public partial class SkillCreator
             var contents = new List<SkillFilterCreator.ContentInfo>();
             _parsedConditionNew = new List<string>();
             ParseCondition(condition, ref contents, ref _parsedConditionNew);
+            _parsedTargetNew = ParseContentInfos(target).Select(info => info.ToString()).ToList();
         }
     }
 
