@@ -36,6 +36,13 @@ public class FilterController : MonoBehaviour
 		onInitialized.Call();
 	}
 
+	//! The card destruction screen's menus (its picked cards and its page): every favourite toggle on.
+	public void InitializeForCardDestruct(IFormatBehavior formatBehavior, Action onInitialized)
+	{
+		Initialize(formatBehavior);
+		InitializeFilterForAllCardList(onInitialized);
+	}
+
 	public void Show()
 	{
 		gameObject.SetActive(true);

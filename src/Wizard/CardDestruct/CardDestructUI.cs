@@ -42,10 +42,10 @@ namespace Wizard.CardDestruct
             UIManager.ChangeViewSceneParam param = new UIManager.ChangeViewSceneParam();
             param.MyPageMenuIndex = 4;
             param.IsCutCardMotion = true;
-            string text = global::Data.SystemText.Get("Card_0167");
+            string text = Data.SystemText.Get("Card_0167");
             UIManager.GetInstance().CreateTopBar(base.gameObject, text, UIManager.ViewScene.CardAllList, false, null, false).SetTitleLabelWidth(TOP_BAR_WIDTH);
             _isSelectableSpotCard = false;
-            _formatBehavior = global::FormatBehaviorManager.GetDefaultBehaviour(global::Wizard.Format.Max);
+            _formatBehavior = FormatBehaviorManager.GetDefaultBehaviour(global::Wizard.Format.Max);
             InitializeBase(global::Wizard.Format.Max, null);
             // Created after InitializeBase, using the same format behaviour as the filters.
             SelectionAreaCardBundle = new global::Wizard.CardDestruct.CardDestruct_CardBundleController(_parentSelectionObj, this.m_parentPagingObj, this.m_sleeveOriginal, this.m_cardInfoOriginal, _formatBehavior, true, _isSelectableSpotCard, true);
@@ -56,7 +56,7 @@ namespace Wizard.CardDestruct
             _cardDetail.transform.localPosition = UnityEngine.Vector3.zero;
             _cardDetail.transform.localScale = UnityEngine.Vector3.one;
             _cardDetail.gameObject.SetActive(false);
-            _cardDetail.Initialize(_cardDetailPrefab.gameObject.layer, global::CardMaster.CardMasterId.Default, null);
+            _cardDetail.Initialize(_cardDetailPrefab.gameObject.layer, CardMaster.CardMasterId.Default, null);
             _cardDetail.IsShowFlavorTextButton = true;
             _cardDetail.IsShowVoiceButton = true;
             _cardDetail.IsShowEvolutionButton = true;
@@ -103,7 +103,7 @@ namespace Wizard.CardDestruct
             {
                 yield return null;
             }
-            _redetherNum.text = global::PlayerStaticData.UserRedEtherCount.ToString();
+            _redetherNum.text = PlayerStaticData.UserRedEtherCount.ToString();
             global::UIManager.GetInstance().CheckFirstTips(global::FirstTips.TipsType.CardDestruct, null, 0);
             UpdateDestructBtn();
             SetupState();
@@ -114,12 +114,12 @@ namespace Wizard.CardDestruct
 
         public void OnBtnPushSelectCardFilter()
         {
-            ShowFilterMenu(_selectCardFilter, global::Data.SystemText.Get("Card_0172"));
+            ShowFilterMenu(_selectCardFilter, Data.SystemText.Get("Card_0172"));
         }
 
         public void OnBtnPushOwnFilter()
         {
-            ShowFilterMenu(_pagingFilter, global::Data.SystemText.Get("Card_0021"));
+            ShowFilterMenu(_pagingFilter, Data.SystemText.Get("Card_0021"));
         }
 
         public void OnBtnPushDestruct()
@@ -162,7 +162,7 @@ namespace Wizard.CardDestruct
             base.AccordCardInfo();
             UpdateDestructBtn();
             UpdateAfterRedetherNum();
-            _redetherNum.text = global::PlayerStaticData.UserRedEtherCount.ToString();
+            _redetherNum.text = PlayerStaticData.UserRedEtherCount.ToString();
         }
 
         private void UpdateAfterRedetherNum()
@@ -175,14 +175,14 @@ namespace Wizard.CardDestruct
                 int value = keyValuePair.Value;
                 // Total is the sum of each picked id's red ether times its picked count. Two
                 // copies at 50 and one at 200 give 300.
-                num += global::CardMaster.GetInstance(_formatBehavior.CardMasterId).GetCardParameterFromId(key).GetRedEther * value;
+                num += CardMaster.GetInstance(_formatBehavior.CardMasterId).GetCardParameterFromId(key).GetRedEther * value;
             }
             // The label shows the balance after destruction (300 picked plus 1000 held shows
             // 1300). It is hidden when the picked total is zero, including an empty selection.
             if (num > 0)
             {
                 _labelGetRedetherNum.gameObject.SetActive(true);
-                _labelGetRedetherNum.text = (num + global::PlayerStaticData.UserRedEtherCount).ToString();
+                _labelGetRedetherNum.text = (num + PlayerStaticData.UserRedEtherCount).ToString();
                 return;
             }
             _labelGetRedetherNum.gameObject.SetActive(false);
@@ -207,7 +207,7 @@ namespace Wizard.CardDestruct
 
         private void AskForDestruct(Action onCloseDialog)
         {
-            global::SystemText systemText = global::Data.SystemText;
+            SystemText systemText = Data.SystemText;
             global::DialogBase dialogBase = global::UIManager.GetInstance().CreateDialogClose(false, false);
             dialogBase.SetTitleLabel(systemText.Get("Dia_DestructMode_001_Title"));
             dialogBase.SetText(systemText.Get("Dia_DestructMode_001_Body"), false);
@@ -227,11 +227,11 @@ namespace Wizard.CardDestruct
             dialogBase.gameObject.layer = LayerMask.NameToLayer("Detail");
             dialogBase.SetBackViewLayer(LayerMask.NameToLayer("Detail"));
             dialogBase.SetSize(global::DialogBase.Size.XL);
-            dialogBase.SetTitleLabel(global::Data.SystemText.Get("Dia_DestructMode_002_Title"));
+            dialogBase.SetTitleLabel(Data.SystemText.Get("Dia_DestructMode_002_Title"));
             dialogBase.SetPanelDepth(DEPTH_CONFIRM_DIALOG, false);
             dialogBase.OpenSe = global::Se.TYPE.NONE;
             dialogBase.SetButtonLayout(global::DialogBase.ButtonLayout.RedBtn_CancelBtn);
-            dialogBase.SetButtonText(global::Data.SystemText.Get("Dia_DestructMode_002_Button"), null, null);
+            dialogBase.SetButtonText(Data.SystemText.Get("Dia_DestructMode_002_Button"), null, null);
             global::Wizard.CardDestruct.DestructCardConfirmView destructCardConfirmView = UnityEngine.Object.Instantiate<global::Wizard.CardDestruct.DestructCardConfirmView>(_prefabDestructCardConfirm);
             dialogBase.SetObj(destructCardConfirmView.gameObject);
             global::UIManager.GetInstance().AttachAtlas(destructCardConfirmView.gameObject, true);
@@ -248,11 +248,11 @@ namespace Wizard.CardDestruct
         private void OnDestructCard()
         {
             global::DialogBase dialogBase = global::UIManager.GetInstance().CreateDialogClose(false, false);
-            global::SystemText systemText = global::Data.SystemText;
+            SystemText systemText = Data.SystemText;
             dialogBase.SetTitleLabel(systemText.Get("Dia_DestructMode_003_Title"));
             dialogBase.SetText(systemText.Get("Dia_DestructMode_003_Body"), false);
             dialogBase.SetButtonLayout(global::DialogBase.ButtonLayout.OkBtn);
-            _redetherNum.text = global::PlayerStaticData.UserRedEtherCount.ToString();
+            _redetherNum.text = PlayerStaticData.UserRedEtherCount.ToString();
             // The selection is cleared and the filtered cache dropped before AccordCardInfo and
             // FetchPagingCard redraw. The redraw then reflects the holdings after destruction and
             // shows no picked counts.
@@ -326,7 +326,7 @@ namespace Wizard.CardDestruct
             // of a picked kind is inserted.
             if (SelectionAreaList.CountKindNoFilter >= this.DESTRUCT_CARD_KIND_NUM_MAX && SelectionAreaList.FindWithCardId(card.CardId) == null)
             {
-                global::SystemText systemText = global::Data.SystemText;
+                SystemText systemText = Data.SystemText;
                 global::DialogBase dialogBase = global::UIManager.GetInstance().CreateDialogClose(false, false);
                 dialogBase.SetTitleLabel(systemText.Get("Dia_DestructMode_004_Title"));
                 dialogBase.SetText(systemText.Get("Dia_DestructMode_004_Body", new string[]
@@ -352,7 +352,7 @@ namespace Wizard.CardDestruct
             return base.GetFilteringIDList(formatBehavior).FindAll(delegate (int id)
             {
                 bool flag = GameMgr.GetIns().GetDataMgr().FavoriteCardList.Contains(id);
-                return !global::CardMaster.GetInstance(formatBehavior.CardMasterId).GetCardParameterFromId(id).IsNotCraftDestruct && !flag;
+                return !CardMaster.GetInstance(formatBehavior.CardMasterId).GetCardParameterFromId(id).IsNotCraftDestruct && !flag;
             });
         }
         

@@ -23,6 +23,29 @@ namespace Wizard.DeckCardEdit
             CardObj = obj;
         }
 
+        /// <summary>
+        /// The card destruction screen's look of a card on the page: the copies left to pick, greyed
+        /// when none is left or the card cannot be destroyed now (in maintenance, lent spot copies only).
+        /// </summary>
+        public void UpdateCardInfoDestruct(GameObject cardInfoOriginal, int possessionCardNum, int selectionCardNum, bool isMaintenanceCard, bool isSpotCardOnly)
+        {
+            MainCardNum = possessionCardNum - selectionCardNum;
+            CardListTemplate template = CardObj != null ? CardObj.GetComponent<CardListTemplate>() : null;
+            if (template == null)
+            {
+                return;
+            }
+            template.SetNum(MainCardNum, 0);
+            if (MainCardNum <= 0 || isMaintenanceCard || isSpotCardOnly)
+            {
+                template.AttachGrayShader();
+            }
+            else
+            {
+                template.AttachShaders(CardMaster.CardMasterId.Default);
+            }
+        }
+
         //! The card's picture back on its own material (after a greyed or highlighted look).
         public void ResetMaterial()
         {
@@ -41,7 +64,7 @@ namespace Wizard.DeckCardEdit
     /// A set of cards being put together on a card screen (a deck being edited, cards picked to
     /// destroy): card id to count, with the limits of the format.
     /// </summary>
-    public abstract class CardBundleControllerBase
+    public abstract partial class CardBundleControllerBase
     {
         protected readonly Dictionary<int, int> _cardNumDict = new Dictionary<int, int>();
         protected IFormatBehavior _formatBehavior;
@@ -99,6 +122,7 @@ namespace Wizard.DeckCardEdit
             }
             int num = GetCardNum(card.CardId) + 1;
             _cardNumDict[card.CardId] = num;
+            SelectionAreaList?.Refresh(card.CardId);
             UpdateCardInfo(card);
             return num;
         }
@@ -120,6 +144,7 @@ namespace Wizard.DeckCardEdit
             {
                 _cardNumDict[card.CardId] = num;
             }
+            SelectionAreaList?.Refresh(card.CardId);
             UpdateCardInfo(card);
             return num;
         }
@@ -129,7 +154,11 @@ namespace Wizard.DeckCardEdit
             _cardNumDict.Clear();
         }
 
-        protected abstract bool CanInsert(int cardId);
+        //! Whether one more copy may go in; the paging bundles take every copy the player holds.
+        protected virtual bool CanInsert(int cardId)
+        {
+            return GetCardNum(cardId) < _formatBehavior.GetPossessionCardNum(cardId, _isSelectableSpotCard);
+        }
 
         /// <summary>Redraws what the screen shows of the card; nothing without a card object.</summary>
         protected virtual void UpdateCardInfo(CardObject card)

@@ -1,0 +1,88 @@
+using System;
+using System.Diagnostics;
+using System.Linq;
+using Cute;
+using UnityEngine;
+using Wizard;
+using Xunit;
+
+namespace Game.Tests
+{
+    /// <summary>
+    /// The card destruction screen in the player loop: after login it opens through UIManager and
+    /// pages the cards the player holds.
+    /// </summary>
+    [Collection("PlayerPrefs")]
+    public class CardDestructTests : IDisposable
+    {
+        private const int CARD_ID = 100011010;
+        private const int OTHER_CARD_ID = 100011020;
+
+        private readonly GameServer.Server _server = new GameServer.Server();
+        private readonly string _oldUrl = Environment.GetEnvironmentVariable(CustomPreference.ENV_APPLICATION_SERVER_URL);
+
+        public CardDestructTests()
+        {
+            _server.Start(GameServer.Server.FreePort());
+            Environment.SetEnvironmentVariable(CustomPreference.ENV_APPLICATION_SERVER_URL, _server.BaseUrl);
+            PlayerLoopRunner.Reset();
+            PlayerPrefs.DeleteAll();
+            string dir = AppContext.BaseDirectory;
+            while (!System.IO.Directory.Exists(System.IO.Path.Combine(dir, "src", "Resources")))
+            {
+                dir = System.IO.Path.GetDirectoryName(dir);
+            }
+            Resources.ResourcesRoot = System.IO.Path.Combine(dir, "src", "Resources");
+            Certification.InitializeFileds();
+            BootSystem boot = new GameObject("BootSystem").AddComponent<BootSystem>();
+            RunFramesUntil(() => boot.IsBootFinished);
+            NetworkManager manager = Toolbox.NetworkManager;
+            manager.Certification();
+            manager.StartCoroutine(manager._certification.Login());
+            RunFramesUntil(() => manager._certification.IsLoginDone);
+            var load = new LoadTask();
+            load.SetParameter();
+            bool loaded = false;
+            manager.StartCoroutine(manager.Connect(load, r => loaded = true));
+            RunFramesUntil(() => loaded);
+            CardMake make = new GameObject("CardDetail").AddComponent<CardMake>();
+            int bought = 0;
+            make.OnCardBuy = () => bought++;
+            foreach (int id in new[] { CARD_ID, CARD_ID, OTHER_CARD_ID })
+            {
+                make.StartCardCraft(id);
+                int expected = bought + 1;
+                RunFramesUntil(() => bought == expected);
+            }
+        }
+
+        public void Dispose()
+        {
+            PlayerLoopRunner.Reset();
+            Resources.ResourcesRoot = null;
+            Environment.SetEnvironmentVariable(CustomPreference.ENV_APPLICATION_SERVER_URL, _oldUrl);
+            _server.Stop();
+        }
+
+        private static void RunFramesUntil(Func<bool> done)
+        {
+            Stopwatch watch = Stopwatch.StartNew();
+            while (!done() && watch.ElapsedMilliseconds < 10000)
+            {
+                PlayerLoopRunner.Step();
+                System.Threading.Thread.Sleep(1);
+            }
+            Assert.True(done(), "timed out");
+        }
+
+        [Fact]
+        public void CardDestruct_OpensFromUIManager_OnTheCardsHeld()
+        {
+            UIManager ui = UIManager.GetInstance();
+            ui.ChangeViewScene(UIManager.ViewScene.CardDestruct);
+            RunFramesUntil(() => ui.IsCurrentScene(UIManager.ViewScene.CardDestruct) && ((Wizard.CardDestruct.CardDestructUI)ui.GetUiBaseOfCurrentScene()).IsSlideEnd);
+            CardListTemplate[] shown = ui.GetUiBaseOfCurrentScene().GetComponentsInChildren<CardListTemplate>();
+            Assert.Equal(new[] { CARD_ID, OTHER_CARD_ID }, shown.Select(c => c.Id).OrderBy(id => id).ToArray());
+        }
+    }
+}
