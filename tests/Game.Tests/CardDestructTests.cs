@@ -83,6 +83,15 @@ namespace Game.Tests
             RunFramesUntil(() => ui.IsCurrentScene(UIManager.ViewScene.CardDestruct) && ((Wizard.CardDestruct.CardDestructUI)ui.GetUiBaseOfCurrentScene()).IsSlideEnd);
             CardListTemplate[] shown = ui.GetUiBaseOfCurrentScene().GetComponentsInChildren<CardListTemplate>();
             Assert.Equal(new[] { CARD_ID, OTHER_CARD_ID }, shown.Select(c => c.Id).OrderBy(id => id).ToArray());
+
+            // A click picks one copy; no more copies than are held.
+            var screen = (Wizard.CardDestruct.CardDestructUI)ui.GetUiBaseOfCurrentScene();
+            GameObject card = shown.First(c => c.Id == CARD_ID).gameObject;
+            for (int i = 0; i < 3; i++)
+            {
+                card.SendMessage("OnClick", SendMessageOptions.DontRequireReceiver);
+            }
+            Assert.Equal(2, screen.SelectionAreaList.CountSum);
         }
     }
 }
