@@ -52,7 +52,7 @@ public class BattleCamera : MonoBehaviour
 	/// カメラを揺らす演出
 	/// delay 秒待ってから time 秒の間、基準位置から amount 以内でずらし続ける
 	/// </summary>
-	public VfxBase ShakeCamera(Vector3 amount, float time, float delay = 0f)
+	public VfxBase ShakeCamera(Vector3 amount, float time = 0.5f, float delay = 0f)
 	{
 		return new ShakeVfx(this, amount, time, delay);
 	}

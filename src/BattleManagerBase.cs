@@ -70,6 +70,18 @@ public abstract partial class BattleManagerBase
     /// </summary>
     public EnemyAI PlayerAI { get; private set; }
 
+    /// <summary>The player's side is played by the auto play AI.</summary>
+    public bool IsPlayerAI { get { return PlayerAI != null; } }
+
+    /// <summary>
+    /// Set when the side a person would play against is handed to a machine too, so no one
+    /// follows it; the solo battle's own AI opponent does not count (its plays are shown).
+    /// </summary>
+    public bool IsEnemyAI { get; set; }
+
+    /// <summary>Set while a machine plays battles through unattended (no one watches the effects).</summary>
+    public bool IsBrainsMachine { get; set; }
+
     /// <summary>
     /// Keep the player's first hand without waiting for a mulligan choice.
     /// </summary>

@@ -5,7 +5,7 @@ using Wizard.Battle.View.Vfx;
 /// Puts new cards into play for the owner's side: "summon_token" lists the card ids (split by
 /// ','), "count" repeats the list. Cards beyond the board's room vanish.
 /// </summary>
-public class Skill_summon_token : SkillBase
+public class Skill_summon_token : SkillBaseSummon
 {
     public Skill_summon_token(SkillParameter skillPrm, string option)
         : base(skillPrm, option)

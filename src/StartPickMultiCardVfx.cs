@@ -108,11 +108,11 @@ public class StartPickMultiCardVfx : SequentialVfxPlayer
             {
                 summonParallelVfxPlayer.Register(
                     new SummonUnitVfx(
-                        summonedCardCardInfo: summonedCardEffectPair.card,
+                        pickCard: summonedCardEffectPair.card,
                         isToken: isToken,
-                        isPlayVoice: isPlayVoice,
+                        playVoice: isPlayVoice,
                         resourceMgr: _resourceMgr,
-                        summonEffectVfx: summonedCardEffectPair.summonEffect,
+                        summonEffect: summonedCardEffectPair.summonEffect,
                         isEvoVoice: isEvoVoice,
                         voiceWaitTime: voiceWaitTime,
                         isSeSysSummonLandingDuplicateCheck : isSeSysSummonLandingDuplicateCheck));
@@ -124,11 +124,11 @@ public class StartPickMultiCardVfx : SequentialVfxPlayer
             // pickNumber counts only within the overflow list, starting at 0.
             summonParallelVfxPlayer.Register(
                 new SummonUnitOverflowVfx(
-                    summonedCardCardInfo: overflowedCardCardInfo.card,
-                    pickNumber: i,
+                    pickCard: overflowedCardCardInfo.card,
+                    overflowIndex: i,
                     isToken: isToken,
                     resourceMgr: _resourceMgr,
-                    summonEffectVfx: overflowedCardCardInfo.summonEffect));
+                    summonEffect: overflowedCardCardInfo.summonEffect));
         }
 
         // cardInfoList is read with the same index as summonedCards, so it needs at least as many

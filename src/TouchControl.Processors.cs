@@ -29,6 +29,8 @@ public partial class TouchControl
             return IsFeasibleEvol();
         if (processor is PlayCardProcessor)
             return IsFeasiblePlayCard();
+        if (processor is AttackTargetSelectTouchProcessor)
+            return IsFeasibleAttack();
         return true;
     }
 
@@ -42,6 +44,12 @@ public partial class TouchControl
     protected Func<BattleCardBase, List<BattleCardBase>, List<SkillBase>, bool, SkillTargetSelectTouchProcessor> CreateSkillTargetSelectTouchProcessorFunc(InputMgr inputMgr)
     {
         return (card, selectedCards, skills, isEvolve) => CreateSkillTargetSelectTouchProcessor(card, inputMgr, skills, selectedCards, isEvolve);
+    }
+
+    /// <summary>The leader's emotion pick (a scripted tutorial offers none).</summary>
+    protected virtual EmotionTouchProcessor CreateEmotionTouchProcessor(BattleManagerBase battleMgr, InputMgr inputMgr, Wizard.Battle.View.Vfx.VfxMgr emotionVfxMgr)
+    {
+        return new EmotionTouchProcessor(BattlePlayer.PlayerEmotion, battleMgr.BattleResourceMgr, battleMgr.TouchControl, inputMgr, emotionVfxMgr);
     }
 
     /// <summary>Evolve mode: the player picks the follower to evolve (isDetailPanelEvolution: begun from the card detail).</summary>

@@ -364,6 +364,18 @@ namespace Wizard.Battle.Card
         }
 
         /// <summary>
+        /// The skills whose targets the player picks, narrowed: isEvolve takes the evolve skills,
+        /// isNoDuplication drops those picking the same targets as one before them, isWhenPlayOnly
+        /// keeps the fanfares, isExceptBurialRite drops burial rites.
+        /// </summary>
+        public IEnumerable<SkillBase> GetSelectTypeSkill(bool isAllow, bool isEvolve, bool isNoDuplication, bool isWhenPlayOnly, bool isExceptBurialRite)
+        {
+            var skills = GetSelectTypeSkill(isAllow).Where(s => s.SkillPrm.isEvolveSkill == isEvolve
+                && (!isWhenPlayOnly || s.OnWhenPlayStart != 0U) && (!isExceptBurialRite || !s.IsBurialRite)).ToList();
+            return isNoDuplication ? GetSelectSkillsNoDuplication(skills) : skills;
+        }
+
+        /// <summary>
         /// The select skills without those that pick the same targets as one before them (one
         /// pick serves both).
         /// </summary>

@@ -33,5 +33,13 @@ namespace Wizard.Battle.Card
         {
             get { return Skills.Any(s => s is Skill_stack_white_ritual); }
         }
+
+        /// <summary>A white ritual stack besides abilities that show their own icon on the card.</summary>
+        public bool HasStackWhiteRitualAndOtherIconSkill()
+        {
+            var info = SkillApplyInformation;
+            return HasSkillStackWhiteRitual && info != null
+                && (info.IsGuard || info.IsKiller || info.IsSneak || info.IsIndestructible || info.IsCantAttack || info.IsNotBeDebuffed || info.IsDrain);
+        }
     }
 }

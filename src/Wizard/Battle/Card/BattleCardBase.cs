@@ -408,12 +408,12 @@ namespace Wizard.Battle.Card
             SelfBattlePlayer = self;
             OpponentBattlePlayer = opponent;
             _skills.Clear();
-            var creator = CreateSkillCreator(self, opponent, _buildInfo.ResourceMgr);
+            var creator = CreateSkillCreator(self, opponent, _buildInfo.ResourceMgr as Wizard.Battle.Resource.IBattleResourceMgr);
             foreach (var data in BaseParameter.Skills)
                 _skills.Add(creator.Create(data));
         }
 
-        public virtual SkillCreator CreateSkillCreator(BattlePlayerBase selfBattlPlayer, BattlePlayerBase opponentBattlePlayer, object resourceMgr)
+        public virtual SkillCreator CreateSkillCreator(BattlePlayerBase selfBattlPlayer, BattlePlayerBase opponentBattlePlayer, Wizard.Battle.Resource.IBattleResourceMgr resourceMgr)
         {
             return new SkillCreator(this, selfBattlPlayer, opponentBattlePlayer, resourceMgr);
         }
@@ -610,7 +610,7 @@ namespace Wizard.Battle.Card
             if (IsEvolution)
                 return;
             IsEvolution = true;
-            var creator = CreateSkillCreator(SelfBattlePlayer, OpponentBattlePlayer, _buildInfo.ResourceMgr);
+            var creator = CreateSkillCreator(SelfBattlePlayer, OpponentBattlePlayer, _buildInfo.ResourceMgr as Wizard.Battle.Resource.IBattleResourceMgr);
             foreach (var data in BaseParameter.EvoSkills)
                 _skills.Add(creator.Create(data, true));
             // Evolving lets a follower attack followers in the turn it came into play.

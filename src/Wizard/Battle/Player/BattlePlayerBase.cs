@@ -46,6 +46,24 @@ namespace Wizard.Battle.Player
                 IsPlayer = isPlayer;
                 Cards = cards.ToList();
             }
+
+            /// <summary>The summon's list (told after the summon which cards overflowed), its kind and how its voices play.</summary>
+            public SkillBaseSummon.SummonedCardsList SummonedCardsList { get; private set; }
+
+            public SkillBaseSummon.SUMMON_TYPE SummonType { get; private set; }
+
+            public bool IsIgnoreVoice { get; private set; }
+
+            public bool IsRandomVoice { get; private set; }
+
+            public SummonInfo(bool isPlayer, SkillBaseSummon.SummonedCardsList summonedCardsList, SkillBaseSummon.SUMMON_TYPE summonType, bool isIgnoreVoice, bool isRandomVoice)
+                : this(isPlayer, summonedCardsList.summonedCards)
+            {
+                SummonedCardsList = summonedCardsList;
+                SummonType = summonType;
+                IsIgnoreVoice = isIgnoreVoice;
+                IsRandomVoice = isRandomVoice;
+            }
         }
 
         /// <summary>
@@ -859,8 +877,14 @@ namespace Wizard.Battle.Player
                     return ReturnToHand(card, skillProcessor);
                 case CARD_MANAGEMENT.SUMMON:
                     var cards = summonInfo != null ? summonInfo.Cards : new List<BattleCardBase> { card };
-                    Summon(cards.Where(c => c != null), skillProcessor);
-                    return NullVfx.GetInstance();
+                    var summoned = Summon(cards.Where(c => c != null), skillProcessor);
+                    if (summonInfo != null && summonInfo.SummonedCardsList != null)
+                        summonInfo.SummonedCardsList.MoveToOverflow(cards.Except(summoned).ToList());
+                    // The summoned cards' effects are loaded before the summon shows.
+                    var load = VfxWithLoadingSequential.Create();
+                    foreach (var c in cards.Where(c => c != null && c.BattleCardView != null))
+                        load.RegisterToLoadingVfx(c.BattleCardView.LoadResource());
+                    return load;
                 case CARD_MANAGEMENT.DRAW:
                     Draw(1);
                     return NullVfx.GetInstance();
@@ -868,12 +892,11 @@ namespace Wizard.Battle.Player
             return NullVfx.GetInstance();
         }
 
-        public VfxBase CardManagement(List<BattleCardBase> cards, SkillProcessor skillProcessor, CARD_MANAGEMENT type, bool usedRandom,
-            object attackedDir = null, BattleCardBase skillOwner = null, SkillBase skillBase = null, SummonInfo summonInfo = null, bool isOpen = false)
+        public VfxBase CardManagement(List<BattleCardBase> cards, SkillProcessor skillProcessor, CARD_MANAGEMENT type, bool usedRandom, SkillBase skillBase = null)
         {
             var vfxs = new List<VfxBase>();
             foreach (var card in cards)
-                vfxs.Add(card.SelfBattlePlayer.CardManagement(card, skillProcessor, type, usedRandom, attackedDir, skillOwner, skillBase, summonInfo, isOpen));
+                vfxs.Add(card.SelfBattlePlayer.CardManagement(card, skillProcessor, type, usedRandom, skillBase: skillBase));
             return VfxChain.Of(vfxs);
         }
 

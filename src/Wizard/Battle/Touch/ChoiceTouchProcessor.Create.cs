@@ -10,5 +10,11 @@ namespace Wizard.Battle.Touch
             : this(battleMgr, actCard, prediction, choiceSkills, false, false)
         {
         }
+
+        /// <summary>The choice of the form the card takes when played for its fixed cost (accelerate, crystallize).</summary>
+        public ChoiceTouchProcessor(BattleManagerBase battleMgr, BattleCardBase actCard, Prediction prediction, List<SkillBase> choiceSkills, BattleCardBase transformCard)
+            : this(battleMgr, actCard, prediction, choiceSkills, false, false, transformCard)
+        {
+        }
     }
 }

@@ -4,6 +4,11 @@ using System.Collections.Generic;
 namespace Wizard.Battle.Touch {
 	public partial class SkillTargetSelectTouchProcessor {
 
+		/// <summary>The target pick of the form the card takes when played for its fixed cost (accelerate, crystallize).</summary>
+		public static SkillTargetSelectTouchProcessor Create( BattleManagerBase battleMgr, BattleCardBase actCard, List<SkillBase> selectSkills, Prediction prediction, BattleCardBase transformCard ) {
+			return Create( battleMgr, actCard, selectSkills, prediction, null, false, false, transformCard );
+		}
+
 		/// <summary>
 		/// The target selection that follows a choice: onCompleteChoice runs when the last selection
 		/// completes, cancelAction when it is cancelled; selectCardsOnSameSkill carries the cards

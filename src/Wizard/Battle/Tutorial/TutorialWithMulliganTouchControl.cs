@@ -1,6 +1,7 @@
 using System;
 using Wizard.Battle.Touch;
 using Wizard.Battle.View;
+using Vfx = Wizard.Battle.View.Vfx;
 
 namespace Wizard.Battle.Tutorial
 {

@@ -80,6 +80,16 @@ namespace Wizard.Battle.View
             });
         }
 
+        /// <summary>
+        /// A replay runs no skills: the card holds the abilities its record lists, and the icons follow.
+        /// </summary>
+        public VfxBase UpdateSkillIconInReplay(List<int> inplaySkillEffectList, int inductionNumber, bool isEvolve)
+        {
+            return SequentialVfxPlayer.Create(
+                _card != null && _card.SkillApplyInformation != null ? _card.SkillApplyInformation.UpdateAllSkillEffectInReplay(inplaySkillEffectList, inductionNumber, isEvolve) : NullVfx.GetInstance(),
+                InstantVfx.Create(RefreshStatusIcons));
+        }
+
         public VfxBase UpdateWhiteRitualCountLabel()
         {
             return InstantVfx.Create(RefreshWhiteRitualIcon);

@@ -54,7 +54,7 @@ namespace Wizard.Battle.View
         void DragArrow(BattleManagerBase battleMgr, GameObject arrowHead, Vector3 pos);
         void MoveCardStart(BattleCardBase moveCard, bool isEffectAndSoundOn);
         void MoveCard(BattleCardBase hitCard, Vector3 pos);
-        void MoveCardCancel(BattleCardBase hitCard, Vector3 position, Quaternion rotation, bool IsPress);
+        void MoveCardCancel(BattleCardBase hitCard, Vector3 position, Quaternion rotation, bool IsPress = false);
         void CancelCardDrag(BattleCardBase cardBeingDragged);
         bool IsMoving();
         void CardMoveEffectSwitch(bool on);

@@ -1,5 +1,6 @@
 using System;
 using UnityEngine;
+using Emotion = EmotionVoiceData;
 
 namespace Wizard.Battle.View.Vfx
 {

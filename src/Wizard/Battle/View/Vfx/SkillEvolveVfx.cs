@@ -84,9 +84,9 @@ namespace Wizard.Battle.View.Vfx
                     effectPos.z = -0.22f;
                     return effectPos;
                 },
-                isZLess:false,
-                isZEqualGreaterEffect:false,
-                clipDepth: -1);
+                isFollow:false,
+                isFollowPosition:false,
+                layer: -1);
             var waitGlow = WaitVfx.Create(FLASH_SKILL_WAIT_TIME);
             return SequentialVfxPlayer.Create(flashEffect, waitGlow);
         }
