@@ -8,8 +8,8 @@ using Wizard.Battle.View.Vfx;
 /// The battle screen joined to the battle: once the battle scene has handed over its objects,
 /// each side gets its view (status, hand, play queue, board) and each card its view; drawn cards
 /// are put in their hand and join its view, a card played from the hand plays its pick effect
-/// (its view leaves the hand for the board, or a spell's for the cemetery), and a damaged card or
-/// leader shows the damage and its new life.
+/// (its view leaves the hand for the board, or a spell's for the cemetery), cards a skill summons
+/// land on the board, and a damaged card or leader shows the damage and its new life.
 /// </summary>
 public abstract partial class BattleManagerBase
 {
@@ -45,6 +45,7 @@ public abstract partial class BattleManagerBase
             view.HandView.AddCardsToView(side.HandCardList.Select(c => c.BattleCardView).ToList(), 0f);
             view.InPlayView.AddCardsToView(side.InPlayCards.Select(c => c.BattleCardView).ToList());
             side.OnDrawCards += (before, count, drawn, player, isOpen) => VfxMgr.RegisterSequentialVfx(CreateDrawViewVfx(player, drawn));
+            side.OnSummonCards += (owner, summoned, isPlayer, isDeckSelf, isIgnoreVoice, isBurialRite) => VfxMgr.RegisterSequentialVfx(CreateSummonViewVfx(summoned, isPlayer));
             side.OnDamage += (targets, damaged, results) => VfxMgr.RegisterSequentialVfx(ParallelVfxPlayer.Create(targets.Zip(results, (card, result) =>
                 card.VfxCreator == null ? NullVfx.GetInstance() : card.VfxCreator.CreateDamage(result.Damage, card.Life, card.MaxLife, card.BaseMaxLife, result.IsReflectedDamage, false)).ToArray()));
             foreach (var card in side.AllCards.Where(c => !c.IsClass))
@@ -69,6 +70,22 @@ public abstract partial class BattleManagerBase
             () => HandCardFrameEffectType.NONE);
         card.SetupView(info);
         return card.BattleCardView;
+    }
+
+    /// <summary>
+    /// Cards a skill put into play land on the board (StartPickMultiCardVfx); new cards (tokens)
+    /// get their view first.
+    /// </summary>
+    private VfxBase CreateSummonViewVfx(List<BattleCardBase> summoned, bool isPlayer)
+    {
+        var list = new SkillBaseSummon.SummonedCardsList();
+        foreach (var card in summoned)
+        {
+            if (card.BattleCardView == null)
+                CreateBattleCardView(card);
+            list.AddCardToSummonedCards(card);
+        }
+        return new StartPickMultiCardVfx(list, BattleResourceMgr, isPlayer, summoned.All(c => c.BaseParameter.IsTokenCard));
     }
 
     /// <summary>The drawn cards show and join the hand's view.</summary>

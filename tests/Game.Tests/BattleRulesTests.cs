@@ -374,6 +374,26 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void SummoningAListSendsTheCardsTheBoardHasNoRoomForToItsOverflow()
+        {
+            var mgr = NewRuleBattle();
+            var player = mgr.BattlePlayer;
+            for (int i = 0; i < 4; i++) PutInPlay(mgr, player, 100011010);
+            var tokens = Enumerable.Range(0, 3).Select(_ => player.CreateNextIndexCard(900011010)).ToList();
+            var list = new SkillBaseSummon.SummonedCardsList();
+            tokens.ForEach(t => list.AddCardToSummonedCards(t));
+
+            player.CardManagement(null, mgr.SkillProcessor, BattlePlayerBase.CARD_MANAGEMENT.SUMMON, false, null, null, null,
+                new BattlePlayerBase.SummonInfo(player.IsPlayer, list, SkillBaseSummon.SUMMON_TYPE.TOKEN, false, false));
+
+            Assert.Equal(5, player.InPlayCards.Count);
+            Assert.Equal(new[] { tokens[0] }, list.summonedCards);
+            Assert.Equal(tokens.Skip(1), list.overflowCards);
+            Assert.All(list.overflowCards, c => Assert.False(c.IsInplay));
+            Assert.Equal(tokens, list.ToList());
+        }
+
+        [Fact]
         public void SpellboostCountsSpellsPlayedWhileInHand()
         {
             var mgr = NewRuleBattle();
