@@ -46,6 +46,9 @@ public abstract partial class BattleManagerBase
             view.InPlayView.AddCardsToView(side.InPlayCards.Select(c => c.BattleCardView).ToList());
             side.OnDrawCards += (before, count, drawn, player, isOpen) => VfxMgr.RegisterSequentialVfx(CreateDrawViewVfx(player, drawn));
             side.OnSummonCards += (owner, summoned, isPlayer, isDeckSelf, isIgnoreVoice, isBurialRite) => VfxMgr.RegisterSequentialVfx(CreateSummonViewVfx(summoned, isPlayer));
+            // A summon of a list is shown by its caller; its new cards need their views first.
+            side.OnSummonTokenCards += (owner, summoned, overflowed, isSelf, isOwnerEffect, isIgnoreVoice, isRandomVoice, isEvoVoice) =>
+                summoned.Concat(overflowed).Where(c => c.BattleCardView == null).ToList().ForEach(c => CreateBattleCardView(c));
             side.OnDamage += (targets, damaged, results) => VfxMgr.RegisterSequentialVfx(ParallelVfxPlayer.Create(targets.Zip(results, (card, result) =>
                 card.VfxCreator == null ? NullVfx.GetInstance() : card.VfxCreator.CreateDamage(result.Damage, card.Life, card.MaxLife, card.BaseMaxLife, result.IsReflectedDamage, false)).ToArray()));
             foreach (var card in side.AllCards.Where(c => !c.IsClass))

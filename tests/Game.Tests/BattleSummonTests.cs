@@ -3,6 +3,8 @@ using System.IO;
 using System.Linq;
 using UnityEngine;
 using Wizard.Battle.Card;
+using Wizard.Battle.Player;
+using Wizard.Battle.View.Vfx;
 using Xunit;
 
 namespace Game.Tests
@@ -28,12 +30,9 @@ namespace Game.Tests
         }
 
         /// <summary>
-        /// A solo battle on the battle scene in the player loop, waiting for the player's first
-        /// move: tokens a skill summons get their views, which land on the board through the
-        /// summon effects (orb, landing, voice) and show there once the effects have ended.
+        /// A solo battle on the battle scene in the player loop, waiting for the player's first move.
         /// </summary>
-        [Fact]
-        public void SummonedTokensLandOnTheBoardThroughTheSummonEffectsInThePlayerLoop()
+        private static SingleBattleMgr StartBattleOnTheBattleScene()
         {
             PlayerLoopRunner.Reset();
             Resources.ResourcesRoot = Path.Combine(SrcDir(), "Resources");
@@ -48,9 +47,19 @@ namespace Game.Tests
             var battleLoad = new GameObject("BattleLoad").AddComponent<SBattleLoad>();
             Assert.True(PlayerLoopRunner.RunUntil(() => battleLoad.isLoadEnd, 10));
             battleLoad.StartBattleScene();
-            var player = mgr.BattlePlayer;
-            Assert.True(PlayerLoopRunner.RunUntil(() => player.IsSelfTurn && mgr.VfxMgr.IsEnd, 3000));
+            Assert.True(PlayerLoopRunner.RunUntil(() => mgr.BattlePlayer.IsSelfTurn && mgr.VfxMgr.IsEnd, 3000));
+            return mgr;
+        }
 
+        /// <summary>
+        /// Tokens a skill summons get their views, which land on the board through the summon
+        /// effects (orb, landing, voice) and show there once the effects have ended.
+        /// </summary>
+        [Fact]
+        public void SummonedTokensLandOnTheBoardThroughTheSummonEffectsInThePlayerLoop()
+        {
+            var mgr = StartBattleOnTheBattleScene();
+            var player = mgr.BattlePlayer;
             var tokens = new[] { player.CreateNextIndexCard(900011010), player.CreateNextIndexCard(900011010) };
             player.Summon(tokens, mgr.SkillProcessor);
             mgr.SkillProcessor.Run();
@@ -66,6 +75,41 @@ namespace Game.Tests
                 Assert.Same(player.BattleView.SetDeck.transform, v.Transform.parent);
             });
             Assert.All(tokens, t => Assert.True(t.IsInplay));
+        }
+
+        /// <summary>
+        /// A summon of a list onto a board with one free place, shown as the leader's destruction
+        /// shows its tokens (StartPickMultiCardVfx after the summon's loading): the first token lands
+        /// on the board, the others land beside it in the overflow and are removed.
+        /// </summary>
+        [Fact]
+        public void ASummonOfAListShowsItsOverflowBesideTheBoardAndRemovesIt()
+        {
+            var mgr = StartBattleOnTheBattleScene();
+            var player = mgr.BattlePlayer;
+            player.Summon(Enumerable.Range(0, 4).Select(_ => player.CreateNextIndexCard(900011010)).ToList(), mgr.SkillProcessor);
+            Assert.True(PlayerLoopRunner.RunUntil(() => mgr.VfxMgr.IsEnd, 600));
+            var tokens = Enumerable.Range(0, 3).Select(_ => player.CreateNextIndexCard(900011010)).ToList();
+            var list = new SkillBaseSummon.SummonedCardsList();
+            tokens.ForEach(t => list.AddCardToSummonedCards(t));
+
+            var summon = player.CardManagement(null, mgr.SkillProcessor, BattlePlayerBase.CARD_MANAGEMENT.SUMMON, false, null, null, null,
+                new BattlePlayerBase.SummonInfo(player.IsPlayer, list, SkillBaseSummon.SUMMON_TYPE.TOKEN, false, false)) as VfxWithLoadingSequential;
+            var show = VfxWithLoadingSequential.Create();
+            show.RegisterToMainVfx(new StartPickMultiCardVfx(list, mgr.BattleResourceMgr, player.IsPlayer, true));
+            show.RegisterVfxWithLoading(summon);
+            mgr.VfxMgr.RegisterSequentialVfx(show);
+
+            Assert.True(PlayerLoopRunner.RunUntil(() => show.IsEnd && mgr.VfxMgr.IsEnd, 600));
+            Assert.True(tokens[0].IsInplay);
+            Assert.True(tokens[0].BattleCardView.GameObject.activeSelf);
+            Assert.Same(player.BattleView.SetDeck.transform, tokens[0].BattleCardView.Transform.parent);
+            Assert.All(tokens.Skip(1), t =>
+            {
+                Assert.False(t.IsInplay);
+                Assert.False(t.BattleCardView.GameObject.activeSelf);
+                Assert.Same(player.BattleView.CemeteryParent.transform, t.BattleCardView.Transform.parent);
+            });
         }
     }
 }

@@ -175,6 +175,13 @@ namespace Wizard.Battle.Player
                 OnSummonCards(null, summoned, IsPlayer, false, false, false);
         }
 
+        /// <summary>A summon of a list (tokens): what took a place and what overflowed; its caller shows it.</summary>
+        private void CallOnSummonTokenCards(BattleCardBase owner, List<BattleCardBase> summoned, List<BattleCardBase> overflowed, bool isIgnoreVoice, bool isRandomVoice)
+        {
+            if (OnSummonTokenCards != null && summoned.Count + overflowed.Count > 0)
+                OnSummonTokenCards(owner, summoned, overflowed, IsPlayer, false, isIgnoreVoice, isRandomVoice, false);
+        }
+
         private void CallOnDamage(BattleCardBase card, int damage)
         {
             if (OnDamage != null)

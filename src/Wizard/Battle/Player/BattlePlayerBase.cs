@@ -639,9 +639,11 @@ namespace Wizard.Battle.Player
         }
 
         /// <summary>
-        /// Summons cards by a skill; cards beyond the board's room vanish.
+        /// Summons cards by a skill; cards beyond the board's room vanish. isNotify: the summon is
+        /// told (OnSummonCards; the battle screen shows it); a summon of a list is told as a token
+        /// summon by its caller instead.
         /// </summary>
-        public List<BattleCardBase> Summon(IEnumerable<BattleCardBase> cards, SkillProcessor processor)
+        public List<BattleCardBase> Summon(IEnumerable<BattleCardBase> cards, SkillProcessor processor, bool isNotify = true)
         {
             var summoned = new List<BattleCardBase>();
             foreach (var card in cards)
@@ -655,7 +657,8 @@ namespace Wizard.Battle.Player
                 summoned.Add(card);
                 RegisterTiming(processor, new List<BattleCardBase> { card }, SkillTiming.WHEN_SUMMON, new SkillConditionCheckerOption { SummonedCard = card });
             }
-            CallOnSummonCards(summoned);
+            if (isNotify)
+                CallOnSummonCards(summoned);
             return summoned;
         }
 
@@ -877,12 +880,16 @@ namespace Wizard.Battle.Player
                     return ReturnToHand(card, skillProcessor);
                 case CARD_MANAGEMENT.SUMMON:
                     var cards = summonInfo != null ? summonInfo.Cards : new List<BattleCardBase> { card };
-                    var summoned = Summon(cards.Where(c => c != null), skillProcessor);
-                    if (summonInfo != null && summonInfo.SummonedCardsList != null)
-                        summonInfo.SummonedCardsList.MoveToOverflow(cards.Except(summoned).ToList());
+                    var list = summonInfo != null ? summonInfo.SummonedCardsList : null;
+                    var summoned = Summon(cards.Where(c => c != null), skillProcessor, list == null);
+                    if (list != null)
+                    {
+                        list.MoveToOverflow(cards.Except(summoned).ToList());
+                        CallOnSummonTokenCards(skillOwner, summoned, list.overflowCards.ToList(), summonInfo.IsIgnoreVoice, summonInfo.IsRandomVoice);
+                    }
                     // The summoned cards' effects are loaded before the summon shows.
                     var load = VfxWithLoadingSequential.Create();
-                    foreach (var c in cards.Where(c => c != null && c.BattleCardView != null))
+                    foreach (var c in cards.Where(c => c != null && c.BattleCardView != null && BattleMgr.BattleResourceMgr != null))
                         load.RegisterToLoadingVfx(c.BattleCardView.LoadResource());
                     return load;
                 case CARD_MANAGEMENT.DRAW:

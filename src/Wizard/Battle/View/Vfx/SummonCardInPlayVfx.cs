@@ -48,7 +48,7 @@ namespace Wizard.Battle.View.Vfx
 
         /// <summary>
         /// The summon effect: the one given, else the card's own summon effect from its master
-        /// data, flying to the card's slot (nothing when the card has none).
+        /// data, flying to the card's slot (nothing when the card has none or no resources load).
         /// </summary>
         protected VfxBase LoadAndPlaySummonEffectVfx(BattleCardBase pickCard, IBattleResourceMgr resourceMgr, VfxBase summonEffect)
         {
@@ -58,7 +58,7 @@ namespace Wizard.Battle.View.Vfx
             }
             var view = pickCard.BattleCardView;
             var param = view.CardInfo.BaseParameter;
-            if (BattleManagerBase.GetIns().IsRecovery || string.IsNullOrEmpty(param.SummonEffectPath))
+            if (BattleManagerBase.GetIns().IsRecovery || resourceMgr == null || string.IsNullOrEmpty(param.SummonEffectPath))
             {
                 return NullVfx.GetInstance();
             }
