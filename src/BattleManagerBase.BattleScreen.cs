@@ -77,18 +77,21 @@ public abstract partial class BattleManagerBase
 
     /// <summary>
     /// Cards a skill put into play land on the board (StartPickMultiCardVfx); new cards (tokens)
-    /// get their view first.
+    /// get their view first, cards from the hand leave its view.
     /// </summary>
     private VfxBase CreateSummonViewVfx(List<BattleCardBase> summoned, bool isPlayer)
     {
         var list = new SkillBaseSummon.SummonedCardsList();
+        var fromHandOrDeck = summoned.Where(c => c.BattleCardView != null).ToList();
         foreach (var card in summoned)
         {
             if (card.BattleCardView == null)
                 CreateBattleCardView(card);
             list.AddCardToSummonedCards(card);
         }
-        return new StartPickMultiCardVfx(list, BattleResourceMgr, isPlayer, summoned.All(c => c.BaseParameter.IsTokenCard));
+        return SequentialVfxPlayer.Create(
+            InstantVfx.Create(() => fromHandOrDeck.ForEach(c => c.SelfBattlePlayer.BattleView.HandView.RemoveCardFromView(c.BattleCardView, VIEW_MOVE_TIME))),
+            new StartPickMultiCardVfx(list, BattleResourceMgr, isPlayer, summoned.All(c => c.BaseParameter.IsTokenCard)));
     }
 
     /// <summary>The drawn cards show and join the hand's view.</summary>
