@@ -74,8 +74,9 @@ public abstract partial class BattleManagerBase
     public bool IsPlayerAI { get { return PlayerAI != null; } }
 
     /// <summary>
-    /// Set when the side a person would play against is handed to a machine too, so no one
-    /// follows it; the solo battle's own AI opponent does not count (its plays are shown).
+    /// Set when the opponent's side, which a person plays in this kind of battle, is played by a
+    /// machine (an unattended run); the solo battle's own AI opponent does not count: its plays
+    /// are shown.
     /// </summary>
     public bool IsEnemyAI { get; set; }
 
