@@ -27,12 +27,13 @@ public class UIBase : MonoBehaviour
 	internal void OpenView()
 	{
 		IsOpen = true;
-		onOpen();
+		// The screen's footer setting applies as it opens; its own opening (onOpen) may show or hide it.
 		UIManager manager = UIManager.GetInstance();
 		if (manager != null)
 		{
 			manager.ShowFooterMenu(IsShowFooterMenu);
 		}
+		onOpen();
 	}
 
 	internal void CloseView()

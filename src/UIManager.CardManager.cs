@@ -82,10 +82,7 @@ public partial class UIManager
 		{
 			return;
 		}
-		foreach (int cardId in deck.GetCardIdList())
-		{
-			_cardListObjs.Add(new UIBase_CardManager.CardObjData(null, cardId));
-		}
+		StartCoroutine(CardLoad(parent, new List<int>(deck.GetCardIdList()), layer, true, null, false, CardMaster.CardMasterId.Default, -1, _cardListObjs));
 	}
 
 	/// <summary>Loads the card frame assets every card screen uses; they stay loaded.</summary>
@@ -104,7 +101,7 @@ public partial class UIManager
 		yield return StartCoroutine(resources.LoadAssetGroup(paths));
 	}
 
-	private IEnumerator CardLoad(GameObject parent, List<int> cardIds, int layer, bool isLoadAssets, Action onFinish, bool isSelectList, CardMaster.CardMasterId cardMasterId, long sleeveId)
+	private IEnumerator CardLoad(GameObject parent, List<int> cardIds, int layer, bool isLoadAssets, Action onFinish, bool isSelectList, CardMaster.CardMasterId cardMasterId, long sleeveId, List<UIBase_CardManager.CardObjData> into = null)
 	{
 		_cardLoadCount++;
 		UIBase_CardManager cardManager = getUIBase_CardManager();
@@ -141,12 +138,15 @@ public partial class UIManager
 		List<UIBase_CardManager.CardObjData> built = new List<UIBase_CardManager.CardObjData>();
 		foreach (int cardId in ids)
 		{
-			GameObject card = new GameObject("Card_" + cardId);
+			CardParameter param = master.GetCardParameterFromId(cardId);
+			// The card is a copy of its hand card model (with the frame, the labels and the art), made under root.
+			GameObject model = param != null && resources != null ? resources.LoadObject<GameObject>(resources.GetAssetTypePath(param.ResourceCardId.ToString(), ResourcesManager.AssetLoadPathType.HandCard), false) : null;
+			GameObject card = model != null ? Instantiate(model, root) : new GameObject();
+			card.name = "Card_" + cardId;
 			card.transform.parent = root;
 			card.layer = layer;
-			CardListTemplate template = card.AddComponent<CardListTemplate>();
+			CardListTemplate template = card.GetComponent<CardListTemplate>() ?? card.AddComponent<CardListTemplate>();
 			template.SetId(cardId);
-			CardParameter param = master.GetCardParameterFromId(cardId);
 			template.SetFrame(param);
 			if (param != null && resources != null)
 			{
@@ -156,7 +156,11 @@ public partial class UIManager
 			SetLayerRecursive(card.transform, layer);
 			built.Add(new UIBase_CardManager.CardObjData(card, cardId, cardMasterId));
 		}
-		if (isSelectList)
+		if (into != null)
+		{
+			into.AddRange(built);
+		}
+		else if (isSelectList)
 		{
 			_selectCardListObjs = built;
 		}

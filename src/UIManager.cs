@@ -39,8 +39,8 @@ public partial class UIManager : MonoBehaviour
 		public bool IsShow_CardIntroduction = false;
 		//! 切り替え前の待ち時間 (seconds).
 		public float WaitTime = 0f;
-		//! マイページを開く時のメニュー (-1: keep).
-		public int MyPageMenuIndex = -1;
+		//! マイページを開く時のメニュー (0: home).
+		public int MyPageMenuIndex = 0;
 		public Action OnBeforeChange;
 		public Action OnChange;
 		public Action OnFinishChangeView;
@@ -125,6 +125,7 @@ public partial class UIManager : MonoBehaviour
 	};
 
 	private static UIManager _instance;
+	private const string SCREEN_PREFAB_PATH = "UI/Scene/";
 
 	public static UIManager GetInstance()
 	{
@@ -474,7 +475,9 @@ public partial class UIManager : MonoBehaviour
 		if (isFirst)
 		{
 			Type type = GetViewType(scene);
-			GameObject obj = new GameObject(scene.ToString());
+			// The screen's prefab (a blank placeholder where the project ships none), copied under the view layer.
+			GameObject obj = Instantiate(Resources.Load<GameObject>(SCREEN_PREFAB_PATH + scene));
+			obj.name = scene.ToString();
 			obj.transform.parent = _viewLayerObject.transform;
 			obj.layer = _viewLayerObject.layer;
 			next = (UIBase)obj.AddComponent(type);
@@ -492,6 +495,7 @@ public partial class UIManager : MonoBehaviour
 			}
 		}
 		next.gameObject.SetActive(true);
+		PrepareCommonBackGround(next);
 		if (param.BeforeOpening != null)
 		{
 			param.BeforeOpening(next.gameObject);
@@ -501,6 +505,7 @@ public partial class UIManager : MonoBehaviour
 			next.FirstStartView();
 		}
 		next.OpenView();
+		OnViewOpened(before, next, param);
 		param.OnFinishChangeView.Call();
 	}
 
@@ -509,6 +514,11 @@ public partial class UIManager : MonoBehaviour
 	/// </summary>
 	public void OnReadyViewScene(bool isFadein = true, Action onReady = null, Action onFadeInEnd = null, bool backKeyDelFlg = false)
 	{
+		// The loading shown while the screen was made (the title's, behind its fade) goes.
+		if (isOpenLoading())
+		{
+			closeInSceneLoading(true);
+		}
 		onReady.Call();
 		if (isFadein)
 		{
@@ -529,6 +539,7 @@ public partial class UIManager : MonoBehaviour
 		{
 			Destroy(view.gameObject);
 			OnViewDestroyed(scene);
+			ReleaseTitleHandOver(scene);
 		}
 		if (_currentScene == scene)
 		{

@@ -44,6 +44,7 @@ namespace Cute
 			CreateManager<MovieManager>("MovieManager");
 			CreateManager(NETWORK_MANAGER_TYPE, "NetworkManager");
 			CreateManager<BootNetwork>("BootNetwork");
+			CreateManager<TaskManager>("TaskManager");
 
 			while (!Toolbox.isFrameWorkLoaded())
 			{

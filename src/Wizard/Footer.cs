@@ -32,14 +32,16 @@ namespace Wizard
             OTHER = 6,
         }
 
+        private const int BUTTON_COUNT = (int)Button.OTHER + 1;
+
         //! タブごとのボタン.
-        public UIButton[] _underButtons;
+        public UIButton[] _underButtons = new UIButton[BUTTON_COUNT];
         //! 選択中のタブに出す印 (one per button).
         [SerializeField]
-        private GameObject[] _currentMarks = new GameObject[0];
+        private GameObject[] _currentMarks = new GameObject[BUTTON_COUNT];
         //! ボタンの文字 (their colors can be overwritten per screen).
         [SerializeField]
-        private UILabel[] _buttonLabels = new UILabel[0];
+        private UILabel[] _buttonLabels = new UILabel[BUTTON_COUNT];
 
         [SerializeField]
         private GameObject _soloPlayBadge = null;
@@ -62,6 +64,38 @@ namespace Wizard
         public int CurrentIndex
         {
             get { return _currentIndex; }
+        }
+
+        private void Start()
+        {
+            for (int i = 0; i < _underButtons.Length; i++)
+            {
+                int index = i;
+                if (_underButtons[i] != null)
+                {
+                    _underButtons[i].onClick.Add(new EventDelegate(() => OnPushButton(index)));
+                }
+            }
+        }
+
+        //! タブを押した: on the home its page shows (the current one again only when it has a
+        //! menu open, to go back to the page's top); elsewhere the home opens on that page.
+        private void OnPushButton(int index)
+        {
+            MyPageMenu myPage = MyPageMenu.Instance;
+            UIManager uiManager = UIManager.GetInstance();
+            if (uiManager.IsCurrentScene(UIManager.ViewScene.MyPage) && myPage != null)
+            {
+                if (!myPage.IsSetupComplete || (index == myPage.currentIndex && !myPage.IsEnableFooterCurrentMenu))
+                {
+                    return;
+                }
+                GameMgr.GetIns().GetSoundMgr().PlaySe(Se.TYPE.SYS_BTN_DECIDE);
+                myPage.ChangeMenu(index);
+                return;
+            }
+            GameMgr.GetIns().GetSoundMgr().PlaySe(Se.TYPE.SYS_BTN_DECIDE);
+            uiManager.ChangeViewScene(UIManager.ViewScene.MyPage, new UIManager.ChangeViewSceneParam { MyPageMenuIndex = index, IsUpdateFooterMenuTexture = true });
         }
 
         public void ShowFooterMenu(bool isVisible)

@@ -121,6 +121,13 @@ public class UIButton : UIButtonColor
     public bool pixelSnap = false;
     public List<EventDelegate> onClick = new List<EventDelegate>();
 
+    // A button made for a field (_btnProfile) is wired as its prefab wired it: to the holder's public OnBtnProfile().
+    internal override void OnFilled(Component holder, string field)
+    {
+        var m = holder.GetType().GetMethod("On" + field.TrimStart('_'), System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.IgnoreCase, null, System.Type.EmptyTypes, null);
+        if (m != null && holder is MonoBehaviour mb) onClick.Add(new EventDelegate(mb, m.Name));
+    }
+
     [System.NonSerialized] UISprite mSprite;
     [System.NonSerialized] string mNormalSprite;
 

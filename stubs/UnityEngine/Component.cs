@@ -50,6 +50,8 @@ namespace UnityEngine
         internal virtual void MarkDestroyed() { m_destroyed = true; }
         // Called once the component sits on its GameObject (added or cloned).
         internal virtual void OnAdded() { }
+        // Called when the prefab rule made this component for a field of holder (named field).
+        internal virtual void OnFilled(Component holder, string field) { }
 
         internal override void DestroyNow()
         {

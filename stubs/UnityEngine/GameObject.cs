@@ -83,7 +83,10 @@ namespace UnityEngine
 
         // ---- components ----
         [ThreadStatic] static int s_fillDepth;
-        const int MaxFillDepth = 3;
+        // The object whose prefab is being filled (the one first given a component, or a prefab asset).
+        [ThreadStatic] static GameObject s_fillRoot;
+        const int MaxFillDepth = 6;
+        const int BlankArrayLength = 6;
 
         public T AddComponent<T>() where T : Component { return (T)AddComponent(typeof(T)); }
         public Component AddComponent(Type componentType)
@@ -123,8 +126,10 @@ namespace UnityEngine
             c.OnAdded();
             if (fillFields && s_fillDepth < MaxFillDepth)
             {
+                var root = s_fillRoot;
+                if (s_fillDepth == 0 || m_isAsset) s_fillRoot = this;
                 s_fillDepth++;
-                try { FillSerializedFields(c); } finally { s_fillDepth--; }
+                try { FillSerializedFields(c); FillSerializedArrays(c); } finally { s_fillDepth--; s_fillRoot = root; }
             }
             if (c is MonoBehaviour mb) { PlayerLoopRunner.Register(mb); if (m_hierActive) mb.RefreshState(); }
             return c;
@@ -156,23 +161,65 @@ namespace UnityEngine
         // The prefab rule: empty serialized fields of a component or GameObject type get a child named after the field.
         static void FillSerializedFields(Component c)
         {
+            var made = new List<GameObject>();
             foreach (var f in SerializedFields(c.GetType()))
             {
                 var ft = f.FieldType;
+                // Serialized arrays and lists are never null, as the engine's serializer makes them: they stay empty, but on a blank
+                // placeholder a program's holder of widgets (objects, labels, sprites...) holds a few (a child each, as many places as
+                // its callers read: up to 6).
+                if ((ft.IsArray || (ft.IsGenericType && ft.GetGenericTypeDefinition() == typeof(List<>))) && f.GetValue(c) == null)
+                {
+                    var et = ft.IsArray ? ft.GetElementType() : ft.GetGenericArguments()[0];
+                    int n = c.m_gameObject.m_blank && c.GetType().Assembly != typeof(Object).Assembly && (et == typeof(GameObject)
+                        || (typeof(Component).IsAssignableFrom(et) && !et.IsAbstract && et.Assembly == typeof(Object).Assembly)) ? BlankArrayLength : 0;
+                    var list = (IList)(ft.IsArray ? Array.CreateInstance(et, n) : Activator.CreateInstance(ft));
+                    for (int i = 0; i < n; i++)
+                    {
+                        var item = new GameObject(f.Name + i) { m_blank = true };
+                        item.m_transform.SetParent(c.m_gameObject.m_transform, false);
+                        object v = et == typeof(GameObject) ? item : item.AddComponentInternal(et, true);
+                        if (ft.IsArray) list[i] = v; else list.Add(v);
+                    }
+                    f.SetValue(c, list);
+                    continue;
+                }
                 bool isGo = ft == typeof(GameObject);
                 if (!isGo && (!typeof(Component).IsAssignableFrom(ft) || ft.IsAbstract)) continue;
                 if (!ReferenceEquals(f.GetValue(c), null)) continue;
                 // A prefab's reference to a component of its own (not the engine's) that a parent object carries points at it.
                 var up = !isGo && ft.Assembly != typeof(Object).Assembly && c.m_gameObject.m_transform.m_parent != null
                     ? c.m_gameObject.m_transform.m_parent.gameObject.GetComponentInParent(ft, true) : null;
+                // ... and one that the prefab already carries elsewhere (not made for a field of this same holder) is that one.
+                if (up == null && !isGo && ft.Assembly != typeof(Object).Assembly && s_fillRoot != null)
+                    up = s_fillRoot.SelfAndDescendants(true).Where(g => !made.Contains(g)).Select(g => g.FindComponent(ft)).FirstOrDefault(x => x != null && x != c);
                 if (up != null) { f.SetValue(c, up); continue; }
                 // A field named as a prefab holds a prefab asset: not live, cloned by Instantiate.
                 bool isPrefab = f.Name.IndexOf("prefab", StringComparison.OrdinalIgnoreCase) >= 0;
                 var child = isPrefab ? CreateAsset(f.Name) : new GameObject(f.Name);
                 if (!isPrefab) child.m_transform.SetParent(c.m_gameObject.m_transform, false);
                 child.m_blank = isPrefab || c.m_gameObject.m_blank;
+                made.Add(child);
                 if (isGo) f.SetValue(c, child);
-                else f.SetValue(c, child.AddComponentInternal(ft, true));
+                else { var made1 = child.AddComponentInternal(ft, true); f.SetValue(c, made1); made1?.OnFilled(c, f.Name); }
+            }
+        }
+
+        // A fixed-size array the code sets up (new UIGrid[2]) gets its empty places filled as the prefab filled them, a child each.
+        static void FillSerializedArrays(Component c)
+        {
+            foreach (var f in SerializedFields(c.GetType()))
+            {
+                var et = f.FieldType.IsArray ? f.FieldType.GetElementType() : null;
+                if (et == null || et.IsAbstract || (et != typeof(GameObject) && !typeof(Component).IsAssignableFrom(et)) || !(f.GetValue(c) is Array arr)) continue;
+                for (int i = 0; i < arr.Length; i++)
+                {
+                    if (!ReferenceEquals(arr.GetValue(i), null)) continue;
+                    var item = new GameObject(f.Name + i);
+                    item.m_transform.SetParent(c.m_gameObject.m_transform, false);
+                    item.m_blank = c.m_gameObject.m_blank;
+                    arr.SetValue(et == typeof(GameObject) ? (object)item : item.AddComponentInternal(et, true), i);
+                }
             }
         }
 
@@ -184,7 +231,26 @@ namespace UnityEngine
         }
         internal Component BlankAnswer(Type type)
         {
-            return m_blank && !m_isAsset && !m_destroyed && typeof(Component).IsAssignableFrom(type) && !type.IsAbstract ? AddComponent(type) : null;
+            if (!m_blank || m_isAsset || m_destroyed || !typeof(Component).IsAssignableFrom(type)) return null;
+            // Asked for a kind that has subkinds, the placeholder answers with the one its name ends with ("_pagePrefabHome" -> ...Home).
+            string tail = name.Replace("(Clone)", "");
+            int p = tail.LastIndexOf("prefab", StringComparison.OrdinalIgnoreCase);
+            if (p >= 0) tail = tail.Substring(p + 6);
+            tail = tail.Trim('_', ' ');
+            var kind = tail.Length == 0 || type.Assembly == typeof(Object).Assembly ? null
+                : SubKinds(type).Where(t => t.Name.EndsWith(tail, StringComparison.OrdinalIgnoreCase)).OrderBy(t => t.Name.Length).FirstOrDefault();
+            if (kind == null && type.IsAbstract) return null;
+            return AddComponent(kind ?? type);
+        }
+        static readonly Dictionary<Type, Type[]> s_subKinds = new Dictionary<Type, Type[]>();
+        static Type[] SubKinds(Type type)
+        {
+            lock (s_subKinds)
+            {
+                if (!s_subKinds.TryGetValue(type, out var ks))
+                    s_subKinds[type] = ks = type.Assembly.GetTypes().Where(t => t != type && type.IsAssignableFrom(t) && !t.IsAbstract).ToArray();
+                return ks;
+            }
         }
         Component FindComponent(Type type)
         {
@@ -222,7 +288,14 @@ namespace UnityEngine
             return BlankAnswer(type);
         }
         public T[] GetComponentsInChildren<T>() { return GetComponentsInChildren<T>(false); }
-        public T[] GetComponentsInChildren<T>(bool includeInactive) { return SelfAndDescendants(includeInactive).SelectMany(g => g.GetComponents<T>()).ToArray(); }
+        public T[] GetComponentsInChildren<T>(bool includeInactive)
+        {
+            var found = SelfAndDescendants(includeInactive).SelectMany(g => g.GetComponents<T>()).ToArray();
+            // A blank model asked for its meshes answers with its two levels of detail (high, low), a child each.
+            if (found.Length == 0 && m_blank && !m_isAsset && (typeof(T) == typeof(MeshFilter) || typeof(T) == typeof(MeshRenderer)))
+                return new[] { "LOD0", "LOD1" }.Select(n => transform.Find(n).gameObject.GetComponent<T>()).ToArray();
+            return found;
+        }
         public void GetComponentsInChildren<T>(List<T> results) { GetComponentsInChildren(false, results); }
         public void GetComponentsInChildren<T>(bool includeInactive, List<T> results) { results.Clear(); results.AddRange(GetComponentsInChildren<T>(includeInactive)); }
         public Component[] GetComponentsInChildren(Type type, bool includeInactive = false) { return SelfAndDescendants(includeInactive).SelectMany(g => g.GetComponents(type)).ToArray(); }

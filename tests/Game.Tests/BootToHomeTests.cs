@@ -40,10 +40,11 @@ namespace Game.Tests
             Application.DataRoot = _oldRoot;
             PlayerPrefs.Reload();
             Resources.ResourcesRoot = null;
+            Wizard.PlayerStaticData.UserName = "";
             _server.Stop();
         }
 
-        private static void Step(Func<bool> done)
+        private static void Step(Func<bool> done, string what = "")
         {
             Stopwatch watch = Stopwatch.StartNew();
             while (!done() && watch.ElapsedMilliseconds < 30000)
@@ -52,7 +53,52 @@ namespace Game.Tests
                 System.Threading.Thread.Sleep(1);
             }
             if (!done()) File.WriteAllLines("/tmp/tdbg.txt", Array.ConvertAll(UnityEngine.Object.FindObjectsOfType<Transform>(), t => t.name + " <" + (t.parent ? t.parent.name : "") + " " + t.gameObject.activeInHierarchy + " " + t.gameObject.activeSelf ));
-            Assert.True(done(), "timed out");
+            Assert.True(done(), "timed out " + what + " in " + UIManager.GetInstance()?.GetCurrentScene());
+        }
+
+        /// <summary>
+        /// From the home screen: each footer tab shows its page of the home, and a page's menu
+        /// opens its screen through UIManager (profile and ranking from Other, the deck list from Card,
+        /// the card packs from Shop); the footer brings the home back on the tab.
+        /// </summary>
+        [Fact]
+        public void HomeMenus_OpenTheirScreens()
+        {
+            BootToHome();
+            UIManager ui = UIManager.GetInstance();
+            Func<int, bool> onPage = tab => ui.IsCurrentScene(UIManager.ViewScene.MyPage) && MyPageMenu.Instance.IsSetupComplete && MyPageMenu.Instance.currentIndex == tab;
+            Step(() => onPage(0));
+            for (int tab = 1; tab <= 6; tab++)
+            {
+                ui._Footer._underButtons[tab].SendMessage("OnClick");
+                Step(() => onPage(tab));
+            }
+
+            var routes = new (int Tab, string[] Buttons, UIManager.ViewScene Screen)[]
+            {
+                (6, new[] { "_btnProfile" }, UIManager.ViewScene.Profile),
+                (4, new[] { "_deckButton", "_deckUnlimitedButtons0" }, UIManager.ViewScene.DeckList),
+                (5, new[] { "_cardButton", "_buyCardPackButton" }, UIManager.ViewScene.Gacha),
+                (6, new[] { "_btnRanking" }, UIManager.ViewScene.Ranking),
+            };
+            foreach (var route in routes)
+            {
+                ui._Footer._underButtons[route.Tab].SendMessage("OnClick");
+                Step(() => onPage(route.Tab));
+                foreach (string button in route.Buttons)
+                {
+                    // A page's panels take taps once they have moved in.
+                    Step(() => GameObject.Find(button) != null);
+                    PlayerLoopRunner.RunFrames(60);
+                    GameObject.Find(button).SendMessage("OnClick");
+                }
+                Step(() => ui.IsCurrentScene(route.Screen), route.Screen.ToString());
+            }
+        }
+
+        private void BootToHome()
+        {
+            BootShowsTheTitle_AndATapSignsUpThroughToTheHomeScreen();
         }
 
         [Fact]

@@ -1,0 +1,60 @@
+using UnityEngine;
+using Wizard;
+
+/// <summary>
+/// The home (MyPage) side of a screen change: the background shared by the menu screens
+/// (CommonBackGround, a screen of its own under the view layer, made when the home or a screen
+/// that uses it opens and freed by the battle), the page the home opens on, and the footer mark.
+/// </summary>
+public partial class UIManager
+{
+	private void PrepareCommonBackGround(UIBase next)
+	{
+		if ((next.ViewScene != ViewScene.MyPage && !next.IsUseCommonBackground()) || GetView(ViewScene.CommonBackGround) != null)
+		{
+			return;
+		}
+		GameObject obj = new GameObject(ViewScene.CommonBackGround.ToString());
+		obj.transform.parent = _viewLayerObject.transform;
+		obj.layer = _viewLayerObject.layer;
+		CommonBackGround background = obj.AddComponent<CommonBackGround>();
+		background.ViewScene = ViewScene.CommonBackGround;
+		_views[ViewScene.CommonBackGround] = background;
+		background.FirstStartView();
+	}
+
+	//! The title hands over with a simple change and a change lock (NextSceneSwitcher); the home gives it back when it destroys the title.
+	private bool _titleHandOverLock;
+
+	private void ReleaseTitleHandOver(ViewScene destroyed)
+	{
+		if (destroyed == ViewScene.Title && _titleHandOverLock)
+		{
+			_titleHandOverLock = false;
+			Force_Decrement_LockCountChangeView();
+		}
+	}
+
+	private void OnViewOpened(ViewScene before, UIBase next, ChangeViewSceneParam param)
+	{
+		_titleHandOverLock |= before == ViewScene.Title && param.IsSimpleChange;
+		if (param.IsUpdateFooterMenuTexture)
+		{
+			UpdateFooterMenuTexture(next.ViewScene);
+		}
+		if (next.ViewScene != ViewScene.MyPage)
+		{
+			return;
+		}
+		// Coming from another screen the home sets up again and shows the page once its my-page
+		// request is answered; on the home itself only the page changes.
+		if (before != ViewScene.MyPage || MyPageMenu.Instance == null)
+		{
+			StartCoroutine(MyPageMenu.OnMyPageOpen(this, param));
+		}
+		else
+		{
+			MyPageMenu.Instance.ChangeMenu(param.MyPageMenuIndex, param.IsCutCardMotion);
+		}
+	}
+}
