@@ -343,7 +343,8 @@ namespace GameServer
 				["friend_battle_invite_count"] = InviteCount(u),
 				["quest"] = new JsonObject { ["is_open"] = false, ["name"] = "", ["is_display_badge"] = false, ["end_time"] = "" },
 				["is_hidden_boss_appeared"] = false,
-				["banner"] = new JsonArray(),
+				// One banner: it takes the player to the decks of the Card page.
+				["banner"] = new JsonArray { new JsonObject { ["image_name"] = "banner_deck", ["click"] = "mypage_deck", ["status"] = "" } },
 				["sub_banner_list"] = new JsonArray(),
 				["is_available_colosseum_free_entry"] = false,
 				["master_point_ranking_period"] = MasterPeriod(),

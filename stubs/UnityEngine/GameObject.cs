@@ -365,14 +365,14 @@ namespace UnityEngine
                 {
                     if (g.m_destroyed || !g.activeInHierarchy || g.m_transform.m_parent != null || g.name != first) continue;
                     if (i < 0) return g;
-                    var t = g.m_transform.Find(path.Substring(i + 1));
+                    var t = g.m_transform.Find(path.Substring(i + 1), false);
                     if (t != null && t.gameObject.activeInHierarchy) return t.gameObject;
                 }
                 if (!name.StartsWith("/"))
                     foreach (var g in s_all.ToArray())
                     {
                         if (g.m_destroyed || !g.activeInHierarchy) continue;
-                        var t = g.m_transform.Find(path);
+                        var t = g.m_transform.Find(path, false);
                         if (t != null && t.gameObject.activeInHierarchy) return t.gameObject;
                     }
                 return null;

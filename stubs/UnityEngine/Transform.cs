@@ -145,7 +145,9 @@ namespace UnityEngine
             hasChanged = true;
             GameObject.RefreshHierarchyActive(gameObject);
         }
-        public Transform Find(string n)
+        public Transform Find(string n) { return Find(n, true); }
+        // A search (GameObject.Find) only finds: a blank placeholder makes the children asked for only when asked directly.
+        internal Transform Find(string n, bool blankAnswers)
         {
             if (n == null) return null;
             var t = this;
@@ -155,7 +157,7 @@ namespace UnityEngine
                 if (part == "..") { t = t.m_parent; if (t == null) return null; continue; }
                 Transform found = null;
                 foreach (var c in t.m_children) if (!c.m_destroyed && c.name == part) { found = c; break; }
-                if (found == null && t.gameObject.m_blank && !t.gameObject.m_isAsset)
+                if (found == null && blankAnswers && t.gameObject.m_blank && !t.gameObject.m_isAsset)
                 {
                     var child = new GameObject(part) { m_blank = true };
                     child.m_transform.SetParent(t, false);

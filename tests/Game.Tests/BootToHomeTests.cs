@@ -57,7 +57,7 @@ namespace Game.Tests
         }
 
         /// <summary>
-        /// From the home screen: each footer tab shows its page of the home, and a page's menu
+        /// From the home screen: the banner and each footer tab show a page of the home, and a page's menu
         /// opens its screen through UIManager (profile and ranking from Other, the deck list from Card,
         /// the card packs from Shop); the footer brings the home back on the tab.
         /// </summary>
@@ -68,6 +68,10 @@ namespace Game.Tests
             UIManager ui = UIManager.GetInstance();
             Func<int, bool> onPage = tab => ui.IsCurrentScene(UIManager.ViewScene.MyPage) && MyPageMenu.Instance.IsSetupComplete && MyPageMenu.Instance.currentIndex == tab;
             Step(() => onPage(0));
+            // The home's banner (the server's one) takes the player to the decks of the Card page.
+            Step(() => GameObject.Find("_bannerPrefab/_uiWrapContent/0")?.GetComponent<UIEventListener>()?.onClick != null, "banner made");
+            Click("_bannerPrefab/_uiWrapContent/0");
+            Step(() => onPage(4) && GameObject.Find("_deckUnlimitedButtons0") != null, "banner");
             for (int tab = 1; tab <= 6; tab++)
             {
                 ui._Footer._underButtons[tab].SendMessage("OnClick");
@@ -87,13 +91,18 @@ namespace Game.Tests
                 Step(() => onPage(route.Tab));
                 foreach (string button in route.Buttons)
                 {
-                    // A page's panels take taps once they have moved in.
-                    Step(() => GameObject.Find(button) != null);
-                    PlayerLoopRunner.RunFrames(60);
-                    GameObject.Find(button).SendMessage("OnClick");
+                    Click(button);
                 }
                 Step(() => ui.IsCurrentScene(route.Screen), route.Screen.ToString());
             }
+        }
+
+        // A page's panels take taps once they have moved in.
+        private static void Click(string path)
+        {
+            Step(() => GameObject.Find(path) != null, path);
+            PlayerLoopRunner.RunFrames(60);
+            GameObject.Find(path).SendMessage("OnClick");
         }
 
         private void BootToHome()
