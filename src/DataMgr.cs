@@ -1,3 +1,4 @@
+using System.Linq;
 using System.Collections.Generic;
 using Wizard;
 
@@ -74,6 +75,8 @@ public partial class DataMgr
 		public string PlayerTokenDrawEffectOverride = string.Empty;
 		public string PlayerSpecialTokenDrawEffectOverride = string.Empty;
 		public int ResultSkip;
+		//! The card ids (comma-separated in BanishEffectOverride) whose banish effect is replaced.
+		public List<string> BanishEffectOverRideIds { get { return new List<string>(BanishEffectOverride.Split(new[] { ',' }, System.StringSplitOptions.RemoveEmptyEntries)); } }
 	}
 
 	/// <summary>
@@ -128,11 +131,11 @@ public partial class DataMgr
 	private string _enemyEmotionId = string.Empty;
 
 	/// <summary>
-	/// Clears the battle-bound data, as at the start; the owned cards stay.
+	/// Clears the battle-bound data, as at the start; the owned cards and the battle type that
+	/// the caller set before (story, boss rush, matching) stay.
 	/// </summary>
 	public void Load()
 	{
-		m_BattleType = BattleType.None;
 		SkipStorySpecialBattleResult = SpecialBattleResultType.None;
 		SpecialBattleSettingInfo = new SpecialBattleSetting();
 		_currentEnemyDeckData.Clear();
@@ -226,6 +229,18 @@ public partial class DataMgr
 		return cards;
 	}
 
+	//! The ids of the cards held (with isIncludingSpotCard, lent spot cards too).
+	public List<int> GetPossessionCardIdList(bool isIncludingSpotCard)
+	{
+		return GetUserOwnCardData(isIncludingSpotCard).Where(pair => pair.Value > 0).Select(pair => pair.Key).OrderBy(id => id).ToList();
+	}
+
+	//! A card's count after it was made, destroyed or got.
+	public void SetPossessionCardNum(int cardId, int number)
+	{
+		_userOwnCardData[cardId] = number;
+	}
+
 	public int GetPossessionCardNum(int cardId, bool isIncludingSpotCard = false)
 	{
 		int num;
@@ -243,7 +258,7 @@ public partial class DataMgr
 	/// </summary>
 	public DeckGroupListData CurrentDeckListParamData { get; set; }
 
-	public void SetCurrentDeckData(List<int> cardIdList)
+	public void SetCurrentDeckData(IEnumerable<int> cardIdList)
 	{
 		_currentDeckData = new List<int>(cardIdList);
 	}
@@ -256,6 +271,11 @@ public partial class DataMgr
 	public void SetCurrentEnemyDeckData(List<int> cardIdList)
 	{
 		_currentEnemyDeckData = new List<int>(cardIdList);
+	}
+
+	public List<int> GetCurrentEnemyDeckData()
+	{
+		return _currentEnemyDeckData;
 	}
 
 	public void SetSelectDeckId(int deckId)

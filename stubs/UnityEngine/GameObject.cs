@@ -185,7 +185,8 @@ namespace UnityEngine
                     continue;
                 }
                 bool isGo = ft == typeof(GameObject);
-                if (!isGo && (!typeof(Component).IsAssignableFrom(ft) || ft.IsAbstract)) continue;
+                if (!isGo && ft.IsAbstract && typeof(Component).IsAssignableFrom(ft)) ft = NamedKind(ft, f.Name);
+                if (!isGo && (ft == null || !typeof(Component).IsAssignableFrom(ft) || ft.IsAbstract)) continue;
                 if (!ReferenceEquals(f.GetValue(c), null)) continue;
                 // A prefab's reference to a component of its own (not the engine's) that a parent object carries points at it.
                 var up = !isGo && ft.Assembly != typeof(Object).Assembly && c.m_gameObject.m_transform.m_parent != null
@@ -198,18 +199,33 @@ namespace UnityEngine
                 bool isPrefab = f.Name.IndexOf("prefab", StringComparison.OrdinalIgnoreCase) >= 0;
                 var child = isPrefab ? CreateAsset(f.Name) : new GameObject(f.Name);
                 if (!isPrefab) child.m_transform.SetParent(c.m_gameObject.m_transform, false);
-                child.m_blank = isPrefab || c.m_gameObject.m_blank;
+                // A plain object a prefab points at (a part to clone, a root) answers for what it carried.
+                child.m_blank = isPrefab || isGo || c.m_gameObject.m_blank;
                 made.Add(child);
                 if (isGo) f.SetValue(c, child);
                 else { var made1 = child.AddComponentInternal(ft, true); f.SetValue(c, made1); made1?.OnFilled(c, f.Name); }
             }
         }
 
-        // A fixed-size array the code sets up (new UIGrid[2]) gets its empty places filled as the prefab filled them, a child each.
+        // An abstract field holds the one kind whose name begins with the field's first word (_nullStagingPrefab: NullBackgroundStaging).
+        internal static Type NamedKind(Type ft, string field)
+        {
+            var word = field.TrimStart('_').Split(new[] { '_' }, StringSplitOptions.RemoveEmptyEntries).FirstOrDefault() ?? "";
+            int i = 1; while (i < word.Length && !char.IsUpper(word[i])) i++;
+            word = word.Substring(0, i);
+            if (word.Length < 2) return null;
+            var kinds = ft.Assembly.GetTypes().Where(t => !t.IsAbstract && ft.IsAssignableFrom(t) && t.Name.StartsWith(word, StringComparison.OrdinalIgnoreCase)).ToArray();
+            return kinds.Length == 1 ? kinds[0] : null;
+        }
+
+        // Serialized arrays and lists: a fixed-size array the code sets up (new UIGrid[2]) gets its empty places filled as the prefab filled them, a child each.
         static void FillSerializedArrays(Component c)
         {
             foreach (var f in SerializedFields(c.GetType()))
             {
+                // The engine never leaves a serialized array or list null: it is at least empty.
+                if (f.FieldType.IsArray && f.FieldType.GetArrayRank() == 1 && f.GetValue(c) == null) f.SetValue(c, Array.CreateInstance(f.FieldType.GetElementType(), 0));
+                if (f.FieldType.IsGenericType && f.FieldType.GetGenericTypeDefinition() == typeof(List<>) && f.GetValue(c) == null) f.SetValue(c, Activator.CreateInstance(f.FieldType));
                 var et = f.FieldType.IsArray ? f.FieldType.GetElementType() : null;
                 if (et == null || et.IsAbstract || (et != typeof(GameObject) && !typeof(Component).IsAssignableFrom(et)) || !(f.GetValue(c) is Array arr)) continue;
                 for (int i = 0; i < arr.Length; i++)
@@ -232,6 +248,7 @@ namespace UnityEngine
         internal Component BlankAnswer(Type type)
         {
             if (!m_blank || m_isAsset || m_destroyed || !typeof(Component).IsAssignableFrom(type)) return null;
+            if (type.IsAbstract) type = NamedKind(type, name) ?? type;
             // Asked for a kind that has subkinds, the placeholder answers with the one its name ends with ("_pagePrefabHome" -> ...Home).
             string tail = name.Replace("(Clone)", "");
             int p = tail.LastIndexOf("prefab", StringComparison.OrdinalIgnoreCase);
@@ -288,17 +305,26 @@ namespace UnityEngine
             return BlankAnswer(type);
         }
         public T[] GetComponentsInChildren<T>() { return GetComponentsInChildren<T>(false); }
-        public T[] GetComponentsInChildren<T>(bool includeInactive)
-        {
-            var found = SelfAndDescendants(includeInactive).SelectMany(g => g.GetComponents<T>()).ToArray();
-            // A blank model asked for its meshes answers with its two levels of detail (high, low), a child each.
-            if (found.Length == 0 && m_blank && !m_isAsset && (typeof(T) == typeof(MeshFilter) || typeof(T) == typeof(MeshRenderer)))
-                return new[] { "LOD0", "LOD1" }.Select(n => transform.Find(n).gameObject.GetComponent<T>()).ToArray();
-            return found;
-        }
+        public T[] GetComponentsInChildren<T>(bool includeInactive) { return GetComponentsInChildren(typeof(T), includeInactive).Cast<T>().ToArray(); }
         public void GetComponentsInChildren<T>(List<T> results) { GetComponentsInChildren(false, results); }
         public void GetComponentsInChildren<T>(bool includeInactive, List<T> results) { results.Clear(); results.AddRange(GetComponentsInChildren<T>(includeInactive)); }
-        public Component[] GetComponentsInChildren(Type type, bool includeInactive = false) { return SelfAndDescendants(includeInactive).SelectMany(g => g.GetComponents(type)).ToArray(); }
+        public Component[] GetComponentsInChildren(Type type, bool includeInactive = false)
+        {
+            var found = SelfAndDescendants(includeInactive).SelectMany(g => g.GetComponents(type)).ToArray();
+            return found.Length > 0 || !m_blank || m_isAsset || m_destroyed || type != typeof(MeshFilter) || SelfAndDescendants(true).Any(g => g.FindComponent(type) != null) ? found : BlankModelLevels();
+        }
+        // A blank model copy asked for its meshes answers its two levels of detail, the detailed one first and the low one, each a child
+        // with its mesh and renderer (the card models' layout: CardDetailUI and the battle card views set a mesh on each).
+        Component[] BlankModelLevels()
+        {
+            return new[] { "LOD0", "LOD1" }.Select(n =>
+            {
+                var level = new GameObject(n) { m_blank = true };
+                level.m_transform.SetParent(m_transform, false);
+                level.AddComponent<MeshRenderer>();
+                return (Component)level.AddComponent<MeshFilter>();
+            }).ToArray();
+        }
 
         public T GetComponentInParent<T>() { return GetComponentInParent<T>(false); }
         public T GetComponentInParent<T>(bool includeInactive) { return (T)(object)GetComponentInParent(typeof(T), includeInactive); }

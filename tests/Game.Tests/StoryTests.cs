@@ -1,17 +1,25 @@
+using System;
+using System.Collections;
 using System.Collections.Generic;
+using System.Diagnostics;
+using System.IO;
+using System.Linq;
+using Cute;
 using LitJson;
 using UnityEngine;
+using Wizard;
 using Wizard.Scenario2.Player;
+using Wizard.Story.ChapterSelection.SelectionProcessing.Main;
 using Xunit;
 
 namespace Game.Tests
 {
     /// <summary>
-    /// The story job rests on the chapters of the story info answer, the scenario player's state
-    /// machines and timers, and the scenario text's markup. (Playing a whole scenario through
-    /// Wizard.Scenario2.Player.Player waits for GameMgr, Se, Cute.Toolbox, Cute.Utility and BaseTask
-    /// to enter the build; see the README's left-out list.)
+    /// The story job: a chapter started from the chapter selection plays its scenario in the player
+    /// loop to its end processing; and the pieces it rests on: the chapters of the story info
+    /// answer, the scenario player's state machines and timers, and the scenario text's markup.
     /// </summary>
+    [Collection("PlayerPrefs")]
     public class StoryTests
     {
         /// <summary>
@@ -68,7 +76,196 @@ namespace Game.Tests
 
             machine.SetTrigger(ExecutionTriggerType.Click);
             Assert.True(ended);
-            Object.DestroyImmediate(driver.gameObject);
+            UnityEngine.Object.DestroyImmediate(driver.gameObject);
+        }
+
+        private static bool RunFramesUntil(Func<bool> done)
+        {
+            Stopwatch watch = Stopwatch.StartNew();
+            while (!done() && watch.ElapsedMilliseconds < 15000)
+            {
+                PlayerLoopRunner.Step();
+                System.Threading.Thread.Sleep(1);
+            }
+            return done();
+        }
+
+        private static IEnumerator Then(IEnumerator routine, Action then)
+        {
+            yield return routine;
+            then();
+        }
+
+        // Clicks the object at the path (its end) every half second of frames until done.
+        private static bool ClickUntil(string path, Func<bool> done)
+        {
+            int frames = 0;
+            return RunFramesUntil(() =>
+            {
+                if (frames++ % 15 == 0)
+                {
+                    Transform target = UnityEngine.Object.FindObjectsOfType<Transform>()
+                        .FirstOrDefault(t => t.gameObject.activeInHierarchy && ("/" + PathOf(t)).EndsWith("/" + path));
+                    if (target != null)
+                        target.gameObject.SendMessage("OnClick");
+                }
+                return done();
+            });
+        }
+
+        private static string PathOf(Transform t)
+        {
+            return t.parent == null ? t.name : PathOf(t.parent) + "/" + t.name;
+        }
+
+        private static string LabelText(string name)
+        {
+            UILabel label = UnityEngine.Object.FindObjectsOfType<UILabel>().FirstOrDefault(x => x.gameObject.activeInHierarchy && ("/" + PathOf(x.transform)).EndsWith("/" + name));
+            return label == null ? null : label.text;
+        }
+
+        /// <summary>
+        /// The program boots and signs in with the server stand-in; the story opens on its world
+        /// selection (as the home screen's story card opens it), a click on the world and one on
+        /// section 1 open the section's chapter selection with the chapters the server gives; then
+        /// the story runs.
+        /// </summary>
+        private static void InChapterSelection(Action<UIManager, Wizard.Story.SelectedStoryInfo> story)
+        {
+            var server = new GameServer.Server();
+            string oldUrl = Environment.GetEnvironmentVariable(CustomPreference.ENV_APPLICATION_SERVER_URL);
+            string oldResources = Resources.ResourcesRoot;
+            string oldRoot = Application.DataRoot;
+            try
+            {
+                server.Start(GameServer.Server.FreePort());
+                Environment.SetEnvironmentVariable(CustomPreference.ENV_APPLICATION_SERVER_URL, server.BaseUrl);
+                PlayerLoopRunner.Reset();
+                Application.DataRoot = Path.Combine(Path.GetTempPath(), "story-" + Guid.NewGuid().ToString("N"));
+                PlayerPrefs.Reload();
+                string dir = AppContext.BaseDirectory;
+                while (!Directory.Exists(Path.Combine(dir, "src", "Resources")))
+                    dir = Path.GetDirectoryName(dir);
+                Resources.ResourcesRoot = Path.Combine(dir, "src", "Resources");
+
+                var boot = new GameObject("BootSystem").AddComponent<BootSystem>();
+                Assert.True(RunFramesUntil(() => boot.IsBootFinished));
+                if (Toolbox.NetworkManager._certification == null)
+                    Toolbox.NetworkManager.Certification();
+                Certification certification = Toolbox.NetworkManager._certification;
+                Toolbox.NetworkManager.StartCoroutine(certification.Login());
+                Assert.True(RunFramesUntil(() => certification.IsLoginDone));
+                // The start's loading after login (SetUp) is behind the player.
+                Global.IS_LOAD_ALLDONE = true;
+
+                UIManager ui = UIManager.GetInstance();
+                var info = new Wizard.Story.SelectedStoryInfo(Wizard.Story.StoryEntranceType.AllStory);
+                Data.SelectedStoryInfo = info;
+                Data.StoryInfo.ChapterDataList = null;
+                ui.ChangeViewScene(UIManager.ViewScene.StorySelectionWorld);
+                Assert.True(ClickUntil("world_1/_button", () => GameObject.Find("section_1") != null));
+                Assert.True(ClickUntil("section_1/_button", () => ui.GetCurrentScene() == UIManager.ViewScene.StoryChapterSelectionFlowChart));
+                Assert.Equal(1, info.SectionId);
+                Assert.True(RunFramesUntil(() => LabelText("_chapterTitleLabel") == "The Journey Begins"));
+                story(ui, info);
+            }
+            finally
+            {
+                BattleManagerBase.GetIns()?.DisposeBattleGameObj();
+                PlayerLoopRunner.Reset();
+                Toolbox.Clear();
+                ToolboxGame.Clear();
+                GameMgr.Destroy();
+                Data.SelectedStoryInfo = null;
+                Global.IS_LOAD_ALLDONE = false;
+                Resources.ResourcesRoot = oldResources;
+                Application.DataRoot = oldRoot;
+                PlayerPrefs.Reload();
+                Environment.SetEnvironmentVariable(CustomPreference.ENV_APPLICATION_SERVER_URL, oldUrl);
+                server.Stop();
+            }
+        }
+
+        // Clicks the scenario's reading area on until the scenario screen is left.
+        private static void ReadToTheEnd(UIManager ui)
+        {
+            GameObject reading = UnityEngine.Object.FindObjectsOfType<Transform>().First(x => x.name == "_readingCollider").gameObject;
+            int frames = 0;
+            RunFramesUntil(() =>
+            {
+                if (frames++ % 30 == 0 && reading != null)
+                    reading.SendMessage("OnClick");
+                return ui.GetCurrentScene() != UIManager.ViewScene.Scenario2;
+            });
+        }
+
+        /// <summary>
+        /// In the chapter selection, a click on chapter 1 (no battle) opens its summary dialog,
+        /// whose first button starts it: the server is told, UIManager opens the scenario screen
+        /// and its player plays the shipped scenario (Resources/Story, Storylang): each message
+        /// shows in the message window's labels, a click on the reading area moves on, and after
+        /// the last line the end processing reports the chapter cleared and goes back to the
+        /// chapter selection.
+        /// </summary>
+        [Fact]
+        public void Story_OpensToAChapter_WhoseScenarioPlaysToItsEndProcessing()
+        {
+            InChapterSelection((ui, info) =>
+            {
+                Assert.False(Data.StoryInfo.ChapterDataList.First(x => x.ChapterId == "1").IsDoBattle);
+                Assert.Equal("Chapter1", LabelText("Chapter 1/_focusedParts/_chapterNumberLabel"));
+                Assert.True(ClickUntil("Chapter 1/_focusedParts/_collider", () => LabelText("DialogPrefab(Clone)/_titleLabel") == "Story_0028"));
+                Assert.True(ClickUntil("button1", () => ui.GetCurrentScene() == UIManager.ViewScene.Scenario2));
+
+                Assert.True(RunFramesUntil(() => LabelText("_messageLabel") == "The wind carried the first cards across the plain."));
+                Assert.Equal("", LabelText("_nameLabel"));
+                GameObject reading = UnityEngine.Object.FindObjectsOfType<Transform>().First(x => x.name == "_readingCollider").gameObject;
+                reading.SendMessage("OnClick");
+                Assert.True(RunFramesUntil(() => LabelText("_messageLabel") == "So this is where the journey starts."));
+                Assert.Equal("Arisa", LabelText("_nameLabel"));
+                Assert.Equal(UIManager.ViewScene.Scenario2, ui.GetCurrentScene());
+
+                // The last line waits for its reverberation before a click ends the scenario.
+                ReadToTheEnd(ui);
+                Assert.Equal(UIManager.ViewScene.StoryChapterSelectionFlowChart, ui.GetCurrentScene());
+                Assert.True(RunFramesUntil(() => Data.StoryInfo.ChapterDataList.Any(x => x.ChapterId == "1" && x.IsCleared)));
+            });
+        }
+
+        /// <summary>
+        /// Chapter 2 has a battle (the server's answer): started with the Forest deck of the
+        /// story's deck list, its first half plays, and its end processing opens the battle screen
+        /// with a solo battle against the story AI's deck (Resources/ai).
+        /// </summary>
+        [Fact]
+        public void ChapterWithABattle_EndProcessingOpensTheStoryBattle()
+        {
+            InChapterSelection((ui, info) =>
+            {
+                StoryChapterData chapter = Data.StoryInfo.ChapterDataList.First(x => x.ChapterId == "2");
+                Assert.True(chapter.IsDoBattle);
+                var deckList = new StoryDeckListTask(info, chapter.StoryId);
+                Toolbox.NetworkManager.StartCoroutine(Toolbox.NetworkManager.Connect(deckList));
+                Assert.True(RunFramesUntil(() => deckList.IsResultSuccess));
+                var view = UnityEngine.Object.FindObjectOfType<Wizard.Story.ChapterSelection.FlowChart.ChapterSelectionView>();
+                var param = new Parameter(view, null, null, info, chapter, 1, new string[0]);
+                param.IsPlayVoice = false;
+                param.DeckData = deckList.DeckGroupListData.GetDeckListByAttribute(DeckAttributeType.DefaultDeck, Format.All).First(d => d.GetDeckClassID() == 1);
+                param.ChapterCharaData = GameMgr.GetIns().GetDataMgr().GetCharaPrmByCharaId(chapter.FindBattleSettingDataByDeckClassId(1).PlayerCharaId);
+                new StoryStarter().Execute(param);
+
+                Assert.True(RunFramesUntil(() => LabelText("_messageLabel") == "A knight of the royal guard stood before the gate."));
+                ReadToTheEnd(ui);
+                Assert.Equal(UIManager.ViewScene.Battle, ui.GetCurrentScene());
+                Assert.True(RunFramesUntil(() => BattleManagerBase.GetIns() != null));
+                Assert.IsType<SingleBattleMgr>(BattleManagerBase.GetIns());
+                DataMgr data = GameMgr.GetIns().GetDataMgr();
+                Assert.Equal(DataMgr.BattleType.Story, data.m_BattleType);
+                Assert.Equal(2, data.GetEnemyClassId());
+                // The AI's deck file, not the class's shipped deck: it holds the Order Knights.
+                Assert.Equal(40, data.GetCurrentEnemyDeckData().Count);
+                Assert.Contains(100211120, data.GetCurrentEnemyDeckData());
+            });
         }
 
         [Fact]
