@@ -102,12 +102,9 @@ public static class NGUITools
     public static T FindInParents<T>(GameObject go) where T : Component
     {
         if (go == null) return null;
-        for (Transform t = go.transform; t != null; t = t.parent)
-        {
-            T comp = t.GetComponent<T>();
-            if (comp != null) return comp;
-        }
-        return null;
+        // One that it or its parents carry comes first; only then does a blank placeholder's parent (the holder of its content) answer.
+        T comp = go.GetComponentInParent<T>(true);
+        return comp != null ? comp : (go.transform.parent != null ? go.transform.parent : go.transform).GetComponent<T>();
     }
 
     public static T FindInParents<T>(Transform trans) where T : Component
