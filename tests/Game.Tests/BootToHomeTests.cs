@@ -105,13 +105,18 @@ namespace Game.Tests
             GameObject.Find(path).SendMessage("OnClick");
         }
 
-        private void BootToHome()
-        {
-            BootShowsTheTitle_AndATapSignsUpThroughToTheHomeScreen();
-        }
-
         [Fact]
         public void BootShowsTheTitle_AndATapSignsUpThroughToTheHomeScreen()
+        {
+            string named = BootToHome();
+            Assert.Equal("Taro", named);
+            Assert.Equal("Taro", Wizard.PlayerStaticData.UserName);
+            Assert.NotNull(UIManager.GetInstance().GetView(UIManager.ViewScene.MyPage));
+            Assert.Equal(100, Wizard.Data.Load.data._userTutorial.tutorial_step);
+        }
+
+        // Boots, taps the title and answers the first-start dialogs until the home opens; gives the name typed.
+        private string BootToHome()
         {
             new GameObject("BootSystem").AddComponent<BootSystem>();
             Step(() => GameObject.Find("BtnTouchStart") != null);
@@ -143,10 +148,7 @@ namespace Game.Tests
                 dialog.transform.Find(title == "Account_0082" ? "button2" : "button1").gameObject.SendMessage("OnClick");
                 Step(() => dialog == null || !dialog.IsOpen());
             }
-            Assert.Equal("Taro", named);
-            Assert.Equal("Taro", Wizard.PlayerStaticData.UserName);
-            Assert.NotNull(UIManager.GetInstance().GetView(UIManager.ViewScene.MyPage));
-            Assert.Equal(100, Wizard.Data.Load.data._userTutorial.tutorial_step);
+            return named;
         }
     }
 }
