@@ -58,8 +58,8 @@ namespace Game.Tests
 
         /// <summary>
         /// From the home screen: the banner and each footer tab show a page of the home, and a page's menu
-        /// opens its screen through UIManager (profile and ranking from Other, the deck list from Card,
-        /// the card packs from Shop); the footer brings the home back on the tab.
+        /// opens its screen through UIManager (profile and ranking from Other, the deck list and the card
+        /// list from Card, the card packs from Shop); the footer brings the home back on the tab.
         /// </summary>
         [Fact]
         public void HomeMenus_OpenTheirScreens()
@@ -84,6 +84,8 @@ namespace Game.Tests
                 (4, new[] { "_deckButton", "_deckUnlimitedButtons0" }, UIManager.ViewScene.DeckList),
                 (5, new[] { "_cardButton", "_buyCardPackButton" }, UIManager.ViewScene.Gacha),
                 (6, new[] { "_btnRanking" }, UIManager.ViewScene.Ranking),
+                // The card list shows no footer; it comes last.
+                (4, new[] { "_cardListButton" }, UIManager.ViewScene.CardAllList),
             };
             foreach (var route in routes)
             {
