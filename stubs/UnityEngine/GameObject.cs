@@ -83,7 +83,10 @@ namespace UnityEngine
 
         // ---- components ----
         [ThreadStatic] static int s_fillDepth;
+        // The object whose prefab is being filled (the one first given a component, or a prefab asset).
+        [ThreadStatic] static GameObject s_fillRoot;
         const int MaxFillDepth = 6;
+        const int BlankArrayLength = 6;
 
         public T AddComponent<T>() where T : Component { return (T)AddComponent(typeof(T)); }
         public Component AddComponent(Type componentType)
@@ -123,8 +126,10 @@ namespace UnityEngine
             c.OnAdded();
             if (fillFields && s_fillDepth < MaxFillDepth)
             {
+                var root = s_fillRoot;
+                if (s_fillDepth == 0 || m_isAsset) s_fillRoot = this;
                 s_fillDepth++;
-                try { FillSerializedFields(c); FillSerializedArrays(c); } finally { s_fillDepth--; }
+                try { FillSerializedFields(c); FillSerializedArrays(c); } finally { s_fillDepth--; s_fillRoot = root; }
             }
             if (c is MonoBehaviour mb) { PlayerLoopRunner.Register(mb); if (m_hierActive) mb.RefreshState(); }
             return c;
@@ -156,9 +161,29 @@ namespace UnityEngine
         // The prefab rule: empty serialized fields of a component or GameObject type get a child named after the field.
         static void FillSerializedFields(Component c)
         {
+            var made = new List<GameObject>();
             foreach (var f in SerializedFields(c.GetType()))
             {
                 var ft = f.FieldType;
+                // Serialized arrays and lists are never null, as the engine's serializer makes them: they stay empty, but on a blank
+                // placeholder a program's holder of widgets (objects, labels, sprites...) holds a few (a child each, as many places as
+                // its callers read: up to 6).
+                if ((ft.IsArray || (ft.IsGenericType && ft.GetGenericTypeDefinition() == typeof(List<>))) && f.GetValue(c) == null)
+                {
+                    var et = ft.IsArray ? ft.GetElementType() : ft.GetGenericArguments()[0];
+                    int n = c.m_gameObject.m_blank && c.GetType().Assembly != typeof(Object).Assembly && (et == typeof(GameObject)
+                        || (typeof(Component).IsAssignableFrom(et) && !et.IsAbstract && et.Assembly == typeof(Object).Assembly)) ? BlankArrayLength : 0;
+                    var list = (IList)(ft.IsArray ? Array.CreateInstance(et, n) : Activator.CreateInstance(ft));
+                    for (int i = 0; i < n; i++)
+                    {
+                        var item = new GameObject(f.Name + i) { m_blank = true };
+                        item.m_transform.SetParent(c.m_gameObject.m_transform, false);
+                        object v = et == typeof(GameObject) ? item : item.AddComponentInternal(et, true);
+                        if (ft.IsArray) list[i] = v; else list.Add(v);
+                    }
+                    f.SetValue(c, list);
+                    continue;
+                }
                 bool isGo = ft == typeof(GameObject);
                 if (!isGo && ft.IsAbstract && typeof(Component).IsAssignableFrom(ft)) ft = NamedKind(ft, f.Name);
                 if (!isGo && (ft == null || !typeof(Component).IsAssignableFrom(ft) || ft.IsAbstract)) continue;
@@ -166,6 +191,9 @@ namespace UnityEngine
                 // A prefab's reference to a component of its own (not the engine's) that a parent object carries points at it.
                 var up = !isGo && ft.Assembly != typeof(Object).Assembly && c.m_gameObject.m_transform.m_parent != null
                     ? c.m_gameObject.m_transform.m_parent.gameObject.GetComponentInParent(ft, true) : null;
+                // ... and one that the prefab already carries elsewhere (not made for a field of this same holder) is that one.
+                if (up == null && !isGo && ft.Assembly != typeof(Object).Assembly && s_fillRoot != null)
+                    up = s_fillRoot.SelfAndDescendants(true).Where(g => !made.Contains(g)).Select(g => g.FindComponent(ft)).FirstOrDefault(x => x != null && x != c);
                 if (up != null) { f.SetValue(c, up); continue; }
                 // A field named as a prefab holds a prefab asset: not live, cloned by Instantiate.
                 bool isPrefab = f.Name.IndexOf("prefab", StringComparison.OrdinalIgnoreCase) >= 0;
@@ -173,8 +201,9 @@ namespace UnityEngine
                 if (!isPrefab) child.m_transform.SetParent(c.m_gameObject.m_transform, false);
                 // A plain object a prefab points at (a part to clone, a root) answers for what it carried.
                 child.m_blank = isPrefab || isGo || c.m_gameObject.m_blank;
+                made.Add(child);
                 if (isGo) f.SetValue(c, child);
-                else f.SetValue(c, child.AddComponentInternal(ft, true));
+                else { var made1 = child.AddComponentInternal(ft, true); f.SetValue(c, made1); made1?.OnFilled(c, f.Name); }
             }
         }
 
@@ -218,8 +247,27 @@ namespace UnityEngine
         }
         internal Component BlankAnswer(Type type)
         {
-            if (type.IsAbstract && typeof(Component).IsAssignableFrom(type)) type = NamedKind(type, name) ?? type;
-            return m_blank && !m_isAsset && !m_destroyed && typeof(Component).IsAssignableFrom(type) && !type.IsAbstract ? AddComponent(type) : null;
+            if (!m_blank || m_isAsset || m_destroyed || !typeof(Component).IsAssignableFrom(type)) return null;
+            if (type.IsAbstract) type = NamedKind(type, name) ?? type;
+            // Asked for a kind that has subkinds, the placeholder answers with the one its name ends with ("_pagePrefabHome" -> ...Home).
+            string tail = name.Replace("(Clone)", "");
+            int p = tail.LastIndexOf("prefab", StringComparison.OrdinalIgnoreCase);
+            if (p >= 0) tail = tail.Substring(p + 6);
+            tail = tail.Trim('_', ' ');
+            var kind = tail.Length == 0 || type.Assembly == typeof(Object).Assembly ? null
+                : SubKinds(type).Where(t => t.Name.EndsWith(tail, StringComparison.OrdinalIgnoreCase)).OrderBy(t => t.Name.Length).FirstOrDefault();
+            if (kind == null && type.IsAbstract) return null;
+            return AddComponent(kind ?? type);
+        }
+        static readonly Dictionary<Type, Type[]> s_subKinds = new Dictionary<Type, Type[]>();
+        static Type[] SubKinds(Type type)
+        {
+            lock (s_subKinds)
+            {
+                if (!s_subKinds.TryGetValue(type, out var ks))
+                    s_subKinds[type] = ks = type.Assembly.GetTypes().Where(t => t != type && type.IsAssignableFrom(t) && !t.IsAbstract).ToArray();
+                return ks;
+            }
         }
         Component FindComponent(Type type)
         {
@@ -343,14 +391,14 @@ namespace UnityEngine
                 {
                     if (g.m_destroyed || !g.activeInHierarchy || g.m_transform.m_parent != null || g.name != first) continue;
                     if (i < 0) return g;
-                    var t = g.m_transform.Find(path.Substring(i + 1));
+                    var t = g.m_transform.Find(path.Substring(i + 1), false);
                     if (t != null && t.gameObject.activeInHierarchy) return t.gameObject;
                 }
                 if (!name.StartsWith("/"))
                     foreach (var g in s_all.ToArray())
                     {
                         if (g.m_destroyed || !g.activeInHierarchy) continue;
-                        var t = g.m_transform.Find(path);
+                        var t = g.m_transform.Find(path, false);
                         if (t != null && t.gameObject.activeInHierarchy) return t.gameObject;
                     }
                 return null;

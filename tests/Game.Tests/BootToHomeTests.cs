@@ -40,10 +40,11 @@ namespace Game.Tests
             Application.DataRoot = _oldRoot;
             PlayerPrefs.Reload();
             Resources.ResourcesRoot = null;
+            Wizard.PlayerStaticData.UserName = "";
             _server.Stop();
         }
 
-        private static void Step(Func<bool> done)
+        private static void Step(Func<bool> done, string what = "")
         {
             Stopwatch watch = Stopwatch.StartNew();
             while (!done() && watch.ElapsedMilliseconds < 30000)
@@ -52,11 +53,72 @@ namespace Game.Tests
                 System.Threading.Thread.Sleep(1);
             }
             if (!done()) File.WriteAllLines("/tmp/tdbg.txt", Array.ConvertAll(UnityEngine.Object.FindObjectsOfType<Transform>(), t => t.name + " <" + (t.parent ? t.parent.name : "") + " " + t.gameObject.activeInHierarchy + " " + t.gameObject.activeSelf ));
-            Assert.True(done(), "timed out");
+            Assert.True(done(), "timed out " + what + " in " + UIManager.GetInstance()?.GetCurrentScene());
+        }
+
+        /// <summary>
+        /// From the home screen: the banner and each footer tab show a page of the home, and a page's menu
+        /// opens its screen through UIManager (profile and ranking from Other, the deck list and the card
+        /// list from Card, the card packs from Shop); the footer brings the home back on the tab.
+        /// </summary>
+        [Fact]
+        public void HomeMenus_OpenTheirScreens()
+        {
+            BootToHome();
+            UIManager ui = UIManager.GetInstance();
+            Func<int, bool> onPage = tab => ui.IsCurrentScene(UIManager.ViewScene.MyPage) && MyPageMenu.Instance.IsSetupComplete && MyPageMenu.Instance.currentIndex == tab;
+            Step(() => onPage(0));
+            // The home's banner (the server's one) takes the player to the decks of the Card page.
+            Step(() => GameObject.Find("_bannerPrefab/_uiWrapContent/0")?.GetComponent<UIEventListener>()?.onClick != null, "banner made");
+            Click("_bannerPrefab/_uiWrapContent/0");
+            Step(() => onPage(4) && GameObject.Find("_deckUnlimitedButtons0") != null, "banner");
+            for (int tab = 1; tab <= 6; tab++)
+            {
+                ui._Footer._underButtons[tab].SendMessage("OnClick");
+                Step(() => onPage(tab));
+            }
+
+            var routes = new (int Tab, string[] Buttons, UIManager.ViewScene Screen)[]
+            {
+                (6, new[] { "_btnProfile" }, UIManager.ViewScene.Profile),
+                (4, new[] { "_deckButton", "_deckUnlimitedButtons0" }, UIManager.ViewScene.DeckList),
+                (5, new[] { "_cardButton", "_buyCardPackButton" }, UIManager.ViewScene.Gacha),
+                (6, new[] { "_btnRanking" }, UIManager.ViewScene.Ranking),
+                // The card list shows no footer; it comes last.
+                (4, new[] { "_cardListButton" }, UIManager.ViewScene.CardAllList),
+            };
+            foreach (var route in routes)
+            {
+                ui._Footer._underButtons[route.Tab].SendMessage("OnClick");
+                Step(() => onPage(route.Tab));
+                foreach (string button in route.Buttons)
+                {
+                    Click(button);
+                }
+                Step(() => ui.IsCurrentScene(route.Screen), route.Screen.ToString());
+            }
+        }
+
+        // A page's panels take taps once they have moved in.
+        private static void Click(string path)
+        {
+            Step(() => GameObject.Find(path) != null, path);
+            PlayerLoopRunner.RunFrames(60);
+            GameObject.Find(path).SendMessage("OnClick");
         }
 
         [Fact]
         public void BootShowsTheTitle_AndATapSignsUpThroughToTheHomeScreen()
+        {
+            string named = BootToHome();
+            Assert.Equal("Taro", named);
+            Assert.Equal("Taro", Wizard.PlayerStaticData.UserName);
+            Assert.NotNull(UIManager.GetInstance().GetView(UIManager.ViewScene.MyPage));
+            Assert.Equal(100, Wizard.Data.Load.data._userTutorial.tutorial_step);
+        }
+
+        // Boots, taps the title and answers the first-start dialogs until the home opens; gives the name typed.
+        private string BootToHome()
         {
             new GameObject("BootSystem").AddComponent<BootSystem>();
             Step(() => GameObject.Find("BtnTouchStart") != null);
@@ -88,10 +150,7 @@ namespace Game.Tests
                 dialog.transform.Find(title == "Account_0082" ? "button2" : "button1").gameObject.SendMessage("OnClick");
                 Step(() => dialog == null || !dialog.IsOpen());
             }
-            Assert.Equal("Taro", named);
-            Assert.Equal("Taro", Wizard.PlayerStaticData.UserName);
-            Assert.NotNull(UIManager.GetInstance().GetView(UIManager.ViewScene.MyPage));
-            Assert.Equal(100, Wizard.Data.Load.data._userTutorial.tutorial_step);
+            return named;
         }
     }
 }
