@@ -150,6 +150,9 @@ public abstract partial class BattleManagerBase
         SkillProcessor = new SkillProcessor();
         VfxMgr = new VfxMgr();
         OperateMgr = new OperateMgr(this);
+        // The player's touches (a watched or network battle replaces them with its own).
+        TouchControl = new TouchControl(this, _battleCamera, _backGround);
+        OperateMgr.SetTouchControl(TouchControl);
         _instance = this;
     }
 

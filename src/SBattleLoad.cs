@@ -68,7 +68,8 @@ public class SBattleLoad : MonoBehaviour
 	public GameObject m_ChoiceCardHolder;
 	public GameObject m_EvolveCardHolder;
 
-	/// <summary>バトルのリザルト画面 (決着がついたら始める)</summary>
+	/// <summary>バトルのリザルト画面 (読み込みで BattleUI が読んだプレハブから作り、決着がついたら始める)</summary>
+	[NonSerialized]
 	public BattleResultUIController m_BattleResultUI;
 
 	/// <summary>読み込みが終わったか</summary>
@@ -126,6 +127,16 @@ public class SBattleLoad : MonoBehaviour
 		battleMgr.ChoiceCardHolder = m_ChoiceCardHolder;
 		battleMgr.EvolveCardHolder = m_EvolveCardHolder;
 		battleMgr.SetupBattleViews(CreateStatusPanel<PlayerStatusPanelControl>("PlayerStatusPanel"), CreateStatusPanel<EnemyStatusPanelControl>("EnemyStatusPanel"), CreateUIParts());
+		// バトルの UI の入れ物を出し (バトルを出るとき BattleControl が隠す)、子UI を置く (ボタン制御は Start で自分のビューを読むので、ビューができてから)。
+		// プレハブでボタン制御につながれたボタン: ターン終了とマリガンの決定
+		GameMgr.GetIns().GetGameObjMgr().GetUIContainer().SetActive(true);
+		var subUI = GameMgr.GetIns().GetGameObjMgr().AddUIContainerChildPrefab("Prefab/Container/BattleSubUI");
+		battleMgr.BattleUIContainer = subUI.GetComponent<BattleUIContainer>();
+		var buttons = battleMgr.BattleUIContainer.ButtonControl;
+		m_TurnEndBtnUI.GetComponent<TurnEndButtonUI>().GetTurnEndButton().GetComponent<UIButton>().onClick.Add(new EventDelegate(buttons.OnPressTurnEnd));
+		ScenePart<UIButton>(subUI, "MulliganDecideButton").onClick.Add(new EventDelegate(buttons.OnPressMulliganSubmit));
+		m_BattleResultUI = NGUITools.AddChild(m_BtlUIContainer, GameMgr.GetIns().GetPrefabMgr().Get(ResultPrefabPath(GameMgr.GetIns().GetDataMgr()))).GetComponent<BattleResultUIController>();
+		battleMgr.BattleResultControl = m_BattleResultUI;
 		isLoadEnd = true;
 		if (isStartOnLoad)
 		{
@@ -221,6 +232,18 @@ public class SBattleLoad : MonoBehaviour
 			m_BattleResultUI.StartUI(battleMgr.BattleResult == BattleManagerBase.BATTLE_RESULT_TYPE.WIN, m_BattleCamera);
 		}
 	}
+	/// <summary>BattleUI がバトルの種類で読み込んだリザルト画面のプレハブ</summary>
+	private static string ResultPrefabPath(DataMgr data)
+	{
+		if (data.IsQuestBattleType())
+			return BattleResultUIController.QuestBattleResultObjectPass;
+		if (data.m_BattleType == DataMgr.BattleType.RankBattle)
+			return BattleResultUIController.RankMatchBattleResultObjectPass;
+		bool isColosseum = data.m_BattleType == DataMgr.BattleType.ColosseumNormal || data.m_BattleType == DataMgr.BattleType.ColosseumTwoPick
+			|| data.m_BattleType == DataMgr.BattleType.ColosseumWindFall || data.m_BattleType == DataMgr.BattleType.ColosseumHof;
+		return isColosseum ? BattleResultUIController.ColosseumBattleResultObjectPass : BattleResultUIController.BattleResultObjectPass;
+	}
+
 	/// <summary>
 	/// シーンのプレハブが持つ、各プレイヤーのステータスパネル (墓地・デッキのアイコン、EP、PP の欄)
 	/// </summary>

@@ -129,14 +129,17 @@ namespace Game.Tests
             Assert.All(mgr.BattlePlayer.HandCardList, c => Assert.Same(mgr.BattlePlayer.BattleView.HandDeck.transform, c.BattleCardView.Transform.parent));
             Assert.Equal(20, mgr.BattleEnemy.Class.Life);
 
-            // The mulligan keeps the first hand; then the player ends each turn and the AI plays.
+            // The mulligan's decide button keeps the first hand; then the player's turn-end button
+            // ends each turn while the AI plays.
             Step(() => mgr.GetCurrentPhase() is Wizard.Battle.Phase.MulliganPhase);
-            mgr.MulliganSubmit();
+            PlayerLoopRunner.Step();
+            mgr.BattleUIContainer.transform.Find("MulliganDecideButton").gameObject.SendMessage("OnClick");
+            GameObject turnEnd = mgr.BattlePlayer.PlayerBattleView.TurnEndButtonUI.GetTurnEndButton();
             Step(() =>
             {
                 if (mgr.BattlePlayer.IsSelfTurn && mgr.VfxMgr.IsEnd)
                 {
-                    mgr.VfxMgr.RegisterSequentialVfx(mgr.OperateMgr.PlayerTurnEnd(false));
+                    turnEnd.SendMessage("OnClick");
                 }
                 return mgr.IsBattleEnd;
             }, 120000);
@@ -145,6 +148,7 @@ namespace Game.Tests
 
             var result = UnityEngine.Object.FindObjectsOfType<BattleResultUIController>(true).Single();
             Step(() => result.IsResultOn);
+            Step(() => result.transform.Find("ButtonGrid").gameObject.activeInHierarchy);
             Assert.True(result.gameObject.activeInHierarchy);
             Assert.True(UIManager.GetInstance().IsCurrentScene(UIManager.ViewScene.Battle));
         }
