@@ -12,9 +12,11 @@ namespace GameServer
 		public const int BINGO_SIDE = 5;
 		public const int BINGO_DRAW_COST = 1;
 		public const int BINGO_LINE_RUPY = 100;
+		//! The tickets a new user holds (the bingo missions that give tickets are not kept).
+		public const int BINGO_START_TICKETS = 3;
 		public const int LOTTERY_CAMPAIGN_ID = 1;
-		//! Lottery missions: the login days that enter a draw, the rupies of each grade (1 the best).
-		public static readonly int[] LOTTERY_MISSION_DAYS = { 1, 3, 5 };
+		//! Lottery missions (eight: the screen lays out 8, 10, 12 or 14 boxes): the login days that enter a draw, the rupies of each grade (1 the best).
+		public static readonly int[] LOTTERY_MISSION_DAYS = { 1, 2, 3, 4, 5, 6, 7, 8 };
 		public static readonly int[] LOTTERY_GRADE_RUPY = { 0, 1000, 300, 100 };
 		public const int BATTLE_PASS_SEASON_ID = 1;
 		public const int BATTLE_PASS_MAX_LEVEL = 10;
@@ -24,7 +26,7 @@ namespace GameServer
 
 		public partial class User
 		{
-			public int BingoTickets;
+			public int BingoTickets = BINGO_START_TICKETS;
 			public SortedSet<int> BingoOpened = new SortedSet<int>();
 			public HashSet<int> LotteryReceived = new HashSet<int>();
 			public int BattlePassPoint;

@@ -312,7 +312,7 @@ namespace GameServer
 
 		/// <summary>
 		/// mypage/index: the home screen's notices and badges, made from the user's friends,
-		/// missions, items and settings; no events, banners or campaigns are held.
+		/// missions, items and settings, with banners to the decks and to the events.
 		/// </summary>
 		private JsonObject MyPage(Call c)
 		{
@@ -343,15 +343,15 @@ namespace GameServer
 				["friend_battle_invite_count"] = InviteCount(u),
 				["quest"] = new JsonObject { ["is_open"] = false, ["name"] = "", ["is_display_badge"] = false, ["end_time"] = "" },
 				["is_hidden_boss_appeared"] = false,
-				// One banner: it takes the player to the decks of the Card page.
-				["banner"] = new JsonArray { new JsonObject { ["image_name"] = "banner_deck", ["click"] = "mypage_deck", ["status"] = "" } },
+				// The banners: the decks of the Card page, then the bingo and the lottery campaign of the events (EventApis).
+				["banner"] = new JsonArray { new JsonObject { ["image_name"] = "banner_deck", ["click"] = "mypage_deck", ["status"] = "" }, new JsonObject { ["image_name"] = "banner_bingo", ["click"] = "bingo", ["status"] = "" }, new JsonObject { ["image_name"] = "banner_lottery", ["click"] = "lottery", ["status"] = LOTTERY_CAMPAIGN_ID.ToString() } },
 				["sub_banner_list"] = new JsonArray(),
 				["is_available_colosseum_free_entry"] = false,
 				["master_point_ranking_period"] = MasterPeriod(),
 				["pre_release_status"] = 0,
 				["room_type_in_session"] = new JsonObject { ["format_list"] = new JsonArray(), ["two_pick_format_list"] = new JsonArray() },
 				["user_item_list"] = items,
-				["is_battle_pass_period"] = false,
+				["is_battle_pass_period"] = true, // the events hold one battle pass season (EventApis)
 				["user_mypage_info"] = new JsonObject { ["user_mypage_setting"] = u.MyPageSetting.DeepClone() },
 				["basic_puzzle"] = new JsonObject { ["is_display_badge"] = false },
 			};

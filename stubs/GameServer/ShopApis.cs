@@ -11,9 +11,9 @@ namespace GameServer
 	{
 		public const int CARDS_PER_PACK = 8;
 		public const int PACK_COST = 100;
-		public const int TYPE_DETAIL_CRYSTAL = 1;
-		public const int TYPE_DETAIL_RUPY = 6;
-		public const int TYPE_DETAIL_TICKET = 4;
+		public const int TYPE_DETAIL_CRYSTAL = 2;
+		public const int TYPE_DETAIL_RUPY = 7;
+		public const int TYPE_DETAIL_TICKET = 5;
 		//! Pack ids the shop screen knows by range: a legend pack (90001 up), a rotation ticket pack (80001 to 89001).
 		public const int LEGEND_PACK_ID = 90001;
 		public const int ROTATION_TICKET_PACK_ID = 80001;
@@ -296,7 +296,7 @@ namespace GameServer
 		/// pack/open {pack_id, gacha_id, pack_num, exclude_card_ids, class_id}: takes the price of the
 		/// child gacha named (the tutorial's opening is free, until the tutorial is done), draws CARDS_PER_PACK cards a pack from
 		/// the pool (the class's and neutral ones when a class is named, less the excluded ids) and
-		/// answers the cards drawn and the new counts of every goods touched.
+		/// answers the cards drawn, no achievements, and the new counts of every goods touched.
 		/// </summary>
 		private JsonObject PackOpen(Call c, bool tutorial)
 		{
@@ -347,7 +347,7 @@ namespace GameServer
 			{
 				reward.Add(Goods(GOODS_CARD, cardId, Have(c.User, GOODS_CARD, cardId)));
 			}
-			return new JsonObject { ["pack_list"] = drawn, ["pack_reward_list"] = new JsonArray(), ["reward_list"] = reward };
+			return new JsonObject { ["pack_list"] = drawn, ["pack_reward_list"] = new JsonArray(), ["achieved_info"] = new JsonObject(), ["reward_list"] = reward };
 		}
 	}
 }

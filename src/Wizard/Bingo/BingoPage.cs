@@ -967,6 +967,7 @@ namespace Wizard.Bingo
             }
 
             _fadeDarkBgTweenAlpha.from = 0f;
+            TweenAlpha.Begin(_fadeDarkBgTweenAlpha.gameObject, 0.6f, 1f);
             _fadeDarkBgTweenAlpha.SetOnFinished(() =>
             {
                 // The skip button becomes usable only after the dark background has fully faded
@@ -984,7 +985,6 @@ namespace Wizard.Bingo
                     _inProcessCoroutines.Add(UIManager.GetInstance().StartCoroutine(PlayPurchaseAnimation(result)));
                 }
             });
-            TweenAlpha.Begin(_fadeDarkBgTweenAlpha.gameObject, 0.6f, 1f);
         }
 
         private IEnumerator PlayPurchaseAnimation(BingoDrawTask.BingoDrawTaskData result)
@@ -1049,11 +1049,11 @@ namespace Wizard.Bingo
             // background is still fully opaque.
             NGUITools.DestroyChildren(_bingoBalls.transform);
             _fadeDarkBgTweenAlpha.from = 1f;
+            TweenAlpha.Begin(_fadeDarkBgTweenAlpha.gameObject, 0.6f, 0f);
             _fadeDarkBgTweenAlpha.SetOnFinished(() =>
             {
                 _inProcessCoroutines.Add(UIManager.GetInstance().StartCoroutine(PlayStamp(result, onBingoFinish)));
             });
-            TweenAlpha.Begin(_fadeDarkBgTweenAlpha.gameObject, 0.6f, 0f);
         }
 
         /// <summary>
