@@ -216,4 +216,145 @@ namespace Game.Tests
             Assert.Equal(votes, after.SceneInfo.VotedCardInfos.Select(v => v.CardInfo.CardId));
         }
     }
+    /// <summary>
+    /// The shop and the bingo as the player reaches them from the home screen after the start.
+    /// </summary>
+    [Collection("PlayerPrefs")]
+    public class ShopScreenTests : IDisposable
+    {
+        private readonly GameServer.Server _server = new GameServer.Server { NewUserTutorialStep = GameServer.Server.TUTORIAL_DONE_STEP };
+        private readonly string _oldUrl = Environment.GetEnvironmentVariable(CustomPreference.ENV_APPLICATION_SERVER_URL);
+        private readonly string _oldRoot = Application.DataRoot;
+
+        public ShopScreenTests()
+        {
+            _server.Start(GameServer.Server.FreePort());
+            Environment.SetEnvironmentVariable(CustomPreference.ENV_APPLICATION_SERVER_URL, _server.BaseUrl);
+            Application.DataRoot = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "shop-" + Guid.NewGuid().ToString("N"));
+            PlayerPrefs.Reload();
+            Resources.ResourcesRoot = GameServer.Server.ShippedPath("src/Resources");
+            PlayerLoopRunner.Reset();
+        }
+
+        public void Dispose()
+        {
+            PlayerLoopRunner.Reset();
+            GameMgr.Destroy();
+            PlayerStaticData.UserName = "";
+            Environment.SetEnvironmentVariable(CustomPreference.ENV_APPLICATION_SERVER_URL, _oldUrl);
+            Application.DataRoot = _oldRoot;
+            PlayerPrefs.Reload();
+            Resources.ResourcesRoot = null;
+            _server.Stop();
+        }
+
+        private static void Step(Func<bool> done, string what = "")
+        {
+            Stopwatch watch = Stopwatch.StartNew();
+            while (!done() && watch.ElapsedMilliseconds < 30000)
+            {
+                PlayerLoopRunner.Step();
+            }
+            Assert.True(done(), "timed out " + what);
+        }
+
+        // Waits for the object, lets its panel settle and taps it.
+        private static void Click(string path)
+        {
+            Step(() => GameObject.Find(path) != null, path);
+            PlayerLoopRunner.RunFrames(60);
+            GameObject.Find(path).SendMessage("OnClick");
+        }
+
+        private static void Home()
+        {
+            new GameObject("BootSystem").AddComponent<BootSystem>();
+            Step(() => GameObject.Find("BtnTouchStart") != null);
+            Step(() =>
+            {
+                GameObject.Find("BtnTouchStart").SendMessage("OnClick");
+                return UIManager.GetInstance().NowOpenDialog != null;
+            });
+            while (true)
+            {
+                Step(() => UIManager.GetInstance().IsCurrentScene(UIManager.ViewScene.MyPage) || UIManager.GetInstance().NowOpenDialog != null);
+                DialogBase dialog = UIManager.GetInstance().NowOpenDialog;
+                if (dialog == null)
+                {
+                    break;
+                }
+                string title = dialog.transform.Find("_titleLabel").GetComponent<UILabel>().text;
+                if (title == "Title_0001")
+                {
+                    dialog.InputAreaObjs.GetComponent<UIInput>().value = "Taro";
+                }
+                dialog.transform.Find(title == "Account_0082" ? "button2" : "button1").gameObject.SendMessage("OnClick");
+                Step(() => dialog == null || !dialog.IsOpen());
+            }
+            Step(() => MyPageMenu.Instance != null && MyPageMenu.Instance.IsSetupComplete, "home");
+        }
+
+        /// <summary>
+        /// From the Shop page the card pack screen shows the pack's rupy price with the rupies the
+        /// load gave; the purchase (count, confirmation) opens a pack whose cards reach the
+        /// collection on the server and in the client, and the screen comes back to its packs.
+        /// </summary>
+        [Fact]
+        public void CardPackBoughtWithRupiesFromTheShopPage_OpensIntoTheCollection()
+        {
+            Home();
+            UIManager ui = UIManager.GetInstance();
+            ui._Footer._underButtons[5].SendMessage("OnClick");
+            Click("_cardButton");
+            Click("_buyCardPackButton");
+            // The pack's rupy price shows (its cost label's text) once the pack list is laid out.
+            Step(() => ui.IsCurrentScene(UIManager.ViewScene.Gacha) && GameObject.Find("_layoutPurchaseRupyButton/_buyCostLabel")?.GetComponent<UILabel>().text == "Shop_0059", "pack screen");
+            GameServer.Server.User user = _server.GetUser(Certification.ViewerId);
+            int rupies = user.Goods[(GameServer.Server.GOODS_RUPY, 0)];
+            Assert.Equal(rupies, PlayerStaticData.UserRupyCount);
+
+            Click("_layoutPurchaseRupyButton/_purchaseButton");
+            Click("_prefabDialogSelectBuyNumber(Clone)/_buttonPurchase");
+            Step(() => ui.NowOpenDialog != null && ui.NowOpenDialog.transform.Find("_insideRoot/_prefabDialogPurchaseConfirm(Clone)") != null, "confirmation");
+            PlayerLoopRunner.RunFrames(60);
+            ui.NowOpenDialog.transform.Find("button1").gameObject.SendMessage("OnClick");
+            Step(() => GameObject.Find("_cardRoot/Card" + (GameServer.Server.CARDS_PER_PACK - 1)) != null, "opened pack");
+            Click("_cardPackManager/_finishButton");
+            Step(() => !((GachaUI)ui.GetUiBaseOfCurrentScene()).IsDuringPackOpen && GameObject.Find("_cardPackTopPanel") != null, "packs again");
+
+            var drawn = Data.PackOpen.data.pack_list.Select(c => c.card_id).ToList();
+            Assert.Equal(GameServer.Server.CARDS_PER_PACK, drawn.Count);
+            Assert.Equal(rupies - GameServer.Server.PACK_COST, user.Goods[(GameServer.Server.GOODS_RUPY, 0)]);
+            Assert.Equal(rupies - GameServer.Server.PACK_COST, PlayerStaticData.UserRupyCount);
+            foreach (int cardId in drawn.Distinct())
+            {
+                Assert.Equal(drawn.Count(id => id == cardId), user.Goods[(GameServer.Server.GOODS_CARD, cardId)]);
+                Assert.Equal(drawn.Count(id => id == cardId), GameMgr.GetIns().GetDataMgr().GetPossessionCardNum(cardId));
+            }
+        }
+
+        /// <summary>
+        /// The home's bingo banner opens the bingo page; a draw with one ticket fades the page
+        /// dark, plays the draw and stamps the drawn square on the sheet, then gives the touch back.
+        /// </summary>
+        [Fact]
+        public void BingoDrawFromTheHomeBanner_StampsTheDrawnSquare()
+        {
+            Home();
+            Click("_bannerPrefab/_uiWrapContent/1");
+            Step(() => UIManager.GetInstance().IsCurrentScene(UIManager.ViewScene.Bingo) && GameObject.Find("_bingoTicketAreaLayout/_haveItemLabel")?.GetComponent<UILabel>().text == GameServer.Server.BINGO_START_TICKETS.ToString(), "bingo page");
+            if (GameObject.Find("_firstTipsPrefab(Clone)/_closeButton") != null)
+            {
+                Click("_firstTipsPrefab(Clone)/_closeButton");
+            }
+            Click("_bingoTicketAreaLayout/_purchaseButton");
+            Click("_prefabDialogSelectBuyNumber(Clone)/_buttonPurchase");
+            Step(() => GameObject.Find("_stampTexutre") != null && GameMgr.GetIns().GetInputMgr().isBackKeyEnable, "stamp");
+
+            GameServer.Server.User user = _server.GetUser(Certification.ViewerId);
+            Assert.Equal(GameServer.Server.BINGO_START_TICKETS - GameServer.Server.BINGO_DRAW_COST, user.BingoTickets);
+            Assert.Single(user.BingoOpened);
+            Assert.Single(UnityEngine.Object.FindObjectsOfType<BingoSheetBlock>().Where(b => b.transform.Find("_stampTexutre") != null && b.transform.Find("_stampTexutre").gameObject.activeInHierarchy));
+        }
+    }
 }
