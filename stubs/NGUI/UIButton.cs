@@ -180,7 +180,8 @@ public class UIButton : UIButtonColor
     {
         base.OnInit();
         mSprite = mWidget as UISprite;
-        if (mSprite != null) mNormalSprite = mSprite.spriteName;
+        // A blank placeholder's button stands for the prefab's sprite button: its sprite name is blank, not missing.
+        mNormalSprite = mSprite != null ? mSprite.spriteName : "";
     }
 
     protected override void OnEnable()

@@ -164,7 +164,7 @@ namespace Player
                     s_quit = true;
                     break;
                 default:
-                    Console.WriteLine("commands: frames N | tree | click PATH | input PATH TEXT | quit");
+                    Console.WriteLine("commands: frames N | tree | click PATH[#N] | input PATH TEXT | quit");
                     break;
             }
         }
@@ -182,15 +182,24 @@ namespace Player
             return string.Join("/", parts);
         }
 
-        // An exact path from a root first, else the first active object whose path ends with the one given.
+        // An exact path from a root first, else the first active object whose path ends with the one given;
+        // PATH#N: the Nth of those in tree order (siblings of one name, as NGUITools.AddChild names its copies).
         static GameObject FindPath(string path)
         {
             path = path.Trim().Trim('/');
+            int h = path.LastIndexOf('#'), nth;
+            if (h > 0 && int.TryParse(path.Substring(h + 1), out nth))
+                return Roots().SelectMany(InTreeOrder).Where(t => PathOf(t).EndsWith("/" + path.Substring(0, h).Trim())).Skip(nth - 1).FirstOrDefault()?.gameObject;
             if (path.Length == 0) return null;
             var all = Object.FindObjectsOfType<Transform>();
             foreach (var t in all) if (PathOf(t) == path) return t.gameObject;
             foreach (var t in all) if (PathOf(t).EndsWith("/" + path)) return t.gameObject;
             return null;
+        }
+
+        static IEnumerable<Transform> InTreeOrder(Transform t)
+        {
+            return t.gameObject.activeInHierarchy ? new[] { t }.Concat(t.Cast<Transform>().SelectMany(InTreeOrder)) : Enumerable.Empty<Transform>();
         }
 
         static void PrintTree()
