@@ -28,6 +28,45 @@ public class PuzzleBattleManager : SingleBattleMgr
 	public PuzzleBattleManager(int randomSeed)
 		: base(randomSeed)
 	{
+		PhaseCreator = new PuzzlePhaseCreator(this);
+	}
+
+	/// <summary>The puzzle has no mulligan: the opening leads to the turn laid out.</summary>
+	private class PuzzlePhaseCreator : Wizard.Battle.Phase.SingleBattlePhaseCreator
+	{
+		public PuzzlePhaseCreator(BattleManagerBase battleMgr) : base(battleMgr) { }
+
+		public override Wizard.Battle.Phase.IPhase CreateOpeningPhase()
+		{
+			CreateBattleLogManager();
+			return CreateMainPhase();
+		}
+	}
+
+	/// <summary>
+	/// The battle scene sets the battle up from the program's data: the board is the puzzle
+	/// chosen (DataMgr.PuzzleQuestId), its cards from the battle's card master.
+	/// </summary>
+	public override void SetupBattle(CardBasePrm.ClanType playerClan, IEnumerable<CardBasePrm> playerDeck,
+		CardBasePrm.ClanType enemyClan, IEnumerable<CardBasePrm> enemyDeck, bool isFirst)
+	{
+		if (PuzzleQuestData == null)
+		{
+			int id = GameMgr.GetIns().GetDataMgr().PuzzleQuestId;
+			SetupPuzzle(Wizard.Data.Master.PuzzleQuestDataList.First(p => p.Id == id), null);
+			return;
+		}
+		base.SetupBattle(playerClan, playerDeck, enemyClan, enemyDeck, isFirst);
+	}
+
+	/// <summary>Leaving the puzzle's battle ends the puzzle: the next battle is made as its kind asks.</summary>
+	public override void DisposeBattleGameObj()
+	{
+		base.DisposeBattleGameObj();
+		if (GameMgr.GetIns() != null)
+		{
+			GameMgr.GetIns().IsPuzzleQuest = false;
+		}
 	}
 
 	/// <summary>
@@ -93,7 +132,7 @@ public class PuzzleBattleManager : SingleBattleMgr
 
 	private List<CardBasePrm> Cards(IEnumerable<int> ids)
 	{
-		return ids.Select(id => _cardMaster[id]).ToList();
+		return ids.Select(id => _cardMaster != null ? _cardMaster[id] : Wizard.CardMaster.GetInstanceForBattle().GetCardParameterFromId(id) as CardBasePrm).ToList();
 	}
 
 	private void PutInPlay(BattlePlayerBase player, IEnumerable<int> ids)

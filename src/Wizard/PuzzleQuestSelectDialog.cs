@@ -28,6 +28,9 @@ namespace Wizard
 
         private const float ROW_HEIGHT = 100f;
 
+        //! A row's button per difficulty, normal first.
+        private static readonly string[] DIFFICULTY_BUTTONS = { "_normalButton", "_hardButton" };
+
         public List<PuzzleQuestData> Puzzles { get; private set; } = new List<PuzzleQuestData>();
 
         /// <summary>
@@ -99,11 +102,10 @@ namespace Wizard
                 {
                     label.text = puzzle.Title;
                 }
-                UIButton[] buttons = row.GetComponentsInChildren<UIButton>(true);
-                for (int b = 0; b < buttons.Length; b++)
+                for (int b = 0; b < DIFFICULTY_BUTTONS.Length; b++)
                 {
                     int difficulty = DIFFICULTY_NORMAL + b;
-                    buttons[b].onClick.Add(new EventDelegate(() => onSelect(puzzle, difficulty)));
+                    row.transform.Find(DIFFICULTY_BUTTONS[b]).GetComponent<UIButton>().onClick.Add(new EventDelegate(() => onSelect(puzzle, difficulty)));
                 }
             }
         }

@@ -15,6 +15,9 @@ namespace Wizard
             dataMgr.PracticePuzzleGroupId = groupId;
             dataMgr.PuzzleQuestId = data.Id;
             dataMgr.m_BattleType = battleType;
+            // The battle scene sets up a puzzle battle (GameMgr makes it for a puzzle) from the puzzle's deck.
+            GameMgr.GetIns().IsPuzzleQuest = true;
+            dataMgr.SetCurrentDeckData(data.PlayerDeck);
             Difficulty = difficulty;
         }
 
