@@ -1,4 +1,4 @@
-// Stand-in for the game's server, modes part: the two-pick draft APIs (arena_two_pick/*, a run per user kept in memory, its battles' results; the rooms' two-pick drafts apart), practice puzzles (the shipped puzzle master, start/finish), ranking seasons (none held), quest stages and the boss rush (quest/*, bossrush/*: a run per user).
+// Stand-in for the game's server, modes part: the two-pick draft APIs (arena_two_pick/*, a run per user kept in memory, its battles' results; the rooms' two-pick drafts apart), practice puzzles (the shipped puzzle master, start/finish), ranking seasons (none held), the quests open (quest/info), quest stages and the boss rush (quest/*, bossrush/*: a run per user).
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -363,6 +363,12 @@ namespace GameServer
 			//! The quest stage whose battle quest/start began last (0: none).
 			public int QuestStageStarted;
 		}
+
+		//! The default decks a quest also offers: the complete (40-card) ones.
+		public static JsonArray QuestDefaultDecks()
+		{
+			return new JsonArray(DefaultDecks().Where(d => ((JsonArray)d["card_id_array"]).Count == 40).Select(d => d.DeepClone()).ToArray());
+		}
 	}
 
 	/// <summary>
@@ -377,6 +383,7 @@ namespace GameServer
 	{
 		public const int BOSS_COUNT = 3;
 		public const int START_LIFE = 20;
+		public const int QUEST_STAGE_ID = 3;
 		private static readonly string[] Clans = { "FOREST", "ROYAL", "WITCH", "DRAGON", "NECRO", "VAMPIRE", "BISHOP", "NEMESIS" };
 
 		public class BossRushRun
@@ -395,9 +402,20 @@ namespace GameServer
 
 		public static void Register(Dictionary<string, Func<Server.Call, JsonNode>> handlers)
 		{
+			// The quest open now: a stage against the second class master's leader, its AI the quest AI setting 1; and the boss rush.
+			handlers["quest/info"] = c => new JsonObject
+			{
+				["quest_list"] = new JsonArray(new JsonObject
+				{
+					["battle_data"] = new JsonObject { ["quest_stage_id"] = QUEST_STAGE_ID, ["chara_id"] = int.Parse(Bosses[1][0]), ["class_id"] = Array.IndexOf(Clans, Bosses[1][2]) + 1, ["ai_id"] = 1 },
+					["name"] = Bosses[1][1], ["difficulty"] = "1", ["quest_num"] = 3, ["clear_num"] = 0,
+				}),
+				["boss_rush_info"] = new JsonObject { ["is_unlocked"] = true, ["is_first_challenge"] = c.User.BossRush == null, ["is_deck_registered"] = c.User.BossRush != null },
+			};
 			handlers["quest/get_deck_list"] = c => new JsonObject
 			{
 				["deck_list"] = new JsonArray(c.User.Decks.OrderBy(d => d.Key).Select(d => (JsonNode)d.Value.DeepClone()).ToArray()),
+				["default_deck_list"] = Server.QuestDefaultDecks(),
 				["maintenance_card_list"] = new JsonArray(), ["bonus_deck_format"] = new JsonArray(), ["bonus_class_id"] = new JsonArray(),
 			};
 			handlers["quest/start"] = c =>
