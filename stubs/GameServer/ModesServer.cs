@@ -452,12 +452,12 @@ namespace GameServer
 			};
 		}
 
-		/// <summary>register_deck {deck_no_list "[n]", deck_format}: a new run with that kept deck.</summary>
+		/// <summary>register_deck {deck_no_list "[n]", deck_format}: a new run with that deck (kept or default).</summary>
 		private static JsonNode RegisterDeck(Server.Call c)
 		{
 			JsonArray numbers = JsonNode.Parse(c.Body["deck_no_list"]?.ToString() ?? "[]") as JsonArray;
 			JsonObject deck;
-			if (numbers == null || numbers.Count != 1 || !c.User.Decks.TryGetValue((int)numbers[0], out deck))
+			if (numbers == null || numbers.Count != 1 || (deck = Server.DeckOf(c.User, (int)numbers[0])) == null)
 			{
 				c.ResultCode = Server.RESULT_BAD_REQUEST;
 				return null;

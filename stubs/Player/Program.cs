@@ -186,11 +186,13 @@ namespace Player
         static GameObject FindPath(string path)
         {
             path = path.Trim().Trim('/');
+            // PATH#N: the N-th object (from 1) whose path ends so, as the tree lists them.
+            int hash = path.LastIndexOf('#'), nth = 1;
+            if (hash > 0 && int.TryParse(path.Substring(hash + 1), out nth)) path = path.Substring(0, hash); else nth = 1;
             if (path.Length == 0) return null;
             var all = Object.FindObjectsOfType<Transform>();
-            foreach (var t in all) if (PathOf(t) == path) return t.gameObject;
-            foreach (var t in all) if (PathOf(t).EndsWith("/" + path)) return t.gameObject;
-            return null;
+            foreach (var t in all) if (nth == 1 && PathOf(t) == path) return t.gameObject;
+            return all.Where(t => PathOf(t).EndsWith("/" + path)).Skip(nth - 1).FirstOrDefault()?.gameObject;
         }
 
         static void PrintTree()
