@@ -320,7 +320,7 @@ namespace Game.Tests
 			var decks = new QuestDeckListTask();
 			decks.SetParameter(3);
 			Assert.Equal(1, Send(decks));
-			DeckData deck = decks.DeckGroupListData.DeckGroupList.SelectMany(g => g.DeckDataList).Single();
+			DeckData deck = decks.DeckGroupListData.DeckGroupList.SelectMany(g => g.DeckDataList).Single(d => d.DeckAttributeType == DeckAttributeType.CustomDeck);
 			Assert.Equal("Mine", deck.GetDeckName());
 
 			new QuestLastUsedDeckSaveDataManager().SaveDeck(3, deck);
@@ -379,6 +379,183 @@ namespace Game.Tests
 			{
 				_server.Realtime.Stop();
 			}
+		}
+	}
+
+	/// <summary>
+	/// The modes as the player reaches them from the home screen, clicking the screens' own buttons
+	/// (the server stand-in on loopback, the program booted by BootSystem).
+	/// </summary>
+	[Collection("PlayerPrefs")]
+	public class ModesScreenTests : IDisposable
+	{
+		private readonly GameServer.Server _server = new GameServer.Server { NewUserTutorialStep = GameServer.Server.TUTORIAL_DONE_STEP };
+		private readonly string _oldUrl = Environment.GetEnvironmentVariable(Cute.CustomPreference.ENV_APPLICATION_SERVER_URL);
+		private readonly string _oldRoot = UnityEngine.Application.DataRoot;
+
+		public ModesScreenTests()
+		{
+			_server.Start(GameServer.Server.FreePort());
+			Environment.SetEnvironmentVariable(Cute.CustomPreference.ENV_APPLICATION_SERVER_URL, _server.BaseUrl);
+			UnityEngine.Application.DataRoot = Path.Combine(Path.GetTempPath(), "modes-" + Guid.NewGuid().ToString("N"));
+			UnityEngine.PlayerPrefs.Reload();
+			string dir = AppContext.BaseDirectory;
+			while (dir != null && !Directory.Exists(Path.Combine(dir, "src", "Resources")))
+			{
+				dir = Path.GetDirectoryName(dir);
+			}
+			UnityEngine.Resources.ResourcesRoot = Path.Combine(dir, "src", "Resources");
+			UnityEngine.PlayerLoopRunner.Reset();
+		}
+
+		public void Dispose()
+		{
+			BattleManagerBase.GetIns()?.DisposeBattleGameObj();
+			UnityEngine.PlayerLoopRunner.Reset();
+			GameMgr.Destroy();
+			PlayerStaticData.UserName = "";
+			Environment.SetEnvironmentVariable(Cute.CustomPreference.ENV_APPLICATION_SERVER_URL, _oldUrl);
+			UnityEngine.Application.DataRoot = _oldRoot;
+			UnityEngine.PlayerPrefs.Reload();
+			UnityEngine.Resources.ResourcesRoot = null;
+			_server.Stop();
+		}
+
+		private static void Step(Func<bool> done)
+		{
+			var watch = System.Diagnostics.Stopwatch.StartNew();
+			while (!done() && watch.ElapsedMilliseconds < 30000)
+			{
+				UnityEngine.PlayerLoopRunner.Step();
+			}
+			Assert.True(done(), "timed out in " + UIManager.GetInstance()?.GetCurrentScene());
+		}
+
+		private static void Click(string path)
+		{
+			UnityEngine.GameObject.Find(path).SendMessage("OnClick");
+			UnityEngine.PlayerLoopRunner.Step();
+		}
+
+		/// <summary>Boots to the home screen as the player's start script does, and opens the Solo Play page.</summary>
+		private static void SoloPlayPage()
+		{
+			new UnityEngine.GameObject("CommonBackGround").AddComponent<CommonBackGround>();
+			new UnityEngine.GameObject("BootSystem").AddComponent<Cute.BootSystem>();
+			Step(() => UnityEngine.GameObject.Find("BtnTouchStart") != null);
+			Step(() =>
+			{
+				Click("BtnTouchStart");
+				return UIManager.GetInstance().NowOpenDialog != null;
+			});
+			while (!UIManager.GetInstance().IsCurrentScene(UIManager.ViewScene.MyPage) || UIManager.GetInstance().NowOpenDialog != null)
+			{
+				Step(() => UIManager.GetInstance().IsCurrentScene(UIManager.ViewScene.MyPage) || UIManager.GetInstance().NowOpenDialog != null);
+				DialogBase dialog = UIManager.GetInstance().NowOpenDialog;
+				if (dialog == null)
+				{
+					break;
+				}
+				string title = dialog.transform.Find("_titleLabel").GetComponent<UILabel>().text;
+				if (title == "Title_0001")
+				{
+					dialog.InputAreaObjs.GetComponent<UIInput>().value = "Taro";
+				}
+				dialog.transform.Find(title == "Account_0082" ? "button2" : "button1").gameObject.SendMessage("OnClick");
+				Step(() => dialog == null || !dialog.IsOpen());
+			}
+			Step(() => MyPageMenu.Instance != null && MyPageMenu.Instance.IsSetupComplete);
+			UIManager.GetInstance()._Footer._underButtons[MyPageMenu.STORY_INDEX].SendMessage("OnClick");
+			Step(() => MyPageMenu.Instance.currentIndex == MyPageMenu.STORY_INDEX && UnityEngine.GameObject.Find("_questButton") != null);
+			// The page's cards come in before its buttons take a tap.
+			UnityEngine.PlayerLoopRunner.RunFrames(300);
+		}
+
+		/// <summary>
+		/// Practice, puzzle: the puzzle list's decide opens the group's puzzles, a puzzle's normal
+		/// button starts its battle on the puzzle's board (no mulligan); ending the turn with the
+		/// enemy leader standing is judged a failure and the result screen comes.
+		/// </summary>
+		[Fact]
+		public void PracticePuzzle_StartsFromTheSoloPageOnItsBoardAndIsJudged()
+		{
+			SoloPlayPage();
+			Click("_practiceButton");
+			Click("_practiceBattlePazzle");
+			Step(() => UIManager.GetInstance().IsCurrentScene(UIManager.ViewScene.PracticePuzzle) && UnityEngine.GameObject.Find("_plateOriginal000/_button") != null);
+			Click("_plateOriginal000/_button");
+			Click("_decideButton");
+			Step(() => UnityEngine.GameObject.Find("_rowPrefab/_normalButton") != null);
+			Click("_rowPrefab/_normalButton");
+
+			Step(() => BattleManagerBase.GetIns() is PuzzleBattleManager mgr && mgr.SBattleLoad != null && mgr.SBattleLoad.IsBattleSceneStarted
+				&& mgr.GetCurrentPhase() is Wizard.Battle.Phase.MainPhase);
+			var puzzle = (PuzzleBattleManager)BattleManagerBase.GetIns();
+			Assert.Equal(1, puzzle.PuzzleQuestData.Id);
+			Assert.Equal(5, puzzle.BattlePlayer.Pp);
+			Assert.Equal(5, puzzle.BattleEnemy.Class.Life);
+			Assert.True(puzzle.BattlePlayer.IsSelfTurn);
+
+			Step(() =>
+			{
+				if (puzzle.VfxMgr.IsEnd)
+				{
+					puzzle.BattlePlayer.PlayerBattleView.TurnEndButtonUI.GetTurnEndButton().SendMessage("OnClick");
+				}
+				return puzzle.IsBattleEnd;
+			});
+			Assert.Equal(BattleManagerBase.BATTLE_RESULT_TYPE.LOSE, puzzle.BattleResult);
+			Step(() => UnityEngine.Object.FindObjectsOfType<BattleResultUIController>(true).Single().IsResultOn);
+		}
+
+		/// <summary>
+		/// Quest: the Solo page's quest button opens the quest selection; the quest opponent is
+		/// tapped and decided, a complete deck confirmed, and the stage's battle opens against the
+		/// stage's opponent.
+		/// </summary>
+		[Fact]
+		public void Quest_OpensFromTheSoloPageAndStartsTheStageBattle()
+		{
+			SoloPlayPage();
+			Click("_questButton");
+			Step(() => UIManager.GetInstance().IsCurrentScene(UIManager.ViewScene.QuestSelectionPage) && UnityEngine.GameObject.Find("_bossRushButtonPrefab1/_button") != null);
+			Click("_questButtonPrefab0/_button");
+			Click("_decideButton");
+			ConfirmStarterDeck();
+			Step(() => UIManager.GetInstance().IsCurrentScene(UIManager.ViewScene.Battle) && BattleManagerBase.GetIns()?.SBattleLoad != null && BattleManagerBase.GetIns().SBattleLoad.isLoadEnd);
+			Assert.Equal(GameServer.QuestApis.QUEST_STAGE_ID, _server.GetUser(Cute.Certification.ViewerId).QuestStageStarted);
+			Assert.Equal(Wizard.Battle.Card.CardBasePrm.ClanType.ROYAL, BattleManagerBase.GetIns().BattleEnemy.Class.Clan);
+		}
+
+		/// <summary>
+		/// Boss rush: the quest selection's boss rush button and decide take a complete deck to
+		/// register and open the lobby, where an ability is picked and the battle button starts the
+		/// first boss's battle.
+		/// </summary>
+		[Fact]
+		public void BossRush_OpensItsLobbyFromTheQuestSelectionAndStartsTheBossBattle()
+		{
+			SoloPlayPage();
+			Click("_questButton");
+			Step(() => UIManager.GetInstance().IsCurrentScene(UIManager.ViewScene.QuestSelectionPage) && UnityEngine.GameObject.Find("_bossRushButtonPrefab1/_button") != null);
+			Click("_bossRushButtonPrefab1/_button");
+			Click("_decideButton");
+			ConfirmStarterDeck();
+			Step(() => UIManager.GetInstance().IsCurrentScene(UIManager.ViewScene.BossRushLobby) && UnityEngine.GameObject.Find("_abilityObjectsGrid/_abilityObjectOriginal/_selectButton") != null);
+			Assert.NotNull(_server.GetUser(Cute.Certification.ViewerId).BossRush);
+			Click("_abilityObjectsGrid/_abilityObjectOriginal/_selectButton");
+			Step(() => _server.GetUser(Cute.Certification.ViewerId).BossRush.Abilities.Count == 1);
+			Click("_battleButton");
+			Step(() => _server.GetUser(Cute.Certification.ViewerId).BossRush.InBattle && UIManager.GetInstance().IsCurrentScene(UIManager.ViewScene.Battle));
+		}
+
+		/// <summary>In the open deck selection, the first complete deck (starter_forest) is chosen and confirmed.</summary>
+		private static void ConfirmStarterDeck()
+		{
+			Step(() => UnityEngine.Object.FindObjectsOfType<DeckUI>().Any(d => d.Deck != null && d.Deck.IsUsable()));
+			UnityEngine.Object.FindObjectsOfType<DeckUI>().First(d => d.Deck != null && d.Deck.IsUsable()).gameObject.SendMessage("OnClick");
+			Step(() => UIManager.GetInstance().NowOpenDialog != null && UIManager.GetInstance().NowOpenDialog.transform.Find("_titleLabel").GetComponent<UILabel>().text == "Dia_DeckSelect_001_Title");
+			UIManager.GetInstance().NowOpenDialog.transform.Find("button1").gameObject.SendMessage("OnClick");
 		}
 	}
 }
