@@ -192,8 +192,9 @@ namespace Player
                 return Roots().SelectMany(InTreeOrder).Where(t => PathOf(t).EndsWith("/" + path.Substring(0, h).Trim())).Skip(nth - 1).FirstOrDefault()?.gameObject;
             if (path.Length == 0) return null;
             var all = Object.FindObjectsOfType<Transform>();
-            foreach (var t in all) if (nth == 1 && PathOf(t) == path) return t.gameObject;
-            return all.Where(t => PathOf(t).EndsWith("/" + path)).Skip(nth - 1).FirstOrDefault()?.gameObject;
+            foreach (var t in all) if (PathOf(t) == path) return t.gameObject;
+            foreach (var t in all) if (PathOf(t).EndsWith("/" + path)) return t.gameObject;
+            return null;
         }
 
         static IEnumerable<Transform> InTreeOrder(Transform t)
