@@ -199,8 +199,8 @@ namespace UnityEngine
                 bool isPrefab = f.Name.IndexOf("prefab", StringComparison.OrdinalIgnoreCase) >= 0;
                 var child = isPrefab ? CreateAsset(f.Name) : new GameObject(f.Name);
                 if (!isPrefab) child.m_transform.SetParent(c.m_gameObject.m_transform, false);
-                // A plain object a prefab points at (a part to clone, a root) answers for what it carried.
-                child.m_blank = isPrefab || isGo || c.m_gameObject.m_blank;
+                // A plain object (or its transform) a prefab points at (a part to clone, a root) answers for what it carried.
+                child.m_blank = isPrefab || isGo || ft == typeof(Transform) || c.m_gameObject.m_blank;
                 made.Add(child);
                 if (isGo) f.SetValue(c, child);
                 else { var made1 = child.AddComponentInternal(ft, true); f.SetValue(c, made1); made1?.OnFilled(c, f.Name); }
