@@ -444,7 +444,6 @@ public partial class DialogBase : MonoBehaviour
 		_isClosing = true;
 		_scene = DialogScene.CLOSE;
 		OnCloseStart.Call();
-		gameObject.SetActive(false);
 		OnClose.Call();
 		Destroy(gameObject);
 	}

@@ -1,0 +1,84 @@
+using System;
+using System.Diagnostics;
+using System.Linq;
+using Cute;
+using UnityEngine;
+using Wizard;
+using Xunit;
+
+namespace Game.Tests
+{
+    /// <summary>
+    /// Shared parts in the player loop after a login against the server stand-in: a dialog's
+    /// button callback on the dialog it closes, settings and account, sound.
+    /// </summary>
+    [Collection("PlayerPrefs")]
+    public class GapsTests : IDisposable
+    {
+        private readonly GameServer.Server _server = new GameServer.Server();
+        private readonly string _oldUrl = Environment.GetEnvironmentVariable(CustomPreference.ENV_APPLICATION_SERVER_URL);
+
+        public GapsTests()
+        {
+            _server.Start(GameServer.Server.FreePort());
+            Environment.SetEnvironmentVariable(CustomPreference.ENV_APPLICATION_SERVER_URL, _server.BaseUrl);
+            PlayerLoopRunner.Reset();
+            PlayerPrefs.DeleteAll();
+            string dir = AppContext.BaseDirectory;
+            while (!System.IO.Directory.Exists(System.IO.Path.Combine(dir, "src", "Resources")))
+            {
+                dir = System.IO.Path.GetDirectoryName(dir);
+            }
+            Resources.ResourcesRoot = System.IO.Path.Combine(dir, "src", "Resources");
+            Certification.InitializeFileds();
+            BootSystem boot = new GameObject("BootSystem").AddComponent<BootSystem>();
+            RunFramesUntil(() => boot.IsBootFinished);
+            NetworkManager manager = Toolbox.NetworkManager;
+            manager.Certification();
+            manager.StartCoroutine(manager._certification.Login());
+            RunFramesUntil(() => manager._certification.IsLoginDone);
+        }
+
+        public void Dispose()
+        {
+            PlayerLoopRunner.Reset();
+            Resources.ResourcesRoot = null;
+            Environment.SetEnvironmentVariable(CustomPreference.ENV_APPLICATION_SERVER_URL, _oldUrl);
+            _server.Stop();
+        }
+
+        private static void RunFramesUntil(Func<bool> done)
+        {
+            Stopwatch watch = Stopwatch.StartNew();
+            while (!done() && watch.ElapsedMilliseconds < 10000)
+            {
+                PlayerLoopRunner.Step();
+                System.Threading.Thread.Sleep(1);
+            }
+            Assert.True(done(), "timed out");
+        }
+
+        private static GameObject Child(Component root, string name)
+        {
+            return root.GetComponentsInChildren<Transform>(true).Select(t => t.gameObject).FirstOrDefault(g => g.name == name);
+        }
+
+        [Fact]
+        public void GuildCreateDialog_ItsButtonSendsTheRequest_FromTheDialogItCloses()
+        {
+            UIManager ui = UIManager.GetInstance();
+            ui.ChangeViewScene(UIManager.ViewScene.Guild);
+            GameObject create = null;
+            RunFramesUntil(() => ui.IsCurrentScene(UIManager.ViewScene.Guild) && (create = Child(ui.GetUiBaseOfCurrentScene(), "_btnCreateGuild")) != null && create.activeInHierarchy);
+            create.SendMessage("OnClick");
+            DialogBase dialog = ui.NowOpenDialog;
+            GuildSettingDialog setting = dialog.GetComponentInChildren<GuildSettingDialog>();
+            Child(setting, "_labelGuildName").GetComponent<UILabel>().text = "Knights";
+            setting.ValidateGuildNameLength();
+            dialog.transform.Find("button1").gameObject.SendMessage("OnClick");
+            // The request goes from the dialog's own content while it closes (it stays shown until its destroy at the frame's end).
+            RunFramesUntil(() => _server.GuildOf(Certification.ViewerId) != null && dialog == null);
+            Assert.Equal("Knights", _server.GuildOf(Certification.ViewerId).Name);
+        }
+    }
+}
