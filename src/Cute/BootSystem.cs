@@ -42,6 +42,7 @@ namespace Cute
 			AddAudioSources(audio.transform.Find("_seParent"), 8);
 			AddAudioSources(audio.transform.Find("_voiceParent"), 4);
 			CreateManager<MovieManager>("MovieManager");
+			CreateManager<VideoHostingManager>("VideoHostingManager");
 			CreateManager(NETWORK_MANAGER_TYPE, "NetworkManager");
 			CreateManager<BootNetwork>("BootNetwork");
 			CreateManager<TaskManager>("TaskManager");

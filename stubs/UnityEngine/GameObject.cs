@@ -188,11 +188,11 @@ namespace UnityEngine
                 if (!isGo && ft.IsAbstract && typeof(Component).IsAssignableFrom(ft)) ft = NamedKind(ft, f.Name);
                 if (!isGo && (ft == null || !typeof(Component).IsAssignableFrom(ft) || ft.IsAbstract)) continue;
                 if (!ReferenceEquals(f.GetValue(c), null)) continue;
-                // A prefab's reference to a component of its own (not the engine's) that a parent object carries points at it.
-                var up = !isGo && ft.Assembly != typeof(Object).Assembly && c.m_gameObject.m_transform.m_parent != null
+                // A prefab's reference to a component of its own (not the engine's, nor its own kind of an outside widget) that a parent object carries points at it.
+                var up = !isGo && OwnPart(ft) && c.m_gameObject.m_transform.m_parent != null
                     ? c.m_gameObject.m_transform.m_parent.gameObject.GetComponentInParent(ft, true) : null;
                 // ... and one that the prefab already carries elsewhere (not made for a field of this same holder) is that one.
-                if (up == null && !isGo && ft.Assembly != typeof(Object).Assembly && s_fillRoot != null)
+                if (up == null && !isGo && OwnPart(ft) && s_fillRoot != null)
                     up = s_fillRoot.SelfAndDescendants(true).Where(g => !made.Contains(g)).Select(g => g.FindComponent(ft)).FirstOrDefault(x => x != null && x != c);
                 if (up != null) { f.SetValue(c, up); continue; }
                 // A field named as a prefab holds a prefab asset: not live, cloned by Instantiate.
@@ -205,6 +205,12 @@ namespace UnityEngine
                 if (isGo) f.SetValue(c, child);
                 else { var made1 = child.AddComponentInternal(ft, true); f.SetValue(c, made1); made1?.OnFilled(c, f.Name); }
             }
+        }
+
+        static bool OwnPart(Type t)
+        {
+            var b = t; while (b != null && b.Assembly != typeof(Object).Assembly) b = b.BaseType;
+            return t.Assembly != typeof(Object).Assembly && b == typeof(MonoBehaviour);
         }
 
         // An abstract field holds the one kind whose name begins with the field's first word (_nullStagingPrefab: NullBackgroundStaging).
