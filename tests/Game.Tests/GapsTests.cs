@@ -80,5 +80,35 @@ namespace Game.Tests
             RunFramesUntil(() => _server.GuildOf(Certification.ViewerId) != null && dialog == null);
             Assert.Equal("Knights", _server.GuildOf(Certification.ViewerId).Name);
         }
+        [Fact]
+        public void TitleBgm_PlaysThroughSoundMgrOnTheAudioManagersBgmSource()
+        {
+            SoundMgr sound = GameMgr.GetIns().GetSoundMgr();
+            RunFramesUntil(() => sound.IsPlayBGM(Bgm.BGM_TYPE.TITLE));
+            Assert.True(Toolbox.AudioManager.IsPlayBgm(0) || Toolbox.AudioManager.IsPlayBgm(1));
+        }
+
+        [Fact]
+        public void TransferCode_IsIssuedFromTheOtherMenusDataButtonThroughItsDialogs()
+        {
+            // The other menu's data button (it first asks the video hosting manager whether a video is being made).
+            var other = new GameObject("MyPageOtherBtns").AddComponent<MyPageOtherButtons>();
+            Child(other, "_btnData").SendMessage("OnClick");
+            UIManager ui = UIManager.GetInstance();
+            ui.NowOpenDialog.transform.Find("button1").gameObject.SendMessage("OnClick");
+            AccountBase account = ui.NowOpenDialog.InsideObject.GetComponent<AccountBase>();
+            account.ButtonGetCode.buttons[0].SendMessage("OnClick");
+            ui.NowOpenDialog.transform.Find("button1").gameObject.SendMessage("OnClick");
+            DialogBase setting = ui.NowOpenDialog;
+            var password = setting.InsideObject.GetComponent<AccountBase>()._passwordSetting;
+            Assert.NotSame(password._firstInput, password._secondInput);
+            PlayerLoopRunner.Step();
+            password._firstInput.value = "Pass1234";
+            password._secondInput.value = "Pass1234";
+            password._acceptToggle.SetValue(true);
+            setting.transform.Find("button1").gameObject.SendMessage("OnClick");
+            RunFramesUntil(() => GameStartCheckTask.IsSetTransitionPassword);
+            Assert.NotNull(_server.GetUser(Certification.ViewerId).TransitionPassword);
+        }
     }
 }
