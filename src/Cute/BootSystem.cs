@@ -22,6 +22,21 @@ namespace Cute
 		{
 			DontDestroyOnLoad(gameObject);
 			Toolbox.BootSystem = this;
+			UnityEngine.SceneManagement.SceneManager.sceneLoaded -= OnSceneLoaded;
+			UnityEngine.SceneManagement.SceneManager.sceneLoaded += OnSceneLoaded;
+		}
+
+		//! The blank scene that SceneManager.ChangeScene loads goes on to the scene asked for; the title scene holds the title controller.
+		private static void OnSceneLoaded(UnityEngine.SceneManagement.Scene scene, UnityEngine.SceneManagement.LoadSceneMode mode)
+		{
+			if (scene.name == "_Blank")
+			{
+				UnityEngine.SceneManagement.SceneManager.LoadScene(Toolbox.SceneManager.SceneChangeParameter.NextScene.ToString());
+			}
+			else if (scene.name == SceneType.Title.ToString())
+			{
+				new GameObject("TitleController").AddComponent<TitleController>();
+			}
 		}
 
 		IEnumerator Start()

@@ -1,5 +1,6 @@
 // Stand-in for NGUI's UIButtonColor, UIButton and UIToggle: a button keeps its enabled state, colours and sprites and runs its onClick delegates when NGUI's OnClick message reaches it; a toggle keeps its value and runs onChange.
 using System.Collections.Generic;
+using System.Linq;
 using UnityEngine;
 
 public class UIButtonColor : MonoBehaviour
@@ -125,6 +126,9 @@ public class UIButton : UIButtonColor
     internal override void OnFilled(Component holder, string field)
     {
         var m = holder.GetType().GetMethod("On" + field.TrimStart('_'), System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.IgnoreCase, null, System.Type.EmptyTypes, null);
+        // ... else the one such method whose name begins so (_btnContact: OnBtnContactSupport()).
+        var ms = m != null ? null : holder.GetType().GetMethods(System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.Instance).Where(x => x.GetParameters().Length == 0 && x.Name.StartsWith("On" + field.TrimStart('_'), System.StringComparison.OrdinalIgnoreCase)).ToArray();
+        if (ms != null && ms.Length == 1) m = ms[0];
         if (m != null && holder is MonoBehaviour mb) onClick.Add(new EventDelegate(mb, m.Name));
     }
 
