@@ -64,6 +64,10 @@ namespace Cute
 			_certification.Load();
 		}
 
+		/// <summary>
+		/// Waits for the exchange, which runs on this manager: it ends, closes its loading and calls
+		/// back even when the object that started it is gone (a dialog closed by its own button).
+		/// </summary>
 		public IEnumerator Connect(NetworkTask netWorkTask,
 			Action<NetworkTask.ResultCode> onSuccess = null,
 			Action<NetworkTask.ResultCode> onFailure = null,
@@ -76,6 +80,14 @@ namespace Cute
 			bool isEnableTimerIcon = false,
 			bool suppressRetry = false,
 			bool isCheckMaintenance = false)
+		{
+			yield return StartCoroutine(Exchange(netWorkTask, onSuccess, onFailure, onGameServerError, isBlockInput, isSkipMessageUpdateReadTime,
+				isDispErrorDialog, isUseCache, showProgressDialog, isEnableTimerIcon, suppressRetry, isCheckMaintenance));
+		}
+
+		private IEnumerator Exchange(NetworkTask netWorkTask, Action<NetworkTask.ResultCode> onSuccess, Action<NetworkTask.ResultCode> onFailure,
+			Action<int> onGameServerError, bool isBlockInput, bool isSkipMessageUpdateReadTime, bool isDispErrorDialog, bool isUseCache,
+			bool showProgressDialog, bool isEnableTimerIcon, bool suppressRetry, bool isCheckMaintenance)
 		{
 			netWorkTask.CallbackOnSuccess = onSuccess;
 			netWorkTask.CallbackOnFailure = onFailure;

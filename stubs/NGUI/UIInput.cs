@@ -1,4 +1,4 @@
-// Stand-in for NGUI's UIInput: keeps the typed value (limited to characterLimit), shows it on its label, runs onChange when it changes and onSubmit on Submit; selection runs the select/deselect events.
+// Stand-in for NGUI's UIInput: keeps the typed value (limited to characterLimit), shows it on its label (for a field _inputX the holder's _labelX), runs onChange when it changes and onSubmit on Submit; selection runs the select/deselect events.
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -216,5 +216,12 @@ public class UIInput : MonoBehaviour
     protected virtual void OnDisable()
     {
         if (isSelected) OnDeselectEvent();
+    }
+
+    // An input made for a field _inputX shows its text on the holder's label _labelX, as its prefab wired it.
+    internal override void OnFilled(Component holder, string field)
+    {
+        var f = field.StartsWith("_input") ? holder.GetType().GetField("_label" + field.Substring(6), System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic) : null;
+        if (f != null && f.GetValue(holder) is UILabel l) label = l;
     }
 }

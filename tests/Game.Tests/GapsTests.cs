@@ -64,7 +64,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void GuildCreateDialog_ItsButtonSendsTheRequest_FromTheDialogItCloses()
+        public void GuildCreateDialog_ItsButtonMakesTheGuild_FromTheDialogItCloses()
         {
             UIManager ui = UIManager.GetInstance();
             ui.ChangeViewScene(UIManager.ViewScene.Guild);
@@ -73,11 +73,13 @@ namespace Game.Tests
             create.SendMessage("OnClick");
             DialogBase dialog = ui.NowOpenDialog;
             GuildSettingDialog setting = dialog.GetComponentInChildren<GuildSettingDialog>();
-            Child(setting, "_labelGuildName").GetComponent<UILabel>().text = "Knights";
-            setting.ValidateGuildNameLength();
+            PlayerLoopRunner.Step();
+            Child(setting, "_inputGuildName").GetComponent<UIInputWizard>().value = "Knights";
             dialog.transform.Find("button1").gameObject.SendMessage("OnClick");
-            // The request goes from the dialog's own content while it closes (it stays shown until its destroy at the frame's end).
-            RunFramesUntil(() => _server.GuildOf(Certification.ViewerId) != null && dialog == null);
+            // The request goes from the dialog's own content as it closes; its answer refreshes the screen.
+            var guild = (GuildManager)ui.GetUiBaseOfCurrentScene();
+            RunFramesUntil(() => guild.GuildInfo?.DetailInfo?.MemberNum == 1 && !create.activeInHierarchy && !ui.isOpenLoading());
+            Assert.True(dialog == null);
             Assert.Equal("Knights", _server.GuildOf(Certification.ViewerId).Name);
         }
         [Fact]
