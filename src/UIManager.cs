@@ -340,6 +340,13 @@ public partial class UIManager : MonoBehaviour
 		return _views.TryGetValue(_currentScene, out view) ? view : null;
 	}
 
+	// The current screen moves within itself every frame (UIBase.onMove).
+	private void Update()
+	{
+		UIBase view = GetUiBaseOfCurrentScene();
+		if (view != null && view.gameObject.activeInHierarchy) view.onMove();
+	}
+
 	public UIBase GetView(ViewScene scene)
 	{
 		UIBase view;
