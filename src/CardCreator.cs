@@ -14,6 +14,8 @@ public class CardCreator
 		obj.transform.localScale = Vector3.one;
 		CardListTemplate template = obj.AddComponent<CardListTemplate>();
 		template.SetId(cardId);
+		// The card prefab carries its card id for the card detail a tap opens.
+		obj.AddComponent<CharIdx>().SetCardId(cardId);
 		var data = new UIBase_CardManager.CardObjData(obj, cardId, cardMasterId);
 		template._nameLabel.text = data.Names ?? string.Empty;
 		template._costLabel.text = data.Cost ?? string.Empty;

@@ -9,6 +9,8 @@ namespace GameServer
 	public partial class Server
 	{
 		public const int START_RUPY = 1000;
+		//! Red ether a card costs to create and gives when destroyed: the bronze values, as the client reads every shipped card (the master ships no rarity); a new user can create two.
+		public const int CREATE_RED_ETHER = 50, DESTROY_RED_ETHER = 10, START_RED_ETHER = 2 * CREATE_RED_ETHER;
 		public const int CLASS_LEVEL_MAX = 50;
 		public const string TIME_FORMAT = "yyyy-MM-dd HH:mm:ss";
 

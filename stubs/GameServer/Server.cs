@@ -356,6 +356,7 @@ namespace GameServer
 			}
 			users[u.ViewerId] = u;
 			u.Goods[(GOODS_RUPY, 0)] = START_RUPY;
+			u.Goods[(GOODS_RED_ETHER, 0)] = START_RED_ETHER;
 			GivePresent(u, GOODS_RUPY, 0, START_RUPY, "Welcome");
 			c.User = u;
 			c.Headers["udid"] = u.Udid;
@@ -510,7 +511,7 @@ namespace GameServer
 
 		/// <summary>
 		/// card_id_number_array is a JSON object text {card id: count}; the answer lists the new
-		/// counts of the cards named.
+		/// counts of the cards named and of the red ether that creating takes and destroying gives.
 		/// </summary>
 		private JsonObject ChangeCards(Call c, int sign)
 		{
@@ -534,7 +535,9 @@ namespace GameServer
 				have = Math.Max(0, have + sign * number);
 				c.User.Goods[(GOODS_CARD, cardId)] = have;
 				list.Add(Goods(GOODS_CARD, cardId, have));
+				c.User.Goods[(GOODS_RED_ETHER, 0)] = Math.Max(0, Have(c.User, GOODS_RED_ETHER) + number * (sign > 0 ? -CREATE_RED_ETHER : DESTROY_RED_ETHER));
 			}
+			list.Add(Goods(GOODS_RED_ETHER, 0, Have(c.User, GOODS_RED_ETHER)));
 			return new JsonObject { ["reward_list"] = list };
 		}
 

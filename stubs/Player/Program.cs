@@ -135,6 +135,16 @@ namespace Player
                         Console.WriteLine("clicked " + PathOf(go.transform));
                         break;
                     }
+                case "press":
+                    {
+                        // A touch held and let go, as NGUI sends it (OnPress true, then false), for the listeners of presses.
+                        var go = FindPath(rest);
+                        if (go == null) { Console.WriteLine("not found: " + rest); break; }
+                        go.SendMessage("OnPress", true, SendMessageOptions.DontRequireReceiver);
+                        go.SendMessage("OnPress", false, SendMessageOptions.DontRequireReceiver);
+                        Console.WriteLine("pressed " + PathOf(go.transform));
+                        break;
+                    }
                 case "input":
                     {
                         // The path has no spaces: the text is everything after it.
@@ -164,7 +174,7 @@ namespace Player
                     s_quit = true;
                     break;
                 default:
-                    Console.WriteLine("commands: frames N | tree | click PATH | input PATH TEXT | quit");
+                    Console.WriteLine("commands: frames N | tree | click PATH | press PATH | input PATH TEXT | quit");
                     break;
             }
         }

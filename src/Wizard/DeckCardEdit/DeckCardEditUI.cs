@@ -17,6 +17,8 @@ namespace Wizard.DeckCardEdit
         [SerializeField] private UILabel _deckNameLabel;
         [SerializeField] private UILabel _cardNumLabel;
         [SerializeField] private UIButton _saveButton;
+        [SerializeField] private SubClassSelectDialog _prefabClassSelectDialog;
+        [SerializeField] private Transform _parentPagingObj;
 
         private CardBundleController _bundle;
         private string _deckName;
@@ -89,9 +91,7 @@ namespace Wizard.DeckCardEdit
             }
             IFormatBehavior behavior = FormatBehaviorManager.Create(_editDeck.Format, _editConventionDeckList);
             _bundle = new CardBundleController(_editDeck, behavior);
-            DeckName = string.IsNullOrEmpty(_editDeck.GetDeckName())
-                ? DeckUtil.CreateDefaultDeckName(new ClassSet((CardBasePrm.ClanType)_editDeck.GetDeckClassID(), (CardBasePrm.ClanType)_editDeck.GetDeckSubClassID()), behavior.UseSubClass, new List<string>(), _editDeck.Format, null)
-                : _editDeck.GetDeckName();
+            DeckName = string.IsNullOrEmpty(_editDeck.GetDeckName()) ? CreateDefaultDeckName() : _editDeck.GetDeckName();
             UpdateCardNum();
             if (_saveButton != null)
             {
@@ -99,6 +99,46 @@ namespace Wizard.DeckCardEdit
                 _saveButton.onClick.Add(new EventDelegate(OnPushSave));
             }
             UIManager.GetInstance().OnReadyViewScene();
+            // A new deck takes its class first (the class picker leaves out none); then the cards held of its class and the neutral ones are shown, a click adding a copy.
+            if (_editDeck.GetDeckClassID() == (int)CardBasePrm.ClanType.ALL && _bundle.TotalCardNum == 0)
+            {
+                SubClassSelectDialog.Create(_editDeck, _prefabClassSelectDialog, new List<int>(), OnSelectClass);
+            }
+            else
+            {
+                ShowCards();
+            }
+        }
+
+        private void OnSelectClass(int classId)
+        {
+            _editDeck.SetDeckClassID(classId);
+            DeckName = CreateDefaultDeckName();
+            ShowCards();
+        }
+
+        private string CreateDefaultDeckName()
+        {
+            return DeckUtil.CreateDefaultDeckName(new ClassSet((CardBasePrm.ClanType)_editDeck.GetDeckClassID(), (CardBasePrm.ClanType)_editDeck.GetDeckSubClassID()), _bundle.FormatBehavior.UseSubClass, new List<string>(), _editDeck.Format, null);
+        }
+
+        private void ShowCards()
+        {
+            foreach (Transform old in _parentPagingObj)
+            {
+                Destroy(old.gameObject);
+            }
+            var creator = new CardCreator();
+            CardMaster master = CardMaster.GetInstance(_bundle.FormatBehavior.CardMasterId);
+            var held = new UIBase_CardManager.FilterParameter { Own = 1 };
+            foreach (int id in UIManager.GetInstance().getUIBase_CardManager().SelectAllCardIDInConditionMask(held, _bundle.FormatBehavior, null, true, false))
+            {
+                CardBasePrm.ClanType clan = master.GetCardParameterFromId(id).Clan;
+                if (clan == CardBasePrm.ClanType.ALL || (int)clan == _editDeck.GetDeckClassID())
+                {
+                    UIEventListener.Get(creator.Create(id, _parentPagingObj, _bundle.FormatBehavior.CardMasterId)).onClick = g => AddCard(id);
+                }
+            }
         }
 
         public int AddCard(int cardId)
