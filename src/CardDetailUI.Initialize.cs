@@ -7,4 +7,10 @@ public partial class CardDetailUI
 	{
 		Initialize(DetailLayer, CardMaster.CardMasterId.Default);
 	}
+
+	//! The red ether held, as its craft panel shows it and the count-up after a craft or destruct runs on it.
+	public UILabel RedEtherHaveValueLabel
+	{
+		get { return _redEtherHaveValueLabel; }
+	}
 }

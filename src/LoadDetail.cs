@@ -76,6 +76,10 @@ public class LoadDetail : HeaderData
 		if (data.TryGetValue("user_crystal_count", out item))
 		{
 			_userCrystalCount.SetUserCrystalCount(item);
+			// The held counts that the screens read start from the load's.
+			PlayerStaticData.SetHaveUserGoods(UserGoods.Type.Crystal, 0, _userCrystalCount.total_crystal);
+			PlayerStaticData.SetHaveUserGoods(UserGoods.Type.Rupy, 0, _userCrystalCount.rupy);
+			PlayerStaticData.SetHaveUserGoods(UserGoods.Type.RedEther, 0, _userCrystalCount.red_ether);
 		}
 		_userCrystalCount.ParseSpecialCrystal(response);
 		if (data.TryGetValue("user_info", out item))

@@ -31,6 +31,12 @@ namespace Wizard
         {
             _onCraft = onCraft;
             _onDestruct = onDestruct;
+            // The held red ether is the card detail's own label (one label in the prefab).
+            CardDetailUI owner = GetComponentInParent<CardDetailUI>(true);
+            if (owner != null)
+            {
+                _haveRedEtherLabel = owner.RedEtherHaveValueLabel;
+            }
             if (_craftButton != null)
             {
                 UIEventListener.Get(_craftButton.gameObject).onClick = OnClickCraft;

@@ -93,7 +93,7 @@ namespace Wizard
             _onClick = onClick;
             _onDoubleClick = onDoubleClick;
             UIEventListener listener = UIEventListener.Get(gameObject);
-            listener.onClick = (GameObject go) => OnClick();
+            listener.onClick = (GameObject go) => OnClickFrame();
             listener.onDoubleClick = (GameObject go) => { if (_isSelectable && _onDoubleClick != null) _onDoubleClick(this); };
         }
 
@@ -180,7 +180,8 @@ namespace Wizard
             SetLabel(_appealLabelLeft, text);
         }
 
-        private void OnClick()
+        // Not named OnClick: NGUI's click message reaches the frame's UIEventListener, which calls this once.
+        private void OnClickFrame()
         {
             if (!_isSelectable || ViewType == eViewType.Empty)
             {
