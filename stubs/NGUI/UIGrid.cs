@@ -14,6 +14,12 @@ public class UIGrid : MonoBehaviour
     public Sorting sorting = Sorting.None;
     public UIWidget.Pivot pivot = UIWidget.Pivot.TopLeft;
     public int maxPerLine = 0;
+
+    // A grid a blank placeholder's prefab carried held a set number a line, as many as a blank holder's places.
+    internal override void OnFilled(Component holder, string field)
+    {
+        if (maxPerLine == 0 && gameObject.m_blank) maxPerLine = GameObject.BlankArrayLength;
+    }
     public float cellWidth = 200f;
     public float cellHeight = 200f;
     public bool animateSmoothly = false;

@@ -86,7 +86,7 @@ namespace UnityEngine
         // The object whose prefab is being filled (the one first given a component, or a prefab asset).
         [ThreadStatic] static GameObject s_fillRoot;
         const int MaxFillDepth = 6;
-        const int BlankArrayLength = 6;
+        internal const int BlankArrayLength = 6;
 
         public T AddComponent<T>() where T : Component { return (T)AddComponent(typeof(T)); }
         public Component AddComponent(Type componentType)

@@ -230,6 +230,27 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void LoginBonusOfTheNextDay_LaysItsRewardsOutInBalancedRows()
+        {
+            // The next day's first load brings the login bonus (seven days of rewards, the second one today's).
+            GameServer.Server.User user = _server.GetUser(Certification.ViewerId);
+            user.TutorialStep = GameServer.Server.TUTORIAL_DONE_STEP;
+            user.LastBonusDay = DateTime.UtcNow.Date.AddDays(-1);
+            user.BonusCount = 1;
+            var load = new LoadTask();
+            load.SetParameter();
+            Send(load);
+            Assert.True(Wizard.Data.Load.data.IsExistLoginBonusData());
+
+            UIManager ui = UIManager.GetInstance();
+            ui.ChangeViewScene(UIManager.ViewScene.LoginBonus);
+            Wizard.UI.LoginBonus.Item[] items = null;
+            RunFramesUntil(() => (items = ui.GetUiBaseOfCurrentScene()?.GetComponentsInChildren<Wizard.UI.LoginBonus.Item>().Where(i => i.GetComponentInParent<UIGrid>() != null).ToArray()) != null && items.Length == 7);
+            // The row template holds six a line (a blank placeholder's places): seven rewards go in two balanced rows.
+            Assert.Equal(new[] { 4, 3 }, items.GroupBy(i => i.transform.parent).Select(g => g.Count()).ToArray());
+        }
+
+        [Fact]
         public void CardList_OpensFromUIManager_OnTheCardsHeld()
         {
             UIManager ui = UIManager.GetInstance();
