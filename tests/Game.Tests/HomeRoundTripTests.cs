@@ -189,11 +189,23 @@ namespace Game.Tests
             RunFramesUntil(() => ui.IsCurrentScene(UIManager.ViewScene.DeckCardEdit));
             var edit = (Wizard.DeckCardEdit.DeckCardEditUI)ui.GetUiBaseOfCurrentScene();
             int deckNo = edit.Bundle.Deck.GetDeckID();
+            // The new deck takes its class in the class picker (the second button: Royal), then shows the neutral cards held.
+            RunFramesUntil(() => ui.NowOpenDialog != null && ui.NowOpenDialog.GetComponentsInChildren<ClassSelectionButton>().Length == 8);
+            DialogBase picker = ui.NowOpenDialog;
+            picker.GetComponentsInChildren<ClassSelectionButton>()[1].gameObject.SendMessage("OnClick");
+            picker.button1.gameObject.SendMessage("OnClick");
+            Assert.Equal((int)Wizard.Battle.Card.CardBasePrm.ClanType.ROYAL, edit.Bundle.Deck.GetDeckClassID());
+            Assert.Equal("Royal", edit.DeckName);
+            CardListTemplate[] shown = edit.GetComponentsInChildren<CardListTemplate>();
+            Assert.Equal(new[] { CARD_ID, OTHER_CARD_ID }, shown.Select(c => c.Id).OrderBy(id => id).ToArray());
+            // A click adds a copy; a third copy is not owned.
+            for (int i = 0; i < 3; i++)
+            {
+                shown.First(c => c.Id == CARD_ID).gameObject.SendMessage("OnClick");
+            }
+            shown.First(c => c.Id == OTHER_CARD_ID).gameObject.SendMessage("OnClick");
+            Assert.Equal(3, edit.Bundle.TotalCardNum);
             edit.DeckName = "Forest";
-            Assert.Equal(1, edit.AddCard(CARD_ID));
-            Assert.Equal(2, edit.AddCard(CARD_ID));
-            Assert.Equal(-1, edit.AddCard(CARD_ID)); // a third copy is not owned
-            Assert.Equal(1, edit.AddCard(OTHER_CARD_ID));
 
             edit.OnPushSave();
             RunFramesUntil(() => ui.IsCurrentScene(UIManager.ViewScene.DeckList) && ((DeckListUI)ui.GetUiBaseOfCurrentScene()).DeckGroupListData != null);
@@ -253,11 +265,34 @@ namespace Game.Tests
         [Fact]
         public void CardList_OpensFromUIManager_OnTheCardsHeld()
         {
+            // The red ether to create a card, as the load gives it.
+            _server.GetUser(Certification.ViewerId).Goods[(GameServer.Server.GOODS_RED_ETHER, 0)] = 50;
+            var load = new LoadTask();
+            load.SetParameter();
+            Send(load);
             UIManager ui = UIManager.GetInstance();
             ui.ChangeViewScene(UIManager.ViewScene.CardAllList);
             RunFramesUntil(() => ui.IsCurrentScene(UIManager.ViewScene.CardAllList) && ui.GetUiBaseOfCurrentScene().GetComponentsInChildren<CardListTemplate>().Length > 0);
             CardListTemplate[] shown = ui.GetUiBaseOfCurrentScene().GetComponentsInChildren<CardListTemplate>();
             Assert.Equal(new[] { CARD_ID, OTHER_CARD_ID }, shown.Select(c => c.Id).OrderBy(id => id).ToArray());
+
+            // A tap opens the card's detail; its destruct button (confirmed) gives the card's red ether,
+            // its craft button takes it, and the held red ether label counts to the new balance.
+            shown.First(c => c.Id == OTHER_CARD_ID).gameObject.SendMessage("OnClick");
+            CardDetailUI detail = ui.GetUiBaseOfCurrentScene().GetComponentInChildren<CardDetailUI>();
+            UILabel have = detail.RedEtherHaveValueLabel;
+            RunFramesUntil(() => have.text == PlayerStaticData.UserRedEtherCount.ToString());
+            int ether = PlayerStaticData.UserRedEtherCount;
+            Action<string> push = button =>
+            {
+                detail.transform.Find("_craftPanel/" + button).gameObject.SendMessage("OnClick");
+                ui.NowOpenDialog.button1.gameObject.SendMessage("OnClick");
+            };
+            push("_destructButton");
+            RunFramesUntil(() => PlayerStaticData.GetHaveUserGoods(UserGoods.Type.Card, OTHER_CARD_ID) == 0 && have.text == (ether + 10).ToString());
+            PlayerLoopRunner.RunFrames(30);
+            push("_craftButton");
+            RunFramesUntil(() => PlayerStaticData.GetHaveUserGoods(UserGoods.Type.Card, OTHER_CARD_ID) == 1 && have.text == (ether + 10 - 50).ToString());
         }
     }
 }
