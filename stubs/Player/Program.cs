@@ -186,11 +186,20 @@ namespace Player
         static GameObject FindPath(string path)
         {
             path = path.Trim().Trim('/');
+            // PATH#N: the Nth (from 1) of the objects whose path ends with PATH, as `tree` lists them.
+            int k = path.LastIndexOf('#');
+            if (k > 0 && int.TryParse(path.Substring(k + 1), out int nth))
+                return Roots().SelectMany(InTree).Where(t => ("/" + PathOf(t)).EndsWith("/" + path.Substring(0, k))).Skip(nth - 1).FirstOrDefault()?.gameObject;
             if (path.Length == 0) return null;
             var all = Object.FindObjectsOfType<Transform>();
             foreach (var t in all) if (PathOf(t) == path) return t.gameObject;
             foreach (var t in all) if (PathOf(t).EndsWith("/" + path)) return t.gameObject;
             return null;
+        }
+
+        static IEnumerable<Transform> InTree(Transform t)
+        {
+            return t.gameObject.activeInHierarchy ? new[] { t }.Concat(t.Cast<Transform>().SelectMany(InTree)) : Enumerable.Empty<Transform>();
         }
 
         static void PrintTree()
