@@ -68,6 +68,9 @@ public partial class OperateMgr
             _pendingIsChoiceBrave = isChoiceBrave;
             return NullVfx.GetInstance();
         }
+        // A card the player's touch set on the field (onCard) is played by the touch's play step (PlayCardProcessor).
+        if (onCard)
+            return NullVfx.GetInstance();
         return Operate(card, isPlayer, card.IsInplay && !card.IsClass, null, isChoiceBrave);
     }
 

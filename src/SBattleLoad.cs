@@ -226,6 +226,11 @@ public class SBattleLoad : MonoBehaviour
 		}
 		var battleMgr = BattleManagerBase.GetIns();
 		battleMgr.Update(Time.deltaTime);
+		// プレイヤーのタッチ (手札のカードを掴んで場へ) もフレームごとに進める
+		if (!battleMgr.IsBattleEnd && battleMgr.TouchControl != null)
+		{
+			battleMgr.VfxMgr.RegisterSequentialVfx(battleMgr.TouchControl.Update(Time.deltaTime, m_BattleCamera.Camera));
+		}
 		// 決着がついて結果のフェーズに入ったら、リザルト画面を勝敗で始める
 		if (battleMgr.IsBattleEnd && battleMgr.GetCurrentPhase() is Wizard.Battle.Phase.IResultPhase && !m_BattleResultUI.IsResultOn)
 		{

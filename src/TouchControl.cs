@@ -94,7 +94,7 @@ public partial class TouchControl
     public VfxBase Update(float dt, Camera camera)
     {
         if (_touchProcessor == null)
-            return NullVfx.GetInstance();
+            return StartHandCardTouch(camera);
         var vfxs = new List<VfxBase> { _touchProcessor.Update(dt, camera) };
         if (!_touchProcessor.CheckIsEnd() && !IsForceEnd)
             return VfxChain.Of(vfxs);
@@ -108,6 +108,17 @@ public partial class TouchControl
         else
             _hitCard = null;
         return VfxChain.Of(vfxs);
+    }
+
+    /// <summary>The pointer went down on one of the player's hand cards in the player's turn: the card is held (SelectCardProcessor).</summary>
+    private VfxBase StartHandCardTouch(Camera camera)
+    {
+        var inputMgr = GameMgr.GetIns() != null ? GameMgr.GetIns().GetInputMgr() : null;
+        if (inputMgr == null || !inputMgr.IsDown() || !BattlePlayer.IsSelfTurn)
+            return NullVfx.GetInstance();
+        var hit = FindTouchPositionObject(BattlePlayer.HandCardList.Select(c => c.BattleCardView.GameObject), camera);
+        var card = BattlePlayer.HandCardList.FirstOrDefault(c => c.BattleCardView.GameObject == hit);
+        return card == null ? NullVfx.GetInstance() : StartTouchProcessor(new SelectCardProcessor(_battleMgr, card, inputMgr, true), card);
     }
 
     /// <summary>
