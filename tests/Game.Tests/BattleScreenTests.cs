@@ -15,6 +15,7 @@ namespace Game.Tests
 
         public void Dispose()
         {
+            Input.SetMouseButton(0, false);
             BattleManagerBase.GetIns()?.DisposeBattleGameObj();
             PlayerLoopRunner.Reset();
             GameMgr.Destroy();
@@ -99,6 +100,51 @@ namespace Game.Tests
             Assert.True(PlayerLoopRunner.RunUntil(() => battleLoad.m_BattleResultUI.IsResultOn, 20000));
             Assert.True(mgr.IsBattleEnd);
             Assert.True(battleLoad.m_BattleResultUI.gameObject.activeSelf);
+        }
+
+        /// <summary>
+        /// The player's own turn on the battle screen: the pointer goes down on a playable hand card
+        /// (the card under it is held), moves up and lets go; in the player loop the touch plays the
+        /// card, its view leaves the hand for the board and the effects end.
+        /// </summary>
+        [Fact]
+        public void ThePlayersTouchDragsAHandCardToTheBoard()
+        {
+            var mgr = BootAndSetUpSoloBattle();
+            mgr.SetAutoPlay(false);
+            // The common effects (the card-move effect) load as the set-up scene loads them.
+            GameMgr.GetIns().Init();
+            var battleLoad = new GameObject("BattleLoad").AddComponent<SBattleLoad>();
+            Assert.True(PlayerLoopRunner.RunUntil(() => battleLoad.isLoadEnd, 10));
+            battleLoad.StartBattleScene();
+            BattleCardBase card = null;
+            while (card == null)
+            {
+                Assert.True(PlayerLoopRunner.RunUntil(() => mgr.BattlePlayer.IsSelfTurn && mgr.VfxMgr.IsEnd, 3000));
+                card = mgr.BattlePlayer.HandCardList.FirstOrDefault(c => c.IsUnit && mgr.BattlePlayer.CanPlay(c));
+                if (card == null)
+                {
+                    mgr.BattlePlayer.PlayerBattleView.TurnEndButtonUI.GetTurnEndButton().SendMessage("OnClick");
+                    Assert.True(PlayerLoopRunner.RunUntil(() => !mgr.BattlePlayer.IsSelfTurn, 100));
+                }
+            }
+
+            // The battle camera looks at the card.
+            var camera = mgr.Camera.Camera;
+            camera.transform.position = card.BattleCardView.Transform.position - 10f * Vector3.forward;
+            var point = camera.WorldToScreenPoint(card.BattleCardView.Transform.position);
+            Input.mousePosition = point;
+            Input.SetMouseButton(0, true);
+            PlayerLoopRunner.RunFrames(3);
+            Assert.Same(card, mgr.TouchControl._hitCard);
+            Input.mousePosition = point + 250f * Vector3.up;
+            PlayerLoopRunner.RunFrames(5);
+            Assert.True(card.IsOnMove);
+            Input.SetMouseButton(0, false);
+            Assert.True(PlayerLoopRunner.RunUntil(() => card.IsInplay && mgr.VfxMgr.IsEnd && !mgr.TouchControl.HasTouchProcessor, 300));
+            Assert.Same(mgr.BattlePlayer.BattleView.SetDeck.transform, card.BattleCardView.Transform.parent);
+            Assert.DoesNotContain(card, mgr.BattlePlayer.HandCardList);
+            Assert.Equal(1, mgr.BattlePlayer.InPlayCards.Count(c => c == card));
         }
 
         private static string MasterDir()
