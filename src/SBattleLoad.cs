@@ -137,6 +137,15 @@ public class SBattleLoad : MonoBehaviour
 		ScenePart<UIButton>(subUI, "MulliganDecideButton").onClick.Add(new EventDelegate(buttons.OnPressMulliganSubmit));
 		m_BattleResultUI = NGUITools.AddChild(m_BtlUIContainer, GameMgr.GetIns().GetPrefabMgr().Get(ResultPrefabPath(GameMgr.GetIns().GetDataMgr()))).GetComponent<BattleResultUIController>();
 		battleMgr.BattleResultControl = m_BattleResultUI;
+		// ランクマッチとクエストの部分はそれぞれのリザルトのプレハブだけが持つ
+		if (!GameMgr.GetIns().GetDataMgr().IsQuestBattleType() && m_BattleResultUI.QuestBattleResultObject != null)
+		{
+			DestroyImmediate(m_BattleResultUI.QuestBattleResultObject.gameObject);
+		}
+		if (GameMgr.GetIns().GetDataMgr().m_BattleType != DataMgr.BattleType.RankBattle && m_BattleResultUI.RankMatchBattleResultObject != null)
+		{
+			DestroyImmediate(m_BattleResultUI.RankMatchBattleResultObject.gameObject);
+		}
 		isLoadEnd = true;
 		if (isStartOnLoad)
 		{

@@ -6,9 +6,9 @@ namespace Wizard
 	public partial class AchievedInfo
 	{
 		/// <summary>
-		/// The lottery entry an answer applied, if any.
+		/// The lottery entry an answer applied (an empty one when none was).
 		/// </summary>
-		public LotteryApplyData _lotteryData;
+		public LotteryApplyData _lotteryData = LotteryApplyData.EmptyData();
 
 		partial void ReadLottery(JsonData data)
 		{

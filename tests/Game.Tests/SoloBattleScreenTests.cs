@@ -147,8 +147,14 @@ namespace Game.Tests
             Assert.True(mgr.BattlePlayer.Class.Life <= 0);
 
             var result = UnityEngine.Object.FindObjectsOfType<BattleResultUIController>(true).Single();
+            bool finished = false;
+            result.OnResultFinish += () => finished = true;
             Step(() => result.IsResultOn);
             Step(() => result.transform.Find("ButtonGrid").gameObject.activeInHierarchy);
+            // The practice result's animation plays to its end with the losing title.
+            Step(() => finished);
+            Assert.True(result.TitleLose.gameObject.activeSelf);
+            Assert.False(result.TitleWin.gameObject.activeSelf);
             Assert.True(result.gameObject.activeInHierarchy);
             Assert.True(UIManager.GetInstance().IsCurrentScene(UIManager.ViewScene.Battle));
         }
