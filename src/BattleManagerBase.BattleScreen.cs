@@ -41,8 +41,9 @@ public abstract partial class BattleManagerBase
             var view = side.IsPlayer ? (BattlePlayerViewBase)new BattlePlayerView(BattlePlayer) : new BattleEnemyView(BattleEnemy);
             view.Setup(side.IsPlayer ? playerStatusPanel : enemyStatusPanel, uiContainer, BtlContainer, Battle3DContainer);
             side.BattleView = view;
-            // The leader's view shows its class character, which the leader's view loads.
-            VfxMgr.RegisterSequentialVfx(side.Class.BattleCardView.LoadResource());
+            // The leader's view shows its class character, which the leader's view loads, with its life.
+            var leader = side.Class;
+            VfxMgr.RegisterSequentialVfx(SequentialVfxPlayer.Create(leader.BattleCardView.LoadResource(), InstantVfx.Create(() => leader.BattleCardView.UpdateLife(leader.Life))));
             side.HandCardList.ForEach(c => side.HandControl.AttachCardView(c.BattleCardView));
             view.HandView.AddCardsToView(side.HandCardList.Select(c => c.BattleCardView).ToList(), 0f);
             view.InPlayView.AddCardsToView(side.InPlayCards.Select(c => c.BattleCardView).ToList());
