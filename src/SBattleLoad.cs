@@ -137,6 +137,15 @@ public class SBattleLoad : MonoBehaviour
 		ScenePart<UIButton>(subUI, "MulliganDecideButton").onClick.Add(new EventDelegate(buttons.OnPressMulliganSubmit));
 		m_BattleResultUI = NGUITools.AddChild(m_BtlUIContainer, GameMgr.GetIns().GetPrefabMgr().Get(ResultPrefabPath(GameMgr.GetIns().GetDataMgr()))).GetComponent<BattleResultUIController>();
 		battleMgr.BattleResultControl = m_BattleResultUI;
+		// ランクマッチとクエストの部分はそれぞれのリザルトのプレハブだけが持つ
+		if (!GameMgr.GetIns().GetDataMgr().IsQuestBattleType() && m_BattleResultUI.QuestBattleResultObject != null)
+		{
+			DestroyImmediate(m_BattleResultUI.QuestBattleResultObject.gameObject);
+		}
+		if (GameMgr.GetIns().GetDataMgr().m_BattleType != DataMgr.BattleType.RankBattle && m_BattleResultUI.RankMatchBattleResultObject != null)
+		{
+			DestroyImmediate(m_BattleResultUI.RankMatchBattleResultObject.gameObject);
+		}
 		isLoadEnd = true;
 		if (isStartOnLoad)
 		{
@@ -226,6 +235,11 @@ public class SBattleLoad : MonoBehaviour
 		}
 		var battleMgr = BattleManagerBase.GetIns();
 		battleMgr.Update(Time.deltaTime);
+		// プレイヤーのタッチ (手札のカードを掴んで場へ) もフレームごとに進める
+		if (!battleMgr.IsBattleEnd && battleMgr.TouchControl != null)
+		{
+			battleMgr.VfxMgr.RegisterSequentialVfx(battleMgr.TouchControl.Update(Time.deltaTime, m_BattleCamera.Camera));
+		}
 		// 決着がついて結果のフェーズに入ったら、リザルト画面を勝敗で始める
 		if (battleMgr.IsBattleEnd && battleMgr.GetCurrentPhase() is Wizard.Battle.Phase.IResultPhase && !m_BattleResultUI.IsResultOn)
 		{
