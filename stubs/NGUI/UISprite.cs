@@ -62,7 +62,8 @@ public class UISprite : UIBasicSprite
 
     public UIAtlas atlas
     {
-        get { return mAtlas; }
+        // A sprite a blank placeholder answers for draws from a blank atlas (missing art).
+        get { if (mAtlas == null && gameObject.m_blank) mAtlas = GameObject.CreateAsset("").AddComponent<UIAtlas>(); return mAtlas; }
         set
         {
             if (mAtlas != value)
