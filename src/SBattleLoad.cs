@@ -42,9 +42,6 @@ public class SBattleLoad : MonoBehaviour
 	/// <summary>バトルのUIのうちポップアップを載せる親</summary>
 	public GameObject m_BtlUIContainer;
 
-	/// <summary>カード詳細</summary>
-	public DetailMgr m_DetailMgr;
-
 	/// <summary>対象を指す矢印</summary>
 	public ArrowControl m_ArrowControl;
 
@@ -114,7 +111,6 @@ public class SBattleLoad : MonoBehaviour
 		battleMgr.CutInContainer = m_CutInContainer;
 		battleMgr.BtlContainer = m_BtlContainer;
 		battleMgr.BtlUIContainer = m_BtlUIContainer;
-		battleMgr.DetailMgr = m_DetailMgr;
 		battleMgr.ArrowControl = m_ArrowControl;
 		battleMgr.PSideLogControl = m_PSideLogControl;
 		battleMgr.ESideLogControl = m_ESideLogControl;
@@ -132,6 +128,8 @@ public class SBattleLoad : MonoBehaviour
 		GameMgr.GetIns().GetGameObjMgr().GetUIContainer().SetActive(true);
 		var subUI = GameMgr.GetIns().GetGameObjMgr().AddUIContainerChildPrefab("Prefab/Container/BattleSubUI");
 		battleMgr.BattleUIContainer = subUI.GetComponent<BattleUIContainer>();
+		// カード詳細も子UI にあり、詳細のキーワードはボタン制御が開く
+		battleMgr.DetailMgr = subUI.GetComponent<DetailMgr>();
 		var buttons = battleMgr.BattleUIContainer.ButtonControl;
 		m_TurnEndBtnUI.GetComponent<TurnEndButtonUI>().GetTurnEndButton().GetComponent<UIButton>().onClick.Add(new EventDelegate(buttons.OnPressTurnEnd));
 		ScenePart<UIButton>(subUI, "MulliganDecideButton").onClick.Add(new EventDelegate(buttons.OnPressMulliganSubmit));

@@ -64,6 +64,7 @@ namespace UnityEngine
             {
                 if (type.IsAbstract) return null;
                 var go = GameObject.CreateAsset(name);
+                go.m_blank = true;
                 return go.AddComponent(type);
             }
             if (type == typeof(TextAsset))
