@@ -128,6 +128,8 @@ namespace Game.Tests
             Assert.Equal(Wizard.Battle.Card.CardBasePrm.ClanType.ROYAL, mgr.BattleEnemy.Class.Clan);
             Assert.All(mgr.BattlePlayer.HandCardList, c => Assert.Same(mgr.BattlePlayer.BattleView.HandDeck.transform, c.BattleCardView.Transform.parent));
             Assert.Equal(20, mgr.BattleEnemy.Class.Life);
+            // The card detail sits in the battle sub UI: its keyword presses go to the battle's one button control.
+            Assert.Same(mgr.BattleUIContainer.ButtonControl, Assert.Single(UnityEngine.Object.FindObjectsOfType<BattleButtonControl>(true)));
 
             // The mulligan's decide button keeps the first hand; then the player's turn-end button
             // ends each turn while the AI plays.
