@@ -15,6 +15,7 @@ namespace Wizard
 			[SerializeField] private UILabel _labelMessage;
 			[SerializeField] private UILabel _labelCount;
 			[SerializeField] private TimeLeftUpdate _timeLeft;
+			[SerializeField] private UIButton _receiveButton;
 
 			public MailData Mail { get; private set; }
 
@@ -23,8 +24,10 @@ namespace Wizard
 				get { return _labelMessage.text; }
 			}
 
-			public void SetMail(MailData mail)
+			public void SetMail(MailData mail, MailUI owner)
 			{
+				_receiveButton.onClick.Clear();
+				_receiveButton.onClick.Add(new EventDelegate(() => owner.Receive(new[] { mail.present_id })));
 				Mail = mail;
 				_labelMessage.text = mail.message;
 				_labelCount.text = "x" + mail.reward_count;
@@ -55,6 +58,12 @@ namespace Wizard
 		protected override void onOpen()
 		{
 			base.onOpen();
+			ShowPresents();
+			UIManager.GetInstance().OnReadyViewScene();
+		}
+
+		private void ShowPresents()
+		{
 			foreach (MailItem item in _items)
 			{
 				Destroy(item.gameObject);
@@ -65,12 +74,38 @@ namespace Wizard
 				GameObject obj = NGUITools.AddChild(_grid.gameObject, _mailItemOriginal.gameObject);
 				obj.SetActive(true);
 				MailItem item = obj.GetComponent<MailItem>();
-				item.SetMail(mail);
+				item.SetMail(mail, this);
 				_items.Add(item);
 			}
 			_grid.Reposition();
 			_labelEmpty.gameObject.SetActive(_items.Count == 0);
-			UIManager.GetInstance().OnReadyViewScene();
+		}
+
+		/// <summary>
+		/// Receives the presents named, shows what came, and lists the box again as the server
+		/// has it now.
+		/// </summary>
+		public void Receive(IEnumerable<long> presentIds)
+		{
+			bool isTutorial = Data.Load.data._userTutorial.TutorialStep != 100;
+			MailReadTask task = new MailReadTask();
+			task.SetParameter(presentIds, isTutorial);
+			StartCoroutine(Cute.Toolbox.NetworkManager.Connect(task, code =>
+			{
+				foreach (MailResult result in task.Result.data.mail_result_list)
+				{
+					if (result.IsReceived && MyPageMenu.Instance != null)
+					{
+						MyPageMenu.Instance.OnReadGift();
+					}
+				}
+				UIManager.GetInstance().UpDateRupyNum();
+				UIManager.GetInstance().UpDateCrystalNum();
+				DialogCreator.CreateRewardReceiveDialog(task.Result.data.total_recieve_count_list);
+				MailTopTask top = GameMgr.GetIns().GetMailTopTask();
+				top.SetParameter(isTutorial);
+				StartCoroutine(Cute.Toolbox.NetworkManager.Connect(top, r => ShowPresents()));
+			}));
 		}
 	}
 }

@@ -247,6 +247,7 @@ namespace GameServer
 			HashSet<int> named = new HashSet<int>(NumberList(c.Body, "present_id_list"));
 			JsonArray results = new JsonArray();
 			JsonArray rewards = new JsonArray();
+			JsonArray totals = new JsonArray();
 			foreach (Present p in c.User.Presents.Where(p => p.ReceiveTime == null && (named.Count == 0 || named.Contains((int)p.Id))))
 			{
 				p.ReceiveTime = DateTime.UtcNow;
@@ -254,11 +255,13 @@ namespace GameServer
 				Acquire(c.User, p.Type, p.DetailId, p.Number, p.Message);
 				results.Add(new JsonObject { ["present_id"] = p.Id, ["reward_type"] = p.Type, ["reward_detail_id"] = p.DetailId, ["reward_number"] = p.Number, ["result"] = 0 });
 				rewards.Add(Goods(p.Type, p.DetailId, have));
+				totals.Add(Goods(p.Type, p.DetailId, p.Number));
 			}
 			return new JsonObject
 			{
 				["mail_result_list"] = results,
 				["reward_list"] = rewards,
+				["total_recieve_count_list"] = totals,
 				["is_unreceived_present"] = c.User.Presents.Any(p => p.ReceiveTime == null),
 			};
 		}
