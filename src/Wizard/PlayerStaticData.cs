@@ -114,6 +114,15 @@ namespace Wizard
 			{
 				GameMgr.GetIns().GetDataMgr().SetPossessionCardNum((int)id, number);
 			}
+			// Emblems and degrees held are the ones the profile offers (the master's acquired marks).
+			if (number > 0 && type == UserGoods.Type.Emblem && Data.Master.EmblemMgr.IsContainsInMaster(id))
+			{
+				Data.Master.EmblemMgr.Acquired(id);
+			}
+			if (number > 0 && type == UserGoods.Type.Degree)
+			{
+				Data.Master.DegreeMgr.Acquired((int)id);
+			}
 		}
 
 		public static int GetItemNum(int itemId)
