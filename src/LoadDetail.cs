@@ -89,6 +89,12 @@ public class LoadDetail : HeaderData
 			_userInfo.selected_degree_id = item.GetValueOrDefault("selected_degree_id", 0);
 			_userInfo.country_code = item.GetValueOrDefault("country_code", "");
 			_userInfo.birth_day = item.GetValueOrDefault("birth_day", "");
+			// The player as the server keeps them: name, emblem, degree and country chosen before.
+			PlayerStaticData.UserName = _userInfo.name;
+			PlayerStaticData.UserEmblemID = _userInfo.selected_emblem_id;
+			PlayerStaticData.UserDegreeID = _userInfo.selected_degree_id;
+			PlayerStaticData.UserCountryCode = _userInfo.country_code;
+			PlayerStaticData.UserBirthDay = _userInfo.birth_day;
 		}
 		ParseUserRank(data);
 

@@ -83,6 +83,9 @@ namespace Wizard.UIFriend
 		private GameObject _searchObject;
 
 		[SerializeField]
+		private UIButton _btnSearch;
+
+		[SerializeField]
 		private UILabel _emptyLabel;
 
 		[SerializeField]
@@ -123,6 +126,7 @@ namespace Wizard.UIFriend
 			_fetchedCategories.Clear();
 			if (_categoryMenu != null)
 			{
+				_categoryMenu.ConnectButtons();
 				_categoryMenu.FriendCategoryMenuInit();
 			}
 			UIManager.GetInstance().OnReadyViewScene();
@@ -202,10 +206,46 @@ namespace Wizard.UIFriend
 			{
 				_searchObject.SetActive(ChoiceCategory == CATEGORY.SEARCH);
 			}
+			_btnSearch.gameObject.SetActive(ChoiceCategory == CATEGORY.SEARCH);
 			if (_emptyLabel != null)
 			{
 				_emptyLabel.text = string.Empty;
 			}
+		}
+
+		//! The search form's button: asks for a player ID, finds the player and offers to apply.
+		public void OnBtnSearch()
+		{
+			GameMgr.GetIns().GetSoundMgr().PlaySe(Se.TYPE.SYS_BTN_DECIDE);
+			DialogInputViewerId.Create(Data.SystemText.Get("OtherFriend_0006"), Data.SystemText.Get("OtherFriend_0028"), viewerId =>
+			{
+				FriendUserSearchTask task = new FriendUserSearchTask();
+				task.SetParameter(viewerId);
+				StartCoroutine(Toolbox.NetworkManager.Connect(task, code =>
+				{
+					if (Data.SearchUserInfo.data.user == null)
+					{
+						return;
+					}
+					PlayerData player = new PlayerData();
+					player.Copy(Data.SearchUserInfo.data.user);
+					PlayerDialog(player, null, () => ApplyTo(player), "OtherFriend_0031", "Common_0005", "OtherFriend_0032", "OtherFriend_0019");
+				}));
+			});
+		}
+
+		private void ApplyTo(PlayerData player)
+		{
+			FriendApplySendTask task = new FriendApplySendTask();
+			task.SetParameter(player.ViewerId);
+			StartCoroutine(Toolbox.NetworkManager.Connect(task, code =>
+			{
+				DialogBase dialog = UIManager.GetInstance().CreateDialogClose(false, false);
+				dialog.SetTitleLabel(Data.SystemText.Get("Dia_Friend_012_Title"));
+				dialog.SetButtonLayout(DialogBase.ButtonLayout.OkBtn);
+				dialog.SetText(Data.SystemText.Get("OtherFriend_0049"));
+				SetGetServerData(CATEGORY.APPLY_OUT);
+			}));
 		}
 
 		//! Shows the period of the friend mission, or nothing when none runs.
@@ -312,6 +352,7 @@ namespace Wizard.UIFriend
 			{
 				_searchObject.SetActive(false);
 			}
+			_btnSearch.gameObject.SetActive(false);
 			ClearRows();
 			foreach (PlayerData player in PlayerList)
 			{

@@ -4,7 +4,7 @@ using Cute;
 
 namespace Wizard.UIFriend
 {
-    public class FriendCategoryMenu : MonoBehaviour
+    public partial class FriendCategoryMenu : MonoBehaviour
     {
         [SerializeField]
         private Friend FriendScript;
