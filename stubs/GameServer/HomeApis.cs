@@ -48,7 +48,8 @@ namespace GameServer
 			handlers["rank_battle/get_latest_master_point"] = c => new JsonObject { ["master_point_ranking_period"] = MasterPeriod(), ["master_point"] = 0 };
 			handlers["mypage/get_special_crystal_info"] = c => new JsonObject { ["special_crystal_info"] = new JsonArray() };
 			handlers["check/special_title"] = c => new JsonObject { ["title_image_id"] = "" };
-			handlers["tutorial/update_action"] = TutorialUpdate;
+			// An action report (as the name registration) keeps the step; tutorial/update moves it.
+			handlers["tutorial/update_action"] = c => new JsonObject { ["tutorial_step"] = c.User.TutorialStep };
 			handlers["tutorial/debug_update"] = TutorialUpdate;
 			handlers["user_mypage/update"] = c => { c.User.MyPageSetting["bg_type"] = Int(c.Body, "select_type"); c.User.MyPageSetting["bg_id"] = Str(c.Body, "mypage_id"); return new JsonObject { ["user_mypage_setting"] = c.User.MyPageSetting.DeepClone() }; };
 			// The loading screen shows cards once the user holds some, else story stills.

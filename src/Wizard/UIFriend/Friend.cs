@@ -71,7 +71,7 @@ namespace Wizard.UIFriend
 		private FriendCategoryMenu _categoryMenu;
 
 		[SerializeField]
-		private FriendData _friendDataPrefab;
+		private FriendData _friendDataOriginal;
 
 		[SerializeField]
 		private UIGrid _grid;
@@ -124,6 +124,8 @@ namespace Wizard.UIFriend
 		{
 			base.onOpen();
 			_fetchedCategories.Clear();
+			// The row template (its FriendClass this screen) stays hidden; the rows are its copies.
+			_friendDataOriginal.gameObject.SetActive(false);
 			if (_categoryMenu != null)
 			{
 				_categoryMenu.ConnectButtons();
@@ -357,11 +359,11 @@ namespace Wizard.UIFriend
 			foreach (PlayerData player in PlayerList)
 			{
 				LoadPlayerAssets(player);
-				if (_friendDataPrefab == null)
+				if (_friendDataOriginal == null)
 				{
 					continue;
 				}
-				FriendData row = Instantiate<FriendData>(_friendDataPrefab);
+				FriendData row = Instantiate<FriendData>(_friendDataOriginal);
 				row.transform.parent = _grid != null ? _grid.transform : transform;
 				row.gameObject.SetActive(true);
 				row.SetPlayerData(player, _loadList);
