@@ -1,0 +1,139 @@
+using System;
+using System.Diagnostics;
+using System.Linq;
+using Cute;
+using UnityEngine;
+using Wizard;
+using Xunit;
+
+namespace Game.Tests
+{
+	/// <summary>
+	/// Rewards and the profile and friend screens in the player loop: the program boots, logs in
+	/// against the server stand-in, and each job runs through the screen the home opens.
+	/// </summary>
+	[Collection("PlayerPrefs")]
+	public class EventsTests : IDisposable
+	{
+		private readonly GameServer.Server _server = new GameServer.Server { NewUserTutorialStep = GameServer.Server.TUTORIAL_DONE_STEP };
+		private readonly string _oldUrl = Environment.GetEnvironmentVariable(CustomPreference.ENV_APPLICATION_SERVER_URL);
+
+		public EventsTests()
+		{
+			_server.Start(GameServer.Server.FreePort());
+			Environment.SetEnvironmentVariable(CustomPreference.ENV_APPLICATION_SERVER_URL, _server.BaseUrl);
+			PlayerLoopRunner.Reset();
+			PlayerPrefs.DeleteAll();
+			Resources.ResourcesRoot = GameServer.Server.ShippedPath("src/Resources");
+			Certification.InitializeFileds();
+			BootSystem boot = new GameObject("BootSystem").AddComponent<BootSystem>();
+			Step(() => boot.IsBootFinished);
+			NetworkManager manager = Toolbox.NetworkManager;
+			manager.Certification();
+			manager.StartCoroutine(manager._certification.Login());
+			Step(() => manager._certification.IsLoginDone);
+			Send(new LoadTask());
+		}
+
+		public void Dispose()
+		{
+			PlayerLoopRunner.Reset();
+			PlayerStaticData.UserName = "";
+			Resources.ResourcesRoot = null;
+			Environment.SetEnvironmentVariable(CustomPreference.ENV_APPLICATION_SERVER_URL, _oldUrl);
+			_server.Stop();
+		}
+
+		private GameServer.Server.User Me
+		{
+			get { return _server.GetUser(Certification.ViewerId); }
+		}
+
+		private static void Step(Func<bool> done)
+		{
+			Stopwatch watch = Stopwatch.StartNew();
+			while (!done() && watch.ElapsedMilliseconds < 10000)
+			{
+				PlayerLoopRunner.Step();
+			}
+			Assert.True(done(), "timed out");
+		}
+
+		private static void Send(NetworkTask task)
+		{
+			bool ended = false;
+			if (task is LoadTask load)
+			{
+				load.SetParameter();
+			}
+			Toolbox.NetworkManager.StartCoroutine(Toolbox.NetworkManager.Connect(task, r => ended = true));
+			Step(() => ended);
+		}
+
+		private static void Click(Component root, string name)
+		{
+			root.GetComponentsInChildren<Transform>(true).First(t => t.name == name && t.gameObject.activeInHierarchy).gameObject.SendMessage("OnClick");
+		}
+
+		[Fact]
+		public void PresentsReceivedFromTheBox_ReachTheGoodsHeld_AndADegreeIsOfferedToTheProfile()
+		{
+			_server.GivePresent(Me, GameServer.Server.GOODS_DEGREE, 1, 1, "Novice");
+			UIManager ui = UIManager.GetInstance();
+			MailTopTask top = GameMgr.GetIns().GetMailTopTask();
+			top.SetParameter(false);
+			bool opened = false;
+			Toolbox.NetworkManager.StartCoroutine(Toolbox.NetworkManager.Connect(top, r =>
+				ui.ChangeViewScene(UIManager.ViewScene.Mail, new UIManager.ChangeViewSceneParam { OnFinishChangeView = () => opened = true })));
+			Step(() => opened);
+			var box = (MailUI)ui.GetUiBaseOfCurrentScene();
+			Assert.Equal(new[] { "Welcome", "Novice" }, box.Items.Select(i => i.MessageText).ToArray());
+
+			Click(box.Items[0], "_receiveButton");
+			Step(() => box.Items.Count == 1);
+			Assert.Equal(2 * GameServer.Server.START_RUPY, PlayerStaticData.UserRupyCount);
+			Assert.Equal(2 * GameServer.Server.START_RUPY, Me.Goods[(GameServer.Server.GOODS_RUPY, 0)]);
+			Assert.NotNull(ui.NowOpenDialog);
+
+			Click(box.Items[0], "_receiveButton");
+			Step(() => box.Items.Count == 0);
+			Assert.True(Data.Master.DegreeMgr.Get(1).IsAcquired);
+		}
+
+		[Fact]
+		public void ChosenDegree_IsSavedAndComesBackWithTheNextLoad()
+		{
+			DegreeUpdateTask task = new DegreeUpdateTask();
+			task.SetParameter(1);
+			Send(task);
+			PlayerStaticData.UserDegreeID = 0;
+			Send(new LoadTask());
+			Assert.Equal(1, PlayerStaticData.UserDegreeID);
+			Assert.Equal(1, Me.DegreeId);
+		}
+
+		[Fact]
+		public void FriendRequestReceived_IsAcceptedFromItsRowOnTheFriendScreen()
+		{
+			string other = _server.Handle("tool/signup", "{}", "other-udid", "0");
+			int otherId = int.Parse(LitJson.JsonMapper.ToObject(other)["data_headers"]["viewer_id"].ToString());
+			_server.GetUser(otherId).Name = "Rival";
+			_server.Handle("friend/send_apply", "{\"friend_id\":" + Certification.ViewerId + "}", "other-udid", otherId.ToString());
+			UIManager ui = UIManager.GetInstance();
+			ui.ChangeViewScene(UIManager.ViewScene.Friend);
+			Step(() => ui.IsCurrentScene(UIManager.ViewScene.Friend));
+			PlayerLoopRunner.RunFrames(60);
+			var screen = (Wizard.UIFriend.Friend)ui.GetUiBaseOfCurrentScene();
+
+			Click(screen, "ButtonObject2");
+			Wizard.UIFriend.FriendData row = null;
+			Step(() => (row = screen.GetComponentsInChildren<Wizard.UIFriend.FriendData>().FirstOrDefault()) != null);
+			Assert.Equal(Wizard.UIFriend.Friend.CATEGORY.APPLY_RECEIVED, screen.ChoiceCategory);
+			Assert.Contains(row.GetComponentsInChildren<UILabel>(), l => l.name == "RightButtonLabel" && l.text == "OtherFriend_0037");
+			Click(row, "RightButton");
+			Step(() => ui.NowOpenDialog != null);
+			ui.NowOpenDialog.transform.Find("button1").gameObject.SendMessage("OnClick");
+			Step(() => Me.Friends.Contains(otherId));
+		}
+	}
+}
