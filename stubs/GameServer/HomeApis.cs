@@ -48,7 +48,8 @@ namespace GameServer
 			handlers["rank_battle/get_latest_master_point"] = c => new JsonObject { ["master_point_ranking_period"] = MasterPeriod(), ["master_point"] = 0 };
 			handlers["mypage/get_special_crystal_info"] = c => new JsonObject { ["special_crystal_info"] = new JsonArray() };
 			handlers["check/special_title"] = c => new JsonObject { ["title_image_id"] = "" };
-			handlers["tutorial/update_action"] = TutorialUpdate;
+			// An action report (as the name registration) keeps the step; tutorial/update moves it.
+			handlers["tutorial/update_action"] = c => new JsonObject { ["tutorial_step"] = c.User.TutorialStep };
 			handlers["tutorial/debug_update"] = TutorialUpdate;
 			handlers["user_mypage/update"] = c => { c.User.MyPageSetting["bg_type"] = Int(c.Body, "select_type"); c.User.MyPageSetting["bg_id"] = Str(c.Body, "mypage_id"); return new JsonObject { ["user_mypage_setting"] = c.User.MyPageSetting.DeepClone() }; };
 			// The loading screen shows cards once the user holds some, else story stills.
@@ -247,6 +248,7 @@ namespace GameServer
 			HashSet<int> named = new HashSet<int>(NumberList(c.Body, "present_id_list"));
 			JsonArray results = new JsonArray();
 			JsonArray rewards = new JsonArray();
+			JsonArray totals = new JsonArray();
 			foreach (Present p in c.User.Presents.Where(p => p.ReceiveTime == null && (named.Count == 0 || named.Contains((int)p.Id))))
 			{
 				p.ReceiveTime = DateTime.UtcNow;
@@ -254,11 +256,13 @@ namespace GameServer
 				Acquire(c.User, p.Type, p.DetailId, p.Number, p.Message);
 				results.Add(new JsonObject { ["present_id"] = p.Id, ["reward_type"] = p.Type, ["reward_detail_id"] = p.DetailId, ["reward_number"] = p.Number, ["result"] = 0 });
 				rewards.Add(Goods(p.Type, p.DetailId, have));
+				totals.Add(Goods(p.Type, p.DetailId, p.Number));
 			}
 			return new JsonObject
 			{
 				["mail_result_list"] = results,
 				["reward_list"] = rewards,
+				["total_recieve_count_list"] = totals,
 				["is_unreceived_present"] = c.User.Presents.Any(p => p.ReceiveTime == null),
 			};
 		}
