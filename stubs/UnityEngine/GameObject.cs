@@ -172,7 +172,7 @@ namespace UnityEngine
                 {
                     var et = ft.IsArray ? ft.GetElementType() : ft.GetGenericArguments()[0];
                     int n = c.m_gameObject.m_blank && c.GetType().Assembly != typeof(Object).Assembly && (et == typeof(GameObject)
-                        || (typeof(Component).IsAssignableFrom(et) && !et.IsAbstract && et.Assembly == typeof(Object).Assembly)) ? BlankArrayLength : 0;
+                        || (typeof(Component).IsAssignableFrom(et) && !et.IsAbstract && et.Assembly == typeof(Object).Assembly) || WidgetHolder(et)) ? BlankArrayLength : 0;
                     var list = (IList)(ft.IsArray ? Array.CreateInstance(et, n) : Activator.CreateInstance(ft));
                     for (int i = 0; i < n; i++)
                     {
@@ -204,7 +204,23 @@ namespace UnityEngine
                 made.Add(child);
                 if (isGo) f.SetValue(c, child);
                 else { var made1 = child.AddComponentInternal(ft, true); f.SetValue(c, made1); made1?.OnFilled(c, f.Name); }
+                if (isGo && s_prefabOnlyParts.TryGetValue(c.GetType().Name + "." + f.Name, out var baseKind))
+                    foreach (var k in SubKinds(c.GetType().Assembly.GetType(baseKind)))
+                    {
+                        var part = new GameObject(k.Name) { m_blank = true };
+                        part.m_transform.SetParent(child.m_transform, false);
+                        part.AddComponentInternal(k, true);
+                    }
             }
+        }
+
+        // Parts that only the prefab places, named by no field or lookup: the arena page's challenge menu holds its mode buttons (each kind of MyPageTransitionButton).
+        static readonly Dictionary<string, string> s_prefabOnlyParts = new Dictionary<string, string> { { "MyPageItemArena._challengeMenuRoot", "Wizard.MyPageTransitionButton" } };
+
+        // A program's holder of widgets (NguiObjs): its serialized fields are all widgets, objects or lists of them.
+        static bool WidgetHolder(Type t)
+        {
+            return OwnPart(t) && !t.IsAbstract && SerializedFields(t).All(f => (f.FieldType.IsArray ? f.FieldType.GetElementType() : f.FieldType.IsGenericType ? f.FieldType.GetGenericArguments()[0] : f.FieldType).Assembly == typeof(Object).Assembly);
         }
 
         static bool OwnPart(Type t)
