@@ -184,6 +184,8 @@ namespace UnityEngine
                     f.SetValue(c, list);
                     continue;
                 }
+                // A field hidden from the inspector is not set in the prefab: the code sets it.
+                if (f.IsDefined(typeof(HideInInspector), false)) continue;
                 bool isGo = ft == typeof(GameObject);
                 if (!isGo && ft.IsAbstract && typeof(Component).IsAssignableFrom(ft)) ft = NamedKind(ft, f.Name);
                 if (!isGo && (ft == null || !typeof(Component).IsAssignableFrom(ft) || ft.IsAbstract)) continue;
