@@ -25,7 +25,8 @@ public abstract partial class BattleManagerBase
     {
         var master = Wizard.CardMaster.GetInstanceForBattle();
         System.Func<List<int>, List<CardBasePrm>> deck = ids => ids.Select(id => master.GetCardParameterFromId(id) as CardBasePrm).Where(c => c != null).ToList();
-        var isFirst = data.SpecialBattleSettingInfo.IsPlayerFirstTurn ?? Random.Next(2) == 0;
+        // A network battle's first player is the server's (turn state 0: the player goes first); both sides share the seed.
+        var isFirst = data.SpecialBattleSettingInfo.IsPlayerFirstTurn ?? (GameMgr.GetIns().IsNetworkBattle ? GameMgr.GetIns().GetNetworkUserInfoData().TurnState == 0 : Random.Next(2) == 0);
         SetupBattle((CardBasePrm.ClanType)data.GetPlayerClassId(), deck(data.GetCurrentDeckData()),
             (CardBasePrm.ClanType)data.GetEnemyClassId(), deck(data.GetCurrentEnemyDeckData()), isFirst);
     }

@@ -78,6 +78,16 @@ public abstract partial class BattleManagerBase
     public virtual void MulliganSubmit()
     {
         var phase = _currentPhase as MulliganPhase;
+        var screenPhase = _currentPhase as MulliganPhaseBase;
+        if (screenPhase != null && !IsMulliganEnd)
+        {
+            // The mulligan with its screen (a network battle's): the marked cards go back through its manager.
+            foreach (var card in _mulliganSwapCards)
+                screenPhase.MulliganMgr.PlayerMlgCtrl.RegisterAbandonCard(card);
+            _mulliganSwapCards.Clear();
+            VfxMgr.RegisterSequentialVfx(screenPhase.MulliganMgr.Submit(this));
+            return;
+        }
         if (phase == null || IsMulliganEnd)
             return;
         phase.SetPlayerSwapCards(_mulliganSwapCards);

@@ -73,7 +73,7 @@ public partial class NetworkBattleReceiver
             return _cardList;
         }
 
-        private static List<int> ReadIntList(Dictionary<string, object> data, string key)
+        internal static List<int> ReadIntList(Dictionary<string, object> data, string key)
         {
             object value;
             if (!data.TryGetValue(key, out value) || !(value is IEnumerable<object>))

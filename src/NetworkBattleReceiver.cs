@@ -156,6 +156,10 @@ public partial class NetworkBattleReceiver
             case NetworkBattleDefine.NetworkBattleURI.Echo:
                 _battleMgr.ReceiveEcho();
                 return true;
+            case NetworkBattleDefine.NetworkBattleURI.Ready:
+                // The opponent's mulligan: its hand after it (the receiver's opponent's list).
+                _battleMgr.VfxMgr.RegisterSequentialVfx(_battleMgr.OperateReceive.ReceiveMulligan(false, ReceiveData.ReadIntList(data, KEY_IDX_LIST_OPPO) ?? new List<int>()));
+                return true;
             case NetworkBattleDefine.NetworkBattleURI.OppoDisconnect:
                 _battleMgr.NodeErrorToNocontest();
                 return true;

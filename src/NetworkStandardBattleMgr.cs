@@ -11,6 +11,9 @@ public class NetworkStandardBattleMgr : NetworkBattleManagerBase
 
     public NetworkStandardBattleMgr(IBattleMgrContentsCreator contentsCreator) : base(contentsCreator)
     {
+        // The matching's agent hands this battle the opponent's messages.
+        if (Wizard.ToolboxGame.RealTimeNetworkAgent != null)
+            Wizard.ToolboxGame.RealTimeNetworkAgent.SetNetworkBattleMgr(this);
     }
 
     protected override void FinishBattleSend(NetworkBattleSender.JUDGE_RESULT_STATUS log, bool isWin = false, bool isNotRetry = false)

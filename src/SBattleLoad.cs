@@ -122,6 +122,12 @@ public class SBattleLoad : MonoBehaviour
 		battleMgr.SubUIOverLayBG = m_SubUIOverLayBG;
 		battleMgr.MenuButtonObject = m_MenuButtonObject;
 		battleMgr.BattleStartControl = m_BattleStartControl;
+		// 通信対戦 (復帰・観戦・リプレイでない) は開始の演出が相手の情報を待って準備し、マッチングがそれを待ってバトルへ進む
+		bool isLiveNetwork = GameMgr.GetIns().IsNetworkBattle && !battleMgr.IsRecovery && !GameMgr.GetIns().IsWatchBattle && !GameMgr.GetIns().IsReplayBattle;
+		if (isLiveNetwork)
+		{
+			m_BattleStartControl.SetUp(this);
+		}
 		battleMgr.CardHolder = m_CardHolder;
 		battleMgr.ECardHolder = m_ECardHolder;
 		battleMgr.ChoiceCardHolder = m_ChoiceCardHolder;
@@ -151,6 +157,30 @@ public class SBattleLoad : MonoBehaviour
 		{
 			StartBattleScene();
 		}
+		else if (isLiveNetwork)
+		{
+			StartCoroutine(StartOnBattleStart());
+		}
+	}
+
+	/// <summary>
+	/// 通信対戦: 読み込みが終わったことをサーバーに知らせ (Loaded)、両者がそろった BattleStart でマッチングがバトルへ進んだら
+	/// (通信が Prepared になり開始の演出の準備ができたら、次のフレームで) 始める
+	/// </summary>
+	private IEnumerator StartOnBattleStart()
+	{
+		var agent = Wizard.ToolboxGame.RealTimeNetworkAgent;
+		if (agent != null && agent.CurrentMatchingStatus == RealTimeNetworkAgent.MatchingStatus.StartLoad)
+		{
+			agent.SetCurrentMatchingStatus(RealTimeNetworkAgent.MatchingStatus.Loaded);
+			agent.EmitMsgPack(NetworkBattleDefine.NetworkBattleURI.Loaded);
+		}
+		while (!m_BattleStartControl.IsReady || agent == null || agent.CurrentMatchingStatus != RealTimeNetworkAgent.MatchingStatus.Prepared)
+		{
+			yield return null;
+		}
+		yield return null;
+		StartBattleScene();
 	}
 
 	/// <summary>

@@ -74,6 +74,15 @@ namespace Player
         static void Boot()
         {
             var game = GameAssembly();
+            // The built player's prefabs that carry a component of the program which no caller asks for: the
+            // realtime battle managers (TurnBase/) carry their agents.
+            Resources.PlaceholderFactory = (path, type) =>
+            {
+                var part = type != typeof(GameObject) ? null : path.EndsWith("/_TurnBaseManager") ? "RealTimeNetworkBattleAgent"
+                    : path.EndsWith("/_AINetworkBaseManager") ? "RealTimeAINetworkBattleAgent" : null;
+                var t = part == null ? null : game?.GetType(part);
+                return t == null ? null : ((Component)Resources.Load(path, t)).gameObject;
+            };
             RunInitializers(game, true);
             var bootType = game?.GetType("Cute.BootSystem") ?? game?.GetTypes().FirstOrDefault(t => t.Name == "BootSystem" && typeof(MonoBehaviour).IsAssignableFrom(t));
             var go = new GameObject("BootSystem");

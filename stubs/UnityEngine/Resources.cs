@@ -64,7 +64,9 @@ namespace UnityEngine
             {
                 if (type.IsAbstract) return null;
                 var go = GameObject.CreateAsset(name);
-                return go.AddComponent(type);
+                var c = go.AddComponent(type);
+                go.m_blank = true;
+                return c;
             }
             if (type == typeof(TextAsset))
             {

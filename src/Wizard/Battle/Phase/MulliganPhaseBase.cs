@@ -176,9 +176,14 @@ namespace Wizard.Battle.Phase
             _mulliganMgr.OnSubmit += SendSubmit;
         }
 
+        /// <summary>
+        /// The node deals nothing: the player's swap is made at once, and the hand after it goes
+        /// with the submit, for the other side to take as this side's mulligan.
+        /// </summary>
         private void SendSubmit(List<BattleCardBase> abandonCards)
         {
-            _networkBattleSender.SendMulligan(abandonCards.ConvertAll(c => c.Index));
+            _networkBattleMgr.VfxMgr.RegisterSequentialVfx(_networkBattleMgr.OperateReceive.ReceiveMulligan(true, null));
+            _networkBattleSender.SendMulligan(abandonCards.ConvertAll(c => c.Index), new List<BattleCardBase>(_mulliganMgr.PlayerMlgCtrl.FirstDrawList).ConvertAll(c => c.Index));
         }
 
         private VfxBase ReceivePlayerMulligan(List<int> mulliganAfterCardIndexes)

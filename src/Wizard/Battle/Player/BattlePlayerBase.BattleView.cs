@@ -32,8 +32,8 @@ namespace Wizard.Battle.Player
             get { return BattleView != null ? BattleView.HandControl : null; }
         }
 
-        /// <summary>The class information panels beside the leader.</summary>
-        public ClassInformationUIController ClassInformationUIController { get; set; }
+        /// <summary>The class information panels beside the leader (none until its view adds them to the list).</summary>
+        public ClassInformationUIController ClassInformationUIController { get; set; } = new ClassInformationUIController(new List<Wizard.Battle.UI.IClassInfomationUI>());
 
         /// <summary>Seconds the cards take to go into the deck.</summary>
         private const float MOVE_TO_DECK_TIME = 0.3f;
