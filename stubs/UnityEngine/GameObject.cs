@@ -262,8 +262,18 @@ namespace UnityEngine
             tail = tail.Trim('_', ' ');
             var kind = tail.Length == 0 || type.Assembly == typeof(Object).Assembly ? null
                 : SubKinds(type).Where(t => t.Name.EndsWith(tail, StringComparison.OrdinalIgnoreCase)).OrderBy(t => t.Name.Length).FirstOrDefault();
+            // ... else the kind that the part before "prefab" names, itself or its nearest base ("_roomSingleDeckPrefab": RoomSingleDeckUIBase's RoomBo1UI).
+            string head = p > 0 ? name.Replace("(Clone)", "").Substring(0, p).Trim('_', ' ') : "";
+            if (kind == null && head.Length > 0 && type.Assembly != typeof(Object).Assembly)
+                kind = SubKinds(type).Select(t => (t, d: NameDistance(t, type, head))).Where(x => x.d >= 0).OrderBy(x => x.d).Select(x => x.t).FirstOrDefault();
             if (kind == null && type.IsAbstract) return null;
             return AddComponent(kind ?? type);
+        }
+        static int NameDistance(Type t, Type top, string head)
+        {
+            int d = 0;
+            for (var k = t; k != null && k != top; k = k.BaseType, d++) if (k.Name.StartsWith(head, StringComparison.OrdinalIgnoreCase)) return d;
+            return -1;
         }
         static readonly Dictionary<Type, Type[]> s_subKinds = new Dictionary<Type, Type[]>();
         static Type[] SubKinds(Type type)
