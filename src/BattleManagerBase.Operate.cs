@@ -195,11 +195,14 @@ public abstract partial class BattleManagerBase
     /// <summary>The recorder of the battle for replays (null: not recorded).</summary>
     public IReplayRecordManager ReplayRecordManager { get; set; }
 
-    /// <summary>The replay recorder starts filtering what it writes of both sides.</summary>
+    /// <summary>The battle goes on (the matching's GotoBattle): the replay recorder starts, filtering what it writes of both sides.</summary>
     public void SetupReplayBattleInfoFilter()
     {
         if (ReplayRecordManager != null)
+        {
+            ReplayRecordManager.SetupRecording(this);
             ReplayRecordManager.SetupBattleInfoFilter();
+        }
     }
 
     /// <summary>The field the battle is played on (chosen once, by the kind of battle).</summary>

@@ -108,9 +108,6 @@ public partial class NetworkBattleManagerBase : BattleManagerBase
     {
         SetupEvent();
         StartRecoveryRecording();
-        // The replay is recorded too (the matching sets its filter when the battle goes on).
-        if (ReplayRecordManager != null)
-            ReplayRecordManager.SetupRecording(this);
     }
 
     /// <summary>The server's judgement arrived: the battle ends with it.</summary>
