@@ -142,6 +142,28 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void BothMulligansGoAcrossAndTheServersFirstPlayerStarts()
+        {
+            dynamic a = NewClient("a"), b = NewClient("b");
+            a.Login();
+            b.Login();
+            StepUntil(() => a.IsLoggedIn && b.IsLoggedIn);
+            a.StartMatching(1100, true);
+            StepUntil(() => a.MatchingState == 3003);
+            b.StartMatching(1101, true);
+            StepUntil(() => a.IsBattleStarted && b.IsBattleStarted);
+
+            // The battle screen's mulligan decide (BattleManagerBase.MulliganSubmit) in the mulligan
+            // phase of a network battle: each side's submit reaches the other, and the mulligan ends on both.
+            StepUntil(() => a.IsInMulligan && b.IsInMulligan);
+            a.SubmitMulligan();
+            b.SubmitMulligan();
+            StepUntil(() => a.CurrentTurn == 1 && b.CurrentTurn == 1);
+            Assert.NotEqual((bool)a.IsPlayerTurn, (bool)b.IsPlayerTurn);
+            Assert.Equal((bool)a.IsFirst, (bool)a.IsPlayerTurn);
+        }
+
+        [Fact]
         public void ARoomIsMadeASecondClientEntersAndAChatStampReachesTheOther()
         {
             dynamic owner = NewClient("owner"), guest = NewClient("guest");
@@ -244,8 +266,11 @@ namespace Game.Tests
         /// Asks the server to match (do_matching) until it pairs this player, then joins the
         /// battle on the realtime node: InitNetwork, InitBattle, Loaded once matched.
         /// </summary>
-        public void StartMatching(int deckNo)
+        private bool _withPhases;
+
+        public void StartMatching(int deckNo, bool withPhases = false)
         {
+            _withPhases = withPhases;
             Data.CurrentFormat = Format.Rotation;
             GameMgr.GetIns().GetDataMgr().m_BattleType = DataMgr.BattleType.FreeBattle;
             _manager.StartCoroutine(Matching(deckNo));
@@ -310,7 +335,10 @@ namespace Game.Tests
             battle.SetupBattle((Wizard.Battle.Card.CardBasePrm.ClanType)info.GetSelfClassId(), cards(info.GetSelfDeck()),
                 (Wizard.Battle.Card.CardBasePrm.ClanType)info.GetOpponentClassId(), cards(info.GetOpponentDeck()), info.TurnState == 0);
             _agent.SetNetworkBattleMgr(battle);
-            battle.StartBattle();
+            if (_withPhases)
+                battle.StartPhases();
+            else
+                battle.StartBattle();
             _battle = battle;
         }
 
@@ -365,6 +393,14 @@ namespace Game.Tests
         public void SendStamp(int id)
         {
             _room.OwnCtrl.Emote(id);
+        }
+
+        public bool IsInMulligan { get { return _battle.MulliganMgr != null && _battle.VfxMgr.IsEnd; } }
+        public int CurrentTurn { get { return _battle.CurrentTurn; } }
+
+        public void SubmitMulligan()
+        {
+            _battle.MulliganSubmit();
         }
 
         public bool IsFirst { get { return _battle.IsFirst; } }
