@@ -24,7 +24,7 @@ namespace GameServer
 		private readonly Dictionary<string, int> roomGuests = new Dictionary<string, int>();
 		//! Each room battle's result as its player reported it (battle_result 1 won, 0 lost).
 		private readonly List<(string Room, int ViewerId, int ClassId, int Result)> roomResults = new List<(string, int, int, int)>();
-		private int nextRoomId = 100001;
+		private int nextRoomId = 10001; // room ids have five digits, as the client's room id input takes them
 
 		public JsonObject Answer(string path, int viewerId, JsonObject body)
 		{
