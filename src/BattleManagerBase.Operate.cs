@@ -78,6 +78,16 @@ public abstract partial class BattleManagerBase
     public virtual void MulliganSubmit()
     {
         var phase = _currentPhase as MulliganPhase;
+        var screenPhase = _currentPhase as MulliganPhaseBase;
+        if (screenPhase != null && !IsMulliganEnd)
+        {
+            // The mulligan with its screen (a network battle's): the marked cards go back through its manager.
+            foreach (var card in _mulliganSwapCards)
+                screenPhase.MulliganMgr.PlayerMlgCtrl.RegisterAbandonCard(card);
+            _mulliganSwapCards.Clear();
+            VfxMgr.RegisterSequentialVfx(screenPhase.MulliganMgr.Submit(this));
+            return;
+        }
         if (phase == null || IsMulliganEnd)
             return;
         phase.SetPlayerSwapCards(_mulliganSwapCards);
@@ -185,11 +195,14 @@ public abstract partial class BattleManagerBase
     /// <summary>The recorder of the battle for replays (null: not recorded).</summary>
     public IReplayRecordManager ReplayRecordManager { get; set; }
 
-    /// <summary>The replay recorder starts filtering what it writes of both sides.</summary>
+    /// <summary>The battle goes on (the matching's GotoBattle): the replay recorder starts, filtering what it writes of both sides.</summary>
     public void SetupReplayBattleInfoFilter()
     {
         if (ReplayRecordManager != null)
+        {
+            ReplayRecordManager.SetupRecording(this);
             ReplayRecordManager.SetupBattleInfoFilter();
+        }
     }
 
     /// <summary>The field the battle is played on (chosen once, by the kind of battle).</summary>
