@@ -366,6 +366,7 @@ namespace GameServer
 			{
 				data["gathering_info"] = gathering;
 			}
+			AddArenaEventHome(u, data);
 			return data;
 		}
 	}

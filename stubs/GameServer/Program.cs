@@ -1,4 +1,4 @@
-// Stand-in for the game's server: the command line entry. Usage: GameServer [port] [--tutorial-done]
+// Stand-in for the game's server: the command line entry. Usage: GameServer [port] [--tutorial-done] [--colosseum|--competition]
 using System;
 using System.Threading;
 
@@ -12,13 +12,20 @@ namespace GameServer
 			int port = 8080;
 			if (args.Length > 0 && !int.TryParse(args[0], out port))
 			{
-				Console.Error.WriteLine("usage: GameServer [port] [--tutorial-done]");
+				Console.Error.WriteLine("usage: GameServer [port] [--tutorial-done] [--colosseum|--competition]");
 				return 2;
 			}
 			Server server = new Server();
 			if (Array.IndexOf(args, "--tutorial-done") >= 0)
 			{
 				server.NewUserTutorialStep = Server.TUTORIAL_DONE_STEP;
+			}
+			foreach (string arenaEvent in new[] { Server.ARENA_COLOSSEUM, Server.ARENA_COMPETITION })
+			{
+				if (Array.IndexOf(args, "--" + arenaEvent) >= 0)
+				{
+					server.HeldArenaEvent = arenaEvent;
+				}
 			}
 			server.Start(port);
 			server.Realtime = new RealtimeServer();

@@ -140,6 +140,7 @@ namespace GameServer
 			RegisterStory();
 			RegisterGatherings();
 			RegisterGuilds();
+			RegisterArenaEvents();
 		}
 
 		/// <summary>

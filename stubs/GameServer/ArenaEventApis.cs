@@ -1,0 +1,169 @@
+// Stand-in for the game's server, arena events part: a colosseum or a competition held when the server is started so (--colosseum, --competition), in rotation with the shipped decks; each user's entry and registered decks kept in memory.
+using System.Collections.Generic;
+using System.Linq;
+using System.Text.Json.Nodes;
+
+namespace GameServer
+{
+	public partial class Server
+	{
+		public const string ARENA_COLOSSEUM = "colosseum", ARENA_COMPETITION = "competition";
+		public const int ARENA_EVENT_ID = 1;
+		// The client's ArenaColosseum.eRound.Round1 and eEntryStatus.SetUpComplete.
+		public const int COLOSSEUM_ROUND1 = 1, COLOSSEUM_SET_UP_COMPLETE = 3;
+		// The client's ArenaCompetition.EntryStatusType.
+		public const int COMPETITION_NOT_ENTRY = 0, COMPETITION_NOT_REGIST_DECK = 1, COMPETITION_IN_BATTLE = 2;
+
+		//! The arena event held (ARENA_COLOSSEUM, ARENA_COMPETITION), or null for none.
+		public string HeldArenaEvent;
+
+		private class ArenaEntry
+		{
+			public int EntryId;
+			public List<int> DeckNos = new List<int>();
+			public int CurrentDeckNo;
+		}
+
+		private readonly Dictionary<(string, int), ArenaEntry> arenaEntries = new Dictionary<(string, int), ArenaEntry>();
+		private int nextArenaEntryId;
+
+		private void RegisterArenaEvents()
+		{
+			handlers["arena_colosseum/get_fee_info"] = c => Held(c, ARENA_COLOSSEUM, () => new JsonObject { ["colosseum_info"] = ColosseumInfo(c.User) });
+			handlers["arena_colosseum/entry"] = c => Held(c, ARENA_COLOSSEUM, () => { Enter(c, ARENA_COLOSSEUM); return new JsonObject { ["colosseum_info"] = ColosseumInfo(c.User), ["reward_list"] = new JsonArray() }; });
+			handlers["arena_colosseum/register_deck"] = c => Held(c, ARENA_COLOSSEUM, () => RegisterArenaDecks(c, ARENA_COLOSSEUM, () => new JsonObject { ["colosseum_info"] = ColosseumInfo(c.User) }));
+			handlers["arena_colosseum/top"] = c => Held(c, ARENA_COLOSSEUM, () => ColosseumInfo(c.User));
+			handlers["arena_colosseum/event_info"] = c => Held(c, ARENA_COLOSSEUM, () => ColosseumInfo(c.User));
+			handlers["arena_colosseum/retire"] = c => Held(c, ARENA_COLOSSEUM, () => { arenaEntries.Remove((ARENA_COLOSSEUM, c.User.ViewerId)); return ColosseumInfo(c.User); });
+			handlers["arena_competition/entry"] = c => Held(c, ARENA_COMPETITION, () => { Enter(c, ARENA_COMPETITION); return new JsonObject { ["reward_list"] = new JsonArray() }; });
+			handlers["arena_competition/permanent_entry"] = handlers["arena_competition/entry"];
+			handlers["arena_competition/top"] = c => Held(c, ARENA_COMPETITION, () => CompetitionLobby(c.User));
+			handlers["arena_competition/join"] = c => Held(c, ARENA_COMPETITION, () => CompetitionLobby(c.User));
+			handlers["arena_competition/check_schedule"] = c => Held(c, ARENA_COMPETITION, () => CompetitionHome(c.User));
+			handlers["arena_competition/register_deck"] = c => Held(c, ARENA_COMPETITION, () => RegisterArenaDecks(c, ARENA_COMPETITION, () => CompetitionLobby(c.User)));
+			handlers["arena_competition/set_current_deck_no"] = c => Held(c, ARENA_COMPETITION, () =>
+			{
+				ArenaEntry e = EntryOf(c.User, ARENA_COMPETITION);
+				if (e == null || !e.DeckNos.Contains(Int(c.Body, "current_deck_no")))
+				{
+					c.ResultCode = RESULT_BAD_REQUEST;
+					return null;
+				}
+				e.CurrentDeckNo = Int(c.Body, "current_deck_no");
+				return CompetitionLobby(c.User);
+			});
+			handlers["arena_competition/retire"] = c => Held(c, ARENA_COMPETITION, () => { arenaEntries.Remove((ARENA_COMPETITION, c.User.ViewerId)); return CompetitionHome(c.User); });
+		}
+
+		//! Answers only while the event is held; else refused as the features not held are.
+		private JsonNode Held(Call c, string arenaEvent, System.Func<JsonNode> answer)
+		{
+			if (HeldArenaEvent != arenaEvent)
+			{
+				c.ResultCode = RESULT_BAD_REQUEST;
+				return null;
+			}
+			return answer();
+		}
+
+		private ArenaEntry EntryOf(User u, string arenaEvent)
+		{
+			ArenaEntry e;
+			return arenaEntries.TryGetValue((arenaEvent, u.ViewerId), out e) ? e : null;
+		}
+
+		private void Enter(Call c, string arenaEvent)
+		{
+			arenaEntries[(arenaEvent, c.User.ViewerId)] = new ArenaEntry { EntryId = ++nextArenaEntryId };
+		}
+
+		/// <summary>
+		/// register_deck {deck_no_list, is_published}: the entry's decks, each one the user holds;
+		/// the first becomes the current one.
+		/// </summary>
+		private JsonNode RegisterArenaDecks(Call c, string arenaEvent, System.Func<JsonNode> answer)
+		{
+			ArenaEntry e = EntryOf(c.User, arenaEvent);
+			List<int> nos = NumberList(c.Body, "deck_no_list");
+			if (e == null || nos.Count == 0 || nos.Any(no => DeckOf(c.User, no) == null))
+			{
+				c.ResultCode = RESULT_BAD_REQUEST;
+				return null;
+			}
+			e.DeckNos = nos;
+			e.CurrentDeckNo = nos[0];
+			return answer();
+		}
+
+		/// <summary>
+		/// The home answer's part of the event held: colosseum_info, or competition_info and entry_info.
+		/// </summary>
+		private void AddArenaEventHome(User u, JsonObject data)
+		{
+			if (HeldArenaEvent == ARENA_COLOSSEUM)
+			{
+				data["colosseum_info"] = ColosseumInfo(u);
+			}
+			else if (HeldArenaEvent == ARENA_COMPETITION)
+			{
+				foreach (var part in CompetitionHome(u).ToList())
+				{
+					data[part.Key] = part.Value.DeepClone();
+				}
+			}
+		}
+
+		private JsonObject ColosseumInfo(User u)
+		{
+			ArenaEntry e = EntryOf(u, ARENA_COLOSSEUM);
+			List<int> nos = e == null ? new List<int>() : e.DeckNos;
+			return new JsonObject
+			{
+				["colosseum_id"] = ARENA_EVENT_ID, ["rule"] = 0, ["deck_format"] = 1,
+				["crystal_cost"] = 0, ["rupy_cost"] = 0, ["ticket_cost"] = 0,
+				["is_join"] = e != null, ["is_deck_entry"] = nos.Count > 0, ["is_round_period"] = true,
+				["round_id"] = COLOSSEUM_ROUND1, ["entry_status"] = nos.Count > 0 ? COLOSSEUM_SET_UP_COMPLETE : 0,
+				["deck_entry_id"] = e == null ? 0 : e.EntryId,
+				// The two-pick run's count of battles; no rewards here, so each win count's box is of the first grade.
+				["max_battle_count"] = ModesApis.MAX_BATTLE_COUNT, ["battle_result_list"] = new JsonArray(),
+				["box_grade_list"] = new JsonArray(Enumerable.Repeat(1, ModesApis.MAX_BATTLE_COUNT + 1).Select(g => (JsonNode)g).ToArray()),
+				["deck_list"] = new JsonArray(nos.Select(no => DeckOf(u, no).DeepClone()).ToArray()),
+			};
+		}
+
+		private JsonObject CompetitionHome(User u)
+		{
+			ArenaEntry e = EntryOf(u, ARENA_COMPETITION);
+			return new JsonObject
+			{
+				["competition_info"] = new JsonObject
+				{
+					["competition_id"] = ARENA_EVENT_ID, ["rule"] = 0, ["deck_format"] = 1,
+					["crystal_cost"] = 0, ["rupy_cost"] = 0, ["ticket_cost"] = 0, ["max_deck_no"] = 1,
+				},
+				["entry_info"] = new JsonObject
+				{
+					["id"] = e == null ? 0 : e.EntryId, ["current_deck_no"] = e == null ? 0 : e.CurrentDeckNo,
+					["status"] = e == null ? COMPETITION_NOT_ENTRY : e.DeckNos.Count == 0 ? COMPETITION_NOT_REGIST_DECK : COMPETITION_IN_BATTLE,
+				},
+			};
+		}
+
+		/// <summary>
+		/// The competition lobby: the event and entry, the entry's decks (user_deck) and its results (none kept).
+		/// </summary>
+		private JsonObject CompetitionLobby(User u)
+		{
+			ArenaEntry e = EntryOf(u, ARENA_COMPETITION);
+			JsonObject data = CompetitionHome(u);
+			data["user_deck"] = new JsonArray((e == null ? new List<int>() : e.DeckNos).Select(no => DeckOf(u, no).DeepClone()).ToArray());
+			data["battle_results"] = new JsonObject();
+			data["has_win_reward"] = false;
+			data["freebie_finish_dialog_type"] = 0;
+			// The run ends as the two-pick run does, after its count of battles won or lost.
+			data["max_win_count"] = ModesApis.MAX_BATTLE_COUNT;
+			data["max_lose_count"] = ModesApis.MAX_BATTLE_COUNT;
+			return data;
+		}
+	}
+}
