@@ -31,8 +31,9 @@ public partial class DataMgr
 		ColosseumAvatar,
 		ColosseumHof,
 		ColosseumWindFall,
-		Competition,
 		CompetitionNormal,
+		// The competition lobby's name of a normal competition battle (the matching and results know it as CompetitionNormal).
+		Competition = CompetitionNormal,
 		CompetitionTwoPick,
 		Sealed,
 		TwoArena,
