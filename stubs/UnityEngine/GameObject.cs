@@ -86,7 +86,7 @@ namespace UnityEngine
         // The object whose prefab is being filled (the one first given a component, or a prefab asset).
         [ThreadStatic] static GameObject s_fillRoot;
         const int MaxFillDepth = 6;
-        internal const int BlankArrayLength = 6;
+        internal const int BlankArrayLength = 7;
 
         public T AddComponent<T>() where T : Component { return (T)AddComponent(typeof(T)); }
         public Component AddComponent(Type componentType)
@@ -167,7 +167,7 @@ namespace UnityEngine
                 var ft = f.FieldType;
                 // Serialized arrays and lists are never null, as the engine's serializer makes them: they stay empty, but on a blank
                 // placeholder a program's holder of widgets (objects, labels, sprites...) holds a few (a child each, as many places as
-                // its callers read: up to 6).
+                // its callers read: up to 7, the colosseum's battle orbs).
                 if ((ft.IsArray || (ft.IsGenericType && ft.GetGenericTypeDefinition() == typeof(List<>))) && f.GetValue(c) == null)
                 {
                     var et = ft.IsArray ? ft.GetElementType() : ft.GetGenericArguments()[0];
@@ -197,8 +197,8 @@ namespace UnityEngine
                 if (up == null && !isGo && OwnPart(ft) && s_fillRoot != null)
                     up = s_fillRoot.SelfAndDescendants(true).Where(g => !made.Contains(g)).Select(g => g.FindComponent(ft)).FirstOrDefault(x => x != null && x != c);
                 if (up != null) { f.SetValue(c, up); continue; }
-                // A field named as a prefab holds a prefab asset: not live, cloned by Instantiate.
-                bool isPrefab = f.Name.IndexOf("prefab", StringComparison.OrdinalIgnoreCase) >= 0;
+                // A field named as a prefab, or an object named as a dialog (its content, cloned into a dialog), holds a prefab asset: not live, cloned by Instantiate.
+                bool isPrefab = f.Name.IndexOf("prefab", StringComparison.OrdinalIgnoreCase) >= 0 || (isGo && f.Name.EndsWith("Dialog", StringComparison.OrdinalIgnoreCase));
                 var child = isPrefab ? CreateAsset(f.Name) : new GameObject(f.Name);
                 if (!isPrefab) child.m_transform.SetParent(c.m_gameObject.m_transform, false);
                 // A plain object (or its transform) a prefab points at (a part to clone, a root) answers for what it carried.
