@@ -1,0 +1,166 @@
+using System;
+using System.IO;
+using Wizard;
+using Xunit;
+
+namespace Game.Tests
+{
+	/// <summary>
+	/// The colosseum and the competition as the player reaches them from the Arena page: entry,
+	/// deck choice, their own screen and its battle button to the matching (the server stand-in
+	/// holding the event, on loopback).
+	/// </summary>
+	[Collection("PlayerPrefs")]
+	public class ColosseumTests : IDisposable
+	{
+		private readonly GameServer.Server _server = new GameServer.Server { NewUserTutorialStep = GameServer.Server.TUTORIAL_DONE_STEP };
+		private readonly string _oldUrl = Environment.GetEnvironmentVariable(Cute.CustomPreference.ENV_APPLICATION_SERVER_URL);
+		private readonly string _oldRoot = UnityEngine.Application.DataRoot;
+
+		public ColosseumTests()
+		{
+			_server.Start(GameServer.Server.FreePort());
+			Environment.SetEnvironmentVariable(Cute.CustomPreference.ENV_APPLICATION_SERVER_URL, _server.BaseUrl);
+			UnityEngine.Application.DataRoot = Path.Combine(Path.GetTempPath(), "colosseum-" + Guid.NewGuid().ToString("N"));
+			UnityEngine.PlayerPrefs.Reload();
+			string dir = AppContext.BaseDirectory;
+			while (dir != null && !Directory.Exists(Path.Combine(dir, "src", "Resources")))
+			{
+				dir = Path.GetDirectoryName(dir);
+			}
+			UnityEngine.Resources.ResourcesRoot = Path.Combine(dir, "src", "Resources");
+			UnityEngine.PlayerLoopRunner.Reset();
+		}
+
+		public void Dispose()
+		{
+			UnityEngine.PlayerLoopRunner.Reset();
+			GameMgr.Destroy();
+			PlayerStaticData.UserName = "";
+			Data.ArenaData.ColosseumData = new ArenaColosseum();
+			Data.ArenaData.CompetitionData = new ArenaCompetition();
+			Environment.SetEnvironmentVariable(Cute.CustomPreference.ENV_APPLICATION_SERVER_URL, _oldUrl);
+			UnityEngine.Application.DataRoot = _oldRoot;
+			UnityEngine.PlayerPrefs.Reload();
+			UnityEngine.Resources.ResourcesRoot = null;
+			_server.Stop();
+		}
+
+		private static void Step(Func<bool> done)
+		{
+			var watch = System.Diagnostics.Stopwatch.StartNew();
+			while (!done() && watch.ElapsedMilliseconds < 30000)
+			{
+				UnityEngine.PlayerLoopRunner.Step();
+			}
+			Assert.True(done(), "timed out in " + UIManager.GetInstance()?.GetCurrentScene());
+		}
+
+		private static void Click(string path)
+		{
+			Step(() => UnityEngine.GameObject.Find(path) != null);
+			UnityEngine.GameObject.Find(path).SendMessage("OnClick");
+			UnityEngine.PlayerLoopRunner.RunFrames(100);
+		}
+
+		/// <summary>
+		/// Boots to home, opens the Arena page and the event's card panel; its first tips closed.
+		/// </summary>
+		private void OpenArenaEvent(string eventName, string panel)
+		{
+			_server.HeldArenaEvent = eventName;
+			new UnityEngine.GameObject("CommonBackGround").AddComponent<CommonBackGround>();
+			new UnityEngine.GameObject("BootSystem").AddComponent<Cute.BootSystem>();
+			Step(() => UnityEngine.GameObject.Find("BtnTouchStart") != null);
+			Step(() =>
+			{
+				UnityEngine.GameObject.Find("BtnTouchStart").SendMessage("OnClick");
+				UnityEngine.PlayerLoopRunner.Step();
+				return UIManager.GetInstance().NowOpenDialog != null;
+			});
+			while (!UIManager.GetInstance().IsCurrentScene(UIManager.ViewScene.MyPage) || UIManager.GetInstance().NowOpenDialog != null)
+			{
+				Step(() => UIManager.GetInstance().IsCurrentScene(UIManager.ViewScene.MyPage) || UIManager.GetInstance().NowOpenDialog != null);
+				DialogBase dialog = UIManager.GetInstance().NowOpenDialog;
+				if (dialog == null)
+				{
+					break;
+				}
+				string title = dialog.transform.Find("_titleLabel").GetComponent<UILabel>().text;
+				if (title == "Title_0001")
+				{
+					dialog.InputAreaObjs.GetComponent<UIInput>().value = "Taro";
+				}
+				dialog.transform.Find(title == "Account_0082" ? "button2" : "button1").gameObject.SendMessage("OnClick");
+				Step(() => dialog == null || !dialog.IsOpen());
+			}
+			Step(() => MyPageMenu.Instance != null && MyPageMenu.Instance.IsSetupComplete);
+			UIManager.GetInstance()._Footer._underButtons[MyPageMenu.ARENA_INDEX].SendMessage("OnClick");
+			UnityEngine.PlayerLoopRunner.RunFrames(300);
+			Click(panel);
+			UnityEngine.PlayerLoopRunner.RunFrames(300);
+			UnityEngine.GameObject tips = UnityEngine.GameObject.Find("_firstTipsPrefab(Clone)/_closeButton");
+			if (tips != null)
+			{
+				tips.SendMessage("OnClick");
+				UnityEngine.PlayerLoopRunner.RunFrames(100);
+			}
+		}
+
+		/// <summary>
+		/// Picks the third deck of the deck choice (a complete shipped deck) and decides it.
+		/// </summary>
+		private static void ChooseDeck()
+		{
+			Step(() => UnityEngine.GameObject.Find("_deckTableGrids1") != null && UnityEngine.GameObject.Find("_deckTableGrids1").transform.childCount > 2);
+			UnityEngine.GameObject.Find("_deckTableGrids1").transform.GetChild(2).gameObject.SendMessage("OnClick");
+			UnityEngine.PlayerLoopRunner.RunFrames(300);
+			Click("button1");
+		}
+
+		/// <summary>
+		/// The colosseum: its entry (rupies) and a deck registered with the server open ColosseumUI,
+		/// whose battle button goes to the matching as a colosseum battle.
+		/// </summary>
+		[Fact]
+		public void Colosseum_EntryAndDeckOpenItsScreenAndItsBattleGoesToMatching()
+		{
+			OpenArenaEvent(GameServer.Server.ARENA_COLOSSEUM, "_colosseumCardPanel");
+			Click("_colosseumEntryRoot/ButtonEntry");
+			Click("_rupyButton");
+			Click("button1");
+			ChooseDeck();
+
+			Step(() => UIManager.GetInstance().IsCurrentScene(UIManager.ViewScene.Colosseum) && UnityEngine.GameObject.Find("BattleBtnObj/buttons0") != null);
+			Assert.True(Data.ArenaData.ColosseumData.isJoin);
+			Assert.True(Data.ArenaData.ColosseumData.IsDeckEntry);
+			Assert.Equal("starter_forest", Data.ArenaData.ColosseumData.DeckList[0].GetDeckName());
+			Click("BattleBtnObj/buttons0");
+			Step(() => UIManager.GetInstance().IsCurrentScene(UIManager.ViewScene.RankMatch));
+			Assert.Equal(DataMgr.BattleType.ColosseumNormal, GameMgr.GetIns().GetDataMgr().m_BattleType);
+		}
+
+		/// <summary>
+		/// The competition: its entry, the join and a registered deck open the lobby; the lobby's
+		/// battle (a normal competition battle) goes to the competition's matching.
+		/// </summary>
+		[Fact]
+		public void Competition_EntryAndDeckOpenTheLobbyAndItsBattleGoesToMatching()
+		{
+			OpenArenaEvent(GameServer.Server.ARENA_COMPETITION, "_competitonCardPanel");
+			Click("_competitionEntryRoot/ButtonEntry");
+			Click("_rupyButton");
+			Click("button1");
+			Click("button1");
+			Click("button1");
+			ChooseDeck();
+
+			Step(() => UIManager.GetInstance().IsCurrentScene(UIManager.ViewScene.CompetitionLobby) && UnityEngine.GameObject.Find("_battleButton") != null);
+			Assert.Equal(ArenaCompetition.EntryStatusType.InBattle, Data.ArenaData.CompetitionData.EntryStatus);
+			Click("_battleButton");
+			Step(() => UIManager.GetInstance().IsCurrentScene(UIManager.ViewScene.RankMatch) && UnityEngine.GameObject.Find("_titleWithRankIcon") != null);
+			Assert.Equal(DataMgr.BattleType.CompetitionNormal, GameMgr.GetIns().GetDataMgr().m_BattleType);
+			Assert.Equal("Competition_0006", UnityEngine.GameObject.Find("_titleWithRankIcon").GetComponent<UILabel>().text);
+		}
+	}
+}
