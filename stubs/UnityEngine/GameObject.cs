@@ -86,7 +86,9 @@ namespace UnityEngine
         // The object whose prefab is being filled (the one first given a component, or a prefab asset).
         [ThreadStatic] static GameObject s_fillRoot;
         const int MaxFillDepth = 6;
-        internal const int BlankArrayLength = 7;
+        internal const int BlankArrayLength = 6;
+        // The places of a blank placeholder's widget holder array (the colosseum's battle orbs read seven).
+        internal const int BlankHolderLength = 7;
 
         public T AddComponent<T>() where T : Component { return (T)AddComponent(typeof(T)); }
         public Component AddComponent(Type componentType)
@@ -172,7 +174,7 @@ namespace UnityEngine
                 {
                     var et = ft.IsArray ? ft.GetElementType() : ft.GetGenericArguments()[0];
                     int n = c.m_gameObject.m_blank && c.GetType().Assembly != typeof(Object).Assembly && (et == typeof(GameObject)
-                        || (typeof(Component).IsAssignableFrom(et) && !et.IsAbstract && et.Assembly == typeof(Object).Assembly) || WidgetHolder(et)) ? BlankArrayLength : 0;
+                        || (typeof(Component).IsAssignableFrom(et) && !et.IsAbstract && et.Assembly == typeof(Object).Assembly) || WidgetHolder(et)) ? BlankHolderLength : 0;
                     var list = (IList)(ft.IsArray ? Array.CreateInstance(et, n) : Activator.CreateInstance(ft));
                     for (int i = 0; i < n; i++)
                     {
