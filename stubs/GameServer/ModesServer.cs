@@ -198,6 +198,14 @@ namespace GameServer
 			return new JsonObject { ["is_join"] = runs.TryGetValue(u, out run), ["crystal_cost"] = 0, ["rupy_cost"] = 0, ["ticket_cost"] = 0 };
 		}
 
+		/// <summary>The user's arena draft as a deck (class, two-pick sleeve, cards) for the battle it matched into; null without one.</summary>
+		public static JsonObject TwoPickDeck(Server.User u)
+		{
+			Run run;
+			if (!runs.TryGetValue(u, out run) || run.SelectedClassId == 0) return null;
+			return new JsonObject { ["class_id"] = run.SelectedClassId, ["sleeve_id"] = u.ChallengeConfig["two_pick_sleeve_id"].DeepClone(), ["card_id_array"] = new JsonArray(run.CardIds.Select(id => (JsonNode)id).ToArray()) };
+		}
+
 		private static Run Current(Server.Call c)
 		{
 			Run run;

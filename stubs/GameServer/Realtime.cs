@@ -118,12 +118,14 @@ namespace GameServer
 				string name = u != null && u.Name != "" ? u.Name : "Player" + viewerId;
 				JsonObject info = new JsonObject { ["viewerId"] = viewerId, ["userName"] = name, ["name"] = name };
 				int deckNo;
+				bool twoPick;
 				JsonObject deck;
 				lock (gate)
 				{
 					if (!matchDecks.TryGetValue(viewerId, out deckNo)) deckNo = 0;
+					twoPick = twoPickMatches.Contains(viewerId);
 				}
-				if (u != null && (deck = Server.DeckOf(u, deckNo)) != null)
+				if (u != null && (deck = twoPick ? ModesApis.TwoPickDeck(u) : Server.DeckOf(u, deckNo)) != null)
 				{
 					info["classId"] = deck["class_id"] != null ? deck["class_id"].DeepClone() : 0;
 					info["sleeveId"] = deck["sleeve_id"] != null ? deck["sleeve_id"].DeepClone() : 0;

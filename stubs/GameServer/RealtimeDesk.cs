@@ -18,6 +18,8 @@ namespace GameServer
 		private readonly List<int> waiting = new List<int>();
 		//! The deck each viewer asked to match with.
 		private readonly Dictionary<int, int> matchDecks = new Dictionary<int, int>();
+		//! The viewers who matched from the two-pick arena (their deck is their draft, deck_no its entry id).
+		private readonly HashSet<int> twoPickMatches = new HashSet<int>();
 		private readonly Dictionary<int, string> paired = new Dictionary<int, string>();
 		private readonly Dictionary<string, (string BattleId, int Owner)> rooms = new Dictionary<string, (string, int)>();
 		//! The player who entered each room.
@@ -33,6 +35,7 @@ namespace GameServer
 			{
 				int deckNo;
 				if (body != null && int.TryParse(S(body["deck_no"]), out deckNo)) lock (gate) matchDecks[viewerId] = deckNo;
+				lock (gate) { if (path.StartsWith("arena_two_pick")) twoPickMatches.Add(viewerId); else twoPickMatches.Remove(viewerId); }
 				if (path.StartsWith("open_room") || path.StartsWith("gathering_room")) return RoomMatching(viewerId, body != null ? S(body["room_id"]) : null);
 				return DoMatching(viewerId);
 			}
