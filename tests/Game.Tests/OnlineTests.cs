@@ -164,6 +164,40 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void TwoPickDraftsMatchIntoABattleWithTheDraftedDecks()
+        {
+            dynamic a = NewClient("a"), b = NewClient("b");
+            a.Login();
+            b.Login();
+            StepUntil(() => a.IsLoggedIn && b.IsLoggedIn);
+            // Each drafts in the arena (the draft's own screens are tested in ArenaTests), then asks to match with it.
+            var drafts = new Dictionary<int, (int Class, int Entry, List<int> Cards)>();
+            foreach (int viewerId in new[] { (int)a.ViewerId, (int)b.ViewerId })
+            {
+                var user = _server.GetUser(viewerId);
+                Func<string, string, LitJson.JsonData> call = (path, body) => LitJson.JsonMapper.ToObject(_server.Handle(path, body, user.Udid, viewerId.ToString()))["data"];
+                int classId = call("arena_two_pick/entry", "{}")["candidate_class_ids"][0].ToInt();
+                var picks = call("arena_two_pick/class_choose", "{\"class_id\":" + classId + "}");
+                while (!picks["deck_info"]["is_select_completed"].ToBoolean())
+                    picks = call("arena_two_pick/card_choose", "{\"selected_id\":" + picks["candidate_card_list"][0]["id"] + "}");
+                var ids = picks["deck_info"]["card_ids"];
+                drafts[viewerId] = (classId, picks["deck_info"]["entry_id"].ToInt(), Enumerable.Range(0, ids.Count).Select(i => ids[i].ToInt()).ToList());
+            }
+            a.StartMatching(drafts[(int)a.ViewerId].Entry, false, true);
+            StepUntil(() => a.MatchingState == 3003);
+            b.StartMatching(drafts[(int)b.ViewerId].Entry, false, true);
+            StepUntil(() => a.IsBattleStarted && b.IsBattleStarted);
+
+            // The node hands each battle the two drafts: both classes and the 30 drafted cards on each side.
+            foreach (var (self, other) in new[] { (a, b), (b, a) })
+            {
+                Assert.Equal(drafts[(int)self.ViewerId].Class, (int)self.PlayerClan);
+                Assert.Equal(drafts[(int)other.ViewerId].Class, (int)self.EnemyClan);
+                Assert.Equal(drafts[(int)self.ViewerId].Cards.OrderBy(id => id), ((List<int>)self.PlayerCardIds).OrderBy(id => id));
+            }
+        }
+
+        [Fact]
         public void ARoomIsMadeASecondClientEntersAndAChatStampReachesTheOther()
         {
             dynamic owner = NewClient("owner"), guest = NewClient("guest");
@@ -268,20 +302,20 @@ namespace Game.Tests
         /// </summary>
         private bool _withPhases;
 
-        public void StartMatching(int deckNo, bool withPhases = false)
+        public void StartMatching(int deckNo, bool withPhases = false, bool twoPick = false)
         {
             _withPhases = withPhases;
-            Data.CurrentFormat = Format.Rotation;
-            GameMgr.GetIns().GetDataMgr().m_BattleType = DataMgr.BattleType.FreeBattle;
-            _manager.StartCoroutine(Matching(deckNo));
+            Data.CurrentFormat = twoPick ? Format.TwoPick : Format.Rotation;
+            GameMgr.GetIns().GetDataMgr().m_BattleType = twoPick ? DataMgr.BattleType.TwoPick : DataMgr.BattleType.FreeBattle;
+            _manager.StartCoroutine(Matching(deckNo, twoPick));
         }
 
-        private System.Collections.IEnumerator Matching(int deckNo)
+        private System.Collections.IEnumerator Matching(int deckNo, bool twoPick)
         {
             int needInit = 1;
             while (MatchingState != (int)global::Matching.DoMatchingResult.RC_BATTLE_MATCHING_SUCCEEDED)
             {
-                var task = new FreeBattleDoMatchingTask();
+                DoMatchingBase task = twoPick ? new Wizard.Scripts.Network.Task.Arena.TwoPick.TwoPickDoMatchingTask() : new FreeBattleDoMatchingTask();
                 task.SetParameter(deckNo, needInit, needInit == 1 ? 1 : 2);
                 needInit = 0;
                 bool done = false;
@@ -406,6 +440,7 @@ namespace Game.Tests
         public bool IsFirst { get { return _battle.IsFirst; } }
         public int PlayerClan { get { return (int)_battle.BattlePlayer.Class.Clan; } }
         public int EnemyClan { get { return (int)_battle.BattleEnemy.Class.Clan; } }
+        public List<int> PlayerCardIds { get { return _battle.BattlePlayer.DeckCardList.Concat(_battle.BattlePlayer.HandCardList).Select(c => c.CardId).ToList(); } }
         public int OpponentViewerId { get { return _room != null ? _room.OppoCtrl.Target.ViewerId : GameMgr.GetIns().GetNetworkUserInfoData().GetOpponentUserID(); } }
         public bool IsPlayerTurn { get { return _battle.BattlePlayer.IsSelfTurn; } }
         public int PlayerTurnCount { get { return _battle.BattlePlayer.Turn; } }
