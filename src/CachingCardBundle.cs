@@ -54,11 +54,10 @@ public class CachingCardBundle
 		return _shown.FirstOrDefault(c => c.CardId == cardId);
 	}
 
-	//! A new creator for the cards made from now on (the cached ones are made again).
+	//! A new creator for the cards made from now on; the screen calls it every frame (onMove), so the cards made stay.
 	public void UpdateCardCreator()
 	{
 		_creator = new CardCreator();
-		DestroyAll();
 	}
 
 	/// <summary>Makes the objects of the cards not yet cached; onLoaded gets the ones made.</summary>
