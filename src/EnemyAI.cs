@@ -12,6 +12,9 @@ public partial class EnemyAI : IEnemyAI
 {
     private const int MAX_ACTIONS_PER_TURN = 64;
 
+    /// <summary>The tokens of the AI's lines of play (AITokenDrawUtility draws them).</summary>
+    public readonly Wizard.AITokenManager tokenManager = new Wizard.AITokenManager();
+
     private BattlePlayerBase _self;
     private BattlePlayerBase _opponent;
     private bool _isStopped;
