@@ -9,12 +9,13 @@ public partial class NetworkBattleReceiver
     public const string KEY_ACTIVE_SELECT_SKILLS = "activeSelectSkillIndex";
     public const string KEY_MUTATION_AFTER_CARD_ID = "mutationAfterCardId";
     public const string KEY_CARD_LIST = "cardList";
+    public const string KEY_ATTACH_TARGET = "attachTarget";
 
     /// <summary>
     /// One message of the opponent as the battle reads it: the operation and the card it was done
     /// with, the card indexes of a deal or mulligan (the receiver's own and the opponent's), the
     /// select skills of the card that are active, the card a mutation turned it into, and the
-    /// cards the message reveals.
+    /// cards the message reveals (with the numbers of the skills attached to each).
     /// </summary>
     public class ReceiveData
     {
@@ -61,7 +62,8 @@ public partial class NetworkBattleReceiver
                 {
                     var card = entry as Dictionary<string, object>;
                     if (card != null && card.ContainsKey("cardId"))
-                        _cardList.Add(new CardDataModel(Convert.ToInt32(card["cardId"]), card.ContainsKey("idx") ? Convert.ToInt32(card["idx"]) : position));
+                        _cardList.Add(new CardDataModel(Convert.ToInt32(card["cardId"]), card.ContainsKey("idx") ? Convert.ToInt32(card["idx"]) : position)
+                            { AttachTarget = card.ContainsKey(KEY_ATTACH_TARGET) ? Convert.ToString(card[KEY_ATTACH_TARGET]) : string.Empty });
                     position++;
                 }
             }

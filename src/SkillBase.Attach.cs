@@ -37,6 +37,9 @@ public abstract partial class SkillBase
     /// <summary>The skill that attached this one to its card (null for the card's own skills).</summary>
     public SkillBase GetAttachSkill { get; set; }
 
+    /// <summary>The number a network battle gave the skill when it published it (0: not published).</summary>
+    public int PublishedActiveSkillCount { get; set; }
+
     /// <summary>Set when the attached skill was given an id of its own, apart from the attaching card's.</summary>
     public bool HasIndividualId { get; set; }
 

@@ -67,7 +67,9 @@ public partial class SkillCreator
 
     public virtual SkillBase Create(CardBasePrm.SkillData data, bool isEvolveSkill = false)
     {
-        var type = FindSkillType(data.Skill);
+        // A network battle builds the network kind of a skill where there is one.
+        var network = BattleManagerBase.GetIns() as NetworkBattleManagerBase;
+        var type = (network != null ? typeof(SkillBase).Assembly.GetType("NetworkSkill_" + data.Skill) : null) ?? FindSkillType(data.Skill);
         if (type == null || !typeof(SkillBase).IsAssignableFrom(type))
             throw new ArgumentException("card " + _ownerCard.BaseParameter.CardId + ": unknown skill " + data.Skill);
 
@@ -81,7 +83,8 @@ public partial class SkillCreator
             isEvolveSkill = isEvolveSkill,
         };
         string option = data.Option == "none" ? string.Empty : data.Option;
-        var skill = (SkillBase)Activator.CreateInstance(type, prm, option);
+        var skill = (SkillBase)(type.GetConstructor(new[] { typeof(NetworkBattleManagerBase), typeof(SkillParameter), typeof(string) }) != null
+            ? Activator.CreateInstance(type, network, prm, option) : Activator.CreateInstance(type, prm, option));
 
         var targetContents = new List<SkillFilterCreator.ContentInfo>();
         var targetKeys = new List<string>();

@@ -31,6 +31,8 @@ public abstract class SkillPreprocessBase
             list.Add(new SkillPreprocessNecromance(skill));
         if (text.Contains("open_card"))
             list.Add(new SkillPreprocessOpenCard(skill));
+        if (skill is Skill_random_array)
+            list.Add(new SkillPreprocessRandomArrayIndex(skill));
         return list;
     }
 }
@@ -84,5 +86,20 @@ public class SkillPreprocessOpenCard : SkillPreprocessBase
     public SkillPreprocessOpenCard(SkillBase skill)
         : base(skill)
     {
+    }
+}
+
+/// <summary>
+/// The random array a random-array skill drew last (its indexes in their random order), kept so
+/// that a later skill can take the same indexes.
+/// </summary>
+public class SkillPreprocessRandomArrayIndex : SkillPreprocessBase
+{
+    public int[] RandomIndexes { get; set; }
+
+    public SkillPreprocessRandomArrayIndex(SkillBase skill)
+        : base(skill)
+    {
+        RandomIndexes = new int[0];
     }
 }

@@ -74,6 +74,9 @@ public class Skill_attach_skill : SkillBase
                 var creator = new SkillCreator(card, card.SelfBattlePlayer, card.OpponentBattlePlayer, SkillPrm.resourceMgr);
                 var attached = creator.Create(new CardBasePrm.SkillData(info.Skill, info.Timing, info.Condition, info.Target, info.Option), SkillPrm.isEvolveSkill);
                 card.AddSkill(attached);
+                var network = SkillPrm.selfBattlePlayer.BattleMgr as NetworkBattleManagerBase;
+                if (network != null)
+                    network.PublishSkill(attached);
                 if (info.Timing == TIMING_NONE && (info.Target == TARGET_SELF || info.Target == "none"))
                 {
                     attached.Start(new CallParameter(new[] { card }, parameter.skillProcessor, parameter.option));

@@ -1,0 +1,127 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using UnityEngine;
+using Wizard.Battle.Card;
+using Wizard.Battle.Player;
+using Xunit;
+
+namespace Game.Tests
+{
+    /// <summary>
+    /// The network kinds of the skills (NetworkSkill_*) in a network battle, and the random array
+    /// skill's own rule.
+    /// </summary>
+    [Collection("PlayerPrefs")]
+    public class NetworkSkillTests : IDisposable
+    {
+        private const int FORTUNE_SEER = 100111130;
+        private const int GOBLIN = 100011010;
+        private static readonly string ResourcesDir;
+        private static readonly Dictionary<int, CardBasePrm> Cards;
+        private readonly string _resourcesRoot = Resources.ResourcesRoot;
+
+        static NetworkSkillTests()
+        {
+            var dir = AppContext.BaseDirectory;
+            while (dir != null && !Directory.Exists(Path.Combine(dir, "src", "Resources", "Master")))
+                dir = Path.GetDirectoryName(dir);
+            Assert.NotNull(dir);
+            ResourcesDir = Path.Combine(dir, "src", "Resources");
+            Cards = CardBasePrm.ParseMaster(File.ReadAllText(Path.Combine(ResourcesDir, "Master", "battle_card_master.txt")));
+        }
+
+        public void Dispose()
+        {
+            BattleManagerBase.GetIns()?.DisposeBattleGameObj();
+            PlayerLoopRunner.Reset();
+            GameMgr.Destroy();
+            Resources.ResourcesRoot = _resourcesRoot;
+        }
+
+        private static BattleCardBase GiveToHand(BattlePlayerBase player, int cardId)
+        {
+            var card = player.CreateNextIndexCard(Cards[cardId]);
+            player.MoveToHand(card);
+            return card;
+        }
+
+        [Fact]
+        public void InANetworkBattleTheOpponentsRandomArrayTakesTheIndexesItsReceivedCardsName()
+        {
+            // The battle as the program builds it for a match (GameMgr.CreateBattleMgr); the
+            // opponent goes first.
+            PlayerLoopRunner.Reset();
+            Resources.ResourcesRoot = ResourcesDir;
+            var boot = new GameObject("Boot").AddComponent<Cute.BootSystem>();
+            Assert.True(PlayerLoopRunner.RunUntil(() => boot.IsBootFinished, 600));
+            GameMgr.GetIns().IsNetworkBattle = true;
+            GameMgr.GetIns().CreateBattleMgr();
+            var battle = Assert.IsAssignableFrom<NetworkBattleManagerBase>(BattleManagerBase.GetIns());
+            var filler = Enumerable.Repeat(Cards[GOBLIN], 20).ToList();
+            battle.SetupBattle(CardBasePrm.ClanType.FOREST, filler, CardBasePrm.ClanType.FOREST, filler, false);
+            battle.StartBattle();
+            var enemy = battle.BattleEnemy;
+            var seer = GiveToHand(enemy, FORTUNE_SEER);
+            var kept = GiveToHand(enemy, GOBLIN);
+            var skill = Assert.IsType<NetworkSkill_random_array>(seer.Skills.Single());
+
+            // Earlier a random array of five was attached to the kept card and drawn in the open;
+            // the battle numbered it when attaching.
+            var attach = new SkillCreator(kept, enemy, battle.BattlePlayer, null)
+                .Create(new CardBasePrm.SkillData("attach_skill", "when_play", "none", "character=me&target=hand", "skill=(skill:random_array)(timing:none)(target:self)(option:count=5)"));
+            attach.Start(new SkillBase.CallParameter(new[] { kept }, battle.SkillProcessor));
+            var attached = kept.Skills.OfType<Skill_random_array>().Single();
+            var fixedIndexes = attached.PreprocessList.OfType<SkillPreprocessRandomArrayIndex>().Single().RandomIndexes;
+            Assert.Equal(5, fixedIndexes.Length);
+            Assert.Contains(attached, battle.PublishedSkillList);
+
+            // The opponent plays the seer; its message names the kept card with that number.
+            var message = new Dictionary<string, object>
+            {
+                { NetworkBattleSender.KEY_OPERATION, NetworkBattleSender.OPERATION_PLAY },
+                { NetworkBattleSender.KEY_CARD_INDEX, seer.Index },
+                { NetworkBattleReceiver.KEY_CARD_LIST, new List<object> { new Dictionary<string, object> { { "cardId", GOBLIN }, { "idx", kept.Index }, { "attachTarget", attached.PublishedActiveSkillCount.ToString() } } } },
+            };
+            Assert.True(battle.GetNetworkBattleReceiver().ReceivedMessage(NetworkBattleDefine.NetworkBattleURI.PlayActions, false, message));
+
+            // The kept card takes the five indexes fixed before; the other hand cards draw three.
+            Assert.Equal(fixedIndexes, skill.SelectedIndex[kept]);
+            var others = enemy.HandCardList.Where(c => c != kept).ToList();
+            Assert.NotEmpty(others);
+            Assert.All(others, c => Assert.Equal(new[] { 0, 1, 2 }, skill.SelectedIndex[c].OrderBy(i => i)));
+        }
+
+        /// <summary>
+        /// The seer's fanfare gives each other card of the hand the indexes 0 to 2 in a random
+        /// order, logs each array for the replay, and a battle of the same seed draws the same
+        /// orders (what both ends of a network battle rely on). A solo battle builds the plain kind.
+        /// </summary>
+        [Fact]
+        public void TheRandomArrayGivesEachTargetAllItsIndexesInAnOrderTheBattleSeedFixes()
+        {
+            Func<List<int[]>> play = () =>
+            {
+                var mgr = new SingleBattleMgr(42);
+                var filler = Enumerable.Repeat(Cards[GOBLIN], 20).ToList();
+                mgr.SetupBattle(CardBasePrm.ClanType.FOREST, filler, CardBasePrm.ClanType.ROYAL, filler, true);
+                mgr.StartBattle();
+                var logs = new List<Wizard.Battle.Replay.NetworkBattleReplayOperationRecorder.RecordBattleLogParameter>();
+                mgr.OperateMgr.OnCreateBattleLog += logs.Add;
+                var seer = GiveToHand(mgr.BattlePlayer, FORTUNE_SEER);
+                var skill = Assert.IsType<Skill_random_array>(seer.Skills.Single());
+                mgr.OperateMgr.PlayCard(seer, true);
+                var hand = mgr.BattlePlayer.HandCardList.ToList();
+                Assert.NotEmpty(hand);
+                Assert.Equal(hand, skill.SelectedIndex.Keys);
+                var arrays = hand.Select(c => skill.SelectedIndex[c].ToArray()).ToList();
+                Assert.All(arrays, a => Assert.Equal(new[] { 0, 1, 2 }, a.OrderBy(i => i)));
+                Assert.Equal(arrays, logs.Where(l => l.Type == Wizard.Battle.UI.LogType.RandomArray).Select(l => l.RandomArray));
+                mgr.DisposeBattleGameObj();
+                return arrays;
+            };
+            Assert.Equal(play(), play());
+        }
+    }
+}
