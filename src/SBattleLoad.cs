@@ -128,7 +128,7 @@ public class SBattleLoad : MonoBehaviour
 		battleMgr.ECardHolder = m_ECardHolder;
 		battleMgr.ChoiceCardHolder = m_ChoiceCardHolder;
 		battleMgr.EvolveCardHolder = m_EvolveCardHolder;
-		battleMgr.SetupBattleViews(CreateStatusPanel<PlayerStatusPanelControl>("PlayerStatusPanel"), CreateStatusPanel<EnemyStatusPanelControl>("EnemyStatusPanel"), CreateUIParts());
+		battleMgr.SetupBattleViews(CreateStatusPanel<PlayerStatusPanelControl>("PlayerStatusPanel", Wizard.Battle.Player.BattlePlayerBase.PP_MAX), CreateStatusPanel<EnemyStatusPanelControl>("EnemyStatusPanel"), CreateUIParts());
 		// バトルの UI の入れ物を出し (バトルを出るとき BattleControl が隠す)、子UI を置く (ボタン制御は Start で自分のビューを読むので、ビューができてから)。
 		// プレハブでボタン制御につながれたボタン: ターン終了とマリガンの決定
 		GameMgr.GetIns().GetGameObjMgr().GetUIContainer().SetActive(true);
@@ -289,9 +289,14 @@ public class SBattleLoad : MonoBehaviour
 	/// <summary>
 	/// シーンのプレハブが持つ、各プレイヤーのステータスパネル (墓地・デッキのアイコン、EP、PP の欄)
 	/// </summary>
-	private GameObject CreateStatusPanel<T>(string name) where T : Component
+	private GameObject CreateStatusPanel<T>(string name, int ppSlots = 0) where T : Component
 	{
 		var panel = new GameObject(name);
+		// 自分のパネルは PP の上限の数だけ PP の欄 (PPList0..) を持ち、パネルの PPList がそれを並べる
+		for (int i = 0; i < ppSlots; i++)
+		{
+			ScenePart(panel, "PPList" + i);
+		}
 		panel.AddComponent<T>();
 		ScenePart<UISprite>(panel, "AnchorL/StatusPanel/GraveIcon");
 		ScenePart<UISprite>(panel, "AnchorL/StatusPanel/DeckIcon");

@@ -175,12 +175,15 @@ namespace UnityEngine
                     var et = ft.IsArray ? ft.GetElementType() : ft.GetGenericArguments()[0];
                     int n = c.m_gameObject.m_blank && c.GetType().Assembly != typeof(Object).Assembly && (et == typeof(GameObject)
                         || (typeof(Component).IsAssignableFrom(et) && !et.IsAbstract && et.Assembly == typeof(Object).Assembly) || WidgetHolder(et)) ? BlankHolderLength : 0;
+                    // Places the object already holds (children named after the field: PPList0, PPList1, ... laid out by the scene) are the list's.
+                    Func<int, GameObject> held = i => c.m_gameObject.m_transform.m_children.Select(t => t.gameObject).FirstOrDefault(g => g.name == f.Name + i);
+                    while (held(n) != null) n++;
                     var list = (IList)(ft.IsArray ? Array.CreateInstance(et, n) : Activator.CreateInstance(ft));
                     for (int i = 0; i < n; i++)
                     {
-                        var item = new GameObject(f.Name + i) { m_blank = true };
-                        item.m_transform.SetParent(c.m_gameObject.m_transform, false);
-                        object v = et == typeof(GameObject) ? item : item.AddComponentInternal(et, true);
+                        var item = held(i) ?? new GameObject(f.Name + i) { m_blank = true };
+                        if (item.m_transform.m_parent == null) item.m_transform.SetParent(c.m_gameObject.m_transform, false);
+                        object v = et == typeof(GameObject) ? item : item.FindComponent(et) ?? item.AddComponentInternal(et, true);
                         if (ft.IsArray) list[i] = v; else list.Add(v);
                     }
                     f.SetValue(c, list);

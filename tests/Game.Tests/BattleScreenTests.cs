@@ -147,6 +147,39 @@ namespace Game.Tests
             Assert.Equal(1, mgr.BattlePlayer.InPlayCards.Count(c => c == card));
         }
 
+        /// <summary>
+        /// The status panels on the battle scene show the PP that the rules keep: it grows each turn
+        /// and the cards played spend it. The player's panel in the scene holds a PP sprite for each
+        /// point up to the rules' maximum; those up to the turn's maximum show, lit up to the PP.
+        /// </summary>
+        [Fact]
+        public void TheStatusPanelsShowThePpOfEachTurn()
+        {
+            var mgr = BootAndSetUpSoloBattle();
+            mgr.SetAutoPlay(false);
+            var battleLoad = new GameObject("BattleLoad").AddComponent<SBattleLoad>();
+            Assert.True(PlayerLoopRunner.RunUntil(() => battleLoad.isLoadEnd, 10));
+            battleLoad.StartBattleScene();
+            var player = mgr.BattlePlayer;
+            var enemy = mgr.BattleEnemy;
+            var panel = player.BattleView.StatusParentPanel.transform;
+            Func<Transform, string, string> label = (p, n) => p.Find(n).GetComponent<UILabel>().text;
+            var sprites = Enumerable.Range(0, Wizard.Battle.Player.BattlePlayerBase.PP_MAX).Select(i => panel.Find("PPList" + i).GetComponent<UISprite>()).ToList();
+            for (int turn = 1; turn <= 3; turn++)
+            {
+                Assert.True(PlayerLoopRunner.RunUntil(() => player.IsSelfTurn && player.Turn == turn && mgr.VfxMgr.IsEnd, 3000));
+                Assert.Equal(turn.ToString(), label(panel, "PPLabel"));
+                Assert.Equal(turn.ToString(), label(panel, "PPMaxLabel"));
+                Assert.Equal(Enumerable.Range(0, 10).Select(i => i < turn ? 1f : 0f), sprites.Select(s => s.alpha));
+                Assert.Equal(turn, sprites.Count(s => s.spriteName == "battle_icon_cost_on"));
+                player.PlayerBattleView.TurnEndButtonUI.GetTurnEndButton().SendMessage("OnClick");
+            }
+            // The AI spent PP on its cards in its turn; its panel shows what is left.
+            Assert.True(PlayerLoopRunner.RunUntil(() => player.IsSelfTurn && player.Turn == 4 && mgr.VfxMgr.IsEnd, 3000));
+            Assert.True(enemy.Pp < enemy.PpTotal);
+            Assert.Equal(enemy.Pp.ToString(), label(enemy.BattleView.StatusParentPanel.transform, "PPLabel"));
+        }
+
         private static string MasterDir()
         {
             var dir = AppContext.BaseDirectory;

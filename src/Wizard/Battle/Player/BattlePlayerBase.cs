@@ -352,10 +352,8 @@ namespace Wizard.Battle.Player
             Turn++;
             _playCountPerTurn.Add(0);
             BattleMgr.VfxMgr.RegisterSequentialVfx(CallOnTurnStart(processor));
-            int ppBefore = Pp;
-            PpTotal = Math.Min(PP_MAX, PpTotal + 1);
-            Pp = PpTotal;
-            CallOnChangePP(Pp - ppBefore);
+            // PP grows by one and refills; the status panel shows it.
+            BattleMgr.VfxMgr.RegisterSequentialVfx(SetPpTotal(PpTotal + 1, true));
             OnTurnStartForScreen();
             IsEpEvolveThisTurn = false;
             foreach (var card in _inPlay)
@@ -569,8 +567,7 @@ namespace Wizard.Battle.Player
                 return false;
             int cost = card.CalcFixedUseCost(Pp);
             card = PlayAsAccelerateOrCrystallize(card);
-            Pp -= cost;
-            CallOnChangePP(-cost);
+            BattleMgr.VfxMgr.RegisterSequentialVfx(UsePp(cost));
             CallOnPlayCard(card);
             _hand.Remove(card);
             _playCountPerTurn[_playCountPerTurn.Count - 1]++;
