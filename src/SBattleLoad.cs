@@ -150,6 +150,8 @@ public class SBattleLoad : MonoBehaviour
 		{
 			DestroyImmediate(m_BattleResultUI.RankMatchBattleResultObject.gameObject);
 		}
+		// シーンに置いた部品 (ステータスパネルなど) の Start を済ませてから、読み込み完了としてバトルを始める
+		yield return null;
 		isLoadEnd = true;
 		if (isStartOnLoad)
 		{
