@@ -73,6 +73,17 @@ public partial class BattleLogManager
         Add("gain_" + type, cards, skill, value);
     }
 
+    /// <summary>
+    /// A skill attached to the cards: a line with its builder's text; a kind whose text is empty
+    /// (a transformation) gets no line.
+    /// </summary>
+    public void AddLogAttachSkill(List<BattleCardBase> cards, SkillBase attachedSkill)
+    {
+        var builder = BattleLogTextBuilderAttachSkill.Create(attachedSkill);
+        if (builder == null || builder.BuildTextAttachSkill(attachedSkill, false, true) != string.Empty)
+            Add("attach_skill", cards, attachedSkill);
+    }
+
     public void AddLogSkillDeath(List<BattleCardBase> cards, SkillBase skill)
     {
         Add("death", cards, skill);

@@ -64,6 +64,21 @@ public class SkillOptionValue
     }
 
     /// <summary>
+    /// A shield's kind as the log names it, from its type option ("all" when absent and no
+    /// default is given): all damage, skill or spell damage; another kind (the next damage) is Null.
+    /// </summary>
+    public Wizard.Battle.UI.SkillGainType GetShieldSkillGainType(SkillFilterCreator.ContentKeyword key, string defaultValue)
+    {
+        switch (GetString(key, defaultValue ?? "all"))
+        {
+            case "all": return Wizard.Battle.UI.SkillGainType.ShieldAll;
+            case "skill": return Wizard.Battle.UI.SkillGainType.ShieldSkill;
+            case "spell": return Wizard.Battle.UI.SkillGainType.ShieldSpell;
+            default: return Wizard.Battle.UI.SkillGainType.Null;
+        }
+    }
+
+    /// <summary>
     /// Reads a number. A brace quantity is worked out from the battle; a value that is not a
     /// number gives the default.
     /// </summary>

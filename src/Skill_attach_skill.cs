@@ -73,6 +73,7 @@ public class Skill_attach_skill : SkillBase
             {
                 var creator = new SkillCreator(card, card.SelfBattlePlayer, card.OpponentBattlePlayer, SkillPrm.resourceMgr);
                 var attached = creator.Create(new CardBasePrm.SkillData(info.Skill, info.Timing, info.Condition, info.Target, info.Option), SkillPrm.isEvolveSkill);
+                attached.GetAttachSkill = this;
                 card.AddSkill(attached);
                 if (info.Timing == TIMING_NONE && (info.Target == TARGET_SELF || info.Target == "none"))
                 {
@@ -83,6 +84,8 @@ public class Skill_attach_skill : SkillBase
                 buffInfoContainer.Add(container);
                 SetOnLoseEvent(card, buff, container);
                 given.Add(card);
+                if (IsBattleLog)
+                    BattleLogManager.GetInstance().AddLogAttachSkill(new List<BattleCardBase> { card }, attached);
             }
         }
         IsActivity = given.Count > 0;

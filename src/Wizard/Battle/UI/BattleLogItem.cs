@@ -1544,7 +1544,7 @@ namespace Wizard.Battle.UI
 		public void SetAttachSkill(SkillBase attachedSkill, SkillBase skill, bool isTargetInOpponentHand = false)
 		{
 			this._logSkill = skill;
-			_SetInnerOnSkillTarget(LogType.AttachSkill);
+			_SetInnerOnSkillTarget(LogType.AttachSkill, logText: BattleLogTextBuilderAttachSkill.Create(attachedSkill)?.BuildTextAttachSkill(attachedSkill, false, true));
 		}
 
 		/// <summary>

@@ -104,6 +104,9 @@ namespace Wizard.Battle.UI
                 case "clear_summoned":
                     logItem.SetClearSummonedCardList(skill);
                     return;
+                case "attach_skill":
+                    logItem.SetAttachSkill(skill, skill.GetAttachSkill);
+                    return;
                 case "give_white_ritual":
                     logItem.SetChangeWhiteRitualStack(entry.Value, skill, false);
                     return;
