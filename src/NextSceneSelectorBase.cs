@@ -47,7 +47,7 @@ public abstract class NextSceneSelectorBase : INextSceneSelector
 	}
 
 	/// <summary>一度だけ、バトルを片付けて画面を移る</summary>
-	protected void MoveTo(UIManager.ViewScene scene)
+	protected virtual void MoveTo(UIManager.ViewScene scene)
 	{
 		if (_isMoving || scene == UIManager.ViewScene.None)
 		{

@@ -1,5 +1,8 @@
+using BattleResult = Wizard.Story.ChapterSelection.SelectionProcessing.BattleResult;
+
 /// <summary>
 /// ストーリーのバトルのリザルト: シナリオ (バトルの後の話) へ進む
+/// 負けたときのリトライはデッキを選び直して同じチャプターのバトルをやり直す (SelectionProcessing.BattleResult)
 /// </summary>
 public partial class StoryNextSceneSelector : NextSceneSelectorBase
 {
@@ -10,5 +13,40 @@ public partial class StoryNextSceneSelector : NextSceneSelectorBase
 	protected override UIManager.ViewScene HomeScene
 	{
 		get { return UIManager.ViewScene.Scenario2; }
+	}
+
+	protected override UIManager.ViewScene RetryScene
+	{
+		get { return _isWin ? UIManager.ViewScene.None : UIManager.ViewScene.Battle; }
+	}
+
+	protected override void MoveTo(UIManager.ViewScene scene)
+	{
+		if (scene != UIManager.ViewScene.Battle)
+		{
+			base.MoveTo(scene);
+			return;
+		}
+		StartBattleResultProcessings(_controller);
+	}
+
+	/// <summary>デッキ選択から BattleStarter (バトル画面へ) までをつないで始める</summary>
+	public static void StartBattleResultProcessings(UnityEngine.MonoBehaviour coroutineObject)
+	{
+		BattleResult.IProcessing[] processings =
+		{
+			new BattleResult.DeckSelectionDialogDisplay(),
+			new BattleResult.ChapterCharaDecider(),
+			new BattleResult.DownloadInfoGetter(),
+			new BattleResult.DeckSelectionConfirmDialogDisplay(),
+			new BattleResult.Download(),
+			new BattleResult.BattleStarter()
+		};
+		for (int i = 0; i < processings.Length - 1; i++)
+		{
+			processings[i].NextProcessing = processings[i + 1];
+		}
+		DataMgr data = GameMgr.GetIns().GetDataMgr();
+		processings[0].Execute(new BattleResult.Parameter(coroutineObject, Wizard.Data.SelectedStoryInfo, data.GetSelectDeckFormat(), data.LastSelectDeckAttributeType, null, null));
 	}
 }
