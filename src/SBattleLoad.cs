@@ -132,6 +132,8 @@ public class SBattleLoad : MonoBehaviour
 		// バトルの UI の入れ物を出し (バトルを出るとき BattleControl が隠す)、子UI を置く (ボタン制御は Start で自分のビューを読むので、ビューができてから)。
 		// プレハブでボタン制御につながれたボタン: ターン終了とマリガンの決定
 		GameMgr.GetIns().GetGameObjMgr().GetUIContainer().SetActive(true);
+		// 前のバトルの子UI (リザルトから続けて始めたバトルなど) は片付ける
+		GameMgr.GetIns().GetGameObjMgr().DisposeUIGameObj();
 		var subUI = GameMgr.GetIns().GetGameObjMgr().AddUIContainerChildPrefab("Prefab/Container/BattleSubUI");
 		battleMgr.BattleUIContainer = subUI.GetComponent<BattleUIContainer>();
 		// カード詳細も子UI にあり、詳細のキーワードはボタン制御が開く

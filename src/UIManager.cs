@@ -466,6 +466,12 @@ public partial class UIManager : MonoBehaviour
 				current.gameObject.SetActive(false);
 			}
 		}
+		if (current != null && before == scene && scene == ViewScene.Battle)
+		{
+			// A battle started from the battle screen itself (a story battle from its result) gets
+			// the screen anew, as the engine loads the battle scene again.
+			DestroyView(before);
+		}
 		if (param.IsInactive_AllView)
 		{
 			OffViewAll();

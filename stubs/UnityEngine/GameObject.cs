@@ -195,8 +195,8 @@ namespace UnityEngine
                 // A prefab's reference to a component of its own (not the engine's, nor its own kind of an outside widget) that a parent object carries points at it.
                 var up = !isGo && OwnPart(ft) && c.m_gameObject.m_transform.m_parent != null
                     ? c.m_gameObject.m_transform.m_parent.gameObject.GetComponentInParent(ft, true) : null;
-                // ... and one that the prefab already carries elsewhere (not made for a field of this same holder) is that one.
-                if (up == null && !isGo && OwnPart(ft) && s_fillRoot != null)
+                // ... and one that the prefab already carries elsewhere (not made for a field of this same holder) is that one; a holder of widgets (NguiObjs) is each field's own.
+                if (up == null && !isGo && OwnPart(ft) && !WidgetHolder(ft) && s_fillRoot != null)
                     up = s_fillRoot.SelfAndDescendants(true).Where(g => !made.Contains(g)).Select(g => g.FindComponent(ft)).FirstOrDefault(x => x != null && x != c);
                 if (up != null) { f.SetValue(c, up); continue; }
                 // A field named as a prefab, or an object named as a dialog (its content, cloned into a dialog), holds a prefab asset: not live, cloned by Instantiate.
