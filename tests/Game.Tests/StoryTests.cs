@@ -240,31 +240,100 @@ namespace Game.Tests
         [Fact]
         public void ChapterWithABattle_EndProcessingOpensTheStoryBattle()
         {
+            InChapterSelection(OpenChapter2Battle);
+        }
+
+        private static void OpenChapter2Battle(UIManager ui, Wizard.Story.SelectedStoryInfo info)
+        {
+            StoryChapterData chapter = Data.StoryInfo.ChapterDataList.First(x => x.ChapterId == "2");
+            Assert.True(chapter.IsDoBattle);
+            var deckList = new StoryDeckListTask(info, chapter.StoryId);
+            Toolbox.NetworkManager.StartCoroutine(Toolbox.NetworkManager.Connect(deckList));
+            Assert.True(RunFramesUntil(() => deckList.IsResultSuccess));
+            var view = UnityEngine.Object.FindObjectOfType<Wizard.Story.ChapterSelection.FlowChart.ChapterSelectionView>();
+            var param = new Parameter(view, null, null, info, chapter, 1, new string[0]);
+            param.IsPlayVoice = false;
+            param.DeckData = deckList.DeckGroupListData.GetDeckListByAttribute(DeckAttributeType.DefaultDeck, Format.All).First(d => d.GetDeckClassID() == 1);
+            param.ChapterCharaData = GameMgr.GetIns().GetDataMgr().GetCharaPrmByCharaId(chapter.FindBattleSettingDataByDeckClassId(1).PlayerCharaId);
+            new StoryStarter().Execute(param);
+
+            Assert.True(RunFramesUntil(() => LabelText("_messageLabel") == "A knight of the royal guard stood before the gate."));
+            ReadToTheEnd(ui);
+            Assert.Equal(UIManager.ViewScene.Battle, ui.GetCurrentScene());
+            Assert.True(RunFramesUntil(() => BattleManagerBase.GetIns() != null));
+            Assert.IsType<SingleBattleMgr>(BattleManagerBase.GetIns());
+            DataMgr data = GameMgr.GetIns().GetDataMgr();
+            Assert.Equal(DataMgr.BattleType.Story, data.m_BattleType);
+            Assert.Equal(2, data.GetEnemyClassId());
+            // The AI's deck file, not the class's shipped deck: it holds the Order Knights.
+            Assert.Equal(40, data.GetCurrentEnemyDeckData().Count);
+            Assert.Contains(100211120, data.GetCurrentEnemyDeckData());
+        }
+
+        // Runs frames (a battle's turns take many) until done, within two minutes.
+        private static bool Step(Func<bool> done)
+        {
+            Stopwatch watch = Stopwatch.StartNew();
+            while (!done() && watch.ElapsedMilliseconds < 120000)
+                PlayerLoopRunner.Step();
+            return done();
+        }
+
+        /// <summary>
+        /// Chapter 2's battle is lost (the player only ends turns); the story result's retry button
+        /// runs the battle-result chain: the deck selection and its confirmation, the story start on
+        /// the server (StoryStartTask), and BattleStarter ends the lost battle and opens the battle
+        /// scene, where the chapter's battle is set up again with the chosen deck.
+        /// </summary>
+        [Fact]
+        public void LostStoryBattle_RetryGoesThroughTheDeckSelectionToANewBattle()
+        {
             InChapterSelection((ui, info) =>
             {
-                StoryChapterData chapter = Data.StoryInfo.ChapterDataList.First(x => x.ChapterId == "2");
-                Assert.True(chapter.IsDoBattle);
-                var deckList = new StoryDeckListTask(info, chapter.StoryId);
-                Toolbox.NetworkManager.StartCoroutine(Toolbox.NetworkManager.Connect(deckList));
-                Assert.True(RunFramesUntil(() => deckList.IsResultSuccess));
-                var view = UnityEngine.Object.FindObjectOfType<Wizard.Story.ChapterSelection.FlowChart.ChapterSelectionView>();
-                var param = new Parameter(view, null, null, info, chapter, 1, new string[0]);
-                param.IsPlayVoice = false;
-                param.DeckData = deckList.DeckGroupListData.GetDeckListByAttribute(DeckAttributeType.DefaultDeck, Format.All).First(d => d.GetDeckClassID() == 1);
-                param.ChapterCharaData = GameMgr.GetIns().GetDataMgr().GetCharaPrmByCharaId(chapter.FindBattleSettingDataByDeckClassId(1).PlayerCharaId);
-                new StoryStarter().Execute(param);
+                // The start's load (the title's, after the login) that the result screen reads.
+                var load = new LoadTask();
+                load.SetParameter();
+                Toolbox.NetworkManager.StartCoroutine(Toolbox.NetworkManager.Connect(load));
+                Assert.True(RunFramesUntil(() => load.IsResultSuccess));
+                OpenChapter2Battle(ui, info);
+                var lost = BattleManagerBase.GetIns();
+                Assert.True(Step(() => lost.GetCurrentPhase() is Wizard.Battle.Phase.MulliganPhase));
+                PlayerLoopRunner.Step();
+                lost.BattleUIContainer.transform.Find("MulliganDecideButton").gameObject.SendMessage("OnClick");
+                GameObject turnEnd = lost.BattlePlayer.PlayerBattleView.TurnEndButtonUI.GetTurnEndButton();
+                Assert.True(Step(() =>
+                {
+                    if (lost.BattlePlayer.IsSelfTurn && lost.VfxMgr.IsEnd)
+                        turnEnd.SendMessage("OnClick");
+                    return lost.IsBattleEnd;
+                }));
+                Assert.Equal(BattleManagerBase.BATTLE_RESULT_TYPE.LOSE, lost.BattleResult);
+                var result = UnityEngine.Object.FindObjectsOfType<BattleResultUIController>(true).Single();
+                // Set up (hidden, its click joined), then shown at the end of the result.
+                Assert.True(Step(() => result.RetryBtnObj.GetComponent<UIEventListener>()?.onClick != null && result.RetryBtnObj.gameObject.activeInHierarchy));
+                Assert.True(result.HomeBtnObj.gameObject.activeInHierarchy);
+                result.RetryBtnObj.gameObject.SendMessage("OnClick");
 
-                Assert.True(RunFramesUntil(() => LabelText("_messageLabel") == "A knight of the royal guard stood before the gate."));
-                ReadToTheEnd(ui);
+                // The story's decks; the Forest one (class 1) that is complete is chosen and confirmed.
+                DeckUI forest = null;
+                Assert.True(RunFramesUntil(() => (forest = UnityEngine.Object.FindObjectsOfType<DeckUI>()
+                    .FirstOrDefault(d => d.Deck != null && d.Deck.GetDeckClassID() == 1 && d.Deck.IsUsable())) != null));
+                forest.gameObject.SendMessage("OnClick");
+                UILabel confirmTitle = null;
+                Assert.True(RunFramesUntil(() => (confirmTitle = UnityEngine.Object.FindObjectsOfType<UILabel>()
+                    .FirstOrDefault(l => l.text == "Dia_DeckSelect_001_Title")) != null));
+                confirmTitle.transform.parent.Find("button1").gameObject.SendMessage("OnClick");
+
+                // BattleStarter ends the lost battle and the battle scene makes the new one.
+                Assert.True(RunFramesUntil(() => BattleManagerBase.GetIns() != null && BattleManagerBase.GetIns() != lost));
                 Assert.Equal(UIManager.ViewScene.Battle, ui.GetCurrentScene());
-                Assert.True(RunFramesUntil(() => BattleManagerBase.GetIns() != null));
-                Assert.IsType<SingleBattleMgr>(BattleManagerBase.GetIns());
+                var again = BattleManagerBase.GetIns();
+                Assert.IsType<SingleBattleMgr>(again);
                 DataMgr data = GameMgr.GetIns().GetDataMgr();
                 Assert.Equal(DataMgr.BattleType.Story, data.m_BattleType);
                 Assert.Equal(2, data.GetEnemyClassId());
-                // The AI's deck file, not the class's shipped deck: it holds the Order Knights.
-                Assert.Equal(40, data.GetCurrentEnemyDeckData().Count);
-                Assert.Contains(100211120, data.GetCurrentEnemyDeckData());
+                Assert.True(Step(() => again.GetCurrentPhase() is Wizard.Battle.Phase.MulliganPhase));
+                Assert.Equal(20, again.BattlePlayer.Class.Life);
             });
         }
 
