@@ -31,7 +31,7 @@ public partial class StoryNextSceneSelector : NextSceneSelectorBase
 	}
 
 	/// <summary>デッキ選択から BattleStarter (バトル画面へ) までをつないで始める</summary>
-	public static void StartBattleResultProcessings(UnityEngine.MonoBehaviour coroutineObject)
+	private static void StartBattleResultProcessings(UnityEngine.MonoBehaviour coroutineObject)
 	{
 		BattleResult.IProcessing[] processings =
 		{
