@@ -16,6 +16,9 @@ namespace Wizard.Battle.Tutorial
 
         public Tutorial3BattleMgr(BattleMgr.IBattleMgrContentsCreator contentsCreator) : base(contentsCreator)
         {
+            // The lesson with the mulligan: the player may play, attack and evolve unless a popup step is to be read.
+            TouchControl = new TutorialWithMulliganTouchControl(this, _battleCamera, _backGround, () => !IsActionTypeExecutable(TutorialAction.ActionType.POPUP));
+            OperateMgr.SetTouchControl(TouchControl);
         }
 
         public override void StartOpening(int FirstAttack)

@@ -68,6 +68,9 @@ namespace Wizard.Battle.Tutorial
         {
             IsSkipEnabled = true;
             OperateMgr.OnOperate += OnPlayerOperate;
+            // The player's touches follow the script (evolving only at its evolve step, no emotions).
+            TouchControl = new TutorialTouchControl(this, _battleCamera, _backGround);
+            OperateMgr.SetTouchControl(TouchControl);
         }
 
         protected abstract List<int> CreatePlayerDeck();
