@@ -1,0 +1,124 @@
+using System;
+using System.IO;
+using System.Linq;
+using Wizard.Battle.Card;
+using Wizard.Battle.Touch;
+using Wizard.Battle.Tutorial;
+using UnityEngine;
+using Xunit;
+
+namespace Game.Tests
+{
+    /// <summary>
+    /// The kinds of battle the program builds (tutorials, watching, recovery) run with their own
+    /// parts: touch controls, mulligan controls, phase creators.
+    /// </summary>
+    public class BattleKindsTests : IDisposable
+    {
+        private readonly string _dataRoot = UnityEngine.Application.DataRoot;
+
+        private readonly string _resourcesRoot = UnityEngine.Resources.ResourcesRoot;
+
+        public void Dispose()
+        {
+            BattleManagerBase.GetIns()?.DisposeBattleGameObj();
+            PlayerLoopRunner.Reset();
+            GameMgr.Destroy();
+            UnityEngine.Resources.ResourcesRoot = _resourcesRoot;
+        }
+
+        /// <summary>Boots the program as the player does, with the game's resources read from src/.</summary>
+        private static void Boot()
+        {
+            PlayerLoopRunner.Reset();
+            var dir = AppContext.BaseDirectory;
+            while (dir != null && !Directory.Exists(Path.Combine(dir, "src", "Resources", "Master")))
+                dir = Path.GetDirectoryName(dir);
+            UnityEngine.Resources.ResourcesRoot = Path.Combine(dir, "src", "Resources");
+            var boot = new UnityEngine.GameObject("Boot").AddComponent<Cute.BootSystem>();
+            Assert.True(PlayerLoopRunner.RunUntil(() => boot.IsBootFinished, 600));
+            CardBasePrm.LoadMaster();
+        }
+
+        /// <summary>
+        /// The battle scene shows the battle GameMgr holds and starts its phases, or the battle
+        /// control starts its opening (BattleControl.Init).
+        /// </summary>
+        private static void ShowBattle(BattleManagerBase mgr, bool isOpeningByControl)
+        {
+            var battleLoad = new UnityEngine.GameObject("BattleLoad").AddComponent<SBattleLoad>();
+            Assert.True(PlayerLoopRunner.RunUntil(() => battleLoad.isLoadEnd, 10));
+            if (isOpeningByControl)
+                mgr.StartOpening(1);
+            else
+                battleLoad.StartBattleScene();
+        }
+
+        /// <summary>Frames of the player loop with the battle's update, until done.</summary>
+        private static bool Until(BattleManagerBase mgr, Func<bool> done)
+        {
+            for (int i = 0; i < 3000 && !done(); i++)
+            {
+                PlayerLoopRunner.RunFrames(1);
+                mgr.Update(Time.deltaTime);
+            }
+            return done();
+        }
+
+        private static bool Starts(BattleManagerBase mgr, ITouchProcessor processor)
+        {
+            mgr.TouchControl.Exit();
+            mgr.TouchControl.SetEnableTouch();
+            mgr.TouchControl.StartTouchProcessor(processor);
+            return mgr.TouchControl.HasTouchProcessor;
+        }
+
+        [Fact]
+        public void ATutorialBattleTouchesThroughTheTutorialControlWhichLetsEvolveOnlyAtTheEvolveStep()
+        {
+            // The chapter 2 lesson as the scenario's end starts it: play two cards, then evolve.
+            Boot();
+            GameMgr.GetIns().SetTutorialBattleManager(GameMgr.TutorialBattleType.Chapter2);
+            var mgr = (TutorialBattleMgrBase)BattleManagerBase.GetIns();
+            Assert.IsType<TutorialTouchControl>(mgr.TouchControl);
+            mgr.SetupTutorialBattle(true);
+            ShowBattle(mgr, true);
+            Assert.True(Until(mgr, () => mgr.CurrentPlayerAction != null && mgr.CurrentPlayerAction.actionType == TutorialAction.ActionType.PLAY && mgr.VfxMgr.IsEnd));
+            var rider = mgr.BattlePlayer.HandCardList.First(c => c.CardId == 100011040);
+            Assert.False(Starts(mgr, mgr.TouchControl.CreateEvolutionSimpleProcessor(rider)));
+
+            foreach (var id in new[] { 100111010, 100011040 })
+            {
+                Assert.Equal(TutorialAction.ActionType.PLAY, mgr.CurrentPlayerAction.actionType);
+                var card = mgr.BattlePlayer.HandCardList.First(c => c.CardId == id);
+                mgr.VfxMgr.RegisterSequentialVfx(mgr.OperateMgr.PlayCard(card, true));
+                Assert.True(Until(mgr, () => mgr.CurrentPlayerAction.actionType != TutorialAction.ActionType.PLAY || !card.IsInHand));
+            }
+            Assert.True(Until(mgr, () => mgr.CurrentPlayerAction.actionType == TutorialAction.ActionType.EVOLVE_DRAG));
+            Assert.True(Starts(mgr, mgr.TouchControl.CreateEvolutionSimpleProcessor(rider)));
+        }
+
+        [Fact]
+        public void TheLessonWithTheMulliganHoldsPlaysWhileItsPopupIsOpen()
+        {
+            // Chapter 3 as the story's tutorial starter builds it; the test is the screen that
+            // shows the lesson's popups and closes them.
+            Boot();
+            GameMgr.GetIns().SetTutorialBattleManager(GameMgr.TutorialBattleType.Chapter3);
+            var mgr = (TutorialBattleMgrBase)BattleManagerBase.GetIns();
+            Assert.IsType<TutorialWithMulliganTouchControl>(mgr.TouchControl);
+            Action closePopup = null;
+            mgr.PopupPresenter = (action, close) => closePopup = close;
+            mgr.AutoDecidePlayerMulligan = true;
+            mgr.SetupTutorialBattle(false);
+            ShowBattle(mgr, false);
+            Assert.True(PlayerLoopRunner.RunUntil(() => closePopup != null && mgr.BattlePlayer.IsSelfTurn && mgr.VfxMgr.IsEnd, 6000));
+            var goblin = mgr.BattlePlayer.HandCardList.First(c => c.CardId == 100011010);
+            Func<PlayCardProcessor> play = () => new PlayCardProcessor(mgr, goblin, new System.Collections.Generic.List<SkillBase>(), mgr.Prediction, false);
+            Assert.False(Starts(mgr, play()));
+            closePopup();
+            Assert.Equal(TutorialAction.ActionType.PLAY, mgr.CurrentPlayerAction.actionType);
+            Assert.True(Starts(mgr, play()));
+        }
+    }
+}
