@@ -29,5 +29,8 @@ public partial class NetworkBattleManagerBase
     protected virtual void NetworkBattleManagerSetup()
     {
         SetupNetworkSides();
+        // The disconnection panel's count (a watched battle shows and hides its view by it).
+        disconnectToDispChecker = new Wizard.DisconnectToDispChecker();
+        _intervalCheckList.Add(disconnectToDispChecker);
     }
 }

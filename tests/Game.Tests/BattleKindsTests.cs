@@ -1,7 +1,10 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using Wizard.Battle.Card;
+using Wizard.Battle.Mulligan;
+using Wizard.Battle.Phase;
 using Wizard.Battle.Touch;
 using Wizard.Battle.Tutorial;
 using UnityEngine;
@@ -119,6 +122,22 @@ namespace Game.Tests
             closePopup();
             Assert.Equal(TutorialAction.ActionType.PLAY, mgr.CurrentPlayerAction.actionType);
             Assert.True(Starts(mgr, play()));
+        }
+
+        [Fact]
+        public void GameMgrBuildsAWatchedBattleWithTheWatchTouchesAndMulligan()
+        {
+            // A watched battle as GameMgr builds it for the room's watch: the watcher's touches
+            // start nothing, and its mulligan is the watch one (both sides' mulligans arrive).
+            Boot();
+            var game = GameMgr.GetIns();
+            game.IsNetworkBattle = true;
+            game.IsWatchBattle = true;
+            game.CreateBattleMgr();
+            var mgr = (NetworkWatchBattleMgr)BattleManagerBase.GetIns();
+            Assert.IsType<WatchTouchControl>(mgr.TouchControl);
+            var mulliganPhase = Assert.IsType<WatchMulliganPhase>(mgr.PhaseCreator.CreateMulliganPhase());
+            Assert.IsType<WatchMulliganMgr>(mulliganPhase.MulliganMgr);
         }
     }
 }
