@@ -35,20 +35,21 @@ public abstract partial class BattleManagerBase
     {
         foreach (var side in new[] { (BattlePlayerBase)BattlePlayer, BattleEnemy })
         {
+            var view = side.IsPlayer ? (BattlePlayerViewBase)new BattlePlayerView(BattlePlayer) : new BattleEnemyView(BattleEnemy);
+            view.Setup(side.IsPlayer ? playerStatusPanel : enemyStatusPanel, uiContainer, BtlContainer, Battle3DContainer);
+            side.BattleView = view;
+            side.VfxCreator = new BattlePlayerVfxCreatorBase(view);
             foreach (var card in side.AllCards.ToList())
             {
                 CreateBattleCardView(card);
             }
-            var view = side.IsPlayer ? (BattlePlayerViewBase)new BattlePlayerView(BattlePlayer) : new BattleEnemyView(BattleEnemy);
-            view.Setup(side.IsPlayer ? playerStatusPanel : enemyStatusPanel, uiContainer, BtlContainer, Battle3DContainer);
-            side.BattleView = view;
             // The leader's view shows its class character, which the leader's view loads, with its life.
             var leader = side.Class;
             VfxMgr.RegisterSequentialVfx(SequentialVfxPlayer.Create(leader.BattleCardView.LoadResource(), InstantVfx.Create(() => leader.BattleCardView.UpdateLife(leader.Life))));
             side.HandCardList.ForEach(c => side.HandControl.AttachCardView(c.BattleCardView));
             view.HandView.AddCardsToView(side.HandCardList.Select(c => c.BattleCardView).ToList(), 0f);
             view.InPlayView.AddCardsToView(side.InPlayCards.Select(c => c.BattleCardView).ToList());
-            side.OnDrawCards += (before, count, drawn, player, isOpen) => VfxMgr.RegisterSequentialVfx(CreateDrawViewVfx(player, drawn));
+            side.OnDrawCards += (before, count, drawn, player, isOpen) => VfxMgr.RegisterSequentialVfx(CreateDrawViewVfx(player, drawn, isOpen));
             side.OnSummonCards += (owner, summoned, isPlayer, isDeckSelf, isIgnoreVoice, isBurialRite) => VfxMgr.RegisterSequentialVfx(CreateSummonViewVfx(summoned, isPlayer));
             // A summon of a list is shown by its caller; its new cards need their views first.
             side.OnSummonTokenCards += (owner, summoned, overflowed, isSelf, isOwnerEffect, isIgnoreVoice, isRandomVoice, isEvoVoice) =>
@@ -99,9 +100,12 @@ public abstract partial class BattleManagerBase
     }
 
     /// <summary>The drawn cards show and join the hand's view.</summary>
-    private VfxBase CreateDrawViewVfx(BattlePlayerBase side, List<BattleCardBase> drawn)
+    private VfxBase CreateDrawViewVfx(BattlePlayerBase side, List<BattleCardBase> drawn, bool isOpen)
     {
         var views = drawn.Where(c => c.BattleCardView != null).Select(c => c.BattleCardView).ToList();
+        // The player's draw plays its side's draw effect (the cards show, move out and join the hand's view).
+        if (side.IsPlayer)
+            return SequentialVfxPlayer.Create(InstantVfx.Create(() => views.ForEach(v => side.HandControl.AttachCardView(v))), side.VfxCreator.CreateCardDraw(drawn, isOpen));
         return SequentialVfxPlayer.Create(
             InstantVfx.Create(() =>
             {

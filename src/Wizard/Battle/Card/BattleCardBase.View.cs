@@ -55,6 +55,16 @@ namespace Wizard.Battle.Card
             {
                 return new SpellCardVfxCreator(isPlayer, this, battleCardView, resourceMgr, () => SelfBattlePlayer.CardOnPlay == this);
             }
+            if (IsField)
+            {
+                return new FieldCardVfxCreator(isPlayer, this, battleCardView, resourceMgr);
+            }
+            // A leader's effects reach its side's view (the status panel), which the screen gives the side before the cards' views.
+            if (IsClass && battleCardView is ClassBattleCardViewBase classView)
+            {
+                return isPlayer ? new PlayerClassCardVfxCreator(classView, this, SelfBattlePlayer.BattleView, resourceMgr)
+                    : (ICardVfxCreator)new EnemyClassCardVfxCreator(classView, this, SelfBattlePlayer.BattleView, resourceMgr);
+            }
             return new CardVfxCreatorBase(isPlayer, this, battleCardView, resourceMgr);
         }
 

@@ -14,6 +14,9 @@ namespace Wizard.Battle.Player
         /// <summary>This side's view (hand, board, play queue, selection UI).</summary>
         public IBattlePlayerView BattleView { get; set; }
 
+        /// <summary>The maker of this side's status effects (PP, BP, EP, draws), made with its view.</summary>
+        public IBattlePlayerVfxCreator VfxCreator { get; set; }
+
         /// <summary>The view of the player's side (null on the enemy's side).</summary>
         public BattlePlayerView PlayerBattleView
         {

@@ -15,10 +15,9 @@ namespace Wizard.Battle.Player
         public SequentialVfxPlayer TurnEvolveControl(GameObject epIcon)
         {
             var vfx = SequentialVfxPlayer.Create();
-            int wait = Math.Max(0, EvolveWaitTurnCount - Turn);
-            if (BattleView != null)
+            if (VfxCreator != null)
             {
-                vfx.Register(new UpdateEpVfx(BattleView, Ep, wait));
+                vfx.Register(VfxCreator.CreateUpdateEp(Ep, Math.Max(0, EvolveWaitTurnCount - Turn)));
             }
             return vfx;
         }
@@ -42,22 +41,9 @@ namespace Wizard.Battle.Player
         /// <summary>The draw effect of the drawn cards (the deck shuffle is not shown here).</summary>
         public VfxBase CardDrawVfx(List<BattleCardBase> drawList, bool isSkipShuffle, bool isOpenDrawSkill)
         {
-            if (BattleView == null || drawList == null || drawList.Count == 0)
+            if (VfxCreator == null || drawList == null || drawList.Count == 0)
                 return SequentialVfxPlayer.Create();
-            var vfx = SequentialVfxPlayer.Create();
-            foreach (var card in drawList)
-            {
-                // The drawn card shows its current cost, not its base one.
-                if (card.BaseCost != card.Cost)
-                {
-                    var costList = card.BattleCardView.GetUseCostList(card.Cost, false);
-                    var isInHand = card.IsInHand;
-                    vfx.Register(InstantVfx.Create(() => card.BattleCardView.UpdateCost(costList, true, true, isInHand)));
-                }
-            }
-            vfx.Register(new PlayerDrawCardVfx(drawList, isOpenDrawSkill));
-            vfx.Register(new PlayerEndDrawVfx(drawList));
-            return vfx;
+            return VfxCreator.CreateCardDraw(drawList, isOpenDrawSkill);
         }
 
         /// <summary>Spends BP for a choice brave card (never below 0); the panel shows the rest.</summary>
@@ -67,9 +53,9 @@ namespace Wizard.Battle.Player
             Bp = Math.Max(0, Bp - cost);
             if (OnAddBp != null && Bp != before)
                 OnAddBp(Bp - before, IsPlayer, null);
-            if (BattleView == null)
+            if (VfxCreator == null)
                 return SequentialVfxPlayer.Create();
-            return BattleView.SetBp(Bp);
+            return VfxCreator.CreateUseBp(Bp, Bp - before, () => BattleView.ChoiceBraveButtonTransform.position, isVariableCost, isSelf);
         }
     }
 }

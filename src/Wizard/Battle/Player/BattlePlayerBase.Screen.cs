@@ -435,15 +435,11 @@ namespace Wizard.Battle.Player
             int before = Pp;
             Pp = Math.Max(0, Pp - cost);
             CallOnChangePP(Pp - before);
-            int pp = Pp, total = PpTotal;
-            return InstantVfx.Create(() =>
-            {
-                var panel = StatusPanelControl;
-                if (panel != null)
-                {
-                    panel.SetPp(pp, total);
-                }
-            });
+            if (VfxCreator == null)
+                return NullVfx.GetInstance();
+            // The view reads the label's position from the player's panel; the enemy's cost effect plays at its panel.
+            var labelPosition = IsPlayer ? BattleView.GetPPLabelPosition() : BattleView.StatusParentPanel.transform.position;
+            return VfxCreator.CreateUsePp(Pp, PpTotal, labelPosition, false);
         }
 
         /// <summary>PP went up or down by the count.</summary>
