@@ -103,19 +103,8 @@ public abstract partial class BattleManagerBase
     private VfxBase CreateDrawViewVfx(BattlePlayerBase side, List<BattleCardBase> drawn, bool isOpen)
     {
         var views = drawn.Where(c => c.BattleCardView != null).Select(c => c.BattleCardView).ToList();
-        // The player's draw plays its side's draw effect (the cards show, move out and join the hand's view).
-        if (side.IsPlayer)
-            return SequentialVfxPlayer.Create(InstantVfx.Create(() => views.ForEach(v => side.HandControl.AttachCardView(v))), side.VfxCreator.CreateCardDraw(drawn, isOpen));
-        return SequentialVfxPlayer.Create(
-            InstantVfx.Create(() =>
-            {
-                views.ForEach(v =>
-                {
-                    v.GameObject.SetActive(true);
-                    side.HandControl.AttachCardView(v);
-                });
-                side.BattleView.HandView.AddCardsToView(views, VIEW_MOVE_TIME);
-            }),
-            WaitVfx.Create(VIEW_MOVE_TIME));
+        // The side's draw effect: the cards show, move out (the opponent's face down unless open) and join the hand's view.
+        return SequentialVfxPlayer.Create(InstantVfx.Create(() => views.ForEach(v => side.HandControl.AttachCardView(v))),
+            side.IsPlayer ? side.VfxCreator.CreateCardDraw(drawn, isOpen) : SequentialVfxPlayer.Create(new OpponentDrawCardVfx(drawn, isOpen), side.MoveToHand(drawn)));
     }
 }

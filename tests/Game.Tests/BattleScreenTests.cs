@@ -180,6 +180,43 @@ namespace Game.Tests
             Assert.Equal(enemy.Pp.ToString(), label(enemy.BattleView.StatusParentPanel.transform, "PPLabel"));
         }
 
+        /// <summary>
+        /// A card the player draws on the battle screen plays its side's draw effect
+        /// (BattlePlayerVfxCreatorBase): the card is on draw while it moves out, then it joins the
+        /// hand's view showing its attack and life.
+        /// </summary>
+        [Fact]
+        public void ThePlayersDrawPlaysItsSidesDrawEffect()
+        {
+            var mgr = BootAndSetUpSoloBattle();
+            mgr.SetAutoPlay(false);
+            var battleLoad = new GameObject("BattleLoad").AddComponent<SBattleLoad>();
+            Assert.True(PlayerLoopRunner.RunUntil(() => battleLoad.isLoadEnd, 10));
+            var player = mgr.BattlePlayer;
+            BattleCardBase drawn = null;
+            var isOnDraw = false;
+            player.OnDrawCards += (before, count, cards, side, isOpen) =>
+            {
+                if (drawn == null && (drawn = cards.FirstOrDefault(c => c.IsUnit)) != null)
+                    isOnDraw = drawn.IsOnDraw;
+            };
+            battleLoad.StartBattleScene();
+            while (drawn == null)
+            {
+                Assert.True(PlayerLoopRunner.RunUntil(() => player.IsSelfTurn && mgr.VfxMgr.IsEnd, 3000));
+                if (drawn == null)
+                {
+                    player.PlayerBattleView.TurnEndButtonUI.GetTurnEndButton().SendMessage("OnClick");
+                    Assert.True(PlayerLoopRunner.RunUntil(() => !player.IsSelfTurn, 100));
+                }
+            }
+            Assert.True(isOnDraw);
+            Assert.True(PlayerLoopRunner.RunUntil(() => mgr.VfxMgr.IsEnd && !drawn.IsOnDraw, 3000));
+            Assert.Same(player.BattleView.HandDeck.transform, drawn.BattleCardView.Transform.parent);
+            Assert.Equal(drawn.Atk.ToString(), drawn.BattleCardView.CardTemplate.AtkLabelTemp.text);
+            Assert.Equal(drawn.Life.ToString(), drawn.BattleCardView.CardTemplate.LifeLabelTemp.text);
+        }
+
         private static string MasterDir()
         {
             var dir = AppContext.BaseDirectory;

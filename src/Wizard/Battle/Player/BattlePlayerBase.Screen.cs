@@ -418,15 +418,10 @@ namespace Wizard.Battle.Player
                 Pp = Math.Min(Pp, PpTotal);
             }
             CallOnChangePP(Pp - before);
-            int pp = Pp, total = PpTotal;
-            return InstantVfx.Create(() =>
-            {
-                var panel = StatusPanelControl;
-                if (panel != null)
-                {
-                    panel.SetPp(pp, total);
-                }
-            });
+            if (BattleView == null)
+                return NullVfx.GetInstance();
+            // The panel lights the points gained, then shows the PP (and the hand's costs).
+            return SequentialVfxPlayer.Create(new PpIncreaseVfx(this, before, Pp), new PpChangeVfx(this));
         }
 
         /// <summary>Spends PP (never below 0); the status panel shows the rest.</summary>
