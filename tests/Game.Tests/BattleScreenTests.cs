@@ -27,7 +27,7 @@ namespace Game.Tests
         /// (the card masters) read from src/, and sets up a solo battle against the AI played by
         /// the AI on both sides.
         /// </summary>
-        private static SingleBattleMgr BootAndSetUpSoloBattle()
+        private static SingleBattleMgr BootAndSetUpSoloBattle(Func<SingleBattleMgr> createMgr = null)
         {
             PlayerLoopRunner.Reset();
             Resources.ResourcesRoot = Path.GetDirectoryName(MasterDir());
@@ -35,7 +35,7 @@ namespace Game.Tests
             Assert.True(PlayerLoopRunner.RunUntil(() => boot.IsBootFinished, 600));
 
             var decks = CardBasePrm.LoadDeckMaster(CardBasePrm.LoadMaster());
-            var mgr = new SingleBattleMgr(20261214);
+            var mgr = createMgr != null ? createMgr() : new SingleBattleMgr(20261214);
             mgr.SetupEnemyAI();
             var player = decks["practice_player_forest"];
             var enemy = decks["practice_enemy_royal"];
@@ -188,7 +188,8 @@ namespace Game.Tests
         [Fact]
         public void ThePlayersDrawPlaysItsSidesDrawEffect()
         {
-            var mgr = BootAndSetUpSoloBattle();
+            // The battle is made as the program makes it (its resource manager loads the drawn cards).
+            var mgr = BootAndSetUpSoloBattle(() => new SingleBattleMgr(new Wizard.BattleMgr.StandardBattleMgrContentsCreator(null, null)));
             mgr.SetAutoPlay(false);
             var battleLoad = new GameObject("BattleLoad").AddComponent<SBattleLoad>();
             Assert.True(PlayerLoopRunner.RunUntil(() => battleLoad.isLoadEnd, 10));
