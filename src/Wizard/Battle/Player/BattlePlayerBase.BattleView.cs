@@ -38,32 +38,20 @@ namespace Wizard.Battle.Player
         /// <summary>The class information panels beside the leader (none until its view adds them to the list).</summary>
         public ClassInformationUIController ClassInformationUIController { get; set; } = new ClassInformationUIController(new List<Wizard.Battle.UI.IClassInfomationUI>());
 
-        /// <summary>Seconds the cards take to go into the deck.</summary>
-        private const float MOVE_TO_DECK_TIME = 0.3f;
-
         /// <summary>
-        /// The cards' objects fly into this side's deck holder and are hidden there; the holder
-        /// shows as many more deck cards.
+        /// The cards' objects fly into this side's deck holder and are hidden there
+        /// (MoveToDeckVfx); the holder shows as many more deck cards.
         /// </summary>
         public VfxBase MoveToDeck(List<BattleCardBase> cards)
         {
-            var holder = IsPlayer ? BattleMgr.CardHolder : BattleMgr.ECardHolder;
-            var objects = cards.Where(c => c.BattleCardView != null && c.BattleCardView.GameObject != null).Select(c => c.BattleCardView.GameObject).ToList();
+            var moved = cards.Where(c => c.BattleCardView != null && c.BattleCardView.GameObject != null).ToList();
             return SequentialVfxPlayer.Create(
+                moved.Count > 0 ? new MoveToDeckVfx(moved, IsPlayer) : NullVfx.GetInstance(),
                 InstantVfx.Create(() =>
                 {
-                    foreach (var obj in objects)
-                    {
-                        iTween.MoveTo(obj, iTween.Hash("position", holder != null ? holder.transform.position : obj.transform.position, "time", MOVE_TO_DECK_TIME, "easetype", iTween.EaseType.easeInQuad));
-                    }
-                }),
-                WaitVfx.Create(MOVE_TO_DECK_TIME),
-                InstantVfx.Create(() =>
-                {
-                    objects.ForEach(o => o.SetActive(false));
                     if (BattleMgr.SBattleLoad != null)
                     {
-                        BattleMgr.SBattleLoad.AddDeckCards(objects.Count, IsPlayer);
+                        BattleMgr.SBattleLoad.AddDeckCards(moved.Count, IsPlayer);
                     }
                 }));
         }

@@ -17,18 +17,12 @@ namespace Wizard.Battle.Player
         /// </summary>
         public VfxBase ModifyEp(int count, bool isAdd)
         {
+            int before = Ep;
             Ep = Math.Max(0, isAdd ? Ep + count : count);
             EpTotal = Math.Max(EpTotal, Ep);
-            int ep = Ep;
-            int wait = Math.Max(0, EvolveWaitTurnCount - Turn);
-            return InstantVfx.Create(() =>
-            {
-                var panel = StatusPanelControl;
-                if (panel != null)
-                {
-                    panel.SetEp(wait, ep);
-                }
-            });
+            if (BattleView == null)
+                return NullVfx.GetInstance();
+            return new EpChangeVfx(this, before, Ep, EpTotal);
         }
     }
 }
