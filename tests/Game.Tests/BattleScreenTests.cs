@@ -27,7 +27,7 @@ namespace Game.Tests
         /// (the card masters) read from src/, and sets up a solo battle against the AI played by
         /// the AI on both sides.
         /// </summary>
-        private static SingleBattleMgr BootAndSetUpSoloBattle()
+        private static SingleBattleMgr BootAndSetUpSoloBattle(Func<SingleBattleMgr> createMgr = null)
         {
             PlayerLoopRunner.Reset();
             Resources.ResourcesRoot = Path.GetDirectoryName(MasterDir());
@@ -35,7 +35,7 @@ namespace Game.Tests
             Assert.True(PlayerLoopRunner.RunUntil(() => boot.IsBootFinished, 600));
 
             var decks = CardBasePrm.LoadDeckMaster(CardBasePrm.LoadMaster());
-            var mgr = new SingleBattleMgr(20261214);
+            var mgr = createMgr != null ? createMgr() : new SingleBattleMgr(20261214);
             mgr.SetupEnemyAI();
             var player = decks["practice_player_forest"];
             var enemy = decks["practice_enemy_royal"];
@@ -178,6 +178,44 @@ namespace Game.Tests
             Assert.True(PlayerLoopRunner.RunUntil(() => player.IsSelfTurn && player.Turn == 4 && mgr.VfxMgr.IsEnd, 3000));
             Assert.True(enemy.Pp < enemy.PpTotal);
             Assert.Equal(enemy.Pp.ToString(), label(enemy.BattleView.StatusParentPanel.transform, "PPLabel"));
+        }
+
+        /// <summary>
+        /// A card the player draws on the battle screen plays its side's draw effect
+        /// (BattlePlayerVfxCreatorBase): the card is on draw while it moves out, then it joins the
+        /// hand's view showing its attack and life.
+        /// </summary>
+        [Fact]
+        public void ThePlayersDrawPlaysItsSidesDrawEffect()
+        {
+            // The battle is made as the program makes it (its resource manager loads the drawn cards).
+            var mgr = BootAndSetUpSoloBattle(() => new SingleBattleMgr(new Wizard.BattleMgr.StandardBattleMgrContentsCreator(null, null)));
+            mgr.SetAutoPlay(false);
+            var battleLoad = new GameObject("BattleLoad").AddComponent<SBattleLoad>();
+            Assert.True(PlayerLoopRunner.RunUntil(() => battleLoad.isLoadEnd, 10));
+            var player = mgr.BattlePlayer;
+            BattleCardBase drawn = null;
+            var isOnDraw = false;
+            player.OnDrawCards += (before, count, cards, side, isOpen) =>
+            {
+                if (drawn == null && (drawn = cards.FirstOrDefault(c => c.IsUnit)) != null)
+                    isOnDraw = drawn.IsOnDraw;
+            };
+            battleLoad.StartBattleScene();
+            while (drawn == null)
+            {
+                Assert.True(PlayerLoopRunner.RunUntil(() => player.IsSelfTurn && mgr.VfxMgr.IsEnd, 3000));
+                if (drawn == null)
+                {
+                    player.PlayerBattleView.TurnEndButtonUI.GetTurnEndButton().SendMessage("OnClick");
+                    Assert.True(PlayerLoopRunner.RunUntil(() => !player.IsSelfTurn, 100));
+                }
+            }
+            Assert.True(isOnDraw);
+            Assert.True(PlayerLoopRunner.RunUntil(() => mgr.VfxMgr.IsEnd && !drawn.IsOnDraw, 3000));
+            Assert.Same(player.BattleView.HandDeck.transform, drawn.BattleCardView.Transform.parent);
+            Assert.Equal(drawn.Atk.ToString(), drawn.BattleCardView.CardTemplate.AtkLabelTemp.text);
+            Assert.Equal(drawn.Life.ToString(), drawn.BattleCardView.CardTemplate.LifeLabelTemp.text);
         }
 
         private static string MasterDir()

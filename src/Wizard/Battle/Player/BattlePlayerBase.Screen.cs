@@ -418,15 +418,10 @@ namespace Wizard.Battle.Player
                 Pp = Math.Min(Pp, PpTotal);
             }
             CallOnChangePP(Pp - before);
-            int pp = Pp, total = PpTotal;
-            return InstantVfx.Create(() =>
-            {
-                var panel = StatusPanelControl;
-                if (panel != null)
-                {
-                    panel.SetPp(pp, total);
-                }
-            });
+            if (BattleView == null)
+                return NullVfx.GetInstance();
+            // The panel lights the points gained, then shows the PP (and the hand's costs).
+            return SequentialVfxPlayer.Create(new PpIncreaseVfx(this, before, Pp), new PpChangeVfx(this));
         }
 
         /// <summary>Spends PP (never below 0); the status panel shows the rest.</summary>
@@ -435,15 +430,11 @@ namespace Wizard.Battle.Player
             int before = Pp;
             Pp = Math.Max(0, Pp - cost);
             CallOnChangePP(Pp - before);
-            int pp = Pp, total = PpTotal;
-            return InstantVfx.Create(() =>
-            {
-                var panel = StatusPanelControl;
-                if (panel != null)
-                {
-                    panel.SetPp(pp, total);
-                }
-            });
+            if (VfxCreator == null)
+                return NullVfx.GetInstance();
+            // The view reads the label's position from the player's panel; the enemy's cost effect plays at its panel.
+            var labelPosition = IsPlayer ? BattleView.GetPPLabelPosition() : BattleView.StatusParentPanel.transform.position;
+            return VfxCreator.CreateUsePp(Pp, PpTotal, labelPosition, false);
         }
 
         /// <summary>PP went up or down by the count.</summary>
