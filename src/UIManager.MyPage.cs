@@ -23,7 +23,7 @@ public partial class UIManager
 		background.FirstStartView();
 	}
 
-	//! The title hands over with a simple change and a change lock (NextSceneSwitcher); the home gives it back when it destroys the title.
+	//! The title hands over with a simple change and a change lock (NextSceneSwitcher); the next screen gives it back when it is ready or destroys the title.
 	private bool _titleHandOverLock;
 
 	private void ReleaseTitleHandOver(ViewScene destroyed)

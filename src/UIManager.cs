@@ -534,6 +534,8 @@ public partial class UIManager : MonoBehaviour
 		{
 			closeInSceneLoading(true);
 		}
+		// The screen the title handed over to is built: the title's change lock goes (the home also destroys the title).
+		ReleaseTitleHandOver(_currentScene == ViewScene.Title ? ViewScene.None : ViewScene.Title);
 		onReady.Call();
 		if (isFadein)
 		{
