@@ -162,6 +162,13 @@ public class StoryChapterData
 		IsFixedDeck = data.GetValueOrDefault("is_fixed_deck", false);
 		IsClassTutorial = data.GetValueOrDefault("is_class_tutorial", false);
 		TutorialStep = data.GetValueOrDefault("tutorial_step", 0);
+		// A tutorial chapter of the master (Resources/Master/tutorial_area_select, no user state) opens when the user's tutorial reaches its step, cleared past it.
+		if (TutorialStep > 0 && !data.Keys.Contains("is_released"))
+		{
+			int step = Wizard.Data.Load.data._userTutorial.tutorial_step;
+			IsReleased = step >= TutorialStep;
+			ClearStatus = step > TutorialStep ? ChapterClearStatus.Cleared : ChapterClearStatus.NotCleared;
+		}
 		ChapterEffectPath = data.GetValueOrDefault("chapter_effect_path", (string)null);
 		ChapterButtonBgId = data.GetValueOrDefault("chapter_button_bg_id", 0);
 		IsDisplayMapIcon = data.GetValueOrDefault("is_display_map_icon", false);

@@ -191,6 +191,9 @@ namespace UnityEngine
                 }
                 // A field hidden from the inspector is not set in the prefab: the code sets it.
                 if (f.IsDefined(typeof(HideInInspector), false)) continue;
+                // A plain [Serializable] class of the program that the holder makes (AreaSelectUI._BG) is serialized inline: its fields are filled on the holder.
+                if (ft.IsClass && ft.Assembly != typeof(Object).Assembly && !typeof(Object).IsAssignableFrom(ft) && ft.IsDefined(typeof(SerializableAttribute), false) && f.GetValue(c) != null)
+                { FillInline(c.m_gameObject, f.GetValue(c)); continue; }
                 bool isGo = ft == typeof(GameObject);
                 if (!isGo && ft.IsAbstract && typeof(Component).IsAssignableFrom(ft)) ft = NamedKind(ft, f.Name);
                 if (!isGo && (ft == null || !typeof(Component).IsAssignableFrom(ft) || ft.IsAbstract)) continue;
@@ -218,6 +221,21 @@ namespace UnityEngine
                         part.m_transform.SetParent(child.m_transform, false);
                         part.AddComponentInternal(k, true);
                     }
+            }
+        }
+
+        static void FillInline(GameObject host, object o)
+        {
+            foreach (var f in SerializedFields(o.GetType()))
+            {
+                var ft = f.FieldType;
+                if (ft.IsArray && f.GetValue(o) == null) f.SetValue(o, Array.CreateInstance(ft.GetElementType(), 0));
+                if (ft.IsGenericType && ft.GetGenericTypeDefinition() == typeof(List<>) && f.GetValue(o) == null) f.SetValue(o, Activator.CreateInstance(ft));
+                bool isGo = ft == typeof(GameObject);
+                if ((!isGo && (!typeof(Component).IsAssignableFrom(ft) || ft.IsAbstract)) || !ReferenceEquals(f.GetValue(o), null)) continue;
+                var child = new GameObject(f.Name) { m_blank = isGo || host.m_blank };
+                child.m_transform.SetParent(host.m_transform, false);
+                f.SetValue(o, isGo ? child : child.AddComponentInternal(ft, true));
             }
         }
 
