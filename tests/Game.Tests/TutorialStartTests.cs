@@ -1,0 +1,113 @@
+using System;
+using System.Diagnostics;
+using System.IO;
+using Cute;
+using UnityEngine;
+using Xunit;
+
+namespace Game.Tests
+{
+    /// <summary>
+    /// The start of a new user, whose tutorial is at its first step: after sign-up the title hands
+    /// over to the prologue, the prologue to the tutorial's chapter list, and its first chapter opens
+    /// the tutorial's first scenario.
+    /// </summary>
+    [Collection("PlayerPrefs")]
+    public class TutorialStartTests : IDisposable
+    {
+        private readonly GameServer.Server _server = new GameServer.Server();
+        private readonly string _oldUrl = Environment.GetEnvironmentVariable(CustomPreference.ENV_APPLICATION_SERVER_URL);
+        private readonly string _oldRoot = Application.DataRoot;
+
+        public TutorialStartTests()
+        {
+            _server.Start(GameServer.Server.FreePort());
+            Environment.SetEnvironmentVariable(CustomPreference.ENV_APPLICATION_SERVER_URL, _server.BaseUrl);
+            Application.DataRoot = Path.Combine(Path.GetTempPath(), "tutorial-" + Guid.NewGuid().ToString("N"));
+            PlayerPrefs.Reload();
+            string dir = AppContext.BaseDirectory;
+            while (dir != null && !Directory.Exists(Path.Combine(dir, "src", "Resources")))
+            {
+                dir = Path.GetDirectoryName(dir);
+            }
+            Resources.ResourcesRoot = Path.Combine(dir, "src", "Resources");
+            PlayerLoopRunner.Reset();
+        }
+
+        public void Dispose()
+        {
+            PlayerLoopRunner.Reset();
+            Environment.SetEnvironmentVariable(CustomPreference.ENV_APPLICATION_SERVER_URL, _oldUrl);
+            Application.DataRoot = _oldRoot;
+            PlayerPrefs.Reload();
+            Resources.ResourcesRoot = null;
+            Wizard.PlayerStaticData.UserName = "";
+            _server.Stop();
+        }
+
+        private static void Step(Func<bool> done, string what)
+        {
+            Stopwatch watch = Stopwatch.StartNew();
+            while (!done() && watch.ElapsedMilliseconds < 30000)
+            {
+                PlayerLoopRunner.Step();
+                System.Threading.Thread.Sleep(1);
+            }
+            Assert.True(done(), "timed out: " + what + " in " + UIManager.GetInstance()?.GetCurrentScene());
+        }
+
+        private static void Click(string path)
+        {
+            Step(() => GameObject.Find(path) != null, path);
+            PlayerLoopRunner.RunFrames(60);
+            GameObject.Find(path).SendMessage("OnClick");
+        }
+
+        [Fact]
+        public void NewUser_GoesFromTheTitleThroughThePrologueIntoTheFirstTutorialScenario()
+        {
+            UIManager ui = null;
+            new GameObject("BootSystem").AddComponent<BootSystem>();
+            Step(() => GameObject.Find("BtnTouchStart") != null, "title");
+            Step(() =>
+            {
+                GameObject.Find("BtnTouchStart").SendMessage("OnClick");
+                return (ui = UIManager.GetInstance()).NowOpenDialog != null;
+            }, "first dialog");
+            // Language (and its confirmation), the name and its confirmation: no account link before the tutorial.
+            Func<bool> prologue = () => ui.IsCurrentScene(UIManager.ViewScene.Prologue);
+            while (true)
+            {
+                Step(() => prologue() || ui.NowOpenDialog != null, "dialog or prologue");
+                DialogBase dialog = ui.NowOpenDialog;
+                if (dialog == null)
+                {
+                    break;
+                }
+                Assert.NotEqual("Account_0082", dialog.transform.Find("_titleLabel").GetComponent<UILabel>().text);
+                if (dialog.transform.Find("_titleLabel").GetComponent<UILabel>().text == "Title_0001")
+                {
+                    dialog.InputAreaObjs.GetComponent<UIInput>().value = "Taro";
+                }
+                dialog.transform.Find("button1").gameObject.SendMessage("OnClick");
+                Step(() => dialog == null || !dialog.IsOpen(), "dialog closed");
+            }
+            Assert.Equal(1, Wizard.Data.Load.data._userTutorial.tutorial_step);
+
+            // The typed prologue waits for a tap, then moves on to the tutorial's chapters.
+            Step(() => GameObject.Find("Prologue/TapIcon") != null, "prologue typed");
+            Click("Prologue/BgArea");
+            Step(() => ui.IsCurrentScene(UIManager.ViewScene.AreaSelect), "tutorial chapters");
+            Assert.Null(GameObject.Find("ChapterListScrollView/chapterlist_01"));
+
+            // Chapter 1, the only one open at step 1, asks to start (its summary) and opens its scenario.
+            Click("ChapterListScrollView/chapterlist_00/_button");
+            Step(() => ui.NowOpenDialog != null, "summary");
+            ui.NowOpenDialog.transform.Find("button1").gameObject.SendMessage("OnClick");
+            Step(() => ui.IsCurrentScene(UIManager.ViewScene.Scenario2)
+                && GameObject.Find("_messageWindow/_messageLabel")?.GetComponent<UILabel>().text == "A stranger held out a deck of cards.", "tutorial scenario");
+            Assert.Equal("1", Wizard.Data.SelectedStoryInfo.ChapterId);
+            Assert.True(Wizard.Data.SelectedStoryInfo.IsTutorial);
+        }
+    }
+}
