@@ -35,7 +35,7 @@ public abstract partial class BattleManagerBase
     {
         foreach (var side in new[] { (BattlePlayerBase)BattlePlayer, BattleEnemy })
         {
-            var view = side.IsPlayer ? (BattlePlayerViewBase)new BattlePlayerView(BattlePlayer) : new BattleEnemyView(BattleEnemy);
+            var view = side.BattleView as BattlePlayerViewBase ?? (side.IsPlayer ? (BattlePlayerViewBase)new BattlePlayerView(BattlePlayer) : new BattleEnemyView(BattleEnemy));
             view.Setup(side.IsPlayer ? playerStatusPanel : enemyStatusPanel, uiContainer, BtlContainer, Battle3DContainer);
             side.BattleView = view;
             side.VfxCreator = new BattlePlayerVfxCreatorBase(view);

@@ -13,6 +13,16 @@ public partial class NetworkWatchBattleMgr
         get { return ESelectSkillSideLogControl.gameObject; }
     }
 
+    /// <summary>
+    /// The watched player's view is made with the sides, as its retire event is hooked when the
+    /// battle is set up (SetupBattlePlayersEvent); the battle scene hands it its objects.
+    /// </summary>
+    protected override void OnBattlePlayersCreated()
+    {
+        base.OnBattlePlayersCreated();
+        BattlePlayer.BattleView = new Wizard.Battle.View.BattlePlayerView(BattlePlayer);
+    }
+
     /// <summary>Shows the watched players' drags of their cards.</summary>
     public SlideObjectReceiveCtrl SlideObjectReceiveCtrl { get { return _slideObjectReceiveCtrl; } }
 

@@ -139,5 +139,28 @@ namespace Game.Tests
             var mulliganPhase = Assert.IsType<WatchMulliganPhase>(mgr.PhaseCreator.CreateMulliganPhase());
             Assert.IsType<WatchMulliganMgr>(mulliganPhase.MulliganMgr);
         }
+
+        [Fact]
+        public void AWatchedBattleSetsUpOnTheBattleSceneAndReachesTheWatchMulligan()
+        {
+            // A room watch as the program loads it: the watched players' decks in DataMgr
+            // (Matching.StartBattleLoad), the battle scene sets the battle up, the battle control
+            // starts the opening; the mulligan waits for the deal and both sides' mulligans.
+            Boot();
+            var game = GameMgr.GetIns();
+            game.IsNetworkBattle = true;
+            game.IsWatchBattle = true;
+            var deck = Enumerable.Repeat(100011010, 40).ToList();
+            game.GetDataMgr().SetCurrentDeckData(deck);
+            game.GetDataMgr().SetCurrentEnemyDeckData(deck);
+            game.CreateBattleMgr();
+            var mgr = (NetworkWatchBattleMgr)BattleManagerBase.GetIns();
+            ShowBattle(mgr, true);
+            Assert.NotNull(mgr.BattlePlayer.PlayerBattleView.TurnEndButtonUI);
+            Assert.True(Until(mgr, () => mgr.GetCurrentPhase() is WatchMulliganPhase && mgr.VfxMgr.IsEnd));
+            var phase = (WatchMulliganPhase)mgr.GetCurrentPhase();
+            Assert.IsType<WatchPlayerMulliganCtrl>(phase.MulliganMgr.PlayerMlgCtrl);
+            Assert.IsType<WatchOpponentMulliganCtrl>(phase.MulliganMgr.OpponentMlgCtrl);
+        }
     }
 }
