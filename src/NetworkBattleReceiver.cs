@@ -157,8 +157,8 @@ public partial class NetworkBattleReceiver
                 _battleMgr.ReceiveEcho();
                 return true;
             case NetworkBattleDefine.NetworkBattleURI.Ready:
-                // The opponent's mulligan: its hand after it (the receiver's opponent's list).
-                _battleMgr.VfxMgr.RegisterSequentialVfx(_battleMgr.OperateReceive.ReceiveMulligan(false, ReceiveData.ReadIntList(data, KEY_IDX_LIST_OPPO) ?? new List<int>()));
+                // The sender's mulligan: its hand after it (the sender's own list); the sender is the opponent but to a watcher.
+                _battleMgr.VfxMgr.RegisterSequentialVfx(_battleMgr.OperateReceive.ReceiveMulligan(IsSenderShownAsPlayer(data), ReceiveData.ReadIntList(data, KEY_IDX_LIST_OPPO) ?? new List<int>()));
                 return true;
             case NetworkBattleDefine.NetworkBattleURI.OppoDisconnect:
                 _battleMgr.NodeErrorToNocontest();
@@ -166,6 +166,12 @@ public partial class NetworkBattleReceiver
             default:
                 return ApplyOther(uri, data);
         }
+    }
+
+    /// <summary>Whether the message's sender is the side shown as the player (a player only hears its opponent).</summary>
+    protected virtual bool IsSenderShownAsPlayer(Dictionary<string, object> data)
+    {
+        return false;
     }
 
     /// <summary>

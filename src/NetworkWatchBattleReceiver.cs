@@ -31,6 +31,13 @@ public class NetworkWatchBattleReceiver : NetworkBattleReceiver
         }
     }
 
+    /// <summary>A watcher hears both players: the room's owner (the watch's self info) is shown as the player.</summary>
+    protected override bool IsSenderShownAsPlayer(Dictionary<string, object> data)
+    {
+        object vid;
+        return data.TryGetValue("vid", out vid) && Convert.ToInt32(vid) == GameMgr.GetIns().GetNetworkUserInfoData().GetSelfViewerId();
+    }
+
     /// <summary>The parameter list of a hand message (EmitHandUtility's "params").</summary>
     private static List<object> ReadParams(Dictionary<string, object> data)
     {

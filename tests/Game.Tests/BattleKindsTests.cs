@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using Wizard.Battle.Card;
+using Wizard.Battle.Player;
 using Wizard.Battle.Mulligan;
 using Wizard.Battle.Phase;
 using Wizard.Battle.Touch;
@@ -150,6 +151,7 @@ namespace Game.Tests
             var game = GameMgr.GetIns();
             game.IsNetworkBattle = true;
             game.IsWatchBattle = true;
+            game.SettingSelfInfo(new Dictionary<string, object> { { "viewerId", 11 } }, true);
             var deck = Enumerable.Repeat(100011010, 40).ToList();
             game.GetDataMgr().SetCurrentDeckData(deck);
             game.GetDataMgr().SetCurrentEnemyDeckData(deck);
@@ -161,6 +163,18 @@ namespace Game.Tests
             var phase = (WatchMulliganPhase)mgr.GetCurrentPhase();
             Assert.IsType<WatchPlayerMulliganCtrl>(phase.MulliganMgr.PlayerMlgCtrl);
             Assert.IsType<WatchOpponentMulliganCtrl>(phase.MulliganMgr.OpponentMlgCtrl);
+
+            // The deal, then the node's answer to the watcher's poll: both players' mulligans as
+            // they relayed them (each with its hand after it), the room's owner shown as the player.
+            mgr.OperateReceive.ReceiveDeal(null, null);
+            Func<BattlePlayerBase, int, int, Dictionary<string, object>> ready = (side, vid, seq) => new Dictionary<string, object> {
+                { "uri", "Ready" }, { "vid", vid }, { "seq", seq }, { NetworkBattleReceiver.KEY_SEQUENCE, seq },
+                { "mulligan_cards", new List<object>() },
+                { NetworkBattleReceiver.KEY_IDX_LIST_OPPO, side.HandCardList.Select(c => (object)c.Index).ToList() } };
+            var watch = new Wizard.RoomMatch.WatchDataHandler(mgr, null, 0f);
+            watch.OnBattleReceived(new Dictionary<string, object> { { "uri", "Watch" }, { "playlist", new List<object> { ready(mgr.BattleEnemy, 12, 1), ready(mgr.BattlePlayer, 11, 2) } } });
+            Assert.True(Until(mgr, () => mgr.GetCurrentPhase() is WatchMainPhase));
+            Assert.Equal(2, watch.GetCurrentSequenceNumber());
         }
     }
 }
