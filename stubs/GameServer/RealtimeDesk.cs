@@ -53,6 +53,7 @@ namespace GameServer
 				return new JsonObject { ["result_reason"] = 0 };
 			}
 			if (path.EndsWith("/initialize_room_battle")) return InitializeRoomBattle(viewerId, room);
+			if (path.EndsWith("/watch_room")) return WatchRoom(room);
 			if (path.EndsWith("_battle/set_deck"))
 			{
 				int deckNo = 0;
@@ -283,6 +284,24 @@ namespace GameServer
 		/// <summary>
 		/// The room's battle id, the same for both players, with the results so far.
 		/// </summary>
+		/// <summary>A watcher enters a room: its two seats (owner_info, visitor_info) and this node's address.</summary>
+		public JsonObject WatchRoom(string roomId)
+		{
+			lock (gate)
+			{
+				(string BattleId, int Owner) room;
+				if (!rooms.TryGetValue(roomId ?? "", out room)) return new JsonObject { ["result_reason"] = 1 };
+				int guest;
+				roomGuests.TryGetValue(roomId, out guest);
+				System.Func<int, JsonObject> seat = id => new JsonObject
+				{
+					["viewer_id"] = id, ["userName"] = PlayerInfo(id)?["userName"]?.DeepClone() ?? "", ["battlePoint"] = 0, ["degreeId"] = 0,
+					["emblemId"] = 0, ["country_code"] = "", ["rank"] = 0, ["isOfficial"] = 0, ["sleeveId"] = 0,
+				};
+				return new JsonObject { ["result_reason"] = 0, ["node_server_url"] = Url, ["owner_info"] = seat(room.Owner), ["visitor_info"] = seat(guest) };
+			}
+		}
+
 		public JsonObject InitializeRoomBattle(int viewerId, string roomId)
 		{
 			lock (gate)
