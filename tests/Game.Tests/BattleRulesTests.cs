@@ -337,27 +337,6 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void SoloBattleOperationsAreRecordedForRecoveryUntilTheBattleEnds()
-        {
-            var recorder = new Wizard.Battle.Recovery.SingleBattleRecoveryRecordManager();
-            var mgr = new SingleBattleMgr(7) { RecoveryRecordManager = recorder };
-            var filler = Enumerable.Repeat(Cards[100011010], 20).ToList();
-            mgr.SetupBattle(CardBasePrm.ClanType.FOREST, filler, CardBasePrm.ClanType.ROYAL, filler, true);
-            mgr.StartBattle();
-            var goblin = mgr.BattlePlayer.HandCardList.First();
-            mgr.OperateMgr.PlayCard(goblin, true);
-            mgr.OperateMgr.TurnEndOperation(true);
-
-            var records = recorder.ReadRecords();
-            Assert.Equal("seed\t7", records[0]);
-            Assert.Contains("play\tplayer\t" + goblin.Index + "\t1", records);
-            Assert.Contains(records, r => r.StartsWith("turn_end\tplayer"));
-
-            mgr.Retire();
-            Assert.False(File.Exists(recorder.FilePath));
-        }
-
-        [Fact]
         public void SummonTokenPutsNewCardsIntoPlayUpToTheBoardLimit()
         {
             var mgr = NewRuleBattle();

@@ -5,7 +5,7 @@ namespace Wizard.Battle.Recovery
     /// </summary>
     public class AINetworkBattleRecoveryRecordManager : RecoveryRecordManagerBase
     {
-        public const string AI_NETWORK_RECOVERY_FILE = "recovery_ai_network.txt";
+        public const string AI_NETWORK_RECOVERY_FILE = "recovery_ai_network.json";
 
         private readonly string _fileName;
 

@@ -5,11 +5,17 @@ namespace Wizard.Battle.Recovery
     /// </summary>
     public class NetworkBattleRecoveryRecordManager : RecoveryRecordManagerBase
     {
-        public const string NETWORK_RECOVERY_FILE = "recovery_network.txt";
+        public const string NETWORK_RECOVERY_FILE = "recovery_network.json";
 
         protected override string FileName
         {
             get { return NETWORK_RECOVERY_FILE; }
+        }
+
+        /// <summary>An online battle's file keeps the player's moves only (RecoveryDataHandler replays them).</summary>
+        protected override OperationRecorderBase CreateRecorder(string filePath)
+        {
+            return new NetworkBattleOperationRecorder(filePath);
         }
     }
 }

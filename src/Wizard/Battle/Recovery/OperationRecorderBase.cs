@@ -22,7 +22,14 @@ namespace Wizard.Battle.Recovery
             get { return RecoveryRecordManagerBase.GetRecoveryDirectory() + "/"; }
         }
 
-        protected readonly string _filePath;
+        protected string _filePath;
+
+        /// <summary>The file written; a resumed battle's recorder moves from its temporary file to the recovery file.</summary>
+        public string FilePath
+        {
+            get { return _filePath; }
+            set { _filePath = value; }
+        }
 
         protected List<JsonData> _operationJsonDataList = new List<JsonData>();
 

@@ -71,7 +71,7 @@ namespace Wizard.Battle.Recovery
         /// <summary>The enemy's deck ids of the record.</summary>
         public List<int> EnemyDeckIDList { get; private set; }
 
-        /// <summary>Both leaders of the record are set for the battle to be rebuilt.</summary>
+        /// <summary>Both leaders and decks of the record are set for the battle to be rebuilt.</summary>
         public virtual void Setup()
         {
             var setup = _operationInfo.SetupInfo;
@@ -79,6 +79,8 @@ namespace Wizard.Battle.Recovery
             var dataMgr = GameMgr.GetIns().GetDataMgr();
             dataMgr.SetPlayerCharaId(setup.PlayerInfo.CharaId);
             dataMgr.SetEnemyCharaId(setup.EnemyInfo.CharaId);
+            dataMgr.SetCurrentDeckData(setup.PlayerInfo.DeckCardInfos.Select(i => i.CardId.Value));
+            dataMgr.SetCurrentEnemyDeckData(EnemyDeckIDList);
         }
 
         /// <summary>Before the mulligan nothing of the record is replayed: the mulligan comes first.</summary>

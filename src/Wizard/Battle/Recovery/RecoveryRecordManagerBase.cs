@@ -1,21 +1,25 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using UnityEngine;
 
 namespace Wizard.Battle.Recovery
 {
     /// <summary>
-    /// Writes each accepted operation of a battle (play, attack, evolve, turn end) as a line of
-    /// the battle's recovery file under the persistent data folder; the battle's seed and start
-    /// come first. The file is removed when the battle ends normally.
+    /// Writes a battle's recovery file under the persistent data folder through an operation
+    /// recorder: the setup (seed, first player, both sides' decks, the mulligan), then each
+    /// accepted operation (play, attack, evolve, turn end). The file is removed when the battle
+    /// ends normally.
     /// </summary>
     public abstract class RecoveryRecordManagerBase : IRecoveryRecordManager
     {
         public const string RECOVERY_DIRECTORY = "recovery";
-        public const string SINGLE_RECOVERY_FILE = "recovery_single.txt";
+        public const string SINGLE_RECOVERY_FILE = "recovery_single.json";
 
-        private BattleManagerBase _battleMgr;
+        private List<BattleCardBase> _handBeforeMulligan = new List<BattleCardBase>();
+
+        protected OperationRecorderBase Recorder { get; private set; }
 
         public DateTime MulliganStartTime { get; private set; }
 
@@ -33,7 +37,7 @@ namespace Wizard.Battle.Recovery
 
         public string FilePath
         {
-            get { return GetRecoveryFilePath(FileName); }
+            get { return OperationRecorderBase.RecordDirectoryPath + FileName; }
         }
 
         /// <summary>
@@ -114,45 +118,56 @@ namespace Wizard.Battle.Recovery
 
         public virtual void SetupRecording(BattleManagerBase battleMgr)
         {
-            _battleMgr = battleMgr;
-            Directory.CreateDirectory(GetRecoveryDirectory());
-            File.WriteAllLines(FilePath, new[] { "seed\t" + battleMgr.RandomSeed, "first\t" + battleMgr.IsFirst });
+            Recorder = CreateRecorder(FilePath);
+            var data = GameMgr.GetIns().GetDataMgr();
+            Recorder.RecordBattleType(data.m_BattleType);
+            Recorder.RecordRandomSeed(battleMgr.RandomSeed);
+            Recorder.RecordStartTurnIsPlayer(battleMgr.IsFirst);
+            Recorder.RecordChara("player", data.GetPlayerCharaId());
+            Recorder.RecordChara("enemy", data.GetEnemyCharaId());
+            Recorder.RecordClass("player", data.GetPlayerClassId());
+            Recorder.RecordClass("enemy", data.GetEnemyClassId());
+            Recorder.RecordDeck("player", 'p', data.GetCurrentDeckData());
+            Recorder.RecordDeck("enemy", 'e', data.GetCurrentEnemyDeckData());
+            Recorder.RecordEnemyAIDeckId(data.m_EnemyAIDeckId);
+            Recorder.RecordEnemyAIStyleId(data.m_EnemyAIStyleId);
+            Recorder.RecordEnemyAIEmoteId(data.m_EnemyAIEmoteId);
+            battleMgr.BattlePlayer.OnMulliganStart += (player, before) => _handBeforeMulligan = before;
+            battleMgr.BattlePlayer.OnMulliganEndForReplay += after => Recorder.RecordPlayerMulliganReplaceCards(
+                _handBeforeMulligan.Where(c => !after.Contains(c)), after.Where(c => _handBeforeMulligan.Contains(c)).Select(c => c.Index));
             battleMgr.OperateMgr.OnOperate += RecordOperation;
+            battleMgr.OperateMgr.OnAttackStart += (attacker, target) => Recorder.RecordAttack(attacker, target, battleMgr.SkillProcessor);
             battleMgr.OnBattleEnd += OnBattleEnd;
+        }
+
+        /// <summary>The recorder that writes the file: setup, operations and the board check as JSON.</summary>
+        protected virtual OperationRecorderBase CreateRecorder(string filePath)
+        {
+            return new AINetworkBattleOperationRecorder(filePath);
         }
 
         public virtual void SetupMulliganStartTimeRecorderEvent(BattleManagerBase battleMgr)
         {
             MulliganStartTime = DateTime.UtcNow;
+            if (Recorder != null)
+                Recorder.RecordMulliganStart();
         }
 
-        /// <summary>
-        /// One line an operation: its name, the acting side, the card's side and index, the turn.
-        /// </summary>
+        /// <summary>An accepted play, evolve or turn end goes to the recorder (attacks come with their target).</summary>
         protected virtual void RecordOperation(string operation, BattleCardBase card)
         {
-            var line = string.Join("\t", new[]
-            {
-                operation,
-                card != null && card.IsPlayer ? "player" : "enemy",
-                card != null ? card.Index.ToString() : "-1",
-                _battleMgr.CurrentTurn.ToString(),
-            });
-            File.AppendAllLines(FilePath, new[] { line });
+            if (operation == "play")
+                Recorder.RecordPlay(card, card, null);
+            else if (operation == "evolve")
+                Recorder.RecordEvolve(card, card, null);
+            else if (operation == "turn_end")
+                Recorder.RecordTurnEnd();
         }
 
-        /// <summary>The targets a skill chose, one "skill_target" line each.</summary>
+        /// <summary>The targets a skill chose.</summary>
         public void RecordSkillTargets(IEnumerable<BattleCardBase> targetCards)
         {
-            foreach (BattleCardBase card in targetCards)
-            {
-                RecordOperation("skill_target", card);
-            }
-        }
-
-        public List<string> ReadRecords()
-        {
-            return File.Exists(FilePath) ? new List<string>(File.ReadAllLines(FilePath)) : new List<string>();
+            Recorder.RecordSkillTargets(targetCards);
         }
 
         protected virtual void OnBattleEnd(BattleManagerBase.BATTLE_RESULT_TYPE result)

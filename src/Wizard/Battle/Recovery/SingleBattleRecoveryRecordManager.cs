@@ -8,7 +8,7 @@ namespace Wizard.Battle.Recovery
     /// </summary>
     public class SingleBattleRecoveryRecordManager : RecoveryRecordManagerBase
     {
-        public const string TEMP_RECOVERY_FILE = "recovery_single_temp.txt";
+        public const string TEMP_RECOVERY_FILE = "temp_recovery_single.json";
 
         private bool _isTemp;
 
@@ -17,9 +17,12 @@ namespace Wizard.Battle.Recovery
             get { return _isTemp ? TEMP_RECOVERY_FILE : SINGLE_RECOVERY_FILE; }
         }
 
-        public void UseTempFile()
+        /// <summary>A resumed battle (built by the recovery contents) rebuilds into the temporary file.</summary>
+        public override void SetupRecording(BattleManagerBase battleMgr)
         {
-            _isTemp = true;
+            var singleBattleMgr = battleMgr as SingleBattleMgr;
+            _isTemp = singleBattleMgr != null && singleBattleMgr.ContentsCreator is Wizard.BattleMgr.RecoveryBattleMgrContentsCreatorBase;
+            base.SetupRecording(battleMgr);
         }
 
         /// <summary>
@@ -28,6 +31,8 @@ namespace Wizard.Battle.Recovery
         public void ClearRecoderTempFilePath()
         {
             _isTemp = false;
+            if (Recorder != null)
+                Recorder.FilePath = FilePath;
         }
 
         public static bool IsExistsTempSingleRecoveryFile()
