@@ -161,8 +161,9 @@ namespace Wizard
 		/// </summary>
 		public void LoadAICsv(AICsvLoadingInfo info, Action onLoaded)
 		{
-			string path = AI_PATH + AIDeckFileNameList.GetFileName(info.DeckId);
-			if (!_aiCsvDic.ContainsKey(path))
+			// A negative id is no AI deck (a practice opponent plays its class's shipped deck): nothing to read.
+			string path = info.DeckId < 0 ? null : AI_PATH + AIDeckFileNameList.GetFileName(info.DeckId);
+			if (path != null && !_aiCsvDic.ContainsKey(path))
 			{
 				TextAsset asset = Resources.Load<TextAsset>(path);
 				_aiCsvDic[path] = asset != null ? asset.text : string.Empty;

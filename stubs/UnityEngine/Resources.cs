@@ -37,6 +37,8 @@ namespace UnityEngine
         static Type GuessType(string path)
         {
             if (FindFile(path) != null) return typeof(TextAsset);
+            // Interface prefabs (UI/..., Prefab/...) are objects even when named after a text (DialogSubText).
+            if (path.StartsWith("UI/") || path.StartsWith("Prefab/")) return typeof(GameObject);
             string p = path.ToLowerInvariant();
             foreach (var w in new[] { "csv", "json", "text", "txt", "master", "table", "xml", "bytes" })
                 if (p.Contains(w)) return typeof(TextAsset);
