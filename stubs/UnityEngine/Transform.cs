@@ -123,7 +123,13 @@ namespace UnityEngine
         public Transform parent { get { return m_parent; } set { SetParent(value, true); } }
         public Transform root { get { var t = this; while (t.m_parent != null) t = t.m_parent; return t; } }
         public int childCount { get { return m_children.Count; } }
-        public Transform GetChild(int index) { return m_children[index]; }
+        public Transform GetChild(int index)
+        {
+            // A blank placeholder makes the child asked for, as Find does (a prefab's first child).
+            while (index >= m_children.Count && gameObject.m_blank && !gameObject.m_isAsset)
+                new GameObject("Child" + m_children.Count) { m_blank = true }.m_transform.SetParent(this, false);
+            return m_children[index];
+        }
         public IEnumerator GetEnumerator() { return m_children.ToArray().GetEnumerator(); }
         public void SetParent(Transform p) { SetParent(p, true); }
         public void SetParent(Transform p, bool worldPositionStays)
