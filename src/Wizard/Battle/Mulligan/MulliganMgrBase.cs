@@ -156,6 +156,12 @@ namespace Wizard.Battle.Mulligan
             parent.Register(CompleteMulligan(btlMgrIns));
             return parent;
         }
+
+        /// <summary>The mulligan over, the battle starts (its first turn), as a watched battle's does.</summary>
+        public override VfxBase CompleteMulligan(BattleManagerBase battleMgr)
+        {
+            return SequentialVfxPlayer.Create(base.CompleteMulligan(battleMgr), battleMgr.StartBattle());
+        }
     }
 
     /// <summary>
