@@ -45,6 +45,9 @@ public abstract partial class BattleManagerBase
             return NullVfx.GetInstance();
         var cards = BattleEnemy.HandCardList.Concat(BattleEnemy.DeckCardList)
             .GroupBy(c => c.CardId).Select(g => g.First()).ToList();
-        return VfxChain.Of(cards.Select(c => BattleResourceMgr.LoadCardImageMaterial(c.CardId, !c.IsUnit, false)).ToList());
+        // The battle's effects run the loading; the caller (BattleControl) waits for its end.
+        var vfx = VfxChain.Of(cards.Select(c => BattleResourceMgr.LoadCardImageMaterial(c.CardId, !c.IsUnit, false)).ToList());
+        VfxMgr.RegisterSequentialVfx(vfx);
+        return vfx;
     }
 }

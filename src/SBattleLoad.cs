@@ -1,5 +1,6 @@
 using System;
 using System.Collections;
+using System.Linq;
 using UnityEngine;
 
 /// <summary>
@@ -96,6 +97,16 @@ public class SBattleLoad : MonoBehaviour
 		var battleMgr = BattleManagerBase.GetIns();
 		// 通信しない対戦 (ソロ・練習) をここで準備したら、読み込み後にこのシーンが始める (通信対戦・観戦・リプレイ・復帰はそれぞれの制御が始める)
 		bool isStartOnLoad = false;
+		// チュートリアルは台本から両陣営を作り、読み込み後に BattleControl が開始 (StartOpening) して台本の決まった状態から始める
+		var tutorial = battleMgr as Wizard.Battle.Tutorial.TutorialBattleMgrBase;
+		bool isTutorialStart = tutorial != null && battleMgr.BattlePlayer == null;
+		if (isTutorialStart)
+		{
+			tutorial.SetupTutorialBattle();
+			// チュートリアルの開始の演出はフィールドを映す: プログラムが選んだソロのフィールド (なければ番号の一番小さいフィールド)
+			battleMgr.BackGround = CreateField(GameMgr.GetIns().GetDataMgr().GetSoroPlay3DFieldID());
+			battleMgr.BackGround.Build(m_BattleCamera);
+		}
 		if (battleMgr.BattlePlayer == null && GameMgr.GetIns() != null && GameMgr.GetIns().GetDataMgr().GetCurrentDeckData().Count > 0)
 		{
 			battleMgr.SetupBattleFromData(GameMgr.GetIns().GetDataMgr());
@@ -162,6 +173,11 @@ public class SBattleLoad : MonoBehaviour
 		else if (isLiveNetwork)
 		{
 			StartCoroutine(StartOnBattleStart());
+		}
+		else if (isTutorialStart)
+		{
+			IsBattleSceneStarted = true;
+			GameMgr.GetIns().GetBattleCtrl().Init();
 		}
 	}
 
@@ -244,6 +260,16 @@ public class SBattleLoad : MonoBehaviour
 		{
 			onLoaded();
 		}
+	}
+
+	/// <summary>フィールド番号 fieldId のフィールド (その番号のフィールドがなければ番号の一番小さいフィールド)</summary>
+	private static BackGroundBase CreateField(int fieldId)
+	{
+		var types = typeof(BackGroundBase).Assembly.GetTypes().Where(t => !t.IsAbstract && typeof(BackGroundBase).IsAssignableFrom(t))
+			.OrderBy(t => ((BackGroundBase)System.Runtime.CompilerServices.RuntimeHelpers.GetUninitializedObject(t)).FieldId).ToList();
+		var type = types.FirstOrDefault(t => ((BackGroundBase)System.Runtime.CompilerServices.RuntimeHelpers.GetUninitializedObject(t)).FieldId == fieldId) ?? types[0];
+		var ctor = type.GetConstructors()[0];
+		return (BackGroundBase)ctor.Invoke(ctor.GetParameters().Select(p => p.HasDefaultValue ? p.DefaultValue : null).ToArray());
 	}
 
 	/// <summary>

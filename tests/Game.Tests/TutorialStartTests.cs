@@ -9,8 +9,8 @@ namespace Game.Tests
 {
     /// <summary>
     /// The start of a new user, whose tutorial is at its first step: after sign-up the title hands
-    /// over to the prologue, the prologue to the tutorial's chapter list, and its first chapter opens
-    /// the tutorial's first scenario.
+    /// over to the prologue, the prologue to the tutorial's chapter list, its first chapter opens
+    /// the tutorial's first scenario, and the scenario the first tutorial battle.
     /// </summary>
     [Collection("PlayerPrefs")]
     public class TutorialStartTests : IDisposable
@@ -64,7 +64,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void NewUser_GoesFromTheTitleThroughThePrologueIntoTheFirstTutorialScenario()
+        public void NewUser_GoesFromTheTitleThroughThePrologueAndTheFirstTutorialScenarioIntoItsBattle()
         {
             UIManager ui = null;
             new GameObject("BootSystem").AddComponent<BootSystem>();
@@ -108,6 +108,21 @@ namespace Game.Tests
                 && GameObject.Find("_messageWindow/_messageLabel")?.GetComponent<UILabel>().text == "A stranger held out a deck of cards.", "tutorial scenario");
             Assert.Equal("1", Wizard.Data.SelectedStoryInfo.ChapterId);
             Assert.True(Wizard.Data.SelectedStoryInfo.IsTutorial);
+
+            // The scenario's end and the first-battle settings open the first tutorial battle: the battle control starts
+            // its opening from the lesson's fixed state (both leaders, the fixed hands) and its first step waits.
+            Click("_normalUi/_readingCollider");
+            Click("_normalUi/_readingCollider");
+            Step(() => ui.NowOpenDialog != null, "first-battle settings");
+            ui.NowOpenDialog.transform.Find("button1").gameObject.SendMessage("OnClick");
+            Step(() => BattleManagerBase.GetIns() is Wizard.Battle.Tutorial.Tutorial1BattleMgr m && m.CurrentPlayerAction != null && m.VfxMgr.IsEnd, "tutorial battle");
+            var mgr = (Wizard.Battle.Tutorial.Tutorial1BattleMgr)BattleManagerBase.GetIns();
+            Assert.Equal(new[] { 20, 5 }, new[] { mgr.BattlePlayer.Class.Life, mgr.BattleEnemy.Class.Life });
+            Assert.NotNull(mgr.BattlePlayer.Class.BattleCardView.GameObject);
+            Assert.NotNull(mgr.BattleEnemy.Class.BattleCardView.GameObject);
+            Assert.Equal(new[] { 100011010 }, mgr.BattlePlayer.HandCardList.ConvertAll(c => c.CardId));
+            Assert.Equal(Wizard.Battle.Tutorial.TutorialAction.ActionType.PLAY, mgr.CurrentPlayerAction.actionType);
+            Assert.IsType<Wizard.Battle.Tutorial.TutorialTouchControl>(mgr.TouchControl);
         }
     }
 }

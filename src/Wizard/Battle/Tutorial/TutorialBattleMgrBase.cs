@@ -128,6 +128,9 @@ namespace Wizard.Battle.Tutorial
         /// </summary>
         public void SetupTutorialBattle(bool isPlayerFirst = true)
         {
+            // The leaders show the script's two characters.
+            GameMgr.GetIns().GetDataMgr().SetPlayerCharaId(PlayerCharaID);
+            GameMgr.GetIns().GetDataMgr().SetEnemyCharaId(EnemyCharaID);
             var playerDeck = CreatePlayerDeck();
             var enemyDeck = CreateEnemyDeck();
             SetupBattle(ClanOf(PlayerCharaID, playerDeck), ToParameters(playerDeck),
