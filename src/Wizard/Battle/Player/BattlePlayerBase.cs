@@ -616,6 +616,8 @@ namespace Wizard.Battle.Player
             var played = CreateNextIndexCard(transform.TransformId);
             played.Place = BattleCardBase.CardPlace.Hand;
             played.TransformInfo = new BattleCardBase.TransformInformation(mutation.OnWhenAccelerate != 0U ? BattleCardBase.TransformType.Accelerate : BattleCardBase.TransformType.Crystallize, card);
+            // Like a transformation's card, the played card shares the view of the card it comes from.
+            played.BattleCardView = card.BattleCardView;
             _hand[_hand.IndexOf(card)] = played;
             mutation.IsInvoked = true;
             return played;
