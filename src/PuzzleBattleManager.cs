@@ -29,6 +29,8 @@ public class PuzzleBattleManager : SingleBattleMgr
 		: base(randomSeed)
 	{
 		PhaseCreator = new PuzzlePhaseCreator(this);
+		// The card views load their looks through the battle's resource manager.
+		BattleResourceMgr = new Wizard.Battle.Resource.BattleResourceMgr();
 	}
 
 	/// <summary>The puzzle has no mulligan: the opening leads to the turn laid out.</summary>
