@@ -164,7 +164,7 @@ namespace Wizard.Battle.Mulligan
         }
 
         /// <summary>
-        /// The cards that went back leave the zone; the new ones are shown (face up when
+        /// The cards that went back leave the zone; the new ones are shown (named when
         /// <paramref name="isOpen"/>) and moved into their slots, with a card sound when asked.
         /// </summary>
         protected VfxBase _CardSwapAndMoveToStaticPositionVfx(IDictionary<int, BattleCardBase> newList,
@@ -186,7 +186,12 @@ namespace Wizard.Battle.Mulligan
                 move.Register(InstantVfx.Create(() =>
                 {
                     if (card.BattleCardView != null && card.BattleCardView.GameObject != null)
-                        card.BattleCardView.GameObject.SetActive(isOpen || card.BattleCardView.GameObject.activeSelf);
+                    {
+                        // A card not open shows as the opponent's drawn cards do, without its name.
+                        card.BattleCardView.GameObject.SetActive(true);
+                        if (!isOpen)
+                            card.BattleCardView.CardTemplate.HideNameLabel();
+                    }
                 }));
                 move.Register(MoveCardToStaticPosition(card, pair.Key, false));
             }

@@ -380,7 +380,10 @@ namespace Wizard.Battle.Player
         /// <summary>Seconds the hand's view takes to make room for cards joining it.</summary>
         private const float HAND_REARRANGE_TIME = 0.3f;
 
-        /// <summary>The cards' views join the hand's view (the cards are in the hand already).</summary>
+        /// <summary>
+        /// The cards' views join the hand (the cards are in the hand already), from wherever they
+        /// were shown (the mulligan's keep zone, the board).
+        /// </summary>
         public VfxBase MoveToHand(List<BattleCardBase> cards)
         {
             var views = cards.Where(c => c.BattleCardView != null).Select(c => c.BattleCardView).ToList();
@@ -388,6 +391,7 @@ namespace Wizard.Battle.Player
             {
                 if (BattleView != null && BattleView.HandView != null)
                 {
+                    views.ForEach(v => HandControl.AttachCardView(v));
                     BattleView.HandView.AddCardsToView(views, HAND_REARRANGE_TIME);
                 }
             });
