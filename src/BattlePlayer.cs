@@ -24,9 +24,14 @@ public class BattlePlayer : BattlePlayerBase
         return BattleMgr.StartTurnOf(this);
     }
 
-    /// <summary>The side's state is rebuilt: what can be played is shown again.</summary>
+    /// <summary>
+    /// The side's state is rebuilt: the hand's cards show (the replayed draws played no effects)
+    /// and what can be played is shown again.
+    /// </summary>
     public VfxBase Recovery()
     {
-        return UpdateHandCardsPlayability(true);
+        return SequentialVfxPlayer.Create(
+            InstantVfx.Create(() => HandCardList.ForEach(c => { if (c.BattleCardView != null) c.BattleCardView.GameObject.SetActive(true); })),
+            UpdateHandCardsPlayability(true));
     }
 }

@@ -327,6 +327,11 @@ public class SBattleLoad : MonoBehaviour
 		{
 			ScenePart(panel, "PPList" + i);
 		}
+		// どちらのパネルも EP の 3 つの欄 (EpList0..2) を持つ
+		for (int i = 0; i < 3; i++)
+		{
+			ScenePart(panel, "EpList" + i);
+		}
 		panel.AddComponent<T>();
 		ScenePart<UISprite>(panel, "AnchorL/StatusPanel/GraveIcon");
 		ScenePart<UISprite>(panel, "AnchorL/StatusPanel/DeckIcon");

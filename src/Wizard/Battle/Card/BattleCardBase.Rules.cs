@@ -406,7 +406,8 @@ namespace Wizard.Battle.Card
         }
 
         /// <summary>
-        /// Rebuilds the in-play view after a recovery; index is the card's place in play.
+        /// Rebuilds the in-play view after a recovery (the replayed moves played no effects): the
+        /// card shows on its side's board; index is the card's place in play.
         /// </summary>
         public VfxBase RecoveryInPlay(int index)
         {
@@ -417,7 +418,12 @@ namespace Wizard.Battle.Card
                 InstantVfx.Create(() =>
                 {
                     if (view.GameObject != null)
+                    {
+                        SelfBattlePlayer.BattleView.InPlayView.AttachCardView(view);
+                        SelfBattlePlayer.BattleView.InPlayView.AddCardToView(view);
+                        view.GameObject.SetActive(true);
                         view.GameObject.transform.SetSiblingIndex(index);
+                    }
                 }),
                 view.RecoveryInPlay());
         }
