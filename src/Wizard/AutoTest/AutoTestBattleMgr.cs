@@ -7,25 +7,13 @@ namespace Wizard.AutoTest
     {
         /// <summary>
         /// A card as a test step names it: its text (name or id) and where it is; -1 as the index
-        /// stands for any card of that text, 0 for a number that is not asked.
+        /// stands for any card of that text, 0 for a number that is not asked. Nothing in the
+        /// program reads the step's values back, so none is kept.
         /// </summary>
         public class CardInfo
         {
-            public string CardText { get; private set; }
-            public int Place { get; private set; }
-            public int Index { get; private set; }
-            public int Cost { get; private set; }
-            public int Attack { get; private set; }
-            public int Life { get; private set; }
-
             public CardInfo(string cardText, int place, int index, int cost, int attack, int life)
             {
-                CardText = cardText;
-                Place = place;
-                Index = index;
-                Cost = cost;
-                Attack = attack;
-                Life = life;
             }
         }
     }
