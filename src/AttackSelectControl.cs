@@ -32,8 +32,6 @@ public partial class AttackSelectControl
 			_attackTarget = new AttackCard(attackTarget);
 		}
 
-		public bool IsReady => _attackInitiator._isReady && _attackTarget._isReady;
-
 		public bool Involves(IBattleCardView view)
 		{
 			return _attackInitiator._cardView == view || _attackTarget._cardView == view;
@@ -41,8 +39,6 @@ public partial class AttackSelectControl
 	}
 
 	protected readonly List<AttackPair> _attackPairs = new List<AttackPair>();
-
-	public IList<AttackPair> AttackPairs => _attackPairs.AsReadOnly();
 
 	/// <summary>カードを浮かせたり戻したりできるか (リーダーや見た目のないカードは動かさない)</summary>
 	public bool IsCardTranslatable(IBattleCardView cardView)

@@ -81,11 +81,6 @@ public abstract partial class BackGroundBase
         return new List<string>();
     }
 
-    public List<string> GetAdditionalAssets()
-    {
-        return CollectAdditionalAssets() ?? new List<string>();
-    }
-
     public void StartFieldOpening()
     {
         StartFieldCoroutine(RunFieldOpening());
@@ -94,11 +89,6 @@ public abstract partial class BackGroundBase
     public void StartFieldShake()
     {
         StartFieldCoroutine(RunFieldShake());
-    }
-
-    public void StartFieldGimic(GameObject obj)
-    {
-        StartFieldCoroutine(RunFieldGimic(obj));
     }
 
     protected virtual IEnumerator RunFieldOpening()

@@ -151,16 +151,6 @@ public partial class BattleLogManager
         return _entries.Where(e => e.Type == "play" && e.IsPlayer == isPlayer).SelectMany(e => e.Cards).ToList();
     }
 
-    public void AddLogPlayerPlayedCard(BattleCardBase card)
-    {
-        Add("play", new[] { card }, null, 0, true);
-    }
-
-    public void AddLogEnemyPlayedCard(BattleCardBase card)
-    {
-        Add("play", new[] { card }, null, 0, false);
-    }
-
     public void ClearDestroyedCardList()
     {
         _playerDestroyed.Clear();
@@ -177,11 +167,6 @@ public partial class BattleLogManager
         _entries.Clear();
         ClearDestroyedCardList();
         IsOpen = false;
-    }
-
-    public void ShowLog()
-    {
-        IsOpen = true;
     }
 
     public void HideLog()

@@ -55,16 +55,6 @@ public abstract partial class BattleManagerBase
 			return new Dictionary<string, string>(_originalTargets);
 		}
 
-		/// <summary>Adds to a value the server asked for; names it did not ask for are not kept.</summary>
-		public void Add(string name, int amount)
-		{
-			int value;
-			if (_values.TryGetValue(name, out value))
-			{
-				_values[name] = value + amount;
-			}
-		}
-
 		/// <summary>
 		/// The values at the end of the battle for the player's side. The leader's remaining life
 		/// ("class_life") is read from it; the rest are the counted values.

@@ -20,7 +20,5 @@ public abstract partial class BattleManagerBase
             Path = path ?? "";
             SePath = sePath ?? "";
         }
-
-        public bool IsEmpty => string.IsNullOrEmpty(Path);
     }
 }

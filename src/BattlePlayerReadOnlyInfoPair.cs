@@ -13,12 +13,4 @@ public class BattlePlayerReadOnlyInfoPair
         ReadOnlySelf = self;
         ReadOnlyOpponent = opponent;
     }
-
-    /// <summary>
-    /// The same two players seen from the other side.
-    /// </summary>
-    public BattlePlayerReadOnlyInfoPair Swap()
-    {
-        return new BattlePlayerReadOnlyInfoPair(ReadOnlyOpponent, ReadOnlySelf);
-    }
 }

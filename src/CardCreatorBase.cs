@@ -10,9 +10,6 @@ using Wizard;
 public abstract class CardCreatorBase
 {
 	private const string CLASS_ICON_SHADER = "Unlit/Transparent";
-
-	// 台紙・カードの絵・クラスのアイコンの枠
-	protected const int BASE_MATERIAL_INDEX = 0;
 	protected const int CARD_MATERIAL_INDEX = 1;
 	protected const int CLASS_ICON_MATERIAL_INDEX = 2;
 

@@ -33,11 +33,6 @@ public class CardPackManager : MonoBehaviour
     /// <summary>The cards turned so far.</summary>
     public int OpenedCount { get; private set; }
 
-    public IList<GameObject> Cards
-    {
-        get { return _cards; }
-    }
-
     public void Init(bool isSkip, CardDetailUI cardDetail, UIManager.ViewScene returnScene, bool isSpecialEffect, Action onReady)
     {
         _isSkip = isSkip;

@@ -4,17 +4,6 @@
 /// </summary>
 public interface ICardLifeModifier
 {
-	bool IsClearBeforeModifier
-	{
-		get;
-	}
-
-	bool IsMaxLifeModifier
-	{
-		get;
-	}
-
-	int CalcLife(int life);
 }
 
 /// <summary>
@@ -22,10 +11,6 @@ public interface ICardLifeModifier
 /// </summary>
 public interface ICardCostModifier
 {
-	bool IsClearBeforeModifier
-	{
-		get;
-	}
 
 	int CalcCost(int cost);
 }

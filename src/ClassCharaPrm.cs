@@ -108,8 +108,6 @@ public class ClassCharaPrm : Wizard.ClassCharacterMasterData
 
     public int GetClassCharaWin() { return _classCharaWin; }
 
-    public int GetClassCharaBattleCount() { return _classCharaBattleCount; }
-
     public void SetClassCharaLv(int lv) { _classCharaLv = lv; }
 
     public void SetClassCharaExp(int exp) { _classCharaExp = exp; }

@@ -17,12 +17,6 @@ public class CostCurveUI : MonoBehaviour
     private CardMaster.CardMasterId _cardMasterId = CardMaster.CardMasterId.Default;
     private readonly int[] _counts = new int[COST_COLUMN_NUM];
 
-    /// <summary>The number of cards of each cost column from the last Refresh.</summary>
-    public IList<int> Counts
-    {
-        get { return _counts; }
-    }
-
     public void Initialize(CardMaster.CardMasterId cardMasterId)
     {
         _cardMasterId = cardMasterId;

@@ -26,11 +26,6 @@ public partial class DataMgr
 		}
 	}
 
-	public int GetDeckMaxCount(bool isPlayer)
-	{
-		return isPlayer ? _playerDeckMaxCount : _enemyDeckMaxCount;
-	}
-
 	/// <summary>
 	/// Forgets the opponent of the last battle: leader, emotion, deck and deck size.
 	/// </summary>

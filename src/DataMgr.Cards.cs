@@ -38,18 +38,6 @@ public partial class DataMgr
 			int num;
 			return _cards.TryGetValue(cardId, out num) ? num : 0;
 		}
-
-		public void Set(int cardId, int num)
-		{
-			if (num > 0)
-			{
-				_cards[cardId] = num;
-			}
-			else
-			{
-				_cards.Remove(cardId);
-			}
-		}
 	}
 
 	// PlayerPrefs key of the cards whose "new" mark the user has seen.

@@ -121,11 +121,6 @@ public partial class DataMgr
 		return prm;
 	}
 
-	public ClassCharaPrm GetClassPrm(CardBasePrm.ClanType clan)
-	{
-		return GetClassPrm((int)clan);
-	}
-
 	/// <summary>
 	/// The user's settings of every playable class, by class id.
 	/// </summary>

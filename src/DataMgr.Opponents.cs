@@ -126,7 +126,6 @@ public partial class DataMgr
 	public void SetPlayerSleeveId(long sleeveId) { _playerSleeveId = sleeveId; }
 	public void SetEnemySleeveId(long sleeveId) { _enemySleeveId = sleeveId; }
 	public long GetPlayerSleeveId() { return _playerSleeveId; }
-	public long GetEnemySleeveId() { return _enemySleeveId; }
 
 	public void SetPlayerMyRotationInfo(string myRotationId) { _playerMyRotationId = myRotationId ?? string.Empty; }
 	public void SetEnemyMyRotationInfo(string myRotationId) { _enemyMyRotationId = myRotationId ?? string.Empty; }
@@ -203,7 +202,6 @@ public partial class DataMgr
 
 	public void SetStoryBgmID(string bgmId) { _storyBgmId = string.IsNullOrEmpty(bgmId) ? "NONE" : bgmId; }
 	public void SetStoryBgmID(int bgmId) { SetStoryBgmID(bgmId.ToString()); }
-	public string GetStoryBgmID() { return _storyBgmId; }
 
 	public void SetQuestBattleData(QuestBattleData questBattleData)
 	{

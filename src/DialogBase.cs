@@ -102,8 +102,6 @@ public partial class DialogBase : MonoBehaviour
 	private bool _isSelected;
 	private GameObject _insideObject;
 	private Coroutine _autoClose;
-
-	public UIButton closeButton { get { return _closeButton; } }
 	public GameObject backView { get { return _backView; } }
 	//! 閉じるボタンで閉じたか.
 	public bool IsCloseByCloseButton { get; private set; }
@@ -111,7 +109,6 @@ public partial class DialogBase : MonoBehaviour
 	public GameObject InsideObject { get { return _insideObject; } }
 	public UIScrollView ScrollView { get { return _scrollView; } }
 	public float PanelAlpha { get { return _panel.alpha; } }
-	public ButtonLayout Layout { get { return _layout; } }
 
 	public bool IsButton1Enabled
 	{
@@ -182,11 +179,6 @@ public partial class DialogBase : MonoBehaviour
 	public void SetTitleLabelActive(bool isActive)
 	{
 		_titleLabel.gameObject.SetActive(isActive);
-	}
-
-	public string GetTitleText()
-	{
-		return _titleLabel.text;
 	}
 
 	public string GetText()

@@ -16,11 +16,6 @@ public class FilterController : MonoBehaviour
 
 	public event Action OnValidate;
 
-	public IFormatBehavior FormatBehavior
-	{
-		get { return _formatBehavior; }
-	}
-
 	public void Initialize(IFormatBehavior formatBehavior)
 	{
 		_formatBehavior = formatBehavior;

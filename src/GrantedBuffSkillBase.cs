@@ -14,14 +14,6 @@ public abstract class GrantedBuffSkillBase : SkillBase
     {
     }
 
-    /// <summary>
-    /// The cards that hold the ability now.
-    /// </summary>
-    public IEnumerable<BattleCardBase> GrantedCards
-    {
-        get { return buffInfoContainer.Select(c => c._targetCard); }
-    }
-
     protected virtual void Give(BattleCardBase card)
     {
     }

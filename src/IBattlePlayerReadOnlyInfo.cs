@@ -9,8 +9,6 @@ public interface IBattlePlayerReadOnlyInfo
 {
     bool IsPlayer { get; }
 
-    bool IsSelfTurn { get; }
-
     int Turn { get; }
 
     int Pp { get; }

@@ -10,27 +10,11 @@ public interface IEnemyAI
 
     bool IsConnectNetwork { get; }
 
-    bool IsAIExecution { get; }
-
-    bool SetUpBattleState(int classId, Wizard.AI_LOGIC_LV logicLv, string deckName, string styleName, string emoteName, int enemyAiID = -1);
-
-    void InitOnGame(BattlePlayerBase selfBattlePlayer, BattlePlayerBase opponentBattlePlayer);
-
-    void Mulligan(List<BattleCardBase> dstList, BattlePlayerBase selfBattlePlayer, BattlePlayerBase opponentBattlePlayer);
-
-    void ExecuteEnemyAI(bool useWait);
-
-    void StopEnemyAI();
-
     void TurnEnd();
-
-    void Retire();
 
     void Disconnect();
 
     void Reconnect();
 
     void CleanupStackedAction();
-
-    float CalcFieldAdvantage();
 }

@@ -22,12 +22,9 @@ public interface ISkillApplyInformation
     bool IsForceBerserk { get; }
     bool IsForceWrath { get; }
     bool IsTrigger { get; }
-    bool IsEvolveRush { get; }
     int WhiteRitualCount { get; }
     List<RushInfo> RushInfo { get; }
-    List<string> AttackByLifeTypes { get; }
     List<string> CantActivateFanfareTypes { get; }
-    List<DamageModifier> DamageModifierList { get; }
     List<Wizard.RepeatSkillInfo> RepeatSkillTimingList { get; }
 
     VfxBase GiveDrain();
@@ -46,10 +43,6 @@ public interface ISkillApplyInformation
     VfxBase FourceDepriveSneak();
     VfxBase GiveKiller();
     VfxBase DepriveKiller();
-    VfxBase GiveIndestructible();
-    VfxBase DepriveIndestructible();
-    VfxBase GiveCantAttack();
-    VfxBase DepriveCantAttack();
     VfxBase GiveNotBeDebuffed();
     VfxBase DepriveNotBeDebuffed();
     VfxBase ForceDepriveNotBeDebuffed();

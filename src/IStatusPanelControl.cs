@@ -11,20 +11,14 @@ public interface IStatusPanelControl
     void ShowStatus(bool isNewReplayMoveTurn);
     void ShowStatusPanelOnBattle();
     void ShowStatusPanelAlways();
-    void HideStatusPanelAlways();
     void ShowPpEp(bool isNotEPMax3, bool fixDirection = false, bool isNewReplay = false, bool isBanmenkun = false);
-    void HideUI();
     void SetDeck(int num);
     void SetGrave(int num);
     void SetHandCount(int num);
     void SetPp(int num, int max, bool isNewReplayMoveTurn = false);
     void PlayIncreasePpAnimation(int oldPp, int newPp);
     void SetEp(int evo, int cnt);
-    VfxBase PlayIncreaseMaxEpAnimation(int oldMaxEp, int newMaxEp);
     VfxBase PlayIncreaseUsableEpAnimation(int oldUsableEpAmount, int amountOfUsableEpGained, int maxEp);
     VfxBase PlayDecreaseUsableEpAnimation(int oldUsableEpAmount, int usedEp);
-    void ChangeColor(Color color, float time);
     Transform GetClassInfoAnchor();
-    GameObject GetPPPanel();
-    GameObject GetEPIcon();
 }

@@ -31,14 +31,6 @@ public class InPlayCardReflection : NetworkCardReflectionBase
         _battleMgr.VfxMgr.RegisterSequentialVfx(_operateMgr.Attack(attackCard, targetCard, attackCard.IsPlayer));
     }
 
-    public void Attack(int attackCardIndex, int targetCardIndex, bool isPlayer = false)
-    {
-        var attacker = FindCard(attackCardIndex, isPlayer);
-        var target = FindCard(targetCardIndex, !isPlayer);
-        if (attacker != null && target != null)
-            RegisterPairToAttackSelectControl(attacker, target);
-    }
-
     protected override VfxBase CreateAfterSelectVfx(BattleCardBase actingCard, List<int> selectedChoiceCardIds, bool isPlayer, bool isChoiceBrave)
     {
         return CreateEvolveVfx(actingCard, _selectedCards, isPlayer, selectedChoiceCardIds, selectedChoiceCardIds != null && selectedChoiceCardIds.Count > 0);

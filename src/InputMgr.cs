@@ -54,8 +54,6 @@ public partial class InputMgr
     private bool _isLongPressFired;
     private bool _isLongPress;
 
-    public int LayerMask { get { return _layerMask; } }
-
     public void SetLayerMask(int layerMask)
     {
         _layerMask = layerMask;

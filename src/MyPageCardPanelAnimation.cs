@@ -22,11 +22,6 @@ public class MyPageCardPanelAnimation : MonoBehaviour
 
     public bool IsCardMoving { get; private set; }
 
-    public IList<GameObject> CardPanels
-    {
-        get { return _panels; }
-    }
-
     public void SetCardPanelList(GameObject[] panels)
     {
         _panels.Clear();

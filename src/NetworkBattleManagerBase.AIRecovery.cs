@@ -15,20 +15,6 @@ public partial class NetworkBattleManagerBase
         {
             _state = seed != 0 ? (uint)seed : 2463534242u;
         }
-
-        public uint NextUInt()
-        {
-            _state ^= _state << 13;
-            _state ^= _state >> 17;
-            _state ^= _state << 5;
-            return _state;
-        }
-
-        /// <summary>A value in [0, max).</summary>
-        public int Next(int max)
-        {
-            return max <= 0 ? 0 : (int)(NextUInt() % (uint)max);
-        }
     }
 
     /// <summary>Changes the indexes of this side's cards (null until CreateXorShift).</summary>

@@ -48,13 +48,6 @@ public partial class NetworkBattleManagerBase
         }
     }
 
-    /// <summary>The card of the side with the index, as it was set up (null: none).</summary>
-    public BattleCardBase GetSetupCard(bool isPlayer, int index)
-    {
-        BattleCardBase card;
-        return _setupCards.TryGetValue(new KeyValuePair<bool, int>(isPlayer, index), out card) ? card : null;
-    }
-
     /// <summary>Whether a skill of the card (index) has its condition checked by the other end.</summary>
     public virtual bool IsSkillConditionCheckSkill(int cardIdx)
     {

@@ -228,12 +228,6 @@ public partial class NetworkBattleManagerBase : BattleManagerBase
         return ToFinishType(JudgeResultReceiveCode);
     }
 
-    /// <summary>The battle is being rebuilt from the server's log after a reconnect.</summary>
-    public virtual void RecoveryStart()
-    {
-        IsRecovery = true;
-    }
-
     /// <summary>The battle is rebuilt: the opponent is told and play goes on.</summary>
     public virtual void RecoveryEnd()
     {

@@ -25,8 +25,6 @@ public class NetworkBattleSetupCardEvent
         _networkBattleSetupValidateEvent = new NetworkBattleSetupValidateEvent();
     }
 
-    public IList<SkillBase> UnapprovedSkills { get { return _unapprovedSkills; } }
-
     public void OverwriteNetworkBattleData(NetworkBattleData data)
     {
         networkBattleData = data;
@@ -165,17 +163,10 @@ public class NetworkBattleSetupValidateEvent
 {
     private readonly List<SkillBase> _notPlaySkills = new List<SkillBase>();
 
-    public IList<SkillBase> NotPlaySkills { get { return _notPlaySkills; } }
-
     public void OpponentPlayerIncludedValidateSkillToNotPlay(SkillBase skill)
     {
         if (RegisterValidate.IsValidateCard(skill) && !_notPlaySkills.Contains(skill))
             _notPlaySkills.Add(skill);
-    }
-
-    public bool IsNotPlay(SkillBase skill)
-    {
-        return _notPlaySkills.Contains(skill);
     }
 }
 

@@ -42,10 +42,6 @@ public abstract class NetworkCardReflectionBase : ReceivePlayActionsReflectionBa
         _operateMgr = operateMgr;
     }
 
-    public BattleCardBase ActingCard { get { return _actingCard ?? _actingChoiceCard ?? _actingFusionCard; } }
-
-    public IList<BattleCardBase> SelectedCards { get { return _selectedCards; } }
-
     /// <summary>A card of the side by its battle index (hand, field, class).</summary>
     protected BattleCardBase FindCard(int index, bool isPlayer)
     {

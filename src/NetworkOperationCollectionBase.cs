@@ -20,8 +20,6 @@ public class NetworkOperationCollectionBase
         _isPlayer = isPlayer;
     }
 
-    public NetworkBattleReceiver.ReceiveData ReceivedData { get { return _receivedData; } }
-
     public bool IsPlayer { get { return _isPlayer; } }
 }
 

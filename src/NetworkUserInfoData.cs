@@ -28,8 +28,6 @@ public class NetworkUserInfoData
 			_info = info ?? new Dictionary<string, object>();
 		}
 
-		public Dictionary<string, object> DataDictionary { get { return _info; } }
-
 		public bool Has(string key)
 		{
 			return _info.ContainsKey(key) && _info[key] != null;
@@ -168,7 +166,6 @@ public class NetworkUserInfoData
 	public int GetSelfRank() { return _self.Int("rank"); }
 	public int GetSelfBattlePoint() { return _self.Int("battlePoint"); }
 	public int GetSelfMasterPoint() { return _self.Int("masterPoint"); }
-	public bool GetSelfIsMasterRank() { return _self.Bool("isMasterRank"); }
 	public int GetSelfEmblemId() { return _self.Int("emblemId"); }
 	public int GetSelfDegreeId() { return _self.Int("degreeId"); }
 	public string GetSelfCountryCode() { return _self.Str("countryCode"); }

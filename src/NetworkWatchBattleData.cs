@@ -16,13 +16,4 @@ public class NetworkWatchBattleData : NetworkBattleData
     {
         return new ReplaceReceivedCard(_battleMgr, cardData);
     }
-
-    /// <summary>The cards of the last message are put in place; returns them.</summary>
-    public List<BattleCardBase> ReplaceReceivedCards()
-    {
-        return GetReceiveData().GetReceiveCardList()
-            .Select(c => CreateReplaceReceivedCard(c).Replace())
-            .Where(c => c != null)
-            .ToList();
-    }
 }

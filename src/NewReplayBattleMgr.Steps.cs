@@ -27,20 +27,6 @@ public partial class NewReplayBattleMgr
     public JsonData PlayerAvatarBattleDescInfo { get; private set; }
     public JsonData EnemyAvatarBattleDescInfo { get; private set; }
 
-    /// <summary>The recorded state of a card, or null when the record did not tell about it.</summary>
-    public NetworkBattleReceiver.CardInfo GetRecordedCardInfo(BattleCardBase card)
-    {
-        NetworkBattleReceiver.CardInfo info;
-        return card != null && _recordedCardInfo.TryGetValue(card, out info) ? info : null;
-    }
-
-    /// <summary>Whether the record says the field card can attack.</summary>
-    public bool IsRecordedAttackable(BattleCardBase card)
-    {
-        bool attackable;
-        return card != null && _attackableCards.TryGetValue(card, out attackable) && attackable;
-    }
-
     /// <summary>A card is picked to be played: it becomes the acting card with its recorded cost shown.</summary>
     public VfxBase CreatePick(BattleCardBase card, NetworkBattleReceiver.CardInfo cardInfo)
     {

@@ -9,8 +9,6 @@ public class NonDialogPopup : MonoBehaviour
 {
 	public Action OnClose;
 
-	public bool IsOpen { get { return gameObject.activeSelf; } }
-
 	public virtual void Open()
 	{
 		gameObject.SetActive(true);

@@ -13,8 +13,6 @@ public class OmotePlugin : MonoBehaviour
 	{
 		private static int _scheduledCount;
 
-		public static int ScheduledCount { get { return _scheduledCount; } }
-
 		public static void CancelAll()
 		{
 			_scheduledCount = 0;
@@ -23,8 +21,6 @@ public class OmotePlugin : MonoBehaviour
 
 	private bool _isRegistered;
 	private string _conversionId = "";
-
-	public bool IsRegistered { get { return _isRegistered; } }
 
 	//! 通知許可 (never granted without a notification service).
 	public bool isNotificationAuthorized()

@@ -17,9 +17,6 @@ public partial class OperateMgr
     private bool _pendingIsEvolve;
     private bool _pendingIsChoiceBrave;
 
-    /// <summary>The card set on the field that waits for its targets (null: none).</summary>
-    public BattleCardBase PendingCard { get { return _pendingCard; } }
-
     public event Action<BattleCardBase, bool, List<BattleCardBase>, bool> OnStartSelect;
 
     public event Action<BattleCardBase, bool, List<BattleCardBase>, bool> OnStartMultipleSelect;

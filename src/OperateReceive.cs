@@ -14,7 +14,6 @@ public class OperateReceive
     protected readonly NetworkBattleData _networkBattleData;
 
     private readonly Dictionary<bool, PlayHandCardReflection> _playCardActions = new Dictionary<bool, PlayHandCardReflection>();
-    private readonly Dictionary<bool, InPlayCardReflection> _inPlayActions = new Dictionary<bool, InPlayCardReflection>();
 
     /// <summary>The deal: both sides' first hands by card index (the receiver's own, the opponent's).</summary>
     public Action<List<int>, List<int>> OnReceiveDeal;
@@ -49,15 +48,6 @@ public class OperateReceive
         PlayHandCardReflection reflection;
         if (!_playCardActions.TryGetValue(isPlayer, out reflection))
             _playCardActions[isPlayer] = reflection = CreateNetworkPlayCardAction();
-        return reflection;
-    }
-
-    /// <summary>The reflection of the side's operations in play (made on first use).</summary>
-    public InPlayCardReflection GetInPlayActionsReflection(bool isPlayer)
-    {
-        InPlayCardReflection reflection;
-        if (!_inPlayActions.TryGetValue(isPlayer, out reflection))
-            _inPlayActions[isPlayer] = reflection = CreateNetworkInPlayAction();
         return reflection;
     }
 

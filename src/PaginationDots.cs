@@ -17,17 +17,6 @@ public class PaginationDots : MonoBehaviour
     private int _depth;
     private int _activePageNumber;
 
-    public int PageNum
-    {
-        get { return _dots.Count; }
-    }
-
-    /// <summary>The page (1-based) whose dot is lit, or 0.</summary>
-    public int ActivePageNumber
-    {
-        get { return _activePageNumber; }
-    }
-
     /// <summary>
     /// Makes one dot a page, dotSize pixels wide, dotInterval apart from centre to centre, drawn
     /// at the depth given. The row is centred on this object.

@@ -41,18 +41,6 @@ public class PlayHandCardReflection : NetworkCardReflectionBase
         networkBattleMgr.SendEcho(receivedCard.Index, actionType.ToString(), false, false);
     }
 
-    /// <summary>Plays the card told (by its index); with targets when any were picked.</summary>
-    public void PlayCard(int cardIndex, List<BattleCardBase> targetCards, bool isPlayer = false, List<int> choiceId = null)
-    {
-        var card = FindCard(cardIndex, isPlayer);
-        if (card == null)
-            return;
-        if (targetCards != null && targetCards.Count > 0)
-            PlayActionMove(card, targetCards, isPlayer, choiceId);
-        else
-            PlayMove(card, isPlayer, choiceId, choiceId != null && choiceId.Count > 0);
-    }
-
     protected override VfxBase CreateAfterSelectVfx(BattleCardBase actingCard, List<int> selectedChoiceCardIds, bool isPlayer, bool isChoiceBrave)
     {
         return _operateMgr.PlayCard(actingCard, isPlayer, _selectedCards, false, selectedChoiceCardIds, false, isChoiceBrave);

@@ -22,12 +22,7 @@ public class Prediction
     /// <summary>The target the player points at now.</summary>
     public BattleCardBase FocusedCard { get; private set; }
 
-    /// <summary>The targets already picked.</summary>
-    public IList<BattleCardBase> SelectedCards { get { return _selectedCards; } }
-
     public bool IsEvolve { get; private set; }
-
-    public bool IsActive { get { return _isFeatureEnabled && ActCard != null; } }
 
     /// <summary>Previews the card's skill on the target pointed at.</summary>
     public void SkillSelect(BattleCardBase actCard, BattleCardBase focusedCard, bool isEvolve)

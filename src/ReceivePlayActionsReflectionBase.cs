@@ -10,18 +10,6 @@ public abstract class ReceivePlayActionsReflectionBase
     /// <summary>A completed choice: the picked option ids and whether evolve targets come next.</summary>
     public class CompleteChoiceData
     {
-        public List<int> ChoiceIdList { get; private set; } = new List<int>();
-
-        public bool IsEvolveTargetSelect { get; private set; }
-
-        public bool IsSet { get; private set; }
-
-        public void Set(List<int> choiceIdList, bool isEvolveTargetSelect)
-        {
-            ChoiceIdList = choiceIdList != null ? new List<int>(choiceIdList) : new List<int>();
-            IsEvolveTargetSelect = isEvolveTargetSelect;
-            IsSet = true;
-        }
     }
 
     /// <summary>The last completed choice (a fresh instance: none yet).</summary>

@@ -9,7 +9,6 @@ using System.Collections.Generic;
 /// </summary>
 public class SendIntervalTrigger
 {
-    public static readonly TimeSpan SEND_INTERVAL = TimeSpan.FromSeconds(0.5);
 
     private readonly Dictionary<NetworkBattleDefine.NetworkBattleURI, DateTime> _lastSendTimes =
         new Dictionary<NetworkBattleDefine.NetworkBattleURI, DateTime>();
@@ -21,12 +20,5 @@ public class SendIntervalTrigger
         _lastSendTimes[sendUri] = DateTime.Now;
         if (NetworkBattleManagerBase.IsEchoUri(sendUri))
             networkBattleManager.ReceiveEcho();
-    }
-
-    /// <summary>Whether a message of this kind may go out now (the interval since the last has passed).</summary>
-    public bool IsIntervalPassed(NetworkBattleDefine.NetworkBattleURI uri)
-    {
-        DateTime last;
-        return !_lastSendTimes.TryGetValue(uri, out last) || DateTime.Now - last >= SEND_INTERVAL;
     }
 }

@@ -17,11 +17,6 @@ public class ShopPanelAppealItem : MonoBehaviour
     private ShopNotification.ShopAppealInfo _info = new ShopNotification.ShopAppealInfo();
     private Coroutine _delayCoroutine;
 
-    public ShopNotification.ShopAppealInfo Info
-    {
-        get { return _info; }
-    }
-
     /// <summary>Shows the appeal: a campaign first, then a deadline, then "new".</summary>
     public void SetAppeal(ShopNotification.ShopAppealInfo info)
     {

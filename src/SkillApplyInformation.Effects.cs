@@ -93,42 +93,6 @@ public partial class SkillApplyInformation
     public VfxBase GiveAttractSkillTarget() { _attractSkillTarget++; return Done(); }
     public VfxBase DepriveAttractSkillTarget() { _attractSkillTarget = Down(_attractSkillTarget); return Done(); }
 
-    public VfxBase GiveCantAtkAll() { _cantAtkAll++; return Done(); }
-    public VfxBase DepriveCantAtkAll() { _cantAtkAll = Down(_cantAtkAll); return Done(); }
-    public VfxBase GiveUntouchable() { _untouchable++; return Done(); }
-    public VfxBase DepriveUntouchable() { _untouchable = Down(_untouchable); return Done(); }
-    public VfxBase GiveIndependent() { _independent++; return Done(); }
-    public VfxBase DepriveIndependent() { _independent = Down(_independent); return Done(); }
-    public VfxBase GiveDamageCutProtection() { _damageCutProtection++; return Done(); }
-    public VfxBase DepriveDamageCutProtection() { _damageCutProtection = Down(_damageCutProtection); return Done(); }
-    public VfxBase GiveReflectionClass() { _reflectionClass++; return Done(); }
-    public VfxBase DepriveReflectionClass() { _reflectionClass = Down(_reflectionClass); return Done(); }
-
-    /// <summary>
-    /// Forced berserk counts its grants; the listeners (the vampire panel) hear of each change.
-    /// </summary>
-    public VfxBase GiveForceBerserk()
-    {
-        ForceBerserkCount++;
-        IsForceBerserk = true;
-        return CallOnGiveCombatValueModifire();
-    }
-
-    public VfxBase DepriveForceBerserk()
-    {
-        ForceBerserkCount = Down(ForceBerserkCount);
-        IsForceBerserk = ForceBerserkCount > 0;
-        return CallOnGiveCombatValueModifire();
-    }
-
-    private VfxBase CallOnGiveCombatValueModifire()
-    {
-        var handlers = OnGiveCombatValueModifire;
-        if (handlers == null)
-            return Done();
-        return VfxChain.Of(handlers.GetInvocationList().Cast<Func<bool, VfxBase>>().Select(h => h(ForceBerserkCount > 0)).ToList());
-    }
-
     public bool HasCantPlaySpellFilter()
     {
         return CantPlaySpellCount > 0;

@@ -14,7 +14,6 @@ public abstract partial class SkillBase
     public const string OPTION_NULL = "_OPT_NULL_";
     public const string OPTION_TRUE = "true";
     public const string OPTION_FALSE = "false";
-    public const string OPTION_WHEN_SPECIAL_LOSE = "when_special_lose";
 
     /// <summary>
     /// Whether the skill was added to a card by a draw lottery (it applies when drawn).
@@ -199,14 +198,6 @@ public abstract partial class SkillBase
     public string Option
     {
         get { return SkillPrm.buildInfo != null ? SkillPrm.buildInfo._option : string.Empty; }
-    }
-
-    /// <summary>
-    /// The card the skill was first written on.
-    /// </summary>
-    public int OriginalCardId
-    {
-        get { return SkillPrm.ownerCard != null ? SkillPrm.ownerCard.BaseParameter.CardId : 0; }
     }
 
     /// <summary>

@@ -24,10 +24,6 @@ public partial class SkillCollectionBase : IEnumerable<SkillBase>
 
     private readonly List<SkillBase> _skills = new List<SkillBase>();
 
-    public int Count { get { return _skills.Count; } }
-
-    public SkillBase this[int index] { get { return _skills[index]; } }
-
     public void Add(SkillBase skill)
     {
         _skills.Add(skill);

@@ -67,12 +67,6 @@ public class SkillPreprocessNecromance : SkillPreprocessBase
         : base(skill)
     {
     }
-
-    /// <summary>The shadows spent ("necromance=4").</summary>
-    public int Count
-    {
-        get { return Skill.OptionValue.GetInt("necromance", 0); }
-    }
 }
 
 /// <summary>

@@ -42,8 +42,6 @@ public class SkillProcessor
     /// </summary>
     public IEnumerable<SkillBase> ActivatedSkills { get { return _activatedSkills; } }
 
-    public bool IsEmpty { get { return _queue.Count == 0; } }
-
     public void Register(SkillBase skill, SkillConditionCheckerOption option = null, List<BattleCardBase> fixedTargets = null)
     {
         if (skill != null)

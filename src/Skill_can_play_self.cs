@@ -11,12 +11,6 @@ public class Skill_can_play_self : SkillBase
     {
     }
 
-    /// <summary>Whether the owner card may be played now.</summary>
-    public bool CanPlay()
-    {
-        return CheckCondition(new SkillConditionCheckerOption());
-    }
-
     public override VfxWithLoading Start(CallParameter parameter)
     {
         return NullVfxWithLoading.GetInstance();

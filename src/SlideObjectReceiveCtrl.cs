@@ -12,8 +12,6 @@ public class SlideObjectReceiveCtrl
 
     private BattleCardBase _slidingCard;
 
-    public BattleCardBase SlidingCard { get { return _slidingCard; } }
-
     /// <summary>The card is dragged to the position (isFarSide: the player on the far side slides it).</summary>
     public void Slide(BattleCardBase card, Vector3 position, bool isFarSide)
     {

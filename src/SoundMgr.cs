@@ -23,7 +23,6 @@ public partial class SoundMgr
 	private const string BGM_FOLDER = "b/";
 	private const string VOICE_FOLDER = "v/";
 	private const float DEFAULT_BGM_FADE_OUT = 0.5f;
-	private const float MS = 1000f;
 
 	private Se _se;
 	private Bgm _bgm;

@@ -6,22 +6,8 @@ public partial class StoryNextSceneSelector
 {
 	private static bool _isUsedPreBuildDeck;
 
-	private readonly bool _isPreBuildDeckBattle = RecordUsingPreBuildDeck();
-
-	public static bool IsUsedPreBuildDeck { get { return _isUsedPreBuildDeck; } }
-
 	public static void ResetHistoryOfUsingPreBuildDeck()
 	{
 		_isUsedPreBuildDeck = false;
-	}
-
-	private static bool RecordUsingPreBuildDeck()
-	{
-		bool isPreBuildDeck = Wizard.Data.StoryInfo.IsPreBuildDeck;
-		if (isPreBuildDeck)
-		{
-			_isUsedPreBuildDeck = true;
-		}
-		return isPreBuildDeck;
 	}
 }

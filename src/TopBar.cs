@@ -65,8 +65,6 @@ public class TopBar : MonoBehaviour
 	private UIManager.ChangeViewSceneParam _backParam;
 	private bool _isBackKeyEnabled = true;
 
-	public UIManager.ViewScene BackScene { get { return _backScene; } }
-
 	/// <summary>
 	/// Sets the title, the back destination (and its change parameters) and whether the crystal
 	/// counts show.
@@ -83,8 +81,6 @@ public class TopBar : MonoBehaviour
 		EventDelegate.Add(BuyCrystalButton.onClick, OnClickBuyCrystal);
 		UpdateCurrency();
 	}
-
-	public bool IsBackKeyEnabled { get { return _isBackKeyEnabled && BackButton.isEnabled && BackButton.gameObject.activeInHierarchy; } }
 
 	public void SetTitleLabel(string title)
 	{
@@ -148,11 +144,6 @@ public class TopBar : MonoBehaviour
 	public void SetBackButtonActive(bool isActive)
 	{
 		BackButton.gameObject.SetActive(isActive);
-	}
-
-	public void SetActive(bool isActive)
-	{
-		gameObject.SetActive(isActive);
 	}
 
 	public void SetBattlePoint(int point, bool isMasterRank)

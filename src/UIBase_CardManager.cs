@@ -128,23 +128,6 @@ public partial class UIBase_CardManager : UIBase
 	}
 
 	/// <summary>
-	/// Builds one object per card id into CardList2DObjs. The flags read false until every
-	/// object and its assets are ready.
-	/// </summary>
-	public List<CardObjData> CreateCardObjs(List<int> cardIds, Func<int, GameObject> create, CardMaster.CardMasterId cardMasterId = CardMaster.CardMasterId.Default)
-	{
-		_createEndFlag = false;
-		isAssetAllReady = false;
-		foreach (int cardId in cardIds)
-		{
-			CardList2DObjs.Add(new CardObjData(create(cardId), cardId, cardMasterId));
-		}
-		_createEndFlag = true;
-		isAssetAllReady = true;
-		return CardList2DObjs;
-	}
-
-	/// <summary>
 	/// Sorts card ids in list order: class, cost, then followers, spells and amulets, then id.
 	/// Ids the card master does not know go last.
 	/// </summary>

@@ -312,16 +312,6 @@ public class UICardList : MonoBehaviour
         OnCardDetailOpen.Call();
     }
 
-    /// <summary>Called when the card detail opened from the list closes.</summary>
-    public void CloseCardDetail()
-    {
-        if (CardDetail != null)
-        {
-            CardDetail.gameObject.SetActive(false);
-        }
-        OnCardDetailClose.Call();
-    }
-
     private GameObject AddCardPlate(int cardId, int count)
     {
         GameObject plate = NGUITools.AddChild(_cardRoot, _cardPlatePrefab);

@@ -11,16 +11,6 @@ public class UIPageIndicator : MonoBehaviour
     private int _pageCount;
     private int _currentPage;
 
-    public int PageCount
-    {
-        get { return _pageCount; }
-    }
-
-    public int CurrentPage
-    {
-        get { return _currentPage; }
-    }
-
     /// <summary>Sets the number of pages and the current page (1-based).</summary>
     public void Init(int pageCount, int currentPage)
     {

@@ -35,19 +35,6 @@ public static class VfxResultEventExtension
         return Combine(results);
     }
 
-    public static VfxBase GetAllFuncVfxResults<T1, T2>(this Func<T1, T2, VfxBase> handlers, T1 arg1, T2 arg2)
-    {
-        var results = new List<VfxBase>();
-        if (handlers != null)
-        {
-            foreach (Func<T1, T2, VfxBase> handler in handlers.GetInvocationList())
-            {
-                results.Add(handler(arg1, arg2));
-            }
-        }
-        return Combine(results);
-    }
-
     private static VfxBase Combine(List<VfxBase> results)
     {
         results.RemoveAll(v => v == null);

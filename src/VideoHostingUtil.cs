@@ -46,8 +46,6 @@ public static class VideoHostingUtil
 	private static bool _isAutoPauseRecording;
 	private static bool _isAutoStopRecording;
 
-	public static VideoHostingImplBase Impl { get { return _impl; } }
-
 	public static bool GetOptionFlagFromPlayerPrefs(Option option)
 	{
 		return PlayerPrefs.GetInt(PREF_PREFIX + option, 0) != 0;

@@ -28,11 +28,6 @@ public class VoiceDictionary
 		return _voices;
 	}
 
-	public bool IsEmpty
-	{
-		get { return _voices.Length == 0 || _voices.All(x => x == NONE); }
-	}
-
 	public static void SettingVoiceData(ref VoiceDictionary voices, string voiceData)
 	{
 		voices = new VoiceDictionary(voiceData);

@@ -40,8 +40,6 @@ namespace Cute
 			createPackagePath();
 		}
 
-		public string SavePath { get { return _savePath; } }
-
 		public void createSavePath()
 		{
 			_savePath = Path.Combine(Application.persistentDataPath, "a");

@@ -23,17 +23,5 @@ namespace Cute
 		{
 			Toolbox.BootNetwork = this;
 		}
-
-		//! ゲーム開始チェックを送る.
-		public IEnumerator GameStartCheck()
-		{
-			_isRunning = true;
-			_isDone = false;
-			GameStartCheckTask task = new GameStartCheckTask();
-			task.SetParameter();
-			NetworkManager manager = Toolbox.NetworkManager;
-			yield return manager.StartCoroutine(manager.Connect(task, r => _isDone = true, r => _isDone = true, code => _isDone = true));
-			_isRunning = false;
-		}
 	}
 }

@@ -60,24 +60,9 @@ namespace Cute
 			_signature = signature;
 		}
 
-		public static string GetSignature()
-		{
-			return _signature;
-		}
-
 		public static void SetLocale(string locale)
 		{
 			_locale = locale;
-		}
-
-		public static string GetLocale()
-		{
-			return _locale;
-		}
-
-		private static string SchemeOf(eSchemeType scheme)
-		{
-			return scheme == eSchemeType.Https ? "https://" : "http://";
 		}
 
 		private static string EnsureSlash(string url)
@@ -184,15 +169,6 @@ namespace Cute
 		public static void createResourcePath()
 		{
 			_resourcePath = GetResourceServerURL() + GetTextLanguage().ToLowerInvariant() + "/";
-		}
-
-		public static string GetResourcePath()
-		{
-			if (string.IsNullOrEmpty(_resourcePath))
-			{
-				createResourcePath();
-			}
-			return _resourcePath;
 		}
 	}
 }

@@ -25,22 +25,6 @@ namespace Cute
 			}
 		}
 
-		public static void Call<T1, T2>(Action<T1, T2> action, T1 arg1, T2 arg2)
-		{
-			if (action != null)
-			{
-				action(arg1, arg2);
-			}
-		}
-
-		public static void Call<T1, T2, T3>(Action<T1, T2, T3> action, T1 arg1, T2 arg2, T3 arg3)
-		{
-			if (action != null)
-			{
-				action(arg1, arg2, arg3);
-			}
-		}
-
 		/// <summary>Calls the function when it is set; without one the result is the type's default.</summary>
 		public static TResult Call<T, TResult>(Func<T, TResult> func, T arg)
 		{

@@ -6,32 +6,21 @@ namespace Cute
 	/// </summary>
 	public interface INetworkUI
 	{
-		bool IsKeepLastRequest();
-		void SetKeepLastRequest(bool flag);
 		void StartLoading(bool notEditor);
 		void StopLoading();
 		string GetText(string code);
 		void GoToMypage();
 		void SoftwareRest();
 		void OpenRetryAndToTitleErrorPopUp(string title, string message, string errorCode);
-		void OpenGoToMypageErrorPopUp(string title, string message, string errorCode);
 		void OpenGoToTitleErrorPopUp(string title, string message, string errorCode);
 		void OpenCloseOnlyErrorPopUp(int resultCode);
 		void OpenAccountBlockErrorPopUp(int resultCode);
 		void OpenAccountLimitedBlockErrorPopUp(int resultCode, string endTimeText);
-		void OpenOtherServerErrorPopUp(int resultCode);
 		void OpenGotoStoreErrorPopup();
-		void OpenRetryFailErrorPopup();
-		void OpenTimeOutErrorPopUp();
-		void OpenHttpStatusErrorPopUp();
 		void OpenResourceVersionUpPopUp();
 		void OpenSessionErrorPopUp();
 		bool isCloseDialogGroupError(int resultCode);
 		void OpenAllMaintenancePopUp(int resultCode, string endTime);
-		void OpenStrictServerErrorPopUp(int resultCode);
 		void OpenEachFunctionMaintenancePopUp(int resultCode);
-		void OpenSocialServiceNoResponseErrorPopup();
-		bool IsOpenErrorDialog();
-		void CloseErrorDialog();
 	}
 }

@@ -61,8 +61,6 @@ namespace Cute
 		/// </summary>
 		public int TimeOutSeconds = 30;
 
-		public int ResultCodeValue { get { return resultCode; } }
-
 		/// <summary>
 		/// True once an answer was parsed with the success result code.
 		/// </summary>

@@ -12,7 +12,5 @@ namespace Wizard
         {
             _enemyAI = enemyAI;
         }
-
-        public EnemyAI EnemyAI { get { return _enemyAI; } }
     }
 }

@@ -59,8 +59,6 @@ namespace Wizard
 
 		protected ApiType.Type type;
 
-		public ApiType.Type Type { get { return type; } }
-
 		/// <summary>
 		/// Server time of the last answer any task read, in unix seconds.
 		/// </summary>

@@ -129,11 +129,6 @@ namespace Wizard
     {
         private readonly Dictionary<int, UIBase_CardManager.CardObjData> _cards = new Dictionary<int, UIBase_CardManager.CardObjData>();
 
-        public int Count
-        {
-            get { return _cards.Count; }
-        }
-
         /// <summary>Loads the card objects of every card reward, then onFinish.</summary>
         public void Initialize(Dictionary<BattlePassType, BattlePassRewardInfo> rewardInfos, Action onFinish)
         {

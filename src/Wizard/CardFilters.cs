@@ -5,13 +5,11 @@ namespace Wizard
     {
         public static class Own
         {
-            public const int All = 0;
             public const int Possess = 1;
         }
 
         public static class Craftable
         {
-            public const int All = 0;
             public const int IsCraftable = 1;
         }
     }

@@ -65,8 +65,6 @@ namespace Wizard
 
         public string Description { get { return SkillDescription; } }
         public string EvoDescription { get { return EvoSkillDescription; } }
-        public string CardNormalDesc { get { return SkillDescription; } }
-        public string CardEvolDesc { get { return EvoSkillDescription; } }
 
         // The texts with the line-break marks of the master turned into line breaks.
         public string ConvertedSkillDescription { get { return ConvertText(SkillDescription); } }

@@ -28,11 +28,6 @@ namespace Wizard
             get { return Math.Max(1, (_cards.Count + _cardNumPerPage - 1) / _cardNumPerPage); }
         }
 
-        public int Page
-        {
-            get { return _page; }
-        }
-
         /// <summary>Lists the cards (card id to count) in id order, then onFinish.</summary>
         public void Init(Dictionary<int, int> cardIdDict, CardDetailUI cardDetailUI, Action onFinish, CardMaster.CardMasterId cardMasterId)
         {

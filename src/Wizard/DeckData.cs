@@ -46,14 +46,6 @@ namespace Wizard
 		/// </summary>
 		public bool IsRentalDeck;
 
-		/// <summary>
-		/// Only the player's own decks may be deleted.
-		/// </summary>
-		public bool IsAbleDeleteDeck
-		{
-			get { return AttributeType == DeckAttributeType.CustomDeck && !IsRentalDeck; }
-		}
-
 		public DeckData(Format format, DeckAttributeType attributeType)
 		{
 			DeckFormat = format;

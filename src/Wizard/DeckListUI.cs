@@ -25,11 +25,6 @@ namespace Wizard
         private Format _format = Format.Rotation;
         private DeckGroupListData _deckGroupListData;
 
-        public Format CurrentFormat
-        {
-            get { return _format; }
-        }
-
         public DeckGroupListData DeckGroupListData
         {
             get { return _deckGroupListData; }

@@ -86,7 +86,6 @@ namespace Wizard
 
         public eViewType ViewType { get; private set; } = eViewType.Empty;
         public DeckData Deck { get; private set; }
-        public bool IsSelectable { get { return _isSelectable; } }
 
         public void Initialize(System.Action<DeckUI> onClick, System.Action<DeckUI> onDoubleClick = null)
         {

@@ -89,11 +89,6 @@ namespace Wizard
             }
         }
 
-        public void Next()
-        {
-            Select(CurrentIndex + 1);
-        }
-
         public void Prev()
         {
             Select(CurrentIndex - 1);

@@ -13,7 +13,6 @@ namespace Wizard
     /// </summary>
     public class FilteringImageSelection : MonoBehaviour
     {
-        public delegate bool IsNewItemDelegate();
 
         /// <summary>One item of the picker.</summary>
         public class ItemData
@@ -79,11 +78,6 @@ namespace Wizard
 
         /// <summary>Only favourites are shown.</summary>
         public bool IsFavoriteOnly { get; set; }
-
-        public IList<ItemData> Items
-        {
-            get { return _items; }
-        }
 
         public IList<SeriesData> Series
         {
@@ -271,15 +265,6 @@ namespace Wizard
                 data._unsetNew();
             }
             UpdateSelectedMarks();
-        }
-
-        public void SetFavorite(string key, bool isFavorite)
-        {
-            ItemData item = _items.FirstOrDefault(i => i._key == key);
-            if (item != null)
-            {
-                item.IsFavorite = isFavorite;
-            }
         }
 
         private void UpdateSelectedMarks()

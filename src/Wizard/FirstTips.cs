@@ -67,16 +67,6 @@ namespace Wizard
         /// <summary>Whether the back key may close the guide.</summary>
         public bool IsEnableBackKeyChange { get; set; } = true;
 
-        public int Page
-        {
-            get { return _page; }
-        }
-
-        public int PageCount
-        {
-            get { return _pageTexts.Count; }
-        }
-
         /// <summary>The guide has not been seen yet, so it opens on the screen's first visit.</summary>
         public static bool IsFirstTipsOpen(TipsType type)
         {
@@ -146,15 +136,6 @@ namespace Wizard
             if (_nextButton != null)
             {
                 _nextButton.isEnabled = _page < _pageTexts.Count - 1;
-            }
-        }
-
-        /// <summary>The back key closes the guide unless the screen turned that off.</summary>
-        public void OnBackKey()
-        {
-            if (IsEnableBackKeyChange)
-            {
-                Close();
             }
         }
 

@@ -61,11 +61,6 @@ namespace Wizard
         private Color[] _defaultGradientBottoms;
         private Color[] _defaultOutlines;
 
-        public int CurrentIndex
-        {
-            get { return _currentIndex; }
-        }
-
         private void Start()
         {
             for (int i = 0; i < _underButtons.Length; i++)

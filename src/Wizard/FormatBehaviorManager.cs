@@ -67,11 +67,6 @@ namespace Wizard
                     return GetDefaultBehaviour(format).Name;
             }
         }
-
-        public static string GetFormatIconSpriteName(Format format)
-        {
-            return GetDefaultBehaviour(format).SmallIconSpriteName;
-        }
     }
 
     /// <summary>
@@ -85,11 +80,6 @@ namespace Wizard
         public StandardFormatBehavior(Format format)
         {
             _format = format;
-        }
-
-        public Format Format
-        {
-            get { return _format; }
         }
 
         public string Name

@@ -8,6 +8,5 @@ namespace Wizard
     /// </summary>
     public interface IAIEmoteCtrl
     {
-        VfxBase GetEmote(AIEmoteCmdType cmdType, AISituationInfo situation, ClassCharaPrm.EmotionType receivedEmoteType, int emoteInput);
     }
 }

@@ -112,11 +112,6 @@ namespace Wizard
 			traceLog.Append(roomCreateLog.ToString());
 		}
 
-		public static void AddLoadResourceLog(string text)
-		{
-			loadResourceLog.AppendLine(Stamp(text));
-		}
-
 		public static string GetLoadResourceLog()
 		{
 			return loadResourceLog.ToString();

@@ -8,8 +8,6 @@ namespace Wizard
 	/// </summary>
 	public class MailData
 	{
-		//! 受け取り期限あり.
-		public const int LIMIT_TYPE_LIMITED = 1;
 
 		public long present_id;
 		public int reward_type;

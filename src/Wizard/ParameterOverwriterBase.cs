@@ -21,11 +21,6 @@ namespace Wizard
 
         protected abstract void OverwriteParameters();
 
-        public bool IsOverwritten
-        {
-            get { return _isOverwritten; }
-        }
-
         protected virtual void OnEnable()
         {
             Overwrite();

@@ -154,26 +154,6 @@ namespace Wizard
 			}
 		}
 
-		/// <summary>
-		/// Forgets every held count (a new account's data follows).
-		/// </summary>
-		public static void ClearHaveUserGoods()
-		{
-			haveGoods.Clear();
-		}
-
-		/// <summary>
-		/// The server lists the kinds of paid random draws that the player's region regulates.
-		/// </summary>
-		public static void SetLootBoxRegulations(IEnumerable<LootBoxType> types)
-		{
-			lootBoxRegulations.Clear();
-			foreach (LootBoxType type in types)
-			{
-				lootBoxRegulations.Add(type);
-			}
-		}
-
 		public static bool IsLootBoxRegulation(LootBoxType type)
 		{
 			return lootBoxRegulations.Contains(type);

@@ -36,29 +36,5 @@ namespace Wizard
         public DateTime EndTime { get; private set; } = DateTime.MinValue;
         public bool IsEnableFreeMatch { get; private set; }
         public List<int> RotationCardSetList { get; private set; } = new List<int>();
-
-        /// <summary>Reads a prerelease block: end_time, is_enable_free_match, rotation_card_set_list.</summary>
-        public static void Parse(JsonData json)
-        {
-            var prerelease = new Prerelease();
-            if (json != null && json.IsObject)
-            {
-                DateTime end;
-                if (json.ContainsKey("end_time") && DateTime.TryParse(json["end_time"].ToString(), out end))
-                {
-                    prerelease.EndTime = end;
-                }
-                prerelease.IsEnableFreeMatch = json.ContainsKey("is_enable_free_match") && json["is_enable_free_match"].ToBoolean();
-                JsonData sets;
-                if (json.TryGetValue("rotation_card_set_list", out sets) && sets != null && sets.IsArray)
-                {
-                    for (int i = 0; i < sets.Count; i++)
-                    {
-                        prerelease.RotationCardSetList.Add(sets[i].ToInt());
-                    }
-                }
-            }
-            Instance = prerelease;
-        }
     }
 }

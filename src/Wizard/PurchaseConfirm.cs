@@ -94,14 +94,6 @@ namespace Wizard
             }
         }
 
-        public void SetTutorialGuide()
-        {
-            if (_tutorialGuide != null)
-            {
-                _tutorialGuide.SetActive(true);
-            }
-        }
-
         /// <summary>Creating a card: red ether before, the price, red ether after.</summary>
         public void SetCardBuy(string desc, int currentRedEther, int price, CardParameter card)
         {

@@ -20,7 +20,6 @@ namespace Wizard
         }
 
         public const int DIFFICULTY_NORMAL = 1;
-        public const int DIFFICULTY_HARD = 2;
 
         [SerializeField] private GameObject _rowRoot = null;
         [SerializeField] private GameObject _rowPrefab = null;

@@ -37,11 +37,6 @@ namespace Wizard
 			}
 		}
 
-		public UserGoods.Type GoodsType
-		{
-			get { return (UserGoods.Type)reward_type; }
-		}
-
 		/// <summary>
 		/// A pack opening result names its goods as item_type, item_id and item_num.
 		/// </summary>

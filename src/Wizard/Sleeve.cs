@@ -57,10 +57,5 @@ namespace Wizard
 		{
 			IsNew = false;
 		}
-
-		public void SetFavorite(bool favorite)
-		{
-			IsFavorite = favorite;
-		}
 	}
 }

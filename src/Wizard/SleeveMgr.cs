@@ -50,15 +50,5 @@ namespace Wizard
 		{
 			Get(id).UnsetNew();
 		}
-
-		public void SetFavorite(long id, bool favorite)
-		{
-			Get(id).SetFavorite(favorite);
-		}
-
-		public IEnumerable<long> GetFavorites()
-		{
-			return _list.FindAll(x => x.IsFavorite).Select(x => x.sleeve_id);
-		}
 	}
 }

@@ -30,12 +30,6 @@ namespace Wizard
             return _startEdge != null ? _startEdge : transform;
         }
 
-        /// <summary>The tip of the filled part.</summary>
-        public Transform GetTransformGaugeEndEdge()
-        {
-            return _endEdge != null ? _endEdge : transform;
-        }
-
         private void Awake()
         {
             if (_gaugeSprite != null && _fullWidth <= 0)

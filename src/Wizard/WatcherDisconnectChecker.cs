@@ -18,8 +18,6 @@ namespace Wizard
 
         public event Action OnErase;
 
-        public bool IsDisp { get { return _isDisp; } }
-
         protected override void IntervalCheck()
         {
             base.IntervalCheck();

@@ -21,8 +21,6 @@ namespace Wizard
 
         public event Action OnErase;
 
-        public bool IsDisp { get { return _isDisp; } }
-
         public void SetBattleMgr(NetworkBattleManagerBase battleMgr)
         {
             _battleMgr = battleMgr;

@@ -92,11 +92,6 @@ namespace Wizard
             OpenDialog(GetPageUrl("announce/" + announceId), onCreateDialog, null, null, null);
         }
 
-        public void OpenAnnounceWebView(int announceId, Action<DialogBase> onCreateDialog = null)
-        {
-            OpenAnnounceWebView(announceId.ToString(), onCreateDialog);
-        }
-
         public void OpenWebviewWithPageId(string pageId)
         {
             OpenDialog(GetPageUrl("page/" + pageId), null, null, null, null);

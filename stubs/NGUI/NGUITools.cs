@@ -79,16 +79,6 @@ public static class NGUITools
         }
     }
 
-    public static void Destroy(Object obj)
-    {
-        if (obj == null) return;
-        if (obj is Transform tr) obj = tr.gameObject;
-        if (obj is GameObject go) go.transform.SetParent(null, false);
-        Object.Destroy(obj);
-    }
-
-    public static void SetActive(GameObject go, bool state) { SetActive(go, state, true); }
-
     public static void SetActive(GameObject go, bool state, bool compatibilityMode)
     {
         if (go == null) return;
@@ -105,11 +95,6 @@ public static class NGUITools
         // One that it or its parents carry comes first; only then does a blank placeholder's parent (the holder of its content) answer.
         T comp = go.GetComponentInParent<T>(true);
         return comp != null ? comp : (go.transform.parent != null ? go.transform.parent : go.transform).GetComponent<T>();
-    }
-
-    public static T FindInParents<T>(Transform trans) where T : Component
-    {
-        return trans == null ? null : FindInParents<T>(trans.gameObject);
     }
 
     // Shifts the depth of every panel (when go holds a panel) or every widget below go.
@@ -166,7 +151,6 @@ public static class NGUITools
 
 public static class NGUIMath
 {
-    public static float Lerp(float from, float to, float factor) { return from * (1f - factor) + to * factor; }
 
     public static Vector2 GetPivotOffset(UIWidget.Pivot pv)
     {

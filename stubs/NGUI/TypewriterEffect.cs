@@ -8,7 +8,6 @@ public class TypewriterEffect : MonoBehaviour
     public static TypewriterEffect current;
 
     public int charsPerSecond = 20;
-    public float fadeInTime = 0f;
     public float delayOnPeriod = 0f;
     public float delayOnNewLine = 0f;
     [System.NonSerialized] public UIScrollView scrollView;
@@ -26,8 +25,6 @@ public class TypewriterEffect : MonoBehaviour
     float mNextChar = 0f;
     bool mReset = true;
     bool mActive = false;
-
-    public bool isActive { get { return mActive; } }
 
     public void ResetToBeginning()
     {

@@ -8,16 +8,7 @@ public class UICamera : MonoBehaviour
 
     public class MouseOrTouch
     {
-        public Vector2 pos;
-        public Vector2 delta;
-        public GameObject last;
-        public GameObject current;
         public GameObject pressed;
-        public GameObject dragged;
-        public float pressTime = 0f;
-
-        public float deltaTime { get { return RealTime.time - pressTime; } }
-        public bool isOverUI { get { return current != null && NGUITools.FindInParents<UIRoot>(current) != null; } }
     }
 
     public static List<UICamera> list = new List<UICamera>();
@@ -26,15 +17,12 @@ public class UICamera : MonoBehaviour
 
     public static Vector2 lastEventPosition = Vector2.zero;
     public static RaycastHit lastHit;
-    public static UICamera current = null;
     public static Camera currentCamera = null;
     public static int currentTouchID = -100;
     public static MouseOrTouch currentTouch = null;
     public static bool inputHasFocus = false;
-    public static bool isDragging = false;
 
     static GameObject mSelected;
-    static GameObject mHover;
     static readonly MouseOrTouch mMouse = new MouseOrTouch();
 
     public Camera cachedCamera { get { return GetComponent<Camera>(); } }
@@ -64,19 +52,6 @@ public class UICamera : MonoBehaviour
         }
     }
 
-    public static GameObject hoveredObject
-    {
-        get { return mHover; }
-        set
-        {
-            if (mHover == value) return;
-            GameObject old = mHover;
-            mHover = value;
-            if (old != null) old.SendMessage("OnHover", false, SendMessageOptions.DontRequireReceiver);
-            if (value != null) value.SendMessage("OnHover", true, SendMessageOptions.DontRequireReceiver);
-        }
-    }
-
     // True while the object is being pressed by the current touch.
     public static bool IsPressed(GameObject go)
     {
@@ -84,8 +59,6 @@ public class UICamera : MonoBehaviour
         if (mMouse.pressed == go) return true;
         return currentTouch != null && currentTouch.pressed == go;
     }
-
-    public static bool isOverUI { get { return mHover != null; } }
 
     static int sLastWidth, sLastHeight;
 

@@ -10,8 +10,6 @@ public class UIEventListener : MonoBehaviour
     public delegate void ObjectDelegate(GameObject go, GameObject obj);
     public delegate void KeyCodeDelegate(GameObject go, KeyCode key);
 
-    public object parameter;
-
     public VoidDelegate onSubmit;
     public VoidDelegate onClick;
     public VoidDelegate onDoubleClick;
@@ -43,13 +41,6 @@ public class UIEventListener : MonoBehaviour
     void OnDrop(GameObject go) { if (onDrop != null) onDrop(gameObject, go); }
     void OnKey(KeyCode key) { if (onKey != null) onKey(gameObject, key); }
     void OnTooltip(bool show) { if (onTooltip != null) onTooltip(gameObject, show); }
-
-    public void Clear()
-    {
-        onSubmit = null; onClick = null; onDoubleClick = null; onHover = null; onPress = null;
-        onSelect = null; onScroll = null; onDragStart = null; onDrag = null; onDragOver = null;
-        onDragOut = null; onDragEnd = null; onDrop = null; onKey = null; onTooltip = null;
-    }
 
     public static UIEventListener Get(GameObject go)
     {

@@ -66,12 +66,6 @@ public class UIGrid : MonoBehaviour
         return list;
     }
 
-    public Transform GetChild(int index)
-    {
-        List<Transform> list = GetChildList();
-        return index < list.Count ? list[index] : null;
-    }
-
     public void AddChild(Transform trans) { AddChild(trans, true); }
 
     public void AddChild(Transform trans, bool sort)

@@ -55,8 +55,6 @@ public class UIInput : MonoBehaviour
         }
     }
 
-    public bool isEmpty { get { return string.IsNullOrEmpty(mValue); } }
-
     protected void Init()
     {
         if (mDoInit && label != null)

@@ -8,7 +8,6 @@ public class UILabel : UIWidget
 {
     public enum Effect { None, Shadow, Outline, Outline8 }
     public enum Overflow { ShrinkContent, ClampContent, ResizeHeight, ResizeFreely }
-    public enum Modifier { None, ToUppercase, ToLowercase, Custom = 255 }
 
     [SerializeField] string mText = "";
     [SerializeField] int mFontSize = 16;
@@ -26,8 +25,6 @@ public class UILabel : UIWidget
     [SerializeField] int mSpacingY = 0;
     [SerializeField] int mMaxLineCount = 0;
     [SerializeField] bool mEncoding = true;
-
-    public Modifier modifier = Modifier.None;
 
     string mProcessedText;
     Vector2 mPrintedSize;
@@ -92,8 +89,6 @@ public class UILabel : UIWidget
             }
         }
     }
-
-    public bool isValid { get { return mFont != null || mTrueTypeFont != null; } }
 
     public Effect effectStyle { get { return mEffectStyle; } set { mEffectStyle = value; MarkAsChanged(); } }
     public Color effectColor { get { return mEffectColor; } set { mEffectColor = value; MarkAsChanged(); } }
@@ -311,18 +306,6 @@ public class UILabel : UIWidget
     {
         MarkAsChanged();
         ProcessText();
-    }
-
-    public bool Wrap(string value, out string final) { return Wrap(value, out final, 1000000); }
-
-    public bool Wrap(string value, out string final, int h)
-    {
-        List<string> lines = Layout(StripEncoding(value ?? ""), mFontSize, mWidth);
-        int fit = Mathf.Max(1, Mathf.FloorToInt((h + mSpacingY) / (float)(mFontSize + mSpacingY)));
-        bool fits = lines.Count <= fit;
-        if (!fits) lines.RemoveRange(fit, lines.Count - fit);
-        final = string.Join("\n", lines);
-        return fits;
     }
 
     // Index in text of the character nearest to the world position, or -1 when there is none.

@@ -40,7 +40,6 @@ public class UIPanel : UIRect
     }
 
     public int sortingOrder { get { return mSortingOrder; } set { mSortingOrder = value; } }
-    public string sortingLayerName { get { return mSortingLayerName; } set { mSortingLayerName = value; } }
 
     public static int CompareFunc(UIPanel a, UIPanel b)
     {
@@ -53,8 +52,6 @@ public class UIPanel : UIRect
     }
 
     public UIDrawCall.Clipping clipping { get { return mClipping; } set { mClipping = value; } }
-
-    public bool hasClipping { get { return mClipping == UIDrawCall.Clipping.SoftClip || mClipping == UIDrawCall.Clipping.TextureMask; } }
 
     public Vector2 clipOffset
     {
@@ -129,15 +126,6 @@ public class UIPanel : UIRect
         }
     }
 
-    // A point is visible when it lies inside the clip region (always, without clipping).
-    public bool IsVisible(Vector3 worldPos)
-    {
-        if (mAlpha < 0.001f) return false;
-        if (mClipping == UIDrawCall.Clipping.None || mClipping == UIDrawCall.Clipping.ConstrainButDontClip) return true;
-        Vector3[] c = worldCorners;
-        return worldPos.x >= c[0].x && worldPos.y >= c[0].y && worldPos.x <= c[2].x && worldPos.y <= c[2].y;
-    }
-
     public bool IsVisible(Vector3 a, Vector3 b, Vector3 c, Vector3 d)
     {
         if (mClipping == UIDrawCall.Clipping.None || mClipping == UIDrawCall.Clipping.ConstrainButDontClip) return true;
@@ -194,8 +182,6 @@ public class UIPanel : UIRect
         baseClipRegion = new Vector4(pos.x, pos.y, finalWidth, finalHeight);
     }
 
-    public static UIPanel Find(Transform trans) { return trans != null ? NGUITools.FindInParents<UIPanel>(trans.gameObject) : null; }
-
     protected virtual void OnEnable()
     {
         if (!list.Contains(this))
@@ -248,20 +234,6 @@ public class UIRoot : MonoBehaviour
             if (fitWidth) return Mathf.RoundToInt(manualWidth / (sw / sh));
             return manualHeight;
         }
-    }
-
-    public float pixelSizeAdjustment { get { return GetPixelSizeAdjustment(Screen.height); } }
-
-    public float GetPixelSizeAdjustment(int height)
-    {
-        height = Mathf.Max(2, height);
-        return (float)activeHeight / height;
-    }
-
-    public static float GetPixelSizeAdjustment(GameObject go)
-    {
-        UIRoot root = NGUITools.FindInParents<UIRoot>(go);
-        return root != null ? root.pixelSizeAdjustment : 1f;
     }
 
     protected virtual void OnEnable() { if (!list.Contains(this)) list.Add(this); }

@@ -11,7 +11,6 @@ public class UIProgressBar : MonoBehaviour
     public static UIProgressBar current;
 
     public OnDragFinished onDragFinished;
-    [System.NonSerialized] public Transform thumb;
     public int numberOfSteps = 0;
     public List<EventDelegate> onChange = new List<EventDelegate>();
 
@@ -22,7 +21,6 @@ public class UIProgressBar : MonoBehaviour
 
     public UIWidget foregroundWidget { get { return mFG; } set { mFG = value; ForceUpdate(); } }
     public UIWidget backgroundWidget { get { return mBG; } set { mBG = value; } }
-    public FillDirection fillDirection { get { return mFill; } set { if (mFill != value) { mFill = value; ForceUpdate(); } } }
 
     public float value
     {

@@ -20,19 +20,6 @@ public abstract class UIRect : MonoBehaviour
             return new AnchorPoint { target = target, relative = relative, absolute = absolute, rect = rect };
         }
 
-        public void Set(float relative, float absolute)
-        {
-            this.relative = relative;
-            this.absolute = Mathf.FloorToInt(absolute + 0.5f);
-        }
-
-        public void Set(Transform target, float relative, float absolute)
-        {
-            this.target = target;
-            this.relative = relative;
-            this.absolute = Mathf.FloorToInt(absolute + 0.5f);
-        }
-
         // Sides of the target (left, top, right, bottom midpoints) in relativeTo's space, or null
         // when the target is a plain transform.
         public Vector3[] GetSides(Transform relativeTo)
@@ -56,7 +43,6 @@ public abstract class UIRect : MonoBehaviour
     protected Transform mTrans;
     protected bool mAnchorsCached;
     protected bool mStarted;
-    protected float mFinalAlpha = 1f;
     // Instantiate copies the anchor objects by reference; each rect takes its own copies on Awake.
     [NonSerialized] int mAnchorOwnerId;
 
@@ -66,25 +52,6 @@ public abstract class UIRect : MonoBehaviour
     public abstract float alpha { get; set; }
     public abstract Vector3[] localCorners { get; }
     public abstract Vector3[] worldCorners { get; }
-
-    // Alpha multiplied by the alpha of every rect above this one.
-    public virtual float CalculateFinalAlpha(int frameID)
-    {
-        UIRect p = parent;
-        mFinalAlpha = p != null ? p.CalculateFinalAlpha(frameID) * alpha : alpha;
-        return mFinalAlpha;
-    }
-
-    public float finalAlpha { get { return CalculateFinalAlpha(0); } }
-
-    public UIRect parent
-    {
-        get
-        {
-            Transform t = cachedTransform.parent;
-            return t != null ? NGUITools.FindInParents<UIRect>(t.gameObject) : null;
-        }
-    }
 
     public bool isAnchored
     {
@@ -148,18 +115,6 @@ public abstract class UIRect : MonoBehaviour
         ResetAnchors();
         UpdateAnchors();
     }
-
-    public void SetAnchor(Transform t)
-    {
-        leftAnchor.target = t;
-        rightAnchor.target = t;
-        topAnchor.target = t;
-        bottomAnchor.target = t;
-        ResetAnchors();
-        UpdateAnchors();
-    }
-
-    public void SetAnchor(GameObject go) { SetAnchor(go != null ? go.transform : null); }
 
     public virtual void SetRect(float x, float y, float width, float height) { }
 

@@ -39,8 +39,6 @@ public class UIScrollView : MonoBehaviour
 
     public UIPanel panel { get { Cache(); return mPanel; } }
 
-    public bool isDragging { get { return mPressed; } }
-
     public Vector3 currentMomentum { get { return mMomentum; } set { mMomentum = value; mShouldMove = true; } }
 
     void Cache()
@@ -452,8 +450,6 @@ public class UICenterOnChild : MonoBehaviour
 
     UIScrollView mScrollView;
     GameObject mCenteredObject;
-
-    public GameObject centeredObject { get { return mCenteredObject; } }
 
     void Start() { Recenter(); }
 

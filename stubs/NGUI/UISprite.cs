@@ -89,8 +89,6 @@ public class UISprite : UIBasicSprite
         }
     }
 
-    public bool isValid { get { return GetAtlasSprite() != null; } }
-
     public override Material material
     {
         get { return mAtlas != null ? mAtlas.spriteMaterial : base.material; }
@@ -250,25 +248,6 @@ public class UISpriteData
     public int paddingRight = 0;
     public int paddingTop = 0;
     public int paddingBottom = 0;
-
-    public bool hasBorder { get { return (borderLeft | borderRight | borderTop | borderBottom) != 0; } }
-
-    public void SetRect(int x, int y, int width, int height)
-    {
-        this.x = x;
-        this.y = y;
-        this.width = width;
-        this.height = height;
-    }
-
-    public void CopyFrom(UISpriteData sd)
-    {
-        if (sd == null) return;
-        name = sd.name;
-        x = sd.x; y = sd.y; width = sd.width; height = sd.height;
-        borderLeft = sd.borderLeft; borderRight = sd.borderRight; borderTop = sd.borderTop; borderBottom = sd.borderBottom;
-        paddingLeft = sd.paddingLeft; paddingRight = sd.paddingRight; paddingTop = sd.paddingTop; paddingBottom = sd.paddingBottom;
-    }
 }
 
 public class UIAtlas : MonoBehaviour
@@ -284,8 +263,6 @@ public class UIAtlas : MonoBehaviour
         set { if (mReplacement != null) mReplacement.spriteMaterial = value; else material = value; }
     }
 
-    public Texture texture { get { Material m = spriteMaterial; return m != null ? m.mainTexture : null; } }
-
     public List<UISpriteData> spriteList
     {
         get { return mReplacement != null ? mReplacement.spriteList : mSprites; }
@@ -293,8 +270,6 @@ public class UIAtlas : MonoBehaviour
     }
 
     public float pixelSize { get { return mReplacement != null ? mReplacement.pixelSize : mPixelSize; } set { mPixelSize = value; } }
-
-    public UIAtlas replacement { get { return mReplacement; } set { mReplacement = value == this ? null : value; } }
 
     public UISpriteData GetSprite(string name)
     {
@@ -309,9 +284,5 @@ public class UIAtlas : MonoBehaviour
 // Stand-in for NGUI's UIFont (bitmap font): its size and the atlas it draws from.
 public class UIFont : MonoBehaviour
 {
-    [NonSerialized] UIAtlas mAtlas;
     [SerializeField] int mDefaultSize = 16;
-
-    public UIAtlas atlas { get { return mAtlas; } set { mAtlas = value; } }
-    public int defaultSize { get { return mDefaultSize; } set { mDefaultSize = value; } }
 }

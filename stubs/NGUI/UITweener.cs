@@ -138,20 +138,8 @@ public abstract class UITweener : MonoBehaviour
     }
 
     public void SetOnFinished(EventDelegate.Callback del) { EventDelegate.Set(onFinished, del); }
-    public void SetOnFinished(EventDelegate del) { EventDelegate.Set(onFinished, del); }
-    public void AddOnFinished(EventDelegate.Callback del) { EventDelegate.Add(onFinished, del); }
-    public void AddOnFinished(EventDelegate del) { EventDelegate.Add(onFinished, del); }
 
     void OnDisable() { mStarted = false; }
-
-    public void Finish()
-    {
-        if (enabled)
-        {
-            Sample((mAmountPerDelta > 0f) ? 1f : 0f, true);
-            enabled = false;
-        }
-    }
 
     // Applies the eased factor (0..1) to the value.
     public void Sample(float factor, bool isFinished)
@@ -200,8 +188,6 @@ public abstract class UITweener : MonoBehaviour
         else val = 7.5625f * (val -= 0.9545454f) * val + 0.984375f;
         return val;
     }
-
-    public void Play() { Play(true); }
     public void PlayForward() { Play(true); }
     public void PlayReverse() { Play(false); }
 
@@ -379,20 +365,6 @@ public class TweenPosition : UITweener
         return comp;
     }
 
-    public static TweenPosition Begin(GameObject go, float duration, Vector3 pos, bool worldSpace)
-    {
-        TweenPosition comp = Begin<TweenPosition>(go, duration);
-        comp.worldSpace = worldSpace;
-        comp.from = comp.value;
-        comp.to = pos;
-        if (duration <= 0f)
-        {
-            comp.Sample(1f, true);
-            comp.enabled = false;
-        }
-        return comp;
-    }
-
     public override void SetStartToCurrentValue() { from = value; }
     public override void SetEndToCurrentValue() { to = value; }
 }
@@ -428,19 +400,6 @@ public class TweenScale : UITweener
         }
     }
 
-    public static TweenScale Begin(GameObject go, float duration, Vector3 scale)
-    {
-        TweenScale comp = Begin<TweenScale>(go, duration);
-        comp.from = comp.value;
-        comp.to = scale;
-        if (duration <= 0f)
-        {
-            comp.Sample(1f, true);
-            comp.enabled = false;
-        }
-        return comp;
-    }
-
     public override void SetStartToCurrentValue() { from = value; }
     public override void SetEndToCurrentValue() { to = value; }
 }
@@ -465,19 +424,6 @@ public class TweenRotation : UITweener
                 Mathf.Lerp(from.x, to.x, factor),
                 Mathf.Lerp(from.y, to.y, factor),
                 Mathf.Lerp(from.z, to.z, factor)));
-    }
-
-    public static TweenRotation Begin(GameObject go, float duration, Quaternion rot)
-    {
-        TweenRotation comp = Begin<TweenRotation>(go, duration);
-        comp.from = comp.value.eulerAngles;
-        comp.to = rot.eulerAngles;
-        if (duration <= 0f)
-        {
-            comp.Sample(1f, true);
-            comp.enabled = false;
-        }
-        return comp;
     }
 
     public override void SetStartToCurrentValue() { from = value.eulerAngles; }

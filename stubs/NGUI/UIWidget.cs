@@ -102,8 +102,6 @@ public class UIWidget : UIRect
         }
     }
 
-    public bool isVisible { get { return enabled && gameObject.activeInHierarchy && finalAlpha > 0.001f; } }
-
     public Pivot rawPivot
     {
         get { return mPivot; }
@@ -158,15 +156,6 @@ public class UIWidget : UIRect
     public Vector2 pivotOffset { get { return NGUIMath.GetPivotOffset(pivot); } }
 
     public virtual Vector2 localSize { get { return new Vector2(mWidth, mHeight); } }
-
-    public Vector3 localCenter
-    {
-        get
-        {
-            Vector3[] c = localCorners;
-            return Vector3.Lerp(c[0], c[2], 0.5f);
-        }
-    }
 
     public override Vector3[] localCorners
     {
@@ -265,9 +254,6 @@ public class UIWidget : UIRect
     {
         NGUITools.UpdateWidgetCollider(gameObject);
     }
-
-    // Bounds of the widget's rectangle in its own local space.
-    public Bounds CalculateBounds() { return CalculateBounds(null); }
 
     public Bounds CalculateBounds(Transform relativeParent)
     {

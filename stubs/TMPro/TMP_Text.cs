@@ -3,6 +3,5 @@ namespace TMPro
 {
 	public class TMP_Text : UnityEngine.MonoBehaviour
 	{
-		public string text = "";
 	}
 }

@@ -19,16 +19,9 @@ namespace UnityEngine
 
         public bool enabled { get; set; } = true;
 
-        public int lodCount => _lods.Length;
-
         public LOD[] GetLODs()
         {
             return (LOD[])_lods.Clone();
-        }
-
-        public void SetLODs(LOD[] lods)
-        {
-            _lods = lods == null ? new LOD[0] : (LOD[])lods.Clone();
         }
     }
 }

@@ -12,9 +12,6 @@ namespace UnityEngine
         internal bool m_awoken, m_started, m_enabledState;
         internal readonly List<Coroutine> m_coroutines = new List<Coroutine>();
 
-        public bool useGUILayout { get; set; }
-        public bool runInEditMode { get; set; }
-
         public static void print(object message) { Debug.Log(message); }
 
         internal void CallMessage(string name)
@@ -64,26 +61,10 @@ namespace UnityEngine
             co.Advance();
             return co;
         }
-        public Coroutine StartCoroutine(string methodName) { return StartCoroutine(methodName, null); }
-        public Coroutine StartCoroutine(string methodName, object value)
-        {
-            var m = PlayerLoopRunner.FindMethod(GetType(), methodName, value);
-            if (m == null) { Debug.LogError("Coroutine '" + methodName + "' couldn't be started!"); return null; }
-            var e = (IEnumerator)PlayerLoopRunner.SafeInvoke(this, m, m.GetParameters().Length == 0 ? null : new[] { value });
-            if (e == null) return null;
-            var co = StartCoroutine(e);
-            if (co != null) co.m_methodName = methodName;
-            return co;
-        }
-        [Obsolete] public Coroutine StartCoroutine_Auto(IEnumerator routine) { return StartCoroutine(routine); }
         public void StopCoroutine(Coroutine routine) { if (routine != null) routine.Stop(); }
         public void StopCoroutine(IEnumerator routine)
         {
             foreach (var c in m_coroutines.ToArray()) if (c.m_root == routine) c.Stop();
-        }
-        public void StopCoroutine(string methodName)
-        {
-            foreach (var c in m_coroutines.ToArray()) if (c.m_methodName == methodName) c.Stop();
         }
         public void StopAllCoroutines()
         {
@@ -100,13 +81,10 @@ namespace UnityEngine
         }
         public void CancelInvoke() { PlayerLoopRunner.CancelInvoke(this, null); }
         public void CancelInvoke(string methodName) { PlayerLoopRunner.CancelInvoke(this, methodName); }
-        public bool IsInvoking() { return PlayerLoopRunner.IsInvoking(this, null); }
-        public bool IsInvoking(string methodName) { return PlayerLoopRunner.IsInvoking(this, methodName); }
     }
 
     public partial class ScriptableObject : Object
     {
-        public static T CreateInstance<T>() where T : ScriptableObject { return (T)CreateInstance(typeof(T)); }
         public static ScriptableObject CreateInstance(Type type)
         {
             var so = (ScriptableObject)Activator.CreateInstance(type, true);

@@ -5,67 +5,12 @@ using System.Net.Http;
 using System.Text;
 using System.Threading;
 using System.Threading.Tasks;
-
-namespace UnityEngine
-{
-    public partial class WWWForm
-    {
-        readonly List<(string name, byte[] data, string fileName, string mime)> m_fields = new List<(string, byte[], string, string)>();
-        public readonly Dictionary<string, string> m_headers = new Dictionary<string, string>();
-        public void AddField(string fieldName, string value) { m_fields.Add((fieldName, Encoding.UTF8.GetBytes(value ?? ""), null, null)); }
-        public void AddField(string fieldName, string value, Encoding e) { m_fields.Add((fieldName, (e ?? Encoding.UTF8).GetBytes(value ?? ""), null, null)); }
-        public void AddField(string fieldName, int i) { AddField(fieldName, i.ToString()); }
-        public void AddBinaryData(string fieldName, byte[] contents) { AddBinaryData(fieldName, contents, "file.dat", "application/octet-stream"); }
-        public void AddBinaryData(string fieldName, byte[] contents, string fileName) { AddBinaryData(fieldName, contents, fileName, "application/octet-stream"); }
-        public void AddBinaryData(string fieldName, byte[] contents, string fileName, string mimeType) { m_fields.Add((fieldName, contents, fileName ?? "file.dat", mimeType)); }
-        bool Multipart { get { foreach (var f in m_fields) if (f.fileName != null) return true; return false; } }
-        internal const string Boundary = "----standinformboundary";
-        public Dictionary<string, string> headers
-        {
-            get
-            {
-                var h = new Dictionary<string, string>(m_headers);
-                h["Content-Type"] = Multipart ? "multipart/form-data; boundary=\"" + Boundary + "\"" : "application/x-www-form-urlencoded";
-                return h;
-            }
-        }
-        public byte[] data
-        {
-            get
-            {
-                if (!Multipart)
-                {
-                    var sb = new StringBuilder();
-                    foreach (var f in m_fields)
-                    {
-                        if (sb.Length > 0) sb.Append('&');
-                        sb.Append(Uri.EscapeDataString(f.name)).Append('=').Append(Uri.EscapeDataString(Encoding.UTF8.GetString(f.data)));
-                    }
-                    return Encoding.UTF8.GetBytes(sb.ToString());
-                }
-                var ms = new System.IO.MemoryStream();
-                void W(string s) { var b = Encoding.UTF8.GetBytes(s); ms.Write(b, 0, b.Length); }
-                foreach (var f in m_fields)
-                {
-                    W("--" + Boundary + "\r\n");
-                    W("Content-Disposition: form-data; name=\"" + f.name + "\"" + (f.fileName != null ? "; filename=\"" + f.fileName + "\"" : "") + "\r\n");
-                    if (f.mime != null) W("Content-Type: " + f.mime + "\r\n");
-                    W("\r\n"); ms.Write(f.data, 0, f.data.Length); W("\r\n");
-                }
-                W("--" + Boundary + "--\r\n");
-                return ms.ToArray();
-            }
-        }
-    }
-}
-
 namespace UnityEngine.Networking
 {
     public partial class DownloadHandler : IDisposable
     {
         internal byte[] m_data;
         internal bool m_done;
-        public bool isDone { get { return m_done; } }
         public byte[] data { get { return m_data; } }
         public string text { get { return m_data == null ? null : Encoding.UTF8.GetString(m_data); } }
         public string error { get; internal set; }
@@ -74,7 +19,6 @@ namespace UnityEngine.Networking
     }
     public sealed partial class DownloadHandlerBuffer : DownloadHandler
     {
-        public static string GetContent(UnityWebRequest www) { return www.downloadHandler?.text; }
     }
     public sealed partial class DownloadHandlerTexture : DownloadHandler
     {
@@ -89,7 +33,6 @@ namespace UnityEngine.Networking
         readonly string m_path;
         public DownloadHandlerFile(string path) { m_path = path; }
         public DownloadHandlerFile(string path, bool append) { m_path = path; }
-        public bool removeFileOnAbort { get; set; }
         internal override void Receive(byte[] bytes)
         {
             var dir = System.IO.Path.GetDirectoryName(m_path);
@@ -103,14 +46,10 @@ namespace UnityEngine.Networking
         public DownloadHandlerAssetBundle(string url, uint crc) { }
         public DownloadHandlerAssetBundle(string url, uint version, uint crc) { }
         public DownloadHandlerAssetBundle(string url, Hash128 hash, uint crc) { }
-        public AssetBundle assetBundle { get { return m_data != null ? AssetBundle.LoadFromMemory(m_data) : null; } }
-        public static AssetBundle GetContent(UnityWebRequest www) { return (www.downloadHandler as DownloadHandlerAssetBundle)?.assetBundle; }
     }
     public partial class DownloadHandlerAudioClip : DownloadHandler
     {
         public DownloadHandlerAudioClip(string url, AudioType audioType) { }
-        public AudioClip audioClip { get { return AudioClip.Create("downloaded", 0, 1, 44100, false); } }
-        public static AudioClip GetContent(UnityWebRequest www) { return (www.downloadHandler as DownloadHandlerAudioClip)?.audioClip; }
     }
 
     public partial class UploadHandler : IDisposable
@@ -118,16 +57,9 @@ namespace UnityEngine.Networking
         internal byte[] m_data;
         public byte[] data { get { return m_data; } }
         public string contentType { get; set; }
-        public float progress { get { return 1f; } }
         public virtual void Dispose() { }
     }
     public sealed partial class UploadHandlerRaw : UploadHandler { public UploadHandlerRaw(byte[] data) { m_data = data; } }
-
-    public partial class CertificateHandler : IDisposable
-    {
-        protected virtual bool ValidateCertificate(byte[] certificateData) { return true; }
-        public void Dispose() { }
-    }
 
     public partial class UnityWebRequestAsyncOperation : AsyncOperation
     {
@@ -159,33 +91,16 @@ namespace UnityEngine.Networking
         public string method { get; set; } = kHttpVerbGET;
         public DownloadHandler downloadHandler { get; set; }
         public UploadHandler uploadHandler { get; set; }
-        public CertificateHandler certificateHandler { get; set; }
         public bool disposeDownloadHandlerOnDispose { get; set; } = true;
         public bool disposeUploadHandlerOnDispose { get; set; } = true;
-        public bool disposeCertificateHandlerOnDispose { get; set; } = true;
         public int timeout { get; set; }
-        public int redirectLimit { get; set; } = 32;
-        public bool chunkedTransfer { get; set; }
-        public bool useHttpContinue { get; set; } = true;
         public long responseCode { get; private set; }
         public string error { get; private set; }
         public Result result { get; private set; } = Result.InProgress;
         public bool isDone { get { return m_done; } }
-        public bool isNetworkError { get { return result == Result.ConnectionError; } }
-        public bool isHttpError { get { return result == Result.ProtocolError; } }
-        public bool isModifiable { get { return m_task == null; } }
-        public float downloadProgress { get { return m_done ? 1f : 0f; } }
-        public float uploadProgress { get { return m_task != null ? 1f : 0f; } }
-        public ulong downloadedBytes { get { return (ulong)(downloadHandler?.data?.Length ?? 0); } }
-        public ulong uploadedBytes { get { return (ulong)(uploadHandler?.data?.Length ?? 0); } }
 
         public void SetRequestHeader(string name, string value) { m_headers[name] = value; }
         public string GetRequestHeader(string name) { return m_headers.TryGetValue(name, out var v) ? v : null; }
-        public string GetResponseHeader(string name)
-        {
-            foreach (var kv in m_responseHeaders) if (string.Equals(kv.Key, name, StringComparison.OrdinalIgnoreCase)) return kv.Value;
-            return null;
-        }
         public Dictionary<string, string> GetResponseHeaders() { return m_done ? new Dictionary<string, string>(m_responseHeaders) : null; }
 
         public UnityWebRequestAsyncOperation SendWebRequest()
@@ -197,7 +112,6 @@ namespace UnityEngine.Networking
             m_op.m_onComplete = Finish;
             return m_op;
         }
-        [Obsolete] public UnityWebRequestAsyncOperation Send() { return SendWebRequest(); }
 
         byte[] m_body; long m_code; string m_error; Result m_result; Dictionary<string, string> m_respHeaders;
         async Task Run()
@@ -245,39 +159,10 @@ namespace UnityEngine.Networking
         }
 
         bool m_aborted;
-        public void Abort() { m_aborted = true; m_cts?.Cancel(); }
         public void Dispose()
         {
             if (disposeDownloadHandlerOnDispose) downloadHandler?.Dispose();
             if (disposeUploadHandlerOnDispose) uploadHandler?.Dispose();
-        }
-
-        public static UnityWebRequest Get(string uri) { return new UnityWebRequest(uri, kHttpVerbGET, new DownloadHandlerBuffer(), null); }
-        public static UnityWebRequest Get(Uri uri) { return Get(uri.ToString()); }
-        public static UnityWebRequest Delete(string uri) { return new UnityWebRequest(uri, kHttpVerbDELETE); }
-        public static UnityWebRequest Head(string uri) { return new UnityWebRequest(uri, kHttpVerbHEAD); }
-        public static UnityWebRequest Put(string uri, byte[] bodyData) { return new UnityWebRequest(uri, kHttpVerbPUT, new DownloadHandlerBuffer(), new UploadHandlerRaw(bodyData)); }
-        public static UnityWebRequest Put(string uri, string bodyData) { return Put(uri, Encoding.UTF8.GetBytes(bodyData ?? "")); }
-        public static UnityWebRequest Post(string uri, string postData)
-        {
-            var r = new UnityWebRequest(uri, kHttpVerbPOST, new DownloadHandlerBuffer(), new UploadHandlerRaw(Encoding.UTF8.GetBytes(postData ?? "")) { contentType = "application/x-www-form-urlencoded" });
-            return r;
-        }
-        public static UnityWebRequest Post(string uri, WWWForm formData)
-        {
-            var r = new UnityWebRequest(uri, kHttpVerbPOST, new DownloadHandlerBuffer(), new UploadHandlerRaw(formData.data));
-            foreach (var h in formData.headers) r.SetRequestHeader(h.Key, h.Value);
-            return r;
-        }
-        public static UnityWebRequest Post(string uri, Dictionary<string, string> formFields)
-        {
-            var f = new WWWForm();
-            foreach (var kv in formFields) f.AddField(kv.Key, kv.Value);
-            return Post(uri, f);
-        }
-        public static UnityWebRequest Post(string uri, string postData, string contentType)
-        {
-            return new UnityWebRequest(uri, kHttpVerbPOST, new DownloadHandlerBuffer(), new UploadHandlerRaw(Encoding.UTF8.GetBytes(postData ?? "")) { contentType = contentType });
         }
         public static string EscapeURL(string s) { return EscapeURL(s, Encoding.UTF8); }
         public static string EscapeURL(string s, Encoding e)
@@ -293,24 +178,10 @@ namespace UnityEngine.Networking
             }
             return sb.ToString();
         }
-        public static string UnEscapeURL(string s) { return s == null ? null : Uri.UnescapeDataString(s.Replace('+', ' ')); }
-        public static string UnEscapeURL(string s, Encoding e) { return UnEscapeURL(s); }
     }
 
     public static partial class UnityWebRequestTexture
     {
         public static UnityWebRequest GetTexture(string uri) { return new UnityWebRequest(uri, UnityWebRequest.kHttpVerbGET, new DownloadHandlerTexture(), null); }
-        public static UnityWebRequest GetTexture(string uri, bool nonReadable) { return GetTexture(uri); }
-    }
-    public static partial class UnityWebRequestAssetBundle
-    {
-        public static UnityWebRequest GetAssetBundle(string uri) { return new UnityWebRequest(uri, UnityWebRequest.kHttpVerbGET, new DownloadHandlerAssetBundle(uri, 0), null); }
-        public static UnityWebRequest GetAssetBundle(string uri, uint crc) { return GetAssetBundle(uri); }
-        public static UnityWebRequest GetAssetBundle(string uri, uint version, uint crc) { return GetAssetBundle(uri); }
-        public static UnityWebRequest GetAssetBundle(string uri, Hash128 hash, uint crc) { return GetAssetBundle(uri); }
-    }
-    public static partial class UnityWebRequestMultimedia
-    {
-        public static UnityWebRequest GetAudioClip(string uri, AudioType audioType) { return new UnityWebRequest(uri, UnityWebRequest.kHttpVerbGET, new DownloadHandlerAudioClip(uri, audioType), null); }
     }
 }

@@ -164,10 +164,6 @@ namespace UnityEngine
         {
             s_scheduled.RemoveAll(s => s.owner == (object)owner && (name == null || s.name == name));
         }
-        internal static bool IsInvoking(MonoBehaviour owner, string name)
-        {
-            return s_scheduled.Any(s => s.owner == (object)owner && (name == null || s.name == name));
-        }
 
         // ---- reflection helpers ----
         static readonly Dictionary<(Type, string), MethodInfo[]> s_methods = new Dictionary<(Type, string), MethodInfo[]>();

@@ -48,7 +48,6 @@ namespace UnityEngine
         public static int GetInt(string key) { return Get(key, 0); }
         public static void SetFloat(string key, float value) { Set(key, value); }
         public static float GetFloat(string key, float defaultValue) { return Get(key, defaultValue); }
-        public static float GetFloat(string key) { return Get(key, 0f); }
         public static void SetString(string key, string value) { Set(key, value ?? ""); }
         public static string GetString(string key, string defaultValue) { return Get(key, defaultValue); }
         public static string GetString(string key) { return Get(key, ""); }

@@ -91,18 +91,8 @@ namespace UnityEngine
         public static Object Load(string path) { return Placeholder(path, null); }
         public static Object Load(string path, Type systemTypeInstance) { return Placeholder(path, systemTypeInstance); }
         public static T Load<T>(string path) where T : Object { return Placeholder(path, typeof(T)) as T; }
-        public static Object[] LoadAll(string path) { return new Object[0]; }
-        public static Object[] LoadAll(string path, Type systemTypeInstance) { return new Object[0]; }
-        public static T[] LoadAll<T>(string path) where T : Object { return new T[0]; }
-        public static ResourceRequest LoadAsync(string path) { return new ResourceRequest(Load(path)); }
-        public static ResourceRequest LoadAsync(string path, Type type) { return new ResourceRequest(Load(path, type)); }
         public static ResourceRequest LoadAsync<T>(string path) where T : Object { return new ResourceRequest(Load<T>(path)); }
         public static AsyncOperation UnloadUnusedAssets() { return new AsyncOperation(() => true); }
-        public static void UnloadAsset(Object assetToUnload) { }
-        public static T GetBuiltinResource<T>(string path) where T : Object { return Load<T>(path); }
-        public static Object GetBuiltinResource(Type type, string path) { return Load(path, type); }
-        public static Object[] FindObjectsOfTypeAll(Type type) { return Object.FindObjectsOfType(type, true); }
-        public static T[] FindObjectsOfTypeAll<T>() where T : Object { return Object.FindObjectsOfType<T>(true); }
     }
 
     public partial class AssetBundleCreateRequest : AsyncOperation
@@ -119,59 +109,6 @@ namespace UnityEngine
     // A bundle that holds nothing real: its assets are blank placeholders keyed by bundle and asset name.
     public partial class AssetBundle : Object
     {
-        static readonly List<AssetBundle> s_loaded = new List<AssetBundle>();
-        string m_path;
-        public bool isStreamedSceneAssetBundle { get { return false; } }
-
-        static AssetBundle Make(string path)
-        {
-            var b = new AssetBundle { m_path = path ?? "memory", name = Path.GetFileName(path ?? "memory") };
-            s_loaded.Add(b);
-            return b;
-        }
-        public static AssetBundle LoadFromFile(string path) { return Make(path); }
-        public static AssetBundle LoadFromFile(string path, uint crc) { return Make(path); }
-        public static AssetBundle LoadFromFile(string path, uint crc, ulong offset) { return Make(path); }
-        public static AssetBundleCreateRequest LoadFromFileAsync(string path) { return new AssetBundleCreateRequest(Make(path)); }
-        public static AssetBundleCreateRequest LoadFromFileAsync(string path, uint crc) { return new AssetBundleCreateRequest(Make(path)); }
-        public static AssetBundleCreateRequest LoadFromFileAsync(string path, uint crc, ulong offset) { return new AssetBundleCreateRequest(Make(path)); }
-        public static AssetBundle LoadFromMemory(byte[] binary) { return Make(null); }
-        public static AssetBundle LoadFromMemory(byte[] binary, uint crc) { return Make(null); }
-        public static AssetBundleCreateRequest LoadFromMemoryAsync(byte[] binary) { return new AssetBundleCreateRequest(Make(null)); }
-        public static AssetBundleCreateRequest LoadFromMemoryAsync(byte[] binary, uint crc) { return new AssetBundleCreateRequest(Make(null)); }
-        public static AssetBundle LoadFromStream(Stream stream) { return Make(null); }
-        public static AssetBundleCreateRequest LoadFromStreamAsync(Stream stream) { return new AssetBundleCreateRequest(Make(null)); }
-        public static IEnumerable<AssetBundle> GetAllLoadedAssetBundles() { return s_loaded.ToArray(); }
-        public static void UnloadAllAssetBundles(bool unloadAllObjects) { s_loaded.Clear(); }
-
-        string Key(string asset) { return "AssetBundles/" + name + "/" + asset; }
-        public bool Contains(string name) { return true; }
-        public Object mainAsset { get { return LoadAsset(name); } }
-        public Object LoadAsset(string name) { return Resources.Placeholder(Key(name), null); }
-        public Object LoadAsset(string name, Type type) { return Resources.Placeholder(Key(name), type); }
-        public T LoadAsset<T>(string name) where T : Object { return Resources.Placeholder(Key(name), typeof(T)) as T; }
-        public AssetBundleRequest LoadAssetAsync(string name) { var a = LoadAsset(name); return new AssetBundleRequest(a, new[] { a }); }
-        public AssetBundleRequest LoadAssetAsync(string name, Type type) { var a = LoadAsset(name, type); return new AssetBundleRequest(a, new[] { a }); }
-        public AssetBundleRequest LoadAssetAsync<T>(string name) where T : Object { var a = LoadAsset<T>(name); return new AssetBundleRequest(a, new Object[] { a }); }
-        public Object[] LoadAllAssets() { return new Object[0]; }
-        public Object[] LoadAllAssets(Type type) { return new Object[0]; }
-        public T[] LoadAllAssets<T>() where T : Object { return new T[0]; }
-        public AssetBundleRequest LoadAllAssetsAsync() { return new AssetBundleRequest(null, new Object[0]); }
-        public AssetBundleRequest LoadAllAssetsAsync<T>() { return new AssetBundleRequest(null, new Object[0]); }
-        public Object[] LoadAssetWithSubAssets(string name) { return new[] { LoadAsset(name) }; }
-        public T[] LoadAssetWithSubAssets<T>(string name) where T : Object { return new[] { LoadAsset<T>(name) }; }
-        public string[] GetAllAssetNames() { return new string[0]; }
-        public string[] GetAllScenePaths() { return new string[0]; }
-        public void Unload(bool unloadAllLoadedObjects) { s_loaded.Remove(this); }
-        public AsyncOperation UnloadAsync(bool unloadAllLoadedObjects) { Unload(unloadAllLoadedObjects); return new AsyncOperation(() => true); }
-    }
-
-    public partial class AssetBundleManifest : Object
-    {
-        public string[] GetAllAssetBundles() { return new string[0]; }
-        public string[] GetAllDependencies(string assetBundleName) { return new string[0]; }
-        public string[] GetDirectDependencies(string assetBundleName) { return new string[0]; }
-        public Hash128 GetAssetBundleHash(string assetBundleName) { return Hash128.Compute(assetBundleName); }
     }
 
     [Serializable]
@@ -179,21 +116,6 @@ namespace UnityEngine
     {
         readonly ulong m_u0, m_u1;
         public Hash128(ulong u64_0, ulong u64_1) { m_u0 = u64_0; m_u1 = u64_1; }
-        public bool isValid { get { return m_u0 != 0 || m_u1 != 0; } }
-        public static Hash128 Compute(string data)
-        {
-            unchecked
-            {
-                ulong a = 14695981039346656037UL, b = 1099511628211UL;
-                foreach (char c in data ?? "") { a = (a ^ c) * 1099511628211UL; b = (b ^ c) * 14695981039346656037UL + 1; }
-                return new Hash128(a, b);
-            }
-        }
-        public static Hash128 Parse(string hashString)
-        {
-            hashString = (hashString ?? "").PadRight(32, '0');
-            return new Hash128(Convert.ToUInt64(hashString.Substring(0, 16), 16), Convert.ToUInt64(hashString.Substring(16, 16), 16));
-        }
         public override string ToString() { return m_u0.ToString("x16") + m_u1.ToString("x16"); }
         public bool Equals(Hash128 o) { return m_u0 == o.m_u0 && m_u1 == o.m_u1; }
         public override bool Equals(object obj) { return obj is Hash128 h && Equals(h); }
@@ -206,15 +128,6 @@ namespace UnityEngine
     public sealed partial class Caching
     {
         public static bool ready { get { return true; } }
-        public static bool compressionEnabled { get; set; } = true;
-        public static long maximumAvailableDiskSpace { get; set; } = long.MaxValue;
-        public static long spaceOccupied { get { return 0; } }
-        public static int expirationDelay { get; set; } = 150 * 24 * 3600;
         public static bool ClearCache() { return true; }
-        public static bool ClearCachedVersion(string assetBundleName, Hash128 hash) { return true; }
-        public static bool ClearAllCachedVersions(string assetBundleName) { return true; }
-        public static bool IsVersionCached(string url, Hash128 hash) { return false; }
-        public static bool IsVersionCached(string url, int version) { return false; }
-        public static void GetCachedVersions(string assetBundleName, List<Hash128> outCachedVersions) { outCachedVersions.Clear(); }
     }
 }

@@ -6,7 +6,6 @@ using System.Linq;
 namespace UnityEngine.SceneManagement
 {
     public enum LoadSceneMode { Single = 0, Additive = 1 }
-    public enum UnloadSceneOptions { None = 0, UnloadAllEmbeddedSceneObjects = 1 }
     public enum LocalPhysicsMode { None = 0, Physics2D = 1, Physics3D = 2 }
 
     public partial struct LoadSceneParameters
@@ -20,19 +19,14 @@ namespace UnityEngine.SceneManagement
     {
         internal int m_Handle;
         internal Scene(int handle) { m_Handle = handle; }
-        public int handle { get { return m_Handle; } }
         public string name { get { return SceneManager.NameOf(m_Handle); } }
         public string path { get { return "Assets/Scenes/" + name + ".unity"; } }
-        public int buildIndex { get { return -1; } }
         public bool isLoaded { get { return SceneManager.IsLoaded(m_Handle); } }
-        public bool IsValid() { return m_Handle != 0; }
-        public int rootCount { get { return GetRootGameObjects().Length; } }
         public GameObject[] GetRootGameObjects()
         {
             int h = m_Handle;
             return GameObject.s_all.Where(g => !g.m_destroyed && g.transform.parent == null && g.m_scene.m_Handle == h && !g.m_dontDestroyOnLoad).ToArray();
         }
-        public void GetRootGameObjects(List<GameObject> rootGameObjects) { rootGameObjects.Clear(); rootGameObjects.AddRange(GetRootGameObjects()); }
         public static bool operator ==(Scene a, Scene b) { return a.m_Handle == b.m_Handle; }
         public static bool operator !=(Scene a, Scene b) { return a.m_Handle != b.m_Handle; }
         public override bool Equals(object other) { return other is Scene s && s.m_Handle == m_Handle; }
@@ -51,38 +45,15 @@ namespace UnityEngine.SceneManagement
 
         internal static string NameOf(int handle) { foreach (var s in s_loaded) if (s.handle == handle) return s.name; return ""; }
         internal static bool IsLoaded(int handle) { return s_loaded.Any(s => s.handle == handle); }
-
-        public static int sceneCount { get { return s_loaded.Count; } }
-        public static int sceneCountInBuildSettings { get { return s_loaded.Count; } }
         public static Scene GetActiveScene() { return new Scene(s_active); }
-        public static bool SetActiveScene(Scene scene)
-        {
-            if (!scene.isLoaded) return false;
-            var old = GetActiveScene();
-            s_active = scene.m_Handle;
-            activeSceneChanged?.Invoke(old, scene);
-            return true;
-        }
-        public static Scene GetSceneAt(int index) { return new Scene(s_loaded[index].handle); }
-        public static Scene GetSceneByName(string name) { foreach (var s in s_loaded) if (s.name == name) return new Scene(s.handle); return new Scene(0); }
-        public static Scene GetSceneByBuildIndex(int buildIndex) { return buildIndex >= 0 && buildIndex < s_loaded.Count ? GetSceneAt(buildIndex) : new Scene(0); }
-        public static Scene CreateScene(string sceneName) { int h = s_next++; s_loaded.Add((h, sceneName)); return new Scene(h); }
-        public static void MoveGameObjectToScene(GameObject go, Scene scene) { if (go != null && go.transform.parent == null) go.m_scene = scene; }
 
         public static void LoadScene(string sceneName) { LoadScene(sceneName, LoadSceneMode.Single); }
-        public static void LoadScene(int sceneBuildIndex) { LoadScene("Scene" + sceneBuildIndex, LoadSceneMode.Single); }
-        public static void LoadScene(int sceneBuildIndex, LoadSceneMode mode) { LoadScene("Scene" + sceneBuildIndex, mode); }
-        public static Scene LoadScene(string sceneName, LoadSceneParameters parameters) { LoadScene(sceneName, parameters.loadSceneMode); return GetActiveScene(); }
         public static void LoadScene(string sceneName, LoadSceneMode mode)
         {
             // As in Unity, a load asked for during a frame happens at the end of that frame.
             if (PlayerLoopRunner.InFrame) PlayerLoopRunner.AtEndOfFrame(() => DoLoad(sceneName, mode));
             else DoLoad(sceneName, mode);
         }
-        public static AsyncOperation LoadSceneAsync(string sceneName) { return LoadSceneAsync(sceneName, LoadSceneMode.Single); }
-        public static AsyncOperation LoadSceneAsync(int sceneBuildIndex) { return LoadSceneAsync("Scene" + sceneBuildIndex, LoadSceneMode.Single); }
-        public static AsyncOperation LoadSceneAsync(int sceneBuildIndex, LoadSceneMode mode) { return LoadSceneAsync("Scene" + sceneBuildIndex, mode); }
-        public static AsyncOperation LoadSceneAsync(string sceneName, LoadSceneParameters parameters) { return LoadSceneAsync(sceneName, parameters.loadSceneMode); }
         public static AsyncOperation LoadSceneAsync(string sceneName, LoadSceneMode mode)
         {
             AsyncOperation op = null;
@@ -90,16 +61,6 @@ namespace UnityEngine.SceneManagement
             op.m_onComplete = () => DoLoad(sceneName, mode);
             return op;
         }
-        public static AsyncOperation UnloadSceneAsync(string sceneName) { return UnloadSceneAsync(GetSceneByName(sceneName)); }
-        public static AsyncOperation UnloadSceneAsync(int sceneBuildIndex) { return UnloadSceneAsync(GetSceneByBuildIndex(sceneBuildIndex)); }
-        public static AsyncOperation UnloadSceneAsync(Scene scene)
-        {
-            var op = new AsyncOperation(() => true);
-            op.m_onComplete = () => Unload(scene);
-            return op;
-        }
-        public static AsyncOperation UnloadSceneAsync(Scene scene, UnloadSceneOptions options) { return UnloadSceneAsync(scene); }
-        [Obsolete] public static bool UnloadScene(string sceneName) { Unload(GetSceneByName(sceneName)); return true; }
 
         static void Unload(Scene scene)
         {

@@ -11,24 +11,12 @@ namespace UnityEngine
         static readonly Stopwatch s_frameClock = Stopwatch.StartNew();
 
         public static float time { get { return s_time; } }
-        public static double timeAsDouble { get { return s_time; } }
         public static float deltaTime { get { return s_deltaTime; } }
         public static float unscaledTime { get { return s_unscaledTime; } }
-        public static double unscaledTimeAsDouble { get { return s_unscaledTime; } }
         public static float unscaledDeltaTime { get { return s_unscaledDeltaTime; } }
-        public static float smoothDeltaTime { get { return s_deltaTime; } }
-        public static float fixedTime { get { return s_time; } }
-        public static float fixedUnscaledTime { get { return s_unscaledTime; } }
         public static float fixedDeltaTime { get; set; } = 0.02f;
-        public static float fixedUnscaledDeltaTime { get { return fixedDeltaTime; } }
-        public static float maximumDeltaTime { get; set; } = 0.3333333f;
-        public static float maximumParticleDeltaTime { get; set; } = 0.03f;
         public static float timeScale { get; set; } = 1f;
         public static int frameCount { get { return s_frameCount; } }
-        public static int renderedFrameCount { get { return s_frameCount; } }
-        public static int captureFramerate { get; set; }
-        public static float captureDeltaTime { get; set; }
-        public static bool inFixedTimeStep { get { return false; } }
         public static float timeSinceLevelLoad { get { return s_time - s_levelLoadTime; } }
         // Simulated frame time plus the real time the frames took, so it also moves within a frame.
         public static float realtimeSinceStartup { get { return (float)realtimeSinceStartupAsDouble; } }

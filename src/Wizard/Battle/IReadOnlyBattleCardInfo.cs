@@ -53,12 +53,6 @@ namespace Wizard.Battle
 
         bool IsInHand { get; }
 
-        bool IsInDeck { get; }
-
-        bool IsInplay { get; }
-
-        bool IsInCemetery { get; }
-
         int DestroyedTurn { get; }
 
         bool IsDestroySelfTurn { get; }
@@ -73,8 +67,6 @@ namespace Wizard.Battle
         Card.BattleCardBase.TransformInformation TransformInfo { get; }
 
         List<Card.BattleCardBase> FusionIngredients { get; }
-
-        DamagedCounter DamagedCounter { get; }
 
         /// <summary>
         /// Spellboost: the spells played while the card was in hand.

@@ -5,9 +5,5 @@ namespace Wizard.Battle
     /// </summary>
     public static class ParameterContainer
     {
-        public const int CLASS_LIFE_MAX = BattlePlayerBase.CLASS_LIFE;
-        public const int PP_MAX = BattlePlayerBase.PP_MAX;
-        public const int HAND_MAX = BattlePlayerBase.HAND_MAX;
-        public const int INPLAY_MAX = BattlePlayerBase.INPLAY_MAX;
     }
 }

@@ -144,11 +144,6 @@ namespace Wizard.DeckCardEdit
             get { return _cardNumDict.Count; }
         }
 
-        public List<CardObject> ShownCardList
-        {
-            get { return _objects.Values.Where(c => c.CardObj != null && c.CardObj.activeSelf).OrderBy(c => c.CardId).ToList(); }
-        }
-
         public CardObject FindWithCardId(int cardId)
         {
             CardObject card;

@@ -148,13 +148,6 @@ namespace Wizard.DeckCardEdit
             return num;
         }
 
-        public int RemoveCard(int cardId)
-        {
-            int num = _bundle.RemoveFromSelectionArea(new CardObject(cardId));
-            UpdateCardNum();
-            return num;
-        }
-
         public void OnPushSave()
         {
             if (_bundle == null || !_bundle.IsSavable)

@@ -29,10 +29,6 @@ namespace Wizard.Battle.Card
 
         public VfxBase CallOnReturnCard(SkillProcessor skill) { return CallLeaveHandlers(OnReturnCard, skill); }
 
-        public VfxBase CallOnMetamorphose(SkillProcessor skill) { return CallLeaveHandlers(OnMetamorphose, skill); }
-
-        public VfxBase CallOnGetOn(SkillProcessor skill) { return CallLeaveHandlers(OnGetOn, skill); }
-
         private VfxBase CallLeaveHandlers(Func<BattleCardBase, SkillProcessor, VfxBase> handlers, SkillProcessor skill)
         {
             var vfx = ParallelVfxPlayer.Create();

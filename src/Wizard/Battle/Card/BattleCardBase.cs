@@ -97,11 +97,8 @@ namespace Wizard.Battle.Card
         /// </summary>
         public class ParameterChangeInformation
         {
-            public int AtkBefore;
             public int AtkAfter;
-            public int LifeBefore;
             public int LifeAfter;
-            public int MaxLifeBefore;
             public int MaxLifeAfter;
 
             // The card's attack and max life without buffs, to tell buffs from debuffs.
@@ -111,11 +108,6 @@ namespace Wizard.Battle.Card
             public int CurrentAtk { get { return AtkAfter; } }
             public int CurrentHealth { get { return LifeAfter; } }
             public int MaxHealth { get { return MaxLifeAfter; } }
-
-            public bool IsAtkUp { get { return AtkAfter > AtkBefore; } }
-            public bool IsAtkDown { get { return AtkAfter < AtkBefore; } }
-            public bool IsLifeUp { get { return MaxLifeAfter > MaxLifeBefore || LifeAfter > LifeBefore; } }
-            public bool IsLifeDown { get { return MaxLifeAfter < MaxLifeBefore || LifeAfter < LifeBefore; } }
         }
 
         /// <summary>
@@ -166,10 +158,6 @@ namespace Wizard.Battle.Card
         /// </summary>
         public static class SkillApply
         {
-            public static bool IsEffectZone(BattleCardBase card)
-            {
-                return card.IsInplay || card.IsInHand;
-            }
         }
 
         protected BuildInfo _buildInfo;
@@ -360,8 +348,6 @@ namespace Wizard.Battle.Card
         {
             return MaxLife - BaseLife;
         }
-
-        public CardBasePrm.CharaType CharType { get { return IsEvolution ? CardBasePrm.CharaType.EVOLUTION : BaseParameter.CharType; } }
 
         public CardBasePrm.ClanType Clan { get { return BaseParameter.Clan; } }
 

@@ -118,11 +118,6 @@ namespace Wizard.Battle.Card
             {
                 return _tribes.Contains(tribe);
             }
-
-            public TribeInfo Clone()
-            {
-                return new TribeInfo(_tribes, ChangeType);
-            }
         }
 
         /// <summary>
@@ -179,13 +174,6 @@ namespace Wizard.Battle.Card
         {
             return new CardBasePrm(0, clan.ToString(), clan, CharaType.CLASS, 0, 0, life, 0, 0, null, null, null);
         }
-
-        // The columns of the card master text, in order.
-        private static readonly string[] MasterColumns =
-        {
-            "card_id", "card_name", "clan", "char_type", "cost", "atk", "life", "evo_atk", "evo_life", "tribe",
-            "skill", "skill_timing", "skill_condition", "skill_target", "skill_option", "skill_disc",
-        };
 
         /// <summary>
         /// Reads the card master: one card a line, columns split by tabs, the first line naming
@@ -340,11 +328,6 @@ namespace Wizard.Battle.Card
         public static bool ClanTypeIsUseable(ClanType clan)
         {
             return clan >= ClanType.MIN && clan < ClanType.MAX;
-        }
-
-        public static bool ClanTypeIsUseable(int clan)
-        {
-            return ClanTypeIsUseable((ClanType)clan);
         }
 
         public static ClanType GetClanType(int clan)

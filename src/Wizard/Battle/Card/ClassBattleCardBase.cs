@@ -11,8 +11,6 @@ namespace Wizard.Battle.Card
     /// </summary>
     public class ClassBattleCardBase : BattleCardBase
     {
-        /// <summary>At or below this life the class is in vengeance.</summary>
-        public const int BERSERK_LIFE = 10;
 
         public ClassBattleCardBase(BuildInfo buildInfo) : base(buildInfo)
         {
@@ -23,31 +21,11 @@ namespace Wizard.Battle.Card
 
         public IClassBattleCardView ClassBattleCardView => BattleCardView as IClassBattleCardView;
 
-        /// <summary>Whether the class is in vengeance: low life or forced by a skill.</summary>
-        public bool IsBerserk => Life <= BERSERK_LIFE || SkillApplyInformation.IsForceBerserk;
-
         /// <summary>Raised when the vengeance state is checked; the argument is whether it is forced now.</summary>
         public event Func<bool, VfxBase> OnBerserkCheck;
 
         /// <summary>Raised when the class leaves the battle (its player lost or retired).</summary>
         public event Func<BattleCardBase, SkillProcessor, VfxBase> OnRetire;
-
-        /// <summary>Lets every listener react to the current vengeance state; returns their vfx together.</summary>
-        public VfxBase CheckBerserk()
-        {
-            var vfx = ParallelVfxPlayer.Create();
-            if (OnBerserkCheck != null)
-            {
-                bool isNowForceBerserk = SkillApplyInformation.IsForceBerserk;
-                foreach (Func<bool, VfxBase> handler in OnBerserkCheck.GetInvocationList())
-                {
-                    VfxBase result = handler(isNowForceBerserk);
-                    if (result != null)
-                        vfx.Register(result);
-                }
-            }
-            return vfx;
-        }
 
         /// <summary>Shows the leader in play again (a recovered battle).</summary>
         public VfxBase RecoveryInPlay()

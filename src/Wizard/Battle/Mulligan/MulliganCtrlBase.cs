@@ -237,8 +237,6 @@ namespace Wizard.Battle.Mulligan
             _mulliganView = new MulliganViewBase(mulliganInfo != null ? mulliganInfo.OpponentKeepZone : null, mulliganInfo);
         }
 
-        public bool IsHideCard { get { return _isHideCard; } }
-
         protected override VfxBase _MulliganSwap(IDictionary<int, BattleCardBase> newList, IList<BattleCardBase> oldList)
         {
             return _CardSwapAndMoveToStaticPositionVfx(newList, oldList, !_isHideCard, true);

@@ -19,8 +19,6 @@ namespace Wizard.Battle.Mulligan
             _mulliganInfo = mulliganInfo;
         }
 
-        public GameObject KeepZone { get { return _keepZone; } }
-
         public VfxBase SortFirstDrawsToKeepZone(IList<BattleCardBase> firstDraws)
         {
             if (_keepZone == null)

@@ -12,8 +12,6 @@ namespace Wizard.Battle.Phase
 
         public event Action OnSetupEnd;
 
-        public BattleManagerBase.BATTLE_RESULT_TYPE Result { get { return _battleMgr.BattleResult; } }
-
         public ResultPhase(BattleManagerBase battleMgr)
         {
             _battleMgr = battleMgr;

@@ -216,25 +216,6 @@ namespace Wizard.Battle.Player
             get { return CanChoiceBraveThisTurn && !CantPlayChoiceBrave && ChoiceBraveCardList.Any(c => c.Cost <= Bp); }
         }
 
-        /// <summary>
-        /// The side plays a hero battle: the passive ability and the abilities bought with BP come
-        /// from the leader skin's bonus; the first turn's BP depends on going first or second.
-        /// </summary>
-        public void SetupAvatarBattle(AvatarBattleInfo info, IEnumerable<BattleCardBase> choiceBraveCards)
-        {
-            AvatarBattleInfo = info;
-            var bonus = info.Bonus;
-            AvatarBattlePassiveSkillDescInfo = new AvatarBattleDescInfo(bonus.PassiveAbilityDesc, string.Empty);
-            ChoiceBraveSkillDescInfoList.Clear();
-            for (int i = 0; i < bonus.AbilityDesc.Length; i++)
-            {
-                ChoiceBraveSkillDescInfoList.Add(new AvatarBattleDescInfo(bonus.AbilityDesc[i], i < bonus.AbilityCosts.Length ? bonus.AbilityCosts[i] : string.Empty));
-            }
-            ChoiceBraveCardList.Clear();
-            ChoiceBraveCardList.AddRange(choiceBraveCards);
-            Bp = IsFirst ? bonus.BattleStartFirstPlayerTurnBp : bonus.BattleStartSecondPlayerTurnBp;
-        }
-
         /// <summary>Adds (or with a negative count spends) BP; it never drops below 0. isNotify: the change is reported.</summary>
         public VfxBase AddBp(int count, BattleCardBase ownerCard = null, bool isNotify = true)
         {
@@ -245,36 +226,6 @@ namespace Wizard.Battle.Player
                 OnAddBp(Bp - before, IsPlayer, ownerCard);
             }
             return NullVfx.GetInstance();
-        }
-
-        /// <summary>Pays a choice-brave card's BP; one choice brave a turn.</summary>
-        public bool ChoiceBrave(BattleCardBase card)
-        {
-            if (!CanChoiceBraveThisTurn || !ChoiceBraveCardList.Contains(card) || card.Cost > Bp)
-            {
-                CantPlayChoiceBrave = true;
-                return false;
-            }
-            _choiceBraveTurn = Turn;
-            AddBp(-card.Cost, card);
-            return true;
-        }
-
-        /// <summary>The boss-rush special skills of this side for the battle.</summary>
-        public void SetBossRushSpecialSkills(IEnumerable<BossRushSpecialSkill> skills)
-        {
-            BossRushSpecialSkillList.Clear();
-            BossRushSpecialSkillList.AddRange(skills);
-        }
-
-        /// <summary>The my-rotation bonuses of this side for the battle.</summary>
-        public void SetMyRotationBonuses(MyRotationInfo info, int increaseAddPptotalTurn, int skillCount)
-        {
-            BonusConditionList.Clear();
-            foreach (var bonus in info.Abilities)
-            {
-                BonusConditionList.Add(new MyRotationBonusCondition(bonus, increaseAddPptotalTurn, skillCount));
-            }
         }
 
         /// <summary>
@@ -482,15 +433,6 @@ namespace Wizard.Battle.Player
 
         /// <summary>The cards that joined a unite in this battle.</summary>
         public List<BattleCardBase> UniteList { get; private set; } = new List<BattleCardBase>();
-
-        public void AddUnite(BattleCardBase card)
-        {
-            UniteList.Add(card);
-            if (OnAddUniteAfterEvent != null)
-            {
-                OnAddUniteAfterEvent(card);
-            }
-        }
 
         private void CallOnAddPlayCard(BattleCardBase card, bool isGetoff, SkillBase skill)
         {

@@ -11,17 +11,10 @@ namespace Wizard.Battle.Recovery
     /// </summary>
     public partial interface IRecoveryManager
     {
-        bool? DidPlayerGoFirst { get; }
 
         int RandomSeed { get; }
 
         bool HasMulliganInfo { get; }
-
-        int BackGroundId { get; }
-
-        string BgmId { get; }
-
-        long RecordTime { get; }
 
         int IdxChangeSeed { get; }
 
@@ -40,7 +33,5 @@ namespace Wizard.Battle.Recovery
         VfxBase Recovery(BattlePlayer battlePlayer, BattleEnemy battleEnemy, Func<IEnumerator, Coroutine> startCoroutine);
 
         VfxBase UpdateRecovery();
-
-        string RecoveryPopSkillTargetCardName();
     }
 }

@@ -41,15 +41,6 @@ namespace Wizard.Battle.Recovery
         }
 
         /// <summary>
-        /// Sequence number of the next operation: one past the operations recorded so far, so it
-        /// keeps counting after a resume that reloaded earlier operations.
-        /// </summary>
-        protected int GetCurrentSequenceNumber()
-        {
-            return _operationJsonDataList.Count + 1;
-        }
-
-        /// <summary>
         /// The name a recovery file gives a card: "p" or "e" (the player's or the enemy's) and the
         /// card's index, as RecoveryOperationInfo.TryParseIndexName reads it back.
         /// </summary>

@@ -105,12 +105,6 @@ namespace Wizard.Battle.Recovery
             return _skillTargetNameQueue.Count > 0 ? _skillTargetNameQueue.Dequeue() : string.Empty;
         }
 
-        /// <summary>Keeps the name of a card a replayed skill targets, for the screen to show.</summary>
-        protected void PushSkillTargetCardName(string cardName)
-        {
-            _skillTargetNameQueue.Enqueue(cardName);
-        }
-
         /// <summary>All recorded operations are replayed: the data of the battle is rebuilt.</summary>
         protected void EndDataRecovery()
         {

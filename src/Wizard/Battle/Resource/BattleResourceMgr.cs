@@ -65,11 +65,6 @@ namespace Wizard.Battle.Resource
             return NullVfx.GetInstance();
         }
 
-        public bool IsEffectBattleInUse(string objectPath)
-        {
-            return objectPath != null && _effectBattleRefCounts.ContainsKey(objectPath);
-        }
-
         /// <summary>Loads an object kept for the whole battle (one shared instance when asked).</summary>
         public virtual VfxBase LoadShardObject(string path, bool isCreateSharedInstance = true)
         {

@@ -8,8 +8,6 @@ namespace Wizard.Battle.Resource
     /// </summary>
     public partial interface IBattleResourceMgr
     {
-        /// <summary>バトルエフェクトを読み込んでインスタンスを作り、loadEndCallback に渡す</summary>
-        VfxBase LoadAndCreateEffectBattleInstance(string objectPath, EffectMgr.EngineType engineType, string sePath, Action<EffectBattle> loadEndCallback);
 
         /// <summary>再生の終わったエフェクトのインスタンスを破棄する</summary>
         void DestroyEffectBattleInstance(EffectBattle effect);

@@ -263,13 +263,6 @@ namespace Wizard.Battle.Tutorial
             }
         }
 
-        /// <summary>Whether the attack is the one the current step asks for.</summary>
-        public bool IsAttackAllowed(BattleCardBase attacker, BattleCardBase target)
-        {
-            var action = CurrentPlayerAction;
-            return action != null && action.actionType == TutorialAction.ActionType.ATTACK && action.IsCard(attacker) && action.IsTarget(target);
-        }
-
         /// <summary>
         /// An operation the player did: when it is the current step's, the step succeeds. Targets
         /// are picked as part of the operation, so target steps right after it succeed with it.

@@ -17,10 +17,6 @@ namespace Wizard.Battle.Tutorial
         /// <summary>The step waited for now (null when the turn's steps are done).</summary>
         public TutorialAction Current { get { return _actions.Count > 0 ? _actions.Peek() : null; } }
 
-        public bool IsFinished { get { return _actions.Count == 0; } }
-
-        public int RemainingCount { get { return _actions.Count; } }
-
         /// <summary>Takes the next step out (null when the turn's steps are done).</summary>
         public TutorialAction GetNextAction()
         {

@@ -40,8 +40,6 @@ public partial class BattleLogManager
         }
     }
 
-    public bool IsShowButtonActive { get { return _isShowButtonActive; } }
-
     /// <summary>
     /// The cards of each side still holding fusion ingredients (in hand), in hand order.
     /// </summary>

@@ -39,8 +39,6 @@ namespace Wizard.Battle.View
         /// <summary>アイコンごとの数のラベル (-1 の数はラベルを出さない)</summary>
         private readonly Dictionary<string, UILabel> _numberLabels = new Dictionary<string, UILabel>();
 
-        public IEnumerable<string> IconTypes => _iconOrder;
-
         public void Initialize(BattleCardBase card, SkillCollectionBase skills)
         {
             _card = card;

@@ -14,7 +14,6 @@ namespace Wizard.Battle.View
         BackGroundBase m_BackGround { get; }
         HandParameter HandParam { get; }
         InPlayCardFrameEffectControl _inPlayFrameEffect { get; set; }
-        HandCardFrameEffectControl HandFrameEffect { get; }
         VfxBase ResetCardView(CardParameter baseParameter);
     }
 }

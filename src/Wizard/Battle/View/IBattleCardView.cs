@@ -34,7 +34,6 @@ namespace Wizard.Battle.View
         bool InPlayModelActive { get; set; }
 
         BattleCamera m_BattleCamera { get; }
-        GameObject _handParameterInfo { get; }
         Coroutine _waitUntilCardIsInQueueCoroutine { get; set; }
 
         VfxBase LoadResource();
@@ -75,7 +74,6 @@ namespace Wizard.Battle.View
         void UpdateCostWithoutFixedUse(int cost);
         void InitCostViewAnim();
         void SetCostLabelEnable(bool isEnable);
-        void SetNormalLabelEnable(bool isEnable);
         void SetNotCancelColliderEnable(bool isEnable);
 
         void PlayVoice(string voiceName);
@@ -86,7 +84,6 @@ namespace Wizard.Battle.View
         VfxBase ShowHandCardInfo(bool isRecovery = false, bool modifyParameterLabel = true);
         void HideHandCardInfo();
         VfxBase ShowAttackFinished();
-        VfxBase ShowAttackFinished(SkillBase skill);
         void HideAttackFinished();
 
         VfxBase InitializeBattleCardIcon(BattleCardBase card, SkillCollectionBase collection, bool isStackWhiteRitual = false);

@@ -17,79 +17,44 @@ namespace Wizard.Battle.View
         ITurnEndButtonUI TurnEndButtonUI { get; }
         GameObject EpIcon { get; }
         bool IsSelecting { get; }
-        IList<BattleCardBase> GetSelectCardList();
-        void ForceStopShowSelect();
         void AllClear(bool popUpClose = false, bool isRemoveSideLog = true, bool isStopDrag = true, bool isResetDetail = true);
         HandViewBase HandView { get; }
         HandControl HandControl { get; }
         bool IsTouchable();
-        void LockOnEffectOff();
-        void ShowCommonPanel();
         void DragArrowStop(BattleManagerBase battleMgr);
         VfxBase HandUnfocus();
         VfxBase HandFocus();
-        BattleCardBase SelectSkillActCard { get; }
-        bool ShowAlertMessageTouchCard(ref BattleCardBase hitCard, ref BattleManagerBase battleMgr);
-        GameObject TurnEndBtn { get; }
         void DisableSettingFlag();
         void HideAlertDialogue();
-        void HideAlertDialogue(PanelMgr.BattleAlertType alertType);
-        bool IsShowingAlert();
-        void ClearPlayQueue();
         void ShowAlert(PanelMgr.BattleAlertType AlertType, bool isClass, string text = null);
         VfxBase RearrangeHand();
         void StopShowSelect(BattleCardBase actCard, bool isAct, bool isTransformskill = false, bool isNewReplayMoveTurn = false);
-        void RegisterPlayCard(BattleCardBase actCard);
-        UIButton GetChoiceButtonFromIndex(int index);
         GameObject GetCheckFromIndex(int index);
-        void SetTouchable(bool enable);
-        BattleCardBase m_CurrentTarget { get; }
-        void HideTurnEndButton();
-        void SetCancelSkillChoiceTransformCards(BattleCardBase actCard, BattleCardBase transformCard);
         void SetCancelPlayChoiceTransformCards(BattleCardBase actCard, BattleCardBase transformCard);
         void SetCancelPlayCardWithChoice(BattleCardBase actCard, List<BattleCardBase> choiceCards);
         void ReleaseLockOnTarget();
         PlayQueueViewBase PlayQueueView { get; }
         AttackSelectControl AttackSelectControl { get; }
-        void ShowChoiceAlert(BattleCardBase card, bool isEvolve, int count, int max);
-        void StopChoiceSelectUI();
-        void HideCommonPanel();
         void ClearSelectCardList();
         void SetSelectCardList(List<BattleCardBase> list);
         InPlayViewBase InPlayView { get; }
         Vector3 GetPPLabelPosition();
-        Vector3 GetBPLabelPosition();
         GameObject StatusParentPanel { get; }
-        VfxBase CreateBeforeFusionVfx(BattleCardBase fusionCard, List<BattleCardBase> ingredientCards);
-        VfxBase ReturnActCardAfterFusion(IBattleCardView fusionCardView, bool isFusionMetamorphose = false);
         SideLogControl GetSideLogControl(bool isSkillTargetSelect);
-        VfxBase SetIsNowTurnEnd(bool flg);
         GameObject AnchorL { get; }
-        GameObject CommonPanel { get; }
         GameObject EpPanel { get; }
         UIGrid HandDeck { get; }
         UIGrid SetDeck { get; }
         GameObject CemeteryParent { get; }
         GameObject BanishParent { get; }
-        VfxBase RecoveryInPlayCards();
-        VfxBase RecoveryClassAndInPlayCardAttachSkillEffect();
-        bool IsNowTurnEnd { get; }
-        VfxBase RecoveryInHandCards();
-        VfxBase RecoveryBattleUI();
-        VfxBase CreateStopAttackFloatVfx(IBattleCardView battleCardView);
-        Action<bool> OnCancelSkillTargetSelect { get; set; }
         Action<bool> OnCancelPlayCard { get; set; }
         VfxBase CreateStopShowSelectVfx(BattleCardBase actCard, bool isAct, bool stopChoiceSelectUiImmediately = true, bool isTransformskill = false, bool isNewReplayMoveTurn = false);
-        void ClearSelectSkillActCard();
         VfxBase StartShowSelect(BattleCardBase actCard, SkillBase skill, IEnumerable<BattleCardBase> selectableCards, bool isEvol = false);
         void CancelPlayCard(BattleCardBase actCard, bool isPlay = false, bool isNewReplayMoveTurn = false);
         VfxBase StartShowChoice(BattleCardBase actCard, SkillBase choiceSkill, List<BattleCardBase> choiceCards, bool isEvol, BattleCardBase accelerateCard, bool isChoiceBrave);
         void StartShowFusionUI(BattleCardBase actCard, IEnumerable<BattleCardBase> selectableCards, int maxSelectCount, EventDelegate onClickDecision);
         VfxBase RemoveFusionSelectedCardFromHand(List<BattleCardBase> selectedCards);
         void StopFusionUI();
-        void Setup(GameObject statusPanel, GameObject uiContainer, GameObject btlContainer, GameObject battle3DContainer);
-        VfxBase RecoveryMulligan();
-        VfxBase PrepareCardsForAttackSequenceVfx(IBattleCardView attackInitiator, IBattleCardView attackTarget);
         Action OnSelect { get; set; }
         void SelectedFusionIngredientCard(int index, bool isActive, int maxSelectCount);
         void UpdateFusionUi(bool isTouchableDecisionButton);
@@ -99,8 +64,6 @@ namespace Wizard.Battle.View
         Transform ChoiceBraveButtonTransform { get; }
         bool IsShowCantChoiceBraveText { get; }
         void ShowChoiceBraveButton(bool isNewReplay);
-        void UpdateChoiceBraveActivatingEffect(bool isActivating);
-        void HideChoiceBraveButton();
         void UpdateChoiceBraveButtonPulsateEffectAndSprite();
         void HideChoiceBraveButtonPulsateEffect();
         VfxBase SetBp(int num);

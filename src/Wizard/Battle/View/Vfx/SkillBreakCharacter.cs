@@ -5,6 +5,5 @@ namespace Wizard.Battle.View.Vfx
     /// </summary>
     public static class SkillBreakCharacter
     {
-        public const string LINE_BREAK = "\n";
     }
 }

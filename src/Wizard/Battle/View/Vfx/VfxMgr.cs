@@ -15,7 +15,6 @@ namespace Wizard.Battle.View.Vfx
         private readonly List<IEffectVfx> _effectVfxList = new List<IEffectVfx>();
         private VfxBase _currentVfx;
         private float _currentVfxTime;
-        private bool _isDataRecovery;
 
         public virtual bool IsEnd
         {
@@ -40,11 +39,6 @@ namespace Wizard.Battle.View.Vfx
             if (vfx == null || !vfx.IsVfxNonEmpty())
                 return;
             _sequentialQueue.Enqueue(vfx);
-        }
-
-        public void Register(VfxBase vfx)
-        {
-            RegisterSequentialVfx(vfx);
         }
 
         /// <summary>
@@ -114,16 +108,6 @@ namespace Wizard.Battle.View.Vfx
         }
 
         /// <summary>
-        /// Runs frames until every queued effect has ended (or the frame limit is reached); used
-        /// where the rules go on without a screen.
-        /// </summary>
-        public void PlayToEnd(float dt = 1f / 30f, int maxFrames = 100000)
-        {
-            for (int i = 0; i < maxFrames && !IsEnd; i++)
-                Update(dt);
-        }
-
-        /// <summary>
         /// Drops every queued and running effect.
         /// </summary>
         public virtual void Cancel()
@@ -168,21 +152,6 @@ namespace Wizard.Battle.View.Vfx
             var effect = vfx as IEffectVfx;
             if (effect != null && effectVfxList != null && !effectVfxList.Contains(effect))
                 effectVfxList.Add(effect);
-        }
-
-        public void StartDataRecovery()
-        {
-            _isDataRecovery = true;
-        }
-
-        public void EndDataRecovery()
-        {
-            _isDataRecovery = false;
-        }
-
-        public bool IsDataRecovery
-        {
-            get { return _isDataRecovery; }
         }
     }
 }

@@ -27,10 +27,5 @@ namespace Wizard.Scripts.Network.Data.TableData.Arena.TwoPick
 			cardId1 = data.GetValueOrDefault("card_id_1", 0);
 			cardId2 = data.GetValueOrDefault("card_id_2", 0);
 		}
-
-		public int[] CardIds
-		{
-			get { return new int[] { cardId1, cardId2 }; }
-		}
 	}
 }

@@ -38,13 +38,5 @@ namespace Wizard.Scripts.Network.Data.TableData.Arena.TwoPick
 			selectedCharacterId = data.GetValueOrDefault("selected_chara_id", 0);
 			SelectedChaosId = data.GetValueOrDefault("selected_chaos_id", 0);
 		}
-
-		/// <summary>
-		/// Whether classId is among the offered ones.
-		/// </summary>
-		public bool IsCandidate(int classId)
-		{
-			return classId != 0 && (classId == classId1 || classId == classId2 || classId == classId3 || classId == classId4);
-		}
 	}
 }
