@@ -33,15 +33,32 @@ public class AchievementWindowBase : MonoBehaviour
 
     public AchievementType Type { get; private set; }
 
-    /// <summary>A mission of the player (battle result, beginner missions).</summary>
+    /// <summary>
+    /// A mission of the player (mission screen, battle result, beginner missions) with its reward;
+    /// an achieved one not yet received can be received with the plate's button.
+    /// </summary>
     public void SetMission(UserMission mission, ResourceHandler resourceHandler, bool isReceived, bool isShowSeparator, bool isShowPeriod = false)
     {
         SetTitle(mission.achieved_message);
         SetProgress(0, 0, false);
         SetActive(_labelMissionPeriod != null ? _labelMissionPeriod.gameObject : null, isShowPeriod);
-        SetState(isReceived ? AchievementType.Received : AchievementType.Running);
+        AchievementType state = isReceived || mission.is_received ? AchievementType.Received : (mission.is_achieved ? AchievementType.Clear : AchievementType.Running);
+        SetState(state);
         SetActive(_separatorLine, isShowSeparator);
-        SetRewardVisible(false);
+        if (mission.reward_type == UserGoods.Type.None)
+        {
+            SetRewardVisible(false);
+        }
+        else
+        {
+            SetReward(mission.reward_type, mission.reward_detail_id, mission.reward_number, resourceHandler);
+        }
+        if (_receiveButton != null)
+        {
+            _receiveButton.gameObject.SetActive(state == AchievementType.Clear);
+            _receiveButton.onClick.Clear();
+            _receiveButton.onClick.Add(new EventDelegate(() => ReceiveMissionReward(mission)));
+        }
     }
 
     /// <summary>A lottery mission: the count done of the count needed, and its reward.</summary>
@@ -166,6 +183,22 @@ public class AchievementWindowBase : MonoBehaviour
             {
                 onReceived();
             }
+        }));
+    }
+
+    /// <summary>
+    /// Receives an achieved mission's reward (it goes to the present box); the plate then shows
+    /// it received.
+    /// </summary>
+    private void ReceiveMissionReward(UserMission mission)
+    {
+        _receiveButton.gameObject.SetActive(false);
+        var task = new AchievementReceiveRewardTask();
+        task.SetParameter(mission.achievement_type, mission.level);
+        StartCoroutine(Cute.Toolbox.NetworkManager.Connect(task, (Cute.NetworkTask.ResultCode code) =>
+        {
+            mission.is_received = true;
+            SetState(AchievementType.Received);
         }));
     }
 

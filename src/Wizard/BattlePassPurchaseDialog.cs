@@ -6,7 +6,7 @@ namespace Wizard
 {
 	/// <summary>
 	/// プレミアムパスの購入ダイアログ: 購入情報を取得し、商品 (販売期間内の最初のもの、なければ開かない) の名前・説明・価格を見せ、
-	/// 購入したら受け取った報酬を出して onUpdate でバトルパス画面を更新する。
+	/// クリスタルが足りなければ不足ダイアログを出し、購入したら受け取った報酬を出して onUpdate でバトルパス画面を更新する。
 	/// </summary>
 	public static class BattlePassPurchaseDialog
 	{
@@ -34,6 +34,12 @@ namespace Wizard
 			dialog.SetButtonLayout(DialogBase.ButtonLayout.BlueBtn_CancelBtn);
 			dialog.onPushButton1 = () =>
 			{
+				// The pass is paid in crystals: without enough the shortage popup shows instead.
+				if (PlayerStaticData.UserCrystalCount < product.PriceInCrystal)
+				{
+					ShopCommonUtility.CreateCrystalShortagePopup();
+					return;
+				}
 				Buy(product, onUpdate);
 			};
 		}

@@ -34,6 +34,7 @@ namespace Wizard
             foreach (KeyValuePair<int, CardBasePrm> card in CardBasePrm.LoadMaster())
             {
                 _cards[card.Key] = card.Value;
+                UserGoods.RegisterName(UserGoods.Type.Card, card.Key, card.Value.CardName);
             }
             // Each class's leader card, id 0 being the neutral one.
             if (!_cards.ContainsKey(0))

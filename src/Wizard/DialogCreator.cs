@@ -51,7 +51,7 @@ namespace Wizard
 		/// </summary>
 		public static void ShowCpAppliedDialog(LotteryApplyData lotteryData, Action onClose)
 		{
-			if (lotteryData == null)
+			if (lotteryData == null || !lotteryData.IsEnable)
 			{
 				onClose.Call();
 				return;

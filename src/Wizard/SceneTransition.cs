@@ -33,6 +33,7 @@ namespace Wizard
 			{ "friend", UIManager.ViewScene.Friend },
 			{ "battle_pass", UIManager.ViewScene.BattlePass },
 			{ "lottery", UIManager.ViewScene.LotteryPage },
+			{ "card_vote", UIManager.ViewScene.NeutralPopularityVote },
 		};
 
 		public class TransitionData

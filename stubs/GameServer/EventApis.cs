@@ -1,4 +1,4 @@
-// Stand-in for the game's server, events part: one bingo sheet, one lottery campaign, one battle pass season and one leader popularity vote, each kept per user from the requests seen (bingo tickets and opened squares, lottery rewards received, battle pass points, the cards voted for).
+// Stand-in for the game's server, events part: one bingo sheet, one lottery campaign, one battle pass season (its premium pass sold for crystals), one leader and one neutral card popularity vote, each kept per user from the requests seen (bingo tickets and opened squares, lottery rewards received, battle pass points, the cards voted for).
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -43,6 +43,10 @@ namespace GameServer
 			handlers["battle_pass/info"] = BattlePassInfo;
 			handlers["leader_skin_vote/info"] = LeaderVoteInfo;
 			handlers["leader_skin_vote/vote"] = LeaderVote;
+			handlers["battle_pass/item_list"] = BattlePassItems;
+			handlers["battle_pass/buy"] = BattlePassBuy;
+			handlers["card_vote/info"] = CardVoteInfo;
+			handlers["card_vote/vote"] = CardVote;
 		}
 
 		/// <summary>The squares of every line of the sheet (rows, columns, the two diagonals), squares numbered from 1.</summary>
@@ -189,6 +193,80 @@ namespace GameServer
 				["gauge_info"] = new JsonObject { ["current_point"] = Math.Min(u.BattlePassPoint, BATTLE_PASS_MAX_LEVEL * BATTLE_PASS_LEVEL_POINT), ["current_level"] = level },
 				["premium_appeal_level"] = new JsonArray(),
 			};
+		}
+
+		public const int BATTLE_PASS_PRODUCT_ID = 1;
+		public const int BATTLE_PASS_PRICE_CRYSTAL = 980;
+
+		/// <summary>The premium pass on sale this season, for crystals, until the season ends.</summary>
+		private JsonObject BattlePassItems(Call c)
+		{
+			return new JsonObject
+			{
+				["premium_pass_description"] = "The premium pass adds a reward to every level.",
+				["products"] = new JsonArray(new JsonObject
+				{
+					["id"] = BATTLE_PASS_PRODUCT_ID, ["season_id"] = BATTLE_PASS_SEASON_ID, ["name"] = "Premium pass", ["price_crystal"] = BATTLE_PASS_PRICE_CRYSTAL,
+					["description"] = "", ["sales_period_info"] = new JsonObject { ["end_time"] = Time(DateTime.UtcNow.AddDays(30)) },
+				}),
+			};
+		}
+
+		/// <summary>battle_pass/buy {season_id, id}: the premium pass, paid in crystals the user holds.</summary>
+		private JsonObject BattlePassBuy(Call c)
+		{
+			if (Int(c.Body, "season_id") != BATTLE_PASS_SEASON_ID || Int(c.Body, "id") != BATTLE_PASS_PRODUCT_ID || c.User.BattlePassPremium)
+			{
+				c.ResultCode = RESULT_BAD_REQUEST;
+				return null;
+			}
+			c.Body["sales_type"] = SALES_CRYSTAL;
+			if (!Pay(c, null, BATTLE_PASS_PRICE_CRYSTAL))
+			{
+				return null;
+			}
+			c.User.BattlePassPremium = true;
+			return new JsonObject { ["achieved_info"] = new JsonObject(), ["reward_list"] = Holdings(c.User, new (int, long)[0]) };
+		}
+
+		public const int CARD_VOTE_CAMPAIGN_ID = 1;
+		public const int CARD_VOTE_CANDIDATES = 6;
+		//! The points of each place of a vote: as many places as cards voted for.
+		public static readonly int[] CARD_VOTE_POINTS = { 3, 2, 1 };
+
+		public partial class User
+		{
+			public List<int> CardVotes = new List<int>();
+		}
+
+		private static IEnumerable<int> CardVoteCandidates()
+		{
+			return CardPool.Where(p => p.Clan == 0).Take(CARD_VOTE_CANDIDATES).Select(p => p.Id);
+		}
+
+		private JsonObject CardVoteInfo(Call c)
+		{
+			DateTime now = DateTime.UtcNow;
+			return new JsonObject
+			{
+				["campaign_id"] = CARD_VOTE_CAMPAIGN_ID, ["begin_time"] = Time(now.AddDays(-1)), ["end_time"] = Time(now.AddDays(7)), ["announce_id"] = -1,
+				["vote_pt_list"] = new JsonArray(CARD_VOTE_POINTS.Select(p => (JsonNode)p).ToArray()),
+				["candidate_card_list"] = new JsonArray(CardVoteCandidates().Select(id => (JsonNode)new JsonObject { ["card_id"] = id, ["name"] = ShippedTable(CARD_MASTER_PATH).First(cols => cols[0] == id.ToString())[1], ["voice_id"] = "" }).ToArray()),
+				["voted_card_list"] = new JsonArray(c.User.CardVotes.Select(id => (JsonNode)new JsonObject { ["card_id"] = id }).ToArray()),
+			};
+		}
+
+		/// <summary>card_vote/vote {card_vote_list: [{rank, card_id}]}: one different candidate for each place, once.</summary>
+		private JsonObject CardVote(Call c)
+		{
+			int[] votes = (c.Body["card_vote_list"] as JsonArray ?? new JsonArray()).OrderBy(v => Int((JsonObject)v, "rank")).Select(v => Int((JsonObject)v, "card_id")).ToArray();
+			if (c.User.CardVotes.Count > 0 || votes.Length != CARD_VOTE_POINTS.Length || votes.Distinct().Count() != votes.Length || !votes.All(CardVoteCandidates().Contains))
+			{
+				c.ResultCode = RESULT_BAD_REQUEST;
+				return null;
+			}
+			c.User.CardVotes.AddRange(votes);
+			return new JsonObject { ["mission_result"] = new JsonObject(), ["reward_list"] = new JsonArray() };
 		}
 
 		/// <summary>The vote's candidates: the first cards of each class in the card pool.</summary>

@@ -134,9 +134,13 @@ namespace GameServer
 			return new JsonObject { ["begin_time"] = Time(begin), ["end_time"] = Time(begin.AddMonths(1)) };
 		}
 
+		//! The zone the server writes its date texts in (the program reads them as UTC+9).
+		public static readonly TimeSpan SERVER_UTC_OFFSET = TimeSpan.FromHours(9);
+
+		/// <summary>A time (UTC, or local) as the server's date text, in the server's zone.</summary>
 		private static string Time(DateTime t)
 		{
-			return t.ToString(TIME_FORMAT, System.Globalization.CultureInfo.InvariantCulture);
+			return (t.Kind == DateTimeKind.Local ? t.ToUniversalTime() : t).Add(SERVER_UTC_OFFSET).ToString(TIME_FORMAT, System.Globalization.CultureInfo.InvariantCulture);
 		}
 
 		private static int Have(User u, int type, long id = 0)
@@ -350,7 +354,7 @@ namespace GameServer
 				["quest"] = new JsonObject { ["is_open"] = false, ["name"] = "", ["is_display_badge"] = false, ["end_time"] = "" },
 				["is_hidden_boss_appeared"] = false,
 				// The banners: the decks of the Card page, then the bingo and the lottery campaign of the events (EventApis).
-				["banner"] = new JsonArray { new JsonObject { ["image_name"] = "banner_deck", ["click"] = "mypage_deck", ["status"] = "" }, new JsonObject { ["image_name"] = "banner_bingo", ["click"] = "bingo", ["status"] = "" }, new JsonObject { ["image_name"] = "banner_lottery", ["click"] = "lottery", ["status"] = LOTTERY_CAMPAIGN_ID.ToString() } },
+				["banner"] = new JsonArray { new JsonObject { ["image_name"] = "banner_deck", ["click"] = "mypage_deck", ["status"] = "" }, new JsonObject { ["image_name"] = "banner_bingo", ["click"] = "bingo", ["status"] = "" }, new JsonObject { ["image_name"] = "banner_lottery", ["click"] = "lottery", ["status"] = LOTTERY_CAMPAIGN_ID.ToString() }, new JsonObject { ["image_name"] = "banner_card_vote", ["click"] = "card_vote", ["status"] = "" } },
 				["sub_banner_list"] = new JsonArray(),
 				["is_available_colosseum_free_entry"] = false,
 				["master_point_ranking_period"] = MasterPeriod(),

@@ -55,6 +55,7 @@ namespace GameServer
 			public string Sid = "";
 			public int TutorialStep;
 			public int MissionReceiveType;
+			public HashSet<int> MissionsReceived = new HashSet<int>();
 			public DateTime SignUpTime = DateTime.UtcNow;
 			public Dictionary<int, JsonObject> Decks = new Dictionary<int, JsonObject>();
 			public Dictionary<(int, long), int> Goods = new Dictionary<(int, long), int>();
@@ -78,9 +79,9 @@ namespace GameServer
 		/// </summary>
 		public static readonly HashSet<string> NotHeld = new HashSet<string>
 		{
-			"bingo", "lottery", "vote", "card_vote", "leader_skin_vote", "battle_pass", "quest", "bossrush",
+			"bingo", "lottery", "vote", "leader_skin_vote", "battle_pass", "quest", "bossrush",
 			"arena_colosseum", "arena_competition", "arena_sealed", "guild", "red_ether_campaign", "spot_card_exchange",
-			"treasure", "upgrade_treasure_box_campaign", "free_card_pack_box_campaign", "build_deck", "crossover",
+			"treasure", "upgrade_treasure_box_campaign", "free_card_pack_box_campaign", "crossover",
 		};
 
 		private readonly object gate = new object();
@@ -122,12 +123,11 @@ namespace GameServer
 				{ "card/create", c => ChangeCards(c, 1) },
 				{ "card/destruct", c => ChangeCards(c, -1) },
 				{ "card/protect", CardProtect },
-				{ "sleeve/buy", SleeveBuy },
 				{ "mission/info", MissionInfo },
 				{ "arena_sealed/entry", c => new JsonObject { ["reward_list"] = new JsonArray() } },
 				{ "mission/change_receive_setting", MissionChangeReceiveSetting },
 				{ "mission/retire", MissionInfo },
-				{ "achievement/receive_reward", c => { JsonObject d = MissionInfo(c); d["reward_list"] = new JsonArray(); return d; } },
+				{ "achievement/receive_reward", MissionReceive },
 				{ "beginner_mission/info", BeginnerMissionInfo },
 				{ "beginner_mission/send_apply", c => FriendSendApply(c) },
 			};
@@ -556,27 +556,38 @@ namespace GameServer
 			return new JsonObject { ["card_id"] = cardId, ["is_protected"] = c.User.Favorites.Contains(cardId) };
 		}
 
-		// ---- shop ----
-
-		private JsonObject SleeveBuy(Call c)
-		{
-			long sleeveId = Int(c.Body, "product_id");
-			if (Have(c.User, GOODS_SLEEVE, sleeveId) == 0)
-			{
-				Acquire(c.User, GOODS_SLEEVE, sleeveId, 1, "Sleeve");
-			}
-			return new JsonObject { ["reward_list"] = new JsonArray(Goods(GOODS_SLEEVE, sleeveId, 1)) };
-		}
-
 		// ---- missions ----
+
+		//! Every player has the same missions (achievement type = mission id, level 1): the first, logging in, is achieved at once; each gives MISSION_REWARD_RUPY.
+		public static readonly string[] MISSIONS = { "Log in", "Win 1 battle", "Play 10 followers" };
+		public const int MISSION_REWARD_RUPY = 100;
 
 		private JsonObject MissionInfo(Call c)
 		{
-			// Every player has the same two daily missions.
-			JsonArray missions = new JsonArray(
-				new JsonObject { ["mission_id"] = 1, ["achieved_message"] = "Win 1 battle" },
-				new JsonObject { ["mission_id"] = 2, ["achieved_message"] = "Play 10 followers" });
+			JsonArray missions = new JsonArray(MISSIONS.Select((text, i) => (JsonNode)new JsonObject
+			{
+				["mission_id"] = i + 1, ["achieved_message"] = text, ["achievement_type"] = i + 1, ["level"] = 1, ["is_achieved"] = i == 0,
+				["is_received"] = c.User.MissionsReceived.Contains(i + 1), ["reward_type"] = GOODS_RUPY, ["reward_detail_id"] = 0, ["reward_number"] = MISSION_REWARD_RUPY,
+			}).ToArray());
 			return new JsonObject { ["mission_receive_type"] = c.User.MissionReceiveType, ["user_mission_list"] = missions };
+		}
+
+		/// <summary>
+		/// achievement/receive_reward {achievement_type, level}: an achieved mission's reward goes to
+		/// the present box (the goods held don't change until it is received there).
+		/// </summary>
+		private JsonObject MissionReceive(Call c)
+		{
+			int id = Int(c.Body, "achievement_type");
+			if (id != 1 || Int(c.Body, "level") != 1 || !c.User.MissionsReceived.Add(id))
+			{
+				c.ResultCode = RESULT_BAD_REQUEST;
+				return null;
+			}
+			GivePresent(c.User, GOODS_RUPY, 0, MISSION_REWARD_RUPY, "Mission: " + MISSIONS[id - 1]);
+			JsonObject data = MissionInfo(c);
+			data["reward_list"] = new JsonArray();
+			return data;
 		}
 
 		/// <summary>

@@ -1,4 +1,4 @@
-// Stand-in for the game's server, shop part: the card pack list and pack opening, drawing from the card ids of the card master that the client ships (src/Resources/Master), paid in rupies, crystals or tickets that the user holds; the lists of sleeves and items on sale are empty; the PC store lists crystal products whose orders stay unpaid (no store takes a payment), so crystal purchases end unpaid.
+// Stand-in for the game's server, shop part: the card pack list and pack opening, drawing from the card ids of the card master that the client ships (src/Resources/Master), paid in rupies, crystals or tickets that the user holds; the list of items on sale is empty (sleeves, build decks and skins: SupplyApis); the PC store lists crystal products whose orders stay unpaid (no store takes a payment), so crystal purchases end unpaid.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -42,8 +42,8 @@ namespace GameServer
 			handlers["pack/get_leader_skin_owned_status"] = c => new JsonObject(Enumerable.Range(1, CLASS_COUNT).Select(i => new KeyValuePair<string, JsonNode>(i.ToString(), new JsonObject())));
 			handlers["sleeve/sleeve_list"] = c => new JsonArray(OwnedIds(c.User, GOODS_SLEEVE).Select(id => (JsonNode)new JsonObject { ["sleeve_id"] = id }).ToArray());
 			handlers["leader_skin/ids"] = c => new JsonObject { ["user_leader_skin_ids"] = new JsonArray(Enumerable.Range(1, CLASS_COUNT).Select(i => (long)i).Union(OwnedIds(c.User, GOODS_SKIN)).Select(id => (JsonNode)id).ToArray()) };
-			// Nothing is on sale for crystals or items here: the lists are empty and billing unpaid.
-			handlers["sleeve/info"] = c => new JsonObject { ["sleeve_list"] = new JsonArray() };
+			RegisterSupply();
+			// No items are on sale here: the list is empty.
 			handlers["item_purchase/info"] = c => new JsonObject { ["item_purchase_list"] = new JsonArray() };
 			handlers["payment/item_list"] = c => new JsonArray();
 			foreach (string api in new[] { "payment/start", "payment/finish" })

@@ -556,11 +556,15 @@ public class UIWrapContent : MonoBehaviour
 
     protected virtual void Start()
     {
+        mStarting = true;
         SortBasedOnScrollMovement();
+        mStarting = false;
         WrapContent();
         if (mScroll != null) mScroll.GetComponent<UIPanel>().onClipMove = OnMove;
         mFirstTime = false;
     }
+
+    bool mStarting;
 
     protected virtual void OnMove(UIPanel panel) { WrapContent(); }
 
@@ -569,6 +573,12 @@ public class UIWrapContent : MonoBehaviour
     public virtual void SortBasedOnScrollMovement()
     {
         if (!CacheScrollView()) return;
+        // A wrap content of a blank prefab placeholder answers for the item copies its prefab held
+        // (the program only fills them, through onInitializeItem): asked by the program to lay out
+        // its items while it holds none, it holds as many as a blank holder's places, named by place.
+        if (!mStarting && gameObject.m_blank && mTrans.childCount == 0)
+            for (int i = 0; i < GameObject.BlankArrayLength; ++i)
+                new GameObject(i.ToString()) { m_blank = true, layer = gameObject.layer }.transform.SetParent(mTrans, false);
         mChildren.Clear();
         for (int i = 0; i < mTrans.childCount; ++i)
         {

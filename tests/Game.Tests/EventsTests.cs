@@ -101,6 +101,29 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void AchievedMissionReceivedFromItsPlate_ItsRewardWaitsInThePresentBox()
+		{
+			UIManager ui = UIManager.GetInstance();
+			MissionInfoTask missions = GameMgr.GetIns().GetMissionInfoTask();
+			missions.SetParameter();
+			bool opened = false;
+			Toolbox.NetworkManager.StartCoroutine(Toolbox.NetworkManager.Connect(missions, r =>
+				ui.ChangeViewScene(UIManager.ViewScene.Mission, new UIManager.ChangeViewSceneParam { OnFinishChangeView = () => opened = true })));
+			Step(() => opened);
+			AchievementWindowBase achieved = ((MissionUI)ui.GetUiBaseOfCurrentScene()).Items[0];
+			Click(achieved, "_receiveButton");
+			Step(() => achieved.Type == AchievementWindowBase.AchievementType.Received);
+
+			MailTopTask top = GameMgr.GetIns().GetMailTopTask();
+			top.SetParameter(false);
+			opened = false;
+			Toolbox.NetworkManager.StartCoroutine(Toolbox.NetworkManager.Connect(top, r =>
+				ui.ChangeViewScene(UIManager.ViewScene.Mail, new UIManager.ChangeViewSceneParam { OnFinishChangeView = () => opened = true })));
+			Step(() => opened);
+			Assert.Contains(((MailUI)ui.GetUiBaseOfCurrentScene()).Items, i => i.MessageText == "Mission: " + GameServer.Server.MISSIONS[0]);
+		}
+
+		[Fact]
 		public void ChosenDegree_IsSavedAndComesBackWithTheNextLoad()
 		{
 			DegreeUpdateTask task = new DegreeUpdateTask();
@@ -109,7 +132,6 @@ namespace Game.Tests
 			PlayerStaticData.UserDegreeID = 0;
 			Send(new LoadTask());
 			Assert.Equal(1, PlayerStaticData.UserDegreeID);
-			Assert.Equal(1, Me.DegreeId);
 		}
 
 		[Fact]

@@ -231,8 +231,8 @@ namespace Game.Tests
                 ui.ChangeViewScene(UIManager.ViewScene.Mission, new UIManager.ChangeViewSceneParam { OnFinishChangeView = () => opened = true })));
             RunFramesUntil(() => opened);
             var missions = (MissionUI)ui.GetUiBaseOfCurrentScene();
-            Assert.Equal(new[] { "Win 1 battle", "Play 10 followers" }, missions.Items.Select(m => m.GetComponentsInChildren<UILabel>(true)[0].text).ToArray());
-            Assert.All(missions.Items, m => Assert.Equal(AchievementWindowBase.AchievementType.Running, m.Type));
+            Assert.Equal(GameServer.Server.MISSIONS, missions.Items.Select(m => m.GetComponentsInChildren<UILabel>(true)[0].text).ToArray());
+            Assert.Equal(new[] { AchievementWindowBase.AchievementType.Clear, AchievementWindowBase.AchievementType.Running, AchievementWindowBase.AchievementType.Running }, missions.Items.Select(m => m.Type));
 
             // The other-menu's settings button opens the options dialog over the screen.
             DialogBase settings = Wizard.Dialog.Setting.SettingBase.CreateDialog(Wizard.Dialog.Setting.SettingBase.Type.NORMAL);

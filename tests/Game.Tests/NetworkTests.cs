@@ -90,9 +90,9 @@ namespace Game.Tests
 
             // Shop: a bought sleeve is held.
             SleeveBuyTask sleeve = new SleeveBuyTask();
-            sleeve.SetParameter(1, 5001, ShopCommonUtility.SalesType.rupy);
+            sleeve.SetParameter(GameServer.Server.SUPPLY_SERIES_ID, 1, ShopCommonUtility.SalesType.rupy);
             Assert.Equal(1, Send(sleeve));
-            Assert.Equal(1, PlayerStaticData.GetHaveUserGoods(UserGoods.Type.Sleeve, 5001));
+            Assert.Equal(1, PlayerStaticData.GetHaveUserGoods(UserGoods.Type.Sleeve, GameServer.Server.SLEEVE_IDS[0]));
 
             // Missions: the receive setting comes back in the mission info.
             MissionChangeReceiveSettingTask mission = new MissionChangeReceiveSettingTask();

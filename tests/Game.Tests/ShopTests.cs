@@ -118,60 +118,32 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void CrystalPurchase_StartsAnOrderThatStaysUnpaid()
+        public void BingoDrawAndLotteryReward_ComeBackInTheNextInfoAndTheGoodsHeld()
         {
-            PaymentPC payment = PaymentPC.GetInstance();
-            bool listed = false;
-            bool consumed = false;
-            payment.initialize();
-            payment.ProductListSucceeded += () => listed = true;
-            RunFramesUntil(() => listed);
-            string productId = payment.ProductIdList[0];
-
-            payment.ConsumePurchaseSucceeded += () => consumed = true;
-            payment.purchaceStart(productId);
-            RunFramesUntil(() => User.CrystalOrders.Count == 1);
-            // The store's answer is a refusal: the order is not finished and no crystal is given.
-            Steamworks.SteamAPI.Post(new Steamworks.MicroTxnAuthorizationResponse_t { m_ulOrderID = ulong.Parse(User.CrystalOrders[0].OrderId), m_bAuthorized = 0 });
-            PlayerLoopRunner.RunFrames(30);
-
-            Assert.DoesNotContain("payment_pc/finish", _server.Log);
-            Assert.False(consumed);
-            Assert.Equal(productId, User.CrystalOrders[0].ProductId);
-            Assert.False(User.CrystalOrders[0].Paid);
-            Assert.False(User.Goods.ContainsKey((GameServer.Server.GOODS_CRYSTAL, 0)));
-        }
-
-        [Fact]
-        public void BingoDrawAndLotteryReward_RunThroughTheirTasks()
-        {
-            User.BingoTickets = 3;
             BingoInfoTask info = new BingoInfoTask();
             info.SetParameter(false);
             Assert.Equal(1, Send(info));
-            Assert.Equal(3, info.Result.BingoTicketNum);
-            Assert.Equal(25, info.Result.SquareDataList.Count);
             Assert.DoesNotContain(info.Result.SquareDataList, s => s.IsOpen);
-
             BingoDrawTask draw = new BingoDrawTask();
             draw.SetParameter(2, Certification.ViewerId);
             Assert.Equal(1, Send(draw));
-            Assert.Equal(2, draw.Result.HitSquareIdList.Distinct().Count());
-            Assert.Equal(1, User.BingoTickets);
-            Assert.Equal(draw.Result.HitSquareIdList.OrderBy(id => id), User.BingoOpened);
+            BingoInfoTask after = new BingoInfoTask();
+            after.SetParameter(false);
+            Assert.Equal(1, Send(after));
+            Assert.Equal(info.Result.BingoTicketNum - 2, after.Result.BingoTicketNum);
+            Assert.Equal(draw.Result.HitSquareIdList.Distinct().OrderBy(id => id), after.Result.SquareDataList.Where(s => s.IsOpen).Select(s => s.SquareId));
 
             LotteryInfoTask lottery = new LotteryInfoTask();
             lottery.SetParameter(GameServer.Server.LOTTERY_CAMPAIGN_ID);
             Assert.Equal(1, Send(lottery));
             LotteryRewardData entry = lottery.Result.LotteryRewardList[0];
             Assert.Equal(LotteryRewardData.eLotteryRewardState.NotReceived, entry.state);
-
             LotteryReceiveTask receive = new LotteryReceiveTask();
             receive.SetParameter(entry.MissionId);
             Assert.Equal(1, Send(receive));
             Assert.Equal(LotteryRewardData.eLotteryRewardState.Received, receive.Result.state);
             receive.Result.UpdateHaveUserGoodsByNormalRwardList();
-            Assert.Equal(User.Goods[(GameServer.Server.GOODS_RUPY, 0)], PlayerStaticData.GetHaveUserGoods(UserGoods.Type.Rupy, 0));
+            Assert.Equal(GameServer.Server.START_RUPY + entry.NormalGotRewardList.Sum(r => r.RewardGotNum), PlayerStaticData.GetHaveUserGoods(UserGoods.Type.Rupy, 0));
         }
         [Fact]
         public void BattlePassScreen_OpensFromUIManagerWithTheUsersSeason()
@@ -319,8 +291,16 @@ namespace Game.Tests
             PlayerLoopRunner.RunFrames(60);
             ui.NowOpenDialog.transform.Find("button1").gameObject.SendMessage("OnClick");
             Step(() => GameObject.Find("_cardRoot/Card" + (GameServer.Server.CARDS_PER_PACK - 1)) != null, "opened pack");
+            // Each card opened shows its name from the card master.
+            PlayerLoopRunner.RunFrames(300);
+            for (int i = 0; i < GameServer.Server.CARDS_PER_PACK; i++)
+            {
+                Assert.Equal(CardMaster.GetInstance().GetCardParameterFromId(Data.PackOpen.data.pack_list[i].card_id).CardName, GameObject.Find("_cardRoot/Card" + i).GetComponent<CardListTemplate>()._nameLabel.text);
+            }
             Click("_cardPackManager/_finishButton");
             Step(() => !((GachaUI)ui.GetUiBaseOfCurrentScene()).IsDuringPackOpen && GameObject.Find("_cardPackTopPanel") != null, "packs again");
+            // No campaign was applied: no notice waits to be closed.
+            Assert.Null(ui.NowOpenDialog);
 
             var drawn = Data.PackOpen.data.pack_list.Select(c => c.card_id).ToList();
             Assert.Equal(GameServer.Server.CARDS_PER_PACK, drawn.Count);
