@@ -66,6 +66,20 @@ namespace Wizard
 		}
 
 		/// <summary>
+		/// Master data registers the display name of one goods id here.
+		/// </summary>
+		public static void RegisterName(Type type, long id, string name)
+		{
+			Dictionary<long, string> names;
+			if (!goodsNames.TryGetValue(type, out names))
+			{
+				names = new Dictionary<long, string>();
+				goodsNames[type] = names;
+			}
+			names[id] = name;
+		}
+
+		/// <summary>
 		/// The registered name of the goods; currency has its type's name; an unregistered id is
 		/// named by its type and id.
 		/// </summary>

@@ -9,6 +9,7 @@ namespace Wizard.Scripts.Network.Data.TaskData.SkinPurchase
         public int leader_skin_id;
         public string cv_name = string.Empty;
         public string description = string.Empty;
+        public bool is_purchased;
         public ShopCommonSaleInfo saleInfo;
         public List<ShopCommonRewardInfo> rewardInfoList = new List<ShopCommonRewardInfo>();
     }
@@ -17,6 +18,7 @@ namespace Wizard.Scripts.Network.Data.TaskData.SkinPurchase
     public class SkinSeriesPurchaseInfo
     {
         public int series_id;
+        public bool IsNew;
         public ShopCommonSaleInfo saleInfo;
         public List<SkinProductInfo> productList = new List<SkinProductInfo>();
     }
