@@ -126,6 +126,12 @@ public partial class UIManager : MonoBehaviour
 		{ ViewScene.Title, new[] { "NtDataTranslate" } },
 	};
 
+	/// <summary>
+	/// Screens made anew on each visit, as their state starts from its first one (the story's
+	/// world selection): they are destroyed when left.
+	/// </summary>
+	private static readonly HashSet<ViewScene> ViewScenesMadeEachVisit = new HashSet<ViewScene> { ViewScene.StorySelectionWorld };
+
 	private static UIManager _instance;
 	private const string SCREEN_PREFAB_PATH = "UI/Scene/";
 
@@ -457,7 +463,7 @@ public partial class UIManager : MonoBehaviour
 		if (current != null && before != scene)
 		{
 			current.CloseView();
-			if (param.IsDestroy_CurrentView)
+			if (param.IsDestroy_CurrentView || ViewScenesMadeEachVisit.Contains(before))
 			{
 				DestroyView(before);
 			}

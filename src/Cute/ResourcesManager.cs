@@ -87,8 +87,14 @@ namespace Cute
 			return path;
 		}
 
+		// The scenario's param files lie where the scenario player's handles read them.
 		private static string GetTypeFolder(AssetLoadPathType type)
 		{
+			switch (type)
+			{
+				case AssetLoadPathType.StoryParam: return "Story/Param";
+				case AssetLoadPathType.StoryParamDiff: return "Storylang/ParamDiff";
+			}
 			return type.ToString().ToLowerInvariant();
 		}
 
@@ -162,8 +168,9 @@ namespace Cute
 		}
 
 		/// <summary>
-		/// Loads the group at once, when called; the coroutine it returns calls onFinish and ends,
-		/// so it may be waited on or started like the other loads.
+		/// Loads the group at once, when called; the coroutine it returns calls onFinish on the
+		/// next frame, as an engine load completes, so it may be waited on or started like the
+		/// other loads.
 		/// </summary>
 		public IEnumerator LoadAssetGroupSync(List<string> paths, Action onFinish = null, bool isWarning = true)
 		{
@@ -177,8 +184,8 @@ namespace Cute
 
 		private IEnumerator FinishLoad(Action onFinish)
 		{
+			yield return null;
 			onFinish.Call();
-			yield break;
 		}
 
 		public Coroutine StartCoroutine_LoadAssetGroupSync(List<string> paths, Action onFinish = null, bool isWarning = true)

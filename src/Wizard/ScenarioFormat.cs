@@ -343,9 +343,9 @@ namespace Wizard {
         public enum PREFAB_TYPE {
             背景エフェクト,
             キャラエフェクト,
-            レイアウトエフェクト,
 
-            MAX
+            MAX,
+            レイアウトエフェクト
         }
 
         // Prefab：有効期間

@@ -7,6 +7,8 @@ namespace UnityEngine
     public partial class Component : Object
     {
         internal GameObject m_gameObject;
+        // Its serialized fields were left empty by the fill depth: a copy of it gets them (the prefab held them).
+        internal bool m_fillCut;
 
         public GameObject gameObject { get { return m_gameObject; } }
         public Transform transform { get { return m_gameObject?.m_transform; } }

@@ -133,6 +133,7 @@ namespace UnityEngine
                 s_fillDepth++;
                 try { FillSerializedFields(c); FillSerializedArrays(c); } finally { s_fillDepth--; s_fillRoot = root; }
             }
+            else if (fillFields) c.m_fillCut = true;
             if (c is MonoBehaviour mb) { PlayerLoopRunner.Register(mb); if (m_hierActive) mb.RefreshState(); }
             return c;
         }
@@ -540,6 +541,16 @@ namespace UnityEngine
                 var nc = (Component)kv.Value;
                 foreach (var f in SerializedFields(sc.GetType(), true)) f.SetValue(nc, CopyValue(f.GetValue(sc), map));
                 if (sc is Behaviour sb) ((Behaviour)nc).m_enabled = sb.m_enabled;
+            }
+            // A part the fill depth left empty is made in the copy, a prefab of its own.
+            foreach (var kv in map.ToArray())
+            {
+                if (!(kv.Key is Component sc) || sc is Transform || !sc.m_fillCut) continue;
+                var nc = (Component)kv.Value;
+                var root = s_fillRoot;
+                s_fillRoot = nc.m_gameObject;
+                s_fillDepth++;
+                try { FillSerializedFields(nc); FillSerializedArrays(nc); } finally { s_fillDepth--; s_fillRoot = root; }
             }
         }
 
