@@ -87,13 +87,14 @@ namespace Cute
 			return path;
 		}
 
-		// The scenario's param files lie where the scenario player's handles read them.
+		// The scenario's param and text files lie where the scenario player's handles read them.
 		private static string GetTypeFolder(AssetLoadPathType type)
 		{
 			switch (type)
 			{
 				case AssetLoadPathType.StoryParam: return "Story/Param";
 				case AssetLoadPathType.StoryParamDiff: return "Storylang/ParamDiff";
+				case AssetLoadPathType.StoryText: return "Storylang/Text";
 			}
 			return type.ToString().ToLowerInvariant();
 		}

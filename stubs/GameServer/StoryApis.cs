@@ -87,7 +87,11 @@ namespace GameServer
 		private static int StoryStatusOf(User u, int storyId)
 		{
 			int status;
-			u.StoryStatus.TryGetValue(storyId, out status);
+			// The tutorial's stories (section 0) are cleared for a user whose tutorial is behind it.
+			if (!u.StoryStatus.TryGetValue(storyId, out status) && storyId / 10000 == 0 && u.TutorialStep >= TUTORIAL_DONE_STEP)
+			{
+				status = STORY_CLEARED;
+			}
 			return status;
 		}
 

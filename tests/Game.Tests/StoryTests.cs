@@ -224,11 +224,38 @@ namespace Game.Tests
                 Assert.True(RunFramesUntil(() => LabelText("_messageLabel") == "So this is where the journey starts."));
                 Assert.Equal("Arisa", LabelText("_nameLabel"));
                 Assert.Equal(UIManager.ViewScene.Scenario2, ui.GetCurrentScene());
+                // The character command has made her, once her prefab had loaded.
+                Assert.NotNull(GameObject.Find("_characterManager/c001/pf_arisa"));
+
+                // The log lists the lines read; closed, the scenario goes on.
+                Assert.True(ClickUntil("_logButton", () => LabelText("_plateOriginal001/_messageLogParts/_messageLabel") == "So this is where the journey starts."));
+                Assert.Equal("The wind carried the first cards across the plain.", LabelText("_plateOriginal000/_voicelessNarrationLogParts/_narrationLabel"));
+                Assert.True(ClickUntil("DialogPrefab(Clone)/_closeButton", () => GameObject.Find("_dialogContentPrefab") == null));
 
                 // The last line waits for its reverberation before a click ends the scenario.
                 ReadToTheEnd(ui);
                 Assert.Equal(UIManager.ViewScene.StoryChapterSelectionFlowChart, ui.GetCurrentScene());
                 Assert.True(RunFramesUntil(() => Data.StoryInfo.ChapterDataList.Any(x => x.ChapterId == "1" && x.IsCleared)));
+            });
+        }
+
+        /// <summary>
+        /// Back from the chapters opens the world selection anew on the section list; back again
+        /// shows the one world panel, and back from there goes home.
+        /// </summary>
+        [Fact]
+        public void BackFromTheChapters_GoesToTheSectionsTheWorldsAndHome()
+        {
+            InChapterSelection((ui, info) =>
+            {
+                Assert.True(ClickUntil("StoryChapterSelectionFlowChart/TopBar/BackButton", () => GameObject.Find("section_1") != null));
+                Assert.Equal(UIManager.ViewScene.StorySelectionWorld, ui.GetCurrentScene());
+                // The top bar takes the section list's back on the next frame.
+                PlayerLoopRunner.RunFrames(30);
+                Assert.True(ClickUntil("StorySelectionWorld/TopBar/BackButton", () => GameObject.Find("section_1") == null));
+                Assert.Equal(UIManager.ViewScene.StorySelectionWorld, ui.GetCurrentScene());
+                Assert.Single(UnityEngine.Object.FindObjectsOfType<Transform>(), t => t.name == "world_1");
+                Assert.True(ClickUntil("StorySelectionWorld/TopBar/BackButton", () => ui.GetCurrentScene() == UIManager.ViewScene.MyPage));
             });
         }
 
