@@ -22,7 +22,7 @@ public partial class UIManager
 	public DialogReportToManagement DialogReportToManagement = null;
 	public SettingFirstBattle SettingFirstBattle = null;
 	public SettingBase SettingPrefab = null;
-	public SettingBase OptionSettingPrefab = null;
+	public OptionSettingWindow OptionSettingPrefab = null;
 	[SerializeField]
 	private RankWinnerReward _rankWinnerRewardPrefab = null;
 	[SerializeField]

@@ -142,7 +142,9 @@ namespace GameServer
 
 		private JsonObject PublishPassword(Call c)
 		{
-			c.User.TransitionPassword = Guid.NewGuid().ToString("N").Substring(0, 8);
+			// The password the player chose (the transfer code's), else one the server makes (the reservation's).
+			string sent = Str(c.Body, "password");
+			c.User.TransitionPassword = sent != "" ? sent : Guid.NewGuid().ToString("N").Substring(0, 8);
 			return new JsonObject { ["password"] = c.User.TransitionPassword, ["status"] = 1 };
 		}
 

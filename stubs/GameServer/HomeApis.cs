@@ -159,6 +159,9 @@ namespace GameServer
 			};
 		}
 
+		// The announcements were last updated when the server started: the home shows them once.
+		private readonly DateTime announceUpdateTime = DateTime.UtcNow;
+
 		/// <summary>
 		/// The class level table: the experience each level needs, and the sum up to it.
 		/// </summary>
@@ -337,7 +340,7 @@ namespace GameServer
 				["guild_notification"] = new JsonObject { ["guild_id"] = null, ["guild_room_message_id"] = null, ["is_join_request"] = false, ["is_invited"] = false },
 				["unread_present_count"] = u.Presents.Count(p => p.ReceiveTime == null),
 				["last_announce_id"] = u.ReadAnnounceId,
-				["last_announce_update_time"] = Time(now),
+				["last_announce_update_time"] = Time(announceUpdateTime),
 				["feature_maintenance_list"] = new JsonArray(),
 				["arena_info"] = new JsonObject { ["two_pick"] = ModesApis.TwoPickHome(u) },
 				["is_arena_challenge_period"] = false,

@@ -285,18 +285,10 @@ public class UIToggle : MonoBehaviour
     public void Start()
     {
         if (mStarted) return;
-        if (startsActive)
-        {
-            mIsActive = !startsActive;
-            mStarted = true;
-            Set(startsActive);
-        }
-        else
-        {
-            mIsActive = false;
-            mStarted = true;
-            if (activeSprite != null) activeSprite.alpha = invertSpriteState ? 1f : 0f;
-        }
+        // As NGUI: the start value is set as a change, so onChange fires once when the toggle starts.
+        mIsActive = !startsActive;
+        mStarted = true;
+        Set(startsActive);
     }
 
     // A click flips the toggle (a grouped toggle only turns on).
