@@ -36,6 +36,14 @@ public partial class UIBase_CardManager
 			{
 				continue;
 			}
+			if ((filter.Clans.Count > 0 && !filter.Clans.Contains(param.Clan)) || (filter.Costs.Count > 0 && !filter.Costs.Contains(Math.Min(param.Cost, FilterParameter.COST_MAX))))
+			{
+				continue;
+			}
+			if (!filter.KeyWords.All(keyWord => Contains(param.SkillDescription, keyWord) || Contains(param.EvoSkillDescription, keyWord)))
+			{
+				continue;
+			}
 			FilterParameter.FavoriteBit favorite = favorites.Contains(id) ? FilterParameter.FavoriteBit.ON : FilterParameter.FavoriteBit.OFF;
 			if (!filter.IsFavoriteState(favorite))
 			{

@@ -80,6 +80,13 @@ public partial class UIBase_CardManager : UIBase
 		//! Words the name, tribe or skill text must contain.
 		public string Word = string.Empty;
 		public FavoriteBit Favorite = FavoriteBit.ALL;
+		//! The last cost of the cost filter: it takes that cost and above.
+		public const int COST_MAX = 8;
+		//! The classes, costs and keywords a card must have one of (none: any).
+		public List<CardBasePrm.ClanType> Clans = new List<CardBasePrm.ClanType>();
+		public List<int> Costs = new List<int>();
+		//! Keywords the skill text must all contain.
+		public List<string> KeyWords = new List<string>();
 
 		public bool IsFavoriteState(FavoriteBit bit)
 		{
@@ -90,7 +97,8 @@ public partial class UIBase_CardManager : UIBase
 		{
 			FilterParameter other = obj as FilterParameter;
 			return other != null && Craftable == other.Craftable && Own == other.Own
-				&& (Word ?? string.Empty) == (other.Word ?? string.Empty) && Favorite == other.Favorite;
+				&& (Word ?? string.Empty) == (other.Word ?? string.Empty) && Favorite == other.Favorite
+				&& Clans.SequenceEqual(other.Clans) && Costs.SequenceEqual(other.Costs) && KeyWords.SequenceEqual(other.KeyWords);
 		}
 
 		public override int GetHashCode()

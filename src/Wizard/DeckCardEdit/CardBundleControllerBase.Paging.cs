@@ -64,6 +64,9 @@ namespace Wizard.DeckCardEdit
             {
                 parameter.Word = FilterParameter.Word;
                 parameter.Favorite = FilterParameter.Favorite;
+                parameter.Clans = FilterParameter.Clans;
+                parameter.Costs = FilterParameter.Costs;
+                parameter.KeyWords = FilterParameter.KeyWords;
             }
             parameter.Own = _filter.Own;
             parameter.Craftable = _filter.Craftable;

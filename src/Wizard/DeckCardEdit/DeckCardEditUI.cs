@@ -19,6 +19,13 @@ namespace Wizard.DeckCardEdit
         [SerializeField] private UIButton _saveButton;
         [SerializeField] private SubClassSelectDialog _prefabClassSelectDialog;
         [SerializeField] private Transform _parentPagingObj;
+        //! The deck's cards, one plate a kind with its copies; a click takes a copy out.
+        [SerializeField] private Transform _parentSelectionObj;
+        //! The filter menu of the cards shown, opened by the filter button.
+        [SerializeField] private FilterController _prefabFilter;
+        [SerializeField] private UIButton _btnFilter;
+
+        private FilterController _filter;
 
         private CardBundleController _bundle;
         private string _deckName;
@@ -91,6 +98,12 @@ namespace Wizard.DeckCardEdit
             }
             IFormatBehavior behavior = FormatBehaviorManager.Create(_editDeck.Format, _editConventionDeckList);
             _bundle = new CardBundleController(_editDeck, behavior);
+            _filter = Instantiate(_prefabFilter);
+            _filter.transform.parent = transform;
+            _filter.Initialize(behavior);
+            _filter.InitializeFilterForAllCardList(null);
+            _filter.Hide();
+            _filter.OnValidate += ShowCards;
             DeckName = string.IsNullOrEmpty(_editDeck.GetDeckName()) ? CreateDefaultDeckName() : _editDeck.GetDeckName();
             UpdateCardNum();
             if (_saveButton != null)
@@ -122,6 +135,23 @@ namespace Wizard.DeckCardEdit
             return DeckUtil.CreateDefaultDeckName(new ClassSet((CardBasePrm.ClanType)_editDeck.GetDeckClassID(), (CardBasePrm.ClanType)_editDeck.GetDeckSubClassID()), _bundle.FormatBehavior.UseSubClass, new List<string>(), _editDeck.Format, null);
         }
 
+        //! The filter button: the filter menu over the editor; its choice shows at once.
+        public void OnBtnFilter()
+        {
+            GameMgr.GetIns().GetSoundMgr().PlaySe(Se.TYPE.SYS_COMMON_BUTTON, false);
+            DialogBase dialog = UIManager.GetInstance().CreateDialogClose(false, false);
+            dialog.SetSize(DialogBase.Size.XL);
+            dialog.SetTitleLabel(Data.SystemText.Get("Card_0021"));
+            dialog.SetButtonLayout(DialogBase.ButtonLayout.OkBtn);
+            dialog.SetObj(_filter.gameObject);
+            _filter.Show();
+            dialog.OnClose = () =>
+            {
+                _filter.Hide();
+                _filter.transform.parent = transform;
+            };
+        }
+
         private void ShowCards()
         {
             foreach (Transform old in _parentPagingObj)
@@ -130,14 +160,34 @@ namespace Wizard.DeckCardEdit
             }
             var creator = new CardCreator();
             CardMaster master = CardMaster.GetInstance(_bundle.FormatBehavior.CardMasterId);
-            var held = new UIBase_CardManager.FilterParameter { Own = 1 };
+            var held = _filter.GetFilterParameter(new UIBase_CardManager.FilterParameter { Own = 1 });
             foreach (int id in UIManager.GetInstance().getUIBase_CardManager().SelectAllCardIDInConditionMask(held, _bundle.FormatBehavior, null, true, false))
             {
                 CardBasePrm.ClanType clan = master.GetCardParameterFromId(id).Clan;
                 if (clan == CardBasePrm.ClanType.ALL || (int)clan == _editDeck.GetDeckClassID())
                 {
-                    UIEventListener.Get(creator.Create(id, _parentPagingObj, _bundle.FormatBehavior.CardMasterId)).onClick = g => AddCard(id);
+                    GameObject plate = creator.Create(id, _parentPagingObj, _bundle.FormatBehavior.CardMasterId);
+                    plate.GetComponent<CardListTemplate>().SetNum(_bundle.FormatBehavior.GetPossessionCardNum(id, true));
+                    UIEventListener.Get(plate).onClick = g => AddCard(id);
                 }
+            }
+            ShowDeckCards();
+        }
+
+        //! The deck's kinds in the selection area, each with its copies in the deck.
+        private void ShowDeckCards()
+        {
+            foreach (Transform old in _parentSelectionObj)
+            {
+                Destroy(old.gameObject);
+            }
+            var creator = new CardCreator();
+            foreach (KeyValuePair<int, int> card in _bundle.CloneCardNumDict())
+            {
+                int id = card.Key;
+                GameObject plate = creator.Create(id, _parentSelectionObj, _bundle.FormatBehavior.CardMasterId);
+                plate.GetComponent<CardListTemplate>().SetNum(card.Value);
+                UIEventListener.Get(plate).onClick = g => RemoveCard(id);
             }
         }
 
@@ -145,6 +195,7 @@ namespace Wizard.DeckCardEdit
         {
             int num = _bundle.InsertToSelectionArea(new CardObject(cardId));
             UpdateCardNum();
+            ShowDeckCards();
             return num;
         }
 
@@ -152,6 +203,7 @@ namespace Wizard.DeckCardEdit
         {
             int num = _bundle.RemoveFromSelectionArea(new CardObject(cardId));
             UpdateCardNum();
+            ShowDeckCards();
             return num;
         }
 
