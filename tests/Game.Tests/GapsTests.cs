@@ -87,7 +87,9 @@ namespace Game.Tests
         {
             SoundMgr sound = GameMgr.GetIns().GetSoundMgr();
             RunFramesUntil(() => sound.IsPlayBGM(Bgm.BGM_TYPE.TITLE));
-            Assert.True(Toolbox.AudioManager.IsPlayBgm(0) || Toolbox.AudioManager.IsPlayBgm(1));
+            // A BGM played without a cross fade plays on the first of the two BGM sources.
+            Assert.True(Toolbox.AudioManager.IsPlayBgm(0));
+            Assert.False(Toolbox.AudioManager.IsPlayBgm(1));
         }
 
         [Fact]
@@ -110,7 +112,36 @@ namespace Game.Tests
             password._acceptToggle.SetValue(true);
             setting.transform.Find("button1").gameObject.SendMessage("OnClick");
             RunFramesUntil(() => GameStartCheckTask.IsSetTransitionPassword);
-            Assert.NotNull(_server.GetUser(Certification.ViewerId).TransitionPassword);
+            int owner = Certification.ViewerId;
+
+            // A new device (fresh player data, its own sign-up) takes the account over with the
+            // viewer id and the password, through the title's transfer dialogs.
+            ui.NowOpenDialog.Close();
+            PlayerPrefs.DeleteAll();
+            Certification.InitializeFileds();
+            NetworkManager manager = Toolbox.NetworkManager;
+            manager.Certification();
+            manager.StartCoroutine(manager._certification.Login());
+            RunFramesUntil(() => manager._certification.IsLoginDone && Certification.ViewerId != 0);
+            Assert.NotEqual(owner, Certification.ViewerId);
+            DialogBase transfer = ui.AccountTransferHelper.CreateAccountTransferDialog(AccountBase.DisplayType.TITLE, AccountBase.TransitionOriginalScreen.TITLE, null);
+            transfer.InsideObject.GetComponent<AccountBase>().BtnTransferCode.buttons[0].SendMessage("OnClick");
+            DialogBase input = ui.NowOpenDialog;
+            var idPassword = input.InsideObject.GetComponent<AccountBase>()._idPasswordInput;
+            PlayerLoopRunner.Step();
+            idPassword._idInput.value = owner.ToString();
+            idPassword._passwordInput.value = "Pass1234";
+            input.transform.Find("button1").gameObject.SendMessage("OnClick");
+            // The account found, the take-over confirmed: this device plays the owner's account.
+            for (int i = 0; i < 2; i++)
+            {
+                DialogBase asked = input;
+                RunFramesUntil(() => ui.NowOpenDialog != null && ui.NowOpenDialog != asked && ui.NowOpenDialog.IsOpen());
+                input = ui.NowOpenDialog;
+                input.transform.Find("button1").gameObject.SendMessage("OnClick");
+            }
+            RunFramesUntil(() => Certification.ViewerId == owner);
+            Assert.Equal(PlayerPrefs.GetString("Certification.udid"), _server.GetUser(owner).Udid);
         }
     }
 }

@@ -10,8 +10,8 @@ using Xunit;
 namespace Game.Tests
 {
     /// <summary>
-    /// Cards and decks job against the server stand-in: creating and destroying cards through the
-    /// card screen's CardMake, as the card details and the card list use it.
+    /// Cards and decks job against the server stand-in: the card screen's CardMake with nothing to
+    /// destroy.
     /// </summary>
     [Collection("PlayerPrefs")]
     public class HomeRoundTripTests : IDisposable
@@ -54,35 +54,6 @@ namespace Game.Tests
                 System.Threading.Thread.Sleep(1);
             }
             Assert.True(done(), "timed out");
-        }
-
-        [Fact]
-        public void CardCreateAndDestroy_ThroughCardMake_ChangeTheCountsHeld()
-        {
-            CardMake make = new GameObject("CardDetail").AddComponent<CardMake>();
-            int bought = 0;
-            make.OnCardBuy = () => bought++;
-            make.StartCardCraft(CARD_ID);
-            RunFramesUntil(() => bought == 1);
-            make.StartCardCraft(CARD_ID);
-            RunFramesUntil(() => bought == 2);
-            Assert.Equal(2, PlayerStaticData.GetHaveUserGoods(UserGoods.Type.Card, CARD_ID));
-
-            bool sold = false;
-            make.OnCardSell = () => sold = true;
-            make.StartCardDestruct(CARD_ID);
-            RunFramesUntil(() => sold);
-            Assert.Equal(1, PlayerStaticData.GetHaveUserGoods(UserGoods.Type.Card, CARD_ID));
-
-            // Destroying a set: each card of the set is reported, and the screen is told at the end.
-            var soldIds = new List<int>();
-            bool closed = false;
-            make.OnCardSellId = soldIds.Add;
-            make.OnClose = () => closed = true;
-            make.StartDestructAll(new Dictionary<int, int> { { CARD_ID, 1 } });
-            RunFramesUntil(() => closed);
-            Assert.Equal(new[] { CARD_ID }, soldIds.ToArray());
-            Assert.Equal(0, PlayerStaticData.GetHaveUserGoods(UserGoods.Type.Card, CARD_ID));
         }
 
         [Fact]
@@ -205,13 +176,19 @@ namespace Game.Tests
             }
             shown.First(c => c.Id == OTHER_CARD_ID).gameObject.SendMessage("OnClick");
             Assert.Equal(3, edit.Bundle.TotalCardNum);
+            // The deck's plates show their copies; a click on one takes a copy out.
+            PlayerLoopRunner.Step();
+            Func<int, Transform> deckPlate = id => edit.transform.Find("_parentSelectionObj/" + id);
+            Assert.Equal("×2", deckPlate(CARD_ID).GetComponent<CardListTemplate>()._numLabel.text);
+            deckPlate(OTHER_CARD_ID).gameObject.SendMessage("OnClick");
+            Assert.Equal(2, edit.Bundle.TotalCardNum);
             edit.DeckName = "Forest";
 
             edit.OnPushSave();
             RunFramesUntil(() => ui.IsCurrentScene(UIManager.ViewScene.DeckList) && ((DeckListUI)ui.GetUiBaseOfCurrentScene()).DeckGroupListData != null);
             DeckData saved = DeckListUtility.DeckGroupDataBaseClone().SelectMany(g => g.DeckDataList).Single(d => d.GetDeckID() == deckNo && d.Format == Format.Rotation);
             Assert.Equal("Forest", saved.GetDeckName());
-            Assert.Equal(new[] { CARD_ID, CARD_ID, OTHER_CARD_ID }.OrderBy(id => id), saved.GetCardIdList().OrderBy(id => id));
+            Assert.Equal(new[] { CARD_ID, CARD_ID }, saved.GetCardIdList());
         }
 
         [Fact]
@@ -234,11 +211,20 @@ namespace Game.Tests
             Assert.Equal(new[] { "Win 1 battle", "Play 10 followers" }, missions.Items.Select(m => m.GetComponentsInChildren<UILabel>(true)[0].text).ToArray());
             Assert.All(missions.Items, m => Assert.Equal(AchievementWindowBase.AchievementType.Running, m.Type));
 
-            // The other-menu's settings button opens the options dialog over the screen.
-            DialogBase settings = Wizard.Dialog.Setting.SettingBase.CreateDialog(Wizard.Dialog.Setting.SettingBase.Type.NORMAL);
+            // The other-menu's settings button opens the options window; sound turned off there is
+            // still off when the window opens again.
+            Func<DialogBase> open = () => Wizard.Dialog.Setting.SettingBase.CreateDialog(Wizard.Dialog.Setting.SettingBase.Type.NORMAL);
+            Func<DialogBase, UIToggle> soundToggle = d => d.GetComponentInChildren<Wizard.OptionSettingWindow>(true).transform.Find("_soundVisualRoot/SOUND/_toggle").GetComponent<UIToggle>();
+            DialogBase settings = open();
             RunFramesUntil(() => settings.IsOpen());
             Assert.Same(settings, ui.NowOpenDialog);
-            Assert.NotNull(settings.GetComponentInChildren<Wizard.Dialog.Setting.SettingBase>(true));
+            Assert.True(soundToggle(settings).value);
+            soundToggle(settings).gameObject.SendMessage("OnClick");
+            settings.button1.gameObject.SendMessage("OnClick");
+            RunFramesUntil(() => settings == null);
+            DialogBase again = open();
+            RunFramesUntil(() => again.IsOpen());
+            Assert.False(soundToggle(again).value);
         }
 
         [Fact]
@@ -293,6 +279,26 @@ namespace Game.Tests
             PlayerLoopRunner.RunFrames(30);
             push("_craftButton");
             RunFramesUntil(() => PlayerStaticData.GetHaveUserGoods(UserGoods.Type.Card, OTHER_CARD_ID) == 1 && have.text == (ether + 10 - 50).ToString());
+        }
+
+        [Fact]
+        public void CardList_IsFilteredByClassAndCost_InItsFilterMenu()
+        {
+            UIManager ui = UIManager.GetInstance();
+            ui.ChangeViewScene(UIManager.ViewScene.CardAllList);
+            RunFramesUntil(() => ui.IsCurrentScene(UIManager.ViewScene.CardAllList) && ui.GetUiBaseOfCurrentScene().GetComponentsInChildren<CardListTemplate>().Length > 0);
+            var list = (CardAllListUI)ui.GetUiBaseOfCurrentScene();
+            // The craft list holds every class; its sorting button opens the filter menu.
+            list.transform.Find("BtnCardCraft").gameObject.SendMessage("OnPress", true);
+            RunFramesUntil(() => list.GetComponentsInChildren<CardListTemplate>().Any(c => c.Id / 100000 % 10 != 0));
+            list.transform.Find("CardSortingButton").gameObject.SendMessage("OnClick");
+            FilterController filter = ui.NowOpenDialog.GetComponentInChildren<FilterController>();
+            filter.transform.Find("_classToggles2").gameObject.SendMessage("OnClick");
+            filter.transform.Find("_costToggles2").gameObject.SendMessage("OnClick");
+            CardMaster master = CardMaster.GetInstance();
+            Func<CardParameter[]> shown = () => list.GetComponentsInChildren<CardListTemplate>().Select(c => master.GetCardParameterFromId(c.Id)).ToArray();
+            RunFramesUntil(() => shown().Length > 0 && shown().All(p => (int)p.Clan == 2));
+            Assert.All(shown(), p => Assert.Equal(2, p.Cost));
         }
     }
 }

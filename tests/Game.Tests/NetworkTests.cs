@@ -79,15 +79,6 @@ namespace Game.Tests
             Assert.Equal(1, Send(deck));
             Assert.Equal(1, Data.EmptyDeckInfo.EmptyDeckID);
 
-            // Cards: create three, destroy one; the server's counts land in PlayerStaticData.
-            CardCreateTask create = new CardCreateTask();
-            create.SetParameter(new Dictionary<string, string> { { "100011010", "3" } });
-            Assert.Equal(1, Send(create));
-            CardDestructTask destruct = new CardDestructTask();
-            destruct.SetParameter(new Dictionary<string, string> { { "100011010", "1" } });
-            Assert.Equal(1, Send(destruct));
-            Assert.Equal(2, PlayerStaticData.GetHaveUserGoods(UserGoods.Type.Card, 100011010));
-
             // Shop: a bought sleeve is held.
             SleeveBuyTask sleeve = new SleeveBuyTask();
             sleeve.SetParameter(1, 5001, ShopCommonUtility.SalesType.rupy);

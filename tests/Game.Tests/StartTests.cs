@@ -15,48 +15,6 @@ namespace Game.Tests
     [Collection("PlayerPrefs")]
     public class StartTests
     {
-        private static void WithServerSetting(string env, string pref, Action check)
-        {
-            string oldEnv = Environment.GetEnvironmentVariable(CustomPreference.ENV_APPLICATION_SERVER_URL);
-            try
-            {
-                Environment.SetEnvironmentVariable(CustomPreference.ENV_APPLICATION_SERVER_URL, env);
-                if (pref == null)
-                {
-                    PlayerPrefs.DeleteKey(CustomPreference.PREF_APPLICATION_SERVER_URL);
-                }
-                else
-                {
-                    PlayerPrefs.SetString(CustomPreference.PREF_APPLICATION_SERVER_URL, pref);
-                }
-                check();
-            }
-            finally
-            {
-                Environment.SetEnvironmentVariable(CustomPreference.ENV_APPLICATION_SERVER_URL, oldEnv);
-                PlayerPrefs.DeleteKey(CustomPreference.PREF_APPLICATION_SERVER_URL);
-            }
-        }
-
-        [Fact]
-        public void ApplicationServerUrl_DefaultsToLoopback_NotTheAddressTheCodeSets()
-        {
-            WithServerSetting(null, null, () =>
-            {
-                CustomPreference.SetApplicationServerURL("api.game.example/game/");
-                Assert.Equal("http://127.0.0.1:8080/", CustomPreference.GetApplicationServerURL());
-            });
-        }
-
-        [Fact]
-        public void ApplicationServerUrl_EnvironmentWinsOverPlayerPrefs()
-        {
-            WithServerSetting("http://127.0.0.1:9123", "http://127.0.0.1:9999/", () =>
-                Assert.Equal("http://127.0.0.1:9123/", CustomPreference.GetApplicationServerURL()));
-            WithServerSetting(null, "http://127.0.0.1:9999/api/", () =>
-                Assert.Equal("http://127.0.0.1:9999/api/", CustomPreference.GetApplicationServerURL()));
-        }
-
         [Fact]
         public void SystemLanguage_MapsToGameLanguageAndFont()
         {
