@@ -1,11 +1,25 @@
 // Stand-in for NGUI's UILabel: keeps the text, font settings, effect and gradient; lays the text out with a fixed-advance measure (half an em for ASCII, a full em otherwise) to give printedSize, wrapping and shrinking.
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using System.Text;
 using UnityEngine;
 
 public class UILabel : UIWidget
 {
+    // A label made for a field _labelX is the face of the button the prefab wired to the holder's one public method that opens
+    // a dialog named by X's last two words (_labelSelectTextLanguage: CreateSwitchTextLanguageDialog()).
+    internal override void OnFilled(Component holder, string field)
+    {
+        if (!field.StartsWith("_label") || !(holder is MonoBehaviour mb)) return;
+        var words = System.Text.RegularExpressions.Regex.Matches(field, "[A-Z][a-z]*");
+        if (words.Count < 2) return;
+        string named = words[words.Count - 2].Value + words[words.Count - 1].Value;
+        var ms = holder.GetType().GetMethods(System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.Instance)
+            .Where(m => m.GetParameters().Length == 0 && m.Name.EndsWith("Dialog") && m.Name.Contains(named)).ToArray();
+        if (ms.Length == 1) gameObject.AddComponent<UIButton>().onClick.Add(new EventDelegate(mb, ms[0].Name));
+    }
+
     public enum Effect { None, Shadow, Outline, Outline8 }
     public enum Overflow { ShrinkContent, ClampContent, ResizeHeight, ResizeFreely }
     public enum Modifier { None, ToUppercase, ToLowercase, Custom = 255 }

@@ -557,6 +557,8 @@ namespace UnityEngine
         {
             if (v == null) return null;
             if (v is Object o) return map.TryGetValue(o, out var m) ? m : o;
+            // A serialized delegate (NGUI's EventDelegate) keeps its target and method by name: the copy's calls the copy's own component.
+            if (v is EventDelegate ed && ed.target != null && map.TryGetValue(ed.target, out var mt)) return new EventDelegate((MonoBehaviour)mt, ed.methodName);
             if (v is Array a && !a.GetType().GetElementType().IsPrimitive)
             {
                 var na = Array.CreateInstance(a.GetType().GetElementType(), a.Length);
