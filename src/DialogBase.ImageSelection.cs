@@ -4,14 +4,14 @@ using Wizard.UI.Dialog.ImageSelection;
 public partial class DialogBase
 {
 	/// <summary>
-	/// A dialog around an image selection (skins, emblems, countries...): the selection is built
-	/// inside it and opened; button 1 decides.
+	/// A dialog around an image selection (skins, emblems, countries...): the selection its caller
+	/// built is put inside it and opened; button 1 decides.
 	/// </summary>
 	public static DialogBase CreateImageSelectionDialog(ImageSelection selection, string titleTextId, Size size = Size.M)
 	{
 		DialogBase dialog = CreateSelectionDialog(titleTextId, size);
-		selection.Create(dialog.GetPanelDepth(), dialog);
-		dialog.SetObj(selection.gameObject);
+		KeepSelection(dialog, selection.gameObject);
+		selection.gameObject.SetActive(true);
 		selection.Open();
 		return dialog;
 	}
@@ -20,9 +20,21 @@ public partial class DialogBase
 	public static DialogBase CreateFilteringImageSelectionDialog(FilteringImageSelection selection, string titleTextId, bool isLarge = false)
 	{
 		DialogBase dialog = CreateSelectionDialog(titleTextId, isLarge ? Size.L : Size.M);
-		dialog.SetObj(selection.gameObject);
+		KeepSelection(dialog, selection.gameObject);
 		selection.Open();
 		return dialog;
+	}
+
+	//! The selection goes inside the dialog while it is open and back to its holder, hidden, when it closes: the holder keeps it for the next opening.
+	private static void KeepSelection(DialogBase dialog, UnityEngine.GameObject selection)
+	{
+		UnityEngine.Transform holder = selection.transform.parent;
+		dialog.SetObj(selection);
+		dialog.OnClose += () =>
+		{
+			selection.transform.parent = holder;
+			selection.SetActive(false);
+		};
 	}
 
 	private static DialogBase CreateSelectionDialog(string titleTextId, Size size)
