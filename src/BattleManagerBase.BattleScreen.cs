@@ -48,6 +48,7 @@ public abstract partial class BattleManagerBase
             VfxMgr.RegisterSequentialVfx(SequentialVfxPlayer.Create(leader.BattleCardView.LoadResource(), InstantVfx.Create(() => leader.BattleCardView.UpdateLife(leader.Life))));
             side.HandCardList.ForEach(c => side.HandControl.AttachCardView(c.BattleCardView));
             view.HandView.AddCardsToView(side.HandCardList.Select(c => c.BattleCardView).ToList(), 0f);
+            side.InPlayCards.ForEach(c => view.InPlayView.AttachCardView(c.BattleCardView));
             view.InPlayView.AddCardsToView(side.InPlayCards.Select(c => c.BattleCardView).ToList());
             side.OnDrawCards += (before, count, drawn, player, isOpen) => VfxMgr.RegisterSequentialVfx(CreateDrawViewVfx(player, drawn, isOpen));
             side.OnSummonCards += (owner, summoned, isPlayer, isDeckSelf, isIgnoreVoice, isBurialRite) => VfxMgr.RegisterSequentialVfx(CreateSummonViewVfx(summoned, isPlayer));

@@ -610,7 +610,7 @@ public class BattleResultUIController : MonoBehaviour
 				case DataMgr.BattleType.SecretBossQuest:
 					_nextSceneSelector = new QuestNextSceneSelector(this);
 					resultReporter = new QuestResultReporter();
-					resultAnimationHandler = new QuestSpecialResultAnimationHandler(battleCamera, GetComponent<QuestSpecialBattleResult>());
+					resultAnimationHandler = new QuestSpecialResultAnimationHandler(battleCamera, QuestBattleResultObject);
 					break;
 
 				case DataMgr.BattleType.Gathering:

@@ -41,6 +41,8 @@ public class PuzzleBattleManager : SingleBattleMgr
 		public override Wizard.Battle.Phase.IPhase CreateOpeningPhase()
 		{
 			CreateBattleLogManager();
+			// The status panel shows the PP the board was laid out with.
+			BattleManagerBase.GetIns().VfxMgr.RegisterSequentialVfx(new Wizard.Battle.View.Vfx.PpChangeVfx(BattleManagerBase.GetIns().BattlePlayer));
 			return CreateMainPhase();
 		}
 	}
@@ -79,24 +81,17 @@ public class PuzzleBattleManager : SingleBattleMgr
 		PuzzleQuestData = puzzle;
 		_cardMaster = cardMaster;
 		SetupBattle(puzzle.PlayerClan, Cards(puzzle.PlayerDeck), puzzle.EnemyClan, Cards(puzzle.EnemyDeck), true);
-		// The play points grow a turn at a time, as in a battle; the puzzle's turn is the last.
-		for (int i = 1; i < puzzle.PlayerPp; i++)
-		{
-			BattlePlayer.TurnStart(SkillProcessor);
-		}
-		SkillProcessor.Run();
 		PutInPlay(BattlePlayer, puzzle.PlayerField);
 		PutInPlay(BattleEnemy, puzzle.EnemyField);
+		StartBattle();
+		// The puzzle's turn is its PP's turn: the hands are only what the puzzle gives (the
+		// opening and turn-start draws go back to the decks), the enemy leader has its life.
+		BattlePlayer.SetupTutorialState(null, null, BattlePlayerBase.CLASS_LIFE, puzzle.PlayerPp + 1, BattlePlayer.Ep, 0, puzzle.PlayerPp + 1, 0, 0);
+		BattleEnemy.SetupTutorialState(null, null, puzzle.EnemyLife, 0, BattleEnemy.Ep, 0, 0, 0, 0);
 		foreach (CardBasePrm prm in Cards(puzzle.PlayerHand))
 		{
 			BattlePlayer.MoveToHand(BattlePlayer.CreateNextIndexCard(prm));
 		}
-		int damage = BattleEnemy.Class.Life - puzzle.EnemyLife;
-		if (damage > 0)
-		{
-			BattleEnemy.Class.Damage(damage);
-		}
-		StartBattle();
 	}
 
 	/// <summary>

@@ -99,6 +99,7 @@ public abstract class TwoPickCardSelectBase : MonoBehaviour
         Deck deck = GetDeckInfo();
         if (deck != null && deck.isSelectCompleted)
         {
+            _pickCountLabel.text = string.Format("{0}/{1}", deck.cardIds.Length, Deck.DECK_CARD_NUM);
             SetUiCardList();
             CardSelectEndAction();
             return;
@@ -121,7 +122,40 @@ public abstract class TwoPickCardSelectBase : MonoBehaviour
         _leftButton.gameObject.SetActive(IsButtonEnable && CurrentCandidates.Count > 0);
         _rightButton.gameObject.SetActive(IsButtonEnable && CurrentCandidates.Count > 1);
         IsFirstCardDisp = IsFirstCardDisp || CurrentCandidates.Count > 0;
+        ShowCandidateCards();
         SetUiCardList();
+    }
+
+    /// <summary>
+    /// The offered cards in the card places, two a set (left set first): each place holds its
+    /// card (named by its id) with the card's name.
+    /// </summary>
+    private void ShowCandidateCards()
+    {
+        if (_viewData == null)
+        {
+            return;
+        }
+        CardMaster master = CardMaster.GetInstance();
+        for (int i = 0; i < _viewData.CardContainer.Length; i++)
+        {
+            GameObject place = _viewData.CardContainer[i];
+            for (int c = place.transform.childCount - 1; c >= 0; c--)
+            {
+                Destroy(place.transform.GetChild(c).gameObject);
+            }
+            int set = i / 2;
+            if (set >= CurrentCandidates.Count)
+            {
+                continue;
+            }
+            int cardId = i % 2 == 0 ? CurrentCandidates[set].cardId1 : CurrentCandidates[set].cardId2;
+            GameObject card = NGUITools.AddChild(place);
+            card.name = cardId.ToString();
+            NGUITools.AddMissingComponent<CharIdx>(card).SetCardId(cardId);
+            CardParameter param = master.GetCardParameterFromId(cardId);
+            NGUITools.AddChild<UILabel>(card).text = param != null ? param.CardName : string.Empty;
+        }
     }
 
     private void CountCardTypes(int[] cardIds)

@@ -140,7 +140,7 @@ namespace Wizard
             {
                 case Format.Rotation:
                 case Format.PreRotation:
-                    return IsBasicCard || Data.Load.data.RotationCardSetList.Contains(CardSetId);
+                    return IsBasicCard || Data.Load.data.RotationCardSetList.Contains(CardId / 10000);
                 case Format.Unlimited:
                     return SameKindNumMaxInUnlimited > 0;
                 default:

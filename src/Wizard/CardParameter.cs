@@ -46,9 +46,9 @@ namespace Wizard
         private static readonly int[] CreateRedEtherByRarity = { 0, 50, 200, 800, 3500 };
         private static readonly int[] DestroyRedEtherByRarity = { 0, 10, 50, 250, 1000 };
 
-        public int CardSetId { get { return CardId / 10000; } }
-        public bool IsBasicCard { get { return CardSetId == BASIC_CARD_SET_ID; } }
-        public bool IsTokenCard { get { return CardSetId >= TOKEN_CARD_SET_ID_MIN; } }
+        public string CardSetId { get { return (CardId / 10000).ToString(); } }
+        public bool IsBasicCard { get { return CardId / 10000 == BASIC_CARD_SET_ID; } }
+        public bool IsTokenCard { get { return CardId / 10000 >= TOKEN_CARD_SET_ID_MIN; } }
 
         /// <summary>
         /// Basic cards and tokens are neither created nor destroyed.

@@ -131,6 +131,11 @@ namespace Wizard
             dataMgr.SetSelectDeckId(deck.GetDeckID());
             dataMgr.SetSelectDeckFormat(deck.Format);
             dataMgr.SetCurrentDeckData(deck.GetCardIdList());
+            // The battle's leader is the chosen deck's: its skin, else its class's leader (as SetUp picks it).
+            if (deck.GetSkinId(false) > 0)
+                dataMgr.SetPlayerCharaIdBySkinId(deck.GetSkinId(false));
+            else
+                dataMgr.SetPlayerCharaIdByClassId(deck.GetDeckClassID(), true);
         }
 
         /// <summary>

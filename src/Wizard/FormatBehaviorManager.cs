@@ -158,7 +158,7 @@ namespace Wizard
                 }
                 // Rotation plays the cards of the current rotation's sets only.
                 HashSet<int> sets = new HashSet<int>(Data.Load.data.RotationCardSetList);
-                return all.Where(id => sets.Contains(cardMaster.GetCardParameterFromId(id).CardSetId)).ToList();
+                return all.Where(id => sets.Contains(id / 10000)).ToList();
             }
         }
 

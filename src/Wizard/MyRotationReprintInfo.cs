@@ -15,7 +15,7 @@ namespace Wizard
 			{
 				if (cardParam.BaseCardId == baseCardId)
 				{
-					_cardPackId.Add(cardParam.CardSetId.ToString());
+					_cardPackId.Add(cardParam.CardSetId);
 				}
 			}
 		}

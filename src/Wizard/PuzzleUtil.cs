@@ -18,14 +18,23 @@ namespace Wizard
             // The battle scene sets up a puzzle battle (GameMgr makes it for a puzzle) from the puzzle's deck.
             GameMgr.GetIns().IsPuzzleQuest = true;
             dataMgr.SetCurrentDeckData(data.PlayerDeck);
+            // The leaders are the puzzle's two classes.
+            dataMgr.SetPlayerCharaIdByClassId((int)data.PlayerClan, false);
+            dataMgr.SetEnemyCharaId(dataMgr.GetCharaPrmByClassId((int)data.EnemyClan, false)?.chara_id ?? (int)data.EnemyClan);
             Difficulty = difficulty;
         }
 
+        /// <summary>The server is told which puzzle starts (its finish reports on it), then the battle scene opens.</summary>
         public static void ChangeSceneToPracticePuzzle(PuzzleQuestData data)
         {
-            UIManager.ChangeViewSceneParam param = new UIManager.ChangeViewSceneParam();
-            param.IsShow_CardIntroduction = false;
-            UIManager.GetInstance().ChangeViewScene(UIManager.ViewScene.Battle, param);
+            PracticePuzzleBattleStartTask task = new PracticePuzzleBattleStartTask();
+            task.SetParameter(data.Id);
+            UIManager.GetInstance().StartCoroutine(Cute.Toolbox.NetworkManager.Connect(task, result =>
+            {
+                UIManager.ChangeViewSceneParam param = new UIManager.ChangeViewSceneParam();
+                param.IsShow_CardIntroduction = false;
+                UIManager.GetInstance().ChangeViewScene(UIManager.ViewScene.Battle, param);
+            }));
         }
     }
 }

@@ -78,6 +78,7 @@ namespace Wizard
 		{
 			GameMgr.GetIns().GetSoundMgr().PlaySe(Se.TYPE.SYS_BTN_DECIDE);
 			GameMgr.GetIns().GetDataMgr().SetQuestBattleData(questData.BattleData);
+			GameMgr.GetIns().GetDataMgr().m_BattleType = DataMgr.BattleType.Quest;
 			QuestDeckListTask task = new QuestDeckListTask();
 			task.SetParameter(questData.BattleData.QuestStageId);
 			StartCoroutine(Cute.Toolbox.NetworkManager.Connect(task, result =>

@@ -87,7 +87,7 @@ namespace Wizard
                 CardParameter cardParam = cardMaster.GetCardParameterFromId(cardPack.card_id);
 
                 // CardSetId is a string. int.Parse throws if it is not numeric.
-                var cardPackId = int.Parse(cardParam.CardSetId.ToString());
+                var cardPackId = int.Parse(cardParam.CardSetId);
                 // A normal card takes the sleeve of its set's pack config, falling back to a fixed
                 // sleeve when that set has no config. Phantom cards always get their own fixed
                 // sleeve.

@@ -431,6 +431,8 @@ namespace GameServer
 				c.User.QuestStageStarted = Int(c.Body, "quest_stage_id");
 				return new JsonObject { ["mission_parameter"] = new JsonObject { ["class_life"] = 0 } };
 			};
+			handlers["quest/finish"] = c => Finish(c.User.QuestStageStarted == Int(c.Body, "quest_stage_id") && c.User.QuestStageStarted > 0, c, null);
+			handlers["bossrush/finish"] = c => Finish(c.User.BossRush != null && c.User.BossRush.InBattle, c, c.User.BossRush);
 			handlers["bossrush/register_deck"] = RegisterDeck;
 			handlers["bossrush/set_ability"] = SetAbility;
 			handlers["bossrush/base"] = c => Lobby(c.User.BossRush);
@@ -458,6 +460,39 @@ namespace GameServer
 				run.InBattle = true;
 				return new JsonObject { ["mission_parameter"] = new JsonObject { ["class_life"] = 0 } };
 			};
+		}
+
+		/// <summary>
+		/// quest/finish {quest_stage_id, is_win, ...} of the stage begun, or bossrush/finish {current_life,
+		/// max_life, is_win, total_turn, ...} of the run's battle begun (a win counts, the life is kept as sent):
+		/// no points, experience, missions or rewards are given here.
+		/// </summary>
+		private static JsonNode Finish(bool started, Server.Call c, BossRushRun run)
+		{
+			if (!started)
+			{
+				c.ResultCode = Server.RESULT_BAD_REQUEST;
+				return null;
+			}
+			JsonObject data = new JsonObject
+			{
+				["get_class_experience"] = 0, ["class_experience"] = 0, ["class_level"] = 1, ["current_point"] = 0, ["add_point"] = 0,
+				["class_bonus_point"] = 0, ["format_bonus_point"] = 0, ["point_reward_list"] = new JsonArray(),
+				["clear_mission_list"] = new JsonObject { ["common_mission"] = new JsonArray(), ["character_mission"] = new JsonArray() },
+				["achieved_info"] = new JsonObject(), ["reward_list"] = new JsonArray(),
+			};
+			if (run == null)
+			{
+				c.User.QuestStageStarted = 0;
+				return data;
+			}
+			run.InBattle = false;
+			run.CurrentLife = Math.Min(Int(c.Body, "current_life"), run.MaxLife);
+			run.WinCount += Int(c.Body, "is_win");
+			data["current_life"] = run.CurrentLife;
+			data["max_life"] = run.MaxLife;
+			data["total_turns"] = Int(c.Body, "total_turn");
+			return data;
 		}
 
 		/// <summary>register_deck {deck_no_list "[n]", deck_format}: a new run with that deck (kept or default).</summary>

@@ -55,7 +55,7 @@ namespace Wizard.Scripts.Network.Data.TaskData.BuildDeckPurchase
             return cardList.All(card =>
             {
                 CardParameter param = cardMaster.GetCardParameterFromId(card._cardId);
-                return param.IsBasicCard || param.IsResurgentCard || rotationSets.Contains(param.CardSetId);
+                return param.IsBasicCard || param.IsResurgentCard || rotationSets.Contains(int.Parse(param.CardSetId));
             });
         }
     }
