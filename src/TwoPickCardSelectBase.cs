@@ -100,6 +100,8 @@ public abstract class TwoPickCardSelectBase : MonoBehaviour
         if (deck != null && deck.isSelectCompleted)
         {
             _pickCountLabel.text = string.Format("{0}/{1}", deck.cardIds.Length, Deck.DECK_CARD_NUM);
+            CurrentCandidates = new List<CandidateCard>();
+            ShowCandidateCards();
             SetUiCardList();
             CardSelectEndAction();
             return;

@@ -4,13 +4,18 @@ using LitJson;
 namespace Wizard
 {
 	/// <summary>
-	/// The sealed run's drawn cards ("gacha_card_list", as a pack opening lists its cards), which
-	/// the pack-opening screen shows; the special effect plays when a special card is among them.
+	/// The sealed run: its class ("class_id", 0 before the choice), its drawn cards
+	/// ("gacha_card_list", as a pack opening lists its cards), which the pack-opening screen shows
+	/// (the special effect plays when a special card is among them), and its deck of those cards
+	/// ("deck_no", "deck_card_id_list").
 	/// </summary>
 	public class SealedData
 	{
 		public List<CardPack> GachaCardList { get; private set; } = new List<CardPack>();
 		public bool IsSpecialEffect { get; private set; }
+		public int ClassId { get; private set; }
+		public int DeckNo { get; private set; }
+		public List<int> DeckCardIds { get; set; } = new List<int>();
 
 		public SealedData()
 		{
@@ -19,7 +24,20 @@ namespace Wizard
 		public SealedData(JsonData data)
 		{
 			JsonData list;
-			if (data == null || !data.IsObject || !data.TryGetValue("gacha_card_list", out list) || !list.IsArray)
+			if (data == null || !data.IsObject)
+			{
+				return;
+			}
+			ClassId = data.GetValueOrDefault("class_id", 0);
+			DeckNo = data.GetValueOrDefault("deck_no", 0);
+			if (data.TryGetValue("deck_card_id_list", out list) && list.IsArray)
+			{
+				for (int i = 0; i < list.Count; i++)
+				{
+					DeckCardIds.Add(list[i].ToInt());
+				}
+			}
+			if (!data.TryGetValue("gacha_card_list", out list) || !list.IsArray)
 			{
 				return;
 			}
@@ -63,6 +81,55 @@ namespace Wizard
 				return result;
 			}
 			Data.ArenaData.SealedData = new SealedData(ResponseData["data"]);
+			return result;
+		}
+	}
+
+	/// <summary>The sealed run as the server keeps it (Data.ArenaData.SealedData).</summary>
+	public class SealedTopTask : BaseTask
+	{
+		public SealedTopTask()
+		{
+			type = ApiType.Type.ArenaSealedTop;
+			Params = new BaseParam();
+		}
+
+		protected override int Parse()
+		{
+			int result = base.Parse();
+			if (result != 1)
+			{
+				return result;
+			}
+			Data.ArenaData.SealedData = new SealedData(ResponseData["data"]);
+			return result;
+		}
+	}
+
+	/// <summary>Keeps the sealed run's deck, made of its drawn cards.</summary>
+	public class SealedUpdateDeckTask : BaseTask
+	{
+		public class SealedUpdateDeckTaskParam : BaseParam
+		{
+			public int[] card_id_array;
+		}
+
+		private readonly List<int> _cardIds;
+
+		public SealedUpdateDeckTask(List<int> cardIds)
+		{
+			type = ApiType.Type.ArenaSealedUpdateDeck;
+			_cardIds = new List<int>(cardIds);
+			Params = new SealedUpdateDeckTaskParam { card_id_array = _cardIds.ToArray() };
+		}
+
+		protected override int Parse()
+		{
+			int result = base.Parse();
+			if (result == 1)
+			{
+				Data.ArenaData.SealedData.DeckCardIds = _cardIds;
+			}
 			return result;
 		}
 	}

@@ -85,6 +85,7 @@ namespace GameServer
 			};
 			handlers["basic_puzzle/mission"] = c => new JsonArray();
 			QuestApis.Register(handlers);
+			SealedApis.Register(handlers);
 		}
 
 		public const int PUZZLE_GROUP_ID = 1;

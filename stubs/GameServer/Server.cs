@@ -124,7 +124,6 @@ namespace GameServer
 				{ "card/protect", CardProtect },
 				{ "sleeve/buy", SleeveBuy },
 				{ "mission/info", MissionInfo },
-				{ "arena_sealed/entry", c => new JsonObject { ["reward_list"] = new JsonArray() } },
 				{ "mission/change_receive_setting", MissionChangeReceiveSetting },
 				{ "mission/retire", MissionInfo },
 				{ "achievement/receive_reward", c => { JsonObject d = MissionInfo(c); d["reward_list"] = new JsonArray(); return d; } },

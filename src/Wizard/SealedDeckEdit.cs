@@ -1,0 +1,96 @@
+using System.Collections.Generic;
+using UnityEngine;
+
+namespace Wizard
+{
+	/// <summary>
+	/// The sealed run's deck, made of the run's drawn cards: a drawn card not in the deck
+	/// (`_poolGrid`) goes into it when tapped, a deck card (`_deckGrid`) goes back; a complete deck
+	/// is kept (SealedUpdateDeckTask) and the sealed screen comes back.
+	/// </summary>
+	public class SealedDeckEdit : UIBase
+	{
+		[SerializeField] private UIGrid _poolGrid = null;
+		[SerializeField] private UIGrid _deckGrid = null;
+		[SerializeField] private UILabel _deckCountLabel = null;
+		[SerializeField] private UIButton _saveButton = null;
+
+		private List<int> _deck = new List<int>();
+
+		private static int DeckSize
+		{
+			get { return FormatBehaviorManager.GetDefaultBehaviour(Format.Sealed).DeckCardNumMin; }
+		}
+
+		public override void onFirstStart()
+		{
+			base.onFirstStart();
+			UIManager.GetInstance().CreateTopBar(gameObject, Data.SystemText.Get("Sealed_Entry_0001"), UIManager.ViewScene.Sealed, false, new UIManager.ChangeViewSceneParam(), false);
+			_saveButton.onClick.Add(new EventDelegate(Save));
+		}
+
+		protected override void onOpen()
+		{
+			base.onOpen();
+			UIManager.GetInstance().ShowFooterMenu(false);
+			_deck = new List<int>(Data.ArenaData.SealedData.DeckCardIds);
+			Refresh();
+			UIManager.GetInstance().OnReadyViewScene();
+		}
+
+		private void Refresh()
+		{
+			List<int> pool = new List<int>();
+			foreach (CardPack card in Data.ArenaData.SealedData.GachaCardList)
+			{
+				pool.Add(card.card_id);
+			}
+			foreach (int cardId in _deck)
+			{
+				pool.Remove(cardId);
+			}
+			Fill(_poolGrid, pool, cardId =>
+			{
+				if (_deck.Count < DeckSize)
+				{
+					_deck.Add(cardId);
+				}
+			});
+			Fill(_deckGrid, _deck, cardId => _deck.Remove(cardId));
+			_deckCountLabel.text = string.Format("{0}/{1}", _deck.Count, DeckSize);
+			_saveButton.gameObject.SetActive(_deck.Count == DeckSize);
+		}
+
+		/// <summary>The grid shows the cards (Card0, Card1, ...: the card id and its name); a tap moves the card and shows both lists again.</summary>
+		private void Fill(UIGrid grid, List<int> cardIds, System.Action<int> onTap)
+		{
+			for (int i = grid.transform.childCount - 1; i >= 0; i--)
+			{
+				DestroyImmediate(grid.transform.GetChild(i).gameObject);
+			}
+			CardMaster master = CardMaster.GetInstance(FormatBehaviorManager.GetDefaultBehaviour(Format.Sealed).CardMasterId);
+			for (int i = 0; i < cardIds.Count; i++)
+			{
+				int cardId = cardIds[i];
+				GameObject card = NGUITools.AddChild(grid.gameObject);
+				card.name = "Card" + i;
+				NGUITools.AddMissingComponent<CharIdx>(card).SetCardId(cardId);
+				CardParameter param = master.GetCardParameterFromId(cardId);
+				NGUITools.AddChild<UILabel>(card).text = param != null ? param.CardName : cardId.ToString();
+				card.AddComponent<UIButton>().onClick.Add(new EventDelegate(() =>
+				{
+					onTap(cardId);
+					Refresh();
+				}));
+			}
+			grid.Reposition();
+		}
+
+		private void Save()
+		{
+			GameMgr.GetIns().GetSoundMgr().PlaySe(Se.TYPE.SYS_BTN_DECIDE_TRANS);
+			StartCoroutine(Cute.Toolbox.NetworkManager.Connect(new SealedUpdateDeckTask(_deck), result =>
+				UIManager.GetInstance().ChangeViewScene(UIManager.ViewScene.Sealed)));
+		}
+	}
+}

@@ -1,0 +1,88 @@
+// Stand-in for the game's server, the sealed arena: the entry begins a run per user; the run as kept (arena_sealed/top), the class choice that draws the run's cards, the pack opening's configs (none), the run's deck of its drawn cards (update_deck). Its matching is the realtime desk's.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Text.Json.Nodes;
+
+namespace GameServer
+{
+	public partial class Server
+	{
+		public partial class User
+		{
+			//! The sealed run (from arena_sealed/entry on), null before.
+			public SealedApis.SealedRun Sealed;
+		}
+	}
+
+	public static class SealedApis
+	{
+		//! The cards a class choice draws: the class's and the neutral cards of the card master, in turn.
+		public const int DRAWN_CARD_COUNT = 45;
+		public const int DECK_NO = 1;
+
+		public class SealedRun
+		{
+			public int ClassId;
+			public List<int> Cards = new List<int>();
+			public List<int> Deck = new List<int>();
+		}
+
+		public static void Register(Dictionary<string, Func<Server.Call, JsonNode>> handlers)
+		{
+			handlers["arena_sealed/entry"] = c =>
+			{
+				c.User.Sealed = new SealedRun();
+				return new JsonObject { ["reward_list"] = new JsonArray() };
+			};
+			handlers["arena_sealed/top"] = c => c.User.Sealed == null ? Refuse(c) : Run(c.User.Sealed);
+			handlers["arena_sealed/select_class"] = c =>
+			{
+				SealedRun run = c.User.Sealed;
+				int classId = Int(c.Body, "class_id");
+				List<int> pool = Server.CardPool.Where(p => p.Clan == 0 || p.Clan == classId).Select(p => p.Id).ToList();
+				if (run == null || run.ClassId != 0 || classId <= 0 || pool.Count == 0)
+				{
+					return Refuse(c);
+				}
+				run.ClassId = classId;
+				run.Cards = Enumerable.Range(0, DRAWN_CARD_COUNT).Select(i => pool[i % pool.Count]).ToList();
+				return Run(run);
+			};
+			handlers["arena_sealed/pack_info"] = c => new JsonObject { ["pack_config_list"] = new JsonArray() };
+			handlers["arena_sealed/update_deck"] = c =>
+			{
+				SealedRun run = c.User.Sealed;
+				List<int> deck = (c.Body?["card_id_array"] as JsonArray)?.Select(n => (int)n).ToList();
+				if (run == null || deck == null || deck.GroupBy(id => id).Any(g => g.Count() > run.Cards.Count(id => id == g.Key)))
+				{
+					return Refuse(c);
+				}
+				run.Deck = deck;
+				return new JsonObject();
+			};
+		}
+
+		private static JsonNode Refuse(Server.Call c)
+		{
+			c.ResultCode = Server.RESULT_BAD_REQUEST;
+			return null;
+		}
+
+		private static JsonObject Run(SealedRun run)
+		{
+			return new JsonObject
+			{
+				["class_id"] = run.ClassId,
+				["deck_no"] = DECK_NO,
+				["gacha_card_list"] = new JsonArray(run.Cards.Select(id => (JsonNode)new JsonObject { ["card_id"] = id, ["base_card_id"] = id, ["rarity"] = id / 1000 % 10 }).ToArray()),
+				["deck_card_id_list"] = new JsonArray(run.Deck.Select(id => (JsonNode)id).ToArray()),
+			};
+		}
+
+		private static int Int(JsonObject body, string key)
+		{
+			return body != null && body[key] is JsonValue v && v.TryGetValue(out int i) ? i : 0;
+		}
+	}
+}
