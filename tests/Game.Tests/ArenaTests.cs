@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Linq;
 using Wizard;
 using Xunit;
 
@@ -60,13 +61,8 @@ namespace Game.Tests
 			UnityEngine.PlayerLoopRunner.RunFrames(100);
 		}
 
-		/// <summary>
-		/// From home: the challenge menu's two-pick button and its entry open TwoPickUI; a class
-		/// picked from the offered panels and fifteen card pairs fill the 30-card deck, and the
-		/// screen stands ready for its battle.
-		/// </summary>
-		[Fact]
-		public void TwoPick_FromHomeTheDraftPicksItsClassAndCardsIntoADeck()
+		/// <summary>Boots to the home screen as the player's start script does, and opens the Arena page.</summary>
+		private static void ArenaPage()
 		{
 			new UnityEngine.GameObject("CommonBackGround").AddComponent<CommonBackGround>();
 			new UnityEngine.GameObject("BootSystem").AddComponent<Cute.BootSystem>();
@@ -96,6 +92,17 @@ namespace Game.Tests
 			Step(() => MyPageMenu.Instance != null && MyPageMenu.Instance.IsSetupComplete);
 			UIManager.GetInstance()._Footer._underButtons[MyPageMenu.ARENA_INDEX].SendMessage("OnClick");
 			UnityEngine.PlayerLoopRunner.RunFrames(300);
+		}
+
+		/// <summary>
+		/// From home: the challenge menu's two-pick button and its entry open TwoPickUI; a class
+		/// picked from the offered panels and fifteen card pairs fill the 30-card deck, and the
+		/// screen stands ready for its battle.
+		/// </summary>
+		[Fact]
+		public void TwoPick_FromHomeTheDraftPicksItsClassAndCardsIntoADeck()
+		{
+			ArenaPage();
 			Click("_challengeCardPanelButton");
 			Click("MyPageTransitionButton2Pick/_button");
 			Click("_rupyEntryButton");
@@ -111,6 +118,11 @@ namespace Game.Tests
 			Click("DecideButton");
 			Step(() => TwoPickUI.GetInstance().Step == TwoPickUI.STEP.SCENE_CARD_PICK && UnityEngine.GameObject.Find("_cardSelectPrefab(Clone)/_leftButton") != null);
 			Assert.Equal(offered[1], TwoPickUI.GetInstance().selectClassId);
+			// The offered sets show their cards, left set first.
+			var offers = Data.TwoPickInfo.candidateCardInfo.candidateCards;
+			var first = offers.Where(c => c.turn == offers.Min(m => m.turn)).OrderBy(c => c.id).First();
+			Assert.Equal(first.cardId1.ToString(), UnityEngine.GameObject.Find("CardContainer0").transform.GetChild(0).name);
+			Assert.Equal(first.cardId2.ToString(), UnityEngine.GameObject.Find("CardContainer1").transform.GetChild(0).name);
 
 			for (int pick = 0; pick < 15; pick++)
 			{
@@ -121,7 +133,47 @@ namespace Game.Tests
 			Step(() => TwoPickUI.GetInstance().Step == TwoPickUI.STEP.SCENE_BATTLE_OK && UnityEngine.GameObject.Find("BattleBtnObj") != null);
 			Assert.True(Data.TwoPickInfo.deckInfo.isSelectCompleted);
 			Assert.Equal(30, Data.TwoPickInfo.deckInfo.cardIds.Length);
+			Assert.Equal("30/30", UnityEngine.GameObject.Find("_pickCountLabel").GetComponent<UILabel>().text);
 			Assert.Equal("Arena_0051", UnityEngine.GameObject.Find("BattleBtnObj/labels0").GetComponent<UILabel>().text);
+		}
+
+		/// <summary>
+		/// From home: the challenge menu's sealed button and its entry open the sealed screen; a
+		/// class chosen draws the run's cards and the pack opening shows them; its end opens the
+		/// deck edit, where 40 of the drawn cards make the deck that is kept, and the sealed
+		/// screen's battle button goes to matching.
+		/// </summary>
+		[Fact]
+		public void Sealed_FromEntryThroughThePackOpeningAndTheDeckToMatching()
+		{
+			ArenaPage();
+			Click("_challengeCardPanelButton");
+			Click("MyPageTransitionButtonSealed/_button");
+			Click("_rupyEntryButton");
+			Click("button1");
+			Step(() => UIManager.GetInstance().IsCurrentScene(UIManager.ViewScene.Sealed) && UnityEngine.GameObject.Find("ClassButton2") != null);
+			Click("ClassButton2");
+
+			Step(() => UIManager.GetInstance().IsCurrentScene(UIManager.ViewScene.SealedCardPackOpen) && UnityEngine.GameObject.Find("_finishButton") != null);
+			Assert.Equal(2, Data.ArenaData.SealedData.ClassId);
+			int drawn = Data.ArenaData.SealedData.GachaCardList.Count;
+			Assert.Equal(Data.ArenaData.SealedData.GachaCardList[0].card_id, UnityEngine.GameObject.Find("Card0").GetComponent<CharIdx>().GetCardId());
+			Click("_finishButton");
+
+			Step(() => UIManager.GetInstance().IsCurrentScene(UIManager.ViewScene.SealedDeckEdit) && UnityEngine.GameObject.Find("_poolGrid/Card0") != null);
+			Assert.Equal(drawn, UnityEngine.GameObject.Find("_poolGrid").transform.childCount);
+			for (int i = 0; i < 40; i++)
+			{
+				UnityEngine.GameObject.Find("_poolGrid/Card0").SendMessage("OnClick");
+			}
+			Assert.Equal("40/40", UnityEngine.GameObject.Find("_deckCountLabel").GetComponent<UILabel>().text);
+			Click("_saveButton");
+
+			Step(() => UIManager.GetInstance().IsCurrentScene(UIManager.ViewScene.Sealed) && UnityEngine.GameObject.Find("_battleButton") != null);
+			Assert.Equal(40, Data.ArenaData.SealedData.DeckCardIds.Count);
+			Click("_battleButton");
+			Step(() => UIManager.GetInstance().IsCurrentScene(UIManager.ViewScene.RankMatch));
+			Assert.Equal(DataMgr.BattleType.Sealed, GameMgr.GetIns().GetDataMgr().m_BattleType);
 		}
 	}
 }

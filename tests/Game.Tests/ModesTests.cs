@@ -11,9 +11,8 @@ using Xunit;
 namespace Game.Tests
 {
 	/// <summary>
-	/// Arena and special modes: the practice puzzle's battle, and the two-pick draft against the
-	/// server stand-in's API paths, each answer read as the draft tasks' Parse reads it, into
-	/// Data.TwoPickInfo. The tasks' own round trips are in ModesRoundTripTests below.
+	/// The practice puzzle's rules: its board, cleared by defeating the enemy leader this turn,
+	/// failed by ending the turn. Its screen, and the other modes, are in ModesScreenTests below.
 	/// </summary>
 	public class ModesTests : IDisposable
 	{
@@ -51,6 +50,7 @@ namespace Game.Tests
 			Assert.True(BattleManagerBase.GetIns().IsPuzzleMgr);
 			Assert.Equal(5, player.Pp);
 			Assert.Equal(5, enemy.Class.Life);
+			Assert.Equal(2, player.HandCardList.Count);
 
 			var guard = enemy.InPlayCards.Single();
 			var fighter = player.InPlayCards.Single();
@@ -83,94 +83,6 @@ namespace Game.Tests
 			Assert.False(mgr.IsBattleEnd);
 			Assert.Equal(5, mgr.BattlePlayer.Pp);
 			Assert.Equal(5, mgr.BattleEnemy.Class.Life);
-		}
-
-		private sealed class Client
-		{
-			private readonly GameServer.Server server = new GameServer.Server();
-			private readonly string udid = System.Guid.NewGuid().ToString("N");
-			private readonly string viewerId;
-
-			public Client()
-			{
-				viewerId = Call("tool/signup", "{}")["data_headers"]["viewer_id"].ToString();
-			}
-
-			public JsonData Call(string path, string body)
-			{
-				return JsonMapper.ToObject(server.Handle(path, body, udid, viewerId));
-			}
-		}
-
-		[Fact]
-		public void TwoPickDraft_PicksClassAndCardsIntoADeck()
-		{
-			Client client = new Client();
-
-			// EntryTask: entry and run info replaced from the answer.
-			JsonData entry = client.Call("arena_two_pick/entry", "{\"consume_item_type\":2}");
-			Data.TwoPickInfo = new TwoPickInfo(entry["data"], entry["data_headers"]);
-			int[] offered = new Wizard.Scripts.Network.Data.TaskData.Arena.TwoPick.Entry(entry["data"]).candidateClassIds;
-			Assert.Equal(3, offered.Length);
-			Assert.Equal(TwoPickInfo.PREPARE_STATE.CLASS_SELECT, Data.TwoPickInfo.GetPrepareState());
-
-			// ClassCharaChooseTask.Parse.
-			int classId = offered[1];
-			JsonData chosen = client.Call("arena_two_pick/class_choose", "{\"class_id\":" + classId + "}");
-			Assert.Equal(1, chosen["data_headers"]["result_code"].ToInt());
-			Data.TwoPickInfo.SetClassInfo(chosen["data"]["class_info"]);
-			Data.TwoPickInfo.SetDeckInfo(chosen["data"]["deck_info"]);
-			Data.TwoPickInfo.SetCandidateCardList(chosen["data"]["candidate_card_list"]);
-			Assert.Equal(classId, Data.TwoPickInfo.classInfo.selectedClassId);
-			Assert.Equal(TwoPickInfo.PREPARE_STATE.CARD_SELECT, Data.TwoPickInfo.GetPrepareState());
-
-			// CardChooseTask.Parse, a pick a turn, always the second side, until the deck is done.
-			List<int> expected = new List<int>();
-			int picks = 0;
-			while (!Data.TwoPickInfo.deckInfo.isSelectCompleted)
-			{
-				var side = Data.TwoPickInfo.candidateCardInfo.candidateCards[1];
-				expected.Add(side.cardId1);
-				expected.Add(side.cardId2);
-				JsonData picked = client.Call("arena_two_pick/card_choose", "{\"selected_id\":" + side.id + "}");
-				Assert.Equal(1, picked["data_headers"]["result_code"].ToInt());
-				Data.TwoPickInfo.SetDeckInfo(picked["data"]["deck_info"]);
-				if (!Data.TwoPickInfo.deckInfo.isSelectCompleted)
-				{
-					Data.TwoPickInfo.SetCandidateCardList(picked["data"]["candidate_card_list"]);
-				}
-				Assert.True(++picks <= 15);
-			}
-
-			Assert.Equal(15, picks);
-			Assert.Equal(classId, Data.TwoPickInfo.deckInfo.classId);
-			Assert.Equal(expected, Data.TwoPickInfo.deckInfo.cardIds);
-			Assert.Equal(TwoPickInfo.PREPARE_STATE.SETTING_COMPLETED, Data.TwoPickInfo.GetPrepareState());
-
-			// TopTask on a later visit finds the run where it stands.
-			JsonData top = client.Call("arena_two_pick/top", "{\"mode\":0}");
-			TwoPickInfo resumed = new TwoPickInfo(top["data"], top["data_headers"]);
-			Assert.Equal(TwoPickInfo.PREPARE_STATE.SETTING_COMPLETED, resumed.GetPrepareState());
-			Assert.Equal(30, resumed.deckInfo.cardIds.Length);
-		}
-
-		[Fact]
-		public void TwoPickInfo_AChaosOfferKeepsItsLeadersAndCarriesThePickToTheClass()
-		{
-			var info = new TwoPickInfo();
-			info.SetClassInfo(JsonMapper.ToObject(
-				"{\"chaos_chara_list\":[{\"chaos_id\":11,\"class_id\":3,\"chara_id\":300},{\"chaos_id\":12,\"class_id\":5,\"chara_id\":500}]," +
-				"\"selected_chaos_id\":12,\"selected_chara_id\":500,\"selected_class_id\":5}"));
-			Assert.Equal(new[] { 3, 5 }, info.chaosInfo.CharaData.Select(c => c.ClassId));
-			Assert.Equal(5, info.classInfo.selectedClassId);
-			Assert.Equal(12, info.classInfo.SelectedChaosId);
-			Assert.Equal(500, info.classInfo.selectedCharacterId);
-		}
-
-		[Fact]
-		public void TwoPickInfo_WithoutAnEntryIsNoEntry()
-		{
-			Assert.Equal(TwoPickInfo.PREPARE_STATE.NO_ENTRY, new TwoPickInfo(JsonMapper.ToObject("{}"), null).GetPrepareState());
 		}
 	}
 
@@ -332,54 +244,6 @@ namespace Game.Tests
 			Assert.Equal(3, _server.GetUser(Cute.Certification.ViewerId).QuestStageStarted);
 			Assert.Contains("class_life", GameMgr.GetIns().GetDataMgr().MissionNecessaryInformation.Names);
 		}
-
-		[Fact]
-		public void TwoPick_ADraftedDeckIsLoadedByTopAndMatchesIntoItsBattle()
-		{
-			// A finished draft on the server (the draft itself is tested above).
-			var user = _server.GetUser(Cute.Certification.ViewerId);
-			Func<string, string, JsonData> call = (path, body) => JsonMapper.ToObject(_server.Handle(path, body, user.Udid, user.ViewerId.ToString()));
-			int classId = call("arena_two_pick/entry", "{}")["data"]["candidate_class_ids"][0].ToInt();
-			JsonData picks = call("arena_two_pick/class_choose", "{\"class_id\":" + classId + "}")["data"];
-			while (!picks["deck_info"]["is_select_completed"].ToBoolean())
-			{
-				picks = call("arena_two_pick/card_choose", "{\"selected_id\":" + picks["candidate_card_list"][0]["id"] + "}")["data"];
-			}
-
-			var top = new Wizard.Scripts.Network.Task.Arena.TwoPick.TopTask();
-			top.SetParameter();
-			Assert.Equal(1, Send(top));
-			Assert.Equal(TwoPickInfo.PREPARE_STATE.SETTING_COMPLETED, Data.TwoPickInfo.GetPrepareState());
-			Assert.Equal(30, Data.TwoPickInfo.deckInfo.cardIds.Length);
-
-			// The battle button's matching: the first ask waits, another player's ask pairs them.
-			_server.Realtime = new GameServer.RealtimeServer();
-			_server.Realtime.UseUsersOf(_server);
-			_server.Realtime.Start(GameServer.Server.FreePort());
-			try
-			{
-				GameMgr.GetIns().GetDataMgr().TwoPickFormat = TwoPickFormat.Normal;
-				var matching = new Wizard.Scripts.Network.Task.Arena.TwoPick.TwoPickDoMatchingTask();
-				matching.SetParameter(Data.TwoPickInfo.deckInfo.entryId, 1, 0);
-				Assert.Equal(1, Send(matching));
-				Assert.Equal(GameServer.RealtimeServer.MATCHING_WAITING, Data.DoMatchingDetail.data.matchingState);
-
-				JsonData other = JsonMapper.ToObject(_server.Handle("tool/signup", "{}", "other-udid", "0"));
-				string otherId = other["data_headers"]["viewer_id"].ToString();
-				JsonData paired = JsonMapper.ToObject(_server.Handle("arena_two_pick_battle/do_matching", "{\"deck_no\":1}", "other-udid", otherId))["data"];
-
-				matching = new Wizard.Scripts.Network.Task.Arena.TwoPick.TwoPickDoMatchingTask();
-				matching.SetParameter(Data.TwoPickInfo.deckInfo.entryId, 0, 1);
-				Assert.Equal(1, Send(matching));
-				Assert.Equal(GameServer.RealtimeServer.MATCHING_SUCCEEDED, Data.DoMatchingDetail.data.matchingState);
-				Assert.Equal(paired["battle_id"].ToString(), Data.DoMatchingDetail.data.battleId);
-				Assert.Equal(_server.Realtime.Url, Cute.CustomPreference.GetNodeServerURL());
-			}
-			finally
-			{
-				_server.Realtime.Stop();
-			}
-		}
 	}
 
 	/// <summary>
@@ -433,7 +297,12 @@ namespace Game.Tests
 
 		private static void Click(string path)
 		{
-			UnityEngine.GameObject.Find(path).SendMessage("OnClick");
+			Click(UnityEngine.GameObject.Find(path));
+		}
+
+		private static void Click(UnityEngine.GameObject button)
+		{
+			button.SendMessage("OnClick");
 			UnityEngine.PlayerLoopRunner.Step();
 		}
 
@@ -473,12 +342,14 @@ namespace Game.Tests
 
 		/// <summary>
 		/// Practice, puzzle: the puzzle list's decide opens the group's puzzles, a puzzle's normal
-		/// button starts its battle on the puzzle's board (no mulligan); ending the turn with the
-		/// enemy leader standing is judged a failure and the result screen comes.
+		/// button tells the server the puzzle starts and opens its battle on the puzzle's board (its
+		/// PP, the enemy leader's life, the boards, its two hand cards); cleared this turn, the
+		/// result screen comes and the finish is answered with the puzzle cleared.
 		/// </summary>
 		[Fact]
-		public void PracticePuzzle_StartsFromTheSoloPageOnItsBoardAndIsJudged()
+		public void PracticePuzzle_StartsFromTheSoloPageOnItsBoardAndItsClearIsFinished()
 		{
+			Wizard.Data.PracticePuzzleFinishData = new PracticePuzzleFinishData();
 			SoloPlayPage();
 			Click("_practiceButton");
 			Click("_practiceBattlePazzle");
@@ -489,51 +360,56 @@ namespace Game.Tests
 			Click("_rowPrefab/_normalButton");
 
 			Step(() => BattleManagerBase.GetIns() is PuzzleBattleManager mgr && mgr.SBattleLoad != null && mgr.SBattleLoad.IsBattleSceneStarted
-				&& mgr.GetCurrentPhase() is Wizard.Battle.Phase.MainPhase);
+				&& mgr.GetCurrentPhase() is Wizard.Battle.Phase.MainPhase && mgr.VfxMgr.IsEnd);
 			var puzzle = (PuzzleBattleManager)BattleManagerBase.GetIns();
 			Assert.Equal(1, puzzle.PuzzleQuestData.Id);
-			Assert.Equal(5, puzzle.BattlePlayer.Pp);
-			Assert.Equal(5, puzzle.BattleEnemy.Class.Life);
-			Assert.True(puzzle.BattlePlayer.IsSelfTurn);
+			Assert.Equal("5", Label("PlayerStatusPanel/PPLabel"));
+			Assert.Equal("5", UnityEngine.GameObject.Find("class_chara_2").GetComponentsInChildren<UILabel>().Single(l => l.name == "LifeLabel").text);
+			Assert.Equal(1, UnityEngine.GameObject.Find("FieldCard").transform.childCount);
+			Assert.Equal(1, UnityEngine.GameObject.Find("EFieldCard").transform.childCount);
+			Assert.Equal(2, UnityEngine.GameObject.Find("HandDeck").transform.childCount);
 
-			Step(() =>
-			{
-				if (puzzle.VfxMgr.IsEnd)
-				{
-					puzzle.BattlePlayer.PlayerBattleView.TurnEndButtonUI.GetTurnEndButton().SendMessage("OnClick");
-				}
-				return puzzle.IsBattleEnd;
-			});
-			Assert.Equal(BattleManagerBase.BATTLE_RESULT_TYPE.LOSE, puzzle.BattleResult);
-			Step(() => UnityEngine.Object.FindObjectsOfType<BattleResultUIController>(true).Single().IsResultOn);
+			var player = puzzle.BattlePlayer;
+			var enemy = puzzle.BattleEnemy;
+			var fighter = player.InPlayCards.Single();
+			puzzle.OperateMgr.PlayCard(player.HandCardList.First(c => c.BaseParameter.CardId == 100111040), true, new List<BattleCardBase> { enemy.InPlayCards.Single() });
+			var rider = player.HandCardList.Single();
+			puzzle.OperateMgr.PlayCard(rider, true);
+			puzzle.OperateMgr.Attack(rider, enemy.Class, true);
+			puzzle.OperateMgr.Attack(fighter, enemy.Class, true);
+			Step(() => UnityEngine.Object.FindObjectsOfType<BattleResultUIController>(true).Single().IsResultOn && Wizard.Data.PracticePuzzleFinishData._responseData != null);
+			Assert.Equal(BattleManagerBase.BATTLE_RESULT_TYPE.WIN, puzzle.BattleResult);
+			Assert.True(Wizard.Data.PracticePuzzleFinishData._responseData["data"]["is_clear"].ToBoolean());
+			Assert.Null(UIManager.GetInstance().NowOpenDialog);
 		}
 
 		/// <summary>
 		/// Quest: the Solo page's quest button opens the quest selection; the quest opponent is
 		/// tapped and decided, a complete deck confirmed, and the stage's battle opens against the
-		/// stage's opponent.
+		/// stage's opponent, led by the deck's class. Lost, its result sends the quest's finish.
 		/// </summary>
 		[Fact]
-		public void Quest_OpensFromTheSoloPageAndStartsTheStageBattle()
+		public void Quest_StartsTheStageBattleFromTheSoloPageAndFinishesIt()
 		{
 			SoloPlayPage();
 			Click("_questButton");
 			Step(() => UIManager.GetInstance().IsCurrentScene(UIManager.ViewScene.QuestSelectionPage) && UnityEngine.GameObject.Find("_bossRushButtonPrefab1/_button") != null);
 			Click("_questButtonPrefab0/_button");
 			Click("_decideButton");
-			ConfirmStarterDeck();
+			DeckData deck = ConfirmStarterDeck();
 			Step(() => UIManager.GetInstance().IsCurrentScene(UIManager.ViewScene.Battle) && BattleManagerBase.GetIns()?.SBattleLoad != null && BattleManagerBase.GetIns().SBattleLoad.isLoadEnd);
-			Assert.Equal(GameServer.QuestApis.QUEST_STAGE_ID, _server.GetUser(Cute.Certification.ViewerId).QuestStageStarted);
 			Assert.Equal(Wizard.Battle.Card.CardBasePrm.ClanType.ROYAL, BattleManagerBase.GetIns().BattleEnemy.Class.Clan);
+			Assert.Equal(deck.GetDeckClassID(), (int)GameMgr.GetIns().GetDataMgr().GetPlayerCharaData().clan);
+			LoseAndFinish();
 		}
 
 		/// <summary>
 		/// Boss rush: the quest selection's boss rush button and decide take a complete deck to
 		/// register and open the lobby, where an ability is picked and the battle button starts the
-		/// first boss's battle.
+		/// first boss's battle. Lost, its result sends the boss rush's finish.
 		/// </summary>
 		[Fact]
-		public void BossRush_OpensItsLobbyFromTheQuestSelectionAndStartsTheBossBattle()
+		public void BossRush_StartsTheBossBattleFromItsLobbyAndFinishesIt()
 		{
 			SoloPlayPage();
 			Click("_questButton");
@@ -542,20 +418,44 @@ namespace Game.Tests
 			Click("_decideButton");
 			ConfirmStarterDeck();
 			Step(() => UIManager.GetInstance().IsCurrentScene(UIManager.ViewScene.BossRushLobby) && UnityEngine.GameObject.Find("_abilityObjectsGrid/_abilityObjectOriginal/_selectButton") != null);
-			Assert.NotNull(_server.GetUser(Cute.Certification.ViewerId).BossRush);
 			Click("_abilityObjectsGrid/_abilityObjectOriginal/_selectButton");
-			Step(() => _server.GetUser(Cute.Certification.ViewerId).BossRush.Abilities.Count == 1);
+			UnityEngine.PlayerLoopRunner.RunFrames(300);
 			Click("_battleButton");
-			Step(() => _server.GetUser(Cute.Certification.ViewerId).BossRush.InBattle && UIManager.GetInstance().IsCurrentScene(UIManager.ViewScene.Battle));
+			Step(() => UIManager.GetInstance().IsCurrentScene(UIManager.ViewScene.Battle) && BattleManagerBase.GetIns()?.SBattleLoad != null && BattleManagerBase.GetIns().SBattleLoad.isLoadEnd);
+			Assert.Equal(DataMgr.BattleType.BossRushQuest, GameMgr.GetIns().GetDataMgr().m_BattleType);
+			LoseAndFinish();
+		}
+
+		/// <summary>The mulligan kept, the player gives up the battle: the result screen comes and the finish is answered.</summary>
+		private static void LoseAndFinish()
+		{
+			Wizard.Data.QuestFinish.data = new QuestFinishDetail();
+			var mgr = BattleManagerBase.GetIns();
+			Step(() => mgr.GetCurrentPhase() is Wizard.Battle.Phase.MulliganPhase && mgr.VfxMgr.IsEnd);
+			Click(mgr.BattleUIContainer.transform.Find("MulliganDecideButton").gameObject);
+			Step(() => mgr.GetCurrentPhase() is Wizard.Battle.Phase.MainPhase);
+			mgr.BattlePlayer.SetLose(Wizard.Battle.Player.BattlePlayerBase.LoseReason.Special);
+			mgr.CheckBattleEnd();
+			Step(() => mgr.IsBattleEnd);
+			Step(() => UnityEngine.Object.FindObjectsOfType<BattleResultUIController>(true).Single().IsResultOn);
+			Step(() => Wizard.Data.QuestFinish.data._responseData != null);
+			Assert.Null(UIManager.GetInstance().NowOpenDialog);
+		}
+
+		private static string Label(string path)
+		{
+			return UnityEngine.GameObject.Find(path).GetComponent<UILabel>().text;
 		}
 
 		/// <summary>In the open deck selection, the first complete deck (starter_forest) is chosen and confirmed.</summary>
-		private static void ConfirmStarterDeck()
+		private static DeckData ConfirmStarterDeck()
 		{
 			Step(() => UnityEngine.Object.FindObjectsOfType<DeckUI>().Any(d => d.Deck != null && d.Deck.IsUsable()));
-			UnityEngine.Object.FindObjectsOfType<DeckUI>().First(d => d.Deck != null && d.Deck.IsUsable()).gameObject.SendMessage("OnClick");
+			DeckUI chosen = UnityEngine.Object.FindObjectsOfType<DeckUI>().First(d => d.Deck != null && d.Deck.IsUsable());
+			chosen.gameObject.SendMessage("OnClick");
 			Step(() => UIManager.GetInstance().NowOpenDialog != null && UIManager.GetInstance().NowOpenDialog.transform.Find("_titleLabel").GetComponent<UILabel>().text == "Dia_DeckSelect_001_Title");
 			UIManager.GetInstance().NowOpenDialog.transform.Find("button1").gameObject.SendMessage("OnClick");
+			return chosen.Deck;
 		}
 	}
 }

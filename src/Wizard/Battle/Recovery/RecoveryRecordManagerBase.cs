@@ -137,7 +137,6 @@ namespace Wizard.Battle.Recovery
                 _handBeforeMulligan.Where(c => !after.Contains(c)), after.Where(c => _handBeforeMulligan.Contains(c)).Select(c => c.Index));
             battleMgr.OperateMgr.OnOperate += RecordOperation;
             battleMgr.OperateMgr.OnAttackStart += (attacker, target) => Recorder.RecordAttack(attacker, target, battleMgr.SkillProcessor);
-            battleMgr.OnBattleEnd += OnBattleEnd;
         }
 
         /// <summary>The recorder that writes the file: setup, operations and the board check as JSON.</summary>
@@ -168,12 +167,6 @@ namespace Wizard.Battle.Recovery
         public void RecordSkillTargets(IEnumerable<BattleCardBase> targetCards)
         {
             Recorder.RecordSkillTargets(targetCards);
-        }
-
-        protected virtual void OnBattleEnd(BattleManagerBase.BATTLE_RESULT_TYPE result)
-        {
-            if (File.Exists(FilePath))
-                File.Delete(FilePath);
         }
     }
 }
