@@ -112,12 +112,18 @@ namespace Wizard
 
 		/// <summary>
 		/// Shared handler for an error result code from the server (NetworkManager already showed
-		/// its dialog if asked to): writes the code to the trace log.
+		/// its dialog if asked to): writes the code to the trace log. A refusal leaves the player on
+		/// the screen (its dialog only closes), so the loading cover the caller opened for the
+		/// request goes.
 		/// </summary>
 		public static void OnFailedErrorCode(int code)
 		{
 			LocalLog.AccumulateTraceLog("ErrorCode:" + code);
 			Debug.LogWarning("Server error " + code);
+			if (NetworkDefine.IsCloseOnlyDialogError(code) && UIManager.GetInstance() != null)
+			{
+				UIManager.GetInstance().closeInSceneLoading(true);
+			}
 		}
 	}
 }
