@@ -124,7 +124,6 @@ namespace GameServer
 				{ "card/destruct", c => ChangeCards(c, -1) },
 				{ "card/protect", CardProtect },
 				{ "mission/info", MissionInfo },
-				{ "arena_sealed/entry", c => new JsonObject { ["reward_list"] = new JsonArray() } },
 				{ "mission/change_receive_setting", MissionChangeReceiveSetting },
 				{ "mission/retire", MissionInfo },
 				{ "achievement/receive_reward", MissionReceive },
