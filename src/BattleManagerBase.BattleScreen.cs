@@ -43,13 +43,17 @@ public abstract partial class BattleManagerBase
             {
                 CreateBattleCardView(card);
             }
-            // The leader's view shows its class character, which the leader's view loads, with its life.
-            var leader = side.Class;
-            VfxMgr.RegisterSequentialVfx(SequentialVfxPlayer.Create(leader.BattleCardView.LoadResource(), InstantVfx.Create(() => leader.BattleCardView.UpdateLife(leader.Life))));
-            side.HandCardList.ForEach(c => side.HandControl.AttachCardView(c.BattleCardView));
+            // The first hand shows its cards' attack and life, as drawn cards do.
+            side.HandCardList.ForEach(c => { side.HandControl.AttachCardView(c.BattleCardView); c.BattleCardView.UpdateOffence(c.Atk); c.BattleCardView.UpdateLife(c.Life); });
             view.HandView.AddCardsToView(side.HandCardList.Select(c => c.BattleCardView).ToList(), 0f);
             view.InPlayView.AddCardsToView(side.InPlayCards.Select(c => c.BattleCardView).ToList());
-            side.OnDrawCards += (before, count, drawn, player, isOpen) => VfxMgr.RegisterSequentialVfx(CreateDrawViewVfx(player, drawn, isOpen));
+            side.OnDrawCards += (before, count, drawn, player, isOpen) => VfxMgr.RegisterSequentialVfx(SequentialVfxPlayer.Create(CreateDrawViewVfx(player, drawn, isOpen), new DeckChangeVfx(player)));
+            // The status panel's deck and cemetery counts follow their zones.
+            var counted = side;
+            VfxMgr.RegisterSequentialVfx(SequentialVfxPlayer.Create(new DeckChangeVfx(counted), new CemeteryChangeVfx(counted)));
+            side.OnMulliganEndForReplay += after => VfxMgr.RegisterSequentialVfx(new DeckChangeVfx(counted));
+            side.OnChangeDeckAfterEvent += (before, processor, added) => VfxMgr.RegisterSequentialVfx(new DeckChangeVfx(counted));
+            side.OnAddCemeteryAfterEvent += () => new CemeteryChangeVfx(counted);
             side.OnSummonCards += (owner, summoned, isPlayer, isDeckSelf, isIgnoreVoice, isBurialRite) => VfxMgr.RegisterSequentialVfx(CreateSummonViewVfx(summoned, isPlayer));
             // A summon of a list is shown by its caller; its new cards need their views first.
             side.OnSummonTokenCards += (owner, summoned, overflowed, isSelf, isOwnerEffect, isIgnoreVoice, isRandomVoice, isEvoVoice) =>

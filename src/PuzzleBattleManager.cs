@@ -38,9 +38,8 @@ public class PuzzleBattleManager : SingleBattleMgr
 	{
 		public PuzzlePhaseCreator(BattleManagerBase battleMgr) : base(battleMgr) { }
 
-		public override Wizard.Battle.Phase.IPhase CreateOpeningPhase()
+		public override Wizard.Battle.Phase.IPhase CreateMulliganPhase()
 		{
-			CreateBattleLogManager();
 			return CreateMainPhase();
 		}
 	}

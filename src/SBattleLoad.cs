@@ -103,9 +103,6 @@ public class SBattleLoad : MonoBehaviour
 		if (isTutorialStart)
 		{
 			tutorial.SetupTutorialBattle();
-			// チュートリアルの開始の演出はフィールドを映す: プログラムが選んだソロのフィールド (なければ番号の一番小さいフィールド)
-			battleMgr.BackGround = CreateField(GameMgr.GetIns().GetDataMgr().GetSoroPlay3DFieldID());
-			battleMgr.BackGround.Build(m_BattleCamera);
 		}
 		if (battleMgr.BattlePlayer == null && GameMgr.GetIns() != null && GameMgr.GetIns().GetDataMgr().GetCurrentDeckData().Count > 0)
 		{
@@ -115,6 +112,12 @@ public class SBattleLoad : MonoBehaviour
 		while (battleMgr.BattlePlayer == null || battleMgr.BattleEnemy == null)
 		{
 			yield return null;
+		}
+		// 開始の演出はフィールドを映す: 対戦の種類が選んだフィールド (通信対戦はサーバーの)、なければプログラムが選んだソロのフィールド (なければ番号の一番小さいフィールド)
+		if (battleMgr.BackGround == null)
+		{
+			battleMgr.BackGround = CreateField(battleMgr.BackgroundId >= 0 ? battleMgr.BackgroundId : GameMgr.GetIns().GetDataMgr().GetSoroPlay3DFieldID());
+			battleMgr.BackGround.Build(m_BattleCamera);
 		}
 		battleMgr.SBattleLoad = this;
 		battleMgr.Camera = m_BattleCamera;

@@ -14,6 +14,8 @@ public partial class UIManager
 	private FirstTips _firstTipsPrefab = null;
 	[SerializeField]
 	private RewardBase _rewardDialogPrefab = null;
+	[SerializeField]
+	private Footer _footerPrefab = null;
 
 	private WebViewHelper _webViewHelper;
 	private FirstTips _activeFirstTips;
@@ -36,6 +38,17 @@ public partial class UIManager
 		{
 			_Footer.ShowFooterMenu(isVisible);
 		}
+	}
+
+	//! A footer that a battle disposed of is made again, from its prefab, as the home opens.
+	private void PrepareFooterMenu(UIBase next)
+	{
+		if (_Footer != null || next.ViewScene != ViewScene.MyPage)
+		{
+			return;
+		}
+		_Footer = Instantiate(_footerPrefab, transform);
+		_Footer.name = "_Footer";
 	}
 
 	public void DisposeFooterMenu()

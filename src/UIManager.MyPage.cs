@@ -4,12 +4,13 @@ using Wizard;
 /// <summary>
 /// The home (MyPage) side of a screen change: the background shared by the menu screens
 /// (CommonBackGround, a screen of its own under the view layer, made when the home or a screen
-/// that uses it opens and freed by the battle), the page the home opens on, and the footer mark.
+/// that uses it opens and freed by the battle, as is the footer), the page the home opens on, and the footer mark.
 /// </summary>
 public partial class UIManager
 {
 	private void PrepareCommonBackGround(UIBase next)
 	{
+		PrepareFooterMenu(next);
 		if ((next.ViewScene != ViewScene.MyPage && !next.IsUseCommonBackground()) || GetView(ViewScene.CommonBackGround) != null)
 		{
 			return;

@@ -135,7 +135,16 @@ namespace Game.Tests
             // ends each turn while the AI plays.
             Step(() => mgr.GetCurrentPhase() is Wizard.Battle.Phase.MulliganPhase);
             PlayerLoopRunner.Step();
-            mgr.BattleUIContainer.transform.Find("MulliganDecideButton").gameObject.SendMessage("OnClick");
+            // A card given back at the mulligan leaves the hand's view; the deck count shows the deck.
+            var back = mgr.BattlePlayer.HandCardList[0];
+            mgr.MulliganSwapCards.Add(back);
+            GameObject decide = mgr.BattleUIContainer.transform.Find("MulliganDecideButton").gameObject;
+            decide.SendMessage("OnClick");
+            Step(() => mgr.IsMulliganEnd && mgr.VfxMgr.IsEnd);
+            Assert.Equal(Wizard.Battle.Card.BattleCardBase.CardPlace.Deck, back.Place);
+            Assert.False(back.BattleCardView.GameObject.activeInHierarchy);
+            Assert.False(decide.activeSelf);
+            Assert.Equal(mgr.BattlePlayer.DeckCardList.Count.ToString(), mgr.BattlePlayer.BattleView.StatusParentPanel.transform.Find("DeckLabel").GetComponent<UILabel>().text);
             GameObject turnEnd = mgr.BattlePlayer.PlayerBattleView.TurnEndButtonUI.GetTurnEndButton();
             Step(() =>
             {
@@ -157,6 +166,7 @@ namespace Game.Tests
             Step(() => finished);
             Assert.True(result.TitleLose.gameObject.activeSelf);
             Assert.False(result.TitleWin.gameObject.activeSelf);
+            Assert.False(result.TitleDraw.gameObject.activeSelf);
             Assert.True(result.gameObject.activeInHierarchy);
             Assert.True(UIManager.GetInstance().IsCurrentScene(UIManager.ViewScene.Battle));
         }

@@ -45,12 +45,28 @@ namespace Wizard.Battle.Phase
             if (_battleMgr.EnemyAI != null)
                 _battleMgr.EnemyAI.Mulligan(enemySwap, _battleMgr.BattleEnemy, _battleMgr.BattlePlayer);
             _battleMgr.BattleEnemy.Mulligan(enemySwap);
-            return new VfxWith<IPhase>(NullVfx.GetInstance(), _battleMgr.PhaseCreator.CreateMainPhase());
+            // The cards that went back leave the hands' views (the new ones joined them as drawn).
+            var back = _playerSwapCards.Concat(enemySwap).Where(c => c.IsInDeck && c.BattleCardView != null).ToList();
+            var backVfx = InstantVfx.Create(() => back.ForEach(c =>
+            {
+                c.SelfBattlePlayer.BattleView.HandView.RemoveCardFromView(c.BattleCardView);
+                c.BattleCardView.GameObject.SetActive(false);
+            }));
+            return new VfxWith<IPhase>(backVfx, _battleMgr.PhaseCreator.CreateMainPhase());
         }
 
         public virtual VfxBase Teardown()
         {
+            HideDecideButton(_battleMgr);
             return NullVfx.GetInstance();
+        }
+
+        /// <summary>The mulligan is over: its decide button (in the battle's sub UI) goes.</summary>
+        public static void HideDecideButton(BattleManagerBase battleMgr)
+        {
+            var button = battleMgr.BattleUIContainer != null ? battleMgr.BattleUIContainer.transform.Find("MulliganDecideButton") : null;
+            if (button != null)
+                button.gameObject.SetActive(false);
         }
 
         public virtual void Pause()

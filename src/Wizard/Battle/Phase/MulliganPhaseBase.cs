@@ -109,6 +109,7 @@ namespace Wizard.Battle.Phase
             var info = _mulliganMgr.GetMulliganInfo();
             if (info != null)
                 info.StopTimer();
+            MulliganPhase.HideDecideButton(_battleMgr);
             return NullVfx.GetInstance();
         }
 

@@ -19,12 +19,12 @@ namespace Wizard.Battle.Phase
         }
 
         /// <summary>
-        /// The opening shows the two classes; without a screen it leads straight to the mulligan.
+        /// The opening shows the field and the two classes, then leads to the mulligan.
         /// </summary>
         public virtual IPhase CreateOpeningPhase()
         {
             CreateBattleLogManager();
-            return CreateMulliganPhase();
+            return new OpeningPhase(_battleMgr);
         }
 
         public virtual IPhase CreateMulliganPhase()
