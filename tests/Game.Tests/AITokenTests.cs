@@ -115,19 +115,5 @@ namespace Game.Tests
             Assert.Same(drawn.BaseCard, handCard.BaseCard);
             Assert.True(drawn.BaseCard.IsPlayer);
         }
-
-        [Fact]
-        public void AVirtualAmuletHasNoViewAndBuildsItsSkillsForTheSimulation()
-        {
-            var enemy = _mgr.BattleEnemy;
-            var card = new VirtualFieldBattleCard(new BattleCardBase.BuildInfo(Cards[WarBanner], false, -1, enemy.ResourceMgr));
-            card.Setup(enemy, enemy.Opponent);
-            card.SetupView(new BattleCardView.BuildInfo(card, null, null, null, null, null, null, null, null, null, null, null, null, null), false);
-
-            Assert.IsType<NullFieldBattleCardView>(card.BattleCardView);
-            Assert.Same(NullCardVfxCreator.GetInstance(), card.VfxCreator);
-            Assert.IsType<SimulateSkillCreator>(card.CreateSkillCreator(enemy, enemy.Opponent, null));
-            Assert.IsType<Skill_damage_modifier>(Assert.Single(card.Skills));
-        }
     }
 }

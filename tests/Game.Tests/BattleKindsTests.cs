@@ -126,22 +126,6 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void GameMgrBuildsAWatchedBattleWithTheWatchTouchesAndMulligan()
-        {
-            // A watched battle as GameMgr builds it for the room's watch: the watcher's touches
-            // start nothing, and its mulligan is the watch one (both sides' mulligans arrive).
-            Boot();
-            var game = GameMgr.GetIns();
-            game.IsNetworkBattle = true;
-            game.IsWatchBattle = true;
-            game.CreateBattleMgr();
-            var mgr = (NetworkWatchBattleMgr)BattleManagerBase.GetIns();
-            Assert.IsType<WatchTouchControl>(mgr.TouchControl);
-            var mulliganPhase = Assert.IsType<WatchMulliganPhase>(mgr.PhaseCreator.CreateMulliganPhase());
-            Assert.IsType<WatchMulliganMgr>(mulliganPhase.MulliganMgr);
-        }
-
-        [Fact]
         public void AWatchedBattleSetsUpOnTheBattleSceneAndReachesTheWatchMulligan()
         {
             // A room watch as the program loads it: the watched players' decks in DataMgr

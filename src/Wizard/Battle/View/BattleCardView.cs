@@ -12,15 +12,8 @@ using Wizard.Battle.View.Vfx;
 namespace Wizard.Battle.View
 {
     using Debug = UnityEngine.Debug;
-    public class BattleCardView : IBattleCardView
+    public partial class BattleCardView : IBattleCardView
     {
-        /// <summary>The in-play frame: the normal one, or the one of a card that cannot attack the leader.</summary>
-        public enum CanAttackFrameType
-        {
-            Normal,
-            UnableToAttackClass,
-        }
-
         #region スマートフォン用定数
         /// <summary>
         /// Applied after AttachChild, so these are local to CardWrapObject, not world values;
