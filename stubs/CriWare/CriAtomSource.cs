@@ -33,10 +33,21 @@ namespace CriWare
 			}
 		}
 
-		/// <summary>The state of the last playback: a looped one plays until stopped.</summary>
+		/// <summary>The state of the last playback: a looped one (or a cue whose data loops) plays until stopped.</summary>
 		public Status status
 		{
-			get { return _playback.state == null ? Status.Stop : _playback.state.Read(loop); }
+			get { return _playback.state == null ? Status.Stop : _playback.state.Read(loop || CueLoops()); }
+		}
+
+		/// <summary>
+		/// Whether the cue loops in its data. No cue data is here: a sheet of background music
+		/// (loaded from a "b/" folder) holds looping cues, the others play once.
+		/// </summary>
+		private bool CueLoops()
+		{
+			CriAtomCueSheet sheet = CriAtom.GetCueSheet(cueSheet);
+			string acb = sheet != null && sheet.acbFile != null ? sheet.acbFile.Replace('\\', '/') : "";
+			return acb.StartsWith("b/") || acb.Contains("/b/");
 		}
 
 		void Start()

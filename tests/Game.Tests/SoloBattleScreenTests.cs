@@ -145,6 +145,8 @@ namespace Game.Tests
             Assert.False(back.BattleCardView.GameObject.activeInHierarchy);
             Assert.False(decide.activeSelf);
             Assert.Equal(mgr.BattlePlayer.DeckCardList.Count.ToString(), mgr.BattlePlayer.BattleView.StatusParentPanel.transform.Find("DeckLabel").GetComponent<UILabel>().text);
+            // The battle's music plays on (its cue loops).
+            Assert.True(Cute.Toolbox.AudioManager.IsPlayBgm(0) || Cute.Toolbox.AudioManager.IsPlayBgm(1));
             GameObject turnEnd = mgr.BattlePlayer.PlayerBattleView.TurnEndButtonUI.GetTurnEndButton();
             Step(() =>
             {

@@ -49,10 +49,10 @@ namespace Wizard.Battle.Card
             return vfx;
         }
 
-        /// <summary>Shows the leader in play again (a recovered battle).</summary>
+        /// <summary>Shows the leader in play again (a recovered battle), with the life it has.</summary>
         public VfxBase RecoveryInPlay()
         {
-            return BattleCardView != null ? BattleCardView.RecoveryInPlay() : NullVfx.GetInstance();
+            return BattleCardView != null ? SequentialVfxPlayer.Create(BattleCardView.RecoveryInPlay(), InstantVfx.Create(() => BattleCardView.UpdateLife(Life))) : NullVfx.GetInstance();
         }
 
         /// <summary>
