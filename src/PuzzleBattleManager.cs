@@ -38,9 +38,8 @@ public class PuzzleBattleManager : SingleBattleMgr
 	{
 		public PuzzlePhaseCreator(BattleManagerBase battleMgr) : base(battleMgr) { }
 
-		public override Wizard.Battle.Phase.IPhase CreateOpeningPhase()
+		public override Wizard.Battle.Phase.IPhase CreateMulliganPhase()
 		{
-			CreateBattleLogManager();
 			// The status panel shows the PP the board was laid out with.
 			BattleManagerBase.GetIns().VfxMgr.RegisterSequentialVfx(new Wizard.Battle.View.Vfx.PpChangeVfx(BattleManagerBase.GetIns().BattlePlayer));
 			return CreateMainPhase();
