@@ -71,6 +71,9 @@ public abstract partial class BattleManagerBase
         get { return CurrentTurn > 0 || _currentPhase is MainPhase; }
     }
 
+    /// <summary>The hand cards the player marked to give back in the mulligan.</summary>
+    public List<BattleCardBase> MulliganSwapCards { get { return _mulliganSwapCards; } }
+
     /// <summary>The player submits the mulligan: the marked cards go back and new ones are drawn.</summary>
     public virtual void MulliganSubmit()
     {

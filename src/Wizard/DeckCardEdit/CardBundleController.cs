@@ -83,10 +83,20 @@ namespace Wizard.DeckCardEdit
             get { return _cardNumDict.Values.Sum(); }
         }
 
+        public int KindNum
+        {
+            get { return _cardNumDict.Count; }
+        }
+
         public int GetCardNum(int cardId)
         {
             int num;
             return _cardNumDict.TryGetValue(cardId, out num) ? num : 0;
+        }
+
+        public Dictionary<int, int> CloneCardNumDict()
+        {
+            return new Dictionary<int, int>(_cardNumDict);
         }
 
         /// <summary>The cards, each id as many times as its count, in id order.</summary>
@@ -139,6 +149,11 @@ namespace Wizard.DeckCardEdit
             return num;
         }
 
+        public void Clear()
+        {
+            _cardNumDict.Clear();
+        }
+
         //! Whether one more copy may go in; the paging bundles take every copy the player holds.
         protected virtual bool CanInsert(int cardId)
         {
@@ -168,6 +183,11 @@ namespace Wizard.DeckCardEdit
             {
                 _cardNumDict[cardId] = GetCardNum(cardId) + 1;
             }
+        }
+
+        public bool IsComplete
+        {
+            get { return TotalCardNum >= _formatBehavior.DeckCardNumMin && TotalCardNum <= _formatBehavior.DeckCardNumMax; }
         }
 
         public bool IsSavable
