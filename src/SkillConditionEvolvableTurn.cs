@@ -15,8 +15,8 @@ public class SkillConditionEvolvableTurn : ISkillConditionChecker
     {
         var self = playerInfoPair.ReadOnlySelf;
         var player = self as Wizard.Battle.Player.BattlePlayerBase;
-        int waitTurn = player != null ? player.EvolveWaitTurnCount : 5;
-        return (self.Turn >= waitTurn) == this.IsEvolvableTurn;
+        int waitTurn = player != null ? player.EvolveWaitTurnCount : System.Math.Max(0, 5 - self.Turn);
+        return (waitTurn == 0) == this.IsEvolvableTurn;
     }
 
     public bool IsRightPrePlay(BattlePlayerReadOnlyInfoPair playerInfoPair, SkillConditionCheckerOption option, bool PreexecutionCheck = false)

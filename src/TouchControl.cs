@@ -94,7 +94,10 @@ public partial class TouchControl
     public VfxBase Update(float dt, Camera camera)
     {
         if (_touchProcessor == null)
+        {
+            OpenTappedInPlayCardDetail(camera);
             return StartHandCardTouch(camera);
+        }
         var vfxs = new List<VfxBase> { _touchProcessor.Update(dt, camera) };
         if (!_touchProcessor.CheckIsEnd() && !IsForceEnd)
             return VfxChain.Of(vfxs);
@@ -106,19 +109,28 @@ public partial class TouchControl
         if (_touchProcessor != null)
             vfxs.Add(_touchProcessor.Start());
         else
+        {
             _hitCard = null;
+            OpenTappedInPlayCardDetail(camera);
+        }
         return VfxChain.Of(vfxs);
     }
 
-    /// <summary>The pointer went down on one of the player's hand cards in the player's turn: the card is held (SelectCardProcessor).</summary>
+    /// <summary>
+    /// The pointer went down on one of the player's hand cards in the player's turn: the card is
+    /// held (SelectCardProcessor); on a follower in play: its attack (StartInPlayCardTouch). Before
+    /// the mulligan is decided, a tap marks a first-hand card.
+    /// </summary>
     private VfxBase StartHandCardTouch(Camera camera)
     {
         var inputMgr = GameMgr.GetIns() != null ? GameMgr.GetIns().GetInputMgr() : null;
+        if (inputMgr != null && !_battleMgr.IsMulliganEnd)
+            TouchMulliganCard(inputMgr, camera);
         if (inputMgr == null || !inputMgr.IsDown() || !BattlePlayer.IsSelfTurn)
             return NullVfx.GetInstance();
         var hit = FindTouchPositionObject(BattlePlayer.HandCardList.Select(c => c.BattleCardView.GameObject), camera);
         var card = BattlePlayer.HandCardList.FirstOrDefault(c => c.BattleCardView.GameObject == hit);
-        return card == null ? NullVfx.GetInstance() : StartTouchProcessor(new SelectCardProcessor(_battleMgr, card, inputMgr, true), card);
+        return card == null ? StartInPlayCardTouch(inputMgr, camera) : StartTouchProcessor(new SelectCardProcessor(_battleMgr, card, inputMgr, true), card);
     }
 
     /// <summary>

@@ -178,12 +178,15 @@ namespace Player
                         Console.WriteLine("typed into " + PathOf(go.transform));
                         break;
                     }
+                case "drag":
+                    Drag(rest);
+                    break;
                 case "quit":
                 case "exit":
                     s_quit = true;
                     break;
                 default:
-                    Console.WriteLine("commands: frames N | tree | click PATH[#N] | press PATH | input PATH TEXT | quit");
+                    Console.WriteLine("commands: frames N | tree | click PATH[#N] | press PATH | drag PATH [TO_PATH | DX DY] | input PATH TEXT | quit");
                     break;
             }
         }

@@ -36,7 +36,14 @@ namespace UnityEngine
         public static Camera[] allCameras { get { return s_cameras.FindAll(c => c && c.isActiveAndEnabled).ToArray(); } }
         public static int allCamerasCount { get { return allCameras.Length; } }
         public static int GetAllCameras(Camera[] cameras) { var a = allCameras; Array.Copy(a, cameras, Math.Min(a.Length, cameras.Length)); return Math.Min(a.Length, cameras.Length); }
-        internal override void OnAdded() { s_cameras.RemoveAll(c => !c); s_cameras.Add(this); }
+        internal override void OnAdded()
+        {
+            s_cameras.RemoveAll(c => !c); s_cameras.Add(this);
+            // As a scene places its camera: one still at its parent's origin stands back along -z, where it
+            // sees the layout at z = 0 (in pixels, as NGUI lays it out) one unit a screen pixel.
+            if (transform.localPosition == Vector3.zero)
+                transform.localPosition = new Vector3(0f, 0f, -Screen.height / 2f / Mathf.Tan(fieldOfView * Mathf.Deg2Rad / 2f));
+        }
 
         public float fieldOfView { get; set; } = 60f;
         public float nearClipPlane { get; set; } = 0.3f;

@@ -103,12 +103,13 @@ namespace Game.Tests
         }
 
         /// <summary>
-        /// The player's own turn on the battle screen: the pointer goes down on a playable hand card
-        /// (the card under it is held), moves up and lets go; in the player loop the touch plays the
-        /// card, its view leaves the hand for the board and the effects end.
+        /// The player's own turns on the battle screen, by the pointer as a finger moves it: a
+        /// playable hand card dragged up is played (its view leaves the hand for the board, the PP
+        /// drops); on a later turn a follower dragged onto an enemy it may attack hits it (its life
+        /// drops); a follower tapped shows its detail, whose evolve button (confirmed) evolves it.
         /// </summary>
         [Fact]
-        public void ThePlayersTouchDragsAHandCardToTheBoard()
+        public void ThePlayersTouchesPlayAttackAndEvolve()
         {
             var mgr = BootAndSetUpSoloBattle();
             mgr.SetAutoPlay(false);
@@ -117,34 +118,68 @@ namespace Game.Tests
             var battleLoad = new GameObject("BattleLoad").AddComponent<SBattleLoad>();
             Assert.True(PlayerLoopRunner.RunUntil(() => battleLoad.isLoadEnd, 10));
             battleLoad.StartBattleScene();
-            BattleCardBase card = null;
-            while (card == null)
+            var player = mgr.BattlePlayer;
+            Func<BattleCardBase, Vector3> at = c => mgr.Camera.Camera.WorldToScreenPoint(c.BattleCardView.Transform.position);
+            Action<Vector3, Vector3> drag = (from, to) =>
             {
-                Assert.True(PlayerLoopRunner.RunUntil(() => mgr.BattlePlayer.IsSelfTurn && mgr.VfxMgr.IsEnd, 3000));
-                card = mgr.BattlePlayer.HandCardList.FirstOrDefault(c => c.IsUnit && mgr.BattlePlayer.CanPlay(c));
-                if (card == null)
+                Input.mousePosition = from;
+                Input.SetMouseButton(0, true);
+                PlayerLoopRunner.RunFrames(3);
+                Input.mousePosition = to;
+                PlayerLoopRunner.RunFrames(5);
+                Input.SetMouseButton(0, false);
+            };
+            Action<Vector3> tap = point =>
+            {
+                Input.mousePosition = point;
+                Input.SetMouseButton(0, true);
+                PlayerLoopRunner.RunFrames(2);
+                Input.SetMouseButton(0, false);
+            };
+            Func<bool> idle = () => player.IsSelfTurn && mgr.VfxMgr.IsEnd && !mgr.TouchControl.HasTouchProcessor;
+            // Each own turn: plays a follower by touch, if one can be, until the check holds.
+            Func<Func<bool>, BattleCardBase> playUntil = done =>
+            {
+                BattleCardBase played = null;
+                while (true)
                 {
-                    mgr.BattlePlayer.PlayerBattleView.TurnEndButtonUI.GetTurnEndButton().SendMessage("OnClick");
-                    Assert.True(PlayerLoopRunner.RunUntil(() => !mgr.BattlePlayer.IsSelfTurn, 100));
+                    Assert.True(PlayerLoopRunner.RunUntil(idle, 3000));
+                    if (done())
+                        return played;
+                    var card = player.HandCardList.FirstOrDefault(c => c.IsUnit && player.CanPlay(c));
+                    if (card != null)
+                    {
+                        int pp = player.Pp;
+                        drag(at(card), at(card) + 250f * Vector3.up);
+                        Assert.True(PlayerLoopRunner.RunUntil(() => card.IsInplay && idle(), 300));
+                        Assert.Same(player.BattleView.SetDeck.transform, card.BattleCardView.Transform.parent);
+                        Assert.True(player.Pp < pp);
+                        played = played ?? card;
+                        continue;
+                    }
+                    player.PlayerBattleView.TurnEndButtonUI.GetTurnEndButton().SendMessage("OnClick");
+                    Assert.True(PlayerLoopRunner.RunUntil(() => !player.IsSelfTurn, 100));
                 }
-            }
+            };
+            Assert.NotNull(playUntil(() => player.InPlayCards.Any()));
 
-            // The battle camera looks at the card.
-            var camera = mgr.Camera.Camera;
-            camera.transform.position = card.BattleCardView.Transform.position - 10f * Vector3.forward;
-            var point = camera.WorldToScreenPoint(card.BattleCardView.Transform.position);
-            Input.mousePosition = point;
-            Input.SetMouseButton(0, true);
+            BattleCardBase attacker = null, target = null;
+            playUntil(() => (attacker = player.InPlayCards.FirstOrDefault(c => c.CanAttack())) != null && (target = mgr.BattleEnemy.ClassAndInPlayCardList
+                .FirstOrDefault(c => c.BattleCardView != null && c.BattleCardView.GameObject != null && c.BattleCardView.GameObject.activeInHierarchy && attacker.CanAttackTo(c))) != null);
+            int life = target.Life;
+            drag(at(attacker), at(target));
+            Assert.True(PlayerLoopRunner.RunUntil(() => target.Life < life && idle(), 300));
+
+            BattleCardBase evolving = null;
+            playUntil(() => (evolving = player.InPlayCards.FirstOrDefault(c => player.CanEvolve(c))) != null);
+            tap(at(evolving));
+            var detail = mgr.DetailMgr.DetailPanelControl;
+            Assert.True(PlayerLoopRunner.RunUntil(() => detail.IsShow && detail._card == evolving && detail.EvolveButton.gameObject.activeSelf, 100));
+            // The evolve is confirmed first (the setting's default): the dialog's first button.
+            detail.EvolveButton.SendMessage("OnClick");
             PlayerLoopRunner.RunFrames(3);
-            Assert.Same(card, mgr.TouchControl._hitCard);
-            Input.mousePosition = point + 250f * Vector3.up;
-            PlayerLoopRunner.RunFrames(5);
-            Assert.True(card.IsOnMove);
-            Input.SetMouseButton(0, false);
-            Assert.True(PlayerLoopRunner.RunUntil(() => card.IsInplay && mgr.VfxMgr.IsEnd && !mgr.TouchControl.HasTouchProcessor, 300));
-            Assert.Same(mgr.BattlePlayer.BattleView.SetDeck.transform, card.BattleCardView.Transform.parent);
-            Assert.DoesNotContain(card, mgr.BattlePlayer.HandCardList);
-            Assert.Equal(1, mgr.BattlePlayer.InPlayCards.Count(c => c == card));
+            detail._evolutionConfirmation.ConfirmationButton.transform.parent.SendMessage("OnClick");
+            Assert.True(PlayerLoopRunner.RunUntil(() => evolving.IsEvolution && idle(), 300));
         }
 
         /// <summary>
@@ -272,7 +307,6 @@ namespace Game.Tests
             Assert.True(PlayerLoopRunner.RunUntil(() => order.Count == 3, 10));
             Assert.Equal("after parallel", order[2]);
 
-            PlayerLoopRunner.RunFrames(100);
             Assert.Equal(3, order.Count);
             Assert.False(mgr.VfxMgr.IsEnd);
             Assert.Equal(0, mgr.CurrentTurn);

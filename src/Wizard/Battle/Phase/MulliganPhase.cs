@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
+using Wizard.Battle.Player;
 using Wizard.Battle.View.Vfx;
 
 namespace Wizard.Battle.Phase
@@ -40,12 +41,29 @@ namespace Wizard.Battle.Phase
                 _isPlayerDecided = true;
             if (!_isPlayerDecided)
                 return null;
-            _battleMgr.BattlePlayer.Mulligan(_playerSwapCards);
+            Swap(_battleMgr.BattlePlayer, _playerSwapCards);
             var enemySwap = new List<BattleCardBase>();
             if (_battleMgr.EnemyAI != null)
                 _battleMgr.EnemyAI.Mulligan(enemySwap, _battleMgr.BattleEnemy, _battleMgr.BattlePlayer);
-            _battleMgr.BattleEnemy.Mulligan(enemySwap);
+            Swap(_battleMgr.BattleEnemy, enemySwap);
             return new VfxWith<IPhase>(NullVfx.GetInstance(), _battleMgr.PhaseCreator.CreateMainPhase());
+        }
+
+        /// <summary>The side's cards go back into its deck (their views leave the hand) and as many are drawn.</summary>
+        private void Swap(BattlePlayerBase player, List<BattleCardBase> cards)
+        {
+            var views = cards.Where(c => player.HandCardList.Contains(c) && c.BattleCardView != null).Select(c => c.BattleCardView).ToList();
+            player.Mulligan(cards);
+            _battleMgr.VfxMgr.RegisterSequentialVfx(InstantVfx.Create(() =>
+            {
+                foreach (var view in views)
+                {
+                    if (player.BattleView != null && player.BattleView.HandView != null)
+                        player.BattleView.HandView.RemoveCardFromView(view);
+                    if (view.GameObject != null)
+                        view.GameObject.SetActive(false);
+                }
+            }));
         }
 
         public virtual VfxBase Teardown()

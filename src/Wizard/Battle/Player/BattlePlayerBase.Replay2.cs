@@ -17,7 +17,7 @@ namespace Wizard.Battle.Player
             var vfx = SequentialVfxPlayer.Create();
             if (VfxCreator != null)
             {
-                vfx.Register(VfxCreator.CreateUpdateEp(Ep, Math.Max(0, EvolveWaitTurnCount - Turn)));
+                vfx.Register(VfxCreator.CreateUpdateEp(Ep, EvolveWaitTurnCount));
             }
             return vfx;
         }

@@ -148,10 +148,10 @@ namespace Wizard.Battle.Player
         public int CurrentEpCount { get { return Ep; } }
 
         /// <summary>
-        /// Own turns before evolving is allowed: the first player evolves from its 5th turn,
-        /// the second from its 4th.
+        /// Own turns left before evolving is allowed (0: it is allowed): the first player evolves
+        /// from its 5th turn, the second from its 4th.
         /// </summary>
-        public int EvolveWaitTurnCount { get { return IsFirst ? 5 : 4; } }
+        public int EvolveWaitTurnCount { get { return Math.Max(0, (IsFirst ? 5 : 4) - Turn); } }
 
         public bool IsEpEvolveThisTurn { get; protected set; }
 
@@ -718,7 +718,7 @@ namespace Wizard.Battle.Player
 
         public bool CanEvolve(BattleCardBase card)
         {
-            return IsSelfTurn && !BattleMgr.IsBattleEnd && Ep >= Skill_consume_ep_modifier.GetConsumeEp(card) && !IsEpEvolveThisTurn && Turn >= EvolveWaitTurnCount
+            return IsSelfTurn && !BattleMgr.IsBattleEnd && Ep >= Skill_consume_ep_modifier.GetConsumeEp(card) && !IsEpEvolveThisTurn && EvolveWaitTurnCount == 0
                 && _inPlay.Contains(card) && card.IsUnit && !card.IsEvolution;
         }
 
