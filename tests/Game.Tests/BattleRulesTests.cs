@@ -189,7 +189,7 @@ namespace Game.Tests
             var goblin = PutInPlay(mgr, enemy, 100011010);
 
             Assert.False(player.CanEvolve(captain));
-            while (player.Turn < player.EvolveWaitTurnCount)
+            while (player.EvolveWaitTurnCount > 0)
             {
                 mgr.TurnEnd();
                 mgr.TurnEnd();
@@ -459,7 +459,7 @@ namespace Game.Tests
             PutInPlay(mgr, enemy, 100211010);
             var fox = PutInPlay(mgr, player, 100111100);
             var marshal = PutInPlay(mgr, player, 100211110);
-            while (player.Turn < player.EvolveWaitTurnCount) { mgr.TurnEnd(); mgr.TurnEnd(); }
+            while (player.EvolveWaitTurnCount > 0) { mgr.TurnEnd(); mgr.TurnEnd(); }
 
             // Ignoring Ward, the fox may hit the leader past the guard.
             Assert.True(fox.CanAttackTo(enemy.Class));
