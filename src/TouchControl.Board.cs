@@ -54,8 +54,6 @@ public partial class TouchControl
         if (screenPhase != null)
             screenPhase.OperateControl.OnTouchCard(card);
         else if (!_battleMgr.MulliganSwapCards.Remove(card))
-        {
             _battleMgr.MulliganSwapCards.Add(card);
-        }
     }
 }

@@ -37,6 +37,8 @@ namespace Player
                     Input.mousePosition = Vector3.Lerp(start, end, i / (float)steps);
                     RunFrames(1);
                 }
+                // Held there a moment: a drag is never taken for a tap.
+                RunFrames(3);
             }
             Input.SetMouseButton(0, false);
             RunFrames(1);

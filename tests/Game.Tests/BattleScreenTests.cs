@@ -126,7 +126,7 @@ namespace Game.Tests
                 Input.SetMouseButton(0, true);
                 PlayerLoopRunner.RunFrames(3);
                 Input.mousePosition = to;
-                PlayerLoopRunner.RunFrames(5);
+                PlayerLoopRunner.RunFrames(8);
                 Input.SetMouseButton(0, false);
             };
             Action<Vector3> tap = point =>

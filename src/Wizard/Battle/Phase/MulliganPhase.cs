@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using System.Linq;
-using Wizard.Battle.Player;
 using Wizard.Battle.View.Vfx;
 
 namespace Wizard.Battle.Phase

@@ -66,7 +66,8 @@ namespace Wizard.Battle.Touch
                 return NullVfx.GetInstance();
             }
             _isEnd = true;
-            if (_focusedCard != null && OnSelectTarget != null)
+            // A tap (let go soon, without moving) is no attack: it opens the card's detail.
+            if (_focusedCard != null && OnSelectTarget != null && !_inputMgr.IsClick())
             {
                 OnSelectTarget(_attackCard, _focusedCard);
             }
