@@ -22,6 +22,7 @@ namespace UnityEngine
         }
         public delegate void CameraCallback(Camera cam);
         public static CameraCallback onPreRender;
+        public static Camera[] allCameras { get { return s_cameras.FindAll(c => c && c.isActiveAndEnabled).ToArray(); } }
         internal override void OnAdded()
         {
             s_cameras.RemoveAll(c => !c); s_cameras.Add(this);

@@ -25,6 +25,8 @@ namespace Wizard.Battle.Phase
 
         public MulliganMgrBase MulliganMgr { get { return _mulliganMgr; } }
 
+        public MulliganOperateControl OperateControl { get { return _mulliganOperateControl; } }
+
         protected void Initialize(MulliganMgrBase mulliganMgr)
         {
             _mulliganMgr = mulliganMgr;
