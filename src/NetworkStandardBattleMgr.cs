@@ -3,7 +3,7 @@ using Wizard.BattleMgr;
 
 /// <summary>
 /// Ranked/free network battle against a remote player. It tells listeners (the replay recorder)
-/// when the battle's judge result goes out, with whether this side won.
+/// when the battle ends or its judge result goes out, whichever comes first, with whether this side won.
 /// </summary>
 public class NetworkStandardBattleMgr : NetworkBattleManagerBase
 {
@@ -19,6 +19,18 @@ public class NetworkStandardBattleMgr : NetworkBattleManagerBase
     protected override void FinishBattleSend(NetworkBattleSender.JUDGE_RESULT_STATUS log, bool isWin = false, bool isNotRetry = false)
     {
         base.FinishBattleSend(log, isWin, isNotRetry);
+        RaiseBattleFinish(isWin);
+    }
+
+    /// <summary>The battle's own end (a leader's life, a retire) finishes it for the listeners too, once.</summary>
+    protected override void FinishBattle(BATTLE_RESULT_TYPE result, FINISH_TYPE finishType)
+    {
+        base.FinishBattle(result, finishType);
+        RaiseBattleFinish(result == BATTLE_RESULT_TYPE.WIN);
+    }
+
+    private void RaiseBattleFinish(bool isWin)
+    {
         if (OnBattleFinish != null)
         {
             Action<bool> onBattleFinish = OnBattleFinish;

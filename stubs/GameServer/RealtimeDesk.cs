@@ -28,6 +28,24 @@ namespace GameServer
 		private readonly List<(string Room, int ViewerId, int ClassId, int Result)> roomResults = new List<(string, int, int, int)>();
 		private int nextRoomId = 10001; // room ids have five digits, as the client's room id input takes them
 
+		//! The server's result code for a room that is not there (Matching_Room.RESULT_CODE_ROOM_NOT_FOUND).
+		public const int RESULT_ROOM_NOT_FOUND = 1751;
+
+		//! A request the server refuses with a result code (data_headers.result_code) instead of an answer.
+		public class Refused : System.Exception
+		{
+			public readonly int ResultCode;
+			public Refused(int resultCode) { ResultCode = resultCode; }
+		}
+
+		//! As Answer, with the result code of the answer: 1, or the code of a refusal (its data empty).
+		public JsonObject Answer(string path, int viewerId, JsonObject body, out int resultCode)
+		{
+			resultCode = 1;
+			try { return Answer(path, viewerId, body); }
+			catch (Refused refused) { resultCode = refused.ResultCode; return new JsonObject(); }
+		}
+
 		public JsonObject Answer(string path, int viewerId, JsonObject body)
 		{
 			path = path.Trim('/');
@@ -183,13 +201,13 @@ namespace GameServer
 			}
 		}
 
-		/// <summary>result_reason 0 with the owner as the opponent, or 1 when there is no such room.</summary>
+		/// <summary>result_reason 0 with the owner as the opponent; no such room is refused (RESULT_ROOM_NOT_FOUND).</summary>
 		public JsonObject EnterRoom(int viewerId, string roomId)
 		{
 			lock (gate)
 			{
 				(string BattleId, int Owner) room;
-				if (!rooms.TryGetValue(roomId ?? "", out room)) return new JsonObject { ["result_reason"] = 1 };
+				if (!rooms.TryGetValue(roomId ?? "", out room)) throw new Refused(RESULT_ROOM_NOT_FOUND);
 				if (viewerId != room.Owner) roomGuests[roomId] = viewerId;
 				JsonObject owner = PlayerInfo(room.Owner) ?? new JsonObject();
 				return new JsonObject
@@ -281,16 +299,13 @@ namespace GameServer
 			}
 		}
 
-		/// <summary>
-		/// The room's battle id, the same for both players, with the results so far.
-		/// </summary>
-		/// <summary>A watcher enters a room: its two seats (owner_info, visitor_info) and this node's address.</summary>
+		/// <summary>A watcher enters a room: its two seats (owner_info, visitor_info) and this node's address; no such room is refused (RESULT_ROOM_NOT_FOUND).</summary>
 		public JsonObject WatchRoom(string roomId)
 		{
 			lock (gate)
 			{
 				(string BattleId, int Owner) room;
-				if (!rooms.TryGetValue(roomId ?? "", out room)) return new JsonObject { ["result_reason"] = 1 };
+				if (!rooms.TryGetValue(roomId ?? "", out room)) throw new Refused(RESULT_ROOM_NOT_FOUND);
 				int guest;
 				roomGuests.TryGetValue(roomId, out guest);
 				System.Func<int, JsonObject> seat = id => new JsonObject

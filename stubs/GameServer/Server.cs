@@ -116,6 +116,7 @@ namespace GameServer
 				{ "deck/info", DeckList },
 				{ "deck/my_list", DeckList },
 				{ "open_room/deck_list", DeckList },
+				{ "offline_event/deck_info", DeckList },
 				{ "practice/deck_list", DeckList },
 				{ "deck/get_empty_deck_number", EmptyDeck },
 				{ "deck/update_name", DeckUpdateName },
@@ -270,10 +271,12 @@ namespace GameServer
 				}
 				else if (call.ResultCode == RESULT_SUCCESS)
 				{
-					JsonObject online = Realtime != null ? Realtime.Answer(path, call.User.ViewerId, call.Body) : null;
+					int onlineCode = RESULT_SUCCESS;
+					JsonObject online = Realtime != null ? Realtime.Answer(path, call.User.ViewerId, call.Body, out onlineCode) : null;
 					if (online != null)
 					{
 						data = online;
+						call.ResultCode = onlineCode;
 					}
 					else if (NotHeld.Contains(path.Split('/')[0]))
 					{

@@ -16,7 +16,7 @@ public class UIScrollView : MonoBehaviour
     public bool restrictWithinPanel = true;
     public float scrollWheelFactor = 0.25f;
     public UIProgressBar horizontalScrollBar;
-    [System.NonSerialized] public UIProgressBar verticalScrollBar;
+    public UIProgressBar verticalScrollBar;
     public Vector2 customMovement = new Vector2(1f, 0f);
     public UIWidget.Pivot contentPivot = UIWidget.Pivot.TopLeft;
     public OnDragNotification onDragStarted;

@@ -131,7 +131,7 @@ namespace UnityEngine
                 var root = s_fillRoot;
                 if (s_fillDepth == 0 || m_isAsset) s_fillRoot = this;
                 s_fillDepth++;
-                try { FillSerializedFields(c); FillSerializedArrays(c); } finally { s_fillDepth--; s_fillRoot = root; }
+                try { FillSerializedFields(c); FillSerializedArrays(c); WireHandlerButtons(c); } finally { s_fillDepth--; s_fillRoot = root; }
             }
             if (c is MonoBehaviour mb) { PlayerLoopRunner.Register(mb); if (m_hierActive) mb.RefreshState(); }
             return c;
@@ -174,14 +174,18 @@ namespace UnityEngine
                 {
                     var et = ft.IsArray ? ft.GetElementType() : ft.GetGenericArguments()[0];
                     int n = c.m_gameObject.m_blank && c.GetType().Assembly != typeof(Object).Assembly && (et == typeof(GameObject)
-                        || (typeof(Component).IsAssignableFrom(et) && !et.IsAbstract && et.Assembly == typeof(Object).Assembly) || WidgetHolder(et)) ? BlankHolderLength : 0;
+                        || (typeof(Component).IsAssignableFrom(et) && !et.IsAbstract && et.Assembly == typeof(Object).Assembly) || WidgetHolder(et) || LayoutKind(et)) ? BlankHolderLength : 0;
+                    // A keypad's array of input buttons (m_InputBtns) holds the ten digit keys, each named by its digit.
+                    bool keys = n > 0 && typeof(Component).IsAssignableFrom(et) && f.Name.EndsWith("InputBtns", StringComparison.OrdinalIgnoreCase);
+                    if (keys) n = 10;
                     // Places the object already holds (children named after the field: PPList0, PPList1, ... laid out by the scene) are the list's.
                     Func<int, GameObject> held = i => c.m_gameObject.m_transform.m_children.Select(t => t.gameObject).FirstOrDefault(g => g.name == f.Name + i);
                     while (held(n) != null) n++;
                     var list = (IList)(ft.IsArray ? Array.CreateInstance(et, n) : Activator.CreateInstance(ft));
                     for (int i = 0; i < n; i++)
                     {
-                        var item = held(i) ?? new GameObject(f.Name + i) { m_blank = true };
+                        if (LayoutKind(et)) { var layout = FillLayout(c.m_gameObject, et, f.Name + i, i + 1); if (ft.IsArray) list[i] = layout; else list.Add(layout); continue; }
+                        var item = held(i) ?? new GameObject(keys ? i.ToString() : f.Name + i) { m_blank = true };
                         if (item.m_transform.m_parent == null) item.m_transform.SetParent(c.m_gameObject.m_transform, false);
                         object v = et == typeof(GameObject) ? item : item.FindComponent(et) ?? item.AddComponentInternal(et, true);
                         if (ft.IsArray) list[i] = v; else list.Add(v);
@@ -237,6 +241,61 @@ namespace UnityEngine
                 child.m_transform.SetParent(host.m_transform, false);
                 f.SetValue(o, isGo ? child : child.AddComponentInternal(ft, true));
             }
+        }
+
+        // A program's handler that only a prefab's button calls (public XButtonClicked(), no field for its button): a blank placeholder carries the button, XButton, wired to it.
+        static void WireHandlerButtons(Component c)
+        {
+            if (!c.m_gameObject.m_blank || !OwnPart(c.GetType())) return;
+            foreach (var m in c.GetType().GetMethods(BindingFlags.Public | BindingFlags.Instance))
+            {
+                if (m.GetParameters().Length != 0 || m.ReturnType != typeof(void) || !m.Name.EndsWith("ButtonClicked", StringComparison.Ordinal) || m.DeclaringType.Assembly == typeof(Object).Assembly) continue;
+                string name = m.Name.Substring(0, m.Name.Length - "Clicked".Length);
+                if (c.m_gameObject.m_transform.m_children.Any(t => t.gameObject.name == name)) continue;
+                var button = new GameObject(name) { m_blank = true };
+                button.m_transform.SetParent(c.m_gameObject.m_transform, false);
+                var b = (global::UIButton)button.AddComponentInternal(typeof(global::UIButton), true);
+                b.onClick.Add(new global::EventDelegate((MonoBehaviour)c, m.Name));
+            }
+        }
+
+        // A plain [Serializable] class of the program that holds an array of widgets: a layout, one a count of places (IDInput.LayoutSet).
+        static bool LayoutKind(Type t)
+        {
+            return t.IsClass && !t.IsAbstract && t.Assembly != typeof(Object).Assembly && !typeof(Object).IsAssignableFrom(t) && t.IsDefined(typeof(SerializableAttribute), false)
+                && t.GetConstructor(Type.EmptyTypes) != null && SerializedFields(t).Any(f => f.FieldType.IsArray && (f.FieldType.GetElementType() == typeof(GameObject)
+                    || (typeof(Component).IsAssignableFrom(f.FieldType.GetElementType()) && f.FieldType.GetElementType().Assembly == typeof(Object).Assembly)));
+        }
+
+        // The layout for a count: its objects are children of a place named after the array, its widget arrays hold that many, under its own object (_root).
+        static object FillLayout(GameObject host, Type t, string name, int count)
+        {
+            var o = Activator.CreateInstance(t);
+            var place = new GameObject(name) { m_blank = true };
+            place.m_transform.SetParent(host.m_transform, false);
+            var fields = SerializedFields(t);
+            var root = place;
+            foreach (var f in fields.Where(f => f.FieldType == typeof(GameObject)))
+            {
+                var g = new GameObject(f.Name) { m_blank = true };
+                g.m_transform.SetParent(place.m_transform, false);
+                f.SetValue(o, g);
+                if (root == place) root = g;
+            }
+            foreach (var f in fields.Where(f => f.FieldType.IsArray))
+            {
+                var et = f.FieldType.GetElementType();
+                bool widget = et == typeof(GameObject) || (typeof(Component).IsAssignableFrom(et) && !et.IsAbstract && et.Assembly == typeof(Object).Assembly);
+                var arr = Array.CreateInstance(et, widget ? count : 0);
+                for (int i = 0; i < arr.Length; i++)
+                {
+                    var g = new GameObject(f.Name + i) { m_blank = true };
+                    g.m_transform.SetParent(root.m_transform, false);
+                    arr.SetValue(et == typeof(GameObject) ? (object)g : g.AddComponentInternal(et, true), i);
+                }
+                f.SetValue(o, arr);
+            }
+            return o;
         }
 
         // Parts that only the prefab places, named by no field or lookup: the arena page's challenge menu holds its mode buttons (each kind of MyPageTransitionButton).
