@@ -26,7 +26,26 @@ namespace GameServer
 		private readonly Dictionary<string, int> roomGuests = new Dictionary<string, int>();
 		//! Each room battle's result as its player reported it (battle_result 1 won, 0 lost).
 		private readonly List<(string Room, int ViewerId, int ClassId, int Result)> roomResults = new List<(string, int, int, int)>();
-		private int nextRoomId = 10001; // room ids have five digits, as the client's room id input takes them
+		//! Each room's battle parameters as its owner made it (battle_type, deck_format, two_pick_type, room_rule, is_open_deck), given to who enters or watches.
+		private readonly Dictionary<string, JsonObject> roomParameters = new Dictionary<string, JsonObject>();
+		private int nextRoomId = 10001;
+
+		private static JsonObject RoomParameters(JsonObject body)
+		{
+			JsonObject parameters = new JsonObject();
+			foreach (string key in new[] { "battle_type", "deck_format", "two_pick_type", "room_rule", "is_open_deck" })
+				if (body != null && body[key] != null) parameters[key] = body[key].DeepClone();
+			return parameters;
+		}
+
+		//! The answer with the room's battle parameters added.
+		private JsonObject WithRoomParameters(string roomId, JsonObject answer)
+		{
+			JsonObject parameters;
+			if (roomParameters.TryGetValue(roomId, out parameters))
+				foreach (var kv in parameters) answer[kv.Key] = kv.Value.DeepClone();
+			return answer;
+		} // room ids have five digits, as the client's room id input takes them
 
 		//! The server's result code for a room that is not there (Matching_Room.RESULT_CODE_ROOM_NOT_FOUND).
 		public const int RESULT_ROOM_NOT_FOUND = 1751;
@@ -57,7 +76,12 @@ namespace GameServer
 				if (path.StartsWith("open_room") || path.StartsWith("gathering_room")) return RoomMatching(viewerId, body != null ? S(body["room_id"]) : null);
 				return DoMatching(viewerId);
 			}
-			if (path.EndsWith("/create_room")) return CreateRoom(viewerId);
+			if (path.EndsWith("/create_room"))
+			{
+				JsonObject made = CreateRoom(viewerId);
+				lock (gate) roomParameters[S(made["room_id"])] = RoomParameters(body);
+				return made;
+			}
 			if (path.EndsWith("/enter_room")) return EnterRoom(viewerId, body != null && body["room_id"] != null ? S(body["room_id"]) : "");
 			string room = body != null && body["room_id"] != null ? S(body["room_id"]) : null;
 			if (path.EndsWith("/leave_room") || path.EndsWith("/leave_room_for_tournament")) return LeaveRoom(viewerId, room, false);
@@ -210,7 +234,7 @@ namespace GameServer
 				if (!rooms.TryGetValue(roomId ?? "", out room)) throw new Refused(RESULT_ROOM_NOT_FOUND);
 				if (viewerId != room.Owner) roomGuests[roomId] = viewerId;
 				JsonObject owner = PlayerInfo(room.Owner) ?? new JsonObject();
-				return new JsonObject
+				return WithRoomParameters(roomId, new JsonObject
 				{
 					["result_reason"] = 0,
 					["room_id"] = roomId,
@@ -232,7 +256,7 @@ namespace GameServer
 						["max_rank"] = 0,
 						["isOfficial"] = 0,
 					},
-				};
+				});
 			}
 		}
 
@@ -313,7 +337,7 @@ namespace GameServer
 					["viewer_id"] = id, ["userName"] = PlayerInfo(id)?["userName"]?.DeepClone() ?? "", ["battlePoint"] = 0, ["degreeId"] = 0,
 					["emblemId"] = 0, ["country_code"] = "", ["rank"] = 0, ["isOfficial"] = 0, ["sleeveId"] = 0,
 				};
-				return new JsonObject { ["result_reason"] = 0, ["node_server_url"] = Url, ["owner_info"] = seat(room.Owner), ["visitor_info"] = seat(guest) };
+				return WithRoomParameters(roomId, new JsonObject { ["result_reason"] = 0, ["node_server_url"] = Url, ["owner_info"] = seat(room.Owner), ["visitor_info"] = seat(guest) });
 			}
 		}
 

@@ -224,6 +224,27 @@ namespace Game.Tests
             owner.SendStamp(5);
             StepUntil(() => guest.OpponentStamp == 5);
         }
+
+        [Fact]
+        public void AGuestEntersARoomByTheIdTypedOnTheKeypad_AndAWrongIdIsRefused()
+        {
+            dynamic owner = NewClient("owner"), guest = NewClient("guest");
+            owner.Login();
+            guest.Login();
+            StepUntil(() => owner.IsLoggedIn && guest.IsLoggedIn);
+            owner.JoinRoom(null);
+            StepUntil(() => owner.RoomResult != "IDLE" && owner.IsRoomConnected);
+
+            // No such room: the server refuses it with its room-not-found result code, so the entry ends in error.
+            guest.EnterRoomByKeypad("99999");
+            StepUntil(() => guest.RoomResult != "IDLE");
+            Assert.Equal("ERROR", (string)guest.RoomResult);
+
+            // The owner's room id typed digit by digit on the keypad's keys enters it.
+            guest.EnterRoomByKeypad((string)owner.RoomId);
+            StepUntil(() => guest.RoomResult == "SUCCESS" && guest.IsRoomConnected);
+            StepUntil(() => owner.OpponentViewerId == guest.ViewerId && guest.OpponentViewerId == owner.ViewerId);
+        }
     }
 
     /// <summary>
@@ -269,6 +290,9 @@ namespace Game.Tests
             _manager.Certification();
             GameMgr.CreateIns();
             GameMgr.GetIns().CreateMgrIns(new GameObject("_Game"));
+            // The sound players, as the set-up makes them (the keypad's keys sound).
+            Toolbox.AudioManager = boot.AddComponent<AudioManager>();
+            GameMgr.GetIns().GetSoundMgr().SetCueInfo();
             Global.IS_LOAD_ALLDONE = true;
             Wizard.Battle.Card.CardBasePrm.LoadMaster();
         }
@@ -417,6 +441,32 @@ namespace Game.Tests
             // The room screen (RoomBase's set-up, not in the build yet) starts taking the room's messages.
             if (_roomConnected)
                 ((Wizard.RoomMatch.PlayerControllerForOpponent)_room.OppoCtrl).StartReceive();
+        }
+
+        /// <summary>
+        /// Enters a room by its id as the room id dialog takes it (IDInput.StartInputDialog): each
+        /// digit's key clicked, then the dialog's decide button.
+        /// </summary>
+        public void EnterRoomByKeypad(string roomId)
+        {
+            if (ToolboxGame.UIManager == null)
+                new GameObject("UIManager").AddComponent<UIManager>();
+            _room = null;
+            _roomConnected = false;
+            IDInput.StartInputDialog("", 5, id => JoinRoom(id));
+            _keypad = UnityEngine.Object.FindObjectsOfType<IDInput>().Last();
+            _manager.StartCoroutine(TypeOnKeypad(roomId));
+        }
+
+        private IDInput _keypad;
+
+        // The keys are typed once the dialog has set itself up (the keypad disables its decide button first).
+        private System.Collections.IEnumerator TypeOnKeypad(string roomId)
+        {
+            yield return new WaitForSeconds(0.1f);
+            foreach (char digit in roomId)
+                _keypad.transform.Find(digit.ToString()).gameObject.SendMessage("OnClick");
+            _keypad.CurrentDialogBase.transform.Find("button1").gameObject.SendMessage("OnClick");
         }
 
         public string RoomResult { get { return _room == null ? "IDLE" : _room.ConnectRoomResultType.ToString(); } }
