@@ -26,7 +26,44 @@ namespace GameServer
 		private readonly Dictionary<string, int> roomGuests = new Dictionary<string, int>();
 		//! Each room battle's result as its player reported it (battle_result 1 won, 0 lost).
 		private readonly List<(string Room, int ViewerId, int ClassId, int Result)> roomResults = new List<(string, int, int, int)>();
-		private int nextRoomId = 10001; // room ids have five digits, as the client's room id input takes them
+		//! Each room's battle parameters as its owner made it (battle_type, deck_format, two_pick_type, room_rule, is_open_deck), given to who enters or watches.
+		private readonly Dictionary<string, JsonObject> roomParameters = new Dictionary<string, JsonObject>();
+		private int nextRoomId = 10001;
+
+		private static JsonObject RoomParameters(JsonObject body)
+		{
+			JsonObject parameters = new JsonObject();
+			foreach (string key in new[] { "battle_type", "deck_format", "two_pick_type", "room_rule", "is_open_deck" })
+				if (body != null && body[key] != null) parameters[key] = body[key].DeepClone();
+			return parameters;
+		}
+
+		//! The answer with the room's battle parameters added.
+		private JsonObject WithRoomParameters(string roomId, JsonObject answer)
+		{
+			JsonObject parameters;
+			if (roomParameters.TryGetValue(roomId, out parameters))
+				foreach (var kv in parameters) answer[kv.Key] = kv.Value.DeepClone();
+			return answer;
+		} // room ids have five digits, as the client's room id input takes them
+
+		//! The server's result code for a room that is not there (Matching_Room.RESULT_CODE_ROOM_NOT_FOUND).
+		public const int RESULT_ROOM_NOT_FOUND = 1751;
+
+		//! A request the server refuses with a result code (data_headers.result_code) instead of an answer.
+		public class Refused : System.Exception
+		{
+			public readonly int ResultCode;
+			public Refused(int resultCode) { ResultCode = resultCode; }
+		}
+
+		//! As Answer, with the result code of the answer: 1, or the code of a refusal (its data empty).
+		public JsonObject Answer(string path, int viewerId, JsonObject body, out int resultCode)
+		{
+			resultCode = 1;
+			try { return Answer(path, viewerId, body); }
+			catch (Refused refused) { resultCode = refused.ResultCode; return new JsonObject(); }
+		}
 
 		public JsonObject Answer(string path, int viewerId, JsonObject body)
 		{
@@ -39,7 +76,12 @@ namespace GameServer
 				if (path.StartsWith("open_room") || path.StartsWith("gathering_room")) return RoomMatching(viewerId, body != null ? S(body["room_id"]) : null);
 				return DoMatching(viewerId);
 			}
-			if (path.EndsWith("/create_room")) return CreateRoom(viewerId);
+			if (path.EndsWith("/create_room"))
+			{
+				JsonObject made = CreateRoom(viewerId);
+				lock (gate) roomParameters[S(made["room_id"])] = RoomParameters(body);
+				return made;
+			}
 			if (path.EndsWith("/enter_room")) return EnterRoom(viewerId, body != null && body["room_id"] != null ? S(body["room_id"]) : "");
 			string room = body != null && body["room_id"] != null ? S(body["room_id"]) : null;
 			if (path.EndsWith("/leave_room") || path.EndsWith("/leave_room_for_tournament")) return LeaveRoom(viewerId, room, false);
@@ -183,16 +225,16 @@ namespace GameServer
 			}
 		}
 
-		/// <summary>result_reason 0 with the owner as the opponent, or 1 when there is no such room.</summary>
+		/// <summary>result_reason 0 with the owner as the opponent; no such room is refused (RESULT_ROOM_NOT_FOUND).</summary>
 		public JsonObject EnterRoom(int viewerId, string roomId)
 		{
 			lock (gate)
 			{
 				(string BattleId, int Owner) room;
-				if (!rooms.TryGetValue(roomId ?? "", out room)) return new JsonObject { ["result_reason"] = 1 };
+				if (!rooms.TryGetValue(roomId ?? "", out room)) throw new Refused(RESULT_ROOM_NOT_FOUND);
 				if (viewerId != room.Owner) roomGuests[roomId] = viewerId;
 				JsonObject owner = PlayerInfo(room.Owner) ?? new JsonObject();
-				return new JsonObject
+				return WithRoomParameters(roomId, new JsonObject
 				{
 					["result_reason"] = 0,
 					["room_id"] = roomId,
@@ -214,7 +256,7 @@ namespace GameServer
 						["max_rank"] = 0,
 						["isOfficial"] = 0,
 					},
-				};
+				});
 			}
 		}
 
@@ -281,16 +323,13 @@ namespace GameServer
 			}
 		}
 
-		/// <summary>
-		/// The room's battle id, the same for both players, with the results so far.
-		/// </summary>
-		/// <summary>A watcher enters a room: its two seats (owner_info, visitor_info) and this node's address.</summary>
+		/// <summary>A watcher enters a room: its two seats (owner_info, visitor_info) and this node's address; no such room is refused (RESULT_ROOM_NOT_FOUND).</summary>
 		public JsonObject WatchRoom(string roomId)
 		{
 			lock (gate)
 			{
 				(string BattleId, int Owner) room;
-				if (!rooms.TryGetValue(roomId ?? "", out room)) return new JsonObject { ["result_reason"] = 1 };
+				if (!rooms.TryGetValue(roomId ?? "", out room)) throw new Refused(RESULT_ROOM_NOT_FOUND);
 				int guest;
 				roomGuests.TryGetValue(roomId, out guest);
 				System.Func<int, JsonObject> seat = id => new JsonObject
@@ -298,7 +337,7 @@ namespace GameServer
 					["viewer_id"] = id, ["userName"] = PlayerInfo(id)?["userName"]?.DeepClone() ?? "", ["battlePoint"] = 0, ["degreeId"] = 0,
 					["emblemId"] = 0, ["country_code"] = "", ["rank"] = 0, ["isOfficial"] = 0, ["sleeveId"] = 0,
 				};
-				return new JsonObject { ["result_reason"] = 0, ["node_server_url"] = Url, ["owner_info"] = seat(room.Owner), ["visitor_info"] = seat(guest) };
+				return WithRoomParameters(roomId, new JsonObject { ["result_reason"] = 0, ["node_server_url"] = Url, ["owner_info"] = seat(room.Owner), ["visitor_info"] = seat(guest) });
 			}
 		}
 
