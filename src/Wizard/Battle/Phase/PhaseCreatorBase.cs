@@ -19,12 +19,13 @@ namespace Wizard.Battle.Phase
         }
 
         /// <summary>
-        /// The opening shows the field and the two classes, then leads to the mulligan.
+        /// The opening shows the field and the two classes, then leads to the mulligan; without a
+        /// screen it leads straight to the mulligan.
         /// </summary>
         public virtual IPhase CreateOpeningPhase()
         {
             CreateBattleLogManager();
-            return new OpeningPhase(_battleMgr);
+            return _battleMgr.SBattleLoad != null ? new OpeningPhase(_battleMgr) : CreateMulliganPhase();
         }
 
         public virtual IPhase CreateMulliganPhase()
