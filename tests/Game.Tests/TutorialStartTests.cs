@@ -123,6 +123,14 @@ namespace Game.Tests
             Assert.Equal(new[] { 100011010 }, mgr.BattlePlayer.HandCardList.ConvertAll(c => c.CardId));
             Assert.Equal(Wizard.Battle.Tutorial.TutorialAction.ActionType.PLAY, mgr.CurrentPlayerAction.actionType);
             Assert.IsType<Wizard.Battle.Tutorial.TutorialTouchControl>(mgr.TouchControl);
+
+            // The battle's result, as the result screen reports a tutorial battle: the tutorial
+            // update moves the user on to the next chapter, and its answer lets the result go on.
+            var reporter = new TutorialResultReporter();
+            reporter.Report(false);
+            Step(() => reporter.IsEnd, "tutorial result");
+            Assert.True(reporter.IsDataExist);
+            Assert.Equal(11, Wizard.Data.Load.data._userTutorial.tutorial_step);
         }
     }
 }
