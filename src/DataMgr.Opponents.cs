@@ -87,6 +87,17 @@ public partial class DataMgr
 	/// </summary>
 	public void LoadEnemyClassData()
 	{
+		// A network battle's enemy is the player the server matched: its leader (else its class's).
+		var game = GameMgr.GetIns();
+		if (game != null && game.IsNetworkBattle && !game.IsAINetwork)
+		{
+			var opponent = game.GetNetworkUserInfoData();
+			var chara = GetCharaPrmByCharaId(opponent.GetOpponentCharaId()) ?? GetCharaPrmByClassId(opponent.GetOpponentClassId(), false);
+			if (chara != null)
+			{
+				_enemyCharaId = chara.chara_id;
+			}
+		}
 		ClassCharaPrm prm = GetEnemyCharaData();
 		if (prm != null)
 		{

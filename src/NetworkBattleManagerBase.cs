@@ -115,6 +115,26 @@ public partial class NetworkBattleManagerBase : BattleManagerBase
     {
         JudgeResultReceiveCode = code;
         FinishBattleEffect(false);
+        // The judged battle goes to the game server (its finish API), whose answer the result screen waits for.
+        if (RealTimeNetworkAgent.IsNormalNetworkBattle())
+            Wizard.ToolboxGame.RealTimeNetworkAgent.FinishBattleTask();
+    }
+
+    /// <summary>
+    /// The rules ended the battle (a leader fell, a side retired): the server is asked to judge
+    /// it, unless its judgement already came.
+    /// </summary>
+    protected override void FinishBattle(BATTLE_RESULT_TYPE result, FINISH_TYPE finishType)
+    {
+        base.FinishBattle(result, finishType);
+        if (JudgeResultReceiveCode == NetworkBattleReceiver.RESULT_CODE.NoResultReceivedYet)
+            FinishBattleSend(NetworkBattleSender.JUDGE_RESULT_STATUS.Normal, result == BATTLE_RESULT_TYPE.WIN, true);
+    }
+
+    /// <summary>The opponent's moves come only from the realtime server: no AI plays the enemy's side.</summary>
+    public override void SetupEnemyAI()
+    {
+        EnemyAI = null;
     }
 
     /// <summary>

@@ -107,9 +107,9 @@ public partial class NetworkBattleSender
     }
 
     /// <summary>
-    /// Sends the player's own accepted operations; attacks are sent by SendAttack since they
-    /// need the target, and the opponent's operations (applied from the receiver) are not
-    /// sent back.
+    /// Sends the player's own accepted operations with the cards they were done to (the chosen
+    /// skill targets, the attacked card); the opponent's operations (applied from the receiver)
+    /// are not sent back.
     /// </summary>
     private void OnOperate(string operation, BattleCardBase card)
     {
@@ -119,7 +119,10 @@ public partial class NetworkBattleSender
         {
             case OPERATION_PLAY:
             case OPERATION_EVOLVE:
-                SendPlayActions(operation, card, null);
+                SendPlayActions(operation, card, _battleMgr.OperateMgr.LastTargets);
+                break;
+            case OPERATION_ATTACK:
+                SendAttack(card, _battleMgr.OperateMgr.LastTargets[0]);
                 break;
             case "turn_end":
                 SendTurnEnd();
@@ -188,14 +191,14 @@ public partial class NetworkBattleSender
 
     /// <summary>
     /// Asks the server to judge the battle, with the reason the client ends it and the result
-    /// the client sees.
+    /// code the client's battle gives.
     /// </summary>
     public void SendJudgeResult(JUDGE_RESULT_STATUS status)
     {
         var info = new Dictionary<string, object>
         {
             { KEY_STATUS, (int) status },
-            { KEY_RESULT, (int) _battleMgr.BattleResultType },
+            { KEY_RESULT, (int) _battleMgr.JudgeCurrentFinishStatus() },
         };
         Send(NetworkBattleDefine.NetworkBattleURI.Judge, info);
     }

@@ -30,6 +30,9 @@ public partial class OperateMgr
         return _battleMgr.GetBattlePlayer(isPlayer);
     }
 
+    /// <summary>The cards the last operation was done to: the chosen skill targets of a play or evolve, the attacked card.</summary>
+    public List<BattleCardBase> LastTargets { get; private set; }
+
     private VfxBase Done(bool accepted, string name, BattleCardBase card)
     {
         if (!accepted)
@@ -48,6 +51,7 @@ public partial class OperateMgr
     {
         var player = GetPlayer(isPlayer);
         bool accepted = player.PlayCard(card, _battleMgr.SkillProcessor, skillTargets);
+        LastTargets = skillTargets;
         var done = Done(accepted, "play", card);
         return accepted ? VfxChain.Of(new List<VfxBase> { done, card.CallOnPlay() }) : done;
     }
@@ -66,6 +70,7 @@ public partial class OperateMgr
             OnAttackDamageExecuted(attacker, target, dealAttack, receiveDamage);
         if (OnAttackProcessComplete != null)
             OnAttackProcessComplete(attacker);
+        LastTargets = new List<BattleCardBase> { target };
         var vfxs = new List<VfxBase> { Done(true, "attack", attacker) };
         if (OnAttackAfter != null)
             vfxs.AddRange(OnAttackAfter.GetInvocationList().Cast<Func<BattleCardBase, BattleCardBase, VfxBase>>().Select(f => f(attacker, target)));
@@ -80,6 +85,7 @@ public partial class OperateMgr
             return NullVfx.GetInstance();
         if (OnRightAfterEvolve != null)
             OnRightAfterEvolve(card);
+        LastTargets = skillTargets;
         var vfxs = new List<VfxBase> { Done(true, "evolve", card) };
         if (OnEvoleComplete != null)
             vfxs.AddRange(OnEvoleComplete.GetInvocationList().Cast<Func<BattleCardBase, VfxBase>>().Select(f => f(card)));

@@ -24,10 +24,10 @@ public partial class RealTimeNetworkAgent : MonoBehaviour
         StartLoad = 30,
         Loaded = 40,
         Prepared = 50,
-        GameStart = 60,
         Disconnected = 80,
-        RoomReady = 44,
-        Room = 45,
+        RoomReady = 90,
+        Room = 100,
+        GameStart = 110,
     };
 
     public enum EmitCategory

@@ -141,7 +141,7 @@ public class SBattleLoad : MonoBehaviour
 		battleMgr.EvolveCardHolder = m_EvolveCardHolder;
 		battleMgr.SetupBattleViews(CreateStatusPanel<PlayerStatusPanelControl>("PlayerStatusPanel", Wizard.Battle.Player.BattlePlayerBase.PP_MAX), CreateStatusPanel<EnemyStatusPanelControl>("EnemyStatusPanel"), CreateUIParts());
 		// バトルの UI の入れ物を出し (バトルを出るとき BattleControl が隠す)、子UI を置く (ボタン制御は Start で自分のビューを読むので、ビューができてから)。
-		// プレハブでボタン制御につながれたボタン: ターン終了とマリガンの決定
+		// プレハブでボタン制御につながれたボタン: ターン終了、マリガンの決定とメニュー
 		GameMgr.GetIns().GetGameObjMgr().GetUIContainer().SetActive(true);
 		// 前のバトルの子UI (リザルトから続けて始めたバトルなど) は片付ける
 		GameMgr.GetIns().GetGameObjMgr().DisposeUIGameObj();
@@ -152,6 +152,8 @@ public class SBattleLoad : MonoBehaviour
 		var buttons = battleMgr.BattleUIContainer.ButtonControl;
 		m_TurnEndBtnUI.GetComponent<TurnEndButtonUI>().GetTurnEndButton().GetComponent<UIButton>().onClick.Add(new EventDelegate(buttons.OnPressTurnEnd));
 		ScenePart<UIButton>(subUI, "MulliganDecideButton").onClick.Add(new EventDelegate(buttons.OnPressMulliganSubmit));
+		// バトルのメニュー (リタイア・設定) を開くボタン
+		(m_MenuButtonObject.GetComponent<UIButton>() ?? m_MenuButtonObject.AddComponent<UIButton>()).onClick.Add(new EventDelegate(buttons.OnPressMenuBtn));
 		m_BattleResultUI = NGUITools.AddChild(m_BtlUIContainer, GameMgr.GetIns().GetPrefabMgr().Get(ResultPrefabPath(GameMgr.GetIns().GetDataMgr()))).GetComponent<BattleResultUIController>();
 		battleMgr.BattleResultControl = m_BattleResultUI;
 		// ランクマッチとクエストの部分はそれぞれのリザルトのプレハブだけが持つ
@@ -198,6 +200,8 @@ public class SBattleLoad : MonoBehaviour
 			yield return null;
 		}
 		yield return null;
+		// 対戦が始まった (GameStart: マッチングとルームの後。受けた相手の操作が順に対戦に届く)
+		agent.SetCurrentMatchingStatus(RealTimeNetworkAgent.MatchingStatus.GameStart);
 		StartBattleScene();
 	}
 

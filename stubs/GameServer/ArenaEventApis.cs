@@ -66,6 +66,16 @@ namespace GameServer
 			return answer();
 		}
 
+		//! The event's round ends a week after the server started.
+		private static readonly long ArenaRoundEnd = System.DateTimeOffset.UtcNow.AddDays(7).ToUnixTimeSeconds();
+
+		/// <summary>The deck an arena event's battle is played with: the current deck of the user's entry (null: none).</summary>
+		public JsonObject ArenaEntryDeck(User u, string arenaEvent)
+		{
+			ArenaEntry e = EntryOf(u, arenaEvent);
+			return e == null ? null : DeckOf(u, e.CurrentDeckNo);
+		}
+
 		private ArenaEntry EntryOf(User u, string arenaEvent)
 		{
 			ArenaEntry e;
@@ -123,7 +133,7 @@ namespace GameServer
 				["crystal_cost"] = 0, ["rupy_cost"] = 0, ["ticket_cost"] = 0,
 				["is_join"] = e != null, ["is_deck_entry"] = nos.Count > 0, ["is_round_period"] = true,
 				["round_id"] = COLOSSEUM_ROUND1, ["entry_status"] = nos.Count > 0 ? COLOSSEUM_SET_UP_COMPLETE : 0,
-				["deck_entry_id"] = e == null ? 0 : e.EntryId,
+				["deck_entry_id"] = e == null ? 0 : e.EntryId, ["round_end_unix_time"] = ArenaRoundEnd,
 				// The two-pick run's count of battles; no rewards here, so each win count's box is of the first grade.
 				["max_battle_count"] = ModesApis.MAX_BATTLE_COUNT, ["battle_result_list"] = new JsonArray(),
 				["box_grade_list"] = new JsonArray(Enumerable.Repeat(1, ModesApis.MAX_BATTLE_COUNT + 1).Select(g => (JsonNode)g).ToArray()),

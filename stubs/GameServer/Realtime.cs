@@ -22,7 +22,8 @@ namespace GameServer
 	/// "InitRoomBattle" answer "Matched" once two are in; two "Loaded" answer "BattleStart". Room
 	/// messages join the room by its battleId and go to the others. Every other message goes to the
 	/// opponent, numbered playSeq per receiver, and is kept for watching and replays: a watcher polls
-	/// "Watch" and reads it as a playlist. "InitNetwork" is answered at once.
+	/// "Watch" and reads it as a playlist. "InitNetwork" is answered at once; "Judge" is answered
+	/// "JudgeResult" with the result the asking player's battle gives.
 	/// </summary>
 	public partial class RealtimeServer
 	{
@@ -119,13 +120,15 @@ namespace GameServer
 				JsonObject info = new JsonObject { ["viewerId"] = viewerId, ["userName"] = name, ["name"] = name };
 				int deckNo;
 				bool twoPick;
+				string arena;
 				JsonObject deck;
 				lock (gate)
 				{
 					if (!matchDecks.TryGetValue(viewerId, out deckNo)) deckNo = 0;
 					twoPick = twoPickMatches.Contains(viewerId);
+					if (!arenaMatches.TryGetValue(viewerId, out arena)) arena = null;
 				}
-				if (u != null && (deck = twoPick ? ModesApis.TwoPickDeck(u) : Server.DeckOf(u, deckNo)) != null)
+				if (u != null && (deck = twoPick ? ModesApis.TwoPickDeck(u) : arena != null ? server.ArenaEntryDeck(u, arena) : Server.DeckOf(u, deckNo)) != null)
 				{
 					info["classId"] = deck["class_id"] != null ? deck["class_id"].DeepClone() : 0;
 					info["sleeveId"] = deck["sleeve_id"] != null ? deck["sleeve_id"].DeepClone() : 0;
@@ -289,6 +292,7 @@ namespace GameServer
 				else if (JoinUris.Contains(uri)) Join(c, msg, uri, sends);
 				else if (uri == "InitWatch" || uri == "Watch") Watch(c, msg, uri, sends);
 				else if (uri == "Loaded") Loaded(c, sends);
+				else if (uri == "Judge") Judge(c, msg, sends);
 				else if (c.Match != null) Relay(c, msg, sends);
 			}
 			foreach ((Client to, JsonObject m) in sends) await Emit(to, "synchronize", m);
@@ -422,6 +426,17 @@ namespace GameServer
 			}
 			answer["playlist"] = playlist;
 			sends.Add((c, answer));
+		}
+
+		/// <summary>
+		/// A player asks the node to judge its battle. Knowing no rules, the node answers it
+		/// "JudgeResult" with the result its battle gives ("result" above 0: the battle is over).
+		/// </summary>
+		private void Judge(Client c, JsonObject msg, List<(Client, JsonObject)> sends)
+		{
+			int result;
+			if (c.Match == null || c.Watcher || !int.TryParse(S(msg["result"]), out result) || result <= 0) return;
+			sends.Add((c, new JsonObject { [RECEIVE_URI] = "JudgeResult", ["resultCode"] = result }));
 		}
 
 		private void Relay(Client c, JsonObject msg, List<(Client, JsonObject)> sends)

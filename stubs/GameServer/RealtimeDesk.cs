@@ -15,11 +15,17 @@ namespace GameServer
 		public const int MATCHING_WAITING = 3003;
 		public const int MATCHING_SUCCEEDED = 3004;
 
-		private readonly List<int> waiting = new List<int>();
+		//! The players waiting to be paired, with when each last asked.
+		private readonly Dictionary<int, System.DateTime> waiting = new Dictionary<int, System.DateTime>();
+		//! A waiting player who has not asked again for this long has left (cancelled, quit).
+		private static readonly System.TimeSpan WaitingGone = System.TimeSpan.FromSeconds(3 * MATCHING_RETRY_PERIOD);
+		private const int MATCHING_RETRY_PERIOD = 1;
 		//! The deck each viewer asked to match with.
 		private readonly Dictionary<int, int> matchDecks = new Dictionary<int, int>();
 		//! The viewers who matched from the two-pick arena (their deck is their draft, deck_no its entry id).
 		private readonly HashSet<int> twoPickMatches = new HashSet<int>();
+		//! The viewers who matched in an arena event (colosseum, competition): deck_no names their entry, whose current deck they play.
+		private readonly Dictionary<int, string> arenaMatches = new Dictionary<int, string>();
 		private readonly Dictionary<int, string> paired = new Dictionary<int, string>();
 		private readonly Dictionary<string, (string BattleId, int Owner)> rooms = new Dictionary<string, (string, int)>();
 		//! The player who entered each room.
@@ -36,6 +42,7 @@ namespace GameServer
 				int deckNo;
 				if (body != null && int.TryParse(S(body["deck_no"]), out deckNo)) lock (gate) matchDecks[viewerId] = deckNo;
 				lock (gate) { if (path.StartsWith("arena_two_pick")) twoPickMatches.Add(viewerId); else twoPickMatches.Remove(viewerId); }
+				lock (gate) { if (path.StartsWith("colosseum")) arenaMatches[viewerId] = Server.ARENA_COLOSSEUM; else if (path.StartsWith("competition")) arenaMatches[viewerId] = Server.ARENA_COMPETITION; else arenaMatches.Remove(viewerId); }
 				if (path.StartsWith("open_room") || path.StartsWith("gathering_room")) return RoomMatching(viewerId, body != null ? S(body["room_id"]) : null);
 				return DoMatching(viewerId);
 			}
@@ -135,7 +142,10 @@ namespace GameServer
 			}
 		}
 
-		/// <summary>The first to ask waits; the next one is paired with it and both get the battle id.</summary>
+		/// <summary>
+		/// The first to ask waits (asking again every retry period); the next one is paired with it
+		/// and both get the battle id. A player who stopped asking has left the waiting list.
+		/// </summary>
 		public JsonObject DoMatching(int viewerId)
 		{
 			lock (gate)
@@ -143,11 +153,13 @@ namespace GameServer
 				string battleId;
 				if (!paired.TryGetValue(viewerId, out battleId))
 				{
-					int other = waiting.FirstOrDefault(v => v != viewerId);
+					System.DateTime now = System.DateTime.UtcNow;
+					foreach (int gone in waiting.Where(w => now - w.Value > WaitingGone).Select(w => w.Key).ToList()) waiting.Remove(gone);
+					int other = waiting.Keys.FirstOrDefault(v => v != viewerId);
 					if (other == 0)
 					{
-						if (!waiting.Contains(viewerId)) waiting.Add(viewerId);
-						return new JsonObject { ["matching_state"] = MATCHING_WAITING, ["retry_period"] = 1, ["timeout_period"] = 60 };
+						waiting[viewerId] = now;
+						return new JsonObject { ["matching_state"] = MATCHING_WAITING, ["retry_period"] = MATCHING_RETRY_PERIOD, ["timeout_period"] = 60 };
 					}
 					waiting.Remove(other);
 					waiting.Remove(viewerId);

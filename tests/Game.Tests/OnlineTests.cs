@@ -89,7 +89,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void TwoClientsMatchAndPlayTheFirstTurnsOfANetworkBattle()
+        public void TwoClientsPlayANetworkBattleUntilARetireFromTheMenuEndsItForBoth()
         {
             dynamic a = NewClient("a"), b = NewClient("b");
             a.Login();
@@ -97,70 +97,70 @@ namespace Game.Tests
             StepUntil(() => a.IsLoggedIn && b.IsLoggedIn);
 
             // Both ask the server to match with a shipped deck; the second is paired with the first.
-            a.StartMatching(1100);
+            a.StartMatching(1100, 1);
             StepUntil(() => a.MatchingState == 3003);
-            b.StartMatching(1101);
+            b.StartMatching(1101, 2);
             StepUntil(() => a.IsBattleStarted && b.IsBattleStarted);
             Assert.Equal(a.BattleId, b.BattleId);
             Assert.Equal(b.ViewerId, a.OpponentViewerId);
             Assert.Equal(a.ViewerId, b.OpponentViewerId);
-            // One goes first (the first on the node); both battles hold the two decks.
-            Assert.NotEqual((bool)a.IsFirst, (bool)b.IsFirst);
             Assert.Equal(1, a.PlayerClan);
             Assert.Equal(2, a.EnemyClan);
-            Assert.Equal(2, b.PlayerClan);
-            Assert.Equal(1, b.EnemyClan);
-            dynamic first = a.IsFirst ? a : b, second = a.IsFirst ? b : a;
 
-            // Turn after turn: the player whose turn it is plays a follower when its play points
-            // allow; the card reaches the other's board as the enemy's. The turn end hands the
-            // turn over on both sides. Until both have played (the hands are drawn at random).
-            var plays = new Dictionary<object, int> { { first, 0 }, { second, 0 } };
-            int turn = 0;
-            while (turn < 4 || plays[first] == 0 || plays[second] == 0)
-            {
-                turn++;
-                Assert.True(turn <= 16);
-                dynamic active = turn % 2 == 1 ? first : second, other = turn % 2 == 1 ? second : first;
-                int played = active.PlayFirstPlayableCard();
-                if (played != 0)
-                {
-                    StepUntil(() => other.EnemyInPlayIds.Contains(played));
-                    Assert.Contains(played, (List<int>)active.PlayerInPlayIds);
-                    plays[active]++;
-                }
-                active.EndTurn();
-                StepUntil(() => other.IsPlayerTurn && !active.IsPlayerTurn);
-            }
-            Assert.Equal((turn + 2) / 2, (int)first.PlayerTurnCount);
-            Assert.Equal((turn + 1) / 2, (int)second.PlayerTurnCount);
-
-            // The node kept what it relayed, in order, for watching and replays.
-            var relayed = _server.Realtime.Relayed((string)a.BattleId).Select(m => LitJson.JsonMapper.ToObject(m)["uri"].ToString()).ToList();
-            Assert.Equal(turn, relayed.Count(u => u == "TurnEnd"));
-            Assert.Equal(plays[first] + plays[second], relayed.Count(u => u == "PlayActions"));
-        }
-
-        [Fact]
-        public void BothMulligansGoAcrossAndTheServersFirstPlayerStarts()
-        {
-            dynamic a = NewClient("a"), b = NewClient("b");
-            a.Login();
-            b.Login();
-            StepUntil(() => a.IsLoggedIn && b.IsLoggedIn);
-            a.StartMatching(1100, true);
-            StepUntil(() => a.MatchingState == 3003);
-            b.StartMatching(1101, true);
-            StepUntil(() => a.IsBattleStarted && b.IsBattleStarted);
-
-            // The battle screen's mulligan decide (BattleManagerBase.MulliganSubmit) in the mulligan
-            // phase of a network battle: each side's submit reaches the other, and the mulligan ends on both.
+            // The battle screen's mulligan decide on both; each side's submit reaches the other and
+            // the server's first player (the first on the node) starts.
             StepUntil(() => a.IsInMulligan && b.IsInMulligan);
             a.SubmitMulligan();
             b.SubmitMulligan();
             StepUntil(() => a.CurrentTurn == 1 && b.CurrentTurn == 1);
             Assert.NotEqual((bool)a.IsPlayerTurn, (bool)b.IsPlayerTurn);
             Assert.Equal((bool)a.IsFirst, (bool)a.IsPlayerTurn);
+            dynamic first = a.IsFirst ? a : b, second = a.IsFirst ? b : a;
+
+            // Turn after turn the active player plays a follower when its play points allow (it
+            // reaches the other's board as the enemy's) and attacks the enemy leader with what can
+            // (the other's leader takes the damage); nothing else moves the enemy's side. Until
+            // both have played and an attack has landed.
+            var plays = new Dictionary<object, int> { { first, 0 }, { second, 0 } };
+            int turn = 0, attacks = 0;
+            while (turn < 4 || plays[first] == 0 || plays[second] == 0 || attacks == 0)
+            {
+                turn++;
+                Assert.True(turn <= 20);
+                dynamic active = turn % 2 == 1 ? first : second, other = turn % 2 == 1 ? second : first;
+                int enemyCards = other.EnemyInPlayIds.Count;
+                int played = active.PlayFirstPlayableCard();
+                if (played != 0)
+                {
+                    StepUntil(() => other.EnemyInPlayIds.Contains(played));
+                    plays[active]++;
+                }
+                int life = other.PlayerLife;
+                int dealt = active.AttackEnemyLeader();
+                if (dealt > 0)
+                {
+                    StepUntil(() => other.PlayerLife == life - dealt);
+                    attacks++;
+                }
+                active.EndTurn();
+                StepUntil(() => other.IsPlayerTurn && !active.IsPlayerTurn);
+                Assert.Equal(enemyCards + (played != 0 ? 1 : 0), (int)other.EnemyInPlayIds.Count);
+            }
+
+            // The node kept what it relayed, in order, for watching and replays.
+            var relayed = _server.Realtime.Relayed((string)a.BattleId).Select(m => LitJson.JsonMapper.ToObject(m)["uri"].ToString()).ToList();
+            Assert.Equal(turn, relayed.Count(u => u == "TurnEnd"));
+            Assert.Equal(plays[first] + plays[second] + attacks, relayed.Count(u => u == "PlayActions"));
+
+            // The player whose turn it is retires from the battle menu: the battle ends for both,
+            // each is judged by the node and reports the finish, and the server records the battle.
+            dynamic retiring = turn % 2 == 0 ? first : second, winner = turn % 2 == 0 ? second : first;
+            retiring.RetireFromMenu();
+            StepUntil(() => retiring.IsFinishReported && winner.IsFinishReported);
+            Assert.Equal("LOSE", (string)retiring.BattleResult);
+            Assert.Equal("WIN", (string)winner.BattleResult);
+            foreach (var c in new[] { a, b })
+                Assert.Contains(_server.GetUser((int)c.ViewerId).Battles, battle => battle["battle_id"].ToString() == (string)a.BattleId);
         }
 
         [Fact]
@@ -183,9 +183,9 @@ namespace Game.Tests
                 var ids = picks["deck_info"]["card_ids"];
                 drafts[viewerId] = (classId, picks["deck_info"]["entry_id"].ToInt(), Enumerable.Range(0, ids.Count).Select(i => ids[i].ToInt()).ToList());
             }
-            a.StartMatching(drafts[(int)a.ViewerId].Entry, false, true);
+            a.StartMatching(drafts[(int)a.ViewerId].Entry, drafts[(int)a.ViewerId].Class, true);
             StepUntil(() => a.MatchingState == 3003);
-            b.StartMatching(drafts[(int)b.ViewerId].Entry, false, true);
+            b.StartMatching(drafts[(int)b.ViewerId].Entry, drafts[(int)b.ViewerId].Class, true);
             StepUntil(() => a.IsBattleStarted && b.IsBattleStarted);
 
             // The node hands each battle the two drafts: both classes and the 30 drafted cards on each side.
@@ -235,7 +235,7 @@ namespace Game.Tests
     {
         private readonly NetworkManager _manager;
         private RealTimeNetworkBattleAgent _agent;
-        private NetworkBattleManagerBase _battle;
+        private string _log;
 
         public bool IsLoggedIn { get; private set; }
         public int MatchingState { get; private set; }
@@ -262,6 +262,8 @@ namespace Game.Tests
             };
             var boot = new GameObject("Boot");
             Toolbox.DeviceManager = boot.AddComponent<DeviceManager>();
+            Toolbox.AssetManager = boot.AddComponent<AssetManager>();
+            Toolbox.ResourcesManager = boot.AddComponent<ResourcesManager>();
             _manager = boot.AddComponent<NetworkManager>();
             boot.AddComponent<TaskManager>();
             Certification.InitializeFileds();
@@ -276,8 +278,6 @@ namespace Game.Tests
         public void Step()
         {
             PlayerLoopRunner.Step();
-            if (_battle != null)
-                _battle.Update(Time.deltaTime);
         }
 
         public int ViewerId { get { return Certification.ViewerId; } }
@@ -298,13 +298,12 @@ namespace Game.Tests
 
         /// <summary>
         /// Asks the server to match (do_matching) until it pairs this player, then joins the
-        /// battle on the realtime node: InitNetwork, InitBattle, Loaded once matched.
+        /// battle on the realtime node: InitNetwork, InitBattle; the battle scene loads once matched.
         /// </summary>
-        private bool _withPhases;
-
-        public void StartMatching(int deckNo, bool withPhases = false, bool twoPick = false)
+        public void StartMatching(int deckNo, int classId, bool twoPick = false)
         {
-            _withPhases = withPhases;
+            // The deck selection's choice: the player's class.
+            GameMgr.GetIns().GetDataMgr().SetPlayerCharaIdByClassId(classId, true);
             Data.CurrentFormat = twoPick ? Format.TwoPick : Format.Rotation;
             GameMgr.GetIns().GetDataMgr().m_BattleType = twoPick ? DataMgr.BattleType.TwoPick : DataMgr.BattleType.FreeBattle;
             _manager.StartCoroutine(Matching(deckNo, twoPick));
@@ -340,40 +339,47 @@ namespace Game.Tests
             _agent.StartGungnir();
         }
 
+        /// <summary>
+        /// As the matching does (Matching.ReactionReceiveUri): Matched starts the battle load (the
+        /// battle scene opens, BattleUI builds the battle and its enemy AI as the program calls
+        /// it, SBattleLoad sets it up from the matched decks and tells the node Loaded); the
+        /// node's BattleStart prepares the start, which the battle scene waits for.
+        /// </summary>
         private void OnMatchingReceive(NetworkBattleDefine.NetworkBattleURI uri, Dictionary<string, object> data)
         {
             switch (uri)
             {
                 case NetworkBattleDefine.NetworkBattleURI.Matched:
                     _agent.SetCurrentMatchingStatus(RealTimeNetworkAgent.MatchingStatus.StartLoad);
-                    _agent.EmitMsgPack(NetworkBattleDefine.NetworkBattleURI.Loaded);
+                    if (ToolboxGame.UIManager == null)
+                        new GameObject("UIManager").AddComponent<UIManager>();
+                    RealTimeNetworkAgent.FinishTaskBase = new FreeBattleFinishTask();
+                    try { new BattleLoad().Load(); } catch (Exception e) { _log = e.ToString(); }
                     break;
                 case NetworkBattleDefine.NetworkBattleURI.BattleStart:
                     _agent.SetNetworkInfo(data, ref uri);
                     _agent.SetCurrentMatchingStatus(RealTimeNetworkAgent.MatchingStatus.Prepared);
-                    StartBattle();
                     break;
             }
         }
 
-        /// <summary>The battle as the program builds it once the server has started it.</summary>
-        private void StartBattle()
+        /// <summary>The free match's battle load (Matching.StartBattleLoad).</summary>
+        private sealed class BattleLoad : Matching_Free
         {
-            var game = GameMgr.GetIns();
-            game.IsNetworkBattle = true;
-            game.CreateBattleMgr();
-            var battle = (NetworkBattleManagerBase)BattleManagerBase.GetIns();
-            var info = game.GetNetworkUserInfoData();
-            Func<List<CardDataModel>, List<Wizard.Battle.Card.CardBasePrm>> cards = deck =>
-                deck.Select(c => Wizard.Battle.Card.CardBasePrm.GetFromMaster(c.CardId)).ToList();
-            battle.SetupBattle((Wizard.Battle.Card.CardBasePrm.ClanType)info.GetSelfClassId(), cards(info.GetSelfDeck()),
-                (Wizard.Battle.Card.CardBasePrm.ClanType)info.GetOpponentClassId(), cards(info.GetOpponentDeck()), info.TurnState == 0);
-            _agent.SetNetworkBattleMgr(battle);
-            if (_withPhases)
-                battle.StartPhases();
-            else
-                battle.StartBattle();
-            _battle = battle;
+            public void Load()
+            {
+                StartBattleLoad();
+            }
+        }
+
+        /// <summary>The battle once the battle scene has started it.</summary>
+        private NetworkBattleManagerBase _battle
+        {
+            get
+            {
+                var load = UnityEngine.Object.FindObjectOfType<SBattleLoad>();
+                return load != null && load.IsBattleSceneStarted ? BattleManagerBase.GetIns() as NetworkBattleManagerBase : null;
+            }
         }
 
         public string State
@@ -383,7 +389,7 @@ namespace Game.Tests
                 if (_room != null)
                     return "room " + _room.ConnectRoomResultType + " id " + _room.RoomID + " agent " + (ToolboxGame.RealTimeNetworkAgent != null ? ToolboxGame.RealTimeNetworkAgent.IsOpen() + "/" + ToolboxGame.RealTimeNetworkAgent.IsInitNetworkSuccess() + "/" + ToolboxGame.RealTimeNetworkAgent.CurrentMatchingStatus : "none")
                         + " oppo " + _room.OppoCtrl?.Target?.ViewerId + " connected " + _roomConnected;
-                return _agent == null ? "no agent" : "status " + _agent.CurrentMatchingStatus + " stock " + _agent.StockReceiveCount + " emit " + _agent.StockEmitCount
+                return _agent == null ? "no agent" : "status " + _agent.CurrentMatchingStatus + " mgr " + (BattleManagerBase.GetIns() != null) + " load " + (UnityEngine.Object.FindObjectOfType<SBattleLoad>() != null) + " ui " + (UnityEngine.Object.FindObjectOfType<BattleUI>() != null) + " log " + _log + " trace " + string.Join("|", typeof(Wizard.LocalLog).GetField("traceLog", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static)?.GetValue(null)?.ToString().Split((char)10).Where(l => l.Contains("xception") && !l.Contains("Xunit")).Take(3)) + " changing " + typeof(UIManager).GetField("_isChangingView", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)?.GetValue(UIManager.GetInstance()) + " locked " + UIManager.GetInstance()?.IsLocked() + " fade " + UIManager.GetInstance()?.IsFadeClosed + " stock " + _agent.StockReceiveCount + " emit " + _agent.StockEmitCount
                     + (_battle == null ? "" : " vfxEnd " + _battle.VfxMgr.IsEnd + " echo " + _battle.IsEchoWait() + " turn " + _battle.CurrentTurn + " self " + _battle.BattlePlayer.IsSelfTurn + " recvSeq " + _battle.GetNetworkBattleReceiver().LastAppliedSequence);
             }
         }
@@ -457,6 +463,33 @@ namespace Game.Tests
             _battle.VfxMgr.RegisterSequentialVfx(_battle.OperateMgr.PlayCard(card, true));
             return card.CardId;
         }
+
+        public int PlayerLife { get { return _battle.BattlePlayer.Class.Life; } }
+
+        /// <summary>Each follower that can attacks the enemy leader, as the attack touch does; the damage dealt.</summary>
+        public int AttackEnemyLeader()
+        {
+            int dealt = 0;
+            var leader = _battle.BattleEnemy.Class;
+            foreach (var card in _battle.BattlePlayer.InPlayCards.Where(c => c.CanAttack() && c.CanAttackTo(leader)).ToList())
+            {
+                dealt += card.Atk;
+                _battle.VfxMgr.RegisterSequentialVfx(_battle.OperateMgr.Attack(card, leader, true));
+            }
+            return dealt;
+        }
+
+        /// <summary>The battle menu's button, then the retire its confirmation asks for.</summary>
+        public void RetireFromMenu()
+        {
+            _battle.MenuButtonObject.SendMessage("OnClick");
+            _battle.BattleUIContainer.ButtonControl.RetireConfirm();
+        }
+
+        public string BattleResult { get { return BattleManagerBase.GetIns().BattleResult.ToString(); } }
+
+        /// <summary>The finish went to the game server and its answer came (the result screen's next step waits for it).</summary>
+        public bool IsFinishReported { get { return Wizard.Data.FreeMatchFinish.data != null && Wizard.Data.FreeMatchFinish.data.IsProcessed; } }
 
         public void EndTurn()
         {

@@ -44,11 +44,15 @@ namespace Wizard.Battle.Replay
             SkillHashCode,
         }
 
-        /// <summary>Key names inside one card entry of a command's card list.</summary>
-        public enum CardInfoKey
+        /// <summary>
+        /// Keys inside one card entry of a command's card list, numbered as the recorder's full
+        /// card entries (CreateCardInfo: 0 the card id, 1 its index), so that its playability
+        /// pass finds a card added to the hand by the entry's index.
+        /// </summary>
+        public static class CardInfoKey
         {
-            Index,
-            CardId,
+            public const int Index = (int)NetworkBattleReceiver.ReplayCardInfoKeyType.CardInfo_Index;
+            public const int CardId = (int)NetworkBattleReceiver.ReplayCardInfoKeyType.Card_Id;
         }
     }
 }

@@ -5,16 +5,16 @@ namespace Wizard.Battle.Replay
         /// <summary>
         /// Keys of the operation and battle log entries, written as the number of the member. The
         /// ones a step shares with the steps written by number take those numbers (0 the step's
-        /// kind, 1 whether it is the player's, 9 the acting card's index, 12 a card list, 37 the
+        /// kind, 1 a card's index, 2 whether it is the player's, 12 a card list, 37 the
         /// owner card's name, 38 a list of card names; see NetworkBattleReceiver.ReplayCardInfoKeyType);
         /// the others count from 1000, clear of them.
         /// </summary>
         public enum Key
         {
-            CardIndex = 9,
+            CardIndex = (int)NetworkBattleReceiver.ReplayCardInfoKeyType.CardInfo_Index,
             DetailInfo = (int)NetworkBattleReceiver.ReplayCardInfoKeyType.DetailInfo,
             InductionLabelNumber = (int)NetworkBattleReceiver.ReplayCardInfoKeyType.InductionNumber,
-            IsPlayer = (int)NetworkBattleReceiver.ReplayCardInfoKeyType.IsSelf,
+            IsPlayer = (int)NetworkBattleReceiver.ReplayCardInfoKeyType.IsPlayer,
             ReplayOperationType = (int)NetworkBattleReceiver.ReplayCardInfoKeyType.Operation,
             CardInfoList = 12,
             OwnerCardName = (int)NetworkBattleReceiver.ReplayCardInfoKeyType.Card_Name,
