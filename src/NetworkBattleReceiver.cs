@@ -89,7 +89,6 @@ public partial class NetworkBattleReceiver
     }
 
     public const string KEY_SEQUENCE = "playSeq";
-    public const string KEY_RESULT_CODE = "resultCode";
 
     private readonly NetworkBattleManagerBase _battleMgr;
 
@@ -149,7 +148,7 @@ public partial class NetworkBattleReceiver
                 _battleMgr.CheckBattleEnd();
                 return true;
             case NetworkBattleDefine.NetworkBattleURI.JudgeResult:
-                _battleMgr.ReceiveJudgeResult((RESULT_CODE) Convert.ToInt32(data[KEY_RESULT_CODE]));
+                _battleMgr.ReceiveJudgeResult((RESULT_CODE) Convert.ToInt32(data[NetworkBattleDefine.NetworkParameterNames[NetworkBattleDefine.NetworkParameter.result]]));
                 return true;
             case NetworkBattleDefine.NetworkBattleURI.SelectSkill:
                 return ApplySelectSkill(data);

@@ -56,7 +56,7 @@ namespace GameServer
 		/// <summary>
 		/// A battle's finish {class_id, battle_result (1 won), is_retire}: the class's record
 		/// counts it, and an online battle (the user's latest pairing on the realtime server) is
-		/// kept for the replay list. No points or rewards are given, so the answer holds no data.
+		/// kept for the replay list. No points or rewards are given: the answer holds the result only.
 		/// </summary>
 		private JsonObject BattleFinish(Call c)
 		{
@@ -89,7 +89,8 @@ namespace GameServer
 					["deck_format"] = c.Path.StartsWith("unlimited") ? API_FORMAT_UNLIMITED : 1,
 				});
 			}
-			return new JsonObject();
+			// The result as the client's BATTLE_RESULT_TYPE (1 won, 2 lost), no experience and no rewards.
+			return new JsonObject { ["battle_result"] = won ? 1 : 2, ["get_class_experience"] = 0, ["reward_list"] = new JsonArray() };
 		}
 
 		//! Decks shared by code (the deck builder's part): the deck as it was sent, by code.

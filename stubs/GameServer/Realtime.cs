@@ -436,7 +436,7 @@ namespace GameServer
 		{
 			int result;
 			if (c.Match == null || c.Watcher || !int.TryParse(S(msg["result"]), out result) || result <= 0) return;
-			sends.Add((c, new JsonObject { [RECEIVE_URI] = "JudgeResult", ["resultCode"] = result }));
+			sends.Add((c, new JsonObject { [RECEIVE_URI] = "JudgeResult", ["result"] = result }));
 		}
 
 		private void Relay(Client c, JsonObject msg, List<(Client, JsonObject)> sends)

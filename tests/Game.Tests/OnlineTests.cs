@@ -235,7 +235,6 @@ namespace Game.Tests
     {
         private readonly NetworkManager _manager;
         private RealTimeNetworkBattleAgent _agent;
-        private string _log;
 
         public bool IsLoggedIn { get; private set; }
         public int MatchingState { get; private set; }
@@ -260,17 +259,14 @@ namespace Game.Tests
                 container.SetActive(false);
                 return container;
             };
-            var boot = new GameObject("Boot");
-            Toolbox.DeviceManager = boot.AddComponent<DeviceManager>();
-            Toolbox.AssetManager = boot.AddComponent<AssetManager>();
-            Toolbox.ResourcesManager = boot.AddComponent<ResourcesManager>();
-            _manager = boot.AddComponent<NetworkManager>();
-            boot.AddComponent<TaskManager>();
+            // The program's boot: its managers, the UI manager and GameMgr (the title it shows then is left alone).
+            var boot = new GameObject("BootSystem").AddComponent<BootSystem>();
+            while (!boot.IsBootFinished)
+                PlayerLoopRunner.Step();
+            _manager = Toolbox.NetworkManager;
             Certification.InitializeFileds();
             PlayerPrefs.DeleteAll();
             _manager.Certification();
-            GameMgr.CreateIns();
-            GameMgr.GetIns().CreateMgrIns(new GameObject("_Game"));
             Global.IS_LOAD_ALLDONE = true;
             Wizard.Battle.Card.CardBasePrm.LoadMaster();
         }
@@ -342,25 +338,17 @@ namespace Game.Tests
         /// <summary>
         /// As the matching does (Matching.ReactionReceiveUri): Matched starts the battle load (the
         /// battle scene opens, BattleUI builds the battle and its enemy AI as the program calls
-        /// it, SBattleLoad sets it up from the matched decks and tells the node Loaded); the
-        /// node's BattleStart prepares the start, which the battle scene waits for.
+        /// it, SBattleLoad sets it up from the matched decks and tells the node Loaded). The
+        /// matching made for the load takes the node's messages from then on: its BattleStart
+        /// prepares the start that the battle scene waits for.
         /// </summary>
         private void OnMatchingReceive(NetworkBattleDefine.NetworkBattleURI uri, Dictionary<string, object> data)
         {
-            switch (uri)
-            {
-                case NetworkBattleDefine.NetworkBattleURI.Matched:
-                    _agent.SetCurrentMatchingStatus(RealTimeNetworkAgent.MatchingStatus.StartLoad);
-                    if (ToolboxGame.UIManager == null)
-                        new GameObject("UIManager").AddComponent<UIManager>();
-                    RealTimeNetworkAgent.FinishTaskBase = new FreeBattleFinishTask();
-                    try { new BattleLoad().Load(); } catch (Exception e) { _log = e.ToString(); }
-                    break;
-                case NetworkBattleDefine.NetworkBattleURI.BattleStart:
-                    _agent.SetNetworkInfo(data, ref uri);
-                    _agent.SetCurrentMatchingStatus(RealTimeNetworkAgent.MatchingStatus.Prepared);
-                    break;
-            }
+            if (uri != NetworkBattleDefine.NetworkBattleURI.Matched)
+                return;
+            _agent.SetCurrentMatchingStatus(RealTimeNetworkAgent.MatchingStatus.StartLoad);
+            RealTimeNetworkAgent.FinishTaskBase = new FreeBattleFinishTask();
+            new BattleLoad().Load();
         }
 
         /// <summary>The free match's battle load (Matching.StartBattleLoad).</summary>
@@ -389,7 +377,10 @@ namespace Game.Tests
                 if (_room != null)
                     return "room " + _room.ConnectRoomResultType + " id " + _room.RoomID + " agent " + (ToolboxGame.RealTimeNetworkAgent != null ? ToolboxGame.RealTimeNetworkAgent.IsOpen() + "/" + ToolboxGame.RealTimeNetworkAgent.IsInitNetworkSuccess() + "/" + ToolboxGame.RealTimeNetworkAgent.CurrentMatchingStatus : "none")
                         + " oppo " + _room.OppoCtrl?.Target?.ViewerId + " connected " + _roomConnected;
-                return _agent == null ? "no agent" : "status " + _agent.CurrentMatchingStatus + " mgr " + (BattleManagerBase.GetIns() != null) + " load " + (UnityEngine.Object.FindObjectOfType<SBattleLoad>() != null) + " ui " + (UnityEngine.Object.FindObjectOfType<BattleUI>() != null) + " log " + _log + " trace " + string.Join("|", typeof(Wizard.LocalLog).GetField("traceLog", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static)?.GetValue(null)?.ToString().Split((char)10).Where(l => l.Contains("xception") && !l.Contains("Xunit")).Take(3)) + " changing " + typeof(UIManager).GetField("_isChangingView", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)?.GetValue(UIManager.GetInstance()) + " locked " + UIManager.GetInstance()?.IsLocked() + " fade " + UIManager.GetInstance()?.IsFadeClosed + " stock " + _agent.StockReceiveCount + " emit " + _agent.StockEmitCount
+                var net = BattleManagerBase.GetIns() as NetworkBattleManagerBase;
+                if (net != null && net.IsBattleEnd)
+                    return "ended " + net.BattleResult + " judged " + net.JudgeResultReceiveCode + " finish " + (Wizard.Data.FreeMatchFinish.data == null ? "none" : Wizard.Data.FreeMatchFinish.data.IsProcessed.ToString());
+                return _agent == null ? "no agent" : "status " + _agent.CurrentMatchingStatus + " stock " + _agent.StockReceiveCount + " emit " + _agent.StockEmitCount
                     + (_battle == null ? "" : " vfxEnd " + _battle.VfxMgr.IsEnd + " echo " + _battle.IsEchoWait() + " turn " + _battle.CurrentTurn + " self " + _battle.BattlePlayer.IsSelfTurn + " recvSeq " + _battle.GetNetworkBattleReceiver().LastAppliedSequence);
             }
         }
