@@ -95,6 +95,8 @@ public partial class NetworkBattleSender
     /// </summary>
     public Action<NetworkBattleDefine.NetworkBattleURI, Dictionary<string, object>> Emitter { get; set; }
 
+    public IList<EmitData> SentList { get { return _sentList; } }
+
     public bool IsStopped { get; private set; }
 
     public NetworkBattleSender(NetworkBattleManagerBase battleMgr)
@@ -138,6 +140,18 @@ public partial class NetworkBattleSender
         if (skillTargets != null)
             info[KEY_SKILL_TARGETS] = skillTargets.Select(c => (object) IndexOf(c)).ToList();
         PlayActionLogMsg += "Send " + operation + " " + card.Index + " \n";
+        Send(NetworkBattleDefine.NetworkBattleURI.PlayActions, info);
+    }
+
+    public void SendAttack(BattleCardBase attacker, BattleCardBase target)
+    {
+        var info = new Dictionary<string, object>
+        {
+            { KEY_OPERATION, OPERATION_ATTACK },
+            { KEY_CARD_INDEX, attacker.Index },
+            { KEY_TARGET_INDEX, IndexOf(target) },
+        };
+        PlayActionLogMsg += "Send attack " + attacker.Index + " \n";
         Send(NetworkBattleDefine.NetworkBattleURI.PlayActions, info);
     }
 

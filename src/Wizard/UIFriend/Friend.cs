@@ -215,6 +215,41 @@ namespace Wizard.UIFriend
 			}
 		}
 
+		//! The search form's button: asks for a player ID, finds the player and offers to apply.
+		public void OnBtnSearch()
+		{
+			GameMgr.GetIns().GetSoundMgr().PlaySe(Se.TYPE.SYS_BTN_DECIDE);
+			DialogInputViewerId.Create(Data.SystemText.Get("OtherFriend_0006"), Data.SystemText.Get("OtherFriend_0028"), viewerId =>
+			{
+				FriendUserSearchTask task = new FriendUserSearchTask();
+				task.SetParameter(viewerId);
+				StartCoroutine(Toolbox.NetworkManager.Connect(task, code =>
+				{
+					if (Data.SearchUserInfo.data.user == null)
+					{
+						return;
+					}
+					PlayerData player = new PlayerData();
+					player.Copy(Data.SearchUserInfo.data.user);
+					PlayerDialog(player, null, () => ApplyTo(player), "OtherFriend_0031", "Common_0005", "OtherFriend_0032", "OtherFriend_0019");
+				}));
+			});
+		}
+
+		private void ApplyTo(PlayerData player)
+		{
+			FriendApplySendTask task = new FriendApplySendTask();
+			task.SetParameter(player.ViewerId);
+			StartCoroutine(Toolbox.NetworkManager.Connect(task, code =>
+			{
+				DialogBase dialog = UIManager.GetInstance().CreateDialogClose(false, false);
+				dialog.SetTitleLabel(Data.SystemText.Get("Dia_Friend_012_Title"));
+				dialog.SetButtonLayout(DialogBase.ButtonLayout.OkBtn);
+				dialog.SetText(Data.SystemText.Get("OtherFriend_0049"));
+				SetGetServerData(CATEGORY.APPLY_OUT);
+			}));
+		}
+
 		//! Shows the period of the friend mission, or nothing when none runs.
 		public void SetMissionPeriod(MissionSchedule schedule)
 		{
@@ -263,6 +298,15 @@ namespace Wizard.UIFriend
 			if (dialogData != null)
 			{
 				dialogData.SetPlayerData(_loadList, playerData, textId);
+			}
+		}
+
+		public void DialogAllClose()
+		{
+			if (_dialog != null)
+			{
+				_dialog.Close();
+				_dialog = null;
 			}
 		}
 
