@@ -103,16 +103,44 @@ public partial class SkillApplyInformation
         return card != null && ((card.IsSpell && CantPlaySpellCount > 0) || CantPlayFilterList.Any(f => f(card)));
     }
 
+    /// <summary>
+    /// Stops the lasting effects the card shows for its abilities (guard, sneak, untouchable,
+    /// not-be-attacked). An evolving card keeps its status icons (killer, drain) and gets the
+    /// effects back with AllSkillEffectRestart; a card that leaves (destroyed, banished,
+    /// returned, or a leader's end) loses its icons too.
+    /// </summary>
     public VfxBase AllSkillEffectStop(bool isEvolve = false, bool isDestroy = false, bool isBanish = false, bool isReturn = false)
     {
         IsSkillEffectStopped = true;
-        return Done();
+        var creator = _card.VfxCreator;
+        if (creator == null)
+            return Done();
+        var vfx = SequentialVfxPlayer.Create();
+        if (IsGuard) vfx.Register(creator.CreateGuardStop());
+        if (IsSneak) vfx.Register(creator.CreateSneakStop());
+        if (IsUntouchable) vfx.Register(creator.CreateUntouchableStop());
+        if (NotBeAttackedInfoList.Count > 0) vfx.Register(creator.CreateNotBeAttackedStop());
+        if (!isEvolve || isDestroy || isBanish || isReturn)
+        {
+            if (IsKiller) vfx.Register(creator.CreateKillerStop());
+            if (IsDrain) vfx.Register(creator.CreateDrainStop());
+        }
+        return vfx;
     }
 
+    /// <summary>Starts again the lasting effects AllSkillEffectStop stopped, for the abilities the card still has.</summary>
     public VfxBase AllSkillEffectRestart()
     {
         IsSkillEffectStopped = false;
-        return Done();
+        var creator = _card.VfxCreator;
+        if (creator == null)
+            return Done();
+        var vfx = SequentialVfxPlayer.Create();
+        if (IsGuard) vfx.Register(creator.CreateGuardStart());
+        if (IsSneak) vfx.Register(creator.CreateSneakStart());
+        if (IsUntouchable) vfx.Register(creator.CreateUntouchableStart());
+        if (NotBeAttackedInfoList.Count > 0) vfx.Register(creator.CreateNotBeAttackedStart());
+        return vfx;
     }
 
     /// <summary>

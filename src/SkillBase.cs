@@ -304,13 +304,34 @@ public abstract partial class SkillBase
     }
 
     /// <summary>
-    /// The skill's effect on its targets: the effect named in the skill's build info, loaded by
-    /// the resource manager. Without a resource manager (no screen) it is empty.
+    /// The skill's effect on its targets: the effect named in the skill's build info, one for each
+    /// target (or one on the owner when there is none, unless isSkipIfNoTarget), loaded by the
+    /// resource manager and played from the owner card to the target as the build info's move
+    /// and target types say; isWaitEffect waits out the build info's effect time after it.
+    /// Without a resource manager (no screen) or an effect name it is empty.
     /// </summary>
     protected VfxWithLoading CreateSkillEffect(object resourceMgr, IEnumerable<BattleCardBase> targets,
         bool isSkipIfNoTarget = false, bool isWaitEffect = false, bool isPlaySe = false, bool isVib = true)
     {
-        return VfxWithLoading.Create(NullVfx.GetInstance());
+        var mgr = resourceMgr as Wizard.Battle.Resource.BattleResourceMgr;
+        var info = SkillPrm.buildInfo;
+        var targetList = (targets ?? Enumerable.Empty<BattleCardBase>()).ToList();
+        if (mgr == null || info == null || string.IsNullOrEmpty(info._effectPath) || (isSkipIfNoTarget && targetList.Count == 0))
+            return VfxWithLoading.Create(NullVfx.GetInstance());
+        if (targetList.Count == 0)
+            targetList.Add(SkillPrm.ownerCard);
+        var loading = ParallelVfxPlayer.Create();
+        var main = ParallelVfxPlayer.Create();
+        var owner = SkillPrm.ownerCard;
+        foreach (var target in targetList)
+        {
+            var targetView = target.BattleCardView;
+            loading.Register(mgr.LoadAndCreateEffectBattleInstance(info._effectPath, info._engineType, info._sePath, effect =>
+                main.Register(new SkillEffectBattleVfx(effect, () => owner.BattleCardView.Transform.position, mgr,
+                    () => targetView.Transform.position, 0f, owner.IsPlayer, owner.BattleCardView, info._effectMoveType,
+                    info._effectTargetType, isWaitEffect ? info._effectTime : 0f, targetView))));
+        }
+        return VfxWithLoading.Create(loading, main);
     }
 
     /// <summary>
