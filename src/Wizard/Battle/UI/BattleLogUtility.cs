@@ -34,22 +34,22 @@ namespace Wizard.Battle.UI
 
 		public static string BuildTextTurn(bool isSelfTurn, int turn)
 		{
-			return (isSelfTurn ? "Your turn " : "Opponent's turn ") + turn;
+			return Wizard.SystemText.Get(isSelfTurn ? "BattleLog_TurnSelf" : "BattleLog_TurnOpponent", turn);
 		}
 
 		public static string BuildTextCost(int cost)
 		{
-			return "Cost " + cost;
+			return Wizard.SystemText.Get("BattleLog_Cost", cost);
 		}
 
 		public static string BuildTextTimingCallSkill(BattleCardBase card)
 		{
-			return GetCardName(card) + ": effect";
+			return Wizard.SystemText.Get("BattleLog_SkillEffect", GetCardName(card));
 		}
 
 		public static string BuildTextMulliganChanged(int changedNum)
 		{
-			return "Mulligan: " + changedNum + (changedNum == 1 ? " card swapped" : " cards swapped");
+			return Wizard.SystemText.Get(changedNum == 1 ? "BattleLog_MulliganChangedOne" : "BattleLog_MulliganChanged", changedNum);
 		}
 
 		public static string BuildTextPlay(BattleCardBase card)
@@ -59,22 +59,22 @@ namespace Wizard.Battle.UI
 
 		public static string BuildTextEvolve()
 		{
-			return "Evolve";
+			return Wizard.SystemText.Get("BattleLog_Evolve");
 		}
 
 		public static string BuildTextFusion()
 		{
-			return "Fusion";
+			return Wizard.SystemText.Get("BattleLog_Fusion");
 		}
 
 		public static string BuildTextGeton()
 		{
-			return "Board";
+			return Wizard.SystemText.Get("BattleLog_Geton");
 		}
 
 		public static string BuildTextGetoff()
 		{
-			return "Leave";
+			return Wizard.SystemText.Get("BattleLog_Getoff");
 		}
 
 		/// <summary>
