@@ -326,7 +326,7 @@ public abstract partial class SkillBase
         foreach (var target in targetList)
         {
             var targetView = target.BattleCardView;
-            loading.Register(mgr.LoadAndCreateEffectBattleInstance(info._effectPath, info._engineType, info._sePath, effect =>
+            loading.Register(mgr.LoadAndCreateEffectBattleInstance(Cute.Toolbox.ResourcesManager.GetAssetTypePath(info._effectPath, Cute.ResourcesManager.AssetLoadPathType.Effect2D), info._engineType, info._sePath, effect =>
                 main.Register(new SkillEffectBattleVfx(effect, () => owner.BattleCardView.Transform.position, mgr,
                     () => targetView.Transform.position, 0f, owner.IsPlayer, owner.BattleCardView, info._effectMoveType,
                     info._effectTargetType, isWaitEffect ? info._effectTime : 0f, targetView))));
