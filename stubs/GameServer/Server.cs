@@ -141,6 +141,7 @@ namespace GameServer
 			RegisterGatherings();
 			RegisterGuilds();
 			RegisterArenaEvents();
+			RegisterReplays();
 		}
 
 		/// <summary>

@@ -139,6 +139,15 @@ namespace Game.Tests
             var relayed = _server.Realtime.Relayed((string)a.BattleId).Select(m => LitJson.JsonMapper.ToObject(m)["uri"].ToString()).ToList();
             Assert.Equal(turn, relayed.Count(u => u == "TurnEnd"));
             Assert.Equal(plays[first] + plays[second], relayed.Count(u => u == "PlayActions"));
+
+            // The finish keeps the battle for the replay list; its detail gives it back to play:
+            // the sides, who went first, the decks and what was relayed, as a watch answer.
+            a.FinishAndAskReplay();
+            StepUntil(() => a.ReplayOpponentViewerId != 0);
+            Assert.Equal(b.ViewerId, a.ReplayOpponentViewerId);
+            Assert.Equal(first.ViewerId, a.ReplayFirstTurn);
+            Assert.Equal(a.DeckCount, a.ReplayDeckCount);
+            Assert.Equal(relayed.Count, a.ReplayPlayCount);
         }
 
         [Fact]
@@ -398,6 +407,33 @@ namespace Game.Tests
             else
                 battle.StartBattle();
             _battle = battle;
+        }
+
+        public int ReplayOpponentViewerId { get; private set; }
+        public int ReplayFirstTurn { get; private set; }
+        public int ReplayDeckCount { get; private set; }
+        public int ReplayPlayCount { get; private set; }
+        public int DeckCount { get { return GameMgr.GetIns().GetNetworkUserInfoData().GetSelfDeck().Count; } }
+
+        /// <summary>Reports the battle won (free battle finish), then asks for its replay detail.</summary>
+        public void FinishAndAskReplay()
+        {
+            _manager.StartCoroutine(FinishThenReplay());
+        }
+
+        private System.Collections.IEnumerator FinishThenReplay()
+        {
+            var finish = new FreeBattleFinishTask();
+            finish.SettingFinishBattleParameter(GameMgr.GetIns().GetNetworkUserInfoData().GetSelfClassId(), 1, 0, 0, 1, 0);
+            yield return _manager.Connect(finish, r => { });
+            var detail = new ReplayDetailTask();
+            detail.SetParameter(ViewerId, long.Parse(BattleId));
+            yield return _manager.Connect(detail, r => { });
+            var info = Data.ReplayBattleInfo;
+            ReplayFirstTurn = info.first_turn;
+            ReplayDeckCount = info.deck.Count;
+            ReplayPlayCount = info.play_list.TryGetValue("playlist", out object list) ? ((List<object>)list).Count : -1;
+            ReplayOpponentViewerId = info.opponent_viewer_id;
         }
 
         public string State
