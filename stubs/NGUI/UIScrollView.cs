@@ -593,6 +593,9 @@ public class UIWrapContent : MonoBehaviour
         mPanel = NGUITools.FindInParents<UIPanel>(gameObject);
         mScroll = mPanel != null ? mPanel.GetComponent<UIScrollView>() : null;
         if (mScroll == null) return false;
+        // A blank placeholder's scroll view answers for its prefab's: NGUI numbers a vertical view's items downward from 0
+        // (y / itemSize) and a horizontal view's rightward, so one whose items the program numbers below zero is vertical.
+        if (mScroll.gameObject.m_blank && maxIndex == 0 && minIndex < 0) mScroll.movement = UIScrollView.Movement.Vertical;
         if (mScroll.movement == UIScrollView.Movement.Horizontal) mHorizontal = true;
         else if (mScroll.movement == UIScrollView.Movement.Vertical) mHorizontal = false;
         else return false;

@@ -121,5 +121,29 @@ namespace Game.Tests
             var box = (MailUI)ui.GetUiBaseOfCurrentScene();
             Assert.Equal(new[] { "Welcome" }, box.Items.Select(i => i.MessageText).ToArray());
         }
+    
+        [Fact]
+        public void TheRoomOwnersFriendInvitation_ListsEachFriendInARowDownward()
+        {
+            // Two friends (each applies to this player, who approves).
+            foreach (string name in new[] { "Rival", "Second" })
+            {
+                string signup = _server.Handle("tool/signup", "{}", name + "-udid", "0");
+                int id = int.Parse(LitJson.JsonMapper.ToObject(signup)["data_headers"]["viewer_id"].ToString());
+                _server.GetUser(id).Name = name;
+                _server.Handle("friend/send_apply", "{\"friend_id\":" + Certification.ViewerId + "}", name + "-udid", id.ToString());
+                _server.Handle("friend/approve_apply", "{\"apply_id\":" + id + "}", "", Certification.ViewerId.ToString());
+            }
+
+            // The room's invite button asks for the friends, then fills the dialog's wrap content.
+            var invite = UnityEngine.Object.Instantiate(Resources.Load<GameObject>("Prefab/Room")).AddComponent<Wizard.RoomMatch.RoomInviteFriend>();
+            invite.OnInviteFriendButton();
+            RunFramesUntil(() => invite.DialogList.Count == 1 && !invite.IsWaitingAPI);
+            var rows = invite.DialogList[0].GetComponentsInChildren<RoomInviteFriendColum>()
+                .Select(r => (r.transform.localPosition.y, r.GetComponentsInChildren<UILabel>().FirstOrDefault(l => l.name == "FriendName")))
+                .Where(r => r.Item2 != null).OrderByDescending(r => r.y).ToList();
+            Assert.Equal(new[] { "Rival", "Second" }, rows.Select(r => r.Item2.text).ToArray());
+            Assert.True(rows[1].y < rows[0].y);
+        }
     }
 }
