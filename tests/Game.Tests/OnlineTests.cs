@@ -161,6 +161,14 @@ namespace Game.Tests
             Assert.Equal("WIN", (string)winner.BattleResult);
             foreach (var c in new[] { a, b })
                 Assert.Contains(_server.GetUser((int)c.ViewerId).Battles, battle => battle["battle_id"].ToString() == (string)a.BattleId);
+
+            // Its replay detail gives the battle back: the sides, who went first, the decks and what was relayed.
+            a.AskReplay();
+            StepUntil(() => a.ReplayOpponentViewerId != 0);
+            Assert.Equal(b.ViewerId, a.ReplayOpponentViewerId);
+            Assert.Equal(first.ViewerId, a.ReplayFirstTurn);
+            Assert.Equal(a.DeckCount, a.ReplayDeckCount);
+            Assert.Equal(_server.Realtime.Relayed((string)a.BattleId).Count(), a.ReplayPlayCount);
         }
 
         [Fact]
@@ -389,6 +397,30 @@ namespace Game.Tests
                 var load = UnityEngine.Object.FindObjectOfType<SBattleLoad>();
                 return load != null && load.IsBattleSceneStarted ? BattleManagerBase.GetIns() as NetworkBattleManagerBase : null;
             }
+        }
+
+        public int ReplayOpponentViewerId { get; private set; }
+        public int ReplayFirstTurn { get; private set; }
+        public int ReplayDeckCount { get; private set; }
+        public int ReplayPlayCount { get; private set; }
+        public int DeckCount { get { return GameMgr.GetIns().GetNetworkUserInfoData().GetSelfDeck().Count; } }
+
+        /// <summary>Asks for the finished battle's replay detail.</summary>
+        public void AskReplay()
+        {
+            _manager.StartCoroutine(Replay());
+        }
+
+        private System.Collections.IEnumerator Replay()
+        {
+            var detail = new ReplayDetailTask();
+            detail.SetParameter(ViewerId, long.Parse(BattleId));
+            yield return _manager.Connect(detail, r => { });
+            var info = Data.ReplayBattleInfo;
+            ReplayFirstTurn = info.first_turn;
+            ReplayDeckCount = info.deck.Count;
+            ReplayPlayCount = info.play_list.TryGetValue("playlist", out object list) ? ((List<object>)list).Count : -1;
+            ReplayOpponentViewerId = info.opponent_viewer_id;
         }
 
         public string State
