@@ -373,12 +373,15 @@ public partial class DialogBase : MonoBehaviour
 		PlaySe(index == 1 ? DialogSound.Button1 : (index == 2 ? DialogSound.Button2 : DialogSound.Button3));
 		bool keepOpen = index == 1 ? isNotCloseWindowButton1 : (index == 2 ? isNotCloseWindowButton2 : isNotCloseWindowButton3);
 		_isSelected = true;
+		Action action = index == 1 ? onPushButton1 : (index == 2 ? onPushButton2 : onPushButton3);
 		if (!keepOpen)
 		{
-			Close();
+			Close(action);
 		}
-		Action action = index == 1 ? onPushButton1 : (index == 2 ? onPushButton2 : onPushButton3);
-		action.Call();
+		else
+		{
+			action.Call();
+		}
 		SendReturn(index - 1);
 	}
 
@@ -429,6 +432,12 @@ public partial class DialogBase : MonoBehaviour
 
 	public void Close()
 	{
+		Close(null);
+	}
+
+	//! A button's own action runs as the dialog starts closing, before OnClose (which the close animation's end calls).
+	private void Close(Action onCloseStarted)
+	{
 		if (_isClosing)
 		{
 			return;
@@ -436,6 +445,7 @@ public partial class DialogBase : MonoBehaviour
 		_isClosing = true;
 		_scene = DialogScene.CLOSE;
 		OnCloseStart.Call();
+		onCloseStarted.Call();
 		OnClose.Call();
 		Destroy(gameObject);
 	}

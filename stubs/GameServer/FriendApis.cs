@@ -10,6 +10,9 @@ namespace GameServer
 	{
 		public const int FRIEND_MAX = 100;
 		public const int SEND_APPLY_MAX = 30;
+		//! The emblems and degrees every user holds from the start: the masters' default rows (the first of the shipped emblem and degree masters), else emblem 0 and degree 1.
+		private static readonly long[] DefaultEmblemIds = { ShippedTable("src/Resources/Master/emblem.txt").Select(cols => long.TryParse(cols[0], out long id) ? id : 0).FirstOrDefault() };
+		private static readonly long[] DefaultDegreeIds = { ShippedTable("src/Resources/Master/degree.txt").Select(cols => long.TryParse(cols[0], out long id) ? id : 1).DefaultIfEmpty(1).First() };
 
 		public partial class User
 		{
@@ -107,8 +110,8 @@ namespace GameServer
 				.Where(users.ContainsKey).Select(id => (JsonNode)UserInfo(users[id])).ToArray());
 			handlers["emblem/update_emblem"] = c => { c.User.EmblemId = Int(c.Body, "emblem_id"); return new JsonObject { ["emblem_id"] = c.User.EmblemId }; };
 			handlers["degree/update_degree"] = c => { c.User.DegreeId = Int(c.Body, "degree_id"); return new JsonObject { ["degree_id"] = c.User.DegreeId }; };
-			handlers["emblem/emblem_list"] = c => new JsonObject { ["user_emblem_list"] = new JsonArray(OwnedIds(c.User, GOODS_EMBLEM).Select(id => (JsonNode)new JsonObject { ["emblem_id"] = id }).ToArray()) };
-			handlers["degree/degree_list"] = c => new JsonObject { ["user_degree_list"] = new JsonArray(OwnedIds(c.User, GOODS_DEGREE).Select(id => (JsonNode)new JsonObject { ["degree_id"] = (int)id }).ToArray()) };
+			handlers["emblem/emblem_list"] = c => new JsonObject { ["user_emblem_list"] = new JsonArray(DefaultEmblemIds.Union(OwnedIds(c.User, GOODS_EMBLEM)).Select(id => (JsonNode)new JsonObject { ["emblem_id"] = id }).ToArray()) };
+			handlers["degree/degree_list"] = c => new JsonObject { ["user_degree_list"] = new JsonArray(DefaultDegreeIds.Union(OwnedIds(c.User, GOODS_DEGREE)).Select(id => (JsonNode)new JsonObject { ["degree_id"] = (int)id }).ToArray()) };
 			handlers["emblem/favorite"] = Favorite;
 			handlers["sleeve/favorite"] = Favorite;
 			handlers["degree/favorite"] = Favorite;

@@ -124,6 +124,7 @@ namespace Game.Tests
         {
             PlayerLoopRunner.Reset();
             Resources.ResourcesRoot = null;
+            Global.IS_LOAD_ALLDONE = false;
             Environment.SetEnvironmentVariable(CustomPreference.ENV_APPLICATION_SERVER_URL, _oldUrl);
             _server.Stop();
         }
@@ -195,10 +196,24 @@ namespace Game.Tests
         public void ProfileMissionsAndSettings_OpenFromTheHomeMenus()
         {
             UIManager ui = UIManager.GetInstance();
-            // The other-menu's profile button.
+            // The other-menu's profile button, after the title's set-up.
+            Global.IS_LOAD_ALLDONE = true;
             ui.ChangeViewScene(UIManager.ViewScene.Profile);
-            RunFramesUntil(() => ui.IsCurrentScene(UIManager.ViewScene.Profile) && ((Wizard.UI.Profile.ProfileUI)ui.GetUiBaseOfCurrentScene()).DispPageNo == 0);
+            // Its pages are built when the first is shown (from the page before them, -1).
+            RunFramesUntil(() => ui.IsCurrentScene(UIManager.ViewScene.Profile) && ((Wizard.UI.Profile.ProfileUI)ui.GetUiBaseOfCurrentScene()).PrevPageNo == -1);
             Assert.True(ui.IsFooterMenuVisible);
+            // The degree held from the start (the degree master's first) is chosen in the degree dialog and kept by the server.
+            var mainPage = ui.GetUiBaseOfCurrentScene().GetComponentInChildren<Wizard.UI.Profile.MainPage>();
+            mainPage.transform.Find("_obj_degreeChangeBtn").gameObject.SendMessage("OnClick");
+            DialogBase degrees = ui.NowOpenDialog;
+            RunFramesUntil(() => degrees.IsOpen());
+            PlayerLoopRunner.Step();
+            Transform degree = degrees.GetComponentsInChildren<FilteringImageSelectionItem>().Single(i => i.Data != null && i.Data._key == "1").transform;
+            Assert.False(degree.Find("_notSelectableCover").gameObject.activeSelf);
+            degree.gameObject.SendMessage("OnClick");
+            degrees.button1.gameObject.SendMessage("OnClick");
+            RunFramesUntil(() => PlayerStaticData.UserDegreeID == 1);
+            Assert.Equal(1, _server.GetUser(Certification.ViewerId).DegreeId);
 
             // The home's mission button: the missions are asked for, then the screen opens on them.
             MissionInfoTask missionTask = GameMgr.GetIns().GetMissionInfoTask();

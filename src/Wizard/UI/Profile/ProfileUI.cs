@@ -173,6 +173,8 @@ namespace Wizard.UI.Profile
                     yield return null;
                 }
             }
+            yield return base.StartCoroutine(Toolbox.NetworkManager.Connect(new EmblemInfoTask()));
+            yield return base.StartCoroutine(Toolbox.NetworkManager.Connect(new DegreeInfoTask()));
             bool finish = false;
             this._profileTask = new ProfileTask();
             // Any result code ends the wait, so the pages are built even if the profile request
