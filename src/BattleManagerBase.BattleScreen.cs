@@ -82,6 +82,8 @@ public abstract partial class BattleManagerBase
             index => false, () => card.SelfBattlePlayer.CardOnPlay == card, () => card.CanAttack(), () => card.IsCantAttackClass,
             () => HandCardFrameEffectType.NONE);
         card.SetupView(info);
+        // A destroyed card plays its view's destroy effect (a follower or amulet leaves the board's view for the cemetery).
+        card.OnDestroy += (destroyed, processor) => destroyed.VfxCreator.CreateDestroy(destroyed.DeathType, destroyed.SelfBattlePlayer);
         return card.BattleCardView;
     }
 

@@ -152,6 +152,8 @@ public class SBattleLoad : MonoBehaviour
 		battleMgr.BattleUIContainer = subUI.GetComponent<BattleUIContainer>();
 		// カード詳細も子UI にあり、詳細のキーワードはボタン制御が開く
 		battleMgr.DetailMgr = subUI.GetComponent<DetailMgr>();
+		// The battle log window is in the sub UI too; the log opens it and the detail panel lines up with it
+		Wizard.Battle.UI.BattleLogManager.GetInstance()._logWindow = subUI.GetComponentInChildren<Wizard.Battle.UI.BattleLogWindow>(true);
 		var buttons = battleMgr.BattleUIContainer.ButtonControl;
 		m_TurnEndBtnUI.GetComponent<TurnEndButtonUI>().GetTurnEndButton().GetComponent<UIButton>().onClick.Add(new EventDelegate(buttons.OnPressTurnEnd));
 		ScenePart<UIButton>(subUI, "MulliganDecideButton").onClick.Add(new EventDelegate(buttons.OnPressMulliganSubmit));

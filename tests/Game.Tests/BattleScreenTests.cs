@@ -50,7 +50,7 @@ namespace Game.Tests
         /// the AI is shown on the battle scene: each side's hand and board views and every card's
         /// view follow the battle. The player's first played follower leaves the hand's view for
         /// the board's, and its play effect ends in the player loop; a follower's life shows the hits
-        /// it takes.
+        /// it takes, and a dead follower's view leaves the board.
         /// </summary>
         [Fact]
         public void APlayedCardsViewGoesFromTheHandToTheBoardInThePlayerLoop()
@@ -95,6 +95,13 @@ namespace Game.Tests
             mgr.BattleEnemy.OnDamage += onDamage;
             Assert.True(PlayerLoopRunner.RunUntil(() => damaged != null, 6000));
             Assert.True(PlayerLoopRunner.RunUntil(() => damaged.BattleCardView.CardTemplate.LifeLabelTemp.text == damaged.Life.ToString(), 300));
+            // A follower that dies leaves the board's view for the cemetery.
+            BattleCardBase dead = null;
+            Action<BattleCardBase> onDestroy = c => dead = dead ?? (c.IsUnit && c.BattleCardView.Transform.parent == c.SelfBattlePlayer.BattleView.SetDeck.transform ? c : null);
+            mgr.BattlePlayer.OnDestroy += onDestroy;
+            mgr.BattleEnemy.OnDestroy += onDestroy;
+            Assert.True(PlayerLoopRunner.RunUntil(() => dead != null, 6000));
+            Assert.True(PlayerLoopRunner.RunUntil(() => !dead.BattleCardView.GameObject.activeSelf && dead.BattleCardView.Transform.parent == dead.SelfBattlePlayer.BattleView.CemeteryParent.transform, 300));
 
             // At the end the battle scene starts the result screen with the outcome.
             Assert.True(PlayerLoopRunner.RunUntil(() => battleLoad.m_BattleResultUI.IsResultOn, 20000));

@@ -752,14 +752,14 @@ namespace Wizard.Battle.Player
 
         /// <summary>
         /// Removes every follower at 0 life (or hit by bane) from both sides, activating their
-        /// last words (when_destroy).
+        /// last words (when_destroy); their destroy effects play in order.
         /// </summary>
         public void CheckDestroyAll(SkillProcessor processor)
         {
             foreach (var player in new[] { this, Opponent })
             {
                 foreach (var card in player._inPlay.Where(c => c.IsUnit && (c.Life <= 0 || c.IsKilledByBane)).ToList())
-                    player.Destroy(card, processor);
+                    BattleMgr.VfxMgr.RegisterSequentialVfx(player.Destroy(card, processor));
             }
             if (Class.Life <= 0)
                 SetLose(LoseReason.Life);
