@@ -74,18 +74,9 @@ public class MaxLifeAddModifier : ICardLifeModifier
 {
 	public int Life { get; private set; }
 
-	public bool IsClearBeforeModifier { get { return false; } }
-
-	public bool IsMaxLifeModifier { get { return true; } }
-
 	public MaxLifeAddModifier(int life)
 	{
 		Life = life;
-	}
-
-	public int CalcLife(int life)
-	{
-		return life + Life;
 	}
 }
 
@@ -94,18 +85,9 @@ public class MaxLifeSetModifier : ICardLifeModifier
 {
 	public int Life { get; private set; }
 
-	public bool IsClearBeforeModifier { get { return true; } }
-
-	public bool IsMaxLifeModifier { get { return true; } }
-
 	public MaxLifeSetModifier(int life)
 	{
 		Life = life;
-	}
-
-	public int CalcLife(int life)
-	{
-		return Life;
 	}
 }
 
@@ -114,18 +96,9 @@ public class LifeAddModifier : ICardLifeModifier
 {
 	public int Life { get; private set; }
 
-	public bool IsClearBeforeModifier { get { return false; } }
-
-	public bool IsMaxLifeModifier { get { return false; } }
-
 	public LifeAddModifier(int life)
 	{
 		Life = life;
-	}
-
-	public int CalcLife(int life)
-	{
-		return life + Life;
 	}
 }
 
@@ -134,18 +107,9 @@ public class LifeSetModifier : ICardLifeModifier
 {
 	public int Life { get; private set; }
 
-	public bool IsClearBeforeModifier { get { return true; } }
-
-	public bool IsMaxLifeModifier { get { return false; } }
-
 	public LifeSetModifier(int life)
 	{
 		Life = life;
-	}
-
-	public int CalcLife(int life)
-	{
-		return Life;
 	}
 }
 
@@ -154,18 +118,9 @@ public class LifeMultiplyModifier : ICardLifeModifier
 {
 	public int Multipli { get; private set; }
 
-	public bool IsClearBeforeModifier { get { return false; } }
-
-	public bool IsMaxLifeModifier { get { return false; } }
-
 	public LifeMultiplyModifier(int multipli)
 	{
 		Multipli = multipli;
-	}
-
-	public int CalcLife(int life)
-	{
-		return life * Multipli;
 	}
 }
 
@@ -174,18 +129,9 @@ public class DamageCardParameterModifier : ICardLifeModifier
 {
 	public int Value { get; private set; }
 
-	public bool IsClearBeforeModifier { get { return false; } }
-
-	public bool IsMaxLifeModifier { get { return false; } }
-
 	public DamageCardParameterModifier(int value)
 	{
 		Value = value;
-	}
-
-	public int CalcLife(int life)
-	{
-		return life - Value;
 	}
 }
 
@@ -194,25 +140,15 @@ public class HealCardParameterModifier : ICardLifeModifier
 {
 	public int Value { get; private set; }
 
-	public bool IsClearBeforeModifier { get { return false; } }
-
-	public bool IsMaxLifeModifier { get { return false; } }
-
 	public HealCardParameterModifier(int value)
 	{
 		Value = value;
-	}
-
-	public int CalcLife(int life)
-	{
-		return life + Value;
 	}
 }
 
 /// <summary>Halves the cost, rounding up.</summary>
 public class CostHalfRoundUpModifier : ICardCostModifier
 {
-	public bool IsClearBeforeModifier { get { return false; } }
 
 	public int CalcCost(int cost)
 	{
@@ -224,8 +160,6 @@ public class CostHalfRoundUpModifier : ICardCostModifier
 public class CostAddModifier : ICardCostModifier
 {
 	public int Cost { get; private set; }
-
-	public bool IsClearBeforeModifier { get { return false; } }
 
 	public CostAddModifier(int cost)
 	{
@@ -243,8 +177,6 @@ public class CostAddModifier : ICardCostModifier
 public class CostSetModifier : ICardCostModifier
 {
 	public int Cost { get; private set; }
-
-	public bool IsClearBeforeModifier { get { return true; } }
 
 	public CostSetModifier(int cost)
 	{

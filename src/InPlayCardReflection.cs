@@ -18,13 +18,6 @@ public class InPlayCardReflection : NetworkCardReflectionBase
         return _operateMgr.EvolutionCard(evolvedCard, isPlayer, targetCards, choiceId);
     }
 
-    public void Evolve(int cardIndex, List<BattleCardBase> targetCards, bool isPlayer = false, List<int> choiceId = null)
-    {
-        var card = FindCard(cardIndex, isPlayer);
-        if (card != null)
-            _battleMgr.VfxMgr.RegisterSequentialVfx(CreateEvolveVfx(card, targetCards, isPlayer, choiceId, choiceId != null && choiceId.Count > 0));
-    }
-
     /// <summary>The attacker and its target are paired: the attack is done.</summary>
     protected virtual void RegisterPairToAttackSelectControl(BattleCardBase attackCard, BattleCardBase targetCard)
     {

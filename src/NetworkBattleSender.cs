@@ -95,8 +95,6 @@ public partial class NetworkBattleSender
     /// </summary>
     public Action<NetworkBattleDefine.NetworkBattleURI, Dictionary<string, object>> Emitter { get; set; }
 
-    public IList<EmitData> SentList { get { return _sentList; } }
-
     public bool IsStopped { get; private set; }
 
     public NetworkBattleSender(NetworkBattleManagerBase battleMgr)

@@ -33,7 +33,6 @@ public partial class SkillApplyInformation : ISkillApplyInformation
     public bool IsForceBerserk { get; set; }
     public bool IsForceWrath { get; set; }
     public bool IsTrigger { get { return _isTrigger; } }
-    public bool IsEvolveRush { get { return _evolveRush; } }
     public int WhiteRitualCount { get; private set; }
 
     public SkillApplyInformation(BattleCardBase card)
@@ -76,12 +75,6 @@ public partial class SkillApplyInformation : ISkillApplyInformation
 
     public VfxBase GiveKiller() { _killer++; return Done(); }
     public VfxBase DepriveKiller() { _killer = Down(_killer); return Done(); }
-
-    public VfxBase GiveIndestructible() { _indestructible++; return Done(); }
-    public VfxBase DepriveIndestructible() { _indestructible = Down(_indestructible); return Done(); }
-
-    public VfxBase GiveCantAttack() { _cantAttack++; return Done(); }
-    public VfxBase DepriveCantAttack() { _cantAttack = Down(_cantAttack); return Done(); }
 
     public VfxBase GiveNotBeDebuffed() { _notBeDebuffed++; return Done(); }
     public VfxBase DepriveNotBeDebuffed() { _notBeDebuffed = Down(_notBeDebuffed); return Done(); }

@@ -57,12 +57,6 @@ namespace Steamworks
 			list.Add(handler);
 		}
 
-		/// <summary>Queues a callback as the Steam client would; nothing here calls it but a test.</summary>
-		public static void Post<T>(T param) where T : struct
-		{
-			pending.Enqueue(param);
-		}
-
 		/// <summary>Delivers the queued callbacks to their registered handlers.</summary>
 		public static void RunCallbacks()
 		{

@@ -83,11 +83,6 @@ namespace Wizard.DeckCardEdit
             get { return _cardNumDict.Values.Sum(); }
         }
 
-        public int KindNum
-        {
-            get { return _cardNumDict.Count; }
-        }
-
         public int GetCardNum(int cardId)
         {
             int num;
@@ -149,11 +144,6 @@ namespace Wizard.DeckCardEdit
             return num;
         }
 
-        public void Clear()
-        {
-            _cardNumDict.Clear();
-        }
-
         //! Whether one more copy may go in; the paging bundles take every copy the player holds.
         protected virtual bool CanInsert(int cardId)
         {
@@ -183,11 +173,6 @@ namespace Wizard.DeckCardEdit
             {
                 _cardNumDict[cardId] = GetCardNum(cardId) + 1;
             }
-        }
-
-        public bool IsComplete
-        {
-            get { return TotalCardNum >= _formatBehavior.DeckCardNumMin && TotalCardNum <= _formatBehavior.DeckCardNumMax; }
         }
 
         public bool IsSavable

@@ -301,15 +301,6 @@ namespace Wizard.UIFriend
 			}
 		}
 
-		public void DialogAllClose()
-		{
-			if (_dialog != null)
-			{
-				_dialog.Close();
-				_dialog = null;
-			}
-		}
-
 		private static List<PlayerData> FromApplies(List<FriendApply> applies, bool isReceived)
 		{
 			List<PlayerData> list = new List<PlayerData>();

@@ -27,23 +27,6 @@ namespace Wizard.Battle.Card
         /// <summary>Raised when the class leaves the battle (its player lost or retired).</summary>
         public event Func<BattleCardBase, SkillProcessor, VfxBase> OnRetire;
 
-        /// <summary>Lets every listener react to the current vengeance state; returns their vfx together.</summary>
-        public VfxBase CheckBerserk()
-        {
-            var vfx = ParallelVfxPlayer.Create();
-            if (OnBerserkCheck != null)
-            {
-                bool isNowForceBerserk = SkillApplyInformation.IsForceBerserk;
-                foreach (Func<bool, VfxBase> handler in OnBerserkCheck.GetInvocationList())
-                {
-                    VfxBase result = handler(isNowForceBerserk);
-                    if (result != null)
-                        vfx.Register(result);
-                }
-            }
-            return vfx;
-        }
-
         /// <summary>Shows the leader in play again (a recovered battle), with the life it has.</summary>
         public VfxBase RecoveryInPlay()
         {

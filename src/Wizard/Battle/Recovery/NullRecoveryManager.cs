@@ -11,17 +11,10 @@ namespace Wizard.Battle.Recovery
     /// </summary>
     public partial class NullRecoveryManager : IRecoveryManager
     {
-        public bool? DidPlayerGoFirst { get { return null; } }
 
         public int RandomSeed { get { return 0; } }
 
         public bool HasMulliganInfo { get { return false; } }
-
-        public int BackGroundId { get { return 0; } }
-
-        public string BgmId { get { return "NONE"; } }
-
-        public long RecordTime { get { return 0; } }
 
         public int IdxChangeSeed { get { return 0; } }
 
@@ -52,11 +45,6 @@ namespace Wizard.Battle.Recovery
         public VfxBase UpdateRecovery()
         {
             return NullVfx.GetInstance();
-        }
-
-        public string RecoveryPopSkillTargetCardName()
-        {
-            return "";
         }
     }
 }

@@ -48,19 +48,9 @@ namespace Wizard.Battle.Recovery
 
         public DataMgr.BattleType BattleType { get { return _operationInfo.BattleType; } }
 
-        public bool? DidPlayerGoFirst { get { return _operationInfo.SetupInfo.DidPlayerGoFirst; } }
-
         public int RandomSeed { get { return _operationInfo.SetupInfo.RandomSeed; } }
 
         public bool HasMulliganInfo { get { return _operationInfo.SetupInfo.HasMulliganInfo; } }
-
-        public int BackGroundId { get { return _operationInfo.SetupInfo.BackGroundId; } }
-
-        /// <summary>The field's own music plays again (the record keeps no other).</summary>
-        public string BgmId { get { return "NONE"; } }
-
-        /// <summary>When the recorded battle opened (Unix seconds).</summary>
-        public long RecordTime { get { return _operationInfo.OpeningStartTime; } }
 
         /// <summary>Solo battles keep their card indexes: no index change seed.</summary>
         public int IdxChangeSeed { get { return -1; } }
@@ -98,12 +88,6 @@ namespace Wizard.Battle.Recovery
         public abstract VfxBase Recovery(BattlePlayer battlePlayer, BattleEnemy battleEnemy, Func<IEnumerator, Coroutine> startCoroutine);
 
         public abstract VfxBase UpdateRecovery();
-
-        /// <summary>The name of the next card a replayed skill targeted (empty when none is left).</summary>
-        public string RecoveryPopSkillTargetCardName()
-        {
-            return _skillTargetNameQueue.Count > 0 ? _skillTargetNameQueue.Dequeue() : string.Empty;
-        }
 
         /// <summary>All recorded operations are replayed: the data of the battle is rebuilt.</summary>
         protected void EndDataRecovery()
