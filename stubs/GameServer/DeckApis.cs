@@ -202,6 +202,21 @@ namespace GameServer
 			return DefaultDecks().OfType<JsonObject>().FirstOrDefault(d => (int)d["deck_no"] == deckNo);
 		}
 
+		//! Copies of each default deck card a user holds once its tutorial is behind it.
+		public const int STARTER_CARD_COPIES = 3;
+
+		/// <summary>
+		/// A user whose tutorial is behind it holds three copies of each card of the default
+		/// decks, as every account holds the basic cards that the default decks are built of.
+		/// </summary>
+		private static void GiveStarterCards(User u)
+		{
+			foreach (int id in DefaultDecks().SelectMany(d => ((JsonArray)d["card_id_array"]).Select(n => (int)n)).Distinct())
+			{
+				u.Goods[(GOODS_CARD, id)] = Math.Max(Have(u, GOODS_CARD, id), STARTER_CARD_COPIES);
+			}
+		}
+
 		/// <summary>
 		/// The default decks every user may play: the shipped decks in rotation and unlimited.
 		/// </summary>

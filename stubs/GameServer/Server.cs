@@ -357,6 +357,7 @@ namespace GameServer
 			{
 				// The sign-up day is the day its tutorial ended: login days count from the next one.
 				u.LastBonusDay = DateTime.UtcNow.Date;
+				GiveStarterCards(u);
 			}
 			users[u.ViewerId] = u;
 			u.Goods[(GOODS_RUPY, 0)] = START_RUPY;
@@ -449,7 +450,12 @@ namespace GameServer
 
 		private JsonObject TutorialUpdate(Call c)
 		{
+			int before = c.User.TutorialStep;
 			c.User.TutorialStep = Int(c.Body, "tutorial_step", c.User.TutorialStep);
+			if (before < TUTORIAL_DONE_STEP && c.User.TutorialStep >= TUTORIAL_DONE_STEP)
+			{
+				GiveStarterCards(c.User);
+			}
 			return new JsonObject { ["tutorial_step"] = c.User.TutorialStep };
 		}
 

@@ -207,8 +207,10 @@ namespace UnityEngine
                 if (up == null && !isGo && OwnPart(ft) && !WidgetHolder(ft) && s_fillRoot != null)
                     up = s_fillRoot.SelfAndDescendants(true).Where(g => !made.Contains(g)).Select(g => g.FindComponent(ft)).FirstOrDefault(x => x != null && x != c);
                 if (up != null) { f.SetValue(c, up); continue; }
-                // A field named as a prefab, or an object named as a dialog (its content, cloned into a dialog), holds a prefab asset: not live, cloned by Instantiate.
-                bool isPrefab = f.Name.IndexOf("prefab", StringComparison.OrdinalIgnoreCase) >= 0 || (isGo && f.Name.EndsWith("Dialog", StringComparison.OrdinalIgnoreCase));
+                // A dialog's content (_dialogX) made by the program's component X (_dialogNotificationMenu: NotificationMenu) is that component's prefab.
+                var content = isGo && f.Name.StartsWith("_dialog", StringComparison.Ordinal) ? DialogContentKind(c.GetType(), f.Name) : null;
+                // A field named as a prefab, or an object named as a dialog or a dialog's content, holds a prefab asset: not live, cloned by Instantiate.
+                bool isPrefab = f.Name.IndexOf("prefab", StringComparison.OrdinalIgnoreCase) >= 0 || (isGo && f.Name.EndsWith("Dialog", StringComparison.OrdinalIgnoreCase)) || content != null;
                 var child = isPrefab ? CreateAsset(f.Name) : new GameObject(f.Name);
                 if (!isPrefab) child.m_transform.SetParent(c.m_gameObject.m_transform, false);
                 // A plain object (or its transform) a prefab points at (a part to clone, a root) answers for what it carried.
@@ -216,6 +218,7 @@ namespace UnityEngine
                 made.Add(child);
                 if (isGo) f.SetValue(c, child);
                 else { var made1 = child.AddComponentInternal(ft, true); f.SetValue(c, made1); made1?.OnFilled(c, f.Name); }
+                if (content != null) child.AddComponentInternal(content, true);
                 if (isGo && s_prefabOnlyParts.TryGetValue(c.GetType().Name + "." + f.Name, out var baseKind))
                     foreach (var k in SubKinds(c.GetType().Assembly.GetType(baseKind)))
                     {
@@ -241,17 +244,26 @@ namespace UnityEngine
             }
         }
 
-        // A program's handler that only a prefab's button calls (public XButtonClicked(), no field for its button): a blank placeholder carries the button, XButton, wired to it.
+        // The program's component whose name a dialog content field's name ends with (the longest such).
+        static Type DialogContentKind(Type holder, string field)
+        {
+            return holder.Assembly.GetTypes().Where(t => !t.IsAbstract && OwnPart(t) && field.EndsWith(t.Name, StringComparison.OrdinalIgnoreCase)).OrderByDescending(t => t.Name.Length).FirstOrDefault();
+        }
+
+        // A program's handler that only a prefab's button calls (public XButtonClicked() or OnBtnX(), no field's button calling it): a blank placeholder carries the button, XButton or BtnX, wired to it.
         static void WireHandlerButtons(Component c)
         {
             if (!c.m_gameObject.m_blank || !OwnPart(c.GetType())) return;
             foreach (var m in c.GetType().GetMethods(BindingFlags.Public | BindingFlags.Instance))
             {
-                if (m.GetParameters().Length != 0 || m.ReturnType != typeof(void) || !m.Name.EndsWith("ButtonClicked", StringComparison.Ordinal) || m.DeclaringType.Assembly == typeof(Object).Assembly) continue;
-                string name = m.Name.Substring(0, m.Name.Length - "Clicked".Length);
+                bool clicked = m.Name.EndsWith("ButtonClicked", StringComparison.Ordinal), onBtn = m.Name.StartsWith("OnBtn", StringComparison.Ordinal) && m.Name.Length > 5;
+                if (m.GetParameters().Length != 0 || m.ReturnType != typeof(void) || !(clicked || onBtn) || m.DeclaringType.Assembly == typeof(Object).Assembly) continue;
+                string name = clicked ? m.Name.Substring(0, m.Name.Length - "Clicked".Length) : m.Name.Substring(2);
                 if (c.m_gameObject.m_transform.m_children.Any(t => t.gameObject.name == name)) continue;
-                var button = new GameObject(name) { m_blank = true };
-                button.m_transform.SetParent(c.m_gameObject.m_transform, false);
+                if (onBtn && c.m_gameObject.SelfAndDescendants(true).SelectMany(g => g.GetComponents<global::UIButton>()).Any(b0 => b0.onClick.Any(d => d.target == c && d.methodName == m.Name))) continue;
+                // ... on the holder's object _xButton where it has one (OnBtnRating: _ratingButton).
+                var button = onBtn ? SerializedFields(c.GetType()).FirstOrDefault(f => f.FieldType == typeof(GameObject) && string.Equals(f.Name, "_" + m.Name.Substring(5) + "Button", StringComparison.OrdinalIgnoreCase))?.GetValue(c) as GameObject : null;
+                if (button == null) { button = new GameObject(name) { m_blank = true }; button.m_transform.SetParent(c.m_gameObject.m_transform, false); }
                 var b = (global::UIButton)button.AddComponentInternal(typeof(global::UIButton), true);
                 b.onClick.Add(new global::EventDelegate((MonoBehaviour)c, m.Name));
             }

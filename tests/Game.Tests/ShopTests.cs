@@ -284,6 +284,7 @@ namespace Game.Tests
             GameServer.Server.User user = _server.GetUser(Certification.ViewerId);
             int rupies = user.Goods[(GameServer.Server.GOODS_RUPY, 0)];
             Assert.Equal(rupies, PlayerStaticData.UserRupyCount);
+            var held = user.Goods.Where(g => g.Key.Item1 == GameServer.Server.GOODS_CARD).ToDictionary(g => g.Key.Item2, g => g.Value);
 
             Click("_layoutPurchaseRupyButton/_purchaseButton");
             Click("_prefabDialogSelectBuyNumber(Clone)/_buttonPurchase");
@@ -308,8 +309,9 @@ namespace Game.Tests
             Assert.Equal(rupies - GameServer.Server.PACK_COST, PlayerStaticData.UserRupyCount);
             foreach (int cardId in drawn.Distinct())
             {
-                Assert.Equal(drawn.Count(id => id == cardId), user.Goods[(GameServer.Server.GOODS_CARD, cardId)]);
-                Assert.Equal(drawn.Count(id => id == cardId), GameMgr.GetIns().GetDataMgr().GetPossessionCardNum(cardId));
+                int have = (held.TryGetValue(cardId, out int h) ? h : 0) + drawn.Count(id => id == cardId);
+                Assert.Equal(have, user.Goods[(GameServer.Server.GOODS_CARD, cardId)]);
+                Assert.Equal(have, GameMgr.GetIns().GetDataMgr().GetPossessionCardNum(cardId));
             }
         }
 
