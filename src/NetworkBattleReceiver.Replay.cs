@@ -12,7 +12,8 @@ public partial class NetworkBattleReceiver
     /// key 0 holds its ReplayOperationType and key 1 whether it is the player's; a card object
     /// holds its id under 0, its index under 1 and whether it is the player's under 2, so those
     /// names share numbers. The numbers below 120 are the ones the recorder also writes by number
-    /// (17/18 a field card's skill effects and induction number, 37 a card's name, 43/44/47 the
+    /// (17/18 a field card's skill effects and induction number, 37 a card's name, 39/40/68 a step's
+    /// destroyed and banished cards and the destroyed ones' kinds, 43/44/47 the
     /// cemetery, deck and hand counts of a status panel, 49/50 the two sides' status, 52 the deck,
     /// 70 the attached cards, 104 the fusion cards, 119 the metamorphose count); the keys only
     /// written by name take the numbers from 120, clear of them.
@@ -29,12 +30,15 @@ public partial class NetworkBattleReceiver
         InplaySkillEffectList = 17,
         InductionNumber = 18,
         Card_Name = 37,
+        DestroyCardNameList = 39,
+        BanishCardNameList = 40,
         StatusPanel_CemeteryCount = 43,
         StatusPanel_DeckCount = 44,
         StatusPanel_HandCount = 47,
         StatusPanel_PlayerStatus = 49,
         StatusPanel_EnemyStatus = 50,
         DeckInfo = 52,
+        DestroyTypeList = 68,
         AttachedCardInfo = 70,
         FusionCardsInfo = 104,
         Card_MetamorphoseCount = 119,

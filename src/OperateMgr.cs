@@ -61,12 +61,14 @@ public partial class OperateMgr
         var player = GetPlayer(isPlayer);
         int dealAttack = attacker != null ? attacker.Atk : 0;
         int receiveDamage = target != null && !target.IsClass ? target.Atk : 0;
-        bool accepted = player.Attack(attacker, target, _battleMgr.SkillProcessor);
+        bool damaged = false;
+        bool accepted = player.Attack(attacker, target, _battleMgr.SkillProcessor,
+            () => { if (OnAttackStart != null) OnAttackStart(attacker, target); },
+            () => { damaged = true; if (OnAttackDamageExecuted != null) OnAttackDamageExecuted(attacker, target, dealAttack, receiveDamage); });
         if (!accepted)
             return NullVfx.GetInstance();
-        if (OnAttackStart != null)
-            OnAttackStart(attacker, target);
-        if (OnAttackDamageExecuted != null)
+        // An attack its attack skills stopped deals no damage; it is told done all the same.
+        if (!damaged && OnAttackDamageExecuted != null)
             OnAttackDamageExecuted(attacker, target, dealAttack, receiveDamage);
         if (OnAttackProcessComplete != null)
             OnAttackProcessComplete(attacker);

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using UnityEngine;
+using Wizard.Battle;
 using Wizard.Battle.Card;
 using Wizard.Battle.Player;
 using Xunit;
@@ -91,6 +92,80 @@ namespace Game.Tests
             var others = enemy.HandCardList.Where(c => c != kept).ToList();
             Assert.NotEmpty(others);
             Assert.All(others, c => Assert.Equal(new[] { 0, 1, 2 }, skill.SelectedIndex[c].OrderBy(i => i)));
+        }
+
+        /// <summary>
+        /// A follower the opponent's relayed attack kills is recorded for the replay with the attack
+        /// (no KeyNotFoundException), and the replay's reader reads the recorded step back with the
+        /// destroyed cards, as the replay player hands it each step of the file.
+        /// </summary>
+        [Fact]
+        public void AFollowerKilledInARelayedAttackIsRecordedForTheReplayAndReadBack()
+        {
+            PlayerLoopRunner.Reset();
+            Resources.ResourcesRoot = ResourcesDir;
+            string oldRoot = Application.DataRoot;
+            Application.DataRoot = Path.Combine(Path.GetTempPath(), "replay-" + Guid.NewGuid().ToString("N"));
+            try
+            {
+                var boot = new GameObject("Boot").AddComponent<Cute.BootSystem>();
+                Assert.True(PlayerLoopRunner.RunUntil(() => boot.IsBootFinished, 600));
+                GameMgr.GetIns().IsNetworkBattle = true;
+                GameMgr.GetIns().CreateBattleMgr();
+                var battle = Assert.IsAssignableFrom<NetworkBattleManagerBase>(BattleManagerBase.GetIns());
+                var filler = Enumerable.Repeat(Cards[GOBLIN], 20).ToList();
+                battle.SetupBattle(CardBasePrm.ClanType.FOREST, filler, CardBasePrm.ClanType.FOREST, filler, false);
+                // The battle scene's sub UI holds the card detail the recorder reads (SBattleLoad).
+                battle.DetailMgr = new GameObject("BattleSubUI").AddComponent<DetailMgr>();
+                battle.SetupReplayBattleInfoFilter();
+                battle.StartBattle();
+                Func<BattlePlayerBase, int, BattleCardBase> putInPlay = (side, id) =>
+                {
+                    var c = side.CreateNextIndexCard(Cards[id]);
+                    side.Summon(new[] { c }, battle.SkillProcessor, false);
+                    battle.SkillProcessor.Run();
+                    return c;
+                };
+                var rider = putInPlay(battle.BattleEnemy, 100011040);
+                var fighter = putInPlay(battle.BattlePlayer, 100011020);
+
+                // The opponent's storm rider (3/1) attacks the fighter (2/2): both die.
+                var message = new Dictionary<string, object>
+                {
+                    { NetworkBattleSender.KEY_OPERATION, NetworkBattleSender.OPERATION_ATTACK },
+                    { NetworkBattleSender.KEY_CARD_INDEX, rider.Index },
+                    { NetworkBattleSender.KEY_TARGET_INDEX, -fighter.Index - 1 },
+                };
+                Assert.True(battle.GetNetworkBattleReceiver().ReceivedMessage(NetworkBattleDefine.NetworkBattleURI.PlayActions, false, message));
+                Assert.True(fighter.IsDead && rider.IsDead);
+
+                // The battle ends (the opponent retires): the recorder writes the replay's files
+                // under the matched battle's id.
+                Wizard.Data.DoMatchingDetail.data = new DoMatchingDetail { battleId = "123" };
+                battle.ReceiveRetire(true);
+                var file = Wizard.Battle.Replay.NetworkBattleReplayOperationRecorder.RecordDirectoryPath + "123/replay_network.json";
+                var steps = new List<NetworkBattleReceiver.ReplayReceiveData>();
+                var groups = NewReplayBattleMgr.ReadJson(file);
+                for (int g = 0; g < groups.Count; g++)
+                {
+                    for (int o = 0; o < groups[g].Count; o++)
+                    {
+                        var operation = groups[g][o];
+                        var param = new Dictionary<string, object>();
+                        foreach (var key in operation.Keys)
+                            param[key] = operation[key].IsArray ? (object)Enumerable.Range(0, operation[key].Count).Select(i => (object)operation[key][i]).ToList() : operation[key];
+                        steps.Add(NetworkBattleReceiver.CreateReplayReceiveData(param));
+                    }
+                }
+                var attack = steps.Single(d => d.Operation == NetworkBattleReceiver.ReplayOperationType.Attack);
+                Assert.Equal(new[] { fighter.GetName(), rider.GetName() }.OrderBy(n => n), attack.DestroyCardNameList.OrderBy(n => n));
+            }
+            finally
+            {
+                Wizard.Data.DoMatchingDetail.data = null;
+                try { Directory.Delete(Application.DataRoot, true); } catch (IOException) { }
+                Application.DataRoot = oldRoot;
+            }
         }
 
         /// <summary>

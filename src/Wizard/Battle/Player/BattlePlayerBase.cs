@@ -670,11 +670,18 @@ namespace Wizard.Battle.Player
         /// then both fighters deal their attack to each other (a class deals none). Bane destroys
         /// a damaged follower, drain heals this player's class by the damage the attacker dealt.
         /// </summary>
-        public bool Attack(BattleCardBase attacker, BattleCardBase target, SkillProcessor processor)
+        /// <summary>
+        /// A follower attacks. onStart is told when the attack is accepted, onDamage once the two
+        /// have dealt their damage and before the dead leave (the replay records the attack, then
+        /// the cards it destroyed).
+        /// </summary>
+        public bool Attack(BattleCardBase attacker, BattleCardBase target, SkillProcessor processor, Action onStart = null, Action onDamage = null)
         {
             if (BattleMgr.IsBattleEnd || !_inPlay.Contains(attacker) || !attacker.CanAttackTo(target))
                 return false;
             attacker.AddAttackCount();
+            if (onStart != null)
+                onStart();
             var option = new SkillConditionCheckerOption { AttackerCard = attacker, AttackTargetCard = target };
             RegisterTiming(processor, new List<BattleCardBase> { attacker }, SkillTiming.WHEN_ATTACK, option);
             if (target.IsUnit)
@@ -705,6 +712,8 @@ namespace Wizard.Battle.Player
             // Ambush ends when the follower attacks.
             if (attacker.SkillApplyInformation.IsSneak)
                 attacker.SkillApplyInformation.FourceDepriveSneak();
+            if (onDamage != null)
+                onDamage();
 
             CheckDestroyAll(processor);
             processor.Run();
