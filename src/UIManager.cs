@@ -128,9 +128,10 @@ public partial class UIManager : MonoBehaviour
 
 	/// <summary>
 	/// Screens made anew on each visit, as their state starts from its first one (the story's
-	/// world selection): they are destroyed when left.
+	/// world selection; the battle, a scene the engine loads anew for each battle): they are
+	/// destroyed when left.
 	/// </summary>
-	private static readonly HashSet<ViewScene> ViewScenesMadeEachVisit = new HashSet<ViewScene> { ViewScene.StorySelectionWorld };
+	private static readonly HashSet<ViewScene> ViewScenesMadeEachVisit = new HashSet<ViewScene> { ViewScene.StorySelectionWorld, ViewScene.Battle };
 
 	private static UIManager _instance;
 	private const string SCREEN_PREFAB_PATH = "UI/Scene/";

@@ -118,8 +118,8 @@ namespace Game.Tests
             dynamic first = a.IsFirst ? a : b, second = a.IsFirst ? b : a;
 
             // Turn after turn the active player plays a follower when its play points allow (it
-            // reaches the other's board as the enemy's) and attacks the enemy leader with what can
-            // (the other's leader takes the damage). Until both have played and an attack has landed.
+            // reaches the other's board as the enemy's) and attacks with what can (the other's
+            // leader or followers take the damage). Until both have played and an attack has landed.
             var plays = new Dictionary<object, int> { { first, 0 }, { second, 0 } };
             int turn = 0, attacks = 0;
             while (turn < 4 || plays[first] == 0 || plays[second] == 0 || attacks == 0)
@@ -127,17 +127,18 @@ namespace Game.Tests
                 turn++;
                 Assert.True(turn <= 20);
                 dynamic active = turn % 2 == 1 ? first : second, other = turn % 2 == 1 ? second : first;
-                int played = active.PlayFirstPlayableCard();
-                if (played != 0)
+                // Each side's board, as its fanfares and attacks left it, is the board the other sees.
+                Func<bool> same = () => other.PlayerBoard == active.EnemyBoard && other.EnemyBoard == active.PlayerBoard;
+                if (active.PlayFirstPlayableCard() != 0)
                 {
-                    StepUntil(() => other.EnemyInPlayIds.Contains(played));
+                    StepUntil(same);
                     plays[active]++;
                 }
-                int life = other.PlayerLife;
-                int dealt = active.AttackEnemyLeader();
-                if (dealt > 0)
+                string before = active.EnemyBoard;
+                if (active.Attack() > 0)
                 {
-                    StepUntil(() => other.PlayerLife == life - dealt);
+                    Assert.NotEqual(before, (string)active.EnemyBoard);
+                    StepUntil(same);
                     attacks++;
                 }
                 active.EndTurn();
@@ -511,17 +512,35 @@ namespace Game.Tests
 
         public int PlayerLife { get { return _battle.BattlePlayer.Class.Life; } }
 
-        /// <summary>Each follower that can attacks the enemy leader, as the attack touch does; the damage dealt.</summary>
-        public int AttackEnemyLeader()
+        /// <summary>A side's leader life and board (each follower's card id and life), as this client has it.</summary>
+        public string PlayerBoard { get { return Board(_battle.BattlePlayer); } }
+        public string EnemyBoard { get { return Board(_battle.BattleEnemy); } }
+
+        private static string Board(Wizard.Battle.Player.BattlePlayerBase side)
         {
-            int dealt = 0;
+            return side.Class.Life + "|" + string.Join(",", side.InPlayCards.Select(c => c.CardId + ":" + c.Life).OrderBy(t => t));
+        }
+
+        /// <summary>
+        /// Each follower that can attacks, as the attack touch does: the enemy leader short of
+        /// felling it (the battle goes on to its retire), else an enemy follower it may attack (a
+        /// guard first); the number of attacks.
+        /// </summary>
+        public int Attack()
+        {
+            int attacks = 0;
             var leader = _battle.BattleEnemy.Class;
-            foreach (var card in _battle.BattlePlayer.InPlayCards.Where(c => c.CanAttack() && c.CanAttackTo(leader)).ToList())
+            foreach (var card in _battle.BattlePlayer.InPlayCards.Where(c => c.CanAttack()).ToList())
             {
-                dealt += card.Atk;
-                _battle.VfxMgr.RegisterSequentialVfx(_battle.OperateMgr.Attack(card, leader, true));
+                var target = card.CanAttackTo(leader) && leader.Life > card.Atk ? leader
+                    : _battle.BattleEnemy.InPlayCards.FirstOrDefault(c => card.CanAttackTo(c));
+                var vfx = target != null ? _battle.OperateMgr.Attack(card, target, true) : null;
+                if (vfx == null || vfx is Wizard.Battle.View.Vfx.NullVfx)
+                    continue;
+                _battle.VfxMgr.RegisterSequentialVfx(vfx);
+                attacks++;
             }
-            return dealt;
+            return attacks;
         }
 
         /// <summary>The battle menu's button, then the retire its confirmation asks for.</summary>
