@@ -5,9 +5,20 @@ using UnityEngine;
 /// </summary>
 public abstract partial class BackGroundBase
 {
+    /// <summary>
+    /// フィールドの BGM: 指定された BGM、指定がなければバトルの BGM (BGMManager がバトルの画面に選ぶもの。
+    /// 鳴っていればそのまま)
+    /// </summary>
     public void PlayBgm()
     {
-        GameMgr.GetIns().GetSoundMgr().PlayBGM(BgmName);
+        if (_bgmId == BGM_NONE)
+        {
+            GameMgr.GetIns().GetSoundMgr().PlayBGM(Bgm.BGM_TYPE.BATTLE);
+        }
+        else
+        {
+            GameMgr.GetIns().GetSoundMgr().PlayBGM(_bgmId);
+        }
     }
 
     /// <summary>カードを置いたときのフィールドのエフェクト</summary>

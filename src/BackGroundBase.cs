@@ -10,7 +10,7 @@ using UnityEngine;
 /// </summary>
 public abstract partial class BackGroundBase
 {
-    /// <summary>BGM を指定しないときの値 (フィールドの BGM を使う)</summary>
+    /// <summary>BGM を指定しないときの値 (バトルの BGM を使う)</summary>
     public const string BGM_NONE = "NONE";
 
     protected readonly string _bgmId;
@@ -59,9 +59,6 @@ public abstract partial class BackGroundBase
 
     /// <summary>フィールドのエフェクトの番号 (普通はフィールドの番号と同じ)</summary>
     public virtual int FieldEffectId => FieldId;
-
-    /// <summary>フィールドの BGM の名前</summary>
-    public virtual string BgmName => _bgmId != BGM_NONE ? _bgmId : "bgm_field_" + _str3DFieldNo;
 
     /// <summary>
     /// フィールドを作る: カメラを覚えてシーンの部品を探し始める

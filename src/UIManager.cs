@@ -349,6 +349,7 @@ public partial class UIManager : MonoBehaviour
 	// The current screen moves within itself every frame (UIBase.onMove).
 	private void Update()
 	{
+		PlayBgmOnUnLock();
 		UIBase view = GetUiBaseOfCurrentScene();
 		if (view != null && view.gameObject.activeInHierarchy) view.onMove();
 	}
@@ -487,6 +488,7 @@ public partial class UIManager : MonoBehaviour
 		_currentScene = scene;
 		_currentParam = param;
 		_sceneParams[scene] = sceneParam;
+		RegistBgm(before, scene, param);
 		param.OnChange.Call();
 		// The screen's atlases load with it; getAssetBundleEnd turns true when they are in.
 		UIAtlasManager.LoadCurrentScene();

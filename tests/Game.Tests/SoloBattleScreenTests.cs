@@ -145,6 +145,10 @@ namespace Game.Tests
             Assert.False(back.BattleCardView.GameObject.activeInHierarchy);
             Assert.False(decide.activeSelf);
             Assert.Equal(mgr.BattlePlayer.DeckCardList.Count.ToString(), mgr.BattlePlayer.BattleView.StatusParentPanel.transform.Find("DeckLabel").GetComponent<UILabel>().text);
+            // The battle's music plays on: the field's track (a field given no music of its own has the
+            // battle's, which the battle screen starts), not the title's or the home's.
+            Assert.True(GameMgr.GetIns().GetSoundMgr().IsPlayBGM(Bgm.BGM_TYPE.BATTLE));
+            Assert.Contains(Enumerable.Range(0, Toolbox.AudioManager.GetBgmMaxCount()), i => Toolbox.AudioManager.IsPlayBgm(i) && Toolbox.AudioManager.GetBgmSource(i).cueName == Toolbox.AudioManager.bgmName);
             GameObject turnEnd = mgr.BattlePlayer.PlayerBattleView.TurnEndButtonUI.GetTurnEndButton();
             Step(() =>
             {
