@@ -350,6 +350,7 @@ public partial class UIManager : MonoBehaviour
 	// The current screen moves within itself every frame (UIBase.onMove).
 	private void Update()
 	{
+		PlayBgmOnUnLock();
 		UIBase view = GetUiBaseOfCurrentScene();
 		if (view != null && view.gameObject.activeInHierarchy) view.onMove();
 	}
@@ -488,6 +489,7 @@ public partial class UIManager : MonoBehaviour
 		_currentScene = scene;
 		_currentParam = param;
 		_sceneParams[scene] = sceneParam;
+		RegistBgm(before, scene, param);
 		param.OnChange.Call();
 		// The screen's atlases load with it; getAssetBundleEnd turns true when they are in.
 		UIAtlasManager.LoadCurrentScene();
