@@ -13,9 +13,6 @@ using Wizard.Battle.View.Vfx;
 public partial class OperateMgr
 {
     private BattleCardBase _pendingCard;
-    private bool _pendingIsPlayer;
-    private bool _pendingIsEvolve;
-    private bool _pendingIsChoiceBrave;
 
     public event Action<BattleCardBase, bool, List<BattleCardBase>, bool> OnStartSelect;
 
@@ -60,9 +57,6 @@ public partial class OperateMgr
         if (isSelectSkill)
         {
             _pendingCard = card;
-            _pendingIsPlayer = isPlayer;
-            _pendingIsEvolve = card.IsInplay && !card.IsClass;
-            _pendingIsChoiceBrave = isChoiceBrave;
             return NullVfx.GetInstance();
         }
         // A card the player's touch set on the field (onCard) is played by the touch's play step (PlayCardProcessor).
@@ -72,8 +66,10 @@ public partial class OperateMgr
     }
 
     /// <summary>
-    /// The target of the card that waits on the field is picked: the card is played (or
-    /// evolved) with it.
+    /// The target of the card that waits on the field is picked: the card no longer waits and its
+    /// side's view stops showing the selection (the hand is touchable again). The card is played
+    /// (or evolved) with its targets by the step that follows the pick (the touch's
+    /// PlayCardProcessor or EvolutionCardProcessor, the replay's and the recovery's PlayCard).
     /// </summary>
     public VfxBase BattleCardSelect(BattleCardBase actCard, BattleCardBase selectedCard, bool from = true, bool justUsed = false,
         bool isTransformSkill = false, bool isGute = false, bool isMyBrave = false)
@@ -87,12 +83,9 @@ public partial class OperateMgr
     {
         if (actCard == null)
             return NullVfx.GetInstance();
-        bool isPlayer = _pendingCard == actCard ? _pendingIsPlayer : actCard.IsPlayer;
-        bool isEvolve = _pendingCard == actCard ? _pendingIsEvolve : actCard.IsInplay && !actCard.IsClass;
-        bool isChoiceBrave = _pendingCard == actCard ? _pendingIsChoiceBrave : isMyBrave;
         if (_pendingCard == actCard)
             _pendingCard = null;
-        return Operate(actCard, isPlayer, isEvolve, selectedCards, isChoiceBrave);
+        return actCard.SelfBattlePlayer.BattleView.CreateStopShowSelectVfx(actCard, true, true, isTransformSkill);
     }
 
     private VfxBase Operate(BattleCardBase card, bool isPlayer, bool isEvolve, List<BattleCardBase> targets, bool isChoiceBrave)

@@ -1,4 +1,4 @@
-// Stand-in for the game's server, the sealed arena: the entry begins a run per user; the run as kept (arena_sealed/top), the class choice that draws the run's cards, the pack opening's configs (none), the run's deck of its drawn cards (update_deck). Its matching is the realtime desk's.
+// Stand-in for the game's server, the sealed arena: the entry begins a run per user; the run as kept (arena_sealed/top), the class choice that draws the run's cards, the pack opening's configs (none), the run's deck of its drawn cards (update_deck), which its match takes to the realtime node. Its matching is the realtime desk's.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -61,6 +61,14 @@ namespace GameServer
 				run.Deck = deck;
 				return new JsonObject();
 			};
+		}
+
+		/// <summary>The user's sealed run deck (its class, the default sleeve, the cards) for the battle it matched into; null without one.</summary>
+		public static JsonObject SealedDeck(Server.User u)
+		{
+			SealedRun run = u.Sealed;
+			if (run == null || run.Deck.Count == 0) return null;
+			return new JsonObject { ["class_id"] = run.ClassId, ["sleeve_id"] = 0, ["card_id_array"] = new JsonArray(run.Deck.Select(id => (JsonNode)id).ToArray()) };
 		}
 
 		private static JsonNode Refuse(Server.Call c)

@@ -162,6 +162,12 @@ namespace UnityEngine
         static void FillSerializedFields(Component c)
         {
             var made = new List<GameObject>();
+            // A view (a program component holding parts only, no code) lays the parts declared after its base object (a field named
+            // ...BaseObject or ...BaseObj) under that base, as its prefab groups them: TwoPickClassSelectView's class info and decide
+            // button are shown with ChoiceBaseObject once a class is picked.
+            var host = c.m_gameObject.m_transform;
+            bool view = c.m_gameObject.m_blank && OwnPart(c.GetType())
+                && c.GetType().GetMethods(BindingFlags.Instance | BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly).Length == 0;
             foreach (var f in SerializedFields(c.GetType()))
             {
                 var ft = f.FieldType;
@@ -184,7 +190,7 @@ namespace UnityEngine
                     {
                         if (LayoutKind(et)) { var layout = FillLayout(c.m_gameObject, et, f.Name + i, i + 1); if (ft.IsArray) list[i] = layout; else list.Add(layout); continue; }
                         var item = held(i) ?? new GameObject(keys ? i.ToString() : f.Name + i) { m_blank = true };
-                        if (item.m_transform.m_parent == null) item.m_transform.SetParent(c.m_gameObject.m_transform, false);
+                        if (item.m_transform.m_parent == null) item.m_transform.SetParent(host, false);
                         object v = et == typeof(GameObject) ? item : item.FindComponent(et) ?? item.AddComponentInternal(et, true);
                         if (ft.IsArray) list[i] = v; else list.Add(v);
                     }
@@ -210,12 +216,13 @@ namespace UnityEngine
                 // A field named as a prefab, or an object named as a dialog (its content, cloned into a dialog), holds a prefab asset: not live, cloned by Instantiate.
                 bool isPrefab = f.Name.IndexOf("prefab", StringComparison.OrdinalIgnoreCase) >= 0 || (isGo && f.Name.EndsWith("Dialog", StringComparison.OrdinalIgnoreCase));
                 var child = isPrefab ? CreateAsset(f.Name) : new GameObject(f.Name);
-                if (!isPrefab) child.m_transform.SetParent(c.m_gameObject.m_transform, false);
+                if (!isPrefab) child.m_transform.SetParent(host, false);
                 // A plain object (or its transform) a prefab points at (a part to clone, a root) answers for what it carried.
                 child.m_blank = isPrefab || isGo || ft == typeof(Transform) || c.m_gameObject.m_blank;
                 made.Add(child);
                 if (isGo) f.SetValue(c, child);
                 else { var made1 = child.AddComponentInternal(ft, true); f.SetValue(c, made1); made1?.OnFilled(c, f.Name); }
+                if (isGo && view && !isPrefab && (f.Name.EndsWith("BaseObject", StringComparison.Ordinal) || f.Name.EndsWith("BaseObj", StringComparison.Ordinal))) host = child.m_transform;
                 if (isGo && s_prefabOnlyParts.TryGetValue(c.GetType().Name + "." + f.Name, out var baseKind))
                     foreach (var k in SubKinds(c.GetType().Assembly.GetType(baseKind)))
                     {

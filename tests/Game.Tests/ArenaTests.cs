@@ -114,6 +114,8 @@ namespace Game.Tests
 			{
 				Assert.NotEqual("", UnityEngine.GameObject.Find("ClassObjs" + i + "/labels0").GetComponent<UILabel>().text);
 			}
+			// The decide button is offered only once a class is picked.
+			Assert.Null(UnityEngine.GameObject.Find("DecideButton"));
 			Click("ClassObjs1");
 			Click("DecideButton");
 			Step(() => TwoPickUI.GetInstance().Step == TwoPickUI.STEP.SCENE_CARD_PICK && UnityEngine.GameObject.Find("_cardSelectPrefab(Clone)/_leftButton") != null);

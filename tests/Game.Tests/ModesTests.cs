@@ -343,8 +343,8 @@ namespace Game.Tests
 		/// <summary>
 		/// Practice, puzzle: the puzzle list's decide opens the group's puzzles, a puzzle's normal
 		/// button tells the server the puzzle starts and opens its battle on the puzzle's board (its
-		/// PP, the enemy leader's life, the boards, its two hand cards); cleared this turn, the
-		/// result screen comes and the finish is answered with the puzzle cleared.
+		/// PP, the enemy leader's life, the boards, its two hand cards); cleared this turn by the
+		/// player's touches, the result screen comes and the finish is answered with the puzzle cleared.
 		/// </summary>
 		[Fact]
 		public void PracticePuzzle_StartsFromTheSoloPageOnItsBoardAndItsClearIsFinished()
@@ -369,14 +369,37 @@ namespace Game.Tests
 			Assert.Equal(1, UnityEngine.GameObject.Find("EFieldCard").transform.childCount);
 			Assert.Equal(2, UnityEngine.GameObject.Find("HandDeck").transform.childCount);
 
+			// Cleared by the player's touches: the spell dragged up and its target tapped (the guard
+			// falls), the storm rider dragged up, then it and the fighter dragged onto the leader.
 			var player = puzzle.BattlePlayer;
 			var enemy = puzzle.BattleEnemy;
 			var fighter = player.InPlayCards.Single();
-			puzzle.OperateMgr.PlayCard(player.HandCardList.First(c => c.BaseParameter.CardId == 100111040), true, new List<BattleCardBase> { enemy.InPlayCards.Single() });
-			var rider = player.HandCardList.Single();
-			puzzle.OperateMgr.PlayCard(rider, true);
-			puzzle.OperateMgr.Attack(rider, enemy.Class, true);
-			puzzle.OperateMgr.Attack(fighter, enemy.Class, true);
+			var guard = enemy.InPlayCards.Single();
+			var rider = player.HandCardList.Single(c => c.BaseParameter.CardId == 100011040);
+			Func<BattleCardBase, UnityEngine.Vector3> at = c => puzzle.Camera.Camera.WorldToScreenPoint(c.BattleCardView.Transform.position);
+			Func<bool> idle = () => puzzle.VfxMgr.IsEnd && !puzzle.TouchControl.HasTouchProcessor;
+			Action<UnityEngine.Vector3, UnityEngine.Vector3> drag = (from, to) =>
+			{
+				UnityEngine.Input.mousePosition = from;
+				UnityEngine.Input.SetMouseButton(0, true);
+				UnityEngine.PlayerLoopRunner.RunFrames(3);
+				UnityEngine.Input.mousePosition = to;
+				UnityEngine.PlayerLoopRunner.RunFrames(8);
+				UnityEngine.Input.SetMouseButton(0, false);
+				UnityEngine.PlayerLoopRunner.RunFrames(2);
+			};
+			var thorn = player.HandCardList.Single(c => c.BaseParameter.CardId == 100111040);
+			drag(at(thorn), at(thorn) + 250f * UnityEngine.Vector3.up);
+			// The target pick waits for a tap.
+			Step(() => puzzle.TouchControl.HasTouchProcessor);
+			UnityEngine.PlayerLoopRunner.RunFrames(100);
+			drag(at(guard), at(guard));
+			Step(() => guard.IsDead && idle());
+			drag(at(rider), at(rider) + 250f * UnityEngine.Vector3.up);
+			Step(() => rider.IsInplay && idle());
+			drag(at(rider), at(enemy.Class));
+			Step(() => enemy.Class.Life == 2 && idle());
+			drag(at(fighter), at(enemy.Class));
 			Step(() => UnityEngine.Object.FindObjectsOfType<BattleResultUIController>(true).Single().IsResultOn && Wizard.Data.PracticePuzzleFinishData._responseData != null);
 			Assert.Equal(BattleManagerBase.BATTLE_RESULT_TYPE.WIN, puzzle.BattleResult);
 			Assert.True(Wizard.Data.PracticePuzzleFinishData._responseData["data"]["is_clear"].ToBoolean());
