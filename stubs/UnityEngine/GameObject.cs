@@ -358,7 +358,9 @@ namespace UnityEngine
         }
         internal Component BlankAnswer(Type type)
         {
-            if (!m_blank || m_isAsset || m_destroyed || !typeof(Component).IsAssignableFrom(type)) return null;
+            // A blank prefab asset (loaded, not live) carries the outside library's component it was saved with (an atlas prefab its
+            // UIAtlas); the program's own parts are made on its live copies.
+            if (!m_blank || (m_isAsset && type.Assembly != typeof(Object).Assembly) || m_destroyed || !typeof(Component).IsAssignableFrom(type)) return null;
             if (type.IsAbstract) type = NamedKind(type, name) ?? type;
             // Asked for a kind that has subkinds, the placeholder answers with the one its name ends with ("_pagePrefabHome" -> ...Home).
             string tail = name.Replace("(Clone)", "");

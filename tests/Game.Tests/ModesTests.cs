@@ -423,7 +423,7 @@ namespace Game.Tests
 			Step(() => UIManager.GetInstance().IsCurrentScene(UIManager.ViewScene.Battle) && BattleManagerBase.GetIns()?.SBattleLoad != null && BattleManagerBase.GetIns().SBattleLoad.isLoadEnd);
 			Assert.Equal(Wizard.Battle.Card.CardBasePrm.ClanType.ROYAL, BattleManagerBase.GetIns().BattleEnemy.Class.Clan);
 			Assert.Equal(deck.GetDeckClassID(), (int)GameMgr.GetIns().GetDataMgr().GetPlayerCharaData().clan);
-			LoseAndFinish();
+			LoseAndFinish(UIManager.ViewScene.QuestSelectionPage);
 		}
 
 		/// <summary>
@@ -446,11 +446,15 @@ namespace Game.Tests
 			Click("_battleButton");
 			Step(() => UIManager.GetInstance().IsCurrentScene(UIManager.ViewScene.Battle) && BattleManagerBase.GetIns()?.SBattleLoad != null && BattleManagerBase.GetIns().SBattleLoad.isLoadEnd);
 			Assert.Equal(DataMgr.BattleType.BossRushQuest, GameMgr.GetIns().GetDataMgr().m_BattleType);
-			LoseAndFinish();
+			LoseAndFinish(UIManager.ViewScene.BossRushLobby);
 		}
 
-		/// <summary>The mulligan kept, the player gives up the battle: the result screen comes and the finish is answered.</summary>
-		private static void LoseAndFinish()
+		/// <summary>
+		/// The mulligan kept, the player gives up the battle: the result screen comes and the finish
+		/// is answered; the boss rush's run result, tapped, and the result's home button go back to
+		/// the mode's screen.
+		/// </summary>
+		private static void LoseAndFinish(UIManager.ViewScene back)
 		{
 			Wizard.Data.QuestFinish.data = new QuestFinishDetail();
 			var mgr = BattleManagerBase.GetIns();
@@ -463,6 +467,18 @@ namespace Game.Tests
 			Step(() => UnityEngine.Object.FindObjectsOfType<BattleResultUIController>(true).Single().IsResultOn);
 			Step(() => Wizard.Data.QuestFinish.data._responseData != null);
 			Assert.Null(UIManager.GetInstance().NowOpenDialog);
+			if (back == UIManager.ViewScene.BossRushLobby)
+			{
+				// The run's result takes a tap once it has come in.
+				Step(() =>
+				{
+					UnityEngine.GameObject.Find("_bossRushTouchCollider")?.SendMessage("OnClick");
+					return UnityEngine.GameObject.Find("HomeBtnObj") != null;
+				});
+			}
+			Step(() => UnityEngine.GameObject.Find("HomeBtnObj") != null);
+			Click("HomeBtnObj");
+			Step(() => UIManager.GetInstance().IsCurrentScene(back));
 		}
 
 		private static string Label(string path)
