@@ -404,6 +404,10 @@ namespace Game.Tests
 			Assert.Equal(BattleManagerBase.BATTLE_RESULT_TYPE.WIN, puzzle.BattleResult);
 			Assert.True(Wizard.Data.PracticePuzzleFinishData._responseData["data"]["is_clear"].ToBoolean());
 			Assert.Null(UIManager.GetInstance().NowOpenDialog);
+			// The result's home button goes back to the puzzles.
+			Step(() => UnityEngine.GameObject.Find("HomeBtnObj") != null);
+			Click("HomeBtnObj");
+			Step(() => UIManager.GetInstance().IsCurrentScene(UIManager.ViewScene.PracticePuzzle));
 		}
 
 		/// <summary>

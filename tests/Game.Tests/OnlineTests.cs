@@ -168,8 +168,11 @@ namespace Game.Tests
             Assert.Equal(_server.Realtime.Relayed((string)a.BattleId).Count(), a.ReplayPlayCount);
         }
 
-        [Fact]
-        public void TwoPickDraftsMatchIntoABattleWithTheDraftedDecks()
+        /// <summary>The two-pick drafts (or the sealed runs' decks) match into a battle with them.</summary>
+        [Theory]
+        [InlineData(false)]
+        [InlineData(true)]
+        public void TwoPickDraftsMatchIntoABattleWithTheDraftedDecks(bool sealedRun)
         {
             dynamic a = NewClient("a"), b = NewClient("b");
             a.Login();
@@ -181,6 +184,16 @@ namespace Game.Tests
             {
                 var user = _server.GetUser(viewerId);
                 Func<string, string, LitJson.JsonData> call = (path, body) => LitJson.JsonMapper.ToObject(_server.Handle(path, body, user.Udid, viewerId.ToString()))["data"];
+                if (sealedRun)
+                {
+                    // The sealed run: a class drawn for, 40 of its drawn cards kept as the run's deck.
+                    call("arena_sealed/entry", "{}");
+                    var run = call("arena_sealed/select_class", "{\"class_id\":" + (drafts.Count + 1) + "}");
+                    var deck = Enumerable.Range(0, 40).Select(i => run["gacha_card_list"][i]["card_id"].ToInt()).ToList();
+                    call("arena_sealed/update_deck", "{\"card_id_array\":[" + string.Join(",", deck) + "]}");
+                    drafts[viewerId] = (drafts.Count + 1, run["deck_no"].ToInt(), deck);
+                    continue;
+                }
                 int classId = call("arena_two_pick/entry", "{}")["candidate_class_ids"][0].ToInt();
                 var picks = call("arena_two_pick/class_choose", "{\"class_id\":" + classId + "}");
                 while (!picks["deck_info"]["is_select_completed"].ToBoolean())
@@ -188,9 +201,9 @@ namespace Game.Tests
                 var ids = picks["deck_info"]["card_ids"];
                 drafts[viewerId] = (classId, picks["deck_info"]["entry_id"].ToInt(), Enumerable.Range(0, ids.Count).Select(i => ids[i].ToInt()).ToList());
             }
-            a.StartMatching(drafts[(int)a.ViewerId].Entry, drafts[(int)a.ViewerId].Class, true);
+            a.StartMatching(drafts[(int)a.ViewerId].Entry, drafts[(int)a.ViewerId].Class, !sealedRun, sealedRun);
             StepUntil(() => a.MatchingState == 3003);
-            b.StartMatching(drafts[(int)b.ViewerId].Entry, drafts[(int)b.ViewerId].Class, true);
+            b.StartMatching(drafts[(int)b.ViewerId].Entry, drafts[(int)b.ViewerId].Class, !sealedRun, sealedRun);
             StepUntil(() => a.IsBattleStarted && b.IsBattleStarted);
 
             // The node hands each battle the two drafts: both classes and the 30 drafted cards on each side.
@@ -300,21 +313,21 @@ namespace Game.Tests
         /// Asks the server to match (do_matching) until it pairs this player, then joins the
         /// battle on the realtime node: InitNetwork, InitBattle; the battle scene loads once matched.
         /// </summary>
-        public void StartMatching(int deckNo, int classId, bool twoPick = false)
+        public void StartMatching(int deckNo, int classId, bool twoPick = false, bool sealedRun = false)
         {
             // The deck selection's choice: the player's class.
             GameMgr.GetIns().GetDataMgr().SetPlayerCharaIdByClassId(classId, true);
-            Data.CurrentFormat = twoPick ? Format.TwoPick : Format.Rotation;
-            GameMgr.GetIns().GetDataMgr().m_BattleType = twoPick ? DataMgr.BattleType.TwoPick : DataMgr.BattleType.FreeBattle;
-            _manager.StartCoroutine(Matching(deckNo, twoPick));
+            Data.CurrentFormat = twoPick ? Format.TwoPick : sealedRun ? Format.Sealed : Format.Rotation;
+            GameMgr.GetIns().GetDataMgr().m_BattleType = twoPick ? DataMgr.BattleType.TwoPick : sealedRun ? DataMgr.BattleType.Sealed : DataMgr.BattleType.FreeBattle;
+            _manager.StartCoroutine(Matching(deckNo, twoPick, sealedRun));
         }
 
-        private System.Collections.IEnumerator Matching(int deckNo, bool twoPick)
+        private System.Collections.IEnumerator Matching(int deckNo, bool twoPick, bool sealedRun)
         {
             int needInit = 1;
             while (MatchingState != (int)global::Matching.DoMatchingResult.RC_BATTLE_MATCHING_SUCCEEDED)
             {
-                DoMatchingBase task = twoPick ? new Wizard.Scripts.Network.Task.Arena.TwoPick.TwoPickDoMatchingTask() : new FreeBattleDoMatchingTask();
+                DoMatchingBase task = twoPick ? new Wizard.Scripts.Network.Task.Arena.TwoPick.TwoPickDoMatchingTask() : sealedRun ? new SealedBattleDoMatchingTask(deckNo, needInit, needInit == 1 ? 1 : 2) : new FreeBattleDoMatchingTask();
                 task.SetParameter(deckNo, needInit, needInit == 1 ? 1 : 2);
                 needInit = 0;
                 bool done = false;
