@@ -64,9 +64,16 @@ public abstract partial class BattleManagerBase
             foreach (var card in side.AllCards.Where(c => !c.IsClass))
             {
                 var played = card;
-                card.OnPlay += () => played.VfxCreator.CreatePick();
+                // The played card goes into play showing its attack and life (an enemy's card was face down in its hand).
+                card.OnPlay += () => SequentialVfxPlayer.Create(played.VfxCreator.CreatePick(), InstantVfx.Create(() => ShowInPlayParameters(played)));
             }
         }
+    }
+
+    private static void ShowInPlayParameters(BattleCardBase card)
+    {
+        if (card.IsInplay && card.BattleCardView != null)
+            card.BattleCardView.UpdateParameterView(card.Atk, card.Life, card.Cost, card.BaseParameter.CardName, true);
     }
 
     /// <summary>The card's view (a follower, amulet, spell or leader view) on an object of its own.</summary>
@@ -103,7 +110,9 @@ public abstract partial class BattleManagerBase
         }
         return SequentialVfxPlayer.Create(
             InstantVfx.Create(() => fromHandOrDeck.ForEach(c => c.SelfBattlePlayer.BattleView.HandView.RemoveCardFromView(c.BattleCardView, VIEW_MOVE_TIME))),
-            new StartPickMultiCardVfx(list, BattleResourceMgr, isPlayer, summoned.All(c => c.BaseParameter.IsTokenCard)));
+            new StartPickMultiCardVfx(list, BattleResourceMgr, isPlayer, summoned.All(c => c.BaseParameter.IsTokenCard)),
+            // In play, each shows its attack and life (a card summoned from a deck or an enemy's hand came face down).
+            InstantVfx.Create(() => summoned.ForEach(ShowInPlayParameters)));
     }
 
     /// <summary>The drawn cards show and join the hand's view.</summary>

@@ -176,9 +176,10 @@ public partial class DialogBase : MonoBehaviour
 		_titleLabel.text = title;
 	}
 
+	// Shows or hides the title's text only: what is attached to the title label (AttachObjToTitleLabel) stays shown.
 	public void SetTitleLabelActive(bool isActive)
 	{
-		_titleLabel.gameObject.SetActive(isActive);
+		_titleLabel.enabled = isActive;
 	}
 
 	public string GetText()

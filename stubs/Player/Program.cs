@@ -235,6 +235,9 @@ namespace Player
         {
             if (!t.gameObject.activeInHierarchy) return;
             sb.Append(' ', depth * 2).Append(t.name);
+            // A widget NGUI draws at alpha 0 (its own, or its panel's) is not seen.
+            var rect = t.GetComponent<UIRect>();
+            if (rect != null && (rect.alpha < 0.001f || (rect is UIWidget w && w.panel != null && w.panel.alpha < 0.001f))) sb.Append(" (alpha 0)");
             foreach (var c in t.GetComponents<Component>())
             {
                 var text = TextOf(c);

@@ -207,6 +207,8 @@ namespace UnityEngine
                 if (up == null && !isGo && OwnPart(ft) && !WidgetHolder(ft) && s_fillRoot != null)
                     up = s_fillRoot.SelfAndDescendants(true).Where(g => !made.Contains(g)).Select(g => g.FindComponent(ft)).FirstOrDefault(x => x != null && x != c);
                 if (up != null) { f.SetValue(c, up); continue; }
+                // A prefab root's object field named as its UI root (`_<the prefab name's last word>UIRoot`: DeckSelectUIDialogTitle._titleUIRoot) is that root.
+                if (isGo && c.m_gameObject.m_blank && c.m_gameObject.m_transform.m_parent == null && UIRootName(c.m_gameObject.name) == f.Name) { f.SetValue(c, c.m_gameObject); continue; }
                 // A field named as a prefab, or an object named as a dialog (its content, cloned into a dialog), holds a prefab asset: not live, cloned by Instantiate.
                 bool isPrefab = f.Name.IndexOf("prefab", StringComparison.OrdinalIgnoreCase) >= 0 || (isGo && f.Name.EndsWith("Dialog", StringComparison.OrdinalIgnoreCase));
                 var child = isPrefab ? CreateAsset(f.Name) : new GameObject(f.Name);
@@ -224,6 +226,12 @@ namespace UnityEngine
                         part.AddComponentInternal(k, true);
                     }
             }
+        }
+
+        static string UIRootName(string prefab)
+        {
+            var words = System.Text.RegularExpressions.Regex.Matches(prefab.Replace("(Clone)", ""), "[A-Z][a-z0-9]+");
+            return words.Count == 0 ? null : "_" + words[words.Count - 1].Value.ToLowerInvariant() + "UIRoot";
         }
 
         static void FillInline(GameObject host, object o)

@@ -21,6 +21,8 @@ namespace Wizard.Battle.Phase
 
         public virtual VfxBase Setup()
         {
+            // The decide button is the mulligan's: a battle whose turns begin with none (a tutorial, a recovered battle) shows none.
+            MulliganPhase.HideDecideButton(_battleMgr);
             _battleMgr.StartBattle();
             return NullVfx.GetInstance();
         }

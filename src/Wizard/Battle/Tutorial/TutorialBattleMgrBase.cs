@@ -194,6 +194,9 @@ namespace Wizard.Battle.Tutorial
             BattleEnemy.EnableEnemyAI = isEnemyAIEnabled;
             BattlePlayer.SetupTutorialState(CreatePlayerDeck(), CreateInitialPlayerHand(), playerLife, playerPp, playerEp, playerCemeteryCount, playerTurn, playerRallyCount, playerBuffCount);
             BattleEnemy.SetupTutorialState(CreateEnemyDeck(), CreateInitialEnemyHand(), enemyLife, enemyPp, enemyEp, enemyCemeteryCount, enemyTurn, enemyRallyCount, 0);
+            // The lesson's decks and cemeteries show their counts (on the battle's screen).
+            if (BattlePlayer.StatusPanelControl != null && BattleEnemy.StatusPanelControl != null)
+                VfxMgr.RegisterSequentialVfx(SequentialVfxPlayer.Create(new DeckChangeVfx(BattlePlayer), new CemeteryChangeVfx(BattlePlayer), new DeckChangeVfx(BattleEnemy), new CemeteryChangeVfx(BattleEnemy)));
             SetMenuButtonVisible(isMenuButtonVisible);
         }
 
