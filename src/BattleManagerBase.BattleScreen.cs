@@ -53,6 +53,16 @@ public abstract partial class BattleManagerBase
             var counted = side;
             VfxMgr.RegisterSequentialVfx(SequentialVfxPlayer.Create(new DeckChangeVfx(counted), new CemeteryChangeVfx(counted)));
             side.OnMulliganEndForReplay += after => VfxMgr.RegisterSequentialVfx(new DeckChangeVfx(counted));
+            // A card given back at the mulligan leaves the hand's view (the new ones joined it as drawn).
+            side.OnMulliganEndForReplay += after =>
+            {
+                var back = counted.DeckCardList.Where(c => c.BattleCardView != null && c.BattleCardView.GameObject.activeSelf).ToList();
+                VfxMgr.RegisterSequentialVfx(InstantVfx.Create(() => back.ForEach(c =>
+                {
+                    counted.BattleView.HandView.RemoveCardFromView(c.BattleCardView);
+                    c.BattleCardView.GameObject.SetActive(false);
+                })));
+            };
             side.OnChangeDeckAfterEvent += (before, processor, added) => VfxMgr.RegisterSequentialVfx(new DeckChangeVfx(counted));
             side.OnAddCemeteryAfterEvent += () => new CemeteryChangeVfx(counted);
             side.OnSummonCards += (owner, summoned, isPlayer, isDeckSelf, isIgnoreVoice, isBurialRite) => VfxMgr.RegisterSequentialVfx(CreateSummonViewVfx(summoned, isPlayer));
@@ -68,6 +78,8 @@ public abstract partial class BattleManagerBase
                 card.OnPlay += () => SequentialVfxPlayer.Create(played.VfxCreator.CreatePick(), InstantVfx.Create(() => ShowInPlayParameters(played)));
             }
         }
+        // An evolved card shows its evolved attack and life (the evolve effect, EvolveVfx, is not joined to the card's view).
+        OperateMgr.OnEvoleComplete += evolved => InstantVfx.Create(() => ShowInPlayParameters(evolved));
     }
 
     private static void ShowInPlayParameters(BattleCardBase card)

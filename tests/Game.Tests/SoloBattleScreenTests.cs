@@ -114,6 +114,8 @@ namespace Game.Tests
             Assert.Equal(DataMgr.BattleType.Practice, GameMgr.GetIns().GetDataMgr().m_BattleType);
             Wizard.DeckData deck = UnityEngine.Object.FindObjectsOfType<Wizard.DeckUI>().First(d => d.Deck != null && d.Deck.IsUsable()).Deck;
             UnityEngine.Object.FindObjectsOfType<Wizard.DeckUI>().First(d => d.Deck == deck).gameObject.SendMessage("OnClick");
+            // The deck dialog's title (its format) stands in the deck list dialog, none left at the scene's root.
+            Assert.NotNull(Assert.Single(UnityEngine.Object.FindObjectsOfType<Wizard.DeckSelectUIDialogTitle>(true)).GetComponentInParent<DialogBase>(true));
             Step(() => UIManager.GetInstance().NowOpenDialog != null && UIManager.GetInstance().NowOpenDialog.transform.Find("_titleLabel").GetComponent<UILabel>().text == "Dia_DeckSelect_001_Title");
             UIManager.GetInstance().NowOpenDialog.transform.Find("button1").gameObject.SendMessage("OnClick");
             Step(() => UIManager.GetInstance().IsCurrentScene(UIManager.ViewScene.ClassSelectionPage) && GameObject.Find("ClassButton2") != null);
@@ -121,6 +123,7 @@ namespace Game.Tests
 
             Step(() => UIManager.GetInstance().IsCurrentScene(UIManager.ViewScene.Battle));
             Step(() => BattleManagerBase.GetIns() != null && BattleManagerBase.GetIns().SBattleLoad != null && BattleManagerBase.GetIns().SBattleLoad.isLoadEnd);
+            Assert.Empty(UnityEngine.Object.FindObjectsOfType<Wizard.DeckSelectUIDialogTitle>(true));
             var mgr = BattleManagerBase.GetIns();
             Assert.IsType<SingleBattleMgr>(mgr);
             Assert.NotNull(mgr.EnemyAI);
@@ -143,6 +146,8 @@ namespace Game.Tests
             Step(() => mgr.IsMulliganEnd && mgr.VfxMgr.IsEnd);
             Assert.Equal(Wizard.Battle.Card.BattleCardBase.CardPlace.Deck, back.Place);
             Assert.False(back.BattleCardView.GameObject.activeInHierarchy);
+            // The cards the AI gave back left the enemy's hand view too: no card in a deck shows.
+            Assert.All(mgr.BattlePlayer.DeckCardList.Concat(mgr.BattleEnemy.DeckCardList), c => Assert.False(c.BattleCardView.GameObject.activeSelf));
             Assert.False(decide.activeSelf);
             Assert.Equal(mgr.BattlePlayer.DeckCardList.Count.ToString(), mgr.BattlePlayer.BattleView.StatusParentPanel.transform.Find("DeckLabel").GetComponent<UILabel>().text);
             GameObject turnEnd = mgr.BattlePlayer.PlayerBattleView.TurnEndButtonUI.GetTurnEndButton();
@@ -164,9 +169,13 @@ namespace Game.Tests
             Step(() => result.transform.Find("ButtonGrid").gameObject.activeInHierarchy);
             // The practice result's animation plays to its end with the losing title.
             Step(() => finished);
+            // The AI's followers in play show their attack and life (they came face down from its hand, some evolved).
+            Assert.All(mgr.BattleEnemy.InPlayCards.Where(c => c.IsUnit), c => Assert.Equal(c.Atk + "/" + c.Life,
+                c.BattleCardView.GameObject.GetComponent<CardTemplate>().AtkLabelTemp.text + "/" + c.BattleCardView.GameObject.GetComponent<CardTemplate>().LifeLabelTemp.text));
             Assert.True(result.TitleLose.gameObject.activeSelf);
             Assert.False(result.TitleWin.gameObject.activeSelf);
             Assert.False(result.TitleDraw.gameObject.activeSelf);
+            Assert.Equal(0f, result.TitleMatch.alpha);
             Assert.True(result.gameObject.activeInHierarchy);
             Assert.True(UIManager.GetInstance().IsCurrentScene(UIManager.ViewScene.Battle));
         }

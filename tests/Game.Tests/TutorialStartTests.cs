@@ -123,6 +123,8 @@ namespace Game.Tests
             Assert.Equal(new[] { 100011010 }, mgr.BattlePlayer.HandCardList.ConvertAll(c => c.CardId));
             Assert.Equal(Wizard.Battle.Tutorial.TutorialAction.ActionType.PLAY, mgr.CurrentPlayerAction.actionType);
             Assert.IsType<Wizard.Battle.Tutorial.TutorialTouchControl>(mgr.TouchControl);
+            // The lesson has no mulligan: its decide button is not shown.
+            Assert.False(mgr.BattleUIContainer.transform.Find("MulliganDecideButton").gameObject.activeSelf);
 
             // The battle's result, as the result screen reports a tutorial battle: the tutorial
             // update moves the user on to the next chapter, and its answer lets the result go on.

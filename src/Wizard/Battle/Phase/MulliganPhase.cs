@@ -45,14 +45,7 @@ namespace Wizard.Battle.Phase
             if (_battleMgr.EnemyAI != null)
                 _battleMgr.EnemyAI.Mulligan(enemySwap, _battleMgr.BattleEnemy, _battleMgr.BattlePlayer);
             _battleMgr.BattleEnemy.Mulligan(enemySwap);
-            // The cards that went back leave the hands' views (the new ones joined them as drawn).
-            var back = _playerSwapCards.Concat(enemySwap).Where(c => c.IsInDeck && c.BattleCardView != null).ToList();
-            var backVfx = InstantVfx.Create(() => back.ForEach(c =>
-            {
-                c.SelfBattlePlayer.BattleView.HandView.RemoveCardFromView(c.BattleCardView);
-                c.BattleCardView.GameObject.SetActive(false);
-            }));
-            return new VfxWith<IPhase>(backVfx, _battleMgr.PhaseCreator.CreateMainPhase());
+            return new VfxWith<IPhase>(NullVfx.GetInstance(), _battleMgr.PhaseCreator.CreateMainPhase());
         }
 
         public virtual VfxBase Teardown()

@@ -351,6 +351,8 @@ namespace Wizard.Battle.Player
             Opponent.IsSelfTurn = false;
             Turn++;
             _playCountPerTurn.Add(0);
+            // The EP panel counts down the turns still to wait before evolving.
+            BattleMgr.VfxMgr.RegisterSequentialVfx(TurnEvolveControl(null));
             BattleMgr.VfxMgr.RegisterSequentialVfx(CallOnTurnStart(processor));
             // PP grows by one and refills; the status panel shows it.
             BattleMgr.VfxMgr.RegisterSequentialVfx(SetPpTotal(PpTotal + 1, true));
