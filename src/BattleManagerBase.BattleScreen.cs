@@ -53,16 +53,13 @@ public abstract partial class BattleManagerBase
             var counted = side;
             VfxMgr.RegisterSequentialVfx(SequentialVfxPlayer.Create(new DeckChangeVfx(counted), new CemeteryChangeVfx(counted)));
             side.OnMulliganEndForReplay += after => VfxMgr.RegisterSequentialVfx(new DeckChangeVfx(counted));
-            // A card given back at the mulligan leaves the hand's view (the new ones joined it as drawn).
-            side.OnMulliganEndForReplay += after =>
+            // A card given back at the mulligan leaves the hand's view at once (the new ones join it as drawn; a
+            // recovery's replayed mulligan plays no effects).
+            side.OnMulliganEndForReplay += after => counted.DeckCardList.Where(c => c.BattleCardView != null && c.BattleCardView.GameObject.activeSelf).ToList().ForEach(c =>
             {
-                var back = counted.DeckCardList.Where(c => c.BattleCardView != null && c.BattleCardView.GameObject.activeSelf).ToList();
-                VfxMgr.RegisterSequentialVfx(InstantVfx.Create(() => back.ForEach(c =>
-                {
-                    counted.BattleView.HandView.RemoveCardFromView(c.BattleCardView);
-                    c.BattleCardView.GameObject.SetActive(false);
-                })));
-            };
+                counted.BattleView.HandView.RemoveCardFromView(c.BattleCardView);
+                c.BattleCardView.GameObject.SetActive(false);
+            });
             side.OnChangeDeckAfterEvent += (before, processor, added) => VfxMgr.RegisterSequentialVfx(new DeckChangeVfx(counted));
             side.OnAddCemeteryAfterEvent += () => new CemeteryChangeVfx(counted);
             side.OnSummonCards += (owner, summoned, isPlayer, isDeckSelf, isIgnoreVoice, isBurialRite) => VfxMgr.RegisterSequentialVfx(CreateSummonViewVfx(summoned, isPlayer));

@@ -160,6 +160,8 @@ namespace Game.Tests
             Assert.Equal(state, new[] { resumed.CurrentTurn, resumed.BattlePlayer.HandCardList.Count, resumed.BattlePlayer.InPlayCards.Count(),
                 resumed.BattleEnemy.HandCardList.Count, resumed.BattleEnemy.InPlayCards.Count(), resumed.BattleEnemy.Class.Life, resumed.BattlePlayer.DeckCardList.Count });
             Assert.True(resumed.BattlePlayer.IsSelfTurn);
+            // The replayed mulligans' returned cards (the AI's too) are not shown in the hands.
+            Assert.All(resumed.BattlePlayer.DeckCardList.Concat(resumed.BattleEnemy.DeckCardList), c => Assert.False(c.BattleCardView.GameObject.activeSelf));
             Assert.True(File.Exists(file));
         }
     }
