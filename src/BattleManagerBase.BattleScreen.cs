@@ -53,6 +53,13 @@ public abstract partial class BattleManagerBase
             var counted = side;
             VfxMgr.RegisterSequentialVfx(SequentialVfxPlayer.Create(new DeckChangeVfx(counted), new CemeteryChangeVfx(counted)));
             side.OnMulliganEndForReplay += after => VfxMgr.RegisterSequentialVfx(new DeckChangeVfx(counted));
+            // A card given back at the mulligan leaves the hand's view at once (the new ones join it as drawn; a
+            // recovery's replayed mulligan plays no effects).
+            side.OnMulliganEndForReplay += after => counted.DeckCardList.Where(c => c.BattleCardView != null && c.BattleCardView.GameObject.activeSelf).ToList().ForEach(c =>
+            {
+                counted.BattleView.HandView.RemoveCardFromView(c.BattleCardView);
+                c.BattleCardView.GameObject.SetActive(false);
+            });
             side.OnChangeDeckAfterEvent += (before, processor, added) => VfxMgr.RegisterSequentialVfx(new DeckChangeVfx(counted));
             side.OnAddCemeteryAfterEvent += () => new CemeteryChangeVfx(counted);
             side.OnSummonCards += (owner, summoned, isPlayer, isDeckSelf, isIgnoreVoice, isBurialRite) => VfxMgr.RegisterSequentialVfx(CreateSummonViewVfx(summoned, isPlayer));
@@ -64,9 +71,18 @@ public abstract partial class BattleManagerBase
             foreach (var card in side.AllCards.Where(c => !c.IsClass))
             {
                 var played = card;
-                card.OnPlay += () => played.VfxCreator.CreatePick();
+                // The played card goes into play showing its attack and life (an enemy's card was face down in its hand).
+                card.OnPlay += () => SequentialVfxPlayer.Create(played.VfxCreator.CreatePick(), InstantVfx.Create(() => ShowInPlayParameters(played)));
             }
         }
+        // An evolved card shows its evolved attack and life (the evolve effect, EvolveVfx, is not joined to the card's view).
+        OperateMgr.OnEvoleComplete += evolved => InstantVfx.Create(() => ShowInPlayParameters(evolved));
+    }
+
+    private static void ShowInPlayParameters(BattleCardBase card)
+    {
+        if (card.IsInplay && card.BattleCardView != null)
+            card.BattleCardView.UpdateParameterView(card.Atk, card.Life, card.Cost, card.BaseParameter.CardName, true);
     }
 
     /// <summary>The card's view (a follower, amulet, spell or leader view) on an object of its own.</summary>
@@ -103,7 +119,9 @@ public abstract partial class BattleManagerBase
         }
         return SequentialVfxPlayer.Create(
             InstantVfx.Create(() => fromHandOrDeck.ForEach(c => c.SelfBattlePlayer.BattleView.HandView.RemoveCardFromView(c.BattleCardView, VIEW_MOVE_TIME))),
-            new StartPickMultiCardVfx(list, BattleResourceMgr, isPlayer, summoned.All(c => c.BaseParameter.IsTokenCard)));
+            new StartPickMultiCardVfx(list, BattleResourceMgr, isPlayer, summoned.All(c => c.BaseParameter.IsTokenCard)),
+            // In play, each shows its attack and life (a card summoned from a deck or an enemy's hand came face down).
+            InstantVfx.Create(() => summoned.ForEach(ShowInPlayParameters)));
     }
 
     /// <summary>The drawn cards show and join the hand's view.</summary>

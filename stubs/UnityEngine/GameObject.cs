@@ -213,6 +213,8 @@ namespace UnityEngine
                 if (up == null && !isGo && OwnPart(ft) && !WidgetHolder(ft) && s_fillRoot != null)
                     up = s_fillRoot.SelfAndDescendants(true).Where(g => !made.Contains(g)).Select(g => g.FindComponent(ft)).FirstOrDefault(x => x != null && x != c);
                 if (up != null) { f.SetValue(c, up); continue; }
+                // A prefab root's object field named as its UI root (`_<the prefab name's last word>UIRoot`: DeckSelectUIDialogTitle._titleUIRoot) is that root.
+                if (isGo && c.m_gameObject.m_blank && c.m_gameObject.m_transform.m_parent == null && UIRootName(c.m_gameObject.name) == f.Name) { f.SetValue(c, c.m_gameObject); continue; }
                 // A dialog's content (_dialogX) made by the program's component X (_dialogNotificationMenu: NotificationMenu) is that component's prefab.
                 var content = isGo && f.Name.StartsWith("_dialog", StringComparison.Ordinal) ? DialogContentKind(c.GetType(), f.Name) : null;
                 // A field named as a prefab, or an object named as a dialog or a dialog's content, holds a prefab asset: not live, cloned by Instantiate.
@@ -234,6 +236,12 @@ namespace UnityEngine
                         part.AddComponentInternal(k, true);
                     }
             }
+        }
+
+        static string UIRootName(string prefab)
+        {
+            var words = System.Text.RegularExpressions.Regex.Matches(prefab.Replace("(Clone)", ""), "[A-Z][a-z0-9]+");
+            return words.Count == 0 ? null : "_" + words[words.Count - 1].Value.ToLowerInvariant() + "UIRoot";
         }
 
         static void FillInline(GameObject host, object o)
