@@ -154,6 +154,16 @@ public abstract partial class BattleManagerBase
         TouchControl = new TouchControl(this, _battleCamera, _backGround);
         OperateMgr.SetTouchControl(TouchControl);
         _instance = this;
+        // The sides exist with the battle (a replay waits on its player's view from its
+        // construction); SetupBattle gives them their classes and decks.
+        CreateSides();
+    }
+
+    private void CreateSides()
+    {
+        BattlePlayer = CreateBattlePlayer();
+        BattleEnemy = CreateBattleEnemy();
+        OnBattlePlayersCreated();
     }
 
     /// <summary>
@@ -197,16 +207,16 @@ public abstract partial class BattleManagerBase
     }
 
     /// <summary>
-    /// Builds both sides from their classes and decks. isFirst decides who starts; both
+    /// Sets both sides up with their classes and decks. isFirst decides who starts; both
     /// players draw their first hand.
     /// </summary>
     public virtual void SetupBattle(CardBasePrm.ClanType playerClan, IEnumerable<CardBasePrm> playerDeck,
         CardBasePrm.ClanType enemyClan, IEnumerable<CardBasePrm> enemyDeck, bool isFirst)
     {
         IsFirst = isFirst;
-        BattlePlayer = CreateBattlePlayer();
-        BattleEnemy = CreateBattleEnemy();
-        OnBattlePlayersCreated();
+        // A battle laid out again (a puzzle's retry) starts from new sides.
+        if (BattlePlayer.Class != null)
+            CreateSides();
         BattlePlayer.Setup(BattleEnemy, playerClan, playerDeck, isFirst);
         BattleEnemy.Setup(BattlePlayer, enemyClan, enemyDeck, !isFirst);
         BattlePlayer.SetupCards();
@@ -222,7 +232,7 @@ public abstract partial class BattleManagerBase
     }
 
     /// <summary>
-    /// Both sides exist (before their decks are built); kinds of battle hook their events here.
+    /// Both sides exist (made with the battle, before their decks are built); kinds of battle hook their events here.
     /// </summary>
     protected virtual void OnBattlePlayersCreated()
     {
@@ -304,7 +314,7 @@ public abstract partial class BattleManagerBase
     {
         if (IsBattleEnd)
             return true;
-        if (BattlePlayer == null || BattleEnemy == null)
+        if (BattlePlayer.Class == null || BattleEnemy.Class == null)
             return false;
         if (BattlePlayer.Class.Life <= 0)
             BattlePlayer.SetLose(BattlePlayerBase.LoseReason.Life);

@@ -53,6 +53,18 @@ public partial class NewReplayBattleMgr : NetworkReplayBattleMgr
     {
     }
 
+    /// <summary>The player's side plays the recorded steps back (ReplayBattlePlayer).</summary>
+    protected override BattlePlayer CreateBattlePlayer()
+    {
+        return new ReplayBattlePlayer(this, this._battleCamera, this._backGround, CreatePlayerInnerOptionsBuilder());
+    }
+
+    /// <summary>The enemy's side plays the recorded steps back (ReplayBattleEnemy).</summary>
+    protected override BattleEnemy CreateBattleEnemy()
+    {
+        return new ReplayBattleEnemy(this, this._battleCamera, this._backGround, CreateEnemyInnerOptionsBuilder());
+    }
+
     /// <summary>Reads one recorded replay file; the recorder stores it encrypted for the node.</summary>
     public static JsonData ReadJson(string filePath)
     {

@@ -118,7 +118,7 @@ public class PuzzleBattleManager : SingleBattleMgr
 
 	public void JudgeTurnEnd()
 	{
-		if (IsBattleEnd || BattlePlayer == null || !BattleEnemy.IsSelfTurn)
+		if (IsBattleEnd || BattlePlayer.Class == null || !BattleEnemy.IsSelfTurn)
 		{
 			return;
 		}

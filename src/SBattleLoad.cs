@@ -99,17 +99,17 @@ public class SBattleLoad : MonoBehaviour
 		bool isStartOnLoad = false;
 		// チュートリアルは台本から両陣営を作り、読み込み後に BattleControl が開始 (StartOpening) して台本の決まった状態から始める
 		var tutorial = battleMgr as Wizard.Battle.Tutorial.TutorialBattleMgrBase;
-		bool isTutorialStart = tutorial != null && battleMgr.BattlePlayer == null;
+		bool isTutorialStart = tutorial != null && battleMgr.BattlePlayer.Class == null;
 		if (isTutorialStart)
 		{
 			tutorial.SetupTutorialBattle();
 		}
-		if (battleMgr.BattlePlayer == null && GameMgr.GetIns() != null && GameMgr.GetIns().GetDataMgr().GetCurrentDeckData().Count > 0)
+		if (battleMgr.BattlePlayer.Class == null && GameMgr.GetIns() != null && GameMgr.GetIns().GetDataMgr().GetCurrentDeckData().Count > 0)
 		{
 			battleMgr.SetupBattleFromData(GameMgr.GetIns().GetDataMgr());
 			isStartOnLoad = !GameMgr.GetIns().IsNetworkBattle;
 		}
-		while (battleMgr.BattlePlayer == null || battleMgr.BattleEnemy == null)
+		while (battleMgr.BattlePlayer.Class == null || battleMgr.BattleEnemy.Class == null)
 		{
 			yield return null;
 		}
@@ -181,11 +181,31 @@ public class SBattleLoad : MonoBehaviour
 		{
 			StartCoroutine(StartOnBattleStart());
 		}
+		else if (GameMgr.GetIns().IsReplayBattle)
+		{
+			StartCoroutine(StartReplayOnPrepared());
+		}
 		else if (isTutorialStart)
 		{
 			IsBattleSceneStarted = true;
 			GameMgr.GetIns().GetBattleCtrl().Init();
 		}
+	}
+
+	/// <summary>
+	/// リプレイ: 観戦のマッチングが通信を Prepared にしたら対戦が始まったとし (GameStart: 記録した操作が順に届く)、
+	/// BattleControl が開始 (StartOpening) する。リプレイの制御はその開始で操作を流し始める
+	/// </summary>
+	private IEnumerator StartReplayOnPrepared()
+	{
+		var agent = Wizard.ToolboxGame.RealTimeNetworkAgent;
+		while (agent.CurrentMatchingStatus != RealTimeNetworkAgent.MatchingStatus.Prepared)
+		{
+			yield return null;
+		}
+		agent.SetCurrentMatchingStatus(RealTimeNetworkAgent.MatchingStatus.GameStart);
+		IsBattleSceneStarted = true;
+		GameMgr.GetIns().GetBattleCtrl().Init();
 	}
 
 	/// <summary>

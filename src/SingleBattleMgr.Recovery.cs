@@ -6,7 +6,7 @@ public partial class SingleBattleMgr
 {
     public void LifeZeroActivateLeonSkillIfNeeded()
     {
-        if (BattlePlayer == null || BattleEnemy == null)
+        if (BattlePlayer.Class == null || BattleEnemy.Class == null)
             return;
         if (BattlePlayer.Class.Life > 0 && BattleEnemy.Class.Life > 0)
             return;

@@ -205,6 +205,55 @@ namespace Wizard
 			is_win = data.GetValueOrDefault("is_win", 0) == 1;
 			is_two_pick = data.GetValueOrDefault("is_two_pick", false);
 			_battleType = data.GetValueOrDefault("battle_type", 0);
+			if (data.ContainsKey("vid1"))
+			{
+				ReadRecorded(data);
+			}
+		}
+
+		/// <summary>
+		/// A battle recorded on this device (the recorder's replay_info.json) names its keys its own
+		/// way: side 1 is the recording player, side 2 the opponent, the decks "deck1"/"deck2".
+		/// </summary>
+		private void ReadRecorded(JsonData data)
+		{
+			battle_id = data.GetValueOrDefault("battleId", 0L);
+			seed = data.GetValueOrDefault("seed", 0);
+			field_id = data.GetValueOrDefault("fieldId", 0);
+			first_turn = data.GetValueOrDefault("firstTurn", 0);
+
+			viewer_id = data.GetValueOrDefault("vid1", 0);
+			name = data.GetValueOrDefault("name1", string.Empty);
+			chara_id = data.GetValueOrDefault("charaId1", 0);
+			class_id = data.GetValueOrDefault("classId1", 0);
+			SubClassId = data.GetValueOrDefault("subclassId1", 0);
+			emblem_id = data.GetValueOrDefault("emblemId1", 0L);
+			degree_id = data.GetValueOrDefault("degreeId1", 0);
+			country_code = data.GetValueOrDefault("countryCode1", string.Empty);
+			sleeve_id = data.GetValueOrDefault("sleeveId1", 0);
+			battle_point = data.GetValueOrDefault("battlePoint1", 0);
+			rank = data.GetValueOrDefault("rank1", 0);
+			IsOfficialUser = data.GetValueOrDefault("isOfficial1", false);
+			ChaosId = data.GetValueOrDefault("chaosId1", 0);
+			MyRotationId = data.GetValueOrDefault("rotationId1", (string)null);
+			deck = ToList(data, "deck1");
+
+			opponent_viewer_id = data.GetValueOrDefault("vid2", 0);
+			opponent_name = data.GetValueOrDefault("name2", string.Empty);
+			opponent_chara_id = data.GetValueOrDefault("charaId2", 0);
+			opponent_class_id = data.GetValueOrDefault("classId2", 0);
+			OpponentSubClassId = data.GetValueOrDefault("subclassId2", 0);
+			opponent_emblem_id = data.GetValueOrDefault("emblemId2", 0L);
+			opponent_degree_id = data.GetValueOrDefault("degreeId2", 0);
+			opponent_country_code = data.GetValueOrDefault("countryCode2", string.Empty);
+			opponent_sleeve_id = data.GetValueOrDefault("sleeveId2", 0);
+			opponent_battle_point = data.GetValueOrDefault("battlePoint2", 0);
+			opponent_master_point = data.GetValueOrDefault("masterPoint2", 0);
+			opponent_rank = data.GetValueOrDefault("rank2", 0);
+			IsOpponentOfficialUser = data.GetValueOrDefault("isOfficial2", false);
+			OpponentChaosId = data.GetValueOrDefault("chaosId2", 0);
+			OpponentMyRotationId = data.GetValueOrDefault("rotationId2", (string)null);
+			opponent_deck = ToList(data, "deck2");
 		}
 
 		public void SetReplayEndBackScene(UIManager.ViewScene scene, UIManager.ChangeViewSceneParam param)

@@ -315,7 +315,7 @@ namespace Wizard.Battle.Tutorial
         /// </summary>
         public void UpdateTutorial()
         {
-            if (IsBattleEnd || BattlePlayer == null || !VfxMgr.IsEnd)
+            if (IsBattleEnd || BattlePlayer.Class == null || !VfxMgr.IsEnd)
                 return;
             var action = CurrentPlayerAction;
             if (action != null && action.actionType == TutorialAction.ActionType.WAIT && BattlePlayer.IsSelfTurn)
