@@ -18,9 +18,10 @@ public abstract partial class BattleManagerBase
     /// </summary>
     public virtual void StartOpening(int firstAttack)
     {
-        if (OnStartOpening != null)
-            OnStartOpening(IsFirst);
+        // The opening is under way before the handlers start: the data they play waits for its end.
         if (PhaseCreator != null && !(_currentPhase is Wizard.Battle.Phase.OpeningPhase))
             VfxMgr.RegisterSequentialVfx(ChangePhase(PhaseCreator.CreateOpeningPhase()));
+        if (OnStartOpening != null)
+            OnStartOpening(IsFirst);
     }
 }
