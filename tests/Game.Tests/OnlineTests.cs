@@ -169,6 +169,40 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void AFinishedBattleOpensFromTheReplayListAsTheDevicesRecordAndItsRecordedDealIsPlayed()
+        {
+            // Users with the tutorial behind them, whose home screen offers the replay list.
+            _server.NewUserTutorialStep = GameServer.Server.TUTORIAL_DONE_STEP;
+            dynamic a = NewClient("a"), b = NewClient("b");
+            a.Login();
+            b.Login();
+            StepUntil(() => a.IsLoggedIn && b.IsLoggedIn);
+            a.StartMatching(1100, 1);
+            StepUntil(() => a.MatchingState == 3003);
+            b.StartMatching(1101, 2);
+            StepUntil(() => a.IsBattleStarted && b.IsBattleStarted);
+            StepUntil(() => a.IsInMulligan && b.IsInMulligan);
+            a.SubmitMulligan();
+            b.SubmitMulligan();
+            StepUntil(() => a.CurrentTurn == 1 && b.CurrentTurn == 1);
+            dynamic first = a.IsFirst ? a : b;
+            first.RetireFromMenu();
+            StepUntil(() => a.IsFinishReported && b.IsFinishReported);
+
+            // The home screen's replay button lists the battle; its row's replay button opens the battle
+            // recorded on the device as a replay (both sides from the record, the replay's own sides), the
+            // battle scene starts it, and the record's first step, the deal, puts the recorded first hand in
+            // the replay's mulligan.
+            a.OpenReplayList();
+            StepUntil(() => a.ReplayRowCount == 1);
+            a.PressReplay();
+            StepUntil(() => a.ReplayDealt);
+            Assert.Equal("NewReplayBattleMgr ReplayBattlePlayer ReplayBattleEnemy", (string)a.ReplaySides);
+            Assert.Equal(1, a.ReplayPlayerClan);
+            Assert.Empty(a.Exceptions);
+        }
+
+        [Fact]
         public void TwoPickDraftsMatchIntoABattleWithTheDraftedDecks()
         {
             dynamic a = NewClient("a"), b = NewClient("b");
@@ -398,10 +432,63 @@ namespace Game.Tests
             ReplayOpponentViewerId = info.opponent_viewer_id;
         }
 
+        public List<string> Exceptions { get; } = new List<string>();
+
+        /// <summary>The home screen's replay button (MyPageOtherButtons.OnBtnReplay): the server's list, then its dialog.</summary>
+        public void OpenReplayList()
+        {
+            if (ToolboxGame.UIManager == null)
+                new GameObject("UIManager").AddComponent<UIManager>();
+            _manager.StartCoroutine(HomeThenReplayList());
+        }
+
+        // The result's home button leaves the battle for the home screen, whose replay button asks the list.
+        // The battle screen left is dropped: the player's next battle is made on a new one, which this
+        // client's home screen (no effects) does not bring about.
+        private System.Collections.IEnumerator HomeThenReplayList()
+        {
+            var load = new LoadTask();
+            load.SetParameter();
+            yield return _manager.Connect(load, null, null, null);
+            GameMgr.GetIns().GetBattleCtrl().BattleEnd(UIManager.ViewScene.MyPage, null, p => p.IsDestroy_CurrentView = true);
+            while (BattleManagerBase.GetIns() != null)
+                yield return null;
+            var task = new ReplayInfoTask();
+            task.SetParameter();
+            yield return _manager.Connect(task, r => ReplayDialog.Create());
+        }
+
+        public int ReplayRowCount { get { return UnityEngine.Object.FindObjectsOfType<ReplayDialogContent>().Count(c => c.transform.Find("ReplayButton") != null); } }
+
+        /// <summary>A row's replay button; the errors logged while the replay is the battle are kept.</summary>
+        public void PressReplay()
+        {
+            Application.logMessageReceived += (text, trace, type) => { if (type == LogType.Exception && Replaying != null) Exceptions.Add(text + trace); };
+            var row = UnityEngine.Object.FindObjectsOfType<ReplayDialogContent>().First();
+            row.transform.Find("ReplayButton").gameObject.SendMessage("OnClick");
+        }
+
+        private NetworkReplayBattleMgr Replaying { get { return BattleManagerBase.GetIns() as NetworkReplayBattleMgr; } }
+
+        /// <summary>The recorded deal's first hand stands in the replay's mulligan keep zone.</summary>
+        public bool ReplayDealt
+        {
+            get
+            {
+                var keep = Replaying != null ? GameObject.Find("PlayerKeepZone") : null;
+                return keep != null && keep.transform.childCount == 3;
+            }
+        }
+
+        public string ReplaySides { get { return Replaying.GetType().Name + " " + Replaying.BattlePlayer.GetType().Name + " " + Replaying.BattleEnemy.GetType().Name; } }
+        public int ReplayPlayerClan { get { return (int)Replaying.BattlePlayer.Class.Clan; } }
+
         public string State
         {
             get
             {
+                if (BattleManagerBase.GetIns() is NetworkReplayBattleMgr replaying)
+                    return "replay started " + replaying.SBattleLoad?.IsBattleSceneStarted + " phase " + replaying.GetCurrentPhase() + " vfxEnd " + replaying.VfxMgr.IsEnd + " errors " + Exceptions.Count + (Exceptions.Count > 0 ? " " + Exceptions[0] : "");
                 if (_room != null)
                     return "room " + _room.ConnectRoomResultType + " id " + _room.RoomID + " agent " + (ToolboxGame.RealTimeNetworkAgent != null ? ToolboxGame.RealTimeNetworkAgent.IsOpen() + "/" + ToolboxGame.RealTimeNetworkAgent.IsInitNetworkSuccess() + "/" + ToolboxGame.RealTimeNetworkAgent.CurrentMatchingStatus : "none")
                         + " oppo " + _room.OppoCtrl?.Target?.ViewerId + " connected " + _roomConnected;
