@@ -51,6 +51,22 @@ public partial class NewReplayBattleMgr : NetworkReplayBattleMgr
 
     public NewReplayBattleMgr(IBattleMgrContentsCreator contentsCreator) : base(contentsCreator)
     {
+        // The replay's agent (made before the battle) hands this battle the recorded messages when
+        // its effects allow, as a matched battle's agent hands it the opponent's.
+        if (Wizard.ToolboxGame.RealTimeNetworkAgent != null)
+            Wizard.ToolboxGame.RealTimeNetworkAgent.SetNetworkBattleMgr(this);
+    }
+
+    /// <summary>The player's side plays the recorded steps back (ReplayBattlePlayer).</summary>
+    protected override BattlePlayer CreateBattlePlayer()
+    {
+        return new ReplayBattlePlayer(this, this._battleCamera, this._backGround, CreatePlayerInnerOptionsBuilder());
+    }
+
+    /// <summary>The enemy's side plays the recorded steps back (ReplayBattleEnemy).</summary>
+    protected override BattleEnemy CreateBattleEnemy()
+    {
+        return new ReplayBattleEnemy(this, this._battleCamera, this._backGround, CreateEnemyInnerOptionsBuilder());
     }
 
     /// <summary>Reads one recorded replay file; the recorder stores it encrypted for the node.</summary>
