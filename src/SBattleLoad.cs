@@ -186,6 +186,23 @@ public class SBattleLoad : MonoBehaviour
 			IsBattleSceneStarted = true;
 			GameMgr.GetIns().GetBattleCtrl().Init();
 		}
+		else if (GameMgr.GetIns().IsWatchBattle && !GameMgr.GetIns().IsReplayBattle)
+		{
+			StartCoroutine(StartOnWatchBattle());
+		}
+	}
+
+	/// <summary>
+	/// 観戦: マッチングがバトルへ進んだら (通信が Prepared になったら) バトルの制御が開始の演出を始める (その開始で観戦の受け手ができる)
+	/// </summary>
+	private IEnumerator StartOnWatchBattle()
+	{
+		while (Wizard.ToolboxGame.RealTimeNetworkAgent == null || Wizard.ToolboxGame.RealTimeNetworkAgent.CurrentMatchingStatus != RealTimeNetworkAgent.MatchingStatus.Prepared)
+		{
+			yield return null;
+		}
+		IsBattleSceneStarted = true;
+		GameMgr.GetIns().GetBattleCtrl().Init();
 	}
 
 	/// <summary>

@@ -22,7 +22,8 @@ namespace GameServer
 	/// "InitRoomBattle" answer "Matched" once two are in; two "Loaded" answer "BattleStart". Room
 	/// messages join the room by its battleId and go to the others. Every other message goes to the
 	/// opponent, numbered playSeq per receiver, and is kept for watching and replays: a watcher polls
-	/// "Watch" and reads it as a playlist. "InitNetwork" is answered at once; "Judge" is answered
+	/// "Watch" and reads it as a playlist, and is pushed the same answer at each change. Two set-up
+	/// room seats are told "RoomReady". "InitNetwork" is answered at once; "Judge" is answered
 	/// "JudgeResult" with the result the asking player's battle gives.
 	/// </summary>
 	public partial class RealtimeServer
@@ -42,6 +43,10 @@ namespace GameServer
 			public bool Loaded;
 			public bool AskedMatch;
 			public bool Watcher;
+			//! The room seat is set up (its SetupComplete, not cancelled since).
+			public bool SetUp;
+			//! A watcher's last wSeq: the relayed messages it holds.
+			public int WatchFrom;
 			public int PlaySeq;
 			internal WebSocket Socket;
 			internal readonly SemaphoreSlim SendLock = new SemaphoreSlim(1, 1);
@@ -353,6 +358,7 @@ namespace GameServer
 				start["battleStartDate"] = micro;
 				sends.Add((p, start));
 			}
+			PushWatch(m, sends);
 		}
 
 		/// <summary>Matched and BattleStart: both players' info, the own deck, and who goes first (0 first, 1 second: the first to join).</summary>
@@ -379,13 +385,15 @@ namespace GameServer
 
 		/// <summary>
 		/// A watcher asks by polling. "InitWatch" is answered with the leave counts; each "Watch"
-		/// with each seat's state (200 in the room, 400 once the battle started), the players'
-		/// info once the battle is on, and the relayed messages after its wSeq as the playlist,
-		/// each numbered seq with its sender's vid.
+		/// with the room's state (WatchAnswer). A watcher's battle sends no more polls (the client
+		/// emits nothing queued while it watches a battle), so the node pushes the same answer to
+		/// the watchers at each change: the battle's start and each relayed message.
 		/// </summary>
 		private void Watch(Client c, JsonObject msg, string uri, List<(Client, JsonObject)> sends)
 		{
 			string id = S(msg["battleId"]) ?? S(msg["bid"]) ?? c.QueryBattleId;
+			// A watcher names the room by its room id: the room's battle is watched.
+			if (id != null && rooms.TryGetValue(id, out var room)) id = room.BattleId;
 			Match m = c.Match;
 			if (m == null && !matches.TryGetValue(id ?? "", out m)) return;
 			if (!c.Watcher)
@@ -394,14 +402,25 @@ namespace GameServer
 				c.Match = m;
 				m.Watchers.Add(c);
 			}
-			JsonObject answer = new JsonObject { [RECEIVE_URI] = uri };
 			if (uri == "InitWatch")
 			{
-				answer["leaveCount"] = new JsonArray(0, 0);
-				answer["waitTime"] = 0;
-				sends.Add((c, answer));
+				sends.Add((c, new JsonObject { [RECEIVE_URI] = uri, ["leaveCount"] = new JsonArray(0, 0), ["waitTime"] = 0 }));
 				return;
 			}
+			int from;
+			int.TryParse(S(msg["wSeq"]), out from);
+			c.WatchFrom = Math.Max(0, from);
+			sends.Add((c, WatchAnswer(c, m)));
+		}
+
+		/// <summary>
+		/// Each seat's state (200 in the room, 400 once the battle started), the players' info once
+		/// the battle is on, and the relayed messages after the watcher's wSeq as the playlist, each
+		/// numbered seq with its sender's vid.
+		/// </summary>
+		private JsonObject WatchAnswer(Client c, Match m)
+		{
+			JsonObject answer = new JsonObject { [RECEIVE_URI] = "Watch" };
 			JsonObject roomInfo = new JsonObject();
 			foreach (Client p in m.Players) roomInfo[p.ViewerId.ToString()] = m.Started ? 400 : 200;
 			answer["roomInfo"] = roomInfo;
@@ -415,17 +434,21 @@ namespace GameServer
 				answer["seed"] = m.Seed;
 				answer["firstTurn"] = m.Players.Count > 0 ? m.Players[0].ViewerId : 0;
 			}
-			int from;
-			int.TryParse(S(msg["wSeq"]), out from);
 			JsonArray playlist = new JsonArray();
-			for (int i = Math.Max(0, from); i < m.Relayed.Count; i++)
+			for (int i = c.WatchFrom; i < m.Relayed.Count; i++)
 			{
 				JsonObject entry = (JsonObject)JsonNode.Parse(m.Relayed[i]);
 				entry["seq"] = i + 1;
 				playlist.Add(entry);
 			}
 			answer["playlist"] = playlist;
-			sends.Add((c, answer));
+			return answer;
+		}
+
+		//! The watched room changed: each watcher is sent its Watch answer.
+		private void PushWatch(Match m, List<(Client, JsonObject)> sends)
+		{
+			foreach (Client w in m.Watchers) sends.Add((w, WatchAnswer(w, m)));
 		}
 
 		/// <summary>
@@ -452,13 +475,23 @@ namespace GameServer
 			kept[PLAY_SEQ] = m.Relayed.Count + 1;
 			kept["vid"] = c.ViewerId;
 			m.Relayed.Add(kept.ToJsonString());
-			// Watchers read the relayed messages by polling "Watch".
+			PushWatch(m, sends);
 			foreach (Client to in m.Players)
 			{
 				if (to == c) continue;
 				JsonObject copy = (JsonObject)msg.DeepClone();
 				copy[PLAY_SEQ] = ++to.PlaySeq;
 				sends.Add((to, copy));
+			}
+			// A room whose two seats are both set up is ready: both seats are told RoomReady.
+			string uri = S(msg[RECEIVE_URI]);
+			if (uri != "SetupComplete" && uri != "SetupCancel") return;
+			c.SetUp = uri == "SetupComplete";
+			if (m.Players.Count < 2 || !m.Players.All(p => p.SetUp)) return;
+			foreach (Client p in m.Players)
+			{
+				p.SetUp = false;
+				sends.Add((p, new JsonObject { [RECEIVE_URI] = "RoomReady", [PLAY_SEQ] = ++p.PlaySeq }));
 			}
 		}
 

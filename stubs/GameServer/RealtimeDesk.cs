@@ -103,6 +103,7 @@ namespace GameServer
 			}
 			if (path.EndsWith("/initialize_room_battle")) return InitializeRoomBattle(viewerId, room);
 			if (path.EndsWith("/watch_room")) return WatchRoom(room);
+			if (path.EndsWith("/do_watch")) return DoWatch(room);
 			if (path.EndsWith("_battle/set_deck"))
 			{
 				int deckNo = 0;
@@ -350,6 +351,16 @@ namespace GameServer
 					["emblemId"] = 0, ["country_code"] = "", ["rank"] = 0, ["isOfficial"] = 0, ["sleeveId"] = 0,
 				};
 				return WithRoomParameters(roomId, new JsonObject { ["result_reason"] = 0, ["node_server_url"] = Url, ["owner_info"] = seat(room.Owner), ["visitor_info"] = seat(guest) });
+			}
+		}
+
+		/// <summary>A watcher's battle begins: the card master its cards are read from (the default one), hands hidden; no such room is refused (RESULT_ROOM_NOT_FOUND).</summary>
+		public JsonObject DoWatch(string roomId)
+		{
+			lock (gate)
+			{
+				if (!rooms.ContainsKey(roomId ?? "")) throw new Refused(RESULT_ROOM_NOT_FOUND);
+				return new JsonObject { ["card_master_id"] = 0, ["is_open_hand_owner"] = 0, ["is_open_hand_guest"] = 0 };
 			}
 		}
 

@@ -203,7 +203,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void AGuestEntersARoomByTheIdTypedOnTheKeypad_AWrongIdIsRefused_AndAChatStampReachesTheOther()
+        public void AGuestEntersARoomByTheIdTypedOnTheKeypad_AWrongIdIsRefused_AChatStampReachesTheOther_AndBothReadyStartTheRoomBattle()
         {
             dynamic owner = NewClient("owner"), guest = NewClient("guest");
             owner.Login();
@@ -216,6 +216,9 @@ namespace Game.Tests
             guest.EnterRoomByKeypad("99999");
             StepUntil(() => guest.RoomResult != "IDLE");
             Assert.Equal("ERROR", (string)guest.RoomResult);
+            // Its error dialog's button goes back home.
+            StepUntil(() => guest.Has("DialogPrefab(Clone)/button1"));
+            guest.Click("DialogPrefab(Clone)/button1");
 
             // The owner's room id typed digit by digit on the keypad's keys enters it.
             guest.EnterRoomByKeypad((string)owner.RoomId);
@@ -227,6 +230,20 @@ namespace Game.Tests
             StepUntil(() => owner.OpponentStamp == 3);
             owner.SendStamp(5);
             StepUntil(() => guest.OpponentStamp == 5);
+
+            // Each picks a deck on the room screen and readies: once both seats are ready the room battle starts for both.
+            foreach (var seat in new[] { owner, guest })
+            {
+                seat.Click("_deckSelectButton");
+                StepUntil(() => seat.Has("_deckTableGrids1/_deckFrameOriginal", 3));
+                seat.ClickDeck("starter_forest");
+                StepUntil(() => seat.Has("DeckDecision(Clone)"));
+                seat.Click("DialogPrefab(Clone)/button1");
+                StepUntil(() => seat.Has("_deckUIRoot/_prefabDeckUI"));
+                seat.Click("m_btnReady");
+            }
+            StepUntil(() => owner.IsBattleStarted && guest.IsBattleStarted);
+            Assert.Equal((int)guest.ViewerId, (int)owner.OpponentViewerId);
         }
     }
 
@@ -439,9 +456,37 @@ namespace Game.Tests
                 roomId == null ? Wizard.RoomMatch.RoomConnectController.PositionMode.OWNER : Wizard.RoomMatch.RoomConnectController.PositionMode.VISITOR, parameter, roomId));
             _room.OnConnectDone += () => _roomConnected = true;
             yield return _room.StartConnect("");
-            // The room screen (RoomBase's set-up, not in the build yet) starts taking the room's messages.
+            // Connected, the room screen opens and takes the room's messages.
             if (_roomConnected)
-                ((Wizard.RoomMatch.PlayerControllerForOpponent)_room.OppoCtrl).StartReceive();
+                UIManager.GetInstance().ChangeViewScene(UIManager.ViewScene.Room);
+        }
+
+        public bool Has(string path, int nth = 1)
+        {
+            try { return Find(path, nth) != null; } catch (InvalidOperationException) { return false; }
+        }
+
+        /// <summary>Clicks the Nth active object whose path ends with PATH, in tree order, as the player's click does.</summary>
+        public void Click(string path, int nth = 1)
+        {
+            Find(path, nth).gameObject.SendMessage("OnClick", SendMessageOptions.DontRequireReceiver);
+        }
+
+        //! Clicks the deck frame of the deck list that shows the deck's name.
+        public void ClickDeck(string name)
+        {
+            UnityEngine.Object.FindObjectsOfType<UILabel>().First(l => l.name == "_deckNameLabel" && l.text == name && l.transform.parent.name == "_deckFrameOriginal")
+                .transform.parent.gameObject.SendMessage("OnClick", SendMessageOptions.DontRequireReceiver);
+        }
+
+        private static Transform Find(string path, int nth)
+        {
+            Func<Transform, string> pathOf = null;
+            pathOf = t => t.parent == null ? t.name : pathOf(t.parent) + "/" + t.name;
+            Func<Transform, IEnumerable<Transform>> inTreeOrder = null;
+            inTreeOrder = t => t.gameObject.activeInHierarchy ? new[] { t }.Concat(t.Cast<Transform>().SelectMany(inTreeOrder)) : Enumerable.Empty<Transform>();
+            return UnityEngine.Object.FindObjectsOfType<Transform>().Where(t => t.parent == null).SelectMany(inTreeOrder)
+                .Where(t => ("/" + pathOf(t)).EndsWith("/" + path)).Skip(nth - 1).First();
         }
 
         /// <summary>
