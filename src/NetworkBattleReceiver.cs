@@ -140,7 +140,7 @@ public partial class NetworkBattleReceiver
                 return _battleMgr.ApplyReceivedOperation(() => ApplyPlayAction(data));
             case NetworkBattleDefine.NetworkBattleURI.TurnEnd:
                 return _battleMgr.ApplyReceivedOperation(() =>
-                    !(_battleMgr.OperateMgr.TurnEndOperation(false) is Wizard.Battle.View.Vfx.NullVfx));
+                    !(_battleMgr.OperateMgr.TurnEndOperation(IsSenderShownAsPlayer(data)) is Wizard.Battle.View.Vfx.NullVfx));
             case NetworkBattleDefine.NetworkBattleURI.Retire:
                 if (_battleMgr.BattleEnemy == null)
                     return false;

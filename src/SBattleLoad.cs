@@ -201,6 +201,8 @@ public class SBattleLoad : MonoBehaviour
 		{
 			yield return null;
 		}
+		// 観戦が始まった (GameStart: 受けた対戦の操作が順に届く)
+		Wizard.ToolboxGame.RealTimeNetworkAgent.SetCurrentMatchingStatus(RealTimeNetworkAgent.MatchingStatus.GameStart);
 		IsBattleSceneStarted = true;
 		GameMgr.GetIns().GetBattleCtrl().Init();
 	}
