@@ -202,30 +202,31 @@ public partial class NetworkBattleReceiver
 
     private bool ApplyPlayAction(Dictionary<string, object> data)
     {
-        var enemy = _battleMgr.BattleEnemy;
+        // The side that sent it: the opponent, but to a watcher the side its sender is shown as.
+        bool isSenderPlayer = IsSenderShownAsPlayer(data);
         string operation = (string) data[NetworkBattleSender.KEY_OPERATION];
-        var card = FindCard(-Convert.ToInt32(data[NetworkBattleSender.KEY_CARD_INDEX]) - 1);
+        var card = FindCard(-Convert.ToInt32(data[NetworkBattleSender.KEY_CARD_INDEX]) - 1, isSenderPlayer);
         if (card == null)
             return false;
         NetworkBattleSender.PlayActionLogMsg += "Receive " + operation + " " + card.Index + " \n";
         List<BattleCardBase> targets = null;
         object targetList;
         if (data.TryGetValue(NetworkBattleSender.KEY_SKILL_TARGETS, out targetList) && targetList != null)
-            targets = ((IEnumerable<object>) targetList).Select(i => FindCard(-Convert.ToInt32(i) - 1)).Where(c => c != null).ToList();
+            targets = ((IEnumerable<object>) targetList).Select(i => FindCard(-Convert.ToInt32(i) - 1, isSenderPlayer)).Where(c => c != null).ToList();
         Wizard.Battle.View.Vfx.VfxBase vfx;
         switch (operation)
         {
             case NetworkBattleSender.OPERATION_PLAY:
-                vfx = _battleMgr.OperateMgr.PlayCard(card, false, targets);
+                vfx = _battleMgr.OperateMgr.PlayCard(card, isSenderPlayer, targets);
                 break;
             case NetworkBattleSender.OPERATION_EVOLVE:
-                vfx = _battleMgr.OperateMgr.EvolutionCard(card, false, targets);
+                vfx = _battleMgr.OperateMgr.EvolutionCard(card, isSenderPlayer, targets);
                 break;
             case NetworkBattleSender.OPERATION_ATTACK:
-                var target = FindCard(-Convert.ToInt32(data[NetworkBattleSender.KEY_TARGET_INDEX]) - 1);
+                var target = FindCard(-Convert.ToInt32(data[NetworkBattleSender.KEY_TARGET_INDEX]) - 1, isSenderPlayer);
                 if (target == null)
                     return false;
-                vfx = _battleMgr.OperateMgr.Attack(card, target, false);
+                vfx = _battleMgr.OperateMgr.Attack(card, target, isSenderPlayer);
                 break;
             default:
                 return false;
@@ -237,14 +238,15 @@ public partial class NetworkBattleReceiver
     }
 
     /// <summary>
-    /// A card by the index the opponent sent: as the sender numbers them, its own cards (the
-    /// receiver's enemy) are negative and the receiver's own cards count from 0.
+    /// A card by the index the sender sent: as the sender numbers them, its own cards (the
+    /// receiver's enemy, or the side a watcher shows the sender as) are negative and the other
+    /// side's count from 0.
     /// </summary>
-    private BattleCardBase FindCard(int receivedIndex)
+    private BattleCardBase FindCard(int receivedIndex, bool isSenderPlayer)
     {
         bool isEnemyCard = receivedIndex < 0;
         int index = isEnemyCard ? -receivedIndex - 1 : receivedIndex;
-        var side = isEnemyCard ? (Wizard.Battle.Player.BattlePlayerBase) _battleMgr.BattleEnemy : _battleMgr.BattlePlayer;
+        var side = _battleMgr.GetBattlePlayer(isEnemyCard == isSenderPlayer);
         if (side == null)
             return null;
         var card = _battleMgr.GetBattleCardIdx(side.HandCardList.Concat(side.ClassAndInPlayCardList), index);

@@ -23,6 +23,12 @@ public partial class NetworkWatchBattleMgr
         BattlePlayer.BattleView = new Wizard.Battle.View.BattlePlayerView(BattlePlayer);
     }
 
+    /// <summary>The first turn of the watched battle, the side the server named first (the battle's own start).</summary>
+    public Wizard.Battle.View.Vfx.VfxBase StartFirstTurn()
+    {
+        return base.StartBattle();
+    }
+
     /// <summary>Shows the watched players' drags of their cards.</summary>
     public SlideObjectReceiveCtrl SlideObjectReceiveCtrl { get { return _slideObjectReceiveCtrl; } }
 

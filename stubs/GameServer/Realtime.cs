@@ -402,6 +402,7 @@ namespace GameServer
 				c.Watcher = true;
 				c.Match = m;
 				m.Watchers.Add(c);
+				_ = Task.Run(() => PushWatchEvery(c, m));
 			}
 			if (uri == "InitWatch")
 			{
@@ -444,6 +445,21 @@ namespace GameServer
 			}
 			answer["playlist"] = playlist;
 			return answer;
+		}
+
+		/// <summary>
+		/// Besides at each change, a watcher is pushed its Watch answer every watch interval (2 s) once the
+		/// battle is on, as a watcher's battle may start to play after the last change.
+		/// </summary>
+		private async Task PushWatchEvery(Client c, Match m)
+		{
+			while (c.Socket.State == WebSocketState.Open && c.Match == m)
+			{
+				await Task.Delay(2000);
+				JsonObject answer;
+				lock (gate) answer = m.Started && c.Match == m ? WatchAnswer(c, m) : null;
+				if (answer != null) await Emit(c, "synchronize", answer);
+			}
 		}
 
 		//! The watched room changed: each watcher is sent its Watch answer.

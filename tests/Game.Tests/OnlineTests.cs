@@ -292,6 +292,28 @@ namespace Game.Tests
             }
             StepUntil(() => owner.IsBattleStarted && guest.IsBattleStarted);
             Assert.Equal((int)guest.ViewerId, (int)owner.OpponentViewerId);
+
+            // A third player watches the room by its id (the owner shown as the player): the followers each
+            // player plays show on that player's side of the watcher's battle, with the same leaders and decks.
+            dynamic watcher = NewClient("watcher");
+            watcher.Login();
+            StepUntil(() => watcher.IsLoggedIn && owner.IsInMulligan && guest.IsInMulligan);
+            watcher.JoinRoom((string)owner.RoomId, true);
+            owner.SubmitMulligan();
+            guest.SubmitMulligan();
+            StepUntil(() => watcher.IsBattleStarted && owner.CurrentTurn == 1 && guest.CurrentTurn == 1);
+            Func<bool> same = () => watcher.PlayerBoard == owner.PlayerBoard && watcher.EnemyBoard == guest.PlayerBoard
+                && watcher.DeckCounts == owner.DeckCounts && watcher.CurrentTurn == owner.CurrentTurn;
+            int played = 0;
+            for (int turn = 1; played < 2; turn++)
+            {
+                Assert.True(turn <= 8);
+                dynamic active = owner.IsPlayerTurn ? owner : guest, other = owner.IsPlayerTurn ? guest : owner;
+                if (active.PlayFirstPlayableCard() != 0)
+                    played++;
+                active.EndTurn();
+                StepUntil(() => other.IsPlayerTurn && same());
+            }
         }
     }
 
@@ -539,22 +561,22 @@ namespace Game.Tests
         /// (MyPageItemBattle.JoinRoomSub): a room connection controller that creates or enters the
         /// room on the server, then on the realtime node.
         /// </summary>
-        public void JoinRoom(string roomId)
+        public void JoinRoom(string roomId, bool watch = false)
         {
             if (ToolboxGame.UIManager == null)
                 new GameObject("UIManager").AddComponent<UIManager>();
             var load = new LoadTask();
             load.SetParameter();
-            _manager.StartCoroutine(JoinRoomAfter(load, roomId));
+            _manager.StartCoroutine(JoinRoomAfter(load, roomId, watch));
         }
 
-        private System.Collections.IEnumerator JoinRoomAfter(LoadTask load, string roomId)
+        private System.Collections.IEnumerator JoinRoomAfter(LoadTask load, string roomId, bool watch)
         {
             yield return _manager.Connect(load, null, null, null);
             GameMgr.GetIns().GetDataMgr().m_BattleType = DataMgr.BattleType.RoomBattle;
             var parameter = new Wizard.BattleParameter(NetworkDefine.ServerBattleType.OpenRoom, Format.Rotation, TwoPickFormat.None, Wizard.RoomMatch.RoomConnectController.BattleRule.Bo1, false);
             _room = new Wizard.RoomMatch.RoomConnectController(new Wizard.RoomMatch.RoomConnectController.InitializeParameter(
-                roomId == null ? Wizard.RoomMatch.RoomConnectController.PositionMode.OWNER : Wizard.RoomMatch.RoomConnectController.PositionMode.VISITOR, parameter, roomId));
+                roomId == null ? Wizard.RoomMatch.RoomConnectController.PositionMode.OWNER : watch ? Wizard.RoomMatch.RoomConnectController.PositionMode.WATCHER : Wizard.RoomMatch.RoomConnectController.PositionMode.VISITOR, parameter, roomId));
             _room.OnConnectDone += () => _roomConnected = true;
             yield return _room.StartConnect("");
             // Connected, the room screen opens and takes the room's messages.
@@ -656,6 +678,7 @@ namespace Game.Tests
         }
 
         public int PlayerLife { get { return _battle.BattlePlayer.Class.Life; } }
+        public string DeckCounts { get { return _battle.BattlePlayer.DeckCardList.Count + "/" + _battle.BattleEnemy.DeckCardList.Count; } }
 
         /// <summary>A side's leader life and board (each follower's card id and life), as this client has it.</summary>
         public string PlayerBoard { get { return Board(_battle.BattlePlayer); } }

@@ -120,7 +120,9 @@ namespace Wizard.RoomMatch
             }
             while (true)
             {
-                if (ToolboxGame.RealTimeNetworkAgent != null && !ToolboxGame.RealTimeNetworkAgent.IsPlayReceiveDataOk())
+                // The battle plays nothing until its opening has led to the mulligan (the mulligan's handlers take the first messages).
+                if ((ToolboxGame.RealTimeNetworkAgent != null && !ToolboxGame.RealTimeNetworkAgent.IsPlayReceiveDataOk())
+                    || _networkBattleMgr.GetCurrentPhase() is Wizard.Battle.Phase.OpeningPhase)
                 {
                     yield return null;
                     continue;

@@ -119,6 +119,8 @@ namespace Wizard.Battle.Mulligan
             for (int i = 0; i < newCards.Count && i < oldList.Count; i++)
             {
                 int slot = _firstDrawList.IndexOf(oldList[i]);
+                if (slot < 0)
+                    continue;
                 newList[slot] = newCards[i];
                 _firstDrawList[slot] = newCards[i];
             }
@@ -136,6 +138,8 @@ namespace Wizard.Battle.Mulligan
         /// <summary>The hand becomes the cards the server named: those not in hand come from the deck.</summary>
         private List<BattleCardBase> SwapByIndex(List<BattleCardBase> oldList)
         {
+            // A hand card the server did not name goes back too (a watcher picks none itself).
+            oldList.AddRange(_player.HandCardList.Where(c => !oldList.Contains(c) && !_mulliganAfterCardIndexList.Contains(c.Index)).ToList());
             var newCards = new List<BattleCardBase>();
             foreach (int cardIndex in _mulliganAfterCardIndexList)
             {

@@ -15,12 +15,13 @@ namespace Wizard.Battle.Phase
         }
 
         /// <summary>
-        /// The watch manager enters this phase from its own StartBattle, so the battle is not
-        /// started again.
+        /// The watch manager enters this phase from its own StartBattle; the first turn starts here,
+        /// as each player's battle starts it (the players send no turn start).
         /// </summary>
         public override VfxBase Setup()
         {
-            return NullVfx.GetInstance();
+            var watch = _battleMgr as NetworkWatchBattleMgr;
+            return watch != null ? watch.StartFirstTurn() : NullVfx.GetInstance();
         }
 
         /// <summary>No AI plays either side; the phase only waits for the end of the battle.</summary>
