@@ -4,6 +4,8 @@ using System.Collections.Generic;
 using System.Reflection;
 using LitJson;
 using Wizard.Battle.Replay;
+using ReplayCommand = Wizard.Battle.Replay.BattleReplayDefine.ReplayCommand;
+using Recorder = Wizard.Battle.Replay.NetworkBattleReplayOperationRecorder;
 
 /// <summary>
 /// The entry of a recorded replay: one recorded step (its keys as the recorder wrote them, by
@@ -31,6 +33,29 @@ public partial class NetworkBattleReceiver
         { "CardInfo_Index", "Index" },
         { "CardInfo_IsSelf", "IsSelf" },
         { "InductionLabelNumber", "InductionNumber" },
+        { "IsChoiceBrave", "IsChoiceBraveData" },
+        { "PlayedCost", "Cost" },
+        { "AfterEvoCardId", "TransformCardId" },
+        { "AfterEvoTransformType", "TransformType" },
+    };
+
+    /// <summary>
+    /// The numbers a step written by number holds its values under (BattleReplayDefine.ReplayCommand,
+    /// the attack's damage and deaths, the finish's result), as the step data's fields.
+    /// </summary>
+    private static readonly Dictionary<int, string> ReplayStepKeys = new Dictionary<int, string>
+    {
+        { ReplayCommand.IsSelf, "isSelf" }, { ReplayCommand.Index, "CardIndex" }, { ReplayCommand.TargetId, "TargetIndexList" },
+        { ReplayCommand.CardInfo, "CardInfo" }, { ReplayCommand.CardList, "CardInfoList" },
+        { ReplayCommand.IsOpen, "IsOpen" }, { ReplayCommand.IsOpenDrawSkill, "IsOpenDrawSkill" },
+        { 30, "DealDamageList" }, { 31, "ReceiveDamage" }, { 33, "HealList" }, { 34, "IsAttackerDead" }, { 35, "IsTargetDead" },
+        { 81, "isWin" }, { 82, "IsPlayerDead" }, { 83, "IsEnemyDead" }, { 84, "FinishType" }, { 85, "ResultCode" },
+    };
+
+    /// <summary>The numbers of a card entry (BattleReplayDefine.CardInfoKey): its id, its index, whether it is the player's.</summary>
+    private static readonly Dictionary<int, string> ReplayCardKeys = new Dictionary<int, string>
+    {
+        { BattleReplayDefine.CardInfoKey.CardId, "Id" }, { BattleReplayDefine.CardInfoKey.Index, "Index" }, { (int)ReplayCardInfoKeyType.CardInfo_IsSelf, "IsSelf" },
     };
 
     /// <summary>
@@ -51,6 +76,12 @@ public partial class NetworkBattleReceiver
         }
         ReplayReceiveData data = CreateReplayReceiveData(param);
         operateReceive.StartReplayOperate(new NewReplayOperationCollection(replayMgr, data, _battleMgr.networkBattleData), data);
+        if (data.Operation == ReplayOperationType.MulliganStart && param.ContainsKey(Recorder.OperationKey.MulliganHandEnemy.ToString()))
+        {
+            // The opponent's mulligan (the cards it gave back) recorded with the deal: it ends the opponent's side of the mulligan.
+            var oppoEnd = new ReplayReceiveData { Operation = ReplayOperationType.MulliganEnd };
+            operateReceive.StartReplayOperate(new NewReplayOperationCollection(replayMgr, oppoEnd, _battleMgr.networkBattleData), oppoEnd);
+        }
         return true;
     }
 
@@ -62,7 +93,43 @@ public partial class NetworkBattleReceiver
         {
             SetReplayField(data, pair.Key, pair.Value);
         }
+        object operationKey;
+        if (param.TryGetValue(Recorder.BattleReplayKey.OperationKey.ToString(), out operationKey))
+        {
+            ReadOperationKeyStep(data, param, (Recorder.OperationKey)(int)ConvertReplayValue(operationKey, typeof(int)));
+        }
         return data;
+    }
+
+    /// <summary>
+    /// A step the recorder writes by name under an OperationKey: the deal (the player's first hand,
+    /// MulliganHandPlayer; a step with only the opponent's given-back cards is the opponent's mulligan), a side's
+    /// mulligan (MulliganReplacePlayer: the player's hand after it, or the opponent's indexes, by
+    /// IsPlayer) and a card played from the hand (the Evolve key).
+    /// </summary>
+    private static void ReadOperationKeyStep(ReplayReceiveData data, Dictionary<string, object> param, Recorder.OperationKey key)
+    {
+        object list;
+        switch (key)
+        {
+        case Recorder.OperationKey.MulliganStart:
+            data.Operation = param.ContainsKey(Recorder.OperationKey.MulliganHandPlayer.ToString()) ? ReplayOperationType.MulliganStart : ReplayOperationType.MulliganEnd;
+            break;
+        case Recorder.OperationKey.MulliganReplacePlayer:
+            data.Operation = ReplayOperationType.MulliganEnd;
+            if (param.TryGetValue(Recorder.BattleReplayKey.MulliganReplaceCardDataList.ToString(), out list))
+            {
+                foreach (JsonData card in (IList)list)
+                {
+                    data.selfIdxList.Add((int)card[Recorder.BattleReplayKey.Index.ToString()]);
+                }
+            }
+            data.oppoIdxList = data.CardIndexList;
+            break;
+        case Recorder.OperationKey.Evolve:
+            data.Operation = ReplayOperationType.Play;
+            break;
+        }
     }
 
     /// <summary>The field name a recorder key stands for: numbered keys by their Key (or card info key) name.</summary>
@@ -86,7 +153,10 @@ public partial class NetworkBattleReceiver
 
     private static void SetReplayField(object target, string key, object value)
     {
-        FieldInfo field = target.GetType().GetField(ReplayKeyName(key), BindingFlags.Public | BindingFlags.Instance | BindingFlags.IgnoreCase);
+        int number;
+        string known = null;
+        bool isNumbered = int.TryParse(key, out number) && (target is ReplayReceiveData ? ReplayStepKeys : ReplayCardKeys).TryGetValue(number, out known);
+        FieldInfo field = target.GetType().GetField(isNumbered ? known : ReplayKeyName(key), BindingFlags.Public | BindingFlags.Instance | BindingFlags.IgnoreCase);
         if (field == null || value == null)
         {
             return;

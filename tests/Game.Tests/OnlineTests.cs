@@ -170,7 +170,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void AFinishedBattleOpensFromTheReplayListAsTheDevicesRecordAndItsRecordedDealIsPlayed()
+        public void AFinishedBattleOpensFromTheReplayListAsTheDevicesRecordAndPlaysToItsRecordedFinish()
         {
             // Users with the tutorial behind them, whose home screen offers the replay list.
             _server.NewUserTutorialStep = GameServer.Server.TUTORIAL_DONE_STEP;
@@ -193,7 +193,8 @@ namespace Game.Tests
             // The home screen's replay button lists the battle; its row's replay button opens the battle
             // recorded on the device as a replay (both sides from the record, the replay's own sides), the
             // battle scene starts it, and the record's first step, the deal, puts the recorded first hand in
-            // the replay's mulligan.
+            // the replay's mulligan. Its steps then play to its end, and the replay leaves for where the program
+            // goes after a replay.
             a.OpenReplayList();
             StepUntil(() => a.ReplayRowCount == 1);
             a.PressReplay();
@@ -201,6 +202,7 @@ namespace Game.Tests
             Assert.Equal("NewReplayBattleMgr ReplayBattlePlayer ReplayBattleEnemy", (string)a.ReplaySides);
             Assert.Equal(1, a.ReplayPlayerClan);
             Assert.Empty(a.Exceptions);
+            StepUntil(() => a.ReplayLeft);
         }
 
         /// <summary>The two-pick drafts (or the sealed runs' decks) match into a battle with them.</summary>
@@ -491,6 +493,20 @@ namespace Game.Tests
             {
                 var keep = Replaying != null ? GameObject.Find("PlayerKeepZone") : null;
                 return keep != null && keep.transform.childCount == 3;
+            }
+        }
+
+        /// <summary>The replay's own result, as its recorded finish ended it.</summary>
+        public string ReplayResult { get; private set; }
+
+        /// <summary>The replay has ended and the program has gone where it goes after a replay.</summary>
+        public bool ReplayLeft
+        {
+            get
+            {
+                if (Replaying != null && Replaying.IsBattleEnd)
+                    ReplayResult = Replaying.BattleResult.ToString();
+                return ReplayResult != null && BattleManagerBase.GetIns() == null && UIManager.GetInstance().GetCurrentScene() == Data.ReplayBattleInfo.ReplayEndBackScene;
             }
         }
 

@@ -22,9 +22,12 @@ namespace Wizard.Battle.Player
             return vfx;
         }
 
-        /// <summary>The player becomes active (its turn can be operated); fires OnPlayerActive once.</summary>
+        /// <summary>The player becomes active (its turn can be operated; the turn start's block on touching ends); fires OnPlayerActive once.</summary>
         public void PlayerActive()
         {
+            if (_canNotTouchCardVfx != null)
+                _canNotTouchCardVfx.End();
+            _canNotTouchCardVfx = null;
             if (_isPlayerActive)
                 return;
             _isPlayerActive = true;
