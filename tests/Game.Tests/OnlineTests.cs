@@ -170,7 +170,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void AFinishedBattleOpensFromTheReplayListAsTheDevicesRecordAndPlaysToItsRecordedFinish()
+        public void AFinishedBattleOpensFromTheReplayListAsTheDevicesRecordAndItsRecordedDealIsPlayed()
         {
             // Users with the tutorial behind them, whose home screen offers the replay list.
             _server.NewUserTutorialStep = GameServer.Server.TUTORIAL_DONE_STEP;
@@ -193,8 +193,8 @@ namespace Game.Tests
             // The home screen's replay button lists the battle; its row's replay button opens the battle
             // recorded on the device as a replay (both sides from the record, the replay's own sides), the
             // battle scene starts it, and the record's first step, the deal, puts the recorded first hand in
-            // the replay's mulligan. Its steps then play to its end, and the replay leaves for where the program
-            // goes after a replay.
+            // the replay's mulligan. The replay then ends and leaves for where the program goes after a replay (here
+            // not yet by the recorded finish: the replay's opponent deck is empty in this client, see README).
             a.OpenReplayList();
             StepUntil(() => a.ReplayRowCount == 1);
             a.PressReplay();
