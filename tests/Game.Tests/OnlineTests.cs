@@ -170,7 +170,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void AFinishedBattleOpensFromTheReplayListAsTheDevicesRecordAndItsRecordedDealIsPlayed()
+        public void AFinishedBattleOpensFromTheReplayListAsTheDevicesRecordAndPlaysItsRecordedTurnToItsRecordedRetire()
         {
             // Users with the tutorial behind them, whose home screen offers the replay list.
             _server.NewUserTutorialStep = GameServer.Server.TUTORIAL_DONE_STEP;
@@ -182,27 +182,31 @@ namespace Game.Tests
             StepUntil(() => a.MatchingState == 3003);
             b.StartMatching(1101, 2);
             StepUntil(() => a.IsBattleStarted && b.IsBattleStarted);
+            // Both keep their hands (see README for the opponent's swapped cards); the first retires in its first turn.
             StepUntil(() => a.IsInMulligan && b.IsInMulligan);
             a.SubmitMulligan();
             b.SubmitMulligan();
             StepUntil(() => a.CurrentTurn == 1 && b.CurrentTurn == 1);
             dynamic first = a.IsFirst ? a : b;
+            int clan = first.PlayerClan;
             first.RetireFromMenu();
             StepUntil(() => a.IsFinishReported && b.IsFinishReported);
 
-            // The home screen's replay button lists the battle; its row's replay button opens the battle
+            // Its home screen's replay button lists the battle; the row's replay button opens the battle
             // recorded on the device as a replay (both sides from the record, the replay's own sides), the
             // battle scene starts it, and the record's first step, the deal, puts the recorded first hand in
-            // the replay's mulligan. The replay then ends and leaves for where the program goes after a replay (here
-            // not yet by the recorded finish: the replay's opponent deck is empty in this client, see README).
-            a.OpenReplayList();
-            StepUntil(() => a.ReplayRowCount == 1);
-            a.PressReplay();
-            StepUntil(() => a.ReplayDealt);
-            Assert.Equal("NewReplayBattleMgr ReplayBattlePlayer ReplayBattleEnemy", (string)a.ReplaySides);
-            Assert.Equal(1, a.ReplayPlayerClan);
-            Assert.Empty(a.Exceptions);
-            StepUntil(() => a.ReplayLeft);
+            // the replay's mulligan. The replay plays the recorded turn start (the replay's battle starts
+            // none of its own) and ends by the recorded retire, then leaves for where the program goes after a replay.
+            first.OpenReplayList();
+            StepUntil(() => first.ReplayRowCount == 1);
+            first.PressReplay();
+            StepUntil(() => first.ReplayDealt);
+            Assert.Equal("NewReplayBattleMgr ReplayBattlePlayer ReplayBattleEnemy", (string)first.ReplaySides);
+            Assert.Equal(clan, first.ReplayPlayerClan);
+            StepUntil(() => first.ReplayLeft);
+            Assert.Equal(1, first.ReplayTurns);
+            Assert.Equal("LOSE", (string)first.ReplayResult);
+            Assert.Empty(first.Exceptions);
         }
 
         /// <summary>The two-pick drafts (or the sealed runs' decks) match into a battle with them.</summary>
@@ -497,16 +501,16 @@ namespace Game.Tests
             _manager.StartCoroutine(HomeThenReplayList());
         }
 
-        // The result's home button leaves the battle for the home screen, whose replay button asks the list.
-        // The battle screen left is dropped: the player's next battle is made on a new one, which this
-        // client's home screen (no effects) does not bring about.
+        // The result's home button leaves the battle for the home screen, whose replay button asks the list once
+        // the home screen shows (the leave forgets the battle's opponent then). The battle screen left is dropped:
+        // the player's next battle is made on a new one, which this client's home screen (no effects) does not bring about.
         private System.Collections.IEnumerator HomeThenReplayList()
         {
             var load = new LoadTask();
             load.SetParameter();
             yield return _manager.Connect(load, null, null, null);
             GameMgr.GetIns().GetBattleCtrl().BattleEnd(UIManager.ViewScene.MyPage, null, p => p.IsDestroy_CurrentView = true);
-            while (BattleManagerBase.GetIns() != null)
+            while (UIManager.GetInstance().GetCurrentScene() != UIManager.ViewScene.MyPage)
                 yield return null;
             var task = new ReplayInfoTask();
             task.SetParameter();
@@ -535,8 +539,9 @@ namespace Game.Tests
             }
         }
 
-        /// <summary>The replay's own result, as its recorded finish ended it.</summary>
+        /// <summary>The replay's own result and the turns both sides played, as its recorded finish ended it.</summary>
         public string ReplayResult { get; private set; }
+        public int ReplayTurns { get; private set; }
 
         /// <summary>The replay has ended and the program has gone where it goes after a replay.</summary>
         public bool ReplayLeft
@@ -544,7 +549,10 @@ namespace Game.Tests
             get
             {
                 if (Replaying != null && Replaying.IsBattleEnd)
+                {
                     ReplayResult = Replaying.BattleResult.ToString();
+                    ReplayTurns = Replaying.BattlePlayer.Turn + Replaying.BattleEnemy.Turn;
+                }
                 return ReplayResult != null && BattleManagerBase.GetIns() == null && UIManager.GetInstance().GetCurrentScene() == Data.ReplayBattleInfo.ReplayEndBackScene;
             }
         }
