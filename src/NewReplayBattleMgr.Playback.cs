@@ -52,8 +52,8 @@ public partial class NewReplayBattleMgr
     }
 
     /// <summary>
-    /// The recorded draw: the cards leave the deck for the hand at once; the returned group is
-    /// where the caller adds the draw's effects.
+    /// The recorded draw: the cards leave the deck for the hand at once and the status panel shows
+    /// the deck's count; the returned group is where the caller adds the draw's effects.
     /// </summary>
     public VfxWithLoadingSequential DrawCard(BattlePlayerBase player, List<BattleCardBase> drawList, List<NetworkBattleReceiver.CardInfo> cardInfoList)
     {
@@ -69,7 +69,7 @@ public partial class NewReplayBattleMgr
                 player.MoveToHand(card);
             }
         }
-        return VfxWithLoadingSequential.Create();
+        return VfxWithLoadingSequential.Create(new DeckChangeVfx(player));
     }
 
     /// <summary>A played follower or amulet leaves the hand for the field.</summary>

@@ -113,8 +113,9 @@ namespace Wizard.Battle.Player
             _turnDrawCount = 0;
             if (OnTurnStartStart != null)
                 OnTurnStartStart();
+            // The PP maximum grows by one and the PP refills to it (TurnStart's SetPpTotal).
             if (OnAddPpTotal != null)
-                OnAddPpTotal(1, Pp, IsPlayer, null, false);
+                OnAddPpTotal(1, Math.Min(PpTotal + 1, PP_MAX), IsPlayer, null, false);
             return CallSkillHandlers(OnTurnStartBeforeDraw, processor);
         }
 
