@@ -196,7 +196,7 @@ namespace Game.Tests
             // recorded on the device as a replay (both sides from the record, the replay's own sides), the
             // battle scene starts it, and the record's first step, the deal, puts the recorded first hand in
             // the replay's mulligan. The replay plays the recorded turn start (the replay's battle starts
-            // none of its own) and ends by the recorded retire, then leaves for where the program goes after a replay.
+            // none of its own, its status panel showing the PP and deck) and ends by the recorded retire, then leaves for where the program goes after a replay.
             first.OpenReplayList();
             StepUntil(() => first.ReplayRowCount == 1);
             first.PressReplay();
@@ -205,6 +205,8 @@ namespace Game.Tests
             Assert.Equal(clan, first.ReplayPlayerClan);
             StepUntil(() => first.ReplayLeft);
             Assert.Equal(1, first.ReplayTurns);
+            // Its status panel follows the recorded turn start (PP 1 of 1) and draw (the deck's count).
+            Assert.Matches(@"^DeckLabel (\d+) PPLabel 1 PPMaxLabel 1 of \1$", (string)first.ReplayPanel);
             Assert.Equal("LOSE", (string)first.ReplayResult);
             Assert.Empty(first.Exceptions);
         }
@@ -539,15 +541,19 @@ namespace Game.Tests
             }
         }
 
-        /// <summary>The replay's own result and the turns both sides played, as its recorded finish ended it.</summary>
+        /// <summary>The replay's own result and the turns both sides played, as its recorded finish ended it; its player's status panel as last shown.</summary>
         public string ReplayResult { get; private set; }
         public int ReplayTurns { get; private set; }
+        public string ReplayPanel { get; private set; }
 
         /// <summary>The replay has ended and the program has gone where it goes after a replay.</summary>
         public bool ReplayLeft
         {
             get
             {
+                if (Replaying != null && Replaying.BattlePlayer.BattleView != null)
+                    ReplayPanel = string.Join(" ", Replaying.BattlePlayer.BattleView.StatusParentPanel.GetComponentsInChildren<UILabel>(true)
+                        .Where(l => l.name == "DeckLabel" || l.name == "PPLabel" || l.name == "PPMaxLabel").Select(l => l.name + " " + l.text)) + " of " + Replaying.BattlePlayer.DeckCardList.Count;
                 if (Replaying != null && Replaying.IsBattleEnd)
                 {
                     ReplayResult = Replaying.BattleResult.ToString();
