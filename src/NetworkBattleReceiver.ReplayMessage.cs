@@ -41,14 +41,14 @@ public partial class NetworkBattleReceiver
 
     /// <summary>
     /// The numbers a step written by number holds its values under (BattleReplayDefine.ReplayCommand,
-    /// the PP maximum's and the PP's changes, the attack's damage and deaths, the finish's result), as the step data's fields.
+    /// the PP maximum's, PP, BP and EP changes, the attack's damage and deaths, the finish's result), as the step data's fields.
     /// </summary>
     private static readonly Dictionary<int, string> ReplayStepKeys = new Dictionary<int, string>
     {
         { ReplayCommand.IsSelf, "isSelf" }, { ReplayCommand.Index, "CardIndex" }, { ReplayCommand.TargetId, "TargetIndexList" },
         { ReplayCommand.CardInfo, "CardInfo" }, { ReplayCommand.CardList, "CardInfoList" },
         { ReplayCommand.IsOpen, "IsOpen" }, { ReplayCommand.IsOpenDrawSkill, "IsOpenDrawSkill" },
-        { 4, "AddPpTotalCount" }, { 5, "Pp" }, { 96, "BySkill" }, { ReplayCommand.AddPp, "Pp" },
+        { 4, "AddPpTotalCount" }, { 5, "Pp" }, { 96, "BySkill" }, { ReplayCommand.AddPp, "Pp" }, { ReplayCommand.AddBp, "Bp" }, { ReplayCommand.ModEp, "Ep" },
         { 30, "DealDamageList" }, { 31, "ReceiveDamage" }, { 33, "HealList" }, { 34, "IsAttackerDead" }, { 35, "IsTargetDead" },
         { 81, "isWin" }, { 82, "IsPlayerDead" }, { 83, "IsEnemyDead" }, { 84, "FinishType" }, { 85, "ResultCode" },
     };
