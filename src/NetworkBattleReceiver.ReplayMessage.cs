@@ -76,12 +76,6 @@ public partial class NetworkBattleReceiver
         }
         ReplayReceiveData data = CreateReplayReceiveData(param);
         operateReceive.StartReplayOperate(new NewReplayOperationCollection(replayMgr, data, _battleMgr.networkBattleData), data);
-        if (data.Operation == ReplayOperationType.MulliganStart && param.ContainsKey(Recorder.OperationKey.MulliganHandEnemy.ToString()))
-        {
-            // The opponent's mulligan (the cards it gave back) recorded with the deal: it ends the opponent's side of the mulligan.
-            var oppoEnd = new ReplayReceiveData { Operation = ReplayOperationType.MulliganEnd };
-            operateReceive.StartReplayOperate(new NewReplayOperationCollection(replayMgr, oppoEnd, _battleMgr.networkBattleData), oppoEnd);
-        }
         return true;
     }
 
@@ -102,8 +96,8 @@ public partial class NetworkBattleReceiver
     }
 
     /// <summary>
-    /// A step the recorder writes by name under an OperationKey: the deal (the player's first hand,
-    /// MulliganHandPlayer; a step with only the opponent's given-back cards is the opponent's mulligan), a side's
+    /// A step the recorder writes by name under an OperationKey: the deal (the first hands, the player's
+    /// MulliganHandPlayer entries and the opponent's MulliganHandEnemy indexes), a side's
     /// mulligan (MulliganReplacePlayer: the player's hand after it, or the opponent's indexes, by
     /// IsPlayer) and a card played from the hand (the Evolve key).
     /// </summary>
@@ -113,7 +107,21 @@ public partial class NetworkBattleReceiver
         switch (key)
         {
         case Recorder.OperationKey.MulliganStart:
-            data.Operation = param.ContainsKey(Recorder.OperationKey.MulliganHandPlayer.ToString()) ? ReplayOperationType.MulliganStart : ReplayOperationType.MulliganEnd;
+            data.Operation = ReplayOperationType.MulliganStart;
+            if (param.TryGetValue(Recorder.OperationKey.MulliganHandPlayer.ToString(), out list))
+            {
+                foreach (JsonData card in (IList)list)
+                {
+                    data.selfIdxList.Add((int)card[Recorder.BattleReplayKey.Index.ToString()]);
+                }
+            }
+            if (param.TryGetValue(Recorder.OperationKey.MulliganHandEnemy.ToString(), out list))
+            {
+                foreach (JsonData index in (IList)list)
+                {
+                    data.oppoIdxList.Add((int)index);
+                }
+            }
             break;
         case Recorder.OperationKey.MulliganReplacePlayer:
             data.Operation = ReplayOperationType.MulliganEnd;

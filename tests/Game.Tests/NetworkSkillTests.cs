@@ -95,12 +95,14 @@ namespace Game.Tests
         }
 
         /// <summary>
-        /// A follower the opponent's relayed attack kills is recorded for the replay with the attack
-        /// (no KeyNotFoundException), and the replay's reader reads the recorded step back with the
-        /// destroyed cards, as the replay player hands it each step of the file.
+        /// Both sides' mulligans and a follower the opponent's relayed attack kills are recorded for the
+        /// replay (the attack with no KeyNotFoundException), and the replay's reader reads the recorded
+        /// steps back, as the replay player hands it each step of the file: the deal with both first hands,
+        /// each side's hand after its mulligan (the opponent's as the node named it), the attack with the
+        /// destroyed cards.
         /// </summary>
         [Fact]
-        public void AFollowerKilledInARelayedAttackIsRecordedForTheReplayAndReadBack()
+        public void TheMulligansAndAFollowerKilledInARelayedAttackAreRecordedForTheReplayAndReadBack()
         {
             PlayerLoopRunner.Reset();
             Resources.ResourcesRoot = ResourcesDir;
@@ -118,6 +120,17 @@ namespace Game.Tests
                 // The battle scene's sub UI holds the card detail the recorder reads (SBattleLoad).
                 battle.DetailMgr = new GameObject("BattleSubUI").AddComponent<DetailMgr>();
                 battle.SetupReplayBattleInfoFilter();
+                // The player gives back a card of its first hand; the node names the opponent's hand after its mulligan.
+                var own = new Wizard.Battle.Mulligan.PlayerMulliganCtrl(battle.BattlePlayer, null, null);
+                var oppo = new Wizard.Battle.Mulligan.OpponentMulliganCtrl(battle.BattleEnemy, null, true);
+                own.StartMulliganVfx(battle.SkillProcessor);
+                oppo.StartMulliganVfx(battle.SkillProcessor);
+                var dealt = new Wizard.Battle.Mulligan.MulliganCtrlBase[] { own, oppo }.Select(m => m.FirstDrawList.Select(c => c.Index).ToList()).ToList();
+                own.SubmitMulliganVfx(own.FirstDrawList.Take(1).ToList());
+                var kept = new[] { dealt[1][0] }.Concat(battle.BattleEnemy.DeckCardList.Take(2).Select(c => c.Index)).ToList();
+                oppo.SetMulliganAfterCardIndexList(kept);
+                oppo.SubmitMulliganVfx(new List<BattleCardBase>());
+                var ownAfter = battle.BattlePlayer.HandCardList.Select(c => c.Index).ToList();
                 battle.StartBattle();
                 Func<BattlePlayerBase, int, BattleCardBase> putInPlay = (side, id) =>
                 {
@@ -157,6 +170,11 @@ namespace Game.Tests
                         steps.Add(NetworkBattleReceiver.CreateReplayReceiveData(param));
                     }
                 }
+                var deal = steps.Single(d => d.Operation == NetworkBattleReceiver.ReplayOperationType.MulliganStart);
+                Assert.Equal(dealt, new List<List<int>> { deal.selfIdxList, deal.oppoIdxList });
+                var ends = steps.Where(d => d.Operation == NetworkBattleReceiver.ReplayOperationType.MulliganEnd).ToList();
+                Assert.Equal(ownAfter, ends.Single(d => d.isSelf).selfIdxList);
+                Assert.Equal(kept, ends.Single(d => !d.isSelf).oppoIdxList);
                 var attack = steps.Single(d => d.Operation == NetworkBattleReceiver.ReplayOperationType.Attack);
                 Assert.Equal(new[] { fighter.GetName(), rider.GetName() }.OrderBy(n => n), attack.DestroyCardNameList.OrderBy(n => n));
             }

@@ -46,6 +46,7 @@ namespace Wizard.Battle.Mulligan
             if (lack > 0)
                 _player.Draw(lack);
             _firstDrawList = _player.HandCardList.ToList();
+            _player.CallOnMulliganStart(_firstDrawList.ToList());
             return NullVfx.GetInstance();
         }
 

@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Linq;
 using Wizard.Battle.Mulligan;
 using Wizard.Battle.View.Vfx;
 
@@ -70,7 +71,7 @@ namespace Wizard.Battle.Phase
             return _mulliganMgr.MulliganStartDraw(_battleMgr.IsFirst, _battleMgr.SkillProcessor);
         }
 
-        /// <summary>The server's deal: both sides' first hands by card index; the cards are moved to the hands.</summary>
+        /// <summary>The server's deal: both sides' first hands by card index; the cards are moved to the hands (a hand card not named goes back to the deck).</summary>
         protected void StartDeal(List<int> playerCardIndexes, List<int> opponentCardIndexes)
         {
             TakeToHand(_battleMgr.BattlePlayer, playerCardIndexes);
@@ -80,8 +81,9 @@ namespace Wizard.Battle.Phase
 
         private static void TakeToHand(BattlePlayerBase player, List<int> cardIndexes)
         {
-            if (cardIndexes == null)
+            if (cardIndexes == null || cardIndexes.Count == 0)
                 return;
+            player.HandCardList.Where(c => !cardIndexes.Contains(c.Index)).ToList().ForEach(c => { player.HandCardList.Remove(c); c.Place = BattleCardBase.CardPlace.Deck; player.DeckCardList.Add(c); });
             foreach (int cardIndex in cardIndexes)
             {
                 var card = player.DeckCardList.Find(c => c.Index == cardIndex);

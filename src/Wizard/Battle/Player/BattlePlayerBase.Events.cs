@@ -133,10 +133,15 @@ namespace Wizard.Battle.Player
             return vfx;
         }
 
-        private void CallOnMulligan(List<BattleCardBase> before, List<BattleCardBase> after)
+        /// <summary>The side's first hand is dealt: its mulligan starts with it.</summary>
+        public void CallOnMulliganStart(List<BattleCardBase> hand)
         {
             if (OnMulliganStart != null)
-                OnMulliganStart(this, before);
+                OnMulliganStart(this, hand);
+        }
+
+        private void CallOnMulligan(List<BattleCardBase> after)
+        {
             if (OnMulliganEndForReplay != null)
                 OnMulliganEndForReplay(after);
         }

@@ -312,14 +312,11 @@ namespace Wizard.Battle.Player
         /// <summary>The hand positions of the cards after this side's mulligan (as recorded).</summary>
         public int[] MulliganAfterCardIndexList { get; private set; } = new int[0];
 
-        /// <summary>Records a mulligan: the cards given back and where the hand's cards are after it.</summary>
+        /// <summary>Records a mulligan: the cards given back and where the hand's cards are after it (the hand goes to the mulligan's end).</summary>
         public void CallRecordingMulligan(List<BattleCardBase> changeCards, int[] afterCardIndexList)
         {
             MulliganAfterCardIndexList = afterCardIndexList ?? new int[0];
-            if (OnMulliganStart != null)
-            {
-                OnMulliganStart(this, changeCards ?? new List<BattleCardBase>());
-            }
+            CallOnMulligan(HandCardList.ToList());
         }
 
         /// <summary>The option of showing the fixed use cost changed: the hand's costs are shown again.</summary>

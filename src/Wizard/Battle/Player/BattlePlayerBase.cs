@@ -325,7 +325,6 @@ namespace Wizard.Battle.Player
         public void Mulligan(IEnumerable<BattleCardBase> returnCards)
         {
             var back = returnCards.Where(c => _hand.Contains(c)).ToList();
-            var before = _hand.ToList();
             var drawn = Draw(back.Count);
             foreach (var card in back)
             {
@@ -334,7 +333,7 @@ namespace Wizard.Battle.Player
                 _deck.Add(card);
             }
             Shuffle(_deck);
-            CallOnMulligan(before, _hand.ToList());
+            CallOnMulligan(_hand.ToList());
         }
 
         // =============================
