@@ -20,6 +20,7 @@ public partial class NetworkBattleReceiver
         { "IsPlayer", "isSelf" },
         { "IsSelf", "isSelf" },
         { "Card_Name", "OwnerCardName" },
+        { "CardUniqueIDName", "OwnerCardName" },
         { "TargetCardNameList", "CardNameList" },
         { "CardData", "CardInfo" },
         { "CardDataList", "CardInfoList" },
@@ -105,7 +106,8 @@ public partial class NetworkBattleReceiver
     /// A step the recorder writes by name under an OperationKey: the deal (the player's first hand,
     /// MulliganHandPlayer; a step with only the opponent's given-back cards is the opponent's mulligan), a side's
     /// mulligan (MulliganReplacePlayer: the player's hand after it, or the opponent's indexes, by
-    /// IsPlayer) and a card played from the hand (the Evolve key).
+    /// IsPlayer), a card played from the hand (the Evolve key) and a skill's buff or debuff (PowerUp,
+    /// PowerDown, SetPower).
     /// </summary>
     private static void ReadOperationKeyStep(ReplayReceiveData data, Dictionary<string, object> param, Recorder.OperationKey key)
     {
@@ -128,6 +130,15 @@ public partial class NetworkBattleReceiver
             break;
         case Recorder.OperationKey.Evolve:
             data.Operation = ReplayOperationType.Play;
+            break;
+        case Recorder.OperationKey.PowerUp:
+            data.Operation = ReplayOperationType.PowerUp;
+            break;
+        case Recorder.OperationKey.PowerDown:
+            data.Operation = ReplayOperationType.GainPowerDown;
+            break;
+        case Recorder.OperationKey.SetPower:
+            data.Operation = ReplayOperationType.SetPowerDown;
             break;
         }
     }

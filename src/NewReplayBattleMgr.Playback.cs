@@ -311,7 +311,7 @@ public partial class NewReplayBattleMgr
         return effect;
     }
 
-    /// <summary>A recorded debuff: each card loses the attack and life, after the skill's effect; then the record's leaves.</summary>
+    /// <summary>A recorded debuff (its amounts recorded negative): each card takes them, after the skill's effect; then the record's leaves.</summary>
     public VfxBase GainPowerDown(BattleCardBase ownerCard, List<BattleCardBase> targetCards, int attack, int life, int maxLife,
         List<BattleCardBase> destroyList, List<NetworkBattleReceiver.DestroyType> destroyTypeList, List<BattleCardBase> banishList,
         NetworkBattleReceiver.EffectInfo effectInfo, BattleCardBase playVoiceOnDeathCard, List<NetworkBattleReceiver.SideLogSkillInfo> sideLogSkillInfoList)
@@ -320,7 +320,7 @@ public partial class NewReplayBattleMgr
         {
             if (card != null && (attack != 0 || life != 0 || maxLife != 0))
             {
-                card.AddBuffInfo(new BuffInfo(null, ownerCard, card, -attack, -(life + maxLife)));
+                card.AddBuffInfo(new BuffInfo(null, ownerCard, card, attack, life + maxLife));
             }
         }
         VfxBase effect = CreateEffectVfx(effectInfo, ownerCard, targetCards);

@@ -169,6 +169,65 @@ namespace Game.Tests
         }
 
         /// <summary>
+        /// A fanfare's debuff (the spy's -1/-1 on an enemy follower) fills the entry its skill opened
+        /// for the replay, after the battle's numbered steps, and is read back as the replay's debuff
+        /// step with its owner, target and amount.
+        /// </summary>
+        [Fact]
+        public void APowerDownIsRecordedForTheReplayAndReadBackAsItsDebuffStep()
+        {
+            PlayerLoopRunner.Reset();
+            Resources.ResourcesRoot = ResourcesDir;
+            string oldRoot = Application.DataRoot;
+            Application.DataRoot = Path.Combine(Path.GetTempPath(), "replay-" + Guid.NewGuid().ToString("N"));
+            try
+            {
+                var boot = new GameObject("Boot").AddComponent<Cute.BootSystem>();
+                Assert.True(PlayerLoopRunner.RunUntil(() => boot.IsBootFinished, 600));
+                GameMgr.GetIns().IsNetworkBattle = true;
+                GameMgr.GetIns().CreateBattleMgr();
+                var battle = Assert.IsAssignableFrom<NetworkBattleManagerBase>(BattleManagerBase.GetIns());
+                var filler = Enumerable.Repeat(Cards[GOBLIN], 20).ToList();
+                battle.SetupBattle(CardBasePrm.ClanType.ROYAL, filler, CardBasePrm.ClanType.FOREST, filler, false);
+                battle.DetailMgr = new GameObject("BattleSubUI").AddComponent<DetailMgr>();
+                battle.SetupReplayBattleInfoFilter();
+                battle.StartBattle();
+                var goblin = battle.BattleEnemy.CreateNextIndexCard(Cards[GOBLIN]);
+                battle.BattleEnemy.Summon(new[] { goblin }, battle.SkillProcessor, false);
+                battle.SkillProcessor.Run();
+                var spy = GiveToHand(battle.BattlePlayer, 100211030);
+                var skill = Assert.IsType<NetworkSkill_power_down>(spy.Skills.Single());
+                skill.Start(new SkillBase.CallParameter(new[] { goblin }, battle.SkillProcessor));
+                battle.SkillProcessor.Run();
+                Assert.Equal(0, goblin.Atk);
+
+                Wizard.Data.DoMatchingDetail.data = new DoMatchingDetail { battleId = "124" };
+                battle.ReceiveRetire(true);
+                var groups = NewReplayBattleMgr.ReadJson(Wizard.Battle.Replay.NetworkBattleReplayOperationRecorder.RecordDirectoryPath + "124/replay_network.json");
+                var steps = new List<NetworkBattleReceiver.ReplayReceiveData>();
+                for (int g = 0; g < groups.Count; g++)
+                {
+                    for (int o = 0; o < groups[g].Count; o++)
+                    {
+                        var operation = groups[g][o];
+                        if (operation.Keys.Contains("OperationKey"))
+                            steps.Add(NetworkBattleReceiver.CreateReplayReceiveData(operation.Keys.ToDictionary(k => k, k => operation[k].IsArray ? (object)Enumerable.Range(0, operation[k].Count).Select(n => (object)operation[k][n]).ToList() : operation[k])));
+                    }
+                }
+                var down = steps.Single(d => d.Operation == NetworkBattleReceiver.ReplayOperationType.GainPowerDown);
+                Assert.Equal(spy.GetName(), down.OwnerCardName);
+                Assert.Equal(new[] { goblin.GetName() }, down.CardNameList);
+                Assert.Equal(-1, down.Attack);
+            }
+            finally
+            {
+                Wizard.Data.DoMatchingDetail.data = null;
+                try { Directory.Delete(Application.DataRoot, true); } catch (IOException) { }
+                Application.DataRoot = oldRoot;
+            }
+        }
+
+        /// <summary>
         /// The seer's fanfare gives each other card of the hand the indexes 0 to 2 in a random
         /// order, logs each array for the replay, and a battle of the same seed draws the same
         /// orders (what both ends of a network battle rely on). A solo battle builds the plain kind.

@@ -46,7 +46,7 @@ namespace Wizard.Battle.Card
             {
                 return NullCardVfxCreator.GetInstance();
             }
-            var resourceMgr = _buildInfo.ResourceMgr as IBattleResourceMgr;
+            var resourceMgr = SelfBattlePlayer.BattleMgr.BattleResourceMgr;
             if (IsUnit)
             {
                 return new UnitCardVfxCreator(isPlayer, this, battleCardView, resourceMgr);

@@ -796,7 +796,7 @@ namespace Wizard.Battle.Replay
         /// </summary>
         public void RecordPowerDown(BattleCardBase card, List<BattleCardBase> targetCards, int attack, int life, int maxLife, bool isSet)
         {
-            var json = GetLatestJsonData();
+            var json = _currentOperationJsonData.LastOrDefault(j => j.Keys.Contains(BattleReplayKey.OperationKey.ToString()));
             // This fills in the entry opened by RecordPowerDownStart. If the latest entry is
             // missing or is not PowerDown, nothing is recorded, so the start call must come first.
             if (json == null || json[BattleReplayKey.OperationKey.ToString()].ToInt() != (int)OperationKey.PowerDown)
