@@ -20,6 +20,7 @@ public partial class NetworkBattleReceiver
         { "IsPlayer", "isSelf" },
         { "IsSelf", "isSelf" },
         { "Card_Name", "OwnerCardName" },
+        { "CardUniqueIDName", "OwnerCardName" },
         { "TargetCardNameList", "CardNameList" },
         { "CardData", "CardInfo" },
         { "CardDataList", "CardInfoList" },
@@ -100,7 +101,8 @@ public partial class NetworkBattleReceiver
     /// A step the recorder writes by name under an OperationKey: the deal (the first hands, the player's
     /// MulliganHandPlayer entries and the opponent's MulliganHandEnemy indexes), a side's
     /// mulligan (MulliganReplacePlayer: the player's hand after it, or the opponent's indexes, by
-    /// IsPlayer) and a card played from the hand (the Evolve key).
+    /// IsPlayer), a card played from the hand (the Evolve key) and a skill's buff or debuff (PowerUp,
+    /// PowerDown, SetPower).
     /// </summary>
     private static void ReadOperationKeyStep(ReplayReceiveData data, Dictionary<string, object> param, Recorder.OperationKey key)
     {
@@ -137,6 +139,15 @@ public partial class NetworkBattleReceiver
             break;
         case Recorder.OperationKey.Evolve:
             data.Operation = ReplayOperationType.Play;
+            break;
+        case Recorder.OperationKey.PowerUp:
+            data.Operation = ReplayOperationType.PowerUp;
+            break;
+        case Recorder.OperationKey.PowerDown:
+            data.Operation = ReplayOperationType.GainPowerDown;
+            break;
+        case Recorder.OperationKey.SetPower:
+            data.Operation = ReplayOperationType.SetPowerDown;
             break;
         }
     }
