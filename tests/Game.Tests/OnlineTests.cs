@@ -301,9 +301,12 @@ namespace Game.Tests
             watcher.Login();
             StepUntil(() => watcher.IsLoggedIn && owner.IsInMulligan && guest.IsInMulligan);
             watcher.JoinRoom((string)owner.RoomId, true);
-            owner.SubmitMulligan();
-            guest.SubmitMulligan();
+            owner.SubmitMulligan(2);
+            guest.SubmitMulligan(1);
             StepUntil(() => watcher.IsBattleStarted && owner.CurrentTurn == 1 && guest.CurrentTurn == 1);
+            // Each side's hand after its mulligan, the cards it swapped in among it, shows in the watcher's battle.
+            StepUntil(() => watcher.MulliganHand(true) == owner.MulliganHand(true) && watcher.MulliganHand(false) == guest.MulliganHand(true));
+            Assert.DoesNotContain("False", (string)watcher.MulliganHand(true) + watcher.MulliganHand(false));
             Func<bool> same = () => watcher.PlayerBoard == owner.PlayerBoard && watcher.EnemyBoard == guest.PlayerBoard
                 && watcher.DeckCounts == owner.DeckCounts && watcher.CurrentTurn == owner.CurrentTurn;
             int played = 0;
@@ -667,9 +670,16 @@ namespace Game.Tests
         public bool IsInMulligan { get { return _battle.MulliganMgr != null && _battle.VfxMgr.IsEnd; } }
         public int CurrentTurn { get { return _battle.CurrentTurn; } }
 
-        public void SubmitMulligan()
+        public void SubmitMulligan(int giveBack = 0)
         {
+            _battle.MulliganSwapCards.AddRange(_battle.BattlePlayer.HandCardList.Take(giveBack));
             _battle.MulliganSubmit();
+        }
+
+        /// <summary>A side's hand after the mulligan (its first three cards) by card index, each with whether its view shows.</summary>
+        public string MulliganHand(bool isPlayer)
+        {
+            return string.Join(",", _battle.GetBattlePlayer(isPlayer).HandCardList.Take(3).Select(c => c.Index + ":" + (c.BattleCardView != null && c.BattleCardView.GameObject.activeInHierarchy)).OrderBy(t => t));
         }
 
         public bool IsFirst { get { return _battle.IsFirst; } }

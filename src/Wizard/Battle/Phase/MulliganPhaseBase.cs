@@ -50,15 +50,9 @@ namespace Wizard.Battle.Phase
             _mulliganOperateControl = CreateMulliganOperateControl();
             if (info != null)
                 ShowMulliganInfo();
-            if (IsDealOnSetup())
-                vfx.Register(Deal());
+            // The node deals nothing: every battle, a watched one too, deals its first hands from the shared seed.
+            vfx.Register(Deal());
             return vfx;
-        }
-
-        /// <summary>A watched battle is dealt when the server says so (StartDeal).</summary>
-        protected virtual bool IsDealOnSetup()
-        {
-            return !(this is WatchMulliganPhase);
         }
 
         /// <summary>Deals the first hands once.</summary>
