@@ -50,9 +50,18 @@ namespace Wizard.Battle.Phase
             _mulliganOperateControl = CreateMulliganOperateControl();
             if (info != null)
                 ShowMulliganInfo();
-            // The node deals nothing: every battle, a watched one too, deals its first hands from the shared seed.
-            vfx.Register(Deal());
+            if (IsDealOnSetup())
+                vfx.Register(Deal());
             return vfx;
+        }
+
+        /// <summary>
+        /// A replay is dealt when its record says so (StartDeal); the node deals nothing, so every
+        /// other battle, a watched one too, deals its first hands from the shared seed on setup.
+        /// </summary>
+        protected virtual bool IsDealOnSetup()
+        {
+            return !(this is NewReplayMulliganPhase);
         }
 
         /// <summary>Deals the first hands once.</summary>
