@@ -258,8 +258,8 @@ public partial class NetworkBattleReceiver
     /// <summary>
     /// The opponent's hand is hidden: the receiver's guess of it may hold other cards than the
     /// opponent's real hand. A card the opponent uses from its hand that the guess has still in
-    /// the deck changes places with a card of the guessed hand, so both hand and deck keep
-    /// their counts.
+    /// the deck changes places with a card of the guessed hand (and its view), so both hand and
+    /// deck keep their counts.
     /// </summary>
     private BattleCardBase RevealEnemyHandCard(Wizard.Battle.Player.BattlePlayerBase enemy, int index)
     {
@@ -274,6 +274,14 @@ public partial class NetworkBattleReceiver
         replaced.Place = card.Place;
         deck[deckPos] = replaced;
         enemy.MoveToHand(card);
+        // The guessed card's view goes back to the deck with it.
+        _battleMgr.VfxMgr.RegisterSequentialVfx(Wizard.Battle.View.Vfx.InstantVfx.Create(() =>
+        {
+            if (enemy.BattleView == null || replaced.BattleCardView == null)
+                return;
+            enemy.BattleView.HandView.RemoveCardFromView(replaced.BattleCardView);
+            replaced.BattleCardView.GameObject.SetActive(false);
+        }));
         return card;
     }
 }
