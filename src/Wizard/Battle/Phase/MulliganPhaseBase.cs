@@ -56,10 +56,13 @@ namespace Wizard.Battle.Phase
             return vfx;
         }
 
-        /// <summary>A watched battle is dealt when the server says so (StartDeal).</summary>
+        /// <summary>
+        /// A replay is dealt when its record says so (StartDeal); the node deals nothing, so every
+        /// other battle, a watched one too, deals its first hands from the shared seed on setup.
+        /// </summary>
         protected virtual bool IsDealOnSetup()
         {
-            return !(this is WatchMulliganPhase);
+            return !(this is NewReplayMulliganPhase);
         }
 
         /// <summary>Deals the first hands once.</summary>
