@@ -106,35 +106,16 @@ public partial class NetworkBattleReceiver
     /// </summary>
     private static void ReadOperationKeyStep(ReplayReceiveData data, Dictionary<string, object> param, Recorder.OperationKey key)
     {
-        object list;
         switch (key)
         {
         case Recorder.OperationKey.MulliganStart:
             data.Operation = ReplayOperationType.MulliganStart;
-            if (param.TryGetValue(Recorder.OperationKey.MulliganHandPlayer.ToString(), out list))
-            {
-                foreach (JsonData card in (IList)list)
-                {
-                    data.selfIdxList.Add((int)card[Recorder.BattleReplayKey.Index.ToString()]);
-                }
-            }
-            if (param.TryGetValue(Recorder.OperationKey.MulliganHandEnemy.ToString(), out list))
-            {
-                foreach (JsonData index in (IList)list)
-                {
-                    data.oppoIdxList.Add((int)index);
-                }
-            }
+            ReadCardIndexes(param, Recorder.OperationKey.MulliganHandPlayer.ToString(), data.selfIdxList);
+            ReadCardIndexes(param, Recorder.OperationKey.MulliganHandEnemy.ToString(), data.oppoIdxList);
             break;
         case Recorder.OperationKey.MulliganReplacePlayer:
             data.Operation = ReplayOperationType.MulliganEnd;
-            if (param.TryGetValue(Recorder.BattleReplayKey.MulliganReplaceCardDataList.ToString(), out list))
-            {
-                foreach (JsonData card in (IList)list)
-                {
-                    data.selfIdxList.Add((int)card[Recorder.BattleReplayKey.Index.ToString()]);
-                }
-            }
+            ReadCardIndexes(param, Recorder.BattleReplayKey.MulliganReplaceCardDataList.ToString(), data.selfIdxList);
             data.oppoIdxList = data.CardIndexList;
             break;
         case Recorder.OperationKey.Evolve:
@@ -149,6 +130,20 @@ public partial class NetworkBattleReceiver
         case Recorder.OperationKey.SetPower:
             data.Operation = ReplayOperationType.SetPowerDown;
             break;
+        }
+    }
+
+    /// <summary>The card indexes a step lists under the key: entries holding an Index, or bare indexes.</summary>
+    private static void ReadCardIndexes(Dictionary<string, object> param, string key, List<int> indexes)
+    {
+        object list;
+        if (!param.TryGetValue(key, out list))
+        {
+            return;
+        }
+        foreach (JsonData entry in (IList)list)
+        {
+            indexes.Add(entry.IsObject ? (int)entry[Recorder.BattleReplayKey.Index.ToString()] : (int)entry);
         }
     }
 

@@ -95,14 +95,11 @@ namespace Game.Tests
         }
 
         /// <summary>
-        /// Both sides' mulligans and a follower the opponent's relayed attack kills are recorded for the
-        /// replay (the attack with no KeyNotFoundException), and the replay's reader reads the recorded
-        /// steps back, as the replay player hands it each step of the file: the deal with both first hands,
-        /// each side's hand after its mulligan (the opponent's as the node named it), the attack with the
-        /// destroyed cards.
+        /// A network battle with the replay's recorder: `play` runs in it, the opponent retires, the recorder
+        /// writes the replay's files under the matched battle's id, and the replay's reader reads the recorded
+        /// steps back, as the replay player hands it each step of the file.
         /// </summary>
-        [Fact]
-        public void TheMulligansAndAFollowerKilledInARelayedAttackAreRecordedForTheReplayAndReadBack()
+        private static List<NetworkBattleReceiver.ReplayReceiveData> RecordAndReadBack(CardBasePrm.ClanType playerClan, Action<NetworkBattleManagerBase> play)
         {
             PlayerLoopRunner.Reset();
             Resources.ResourcesRoot = ResourcesDir;
@@ -116,67 +113,16 @@ namespace Game.Tests
                 GameMgr.GetIns().CreateBattleMgr();
                 var battle = Assert.IsAssignableFrom<NetworkBattleManagerBase>(BattleManagerBase.GetIns());
                 var filler = Enumerable.Repeat(Cards[GOBLIN], 20).ToList();
-                battle.SetupBattle(CardBasePrm.ClanType.FOREST, filler, CardBasePrm.ClanType.FOREST, filler, false);
+                battle.SetupBattle(playerClan, filler, CardBasePrm.ClanType.FOREST, filler, false);
                 // The battle scene's sub UI holds the card detail the recorder reads (SBattleLoad).
                 battle.DetailMgr = new GameObject("BattleSubUI").AddComponent<DetailMgr>();
                 battle.SetupReplayBattleInfoFilter();
-                // The player gives back a card of its first hand; the node names the opponent's hand after its mulligan.
-                var own = new Wizard.Battle.Mulligan.PlayerMulliganCtrl(battle.BattlePlayer, null, null);
-                var oppo = new Wizard.Battle.Mulligan.OpponentMulliganCtrl(battle.BattleEnemy, null, true);
-                own.StartMulliganVfx(battle.SkillProcessor);
-                oppo.StartMulliganVfx(battle.SkillProcessor);
-                var dealt = new Wizard.Battle.Mulligan.MulliganCtrlBase[] { own, oppo }.Select(m => m.FirstDrawList.Select(c => c.Index).ToList()).ToList();
-                own.SubmitMulliganVfx(own.FirstDrawList.Take(1).ToList());
-                var kept = new[] { dealt[1][0] }.Concat(battle.BattleEnemy.DeckCardList.Take(2).Select(c => c.Index)).ToList();
-                oppo.SetMulliganAfterCardIndexList(kept);
-                oppo.SubmitMulliganVfx(new List<BattleCardBase>());
-                var ownAfter = battle.BattlePlayer.HandCardList.Select(c => c.Index).ToList();
-                battle.StartBattle();
-                Func<BattlePlayerBase, int, BattleCardBase> putInPlay = (side, id) =>
-                {
-                    var c = side.CreateNextIndexCard(Cards[id]);
-                    side.Summon(new[] { c }, battle.SkillProcessor, false);
-                    battle.SkillProcessor.Run();
-                    return c;
-                };
-                var rider = putInPlay(battle.BattleEnemy, 100011040);
-                var fighter = putInPlay(battle.BattlePlayer, 100011020);
-
-                // The opponent's storm rider (3/1) attacks the fighter (2/2): both die.
-                var message = new Dictionary<string, object>
-                {
-                    { NetworkBattleSender.KEY_OPERATION, NetworkBattleSender.OPERATION_ATTACK },
-                    { NetworkBattleSender.KEY_CARD_INDEX, rider.Index },
-                    { NetworkBattleSender.KEY_TARGET_INDEX, -fighter.Index - 1 },
-                };
-                Assert.True(battle.GetNetworkBattleReceiver().ReceivedMessage(NetworkBattleDefine.NetworkBattleURI.PlayActions, false, message));
-                Assert.True(fighter.IsDead && rider.IsDead);
-
-                // The battle ends (the opponent retires): the recorder writes the replay's files
-                // under the matched battle's id.
+                play(battle);
                 Wizard.Data.DoMatchingDetail.data = new DoMatchingDetail { battleId = "123" };
                 battle.ReceiveRetire(true);
-                var file = Wizard.Battle.Replay.NetworkBattleReplayOperationRecorder.RecordDirectoryPath + "123/replay_network.json";
-                var steps = new List<NetworkBattleReceiver.ReplayReceiveData>();
-                var groups = NewReplayBattleMgr.ReadJson(file);
-                for (int g = 0; g < groups.Count; g++)
-                {
-                    for (int o = 0; o < groups[g].Count; o++)
-                    {
-                        var operation = groups[g][o];
-                        var param = new Dictionary<string, object>();
-                        foreach (var key in operation.Keys)
-                            param[key] = operation[key].IsArray ? (object)Enumerable.Range(0, operation[key].Count).Select(i => (object)operation[key][i]).ToList() : operation[key];
-                        steps.Add(NetworkBattleReceiver.CreateReplayReceiveData(param));
-                    }
-                }
-                var deal = steps.Single(d => d.Operation == NetworkBattleReceiver.ReplayOperationType.MulliganStart);
-                Assert.Equal(dealt, new List<List<int>> { deal.selfIdxList, deal.oppoIdxList });
-                var ends = steps.Where(d => d.Operation == NetworkBattleReceiver.ReplayOperationType.MulliganEnd).ToList();
-                Assert.Equal(ownAfter, ends.Single(d => d.isSelf).selfIdxList);
-                Assert.Equal(kept, ends.Single(d => !d.isSelf).oppoIdxList);
-                var attack = steps.Single(d => d.Operation == NetworkBattleReceiver.ReplayOperationType.Attack);
-                Assert.Equal(new[] { fighter.GetName(), rider.GetName() }.OrderBy(n => n), attack.DestroyCardNameList.OrderBy(n => n));
+                var groups = NewReplayBattleMgr.ReadJson(Wizard.Battle.Replay.NetworkBattleReplayOperationRecorder.RecordDirectoryPath + "123/replay_network.json");
+                return Enumerable.Range(0, groups.Count).SelectMany(g => Enumerable.Range(0, groups[g].Count).Select(o => groups[g][o])).Select(operation => NetworkBattleReceiver.CreateReplayReceiveData(
+                    operation.Keys.ToDictionary(k => k, k => operation[k].IsArray ? (object)Enumerable.Range(0, operation[k].Count).Select(n => (object)operation[k][n]).ToList() : operation[k]))).ToList();
             }
             finally
             {
@@ -187,6 +133,61 @@ namespace Game.Tests
         }
 
         /// <summary>
+        /// Both sides' mulligans and a follower the opponent's relayed attack kills are recorded for the
+        /// replay (the attack with no KeyNotFoundException) and read back: the deal with both first hands,
+        /// each side's hand after its mulligan (the opponent's as the node named it), the attack with the
+        /// destroyed cards.
+        /// </summary>
+        [Fact]
+        public void TheMulligansAndAFollowerKilledInARelayedAttackAreRecordedForTheReplayAndReadBack()
+        {
+            List<List<int>> dealt = null;
+            List<int> kept = null, ownAfter = null;
+            BattleCardBase rider = null, fighter = null;
+            var steps = RecordAndReadBack(CardBasePrm.ClanType.FOREST, battle =>
+            {
+                // The player gives back a card of its first hand; the node names the opponent's hand after its mulligan.
+                var own = new Wizard.Battle.Mulligan.PlayerMulliganCtrl(battle.BattlePlayer, null, null);
+                var oppo = new Wizard.Battle.Mulligan.OpponentMulliganCtrl(battle.BattleEnemy, null, true);
+                own.StartMulliganVfx(battle.SkillProcessor);
+                oppo.StartMulliganVfx(battle.SkillProcessor);
+                dealt = new Wizard.Battle.Mulligan.MulliganCtrlBase[] { own, oppo }.Select(m => m.FirstDrawList.Select(c => c.Index).ToList()).ToList();
+                own.SubmitMulliganVfx(own.FirstDrawList.Take(1).ToList());
+                kept = new[] { dealt[1][0] }.Concat(battle.BattleEnemy.DeckCardList.Take(2).Select(c => c.Index)).ToList();
+                oppo.SetMulliganAfterCardIndexList(kept);
+                oppo.SubmitMulliganVfx(new List<BattleCardBase>());
+                ownAfter = battle.BattlePlayer.HandCardList.Select(c => c.Index).ToList();
+                battle.StartBattle();
+                Func<BattlePlayerBase, int, BattleCardBase> putInPlay = (side, id) =>
+                {
+                    var c = side.CreateNextIndexCard(Cards[id]);
+                    side.Summon(new[] { c }, battle.SkillProcessor, false);
+                    battle.SkillProcessor.Run();
+                    return c;
+                };
+                rider = putInPlay(battle.BattleEnemy, 100011040);
+                fighter = putInPlay(battle.BattlePlayer, 100011020);
+
+                // The opponent's storm rider (3/1) attacks the fighter (2/2): both die.
+                var message = new Dictionary<string, object>
+                {
+                    { NetworkBattleSender.KEY_OPERATION, NetworkBattleSender.OPERATION_ATTACK },
+                    { NetworkBattleSender.KEY_CARD_INDEX, rider.Index },
+                    { NetworkBattleSender.KEY_TARGET_INDEX, -fighter.Index - 1 },
+                };
+                Assert.True(battle.GetNetworkBattleReceiver().ReceivedMessage(NetworkBattleDefine.NetworkBattleURI.PlayActions, false, message));
+                Assert.True(fighter.IsDead && rider.IsDead);
+            });
+            var deal = steps.Single(d => d.Operation == NetworkBattleReceiver.ReplayOperationType.MulliganStart);
+            Assert.Equal(dealt, new List<List<int>> { deal.selfIdxList, deal.oppoIdxList });
+            var ends = steps.Where(d => d.Operation == NetworkBattleReceiver.ReplayOperationType.MulliganEnd).ToList();
+            Assert.Equal(ownAfter, ends.Single(d => d.isSelf).selfIdxList);
+            Assert.Equal(kept, ends.Single(d => !d.isSelf).oppoIdxList);
+            var attack = steps.Single(d => d.Operation == NetworkBattleReceiver.ReplayOperationType.Attack);
+            Assert.Equal(new[] { fighter.GetName(), rider.GetName() }.OrderBy(n => n), attack.DestroyCardNameList.OrderBy(n => n));
+        }
+
+        /// <summary>
         /// A fanfare's debuff (the spy's -1/-1 on an enemy follower) fills the entry its skill opened
         /// for the replay, after the battle's numbered steps, and is read back as the replay's debuff
         /// step with its owner, target and amount.
@@ -194,55 +195,23 @@ namespace Game.Tests
         [Fact]
         public void APowerDownIsRecordedForTheReplayAndReadBackAsItsDebuffStep()
         {
-            PlayerLoopRunner.Reset();
-            Resources.ResourcesRoot = ResourcesDir;
-            string oldRoot = Application.DataRoot;
-            Application.DataRoot = Path.Combine(Path.GetTempPath(), "replay-" + Guid.NewGuid().ToString("N"));
-            try
+            BattleCardBase goblin = null, spy = null;
+            var steps = RecordAndReadBack(CardBasePrm.ClanType.ROYAL, battle =>
             {
-                var boot = new GameObject("Boot").AddComponent<Cute.BootSystem>();
-                Assert.True(PlayerLoopRunner.RunUntil(() => boot.IsBootFinished, 600));
-                GameMgr.GetIns().IsNetworkBattle = true;
-                GameMgr.GetIns().CreateBattleMgr();
-                var battle = Assert.IsAssignableFrom<NetworkBattleManagerBase>(BattleManagerBase.GetIns());
-                var filler = Enumerable.Repeat(Cards[GOBLIN], 20).ToList();
-                battle.SetupBattle(CardBasePrm.ClanType.ROYAL, filler, CardBasePrm.ClanType.FOREST, filler, false);
-                battle.DetailMgr = new GameObject("BattleSubUI").AddComponent<DetailMgr>();
-                battle.SetupReplayBattleInfoFilter();
                 battle.StartBattle();
-                var goblin = battle.BattleEnemy.CreateNextIndexCard(Cards[GOBLIN]);
+                goblin = battle.BattleEnemy.CreateNextIndexCard(Cards[GOBLIN]);
                 battle.BattleEnemy.Summon(new[] { goblin }, battle.SkillProcessor, false);
                 battle.SkillProcessor.Run();
-                var spy = GiveToHand(battle.BattlePlayer, 100211030);
+                spy = GiveToHand(battle.BattlePlayer, 100211030);
                 var skill = Assert.IsType<NetworkSkill_power_down>(spy.Skills.Single());
                 skill.Start(new SkillBase.CallParameter(new[] { goblin }, battle.SkillProcessor));
                 battle.SkillProcessor.Run();
                 Assert.Equal(0, goblin.Atk);
-
-                Wizard.Data.DoMatchingDetail.data = new DoMatchingDetail { battleId = "124" };
-                battle.ReceiveRetire(true);
-                var groups = NewReplayBattleMgr.ReadJson(Wizard.Battle.Replay.NetworkBattleReplayOperationRecorder.RecordDirectoryPath + "124/replay_network.json");
-                var steps = new List<NetworkBattleReceiver.ReplayReceiveData>();
-                for (int g = 0; g < groups.Count; g++)
-                {
-                    for (int o = 0; o < groups[g].Count; o++)
-                    {
-                        var operation = groups[g][o];
-                        if (operation.Keys.Contains("OperationKey"))
-                            steps.Add(NetworkBattleReceiver.CreateReplayReceiveData(operation.Keys.ToDictionary(k => k, k => operation[k].IsArray ? (object)Enumerable.Range(0, operation[k].Count).Select(n => (object)operation[k][n]).ToList() : operation[k])));
-                    }
-                }
-                var down = steps.Single(d => d.Operation == NetworkBattleReceiver.ReplayOperationType.GainPowerDown);
-                Assert.Equal(spy.GetName(), down.OwnerCardName);
-                Assert.Equal(new[] { goblin.GetName() }, down.CardNameList);
-                Assert.Equal(-1, down.Attack);
-            }
-            finally
-            {
-                Wizard.Data.DoMatchingDetail.data = null;
-                try { Directory.Delete(Application.DataRoot, true); } catch (IOException) { }
-                Application.DataRoot = oldRoot;
-            }
+            });
+            var down = steps.Single(d => d.Operation == NetworkBattleReceiver.ReplayOperationType.GainPowerDown);
+            Assert.Equal(spy.GetName(), down.OwnerCardName);
+            Assert.Equal(new[] { goblin.GetName() }, down.CardNameList);
+            Assert.Equal(-1, down.Attack);
         }
 
         /// <summary>
