@@ -27,12 +27,15 @@ public partial class NewReplayBattleMgr
     public JsonData PlayerAvatarBattleDescInfo { get; private set; }
     public JsonData EnemyAvatarBattleDescInfo { get; private set; }
 
-    /// <summary>A card is picked to be played: it becomes the acting card with its recorded cost shown.</summary>
+    /// <summary>
+    /// A card is picked to be played: it becomes the acting card with its recorded cost shown and
+    /// takes its pick effect (a follower or amulet goes from the hand to its board, a spell is cast).
+    /// </summary>
     public VfxBase CreatePick(BattleCardBase card, NetworkBattleReceiver.CardInfo cardInfo)
     {
         ActCard = card;
         ClearAndUpdateParameterModifier(card, cardInfo);
-        return ShowCardsFace(new List<BattleCardBase> { card });
+        return SequentialVfxPlayer.Create(ShowCardsFace(new List<BattleCardBase> { card }), card.VfxCreator.CreatePick());
     }
 
     /// <summary>The card evolves into the chosen evolution: it becomes that card and shows it.</summary>

@@ -182,13 +182,23 @@ namespace Game.Tests
             StepUntil(() => a.MatchingState == 3003);
             b.StartMatching(1101, 2);
             StepUntil(() => a.IsBattleStarted && b.IsBattleStarted);
-            // Both keep their hands (see README for the opponent's swapped cards); the first retires in its first turn.
+            // Both keep their hands (see README for the opponent's swapped cards); the first plays a follower
+            // in the first of its turns its play points allow one (both end their turns till then), then retires.
             StepUntil(() => a.IsInMulligan && b.IsInMulligan);
             a.SubmitMulligan();
             b.SubmitMulligan();
             StepUntil(() => a.CurrentTurn == 1 && b.CurrentTurn == 1);
-            dynamic first = a.IsFirst ? a : b;
-            int clan = first.PlayerClan;
+            dynamic first = a.IsFirst ? a : b, second = a.IsFirst ? b : a;
+            int clan = first.PlayerClan, played;
+            while ((played = first.PlayFirstPlayableCard()) == 0)
+            {
+                first.EndTurn();
+                StepUntil(() => second.IsPlayerTurn);
+                second.EndTurn();
+                StepUntil(() => first.IsPlayerTurn);
+            }
+            int turns = first.PlayerTurnCount, pp = first.PlayerPp;
+            StepUntil(() => ((List<int>)first.PlayerInPlayIds).Contains(played));
             first.RetireFromMenu();
             StepUntil(() => a.IsFinishReported && b.IsFinishReported);
 
@@ -204,9 +214,11 @@ namespace Game.Tests
             Assert.Equal("NewReplayBattleMgr ReplayBattlePlayer ReplayBattleEnemy", (string)first.ReplaySides);
             Assert.Equal(clan, first.ReplayPlayerClan);
             StepUntil(() => first.ReplayLeft);
-            Assert.Equal(1, first.ReplayTurns);
-            // Its status panel follows the recorded turn start (PP 1 of 1) and draw (the deck's count).
-            Assert.Matches(@"^DeckLabel (\d+) PPLabel 1 PPMaxLabel 1 of \1$", (string)first.ReplayPanel);
+            Assert.Equal(2 * turns - 1, first.ReplayTurns);
+            // Its status panel follows the recorded turn starts, draws (the deck's count) and play (the PP it
+            // cost); the played follower has gone from the replay's hand to its board.
+            Assert.Matches(@"^DeckLabel (\d+) PPLabel " + pp + " PPMaxLabel " + turns + @" of \1$", (string)first.ReplayPanel);
+            Assert.Equal("Card_P_" + played, (string)first.ReplayBoard);
             Assert.Equal("LOSE", (string)first.ReplayResult);
             Assert.Empty(first.Exceptions);
         }
@@ -545,6 +557,8 @@ namespace Game.Tests
         public string ReplayResult { get; private set; }
         public int ReplayTurns { get; private set; }
         public string ReplayPanel { get; private set; }
+        /// <summary>The cards on the replay player's board (FieldCard), as last shown, by card name less the index.</summary>
+        public string ReplayBoard { get; private set; }
 
         /// <summary>The replay has ended and the program has gone where it goes after a replay.</summary>
         public bool ReplayLeft
@@ -554,6 +568,9 @@ namespace Game.Tests
                 if (Replaying != null && Replaying.BattlePlayer.BattleView != null)
                     ReplayPanel = string.Join(" ", Replaying.BattlePlayer.BattleView.StatusParentPanel.GetComponentsInChildren<UILabel>(true)
                         .Where(l => l.name == "DeckLabel" || l.name == "PPLabel" || l.name == "PPMaxLabel").Select(l => l.name + " " + l.text)) + " of " + Replaying.BattlePlayer.DeckCardList.Count;
+                var board = Replaying != null ? GameObject.Find("FieldCard") : null;
+                if (board != null)
+                    ReplayBoard = string.Join(" ", board.transform.Cast<Transform>().Select(t => t.name.Substring(0, t.name.LastIndexOf('_'))));
                 if (Replaying != null && Replaying.IsBattleEnd)
                 {
                     ReplayResult = Replaying.BattleResult.ToString();
@@ -708,6 +725,7 @@ namespace Game.Tests
         }
 
         public int PlayerLife { get { return _battle.BattlePlayer.Class.Life; } }
+        public int PlayerPp { get { return _battle.BattlePlayer.Pp; } }
         public string DeckCounts { get { return _battle.BattlePlayer.DeckCardList.Count + "/" + _battle.BattleEnemy.DeckCardList.Count; } }
 
         /// <summary>A side's leader life and board (each follower's card id and life), as this client has it.</summary>

@@ -11,7 +11,6 @@ namespace Wizard.Battle.Card
         /// <summary>The effects of the play handlers, run together (none: an empty effect).</summary>
         public VfxBase CallOnPlay()
         {
-            RecordPlayedCost();
             var vfx = ParallelVfxPlayer.Create();
             if (OnPlay != null)
             {

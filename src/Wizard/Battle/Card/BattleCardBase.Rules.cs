@@ -304,10 +304,10 @@ namespace Wizard.Battle.Card
         }
 
         /// <summary>
-        /// Notes what the play paid; called once the play is accepted and its cost is paid, so the
-        /// PP before the play is the PP now and the cost.
+        /// Notes what the play paid; called once the play is accepted and its cost is paid (before the
+        /// play is told, so its record has it), so the PP before the play is the PP now and the cost.
         /// </summary>
-        private void RecordPlayedCost()
+        internal void RecordPlayedCost()
         {
             int pp = SelfBattlePlayer != null ? SelfBattlePlayer.Pp + Cost : Cost;
             var skill = GetAccelerateOrCrystallizeSkill(pp);

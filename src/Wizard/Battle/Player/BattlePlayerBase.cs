@@ -569,6 +569,7 @@ namespace Wizard.Battle.Player
             int cost = card.CalcFixedUseCost(Pp);
             card = PlayAsAccelerateOrCrystallize(card);
             BattleMgr.VfxMgr.RegisterSequentialVfx(UsePp(cost));
+            card.RecordPlayedCost();
             CallOnPlayCard(card);
             _hand.Remove(card);
             _playCountPerTurn[_playCountPerTurn.Count - 1]++;
