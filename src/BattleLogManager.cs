@@ -53,8 +53,6 @@ public partial class BattleLogManager
 
     public bool IsOpen { get; private set; }
 
-    public bool IsButtonEnabled { get; private set; }
-
     public List<BattleCardBase> PlayerDestroyedCard { get { return _playerDestroyed; } }
 
     public List<BattleCardBase> EnemyDestroyedCard { get { return _enemyDestroyed; } }
@@ -172,16 +170,22 @@ public partial class BattleLogManager
     public void HideLog()
     {
         IsOpen = false;
+        if (_logWindow != null)
+            _logWindow.Hide();
     }
 
+    /// <summary>Lets the log button open the log again (a selection that held it off is over).</summary>
     public void EnableButton()
     {
-        IsButtonEnabled = true;
+        if (_logButton != null)
+            _logButton.EnableButton();
     }
 
+    /// <summary>Holds the log button off (while the user selects cards).</summary>
     public void DisableButton()
     {
-        IsButtonEnabled = false;
+        if (_logButton != null)
+            _logButton.DisableButton();
     }
 }
 }

@@ -154,6 +154,8 @@ public class SBattleLoad : MonoBehaviour
 		battleMgr.DetailMgr = subUI.GetComponent<DetailMgr>();
 		// The battle log window is in the sub UI too; the log opens it and the detail panel lines up with it
 		Wizard.Battle.UI.BattleLogManager.GetInstance()._logWindow = subUI.GetComponentInChildren<Wizard.Battle.UI.BattleLogWindow>(true);
+		// and its button (which opens the log itself, as it starts), which the log holds off while the user selects cards
+		Wizard.Battle.UI.BattleLogManager.GetInstance()._logButton = subUI.GetComponentInChildren<Wizard.Battle.UI.BattleLogButton>(true);
 		var buttons = battleMgr.BattleUIContainer.ButtonControl;
 		m_TurnEndBtnUI.GetComponent<TurnEndButtonUI>().GetTurnEndButton().GetComponent<UIButton>().onClick.Add(new EventDelegate(buttons.OnPressTurnEnd));
 		ScenePart<UIButton>(subUI, "MulliganDecideButton").onClick.Add(new EventDelegate(buttons.OnPressMulliganSubmit));

@@ -57,7 +57,8 @@ public abstract class UIBasicSprite : UIWidget
 public class UISprite : UIBasicSprite
 {
     [NonSerialized] UIAtlas mAtlas;
-    [SerializeField] string mSpriteName;
+    // A serialized string is never null: the engine's serializer leaves it empty.
+    [SerializeField] string mSpriteName = "";
     [NonSerialized] UISpriteData mSprite;
 
     public UIAtlas atlas

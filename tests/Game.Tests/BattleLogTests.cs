@@ -62,9 +62,9 @@ namespace Game.Tests
         }
 
         /// <summary>
-        /// After the program's boot (its managers), a fanfare that attaches a shield to the other
-        /// followers: the battle tab of the log shows the shielded follower's line with the shield
-        /// builder's text.
+        /// After the program's boot (its managers), on the battle screen, a fanfare that attaches a
+        /// shield to the other followers: the screen's log button opens the log, whose battle tab
+        /// shows the shielded follower's line with the shield builder's text.
         /// </summary>
         [Fact]
         public void TheLogShowsTheShieldAFanfareAttached()
@@ -78,11 +78,14 @@ namespace Game.Tests
             Play(mgr, 100211130);
             Assert.Equal(0, Skill_shield.ModifyReceivedDamage(fighter, 3, null));
 
-            // The log window as the battle screen's prefab makes it (its tab lists are prefab content).
-            var window = new GameObject("BattleLogWindow").AddComponent<BattleLogWindow>();
-            var tab = window.LogBattle ?? (window.LogBattle = window._battleTab.AddComponent<BattleLogTabBattle>());
-            BattleLogManager.GetInstance()._logWindow = window;
-            tab.Show();
+            // The battle screen (its sub UI with the log window and button); its log button opens
+            // the log on its battle tab.
+            var battleLoad = new GameObject("BattleLoad").AddComponent<SBattleLoad>();
+            Assert.True(PlayerLoopRunner.RunUntil(() => battleLoad.isLoadEnd, 10));
+            UnityEngine.Object.FindObjectOfType<BattleLogButton>().transform.Find("_button").gameObject.SendMessage("OnClick");
+            Assert.True(BattleLogManager.GetInstance().IsOpen);
+            var tab = BattleLogManager.GetInstance()._logWindow.LogBattle;
+            Assert.Equal(1f, tab.GetComponent<UIPanel>().alpha);
             var rows = tab.GetComponentsInChildren<BattleLogItem>(true);
             var texts = rows.SelectMany(r => r.GetComponentsInChildren<UILabel>(true)).Select(l => l.text.Replace("\n", "")).ToList();
             // The label wraps the text to its width.

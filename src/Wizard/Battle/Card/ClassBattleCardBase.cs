@@ -16,8 +16,8 @@ namespace Wizard.Battle.Card
         {
         }
 
-        /// <summary>The leader character shown for this class.</summary>
-        public int CharaId { get; set; }
+        /// <summary>The leader character shown for this class: the one the data keeps for its side.</summary>
+        public int CharaId { get { var dataMgr = GameMgr.GetIns().GetDataMgr(); return IsPlayer ? dataMgr.GetPlayerCharaId() : dataMgr.GetEnemyCharaId(); } }
 
         public IClassBattleCardView ClassBattleCardView => BattleCardView as IClassBattleCardView;
 

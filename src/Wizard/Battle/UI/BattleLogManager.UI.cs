@@ -15,6 +15,9 @@ public partial class BattleLogManager
     /// <summary>The log window of the battle screen; set when the screen makes it.</summary>
     public BattleLogWindow _logWindow;
 
+    /// <summary>The battle screen's button that opens the log; set when the screen makes it.</summary>
+    public BattleLogButton _logButton;
+
     /// <summary>The row of the main list the user last tapped (its detail is open).</summary>
     public BattleLogItem _clickLogItem;
 
