@@ -325,10 +325,12 @@ namespace Game.Tests
             // Each side's hand after its mulligan, the cards it swapped in among it, shows in the watcher's battle.
             StepUntil(() => watcher.MulliganHand(true) == owner.MulliganHand(true) && watcher.MulliganHand(false) == guest.MulliganHand(true));
             Assert.DoesNotContain("False", (string)watcher.MulliganHand(true) + watcher.MulliganHand(false));
+            // Each side's hand too, card by card, with the cards drawn turn after turn (each battle deals a side's deck alike from the shared seed).
             Func<bool> same = () => watcher.PlayerBoard == owner.PlayerBoard && watcher.EnemyBoard == guest.PlayerBoard
-                && watcher.DeckCounts == owner.DeckCounts && watcher.CurrentTurn == owner.CurrentTurn;
+                && watcher.DeckCounts == owner.DeckCounts && watcher.CurrentTurn == owner.CurrentTurn
+                && watcher.Hand(true) == owner.Hand(true) && watcher.Hand(false) == guest.Hand(true);
             int played = 0;
-            for (int turn = 1; played < 2; turn++)
+            for (int turn = 1; played < 2 || turn <= 4; turn++)
             {
                 Assert.True(turn <= 8);
                 dynamic active = owner.IsPlayerTurn ? owner : guest, other = owner.IsPlayerTurn ? guest : owner;
@@ -711,6 +713,12 @@ namespace Game.Tests
         public string MulliganHand(bool isPlayer)
         {
             return string.Join(",", _battle.GetBattlePlayer(isPlayer).HandCardList.Take(3).Select(c => c.Index + ":" + (c.BattleCardView != null && c.BattleCardView.GameObject.activeInHierarchy)).OrderBy(t => t));
+        }
+
+        /// <summary>A side's hand, each card's index and id.</summary>
+        public string Hand(bool isPlayer)
+        {
+            return string.Join(",", _battle.GetBattlePlayer(isPlayer).HandCardList.Select(c => c.Index + ":" + c.CardId).OrderBy(t => t));
         }
 
         public bool IsFirst { get { return _battle.IsFirst; } }

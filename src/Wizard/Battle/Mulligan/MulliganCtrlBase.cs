@@ -159,6 +159,7 @@ namespace Wizard.Battle.Mulligan
                 card.Place = BattleCardBase.CardPlace.Deck;
                 _player.DeckCardList.Add(card);
             }
+            _player.ShuffleDeck();
             _player.CallRecordingMulligan(oldList, _mulliganAfterCardIndexList.ToArray());
             return newCards;
         }

@@ -185,7 +185,7 @@ namespace Wizard.Battle.Player
         }
 
         /// <summary>
-        /// Builds the class card and the deck (shuffled with the battle's random), and joins the
+        /// Builds the class card and the deck (shuffled with the side's own random), and joins the
         /// cards to both players. The opponent must be set up before the battle starts.
         /// </summary>
         public void Setup(BattlePlayerBase opponent, CardBasePrm.ClanType clan, IEnumerable<CardBasePrm> deck, bool isFirst)
@@ -251,11 +251,34 @@ namespace Wizard.Battle.Player
             return CreateNextIndexCard(prm);
         }
 
+        private System.Random _deckRandom;
+
+        /// <summary>
+        /// The random this side's deck is shuffled with: the side's own, from the battle's seed and
+        /// whether the side goes first, so every battle of one match (both players', a watcher's, a
+        /// replay's) orders a side's deck alike, whichever side it shows as the player.
+        /// </summary>
+        private System.Random DeckRandom
+        {
+            get
+            {
+                if (_deckRandom == null)
+                {
+                    var seeds = new System.Random(BattleMgr.RandomSeed);
+                    int firstSeed = seeds.Next(), secondSeed = seeds.Next();
+                    _deckRandom = new System.Random(IsFirst ? firstSeed : secondSeed);
+                }
+                return _deckRandom;
+            }
+        }
+
+        /// <summary>Shuffles from the order of the cards' indexes, so the same cards shuffle alike in every battle.</summary>
         private void Shuffle(List<BattleCardBase> list)
         {
+            list.Sort((a, b) => a.Index.CompareTo(b.Index));
             for (int i = list.Count - 1; i > 0; i--)
             {
-                int j = BattleMgr.Random.Next(i + 1);
+                int j = DeckRandom.Next(i + 1);
                 var tmp = list[i];
                 list[i] = list[j];
                 list[j] = tmp;
@@ -334,6 +357,15 @@ namespace Wizard.Battle.Player
             }
             Shuffle(_deck);
             CallOnMulligan(_hand.ToList());
+        }
+
+        /// <summary>
+        /// A mulligan told by the hand after it (its named cards came from the deck, the others went
+        /// back): the deck is shuffled as the side's own mulligan shuffles it.
+        /// </summary>
+        public void ShuffleDeck()
+        {
+            Shuffle(_deck);
         }
 
         // =============================
