@@ -118,7 +118,8 @@ namespace Game.Tests
         [Fact]
         public void ThePlayersTouchesPlayAttackAndEvolve()
         {
-            var mgr = BootAndSetUpSoloBattle();
+            // A deal whose playable followers lie where a finger dragged 250 px up plays them.
+            var mgr = BootAndSetUpSoloBattle(() => new SingleBattleMgr(1));
             mgr.SetAutoPlay(false);
             // The common effects (the card-move effect) load as the set-up scene loads them.
             GameMgr.GetIns().Init();
