@@ -224,8 +224,7 @@ public partial class NewReplayBattleMgr
         {
             player.Class.Heal(drain);
         }
-        LeaveByRecord(destroyList, banishList);
-        return NullVfx.GetInstance();
+        return LeaveByRecord(destroyList, banishList);
     }
 
     /// <summary>
@@ -244,8 +243,8 @@ public partial class NewReplayBattleMgr
                 targetCards[i].Damage(dealDamageList[i]);
             }
         }
-        LeaveByRecord(destroyList, banishList);
-        return CreateEffectVfx(effectInfo, ownerCard, effectTargetCards != null && effectTargetCards.Count > 0 ? effectTargetCards : targetCards);
+        VfxBase effect = CreateEffectVfx(effectInfo, ownerCard, effectTargetCards != null && effectTargetCards.Count > 0 ? effectTargetCards : targetCards);
+        return SequentialVfxPlayer.Create(effect, LeaveByRecord(destroyList, banishList));
     }
 
     /// <summary>Recorded destruction and banishment by a skill, after the skill's effect.</summary>
@@ -256,8 +255,7 @@ public partial class NewReplayBattleMgr
         var targets = new List<BattleCardBase>(destroyList);
         targets.AddRange(banishList);
         VfxBase effect = CreateEffectVfx(effectInfo, ownerCard, targets);
-        LeaveByRecord(destroyList, banishList);
-        return effect;
+        return SequentialVfxPlayer.Create(effect, LeaveByRecord(destroyList, banishList));
     }
 
     /// <summary>Recorded returns to the hand (a full hand sends the card to the cemetery), with the record's other leaves.</summary>
@@ -281,8 +279,7 @@ public partial class NewReplayBattleMgr
                 owner.MoveToHand(card);
             }
         }
-        LeaveByRecord(destroyList, banishList);
-        return NullVfx.GetInstance();
+        return LeaveByRecord(destroyList, banishList);
     }
 
     /// <summary>
@@ -307,8 +304,7 @@ public partial class NewReplayBattleMgr
             }
         }
         VfxBase effect = CreateEffectVfx(effectInfo, ownerCard, targetCards);
-        LeaveByRecord(destroyList, banishList);
-        return effect;
+        return SequentialVfxPlayer.Create(effect, LeaveByRecord(destroyList, banishList));
     }
 
     /// <summary>A recorded debuff (its amounts recorded negative): each card takes them, after the skill's effect; then the record's leaves.</summary>
@@ -324,8 +320,7 @@ public partial class NewReplayBattleMgr
             }
         }
         VfxBase effect = CreateEffectVfx(effectInfo, ownerCard, targetCards);
-        LeaveByRecord(destroyList, banishList);
-        return effect;
+        return SequentialVfxPlayer.Create(effect, LeaveByRecord(destroyList, banishList));
     }
 
     /// <summary>
@@ -351,13 +346,16 @@ public partial class NewReplayBattleMgr
             }
         }
         VfxBase effect = CreateEffectVfx(effectInfo, ownerCard, targetCards);
-        LeaveByRecord(destroyList, banishList);
-        return effect;
+        return SequentialVfxPlayer.Create(effect, LeaveByRecord(destroyList, banishList));
     }
 
-    /// <summary>The cards a step records as destroyed go to their cemeteries and the banished ones leave the game.</summary>
-    private void LeaveByRecord(List<BattleCardBase> destroyList, List<BattleCardBase> banishList)
+    /// <summary>
+    /// The cards a step records as destroyed go to their cemeteries and the banished ones leave the game;
+    /// the destroyed cards' views leave the board for the cemetery, whose count follows.
+    /// </summary>
+    private VfxBase LeaveByRecord(List<BattleCardBase> destroyList, List<BattleCardBase> banishList)
     {
+        var views = new List<VfxBase>();
         if (destroyList != null)
         {
             foreach (BattleCardBase card in destroyList)
@@ -372,6 +370,7 @@ public partial class NewReplayBattleMgr
                 owner.DeckCardList.Remove(card);
                 card.MarkDead(CurrentTurn, owner.IsSelfTurn);
                 MoveToCemetery(owner, card);
+                views.Add(SequentialVfxPlayer.Create(card.CallOnDestroy(null), new CemeteryChangeVfx(owner)));
             }
         }
         if (banishList != null)
@@ -393,6 +392,7 @@ public partial class NewReplayBattleMgr
                 card.Place = BattleCardBase.CardPlace.Banished;
             }
         }
+        return ParallelVfxPlayer.Create(views.ToArray());
     }
 
     /// <summary>

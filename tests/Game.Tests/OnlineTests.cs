@@ -197,8 +197,19 @@ namespace Game.Tests
                 second.EndTurn();
                 StepUntil(() => first.IsPlayerTurn);
             }
-            int turns = first.PlayerTurnCount, pp = first.PlayerPp;
             StepUntil(() => ((List<int>)first.PlayerInPlayIds).Contains(played));
+            // The second answers with a follower, which the first's attacks in its next turn (a fight can
+            // kill either), then the first retires.
+            first.EndTurn();
+            StepUntil(() => second.IsPlayerTurn);
+            second.PlayFirstPlayableCard();
+            second.EndTurn();
+            StepUntil(() => first.IsPlayerTurn);
+            first.Attack(true);
+            StepUntil(() => first.PlayerBoard == second.EnemyBoard && first.EnemyBoard == second.PlayerBoard);
+            int turns = first.PlayerTurnCount, pp = first.PlayerPp;
+            Func<List<int>, string, string> names = (ids, side) => string.Join(" ", ids.Select(id => side + id).OrderBy(n => n));
+            string boards = names(first.PlayerInPlayIds, "Card_P_") + " | " + names(first.EnemyInPlayIds, "Card_E_");
             first.RetireFromMenu();
             StepUntil(() => a.IsFinishReported && b.IsFinishReported);
 
@@ -216,9 +227,10 @@ namespace Game.Tests
             StepUntil(() => first.ReplayLeft);
             Assert.Equal(2 * turns - 1, first.ReplayTurns);
             // Its status panel follows the recorded turn starts, draws (the deck's count) and play (the PP it
-            // cost); the played follower has gone from the replay's hand to its board.
+            // cost); the played followers have gone from the hands to the boards and the ones the attack killed
+            // from the boards, as in the battle.
             Assert.Matches(@"^DeckLabel (\d+) PPLabel " + pp + " PPMaxLabel " + turns + @" of \1$", (string)first.ReplayPanel);
-            Assert.Equal("Card_P_" + played, (string)first.ReplayBoard);
+            Assert.Equal(boards, (string)first.ReplayBoard);
             Assert.Equal("LOSE", (string)first.ReplayResult);
             Assert.Empty(first.Exceptions);
         }
@@ -562,7 +574,7 @@ namespace Game.Tests
         public string ReplayResult { get; private set; }
         public int ReplayTurns { get; private set; }
         public string ReplayPanel { get; private set; }
-        /// <summary>The cards on the replay player's board (FieldCard), as last shown, by card name less the index.</summary>
+        /// <summary>The cards on the replay's boards (FieldCard | EFieldCard), as last shown, by card name less the index.</summary>
         public string ReplayBoard { get; private set; }
 
         /// <summary>The replay has ended and the program has gone where it goes after a replay.</summary>
@@ -573,9 +585,9 @@ namespace Game.Tests
                 if (Replaying != null && Replaying.BattlePlayer.BattleView != null)
                     ReplayPanel = string.Join(" ", Replaying.BattlePlayer.BattleView.StatusParentPanel.GetComponentsInChildren<UILabel>(true)
                         .Where(l => l.name == "DeckLabel" || l.name == "PPLabel" || l.name == "PPMaxLabel").Select(l => l.name + " " + l.text)) + " of " + Replaying.BattlePlayer.DeckCardList.Count;
-                var board = Replaying != null ? GameObject.Find("FieldCard") : null;
-                if (board != null)
-                    ReplayBoard = string.Join(" ", board.transform.Cast<Transform>().Select(t => t.name.Substring(0, t.name.LastIndexOf('_'))));
+                var boards = Replaying != null ? new[] { GameObject.Find("FieldCard"), GameObject.Find("EFieldCard") } : null;
+                if (boards != null && boards.All(board => board != null))
+                    ReplayBoard = string.Join(" | ", boards.Select(board => string.Join(" ", board.transform.Cast<Transform>().Select(t => t.name.Substring(0, t.name.LastIndexOf('_'))).OrderBy(n => n))));
                 if (Replaying != null && Replaying.IsBattleEnd)
                 {
                     ReplayResult = Replaying.BattleResult.ToString();
@@ -757,17 +769,17 @@ namespace Game.Tests
 
         /// <summary>
         /// Each follower that can attacks, as the attack touch does: the enemy leader short of
-        /// felling it (the battle goes on to its retire), else an enemy follower it may attack (a
-        /// guard first); the number of attacks.
+        /// felling it (the battle goes on to its retire), else (or first, followersFirst) an enemy
+        /// follower it may attack (a guard first); the number of attacks.
         /// </summary>
-        public int Attack()
+        public int Attack(bool followersFirst = false)
         {
             int attacks = 0;
             var leader = _battle.BattleEnemy.Class;
             foreach (var card in _battle.BattlePlayer.InPlayCards.Where(c => c.CanAttack()).ToList())
             {
-                var target = card.CanAttackTo(leader) && leader.Life > card.Atk ? leader
-                    : _battle.BattleEnemy.InPlayCards.FirstOrDefault(c => card.CanAttackTo(c));
+                var follower = _battle.BattleEnemy.InPlayCards.FirstOrDefault(c => card.CanAttackTo(c));
+                var target = followersFirst && follower != null ? follower : card.CanAttackTo(leader) && leader.Life > card.Atk ? leader : follower;
                 var vfx = target != null ? _battle.OperateMgr.Attack(card, target, true) : null;
                 if (vfx == null || vfx is Wizard.Battle.View.Vfx.NullVfx)
                     continue;
