@@ -117,10 +117,41 @@ namespace Game.Tests
             Assert.Equal(100, Wizard.Data.Load.data._userTutorial.tutorial_step);
         }
 
+        /// <summary>
+        /// A reset from inside a room (the error dialogs' back-to-title) clears what the classes' reset
+        /// hooks hold: the room's connection is dropped and the prefs cache is read anew; the title shows
+        /// and a tap reaches the home again.
+        /// </summary>
+        [Fact]
+        public void BackToTitleFromARoom_DropsTheRoomAndThePrefsCache_AndTheStartReachesHomeAgain()
+        {
+            BootToHome();
+            UIManager ui = UIManager.GetInstance();
+            Step(() => ui.IsCurrentScene(UIManager.ViewScene.MyPage) && MyPageMenu.Instance.IsSetupComplete);
+            ui._Footer._underButtons[2].SendMessage("OnClick");
+            foreach (string button in new[] { "_roomMatchButton", "_roomCreateButton", "_roomCreateNormalBattleButton", "DialogPrefab(Clone)/button1" })
+            {
+                Click(button);
+            }
+            Step(() => Wizard.RoomMatch.RoomBase.IsConnectControllerActive(), "room");
+            Wizard.PlayerPrefsCache cache = Wizard.PlayerPrefsCache.Instance;
+
+            Toolbox.NetworkManager.ReturnToTitle();
+            Step(() => GameObject.Find("BtnTouchStart") != null, "title");
+            Assert.False(Wizard.RoomMatch.RoomBase.IsConnectControllerActive());
+            Assert.NotSame(cache, Wizard.PlayerPrefsCache.Instance);
+            Assert.Null(StartToHome());
+        }
+
         // Boots, taps the title and answers the first-start dialogs until the home opens; gives the name typed.
         private string BootToHome()
         {
             new GameObject("BootSystem").AddComponent<BootSystem>();
+            return StartToHome();
+        }
+
+        private string StartToHome()
+        {
             Step(() => GameObject.Find("BtnTouchStart") != null);
             Assert.StartsWith("Ver.", GameObject.Find("VersionIDLabel").GetComponent<UILabel>().text);
             // The start button takes a tap once the title has shown its notices.

@@ -347,7 +347,7 @@ namespace Wizard.Battle.Recovery {
         /// </summary>
         private void SoftwareReset()
         {
-            global::SoftwareReset.exec(null, false);
+            Wizard.SoftwareReset.exec(null, false);
         }
 
         /// <summary>
