@@ -59,12 +59,13 @@ namespace Wizard
         }
 
         /// <summary>
-        /// Makes the page's top bar with title; its back button runs onBack.
+        /// Makes the page's top bar with title; its back button goes home to the shop page, as the card pack
+        /// screen's does, and runs onBack there (the shop's menu).
         /// </summary>
         protected void CreateTopBar(string title, Action onBack)
         {
-            _topBar = UIManager.GetInstance().CreateTopBar(gameObject, title, UIManager.ViewScene.None);
-            _topBar.SetBackButtonEvent(gameObject, UIManager.ViewScene.None, new EventDelegate(() => onBack?.Invoke()));
+            var param = new UIManager.ChangeViewSceneParam { MyPageMenuIndex = MyPageMenu.SHOP_INDEX, IsCutCardMotion = true, OnFinishChangeView = () => onBack?.Invoke() };
+            _topBar = UIManager.GetInstance().CreateTopBar(gameObject, title, UIManager.ViewScene.MyPage, false, param);
         }
 
         /// <summary>

@@ -120,6 +120,13 @@ namespace Wizard.UIFriend
 			}
 		}
 
+		public override void onFirstStart()
+		{
+			// The footer shows on the friend screen (its tab is Other's), the way home from it.
+			IsShowFooterMenu = true;
+			base.onFirstStart();
+		}
+
 		protected override void onOpen()
 		{
 			base.onOpen();
