@@ -333,6 +333,9 @@ public abstract partial class BattleManagerBase
     {
         BattlePlayer.SetLose(BattlePlayerBase.LoseReason.Retire);
         CheckBattleEnd();
+        // The battle menu's hand lock (its retire button closes it without releasing the lock) goes with the battle, so the
+        // effects end and the result phase comes.
+        VfxMgr.ResetCanNotTouchCardVfx();
     }
 
     protected virtual void FinishBattle(BATTLE_RESULT_TYPE result, FINISH_TYPE finishType)

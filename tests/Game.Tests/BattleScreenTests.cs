@@ -190,6 +190,28 @@ namespace Game.Tests
         }
 
         /// <summary>
+        /// The battle menu's retire, confirmed, ends the player's battle as lost, and the battle goes on to
+        /// its result (the menu's hand lock does not hold it).
+        /// </summary>
+        [Fact]
+        public void TheMenusRetireEndsTheBattleInTheResult()
+        {
+            var mgr = BootAndSetUpSoloBattle();
+            mgr.SetAutoPlay(false);
+            var battleLoad = new GameObject("BattleLoad").AddComponent<SBattleLoad>();
+            Assert.True(PlayerLoopRunner.RunUntil(() => battleLoad.isLoadEnd, 10));
+            battleLoad.StartBattleScene();
+            Assert.True(PlayerLoopRunner.RunUntil(() => mgr.BattlePlayer.IsSelfTurn && mgr.VfxMgr.IsEnd, 3000));
+            mgr.BattleUIContainer.ButtonControl.OnPressMenuBtn();
+            PlayerLoopRunner.RunFrames(3);
+            UnityEngine.Object.FindObjectOfType<BattleMenuMgr>().transform.Find("_retireButton").SendMessage("OnClick");
+            PlayerLoopRunner.RunFrames(3);
+            UIManager.GetInstance().NowOpenDialog.transform.Find("button1").SendMessage("OnClick");
+            Assert.True(PlayerLoopRunner.RunUntil(() => mgr.GetCurrentPhase() is Wizard.Battle.Phase.IResultPhase, 600));
+            Assert.Equal(BattleManagerBase.BATTLE_RESULT_TYPE.LOSE, mgr.BattleResult);
+        }
+
+        /// <summary>
         /// The status panels on the battle scene show the PP that the rules keep: it grows each turn
         /// and the cards played spend it. The player's panel in the scene holds a PP sprite for each
         /// point up to the rules' maximum; those up to the turn's maximum show, lit up to the PP.

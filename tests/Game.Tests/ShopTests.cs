@@ -316,6 +316,22 @@ namespace Game.Tests
         }
 
         /// <summary>
+        /// The sleeve page's back button goes home to the shop page with its supply menu.
+        /// </summary>
+        [Fact]
+        public void SleevePageBack_GoesHomeToTheShopsSupplyMenu()
+        {
+            Home();
+            UIManager ui = UIManager.GetInstance();
+            ui._Footer._underButtons[5].SendMessage("OnClick");
+            Click("_supplyButton");
+            Click("_buyCardSleeveButton");
+            Step(() => ui.IsCurrentScene(UIManager.ViewScene.CardSleevePurchasePage), "sleeve page");
+            Click("CardSleevePurchasePage/TopBar/BackButton");
+            Step(() => ui.IsCurrentScene(UIManager.ViewScene.MyPage) && GameObject.Find("_buyCardSleeveButton") != null, "supply menu");
+        }
+
+        /// <summary>
         /// The home's bingo banner opens the bingo page; a draw with one ticket fades the page
         /// dark, plays the draw and stamps the drawn square on the sheet, then gives the touch back.
         /// </summary>
