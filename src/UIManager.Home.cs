@@ -40,10 +40,10 @@ public partial class UIManager
 		}
 	}
 
-	//! A footer that a battle disposed of is made again, from its prefab, as the home opens.
+	//! A footer that a battle disposed of is made again, from its prefab, as the home or the screen the battle goes back to opens.
 	private void PrepareFooterMenu(UIBase next)
 	{
-		if (_Footer != null || next.ViewScene != ViewScene.MyPage)
+		if (_Footer != null || (next.ViewScene != ViewScene.MyPage && (_beforeScene != ViewScene.Battle || next.ViewScene == ViewScene.Battle)))
 		{
 			return;
 		}

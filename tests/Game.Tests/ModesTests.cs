@@ -451,6 +451,9 @@ namespace Game.Tests
 			Step(() => UIManager.GetInstance().IsCurrentScene(UIManager.ViewScene.Battle) && BattleManagerBase.GetIns()?.SBattleLoad != null && BattleManagerBase.GetIns().SBattleLoad.isLoadEnd);
 			Assert.Equal(DataMgr.BattleType.BossRushQuest, GameMgr.GetIns().GetDataMgr().m_BattleType);
 			LoseAndFinish(UIManager.ViewScene.BossRushLobby);
+			// The lobby after the battle has its footer again, and its back button goes to the quest selection.
+			Click("BossRushLobby/TopBar/BackButton");
+			Step(() => UIManager.GetInstance().IsCurrentScene(UIManager.ViewScene.QuestSelectionPage));
 		}
 
 		/// <summary>
