@@ -94,6 +94,8 @@ namespace Game.Tests
             var friends = (Wizard.UIFriend.Friend)ui.GetUiBaseOfCurrentScene();
             Assert.Equal(new[] { otherId }, friends.PlayerList.Select(p => p.ViewerId).ToArray());
             Assert.Contains(Labels(friends), l => l.text == "Rival");
+            // The footer shows over it: the friend screen's way home.
+            Assert.True(friends.IsShowFooterMenu);
 
             // Guild: the screen offers a player in no guild to make one; once made, it shows it.
             ui.ChangeViewScene(UIManager.ViewScene.Guild);
