@@ -220,6 +220,7 @@ public partial class NetworkBattleReceiver
                 vfx = _battleMgr.OperateMgr.PlayCard(card, isSenderPlayer, targets);
                 break;
             case NetworkBattleSender.OPERATION_EVOLVE:
+                _battleMgr.OperateMgr.BeforeEvolutionCard(card);
                 vfx = _battleMgr.OperateMgr.EvolutionCard(card, isSenderPlayer, targets);
                 break;
             case NetworkBattleSender.OPERATION_ATTACK:

@@ -19,6 +19,7 @@ public class Skill_damage : SkillBase
         var ownerClass = SkillPrm.selfBattlePlayer.Class;
         damage = ownerClass.SkillApplyInformation.ModifyDamage(damage, SkillPrm.ownerCard);
         var damaged = new List<BattleCardBase>();
+        SkillPrm.ownerCard.SelfBattlePlayer.CallOnSkillDamageStart(SkillPrm.ownerCard);
         foreach (var card in parameter.targetCards.ToList())
         {
             var result = card.Damage(damage, this);

@@ -190,12 +190,13 @@ namespace Game.Tests
         /// <summary>
         /// A fanfare's debuff (the spy's -1/-1 on an enemy follower) fills the entry its skill opened
         /// for the replay, after the battle's numbered steps, and is read back as the replay's debuff
-        /// step with its owner, target and amount.
+        /// step with its owner, target and amount; a spell's damage (Thorn Burst's 3 on it) is read back
+        /// as the replay's damage step with its owner, target, damage and the follower it destroyed.
         /// </summary>
         [Fact]
-        public void APowerDownIsRecordedForTheReplayAndReadBackAsItsDebuffStep()
+        public void APowerDownAndASpellsDamageAreRecordedForTheReplayAndReadBackAsTheirSteps()
         {
-            BattleCardBase goblin = null, spy = null;
+            BattleCardBase goblin = null, spy = null, burst = null;
             var steps = RecordAndReadBack(CardBasePrm.ClanType.ROYAL, battle =>
             {
                 battle.StartBattle();
@@ -207,11 +208,20 @@ namespace Game.Tests
                 skill.Start(new SkillBase.CallParameter(new[] { goblin }, battle.SkillProcessor));
                 battle.SkillProcessor.Run();
                 Assert.Equal(0, goblin.Atk);
+                burst = GiveToHand(battle.BattlePlayer, 100111040);
+                battle.SkillProcessor.Register(burst.Skills.Single(), null, new List<BattleCardBase> { goblin });
+                battle.SkillProcessor.Run();
+                Assert.True(goblin.IsDead);
             });
             var down = steps.Single(d => d.Operation == NetworkBattleReceiver.ReplayOperationType.GainPowerDown);
             Assert.Equal(spy.GetName(), down.OwnerCardName);
             Assert.Equal(new[] { goblin.GetName() }, down.CardNameList);
             Assert.Equal(-1, down.Attack);
+            var damage = steps.Single(d => d.Operation == NetworkBattleReceiver.ReplayOperationType.Damage);
+            Assert.Equal(burst.GetName(), damage.OwnerCardName);
+            Assert.Equal(new[] { goblin.GetName() }, damage.CardNameList);
+            Assert.Equal(new[] { 3 }, damage.DealDamageList);
+            Assert.Equal(new[] { goblin.GetName() }, damage.DestroyCardNameList);
         }
 
         /// <summary>

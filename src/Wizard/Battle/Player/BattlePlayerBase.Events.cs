@@ -231,6 +231,13 @@ namespace Wizard.Battle.Player
                 OnAddBp(value, IsPlayer, ownerCard);
         }
 
+        /// <summary>A skill of ownerCard starts dealing damage (reported before the damage).</summary>
+        public void CallOnSkillDamageStart(BattleCardBase ownerCard)
+        {
+            if (OnSkillDamageStart != null)
+                OnSkillDamageStart(ownerCard);
+        }
+
         public void CallOnSkillDestroyOrBanish(BattleCardBase ownerCard, bool isDestroy, bool isBounce)
         {
             if (OnSkillDestroyOrBanish != null)

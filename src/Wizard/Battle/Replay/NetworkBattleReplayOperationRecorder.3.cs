@@ -416,7 +416,7 @@ namespace Wizard.Battle.Replay
         }
 
         /// <summary>
-        /// If the latest entry is command 18, a skill destroy or banish, or a skill return, the
+        /// If the latest entry is command 18, a skill damage (26), a skill destroy or banish, or a skill return, the
         /// destroyed card is added to that entry. Otherwise it is queued in the destroy list. Class
         /// cards always go to the queue.
         /// </summary>
@@ -427,7 +427,7 @@ namespace Wizard.Battle.Replay
             if (latestJsonData != null && !target.IsClass)
             {
                 var latestJsonDataId = latestJsonData[BattleReplayDefine.ReplayCommand.Command.ToString()].ToInt();
-                if (latestJsonDataId == 18 ||
+                if (latestJsonDataId == 18 || latestJsonDataId == 26 ||
                     latestJsonDataId == GameDefine.RPL_COMMAND_NETWORK_BATTLE_SKILL_DESTROY_OR_BANISH ||
                     latestJsonDataId == GameDefine.RPL_COMMAND_NETWORK_BATTLE_SKILL_RETURN)
                 {
