@@ -38,6 +38,8 @@ public partial class NetworkBattleReceiver
         { "PlayedCost", "Cost" },
         { "AfterEvoCardId", "TransformCardId" },
         { "AfterEvoTransformType", "TransformType" },
+        { "StatusPanel_PlayerStatus", "PlayerStatusPanelInfo" },
+        { "StatusPanel_EnemyStatus", "EnemyStatusPanelInfo" },
     };
 
     /// <summary>
@@ -219,9 +221,9 @@ public partial class NetworkBattleReceiver
             }
             return list;
         }
-        if (json == null)
+        if (json == null || type == typeof(JsonData))
         {
-            return null;
+            return json;
         }
         if (type == typeof(CardInfo) || type == typeof(EffectInfo))
         {

@@ -191,7 +191,8 @@ namespace Game.Tests
         /// A fanfare's debuff (the spy's -1/-1 on an enemy follower) fills the entry its skill opened
         /// for the replay, after the battle's numbered steps, and is read back as the replay's debuff
         /// step with its owner, target and amount; a spell's damage (Thorn Burst's 3 on it) is read back
-        /// as the replay's damage step with its owner, target, damage and the follower it destroyed.
+        /// as the replay's damage step with its owner, target, damage and the follower it destroyed, and the
+        /// status panels' snapshot with the opponent's cemetery count.
         /// </summary>
         [Fact]
         public void APowerDownAndASpellsDamageAreRecordedForTheReplayAndReadBackAsTheirSteps()
@@ -222,6 +223,9 @@ namespace Game.Tests
             Assert.Equal(new[] { goblin.GetName() }, damage.CardNameList);
             Assert.Equal(new[] { 3 }, damage.DealDamageList);
             Assert.Equal(new[] { goblin.GetName() }, damage.DestroyCardNameList);
+            // The status panels' snapshot is read back: the goblin in the opponent's cemetery.
+            var panel = steps.Last(d => d.Operation == NetworkBattleReceiver.ReplayOperationType.UpdateStatusPanel);
+            Assert.Equal(1, NetworkBattleReceiver.GetInt(panel.EnemyStatusPanelInfo, NetworkBattleReceiver.ReplayCardInfoKeyType.StatusPanel_CemeteryCount, -1));
         }
 
         /// <summary>
