@@ -11,6 +11,7 @@ public partial class SingleBattleMgr : BattleManagerBase
         : base(randomSeed)
     {
         PhaseCreator = new Wizard.Battle.Phase.SingleBattlePhaseCreator(this);
+        BattleResourceMgr = new Wizard.Battle.Resource.BattleResourceMgr();
     }
 
     protected override void OnSetupBattle()

@@ -118,8 +118,9 @@ namespace Game.Tests
         [Fact]
         public void ThePlayersTouchesPlayAttackAndEvolve()
         {
-            // A deal whose playable followers lie where a finger dragged 250 px up plays them.
-            var mgr = BootAndSetUpSoloBattle(() => new SingleBattleMgr(1));
+            // A deal that plays followers drawn after the first hand (a drawn card joins the hand's
+            // view once the battle has loaded its resources).
+            var mgr = BootAndSetUpSoloBattle(() => new SingleBattleMgr(3));
             mgr.SetAutoPlay(false);
             // The common effects (the card-move effect) load as the set-up scene loads them.
             GameMgr.GetIns().Init();
