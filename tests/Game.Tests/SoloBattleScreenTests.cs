@@ -144,8 +144,9 @@ namespace Game.Tests
             GameObject decide = mgr.BattleUIContainer.transform.Find("MulliganDecideButton").gameObject;
             decide.SendMessage("OnClick");
             Step(() => mgr.IsMulliganEnd && mgr.VfxMgr.IsEnd);
-            Assert.Equal(Wizard.Battle.Card.BattleCardBase.CardPlace.Deck, back.Place);
-            Assert.False(back.BattleCardView.GameObject.activeInHierarchy);
+            // (unless the first turn's draw, which may come first, brought it back as the hand's newest card)
+            Assert.True(back.Place == Wizard.Battle.Card.BattleCardBase.CardPlace.Deck || back == mgr.BattlePlayer.HandCardList.Last());
+            Assert.Equal(back.Place != Wizard.Battle.Card.BattleCardBase.CardPlace.Deck, back.BattleCardView.GameObject.activeInHierarchy);
             // The cards the AI gave back left the enemy's hand view too: no card in a deck shows.
             Assert.All(mgr.BattlePlayer.DeckCardList.Concat(mgr.BattleEnemy.DeckCardList), c => Assert.False(c.BattleCardView.GameObject.activeSelf));
             Assert.False(decide.activeSelf);
