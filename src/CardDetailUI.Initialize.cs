@@ -13,4 +13,10 @@ public partial class CardDetailUI
 	{
 		get { return _redEtherHaveValueLabel; }
 	}
+
+	//! Whether the craft may go ahead (red ether, copies held, not premium): its craft button is enabled only then.
+	public bool IsCraftable
+	{
+		get { return IsAbleToCraft; }
+	}
 }

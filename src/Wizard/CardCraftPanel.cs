@@ -5,8 +5,8 @@ namespace Wizard
 {
     /// <summary>
     /// The craft and destruct buttons of the card detail, with the red ether crafting costs, the red
-    /// ether destructing gives and the red ether the player holds. Whether a tap may go ahead is
-    /// decided by the owner's callbacks.
+    /// ether destructing gives and the red ether the player holds. The craft button is enabled only
+    /// while the owner may craft the card (enough red ether among others), as its OK does nothing else.
     /// </summary>
     public class CardCraftPanel : MonoBehaviour
     {
@@ -26,13 +26,14 @@ namespace Wizard
 
         private Action _onCraft;
         private Action _onDestruct;
+        private CardDetailUI _owner;
 
         public void Init(Action onCraft, Action onDestruct)
         {
             _onCraft = onCraft;
             _onDestruct = onDestruct;
             // The held red ether is the card detail's own label (one label in the prefab).
-            CardDetailUI owner = GetComponentInParent<CardDetailUI>(true);
+            CardDetailUI owner = _owner = GetComponentInParent<CardDetailUI>(true);
             if (owner != null)
             {
                 _haveRedEtherLabel = owner.RedEtherHaveValueLabel;
@@ -52,6 +53,10 @@ namespace Wizard
         {
             SetText(_craftRedEtherLabel, card.UseRedEther);
             SetText(_destructRedEtherLabel, card.GetRedEther);
+            if (_craftButton != null && _owner != null)
+            {
+                _craftButton.isEnabled = _owner.IsCraftable;
+            }
             if (isUpdateHaveRedether)
             {
                 SetText(_haveRedEtherLabel, PlayerStaticData.UserRedEtherCount);

@@ -140,6 +140,8 @@ namespace Player
                     {
                         var go = FindPath(rest);
                         if (go == null) { Console.WriteLine("not found: " + rest); break; }
+                        // NGUI's raycast passes over a disabled button (its collider off): nothing on it hears the click.
+                        if (go.GetComponent<UIButton>() is UIButton b && !b.isEnabled) { Console.WriteLine("disabled: " + PathOf(go.transform)); break; }
                         go.SendMessage("OnClick", SendMessageOptions.DontRequireReceiver);
                         Console.WriteLine("clicked " + PathOf(go.transform));
                         break;
@@ -238,6 +240,7 @@ namespace Player
             // A widget NGUI draws at alpha 0 (its own, or its panel's) is not seen.
             var rect = t.GetComponent<UIRect>();
             if (rect != null && (rect.alpha < 0.001f || (rect is UIWidget w && w.panel != null && w.panel.alpha < 0.001f))) sb.Append(" (alpha 0)");
+            if (t.GetComponent<UIButton>() is UIButton button && !button.isEnabled) sb.Append(" (disabled)");
             foreach (var c in t.GetComponents<Component>())
             {
                 var text = TextOf(c);
