@@ -1,7 +1,7 @@
 using BattleResult = Wizard.Story.ChapterSelection.SelectionProcessing.BattleResult;
 
 /// <summary>
-/// ストーリーのバトルのリザルト: シナリオ (バトルの後の話) へ進む
+/// ストーリーのバトルのリザルト: 勝てばシナリオ (バトルの後の話) へ進み、負ければチャプター選択へ戻る
 /// 負けたときのリトライはデッキを選び直して同じチャプターのバトルをやり直す (SelectionProcessing.BattleResult)
 /// </summary>
 public partial class StoryNextSceneSelector : NextSceneSelectorBase
@@ -12,7 +12,8 @@ public partial class StoryNextSceneSelector : NextSceneSelectorBase
 
 	protected override UIManager.ViewScene HomeScene
 	{
-		get { return UIManager.ViewScene.Scenario2; }
+		// 負けたときはチャプター選択へ (Scenario2 の SceneChanger: 失敗は常にチャプター選択へ戻る)
+		get { return _isWin ? UIManager.ViewScene.Scenario2 : Wizard.Data.SelectedStoryInfo.ChapterSelectionView; }
 	}
 
 	protected override UIManager.ViewScene RetryScene

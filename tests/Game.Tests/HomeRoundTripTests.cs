@@ -294,6 +294,8 @@ namespace Game.Tests
             PlayerLoopRunner.RunFrames(30);
             push("_craftButton");
             RunFramesUntil(() => PlayerStaticData.GetHaveUserGoods(UserGoods.Type.Card, OTHER_CARD_ID) == 1 && have.text == (ether + 10 - 50).ToString());
+            // Too little red ether left for another: the craft button is disabled.
+            Assert.False(detail.transform.Find("_craftPanel/_craftButton").GetComponent<UIButton>().isEnabled);
         }
 
         [Fact]

@@ -317,27 +317,8 @@ namespace Game.Tests
         {
             InChapterSelection((ui, info) =>
             {
-                // The start's load (the title's, after the login) that the result screen reads.
-                var load = new LoadTask();
-                load.SetParameter();
-                Toolbox.NetworkManager.StartCoroutine(Toolbox.NetworkManager.Connect(load));
-                Assert.True(RunFramesUntil(() => load.IsResultSuccess));
-                OpenChapter2Battle(ui, info);
+                BattleResultUIController result = LoseChapter2Battle(ui, info);
                 var lost = BattleManagerBase.GetIns();
-                Assert.True(Step(() => lost.GetCurrentPhase() is Wizard.Battle.Phase.MulliganPhase));
-                PlayerLoopRunner.Step();
-                lost.BattleUIContainer.transform.Find("MulliganDecideButton").gameObject.SendMessage("OnClick");
-                GameObject turnEnd = lost.BattlePlayer.PlayerBattleView.TurnEndButtonUI.GetTurnEndButton();
-                Assert.True(Step(() =>
-                {
-                    if (lost.BattlePlayer.IsSelfTurn && lost.VfxMgr.IsEnd)
-                        turnEnd.SendMessage("OnClick");
-                    return lost.IsBattleEnd;
-                }));
-                Assert.Equal(BattleManagerBase.BATTLE_RESULT_TYPE.LOSE, lost.BattleResult);
-                var result = UnityEngine.Object.FindObjectsOfType<BattleResultUIController>(true).Single();
-                // Set up (hidden, its click joined), then shown at the end of the result.
-                Assert.True(Step(() => result.RetryBtnObj.GetComponent<UIEventListener>()?.onClick != null && result.RetryBtnObj.gameObject.activeInHierarchy));
                 Assert.True(result.HomeBtnObj.gameObject.activeInHierarchy);
                 result.RetryBtnObj.gameObject.SendMessage("OnClick");
 
@@ -362,6 +343,48 @@ namespace Game.Tests
                 Assert.True(Step(() => again.GetCurrentPhase() is Wizard.Battle.Phase.MulliganPhase));
                 Assert.Equal(20, again.BattlePlayer.Class.Life);
             });
+        }
+
+        /// <summary>
+        /// A lost story battle's home button goes back to the story's chapter selection, not to the
+        /// chapter's scenario (whose end would start the battle again).
+        /// </summary>
+        [Fact]
+        public void LostStoryBattle_HomeGoesBackToTheChapterSelection()
+        {
+            InChapterSelection((ui, info) =>
+            {
+                BattleResultUIController result = LoseChapter2Battle(ui, info);
+                result.HomeBtnObj.gameObject.SendMessage("OnClick");
+                Assert.True(RunFramesUntil(() => ui.IsCurrentScene(info.ChapterSelectionView)));
+            });
+        }
+
+        /// <summary>Chapter 2's battle lost by turn ends only, up to its result's buttons.</summary>
+        private BattleResultUIController LoseChapter2Battle(UIManager ui, Wizard.Story.SelectedStoryInfo info)
+        {
+            // The start's load (the title's, after the login) that the result screen reads.
+            var load = new LoadTask();
+            load.SetParameter();
+            Toolbox.NetworkManager.StartCoroutine(Toolbox.NetworkManager.Connect(load));
+            Assert.True(RunFramesUntil(() => load.IsResultSuccess));
+            OpenChapter2Battle(ui, info);
+            var lost = BattleManagerBase.GetIns();
+            Assert.True(Step(() => lost.GetCurrentPhase() is Wizard.Battle.Phase.MulliganPhase));
+            PlayerLoopRunner.Step();
+            lost.BattleUIContainer.transform.Find("MulliganDecideButton").gameObject.SendMessage("OnClick");
+            GameObject turnEnd = lost.BattlePlayer.PlayerBattleView.TurnEndButtonUI.GetTurnEndButton();
+            Assert.True(Step(() =>
+            {
+                if (lost.BattlePlayer.IsSelfTurn && lost.VfxMgr.IsEnd)
+                    turnEnd.SendMessage("OnClick");
+                return lost.IsBattleEnd;
+            }));
+            Assert.Equal(BattleManagerBase.BATTLE_RESULT_TYPE.LOSE, lost.BattleResult);
+            BattleResultUIController result = UnityEngine.Object.FindObjectsOfType<BattleResultUIController>(true).Single();
+            // Set up (hidden, its click joined), then shown at the end of the result.
+            Assert.True(Step(() => result.RetryBtnObj.GetComponent<UIEventListener>()?.onClick != null && result.RetryBtnObj.gameObject.activeInHierarchy));
+            return result;
         }
 
         [Fact]
