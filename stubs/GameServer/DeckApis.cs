@@ -56,7 +56,7 @@ namespace GameServer
 		/// <summary>
 		/// A battle's finish {class_id, battle_result (1 won), is_retire}: the class's record
 		/// counts it, and an online battle (the user's latest pairing on the realtime server) is
-		/// kept for the replay list. No points or rewards are given: the answer holds the result only.
+		/// kept for the replay list (the opponent's class is that of the deck it matched with). No points or rewards are given: the answer holds the result only.
 		/// </summary>
 		private JsonObject BattleFinish(Call c)
 		{
@@ -80,7 +80,7 @@ namespace GameServer
 					["battle_id"] = long.TryParse(pairing.Value.BattleId, out long id) ? id : 0,
 					["opponent_name"] = other != null ? other.Name : "",
 					["class_id"] = classId,
-					["opponent_class_id"] = other != null && other.SetClassId > 0 ? other.SetClassId : 0,
+					["opponent_class_id"] = Realtime.PlayerInfo(pairing.Value.Opponent)?["classId"]?.DeepClone() ?? (other != null && other.SetClassId > 0 ? other.SetClassId : 0),
 					["opponent_country_code"] = other != null ? other.CountryCode : "",
 					["opponent_emblem_id"] = other != null ? other.EmblemId.ToString() : "0",
 					["opponent_degree_id"] = other != null ? other.DegreeId.ToString() : "0",
