@@ -144,7 +144,8 @@ public partial class NetworkBattleReceiver
             case NetworkBattleDefine.NetworkBattleURI.Retire:
                 if (_battleMgr.BattleEnemy == null)
                     return false;
-                _battleMgr.BattleEnemy.SetLose(Wizard.Battle.Player.BattlePlayerBase.LoseReason.Retire);
+                // The sender retires (a replay's record holds the player's own retire too).
+                (IsSenderShownAsPlayer(data) ? (Wizard.Battle.Player.BattlePlayerBase)_battleMgr.BattlePlayer : _battleMgr.BattleEnemy).SetLose(Wizard.Battle.Player.BattlePlayerBase.LoseReason.Retire);
                 _battleMgr.CheckBattleEnd();
                 return true;
             case NetworkBattleDefine.NetworkBattleURI.JudgeResult:

@@ -48,6 +48,7 @@ public class NetworkReplayBattleMgr : NetworkWatchBattleMgr
 
     public NetworkReplayBattleMgr(IBattleMgrContentsCreator contentsCreator) : base(contentsCreator)
     {
+        if (ToolboxGame.RealTimeNetworkAgent != null) ToolboxGame.RealTimeNetworkAgent.SetNetworkBattleMgr(this); // the replay's agent hands over the recorded messages when the effects allow
         #region ReplayUI
         
         {

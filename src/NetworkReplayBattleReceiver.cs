@@ -14,6 +14,12 @@ public class NetworkReplayBattleReceiver : NetworkBattleReceiver
     {
     }
 
+    /// <summary>The side the replaying handler named for the message (the recorded player's own messages are the player's).</summary>
+    protected override bool IsSenderShownAsPlayer(Dictionary<string, object> data)
+    {
+        return IsPlayerMessage;
+    }
+
     protected override bool ApplyOther(NetworkBattleDefine.NetworkBattleURI uri, Dictionary<string, object> data)
     {
         SkippedMessageCount++;

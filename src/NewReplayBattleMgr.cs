@@ -51,10 +51,6 @@ public partial class NewReplayBattleMgr : NetworkReplayBattleMgr
 
     public NewReplayBattleMgr(IBattleMgrContentsCreator contentsCreator) : base(contentsCreator)
     {
-        // The replay's agent (made before the battle) hands this battle the recorded messages when
-        // its effects allow, as a matched battle's agent hands it the opponent's.
-        if (Wizard.ToolboxGame.RealTimeNetworkAgent != null)
-            Wizard.ToolboxGame.RealTimeNetworkAgent.SetNetworkBattleMgr(this);
     }
 
     /// <summary>The player's side plays the recorded steps back (ReplayBattlePlayer).</summary>

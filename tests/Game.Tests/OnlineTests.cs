@@ -233,6 +233,16 @@ namespace Game.Tests
             Assert.Equal(boards, (string)first.ReplayBoard);
             Assert.Equal("LOSE", (string)first.ReplayResult);
             Assert.Empty(first.Exceptions);
+
+            // With the device's records gone (as an account takeover deletes them), the row plays the server's
+            // record (replay/detail) to the same boards and end.
+            first.ForgetDeviceReplays();
+            StepUntil(() => first.ReplayRowCount >= 1);
+            first.PressReplay();
+            StepUntil(() => first.ReplayLeft);
+            Assert.Equal(boards, (string)first.ReplayBoard);
+            Assert.Equal("LOSE", (string)first.ReplayResult);
+            Assert.Empty(first.Exceptions);
         }
 
         /// <summary>The two-pick drafts (or the sealed runs' decks) match into a battle with them.</summary>
@@ -550,6 +560,13 @@ namespace Game.Tests
 
         public int ReplayRowCount { get { return UnityEngine.Object.FindObjectsOfType<ReplayDialogContent>().Count(c => c.transform.Find("ReplayButton") != null); } }
 
+        /// <summary>The replays recorded on the device are deleted (NewReplayBattleMgr.DeleteReplayFiles); the last replay's result is forgotten.</summary>
+        public void ForgetDeviceReplays()
+        {
+            NewReplayBattleMgr.DeleteReplayFiles();
+            ReplayResult = null;
+        }
+
         /// <summary>A row's replay button; the errors logged while the replay is the battle are kept.</summary>
         public void PressReplay()
         {
@@ -582,7 +599,7 @@ namespace Game.Tests
         {
             get
             {
-                if (Replaying != null && Replaying.BattlePlayer.BattleView != null)
+                if (Replaying != null && Replaying.BattlePlayer?.BattleView?.StatusParentPanel != null)
                     ReplayPanel = string.Join(" ", Replaying.BattlePlayer.BattleView.StatusParentPanel.GetComponentsInChildren<UILabel>(true)
                         .Where(l => l.name == "DeckLabel" || l.name == "PPLabel" || l.name == "PPMaxLabel").Select(l => l.name + " " + l.text)) + " of " + Replaying.BattlePlayer.DeckCardList.Count;
                 var boards = Replaying != null ? new[] { GameObject.Find("FieldCard"), GameObject.Find("EFieldCard") } : null;

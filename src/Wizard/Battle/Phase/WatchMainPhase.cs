@@ -16,13 +16,13 @@ namespace Wizard.Battle.Phase
 
         /// <summary>
         /// The watch manager enters this phase from its own StartBattle; the first turn starts here,
-        /// as each player's battle starts it (the players send no turn start). A replay's record holds
-        /// its turn starts, so a replay starts none here.
+        /// as each player's battle starts it (the players send no turn start, nor does the server's
+        /// record of them). The device's record holds its turn starts, so its replay starts none here.
         /// </summary>
         public override VfxBase Setup()
         {
             var watch = _battleMgr as NetworkWatchBattleMgr;
-            return watch != null && !(watch is NetworkReplayBattleMgr) ? watch.StartFirstTurn() : NullVfx.GetInstance();
+            return watch != null && !(watch is NewReplayBattleMgr) ? watch.StartFirstTurn() : NullVfx.GetInstance();
         }
 
         /// <summary>No AI plays either side; the phase only waits for the end of the battle.</summary>
