@@ -474,10 +474,11 @@ public partial class UIManager : MonoBehaviour
 				current.gameObject.SetActive(false);
 			}
 		}
-		if (current != null && before == scene && scene == ViewScene.Battle)
+		if (current != null && before == scene && (scene == ViewScene.Battle || scene == ViewScene.Title))
 		{
 			// A battle started from the battle screen itself (a story battle from its result) gets
-			// the screen anew, as the engine loads the battle scene again.
+			// the screen anew, as the engine loads the battle scene again; so does the title a
+			// software reset on the title (an account takeover) goes back to.
 			DestroyView(before);
 		}
 		if (param.IsInactive_AllView)

@@ -143,6 +143,21 @@ namespace Game.Tests
             Assert.Null(StartToHome());
         }
 
+        /// <summary>
+        /// An account takeover's last OK on the title resets to a title made anew: its fade opens and it
+        /// shows the id taken over (set by the takeover's answer).
+        /// </summary>
+        [Fact]
+        public void TakeoverResetOnTheTitle_ShowsAClearTitleWithTheTakenId()
+        {
+            new GameObject("BootSystem").AddComponent<BootSystem>();
+            Step(() => GameObject.Find("BtnTouchStart") != null && UIManager.GetInstance().IsFadeIn);
+            Certification.ViewerId = 100000042;
+            Wizard.AccountTransferHelper.AccountMigrationResultReset();
+            Step(() => GameObject.Find("UserIDLabel")?.GetComponent<UILabel>().text == "ID: 100 000 042" && UIManager.GetInstance().IsFadeIn, "clear title");
+            Assert.Null(GameObject.Find("FadeSprite"));
+        }
+
         // Boots, taps the title and answers the first-start dialogs until the home opens; gives the name typed.
         private string BootToHome()
         {
