@@ -54,7 +54,8 @@ namespace GameServer
 		}
 
 		/// <summary>
-		/// A battle's finish {class_id, battle_result (1 won), is_retire}: the class's record
+		/// A battle's finish {class_id, battle_result (1: the user's leader stands), is_retire (1: the user retired,
+		/// a loss)}: the class's record
 		/// counts it, and an online battle (the user's latest pairing on the realtime server) is
 		/// kept for the replay list (the opponent's class is that of the deck it matched with). No points or rewards are given: the answer holds the result only.
 		/// </summary>
@@ -66,7 +67,7 @@ namespace GameServer
 				c.ResultCode = RESULT_BAD_REQUEST;
 				return null;
 			}
-			bool won = Int(c.Body, "battle_result") == 1;
+			bool won = Int(c.Body, "battle_result") == 1 && Int(c.Body, "is_retire") == 0;
 			(int Win, int Battle) record;
 			c.User.ClassRecords.TryGetValue(classId, out record);
 			c.User.ClassRecords[classId] = (record.Win + (won ? 1 : 0), record.Battle + 1);

@@ -61,8 +61,7 @@ namespace GameServer
 			handlers["gift/receive_gift"] = GiftReceive;
 			handlers["tutorial/gift_receive"] = GiftReceive;
 			handlers["check/accept_agreement"] = AcceptAgreement;
-			// The stand-in holds no serial codes or tournaments; replays are the online battles finished.
-			handlers["campaign/regist_serial_code"] = c => new JsonObject { ["is_complete"] = false, ["serial_code"] = Str(c.Body, "serial_code") };
+			// The stand-in holds no tournaments; replays are the online battles finished.
 			handlers["offline_event/info"] = c => new JsonObject { ["tournament_list"] = new JsonArray() };
 			handlers["replay/info"] = c => new JsonObject { ["replay_list"] = new JsonArray(c.User.Battles.AsEnumerable().Reverse().Select(b => (JsonNode)b.DeepClone()).ToArray()) };
 			handlers["check/check_time_slip_card_master_hash"] = c => new JsonObject { ["card_master_hash"] = Str(c.Body, "card_master_hash") };

@@ -1,4 +1,4 @@
-// Stand-in for the game's server, modes part: the two-pick draft APIs (arena_two_pick/*, a run per user kept in memory, its battles' results; the rooms' two-pick drafts apart), practice puzzles (the shipped puzzle master, start/finish), ranking seasons (none held), the quests open (quest/info), quest stages and the boss rush (quest/*, bossrush/*: a run per user).
+// Stand-in for the game's server, modes part: the two-pick draft APIs (arena_two_pick/*, a run per user kept in memory, its battles' results; the rooms' two-pick drafts apart), practice puzzles (the shipped puzzle master, start/finish), the quests open (quest/info), quest stages and the boss rush (quest/*, bossrush/*: a run per user).
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -68,8 +68,7 @@ namespace GameServer
 			}
 			handlers["basic_puzzle/start"] = PuzzleStart;
 			handlers["basic_puzzle/finish"] = PuzzleFinish;
-			handlers["ranking/get_viewable_ranking_period_list"] = RankingPeriods;
-			// No seasons, so no grand master periods or master point histories either.
+			// No master points (RankingApis), so no grand master periods or master point histories either.
 			handlers["profile/get_grand_master_data"] = c => new JsonObject();
 			handlers["crossover/get_grand_master_data"] = c => new JsonObject();
 			handlers["ranking/my_master_point_histories"] = c => new JsonObject { ["periods"] = new JsonObject() };
@@ -160,19 +159,6 @@ namespace GameServer
 				["achieved_info"] = new JsonObject(),
 				["reward_list"] = new JsonArray(),
 			};
-		}
-
-		/// <summary>
-		/// The stand-in holds no ranking seasons: every list is empty.
-		/// </summary>
-		private static JsonObject RankingPeriods(Server.Call c)
-		{
-			JsonObject data = new JsonObject();
-			foreach (string key in new[] { "master", "crossover_master_point", "rank_match_class", "crossover_class_win", "two_pick", "sealed" })
-			{
-				data[key] = new JsonArray();
-			}
-			return data;
 		}
 
 		private static int Int(JsonObject body, string key)

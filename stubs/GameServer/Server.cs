@@ -21,7 +21,7 @@ namespace GameServer
 	/// NotHeld. Other unknown APIs get a success header with empty data.
 	/// The APIs are grouped by family: this file (account, decks, cards, missions), HomeApis
 	/// (title and home), ShopApis (packs, goods lists), AccountApis (links, transfer, deletion),
-	/// FriendApis, GuildApis, DeckApis, StoryApis, GatheringApis, ModesServer (two-pick, puzzles, rankings)
+	/// FriendApis, GuildApis, DeckApis, StoryApis, GatheringApis, ModesServer (two-pick, puzzles), RankingApis, SerialCodeApis
 	/// and RealtimeDesk (matching, rooms, chat).
 	/// </summary>
 	public partial class Server
@@ -132,6 +132,8 @@ namespace GameServer
 				{ "beginner_mission/send_apply", c => FriendSendApply(c) },
 			};
 			ModesApis.Register(handlers);
+			RegisterRankings();
+			RegisterSerialCodes();
 			RegisterHome();
 			RegisterShop();
 			RegisterAccount();
@@ -444,6 +446,12 @@ namespace GameServer
 
 		private JsonObject UpdateName(Call c)
 		{
+			// An empty name is refused (the sign-up's name dialog checks it itself, the profile's leaves it here).
+			if (string.IsNullOrEmpty(Str(c.Body, "name")))
+			{
+				c.ResultCode = RESULT_BAD_REQUEST;
+				return null;
+			}
 			c.User.Name = Str(c.Body, "name", c.User.Name);
 			return new JsonObject { ["name"] = c.User.Name };
 		}

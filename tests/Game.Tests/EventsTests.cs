@@ -132,6 +132,71 @@ namespace Game.Tests
 			PlayerStaticData.UserDegreeID = 0;
 			Send(new LoadTask());
 			Assert.Equal(1, PlayerStaticData.UserDegreeID);
+
+			// A country of the shipped master, likewise.
+			CountryCodeSetTask country = new CountryCodeSetTask();
+			country.SetParameter(Data.Master.CountryList[1]._countryId);
+			Send(country);
+			PlayerStaticData.UserCountryCode = "";
+			Send(new LoadTask());
+			Assert.Equal(Data.Master.CountryList[1]._countryId, PlayerStaticData.UserCountryCode);
+		}
+
+		// The result code of a request the server refuses (the program shows its error dialog).
+		private static int Refused(NetworkTask task)
+		{
+			int code = 0;
+			Toolbox.NetworkManager.StartCoroutine(Toolbox.NetworkManager.Connect(task, null, null, c => code = c));
+			Step(() => code != 0);
+			Assert.NotNull(UIManager.GetInstance().NowOpenDialog);
+			return code;
+		}
+
+		[Fact]
+		public void SerialCodeHeld_GivesItsPresentOnce_AndAUsedOrUnknownCodeIsRefused()
+		{
+			MyPageCodeInputTask task = new MyPageCodeInputTask();
+			task.SetParameter("RUPY1000GIFT0001");
+			Send(task);
+			Assert.True(task.IsComplete);
+			Assert.Single(Me.Presents, p => p.Message == "Serial code present");
+			foreach (string code in new[] { "RUPY1000GIFT0001", "NOSUCHCODE000000" })
+			{
+				task = new MyPageCodeInputTask();
+				task.SetParameter(code);
+				Assert.Equal(GameServer.Server.RESULT_BAD_REQUEST, Refused(task));
+			}
+			Assert.Single(Me.Presents, p => p.Message == "Serial code present");
+		}
+
+		[Fact]
+		public void ProfileNameEmpty_IsRefused_AndTheNameStays()
+		{
+			Me.Name = "Taro";
+			NameUpdateTask task = new NameUpdateTask();
+			task.SetParameter("");
+			Assert.Equal(GameServer.Server.RESULT_BAD_REQUEST, Refused(task));
+			Assert.Equal("Taro", Me.Name);
+		}
+
+		[Fact]
+		public void Ranking_ListsTheUsersByTheirWinsInTheCurrentSeason()
+		{
+			string other = _server.Handle("tool/signup", "{}", "other-udid", "0");
+			GameServer.Server.User rival = _server.GetUser(int.Parse(LitJson.JsonMapper.ToObject(other)["data_headers"]["viewer_id"].ToString()));
+			rival.Name = "Rival";
+			Me.Name = "Taro";
+			// Their online battles as the server recorded them at their finish: Rival won two, Taro one of two.
+			string now = DateTime.UtcNow.Add(GameServer.Server.SERVER_UTC_OFFSET).ToString(GameServer.Server.TIME_FORMAT);
+			foreach (var (user, win) in new[] { (Me, "1"), (Me, "0"), (rival, "1"), (rival, "1") })
+			{
+				user.Battles.Add(new System.Text.Json.Nodes.JsonObject { ["class_id"] = 1, ["deck_format"] = 1, ["is_win"] = win, ["battle_start_time"] = now });
+			}
+			UIManager ui = UIManager.GetInstance();
+			ui.ChangeViewScene(UIManager.ViewScene.Ranking);
+			Wizard.UI.Ranking.RankingItem[] rows = null;
+			Step(() => (rows = ui.GetComponentsInChildren<Wizard.UI.Ranking.RankingItem>().Where(r => r._label_playerName.text != "").ToArray()).Length == 2);
+			Assert.Equal(new[] { "1 Rival 2", "2 Taro 1" }, rows.Select(r => r._label_order.text + " " + r._label_playerName.text + " " + r._label_winNum.text).ToArray());
 		}
 
 		[Fact]
