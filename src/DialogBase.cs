@@ -221,9 +221,11 @@ public partial class DialogBase : MonoBehaviour
 			case ButtonLayout.BlueButton:
 			case ButtonLayout.RedBtn:
 			case ButtonLayout.GrayBtn:
-			case ButtonLayout.DecisionBtn:
 			case ButtonLayout.BackToTitleBtn:
 				count = 1; close = false; break;
+			case ButtonLayout.DecisionBtn:
+				// An input's decide button waits for a valid input (SetButtonDisable); the close button leaves without one.
+				count = 1; close = true; break;
 			case ButtonLayout.BlueButton_BlueButton_BlueButton:
 			case ButtonLayout.GrayBtn_CancelBtn_BlueBtn:
 			case ButtonLayout.GrayBtn_GrayBtn_BlueBtn:

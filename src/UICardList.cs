@@ -71,7 +71,7 @@ public class UICardList : MonoBehaviour
     public int ShortageRedEther { get; private set; }
 
     public void Init(GameObject parent, CardDetailUI cardDetail, string deckName, Action onClose, string layerName,
-        bool isUseSort = true, CardBasePrm.ClanType? clan = null, int max_num = 30, int baseFont = 0)
+        bool isUseSort = true, CardBasePrm.ClanType? clan = null, int max_num = FormatBehaviorManager.NORAML_MAX, int baseFont = 0)
     {
         if (parent != null)
         {

@@ -47,15 +47,15 @@ namespace Wizard
         /// <summary>Shows the product of realIndex on the plate object (hides it when out of range).</summary>
         protected abstract void OnInitializeItem(GameObject go, int wrapIndex, int realIndex);
 
-        /// <summary>Makes the wrap content list as long as the series' products.</summary>
+        /// <summary>Makes the wrap content list as long as the series' products, numbered from 0 up as OnInitializeItem reads them.</summary>
         protected void SetProductCount(int count)
         {
             if (_wrapContent == null)
             {
                 return;
             }
-            _wrapContent.minIndex = -(count - 1);
-            _wrapContent.maxIndex = 0;
+            _wrapContent.minIndex = 0;
+            _wrapContent.maxIndex = count - 1;
         }
 
         /// <summary>

@@ -24,6 +24,7 @@ namespace Wizard
 
         private Format _format = Format.Rotation;
         private DeckGroupListData _deckGroupListData;
+        private bool _isDeckSelectInitialized;
 
         public DeckGroupListData DeckGroupListData
         {
@@ -64,6 +65,10 @@ namespace Wizard
         public override void onFirstStart()
         {
             IsShowFooterMenu = true;
+            UIManager.ChangeViewSceneParam param = new UIManager.ChangeViewSceneParam();
+            param.MyPageMenuIndex = 4;
+            param.IsCutCardMotion = true;
+            UIManager.GetInstance().CreateTopBar(gameObject, Data.SystemText.Get("MyPage_0014"), UIManager.ViewScene.MyPage, false, param, false);
             base.onFirstStart();
         }
 
@@ -111,6 +116,13 @@ namespace Wizard
             {
                 return;
             }
+            // Initialize is called once per instance; later visits rebuild the same frames.
+            if (_isDeckSelectInitialized)
+            {
+                _deckSelectUI.UpdateDeckView(groups, _format, true);
+                return;
+            }
+            _isDeckSelectInitialized = true;
             _deckSelectUI.Initialize(groups, _format, true, OnSelectDeck, null, null);
         }
 

@@ -23,7 +23,12 @@ namespace Wizard
 		public override void onFirstStart()
 		{
 			base.onFirstStart();
-			UIManager.GetInstance().CreateTopBar(gameObject, Data.SystemText.Get("Sealed_Entry_0001"), UIManager.ViewScene.MyPage, false, new UIManager.ChangeViewSceneParam(), false);
+			UIManager.GetInstance().CreateTopBar(gameObject, Data.SystemText.Get("Sealed_Entry_0001"), UIManager.ViewScene.MyPage, false, new UIManager.ChangeViewSceneParam
+			{
+				MyPageMenuIndex = (int)UIDefine.MyMenuIndex.CHALLENGE,
+				IsCutCardMotion = true,
+				OnFinishChangeView = () => MyPageMenu.Instance.GoToChallengeMenu()
+			}, false);
 			_deckEditButton.onClick.Add(new EventDelegate(() => UIManager.GetInstance().ChangeViewScene(UIManager.ViewScene.SealedDeckEdit)));
 			_battleButton.onClick.Add(new EventDelegate(StartBattle));
 		}

@@ -316,10 +316,11 @@ namespace Game.Tests
         }
 
         /// <summary>
-        /// The sleeve page's back button goes home to the shop page with its supply menu.
+        /// The sleeve page lists each sleeve of the series, the last one is bought with rupies, and
+        /// the page's back button goes home to the shop page with its supply menu.
         /// </summary>
         [Fact]
-        public void SleevePageBack_GoesHomeToTheShopsSupplyMenu()
+        public void SleevePage_ListsTheSeriesSleevesAndBuysTheLast_BackGoesToTheSupplyMenu()
         {
             Home();
             UIManager ui = UIManager.GetInstance();
@@ -327,6 +328,15 @@ namespace Game.Tests
             Click("_supplyButton");
             Click("_buyCardSleeveButton");
             Step(() => ui.IsCurrentScene(UIManager.ViewScene.CardSleevePurchasePage), "sleeve page");
+            int last = GameServer.Server.SLEEVE_IDS.Length - 1;
+            Step(() => GameObject.Find("_wrapContent/" + last + "/_nameLabel")?.GetComponent<UILabel>().text == "Sleeve " + (last + 1), "last sleeve");
+            Click("_wrapContent/" + last + "/_buyButton");
+            Click("_buyRupyButton");
+            Step(() => ui.NowOpenDialog != null && ui.NowOpenDialog.transform.Find("_insideRoot/_PrefabDialogPurchaseConfirm(Clone)") != null, "confirmation");
+            ui.NowOpenDialog.transform.Find("button1").gameObject.SendMessage("OnClick");
+            Step(() => GameObject.Find("_wrapContent/" + last + "/_purchasedMark") != null, "bought");
+            Assert.Equal(1, _server.GetUser(Certification.ViewerId).Goods[(GameServer.Server.GOODS_SLEEVE, GameServer.Server.SLEEVE_IDS[last])]);
+            ui.NowOpenDialog.transform.Find("button1").gameObject.SendMessage("OnClick");
             Click("CardSleevePurchasePage/TopBar/BackButton");
             Step(() => ui.IsCurrentScene(UIManager.ViewScene.MyPage) && GameObject.Find("_buyCardSleeveButton") != null, "supply menu");
         }

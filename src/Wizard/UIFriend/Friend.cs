@@ -124,6 +124,9 @@ namespace Wizard.UIFriend
 		{
 			// The footer shows on the friend screen (its tab is Other's), the way home from it.
 			IsShowFooterMenu = true;
+			UIManager.ChangeViewSceneParam param = new UIManager.ChangeViewSceneParam();
+			param.MyPageMenuIndex = 6;
+			UIManager.GetInstance().CreateTopBar(gameObject, Data.SystemText.Get("OtherFriend_0001"), UIManager.ViewScene.MyPage, false, param, false);
 			base.onFirstStart();
 		}
 
