@@ -45,17 +45,30 @@ public partial class UIManager
 		}
 		if (next.ViewScene != ViewScene.MyPage)
 		{
+			param.OnFinishChangeView.Call();
 			return;
 		}
 		// Coming from another screen the home sets up again and shows the page once its my-page
-		// request is answered; on the home itself only the page changes.
+		// request is answered; on the home itself only the page changes. The change finishes
+		// (OnFinishChangeView) once the page shows (at once for a home with no pages).
 		if (before != ViewScene.MyPage || MyPageMenu.Instance == null)
 		{
-			StartCoroutine(MyPageMenu.OnMyPageOpen(this, param));
+			StartCoroutine(OpenMyPage(param));
 		}
 		else
 		{
 			MyPageMenu.Instance.ChangeMenu(param.MyPageMenuIndex, param.IsCutCardMotion);
+			param.OnFinishChangeView.Call();
 		}
+	}
+
+	private System.Collections.IEnumerator OpenMyPage(ChangeViewSceneParam param)
+	{
+		Coroutine open = StartCoroutine(MyPageMenu.OnMyPageOpen(this, param));
+		if (MyPageMenu.Instance != null)
+		{
+			yield return open;
+		}
+		param.OnFinishChangeView.Call();
 	}
 }

@@ -530,7 +530,6 @@ public partial class UIManager : MonoBehaviour
 		}
 		next.OpenView();
 		OnViewOpened(before, next, param);
-		param.OnFinishChangeView.Call();
 	}
 
 	/// <summary>
