@@ -121,14 +121,18 @@ public partial class NetworkBattleManagerBase : BattleManagerBase
     }
 
     /// <summary>
-    /// The rules ended the battle (a leader fell, a side retired): the server is asked to judge
-    /// it, unless its judgement already came.
+    /// The rules ended the battle (a leader fell, a side retired): once the effects queued so far
+    /// have played (the last hit, the leader's death; the judgement's answer clears the queue), the
+    /// server is asked to judge it, unless its judgement already came.
     /// </summary>
     protected override void FinishBattle(BATTLE_RESULT_TYPE result, FINISH_TYPE finishType)
     {
         base.FinishBattle(result, finishType);
-        if (JudgeResultReceiveCode == NetworkBattleReceiver.RESULT_CODE.NoResultReceivedYet)
-            FinishBattleSend(NetworkBattleSender.JUDGE_RESULT_STATUS.Normal, result == BATTLE_RESULT_TYPE.WIN, true);
+        VfxMgr.RegisterSequentialVfx(Wizard.Battle.View.Vfx.InstantVfx.Create(() =>
+        {
+            if (JudgeResultReceiveCode == NetworkBattleReceiver.RESULT_CODE.NoResultReceivedYet)
+                FinishBattleSend(NetworkBattleSender.JUDGE_RESULT_STATUS.Normal, result == BATTLE_RESULT_TYPE.WIN, true);
+        }));
     }
 
     /// <summary>The opponent's moves come only from the realtime server: no AI plays the enemy's side.</summary>

@@ -89,7 +89,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void TwoClientsPlayANetworkBattleUntilARetireFromTheMenuEndsItForBoth()
+        public void TwoClientsPlayANetworkBattleUntilALeaderFallsAndTheLoserReportsTheLoss()
         {
             dynamic a = NewClient("a"), b = NewClient("b");
             a.Login();
@@ -150,15 +150,32 @@ namespace Game.Tests
             Assert.Equal(turn, relayed.Count(u => u == "TurnEnd"));
             Assert.True(relayed.Count(u => u == "PlayActions") >= plays[first] + plays[second] + attacks);
 
-            // The player whose turn it is retires from the battle menu: the battle ends for both,
-            // each is judged by the node and reports the finish, and the server records the battle.
-            dynamic retiring = turn % 2 == 0 ? first : second, winner = turn % 2 == 0 ? second : first;
-            retiring.RetireFromMenu();
-            StepUntil(() => retiring.IsFinishReported && winner.IsFinishReported);
-            Assert.Equal("LOSE", (string)retiring.BattleResult);
+            // Then each attacks the other's leader too until one falls: the battle ends for both, each is
+            // judged by the node and reports the finish (the loser a loss), and the server records the battle;
+            // the winner's screen shows the fallen leader's life after the last hit.
+            dynamic winner = null, loser = null;
+            while (winner == null)
+            {
+                turn++;
+                Assert.True(turn <= 40);
+                dynamic active = turn % 2 == 1 ? first : second, other = turn % 2 == 1 ? second : first;
+                active.PlayFirstPlayableCard();
+                active.Attack(false, true);
+                StepUntil(() => other.PlayerBoard == active.EnemyBoard && other.EnemyBoard == active.PlayerBoard);
+                if (active.EnemyLife <= 0 || active.PlayerLife <= 0)
+                    (winner, loser) = active.EnemyLife <= 0 ? (active, other) : (other, active);
+                else
+                {
+                    active.EndTurn();
+                    StepUntil(() => other.IsPlayerTurn && !active.IsPlayerTurn);
+                }
+            }
+            StepUntil(() => loser.IsFinishReported && winner.IsFinishReported);
+            Assert.Equal("LOSE", (string)loser.BattleResult);
             Assert.Equal("WIN", (string)winner.BattleResult);
             foreach (var c in new[] { a, b })
-                Assert.Contains(_server.GetUser((int)c.ViewerId).Battles, battle => battle["battle_id"].ToString() == (string)a.BattleId);
+                Assert.Contains(_server.GetUser((int)c.ViewerId).Battles, battle => battle["battle_id"].ToString() == (string)a.BattleId && battle["is_win"].ToString() == (ReferenceEquals(c, winner) ? "1" : "0"));
+            Assert.Equal(((int)winner.EnemyLife).ToString(), (string)winner.EnemyLifeLabel);
 
             // Its replay detail gives the battle back: the sides, who went first, the decks and what was relayed.
             a.AskReplay();
@@ -772,6 +789,8 @@ namespace Game.Tests
         }
 
         public int PlayerLife { get { return _battle.BattlePlayer.Class.Life; } }
+        public int EnemyLife { get { return _battle.BattleEnemy.Class.Life; } }
+        public string EnemyLifeLabel { get { return _battle.BattleEnemy.Class.BattleCardView.GameObject.GetComponentsInChildren<UILabel>(true).Single(l => l.name == "LifeLabel").text; } }
         public int PlayerPp { get { return _battle.BattlePlayer.Pp; } }
         public string DeckCounts { get { return _battle.BattlePlayer.DeckCardList.Count + "/" + _battle.BattleEnemy.DeckCardList.Count; } }
 
@@ -786,17 +805,17 @@ namespace Game.Tests
 
         /// <summary>
         /// Each follower that can attacks, as the attack touch does: the enemy leader short of
-        /// felling it (the battle goes on to its retire), else (or first, followersFirst) an enemy
+        /// felling it (the battle goes on to its retire; fell: or felling it), else (or first, followersFirst) an enemy
         /// follower it may attack (a guard first); the number of attacks.
         /// </summary>
-        public int Attack(bool followersFirst = false)
+        public int Attack(bool followersFirst = false, bool fell = false)
         {
             int attacks = 0;
             var leader = _battle.BattleEnemy.Class;
             foreach (var card in _battle.BattlePlayer.InPlayCards.Where(c => c.CanAttack()).ToList())
             {
                 var follower = _battle.BattleEnemy.InPlayCards.FirstOrDefault(c => card.CanAttackTo(c));
-                var target = followersFirst && follower != null ? follower : card.CanAttackTo(leader) && leader.Life > card.Atk ? leader : follower;
+                var target = followersFirst && follower != null ? follower : card.CanAttackTo(leader) && (fell || leader.Life > card.Atk) ? leader : follower;
                 var vfx = target != null ? _battle.OperateMgr.Attack(card, target, true) : null;
                 if (vfx == null || vfx is Wizard.Battle.View.Vfx.NullVfx)
                     continue;

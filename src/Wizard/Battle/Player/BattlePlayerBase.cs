@@ -795,7 +795,8 @@ namespace Wizard.Battle.Player
 
         /// <summary>
         /// Removes every follower at 0 life (or hit by bane) from both sides, activating their
-        /// last words (when_destroy); their destroy effects play in order.
+        /// last words (when_destroy); their destroy effects play in order. A class at 0 life dies
+        /// (marked dead, its destroy effect after them) and its player loses.
         /// </summary>
         public void CheckDestroyAll(SkillProcessor processor)
         {
@@ -804,10 +805,14 @@ namespace Wizard.Battle.Player
                 foreach (var card in player._inPlay.Where(c => c.IsUnit && (c.Life <= 0 || c.IsKilledByBane)).ToList())
                     BattleMgr.VfxMgr.RegisterSequentialVfx(player.Destroy(card, processor));
             }
-            if (Class.Life <= 0)
-                SetLose(LoseReason.Life);
-            if (Opponent.Class.Life <= 0)
-                Opponent.SetLose(LoseReason.Life);
+            foreach (var player in new[] { this, Opponent })
+            {
+                if (player.Class.Life > 0)
+                    continue;
+                player.SetLose(LoseReason.Life);
+                if (!player.Class.IsDead)
+                    BattleMgr.VfxMgr.RegisterSequentialVfx(player.Class.DestroyInPlay(processor, false));
+            }
         }
 
         /// <summary>
