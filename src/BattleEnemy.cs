@@ -28,10 +28,10 @@ public class BattleEnemy : BattlePlayerBase
         return BattleMgr.StartTurnOf(this);
     }
 
-    /// <summary>The side's state is rebuilt: what can be played is shown again.</summary>
+    /// <summary>The side's state is rebuilt: its cards show where they are and what can be played is shown again.</summary>
     public VfxBase Recovery()
     {
-        return UpdateHandCardsPlayability(true);
+        return SequentialVfxPlayer.Create(InstantVfx.Create(RecoveryCardViews), UpdateHandCardsPlayability(true));
     }
 
     /// <summary>The enemy's leader shows that the computer is thinking.</summary>

@@ -32,6 +32,7 @@ public class BattlePlayer : BattlePlayerBase
     {
         return SequentialVfxPlayer.Create(
             InstantVfx.Create(() => HandCardList.ForEach(c => { if (c.BattleCardView != null) c.BattleCardView.GameObject.SetActive(true); })),
+            InstantVfx.Create(RecoveryCardViews),
             UpdateHandCardsPlayability(true));
     }
 }

@@ -154,14 +154,13 @@ public partial class TouchControl
         return new EvolutionSimpleProcessor(_battleMgr, card, inputMgr, selectSkills, CreateSkillTargetSelectTouchProcessorFunc(inputMgr));
     }
 
-    /// <summary>The touches are left (the phase ends): the gesture in progress is dropped and no new one starts until touches are turned on.</summary>
+    /// <summary>The touches are left (the phase ends): the gesture in progress is dropped; the next touch starts anew.</summary>
     public void Exit()
     {
         _touchProcessor = null;
         _hitCard = null;
         IsTouchCancel = false;
         IsForceEnd = false;
-        IsTouchEnabled = false;
     }
 
     /// <summary>The card the gesture started on is let go: its pending operation is given up.</summary>

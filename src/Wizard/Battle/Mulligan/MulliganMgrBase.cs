@@ -160,6 +160,9 @@ namespace Wizard.Battle.Mulligan
         /// <summary>The mulligan over, the battle starts (its first turn), as a watched battle's does.</summary>
         public override VfxBase CompleteMulligan(BattleManagerBase battleMgr)
         {
+            // A battle being rebuilt plays none of the mulligan's effects: its screen goes at once.
+            if (battleMgr.IsPreRecovery && GetMulliganInfo() != null)
+                GetMulliganInfo().gameObject.SetActive(false);
             return SequentialVfxPlayer.Create(base.CompleteMulligan(battleMgr), battleMgr.StartBattle());
         }
     }

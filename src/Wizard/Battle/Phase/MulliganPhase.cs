@@ -30,6 +30,9 @@ namespace Wizard.Battle.Phase
 
         public virtual VfxBase Setup()
         {
+            // Both first hands are dealt: each side's mulligan starts with its hand.
+            _battleMgr.BattlePlayer.CallOnMulliganStart(_battleMgr.BattlePlayer.HandCardList.ToList());
+            _battleMgr.BattleEnemy.CallOnMulliganStart(_battleMgr.BattleEnemy.HandCardList.ToList());
             return NullVfx.GetInstance();
         }
 

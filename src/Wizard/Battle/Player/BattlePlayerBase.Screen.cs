@@ -319,6 +319,21 @@ namespace Wizard.Battle.Player
             CallOnMulligan(HandCardList.ToList());
         }
 
+        /// <summary>
+        /// A rebuilt battle (whose replayed moves played no effects) shows each card where it is: the board's
+        /// and the player's hand with their attack and life, a card gone to the cemetery or banished not at all.
+        /// </summary>
+        public void RecoveryCardViews()
+        {
+            foreach (var card in _cemetery.Concat(_banished).Where(c => c.BattleCardView != null && c.BattleCardView.GameObject != null))
+                card.BattleCardView.GameObject.SetActive(false);
+            foreach (var card in (IsPlayer ? _hand.Concat(_inPlay) : _inPlay).Where(c => c.BattleCardView != null))
+            {
+                card.BattleCardView.UpdateOffence(card.Atk);
+                card.BattleCardView.UpdateLife(card.Life);
+            }
+        }
+
         /// <summary>The option of showing the fixed use cost changed: the hand's costs are shown again.</summary>
         public void ApplyFixedUseCostInfo()
         {

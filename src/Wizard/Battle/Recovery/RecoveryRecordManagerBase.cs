@@ -19,6 +19,8 @@ namespace Wizard.Battle.Recovery
 
         private List<BattleCardBase> _handBeforeMulligan = new List<BattleCardBase>();
 
+        private List<BattleCardBase> _enemyHandBeforeMulligan = new List<BattleCardBase>();
+
         protected OperationRecorderBase Recorder { get; private set; }
 
         public DateTime MulliganStartTime { get; private set; }
@@ -135,6 +137,9 @@ namespace Wizard.Battle.Recovery
             battleMgr.BattlePlayer.OnMulliganStart += (player, before) => _handBeforeMulligan = before;
             battleMgr.BattlePlayer.OnMulliganEndForReplay += after => Recorder.RecordPlayerMulliganReplaceCards(
                 _handBeforeMulligan.Where(c => !after.Contains(c)), after.Where(c => _handBeforeMulligan.Contains(c)).Select(c => c.Index));
+            battleMgr.BattleEnemy.OnMulliganStart += (enemy, before) => _enemyHandBeforeMulligan = before;
+            battleMgr.BattleEnemy.OnMulliganEndForReplay += after => Recorder.RecordEnemyMulliganReplaceCards(
+                _enemyHandBeforeMulligan.Where(c => !after.Contains(c)), after.Where(c => _enemyHandBeforeMulligan.Contains(c)).Select(c => c.Index));
             battleMgr.OperateMgr.OnOperate += RecordOperation;
             battleMgr.OperateMgr.OnAttackStart += (attacker, target) => Recorder.RecordAttack(attacker, target, battleMgr.SkillProcessor);
         }
