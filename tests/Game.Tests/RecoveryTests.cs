@@ -4,6 +4,8 @@ using System.IO;
 using System.Linq;
 using Cute;
 using UnityEngine;
+using Wizard.Battle.Card;
+using Wizard.Battle.Player;
 using Xunit;
 
 namespace Game.Tests
@@ -99,10 +101,13 @@ namespace Game.Tests
 
         /// <summary>
         /// The recovery job: a practice battle started from the home screen records its setup and
-        /// operations; the player plays a card and ends a turn, and the program stops there (a
-        /// quit). At the next start the title offers to go back to the battle; taking it rebuilds
-        /// the battle from the recovery file, which resumes on the same turn with the same hands
-        /// and boards, and records on into the recovery file.
+        /// operations; the player gives a card back at the mulligan (a tap), plays and attacks over
+        /// turns until followers of both sides have died, and the program stops there (a quit). At
+        /// the next start the title offers to go back to the battle; taking it rebuilds the battle
+        /// from the recovery file, which resumes on the same turn with the same hands, boards and
+        /// cards shown (the dead not at all, the others with their attack and life, no mulligan
+        /// screen), takes the player's touch (a card dragged up is played) and records on into the
+        /// recovery file.
         /// </summary>
         [Fact]
         public void APracticeBattleLeftByAQuitIsResumedAtTheNextStart()
@@ -124,24 +129,44 @@ namespace Game.Tests
             Step(() => BattleManagerBase.GetIns() != null && BattleManagerBase.GetIns().SBattleLoad != null && BattleManagerBase.GetIns().SBattleLoad.isLoadEnd);
             var mgr = BattleManagerBase.GetIns();
             Step(() => mgr.GetCurrentPhase() is Wizard.Battle.Phase.MulliganPhase);
-            PlayerLoopRunner.Step();
-            mgr.BattleUIContainer.transform.Find("MulliganDecideButton").gameObject.SendMessage("OnClick");
-            // The player's first turn: a card is played if one can be, and the turn is ended;
-            // the program stops when the player's next turn has begun.
-            Step(() => mgr.BattlePlayer.IsSelfTurn && mgr.VfxMgr.IsEnd, 60000);
-            var playable = mgr.BattlePlayer.HandCardList.FirstOrDefault(c => mgr.BattlePlayer.CanPlay(c));
-            if (playable != null)
-            {
-                mgr.VfxMgr.RegisterSequentialVfx(mgr.OperateMgr.PlayCard(playable, true));
-            }
             Step(() => mgr.VfxMgr.IsEnd);
-            int turn = mgr.CurrentTurn;
-            mgr.BattlePlayer.PlayerBattleView.TurnEndButtonUI.GetTurnEndButton().SendMessage("OnClick");
-            Step(() => mgr.CurrentTurn >= turn + 2 && mgr.BattlePlayer.IsSelfTurn && mgr.VfxMgr.IsEnd, 60000);
+            var back = mgr.BattlePlayer.HandCardList[0];
+            Touch(mgr, back, Vector3.zero);
+            Assert.Contains(back, mgr.MulliganSwapCards);
+            mgr.BattleUIContainer.transform.Find("MulliganDecideButton").gameObject.SendMessage("OnClick");
+            // The player's turns: a card is played if one can be, each follower that may attacks
+            // an enemy follower (else the leader), and the turn is ended; the program stops when a
+            // turn of the player has begun with followers of both sides dead.
+            Func<BattlePlayerBase, bool> lost = side => side.CemeteryList.Any(c => c.IsUnit);
+            while (true)
+            {
+                Step(() => mgr.BattlePlayer.IsSelfTurn && mgr.VfxMgr.IsEnd, 60000);
+                if (mgr.CurrentTurn > 4 && lost(mgr.BattlePlayer) && lost(mgr.BattleEnemy))
+                    break;
+                Assert.True(mgr.CurrentTurn < 20 && !mgr.IsBattleEnd);
+                var playable = mgr.BattlePlayer.HandCardList.FirstOrDefault(c => mgr.BattlePlayer.CanPlay(c));
+                if (playable != null)
+                {
+                    mgr.VfxMgr.RegisterSequentialVfx(mgr.OperateMgr.PlayCard(playable, true));
+                }
+                Step(() => mgr.VfxMgr.IsEnd);
+                foreach (var attacker in mgr.BattlePlayer.InPlayCards.Where(c => c.IsUnit && c.CanAttack()).ToList())
+                {
+                    var target = mgr.BattleEnemy.InPlayCards.Where(c => c.IsUnit).Concat(new[] { mgr.BattleEnemy.Class }).FirstOrDefault(attacker.CanAttackTo);
+                    if (target != null && mgr.BattleEnemy.Class.Life > attacker.Atk)
+                        mgr.VfxMgr.RegisterSequentialVfx(mgr.OperateMgr.Attack(attacker, target, true));
+                    Step(() => mgr.VfxMgr.IsEnd);
+                }
+                int turn = mgr.CurrentTurn;
+                mgr.BattlePlayer.PlayerBattleView.TurnEndButtonUI.GetTurnEndButton().SendMessage("OnClick");
+                Step(() => mgr.CurrentTurn >= turn + 2 && mgr.BattlePlayer.IsSelfTurn && mgr.VfxMgr.IsEnd, 60000);
+            }
             string file = Wizard.Battle.Recovery.OperationRecorderBase.RecordDirectoryPath + "recovery_single.json";
             Assert.True(File.Exists(file));
-            int[] state = { mgr.CurrentTurn, mgr.BattlePlayer.HandCardList.Count, mgr.BattlePlayer.InPlayCards.Count(),
-                mgr.BattleEnemy.HandCardList.Count, mgr.BattleEnemy.InPlayCards.Count(), mgr.BattleEnemy.Class.Life, mgr.BattlePlayer.DeckCardList.Count };
+            Func<BattleManagerBase, string> state = m => string.Join("|", new[] { m.BattlePlayer, (BattlePlayerBase)m.BattleEnemy }.Select(side =>
+                string.Join(",", side.HandCardList.Select(c => c.Index)) + "/" + string.Join(",", side.InPlayCards.Select(c => c.Index + ":" + c.Atk + ":" + c.Life))
+                + "/" + side.Class.Life + "/" + side.Pp + "/" + side.DeckCardList.Count)) + "|" + m.CurrentTurn;
+            string left = state(mgr);
 
             // The quit: the program ends where it is, its recovery file left on the device.
             mgr.DisposeBattleGameObj();
@@ -157,12 +182,39 @@ namespace Game.Tests
             var resumed = BattleManagerBase.GetIns();
             Assert.IsType<Wizard.BattleMgr.RecoverySingleBattleMgrContentsCreator>(((SingleBattleMgr)resumed).ContentsCreator);
             Step(() => resumed.GetCurrentPhase() is Wizard.Battle.Phase.MainPhase && resumed.VfxMgr.IsEnd, 60000);
-            Assert.Equal(state, new[] { resumed.CurrentTurn, resumed.BattlePlayer.HandCardList.Count, resumed.BattlePlayer.InPlayCards.Count(),
-                resumed.BattleEnemy.HandCardList.Count, resumed.BattleEnemy.InPlayCards.Count(), resumed.BattleEnemy.Class.Life, resumed.BattlePlayer.DeckCardList.Count });
+            Assert.Equal(left, state(resumed));
             Assert.True(resumed.BattlePlayer.IsSelfTurn);
-            // The replayed mulligans' returned cards (the AI's too) are not shown in the hands.
-            Assert.All(resumed.BattlePlayer.DeckCardList.Concat(resumed.BattleEnemy.DeckCardList), c => Assert.False(c.BattleCardView.GameObject.activeSelf));
+            // The replayed mulligans' returned cards (the AI's too) and the dead are not shown; the
+            // board and the player's hand show their attack and life; the mulligan screen is gone.
+            var player = resumed.BattlePlayer;
+            Assert.All(player.DeckCardList.Concat(resumed.BattleEnemy.DeckCardList).Concat(player.CemeteryList).Concat(resumed.BattleEnemy.CemeteryList),
+                c => Assert.False(c.BattleCardView.GameObject.activeSelf));
+            Assert.All(player.HandCardList.Concat(player.InPlayCards).Concat(resumed.BattleEnemy.InPlayCards).Where(c => c.IsUnit),
+                c => Assert.Equal(c.Atk + "/" + c.Life, c.BattleCardView.CardTemplate.AtkLabelTemp.text + "/" + c.BattleCardView.CardTemplate.LifeLabelTemp.text));
+            Assert.DoesNotContain(UnityEngine.Object.FindObjectsOfType<Wizard.Battle.Mulligan.MulliganInfoControl>(), i => i.gameObject.activeInHierarchy);
+            // The player's touch: a playable card dragged up is played.
+            var card = player.HandCardList.First(c => player.CanPlay(c));
+            Touch(resumed, card, new Vector3(0, 250, 0));
+            Step(() => resumed.VfxMgr.IsEnd && !resumed.TouchControl.HasTouchProcessor);
+            Assert.Contains(card, player.InPlayCards.Concat(player.CemeteryList));
             Assert.True(File.Exists(file));
+        }
+
+        /// <summary>A finger on the card: down at its point on the screen, moved by the offset (none: a tap) and up, a frame's input ended after each frame as the player does.</summary>
+        private static void Touch(BattleManagerBase mgr, BattleCardBase card, Vector3 offset)
+        {
+            Action<int> frames = n => { for (int i = 0; i < n; i++) { PlayerLoopRunner.Step(); Input.ClearFrame(); } };
+            var from = mgr.Camera.Camera.WorldToScreenPoint(card.BattleCardView.Transform.position);
+            Input.mousePosition = from;
+            Input.SetMouseButton(0, true);
+            frames(offset == Vector3.zero ? 2 : 3);
+            for (int i = 1; i <= 5 && offset != Vector3.zero; i++)
+            {
+                Input.mousePosition = from + offset * i / 5;
+                frames(i == 5 ? 4 : 1);
+            }
+            Input.SetMouseButton(0, false);
+            frames(2);
         }
     }
 }
