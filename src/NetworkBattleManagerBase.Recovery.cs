@@ -256,11 +256,16 @@ public partial class NetworkBattleManagerBase
     }
 
     /// <summary>
-    /// The field and the hands are rebuilt: what can be played is shown again, then the recovery
-    /// goes on.
+    /// The field and the hands are rebuilt (each side's cards shown where they are, as a solo battle's
+    /// recovery shows them; the opponent's hand face down): what can be played is shown again, then the
+    /// recovery goes on.
     /// </summary>
     public virtual void SetupFieldAndHandAfterRecovery(Action onEndRecoveryCallback, RecoveryOperationInfo aiBattleRecoveryData = null)
     {
+        VfxMgr.RegisterSequentialVfx(SequentialVfxPlayer.Create(
+            ParallelVfxPlayer.Create(BattlePlayer.BattleView.Recovery(IsFirst, BattlePlayer.HandCardList.Count > 0), BattleEnemy.BattleView.Recovery(!IsFirst, true),
+                BattlePlayer.Recovery(), BattleEnemy.Recovery()),
+            HandViewBase.CreateHideCardMeshesVfx(BattleEnemy.HandCardList)));
         BattlePlayer.UpdateHandCardsPlayability(true);
         if (onEndRecoveryCallback != null)
             onEndRecoveryCallback();

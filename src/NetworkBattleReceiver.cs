@@ -168,10 +168,10 @@ public partial class NetworkBattleReceiver
         }
     }
 
-    /// <summary>Whether the message's sender is the side shown as the player (a player only hears its opponent).</summary>
+    /// <summary>Whether the message's sender is the side shown as the player (a player only hears its opponent, but a recovery hands on its own messages again).</summary>
     protected virtual bool IsSenderShownAsPlayer(Dictionary<string, object> data)
     {
-        return false;
+        return IsPlayerMessage;
     }
 
     /// <summary>

@@ -332,6 +332,13 @@ public class SBattleLoad : MonoBehaviour
 			return;
 		}
 		IsBattleSceneStarted = true;
+		// 通信対戦の復帰は観戦と同じく対戦中 (GameStart) としてバトルの制御が開始の演出を始める (その開始で復帰の受け手ができる)
+		if (GameMgr.GetIns().IsNetworkBattle && BattleManagerBase.GetIns().IsRecovery)
+		{
+			Wizard.ToolboxGame.RealTimeNetworkAgent.SetCurrentMatchingStatus(RealTimeNetworkAgent.MatchingStatus.GameStart);
+			GameMgr.GetIns().GetBattleCtrl().Init();
+			return;
+		}
 		BattleManagerBase.GetIns().StartPhases();
 	}
 

@@ -295,6 +295,7 @@ namespace GameServer
 			lock (gate)
 			{
 				if (uri == "InitNetwork") sends.Add((c, new JsonObject { [RECEIVE_URI] = uri }));
+				else if (uri == "RecoveryStart") Rejoin(c);
 				else if (JoinUris.Contains(uri)) Join(c, msg, uri, sends);
 				else if (uri == "InitWatch" || uri == "Watch") Watch(c, msg, uri, sends);
 				else if (uri == "Loaded") Loaded(c, sends);

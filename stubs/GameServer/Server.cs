@@ -142,6 +142,7 @@ namespace GameServer
 			RegisterGuilds();
 			RegisterArenaEvents();
 			RegisterReplays();
+			RegisterRecovery();
 		}
 
 		/// <summary>

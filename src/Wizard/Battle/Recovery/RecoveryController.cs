@@ -532,6 +532,7 @@ namespace Wizard.Battle.Recovery {
             GameMgr.GetIns().SettingOpponentInfo(opponentData);
 
             GameMgr.GetIns().GetNetworkUserInfoData().SetSelfDeck(Data.BattleRecoveryInfo.deck);
+            GameMgr.GetIns().GetNetworkUserInfoData().SetOppoDeck(Data.BattleRecoveryInfo.opponent_deck);
         }
 
         private Dictionary<string, object> ParseData(bool isPlayer)

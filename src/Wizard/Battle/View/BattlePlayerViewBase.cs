@@ -387,8 +387,8 @@ namespace Wizard.Battle.View
         public virtual VfxBase Recovery(bool doseFirst, bool isFocusHand = true)
         {
             var parallelVfxPlayer = ParallelVfxPlayer.Create();
-            // The class is left out of the field restore in network AI battles.
-            if (!GameMgr.GetIns().IsAINetwork)
+            // The class is left out of the field restore in network battles (AI ones too): their opening has shown the leaders.
+            if (!GameMgr.GetIns().IsAINetwork && !GameMgr.GetIns().IsNetworkBattle)
                 parallelVfxPlayer.Register(_battlePlayer.Class.RecoveryInPlay());
             parallelVfxPlayer.Register(RecoveryInPlayCards());
             parallelVfxPlayer.Register(RecoveryClassAndInPlayCardAttachSkillEffect());
