@@ -144,6 +144,7 @@ namespace GameServer
 			RegisterGuilds();
 			RegisterArenaEvents();
 			RegisterReplays();
+			RegisterRecovery();
 		}
 
 		/// <summary>
