@@ -38,7 +38,7 @@ public class NetworkWatchBattleReceiver : NetworkBattleReceiver
         return data.TryGetValue("vid", out vid) && Convert.ToInt32(vid) == GameMgr.GetIns().GetNetworkUserInfoData().GetSelfViewerId();
     }
 
-    /// <summary>The parameter list of a hand message (EmitHandUtility's "params").</summary>
+    /// <summary>The parameter list of a hand message (EmitHandUtility's "value").</summary>
     private static List<object> ReadParams(Dictionary<string, object> data)
     {
         object value;

@@ -26,7 +26,19 @@ public class Skill_power_down : Skill_powerup
 
     protected override int Sign { get { return -1; } }
 
+    /// <summary>
+    /// A follower the debuff brings to 0 life is destroyed within the skill, so that the replay's
+    /// record of the debuff (NetworkSkill_power_down) holds it as destroyed.
+    /// </summary>
     public override VfxWithLoading Start(CallParameter parameter)
+    {
+        var effect = Lower(parameter);
+        if (parameter.skillProcessor != null)
+            SkillPrm.selfBattlePlayer.CheckDestroyAll(parameter.skillProcessor);
+        return effect;
+    }
+
+    private VfxWithLoading Lower(CallParameter parameter)
     {
         _gainOffense = OptionValue.GetInt(SkillFilterCreator.ContentKeyword.add_offense, 0);
         _gainLife = OptionValue.GetInt(SkillFilterCreator.ContentKeyword.add_life, 0);

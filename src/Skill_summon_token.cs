@@ -18,7 +18,7 @@ public class Skill_summon_token : SkillBaseSummon
         int count = OptionValue.GetInt(SkillFilterCreator.ContentKeyword.count, 1);
         var player = SkillPrm.selfBattlePlayer;
         var tokens = Enumerable.Range(0, count).SelectMany(_ => ids).Select(id => player.CreateNextIndexCard(id)).ToList();
-        var summoned = player.Summon(tokens, parameter.skillProcessor);
+        var summoned = player.Summon(tokens, parameter.skillProcessor, true, SkillPrm.ownerCard);
         CallOnUpdateSkillEffect(summoned, true);
         return CreateSkillEffect(SkillPrm.resourceMgr, summoned);
     }

@@ -11,8 +11,14 @@ public partial class UIManager
 	private void PrepareCommonBackGround(UIBase next)
 	{
 		PrepareFooterMenu(next);
-		if ((next.ViewScene != ViewScene.MyPage && !next.IsUseCommonBackground()) || GetView(ViewScene.CommonBackGround) != null)
+		if (next.ViewScene != ViewScene.MyPage && !next.IsUseCommonBackground())
 		{
+			return;
+		}
+		// Made before, it shows again (a matching left before its battle hid every screen).
+		if (GetView(ViewScene.CommonBackGround) != null)
+		{
+			GetView(ViewScene.CommonBackGround).gameObject.SetActive(true);
 			return;
 		}
 		GameObject obj = new GameObject(ViewScene.CommonBackGround.ToString());

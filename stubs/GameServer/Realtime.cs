@@ -536,6 +536,7 @@ namespace GameServer
 					c.Match.Watchers.Remove(c);
 					if (!c.Match.Started) c.Match.Players.Remove(c);
 				}
+				if (!c.Watcher && (c.Match == null || !c.Match.Started)) LeaveMatching(c.ViewerId);
 			}
 			if (o != null) await Emit(o, "opponent_lost", null);
 		}

@@ -218,6 +218,16 @@ namespace GameServer
 			}
 		}
 
+		/// <summary>
+		/// A player who left the matching (its socket closed, or it asked the server for anything but
+		/// do_matching: it left the matching screen) is dropped at once: it waits no longer and its
+		/// pairing not yet told goes.
+		/// </summary>
+		public void LeaveMatching(int viewerId)
+		{
+			lock (gate) { waiting.Remove(viewerId); paired.Remove(viewerId); }
+		}
+
 		/// <summary>A room's battle: both seats are paired at once on the room's battle id (3007 the owner, 3004 the guest).</summary>
 		public JsonObject RoomMatching(int viewerId, string roomId)
 		{

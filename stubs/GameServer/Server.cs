@@ -248,6 +248,7 @@ namespace GameServer
 				if (call.User != null)
 				{
 					call.User.LastPlayTime = DateTime.UtcNow;
+					if (Realtime != null && !path.EndsWith("/do_matching")) Realtime.LeaveMatching(call.User.ViewerId);
 				}
 				if (call.ResultCode == RESULT_SUCCESS && path != "tool/signup" && call.User == null)
 				{

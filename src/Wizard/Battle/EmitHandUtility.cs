@@ -10,7 +10,7 @@ using UnityEngine;
 /// </summary>
 public static class EmitHandUtility
 {
-    public const string KEY_PARAMS = "params";
+    public const string KEY_PARAMS = "value";
 
     public static void SendSelectSkill(NetworkBattleSender.SELECT_SKILL_OPERATION networkSelectSkillOperation, BattleManagerBase battleMgr,
         BattleCardBase selectedCard = null, bool isAfterSkill = false, List<BattleCardBase> selectableCard = null,

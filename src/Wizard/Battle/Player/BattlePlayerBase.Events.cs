@@ -175,10 +175,10 @@ namespace Wizard.Battle.Player
                 OnPlayComplete();
         }
 
-        private void CallOnSummonCards(List<BattleCardBase> summoned)
+        private void CallOnSummonCards(BattleCardBase owner, List<BattleCardBase> summoned)
         {
             if (OnSummonCards != null && summoned.Count > 0)
-                OnSummonCards(null, summoned, IsPlayer, false, false, false);
+                OnSummonCards(owner, summoned, IsPlayer, false, false, false);
         }
 
         /// <summary>A summon of a list (tokens): what took a place and what overflowed; its caller shows it.</summary>

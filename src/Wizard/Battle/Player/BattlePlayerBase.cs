@@ -673,10 +673,10 @@ namespace Wizard.Battle.Player
 
         /// <summary>
         /// Summons cards by a skill; cards beyond the board's room vanish. isNotify: the summon is
-        /// told (OnSummonCards; the battle screen shows it); a summon of a list is told as a token
-        /// summon by its caller instead.
+        /// told (OnSummonCards, with the card whose skill summons; the battle screen shows it); a summon of
+        /// a list is told as a token summon by its caller instead.
         /// </summary>
-        public List<BattleCardBase> Summon(IEnumerable<BattleCardBase> cards, SkillProcessor processor, bool isNotify = true)
+        public List<BattleCardBase> Summon(IEnumerable<BattleCardBase> cards, SkillProcessor processor, bool isNotify = true, BattleCardBase owner = null)
         {
             var summoned = new List<BattleCardBase>();
             foreach (var card in cards)
@@ -691,7 +691,7 @@ namespace Wizard.Battle.Player
                 RegisterTiming(processor, new List<BattleCardBase> { card }, SkillTiming.WHEN_SUMMON, new SkillConditionCheckerOption { SummonedCard = card });
             }
             if (isNotify)
-                CallOnSummonCards(summoned);
+                CallOnSummonCards(owner, summoned);
             return summoned;
         }
 
@@ -923,7 +923,7 @@ namespace Wizard.Battle.Player
                 case CARD_MANAGEMENT.SUMMON:
                     var cards = summonInfo != null ? summonInfo.Cards : new List<BattleCardBase> { card };
                     var list = summonInfo != null ? summonInfo.SummonedCardsList : null;
-                    var summoned = Summon(cards.Where(c => c != null), skillProcessor, list == null);
+                    var summoned = Summon(cards.Where(c => c != null), skillProcessor, list == null, skillOwner);
                     if (list != null)
                     {
                         list.MoveToOverflow(cards.Except(summoned).ToList());
