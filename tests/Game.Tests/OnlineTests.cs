@@ -96,7 +96,13 @@ namespace Game.Tests
             b.Login();
             StepUntil(() => a.IsLoggedIn && b.IsLoggedIn);
 
-            // Both ask the server to match with a shipped deck; the second is paired with the first.
+            // A matcher that cancels (Matching.QuitMatching) stops asking and goes back to the deck selection,
+            // which asks for the decks: it is paired with no one after. Both then ask to match with a shipped
+            // deck; the second is paired with the first.
+            b.StartMatching(1101, 2);
+            StepUntil(() => b.MatchingState == 3003);
+            b.CancelMatching();
+            StepUntil(() => b.IsMatchingCancelled);
             a.StartMatching(1100, 1);
             StepUntil(() => a.MatchingState == 3003);
             b.StartMatching(1101, 2);
@@ -178,9 +184,13 @@ namespace Game.Tests
             a.Login();
             b.Login();
             StepUntil(() => a.IsLoggedIn && b.IsLoggedIn);
-            a.StartMatching(1100, 1);
+            // Both play a deck of Weakening Spies (a fanfare giving an enemy follower -1/-1: it kills a spy).
+            foreach (var c in new[] { a, b })
+                _server.GetUser((int)c.ViewerId).Decks[1] = new System.Text.Json.Nodes.JsonObject { ["deck_no"] = 1, ["class_id"] = 2, ["sleeve_id"] = 0,
+                    ["card_id_array"] = new System.Text.Json.Nodes.JsonArray(Enumerable.Repeat(100211030, 40).Select(id => (System.Text.Json.Nodes.JsonNode)id).ToArray()) };
+            a.StartMatching(1, 2);
             StepUntil(() => a.MatchingState == 3003);
-            b.StartMatching(1101, 2);
+            b.StartMatching(1, 2);
             StepUntil(() => a.IsBattleStarted && b.IsBattleStarted);
             // Both keep their hands (see README for the opponent's swapped cards); the first plays a follower
             // in the first of its turns its play points allow one (both end their turns till then), then retires.
@@ -198,13 +208,15 @@ namespace Game.Tests
                 StepUntil(() => first.IsPlayerTurn);
             }
             StepUntil(() => ((List<int>)first.PlayerInPlayIds).Contains(played));
-            // The second answers with a follower, which the first's attacks in its next turn (a fight can
-            // kill either), then the first retires.
+            // The second answers with a spy, whose fanfare kills the first's; the first's next spy picks the
+            // second's as its fanfare's target (the pick told to the node as the touch tells it) and kills it,
+            // then the first retires.
             first.EndTurn();
             StepUntil(() => second.IsPlayerTurn);
             second.PlayFirstPlayableCard();
             second.EndTurn();
             StepUntil(() => first.IsPlayerTurn);
+            Assert.True(first.PlayWithTarget());
             first.Attack(true);
             StepUntil(() => first.PlayerBoard == second.EnemyBoard && first.EnemyBoard == second.PlayerBoard);
             int turns = first.PlayerTurnCount, pp = first.PlayerPp;
@@ -440,7 +452,19 @@ namespace Game.Tests
             GameMgr.GetIns().GetDataMgr().SetPlayerCharaIdByClassId(classId, true);
             Data.CurrentFormat = twoPick ? Format.TwoPick : sealedRun ? Format.Sealed : Format.Rotation;
             GameMgr.GetIns().GetDataMgr().m_BattleType = twoPick ? DataMgr.BattleType.TwoPick : sealedRun ? DataMgr.BattleType.Sealed : DataMgr.BattleType.FreeBattle;
-            _manager.StartCoroutine(Matching(deckNo, twoPick, sealedRun));
+            _matching = _manager.StartCoroutine(Matching(deckNo, twoPick, sealedRun));
+        }
+
+        private Coroutine _matching;
+        public bool IsMatchingCancelled { get; private set; }
+
+        /// <summary>The matching's cancel (Matching.QuitMatching): no more asking, back to the deck selection, which asks for the decks (Matching_Free.GotoDeckSelectScene).</summary>
+        public void CancelMatching()
+        {
+            _manager.StopCoroutine(_matching);
+            var task = new Wizard.DeckInfoTask(false);
+            task.SetParameter(Data.CurrentFormat);
+            _manager.StartCoroutine(_manager.Connect(task, r => IsMatchingCancelled = true));
         }
 
         private System.Collections.IEnumerator Matching(int deckNo, bool twoPick, bool sealedRun)
@@ -769,6 +793,22 @@ namespace Game.Tests
                 return 0;
             _battle.VfxMgr.RegisterSequentialVfx(_battle.OperateMgr.PlayCard(card, true));
             return card.CardId;
+        }
+
+        /// <summary>
+        /// Plays the first card in hand whose fanfare picks a target, on the first enemy follower, as the
+        /// touch does once the target is picked (PlayCardProcessor: the completed pick is sent, then the play).
+        /// </summary>
+        public bool PlayWithTarget()
+        {
+            var player = _battle.BattlePlayer;
+            var card = player.HandCardList.FirstOrDefault(c => c.Cost <= player.Pp && c.Skills.Any(s => s.SelectCount > 0));
+            var target = _battle.BattleEnemy.InPlayCards.FirstOrDefault();
+            if (card == null || target == null)
+                return false;
+            EmitHandUtility.SendSelectSkill(NetworkBattleSender.SELECT_SKILL_OPERATION.CompleteSelect, _battle, target);
+            _battle.VfxMgr.RegisterSequentialVfx(_battle.OperateMgr.PlayCard(card, true, new List<Wizard.Battle.Card.BattleCardBase> { target }));
+            return true;
         }
 
         public int PlayerLife { get { return _battle.BattlePlayer.Class.Life; } }
