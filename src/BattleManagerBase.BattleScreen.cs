@@ -75,8 +75,8 @@ public abstract partial class BattleManagerBase
                 card.OnPlay += () => SequentialVfxPlayer.Create(played.VfxCreator.CreatePick(), InstantVfx.Create(() => ShowInPlayParameters(played)));
             }
         }
-        // An evolved card shows its evolved attack and life (the evolve effect, EvolveVfx, is not joined to the card's view).
-        OperateMgr.OnEvoleComplete += evolved => InstantVfx.Create(() => ShowInPlayParameters(evolved));
+        // An evolved card plays its evolve effect, which shows its evolved attack and life (a recovery's, without its waits).
+        OperateMgr.OnEvoleComplete += evolved => IsRecovery ? new RecoveryEvolveVfx(evolved, BattleResourceMgr) : new EvolveVfx(evolved, BattleResourceMgr);
     }
 
     private static void ShowInPlayParameters(BattleCardBase card)

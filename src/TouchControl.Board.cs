@@ -22,7 +22,10 @@ public partial class TouchControl
         return StartTouchProcessor(new AttackTargetSelectTouchProcessor(_battleMgr, card, inputMgr, _prediction), card);
     }
 
-    /// <summary>A tap (a click: let go soon, without moving) on one of the player's board cards opens its detail.</summary>
+    /// <summary>
+    /// A tap (a click: let go soon, without moving) on one of the player's board cards opens its detail; a
+    /// tap elsewhere (not on the detail panel) closes the detail shown.
+    /// </summary>
     private void OpenTappedInPlayCardDetail(Camera camera)
     {
         var inputMgr = GameMgr.GetIns() != null ? GameMgr.GetIns().GetInputMgr() : null;
@@ -32,6 +35,9 @@ public partial class TouchControl
         var card = BattlePlayer.InPlayCards.FirstOrDefault(c => c.BattleCardView != null && c.BattleCardView.GameObject == hit);
         if (card != null)
             BattlePlayer.PlayerBattleView.ShowDetailPanel(_battleMgr, _battleMgr.OperateMgr, card, DetailPanelControl.ShowRequest.NORMAL);
+        else if (_battleMgr.DetailMgr != null && !(DetailMgr.GetCamera() is Camera detailCamera
+            && Physics.RaycastAll(detailCamera.ScreenPointToRay(Input.mousePosition), Mathf.Infinity).Any(d => d.collider.CompareTag("DetailPanel"))))
+            ResetDetail();
     }
 
     /// <summary>

@@ -178,6 +178,7 @@ public partial class TouchControl
     public void ResetDetail()
     {
         _prediction.Clear();
+        BattlePlayer.PlayerBattleView.HideDetailPanel();
     }
 
     /// <summary>

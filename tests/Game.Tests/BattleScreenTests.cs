@@ -113,7 +113,8 @@ namespace Game.Tests
         /// The player's own turns on the battle screen, by the pointer as a finger moves it: a
         /// playable hand card dragged up is played (its view leaves the hand for the board, the PP
         /// drops); on a later turn a follower dragged onto an enemy it may attack hits it (its life
-        /// drops); a follower tapped shows its detail, whose evolve button (confirmed) evolves it.
+        /// drops); a follower tapped shows its detail, whose evolve button (confirmed) evolves it (its labels
+        /// show the evolved attack and life); a hand card plays after the evolve and after a detail closed.
         /// </summary>
         [Fact]
         public void ThePlayersTouchesPlayAttackAndEvolve()
@@ -189,6 +190,16 @@ namespace Game.Tests
             PlayerLoopRunner.RunFrames(3);
             detail._evolutionConfirmation.ConfirmationButton.transform.parent.SendMessage("OnClick");
             Assert.True(PlayerLoopRunner.RunUntil(() => evolving.IsEvolution && idle(), 300));
+            Assert.Equal(evolving.Atk.ToString(), evolving.BattleCardView.CardTemplate.AtkLabelTemp.text);
+            // Hand cards play right after the evolve, and after a follower's detail is opened and closed by a tap elsewhere.
+            int inPlay = player.InPlayCards.Count;
+            playUntil(() => player.InPlayCards.Count > inPlay);
+            tap(at(evolving));
+            Assert.True(PlayerLoopRunner.RunUntil(() => detail.IsShow, 100));
+            tap(new Vector3(5f, 5f, 0f));
+            Assert.True(PlayerLoopRunner.RunUntil(() => !detail.IsShow, 100));
+            inPlay = player.InPlayCards.Count;
+            playUntil(() => player.InPlayCards.Count > inPlay);
         }
 
         /// <summary>
