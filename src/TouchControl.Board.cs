@@ -22,10 +22,7 @@ public partial class TouchControl
         return StartTouchProcessor(new AttackTargetSelectTouchProcessor(_battleMgr, card, inputMgr, _prediction), card);
     }
 
-    /// <summary>
-    /// A tap (a click: let go soon, without moving) on one of the player's board cards opens its detail; a
-    /// tap elsewhere (not on the detail panel) closes the detail shown.
-    /// </summary>
+    /// <summary>A tap (a click: let go soon, without moving) on one of the player's board cards opens its detail.</summary>
     private void OpenTappedInPlayCardDetail(Camera camera)
     {
         var inputMgr = GameMgr.GetIns() != null ? GameMgr.GetIns().GetInputMgr() : null;
@@ -35,7 +32,12 @@ public partial class TouchControl
         var card = BattlePlayer.InPlayCards.FirstOrDefault(c => c.BattleCardView != null && c.BattleCardView.GameObject == hit);
         if (card != null)
             BattlePlayer.PlayerBattleView.ShowDetailPanel(_battleMgr, _battleMgr.OperateMgr, card, DetailPanelControl.ShowRequest.NORMAL);
-        else if (_battleMgr.DetailMgr != null && !(DetailMgr.GetCamera() is Camera detailCamera
+    }
+
+    /// <summary>A touch that goes down off the detail panel closes the card detail (shown, or hidden by its own button).</summary>
+    private void CloseDetailOnTouch(InputMgr inputMgr)
+    {
+        if (inputMgr != null && inputMgr.IsDown() && _battleMgr.DetailMgr != null && !(DetailMgr.GetCamera() is Camera detailCamera
             && Physics.RaycastAll(detailCamera.ScreenPointToRay(Input.mousePosition), Mathf.Infinity).Any(d => d.collider.CompareTag("DetailPanel"))))
             ResetDetail();
     }

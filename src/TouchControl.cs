@@ -124,6 +124,7 @@ public partial class TouchControl
     private VfxBase StartHandCardTouch(Camera camera)
     {
         var inputMgr = GameMgr.GetIns() != null ? GameMgr.GetIns().GetInputMgr() : null;
+        CloseDetailOnTouch(inputMgr);
         if (inputMgr != null && !_battleMgr.IsMulliganEnd)
             TouchMulliganCard(inputMgr, camera);
         if (inputMgr == null || !inputMgr.IsDown() || !BattlePlayer.IsSelfTurn)

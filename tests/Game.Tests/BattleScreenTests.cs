@@ -156,7 +156,7 @@ namespace Game.Tests
                     Assert.True(PlayerLoopRunner.RunUntil(idle, 3000));
                     if (done())
                         return played;
-                    var card = player.HandCardList.FirstOrDefault(c => c.IsUnit && player.CanPlay(c));
+                    var card = player.HandCardList.FirstOrDefault(c => c.IsUnit && player.CanPlay(c) && !c.GetSelectTypeSkill(false).Any());
                     if (card != null)
                     {
                         int pp = player.Pp;
