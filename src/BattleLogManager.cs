@@ -170,8 +170,12 @@ public partial class BattleLogManager
     public void HideLog()
     {
         IsOpen = false;
-        if (_logWindow != null)
-            _logWindow.Hide();
+        if (_logWindow == null)
+            return;
+        _logWindow.Hide();
+        // The window fades out as it faded in (BattleLogWindow.Show), its logs out of sight as before it opened.
+        TweenAlpha.Begin(_logWindow._mainPanel.gameObject, 0.3f, 0f);
+        _logWindow.SetInActiveAllLog();
     }
 
     /// <summary>Lets the log button open the log again (a selection that held it off is over).</summary>

@@ -66,6 +66,8 @@ public abstract partial class BattleManagerBase
             // A summon of a list is shown by its caller; its new cards need their views first.
             side.OnSummonTokenCards += (owner, summoned, overflowed, isSelf, isOwnerEffect, isIgnoreVoice, isRandomVoice, isEvoVoice) =>
                 summoned.Concat(overflowed).Where(c => c.BattleCardView == null).ToList().ForEach(c => CreateBattleCardView(c));
+            // A skill's effect on a card (a buff, a debuff) shows its attack and life on the card's labels.
+            side.OnUpdateSkillEffect += (card, skill, isStart) => VfxMgr.RegisterSequentialVfx(CreateParameterChangeViewVfx(card));
             side.OnDamage += (targets, damaged, results) => VfxMgr.RegisterSequentialVfx(ParallelVfxPlayer.Create(targets.Zip(results, (card, result) =>
                 card.VfxCreator == null ? NullVfx.GetInstance() : card.VfxCreator.CreateDamage(result.Damage, card.Life, card.MaxLife, card.BaseMaxLife, result.IsReflectedDamage, false)).ToArray()));
             foreach (var card in side.AllCards.Where(c => !c.IsClass))
@@ -83,6 +85,16 @@ public abstract partial class BattleManagerBase
     {
         if (card.IsInplay && card.BattleCardView != null)
             card.BattleCardView.UpdateParameterView(card.Atk, card.Life, card.Cost, card.BaseParameter.CardName, true);
+    }
+
+    /// <summary>The card's attack and life after a change (ParameterChangeVfx in play, StartBuffInHandVfx in hand).</summary>
+    private static VfxBase CreateParameterChangeViewVfx(BattleCardBase card)
+    {
+        if (card.VfxCreator == null || card.IsClass || !(card.IsInplay || card.IsInHand))
+            return NullVfx.GetInstance();
+        var info = new BattleCardBase.ParameterChangeInformation { AtkAfter = card.Atk, LifeAfter = card.Life, MaxLifeAfter = card.MaxLife, BaseAtk = card.BaseAtk, BaseHealth = card.BaseLife };
+        return card.IsInHand ? card.VfxCreator.CreateBuffStartInHand(info, true, card.Atk < card.BaseAtk || card.MaxLife < card.BaseLife)
+            : card.VfxCreator.CreateParameterChange(info, card.Life <= 0);
     }
 
     /// <summary>The card's view (a follower, amulet, spell or leader view) on an object of its own.</summary>
