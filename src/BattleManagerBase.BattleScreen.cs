@@ -87,10 +87,10 @@ public abstract partial class BattleManagerBase
             card.BattleCardView.UpdateParameterView(card.Atk, card.Life, card.Cost, card.BaseParameter.CardName, true);
     }
 
-    /// <summary>The card's attack and life after a change (ParameterChangeVfx in play, StartBuffInHandVfx in hand).</summary>
+    /// <summary>The card's attack and life after a change (ParameterChangeVfx in play, StartBuffInHandVfx in the player's hand; the enemy's is face down).</summary>
     private static VfxBase CreateParameterChangeViewVfx(BattleCardBase card)
     {
-        if (card.VfxCreator == null || card.IsClass || !(card.IsInplay || card.IsInHand))
+        if (card.VfxCreator == null || card.IsClass || !(card.IsInplay || card.IsInHand && card.IsPlayer))
             return NullVfx.GetInstance();
         var info = new BattleCardBase.ParameterChangeInformation { AtkAfter = card.Atk, LifeAfter = card.Life, MaxLifeAfter = card.MaxLife, BaseAtk = card.BaseAtk, BaseHealth = card.BaseLife };
         return card.IsInHand ? card.VfxCreator.CreateBuffStartInHand(info, true, card.Atk < card.BaseAtk || card.MaxLife < card.BaseLife)
