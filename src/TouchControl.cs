@@ -179,7 +179,7 @@ public partial class TouchControl
     public void ResetDetail()
     {
         _prediction.Clear();
-        BattlePlayer.PlayerBattleView.HideDetailPanel();
+        BattlePlayer.PlayerBattleView?.HideDetailPanel();
     }
 
     /// <summary>
