@@ -66,6 +66,8 @@ public abstract partial class BattleManagerBase
             // A summon of a list is shown by its caller; its new cards need their views first.
             side.OnSummonTokenCards += (owner, summoned, overflowed, isSelf, isOwnerEffect, isIgnoreVoice, isRandomVoice, isEvoVoice) =>
                 summoned.Concat(overflowed).Where(c => c.BattleCardView == null).ToList().ForEach(c => CreateBattleCardView(c));
+            // A skill's effect on a card (a buff, a debuff) shows its attack and life on the card's labels.
+            side.OnUpdateSkillEffect += (card, skill, isStart) => VfxMgr.RegisterSequentialVfx(CreateParameterChangeViewVfx(card));
             side.OnDamage += (targets, damaged, results) => VfxMgr.RegisterSequentialVfx(ParallelVfxPlayer.Create(targets.Zip(results, (card, result) =>
                 card.VfxCreator == null ? NullVfx.GetInstance() : card.VfxCreator.CreateDamage(result.Damage, card.Life, card.MaxLife, card.BaseMaxLife, result.IsReflectedDamage, false)).ToArray()));
             foreach (var card in side.AllCards.Where(c => !c.IsClass))
@@ -75,14 +77,24 @@ public abstract partial class BattleManagerBase
                 card.OnPlay += () => SequentialVfxPlayer.Create(played.VfxCreator.CreatePick(), InstantVfx.Create(() => ShowInPlayParameters(played)));
             }
         }
-        // An evolved card shows its evolved attack and life (the evolve effect, EvolveVfx, is not joined to the card's view).
-        OperateMgr.OnEvoleComplete += evolved => InstantVfx.Create(() => ShowInPlayParameters(evolved));
+        // An evolved card plays its evolve effect, which shows its evolved attack and life (a recovery's, without its waits).
+        OperateMgr.OnEvoleComplete += evolved => IsRecovery ? new RecoveryEvolveVfx(evolved, BattleResourceMgr) : new EvolveVfx(evolved, BattleResourceMgr);
     }
 
     private static void ShowInPlayParameters(BattleCardBase card)
     {
         if (card.IsInplay && card.BattleCardView != null)
             card.BattleCardView.UpdateParameterView(card.Atk, card.Life, card.Cost, card.BaseParameter.CardName, true);
+    }
+
+    /// <summary>The card's attack and life after a change (ParameterChangeVfx in play, StartBuffInHandVfx in the player's hand; the enemy's is face down).</summary>
+    private static VfxBase CreateParameterChangeViewVfx(BattleCardBase card)
+    {
+        if (card.VfxCreator == null || card.IsClass || !(card.IsInplay || card.IsInHand && card.IsPlayer))
+            return NullVfx.GetInstance();
+        var info = new BattleCardBase.ParameterChangeInformation { AtkAfter = card.Atk, LifeAfter = card.Life, MaxLifeAfter = card.MaxLife, BaseAtk = card.BaseAtk, BaseHealth = card.BaseLife };
+        return card.IsInHand ? card.VfxCreator.CreateBuffStartInHand(info, true, card.Atk < card.BaseAtk || card.MaxLife < card.BaseLife)
+            : card.VfxCreator.CreateParameterChange(info, card.Life <= 0);
     }
 
     /// <summary>The card's view (a follower, amulet, spell or leader view) on an object of its own.</summary>

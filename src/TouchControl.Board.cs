@@ -34,6 +34,14 @@ public partial class TouchControl
             BattlePlayer.PlayerBattleView.ShowDetailPanel(_battleMgr, _battleMgr.OperateMgr, card, DetailPanelControl.ShowRequest.NORMAL);
     }
 
+    /// <summary>A touch that goes down off the detail panel closes the card detail (shown, or hidden by its own button).</summary>
+    private void CloseDetailOnTouch(InputMgr inputMgr)
+    {
+        if (inputMgr != null && inputMgr.IsDown() && _battleMgr.DetailMgr != null && !(DetailMgr.GetCamera() is Camera detailCamera
+            && Physics.RaycastAll(detailCamera.ScreenPointToRay(Input.mousePosition), Mathf.Infinity).Any(d => d.collider.CompareTag("DetailPanel"))))
+            ResetDetail();
+    }
+
     /// <summary>
     /// A tap on a card of the first hand before the mulligan is decided: on the mulligan screen its
     /// operate control marks it; in a battle without that screen it joins (or leaves) the swap list
