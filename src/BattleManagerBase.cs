@@ -117,6 +117,9 @@ public abstract partial class BattleManagerBase
 
     public bool IsBattleEnd { get; private set; }
 
+    /// <summary>The ended battle's result screen may start (a judged network battle waits for its finish's answer).</summary>
+    public virtual bool IsResultReady { get { return true; } }
+
     public BATTLE_RESULT_TYPE BattleResult { get; private set; }
 
     public FINISH_TYPE FinishType { get; private set; }

@@ -14,6 +14,7 @@ public partial class NetworkBattleManagerBase : BattleManagerBase
     private bool _isEchoWait;
     private int _applyingReceivedDepth;
     private bool _isJudgeSent;
+    private bool _isFinishAwaited;
 
     public NetworkBattleSender NetworkSender { get; protected set; }
 
@@ -114,11 +115,19 @@ public partial class NetworkBattleManagerBase : BattleManagerBase
     public void ReceiveJudgeResult(NetworkBattleReceiver.RESULT_CODE code)
     {
         JudgeResultReceiveCode = code;
+        _isFinishAwaited |= RealTimeNetworkAgent.IsNormalNetworkBattle();
         FinishBattleEffect(false);
         // The judged battle goes to the game server (its finish API), whose answer the result screen waits for.
-        if (RealTimeNetworkAgent.IsNormalNetworkBattle())
+        if (_isFinishAwaited)
             Wizard.ToolboxGame.RealTimeNetworkAgent.FinishBattleTask();
     }
+
+    /// <summary>
+    /// A battle judged for the game server shows its result once the finish is answered (the answer
+    /// ends the network side, RealTimeNetworkAgent.FinishResultSuccses): the finish task clears the
+    /// result holder the result screen reads until then.
+    /// </summary>
+    public override bool IsResultReady { get { return !_isFinishAwaited || IsNetworkBattleEnd; } }
 
     /// <summary>
     /// The rules ended the battle (a leader fell, a side retired): the server is asked to judge
@@ -126,6 +135,7 @@ public partial class NetworkBattleManagerBase : BattleManagerBase
     /// </summary>
     protected override void FinishBattle(BATTLE_RESULT_TYPE result, FINISH_TYPE finishType)
     {
+        _isFinishAwaited |= RealTimeNetworkAgent.IsNormalNetworkBattle() && !IsNetworkBattleEnd;
         base.FinishBattle(result, finishType);
         if (JudgeResultReceiveCode == NetworkBattleReceiver.RESULT_CODE.NoResultReceivedYet)
             FinishBattleSend(NetworkBattleSender.JUDGE_RESULT_STATUS.Normal, result == BATTLE_RESULT_TYPE.WIN, true);

@@ -1,4 +1,4 @@
-// Stand-in for the game's server, arena events part: a colosseum or a competition held when the server is started so (--colosseum, --competition), in rotation with the shipped decks; each user's entry and registered decks kept in memory.
+// Stand-in for the game's server, arena events part: a colosseum or a competition held when the server is started so (--colosseum, --competition), in rotation with the shipped decks; each user's entry (its fee paid), registered decks and battles' results kept in memory.
 using System.Collections.Generic;
 using System.Linq;
 using System.Text.Json.Nodes;
@@ -22,6 +22,62 @@ namespace GameServer
 			public int EntryId;
 			public List<int> DeckNos = new List<int>();
 			public int CurrentDeckNo;
+			//! The entry's battles, won or lost, in order.
+			public List<bool> Results = new List<bool>();
+		}
+
+		//! An arena entry's fee in each kind the client pays with (its ArenaData.eARENA_PAY, a goods type): rupies, crystals or a ticket.
+		public const int ARENA_ENTRY_RUPY = 150, ARENA_ENTRY_CRYSTAL = 150, ARENA_ENTRY_TICKET = 1;
+
+		/// <summary>The fee fields of an arena's entry information, added to data.</summary>
+		public static JsonObject ArenaFees(JsonObject data)
+		{
+			data["crystal_cost"] = ARENA_ENTRY_CRYSTAL;
+			data["rupy_cost"] = ARENA_ENTRY_RUPY;
+			data["ticket_cost"] = ARENA_ENTRY_TICKET;
+			return data;
+		}
+
+		/// <summary>
+		/// Takes an arena entry's fee in the kind its consume_item_type names; a kind with no fee or
+		/// a fee the user can't pay refuses it (null). The holdings after it, as reward_list gives them.
+		/// </summary>
+		public static JsonArray PayArenaEntry(Call c)
+		{
+			int type = Int(c.Body, "consume_item_type");
+			int fee = type == GOODS_RUPY ? ARENA_ENTRY_RUPY : type == GOODS_CRYSTAL ? ARENA_ENTRY_CRYSTAL : type == GOODS_ITEM ? ARENA_ENTRY_TICKET : -1;
+			if (fee < 0 || Have(c.User, type) < fee)
+			{
+				c.ResultCode = RESULT_BAD_REQUEST;
+				return null;
+			}
+			c.User.Goods[(type, 0)] = Have(c.User, type) - fee;
+			return new JsonArray(Goods(GOODS_RUPY, 0, Have(c.User, GOODS_RUPY)), Goods(GOODS_CRYSTAL, 0, Have(c.User, GOODS_CRYSTAL)));
+		}
+
+		/// <summary>
+		/// A battle's finish answer {battle_result (1 won, 2 lost)}, no experience and no rewards; a
+		/// finish {battle_result (1 the leader stood), is_retire} that the player retired is lost.
+		/// </summary>
+		public static JsonObject ArenaBattleFinish(Call c, out bool won)
+		{
+			won = Int(c.Body, "battle_result") == 1 && Int(c.Body, "is_retire") == 0;
+			return new JsonObject { ["battle_result"] = won ? 1 : 2, ["get_class_experience"] = 0, ["reward_list"] = new JsonArray() };
+		}
+
+		/// <summary>colosseum_battle/finish, competition_battle/finish: the entry keeps the battle's result.</summary>
+		private JsonNode ArenaEventFinish(Call c, string arenaEvent)
+		{
+			ArenaEntry e = EntryOf(c.User, arenaEvent);
+			if (e == null || e.DeckNos.Count == 0 || e.Results.Count >= ModesApis.MAX_BATTLE_COUNT)
+			{
+				c.ResultCode = RESULT_BAD_REQUEST;
+				return null;
+			}
+			JsonObject data = ArenaBattleFinish(c, out bool won);
+			e.Results.Add(won);
+			data["is_champion"] = false;
+			return data;
 		}
 
 		private readonly Dictionary<(string, int), ArenaEntry> arenaEntries = new Dictionary<(string, int), ArenaEntry>();
@@ -30,12 +86,12 @@ namespace GameServer
 		private void RegisterArenaEvents()
 		{
 			handlers["arena_colosseum/get_fee_info"] = c => Held(c, ARENA_COLOSSEUM, () => new JsonObject { ["colosseum_info"] = ColosseumInfo(c.User) });
-			handlers["arena_colosseum/entry"] = c => Held(c, ARENA_COLOSSEUM, () => { Enter(c, ARENA_COLOSSEUM); return new JsonObject { ["colosseum_info"] = ColosseumInfo(c.User), ["reward_list"] = new JsonArray() }; });
+			handlers["arena_colosseum/entry"] = c => Held(c, ARENA_COLOSSEUM, () => Enter(c, ARENA_COLOSSEUM, paid => new JsonObject { ["colosseum_info"] = ColosseumInfo(c.User), ["reward_list"] = paid }));
 			handlers["arena_colosseum/register_deck"] = c => Held(c, ARENA_COLOSSEUM, () => RegisterArenaDecks(c, ARENA_COLOSSEUM, () => new JsonObject { ["colosseum_info"] = ColosseumInfo(c.User) }));
 			handlers["arena_colosseum/top"] = c => Held(c, ARENA_COLOSSEUM, () => ColosseumInfo(c.User));
 			handlers["arena_colosseum/event_info"] = c => Held(c, ARENA_COLOSSEUM, () => ColosseumInfo(c.User));
 			handlers["arena_colosseum/retire"] = c => Held(c, ARENA_COLOSSEUM, () => { arenaEntries.Remove((ARENA_COLOSSEUM, c.User.ViewerId)); return ColosseumInfo(c.User); });
-			handlers["arena_competition/entry"] = c => Held(c, ARENA_COMPETITION, () => { Enter(c, ARENA_COMPETITION); return new JsonObject { ["reward_list"] = new JsonArray() }; });
+			handlers["arena_competition/entry"] = c => Held(c, ARENA_COMPETITION, () => Enter(c, ARENA_COMPETITION, paid => new JsonObject { ["reward_list"] = paid }));
 			handlers["arena_competition/permanent_entry"] = handlers["arena_competition/entry"];
 			handlers["arena_competition/top"] = c => Held(c, ARENA_COMPETITION, () => CompetitionLobby(c.User));
 			handlers["arena_competition/join"] = c => Held(c, ARENA_COMPETITION, () => CompetitionLobby(c.User));
@@ -52,6 +108,11 @@ namespace GameServer
 				e.CurrentDeckNo = Int(c.Body, "current_deck_no");
 				return CompetitionLobby(c.User);
 			});
+			foreach (string api in new[] { "colosseum_battle/finish", "colosseum_rank_battle/finish", "competition_battle/finish", "competition_rank_battle/finish" })
+			{
+				string arenaEvent = api.StartsWith(ARENA_COLOSSEUM) ? ARENA_COLOSSEUM : ARENA_COMPETITION;
+				handlers[api] = c => Held(c, arenaEvent, () => ArenaEventFinish(c, arenaEvent));
+			}
 			handlers["arena_competition/retire"] = c => Held(c, ARENA_COMPETITION, () => { arenaEntries.Remove((ARENA_COMPETITION, c.User.ViewerId)); return CompetitionHome(c.User); });
 		}
 
@@ -76,15 +137,31 @@ namespace GameServer
 			return e == null ? null : DeckOf(u, e.CurrentDeckNo);
 		}
 
+		//! An entry's deck as its lists give it: led by the user's leader of the deck's class.
+		private static JsonNode EntryDeck(User u, int deckNo)
+		{
+			JsonObject deck = (JsonObject)DeckOf(u, deckNo).DeepClone();
+			int classId = (int)deck["class_id"];
+			deck["leader_skin_id"] = u.ClassSkins.TryGetValue(classId, out int skin) ? skin : classId;
+			return deck;
+		}
+
 		private ArenaEntry EntryOf(User u, string arenaEvent)
 		{
 			ArenaEntry e;
 			return arenaEntries.TryGetValue((arenaEvent, u.ViewerId), out e) ? e : null;
 		}
 
-		private void Enter(Call c, string arenaEvent)
+		//! The entry, its fee paid, begins; answer gives the reply with the holdings after the fee.
+		private JsonNode Enter(Call c, string arenaEvent, System.Func<JsonArray, JsonNode> answer)
 		{
+			JsonArray paid = PayArenaEntry(c);
+			if (paid == null)
+			{
+				return null;
+			}
 			arenaEntries[(arenaEvent, c.User.ViewerId)] = new ArenaEntry { EntryId = ++nextArenaEntryId };
+			return answer(paid);
 		}
 
 		/// <summary>
@@ -127,18 +204,17 @@ namespace GameServer
 		{
 			ArenaEntry e = EntryOf(u, ARENA_COLOSSEUM);
 			List<int> nos = e == null ? new List<int>() : e.DeckNos;
-			return new JsonObject
+			return ArenaFees(new JsonObject
 			{
 				["colosseum_id"] = ARENA_EVENT_ID, ["rule"] = 0, ["deck_format"] = 1,
-				["crystal_cost"] = 0, ["rupy_cost"] = 0, ["ticket_cost"] = 0,
 				["is_join"] = e != null, ["is_deck_entry"] = nos.Count > 0, ["is_round_period"] = true,
 				["round_id"] = COLOSSEUM_ROUND1, ["entry_status"] = nos.Count > 0 ? COLOSSEUM_SET_UP_COMPLETE : 0,
 				["deck_entry_id"] = e == null ? 0 : e.EntryId, ["round_end_unix_time"] = ArenaRoundEnd,
 				// The two-pick run's count of battles; no rewards here, so each win count's box is of the first grade.
-				["max_battle_count"] = ModesApis.MAX_BATTLE_COUNT, ["battle_result_list"] = new JsonArray(),
+				["max_battle_count"] = ModesApis.MAX_BATTLE_COUNT, ["battle_result_list"] = new JsonArray((e == null ? new List<bool>() : e.Results).Select(r => (JsonNode)(r ? 1 : 0)).ToArray()),
 				["box_grade_list"] = new JsonArray(Enumerable.Repeat(1, ModesApis.MAX_BATTLE_COUNT + 1).Select(g => (JsonNode)g).ToArray()),
-				["deck_list"] = new JsonArray(nos.Select(no => DeckOf(u, no).DeepClone()).ToArray()),
-			};
+				["deck_list"] = new JsonArray(nos.Select(no => EntryDeck(u, no)).ToArray()),
+			});
 		}
 
 		private JsonObject CompetitionHome(User u)
@@ -146,11 +222,10 @@ namespace GameServer
 			ArenaEntry e = EntryOf(u, ARENA_COMPETITION);
 			return new JsonObject
 			{
-				["competition_info"] = new JsonObject
+				["competition_info"] = ArenaFees(new JsonObject
 				{
-					["competition_id"] = ARENA_EVENT_ID, ["rule"] = 0, ["deck_format"] = 1,
-					["crystal_cost"] = 0, ["rupy_cost"] = 0, ["ticket_cost"] = 0, ["max_deck_no"] = 1,
-				},
+					["competition_id"] = ARENA_EVENT_ID, ["rule"] = 0, ["deck_format"] = 1, ["max_deck_no"] = 1,
+				}),
 				["entry_info"] = new JsonObject
 				{
 					["id"] = e == null ? 0 : e.EntryId, ["current_deck_no"] = e == null ? 0 : e.CurrentDeckNo,
@@ -160,14 +235,15 @@ namespace GameServer
 		}
 
 		/// <summary>
-		/// The competition lobby: the event and entry, the entry's decks (user_deck) and its results (none kept).
+		/// The competition lobby: the event and entry, the entry's decks (user_deck) and its results.
 		/// </summary>
 		private JsonObject CompetitionLobby(User u)
 		{
 			ArenaEntry e = EntryOf(u, ARENA_COMPETITION);
 			JsonObject data = CompetitionHome(u);
-			data["user_deck"] = new JsonArray((e == null ? new List<int>() : e.DeckNos).Select(no => DeckOf(u, no).DeepClone()).ToArray());
-			data["battle_results"] = new JsonObject();
+			data["user_deck"] = new JsonArray((e == null ? new List<int>() : e.DeckNos).Select(no => EntryDeck(u, no)).ToArray());
+			List<bool> results = e == null ? new List<bool>() : e.Results;
+			data["battle_results"] = new JsonObject { ["win_count"] = results.Count(r => r), ["lose_count"] = results.Count(r => !r) };
 			data["has_win_reward"] = false;
 			data["freebie_finish_dialog_type"] = 0;
 			// The run ends as the two-pick run does, after its count of battles won or lost.

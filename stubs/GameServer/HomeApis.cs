@@ -347,6 +347,7 @@ namespace GameServer
 				["last_announce_update_time"] = Time(announceUpdateTime),
 				["feature_maintenance_list"] = new JsonArray(),
 				["arena_info"] = new JsonObject { ["two_pick"] = ModesApis.TwoPickHome(u) },
+				["sealed_info"] = SealedApis.SealedHome(u),
 				["is_arena_challenge_period"] = false,
 				["convention"] = new JsonObject { ["is_join_tournament"] = false, ["recent_start_date"] = null, ["is_admin_watch_user"] = false },
 				["unfinished_battle_exists"] = false,

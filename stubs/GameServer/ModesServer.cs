@@ -190,13 +190,12 @@ namespace GameServer
 		}
 
 		/// <summary>
-		/// The home answer's two-pick entry: whether the user is in a run (entries cost nothing
-		/// here).
+		/// The home answer's two-pick entry: whether the user is in a run, and the entry's fees.
 		/// </summary>
 		public static JsonObject TwoPickHome(Server.User u)
 		{
 			Run run;
-			return new JsonObject { ["is_join"] = runs.TryGetValue(u, out run), ["crystal_cost"] = 0, ["rupy_cost"] = 0, ["ticket_cost"] = 0 };
+			return Server.ArenaFees(new JsonObject { ["is_join"] = runs.TryGetValue(u, out run) });
 		}
 
 		/// <summary>The user's arena draft as a deck (class, two-pick sleeve, cards) for the battle it matched into; null without one.</summary>
@@ -222,12 +221,18 @@ namespace GameServer
 
 		private static JsonObject Entry(Server.Call c)
 		{
+			// The arena's entry takes its fee (a room's draft none).
+			JsonArray paid = c.Path.StartsWith("open_room") ? new JsonArray() : Server.PayArenaEntry(c);
+			if (paid == null)
+			{
+				return null;
+			}
 			Run run = new Run { EntryId = Interlocked.Increment(ref nextEntryId) };
 			int first = (run.EntryId - 1) % 8;
 			run.CandidateClassIds = new[] { first % 8 + 1, (first + 1) % 8 + 1, (first + 2) % 8 + 1 };
 			Table(c).AddOrUpdate(c.User, run);
 			JsonObject data = State(run);
-			data["reward_list"] = new JsonArray();
+			data["reward_list"] = paid;
 			return data;
 		}
 
@@ -274,8 +279,8 @@ namespace GameServer
 		}
 
 		/// <summary>
-		/// A battle of the run ends {battle_result (1 won)}: the run keeps the result, up to its
-		/// battle count. No rewards, so the answer holds no data.
+		/// A battle of the run ends {battle_result, is_retire}: the run keeps the result, up to its
+		/// battle count; the answer gives it, with no rewards.
 		/// </summary>
 		private static JsonObject BattleFinish(Server.Call c)
 		{
@@ -285,8 +290,9 @@ namespace GameServer
 				c.ResultCode = Server.RESULT_BAD_REQUEST;
 				return null;
 			}
-			run.Results.Add(Int(c.Body, "battle_result") == 1);
-			return new JsonObject();
+			JsonObject data = Server.ArenaBattleFinish(c, out bool won);
+			run.Results.Add(won);
+			return data;
 		}
 
 		private static int CandidateId(int turn, int side)
@@ -393,6 +399,8 @@ namespace GameServer
 		public const int BOSS_COUNT = 3;
 		public const int START_LIFE = 20;
 		public const int QUEST_STAGE_ID = 3;
+		//! The quest AI setting whose deck is none (-1): the boss plays its class's shipped deck.
+		public const int BOSS_AI_ID = 2;
 		private static readonly string[] Clans = { "FOREST", "ROYAL", "WITCH", "DRAGON", "NECRO", "VAMPIRE", "BISHOP", "NEMESIS" };
 
 		public class BossRushRun
@@ -446,7 +454,7 @@ namespace GameServer
 					["hidden_boss_info"] = new JsonObject
 					{
 						["chara_id"] = int.Parse(cols[0]), ["name"] = cols[1], ["life"] = START_LIFE, ["skill"] = "", ["skill_desc_text"] = "",
-						["ai_id"] = 1, ["quest_stage_id"] = BOSS_COUNT + 1,
+						["ai_id"] = BOSS_AI_ID, ["quest_stage_id"] = BOSS_COUNT + 1,
 					},
 				};
 			};
@@ -556,7 +564,7 @@ namespace GameServer
 			data["boss_list"] = new JsonArray(Bosses.Select((cols, i) => (JsonNode)new JsonObject
 			{
 				["chara_id"] = int.Parse(cols[0]), ["class_id"] = Array.IndexOf(Clans, cols[2]) + 1, ["name"] = cols[1], ["life"] = START_LIFE,
-				["skill"] = "", ["skill_desc_text"] = "", ["ai_id"] = 1, ["quest_stage_id"] = i + 1,
+				["skill"] = "", ["skill_desc_text"] = "", ["ai_id"] = BOSS_AI_ID, ["quest_stage_id"] = i + 1,
 				["status"] = i < run.WinCount ? 2 : i == run.WinCount && run.InBattle ? 1 : 0,
 			}).ToArray());
 			return data;

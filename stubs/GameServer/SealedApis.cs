@@ -1,4 +1,4 @@
-// Stand-in for the game's server, the sealed arena: the entry begins a run per user; the run as kept (arena_sealed/top), the class choice that draws the run's cards, the pack opening's configs (none), the run's deck of its drawn cards (update_deck), which its match takes to the realtime node. Its matching is the realtime desk's.
+// Stand-in for the game's server, the sealed arena: the entry begins a run per user; the entry's fee; the run as kept (arena_sealed/top), the class choice that draws the run's cards, the pack opening's configs (none), the run's deck of its drawn cards (update_deck), which its match takes to the realtime node; its battles' results. Its matching is the realtime desk's.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -26,14 +26,31 @@ namespace GameServer
 			public int ClassId;
 			public List<int> Cards = new List<int>();
 			public List<int> Deck = new List<int>();
+			public List<bool> Results = new List<bool>();
 		}
 
 		public static void Register(Dictionary<string, Func<Server.Call, JsonNode>> handlers)
 		{
 			handlers["arena_sealed/entry"] = c =>
 			{
+				JsonArray paid = Server.PayArenaEntry(c);
+				if (paid == null)
+				{
+					return null;
+				}
 				c.User.Sealed = new SealedRun();
-				return new JsonObject { ["reward_list"] = new JsonArray() };
+				return new JsonObject { ["reward_list"] = paid };
+			};
+			// A battle of the run ends: the run keeps its result, won or lost (a retire lost).
+			handlers["arena_sealed_battle/finish"] = c =>
+			{
+				if (c.User.Sealed == null || c.User.Sealed.Deck.Count == 0)
+				{
+					return Refuse(c);
+				}
+				JsonObject data = Server.ArenaBattleFinish(c, out bool won);
+				c.User.Sealed.Results.Add(won);
+				return data;
 			};
 			handlers["arena_sealed/top"] = c => c.User.Sealed == null ? Refuse(c) : Run(c.User.Sealed);
 			handlers["arena_sealed/select_class"] = c =>
@@ -69,6 +86,12 @@ namespace GameServer
 			SealedRun run = u.Sealed;
 			if (run == null || run.Deck.Count == 0) return null;
 			return new JsonObject { ["class_id"] = run.ClassId, ["sleeve_id"] = 0, ["card_id_array"] = new JsonArray(run.Deck.Select(id => (JsonNode)id).ToArray()) };
+		}
+
+		/// <summary>The home answer's sealed entry (sealed_info): whether the user is in a run, and the entry's fees.</summary>
+		public static JsonObject SealedHome(Server.User u)
+		{
+			return Server.ArenaFees(new JsonObject { ["is_join"] = u.Sealed != null });
 		}
 
 		private static JsonNode Refuse(Server.Call c)
