@@ -129,11 +129,11 @@ public partial class UIManager : MonoBehaviour
 	/// <summary>
 	/// Screens made anew on each visit, as their state starts from its first one (the story's
 	/// world selection; the battle, a scene the engine loads anew for each battle; the puzzle list,
-	/// the quest selection and the boss rush lobby, which open their fade and load their data in
-	/// onFirstStart only): they are destroyed when left.
+	/// the quest selection, the boss rush lobby and the competition lobby, which open their fade and
+	/// load their data in onFirstStart only): they are destroyed when left.
 	/// </summary>
 	private static readonly HashSet<ViewScene> ViewScenesMadeEachVisit = new HashSet<ViewScene> { ViewScene.StorySelectionWorld, ViewScene.Battle,
-		ViewScene.PracticePuzzle, ViewScene.QuestSelectionPage, ViewScene.BossRushLobby };
+		ViewScene.PracticePuzzle, ViewScene.QuestSelectionPage, ViewScene.BossRushLobby, ViewScene.CompetitionLobby };
 
 	private static UIManager _instance;
 	private const string SCREEN_PREFAB_PATH = "UI/Scene/";

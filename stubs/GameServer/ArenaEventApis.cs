@@ -212,6 +212,7 @@ namespace GameServer
 				["deck_entry_id"] = e == null ? 0 : e.EntryId, ["round_end_unix_time"] = ArenaRoundEnd,
 				// The two-pick run's count of battles; no rewards here, so each win count's box is of the first grade.
 				["max_battle_count"] = ModesApis.MAX_BATTLE_COUNT, ["battle_result_list"] = new JsonArray((e == null ? new List<bool>() : e.Results).Select(r => (JsonNode)(r ? 1 : 0)).ToArray()),
+				["win_count"] = e == null ? 0 : e.Results.Count(r => r),
 				["box_grade_list"] = new JsonArray(Enumerable.Repeat(1, ModesApis.MAX_BATTLE_COUNT + 1).Select(g => (JsonNode)g).ToArray()),
 				["deck_list"] = new JsonArray(nos.Select(no => EntryDeck(u, no)).ToArray()),
 			});

@@ -105,10 +105,13 @@ namespace Game.Tests
 			ArenaPage();
 			Click("_challengeCardPanelButton");
 			Click("MyPageTransitionButton2Pick/_button");
+			int rupies = PlayerStaticData.UserRupyCount;
 			Click("_rupyEntryButton");
 			Click("button1");
 
 			Step(() => UIManager.GetInstance().IsCurrentScene(UIManager.ViewScene.TwoPick) && TwoPickUI.GetInstance().Step == TwoPickUI.STEP.SCENE_CLASS_SEL);
+			// The entry took its fee.
+			Assert.Equal(rupies - GameServer.Server.ARENA_ENTRY_RUPY, PlayerStaticData.UserRupyCount);
 			int[] offered = Data.TwoPickEntry.candidateClassIds;
 			for (int i = 0; i < offered.Length; i++)
 			{

@@ -407,7 +407,9 @@ namespace Game.Tests
 			// The result's home button goes back to the puzzles.
 			Step(() => UnityEngine.GameObject.Find("HomeBtnObj") != null);
 			Click("HomeBtnObj");
-			Step(() => UIManager.GetInstance().IsCurrentScene(UIManager.ViewScene.PracticePuzzle));
+			// The puzzle list is made anew: its fade opens and its plate shows the puzzle cleared.
+			Step(() => UIManager.GetInstance().IsCurrentScene(UIManager.ViewScene.PracticePuzzle) && !UIManager.GetInstance().IsFadeClosed
+				&& UnityEngine.GameObject.Find("_plateOriginal000/_alreadyClear") != null);
 		}
 
 		/// <summary>
@@ -452,6 +454,7 @@ namespace Game.Tests
 			Assert.Equal(DataMgr.BattleType.BossRushQuest, GameMgr.GetIns().GetDataMgr().m_BattleType);
 			LoseAndFinish(UIManager.ViewScene.BossRushLobby);
 			// The lobby after the battle has its footer again, and its back button goes to the quest selection.
+			Step(() => UnityEngine.GameObject.Find("BossRushLobby/TopBar/BackButton") != null);
 			Click("BossRushLobby/TopBar/BackButton");
 			Step(() => UIManager.GetInstance().IsCurrentScene(UIManager.ViewScene.QuestSelectionPage));
 		}

@@ -264,14 +264,14 @@ namespace Game.Tests
                 if (sealedRun)
                 {
                     // The sealed run: a class drawn for, 40 of its drawn cards kept as the run's deck.
-                    call("arena_sealed/entry", "{}");
+                    call("arena_sealed/entry", "{\"consume_item_type\":2}");
                     var run = call("arena_sealed/select_class", "{\"class_id\":" + (drafts.Count + 1) + "}");
                     var deck = Enumerable.Range(0, 40).Select(i => run["gacha_card_list"][i]["card_id"].ToInt()).ToList();
                     call("arena_sealed/update_deck", "{\"card_id_array\":[" + string.Join(",", deck) + "]}");
                     drafts[viewerId] = (drafts.Count + 1, run["deck_no"].ToInt(), deck);
                     continue;
                 }
-                int classId = call("arena_two_pick/entry", "{}")["candidate_class_ids"][0].ToInt();
+                int classId = call("arena_two_pick/entry", "{\"consume_item_type\":2}")["candidate_class_ids"][0].ToInt();
                 var picks = call("arena_two_pick/class_choose", "{\"class_id\":" + classId + "}");
                 while (!picks["deck_info"]["is_select_completed"].ToBoolean())
                     picks = call("arena_two_pick/card_choose", "{\"selected_id\":" + picks["candidate_card_list"][0]["id"] + "}");
@@ -290,6 +290,22 @@ namespace Game.Tests
                 Assert.Equal(drafts[(int)other.ViewerId].Class, (int)self.EnemyClan);
                 Assert.Equal(drafts[(int)self.ViewerId].Cards.OrderBy(id => id), ((List<int>)self.PlayerCardIds).OrderBy(id => id));
             }
+
+            // One retires: both battles end in the result (the two-pick's with its home button: the arena's finish is
+            // answered first), and each run keeps its battle, the retire a loss.
+            StepUntil(() => a.IsInMulligan && b.IsInMulligan);
+            a.SubmitMulligan();
+            b.SubmitMulligan();
+            StepUntil(() => a.CurrentTurn == 1 && b.CurrentTurn == 1);
+            a.RetireFromMenu();
+            StepUntil(() => sealedRun ? a.IsArenaFinishReported && b.IsArenaFinishReported : a.Has("HomeBtnObj") && b.Has("HomeBtnObj"));
+            Assert.Equal("LOSE", (string)a.BattleResult);
+            Assert.Equal("WIN", (string)b.BattleResult);
+            Assert.False(a.ResultBeforeArenaFinish || b.ResultBeforeArenaFinish);
+            Func<dynamic, string> results = c => sealedRun ? string.Join(",", _server.GetUser((int)c.ViewerId).Sealed.Results)
+                : LitJson.JsonMapper.ToObject(_server.Handle("arena_two_pick/top", "{}", _server.GetUser((int)c.ViewerId).Udid, c.ViewerId.ToString()))["data"]["battle_result"]["result_list"].ToJson();
+            Assert.Equal(sealedRun ? "False" : "[0]", results(a));
+            Assert.Equal(sealedRun ? "True" : "[1]", results(b));
         }
 
         [Fact]
@@ -412,7 +428,11 @@ namespace Game.Tests
         public void Step()
         {
             PlayerLoopRunner.Step();
+            ResultBeforeArenaFinish |= Wizard.Data.ArenaBattleFinish == null && UnityEngine.Object.FindObjectsOfType<BattleResultUIController>().Any(r => r.IsResultOn);
         }
+
+        //! The result screen showed while the arena's finish was unanswered (its holder cleared by the finish task).
+        public bool ResultBeforeArenaFinish { get; private set; }
 
         public int ViewerId { get { return Certification.ViewerId; } }
 
@@ -440,8 +460,12 @@ namespace Game.Tests
             GameMgr.GetIns().GetDataMgr().SetPlayerCharaIdByClassId(classId, true);
             Data.CurrentFormat = twoPick ? Format.TwoPick : sealedRun ? Format.Sealed : Format.Rotation;
             GameMgr.GetIns().GetDataMgr().m_BattleType = twoPick ? DataMgr.BattleType.TwoPick : sealedRun ? DataMgr.BattleType.Sealed : DataMgr.BattleType.FreeBattle;
+            // The mode's matching names the battle's finish task.
+            _finishTask = twoPick ? (Matching)new Matching_TwoPick() : sealedRun ? new Matching_Sealed() : new Matching_Free();
             _manager.StartCoroutine(Matching(deckNo, twoPick, sealedRun));
         }
+
+        private Matching _finishTask;
 
         private System.Collections.IEnumerator Matching(int deckNo, bool twoPick, bool sealedRun)
         {
@@ -485,7 +509,7 @@ namespace Game.Tests
             if (uri != NetworkBattleDefine.NetworkBattleURI.Matched)
                 return;
             _agent.SetCurrentMatchingStatus(RealTimeNetworkAgent.MatchingStatus.StartLoad);
-            RealTimeNetworkAgent.FinishTaskBase = new FreeBattleFinishTask();
+            RealTimeNetworkAgent.FinishTaskBase = _finishTask.GetBattleFinishTask();
             new BattleLoad().Load();
         }
 
@@ -817,6 +841,8 @@ namespace Game.Tests
 
         /// <summary>The finish went to the game server and its answer came (the result screen's next step waits for it).</summary>
         public bool IsFinishReported { get { return Wizard.Data.FreeMatchFinish.data != null && Wizard.Data.FreeMatchFinish.data.IsProcessed; } }
+
+        public bool IsArenaFinishReported { get { return Wizard.Data.ArenaBattleFinish != null && Wizard.Data.ArenaBattleFinish.data.IsProcessed; } }
 
         public void EndTurn()
         {
