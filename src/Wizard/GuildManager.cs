@@ -41,6 +41,12 @@ namespace Wizard
 		[SerializeField]
 		private UIButton _btnCreateGuild;
 
+		//! Shown while the player is in no guild: a row for each guild that invited the player, which joins it.
+		[SerializeField]
+		private GuildListPlate _guildListPlate;
+
+		private readonly System.Collections.Generic.List<GameObject> _invitedRows = new System.Collections.Generic.List<GameObject>();
+
 		private GuildCategoryBase _openCategory;
 		private eCATEGORY _openIndex;
 
@@ -64,6 +70,7 @@ namespace Wizard
 		public override void onFirstStart()
 		{
 			IsShowFooterMenu = true;
+			_guildListPlate.gameObject.SetActive(false);
 			foreach (GuildCategoryBase template in Categories)
 			{
 				template.gameObject.SetActive(false);
@@ -130,8 +137,30 @@ namespace Wizard
 					return;
 				}
 				CloseOpenCategory();
-				onShown.Call();
+				ShowInvitedGuilds(onShown);
 			});
+		}
+
+		private void ShowInvitedGuilds(Action onShown)
+		{
+			_invitedRows.ForEach(Destroy);
+			_invitedRows.Clear();
+			var task = new GuildInvitedListTask();
+			StartCoroutine(Cute.Toolbox.NetworkManager.Connect(task, code =>
+			{
+				foreach (GuildDetailInfo guild in task.GuildList)
+				{
+					GuildListPlate plate = NGUITools.AddChild(_guildListPlate.transform.parent.gameObject, _guildListPlate.gameObject).GetComponent<GuildListPlate>();
+					plate.gameObject.SetActive(true);
+					plate.transform.localPosition = _guildListPlate.transform.localPosition + new Vector3(0f, -120f * _invitedRows.Count, 0f);
+					plate.SetLayout(GuildListPlate.PlateLayout.ONE_BUTTON);
+					plate.SetGuildInfoText(guild, GuildInfo.Common);
+					plate.SetRightButton(Data.SystemText.Get("Guild_Find_List_0024"), () =>
+						NGUITools.AddChild(gameObject).AddComponent<GuildJoinDialog>().Create(guild, true, guild.GuildName, guild.Description, Data.SystemText.Get("Guild_Find_List_0024"), RefreshGuildInfo));
+					_invitedRows.Add(plate.gameObject);
+				}
+				onShown.Call();
+			}));
 		}
 
 		private void OpenCategory(eCATEGORY category, Action onOpened)

@@ -95,6 +95,33 @@ namespace Wizard
 			return ret;
 		}
 	}
+
+	/// <summary>The guilds that invited the player (guild/invited_guild_list).</summary>
+	public class GuildInvitedListTask : BaseTask
+	{
+		public System.Collections.Generic.List<GuildDetailInfo> GuildList { get; private set; } = new System.Collections.Generic.List<GuildDetailInfo>();
+
+		public GuildInvitedListTask()
+		{
+			type = ApiType.Type.GuildInvitedList;
+			Params = new BaseParam();
+		}
+
+		protected override int Parse()
+		{
+			int ret = base.Parse();
+			if (ret != eERRCODE_SUCCESS || !IsResponseDataExist(ResponseData))
+			{
+				return ret;
+			}
+			LitJson.JsonData list = ResponseData[data_str]["guild_list"];
+			for (int i = 0; i < list.Count; i++)
+			{
+				GuildList.Add(new GuildDetailInfo(list[i]));
+			}
+			return ret;
+		}
+	}
 }
 
 namespace Wizard

@@ -106,7 +106,7 @@ namespace GameServer
 			handlers["friend_battle/cancel"] = c => new JsonObject { ["count"] = invites.RemoveAll(i => i.From == Int(c.Body, "invite_viewer_id") && i.To == Int(c.Body, "receive_viewer_id") && (i.From == c.User.ViewerId || i.To == c.User.ViewerId)) };
 			handlers["friend_battle/friend_list"] = FriendInfo;
 			handlers["friend_battle/accept"] = InviteAccept;
-			handlers["friend_battle/invitation_list"] = c => new JsonArray(invites.Where(i => i.From == c.User.ViewerId).OrderByDescending(i => i.Time).Select(i => i.To).Distinct()
+			handlers["friend_battle/invitation_list"] = c => new JsonArray(invites.Where(i => i.To == c.User.ViewerId).OrderByDescending(i => i.Time).Select(i => i.From).Distinct()
 				.Where(users.ContainsKey).Select(id => (JsonNode)UserInfo(users[id])).ToArray());
 			handlers["emblem/update_emblem"] = c => { c.User.EmblemId = Int(c.Body, "emblem_id"); return new JsonObject { ["emblem_id"] = c.User.EmblemId }; };
 			handlers["degree/update_degree"] = c => { c.User.DegreeId = Int(c.Body, "degree_id"); return new JsonObject { ["degree_id"] = c.User.DegreeId }; };
@@ -156,7 +156,8 @@ namespace GameServer
 			applies.RemoveAll(a => (a.From == apply.From && a.To == apply.To) || (a.From == apply.To && a.To == apply.From));
 			c.User.Friends.Add(other.ViewerId);
 			other.Friends.Add(c.User.ViewerId);
-			return new JsonObject { ["rewards"] = new JsonArray(), ["reward_list"] = new JsonArray() };
+			// No rewards are given: the answer names none (rewards), and no goods change (reward_list).
+			return new JsonObject { ["reward_list"] = new JsonArray() };
 		}
 
 		/// <summary>
@@ -231,17 +232,19 @@ namespace GameServer
 		}
 
 		/// <summary>
-		/// An unknown viewer id gives an empty user_info.
+		/// friend/search_user {search_viewer_id}: the user's card; an unknown viewer id is refused.
 		/// </summary>
 		private JsonObject FriendSearch(Call c)
 		{
 			User found;
-			JsonObject info = new JsonObject();
-			if (users.TryGetValue(Int(c.Body, "search_viewer_id"), out found))
+			// An id that no user has is refused, as the callers that read the user found expect (GuildInvite, GatheringInvite).
+			if (!users.TryGetValue(Int(c.Body, "search_viewer_id"), out found))
 			{
-				info = UserInfo(found);
-				info["is_friend"] = c.User.Friends.Contains(found.ViewerId);
+				c.ResultCode = RESULT_BAD_REQUEST;
+				return null;
 			}
+			JsonObject info = UserInfo(found);
+			info["is_friend"] = c.User.Friends.Contains(found.ViewerId);
 			return new JsonObject { ["user_info"] = info };
 		}
 

@@ -13,6 +13,8 @@ namespace GameServer
 		public const int GUILD_NOT_JOINED = 0, GUILD_JOINING = 1, GUILD_JOIN_REQUESTING = 2;
 		public const int ROLE_MEMBER = 1, ROLE_LEADER = 3;
 		public const int JOIN_FREE = 1;
+		//! The chat stamps every member may send (no stamp master ships: the ids of the first stamps).
+		private static readonly int[] GuildStampIds = { 1, 2, 3, 4, 5, 6 };
 
 		public class Guild
 		{
@@ -72,6 +74,12 @@ namespace GameServer
 				}
 				g.Invites[nextInviteId++] = (to, DateTime.UtcNow);
 			});
+			// The guilds that invited the user, newest first.
+			handlers["guild/invited_guild_list"] = c => new JsonObject
+			{
+				["guild_list"] = new JsonArray(guilds.Values.Where(g => g.Invites.Values.Any(i => i.To == c.User.ViewerId))
+					.OrderByDescending(g => g.Invites.Values.Where(i => i.To == c.User.ViewerId).Max(i => i.Time)).Select(g => (JsonNode)g.ToJson()).ToArray()),
+			};
 			handlers["guild/cancel_invite"] = c => GuildLed(c, g => g.Invites.Remove(Int(c.Body, "invite_id")));
 			handlers["guild/invite_user_list"] = c => new JsonObject
 			{
@@ -99,7 +107,7 @@ namespace GameServer
 				["guild_status"] = g != null ? GUILD_JOINING : asked != null ? GUILD_JOIN_REQUESTING : GUILD_NOT_JOINED,
 				["role"] = g != null ? g.Members[c.User.ViewerId] : ROLE_MEMBER,
 				["common"] = new JsonObject { ["max_member_num"] = GUILD_MAX_MEMBER },
-				["stamp_list"] = new JsonArray(),
+				["stamp_list"] = new JsonArray(GuildStampIds.Select(id => (JsonNode)id).ToArray()),
 			};
 			if (asked != null)
 			{

@@ -124,7 +124,8 @@ namespace GameServer
 					string id = RoomOf(viewerId, room);
 					if (id != null) roomResults.Add((id, viewerId, classId, result));
 				}
-				return new JsonObject();
+				// The result as the client's BATTLE_RESULT_TYPE, as every battle finish answers it; no experience or rewards.
+				return new JsonObject { ["battle_result"] = result, ["get_class_experience"] = 0 };
 			}
 			if (path.EndsWith("_chat/post")) return ChatPost(path.Substring(0, path.IndexOf('/')), viewerId, body ?? new JsonObject());
 			if (path.EndsWith("_chat/messages")) return ChatMessages(path.Substring(0, path.IndexOf('/')), viewerId, body ?? new JsonObject());

@@ -202,6 +202,9 @@ namespace UnityEngine
                 // A plain [Serializable] class of the program that the holder makes (AreaSelectUI._BG) is serialized inline: its fields are filled on the holder.
                 if (ft.IsClass && ft.Assembly != typeof(Object).Assembly && !typeof(Object).IsAssignableFrom(ft) && ft.IsDefined(typeof(SerializableAttribute), false) && f.GetValue(c) != null)
                 { FillInline(c.m_gameObject, f.GetValue(c)); continue; }
+                // A prefab's flag `_isX` is set where the prefab is named for X (`_enemyDisplayPrefab`: RoomPlayerDisplayBase._isEnemy).
+                if (ft == typeof(bool) && c.m_gameObject.m_blank && f.Name.StartsWith("_is", StringComparison.Ordinal) && f.Name.Length > 3
+                    && c.m_gameObject.name.IndexOf(f.Name.Substring(3), StringComparison.OrdinalIgnoreCase) >= 0) { f.SetValue(c, true); continue; }
                 bool isGo = ft == typeof(GameObject);
                 if (!isGo && ft.IsAbstract && typeof(Component).IsAssignableFrom(ft)) ft = NamedKind(ft, f.Name);
                 if (!isGo && (ft == null || !typeof(Component).IsAssignableFrom(ft) || ft.IsAbstract)) continue;
@@ -228,7 +231,7 @@ namespace UnityEngine
                 else { var made1 = child.AddComponentInternal(ft, true); f.SetValue(c, made1); made1?.OnFilled(c, f.Name); }
                 if (content != null) child.AddComponentInternal(content, true);
                 if (isGo && view && !isPrefab && (f.Name.EndsWith("BaseObject", StringComparison.Ordinal) || f.Name.EndsWith("BaseObj", StringComparison.Ordinal))) host = child.m_transform;
-                if (isGo && s_prefabOnlyParts.TryGetValue(c.GetType().Name + "." + f.Name, out var baseKind))
+                if (s_prefabOnlyParts.TryGetValue(c.GetType().Name + "." + f.Name, out var baseKind))
                     foreach (var k in SubKinds(c.GetType().Assembly.GetType(baseKind)))
                     {
                         var part = new GameObject(k.Name) { m_blank = true };
@@ -324,7 +327,9 @@ namespace UnityEngine
         }
 
         // Parts that only the prefab places, named by no field or lookup: the arena page's challenge menu holds its mode buttons (each kind of MyPageTransitionButton).
-        static readonly Dictionary<string, string> s_prefabOnlyParts = new Dictionary<string, string> { { "MyPageItemArena._challengeMenuRoot", "Wizard.MyPageTransitionButton" } };
+        // A chat log plate holds a content part for each kind of message (ChatLogPlate finds them among its children).
+        static readonly Dictionary<string, string> s_prefabOnlyParts = new Dictionary<string, string> { { "MyPageItemArena._challengeMenuRoot", "Wizard.MyPageTransitionButton" },
+            { "GuildChatSettings._prefabChatLogPlate", "Wizard.ChatLogContentBase" }, { "GatheringChatSettings._prefabChatLogPlate", "Wizard.ChatLogContentBase" } };
 
         // A program's holder of widgets (NguiObjs): its serialized fields are all widgets, objects or lists of them.
         static bool WidgetHolder(Type t)

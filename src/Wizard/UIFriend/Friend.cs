@@ -271,6 +271,12 @@ namespace Wizard.UIFriend
 		//! Refreshes the badge and button colours after a list changed.
 		public void CategoryMenuUpdate()
 		{
+			// A list that lost a player (a request answered) is shown again without that player's row.
+			if (_friendDataOriginal != null && ChoiceCategory != CATEGORY.SEARCH && _rows.Count != PlayerList.Count)
+			{
+				ShowList(ChoiceCategory, PlayerList);
+				return;
+			}
 			if (_categoryMenu != null)
 			{
 				_categoryMenu.WaitApplyNumberUpdate();

@@ -57,6 +57,8 @@ namespace Wizard.Battle.Phase
         protected override void ShowMulliganInfo()
         {
             _mulliganMgr.GetMulliganInfo().Show(MulliganInfoControl.ViewType.Watch);
+            // A watcher decides nothing: no decide button.
+            MulliganPhase.HideDecideButton(_battleMgr);
         }
 
         private VfxBase ReceiveOpponentMulligan(List<int> mulliganAfterCardIndexes)
