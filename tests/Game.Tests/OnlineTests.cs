@@ -314,6 +314,8 @@ namespace Game.Tests
             guest.EnterRoomByKeypad((string)owner.RoomId);
             StepUntil(() => guest.RoomResult == "SUCCESS" && guest.IsRoomConnected);
             StepUntil(() => owner.OpponentViewerId == guest.ViewerId && guest.OpponentViewerId == owner.ViewerId);
+            // Each seat shows its own role (the owner's "RoomBattle_0031", the guest's "RoomBattle_0032") on both screens.
+            StepUntil(() => owner.SeatRoles == "RoomBattle_0031 RoomBattle_0032" && guest.SeatRoles == "RoomBattle_0032 RoomBattle_0031");
 
             // A chat stamp of one reaches the other as the opponent's.
             guest.SendStamp(3);
@@ -361,6 +363,12 @@ namespace Game.Tests
                 active.EndTurn();
                 StepUntil(() => other.IsPlayerTurn && same());
             }
+
+            // The guest retires: the server answers each finish with its result, so each result shows its one title, then goes back to the room.
+            guest.RetireFromMenu();
+            StepUntil(() => owner.IsFinishReported && guest.IsFinishReported);
+            StepUntil(() => owner.Has("TitleWin") && !owner.Has("TitleLose") && guest.Has("TitleLose") && !guest.Has("TitleWin") && !guest.Has("TitleDraw"));
+            StepUntil(() => owner.IsInRoom && guest.IsInRoom);
         }
     }
 
@@ -816,7 +824,13 @@ namespace Game.Tests
         public string BattleResult { get { return BattleManagerBase.GetIns().BattleResult.ToString(); } }
 
         /// <summary>The finish went to the game server and its answer came (the result screen's next step waits for it).</summary>
-        public bool IsFinishReported { get { return Wizard.Data.FreeMatchFinish.data != null && Wizard.Data.FreeMatchFinish.data.IsProcessed; } }
+        public bool IsFinishReported { get { return (Wizard.Data.FreeMatchFinish.data != null && Wizard.Data.FreeMatchFinish.data.IsProcessed) || (Wizard.Data.RoomMatchFinish.data != null && Wizard.Data.RoomMatchFinish.data.IsProcessed); } }
+
+        public bool IsInRoom { get { return UIManager.GetInstance().IsCurrentScene(UIManager.ViewScene.Room); } }
+
+        //! The role labels of the room screen's seats, the player's seat first.
+        public string SeatRoles { get { return string.Join(" ", UnityEngine.Object.FindObjectsOfType<Wizard.RoomMatch.RoomPlayerDisplayBase>().OrderBy(d => d.IsEnemy)
+            .Select(d => d.GetComponentsInChildren<UILabel>(true).First(l => l.name == "_ownerOrGuestLabel").text)); } }
 
         public void EndTurn()
         {

@@ -66,7 +66,7 @@ namespace Game.Tests
             RunFramesUntil(() => ended);
         }
 
-        private static UILabel[] Labels(UIBase screen)
+        private static UILabel[] Labels(Component screen)
         {
             return screen.GetComponentsInChildren<UILabel>(true);
         }
@@ -124,6 +124,37 @@ namespace Game.Tests
             Assert.Equal(new[] { "Welcome" }, box.Items.Select(i => i.MessageText).ToArray());
         }
     
+        [Fact]
+        public void APlayerInNoGuild_JoinsTheGuildThatInvitedItFromTheGuildScreen()
+        {
+            // Another user makes a guild and invites this player (straight to the server).
+            string signup = _server.Handle("tool/signup", "{}", "leader-udid", "0");
+            int leader = int.Parse(LitJson.JsonMapper.ToObject(signup)["data_headers"]["viewer_id"].ToString());
+            _server.Handle("guild/create", "{\"guild_name\":\"Knights\",\"activity_type\":1,\"join_condition\":2}", "leader-udid", leader.ToString());
+            _server.Handle("guild/invite", "{\"target_viewer_id\":" + Certification.ViewerId + "}", "leader-udid", leader.ToString());
+
+            // The guild screen lists the guild that invited the player; its button and the join dialog's join it.
+            UIManager ui = UIManager.GetInstance();
+            ui.ChangeViewScene(UIManager.ViewScene.Guild);
+            GameObject join = null;
+            RunFramesUntil(() => ui.IsCurrentScene(UIManager.ViewScene.Guild) && (join = ui.GetUiBaseOfCurrentScene().GetComponentsInChildren<UIButton>().Select(b => b.gameObject).FirstOrDefault(b => b.name == "_btnRight")) != null);
+            var guild = (GuildManager)ui.GetUiBaseOfCurrentScene();
+            Assert.Contains(Labels(guild), l => l.text == "Knights" && l.gameObject.activeInHierarchy);
+            join.SendMessage("OnClick");
+            // The dialog showing a text (the join dialog its guild's description, the confirmation "joined"): its first button.
+            Func<string, GameObject> button1 = text => UnityEngine.Object.FindObjectsOfType<DialogBase>().Where(d => Labels(d).Any(l => l.text == text))
+                .Select(d => Child(d, "button1")).FirstOrDefault(b => b != null && b.activeInHierarchy);
+            RunFramesUntil(() => button1("") != null);
+            button1("").SendMessage("OnClick");
+            RunFramesUntil(() => button1("Guild_Find_List_0025") != null);
+            Assert.NotNull(_server.GuildOf(Certification.ViewerId));
+            // Its confirmation closed, the screen shows the guild joined.
+            button1("Guild_Find_List_0025").SendMessage("OnClick");
+            RunFramesUntil(() => guild.OpenedCategory is GuildInfomation);
+            Assert.Equal(GuildMemberInfo.RoleType.MEMBER, guild.GuildInfo.OwnRole);
+            Assert.Equal(2, guild.GuildInfo.DetailInfo.MemberNum);
+        }
+
         [Fact]
         public void TheRoomOwnersFriendInvitation_ListsEachFriendInARowDownward()
         {
