@@ -126,6 +126,8 @@ namespace Wizard
 			UpdateGuildInfo(() =>
 			{
 				bool isJoined = GuildInfo.GuildStatus == GuildInfo.eGUILD_STATUS.JOINING;
+				_invitedRows.ForEach(Destroy);
+				_invitedRows.Clear();
 				_btnCreateGuild.gameObject.SetActive(!isJoined);
 				foreach (UIButton tab in Tabs)
 				{
@@ -143,8 +145,6 @@ namespace Wizard
 
 		private void ShowInvitedGuilds(Action onShown)
 		{
-			_invitedRows.ForEach(Destroy);
-			_invitedRows.Clear();
 			var task = new GuildInvitedListTask();
 			StartCoroutine(Cute.Toolbox.NetworkManager.Connect(task, code =>
 			{

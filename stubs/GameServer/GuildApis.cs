@@ -13,8 +13,8 @@ namespace GameServer
 		public const int GUILD_NOT_JOINED = 0, GUILD_JOINING = 1, GUILD_JOIN_REQUESTING = 2;
 		public const int ROLE_MEMBER = 1, ROLE_LEADER = 3;
 		public const int JOIN_FREE = 1;
-		//! The chat stamps every member may send (no stamp master ships: the ids of the first stamps).
-		private static readonly int[] GuildStampIds = { 1, 2, 3, 4, 5, 6 };
+		//! The chat stamps every member may send (no stamp master ships: the ids of the first stamps, as many as the stamp panel wraps, ChatSendStampUI's 8, and more).
+		private static readonly int[] GuildStampIds = Enumerable.Range(1, 10).ToArray();
 
 		public class Guild
 		{

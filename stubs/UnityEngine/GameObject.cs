@@ -212,9 +212,11 @@ namespace UnityEngine
                 // A prefab's reference to a component of its own (not the engine's, nor its own kind of an outside widget) that a parent object carries points at it.
                 var up = !isGo && OwnPart(ft) && c.m_gameObject.m_transform.m_parent != null
                     ? c.m_gameObject.m_transform.m_parent.gameObject.GetComponentInParent(ft, true) : null;
-                // ... and one that the prefab already carries elsewhere (not made for a field of this same holder) is that one; a holder of widgets (NguiObjs) is each field's own.
+                // ... and one that the prefab already carries elsewhere (not made for a field of this same holder) is that one; a holder of widgets (NguiObjs) is each field's own,
+                // as is a part another holder off this one's line keeps under a field of the same name (the chat's text and stamp panels each their _uiOpenCloseAnimation).
                 if (up == null && !isGo && OwnPart(ft) && !WidgetHolder(ft) && s_fillRoot != null)
-                    up = s_fillRoot.SelfAndDescendants(true).Where(g => !made.Contains(g)).Select(g => g.FindComponent(ft)).FirstOrDefault(x => x != null && x != c);
+                    up = s_fillRoot.SelfAndDescendants(true).Where(g => !made.Contains(g) && !(g.name == f.Name && g.m_transform.m_parent != null && !c.m_gameObject.m_transform.IsChildOf(g.m_transform.m_parent)))
+                        .Select(g => g.FindComponent(ft)).FirstOrDefault(x => x != null && x != c);
                 if (up != null) { f.SetValue(c, up); continue; }
                 // A prefab root's object field named as its UI root (`_<the prefab name's last word>UIRoot`: DeckSelectUIDialogTitle._titleUIRoot) is that root.
                 if (isGo && c.m_gameObject.m_blank && c.m_gameObject.m_transform.m_parent == null && UIRootName(c.m_gameObject.name) == f.Name) { f.SetValue(c, c.m_gameObject); continue; }

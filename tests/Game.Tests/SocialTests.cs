@@ -151,6 +151,7 @@ namespace Game.Tests
             // Its confirmation closed, the screen shows the guild joined.
             button1("Guild_Find_List_0025").SendMessage("OnClick");
             RunFramesUntil(() => guild.OpenedCategory is GuildInfomation);
+            Assert.True(join == null);
             Assert.Equal(GuildMemberInfo.RoleType.MEMBER, guild.GuildInfo.OwnRole);
             Assert.Equal(2, guild.GuildInfo.DetailInfo.MemberNum);
         }
