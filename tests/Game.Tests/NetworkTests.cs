@@ -98,7 +98,7 @@ namespace Game.Tests
             FriendApplyApproveTask approve = new FriendApplyApproveTask();
             approve.SetParameter(otherId);
             Assert.Equal(1, Send(approve));
-            Assert.NotNull(approve.RewardList);
+            Assert.Null(approve.RewardList); // no reward given, so no reward dialog
             Assert.Contains(otherId, _server.GetUser(Certification.ViewerId).Friends);
         }
 
