@@ -355,8 +355,8 @@ public class SBattleLoad : MonoBehaviour
 		{
 			battleMgr.VfxMgr.RegisterSequentialVfx(battleMgr.TouchControl.Update(Time.deltaTime, m_BattleCamera.Camera));
 		}
-		// 決着がついて結果のフェーズに入ったら、リザルト画面を勝敗で始める
-		if (battleMgr.IsBattleEnd && battleMgr.GetCurrentPhase() is Wizard.Battle.Phase.IResultPhase && battleMgr.IsResultReady && !m_BattleResultUI.IsResultOn)
+		// 決着がついて結果のフェーズに入り、最後の演出 (進化など) を再生し終えたら、リザルト画面を勝敗で始める
+		if (battleMgr.IsBattleEnd && battleMgr.GetCurrentPhase() is Wizard.Battle.Phase.IResultPhase && battleMgr.IsResultReady && battleMgr.VfxMgr.IsEnd && !m_BattleResultUI.IsResultOn)
 		{
 			m_BattleResultUI.StartUI(battleMgr.BattleResult == BattleManagerBase.BATTLE_RESULT_TYPE.WIN, m_BattleCamera);
 		}
