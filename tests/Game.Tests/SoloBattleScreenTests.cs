@@ -144,8 +144,8 @@ namespace Game.Tests
             GameObject decide = mgr.BattleUIContainer.transform.Find("MulliganDecideButton").gameObject;
             decide.SendMessage("OnClick");
             Step(() => mgr.IsMulliganEnd && mgr.VfxMgr.IsEnd);
-            // (unless the first turn's draw, which may come first, brought it back as the hand's newest card)
-            Assert.True(back.Place == Wizard.Battle.Card.BattleCardBase.CardPlace.Deck || back == mgr.BattlePlayer.HandCardList.Last());
+            // (unless the first turn's draw, which may come first, brought it back among the hand's newest cards: two for the second player)
+            Assert.True(back.Place == Wizard.Battle.Card.BattleCardBase.CardPlace.Deck || mgr.BattlePlayer.HandCardList.Skip(mgr.BattlePlayer.HandCardList.Count - (mgr.BattlePlayer.IsFirst ? 1 : 2)).Contains(back));
             Assert.Equal(back.Place != Wizard.Battle.Card.BattleCardBase.CardPlace.Deck, back.BattleCardView.GameObject.activeInHierarchy);
             // The cards the AI gave back left the enemy's hand view too: no card in a deck shows.
             Assert.All(mgr.BattlePlayer.DeckCardList.Concat(mgr.BattleEnemy.DeckCardList), c => Assert.False(c.BattleCardView.GameObject.activeSelf));
