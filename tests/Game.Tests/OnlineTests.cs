@@ -876,7 +876,7 @@ namespace Game.Tests
         }
 
         /// <summary>
-        /// Each follower that can attacks, as the attack touch does: the enemy leader short of
+        /// Each follower that can attacks (one of 0 attack, which the rules let attack, is left out: it would hit nothing), as the attack touch does: the enemy leader short of
         /// felling it (the battle goes on to its retire; fell: or felling it), else (or first, followersFirst) an enemy
         /// follower it may attack (a guard first); the number of attacks.
         /// </summary>
@@ -884,7 +884,7 @@ namespace Game.Tests
         {
             int attacks = 0;
             var leader = _battle.BattleEnemy.Class;
-            foreach (var card in _battle.BattlePlayer.InPlayCards.Where(c => c.CanAttack()).ToList())
+            foreach (var card in _battle.BattlePlayer.InPlayCards.Where(c => c.CanAttack() && c.Atk > 0).ToList())
             {
                 var follower = _battle.BattleEnemy.InPlayCards.FirstOrDefault(c => card.CanAttackTo(c));
                 var target = followersFirst && follower != null ? follower : card.CanAttackTo(leader) && (fell || leader.Life > card.Atk) ? leader : follower;
