@@ -34,7 +34,9 @@ namespace Game.Tests
         /// <summary>Boots the program as the player does, with the game's resources read from src/.</summary>
         private static void Boot()
         {
+            // A fresh boot: the boot waits for SetUp to make GameMgr, not for one an earlier start left.
             PlayerLoopRunner.Reset();
+            GameMgr.Destroy();
             var dir = AppContext.BaseDirectory;
             while (dir != null && !Directory.Exists(Path.Combine(dir, "src", "Resources", "Master")))
                 dir = Path.GetDirectoryName(dir);
