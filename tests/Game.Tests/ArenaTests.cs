@@ -159,7 +159,7 @@ namespace Game.Tests
 			Step(() => UIManager.GetInstance().IsCurrentScene(UIManager.ViewScene.Sealed) && UnityEngine.GameObject.Find("ClassButton2") != null);
 			Click("ClassButton2");
 
-			Step(() => UIManager.GetInstance().IsCurrentScene(UIManager.ViewScene.SealedCardPackOpen) && UnityEngine.GameObject.Find("_finishButton") != null);
+			Step(() => UIManager.GetInstance().IsCurrentScene(UIManager.ViewScene.SealedCardPackOpen) && UnityEngine.GameObject.Find("_finishButton") != null && UnityEngine.GameObject.Find("Card0") != null);
 			Assert.Equal(2, Data.ArenaData.SealedData.ClassId);
 			int drawn = Data.ArenaData.SealedData.GachaCardList.Count;
 			Assert.Equal(Data.ArenaData.SealedData.GachaCardList[0].card_id, UnityEngine.GameObject.Find("Card0").GetComponent<CharIdx>().GetCardId());
