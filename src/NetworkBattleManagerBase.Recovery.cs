@@ -327,10 +327,11 @@ public partial class NetworkBattleManagerBase
             TouchControl.SetEnableTouch();
     }
 
-    /// <summary>A battle that was not recovered starts recording its operations for a later recovery.</summary>
+    /// <summary>
+    /// A battle's recording at its setup: a network battle against a person starts it when its
+    /// matching is prepared (Matching), so only the kinds that start it here (AI) override this.
+    /// </summary>
     protected virtual void FirstRecoverySetting()
     {
-        if (!IsRecovery)
-            StartRecoveryRecording();
     }
 }

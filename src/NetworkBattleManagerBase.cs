@@ -107,7 +107,7 @@ public partial class NetworkBattleManagerBase : BattleManagerBase
     protected override void OnSetupBattle()
     {
         SetupEvent();
-        StartRecoveryRecording();
+        FirstRecoverySetting();
     }
 
     /// <summary>The server's judgement arrived: the battle ends with it.</summary>
@@ -252,13 +252,10 @@ public partial class NetworkBattleManagerBase : BattleManagerBase
         return ToFinishType(JudgeResultReceiveCode);
     }
 
-    /// <summary>The battle is rebuilt: the opponent is told and play goes on.</summary>
+    /// <summary>The battle is rebuilt and play goes on (the recovery's handler tells the node, RecoveryEnd, when its replay allows).</summary>
     public virtual void RecoveryEnd()
     {
-        if (!IsRecovery)
-            return;
         IsRecovery = false;
-        NetworkSender.SendRecoveryEnd();
     }
 
     private static BATTLE_RESULT_TYPE ToBattleResult(NetworkBattleReceiver.RESULT_CODE code)

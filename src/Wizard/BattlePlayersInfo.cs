@@ -153,6 +153,8 @@ namespace Wizard
 		public bool IsGatheringRoom;
 		public bool CanUseNonPossessionCard;
 		public bool IsEnableGuildInviteButton;
+		//! The kind of battle the player left, as the server matched it (a rank battle when it names none).
+		public DataMgr.BattleType BattleType = DataMgr.BattleType.RankBattle;
 
 		public BattleRecoveryInfo(JsonData data) : base(data)
 		{
@@ -177,6 +179,7 @@ namespace Wizard
 			IsGatheringRoom = data.GetValueOrDefault("is_gathering", false);
 			CanUseNonPossessionCard = data.GetValueOrDefault("can_use_non_possession_card", false);
 			IsEnableGuildInviteButton = data.GetValueOrDefault("is_enable_guild_invite", false);
+			BattleType = (DataMgr.BattleType)data.GetValueOrDefault("recovery_battle_type", (int)DataMgr.BattleType.RankBattle);
 		}
 	}
 

@@ -80,6 +80,7 @@ namespace GameServer
 			{
 				int deckNo;
 				if (body != null && int.TryParse(S(body["deck_no"]), out deckNo)) lock (gate) matchDecks[viewerId] = deckNo;
+				Matching(viewerId, "/" + path);
 				lock (gate) { if (path.StartsWith("arena_two_pick")) twoPickMatches.Add(viewerId); else twoPickMatches.Remove(viewerId); }
 				lock (gate) { if (path.StartsWith("arena_sealed")) sealedMatches.Add(viewerId); else sealedMatches.Remove(viewerId); }
 				lock (gate) { if (path.StartsWith("colosseum")) arenaMatches[viewerId] = Server.ARENA_COLOSSEUM; else if (path.StartsWith("competition")) arenaMatches[viewerId] = Server.ARENA_COMPETITION; else arenaMatches.Remove(viewerId); }

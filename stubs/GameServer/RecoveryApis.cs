@@ -55,6 +55,16 @@ namespace GameServer
 	{
 		//! Battles given up by a player who left them (battle id, viewer id).
 		private readonly HashSet<(string, int)> aborted = new HashSet<(string, int)>();
+		//! The kind of battle (the client's battle type) each player's latest matching asked for, by its API path.
+		private readonly Dictionary<int, int> matchedKinds = new Dictionary<int, int>();
+		private static readonly (string Path, int Kind)[] MatchingKinds = { ("_free_battle/", 3), ("_rank_battle/", 4), ("/arena_two_pick", 7), ("/arena_sealed", 19) };
+
+		/// <summary>A player asks matching (do_matching at path): the kind of battle it will play is kept for its recovery.</summary>
+		public void Matching(int viewerId, string path)
+		{
+			int kind = MatchingKinds.Where(k => path.Contains(k.Path)).Select(k => k.Kind).FirstOrDefault();
+			lock (gate) { if (kind != 0) matchedKinds[viewerId] = kind; else matchedKinds.Remove(viewerId); }
+		}
 
 		/// <summary>The latest started battle whose player (the viewer) lost its connection and has not given it up; null when none.</summary>
 		public string LeftBattle(int viewerId)
@@ -87,6 +97,7 @@ namespace GameServer
 				played["pub_seq"] = relayed.Count(r => S(r["vid"]) == viewerId.ToString());
 				played["is_mulligan_end"] = m.Players.All(p => relayed.Any(r => S(r[RECEIVE_URI]) == "Ready" && S(r["vid"]) == p.ViewerId.ToString()));
 				played["node_server_url"] = Url;
+				if (matchedKinds.TryGetValue(viewerId, out int kind)) played["recovery_battle_type"] = kind;
 				played["room_id"] = rooms.Where(r => r.Value.BattleId == battleId).Select(r => r.Key).FirstOrDefault() ?? "";
 				int opponentId = played["opponent_viewer_id"] != null ? (int)played["opponent_viewer_id"] : 0;
 				JsonNode classId = (PlayerInfo(viewerId) ?? new JsonObject())["classId"], oppoClassId = (PlayerInfo(opponentId) ?? new JsonObject())["classId"];

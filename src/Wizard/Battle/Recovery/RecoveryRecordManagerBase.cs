@@ -102,8 +102,8 @@ namespace Wizard.Battle.Recovery
 
         /// <summary>
         /// The kind of the battle to resume: the recorded battle_type of the single file, else of
-        /// the AI network file; a network file alone (it records moves only) is a rank battle;
-        /// None when nothing is left to resume.
+        /// the AI network file; a network file alone records moves only, so its kind is the one the
+        /// server's recovery params name (RecoveryTask); None when nothing is left to resume.
         /// </summary>
         public static DataMgr.BattleType GetRecoveryBattleType()
         {
@@ -114,7 +114,7 @@ namespace Wizard.Battle.Recovery
             if (File.Exists(aiNetworkPath))
                 return (DataMgr.BattleType) RecoveryOperationInfo.ReadRecoveryFile(aiNetworkPath).GetValueOrDefault("battle_type", 0);
             if (IsExistsNetworkRecoveryFile())
-                return DataMgr.BattleType.RankBattle;
+                return Data.BattleRecoveryInfo != null ? Data.BattleRecoveryInfo.BattleType : DataMgr.BattleType.RankBattle;
             return DataMgr.BattleType.None;
         }
 
