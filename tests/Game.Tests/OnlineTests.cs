@@ -145,6 +145,10 @@ namespace Game.Tests
                 StepUntil(() => other.IsPlayerTurn && !active.IsPlayerTurn);
             }
 
+            // The side's recovery file holds each move once: a turn end for each turn.
+            var ops = LitJson.JsonMapper.ToObject(File.ReadAllText(Path.Combine(_dataDir, "a", "persistent", "recovery", "recovery_network.json")))["operations"];
+            Assert.Equal(turn, Enumerable.Range(0, ops.Count).Count(i => ops[i]["operation"].ToString() == "turn_end"));
+
             // The node kept what it relayed, in order, for watching and replays.
             var relayed = _server.Realtime.Relayed((string)a.BattleId).Select(m => LitJson.JsonMapper.ToObject(m)["uri"].ToString()).ToList();
             Assert.Equal(turn, relayed.Count(u => u == "TurnEnd"));
