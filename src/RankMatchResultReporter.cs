@@ -10,9 +10,10 @@ using Wizard.Lottery;
 public class RankMatchResultReporter : IBattleResultReporter
 {
     /// <summary>
-    /// Ended only means the finish data exists; IsDataExist also needs it to be processed.
+    /// Ended once the finish's answer is read: the task puts an empty detail in place when it is
+    /// made (RankBattleFinishTask), so the data alone does not mean the answer came.
     /// </summary>
-    public bool IsEnd { get { return Wizard.Data.RankMatchFinish.data != null; } }
+    public bool IsEnd { get { return Wizard.Data.RankMatchFinish.data != null && Wizard.Data.RankMatchFinish.data.IsProcessed; } }
 
     public int ClassExp { get { return Wizard.Data.RankMatchFinish.data.get_class_chara_experience; } }
     public List<UserAchievement> UserAchievement { get { return Wizard.Data.RankMatchFinish.data.achieved_achievement_list; } }
