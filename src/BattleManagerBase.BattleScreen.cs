@@ -63,9 +63,15 @@ public abstract partial class BattleManagerBase
             side.OnChangeDeckAfterEvent += (before, processor, added) => VfxMgr.RegisterSequentialVfx(new DeckChangeVfx(counted));
             side.OnAddCemeteryAfterEvent += () => new CemeteryChangeVfx(counted);
             side.OnSummonCards += (owner, summoned, isPlayer, isDeckSelf, isIgnoreVoice, isBurialRite) => VfxMgr.RegisterSequentialVfx(CreateSummonViewVfx(summoned, isPlayer));
-            // A summon of a list is shown by its caller; its new cards need their views first.
+            // A summon of a list is shown by its caller (its new cards need their views first); a skill's
+            // (its card named) is shown here, as a summon of cards is.
             side.OnSummonTokenCards += (owner, summoned, overflowed, isSelf, isOwnerEffect, isIgnoreVoice, isRandomVoice, isEvoVoice) =>
-                summoned.Concat(overflowed).Where(c => c.BattleCardView == null).ToList().ForEach(c => CreateBattleCardView(c));
+            {
+                if (owner != null)
+                    VfxMgr.RegisterSequentialVfx(CreateSummonViewVfx(summoned, isSelf));
+                else
+                    summoned.Concat(overflowed).Where(c => c.BattleCardView == null).ToList().ForEach(c => CreateBattleCardView(c));
+            };
             // A skill's effect on a card (a buff, a debuff) shows its attack and life on the card's labels.
             side.OnUpdateSkillEffect += (card, skill, isStart) => VfxMgr.RegisterSequentialVfx(CreateParameterChangeViewVfx(card));
             side.OnDamage += (targets, damaged, results) => VfxMgr.RegisterSequentialVfx(ParallelVfxPlayer.Create(targets.Zip(results, (card, result) =>
@@ -119,7 +125,7 @@ public abstract partial class BattleManagerBase
     /// Cards a skill put into play land on the board (StartPickMultiCardVfx); new cards (tokens)
     /// get their view first, cards from the hand leave its view.
     /// </summary>
-    private VfxBase CreateSummonViewVfx(List<BattleCardBase> summoned, bool isPlayer)
+    protected VfxBase CreateSummonViewVfx(List<BattleCardBase> summoned, bool isPlayer)
     {
         var list = new SkillBaseSummon.SummonedCardsList();
         var fromHandOrDeck = summoned.Where(c => c.BattleCardView != null).ToList();

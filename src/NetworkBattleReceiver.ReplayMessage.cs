@@ -31,6 +31,7 @@ public partial class NetworkBattleReceiver
         { "IsWhenPlayEffectInvoked", "IsInvoked" },
         { "EffectWaitSeconds", "WaitSeconds" },
         { "Card_Id", "Id" },
+        { "CardId", "Id" },
         { "CardInfo_Index", "Index" },
         { "CardInfo_IsSelf", "IsSelf" },
         { "InductionLabelNumber", "InductionNumber" },
@@ -103,8 +104,8 @@ public partial class NetworkBattleReceiver
     /// A step the recorder writes by name under an OperationKey: the deal (the first hands, the player's
     /// MulliganHandPlayer entries and the opponent's MulliganHandEnemy indexes), a side's
     /// mulligan (MulliganReplacePlayer: the player's hand after it, or the opponent's indexes, by
-    /// IsPlayer), a card played from the hand (the Evolve key) and a skill's buff or debuff (PowerUp,
-    /// PowerDown, SetPower).
+    /// IsPlayer), a card played from the hand (the Evolve key), a skill's buff or debuff (PowerUp,
+    /// PowerDown, SetPower) and a summon (SummonToken: new cards; SummonByEffect: the side's own cards).
     /// </summary>
     private static void ReadOperationKeyStep(ReplayReceiveData data, Dictionary<string, object> param, Recorder.OperationKey key)
     {
@@ -131,6 +132,12 @@ public partial class NetworkBattleReceiver
             break;
         case Recorder.OperationKey.SetPower:
             data.Operation = ReplayOperationType.SetPowerDown;
+            break;
+        case Recorder.OperationKey.SummonToken:
+            data.Operation = ReplayOperationType.SummonToken;
+            break;
+        case Recorder.OperationKey.SummonByEffect:
+            data.Operation = ReplayOperationType.SummonCard;
             break;
         }
     }

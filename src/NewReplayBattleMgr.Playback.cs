@@ -556,7 +556,7 @@ public partial class NewReplayBattleMgr
         return NullVfx.GetInstance();
     }
 
-    /// <summary>Recorded tokens go onto the side's field, after the owner's effect.</summary>
+    /// <summary>Recorded tokens go onto the side's field, after the owner's effect, and land on its board as a battle's summon shows them.</summary>
     public VfxWithLoading SummonToken(BattlePlayerBase player, BattleCardBase ownerCard, List<NetworkBattleReceiver.CardInfo> cardInfoList,
         NetworkBattleReceiver.EffectInfo effectInfo, bool isOwnerEffect, bool isIgnoreVoice, bool isRandomVoice, bool isEvoVoice)
     {
@@ -578,7 +578,7 @@ public partial class NewReplayBattleMgr
             card.OnEnterPlay(CurrentTurn);
             summoned.Add(card);
         }
-        return VfxWithLoadingSequential.Create(CreateEffectVfx(effectInfo, ownerCard, isOwnerEffect ? null : summoned));
+        return VfxWithLoadingSequential.Create(CreateEffectVfx(effectInfo, ownerCard, isOwnerEffect ? null : summoned), CreateSummonViewVfx(summoned, player.IsPlayer));
     }
 
     /// <summary>Recorded tokens go into the side's hand (a full hand sends them to the cemetery), or into the deck when reserved.</summary>

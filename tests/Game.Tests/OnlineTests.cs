@@ -274,6 +274,60 @@ namespace Game.Tests
             Assert.Empty(first.Exceptions);
         }
 
+        /// <summary>
+        /// Both play Call to Arms (two Soldier tokens); the first's tokens attack the second's (each pair dies), the first
+        /// summons two more, then retires: the token summons and the double deaths replay from the device's record and from
+        /// the server's to the battle's boards.
+        /// </summary>
+        [Fact]
+        public void TokensSummonedAndADoubleDeathReplayFromTheDeviceAndTheServer()
+        {
+            _server.NewUserTutorialStep = GameServer.Server.TUTORIAL_DONE_STEP;
+            dynamic a = NewClient("a"), b = NewClient("b");
+            a.Login();
+            b.Login();
+            StepUntil(() => a.IsLoggedIn && b.IsLoggedIn);
+            foreach (var c in new[] { a, b })
+                _server.GetUser((int)c.ViewerId).Decks[1] = new System.Text.Json.Nodes.JsonObject { ["deck_no"] = 1, ["class_id"] = 2, ["sleeve_id"] = 0,
+                    ["card_id_array"] = new System.Text.Json.Nodes.JsonArray(Enumerable.Repeat(100211080, 40).Select(id => (System.Text.Json.Nodes.JsonNode)id).ToArray()) };
+            a.StartMatching(1, 2);
+            StepUntil(() => a.MatchingState == 3003);
+            b.StartMatching(1, 2);
+            StepUntil(() => a.IsBattleStarted && b.IsBattleStarted);
+            StepUntil(() => a.IsInMulligan && b.IsInMulligan);
+            a.SubmitMulligan();
+            b.SubmitMulligan();
+            StepUntil(() => a.CurrentTurn == 1 && b.CurrentTurn == 1);
+            dynamic first = a.IsFirst ? a : b, second = a.IsFirst ? b : a;
+            foreach (var side in new[] { first, second, first, second })
+            {
+                StepUntil(() => side.IsPlayerTurn);
+                side.PlayFirstPlayableCard(true);
+                side.EndTurn();
+            }
+            StepUntil(() => first.IsPlayerTurn && ((List<int>)first.EnemyInPlayIds).Count == 2);
+            Assert.Equal(2, (int)first.Attack(true));
+            StepUntil(() => ((List<int>)first.PlayerInPlayIds).Count == 0 && ((List<int>)second.PlayerInPlayIds).Count == 0);
+            first.PlayFirstPlayableCard(true);
+            StepUntil(() => ((List<int>)second.EnemyInPlayIds).Count == 2 && first.PlayerBoard == second.EnemyBoard && first.EnemyBoard == second.PlayerBoard);
+            first.RetireFromMenu();
+            StepUntil(() => a.IsFinishReported && b.IsFinishReported);
+
+            foreach (var fromServer in new[] { false, true })
+            {
+                if (fromServer)
+                    first.ForgetDeviceReplays();
+                else
+                    first.OpenReplayList();
+                StepUntil(() => first.ReplayRowCount >= 1);
+                first.PressReplay();
+                StepUntil(() => first.ReplayLeft);
+                Assert.Equal("Card_P_900011010 Card_P_900011010 | ", (string)first.ReplayBoard);
+                Assert.Equal("LOSE", (string)first.ReplayResult);
+                Assert.Empty(first.Exceptions);
+            }
+        }
+
         /// <summary>The two-pick drafts (or the sealed runs' decks) match into a battle with them.</summary>
         [Theory]
         [InlineData(false)]
@@ -833,11 +887,11 @@ namespace Game.Tests
         public List<int> PlayerInPlayIds { get { return _battle.BattlePlayer.InPlayCards.Select(c => c.CardId).ToList(); } }
         public List<int> EnemyInPlayIds { get { return _battle.BattleEnemy.InPlayCards.Select(c => c.CardId).ToList(); } }
 
-        /// <summary>Plays the first follower in hand the play points allow, as the player would; its card id (0: none).</summary>
-        public int PlayFirstPlayableCard()
+        /// <summary>Plays the first follower (spell: or any card) in hand the play points allow, as the player would; its card id (0: none).</summary>
+        public int PlayFirstPlayableCard(bool spell = false)
         {
             var player = _battle.BattlePlayer;
-            var card = player.HandCardList.FirstOrDefault(c => c.IsUnit && c.Cost <= player.Pp);
+            var card = player.HandCardList.FirstOrDefault(c => (spell || c.IsUnit) && c.Cost <= player.Pp);
             if (card == null)
                 return 0;
             _battle.VfxMgr.RegisterSequentialVfx(_battle.OperateMgr.PlayCard(card, true));
