@@ -227,6 +227,10 @@ namespace Game.Tests
             Assert.Equal(3, goblin.Life);
             Assert.Equal(1, enemyGoblin.Atk);
             Assert.Equal(2, rallying.Atk);
+            // The fanfare's buff stays after the elf is destroyed.
+            player.Destroy(rallying, null);
+            Assert.Equal(2, goblin.Atk);
+            Assert.Equal(3, goblin.Life);
         }
 
         [Fact]

@@ -896,7 +896,8 @@ namespace Wizard.Battle.Player
 
         private void StopSkillsOf(BattleCardBase card, SkillProcessor processor)
         {
-            foreach (var skill in card.Skills.Where(s => s.IsActivity).ToList())
+            // A buff or debuff given (Skill_powerup, Skill_power_down) stays on its targets after its giver leaves.
+            foreach (var skill in card.Skills.Where(s => s.IsActivity && !(s is Skill_powerup)).ToList())
                 skill.Stop(processor);
         }
 
