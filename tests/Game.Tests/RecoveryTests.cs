@@ -136,12 +136,14 @@ namespace Game.Tests
             mgr.BattleUIContainer.transform.Find("MulliganDecideButton").gameObject.SendMessage("OnClick");
             // The player's turns: a card is played if one can be, each follower that may attacks
             // an enemy follower (else the leader), and the turn is ended; the program stops when a
-            // turn of the player has begun with followers of both sides dead.
+            // turn of the player has begun with followers of both sides dead (or past the eighth
+            // turn: the AI may win the board, then the battle) and a card that picks no target in hand.
             Func<BattlePlayerBase, bool> lost = side => side.CemeteryList.Any(c => c.IsUnit);
+            Func<BattleCardBase, bool> free = c => c.SelfBattlePlayer.CanPlay(c) && !c.GetSelectTypeSkill(false).Any();
             while (true)
             {
-                Step(() => mgr.BattlePlayer.IsSelfTurn && mgr.VfxMgr.IsEnd, 60000);
-                if (mgr.CurrentTurn > 4 && lost(mgr.BattlePlayer) && lost(mgr.BattleEnemy))
+                Step(() => mgr.IsBattleEnd || mgr.BattlePlayer.IsSelfTurn && mgr.VfxMgr.IsEnd, 60000);
+                if (mgr.CurrentTurn > 4 && (lost(mgr.BattlePlayer) && lost(mgr.BattleEnemy) || mgr.CurrentTurn > 8) && mgr.BattlePlayer.HandCardList.Any(free))
                     break;
                 Assert.True(mgr.CurrentTurn < 20 && !mgr.IsBattleEnd);
                 var playable = mgr.BattlePlayer.HandCardList.FirstOrDefault(c => mgr.BattlePlayer.CanPlay(c));
@@ -159,7 +161,7 @@ namespace Game.Tests
                 }
                 int turn = mgr.CurrentTurn;
                 mgr.BattlePlayer.PlayerBattleView.TurnEndButtonUI.GetTurnEndButton().SendMessage("OnClick");
-                Step(() => mgr.CurrentTurn >= turn + 2 && mgr.BattlePlayer.IsSelfTurn && mgr.VfxMgr.IsEnd, 60000);
+                Step(() => mgr.IsBattleEnd || mgr.CurrentTurn >= turn + 2 && mgr.BattlePlayer.IsSelfTurn && mgr.VfxMgr.IsEnd, 60000);
             }
             string file = Wizard.Battle.Recovery.OperationRecorderBase.RecordDirectoryPath + "recovery_single.json";
             Assert.True(File.Exists(file));
@@ -192,11 +194,12 @@ namespace Game.Tests
             Assert.All(player.HandCardList.Concat(player.InPlayCards).Concat(resumed.BattleEnemy.InPlayCards).Where(c => c.IsUnit),
                 c => Assert.Equal(c.Atk + "/" + c.Life, c.BattleCardView.CardTemplate.AtkLabelTemp.text + "/" + c.BattleCardView.CardTemplate.LifeLabelTemp.text));
             Assert.DoesNotContain(UnityEngine.Object.FindObjectsOfType<Wizard.Battle.Mulligan.MulliganInfoControl>(), i => i.gameObject.activeInHierarchy);
-            // The player's touch: a playable card dragged up is played.
-            var card = player.HandCardList.First(c => player.CanPlay(c));
+            // The player's touch: a playable card that picks no target dragged up is played (it
+            // leaves the hand; a crystallized one is in play as another card).
+            var card = player.HandCardList.First(free);
             Touch(resumed, card, new Vector3(0, 250, 0));
             Step(() => resumed.VfxMgr.IsEnd && !resumed.TouchControl.HasTouchProcessor);
-            Assert.Contains(card, player.InPlayCards.Concat(player.CemeteryList));
+            Assert.DoesNotContain(card, player.HandCardList);
             Assert.True(File.Exists(file));
         }
 
