@@ -199,26 +199,10 @@ namespace Game.Tests
         [Fact]
         public void AFinishedBattleOpensFromTheReplayListAsTheDevicesRecordAndPlaysItsRecordedTurnToItsRecordedRetire()
         {
-            // Users with the tutorial behind them, whose home screen offers the replay list.
-            _server.NewUserTutorialStep = GameServer.Server.TUTORIAL_DONE_STEP;
-            dynamic a = NewClient("a"), b = NewClient("b");
-            a.Login();
-            b.Login();
-            StepUntil(() => a.IsLoggedIn && b.IsLoggedIn);
-            // Both play a deck of Weakening Spies (a fanfare giving an enemy follower -1/-1: it kills a spy).
-            foreach (var c in new[] { a, b })
-                _server.GetUser((int)c.ViewerId).Decks[1] = new System.Text.Json.Nodes.JsonObject { ["deck_no"] = 1, ["class_id"] = 2, ["sleeve_id"] = 0,
-                    ["card_id_array"] = new System.Text.Json.Nodes.JsonArray(Enumerable.Repeat(100211030, 40).Select(id => (System.Text.Json.Nodes.JsonNode)id).ToArray()) };
-            a.StartMatching(1, 2);
-            StepUntil(() => a.MatchingState == 3003);
-            b.StartMatching(1, 2);
-            StepUntil(() => a.IsBattleStarted && b.IsBattleStarted);
-            // Both keep their hands (see README for the opponent's swapped cards); the first plays a follower
+            // Both play a deck of Weakening Spies (a fanfare giving an enemy follower -1/-1: it kills a spy),
+            // keep their hands (see README for the opponent's swapped cards); the first plays a follower
             // in the first of its turns its play points allow one (both end their turns till then), then retires.
-            StepUntil(() => a.IsInMulligan && b.IsInMulligan);
-            a.SubmitMulligan();
-            b.SubmitMulligan();
-            StepUntil(() => a.CurrentTurn == 1 && b.CurrentTurn == 1);
+            var (a, b) = TwoPlayersInABattleOfDecksOf(100211030);
             dynamic first = a.IsFirst ? a : b, second = a.IsFirst ? b : a;
             int clan = first.PlayerClan, played;
             while ((played = first.PlayFirstPlayableCard()) == 0)
@@ -278,13 +262,9 @@ namespace Game.Tests
             Assert.Empty(first.Exceptions);
         }
 
-        /// <summary>
-        /// Both play Call to Arms (two Soldier tokens); the first's tokens attack the second's (each pair dies), the first
-        /// summons two more, then retires: the token summons and the double deaths replay from the device's record and from
-        /// the server's to the battle's boards.
-        /// </summary>
-        [Fact]
-        public void TokensSummonedAndADoubleDeathReplayFromTheDeviceAndTheServer()
+        /// <summary>Two users with the tutorial behind them (their home offers the replay list), each with a deck of 40 copies
+        /// of the card, matched into a free battle; both keep their hands; the first turn has begun.</summary>
+        private (dynamic, dynamic) TwoPlayersInABattleOfDecksOf(int cardId)
         {
             _server.NewUserTutorialStep = GameServer.Server.TUTORIAL_DONE_STEP;
             dynamic a = NewClient("a"), b = NewClient("b");
@@ -293,7 +273,7 @@ namespace Game.Tests
             StepUntil(() => a.IsLoggedIn && b.IsLoggedIn);
             foreach (var c in new[] { a, b })
                 _server.GetUser((int)c.ViewerId).Decks[1] = new System.Text.Json.Nodes.JsonObject { ["deck_no"] = 1, ["class_id"] = 2, ["sleeve_id"] = 0,
-                    ["card_id_array"] = new System.Text.Json.Nodes.JsonArray(Enumerable.Repeat(100211080, 40).Select(id => (System.Text.Json.Nodes.JsonNode)id).ToArray()) };
+                    ["card_id_array"] = new System.Text.Json.Nodes.JsonArray(Enumerable.Repeat(cardId, 40).Select(id => (System.Text.Json.Nodes.JsonNode)id).ToArray()) };
             a.StartMatching(1, 2);
             StepUntil(() => a.MatchingState == 3003);
             b.StartMatching(1, 2);
@@ -302,6 +282,18 @@ namespace Game.Tests
             a.SubmitMulligan();
             b.SubmitMulligan();
             StepUntil(() => a.CurrentTurn == 1 && b.CurrentTurn == 1);
+            return (a, b);
+        }
+
+        /// <summary>
+        /// Both play Call to Arms (two Soldier tokens); the first's tokens attack the second's (each pair dies), the first
+        /// summons two more, then retires: the token summons and the double deaths replay from the device's record and from
+        /// the server's to the battle's boards.
+        /// </summary>
+        [Fact]
+        public void TokensSummonedAndADoubleDeathReplayFromTheDeviceAndTheServer()
+        {
+            var (a, b) = TwoPlayersInABattleOfDecksOf(100211080);
             dynamic first = a.IsFirst ? a : b, second = a.IsFirst ? b : a;
             foreach (var side in new[] { first, second, first, second })
             {
