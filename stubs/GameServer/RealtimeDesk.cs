@@ -384,6 +384,8 @@ namespace GameServer
 			{
 				string id = RoomOf(viewerId, roomId);
 				if (id == null) return new JsonObject { ["result_reason"] = 1 };
+				// Back from the room's battle: the room's next battle has a battle id of its own, on which both seats enter the node again.
+				if (matches.TryGetValue(rooms[id].BattleId, out Match played) && played.Started) rooms[id] = ((nextBattleId++).ToString(), rooms[id].Owner);
 				(string BattleId, int Owner) room = rooms[id];
 				JsonObject answer = Score(viewerId, id, false);
 				answer["battle_id"] = room.BattleId;

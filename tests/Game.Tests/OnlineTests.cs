@@ -414,6 +414,11 @@ namespace Game.Tests
             StepUntil(() => owner.IsFinishReported && guest.IsFinishReported);
             StepUntil(() => owner.Has("TitleWin") && !owner.Has("TitleLose") && guest.Has("TitleLose") && !guest.Has("TitleWin") && !guest.Has("TitleDraw"));
             StepUntil(() => owner.IsInRoom && guest.IsInRoom);
+
+            // Back in the room both ready again with the decks they kept: a second battle starts.
+            owner.Click("m_btnReady");
+            guest.Click("m_btnReady");
+            StepUntil(() => owner.IsBattleStarted && guest.IsBattleStarted);
         }
     }
 
@@ -909,7 +914,8 @@ namespace Game.Tests
         /// <summary>The finish went to the game server and its answer came (the result screen's next step waits for it).</summary>
         public bool IsFinishReported { get { return (Wizard.Data.FreeMatchFinish.data != null && Wizard.Data.FreeMatchFinish.data.IsProcessed) || (Wizard.Data.RoomMatchFinish.data != null && Wizard.Data.RoomMatchFinish.data.IsProcessed); } }
 
-        public bool IsInRoom { get { return UIManager.GetInstance().IsCurrentScene(UIManager.ViewScene.Room); } }
+        //! The room screen is up, its set-up (the room's connection) done.
+        public bool IsInRoom { get { return UIManager.GetInstance().IsCurrentScene(UIManager.ViewScene.Room) && Wizard.RoomMatch.RoomBase.GetInstance() != null && Wizard.RoomMatch.RoomBase.GetInstance().IsInitializeDone; } }
 
         //! The role labels of the room screen's seats, the player's seat first.
         public string SeatRoles { get { return string.Join(" ", UnityEngine.Object.FindObjectsOfType<Wizard.RoomMatch.RoomPlayerDisplayBase>().OrderBy(d => d.IsEnemy)
