@@ -84,6 +84,9 @@ public class CardPackManager : MonoBehaviour
         }
         OpenedCount = 0;
         IsOpening = true;
+        // The purchase closed the fade and showed the loading until the cards were laid out.
+        UIManager.GetInstance().closeInSceneLoading();
+        UIManager.GetInstance().CreatFadeOpen();
         if (_isSkip)
         {
             Skip();

@@ -292,8 +292,9 @@ namespace Game.Tests
             PlayerLoopRunner.RunFrames(60);
             ui.NowOpenDialog.transform.Find("button1").gameObject.SendMessage("OnClick");
             Step(() => GameObject.Find("_cardRoot/Card" + (GameServer.Server.CARDS_PER_PACK - 1)) != null, "opened pack");
-            // Each card opened shows its name from the card master.
+            // Each card opened shows its name from the card master, in the open: no fade or loading over it.
             PlayerLoopRunner.RunFrames(300);
+            Assert.False(ui.IsFadeClosed || ui.LoadingViewManager.IsOpenAny());
             for (int i = 0; i < GameServer.Server.CARDS_PER_PACK; i++)
             {
                 Assert.Equal(CardMaster.GetInstance().GetCardParameterFromId(Data.PackOpen.data.pack_list[i].card_id).CardName, GameObject.Find("_cardRoot/Card" + i).GetComponent<CardListTemplate>()._nameLabel.text);
