@@ -198,6 +198,11 @@ namespace Game.Tests
             RunFramesUntil(() => ui.IsCurrentScene(UIManager.ViewScene.DeckList) && frames().Any(d => d.Deck.GetDeckID() == deckNo && d.ViewType == DeckUI.eViewType.Normal));
             PlayerLoopRunner.RunFrames(60);
             Assert.Equal(new[] { DeckUI.eViewType.Normal, DeckUI.eViewType.CreateNew }, frames().Select(d => d.ViewType).OrderBy(v => v).ToArray());
+            // The saved deck opens in the editor again, whose top bar goes back to the deck list.
+            frames().Single(d => d.ViewType == DeckUI.eViewType.Normal).gameObject.SendMessage("OnClick");
+            RunFramesUntil(() => ui.IsCurrentScene(UIManager.ViewScene.DeckCardEdit));
+            ui.GetUiBaseOfCurrentScene().transform.Find("TopBar/BackButton").gameObject.SendMessage("OnClick");
+            RunFramesUntil(() => ui.IsCurrentScene(UIManager.ViewScene.DeckList));
         }
 
         [Fact]

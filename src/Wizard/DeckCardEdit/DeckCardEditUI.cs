@@ -29,6 +29,7 @@ namespace Wizard.DeckCardEdit
 
         private CardBundleController _bundle;
         private string _deckName;
+        private TopBar _topBar;
 
         /// <summary>The battle result's "edit deck and retry" brought the player here.</summary>
         public bool IsBattleRetry { get; set; }
@@ -104,6 +105,7 @@ namespace Wizard.DeckCardEdit
             _filter.InitializeFilterForAllCardList(null);
             _filter.Hide();
             _filter.OnValidate += ShowCards;
+            _topBar = _topBar ?? UIManager.GetInstance().CreateTopBar(gameObject, Data.SystemText.Get("MyPage_0014"), UIManager.ViewScene.DeckList);
             DeckName = string.IsNullOrEmpty(_editDeck.GetDeckName()) ? CreateDefaultDeckName() : _editDeck.GetDeckName();
             UpdateCardNum();
             if (_saveButton != null)
