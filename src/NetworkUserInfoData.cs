@@ -175,7 +175,7 @@ public class NetworkUserInfoData
 	public int GetSelfSubClassId() { return _self.Int("subClassId"); }
 	public string GetSelfMyRotationId() { return _self.Str("myRotationId"); }
 	public long GetSelfSleeveId() { return _self.Long("sleeveId"); }
-	public int GetSelfChaosId() { return _self.Int("chaosId"); }
+	public int GetSelfChaosId() { return _self.Has("chaosId") ? _self.Int("chaosId") : -1; }
 
 	public int GetOpponentUserID() { return _opponent.Int("viewerId"); }
 	public string GetOpponentName() { return _opponent.Str("name"); }
@@ -192,7 +192,7 @@ public class NetworkUserInfoData
 	public int GetOpponentSubClassId() { return _opponent.Int("subClassId"); }
 	public string GetOpponentMyRotationId() { return _opponent.Str("myRotationId"); }
 	public long GetOpponentSleeveId() { return _opponent.Long("sleeveId"); }
-	public int GetOpponentChaosId() { return _opponent.Int("chaosId"); }
+	public int GetOpponentChaosId() { return _opponent.Has("chaosId") ? _opponent.Int("chaosId") : -1; }
 	public bool GetOpponentChaosOverrideSkin() { return _opponent.Bool("chaosOverrideSkin"); }
 	public int GetOpponentAvatarBattleId() { return _opponent.Int("avatarBattleId"); }
 }

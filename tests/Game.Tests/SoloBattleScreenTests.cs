@@ -150,6 +150,13 @@ namespace Game.Tests
             // The cards the AI gave back left the enemy's hand view too: no card in a deck shows.
             Assert.All(mgr.BattlePlayer.DeckCardList.Concat(mgr.BattleEnemy.DeckCardList), c => Assert.False(c.BattleCardView.GameObject.activeSelf));
             Assert.False(decide.activeSelf);
+            // The battle menu names the leader's class (the battle has no chaos class); its back button closes it.
+            mgr.BattleUIContainer.ButtonControl.OnPressMenuBtn();
+            PlayerLoopRunner.RunFrames(3);
+            Transform menu = UnityEngine.Object.FindObjectOfType<BattleMenuMgr>().transform;
+            Assert.Equal(GameMgr.GetIns().GetDataMgr().GetClanNameByKey(deck.GetDeckClassID()), menu.Find("_classInfoP/ClassNameLabel").GetComponent<UILabel>().text);
+            menu.Find("_backButton").SendMessage("OnClick");
+            PlayerLoopRunner.RunFrames(3);
             Assert.Equal(mgr.BattlePlayer.DeckCardList.Count.ToString(), mgr.BattlePlayer.BattleView.StatusParentPanel.transform.Find("DeckLabel").GetComponent<UILabel>().text);
             // The battle's music plays on: the field's track (a field given no music of its own has the
             // battle's, which the battle screen starts), not the title's or the home's.
