@@ -83,7 +83,7 @@ public class UICardList : MonoBehaviour
         _onClose = onClose;
         _isUseSort = isUseSort;
         _maxCardNum = max_num;
-        Clan = clan;
+        SetClan(clan);
         if (!string.IsNullOrEmpty(layerName))
         {
             gameObject.SetLayer(LayerMask.NameToLayer(layerName), true);
@@ -118,7 +118,7 @@ public class UICardList : MonoBehaviour
         SetDeckName(deck.GetDeckName());
         if (Clan == null)
         {
-            Clan = (CardBasePrm.ClanType)deck.GetDeckClassID();
+            SetClan((CardBasePrm.ClanType)deck.GetDeckClassID());
         }
         ClearCardPlates();
         List<int> cardIds = deck.GetCardIdList();
@@ -173,15 +173,17 @@ public class UICardList : MonoBehaviour
         _deckNameLabel.gameObject.SetActive(false);
     }
 
+    //! The class shows its name (a chaos deck's name is set after it, SetClassName).
     public void SetClan(CardBasePrm.ClanType? clan)
     {
         Clan = clan;
+        _classNameLabel.text = clan.HasValue ? GameMgr.GetIns().GetDataMgr().GetClanNameByKey((int)clan.Value) : string.Empty;
     }
 
     public void SetClassSet(ClassSet classSet)
     {
         ClassSet = classSet;
-        Clan = classSet.MainClass;
+        SetClan(classSet.MainClass);
     }
 
     public void SetMaxCardNum(int maxCardNum)

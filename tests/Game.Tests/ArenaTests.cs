@@ -140,6 +140,9 @@ namespace Game.Tests
 			Assert.Equal(30, Data.TwoPickInfo.deckInfo.cardIds.Length);
 			Assert.Equal("30/30", UnityEngine.GameObject.Find("_pickCountLabel").GetComponent<UILabel>().text);
 			Assert.Equal("Arena_0051", UnityEngine.GameObject.Find("BattleBtnObj/labels0").GetComponent<UILabel>().text);
+			// The deck view names the drafted deck's class.
+			Click("DeckViewBtnObj/buttons0");
+			Assert.Equal(GameMgr.GetIns().GetDataMgr().GetClanNameByKey(offered[1]), UnityEngine.GameObject.Find("_cardListPrefab(Clone)/_classNameLabel").GetComponent<UILabel>().text);
 		}
 
 		/// <summary>
