@@ -161,6 +161,7 @@ public partial class GameMgr
 		_battleMgr = null;
 		IsAINetwork = false;
 		_dataMgr.SetRecoveryData( null );
+		Data.BattleRecoveryInfo = null;
 	}
 
 	// タッチエフェクト

@@ -109,6 +109,10 @@ namespace Game.Tests
             {
                 var boot = new GameObject("Boot").AddComponent<Cute.BootSystem>();
                 Assert.True(PlayerLoopRunner.RunUntil(() => boot.IsBootFinished, 600));
+                // A battle resumed before (the recovery params the title's resume took) was left as its
+                // end leaves it (BattleControl.BattleEnd): the battle after it is recorded under its own id.
+                Wizard.Data.BattleRecoveryInfo = new Wizard.BattleRecoveryInfo(LitJson.JsonMapper.ToObject("{\"battle_id\":100001}"));
+                GameMgr.GetIns().DestroyBattleManagements();
                 GameMgr.GetIns().IsNetworkBattle = true;
                 GameMgr.GetIns().CreateBattleMgr();
                 var battle = Assert.IsAssignableFrom<NetworkBattleManagerBase>(BattleManagerBase.GetIns());
@@ -121,12 +125,14 @@ namespace Game.Tests
                 Wizard.Data.DoMatchingDetail.data = new DoMatchingDetail { battleId = "123" };
                 battle.ReceiveRetire(true);
                 var groups = NewReplayBattleMgr.ReadJson(Wizard.Battle.Replay.NetworkBattleReplayOperationRecorder.RecordDirectoryPath + "123/replay_network.json");
+                Assert.NotNull(groups);
                 return Enumerable.Range(0, groups.Count).SelectMany(g => Enumerable.Range(0, groups[g].Count).Select(o => groups[g][o])).Select(operation => NetworkBattleReceiver.CreateReplayReceiveData(
                     operation.Keys.ToDictionary(k => k, k => operation[k].IsArray ? (object)Enumerable.Range(0, operation[k].Count).Select(n => (object)operation[k][n]).ToList() : operation[k]))).ToList();
             }
             finally
             {
                 Wizard.Data.DoMatchingDetail.data = null;
+                Wizard.Data.BattleRecoveryInfo = null;
                 try { Directory.Delete(Application.DataRoot, true); } catch (IOException) { }
                 Application.DataRoot = oldRoot;
             }
