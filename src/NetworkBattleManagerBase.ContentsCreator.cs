@@ -22,6 +22,13 @@ public partial class NetworkBattleManagerBase
         NetworkBattleManagerSetup();
     }
 
+    /// <summary>Records with the contents' current recorder: a recovery puts its own in once the log is synced.</summary>
+    public override void StartRecoveryRecording()
+    {
+        RecoveryRecordManager = _contentsCreator.RecoveryRecordManager;
+        base.StartRecoveryRecording();
+    }
+
     /// <summary>
     /// Sets up the network side of the battle: by default the sender to the opponent, the
     /// receiver of the opponent's messages and the send trigger.

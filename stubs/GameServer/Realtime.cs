@@ -48,6 +48,8 @@ namespace GameServer
 			//! A watcher's last wSeq: the relayed messages it holds.
 			public int WatchFrom;
 			public int PlaySeq;
+			//! The highest pubSeq the player sent: its messages that the node holds.
+			public int PubSeq;
 			internal WebSocket Socket;
 			internal readonly SemaphoreSlim SendLock = new SemaphoreSlim(1, 1);
 			internal JsonArray PendingPacket;
@@ -294,6 +296,7 @@ namespace GameServer
 			List<(Client, JsonObject)> sends = new List<(Client, JsonObject)>();
 			lock (gate)
 			{
+				if (int.TryParse(S(msg[SEND_SEQ]), out int pubSeq)) c.PubSeq = Math.Max(c.PubSeq, pubSeq);
 				if (uri == "InitNetwork") sends.Add((c, new JsonObject { [RECEIVE_URI] = uri }));
 				else if (uri == "RecoveryStart") Rejoin(c);
 				else if (JoinUris.Contains(uri)) Join(c, msg, uri, sends);
