@@ -18,6 +18,12 @@ public partial class OperateMgr
     /// </summary>
     public event Action<string, BattleCardBase> OnOperate;
 
+    /// <summary>Listens to the operations before the others (the recovery file takes a move before it is sent).</summary>
+    public void AddFirstOnOperate(Action<string, BattleCardBase> handler)
+    {
+        OnOperate = handler + OnOperate;
+    }
+
     public event Action OnTurnEnd;
 
     public OperateMgr(BattleManagerBase battleMgr)

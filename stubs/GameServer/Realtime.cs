@@ -280,6 +280,8 @@ namespace GameServer
 			{
 				JsonArray hand = body != null ? JsonNode.Parse(body) as JsonArray : null;
 				if (ackId >= 0) await Ack(c, ackId, hand != null && hand.Count > 3 ? hand[3].ToJsonString() : "0");
+				// A hand's pubSeq (its fourth field) is one of the player's numbered messages too.
+				if (hand != null && hand.Count > 3 && int.TryParse(hand[3].ToJsonString(), out int handSeq)) lock (gate) c.PubSeq = Math.Max(c.PubSeq, handSeq);
 				return;
 			}
 			JsonObject msg = body != null ? JsonNode.Parse(Decrypt(body) is string s && s.Length > 0 ? s : "{}") as JsonObject : null;

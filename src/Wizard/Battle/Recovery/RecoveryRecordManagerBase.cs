@@ -140,7 +140,7 @@ namespace Wizard.Battle.Recovery
             battleMgr.BattleEnemy.OnMulliganStart += (enemy, before) => _enemyHandBeforeMulligan = before;
             battleMgr.BattleEnemy.OnMulliganEndForReplay += after => Recorder.RecordEnemyMulliganReplaceCards(
                 _enemyHandBeforeMulligan.Where(c => !after.Contains(c)), after.Where(c => _enemyHandBeforeMulligan.Contains(c)).Select(c => c.Index));
-            battleMgr.OperateMgr.OnOperate += RecordOperation;
+            battleMgr.OperateMgr.AddFirstOnOperate(RecordOperation);
             battleMgr.OperateMgr.OnAttackStart += (attacker, target) => Recorder.RecordAttack(attacker, target, battleMgr.SkillProcessor);
         }
 
