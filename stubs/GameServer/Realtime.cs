@@ -48,6 +48,8 @@ namespace GameServer
 			//! A watcher's last wSeq: the relayed messages it holds.
 			public int WatchFrom;
 			public int PlaySeq;
+			//! The highest pubSeq the player sent: its messages that the node holds.
+			public int PubSeq;
 			internal WebSocket Socket;
 			internal readonly SemaphoreSlim SendLock = new SemaphoreSlim(1, 1);
 			internal JsonArray PendingPacket;
@@ -278,6 +280,8 @@ namespace GameServer
 			{
 				JsonArray hand = body != null ? JsonNode.Parse(body) as JsonArray : null;
 				if (ackId >= 0) await Ack(c, ackId, hand != null && hand.Count > 3 ? hand[3].ToJsonString() : "0");
+				// A hand's pubSeq (its fourth field) is one of the player's numbered messages too.
+				if (hand != null && hand.Count > 3 && int.TryParse(hand[3].ToJsonString(), out int handSeq)) lock (gate) c.PubSeq = Math.Max(c.PubSeq, handSeq);
 				return;
 			}
 			JsonObject msg = body != null ? JsonNode.Parse(Decrypt(body) is string s && s.Length > 0 ? s : "{}") as JsonObject : null;
@@ -294,6 +298,7 @@ namespace GameServer
 			List<(Client, JsonObject)> sends = new List<(Client, JsonObject)>();
 			lock (gate)
 			{
+				if (int.TryParse(S(msg[SEND_SEQ]), out int pubSeq)) c.PubSeq = Math.Max(c.PubSeq, pubSeq);
 				if (uri == "InitNetwork") sends.Add((c, new JsonObject { [RECEIVE_URI] = uri }));
 				else if (uri == "RecoveryStart") Rejoin(c);
 				else if (JoinUris.Contains(uri)) Join(c, msg, uri, sends);
