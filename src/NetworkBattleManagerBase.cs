@@ -222,13 +222,14 @@ public partial class NetworkBattleManagerBase : BattleManagerBase
 
     /// <summary>
     /// Sends the judge request for the end of the battle; isNotRetry: the request is not sent
-    /// again when an earlier one went out.
+    /// again when an earlier one for the ended battle went out (not one asked while it went on,
+    /// as a recovery asks after a turn end).
     /// </summary>
     protected virtual void FinishBattleSend(NetworkBattleSender.JUDGE_RESULT_STATUS log, bool isWin = false, bool isNotRetry = false)
     {
         if (isNotRetry && _isJudgeSent)
             return;
-        _isJudgeSent = true;
+        _isJudgeSent |= IsBattleEnd;
         NetworkSender.SendJudgeResult(log);
     }
 

@@ -56,11 +56,11 @@ namespace Game.Tests
             }
         }
 
-        private dynamic NewClient(string name)
+        private dynamic NewClient(string name, bool atTitle = false)
         {
             var context = new ClientContext(name);
             var type = context.LoadFromAssemblyPath(typeof(OnlineClient).Assembly.Location).GetType(typeof(OnlineClient).FullName);
-            dynamic client = Activator.CreateInstance(type, Path.Combine(_dataDir, name), SrcResources());
+            dynamic client = Activator.CreateInstance(type, Path.Combine(_dataDir, name), SrcResources(), atTitle);
             _clients.Add(client);
             return client;
         }
@@ -324,6 +324,64 @@ namespace Game.Tests
             }
         }
 
+        /// <summary>
+        /// A player who quits an online battle mid-battle (the other plays on meanwhile) and starts again with the same data is
+        /// offered the battle at the title (Title_0020). Taken (button1), its screen shows the battle as the other has it and a
+        /// play and an attack reach the other; its retire ends it for both. Given up (button2), the other wins by a retire.
+        /// </summary>
+        [Theory]
+        [InlineData(true)]
+        [InlineData(false)]
+        public void AnOnlineBattleQuitMidBattleIsOfferedAtTheNextStartsTitle_ResumedOrGivenUp(bool resume)
+        {
+            var (a, b) = TwoPlayersInABattleOfDecksOf(100011010);
+            for (int turn = 1; turn <= 2 || !b.IsPlayerTurn; turn++)
+            {
+                dynamic active = a.IsPlayerTurn ? a : b, other = a.IsPlayerTurn ? b : a;
+                active.PlayFirstPlayableCard();
+                active.EndTurn();
+                StepUntil(() => other.IsPlayerTurn);
+            }
+            _server.GetUser((int)a.ViewerId).Name = "A";
+            a.Quit();
+            _clients.Remove(a);
+            b.PlayFirstPlayableCard();
+            Assert.Equal(1, (int)b.Attack());
+            b.EndTurn();
+            b.Load();
+            StepUntil(() => !b.IsPlayerTurn && b.IsLoaded);
+
+            a = NewClient("a", true);
+            // The title's start, its dialogs answered as a user does (the language kept, the account link skipped) up to the recovery's.
+            StepUntil(() => a.Dialog != null || a.Has("BtnTouchStart") && a.Click("BtnTouchStart") && false);
+            var dialogs = new List<string>();
+            while (!((string)a.Dialog).EndsWith(" Title_0020"))
+            {
+                dialogs.Add(a.Dialog);
+                Assert.True(dialogs.Count < 5, string.Join(", ", dialogs));
+                a.Answer(((string)a.Dialog).StartsWith("Account_0082 ") ? "button2" : "button1");
+                StepUntil(() => a.Dialog != null);
+            }
+            a.Answer(resume ? "button1" : "button2");
+            if (!resume)
+            {
+                StepUntil(() => b.IsResultHomeShown && a.Has("BtnTouchStart") && a.Dialog == null);
+                Assert.True(b.Has("TitleWin") && !b.Has("TitleLose"));
+                return;
+            }
+            StepUntil(() => a.IsBattleStarted && a.IsPlayerTurn && a.PlayerBoard == b.EnemyBoard && a.EnemyBoard == b.PlayerBoard && a.Screen(false) == b.Screen(true));
+            Assert.Equal((string)b.Hand(false), (string)a.Hand(true));
+            Assert.Equal(2, ((List<int>)a.EnemyInPlayIds).Count);
+            int shown = ((List<int>)b.EnemyInPlayIds).Count;
+            string hit = b.PlayerBoard;
+            Assert.NotEqual(0, (int)a.PlayFirstPlayableCard());
+            Assert.True(a.Attack(true) > 0);
+            StepUntil(() => a.PlayerBoard == b.EnemyBoard && a.EnemyBoard == b.PlayerBoard && b.PlayerBoard != hit && ((List<int>)b.EnemyInPlayIds).Count == shown + 1);
+            a.RetireFromMenu();
+            StepUntil(() => a.IsResultHomeShown && b.IsResultHomeShown);
+            Assert.True(b.Has("TitleWin") && !b.Has("TitleLose") && a.Has("TitleLose") && !a.Has("TitleWin"));
+        }
+
         /// <summary>The two-pick drafts (or the sealed runs' decks) match into a battle with them.</summary>
         [Theory]
         [InlineData(false)]
@@ -487,7 +545,8 @@ namespace Game.Tests
         public string BattleId { get; private set; }
         public bool IsBattleStarted { get { return _battle != null; } }
 
-        public OnlineClient(string dataDir, string resourcesDir)
+        /// <summary>The program started; logged in (atTitle: left at its title, the data folder's account kept).</summary>
+        public OnlineClient(string dataDir, string resourcesDir, bool atTitle)
         {
             PlayerLoopRunner.Reset();
             Application.DataRoot = dataDir;
@@ -510,6 +569,8 @@ namespace Game.Tests
             while (!boot.IsBootFinished)
                 PlayerLoopRunner.Step();
             _manager = Toolbox.NetworkManager;
+            if (atTitle)
+                return;
             Certification.InitializeFileds();
             PlayerPrefs.DeleteAll();
             _manager.Certification();
@@ -793,15 +854,65 @@ namespace Game.Tests
                 UIManager.GetInstance().ChangeViewScene(UIManager.ViewScene.Room);
         }
 
+        /// <summary>The program ends where it is, as the player's quit: its quit, its preferences saved, its connections gone with it.</summary>
+        public void Quit()
+        {
+            Application.Quit();
+            PlayerPrefs.Save();
+            foreach (var agent in UnityEngine.Object.FindObjectsOfType<RealTimeNetworkAgent>())
+                agent.ManagerClose();
+        }
+
+        /// <summary>The home's data (load/index), as the title's start loads it.</summary>
+        public void Load()
+        {
+            var load = new LoadTask();
+            load.SetParameter();
+            _manager.StartCoroutine(_manager.Connect(load, r => IsLoaded = true));
+        }
+
+        public bool IsLoaded { get; private set; }
+
+        /// <summary>The result screen shows its home button (its buttons laid out, the result's animation done).</summary>
+        public bool IsResultHomeShown { get { return UnityEngine.Object.FindObjectsOfType<BattleResultUIController>().Any(r => r.ButtonGrid.gameObject.activeInHierarchy && r.HomeBtnObj.gameObject.activeInHierarchy); } }
+
+        private DialogBase _answered;
+
+        /// <summary>The open dialog's title and first button's text (null: none but one answered).</summary>
+        public string Dialog
+        {
+            get
+            {
+                var dialog = UIManager.GetInstance() != null ? UIManager.GetInstance().NowOpenDialog : null;
+                return dialog == null || dialog == _answered ? null
+                    : dialog.transform.Find("_titleLabel").GetComponent<UILabel>().text + " " + dialog.transform.Find("_button1Label").GetComponent<UILabel>().text;
+            }
+        }
+
+        public void Answer(string button)
+        {
+            _answered = UIManager.GetInstance().NowOpenDialog;
+            _answered.transform.Find(button).gameObject.SendMessage("OnClick");
+        }
+
+        /// <summary>The cards shown in the hands and on the boards (the other side's view: opponent first), by name less the side.</summary>
+        public string Screen(bool asOther)
+        {
+            var zones = asOther ? new[] { "EHandDeck", "EFieldCard", "HandDeck", "FieldCard" } : new[] { "HandDeck", "FieldCard", "EHandDeck", "EFieldCard" };
+            return string.Join(" | ", zones.Select(z => string.Join(" ", GameObject.Find(z).transform.Cast<Transform>().Where(t => t.gameObject.activeSelf)
+                .Select(t => t.name.Replace("_P_", "_").Replace("_E_", "_")).OrderBy(n => n))));
+        }
+
         public bool Has(string path, int nth = 1)
         {
             try { return Find(path, nth) != null; } catch (InvalidOperationException) { return false; }
         }
 
         /// <summary>Clicks the Nth active object whose path ends with PATH, in tree order, as the player's click does.</summary>
-        public void Click(string path, int nth = 1)
+        public bool Click(string path, int nth = 1)
         {
             Find(path, nth).gameObject.SendMessage("OnClick", SendMessageOptions.DontRequireReceiver);
+            return true;
         }
 
         //! Clicks the deck frame of the deck list that shows the deck's name.
