@@ -48,6 +48,8 @@ namespace GameServer
 			//! A watcher's last wSeq: the relayed messages it holds.
 			public int WatchFrom;
 			public int PlaySeq;
+			//! The last pubSeq taken from the player (its messages' own numbering).
+			public int PubSeq;
 			internal WebSocket Socket;
 			internal readonly SemaphoreSlim SendLock = new SemaphoreSlim(1, 1);
 			internal JsonArray PendingPacket;
@@ -283,6 +285,7 @@ namespace GameServer
 			JsonObject msg = body != null ? JsonNode.Parse(Decrypt(body) is string s && s.Length > 0 ? s : "{}") as JsonObject : null;
 			if (msg == null) return;
 			if (ackId >= 0) await Ack(c, ackId, msg.ContainsKey(SEND_SEQ) ? msg[SEND_SEQ].ToJsonString() : "0");
+			if (int.TryParse(S(msg[SEND_SEQ]), out int pubSeq)) c.PubSeq = Math.Max(c.PubSeq, pubSeq);
 			int vid;
 			if (c.ViewerId == 0 && int.TryParse(S(msg["viewerId"]), out vid)) c.ViewerId = vid;
 			string uri = S(msg[RECEIVE_URI]) ?? "";

@@ -79,7 +79,7 @@ namespace GameServer
 
 		/// <summary>
 		/// The battle as the player left it (Replay's answer) with what the node holds of its place in
-		/// it: the messages relayed to it (play_seq), those it sent (pub_seq), whether both mulligans
+		/// it: the messages relayed to it (play_seq), the last of its numbered messages taken (pub_seq), whether both mulligans
 		/// were made, and this node's address; each side's class and leader.
 		/// </summary>
 		public JsonObject Recovery(string battleId, int viewerId)
@@ -94,7 +94,7 @@ namespace GameServer
 				// The playlist's messages are applied again in their order (seq); the node's numbering of those to come goes on from play_seq.
 				foreach (JsonObject entry in ((JsonObject)played["play_list"])["playlist"].AsArray().Cast<JsonObject>()) entry.Remove(PLAY_SEQ);
 				played["play_seq"] = self.PlaySeq;
-				played["pub_seq"] = relayed.Count(r => S(r["vid"]) == viewerId.ToString());
+				played["pub_seq"] = self.PubSeq;
 				played["is_mulligan_end"] = m.Players.All(p => relayed.Any(r => S(r[RECEIVE_URI]) == "Ready" && S(r["vid"]) == p.ViewerId.ToString()));
 				played["node_server_url"] = Url;
 				if (matchedKinds.TryGetValue(viewerId, out int kind)) played["recovery_battle_type"] = kind;
@@ -122,6 +122,7 @@ namespace GameServer
 			int seat = m.Players.FindIndex(p => p.ViewerId == c.ViewerId && p != c);
 			if (seat < 0) return;
 			c.PlaySeq = m.Players[seat].PlaySeq;
+			c.PubSeq = System.Math.Max(c.PubSeq, m.Players[seat].PubSeq);
 			c.Loaded = c.AskedMatch = true;
 			c.Match = m;
 			m.Players[seat] = c;
