@@ -5,6 +5,7 @@ using System.IO;
 using System.Linq;
 using System.Reflection;
 using System.Runtime.Loader;
+using System.Text.RegularExpressions;
 using Cute;
 using UnityEngine;
 using Wizard;
@@ -339,7 +340,7 @@ namespace Game.Tests
             {
                 dynamic active = a.IsPlayerTurn ? a : b, other = a.IsPlayerTurn ? b : a;
                 active.PlayFirstPlayableCard();
-                active.EndTurn();
+                active.Click("_turnEndButton");
                 StepUntil(() => other.IsPlayerTurn);
             }
             _server.GetUser((int)a.ViewerId).Name = "A";
@@ -369,14 +370,22 @@ namespace Game.Tests
                 Assert.True(b.Has("TitleWin") && !b.Has("TitleLose"));
                 return;
             }
-            StepUntil(() => a.IsBattleStarted && a.IsPlayerTurn && a.PlayerBoard == b.EnemyBoard && a.EnemyBoard == b.PlayerBoard && a.Screen(false) == b.Screen(true));
+            StepUntil(() => a.IsBattleStarted && a.IsPlayerTurn && a.IsTurnEndEnabled && a.PlayerBoard == b.EnemyBoard && a.EnemyBoard == b.PlayerBoard && a.Screen(false) == b.Screen(true));
             Assert.Equal((string)b.Hand(false), (string)a.Hand(true));
             Assert.Equal(2, ((List<int>)a.EnemyInPlayIds).Count);
             int shown = ((List<int>)b.EnemyInPlayIds).Count;
-            string hit = b.PlayerBoard;
+            string hit = b.PlayerBoard, record = Path.Combine(_dataDir, "a", "persistent", "recovery", "recovery_network.json");
+            int recorded = Regex.Matches(File.ReadAllText(record), "\"seq\"").Count, attacks;
+            StepUntil(() => a.RecoveryRecorder == "NetworkBattleRecoveryRecordManager");
             Assert.NotEqual(0, (int)a.PlayFirstPlayableCard());
-            Assert.True(a.Attack(true) > 0);
+            Assert.True((attacks = a.Attack(true)) > 0);
             StepUntil(() => a.PlayerBoard == b.EnemyBoard && a.EnemyBoard == b.PlayerBoard && b.PlayerBoard != hit && ((List<int>)b.EnemyInPlayIds).Count == shown + 1);
+            // The player's moves after the resume are recorded for a next one, each under the number of its message.
+            var seqs = Regex.Matches(File.ReadAllText(record), "\"seq\":(\\d+)").Select(m => m.Groups[1].Value).ToList();
+            Assert.Equal(recorded + 1 + attacks, seqs.Count);
+            Assert.Equal(seqs.Count, seqs.Distinct().Count());
+            a.Click("_turnEndButton");
+            StepUntil(() => b.IsPlayerTurn);
             a.RetireFromMenu();
             StepUntil(() => a.IsResultHomeShown && b.IsResultHomeShown);
             Assert.True(b.Has("TitleWin") && !b.Has("TitleLose") && a.Has("TitleLose") && !a.Has("TitleWin"));
@@ -872,6 +881,9 @@ namespace Game.Tests
         }
 
         public bool IsLoaded { get; private set; }
+        public bool IsTurnEndEnabled { get { return Has("_turnEndButton") && Find("_turnEndButton", 1).GetComponent<UIButton>().isEnabled; } }
+        /// <summary>The recorder of the battle's moves for a recovery (a resumed battle's comes when its log is synced).</summary>
+        public string RecoveryRecorder { get { return _battle.RecoveryRecordManager.GetType().Name; } }
 
         /// <summary>The result screen shows its home button (its buttons laid out, the result's animation done).</summary>
         public bool IsResultHomeShown { get { return UnityEngine.Object.FindObjectsOfType<BattleResultUIController>().Any(r => r.ButtonGrid.gameObject.activeInHierarchy && r.HomeBtnObj.gameObject.activeInHierarchy); } }

@@ -17,5 +17,12 @@ namespace Wizard.Battle.Recovery
         {
             return new NetworkBattleOperationRecorder(filePath);
         }
+
+        /// <summary>The opponent's turn end is its message, not one of the player's.</summary>
+        protected override void RecordOperation(string operation, BattleCardBase card)
+        {
+            if (card.IsPlayer)
+                base.RecordOperation(operation, card);
+        }
     }
 }
