@@ -395,7 +395,7 @@ namespace Wizard.Battle.Player
             foreach (var amulet in _inPlay.Where(c => c.IsChantField).ToList())
             {
                 if (amulet.CountDown())
-                    Destroy(amulet, processor);
+                    BattleMgr.VfxMgr.RegisterSequentialVfx(Destroy(amulet, processor));
             }
             Draw(!IsFirst && Turn == 1 ? 2 : 1);
             RegisterTiming(processor, ClassAndInPlayCardList.ToList(), SkillTiming.SELF_TURN_START, new SkillConditionCheckerOption());
