@@ -454,7 +454,11 @@ namespace Game.Tests
             // Accelerate: at 1 PP the card plays as its spell for the fixed cost.
             var knight = GiveToHand(player, 100211120);
             Assert.True(player.CanPlay(knight));
+            BattleCardBase toldHandCard = null;
+            player.OnPlayCard += (handCard, played, isReplay) => toldHandCard = handCard;
             mgr.OperateMgr.PlayCard(knight, true);
+            // The play is told with the card from the hand (the replay record names it by its index).
+            Assert.Same(knight, toldHandCard);
             Assert.Equal(0, player.Pp);
             Assert.Equal(18, enemy.Class.Life);
             Assert.DoesNotContain(knight, player.HandCardList);

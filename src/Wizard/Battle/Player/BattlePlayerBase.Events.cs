@@ -161,11 +161,11 @@ namespace Wizard.Battle.Player
             return CallHandlers(OnShortageDeck);
         }
 
-        private void CallOnPlayCard(BattleCardBase card)
+        private void CallOnPlayCard(BattleCardBase handCard, BattleCardBase card)
         {
             CardOnPlay = card;
             if (OnPlayCard != null)
-                OnPlayCard(card, card, false);
+                OnPlayCard(handCard, card, false);
         }
 
         private void CallOnPlayComplete()

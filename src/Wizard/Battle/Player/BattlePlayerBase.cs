@@ -599,10 +599,11 @@ namespace Wizard.Battle.Player
             if (!CanPlay(card))
                 return false;
             int cost = card.CalcFixedUseCost(Pp);
+            var handCard = card;
             card = PlayAsAccelerateOrCrystallize(card);
             BattleMgr.VfxMgr.RegisterSequentialVfx(UsePp(cost));
             card.RecordPlayedCost();
-            CallOnPlayCard(card);
+            CallOnPlayCard(handCard, card);
             _hand.Remove(card);
             _playCountPerTurn[_playCountPerTurn.Count - 1]++;
             ReservedSelectTargets.Clear();
