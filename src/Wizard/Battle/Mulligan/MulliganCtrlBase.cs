@@ -181,7 +181,8 @@ namespace Wizard.Battle.Mulligan
             {
                 foreach (var card in oldList)
                 {
-                    if (card.BattleCardView != null && card.BattleCardView.GameObject != null)
+                    // A card drawn again before this effect plays (the opponent's, by its first turn's draw) stays shown.
+                    if (card.IsInDeck && card.BattleCardView != null && card.BattleCardView.GameObject != null)
                         card.BattleCardView.GameObject.SetActive(false);
                 }
             }));
