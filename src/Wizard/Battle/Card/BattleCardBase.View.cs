@@ -33,7 +33,7 @@ namespace Wizard.Battle.Card
             {
                 return new UnitBattleCardView(buildInfo);
             }
-            if (IsField)
+            if (IsField || IsChantField)
             {
                 return isNullView ? new NullFieldBattleCardView(buildInfo) : new FieldBattleCardView(buildInfo);
             }
@@ -55,7 +55,7 @@ namespace Wizard.Battle.Card
             {
                 return new SpellCardVfxCreator(isPlayer, this, battleCardView, resourceMgr, () => SelfBattlePlayer.CardOnPlay == this);
             }
-            if (IsField)
+            if (IsField || IsChantField)
             {
                 return new FieldCardVfxCreator(isPlayer, this, battleCardView, resourceMgr);
             }
