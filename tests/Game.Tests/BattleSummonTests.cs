@@ -78,6 +78,28 @@ namespace Game.Tests
         }
 
         /// <summary>
+        /// A countdown amulet (Siege Engine, 2) destroyed at its owner's second turn start leaves the board's view.
+        /// </summary>
+        [Fact]
+        public void ACountdownAmuletAtZeroLeavesTheBoardsView()
+        {
+            var mgr = StartBattleOnTheBattleScene();
+            var player = mgr.BattlePlayer;
+            var siege = player.CreateNextIndexCard(100211070);
+            player.Summon(new[] { siege }, mgr.SkillProcessor);
+            mgr.SkillProcessor.Run();
+            for (int i = 0; i < 2; i++)
+            {
+                Assert.True(PlayerLoopRunner.RunUntil(() => mgr.VfxMgr.IsEnd, 600));
+                mgr.TurnEnd();
+                Assert.True(PlayerLoopRunner.RunUntil(() => (player.IsSelfTurn || mgr.IsBattleEnd) && mgr.VfxMgr.IsEnd, 3000));
+            }
+            Assert.True(siege.IsDead);
+            Assert.False(siege.BattleCardView.GameObject.activeSelf);
+            Assert.Same(player.BattleView.CemeteryParent.transform, siege.BattleCardView.Transform.parent);
+        }
+
+        /// <summary>
         /// A summon of a list onto a board with one free place, shown as the leader's destruction
         /// shows its tokens (StartPickMultiCardVfx after the summon's loading): the first token lands
         /// on the board, the others land beside it in the overflow and are removed.
