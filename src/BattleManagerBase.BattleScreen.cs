@@ -77,14 +77,29 @@ public abstract partial class BattleManagerBase
             side.OnDamage += (targets, damaged, results) => VfxMgr.RegisterSequentialVfx(ParallelVfxPlayer.Create(targets.Zip(results, (card, result) =>
                 card.VfxCreator == null ? NullVfx.GetInstance() : card.VfxCreator.CreateDamage(result.Damage, card.Life, card.MaxLife, card.BaseMaxLife, result.IsReflectedDamage, false)).ToArray()));
             foreach (var card in side.AllCards.Where(c => !c.IsClass))
-            {
-                var played = card;
-                // The played card goes into play showing its attack and life (an enemy's card was face down in its hand).
-                card.OnPlay += () => SequentialVfxPlayer.Create(played.VfxCreator.CreatePick(), InstantVfx.Create(() => ShowInPlayParameters(played)));
-            }
+                HookPlayView(card);
         }
         // An evolved card plays its evolve effect, which shows its evolved attack and life (a recovery's, without its waits).
         OperateMgr.OnEvoleComplete += evolved => IsRecovery ? new RecoveryEvolveVfx(evolved, BattleResourceMgr) : new EvolveVfx(evolved, BattleResourceMgr);
+    }
+
+    /// <summary>The played card goes into play showing its attack and life (an enemy's card was face down in its hand).</summary>
+    private static void HookPlayView(BattleCardBase played)
+    {
+        played.OnPlay += () => SequentialVfxPlayer.Create(played.VfxCreator.CreatePick(), InstantVfx.Create(() => ShowInPlayParameters(played)));
+    }
+
+    /// <summary>
+    /// A card played for its accelerate or crystallize cost (made by its transform) shows in the view of the card
+    /// from the hand, with its own effects: its pick when played, its destroy effect.
+    /// </summary>
+    public void ShareCardView(BattleCardBase card, BattleCardBase from)
+    {
+        card.ShareView(from);
+        if (card.VfxCreator == null)
+            return;
+        HookPlayView(card);
+        card.OnDestroy += (destroyed, processor) => destroyed.VfxCreator.CreateDestroy(destroyed.DeathType, destroyed.SelfBattlePlayer);
     }
 
     private static void ShowInPlayParameters(BattleCardBase card)

@@ -767,7 +767,7 @@ public partial class NewReplayBattleMgr
     {
         BattleCardBase transformed = player.CreateNextIndexCard(transformCardId);
         transformed.Place = playCard.Place;
-        transformed.BattleCardView = playCard.BattleCardView;
+        ShareCardView(transformed, playCard);
         return transformed;
     }
 

@@ -50,10 +50,15 @@ public partial class OperateMgr
         object choiceInfo = null, bool isRecovery = false, bool isChoiceBrave = false)
     {
         var player = GetPlayer(isPlayer);
+        // The card played is the hand card, or the card its accelerate or crystallize turned it into.
+        var played = card;
+        System.Action<BattleCardBase, BattleCardBase, bool> told = (handCard, playCard, isReplay) => played = playCard;
+        player.OnPlayCard += told;
         bool accepted = player.PlayCard(card, _battleMgr.SkillProcessor, skillTargets);
+        player.OnPlayCard -= told;
         LastTargets = skillTargets;
         var done = Done(accepted, "play", card);
-        return accepted ? VfxChain.Of(new List<VfxBase> { done, card.CallOnPlay() }) : done;
+        return accepted ? VfxChain.Of(new List<VfxBase> { done, played.CallOnPlay() }) : done;
     }
 
     public VfxBase Attack(BattleCardBase attacker, BattleCardBase target, bool isPlayer)

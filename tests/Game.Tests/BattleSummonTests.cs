@@ -32,7 +32,7 @@ namespace Game.Tests
         /// <summary>
         /// A solo battle on the battle scene in the player loop, waiting for the player's first move.
         /// </summary>
-        private static SingleBattleMgr StartBattleOnTheBattleScene()
+        private static SingleBattleMgr StartBattleOnTheBattleScene(string playerDeck = "practice_player_forest")
         {
             PlayerLoopRunner.Reset();
             Resources.ResourcesRoot = Path.Combine(SrcDir(), "Resources");
@@ -41,7 +41,7 @@ namespace Game.Tests
             var decks = CardBasePrm.LoadDeckMaster(CardBasePrm.LoadMaster());
             var mgr = new SingleBattleMgr(7);
             mgr.SetupEnemyAI();
-            mgr.SetupBattle(decks["practice_player_forest"].Clan, decks["practice_player_forest"].Cards,
+            mgr.SetupBattle(decks[playerDeck].Clan, decks[playerDeck].Cards,
                 decks["practice_enemy_royal"].Clan, decks["practice_enemy_royal"].Cards, true);
             mgr.AutoDecidePlayerMulligan = true;
             var battleLoad = new GameObject("BattleLoad").AddComponent<SBattleLoad>();
@@ -97,6 +97,24 @@ namespace Game.Tests
             Assert.True(siege.IsDead);
             Assert.False(siege.BattleCardView.GameObject.activeSelf);
             Assert.Same(player.BattleView.CemeteryParent.transform, siege.BattleCardView.Transform.parent);
+        }
+
+        /// <summary>
+        /// Order Knight played for its accelerate cost is cast as its spell: the card's view shows the spell's cast, not a follower landing on the board.
+        /// </summary>
+        [Fact]
+        public void AnAcceleratedCardShowsAsItsSpellNotOnTheBoard()
+        {
+            var mgr = StartBattleOnTheBattleScene("starter_royal");
+            var player = mgr.BattlePlayer;
+            var knight = player.AllCards.First(c => c.BaseParameter.CardId == 100211120);
+            if (player.DeckCardList.Remove(knight))
+                player.MoveToHand(knight);
+            mgr.VfxMgr.RegisterSequentialVfx(mgr.OperateMgr.PlayCard(knight, true));
+            Assert.True(PlayerLoopRunner.RunUntil(() => mgr.VfxMgr.IsEnd, 600));
+            Assert.Contains(player.CemeteryList, c => c.BaseParameter.CardId == 900211010);
+            Assert.False(knight.BattleCardView.GameObject.activeSelf);
+            Assert.NotSame(player.BattleView.SetDeck.transform, knight.BattleCardView.Transform.parent);
         }
 
         /// <summary>

@@ -22,6 +22,14 @@ namespace Wizard.Battle.Card
             VfxCreator = CreateVfxCreator(IsPlayer, BattleCardView, isNullView);
         }
 
+        /// <summary>The card shows in the view of the card it comes from (a transform), with an effects' maker of its own kind.</summary>
+        public void ShareView(BattleCardBase from)
+        {
+            BattleCardView = from.BattleCardView;
+            if (BattleCardView != null)
+                VfxCreator = CreateVfxCreator(IsPlayer, BattleCardView, false);
+        }
+
         /// <summary>The view of the card's kind: leader, follower, amulet or spell.</summary>
         protected virtual IBattleCardView CreateView(BattleCardView.BuildInfo buildInfo, bool isNullView)
         {

@@ -652,7 +652,7 @@ namespace Wizard.Battle.Player
             played.Place = BattleCardBase.CardPlace.Hand;
             played.TransformInfo = new BattleCardBase.TransformInformation(mutation.OnWhenAccelerate != 0U ? BattleCardBase.TransformType.Accelerate : BattleCardBase.TransformType.Crystallize, card);
             // Like a transformation's card, the played card shares the view of the card it comes from.
-            played.BattleCardView = card.BattleCardView;
+            BattleMgr.ShareCardView(played, card);
             _hand[_hand.IndexOf(card)] = played;
             mutation.IsInvoked = true;
             return played;
