@@ -153,13 +153,15 @@ public partial class GameMgr
 	}
 
 	/// <summary>
-	/// This clears the manager so the next CreateBattleMgr builds a new one, and it resets the AI
-	/// flag that would otherwise carry over.
+	/// This clears the manager so the next CreateBattleMgr builds a new one, and it resets the AI,
+	/// network and replay flags that would otherwise carry over (each battle's start sets its own).
 	/// </summary>
 	public void DestroyBattleManagements()
 	{
 		_battleMgr = null;
 		IsAINetwork = false;
+		IsNetworkBattle = false;
+		IsReplayBattle = false;
 		_dataMgr.SetRecoveryData( null );
 	}
 
