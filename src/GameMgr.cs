@@ -162,6 +162,7 @@ public partial class GameMgr
 		IsAINetwork = false;
 		IsNetworkBattle = false;
 		IsReplayBattle = false;
+		IsNewReplayBattle = false;
 		_dataMgr.SetRecoveryData( null );
 	}
 
