@@ -193,6 +193,8 @@ public class NetworkReplayBattleMgr : NetworkWatchBattleMgr
 		
 			UIManager.GetInstance().StartCoroutine(GameMgr.GetIns().GetBattleCtrl().BattleEnd(() =>
 				{
+					// The replay watched its record (Matching_RoomWatch): the watch ends with it.
+					GameMgr.GetIns().IsWatchBattle = false;
 					UIManager.ViewScene scene = ReplayBattleInfo.ReplayEndBackScene;
 					UIManager.ChangeViewSceneParam param = ReplayBattleInfo.ReplayEndBackSceneParam;
 					UIManager.GetInstance().ChangeViewScene(scene, param);

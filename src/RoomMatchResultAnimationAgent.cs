@@ -262,6 +262,8 @@ public class RoomMatchResultAnimationAgent : ResultAnimationAgent
                 // object; the scene to return to comes from the replay info, not the room.
                 UIManager.GetInstance().StartCoroutine(GameMgr.GetIns().GetBattleCtrl().BattleEnd(() =>
                 {
+                    // The replay watched its record (Matching_RoomWatch): the watch ends with it.
+                    GameMgr.GetIns().IsWatchBattle = false;
                     var backToScene = Data.ReplayBattleInfo.ReplayEndBackScene;
                     var backToSceneParam = Data.ReplayBattleInfo.ReplayEndBackSceneParam;
                     UIManager.GetInstance().ChangeViewScene(backToScene, backToSceneParam);
