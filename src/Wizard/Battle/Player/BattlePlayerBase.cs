@@ -395,7 +395,7 @@ namespace Wizard.Battle.Player
             foreach (var amulet in _inPlay.Where(c => c.IsChantField).ToList())
             {
                 if (amulet.CountDown())
-                    Destroy(amulet, processor);
+                    BattleMgr.VfxMgr.RegisterSequentialVfx(Destroy(amulet, processor));
             }
             Draw(!IsFirst && Turn == 1 ? 2 : 1);
             RegisterTiming(processor, ClassAndInPlayCardList.ToList(), SkillTiming.SELF_TURN_START, new SkillConditionCheckerOption());
@@ -599,10 +599,11 @@ namespace Wizard.Battle.Player
             if (!CanPlay(card))
                 return false;
             int cost = card.CalcFixedUseCost(Pp);
+            var handCard = card;
             card = PlayAsAccelerateOrCrystallize(card);
             BattleMgr.VfxMgr.RegisterSequentialVfx(UsePp(cost));
             card.RecordPlayedCost();
-            CallOnPlayCard(card);
+            CallOnPlayCard(handCard, card);
             _hand.Remove(card);
             _playCountPerTurn[_playCountPerTurn.Count - 1]++;
             ReservedSelectTargets.Clear();
@@ -651,7 +652,7 @@ namespace Wizard.Battle.Player
             played.Place = BattleCardBase.CardPlace.Hand;
             played.TransformInfo = new BattleCardBase.TransformInformation(mutation.OnWhenAccelerate != 0U ? BattleCardBase.TransformType.Accelerate : BattleCardBase.TransformType.Crystallize, card);
             // Like a transformation's card, the played card shares the view of the card it comes from.
-            played.BattleCardView = card.BattleCardView;
+            BattleMgr.ShareCardView(played, card);
             _hand[_hand.IndexOf(card)] = played;
             mutation.IsInvoked = true;
             return played;
