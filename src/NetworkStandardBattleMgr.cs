@@ -3,7 +3,7 @@ using Wizard.BattleMgr;
 
 /// <summary>
 /// Ranked/free network battle against a remote player. It tells listeners (the replay recorder)
-/// when the battle ends or its judge result goes out, whichever comes first, with whether this side won.
+/// when the battle ends or, once it has ended, its judge request goes out, whichever comes first, with whether this side won.
 /// </summary>
 public class NetworkStandardBattleMgr : NetworkBattleManagerBase
 {
@@ -19,7 +19,9 @@ public class NetworkStandardBattleMgr : NetworkBattleManagerBase
     protected override void FinishBattleSend(NetworkBattleSender.JUDGE_RESULT_STATUS log, bool isWin = false, bool isNotRetry = false)
     {
         base.FinishBattleSend(log, isWin, isNotRetry);
-        RaiseBattleFinish(isWin);
+        // A judge asked while the battle goes on (a recovery asks after a turn end) finishes nothing.
+        if (IsBattleEnd)
+            RaiseBattleFinish(isWin);
     }
 
     /// <summary>The battle's own end (a leader's life, a retire) finishes it for the listeners too, once.</summary>

@@ -152,9 +152,9 @@ namespace Game.Tests
                 StepUntil(() => other.IsPlayerTurn && !active.IsPlayerTurn);
             }
 
-            // The side's recovery file holds each move once: a turn end for each turn.
+            // The side's recovery file holds each of its own moves once: a turn end for each of its turns.
             var ops = LitJson.JsonMapper.ToObject(File.ReadAllText(Path.Combine(_dataDir, "a", "persistent", "recovery", "recovery_network.json")))["operations"];
-            Assert.Equal(turn, Enumerable.Range(0, ops.Count).Count(i => ops[i]["operation"].ToString() == "turn_end"));
+            Assert.Equal(a.IsFirst ? (turn + 1) / 2 : turn / 2, Enumerable.Range(0, ops.Count).Count(i => ops[i]["operation"].ToString() == "turn_end"));
 
             // The node kept what it relayed, in order, for watching and replays.
             var relayed = _server.Realtime.Relayed((string)a.BattleId).Select(m => LitJson.JsonMapper.ToObject(m)["uri"].ToString()).ToList();
@@ -386,9 +386,12 @@ namespace Game.Tests
             Assert.Equal(seqs.Count, seqs.Distinct().Count());
             a.Click("_turnEndButton");
             StepUntil(() => b.IsPlayerTurn);
+            var retired = DateTime.UtcNow;
             a.RetireFromMenu();
             StepUntil(() => a.IsResultHomeShown && b.IsResultHomeShown);
             Assert.True(b.Has("TitleWin") && !b.Has("TitleLose") && a.Has("TitleLose") && !a.Has("TitleWin"));
+            // The replay is kept at the battle's end, not at the judge the recovery asked for.
+            Assert.True(File.GetLastWriteTimeUtc(Path.Combine(_dataDir, "a", "persistent", "NewReplay", (string)b.BattleId, "replay_network.json")) >= retired);
         }
 
         /// <summary>The two-pick drafts (or the sealed runs' decks) match into a battle with them.</summary>
