@@ -91,6 +91,8 @@ namespace Game.Tests
             ShowBattle(mgr, true);
             Assert.True(Until(mgr, () => mgr.CurrentPlayerAction != null && mgr.CurrentPlayerAction.actionType == TutorialAction.ActionType.PLAY && mgr.VfxMgr.IsEnd));
             var rider = mgr.BattlePlayer.HandCardList.First(c => c.CardId == 100011040);
+            // The lesson's own hand card shows in the hand (the touch finds hand cards by their views).
+            Assert.All(mgr.BattlePlayer.HandCardList, c => Assert.NotNull(c.BattleCardView));
             Assert.False(Starts(mgr, mgr.TouchControl.CreateEvolutionSimpleProcessor(rider)));
 
             foreach (var id in new[] { 100111010, 100011040 })

@@ -24,6 +24,7 @@ namespace Wizard.Battle.Player
         public void SetupTutorialState(IList<int> deckTopIds, IList<int> handIds, int life, int ppTotal, int ep,
             int cemeteryCount, int playedTurns, int rallyCount, int buffCount)
         {
+            var dealt = _hand.ToList();
             foreach (var card in _hand)
             {
                 card.Place = BattleCardBase.CardPlace.Deck;
@@ -41,8 +42,9 @@ namespace Wizard.Battle.Player
             _deck.Clear();
             _deck.AddRange(top);
             _deck.AddRange(rest);
+            // A dealt card the hand names again goes back to it (with its view); else one is made.
             foreach (int id in handIds ?? new List<int>())
-                MoveToHand(CreateNextIndexCard(id));
+                MoveToHand(dealt.FirstOrDefault(c => c.CardId == id && !top.Contains(c) && _deck.Remove(c)) ?? CreateNextIndexCard(id));
             for (int i = 0; i < cemeteryCount && _deck.Count > top.Count; i++)
             {
                 var card = _deck[_deck.Count - 1];
