@@ -187,8 +187,9 @@ public class TutorialResultAnimationAgent : ResultAnimationAgent
     }
 
     /// <summary>
-    /// Only these tutorial steps end the battle and go to area select; COMPLETE_TUTORIAL and every
-    /// other step leave the scene as it is.
+    /// Only these tutorial steps end the battle and go to area select; after the last chapter's
+    /// battle (its update answered) the tutorial finishes into its scenario; COMPLETE_TUTORIAL and
+    /// every other step leave the scene as it is.
     /// </summary>
     private void returnTutorial()
     {
@@ -198,6 +199,9 @@ public class TutorialResultAnimationAgent : ResultAnimationAgent
             case (int)TutorialMgr.TutorialMyPageStep.BATTLE_PRACTICE:
             case (int)TutorialMgr.TutorialMyPageStep.BATTLE_QUEST:
                 GameMgr.GetIns().GetBattleCtrl().BattleEnd(UIManager.ViewScene.AreaSelect);
+                break;
+            case (int)TutorialMgr.TutorialMyPageStep.RECEIVE_GIFT:
+                OnRequestTutorialFinish(Cute.NetworkTask.ResultCode.Success);
                 break;
             case (int)TutorialMgr.TutorialMyPageStep.COMPLETE_TUTORIAL:
                 break;

@@ -118,9 +118,10 @@ namespace Game.Tests
             Action closePopup = null;
             mgr.PopupPresenter = (action, close) => closePopup = close;
             mgr.AutoDecidePlayerMulligan = true;
-            mgr.SetupTutorialBattle(false);
-            ShowBattle(mgr, false);
-            Assert.True(PlayerLoopRunner.RunUntil(() => closePopup != null && mgr.BattlePlayer.IsSelfTurn && mgr.VfxMgr.IsEnd, 6000));
+            // Set up as the battle scene does (SBattleLoad), opened as its battle control does.
+            mgr.SetupTutorialBattle();
+            ShowBattle(mgr, true);
+            Assert.True(Until(mgr, () => closePopup != null && mgr.BattlePlayer.IsSelfTurn && mgr.VfxMgr.IsEnd));
             var goblin = mgr.BattlePlayer.HandCardList.First(c => c.CardId == 100011010);
             Func<PlayCardProcessor> play = () => new PlayCardProcessor(mgr, goblin, new System.Collections.Generic.List<SkillBase>(), mgr.Prediction, false);
             Assert.False(Starts(mgr, play()));

@@ -35,6 +35,8 @@ namespace Wizard.Battle.Tutorial
 
         protected override int EnemyClassID { get { return (int) CardBasePrm.ClanType.ROYAL; } }
 
+        protected override bool IsPlayerFirst { get { return false; } }
+
         protected override List<int> CreatePlayerDeck()
         {
             var deck = new List<int> { GOBLIN, CHARGING_BOAR, 100111010, 100111020, 100011040, 100111030, 100011030 };

@@ -41,6 +41,9 @@ namespace Wizard.Battle.Tutorial
 
         protected abstract int EnemyClassID { get; }
 
+        /// <summary>Whether the player takes the first turn (as the lesson's fixed state has it).</summary>
+        protected virtual bool IsPlayerFirst { get { return true; } }
+
         protected override bool IsTutorialBattle { get { return true; } }
 
         /// <summary>Whether the battle menu button is shown (the script shows it after the first popup).</summary>
@@ -126,7 +129,7 @@ namespace Wizard.Battle.Tutorial
         /// Builds both sides from the script: the classes of the two characters, the scripted
         /// decks (scripted cards on top, in order) and hands, and the turns' steps.
         /// </summary>
-        public void SetupTutorialBattle(bool isPlayerFirst = true)
+        public void SetupTutorialBattle(bool? isPlayerFirst = null)
         {
             // The leaders show the script's two characters.
             GameMgr.GetIns().GetDataMgr().SetPlayerCharaId(PlayerCharaID);
@@ -134,7 +137,7 @@ namespace Wizard.Battle.Tutorial
             var playerDeck = CreatePlayerDeck();
             var enemyDeck = CreateEnemyDeck();
             SetupBattle(ClanOf(PlayerCharaID, playerDeck), ToParameters(playerDeck),
-                ClanOf(EnemyClassID, enemyDeck), ToParameters(enemyDeck), isPlayerFirst);
+                ClanOf(EnemyClassID, enemyDeck), ToParameters(enemyDeck), isPlayerFirst ?? IsPlayerFirst);
             SetupEnemyAI();
             BattleEnemy.EnableEnemyAI = false;
             BattlePlayer.SetupTutorialState(playerDeck, CreateInitialPlayerHand(), BattlePlayerBase.CLASS_LIFE, 0, BattlePlayer.Ep, 0, 0, 0, 0);
