@@ -53,6 +53,8 @@ namespace Wizard
 			}
 			Result.data.is_unreceived_present = data.GetValueOrDefault("is_unreceived_present", false);
 			PlayerStaticData.UpdateHaveUserGoodsNumByJsonData(data["reward_list"]);
+			// The tutorial's gift moves the tutorial on (its answer's step).
+			Data.Load.data._userTutorial.Update(data);
 			return ret;
 		}
 	}

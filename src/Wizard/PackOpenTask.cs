@@ -81,6 +81,8 @@ namespace Wizard
                 return result;
             }
             JsonData data = ResponseData["data"];
+            // The tutorial's pack finishes the tutorial (its answer's step).
+            Data.Load.data._userTutorial.Update(data);
             var detail = new PackOpenDetail();
             JsonData packList;
             if (data.TryGetValue("pack_list", out packList) && packList.IsArray)

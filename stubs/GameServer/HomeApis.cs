@@ -59,7 +59,7 @@ namespace GameServer
 			handlers["gift/top"] = GiftTop;
 			handlers["tutorial/gift_top"] = GiftTop;
 			handlers["gift/receive_gift"] = GiftReceive;
-			handlers["tutorial/gift_receive"] = GiftReceive;
+			handlers["tutorial/gift_receive"] = c => TutorialStepTo(c, TUTORIAL_PACK_STEP, GiftReceive(c));
 			handlers["check/accept_agreement"] = AcceptAgreement;
 			// The stand-in holds no tournaments; replays are the online battles finished.
 			handlers["offline_event/info"] = c => new JsonObject { ["tournament_list"] = new JsonArray() };

@@ -32,6 +32,8 @@ namespace GameServer
 		//! A new user starts the tutorial at the prologue; 100 is the tutorial done.
 		public const int TUTORIAL_FIRST_STEP = 1;
 		public const int TUTORIAL_DONE_STEP = 100;
+		/// <summary>The home lesson after the gift: the first pack.</summary>
+		public const int TUTORIAL_PACK_STEP = 41;
 		//! The tutorial step a user made at sign-up starts at (--tutorial-done: the tutorial is behind it).
 		public int NewUserTutorialStep = TUTORIAL_FIRST_STEP;
 
@@ -467,6 +469,22 @@ namespace GameServer
 				GiveStarterCards(c.User);
 			}
 			return new JsonObject { ["tutorial_step"] = c.User.TutorialStep };
+		}
+
+		/// <summary>A home lesson's own request (the gift, the first pack) moves the tutorial on to the step after it; its answer carries the step.</summary>
+		private JsonObject TutorialStepTo(Call c, int step, JsonObject answer)
+		{
+			if (answer == null || c.User.TutorialStep >= step)
+			{
+				return answer;
+			}
+			if (step >= TUTORIAL_DONE_STEP)
+			{
+				GiveStarterCards(c.User);
+			}
+			c.User.TutorialStep = step;
+			answer["tutorial_step"] = step;
+			return answer;
 		}
 
 		// ---- decks ----

@@ -36,8 +36,9 @@ namespace GameServer
 		{
 			handlers["pack/info"] = PackInfo;
 			handlers["tutorial/pack_info"] = PackInfo;
+			handlers["pack/info_not_get_finished_reward_list"] = PackInfo;
 			handlers["pack/open"] = c => PackOpen(c, false);
-			handlers["tutorial/pack_open"] = c => PackOpen(c, true);
+			handlers["tutorial/pack_open"] = c => TutorialStepTo(c, TUTORIAL_DONE_STEP, PackOpen(c, true));
 			handlers["pack/set_rotation_starter_class"] = c => { c.User.StarterClassId = Int(c.Body, "class_id"); return new JsonObject { ["class_id"] = c.User.StarterClassId }; };
 			handlers["pack/get_leader_skin_owned_status"] = c => new JsonObject(Enumerable.Range(1, CLASS_COUNT).Select(i => new KeyValuePair<string, JsonNode>(i.ToString(), new JsonObject())));
 			handlers["sleeve/sleeve_list"] = c => new JsonArray(OwnedIds(c.User, GOODS_SLEEVE).Select(id => (JsonNode)new JsonObject { ["sleeve_id"] = id }).ToArray());

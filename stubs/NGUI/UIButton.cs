@@ -248,7 +248,8 @@ public class UIToggle : MonoBehaviour
     public static UIToggle current;
 
     public int group = 0;
-    [System.NonSerialized] public UIWidget activeSprite;
+    // The check mark a prefab's toggle shows: a sprite of its own (its callers read it as one).
+    public UISprite activeSprite;
     public bool invertSpriteState = false;
     public bool startsActive = false;
     public bool optionCanBeNone = false;
