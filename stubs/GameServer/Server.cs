@@ -32,7 +32,8 @@ namespace GameServer
 		//! A new user starts the tutorial at the prologue; 100 is the tutorial done.
 		public const int TUTORIAL_FIRST_STEP = 1;
 		public const int TUTORIAL_DONE_STEP = 100;
-		/// <summary>The home lesson after the gift: the first pack.</summary>
+		/// <summary>The home lessons after the chapters: the gift, then the first pack.</summary>
+		public const int TUTORIAL_GIFT_STEP = 31;
 		public const int TUTORIAL_PACK_STEP = 41;
 		//! The tutorial step a user made at sign-up starts at (--tutorial-done: the tutorial is behind it).
 		public int NewUserTutorialStep = TUTORIAL_FIRST_STEP;
@@ -467,6 +468,11 @@ namespace GameServer
 			if (before < TUTORIAL_DONE_STEP && c.User.TutorialStep >= TUTORIAL_DONE_STEP)
 			{
 				GiveStarterCards(c.User);
+			}
+			// The chapters done, the home's gift lesson's present waits: the legend pack's ticket its pack lesson opens.
+			if (before < TUTORIAL_GIFT_STEP && c.User.TutorialStep == TUTORIAL_GIFT_STEP)
+			{
+				GivePresent(c.User, GOODS_ITEM, LEGEND_PACK_ID, 1, "Welcome");
 			}
 			return new JsonObject { ["tutorial_step"] = c.User.TutorialStep };
 		}
