@@ -91,6 +91,8 @@ namespace Game.Tests
             ShowBattle(mgr, true);
             Assert.True(Until(mgr, () => mgr.CurrentPlayerAction != null && mgr.CurrentPlayerAction.actionType == TutorialAction.ActionType.PLAY && mgr.VfxMgr.IsEnd));
             var rider = mgr.BattlePlayer.HandCardList.First(c => c.CardId == 100011040);
+            // The lesson's own hand card shows in the hand (the touch finds hand cards by their views).
+            Assert.All(mgr.BattlePlayer.HandCardList, c => Assert.NotNull(c.BattleCardView));
             Assert.False(Starts(mgr, mgr.TouchControl.CreateEvolutionSimpleProcessor(rider)));
 
             foreach (var id in new[] { 100111010, 100011040 })
@@ -116,9 +118,10 @@ namespace Game.Tests
             Action closePopup = null;
             mgr.PopupPresenter = (action, close) => closePopup = close;
             mgr.AutoDecidePlayerMulligan = true;
-            mgr.SetupTutorialBattle(false);
-            ShowBattle(mgr, false);
-            Assert.True(PlayerLoopRunner.RunUntil(() => closePopup != null && mgr.BattlePlayer.IsSelfTurn && mgr.VfxMgr.IsEnd, 6000));
+            // Set up as the battle scene does (SBattleLoad), opened as its battle control does.
+            mgr.SetupTutorialBattle();
+            ShowBattle(mgr, true);
+            Assert.True(Until(mgr, () => closePopup != null && mgr.BattlePlayer.IsSelfTurn && mgr.VfxMgr.IsEnd));
             var goblin = mgr.BattlePlayer.HandCardList.First(c => c.CardId == 100011010);
             Func<PlayCardProcessor> play = () => new PlayCardProcessor(mgr, goblin, new System.Collections.Generic.List<SkillBase>(), mgr.Prediction, false);
             Assert.False(Starts(mgr, play()));
