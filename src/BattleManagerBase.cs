@@ -126,8 +126,8 @@ public abstract partial class BattleManagerBase
 
     public int AllPublishedDamageModifierCount { get; set; }
 
-    /// <summary>Whether the battle in progress is a scripted tutorial.</summary>
-    public static bool IsTutorial { get { return _instance != null && _instance.IsTutorialBattle; } }
+    /// <summary>Whether the battle in progress is a scripted tutorial played as the tutorial (not replayed from the story).</summary>
+    public static bool IsTutorial { get { return _instance != null && _instance.IsTutorialBattle && !(Wizard.Data.SelectedStoryInfo != null && Wizard.Data.SelectedStoryInfo.IsTutorialReplay); } }
 
     protected virtual bool IsTutorialBattle { get { return false; } }
 

@@ -1,7 +1,7 @@
 using BattleResult = Wizard.Story.ChapterSelection.SelectionProcessing.BattleResult;
 
 /// <summary>
-/// ストーリーのバトルのリザルト: 勝てばシナリオ (バトルの後の話) へ進み、負ければチャプター選択へ戻る
+/// ストーリーのバトルのリザルト: 勝てば章の後半 (バトルの後の話) へ進み、後半のない章はチャプター選択へ (章クリア)、負ければチャプター選択へ戻る
 /// 負けたときのリトライはデッキを選び直して同じチャプターのバトルをやり直す (SelectionProcessing.BattleResult)
 /// </summary>
 public partial class StoryNextSceneSelector : NextSceneSelectorBase
@@ -13,7 +13,8 @@ public partial class StoryNextSceneSelector : NextSceneSelectorBase
 	protected override UIManager.ViewScene HomeScene
 	{
 		// 負けたときはチャプター選択へ (Scenario2 の SceneChanger: 失敗は常にチャプター選択へ戻る)
-		get { return _isWin ? UIManager.ViewScene.Scenario2 : Wizard.Data.SelectedStoryInfo.ChapterSelectionView; }
+		// 勝てば後半のある章は後半へ、ない章はクリア (リザルトの報告済み) としてチャプター選択へ
+		get { return _isWin && Wizard.Data.SelectedStoryInfo.ExistsSecondHalfStory ? UIManager.ViewScene.Scenario2 : Wizard.Data.SelectedStoryInfo.ChapterSelectionView; }
 	}
 
 	protected override UIManager.ViewScene RetryScene
@@ -25,6 +26,11 @@ public partial class StoryNextSceneSelector : NextSceneSelectorBase
 	{
 		if (scene != UIManager.ViewScene.Battle)
 		{
+			if (scene == UIManager.ViewScene.Scenario2)
+			{
+				// 章の後半を読む (SceneChanger がスキップしたバトルの後半へ進むのと同じ)
+				Wizard.Data.SelectedStoryInfo.SetPart(Wizard.ScenarioPart.SecondHalf);
+			}
 			base.MoveTo(scene);
 			return;
 		}

@@ -16,19 +16,27 @@ public partial class TouchControl
         return true;
     }
 
+    /// <summary>Whether the hand card may be taken up to be played now (a scripted tutorial takes only its step's card).</summary>
+    protected virtual bool IsFeasiblePlayCard(BattleCardBase card)
+    {
+        return IsFeasiblePlayCard();
+    }
+
     /// <summary>Whether an attack may start now (the battle screen's attack gesture asks it).</summary>
     protected virtual bool IsFeasibleAttack()
     {
         return true;
     }
 
-    /// <summary>A gesture of a kind the control allows now: evolving and playing ask their checks.</summary>
-    private bool IsFeasible(ITouchProcessor processor)
+    /// <summary>A gesture of a kind the control allows now: evolving and playing (a hand card taken up, hitCard) ask their checks.</summary>
+    private bool IsFeasible(ITouchProcessor processor, BattleCardBase hitCard = null)
     {
         if (processor is EvolutionTouchProcessor || processor is EvolutionSimpleProcessor)
             return IsFeasibleEvol();
         if (processor is PlayCardProcessor)
             return IsFeasiblePlayCard();
+        if (processor is SelectCardProcessor)
+            return IsFeasiblePlayCard(hitCard);
         if (processor is AttackTargetSelectTouchProcessor)
             return IsFeasibleAttack();
         return true;

@@ -78,7 +78,7 @@ public partial class TouchControl
     /// <summary>Starts handling a gesture with the processor (when touches are on and none is running).</summary>
     public VfxBase StartTouchProcessor(ITouchProcessor processor, BattleCardBase hitCard = null)
     {
-        if (processor == null || !CanStartTouch() || !IsFeasible(processor) || _touchProcessor != null)
+        if (processor == null || !CanStartTouch() || !IsFeasible(processor, hitCard) || _touchProcessor != null)
             return NullVfx.GetInstance();
         _touchProcessor = processor;
         _hitCard = hitCard;

@@ -22,6 +22,8 @@ namespace GameServer
 			public int Section;
 			public int ClassId;
 			public int No;
+			//! A second half (part 2) ships for the chapter: it is read after the chapter's battle.
+			public bool SecondHalf;
 			public int StoryId { get { return Section * 10000 + ClassId * 100 + No; } }
 		}
 
@@ -78,10 +80,10 @@ namespace GameServer
 					// A battle chapter's scenario is named with the class of the deck it is played
 					// with: it is the chapter of every class.
 					bool battleClass = ChapterBattles.TryGetValue(parts[0] * 10000 + parts[2], out string battle) && (int)JsonNode.Parse(battle)["deck_class_id"] == parts[1];
-					list.Add(new Chapter { Section = parts[0], ClassId = battleClass ? 0 : parts[1], No = parts[2] });
+					list.Add(new Chapter { Section = parts[0], ClassId = battleClass ? 0 : parts[1], No = parts[2], SecondHalf = parts[3] == 2 });
 				}
 			}
-			return list.GroupBy(ch => ch.StoryId).Select(g => g.First()).OrderBy(ch => ch.StoryId).ToList();
+			return list.GroupBy(ch => ch.StoryId).Select(g => { Chapter ch = g.First(); ch.SecondHalf = g.Any(x => x.SecondHalf); return ch; }).OrderBy(ch => ch.StoryId).ToList();
 		}
 
 		private static int StoryStatusOf(User u, int storyId)
@@ -164,6 +166,7 @@ namespace GameServer
 					["reward_list"] = new JsonArray(),
 					["battle_setting_list"] = ChapterBattles.TryGetValue(ch.StoryId, out string battle) ? new JsonArray(JsonNode.Parse(battle)) : new JsonArray(),
 					["sub_chapter_list"] = new JsonArray(),
+					["exists_second_half"] = ch.SecondHalf,
 				};
 				if (next != null)
 				{

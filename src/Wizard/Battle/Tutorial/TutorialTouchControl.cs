@@ -42,5 +42,10 @@ namespace Wizard.Battle.Tutorial
         {
             return _tutorialBattleMgr.IsActionTypeExecutable(TutorialAction.ActionType.EVOLVE_DRAG);
         }
+        /// <summary>A hand card is taken up only when the current step is to play it.</summary>
+        protected override bool IsFeasiblePlayCard(BattleCardBase card)
+        {
+            return _tutorialBattleMgr.IsCardSelectableDuringCurrentAction(card, TutorialAction.ActionType.PLAY);
+        }
     }
 }
