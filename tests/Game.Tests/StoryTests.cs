@@ -79,7 +79,7 @@ namespace Game.Tests
             UnityEngine.Object.DestroyImmediate(driver.gameObject);
         }
 
-        private static bool RunFramesUntil(Func<bool> done)
+        internal static bool RunFramesUntil(Func<bool> done)
         {
             Stopwatch watch = Stopwatch.StartNew();
             while (!done() && watch.ElapsedMilliseconds < 15000)
@@ -130,7 +130,7 @@ namespace Game.Tests
         /// section 1 open the section's chapter selection with the chapters the server gives; then
         /// the story runs.
         /// </summary>
-        private static void InChapterSelection(Action<UIManager, Wizard.Story.SelectedStoryInfo> story)
+        internal static void InChapterSelection(Action<UIManager, Wizard.Story.SelectedStoryInfo> story)
         {
             var server = new GameServer.Server();
             string oldUrl = Environment.GetEnvironmentVariable(CustomPreference.ENV_APPLICATION_SERVER_URL);
@@ -270,7 +270,7 @@ namespace Game.Tests
             InChapterSelection(OpenChapter2Battle);
         }
 
-        private static void OpenChapter2Battle(UIManager ui, Wizard.Story.SelectedStoryInfo info)
+        internal static void OpenChapter2Battle(UIManager ui, Wizard.Story.SelectedStoryInfo info)
         {
             StoryChapterData chapter = Data.StoryInfo.ChapterDataList.First(x => x.ChapterId == "2");
             Assert.True(chapter.IsDoBattle);
@@ -298,7 +298,7 @@ namespace Game.Tests
         }
 
         // Runs frames (a battle's turns take many) until done, within two minutes.
-        private static bool Step(Func<bool> done)
+        internal static bool Step(Func<bool> done)
         {
             Stopwatch watch = Stopwatch.StartNew();
             while (!done() && watch.ElapsedMilliseconds < 120000)
