@@ -18,7 +18,7 @@ namespace Wizard.Battle.Phase
         public override VfxWith<IPhase> Update(float dt)
         {
             var tutorialBattleMgr = _battleMgr as TutorialBattleMgrBase;
-            if (_battleMgr.IsBattleEnd && tutorialBattleMgr != null && tutorialBattleMgr.CurrentPlayerAction != null)
+            if (_battleMgr.IsBattleEnd && _battleMgr.BattleResult == BattleManagerBase.BATTLE_RESULT_TYPE.WIN && tutorialBattleMgr != null && tutorialBattleMgr.CurrentPlayerAction != null)
                 return null;
             return base.Update(dt);
         }
