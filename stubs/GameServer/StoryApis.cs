@@ -39,7 +39,22 @@ namespace GameServer
 		public static readonly IReadOnlyDictionary<int, string> ChapterBattles = new Dictionary<int, string>
 		{
 			[10002] = "{\"player_chara_id\":1,\"deck_class_id\":1,\"enemy_chara_id\":2,\"enemy_class_id\":2,\"enemy_ai_id\":101}",
+			[20101] = ClassTutorialBattle(1), [20201] = ClassTutorialBattle(2), [20301] = ClassTutorialBattle(3), [20401] = ClassTutorialBattle(4),
+			[20501] = ClassTutorialBattle(5), [20601] = ClassTutorialBattle(6), [20701] = ClassTutorialBattle(7), [20801] = ClassTutorialBattle(8),
 		};
+
+		/// <summary>
+		/// The class tutorial chapters: section 2 is chosen by leader (its chapters are each
+		/// class's), and each class's chapter 1 is its class tutorial, played with the fixed decks
+		/// of the class's tutorial battle.
+		/// </summary>
+		public static readonly IReadOnlyDictionary<int, string> ChapterFlags = ChapterBattles.Keys.Where(id => id / 10000 == 2)
+			.ToDictionary(id => id, id => "{\"is_class_tutorial\":true,\"is_fixed_deck\":true}");
+
+		private static string ClassTutorialBattle(int classId)
+		{
+			return "{\"player_chara_id\":" + classId + ",\"deck_class_id\":" + classId + ",\"enemy_chara_id\":500010,\"enemy_class_id\":" + classId + ",\"enemy_ai_id\":0}";
+		}
 
 		public static readonly List<Chapter> Chapters = LoadChapters();
 
@@ -165,6 +180,13 @@ namespace GameServer
 					["battle_setting_list"] = ChapterBattles.TryGetValue(ch.StoryId, out string battle) ? new JsonArray(JsonNode.Parse(battle)) : new JsonArray(),
 					["sub_chapter_list"] = new JsonArray(),
 				};
+				if (ChapterFlags.TryGetValue(ch.StoryId, out string flags))
+				{
+					foreach (var flag in JsonNode.Parse(flags).AsObject())
+					{
+						chapter[flag.Key] = flag.Value.DeepClone();
+					}
+				}
 				if (next != null)
 				{
 					// The last chapter has no next one: the key is left out (the client reads it

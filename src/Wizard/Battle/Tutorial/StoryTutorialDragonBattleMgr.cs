@@ -43,6 +43,8 @@ namespace Wizard.Battle.Tutorial
             get { return 4; }
         }
 
+        protected override bool IsPlayerFirst { get { return false; } }
+
         /// <summary>
         /// Left empty, so this tutorial reports no per-action progress to the server.
         /// </summary>
