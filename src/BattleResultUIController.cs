@@ -603,6 +603,9 @@ public class BattleResultUIController : MonoBehaviour
 					_nextSceneSelector = new StoryNextSceneSelector(this);
 					resultReporter = new StoryResultReporter();
 					resultAnimationHandler = new StoryResultAnimationHandler(battleCamera);
+					// A won class tutorial shows no buttons (StoryResultAnimationAgent): its finished result goes on as the home button would.
+					if (IsWin && Wizard.Data.SelectedStoryInfo.IsClassTutorial)
+						OnResultFinish += () => UIEventListener.Get(HomeBtnObj.gameObject).onClick(HomeBtnObj.gameObject);
 					break;
 
 				case DataMgr.BattleType.Quest:

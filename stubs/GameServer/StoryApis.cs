@@ -53,7 +53,7 @@ namespace GameServer
 
 		private static string ClassTutorialBattle(int classId)
 		{
-			return "{\"player_chara_id\":" + classId + ",\"deck_class_id\":" + classId + ",\"enemy_chara_id\":500010,\"enemy_class_id\":" + classId + ",\"enemy_ai_id\":0}";
+			return "{\"player_chara_id\":" + classId + ",\"deck_class_id\":" + classId + ",\"enemy_chara_id\":500010,\"enemy_class_id\":" + classId + ",\"enemy_ai_id\":101}";
 		}
 
 		public static readonly List<Chapter> Chapters = LoadChapters();
