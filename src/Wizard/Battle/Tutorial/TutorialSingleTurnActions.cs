@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Linq;
 
 namespace Wizard.Battle.Tutorial
 {
@@ -16,6 +17,9 @@ namespace Wizard.Battle.Tutorial
 
         /// <summary>The step waited for now (null when the turn's steps are done).</summary>
         public TutorialAction Current { get { return _actions.Count > 0 ? _actions.Peek() : null; } }
+
+        /// <summary>The step after the current one (null when there is none).</summary>
+        public TutorialAction Next { get { return _actions.Skip(1).FirstOrDefault(); } }
 
         /// <summary>Takes the next step out (null when the turn's steps are done).</summary>
         public TutorialAction GetNextAction()
