@@ -51,6 +51,7 @@ namespace GameServer
 		public static readonly IReadOnlyDictionary<int, string> ChapterFlags = ChapterBattles.Keys.Where(id => id / 10000 == 2)
 			.ToDictionary(id => id, id => "{\"is_class_tutorial\":true,\"is_fixed_deck\":true}");
 
+		/// <summary>A class tutorial's battle: the class's leader against the lessons' opponent; its enemy loads story AI 101 as every battle chapter's enemy loads one (the lesson's script plays it).</summary>
 		private static string ClassTutorialBattle(int classId)
 		{
 			return "{\"player_chara_id\":" + classId + ",\"deck_class_id\":" + classId + ",\"enemy_chara_id\":500010,\"enemy_class_id\":" + classId + ",\"enemy_ai_id\":101}";

@@ -53,6 +53,7 @@ namespace Game.Tests
             Assert.True(Until(mgr, () => mgr.BattlePlayer.IsSelfTurn && mgr.CurrentPlayerAction?.actionType == TutorialAction.ActionType.PLAY && mgr.VfxMgr.IsEnd));
             // The player goes second: the enemy's scripted first turn has played its serpent.
             Assert.False(mgr.IsFirst);
+            Assert.All(mgr.BattlePlayer.HandCardList, c => Assert.NotNull(c.BattleCardView));
             Assert.Contains(mgr.BattleEnemy.InPlayCards, c => c.CardId == 100011050);
             foreach (var id in new[] { 100411010, 100414010 })
             {
