@@ -438,7 +438,7 @@ public partial class DialogBase : MonoBehaviour
 		Close(null);
 	}
 
-	//! A button's own action runs as the dialog starts closing, before OnClose (which the close animation's end calls).
+	//! A button's own action runs as the dialog starts closing, before OnCloseStart (a picker's choice is made before its opener refreshes) and OnClose (which the close animation's end calls).
 	private void Close(Action onCloseStarted)
 	{
 		if (_isClosing)
@@ -447,8 +447,8 @@ public partial class DialogBase : MonoBehaviour
 		}
 		_isClosing = true;
 		_scene = DialogScene.CLOSE;
-		OnCloseStart.Call();
 		onCloseStarted.Call();
+		OnCloseStart.Call();
 		OnClose.Call();
 		Destroy(gameObject);
 	}

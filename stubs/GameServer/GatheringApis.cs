@@ -1,4 +1,4 @@
-// Stand-in for the game's server, gatherings part: gatherings that users create, search, join and leave, their members, invitations and descriptions, kept in memory; no battles are ranked.
+// Stand-in for the game's server, gatherings part: gatherings that users create, search, join and leave, their members, invitations, descriptions and chat, kept in memory; the ranking of the results recorded in them.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -8,7 +8,10 @@ namespace GameServer
 {
 	public partial class Server
 	{
+		// GatheringInfo.eState: before the battles, during them, after them.
 		public const int GATHERING_OPEN = 1;
+		public const int GATHERING_BATTLE = 2;
+		public const int GATHERING_FINISHED = 3;
 
 		/// <summary>
 		/// A gathering: its rule as the master sent it, the master and the members (master first
@@ -23,6 +26,14 @@ namespace GameServer
 			public DateTime BattleBegin;
 			public List<int> Members = new List<int>();
 			public HashSet<int> Banned = new HashSet<int>();
+			//! Each member's wins in the gathering's battles (RecordGatheringResult).
+			public Dictionary<int, int> Wins = new Dictionary<int, int>();
+			//! When the master ended it (gathering/interrupt); null while it runs its time.
+			public DateTime? Ended;
+
+			public DateTime BattleEnd { get { return Ended ?? BattleBegin.AddHours(Math.Max(1, Int(Rule, "battle_hours", 1))); } }
+
+			public int Status { get { return DateTime.UtcNow >= BattleEnd ? GATHERING_FINISHED : DateTime.UtcNow >= BattleBegin ? GATHERING_BATTLE : GATHERING_OPEN; } }
 		}
 
 		/// <summary>
@@ -39,17 +50,26 @@ namespace GameServer
 
 		private readonly Dictionary<string, Gathering> gatherings = new Dictionary<string, Gathering>();
 		private readonly List<GatheringInvite> gatheringInvites = new List<GatheringInvite>();
-		private int nextGatheringId = 1;
+		//! Gathering ids have six digits, as the client's id input takes them.
+		private int nextGatheringId = 100001;
 		private int nextGatheringInviteId = 1;
 
 		private void RegisterGatherings()
 		{
 			handlers["gathering/create"] = GatheringCreate;
-			handlers["gathering/search"] = c => GatheringAnswer(c, FindGathering(Str(c.Body, "gathering_id")));
+			handlers["gathering/search"] = c => FindGathering(Str(c.Body, "gathering_id")) is Gathering found ? GatheringAnswer(c, found) : Refuse(c);
 			handlers["gathering/info"] = c => GatheringAnswer(c, GatheringOf(c.User.ViewerId));
+			handlers["gathering/info_without_gathering"] = handlers["gathering/info"];
+			handlers["gathering/refresh"] = handlers["gathering/info"];
+			handlers["gathering_chat/post"] = c => GatheringOf(c.User.ViewerId) is Gathering g && Realtime != null ? Realtime.ChatPost(GatheringChat("gathering_chat", c.User), c.User.ViewerId, c.Body) : Refuse(c);
+			handlers["gathering_chat/messages"] = c => GatheringOf(c.User.ViewerId) is Gathering g && Realtime != null ? Realtime.ChatMessages(GatheringChat("gathering_chat", c.User), c.User.ViewerId, c.Body) : Refuse(c);
+			handlers["gathering/update_deck_name"] = c => PatchDeck(c, "deck_name");
+			handlers["gathering/update_deck_sleeve"] = c => PatchDeck(c, "sleeve_id");
+			handlers["gathering/update_deck_leader_skin"] = c => PatchDeck(c, "leader_skin_id");
+			handlers["gathering/update_deck_random_leader_skin"] = c => PatchDeck(c, "is_random_leader_skin", "leader_skin_id_list");
 			handlers["gathering/join"] = GatheringJoin;
 			handlers["gathering/leave"] = GatheringLeave;
-			handlers["gathering/interrupt"] = GatheringLeave;
+			handlers["gathering/interrupt"] = c => GatheringByMaster(c, g => g.Ended = DateTime.UtcNow);
 			handlers["gathering/kick_member"] = GatheringKick;
 			handlers["gathering/update_description"] = c => GatheringByMaster(c, g => g.Description = Str(c.Body, "description"));
 			handlers["gathering/send_invite"] = GatheringSendInvite;
@@ -58,7 +78,7 @@ namespace GameServer
 			handlers["gathering/receive_invite_list"] = c => new JsonObject { ["invite_list"] = InviteList(i => i.To == c.User.ViewerId, i => new JsonObject { ["id"] = i.Id, ["gathering"] = new JsonObject { ["id"] = i.GatheringId, ["master_user"] = UserInfo(users[gatherings[i.GatheringId].Master]) } }) };
 			handlers["gathering/send_invite_list"] = c => new JsonObject { ["invite_list"] = InviteList(i => i.From == c.User.ViewerId, i => new JsonObject { ["id"] = i.Id, ["user_info"] = UserInfo(users[i.To]) }) };
 			handlers["gathering/friend_list"] = GatheringFriends;
-			handlers["gathering/ranking"] = c => new JsonObject { ["ranking"] = new JsonArray() };
+			handlers["gathering/ranking"] = GatheringRanking;
 			handlers["gathering/deck_list"] = GatheringDecks;
 			handlers["gathering/confirm_deck_list"] = GatheringDecks;
 		}
@@ -85,7 +105,7 @@ namespace GameServer
 			{
 				return null;
 			}
-			DateTime end = g.BattleBegin.AddHours(Math.Max(1, Int(g.Rule, "battle_hours", 1)));
+			DateTime end = g.BattleEnd;
 			return new JsonObject
 			{
 				["is_entry"] = g.Members.Contains(u.ViewerId) ? 1 : 0,
@@ -95,6 +115,46 @@ namespace GameServer
 				["is_battle_finished"] = DateTime.UtcNow > end ? 1 : 0,
 				["has_invite"] = gatheringInvites.Any(i => i.To == u.ViewerId) ? 1 : 0,
 			};
+		}
+
+		/// <summary>
+		/// A result of a member's battle in their gathering (battle_result 1 a win): the ranking
+		/// counts the wins.
+		/// </summary>
+		public void RecordGatheringResult(int viewerId, int battleResult)
+		{
+			Gathering g = GatheringOf(viewerId);
+			if (g != null && g.Members.Contains(viewerId))
+			{
+				int wins;
+				g.Wins.TryGetValue(viewerId, out wins);
+				g.Wins[viewerId] = wins + (battleResult == 1 ? 1 : 0);
+			}
+		}
+
+		/// <summary>
+		/// gathering/ranking: the members by their wins, most first; equal wins share a rank.
+		/// </summary>
+		private JsonObject GatheringRanking(Call c)
+		{
+			Gathering g = GatheringOf(c.User.ViewerId);
+			JsonArray ranking = new JsonArray();
+			if (g != null)
+			{
+				List<(int Id, int Wins)> order = g.Members.Where(users.ContainsKey).Select(id => (id, g.Wins.TryGetValue(id, out int w) ? w : 0)).OrderByDescending(m => m.Item2).ToList();
+				foreach (var m in order)
+				{
+					ranking.Add(new JsonObject { ["user"] = UserInfo(users[m.Id]), ["rank"] = 1 + order.Count(o => o.Wins > m.Wins), ["score"] = m.Wins });
+				}
+			}
+			return new JsonObject { ["ranking"] = ranking };
+		}
+
+		//! A chat kind's log of the user's gathering: each gathering has its own.
+		public string GatheringChat(string chat, User u)
+		{
+			Gathering g = chat == "gathering_chat" ? GatheringOf(u.ViewerId) : null;
+			return g == null ? chat : chat + "/" + g.Id;
 		}
 
 		private Gathering FindGathering(string id)
@@ -253,14 +313,14 @@ namespace GameServer
 			gathering["master_user"] = UserInfo(users[g.Master]);
 			gathering["join_member_count"] = g.Members.Count;
 			gathering["battle_begin_time"] = Time(g.BattleBegin);
-			gathering["battle_end_time"] = Time(g.BattleBegin.AddHours(Math.Max(1, Int(g.Rule, "battle_hours", 1))));
-			gathering["is_battle_finished"] = DateTime.UtcNow > g.BattleBegin.AddHours(Math.Max(1, Int(g.Rule, "battle_hours", 1))) ? 1 : 0;
+			gathering["battle_end_time"] = Time(g.BattleEnd);
+			gathering["is_battle_finished"] = g.Status == GATHERING_FINISHED ? 1 : 0;
 			gathering["description"] = g.Description;
-			gathering["status"] = GATHERING_OPEN;
+			gathering["status"] = g.Status;
 			data["gathering"] = gathering;
 			data["gathering_config"] = new JsonObject { ["is_deck_entry"] = Int(g.Rule, "is_deck_entry"), ["format"] = Int(g.Rule, "tournament_format"), ["is_reset"] = Int(g.Rule, "is_reset") };
 			data["members"] = new JsonArray(g.Members.Where(users.ContainsKey).Select(id => (JsonNode)UserInfo(users[id])).ToArray());
-			data["usable_stamp_list"] = new JsonArray();
+			data["usable_stamp_list"] = new JsonArray(GuildStampIds.Select(id => (JsonNode)id).ToArray());
 			data["hash_tag"] = "";
 			return data;
 		}

@@ -133,7 +133,7 @@ namespace GameServer
 			return null;
 		}
 
-		// Chat: one log per kind (guild_chat, gathering_chat), shared by everyone who posts to it.
+		// Chat: one log per channel (guild_chat; a gathering's gathering_chat/ID, Server.GatheringChat), shared by everyone who posts to it.
 		public const int CHAT_PAGE = 30;
 		public const int CHAT_WAIT_INTERVAL = 5;
 		private const int CHAT_OLD = 1;

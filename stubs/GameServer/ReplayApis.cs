@@ -21,12 +21,12 @@ namespace GameServer
 						c.ResultCode = RESULT_BAD_REQUEST;
 						return null;
 					}
-					Realtime.ChatPostReplay(chat, c.User.ViewerId, (JsonObject)battle.DeepClone());
+					Realtime.ChatPostReplay(GatheringChat(chat, c.User), c.User.ViewerId, (JsonObject)battle.DeepClone());
 					return new JsonObject();
 				};
 				handlers[chat + "/replay_detail"] = c =>
 				{
-					var shared = Realtime != null ? Realtime.ChatReplay(chat, Int(c.Body, "message_id")) : null;
+					var shared = Realtime != null ? Realtime.ChatReplay(GatheringChat(chat, c.User), Int(c.Body, "message_id")) : null;
 					return shared == null ? Refuse(c) : ReplayDetail(c, GetUser(shared.Value.ViewerId), Str(shared.Value.Replay, "battle_id"));
 				};
 			}
