@@ -481,6 +481,8 @@ public partial class DialogBase : MonoBehaviour
 		_isClosing = false;
 		_scene = DialogScene.WAIT;
 		gameObject.SetActive(true);
+		// Shown again where SetDisp(false) hid it while another dialog (a picker) was open.
+		SetDisp(true);
 		if (isPlaySe)
 		{
 			PlaySe(DialogSound.Open);

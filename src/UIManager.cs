@@ -129,12 +129,12 @@ public partial class UIManager : MonoBehaviour
 	/// <summary>
 	/// Screens made anew on each visit, as their state starts from its first one (the story's
 	/// world selection; the battle, a scene the engine loads anew for each battle; the puzzle list,
-	/// the quest selection, the boss rush lobby and the competition lobby, which open their fade and
+	/// the quest selection, the boss rush lobby, the competition lobby and the gathering, which open their fade and
 	/// load their data in onFirstStart only; the room, whose root destroys its room screen when
 	/// closed and makes it in Awake): they are destroyed when left.
 	/// </summary>
 	private static readonly HashSet<ViewScene> ViewScenesMadeEachVisit = new HashSet<ViewScene> { ViewScene.StorySelectionWorld, ViewScene.Battle,
-		ViewScene.PracticePuzzle, ViewScene.QuestSelectionPage, ViewScene.BossRushLobby, ViewScene.CompetitionLobby, ViewScene.Room };
+		ViewScene.PracticePuzzle, ViewScene.QuestSelectionPage, ViewScene.BossRushLobby, ViewScene.CompetitionLobby, ViewScene.Room, ViewScene.Gathering };
 
 	private static UIManager _instance;
 	private const string SCREEN_PREFAB_PATH = "UI/Scene/";
@@ -477,11 +477,12 @@ public partial class UIManager : MonoBehaviour
 				current.gameObject.SetActive(false);
 			}
 		}
-		if (current != null && before == scene && (scene == ViewScene.Battle || scene == ViewScene.Title))
+		if (current != null && before == scene && (scene == ViewScene.Battle || scene == ViewScene.Title || scene == ViewScene.Gathering))
 		{
 			// A battle started from the battle screen itself (a story battle from its result) gets
 			// the screen anew, as the engine loads the battle scene again; so does the title a
-			// software reset on the title (an account takeover) goes back to.
+			// software reset on the title (an account takeover) goes back to, and the gathering
+			// joined from its own entry view.
 			DestroyView(before);
 		}
 		if (param.IsInactive_AllView)

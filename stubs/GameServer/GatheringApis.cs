@@ -296,6 +296,15 @@ namespace GameServer
 			return list;
 		}
 
+		//! A member as the user sees them: a friend, or one the user asked to be a friend.
+		private JsonObject MemberInfo(User u, User member)
+		{
+			JsonObject info = UserInfo(member);
+			info["is_friend"] = u.Friends.Contains(member.ViewerId);
+			info["is_friend_apply"] = applies.Any(a => a.From == u.ViewerId && a.To == member.ViewerId);
+			return info;
+		}
+
 		/// <summary>
 		/// The gathering as its readers take it: the gathering (rule members, master, members
 		/// count, times, status), its config and members; none gives empty data but has_invite.
@@ -319,7 +328,7 @@ namespace GameServer
 			gathering["status"] = g.Status;
 			data["gathering"] = gathering;
 			data["gathering_config"] = new JsonObject { ["is_deck_entry"] = Int(g.Rule, "is_deck_entry"), ["format"] = Int(g.Rule, "tournament_format"), ["is_reset"] = Int(g.Rule, "is_reset") };
-			data["members"] = new JsonArray(g.Members.Where(users.ContainsKey).Select(id => (JsonNode)UserInfo(users[id])).ToArray());
+			data["members"] = new JsonArray(g.Members.Where(users.ContainsKey).Select(id => (JsonNode)MemberInfo(c.User, users[id])).ToArray());
 			data["usable_stamp_list"] = new JsonArray(GuildStampIds.Select(id => (JsonNode)id).ToArray());
 			data["hash_tag"] = "";
 			return data;
