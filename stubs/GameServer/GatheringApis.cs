@@ -61,8 +61,8 @@ namespace GameServer
 			handlers["gathering/info"] = c => GatheringAnswer(c, GatheringOf(c.User.ViewerId));
 			handlers["gathering/info_without_gathering"] = handlers["gathering/info"];
 			handlers["gathering/refresh"] = handlers["gathering/info"];
-			handlers["gathering_chat/post"] = c => GatheringOf(c.User.ViewerId) is Gathering g && Realtime != null ? Realtime.ChatPost(GatheringChat("gathering_chat", c.User), c.User.ViewerId, c.Body) : Refuse(c);
-			handlers["gathering_chat/messages"] = c => GatheringOf(c.User.ViewerId) is Gathering g && Realtime != null ? Realtime.ChatMessages(GatheringChat("gathering_chat", c.User), c.User.ViewerId, c.Body) : Refuse(c);
+			handlers["gathering_chat/post"] = c => GatheringOf(c.User.ViewerId) != null && Realtime != null ? Realtime.ChatPost(GatheringChat("gathering_chat", c.User), c.User.ViewerId, c.Body) : Refuse(c);
+			handlers["gathering_chat/messages"] = c => GatheringOf(c.User.ViewerId) != null && Realtime != null ? Realtime.ChatMessages(GatheringChat("gathering_chat", c.User), c.User.ViewerId, c.Body) : Refuse(c);
 			handlers["gathering/update_deck_name"] = c => PatchDeck(c, "deck_name");
 			handlers["gathering/update_deck_sleeve"] = c => PatchDeck(c, "sleeve_id");
 			handlers["gathering/update_deck_leader_skin"] = c => PatchDeck(c, "leader_skin_id");
