@@ -1,4 +1,4 @@
-// Stand-in for the game's server, arena events part: a colosseum or a competition held when the server is started so (--colosseum, --competition), in rotation with the shipped decks; each user's entry (its fee paid), registered decks and battles' results kept in memory.
+// Stand-in for the game's server, arena events part: a colosseum or a competition held when the server is started so (--colosseum, --competition, --competition-2pick: a two-pick competition whose entry drafts its two decks), in rotation with the shipped decks; each user's entry (its fee paid), registered decks and battles' results kept in memory.
 using System.Collections.Generic;
 using System.Linq;
 using System.Text.Json.Nodes;
@@ -16,6 +16,10 @@ namespace GameServer
 
 		//! The arena event held (ARENA_COLOSSEUM, ARENA_COMPETITION), or null for none.
 		public string HeldArenaEvent;
+		//! Whether the competition held is of the two-pick rule (--competition-2pick): its entry's decks are drafted.
+		public bool CompetitionTwoPick;
+		// The client's ArenaColosseum.eRule.TwoPick and the two-pick deck format (Data's API number); a two-pick competition's entry drafts two decks.
+		public const int RULE_TWO_PICK = 2, API_FORMAT_TWO_PICK = 10, COMPETITION_TWO_PICK_DECKS = 2;
 
 		private class ArenaEntry
 		{
@@ -24,6 +28,8 @@ namespace GameServer
 			public int CurrentDeckNo;
 			//! The entry's battles, won or lost, in order.
 			public List<bool> Results = new List<bool>();
+			//! A two-pick competition's drafts, the last one going on until all are done.
+			public List<ModesApis.Run> Drafts = new List<ModesApis.Run>();
 		}
 
 		//! An arena entry's fee in each kind the client pays with (its ArenaData.eARENA_PAY, a goods type): rupies, crystals or a ticket.
@@ -94,7 +100,9 @@ namespace GameServer
 			handlers["arena_competition/entry"] = c => Held(c, ARENA_COMPETITION, () => Enter(c, ARENA_COMPETITION, paid => new JsonObject { ["reward_list"] = paid }));
 			handlers["arena_competition/permanent_entry"] = handlers["arena_competition/entry"];
 			handlers["arena_competition/top"] = c => Held(c, ARENA_COMPETITION, () => CompetitionLobby(c.User));
-			handlers["arena_competition/join"] = c => Held(c, ARENA_COMPETITION, () => CompetitionLobby(c.User));
+			handlers["arena_competition/join"] = c => Held(c, ARENA_COMPETITION, () => { NextDraft(EntryOf(c.User, ARENA_COMPETITION)); return CompetitionLobby(c.User); });
+			handlers["arena_competition/class_choose"] = c => Held(c, ARENA_COMPETITION, () => Draft(c, run => ModesApis.ChooseClass(run, Int(c.Body, "class_id"))));
+			handlers["arena_competition/card_choose"] = c => Held(c, ARENA_COMPETITION, () => Draft(c, run => ModesApis.ChooseCard(run, Int(c.Body, "selected_id"))));
 			handlers["arena_competition/check_schedule"] = c => Held(c, ARENA_COMPETITION, () => CompetitionHome(c.User));
 			handlers["arena_competition/register_deck"] = c => Held(c, ARENA_COMPETITION, () => RegisterArenaDecks(c, ARENA_COMPETITION, () => CompetitionLobby(c.User)));
 			handlers["arena_competition/set_current_deck_no"] = c => Held(c, ARENA_COMPETITION, () =>
@@ -116,6 +124,52 @@ namespace GameServer
 			handlers["arena_competition/retire"] = c => Held(c, ARENA_COMPETITION, () => { arenaEntries.Remove((ARENA_COMPETITION, c.User.ViewerId)); return CompetitionHome(c.User); });
 		}
 
+		//! A two-pick competition's entry begins its next draft (four classes offered) while it has fewer than its decks and none going on.
+		private void NextDraft(ArenaEntry e)
+		{
+			if (!CompetitionTwoPick || e == null || e.Drafts.Count >= COMPETITION_TWO_PICK_DECKS || e.Drafts.Any(d => d.CardIds.Count < ModesApis.DECK_CARD_NUM))
+			{
+				return;
+			}
+			int first = (e.EntryId - 1 + e.Drafts.Count * 4) % 8;
+			e.Drafts.Add(ModesApis.NewDraft(e.EntryId, Enumerable.Range(first, 4).Select(i => i % 8 + 1).ToArray()));
+		}
+
+		/// <summary>
+		/// class_choose, card_choose of the entry's draft going on; a draft done begins the next, and
+		/// once all are, they are the entry's decks (numbered from 1, the first the current one).
+		/// </summary>
+		private JsonNode Draft(Call c, System.Func<ModesApis.Run, JsonObject> choose)
+		{
+			ArenaEntry e = EntryOf(c.User, ARENA_COMPETITION);
+			JsonObject data = e == null || !CompetitionTwoPick || e.Drafts.Count == 0 ? null : choose(e.Drafts.Last());
+			if (data == null)
+			{
+				c.ResultCode = RESULT_BAD_REQUEST;
+				return null;
+			}
+			NextDraft(e);
+			if (e.Drafts.Count == COMPETITION_TWO_PICK_DECKS && e.Drafts.All(d => d.CardIds.Count >= ModesApis.DECK_CARD_NUM) && e.DeckNos.Count == 0)
+			{
+				e.DeckNos = Enumerable.Range(1, e.Drafts.Count).ToList();
+				e.CurrentDeckNo = 1;
+			}
+			return data;
+		}
+
+		//! A draft done as an entry's deck of the number: its class, the two-pick sleeve, its cards, led by the user's leader of the class.
+		private static JsonObject DraftDeck(User u, ArenaEntry e, int deckNo)
+		{
+			ModesApis.Run run = e.Drafts[deckNo - 1];
+			return new JsonObject
+			{
+				["deck_no"] = deckNo, ["entry_id"] = e.EntryId, ["deck_name"] = "", ["deck_format"] = API_FORMAT_TWO_PICK, ["class_id"] = run.SelectedClassId,
+				["leader_skin_id"] = u.ClassSkins.TryGetValue(run.SelectedClassId, out int skin) ? skin : run.SelectedClassId,
+				["sleeve_id"] = u.ChallengeConfig["two_pick_sleeve_id"]?.DeepClone(),
+				["card_id_array"] = new JsonArray(run.CardIds.Select(id => (JsonNode)id).ToArray()),
+			};
+		}
+
 		//! Answers only while the event is held; else refused as the features not held are.
 		private JsonNode Held(Call c, string arenaEvent, System.Func<JsonNode> answer)
 		{
@@ -134,6 +188,10 @@ namespace GameServer
 		public JsonObject ArenaEntryDeck(User u, string arenaEvent)
 		{
 			ArenaEntry e = EntryOf(u, arenaEvent);
+			if (e != null && arenaEvent == ARENA_COMPETITION && CompetitionTwoPick)
+			{
+				return e.DeckNos.Contains(e.CurrentDeckNo) ? DraftDeck(u, e, e.CurrentDeckNo) : null;
+			}
 			return e == null ? null : DeckOf(u, e.CurrentDeckNo);
 		}
 
@@ -221,16 +279,28 @@ namespace GameServer
 		private JsonObject CompetitionHome(User u)
 		{
 			ArenaEntry e = EntryOf(u, ARENA_COMPETITION);
+			JsonObject info = ArenaFees(new JsonObject
+			{
+				["competition_id"] = ARENA_EVENT_ID, ["rule"] = CompetitionTwoPick ? RULE_TWO_PICK : 0, ["deck_format"] = CompetitionTwoPick ? API_FORMAT_TWO_PICK : 1,
+				["max_deck_no"] = CompetitionTwoPick ? COMPETITION_TWO_PICK_DECKS : 1,
+			});
+			// A two-pick entry's draft going on (or the last one): the classes offered and picked, the deck and the candidates.
+			if (e != null && e.Drafts.Count > 0)
+			{
+				JsonObject draft = ModesApis.DraftState(e.Drafts.Last());
+				foreach (string key in new[] { "class_info", "deck_info", "candidate_card_list" }.Where(draft.ContainsKey))
+				{
+					info[key] = draft[key].DeepClone();
+				}
+			}
 			return new JsonObject
 			{
-				["competition_info"] = ArenaFees(new JsonObject
-				{
-					["competition_id"] = ARENA_EVENT_ID, ["rule"] = 0, ["deck_format"] = 1, ["max_deck_no"] = 1,
-				}),
+				["competition_info"] = info,
 				["entry_info"] = new JsonObject
 				{
 					["id"] = e == null ? 0 : e.EntryId, ["current_deck_no"] = e == null ? 0 : e.CurrentDeckNo,
 					["status"] = e == null ? COMPETITION_NOT_ENTRY : e.DeckNos.Count == 0 ? COMPETITION_NOT_REGIST_DECK : COMPETITION_IN_BATTLE,
+					["is_completed_two_pick_deck"] = e != null && CompetitionTwoPick && e.DeckNos.Count > 0 ? 1 : 0,
 				},
 			};
 		}
@@ -242,7 +312,10 @@ namespace GameServer
 		{
 			ArenaEntry e = EntryOf(u, ARENA_COMPETITION);
 			JsonObject data = CompetitionHome(u);
-			data["user_deck"] = new JsonArray((e == null ? new List<int>() : e.DeckNos).Select(no => EntryDeck(u, no)).ToArray());
+			// A two-pick entry's decks are its drafts done.
+			data["user_deck"] = CompetitionTwoPick && e != null
+				? new JsonArray(Enumerable.Range(1, e.Drafts.Count(d => d.CardIds.Count >= ModesApis.DECK_CARD_NUM)).Select(no => (JsonNode)DraftDeck(u, e, no)).ToArray())
+				: new JsonArray((e == null ? new List<int>() : e.DeckNos).Select(no => EntryDeck(u, no)).ToArray());
 			List<bool> results = e == null ? new List<bool>() : e.Results;
 			data["battle_results"] = new JsonObject { ["win_count"] = results.Count(r => r), ["lose_count"] = results.Count(r => !r) };
 			data["has_win_reward"] = false;

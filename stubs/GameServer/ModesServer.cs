@@ -20,7 +20,7 @@ namespace GameServer
 		public const int MAX_BATTLE_COUNT = 5;
 
 
-		private class Run
+		public class Run
 		{
 			public int EntryId;
 			public int[] CandidateClassIds;
@@ -224,11 +224,22 @@ namespace GameServer
 
 		private static JsonObject ClassChoose(Server.Call c)
 		{
-			Run run = Current(c);
-			int classId = Int(c.Body, "class_id");
+			JsonObject data = ChooseClass(Current(c), Int(c.Body, "class_id"));
+			if (data == null) c.ResultCode = Server.RESULT_BAD_REQUEST;
+			return data;
+		}
+
+		/// <summary>A new draft offering the classes given (a competition's entry's decks draft so).</summary>
+		public static Run NewDraft(int entryId, int[] classIds)
+		{
+			return new Run { EntryId = entryId, CandidateClassIds = classIds };
+		}
+
+		/// <summary>The draft's class picked, its first candidates (null: refused).</summary>
+		public static JsonObject ChooseClass(Run run, int classId)
+		{
 			if (run == null || run.SelectedClassId != 0 || !run.CandidateClassIds.Contains(classId))
 			{
-				c.ResultCode = Server.RESULT_BAD_REQUEST;
 				return null;
 			}
 			run.SelectedClassId = classId;
@@ -238,17 +249,28 @@ namespace GameServer
 
 		private static JsonObject CardChoose(Server.Call c)
 		{
-			Run run = Current(c);
-			int selectedId = Int(c.Body, "selected_id");
+			JsonObject data = ChooseCard(Current(c), Int(c.Body, "selected_id"));
+			if (data == null) c.ResultCode = Server.RESULT_BAD_REQUEST;
+			return data;
+		}
+
+		/// <summary>The draft's offered pair picked, the next candidates (null: refused).</summary>
+		public static JsonObject ChooseCard(Run run, int selectedId)
+		{
 			if (run == null || run.SelectedClassId == 0 || run.CardIds.Count >= DECK_CARD_NUM
 				|| (selectedId != CandidateId(run.Turn, 0) && selectedId != CandidateId(run.Turn, 1)))
 			{
-				c.ResultCode = Server.RESULT_BAD_REQUEST;
 				return null;
 			}
 			run.CardIds.AddRange(Pair(run, run.Turn, selectedId % 10));
 			run.Turn++;
 			return Picks(run);
+		}
+
+		/// <summary>The draft's state (class_info, deck_info, candidate_card_list) as the arena's top gives it.</summary>
+		public static JsonObject DraftState(Run run)
+		{
+			return State(run);
 		}
 
 		private static JsonObject End(Server.Call c, bool retire)

@@ -1,4 +1,4 @@
-// Stand-in for the game's server: the command line entry. Usage: GameServer [port] [--tutorial-done] [--colosseum|--competition]
+// Stand-in for the game's server: the command line entry. Usage: GameServer [port] [--tutorial-done] [--colosseum|--competition|--competition-2pick]
 using System;
 using System.Threading;
 
@@ -12,7 +12,7 @@ namespace GameServer
 			int port = 8080;
 			if (args.Length > 0 && !int.TryParse(args[0], out port))
 			{
-				Console.Error.WriteLine("usage: GameServer [port] [--tutorial-done] [--colosseum|--competition]");
+				Console.Error.WriteLine("usage: GameServer [port] [--tutorial-done] [--colosseum|--competition|--competition-2pick]");
 				return 2;
 			}
 			Server server = new Server();
@@ -26,6 +26,11 @@ namespace GameServer
 				{
 					server.HeldArenaEvent = arenaEvent;
 				}
+			}
+			if (Array.IndexOf(args, "--competition-2pick") >= 0)
+			{
+				server.HeldArenaEvent = Server.ARENA_COMPETITION;
+				server.CompetitionTwoPick = true;
 			}
 			server.Start(port);
 			server.Realtime = new RealtimeServer();
