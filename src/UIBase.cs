@@ -24,6 +24,15 @@ public class UIBase : MonoBehaviour
 		onFirstStart();
 	}
 
+	//! A screen held inside another (as the two-pick competition's lobby) starts as Unity starts it, when first shown; UIManager starts those it makes before.
+	protected void Start()
+	{
+		if (!IsFirstStarted)
+		{
+			FirstStartView();
+		}
+	}
+
 	internal void OpenView()
 	{
 		IsOpen = true;

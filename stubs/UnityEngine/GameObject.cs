@@ -226,6 +226,9 @@ namespace UnityEngine
                 bool isPrefab = f.Name.IndexOf("prefab", StringComparison.OrdinalIgnoreCase) >= 0 || (isGo && f.Name.EndsWith("Dialog", StringComparison.OrdinalIgnoreCase)) || content != null;
                 var child = isPrefab ? CreateAsset(f.Name) : new GameObject(f.Name);
                 if (!isPrefab) child.m_transform.SetParent(host, false);
+                // A screen that starts itself (a UIBase with its own onFirstStart) held inside another screen is kept hidden in the holder's
+                // prefab until the holder shows it (Competition2Pick._lobby, its CompetitionLobby shown once the drafts are done).
+                if (!isPrefab && !isGo && StartsItself(ft) && StartsItself(c.GetType())) child.SetActive(false);
                 // A plain object (or its transform) a prefab points at (a part to clone, a root) answers for what it carried.
                 child.m_blank = isPrefab || isGo || ft == typeof(Transform) || c.m_gameObject.m_blank;
                 made.Add(child);
@@ -241,6 +244,13 @@ namespace UnityEngine
                         part.AddComponentInternal(k, true);
                     }
             }
+        }
+
+        static bool StartsItself(Type t)
+        {
+            for (var b = t; b != null; b = b.BaseType)
+                if (b.Name == "UIBase") return t.GetMethod("onFirstStart", BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic)?.DeclaringType != b;
+            return false;
         }
 
         static string UIRootName(string prefab)
