@@ -71,6 +71,7 @@ namespace GameServer
 			(int Win, int Battle) record;
 			c.User.ClassRecords.TryGetValue(classId, out record);
 			c.User.ClassRecords[classId] = (record.Win + (won ? 1 : 0), record.Battle + 1);
+			CountBattle(c.User, won);
 			var pairing = Realtime == null || c.Path.StartsWith("ai_") ? null : Realtime.LastPairing(c.User.ViewerId);
 			if (pairing != null && !c.User.Battles.Any(b => Str(b, "battle_id") == pairing.Value.BattleId))
 			{

@@ -295,10 +295,16 @@ namespace GameServer
 			{
 				rewards.Add(Goods(GOODS_RUPY, 0, LOGIN_BONUS_RUPY));
 			}
-			return new JsonObject
+			JsonObject bonus = new JsonObject
 			{
 				["normal"] = new JsonObject { ["name"] = "Login bonus", ["now_count"] = u.BonusCount, ["is_next_reward"] = true, ["reward"] = rewards },
 			};
+			JsonObject box = FreePackBox(u);
+			if (box != null)
+			{
+				bonus["free_card_pack_box"] = box;
+			}
+			return bonus;
 		}
 
 		private JsonObject AcceptAgreement(Call c)
@@ -356,8 +362,8 @@ namespace GameServer
 				["friend_battle_invite_count"] = InviteCount(u),
 				["quest"] = new JsonObject { ["is_open"] = false, ["name"] = "", ["is_display_badge"] = false, ["end_time"] = "" },
 				["is_hidden_boss_appeared"] = false,
-				// The banners: the decks of the Card page, then the bingo and the lottery campaign of the events (EventApis).
-				["banner"] = new JsonArray { new JsonObject { ["image_name"] = "banner_deck", ["click"] = "mypage_deck", ["status"] = "" }, new JsonObject { ["image_name"] = "banner_bingo", ["click"] = "bingo", ["status"] = "" }, new JsonObject { ["image_name"] = "banner_lottery", ["click"] = "lottery", ["status"] = LOTTERY_CAMPAIGN_ID.ToString() }, new JsonObject { ["image_name"] = "banner_card_vote", ["click"] = "card_vote", ["status"] = "" } },
+				// The banners: the decks of the Card page, then the bingo and the lottery campaign of the events (EventApis), the red ether campaign and the beginner missions (CampaignApis).
+				["banner"] = new JsonArray { new JsonObject { ["image_name"] = "banner_deck", ["click"] = "mypage_deck", ["status"] = "" }, new JsonObject { ["image_name"] = "banner_bingo", ["click"] = "bingo", ["status"] = "" }, new JsonObject { ["image_name"] = "banner_lottery", ["click"] = "lottery", ["status"] = LOTTERY_CAMPAIGN_ID.ToString() }, new JsonObject { ["image_name"] = "banner_card_vote", ["click"] = "card_vote", ["status"] = "" }, new JsonObject { ["image_name"] = "banner_red_ether", ["click"] = "red_ether", ["status"] = "" }, new JsonObject { ["image_name"] = "banner_beginner_mission", ["click"] = "beginner_mission", ["status"] = "" } },
 				["sub_banner_list"] = new JsonArray(),
 				["is_available_colosseum_free_entry"] = false,
 				["master_point_ranking_period"] = MasterPeriod(),

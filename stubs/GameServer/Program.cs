@@ -1,4 +1,4 @@
-// Stand-in for the game's server: the command line entry. Usage: GameServer [port] [--tutorial-done] [--colosseum|--competition]
+// Stand-in for the game's server: the command line entry. Usage: GameServer [port] [--tutorial-done] [--colosseum|--competition] [--free-pack-campaign]
 using System;
 using System.Threading;
 
@@ -12,7 +12,7 @@ namespace GameServer
 			int port = 8080;
 			if (args.Length > 0 && !int.TryParse(args[0], out port))
 			{
-				Console.Error.WriteLine("usage: GameServer [port] [--tutorial-done] [--colosseum|--competition]");
+				Console.Error.WriteLine("usage: GameServer [port] [--tutorial-done] [--colosseum|--competition] [--free-pack-campaign]");
 				return 2;
 			}
 			Server server = new Server();
@@ -20,6 +20,7 @@ namespace GameServer
 			{
 				server.NewUserTutorialStep = Server.TUTORIAL_DONE_STEP;
 			}
+			server.FreePackCampaignHeld = Array.IndexOf(args, "--free-pack-campaign") >= 0;
 			foreach (string arenaEvent in new[] { Server.ARENA_COLOSSEUM, Server.ARENA_COMPETITION })
 			{
 				if (Array.IndexOf(args, "--" + arenaEvent) >= 0)

@@ -83,8 +83,8 @@ namespace GameServer
 		public static readonly HashSet<string> NotHeld = new HashSet<string>
 		{
 			"bingo", "lottery", "vote", "leader_skin_vote", "battle_pass", "quest", "bossrush",
-			"arena_colosseum", "arena_competition", "arena_sealed", "guild", "red_ether_campaign", "spot_card_exchange",
-			"treasure", "upgrade_treasure_box_campaign", "free_card_pack_box_campaign", "crossover",
+			"arena_colosseum", "arena_competition", "arena_sealed", "guild", "spot_card_exchange",
+			"treasure", "upgrade_treasure_box_campaign", "crossover",
 		};
 
 		private readonly object gate = new object();
@@ -131,7 +131,6 @@ namespace GameServer
 				{ "mission/change_receive_setting", MissionChangeReceiveSetting },
 				{ "mission/retire", MissionInfo },
 				{ "achievement/receive_reward", MissionReceive },
-				{ "beginner_mission/info", BeginnerMissionInfo },
 				{ "beginner_mission/send_apply", c => FriendSendApply(c) },
 			};
 			ModesApis.Register(handlers);
@@ -148,6 +147,7 @@ namespace GameServer
 			RegisterArenaEvents();
 			RegisterReplays();
 			RegisterRecovery();
+			RegisterCampaigns();
 		}
 
 		/// <summary>
@@ -622,29 +622,19 @@ namespace GameServer
 		private JsonObject MissionReceive(Call c)
 		{
 			int id = Int(c.Body, "achievement_type");
-			if (id != 1 || Int(c.Body, "level") != 1 || !c.User.MissionsReceived.Add(id))
+			// A beginner mission's (CampaignApis), else the login mission's.
+			if (!BeginnerMissionReceive(c))
 			{
-				c.ResultCode = RESULT_BAD_REQUEST;
-				return null;
+				if (id != 1 || Int(c.Body, "level") != 1 || !c.User.MissionsReceived.Add(id))
+				{
+					c.ResultCode = RESULT_BAD_REQUEST;
+					return null;
+				}
+				GivePresent(c.User, GOODS_RUPY, 0, MISSION_REWARD_RUPY, "Mission: " + MISSIONS[id - 1]);
 			}
-			GivePresent(c.User, GOODS_RUPY, 0, MISSION_REWARD_RUPY, "Mission: " + MISSIONS[id - 1]);
 			JsonObject data = MissionInfo(c);
 			data["reward_list"] = new JsonArray();
 			return data;
-		}
-
-		/// <summary>
-		/// No beginner missions are held: the schedule is the user's first month, the lists empty.
-		/// </summary>
-		private JsonObject BeginnerMissionInfo(Call c)
-		{
-			DateTime begin = c.User.SignUpTime;
-			return new JsonObject
-			{
-				["schedule"] = new JsonObject { ["id"] = 1, ["begin_time"] = Time(begin), ["end_time"] = Time(begin.AddMonths(1)) },
-				["beginner_mission_info"] = new JsonObject { ["description"] = "", ["mission_list"] = new JsonArray() },
-				["friend_mission_info"] = new JsonObject { ["description"] = "", ["mission_list"] = new JsonArray() },
-			};
 		}
 
 		private JsonObject MissionChangeReceiveSetting(Call c)

@@ -252,6 +252,13 @@ namespace GameServer
 			{ ROTATION_TICKET_PACK_ID, new[] { new PackPrice { GachaId = ROTATION_TICKET_PACK_ID * 10 + 1, TypeDetail = TYPE_DETAIL_TICKET, Cost = 1, PayType = GOODS_ITEM, PayId = ROTATION_TICKET_PACK_ID } } },
 		};
 
+		/// <summary>A pack's prices, and for the card set's pack the user's free packs of the free card pack campaign (CampaignApis) while any are left.</summary>
+		private static IEnumerable<PackPrice> Prices(User u, int packId, PackPrice[] prices)
+		{
+			return packId != CardPool[0].Id / 10000 || u.FreePacks == 0 ? prices
+				: prices.Append(new PackPrice { GachaId = packId * 10 + 3, TypeDetail = TYPE_DETAIL_FREE_PACKS, Cost = 1, PayType = PAY_FREE_PACKS });
+		}
+
 		private JsonObject PackInfo(Call c)
 		{
 			JsonArray list = new JsonArray();
@@ -260,12 +267,18 @@ namespace GameServer
 				int opens;
 				c.User.PackOpens.TryGetValue(entry.Key, out opens);
 				JsonArray children = new JsonArray();
-				foreach (PackPrice price in entry.Value)
+				foreach (PackPrice price in Prices(c.User, entry.Key, entry.Value))
 				{
 					JsonObject child = new JsonObject { ["gacha_id"] = price.GachaId, ["type_detail"] = price.TypeDetail, ["cost"] = price.Cost, ["purchase_limit_count"] = Have(c.User, price.PayType, price.PayId) / price.Cost };
 					if (price.PayType == GOODS_ITEM)
 					{
 						child["item_id"] = price.PayId;
+					}
+					if (price.PayType == PAY_FREE_PACKS)
+					{
+						child["purchase_limit_count"] = c.User.FreePacks;
+						child["daily_free_gacha_count"] = FREE_PACKS_PER_OPEN;
+						child["campaign_name"] = "Free card pack campaign";
 					}
 					children.Add(child);
 				}
@@ -306,7 +319,7 @@ namespace GameServer
 			int packNum = Math.Max(1, Int(c.Body, "pack_num", 1));
 			int classId = Int(c.Body, "class_id");
 			PackPrice[] prices;
-			PackPrice price = Packs.TryGetValue(packId, out prices) ? prices.FirstOrDefault(p => p.GachaId == gachaId) : null;
+			PackPrice price = Packs.TryGetValue(packId, out prices) ? Prices(c.User, packId, prices).FirstOrDefault(p => p.GachaId == gachaId) : null;
 			if (prices == null || (!tutorial && price == null) || (tutorial && c.User.TutorialStep >= TUTORIAL_DONE_STEP))
 			{
 				c.ResultCode = RESULT_BAD_REQUEST;
@@ -315,14 +328,21 @@ namespace GameServer
 			JsonArray reward = new JsonArray();
 			if (!tutorial)
 			{
-				int have = Have(c.User, price.PayType, price.PayId);
+				int have = price.PayType == PAY_FREE_PACKS ? c.User.FreePacks : Have(c.User, price.PayType, price.PayId);
 				if (have < price.Cost * packNum)
 				{
 					c.ResultCode = RESULT_BAD_REQUEST;
 					return null;
 				}
-				c.User.Goods[(price.PayType, price.PayId)] = have - price.Cost * packNum;
-				reward.Add(Goods(price.PayType, price.PayId, have - price.Cost * packNum));
+				if (price.PayType == PAY_FREE_PACKS)
+				{
+					c.User.FreePacks = have - price.Cost * packNum;
+				}
+				else
+				{
+					c.User.Goods[(price.PayType, price.PayId)] = have - price.Cost * packNum;
+					reward.Add(Goods(price.PayType, price.PayId, have - price.Cost * packNum));
+				}
 			}
 			HashSet<int> excluded = new HashSet<int>((c.Body["exclude_card_ids"] as JsonArray ?? new JsonArray()).Select(n => n is JsonValue v && v.TryGetValue(out int i) ? i : 0));
 			List<int> pool = CardPool.Where(p => !excluded.Contains(p.Id) && (classId == 0 || p.Clan == 0 || p.Clan == classId)).Select(p => p.Id).ToList();

@@ -129,7 +129,25 @@ public class UIButton : UIButtonColor
         // ... else the one such method whose name begins so (_btnContact: OnBtnContactSupport()).
         var ms = m != null ? null : holder.GetType().GetMethods(System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.Instance).Where(x => x.GetParameters().Length == 0 && x.Name.StartsWith("On" + field.TrimStart('_'), System.StringComparison.OrdinalIgnoreCase)).ToArray();
         if (ms != null && ms.Length == 1) m = ms[0];
+        // ... else the one whose words hold the field's in order, from the first, a word in either number (_btnItemsHistory: OnBtnItemHistory(), _btnTicketCount: OnBtnUserTicketCount()).
+        if (m == null)
+        {
+            ms = holder.GetType().GetMethods(System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.Instance).Where(x => x.GetParameters().Length == 0 && x.Name.StartsWith("On") && WordsHold(Words(x.Name.Substring(2)), Words(field.TrimStart('_')))).ToArray();
+            if (ms.Length == 1) m = ms[0];
+        }
         if (m != null && holder is MonoBehaviour mb) onClick.Add(new EventDelegate(mb, m.Name));
+    }
+
+    static string[] Words(string name) => System.Text.RegularExpressions.Regex.Matches(name, "[A-Z]?[a-z0-9]+|[A-Z]+(?![a-z])").Select(x => x.Value.ToLowerInvariant()).ToArray();
+
+    static bool Same(string a, string b) => a == b || a + "s" == b || a == b + "s";
+
+    static bool WordsHold(string[] words, string[] wanted)
+    {
+        if (words.Length == 0 || wanted.Length == 0 || !Same(words[0], wanted[0])) return false;
+        int i = 1;
+        foreach (string w in words.Skip(1)) if (i < wanted.Length && Same(w, wanted[i])) i++;
+        return i == wanted.Length;
     }
 
     [System.NonSerialized] UISprite mSprite;

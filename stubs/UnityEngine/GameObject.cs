@@ -226,6 +226,9 @@ namespace UnityEngine
                 bool isPrefab = f.Name.IndexOf("prefab", StringComparison.OrdinalIgnoreCase) >= 0 || (isGo && f.Name.EndsWith("Dialog", StringComparison.OrdinalIgnoreCase)) || content != null;
                 var child = isPrefab ? CreateAsset(f.Name) : new GameObject(f.Name);
                 if (!isPrefab) child.m_transform.SetParent(host, false);
+                // A page indicator's first dot (m_IndicatorBase), which the program clones beside itself, sits in a grid of its own under the holder.
+                if (!isPrefab && f.Name.EndsWith("IndicatorBase", StringComparison.OrdinalIgnoreCase))
+                { var grid = new GameObject(f.Name.TrimStart('_') + "Grid") { m_blank = true }; grid.m_transform.SetParent(host, false); child.m_transform.SetParent(grid.m_transform, false); }
                 // A plain object (or its transform) a prefab points at (a part to clone, a root) answers for what it carried.
                 child.m_blank = isPrefab || isGo || ft == typeof(Transform) || c.m_gameObject.m_blank;
                 made.Add(child);
