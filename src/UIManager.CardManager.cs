@@ -105,6 +105,8 @@ public partial class UIManager
 	{
 		_cardLoadCount++;
 		UIBase_CardManager cardManager = getUIBase_CardManager();
+		// Its readers wait on the manager until the cards are made (GachaResultBuyCardPack.ViewCardList).
+		cardManager.isAssetAllReady = false;
 		ResourcesManager resources = Toolbox.ResourcesManager;
 		CardMaster master = CardMaster.GetInstance(cardMasterId);
 		List<int> ids = cardIds ?? new List<int>();
@@ -169,6 +171,7 @@ public partial class UIManager
 			cardManager.CardList2DObjs.AddRange(built);
 		}
 		_cardLoadCount--;
+		cardManager.isAssetAllReady = _cardLoadCount == 0;
 		if (onFinish != null)
 		{
 			onFinish();

@@ -52,7 +52,7 @@ namespace GameServer
 			return FREE_PACK_PRIZES[new Random(u.ViewerId * 13 + u.FreePackBoxDay.DayOfYear).Next(FREE_PACK_PRIZES.Length)];
 		}
 
-		/// <summary>The day's box of the login bonus, while the campaign is held: its prize, and the box opened once it is.</summary>
+		/// <summary>The day's box (the login bonus's), while the campaign is held and the box is not opened: its prize.</summary>
 		private JsonObject FreePackBox(User u)
 		{
 			if (!FreePackCampaignHeld)
@@ -64,12 +64,16 @@ namespace GameServer
 				u.FreePackBoxDay = DateTime.UtcNow.Date;
 				u.FreePackOpenedBox = 0;
 			}
+			if (u.FreePackOpenedBox != 0 || u.TutorialStep < TUTORIAL_DONE_STEP)
+			{
+				return null;
+			}
 			var prize = FreePackPrize(u);
 			return new JsonObject
 			{
 				["campaign_id"] = FREE_PACK_CAMPAIGN_ID, ["prize"] = prize.Prize, ["number_of_box"] = FREE_PACK_BOXES,
 				["reward_list"] = prize.Type == 0 ? new JsonArray() : new JsonArray(new JsonObject { ["reward_type"] = prize.Type, ["reward_detail_id"] = prize.Id, ["reward_number"] = prize.Number }),
-				["opened_box_list"] = u.FreePackOpenedBox == 0 ? new JsonArray() : new JsonArray(u.FreePackOpenedBox),
+				["opened_box_list"] = new JsonArray(),
 			};
 		}
 

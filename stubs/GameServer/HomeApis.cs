@@ -295,16 +295,10 @@ namespace GameServer
 			{
 				rewards.Add(Goods(GOODS_RUPY, 0, LOGIN_BONUS_RUPY));
 			}
-			JsonObject bonus = new JsonObject
+			return new JsonObject
 			{
 				["normal"] = new JsonObject { ["name"] = "Login bonus", ["now_count"] = u.BonusCount, ["is_next_reward"] = true, ["reward"] = rewards },
 			};
-			JsonObject box = FreePackBox(u);
-			if (box != null)
-			{
-				bonus["free_card_pack_box"] = box;
-			}
-			return bonus;
 		}
 
 		private JsonObject AcceptAgreement(Call c)

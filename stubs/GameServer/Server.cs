@@ -442,6 +442,12 @@ namespace GameServer
 				["user_rank_list"] = new JsonArray(new[] { 1, 2 }.Select(format => (JsonNode)new JsonObject { ["deck_format"] = format, ["rank"] = 0, ["battle_point"] = 0, ["master_point"] = 0 }).ToArray()),
 			};
 			JsonObject bonus = c.Path == "load/index" ? LoginBonus(c.User) : null;
+			JsonObject box = c.Path == "load/index" ? FreePackBox(c.User) : null;
+			if (box != null)
+			{
+				bonus = bonus ?? new JsonObject();
+				bonus["free_card_pack_box"] = box;
+			}
 			if (bonus != null)
 			{
 				data["login_bonus"] = bonus;

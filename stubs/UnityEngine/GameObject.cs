@@ -174,7 +174,8 @@ namespace UnityEngine
                 // Serialized arrays and lists are never null, as the engine's serializer makes them: they stay empty, but on a blank
                 // placeholder a program's holder of widgets (objects, labels, sprites...) holds a few (a child each, as many places as
                 // its callers read: up to 7, the colosseum's battle orbs).
-                if ((ft.IsArray || (ft.IsGenericType && ft.GetGenericTypeDefinition() == typeof(List<>))) && f.GetValue(c) == null)
+                // A list the code starts empty (_treasureBox = new List<GameObject>()) is the prefab's all the same.
+                if ((ft.IsArray || (ft.IsGenericType && ft.GetGenericTypeDefinition() == typeof(List<>))) && (f.GetValue(c) == null || (!ft.IsArray && c.m_gameObject.m_blank && ((IList)f.GetValue(c)).Count == 0)))
                 {
                     var et = ft.IsArray ? ft.GetElementType() : ft.GetGenericArguments()[0];
                     int n = c.m_gameObject.m_blank && c.GetType().Assembly != typeof(Object).Assembly && (et == typeof(GameObject)
