@@ -14,8 +14,9 @@ public class UIProgressBar : MonoBehaviour
     public int numberOfSteps = 0;
     public List<EventDelegate> onChange = new List<EventDelegate>();
 
-    [System.NonSerialized] protected UIWidget mBG;
-    [System.NonSerialized] protected UIWidget mFG;
+    // Serialized as NGUI does (a prefab's bar holds its background and foreground widgets).
+    [SerializeField] protected UIWidget mBG;
+    [SerializeField] protected UIWidget mFG;
     [SerializeField] protected float mValue = 1f;
     [SerializeField] protected FillDirection mFill = FillDirection.LeftToRight;
 
