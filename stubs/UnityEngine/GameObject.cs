@@ -174,7 +174,8 @@ namespace UnityEngine
                 // Serialized arrays and lists are never null, as the engine's serializer makes them: they stay empty, but on a blank
                 // placeholder a program's holder of widgets (objects, labels, sprites...) holds a few (a child each, as many places as
                 // its callers read: up to 7, the colosseum's battle orbs).
-                if ((ft.IsArray || (ft.IsGenericType && ft.GetGenericTypeDefinition() == typeof(List<>))) && f.GetValue(c) == null)
+                // A list the code starts empty (_treasureBox = new List<GameObject>()) is the prefab's all the same.
+                if ((ft.IsArray || (ft.IsGenericType && ft.GetGenericTypeDefinition() == typeof(List<>))) && (f.GetValue(c) == null || (!ft.IsArray && c.m_gameObject.m_blank && ((IList)f.GetValue(c)).Count == 0)))
                 {
                     var et = ft.IsArray ? ft.GetElementType() : ft.GetGenericArguments()[0];
                     int n = c.m_gameObject.m_blank && c.GetType().Assembly != typeof(Object).Assembly && (et == typeof(GameObject)
@@ -229,6 +230,9 @@ namespace UnityEngine
                 // A screen that starts itself (a UIBase with its own onFirstStart) held inside another screen is kept hidden in the holder's
                 // prefab until the holder shows it (Competition2Pick._lobby, its CompetitionLobby shown once the drafts are done).
                 if (!isPrefab && !isGo && StartsItself(ft) && StartsItself(c.GetType())) child.SetActive(false);
+                // A page indicator's first dot (m_IndicatorBase), which the program clones beside itself, sits in a grid of its own under the holder.
+                if (!isPrefab && f.Name.EndsWith("IndicatorBase", StringComparison.OrdinalIgnoreCase))
+                { var grid = new GameObject(f.Name.TrimStart('_') + "Grid") { m_blank = true }; grid.m_transform.SetParent(host, false); child.m_transform.SetParent(grid.m_transform, false); }
                 // A plain object (or its transform) a prefab points at (a part to clone, a root) answers for what it carried.
                 child.m_blank = isPrefab || isGo || ft == typeof(Transform) || c.m_gameObject.m_blank;
                 made.Add(child);
