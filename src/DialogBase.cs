@@ -379,13 +379,14 @@ public partial class DialogBase : MonoBehaviour
 		Action action = index == 1 ? onPushButton1 : (index == 2 ? onPushButton2 : onPushButton3);
 		if (!keepOpen)
 		{
-			Close(action);
+			// The return message goes before OnClose, which the close animation's end calls.
+			Close(() => { action.Call(); SendReturn(index - 1); });
 		}
 		else
 		{
 			action.Call();
+			SendReturn(index - 1);
 		}
-		SendReturn(index - 1);
 	}
 
 	private void OnPushCloseButton()

@@ -38,6 +38,9 @@ namespace Wizard.Battle.Phase
 
         public virtual VfxWith<IPhase> Update(float dt)
         {
+            // A retire during the mulligan ends the battle at once: no turn starts.
+            if (_battleMgr.IsBattleEnd)
+                return new VfxWith<IPhase>(NullVfx.GetInstance(), _battleMgr.PhaseCreator.CreateResultPhase());
             // Without a screen to decide on, the player keeps the first hand.
             if (!_isPlayerDecided && _battleMgr.AutoDecidePlayerMulligan)
                 _isPlayerDecided = true;

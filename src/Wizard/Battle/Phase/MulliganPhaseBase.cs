@@ -99,6 +99,9 @@ namespace Wizard.Battle.Phase
 
         public virtual VfxWith<IPhase> Update(float dt)
         {
+            // A retire during the mulligan ends the battle at once: no turn starts.
+            if (_battleMgr.IsBattleEnd)
+                return new VfxWith<IPhase>(NullVfx.GetInstance(), _battleMgr.PhaseCreator.CreateResultPhase());
             var info = _mulliganMgr.GetMulliganInfo();
             if (info != null)
                 info.UpdateTimer(dt);
