@@ -224,6 +224,26 @@ namespace Game.Tests
             Assert.Equal(BattleManagerBase.BATTLE_RESULT_TYPE.LOSE, mgr.BattleResult);
         }
 
+        /// <summary>A retire during the mulligan ends the battle at once (no turn starts), with no battle menu over the result.</summary>
+        [Fact]
+        public void TheMenusRetireDuringTheMulliganEndsTheBattleAtOnce()
+        {
+            var mgr = BootAndSetUpSoloBattle();
+            mgr.AutoDecidePlayerMulligan = false;
+            var battleLoad = new GameObject("BattleLoad").AddComponent<SBattleLoad>();
+            Assert.True(PlayerLoopRunner.RunUntil(() => battleLoad.isLoadEnd, 10));
+            battleLoad.StartBattleScene();
+            Assert.True(PlayerLoopRunner.RunUntil(() => mgr.GetCurrentPhase() is Wizard.Battle.Phase.MulliganPhase && mgr.VfxMgr.IsEnd, 3000));
+            mgr.BattleUIContainer.ButtonControl.OnPressMenuBtn();
+            PlayerLoopRunner.RunFrames(3);
+            UnityEngine.Object.FindObjectOfType<BattleMenuMgr>().transform.Find("_retireButton").SendMessage("OnClick");
+            PlayerLoopRunner.RunFrames(3);
+            UIManager.GetInstance().NowOpenDialog.transform.Find("button1").SendMessage("OnClick");
+            Assert.True(PlayerLoopRunner.RunUntil(() => mgr.GetCurrentPhase() is Wizard.Battle.Phase.IResultPhase, 600));
+            Assert.Equal(0, mgr.CurrentTurn);
+            Assert.Null(UnityEngine.Object.FindObjectOfType<BattleMenuMgr>());
+        }
+
         /// <summary>
         /// The status panels on the battle scene show the PP that the rules keep: it grows each turn
         /// and the cards played spend it. The player's panel in the scene holds a PP sprite for each
