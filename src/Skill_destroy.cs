@@ -21,6 +21,9 @@ public class Skill_destroy : SkillBase
 
         var vfxPlayer = ParallelVfxPlayer.Create();
 
+        // The replay's record opens the skill's destroy step, which takes the cards destroyed now.
+        SkillPrm.ownerCard.SelfBattlePlayer.CallOnSkillDestroyOrBanish(SkillPrm.ownerCard, IsBurialRite, false);
+
         foreach (BattleCardBase target in TargetList)
         {
             // Each card is flagged before its destroy request is registered.

@@ -238,10 +238,10 @@ namespace Wizard.Battle.Player
                 OnSkillDamageStart(ownerCard);
         }
 
-        public void CallOnSkillDestroyOrBanish(BattleCardBase ownerCard, bool isDestroy, bool isBounce)
+        public void CallOnSkillDestroyOrBanish(BattleCardBase ownerCard, bool isBurialRite, bool isBounce)
         {
             if (OnSkillDestroyOrBanish != null)
-                OnSkillDestroyOrBanish(ownerCard, isDestroy, isBounce);
+                OnSkillDestroyOrBanish(ownerCard, isBurialRite, isBounce);
         }
 
         public void CallOnClearDestroyedCardList(bool isPlayer)
