@@ -198,12 +198,12 @@ namespace Game.Tests
         /// for the replay, after the battle's numbered steps, and is read back as the replay's debuff
         /// step with its owner, target and amount; a spell's damage (Thorn Burst's 3 on it) is read back
         /// as the replay's damage step with its owner, target, damage and the follower it destroyed, and the
-        /// status panels' snapshot with the opponent's cemetery count.
+        /// status panels' snapshot with the opponent's cemetery count; a spell's destroy (Royal Decree) as its own step.
         /// </summary>
         [Fact]
         public void APowerDownAndASpellsDamageAreRecordedForTheReplayAndReadBackAsTheirSteps()
         {
-            BattleCardBase goblin = null, spy = null, burst = null;
+            BattleCardBase goblin = null, spy = null, burst = null, decree = null, guard = null;
             var steps = RecordAndReadBack(CardBasePrm.ClanType.ROYAL, battle =>
             {
                 battle.StartBattle();
@@ -219,6 +219,12 @@ namespace Game.Tests
                 battle.SkillProcessor.Register(burst.Skills.Single(), null, new List<BattleCardBase> { goblin });
                 battle.SkillProcessor.Run();
                 Assert.True(goblin.IsDead);
+                // Royal Decree destroys another enemy follower.
+                guard = battle.BattleEnemy.CreateNextIndexCard(Cards[100211010]);
+                battle.BattleEnemy.Summon(new[] { guard }, battle.SkillProcessor, false);
+                decree = GiveToHand(battle.BattlePlayer, 100211090);
+                battle.SkillProcessor.Register(decree.Skills.Single(), null, new List<BattleCardBase> { guard });
+                battle.SkillProcessor.Run();
             });
             var down = steps.Single(d => d.Operation == NetworkBattleReceiver.ReplayOperationType.GainPowerDown);
             Assert.Equal(spy.GetName(), down.OwnerCardName);
@@ -229,9 +235,13 @@ namespace Game.Tests
             Assert.Equal(new[] { goblin.GetName() }, damage.CardNameList);
             Assert.Equal(new[] { 3 }, damage.DealDamageList);
             Assert.Equal(new[] { goblin.GetName() }, damage.DestroyCardNameList);
-            // The status panels' snapshot is read back: the goblin in the opponent's cemetery.
+            // A skill's destroy is read back as its own step, with the follower it destroyed.
+            var destroy = steps.Single(d => d.Operation == NetworkBattleReceiver.ReplayOperationType.DestroyOrBanish);
+            Assert.Equal(decree.GetName(), destroy.OwnerCardName);
+            Assert.Equal(new[] { guard.GetName() }, destroy.DestroyCardNameList);
+            // The status panels' snapshot is read back: the goblin and the guard in the opponent's cemetery.
             var panel = steps.Last(d => d.Operation == NetworkBattleReceiver.ReplayOperationType.UpdateStatusPanel);
-            Assert.Equal(1, NetworkBattleReceiver.GetInt(panel.EnemyStatusPanelInfo, NetworkBattleReceiver.ReplayCardInfoKeyType.StatusPanel_CemeteryCount, -1));
+            Assert.Equal(2, NetworkBattleReceiver.GetInt(panel.EnemyStatusPanelInfo, NetworkBattleReceiver.ReplayCardInfoKeyType.StatusPanel_CemeteryCount, -1));
         }
 
         /// <summary>
