@@ -128,6 +128,13 @@ public class TopBar : MonoBehaviour
 		{
 			gameMgr.GetSoundMgr().PlaySe(Se.TYPE.SYS_BTN_CANCEL);
 		}
+		// A room's top bar leaves the room through its own change dialog (the owner closes the room, a guest or a watcher leaves it).
+		Wizard.RoomMatch.RoomRoot room = GetComponentInParent<Wizard.RoomMatch.RoomRoot>();
+		if (room != null)
+		{
+			room.CreateChangeSceneDialog(_backScene, _backParam);
+			return;
+		}
 		UIManager.GetInstance().ChangeViewScene(_backScene, _backParam);
 	}
 

@@ -477,12 +477,14 @@ public partial class UIManager : MonoBehaviour
 				current.gameObject.SetActive(false);
 			}
 		}
-		if (current != null && before == scene && (scene == ViewScene.Battle || scene == ViewScene.Title))
+		if ((current != null && before == scene && scene == ViewScene.Battle) || (scene == ViewScene.Title && GetView(scene) != null))
 		{
 			// A battle started from the battle screen itself (a story battle from its result) gets
 			// the screen anew, as the engine loads the battle scene again; so does the title a
-			// software reset on the title (an account takeover) goes back to.
-			DestroyView(before);
+			// software reset goes back to, as a reset loads the title scene again (its set-up runs
+			// when it is made: a title kept from before, its set-up cut off when it was left, took
+			// no start).
+			DestroyView(scene);
 		}
 		if (param.IsInactive_AllView)
 		{

@@ -33,6 +33,8 @@ namespace GameServer
 		public const string PLAY_SEQ = "playSeq";
 		private static readonly HashSet<string> JoinUris = new HashSet<string> { "InitBattle", "InitRoomBattle", "RoomCreate", "RoomEntry", "GatheringEntry", "Reenter" };
 		private static readonly HashSet<string> MatchUris = new HashSet<string> { "InitBattle", "InitRoomBattle" };
+		//! A room's seat left: the guest leaves, the owner closes the room (both seats go), the owner sends the guest away.
+		private static readonly HashSet<string> LeaveUris = new HashSet<string> { "Leave", "Release", "Kick" };
 
 		public class Client
 		{
@@ -305,6 +307,7 @@ namespace GameServer
 				else if (uri == "InitWatch" || uri == "Watch") Watch(c, msg, uri, sends);
 				else if (uri == "Loaded") Loaded(c, sends);
 				else if (uri == "Judge") Judge(c, msg, sends);
+				else if (LeaveUris.Contains(uri) && c.Match != null && !c.Watcher) Leave(c, msg, uri, sends);
 				else if (c.Match != null) Relay(c, msg, sends);
 			}
 			foreach ((Client to, JsonObject m) in sends) await Emit(to, "synchronize", m);
@@ -322,7 +325,12 @@ namespace GameServer
 					id = m != null ? m.BattleId : (nextBattleId++).ToString();
 				}
 				if (!matches.TryGetValue(id, out m)) matches[id] = m = new Match { BattleId = id, Auto = string.IsNullOrEmpty(S(msg["battleId"]) ?? S(msg["bid"]) ?? c.QueryBattleId) };
-				if (m.Players.Count >= 2) return;
+				if (m.Players.Count >= 2)
+				{
+					// Both seats are taken: a room's entrant is told it cannot enter.
+					if (!MatchUris.Contains(uri)) sends.Add((c, new JsonObject { [RECEIVE_URI] = uri, ["resultCode"] = RESULT_ROOM_SETUP_LOCK }));
+					return;
+				}
 				m.Players.Add(c);
 				c.Match = m;
 				if (m.Players.Count == 2 && m.Players[0].ViewerId != c.ViewerId)
@@ -515,6 +523,27 @@ namespace GameServer
 			{
 				p.SetUp = false;
 				sends.Add((p, new JsonObject { [RECEIVE_URI] = "RoomReady", [PLAY_SEQ] = ++p.PlaySeq }));
+			}
+		}
+
+		//! The node's result code for a room whose seats are both taken (NetworkBattleDefine.ReceiveNodeResultCode.RoomSetupLock).
+		public const int RESULT_ROOM_SETUP_LOCK = 30008;
+
+		/// <summary>
+		/// A seat leaves its room: the others are told as any room message, the sender gets its
+		/// own message back as done (resultCode 1, isSelf 1), and the seat left is free at once
+		/// for who enters next (a kick frees the other seat, a release both).
+		/// </summary>
+		private void Leave(Client c, JsonObject msg, string uri, List<(Client, JsonObject)> sends)
+		{
+			Match m = c.Match;
+			Relay(c, msg, sends);
+			sends.Add((c, new JsonObject { [RECEIVE_URI] = uri, ["resultCode"] = 1, ["isSelf"] = 1, [PLAY_SEQ] = ++c.PlaySeq }));
+			foreach (Client gone in m.Players.Where(p => uri == "Release" || (p == c) == (uri == "Leave")).ToList())
+			{
+				m.Players.Remove(gone);
+				gone.Match = null;
+				gone.SetUp = false;
 			}
 		}
 

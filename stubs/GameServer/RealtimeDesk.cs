@@ -32,6 +32,8 @@ namespace GameServer
 		private readonly Dictionary<string, (string BattleId, int Owner)> rooms = new Dictionary<string, (string, int)>();
 		//! The player who entered each room.
 		private readonly Dictionary<string, int> roomGuests = new Dictionary<string, int>();
+		//! The room each viewer made or entered last: the room its requests that name none are for.
+		private readonly Dictionary<int, string> viewerRooms = new Dictionary<int, string>();
 		//! Each room battle's result as its player reported it (battle_result 1 won, 0 lost).
 		private readonly List<(string Room, int ViewerId, int ClassId, int Result)> roomResults = new List<(string, int, int, int)>();
 		//! Each room's battle parameters as its owner made it (battle_type, deck_format, two_pick_type, room_rule, is_open_deck), given to who enters or watches.
@@ -249,6 +251,7 @@ namespace GameServer
 				string roomId = (nextRoomId++).ToString();
 				string battleId = (nextBattleId++).ToString();
 				rooms[roomId] = (battleId, viewerId);
+				viewerRooms[viewerId] = roomId;
 				return new JsonObject { ["room_id"] = roomId, ["display_room_id"] = roomId, ["battle_id"] = battleId, ["node_server_url"] = Url, ["is_invitation_user"] = false };
 			}
 		}
@@ -261,6 +264,7 @@ namespace GameServer
 				(string BattleId, int Owner) room;
 				if (!rooms.TryGetValue(roomId ?? "", out room)) throw new Refused(RESULT_ROOM_NOT_FOUND);
 				if (viewerId != room.Owner) roomGuests[roomId] = viewerId;
+				viewerRooms[viewerId] = roomId;
 				JsonObject owner = PlayerInfo(room.Owner) ?? new JsonObject();
 				return WithRoomParameters(roomId, new JsonObject
 				{
@@ -289,11 +293,13 @@ namespace GameServer
 		}
 
 		/// <summary>
-		/// The room of the id, else the room the viewer owns or entered; null when none.
+		/// The room of the id, else the room the viewer made or entered last while it is open and the
+		/// viewer in it, else one the viewer owns or entered; null when none.
 		/// </summary>
 		private string RoomOf(int viewerId, string roomId)
 		{
 			if (roomId != null && rooms.ContainsKey(roomId)) return roomId;
+			if (viewerRooms.TryGetValue(viewerId, out string last) && rooms.ContainsKey(last) && (rooms[last].Owner == viewerId || (roomGuests.TryGetValue(last, out int seated) && seated == viewerId))) return last;
 			return rooms.Keys.FirstOrDefault(id => rooms[id].Owner == viewerId || (roomGuests.TryGetValue(id, out int guest) && guest == viewerId));
 		}
 
