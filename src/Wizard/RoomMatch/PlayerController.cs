@@ -166,8 +166,10 @@ namespace Wizard.RoomMatch
 		//! The room is given up: the seat is left and its events go to no screen any more.
 		public virtual void Release()
 		{
-			Target.ExitRoom();
+			// The screen's handlers go first: a release empties the seat without telling them (the
+			// exit handler itself releases the room: told, it would release again without end).
 			Target.EventHolder = new RoomEventHolder();
+			Target.ExitRoom();
 		}
 
 		public virtual void CheckGatheringRoom()
