@@ -163,6 +163,8 @@ public partial class GameMgr
 		IsNetworkBattle = false;
 		IsReplayBattle = false;
 		IsNewReplayBattle = false;
+		// A watched battle's end ends its watch: the room's watcher sends again (its next InitWatch and polls).
+		IsWatchBattle = false;
 		_dataMgr.SetRecoveryData( null );
 		Data.BattleRecoveryInfo = null;
 	}

@@ -67,6 +67,8 @@ namespace GameServer
 			//! What was relayed, oldest first: the JSON of each message as sent.
 			public readonly List<string> Relayed = new List<string>();
 			public bool Started;
+			//! A player's battle was judged over (its result asked for).
+			public bool Over;
 			internal bool Auto;
 			//! Both players' battles draw from the same seed on the same field.
 			public int Seed = Environment.TickCount & 0x7fffffff;
@@ -407,9 +409,21 @@ namespace GameServer
 		private void Watch(Client c, JsonObject msg, string uri, List<(Client, JsonObject)> sends)
 		{
 			string id = S(msg["battleId"]) ?? S(msg["bid"]) ?? c.QueryBattleId;
-			// A watcher names the room by its room id: the room's battle is watched.
-			if (id != null && rooms.TryGetValue(id, out var room)) id = room.BattleId;
+			// A watcher names the room by its room id: the room's battle is watched; back from a
+			// battle, the one before (its seats in the room) until a seat has entered the next.
 			Match m = c.Match;
+			if (id != null && rooms.ContainsKey(id))
+			{
+				int owner = rooms[id].Owner;
+				id = rooms[id].BattleId;
+				if (!matches.TryGetValue(id, out Match next) || next.Players.Count == 0) next = m ?? matches.Values.LastOrDefault(x => x.Players.Any(p => p.ViewerId == owner));
+				if (m != null && next != m)
+				{
+					m.Watchers.Remove(c);
+					c.Watcher = false;
+				}
+				if ((m = next) == null) return;
+			}
 			if (m == null && !matches.TryGetValue(id ?? "", out m)) return;
 			if (!c.Watcher)
 			{
@@ -438,10 +452,12 @@ namespace GameServer
 		{
 			JsonObject answer = new JsonObject { [RECEIVE_URI] = "Watch" };
 			JsonObject roomInfo = new JsonObject();
-			foreach (Client p in m.Players) roomInfo[p.ViewerId.ToString()] = m.Started ? 400 : 200;
+			// A battle judged over has its seats back in the room.
+			bool on = m.Started && !m.Over;
+			foreach (Client p in m.Players) roomInfo[p.ViewerId.ToString()] = on ? 400 : 200;
 			answer["roomInfo"] = roomInfo;
-			answer["battleNum"] = m.Started ? 1 : 0;
-			if (m.Started)
+			answer["battleNum"] = on ? 1 : 0;
+			if (on)
 			{
 				JsonArray infos = new JsonArray();
 				foreach (Client p in m.Players) infos.Add((PlayerInfo(p.ViewerId) ?? new JsonObject()).DeepClone());
@@ -490,6 +506,7 @@ namespace GameServer
 		{
 			int result;
 			if (c.Match == null || c.Watcher || !int.TryParse(S(msg["result"]), out result) || result <= 0) return;
+			c.Match.Over = true;
 			sends.Add((c, new JsonObject { [RECEIVE_URI] = "JudgeResult", ["result"] = result }));
 		}
 
