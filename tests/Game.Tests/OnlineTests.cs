@@ -540,6 +540,36 @@ namespace Game.Tests
             guest.Click("m_btnReady");
             StepUntil(() => owner.IsBattleStarted && guest.IsBattleStarted);
         }
+
+        [Fact]
+        public void AGuestWhoLeavesByTheBackButtonFreesItsSeatAtOnce_AnotherEntersTheRoomAndTheBattleStarts()
+        {
+            dynamic owner = NewClient("owner"), guest = NewClient("guest"), next = NewClient("next");
+            foreach (var c in new[] { owner, guest, next }) c.Login();
+            StepUntil(() => owner.IsLoggedIn && guest.IsLoggedIn && next.IsLoggedIn);
+            owner.JoinRoom(null);
+            StepUntil(() => owner.RoomResult != "IDLE" && owner.IsRoomConnected);
+            guest.JoinRoom((string)owner.RoomId);
+            StepUntil(() => guest.IsInRoom && owner.OpponentViewerId == guest.ViewerId);
+            // The room's back button asks first; its leave is answered, so the owner's screen drops the guest.
+            guest.Click("Room/TopBar/BackButton");
+            StepUntil(() => guest.Has("DialogPrefab(Clone)/button1"));
+            guest.Click("DialogPrefab(Clone)/button1");
+            StepUntil(() => !guest.IsInRoom && owner.OpponentViewerId == 0);
+            next.JoinRoom((string)owner.RoomId);
+            StepUntil(() => next.RoomResult == "SUCCESS" && next.IsInRoom && owner.OpponentViewerId == next.ViewerId);
+            foreach (var seat in new[] { owner, next })
+            {
+                seat.Click("_deckSelectButton");
+                StepUntil(() => seat.Has("_deckTableGrids1/_deckFrameOriginal", 3));
+                seat.ClickDeck("starter_forest");
+                StepUntil(() => seat.Has("DeckDecision(Clone)"));
+                seat.Click("DialogPrefab(Clone)/button1");
+                StepUntil(() => seat.Has("_deckUIRoot/_prefabDeckUI"));
+                seat.Click("m_btnReady");
+            }
+            StepUntil(() => owner.IsBattleStarted && next.IsBattleStarted);
+        }
     }
 
     /// <summary>
