@@ -199,7 +199,9 @@ namespace Game.Tests
                 Assert.True(manager.IsCurrentScene(UIManager.ViewScene.MyPage));
                 manager.Force_Decrement_LockCountChangeView();
                 Assert.True(UnityEngine.PlayerLoopRunner.RunUntil(() => manager.IsCurrentScene(UIManager.ViewScene.Title), 10));
-                Assert.Equal(new[] { "first", "open", "close", "open" }, titleScreen.Calls);
+                // A title left before is made anew on return (its set-up runs when it is made).
+                Assert.Equal(new[] { "first", "open", "close" }, titleScreen.Calls);
+                Assert.Equal(new[] { "first", "open" }, ((TitleScreenForTest)manager.GetUiBaseOfCurrentScene()).Calls);
                 manager.ChangeViewScene(UIManager.ViewScene.MyPage, new UIManager.ChangeViewSceneParam { IsSimpleChange = true });
                 Assert.True(UnityEngine.PlayerLoopRunner.RunUntil(() => manager.IsCurrentScene(UIManager.ViewScene.MyPage), 10));
 
