@@ -33,6 +33,8 @@ namespace GameServer
 		public const string PLAY_SEQ = "playSeq";
 		private static readonly HashSet<string> JoinUris = new HashSet<string> { "InitBattle", "InitRoomBattle", "RoomCreate", "RoomEntry", "GatheringEntry", "Reenter" };
 		private static readonly HashSet<string> MatchUris = new HashSet<string> { "InitBattle", "InitRoomBattle" };
+		//! A room's seat left: the guest leaves, the owner closes the room (both seats go), the owner sends the guest away.
+		private static readonly HashSet<string> LeaveUris = new HashSet<string> { "Leave", "Release", "Kick" };
 
 		public class Client
 		{
@@ -65,6 +67,8 @@ namespace GameServer
 			//! What was relayed, oldest first: the JSON of each message as sent.
 			public readonly List<string> Relayed = new List<string>();
 			public bool Started;
+			//! A player's battle was judged over (its result asked for).
+			public bool Over;
 			internal bool Auto;
 			//! Both players' battles draw from the same seed on the same field.
 			public int Seed = Environment.TickCount & 0x7fffffff;
@@ -305,6 +309,7 @@ namespace GameServer
 				else if (uri == "InitWatch" || uri == "Watch") Watch(c, msg, uri, sends);
 				else if (uri == "Loaded") Loaded(c, sends);
 				else if (uri == "Judge") Judge(c, msg, sends);
+				else if (LeaveUris.Contains(uri) && c.Match != null && !c.Watcher) Leave(c, msg, uri, sends);
 				else if (c.Match != null) Relay(c, msg, sends);
 			}
 			foreach ((Client to, JsonObject m) in sends) await Emit(to, "synchronize", m);
@@ -322,7 +327,12 @@ namespace GameServer
 					id = m != null ? m.BattleId : (nextBattleId++).ToString();
 				}
 				if (!matches.TryGetValue(id, out m)) matches[id] = m = new Match { BattleId = id, Auto = string.IsNullOrEmpty(S(msg["battleId"]) ?? S(msg["bid"]) ?? c.QueryBattleId) };
-				if (m.Players.Count >= 2) return;
+				if (m.Players.Count >= 2)
+				{
+					// Both seats are taken: a room's entrant is told it cannot enter.
+					if (!MatchUris.Contains(uri)) sends.Add((c, new JsonObject { [RECEIVE_URI] = uri, ["resultCode"] = RESULT_ROOM_SETUP_LOCK }));
+					return;
+				}
 				m.Players.Add(c);
 				c.Match = m;
 				if (m.Players.Count == 2 && m.Players[0].ViewerId != c.ViewerId)
@@ -399,9 +409,21 @@ namespace GameServer
 		private void Watch(Client c, JsonObject msg, string uri, List<(Client, JsonObject)> sends)
 		{
 			string id = S(msg["battleId"]) ?? S(msg["bid"]) ?? c.QueryBattleId;
-			// A watcher names the room by its room id: the room's battle is watched.
-			if (id != null && rooms.TryGetValue(id, out var room)) id = room.BattleId;
+			// A watcher names the room by its room id: the room's battle is watched; back from a
+			// battle, the one before (its seats in the room) until a seat has entered the next.
 			Match m = c.Match;
+			if (id != null && rooms.ContainsKey(id))
+			{
+				int owner = rooms[id].Owner;
+				id = rooms[id].BattleId;
+				if (!matches.TryGetValue(id, out Match next) || next.Players.Count == 0) next = m ?? matches.Values.LastOrDefault(x => x.Players.Any(p => p.ViewerId == owner));
+				if (m != null && next != m)
+				{
+					m.Watchers.Remove(c);
+					c.Watcher = false;
+				}
+				if ((m = next) == null) return;
+			}
 			if (m == null && !matches.TryGetValue(id ?? "", out m)) return;
 			if (!c.Watcher)
 			{
@@ -430,10 +452,12 @@ namespace GameServer
 		{
 			JsonObject answer = new JsonObject { [RECEIVE_URI] = "Watch" };
 			JsonObject roomInfo = new JsonObject();
-			foreach (Client p in m.Players) roomInfo[p.ViewerId.ToString()] = m.Started ? 400 : 200;
+			// A battle judged over has its seats back in the room.
+			bool on = m.Started && !m.Over;
+			foreach (Client p in m.Players) roomInfo[p.ViewerId.ToString()] = on ? 400 : 200;
 			answer["roomInfo"] = roomInfo;
-			answer["battleNum"] = m.Started ? 1 : 0;
-			if (m.Started)
+			answer["battleNum"] = on ? 1 : 0;
+			if (on)
 			{
 				JsonArray infos = new JsonArray();
 				foreach (Client p in m.Players) infos.Add((PlayerInfo(p.ViewerId) ?? new JsonObject()).DeepClone());
@@ -482,6 +506,7 @@ namespace GameServer
 		{
 			int result;
 			if (c.Match == null || c.Watcher || !int.TryParse(S(msg["result"]), out result) || result <= 0) return;
+			c.Match.Over = true;
 			sends.Add((c, new JsonObject { [RECEIVE_URI] = "JudgeResult", ["result"] = result }));
 		}
 
@@ -515,6 +540,27 @@ namespace GameServer
 			{
 				p.SetUp = false;
 				sends.Add((p, new JsonObject { [RECEIVE_URI] = "RoomReady", [PLAY_SEQ] = ++p.PlaySeq }));
+			}
+		}
+
+		//! The node's result code for a room whose seats are both taken (NetworkBattleDefine.ReceiveNodeResultCode.RoomSetupLock).
+		public const int RESULT_ROOM_SETUP_LOCK = 30008;
+
+		/// <summary>
+		/// A seat leaves its room: the others are told as any room message, the sender gets its
+		/// own message back as done (resultCode 1, isSelf 1), and the seat left is free at once
+		/// for who enters next (a kick frees the other seat, a release both).
+		/// </summary>
+		private void Leave(Client c, JsonObject msg, string uri, List<(Client, JsonObject)> sends)
+		{
+			Match m = c.Match;
+			Relay(c, msg, sends);
+			sends.Add((c, new JsonObject { [RECEIVE_URI] = uri, ["resultCode"] = 1, ["isSelf"] = 1, [PLAY_SEQ] = ++c.PlaySeq }));
+			foreach (Client gone in m.Players.Where(p => uri == "Release" || (p == c) == (uri == "Leave")).ToList())
+			{
+				m.Players.Remove(gone);
+				gone.Match = null;
+				gone.SetUp = false;
 			}
 		}
 
