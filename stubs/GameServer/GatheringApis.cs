@@ -61,6 +61,7 @@ namespace GameServer
 			handlers["gathering/ranking"] = c => new JsonObject { ["ranking"] = new JsonArray() };
 			handlers["gathering/deck_list"] = GatheringDecks;
 			handlers["gathering/confirm_deck_list"] = GatheringDecks;
+			RegisterGatheringBattles();
 		}
 
 		/// <summary>
@@ -254,9 +255,9 @@ namespace GameServer
 			gathering["join_member_count"] = g.Members.Count;
 			gathering["battle_begin_time"] = Time(g.BattleBegin);
 			gathering["battle_end_time"] = Time(g.BattleBegin.AddHours(Math.Max(1, Int(g.Rule, "battle_hours", 1))));
-			gathering["is_battle_finished"] = DateTime.UtcNow > g.BattleBegin.AddHours(Math.Max(1, Int(g.Rule, "battle_hours", 1))) ? 1 : 0;
+			gathering["is_battle_finished"] = GatheringStatus(g) == GATHERING_AFTER_BATTLE ? 1 : 0;
 			gathering["description"] = g.Description;
-			gathering["status"] = GATHERING_OPEN;
+			gathering["status"] = GatheringStatus(g);
 			data["gathering"] = gathering;
 			data["gathering_config"] = new JsonObject { ["is_deck_entry"] = Int(g.Rule, "is_deck_entry"), ["format"] = Int(g.Rule, "tournament_format"), ["is_reset"] = Int(g.Rule, "is_reset") };
 			data["members"] = new JsonArray(g.Members.Where(users.ContainsKey).Select(id => (JsonNode)UserInfo(users[id])).ToArray());

@@ -1,0 +1,403 @@
+// Stand-in for the game's server, gatherings' battles: the state a gathering is in by its times, a free battle's members matched
+// into a room, a tournament's single-elimination bracket made of its members when the battles begin, its matches' rooms, the
+// results the members report and the winner moving on; each gathering's results are kept for its ranking.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Text.Json.Nodes;
+
+namespace GameServer
+{
+	public partial class Server
+	{
+		// GatheringInfo.eState
+		public const int GATHERING_BEFORE_BATTLE = 1;
+		public const int GATHERING_ACTIVE_BATTLE = 2;
+		public const int GATHERING_AFTER_BATTLE = 3;
+		// GatheringRule.eType, eWatchSetting
+		public const int GATHERING_TOURNAMENT = 2;
+		public const int GATHERING_WATCH_OWNER_ONLY = 1;
+		public const int GATHERING_WATCH_NONE = 3;
+		//! A match's status when its winner is known (GatheringTournamentInfoTask reads 5 as finished), else open.
+		public const int MATCH_FINISHED = 5;
+		public const int MATCH_OPEN = 1;
+		//! An enter request's result_reason that asks the client to try again (GatheringAutoJoinTaskInfo).
+		public const int ROOM_RETRY = 12;
+		//! A free battle's member who has not asked again for this long has stopped waiting (the client asks every second).
+		private static readonly TimeSpan VacancyGone = TimeSpan.FromSeconds(3);
+
+		/// <summary>
+		/// A match of a tournament: its round (1 the first) and place in it, its two seats (0 an empty one), the match
+		/// its winner goes on to (Parent, in seat Suffix), its room once both seats are known and the wins so far.
+		/// </summary>
+		public class GatheringMatch
+		{
+			public int Id;
+			public int Round;
+			public int Viewer1;
+			public int Viewer2;
+			public int Winner;
+			public int Parent;
+			public int Suffix;
+			public string RoomId;
+			public int Wins1;
+			public int Wins2;
+		}
+
+		//! Each tournament's matches, round by round, made when its battles begin.
+		private readonly Dictionary<string, List<GatheringMatch>> gatheringBrackets = new Dictionary<string, List<GatheringMatch>>();
+		//! Each gathering's battles played to their result, oldest first: what its ranking reads.
+		public readonly Dictionary<string, List<(int Winner, int Loser)>> GatheringResults = new Dictionary<string, List<(int, int)>>();
+		//! The gathering each gathering room belongs to.
+		private readonly Dictionary<string, string> gatheringRoomOf = new Dictionary<string, string>();
+		//! The battles already counted (both players report a battle's finish).
+		private readonly HashSet<string> gatheringCounted = new HashSet<string>();
+		//! A free battle's member waiting for another, by gathering, with when it last asked.
+		private readonly Dictionary<string, (int ViewerId, DateTime Time)> vacancyWaiting = new Dictionary<string, (int, DateTime)>();
+		//! The room a waiting member was matched into, until it asks again.
+		private readonly Dictionary<int, string> vacancyMatched = new Dictionary<int, string>();
+
+		private void RegisterGatheringBattles()
+		{
+			handlers["gathering/info_without_gathering"] = c => GatheringAnswer(c, GatheringOf(c.User.ViewerId));
+			handlers["gathering/tournament_info"] = GatheringTournamentInfo;
+			handlers["gathering_room/enter_vacancy_room"] = GatheringVacancyRoom;
+			handlers["gathering_room/enter_room_for_tournament"] = GatheringTournamentRoom;
+			handlers["gathering_room_battle/finish"] = GatheringBattleFinish;
+			Func<Call, JsonNode> messages;
+			handlers.TryGetValue("gathering_chat/messages", out messages);
+			handlers["gathering_chat/messages"] = c =>
+			{
+				JsonObject data = (messages != null ? messages(c) : Online(c)) as JsonObject;
+				GatheringMatch match = CurrentMatch(GatheringOf(c.User.ViewerId), c.User.ViewerId);
+				if (data != null && match != null)
+				{
+					data["matched_room"] = new JsonObject { ["room_id"] = match.RoomId };
+				}
+				return data;
+			};
+		}
+
+		//! The answer of the realtime server's HTTP side (rooms, chat), with its result code.
+		private JsonNode Online(Call c)
+		{
+			int code = RESULT_SUCCESS;
+			JsonObject data = Realtime != null ? Realtime.Answer(c.Path, c.User.ViewerId, c.Body, out code) : null;
+			c.ResultCode = code;
+			return data;
+		}
+
+		/// <summary>
+		/// Before its battle begin time a gathering recruits; a tournament battles until its final has a winner (the
+		/// create dialog gives it no hours), a free battle for its battle hours.
+		/// </summary>
+		private int GatheringStatus(Gathering g)
+		{
+			DateTime now = DateTime.UtcNow;
+			if (now < g.BattleBegin)
+			{
+				return GATHERING_BEFORE_BATTLE;
+			}
+			if (Int(g.Rule, "gathering_type") == GATHERING_TOURNAMENT)
+			{
+				List<GatheringMatch> bracket = Bracket(g);
+				return bracket.Count > 0 && bracket[bracket.Count - 1].Winner == 0 ? GATHERING_ACTIVE_BATTLE : GATHERING_AFTER_BATTLE;
+			}
+			return now < g.BattleBegin.AddHours(Math.Max(1, Int(g.Rule, "battle_hours", 1))) ? GATHERING_ACTIVE_BATTLE : GATHERING_AFTER_BATTLE;
+		}
+
+		/// <summary>
+		/// The tournament's matches, made at the first need once its battles have begun: the members in the order they
+		/// joined fill the first round's seats (member i against member i + half), a power of two of them; a member
+		/// with an empty seat opposite wins at once. Empty before the battles begin or for a free battle.
+		/// </summary>
+		private List<GatheringMatch> Bracket(Gathering g)
+		{
+			List<GatheringMatch> bracket;
+			if (gatheringBrackets.TryGetValue(g.Id, out bracket))
+			{
+				return bracket;
+			}
+			bracket = new List<GatheringMatch>();
+			if (Int(g.Rule, "gathering_type") != GATHERING_TOURNAMENT || DateTime.UtcNow < g.BattleBegin || g.Members.Count == 0)
+			{
+				return bracket;
+			}
+			int size = 2;
+			while (size < g.Members.Count)
+			{
+				size *= 2;
+			}
+			int id = 1;
+			for (int round = 1, count = size / 2; count >= 1; round++, count /= 2)
+			{
+				int first = id;
+				for (int i = 0; i < count; i++, id++)
+				{
+					GatheringMatch m = new GatheringMatch { Id = id, Round = round };
+					if (count > 1)
+					{
+						m.Parent = first + count + i / 2;
+						m.Suffix = i % 2 + 1;
+					}
+					bracket.Add(m);
+				}
+			}
+			gatheringBrackets[g.Id] = bracket;
+			for (int i = 0; i < size / 2; i++)
+			{
+				bracket[i].Viewer1 = g.Members[i];
+				bracket[i].Viewer2 = i + size / 2 < g.Members.Count ? g.Members[i + size / 2] : 0;
+			}
+			for (int i = 0; i < size / 2; i++)
+			{
+				MatchReady(g, bracket[i]);
+			}
+			return bracket;
+		}
+
+		/// <summary>
+		/// A match whose seats are both known: with one of them empty the other wins; else its room is made, the first
+		/// seat its owner, in the gathering's battle parameters.
+		/// </summary>
+		private void MatchReady(Gathering g, GatheringMatch m)
+		{
+			if (m.Viewer2 == 0 || m.Viewer1 == 0)
+			{
+				MatchWon(g, m, m.Viewer1 + m.Viewer2);
+				return;
+			}
+			if (Realtime != null)
+			{
+				m.RoomId = Realtime.GatheringRoom(m.Viewer1, m.Viewer2, GatheringRoomParameters(g));
+				gatheringRoomOf[m.RoomId] = g.Id;
+			}
+		}
+
+		//! The match has its winner, who takes its seat in the next round's match.
+		private void MatchWon(Gathering g, GatheringMatch m, int winner)
+		{
+			m.Winner = winner;
+			GatheringMatch parent = gatheringBrackets[g.Id].FirstOrDefault(p => p.Id == m.Parent);
+			if (parent == null)
+			{
+				return;
+			}
+			if (m.Suffix == 1)
+			{
+				parent.Viewer1 = winner;
+			}
+			else
+			{
+				parent.Viewer2 = winner;
+			}
+			if (gatheringBrackets[g.Id].First(o => o.Parent == parent.Id && o != m).Winner != 0)
+			{
+				MatchReady(g, parent);
+			}
+		}
+
+		//! The viewer's match being played in its tournament (both seats known, no winner yet), else null.
+		private GatheringMatch CurrentMatch(Gathering g, int viewerId)
+		{
+			if (g == null || GatheringStatus(g) != GATHERING_ACTIVE_BATTLE)
+			{
+				return null;
+			}
+			return Bracket(g).FirstOrDefault(m => m.Winner == 0 && m.RoomId != null && (m.Viewer1 == viewerId || m.Viewer2 == viewerId));
+		}
+
+		//! A gathering room's battle parameters (BattleParameter's keys): the gathering's kind, its deck format (the client's Format) and battle rule.
+		private static JsonObject GatheringRoomParameters(Gathering g)
+		{
+			return new JsonObject
+			{
+				["battle_type"] = RealtimeServer.SERVER_BATTLE_TYPE_GATHERING,
+				["deck_format"] = Int(g.Rule, "deck_format", 1) == API_FORMAT_UNLIMITED ? 1 : 0,
+				["two_pick_type"] = 0,
+				["room_rule"] = Int(g.Rule, "battle_type", 1),
+				["is_open_deck"] = 0,
+			};
+		}
+
+		/// <summary>
+		/// tournament_info: the winners' bracket ("1") as rounds ("1" the first) of matches, each with its seats'
+		/// users, its winner, the match its winner goes on to, and its room while it is played where the gathering
+		/// lets the viewer watch.
+		/// </summary>
+		private JsonObject GatheringTournamentInfo(Call c)
+		{
+			Gathering g = GatheringOf(c.User.ViewerId);
+			JsonObject rounds = new JsonObject();
+			if (g == null)
+			{
+				return rounds;
+			}
+			int watch = Int(g.Rule, "watch_type");
+			bool canWatch = watch != GATHERING_WATCH_NONE && (watch != GATHERING_WATCH_OWNER_ONLY || g.Master == c.User.ViewerId);
+			Func<int, JsonObject> user = id => id != 0 && users.ContainsKey(id) ? UserInfo(users[id]) : new JsonObject { ["viewer_id"] = 0, ["name"] = "", ["emblem_id"] = 0 };
+			foreach (GatheringMatch m in Bracket(g))
+			{
+				string key = m.Round.ToString();
+				if (rounds[key] == null)
+				{
+					rounds[key] = new JsonArray();
+				}
+				((JsonArray)rounds[key]).Add(new JsonObject
+				{
+					["matching_id"] = m.Id,
+					["winner_parent_matching_id"] = m.Parent,
+					["winner_parent_matching_viewer_id_suffix"] = m.Suffix,
+					["status"] = m.Winner != 0 ? MATCH_FINISHED : MATCH_OPEN,
+					["viewer_id1"] = m.Viewer1,
+					["viewer_id2"] = m.Viewer2,
+					["winner_viewer_id"] = m.Winner,
+					["display_room_id"] = canWatch && m.Winner == 0 && m.RoomId != null ? m.RoomId : "0",
+					["is_force_lose1"] = 0,
+					["is_force_lose2"] = 0,
+					["side_type"] = 1,
+					["user1"] = user(m.Viewer1),
+					["user2"] = user(m.Viewer2),
+				});
+			}
+			return rounds.Count == 0 ? rounds : new JsonObject { ["1"] = rounds };
+		}
+
+		/// <summary>
+		/// enter_vacancy_room {gathering_id}: a free battle's member waits for another (result_reason 12: ask again);
+		/// the next member who asks is matched with it into a new room, the waiting one its owner.
+		/// </summary>
+		private JsonObject GatheringVacancyRoom(Call c)
+		{
+			int me = c.User.ViewerId;
+			Gathering g = GatheringOf(me);
+			if (g == null || g.Id != Str(c.Body, "gathering_id") || !g.Members.Contains(me) || GatheringStatus(g) != GATHERING_ACTIVE_BATTLE || Realtime == null)
+			{
+				c.ResultCode = RESULT_BAD_REQUEST;
+				return null;
+			}
+			string roomId;
+			if (vacancyMatched.TryGetValue(me, out roomId))
+			{
+				vacancyMatched.Remove(me);
+				return Realtime.GatheringSeat(me, roomId);
+			}
+			(int ViewerId, DateTime Time) waiting;
+			DateTime now = DateTime.UtcNow;
+			if (vacancyWaiting.TryGetValue(g.Id, out waiting) && waiting.ViewerId != me && now - waiting.Time < VacancyGone && g.Members.Contains(waiting.ViewerId))
+			{
+				vacancyWaiting.Remove(g.Id);
+				roomId = Realtime.GatheringRoom(waiting.ViewerId, me, GatheringRoomParameters(g));
+				gatheringRoomOf[roomId] = g.Id;
+				vacancyMatched[waiting.ViewerId] = roomId;
+				return Realtime.GatheringSeat(me, roomId);
+			}
+			vacancyWaiting[g.Id] = (me, now);
+			return new JsonObject { ["result_reason"] = ROOM_RETRY };
+		}
+
+		/// <summary>
+		/// enter_room_for_tournament {gathering_id}: the room of the member's match being played, its first seat the
+		/// owner (made anew if its owner closed it); result_reason 12 while the member has none.
+		/// </summary>
+		private JsonObject GatheringTournamentRoom(Call c)
+		{
+			Gathering g = GatheringOf(c.User.ViewerId);
+			if (g == null || g.Id != Str(c.Body, "gathering_id") || Realtime == null)
+			{
+				c.ResultCode = RESULT_BAD_REQUEST;
+				return null;
+			}
+			GatheringMatch m = CurrentMatch(g, c.User.ViewerId);
+			if (m == null)
+			{
+				return new JsonObject { ["result_reason"] = ROOM_RETRY };
+			}
+			m.RoomId = Realtime.GatheringRoom(m.Viewer1, m.Viewer2, GatheringRoomParameters(g), m.RoomId);
+			gatheringRoomOf[m.RoomId] = g.Id;
+			return Realtime.GatheringSeat(c.User.ViewerId, m.RoomId);
+		}
+
+		/// <summary>
+		/// A gathering room's battle finish, as any room's (its answer), and the battle counted once for its gathering:
+		/// the reporter won (battle_result 1) or lost (0) against the one it played; in a tournament the match's
+		/// winner is the first to win the battles its rule asks (Bo3 two) and goes on.
+		/// </summary>
+		private JsonNode GatheringBattleFinish(Call c)
+		{
+			JsonNode answer = Online(c);
+			int result = Int(c.Body, "battle_result", -1);
+			var pairing = Realtime != null ? Realtime.LastPairing(c.User.ViewerId) : null;
+			Gathering g = GatheringOf(c.User.ViewerId);
+			if (c.ResultCode != RESULT_SUCCESS || pairing == null || g == null || (result != 0 && result != 1) || !gatheringCounted.Add(pairing.Value.BattleId))
+			{
+				return answer;
+			}
+			int winner = result == 1 ? c.User.ViewerId : pairing.Value.Opponent;
+			int loser = result == 1 ? pairing.Value.Opponent : c.User.ViewerId;
+			List<(int Winner, int Loser)> results;
+			if (!GatheringResults.TryGetValue(g.Id, out results))
+			{
+				GatheringResults[g.Id] = results = new List<(int, int)>();
+			}
+			results.Add((winner, loser));
+			GatheringMatch m = CurrentMatch(g, winner);
+			if (m != null && (m.Viewer1 == loser || m.Viewer2 == loser))
+			{
+				int wins = m.Viewer1 == winner ? ++m.Wins1 : ++m.Wins2;
+				int rule = Int(g.Rule, "battle_type", 1);
+				if (wins >= (rule == 2 || rule == 4 ? 2 : rule == 3 || rule == 5 ? 3 : 1))
+				{
+					MatchWon(g, m, winner);
+				}
+			}
+			return answer;
+		}
+	}
+
+	public partial class RealtimeServer
+	{
+		// NetworkDefine.ServerBattleType.Gathering
+		public const int SERVER_BATTLE_TYPE_GATHERING = 6;
+
+		/// <summary>
+		/// A gathering's room for two members, the owner first: the room of the id while it is there, else a new one
+		/// with the battle parameters; both seats taken.
+		/// </summary>
+		public string GatheringRoom(int owner, int guest, JsonObject parameters, string roomId = null)
+		{
+			lock (gate)
+			{
+				if (roomId == null || !rooms.ContainsKey(roomId))
+				{
+					roomId = CreateRoom(owner)["room_id"].ToString();
+					roomParameters[roomId] = parameters;
+				}
+				roomGuests[roomId] = guest;
+				return roomId;
+			}
+		}
+
+		/// <summary>
+		/// A member's seat in its gathering room: as entering the room, with is_owner and the other seat as the
+		/// opponent (the client enters it as made, RoomEntry).
+		/// </summary>
+		public JsonObject GatheringSeat(int viewerId, string roomId)
+		{
+			lock (gate)
+			{
+				bool owner = rooms[roomId].Owner == viewerId;
+				int guest = roomGuests[roomId];
+				JsonObject answer = EnterRoom(viewerId, roomId);
+				answer["is_owner"] = owner ? 1 : 0;
+				if (owner)
+				{
+					JsonObject info = PlayerInfo(guest) ?? new JsonObject();
+					answer["oppo_info"]["oppoId"] = guest;
+					answer["oppo_info"]["userName"] = info["userName"] != null ? info["userName"].DeepClone() : "";
+				}
+				return answer;
+			}
+		}
+	}
+}
