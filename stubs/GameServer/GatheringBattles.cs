@@ -319,30 +319,32 @@ namespace GameServer
 		}
 
 		/// <summary>
-		/// A gathering room's battle finish, as any room's (its answer), and the battle counted once for its gathering:
-		/// the reporter won (battle_result 1) or lost (0) against the one it played; in a tournament the match's
-		/// winner is the first to win the battles its rule asks (Bo3 two) and goes on.
+		/// A gathering room's battle finish, as any room's (its answer), and the battle counted once for the room's
+		/// gathering: the reporter won (battle_result 1) or lost (0) against the room's other seat; in a tournament
+		/// the match's winner is the first to win the battles its rule asks (Bo3 two) and goes on.
 		/// </summary>
 		private JsonNode GatheringBattleFinish(Call c)
 		{
 			JsonNode answer = Online(c);
 			int result = Int(c.Body, "battle_result", -1);
-			var pairing = Realtime != null ? Realtime.LastPairing(c.User.ViewerId) : null;
-			Gathering g = GatheringOf(c.User.ViewerId);
-			if (c.ResultCode != RESULT_SUCCESS || pairing == null || g == null || (result != 0 && result != 1) || !gatheringCounted.Add(pairing.Value.BattleId))
+			var battle = Realtime != null ? Realtime.GatheringBattle(c.User.ViewerId) : null;
+			string id;
+			Gathering g;
+			if (c.ResultCode != RESULT_SUCCESS || battle == null || (result != 0 && result != 1) || !gatheringRoomOf.TryGetValue(battle.Value.RoomId, out id)
+				|| !gatherings.TryGetValue(id, out g) || !gatheringCounted.Add(battle.Value.BattleId))
 			{
 				return answer;
 			}
-			int winner = result == 1 ? c.User.ViewerId : pairing.Value.Opponent;
-			int loser = result == 1 ? pairing.Value.Opponent : c.User.ViewerId;
+			int winner = result == 1 ? c.User.ViewerId : battle.Value.Opponent;
+			int loser = result == 1 ? battle.Value.Opponent : c.User.ViewerId;
 			List<(int Winner, int Loser)> results;
 			if (!GatheringResults.TryGetValue(g.Id, out results))
 			{
 				GatheringResults[g.Id] = results = new List<(int, int)>();
 			}
 			results.Add((winner, loser));
-			GatheringMatch m = CurrentMatch(g, winner);
-			if (m != null && (m.Viewer1 == loser || m.Viewer2 == loser))
+			GatheringMatch m = Bracket(g).FirstOrDefault(x => x.Winner == 0 && x.RoomId == battle.Value.RoomId);
+			if (m != null)
 			{
 				int wins = m.Viewer1 == winner ? ++m.Wins1 : ++m.Wins2;
 				int rule = Int(g.Rule, "battle_type", 1);
@@ -375,6 +377,27 @@ namespace GameServer
 				}
 				roomGuests[roomId] = guest;
 				return roomId;
+			}
+		}
+
+		/// <summary>
+		/// The room battle the viewer finished: the room whose battle it last played (the newest room it sits in
+		/// while it played none here), that battle's id and the room's other seat; null when it sits in none.
+		/// </summary>
+		public (string RoomId, string BattleId, int Opponent)? GatheringBattle(int viewerId)
+		{
+			var pairing = LastPairing(viewerId);
+			lock (gate)
+			{
+				int guest;
+				var seated = rooms.Keys.Where(r => rooms[r].Owner == viewerId || (roomGuests.TryGetValue(r, out guest) && guest == viewerId)).OrderBy(r => int.Parse(r)).ToList();
+				string id = seated.FirstOrDefault(r => pairing != null && rooms[r].BattleId == pairing.Value.BattleId) ?? seated.LastOrDefault();
+				if (id == null)
+				{
+					return null;
+				}
+				roomGuests.TryGetValue(id, out guest);
+				return (id, rooms[id].BattleId, rooms[id].Owner == viewerId ? guest : rooms[id].Owner);
 			}
 		}
 
