@@ -1,6 +1,6 @@
 // Stand-in for the game's server, gatherings' battles: the state a gathering is in by its times, a free battle's members matched
 // into a room, a tournament's single-elimination bracket made of its members when the battles begin, its matches' rooms, the
-// results the members report and the winner moving on; each gathering's results are kept for its ranking.
+// results the members report (counted once a battle, for the gathering's ranking) and the winner moving on.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -10,10 +10,6 @@ namespace GameServer
 {
 	public partial class Server
 	{
-		// GatheringInfo.eState
-		public const int GATHERING_BEFORE_BATTLE = 1;
-		public const int GATHERING_ACTIVE_BATTLE = 2;
-		public const int GATHERING_AFTER_BATTLE = 3;
 		// GatheringRule.eType, eWatchSetting
 		public const int GATHERING_TOURNAMENT = 2;
 		public const int GATHERING_WATCH_OWNER_ONLY = 1;
@@ -46,8 +42,6 @@ namespace GameServer
 
 		//! Each tournament's matches, round by round, made when its battles begin.
 		private readonly Dictionary<string, List<GatheringMatch>> gatheringBrackets = new Dictionary<string, List<GatheringMatch>>();
-		//! Each gathering's battles played to their result, oldest first: what its ranking reads.
-		public readonly Dictionary<string, List<(int Winner, int Loser)>> GatheringResults = new Dictionary<string, List<(int, int)>>();
 		//! The gathering each gathering room belongs to.
 		private readonly Dictionary<string, string> gatheringRoomOf = new Dictionary<string, string>();
 		//! The battles already counted (both players report a battle's finish).
@@ -88,22 +82,17 @@ namespace GameServer
 		}
 
 		/// <summary>
-		/// Before its battle begin time a gathering recruits; a tournament battles until its final has a winner (the
-		/// create dialog gives it no hours), a free battle for its battle hours.
+		/// The gathering's state by its times (Gathering.Status), but a tournament not ended by its master battles
+		/// until its final has a winner (the create dialog gives it no hours).
 		/// </summary>
 		private int GatheringStatus(Gathering g)
 		{
-			DateTime now = DateTime.UtcNow;
-			if (now < g.BattleBegin)
+			if (g.Status == GATHERING_OPEN || g.Ended != null || Int(g.Rule, "gathering_type") != GATHERING_TOURNAMENT)
 			{
-				return GATHERING_BEFORE_BATTLE;
+				return g.Status;
 			}
-			if (Int(g.Rule, "gathering_type") == GATHERING_TOURNAMENT)
-			{
-				List<GatheringMatch> bracket = Bracket(g);
-				return bracket.Count > 0 && bracket[bracket.Count - 1].Winner == 0 ? GATHERING_ACTIVE_BATTLE : GATHERING_AFTER_BATTLE;
-			}
-			return now < g.BattleBegin.AddHours(Math.Max(1, Int(g.Rule, "battle_hours", 1))) ? GATHERING_ACTIVE_BATTLE : GATHERING_AFTER_BATTLE;
+			List<GatheringMatch> bracket = Bracket(g);
+			return bracket.Count > 0 && bracket[bracket.Count - 1].Winner == 0 ? GATHERING_BATTLE : GATHERING_FINISHED;
 		}
 
 		/// <summary>
@@ -200,7 +189,7 @@ namespace GameServer
 		//! The viewer's match being played in its tournament (both seats known, no winner yet), else null.
 		private GatheringMatch CurrentMatch(Gathering g, int viewerId)
 		{
-			if (g == null || GatheringStatus(g) != GATHERING_ACTIVE_BATTLE)
+			if (g == null || GatheringStatus(g) != GATHERING_BATTLE)
 			{
 				return null;
 			}
@@ -271,7 +260,7 @@ namespace GameServer
 		{
 			int me = c.User.ViewerId;
 			Gathering g = GatheringOf(me);
-			if (g == null || g.Id != Str(c.Body, "gathering_id") || !g.Members.Contains(me) || GatheringStatus(g) != GATHERING_ACTIVE_BATTLE || Realtime == null)
+			if (g == null || g.Id != Str(c.Body, "gathering_id") || !g.Members.Contains(me) || GatheringStatus(g) != GATHERING_BATTLE || Realtime == null)
 			{
 				c.ResultCode = RESULT_BAD_REQUEST;
 				return null;
@@ -337,12 +326,8 @@ namespace GameServer
 			}
 			int winner = result == 1 ? c.User.ViewerId : battle.Value.Opponent;
 			int loser = result == 1 ? battle.Value.Opponent : c.User.ViewerId;
-			List<(int Winner, int Loser)> results;
-			if (!GatheringResults.TryGetValue(g.Id, out results))
-			{
-				GatheringResults[g.Id] = results = new List<(int, int)>();
-			}
-			results.Add((winner, loser));
+			RecordGatheringResult(winner, 1);
+			RecordGatheringResult(loser, 0);
 			GatheringMatch m = Bracket(g).FirstOrDefault(x => x.Winner == 0 && x.RoomId == battle.Value.RoomId);
 			if (m != null)
 			{
