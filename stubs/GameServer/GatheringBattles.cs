@@ -1,5 +1,5 @@
-// Stand-in for the game's server, gatherings' battles: the state a gathering is in by its times, a free battle's members matched
-// into a room, a tournament's single-elimination bracket made of its members when the battles begin, its matches' rooms, the
+// Stand-in for the game's server, gatherings' battles: the state a gathering is in by its times, a free battle's member entering
+// another's vacant room or owning a new one, a tournament's single-elimination bracket made of its members when the battles begin, its matches' rooms, the
 // results the members report (counted once a battle, for the gathering's ranking) and the winner moving on.
 using System;
 using System.Collections.Generic;
@@ -19,8 +19,8 @@ namespace GameServer
 		public const int MATCH_OPEN = 1;
 		//! An enter request's result_reason that asks the client to try again (GatheringAutoJoinTaskInfo).
 		public const int ROOM_RETRY = 12;
-		//! A free battle's member who has not asked again for this long has stopped waiting (the client asks every second).
-		private static readonly TimeSpan VacancyGone = TimeSpan.FromSeconds(3);
+		//! An enter request's result_reason when no room was entered: the room is made for the asker, who owns it (no opponent yet).
+		public const int ROOM_MADE = 1;
 
 		/// <summary>
 		/// A match of a tournament: its round (1 the first) and place in it, its two seats (0 an empty one), the match
@@ -46,10 +46,8 @@ namespace GameServer
 		private readonly Dictionary<string, string> gatheringRoomOf = new Dictionary<string, string>();
 		//! The battles already counted (both players report a battle's finish).
 		private readonly HashSet<string> gatheringCounted = new HashSet<string>();
-		//! A free battle's member waiting for another, by gathering, with when it last asked.
-		private readonly Dictionary<string, (int ViewerId, DateTime Time)> vacancyWaiting = new Dictionary<string, (int, DateTime)>();
-		//! The room a waiting member was matched into, until it asks again.
-		private readonly Dictionary<int, string> vacancyMatched = new Dictionary<int, string>();
+		//! Each member's entry decks (the deck_no of create's or join's deck_list), by gathering and member.
+		private readonly Dictionary<(string, int), List<int>> gatheringEntryDecks = new Dictionary<(string, int), List<int>>();
 
 		private void RegisterGatheringBattles()
 		{
@@ -58,6 +56,36 @@ namespace GameServer
 			handlers["gathering_room/enter_vacancy_room"] = GatheringVacancyRoom;
 			handlers["gathering_room/enter_room_for_tournament"] = GatheringTournamentRoom;
 			handlers["gathering_room_battle/finish"] = GatheringBattleFinish;
+			foreach (string path in new[] { "gathering/create", "gathering/join" })
+			{
+				Func<Call, JsonNode> enter = handlers[path];
+				handlers[path] = c =>
+				{
+					JsonNode data = enter(c);
+					Gathering g = GatheringOf(c.User.ViewerId);
+					if (c.ResultCode == RESULT_SUCCESS && g != null && c.Body["deck_list"] is JsonObject decks)
+					{
+						gatheringEntryDecks[(g.Id, c.User.ViewerId)] = decks.Select(d => Int(d.Value as JsonObject ?? new JsonObject(), "deck_no")).ToList();
+					}
+					return data;
+				};
+			}
+			foreach (string path in new[] { "gathering/deck_list", "gathering/confirm_deck_list" })
+			{
+				Func<Call, JsonNode> list = handlers[path];
+				handlers[path] = c =>
+				{
+					JsonObject data = list(c) as JsonObject;
+					Gathering g = GatheringOf(c.User.ViewerId);
+					List<int> entry;
+					if (data != null && g != null && Int(g.Rule, "is_deck_entry") == 1 && gatheringEntryDecks.TryGetValue((g.Id, c.User.ViewerId), out entry))
+					{
+						List<JsonNode> all = ((JsonArray)data["deck_list"]).Concat((JsonArray)data["default_deck_list"]).ToList();
+						data["deck_list"] = new JsonArray(entry.Select(n => all.FirstOrDefault(d => Int((JsonObject)d, "deck_no") == n)).Where(d => d != null).Select(d => d.DeepClone()).ToArray());
+					}
+					return data;
+				};
+			}
 			Func<Call, JsonNode> messages;
 			handlers.TryGetValue("gathering_chat/messages", out messages);
 			handlers["gathering_chat/messages"] = c =>
@@ -253,8 +281,9 @@ namespace GameServer
 		}
 
 		/// <summary>
-		/// enter_vacancy_room {gathering_id}: a free battle's member waits for another (result_reason 12: ask again);
-		/// the next member who asks is matched with it into a new room, the waiting one its owner.
+		/// enter_vacancy_room {gathering_id}: a free battle's member enters the oldest room of the gathering whose
+		/// owner waits alone in it; with none, a new room is made that the member owns and waits in (result_reason 1,
+		/// no opponent: the client makes it on the node, RoomCreate).
 		/// </summary>
 		private JsonObject GatheringVacancyRoom(Call c)
 		{
@@ -265,24 +294,20 @@ namespace GameServer
 				c.ResultCode = RESULT_BAD_REQUEST;
 				return null;
 			}
-			string roomId;
-			if (vacancyMatched.TryGetValue(me, out roomId))
+			string roomId = Realtime.VacantRoom(gatheringRoomOf.Where(r => r.Value == g.Id).Select(r => r.Key), me);
+			if (roomId != null)
 			{
-				vacancyMatched.Remove(me);
-				return Realtime.GatheringSeat(me, roomId);
+				JsonObject entered = Realtime.EnterRoom(me, roomId);
+				entered["is_owner"] = 0;
+				return entered;
 			}
-			(int ViewerId, DateTime Time) waiting;
-			DateTime now = DateTime.UtcNow;
-			if (vacancyWaiting.TryGetValue(g.Id, out waiting) && waiting.ViewerId != me && now - waiting.Time < VacancyGone && g.Members.Contains(waiting.ViewerId))
-			{
-				vacancyWaiting.Remove(g.Id);
-				roomId = Realtime.GatheringRoom(waiting.ViewerId, me, GatheringRoomParameters(g));
-				gatheringRoomOf[roomId] = g.Id;
-				vacancyMatched[waiting.ViewerId] = roomId;
-				return Realtime.GatheringSeat(me, roomId);
-			}
-			vacancyWaiting[g.Id] = (me, now);
-			return new JsonObject { ["result_reason"] = ROOM_RETRY };
+			JsonObject made = Realtime.CreateRoom(me);
+			roomId = made["room_id"].ToString();
+			Realtime.GatheringRoom(me, 0, GatheringRoomParameters(g), roomId);
+			gatheringRoomOf[roomId] = g.Id;
+			made["result_reason"] = ROOM_MADE;
+			made["is_owner"] = 1;
+			return made;
 		}
 
 		/// <summary>
@@ -348,8 +373,8 @@ namespace GameServer
 		public const int SERVER_BATTLE_TYPE_GATHERING = 6;
 
 		/// <summary>
-		/// A gathering's room for two members, the owner first: the room of the id while it is there, else a new one
-		/// with the battle parameters; both seats taken.
+		/// A gathering's room, its owner first: the room of the id while it is there, else a new one; with the battle
+		/// parameters, and the guest's seat taken (0: none yet).
 		/// </summary>
 		public string GatheringRoom(int owner, int guest, JsonObject parameters, string roomId = null)
 		{
@@ -358,10 +383,22 @@ namespace GameServer
 				if (roomId == null || !rooms.ContainsKey(roomId))
 				{
 					roomId = CreateRoom(owner)["room_id"].ToString();
-					roomParameters[roomId] = parameters;
 				}
-				roomGuests[roomId] = guest;
+				roomParameters[roomId] = parameters;
+				if (guest != 0)
+				{
+					roomGuests[roomId] = guest;
+				}
 				return roomId;
+			}
+		}
+
+		//! Of the rooms named, the oldest whose owner (not the viewer) is alone in it.
+		public string VacantRoom(IEnumerable<string> roomIds, int viewerId)
+		{
+			lock (gate)
+			{
+				return roomIds.Where(r => rooms.ContainsKey(r) && rooms[r].Owner != viewerId && !roomGuests.ContainsKey(r)).OrderBy(r => int.Parse(r)).FirstOrDefault();
 			}
 		}
 
