@@ -1,5 +1,5 @@
-// Stand-in for the game's server, gatherings' battles: the state a gathering is in by its times, a free battle's member entering
-// another's vacant room or owning a new one, a tournament's single-elimination bracket made of its members when the battles begin, its matches' rooms, the
+// Stand-in for the game's server, gatherings' battles: the state a gathering is in by its times, a free battle's members matched
+// into a room, a tournament's single-elimination bracket made of its members when the battles begin, its matches' rooms, the
 // results the members report (counted once a battle, for the gathering's ranking) and the winner moving on.
 using System;
 using System.Collections.Generic;
@@ -19,8 +19,8 @@ namespace GameServer
 		public const int MATCH_OPEN = 1;
 		//! An enter request's result_reason that asks the client to try again (GatheringAutoJoinTaskInfo).
 		public const int ROOM_RETRY = 12;
-		//! An enter request's result_reason when no room was entered: the room is made for the asker, who owns it (no opponent yet).
-		public const int ROOM_MADE = 1;
+		//! A free battle's member who has not asked again for this long has stopped waiting (the client asks every second).
+		private static readonly TimeSpan VacancyGone = TimeSpan.FromSeconds(3);
 
 		/// <summary>
 		/// A match of a tournament: its round (1 the first) and place in it, its two seats (0 an empty one), the match
@@ -46,6 +46,10 @@ namespace GameServer
 		private readonly Dictionary<string, string> gatheringRoomOf = new Dictionary<string, string>();
 		//! The battles already counted (both players report a battle's finish).
 		private readonly HashSet<string> gatheringCounted = new HashSet<string>();
+		//! A free battle's member waiting for another, by gathering, with when it last asked.
+		private readonly Dictionary<string, (int ViewerId, DateTime Time)> vacancyWaiting = new Dictionary<string, (int, DateTime)>();
+		//! The room a waiting member was matched into, until it asks again.
+		private readonly Dictionary<int, string> vacancyMatched = new Dictionary<int, string>();
 		//! Each member's entry decks (the deck_no of create's or join's deck_list), by gathering and member.
 		private readonly Dictionary<(string, int), List<int>> gatheringEntryDecks = new Dictionary<(string, int), List<int>>();
 
@@ -281,9 +285,8 @@ namespace GameServer
 		}
 
 		/// <summary>
-		/// enter_vacancy_room {gathering_id}: a free battle's member enters the oldest room of the gathering whose
-		/// owner waits alone in it; with none, a new room is made that the member owns and waits in (result_reason 1,
-		/// no opponent: the client makes it on the node, RoomCreate).
+		/// enter_vacancy_room {gathering_id}: a free battle's member waits for another (result_reason 12: ask again);
+		/// the next member who asks is matched with it into a new room, the waiting one its owner.
 		/// </summary>
 		private JsonObject GatheringVacancyRoom(Call c)
 		{
@@ -294,20 +297,24 @@ namespace GameServer
 				c.ResultCode = RESULT_BAD_REQUEST;
 				return null;
 			}
-			string roomId = Realtime.VacantRoom(gatheringRoomOf.Where(r => r.Value == g.Id).Select(r => r.Key), me);
-			if (roomId != null)
+			string roomId;
+			if (vacancyMatched.TryGetValue(me, out roomId))
 			{
-				JsonObject entered = Realtime.EnterRoom(me, roomId);
-				entered["is_owner"] = 0;
-				return entered;
+				vacancyMatched.Remove(me);
+				return Realtime.GatheringSeat(me, roomId);
 			}
-			JsonObject made = Realtime.CreateRoom(me);
-			roomId = made["room_id"].ToString();
-			Realtime.GatheringRoom(me, 0, GatheringRoomParameters(g), roomId);
-			gatheringRoomOf[roomId] = g.Id;
-			made["result_reason"] = ROOM_MADE;
-			made["is_owner"] = 1;
-			return made;
+			(int ViewerId, DateTime Time) waiting;
+			DateTime now = DateTime.UtcNow;
+			if (vacancyWaiting.TryGetValue(g.Id, out waiting) && waiting.ViewerId != me && now - waiting.Time < VacancyGone && g.Members.Contains(waiting.ViewerId))
+			{
+				vacancyWaiting.Remove(g.Id);
+				roomId = Realtime.GatheringRoom(waiting.ViewerId, me, GatheringRoomParameters(g));
+				gatheringRoomOf[roomId] = g.Id;
+				vacancyMatched[waiting.ViewerId] = roomId;
+				return Realtime.GatheringSeat(me, roomId);
+			}
+			vacancyWaiting[g.Id] = (me, now);
+			return new JsonObject { ["result_reason"] = ROOM_RETRY };
 		}
 
 		/// <summary>
@@ -390,15 +397,6 @@ namespace GameServer
 					roomGuests[roomId] = guest;
 				}
 				return roomId;
-			}
-		}
-
-		//! Of the rooms named, the oldest whose owner (not the viewer) is alone in it.
-		public string VacantRoom(IEnumerable<string> roomIds, int viewerId)
-		{
-			lock (gate)
-			{
-				return roomIds.Where(r => rooms.ContainsKey(r) && rooms[r].Owner != viewerId && !roomGuests.ContainsKey(r)).OrderBy(r => int.Parse(r)).FirstOrDefault();
 			}
 		}
 

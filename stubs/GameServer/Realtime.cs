@@ -337,8 +337,8 @@ namespace GameServer
 				{
 					if (!msg.ContainsKey(kv.Key) && kv.Key != "deck") msg[kv.Key] = kv.Value == null ? null : kv.Value.DeepClone();
 				}
-				// The seat is taken: the sender is told (resultCode 1), the others see who came.
-				sends.Add((c, new JsonObject { [RECEIVE_URI] = uri, ["resultCode"] = 1 }));
+				// The seat is taken: the sender is told (resultCode 1; a room's owner entering the room the server made for it, as its creation), the others see who came.
+				sends.Add((c, new JsonObject { [RECEIVE_URI] = uri == "RoomEntry" && rooms.Values.Any(r => r.BattleId == m.BattleId && r.Owner == c.ViewerId) ? "RoomCreate" : uri, ["resultCode"] = 1 }));
 				Relay(c, msg, sends);
 				return;
 			}
