@@ -19,6 +19,9 @@ namespace GameServer
 		public const int MATCH_OPEN = 1;
 		//! An enter request's result_reason that asks the client to try again (GatheringAutoJoinTaskInfo).
 		public const int ROOM_RETRY = 12;
+		// A battle's finish reports battle_result 1 while the reporter's leader lives, 0 when it died, and is_retire 1 when it retired.
+		public const int BATTLE_WIN = 1;
+		public const int BATTLE_LOSE = 0;
 		//! A free battle's member who has not asked again for this long has stopped waiting (the client asks every second).
 		private static readonly TimeSpan VacancyGone = TimeSpan.FromSeconds(3);
 
@@ -341,23 +344,23 @@ namespace GameServer
 
 		/// <summary>
 		/// A gathering room's battle finish, as any room's (its answer), and the battle counted once for the room's
-		/// gathering: the reporter won (battle_result 1) or lost (0) against the room's other seat; in a tournament
+		/// gathering: the reporter won (battle_result 1) or lost (0, or retired) against the room's other seat; in a tournament
 		/// the match's winner is the first to win the battles its rule asks (Bo3 two) and goes on.
 		/// </summary>
 		private JsonNode GatheringBattleFinish(Call c)
 		{
 			JsonNode answer = Online(c);
-			int result = Int(c.Body, "battle_result", -1);
+			int result = Int(c.Body, "is_retire") == 1 ? BATTLE_LOSE : Int(c.Body, "battle_result", -1);
 			var battle = Realtime != null ? Realtime.GatheringBattle(c.User.ViewerId) : null;
 			string id;
 			Gathering g;
-			if (c.ResultCode != RESULT_SUCCESS || battle == null || (result != 0 && result != 1) || !gatheringRoomOf.TryGetValue(battle.Value.RoomId, out id)
+			if (c.ResultCode != RESULT_SUCCESS || battle == null || (result != BATTLE_WIN && result != BATTLE_LOSE) || !gatheringRoomOf.TryGetValue(battle.Value.RoomId, out id)
 				|| !gatherings.TryGetValue(id, out g) || !gatheringCounted.Add(battle.Value.BattleId))
 			{
 				return answer;
 			}
-			int winner = result == 1 ? c.User.ViewerId : battle.Value.Opponent;
-			int loser = result == 1 ? battle.Value.Opponent : c.User.ViewerId;
+			int winner = result == BATTLE_WIN ? c.User.ViewerId : battle.Value.Opponent;
+			int loser = result == BATTLE_WIN ? battle.Value.Opponent : c.User.ViewerId;
 			RecordGatheringResult(winner, 1);
 			RecordGatheringResult(loser, 0);
 			GatheringMatch m = Bracket(g).FirstOrDefault(x => x.Winner == 0 && x.RoomId == battle.Value.RoomId);
@@ -417,7 +420,7 @@ namespace GameServer
 					return null;
 				}
 				roomGuests.TryGetValue(id, out guest);
-				return (id, rooms[id].BattleId, rooms[id].Owner == viewerId ? guest : rooms[id].Owner);
+				return (id, pairing != null ? pairing.Value.BattleId : rooms[id].BattleId, rooms[id].Owner == viewerId ? guest : rooms[id].Owner);
 			}
 		}
 
