@@ -53,7 +53,7 @@ namespace GameServer
 		private readonly Dictionary<string, (int ViewerId, DateTime Time)> vacancyWaiting = new Dictionary<string, (int, DateTime)>();
 		//! The room a waiting member was matched into, until it asks again.
 		private readonly Dictionary<int, string> vacancyMatched = new Dictionary<int, string>();
-		//! Each member's entry decks (the deck_no of create's or join's deck_list), by gathering and member.
+		//! Each member's entry decks (the deck_no of create's or join's deck_list), by gathering and member: an entry-deck gathering's (a tournament always is one) room decks.
 		private readonly Dictionary<(string, int), List<int>> gatheringEntryDecks = new Dictionary<(string, int), List<int>>();
 
 		private void RegisterGatheringBattles()
@@ -85,7 +85,7 @@ namespace GameServer
 					JsonObject data = list(c) as JsonObject;
 					Gathering g = GatheringOf(c.User.ViewerId);
 					List<int> entry;
-					if (data != null && g != null && Int(g.Rule, "is_deck_entry") == 1 && gatheringEntryDecks.TryGetValue((g.Id, c.User.ViewerId), out entry))
+					if (data != null && g != null && (Int(g.Rule, "is_deck_entry") == 1 || Int(g.Rule, "gathering_type") == GATHERING_TOURNAMENT) && gatheringEntryDecks.TryGetValue((g.Id, c.User.ViewerId), out entry))
 					{
 						List<JsonNode> all = ((JsonArray)data["deck_list"]).Concat((JsonArray)data["default_deck_list"]).ToList();
 						data["deck_list"] = new JsonArray(entry.Select(n => all.FirstOrDefault(d => Int((JsonObject)d, "deck_no") == n)).Where(d => d != null).Select(d => d.DeepClone()).ToArray());
