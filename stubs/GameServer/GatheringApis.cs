@@ -81,6 +81,7 @@ namespace GameServer
 			handlers["gathering/ranking"] = GatheringRanking;
 			handlers["gathering/deck_list"] = GatheringDecks;
 			handlers["gathering/confirm_deck_list"] = GatheringDecks;
+			RegisterGatheringBattles();
 		}
 
 		/// <summary>
@@ -323,9 +324,9 @@ namespace GameServer
 			gathering["join_member_count"] = g.Members.Count;
 			gathering["battle_begin_time"] = Time(g.BattleBegin);
 			gathering["battle_end_time"] = Time(g.BattleEnd);
-			gathering["is_battle_finished"] = g.Status == GATHERING_FINISHED ? 1 : 0;
+			gathering["is_battle_finished"] = GatheringStatus(g) == GATHERING_FINISHED ? 1 : 0;
 			gathering["description"] = g.Description;
-			gathering["status"] = g.Status;
+			gathering["status"] = GatheringStatus(g);
 			data["gathering"] = gathering;
 			data["gathering_config"] = new JsonObject { ["is_deck_entry"] = Int(g.Rule, "is_deck_entry"), ["format"] = Int(g.Rule, "tournament_format"), ["is_reset"] = Int(g.Rule, "is_reset") };
 			data["members"] = new JsonArray(g.Members.Where(users.ContainsKey).Select(id => (JsonNode)MemberInfo(c.User, users[id])).ToArray());
