@@ -58,7 +58,6 @@ namespace GameServer
 
 		private void RegisterGatheringBattles()
 		{
-			handlers["gathering/info_without_gathering"] = c => GatheringAnswer(c, GatheringOf(c.User.ViewerId));
 			handlers["gathering/tournament_info"] = GatheringTournamentInfo;
 			handlers["gathering_room/enter_vacancy_room"] = GatheringVacancyRoom;
 			handlers["gathering_room/enter_room_for_tournament"] = GatheringTournamentRoom;
