@@ -256,8 +256,8 @@ namespace Wizard.Battle.Tutorial
         public bool IsCardSelectableDuringCurrentAction(BattleCardBase card, TutorialAction.ActionType type)
         {
             var action = CurrentPlayerAction;
-            // A target is picked as part of the play or evolve before its step (OnPlayerOperate): that operation's step is still current.
-            if (action != null && (action.actionType == TutorialAction.ActionType.PLAY || action.actionType == TutorialAction.ActionType.EVOLVE_DRAG) && _playerTurnActions.Next != null && _playerTurnActions.Next.actionType == type)
+            // A target is picked as part of the play or evolve before its step (OnPlayerOperate): that operation's step is still current; a step of the same kind is not taken early.
+            if (action != null && action.actionType != type && (action.actionType == TutorialAction.ActionType.PLAY || action.actionType == TutorialAction.ActionType.EVOLVE_DRAG) && _playerTurnActions.Next != null && _playerTurnActions.Next.actionType == type)
                 action = _playerTurnActions.Next;
             if (action == null || action.actionType != type || card == null)
                 return false;
