@@ -10,7 +10,8 @@ namespace Game.Tests
 {
     /// <summary>
     /// Gatherings in the player loop: the program boots and logs in against the server stand-in,
-    /// and the gathering screen joins another user's gathering by its six-digit id.
+    /// the gathering screen joins another user's gathering by its six-digit id, and a tournament's bracket is read
+    /// as the program reads it (GatheringTournamentInfoTask).
     /// </summary>
     [Collection("PlayerPrefs")]
     public class GatheringTests : IDisposable
@@ -21,6 +22,8 @@ namespace Game.Tests
         public GatheringTests()
         {
             _server.Start(GameServer.Server.FreePort());
+            _server.Realtime = new GameServer.RealtimeServer();
+            _server.Realtime.UseUsersOf(_server);
             Environment.SetEnvironmentVariable(CustomPreference.ENV_APPLICATION_SERVER_URL, _server.BaseUrl);
             PlayerLoopRunner.Reset();
             PlayerPrefs.DeleteAll();
@@ -103,6 +106,56 @@ namespace Game.Tests
             Button1("Gathering_Menu_0002").SendMessage("OnClick");
             RunFramesUntil(() => Child("_joiningRoot") != null);
             Assert.Null(Child("_entryRoot"));
+        }
+
+        private int SignUp()
+        {
+            return int.Parse(LitJson.JsonMapper.ToObject(_server.Handle("tool/signup", "{}", "u" + Guid.NewGuid(), "0"))["data_headers"]["viewer_id"].ToString());
+        }
+
+        private TournamentRoundData[] Rounds()
+        {
+            GatheringTournamentInfoTask task = new GatheringTournamentInfoTask();
+            bool ended = false;
+            Toolbox.NetworkManager.StartCoroutine(Toolbox.NetworkManager.Connect(task, r => ended = true));
+            RunFramesUntil(() => ended);
+            return task.TournamentDataList.Single().Rounds.ToArray();
+        }
+
+        private static TournamentCellData.CellState StateOf(TournamentRoundData round, int viewerId)
+        {
+            return round.Cells.Single(c => c.ViewerId == viewerId).State;
+        }
+
+        [Fact]
+        public void Tournament_PairsItsMembers_AndTheWinnerGoesOnToTheFinal()
+        {
+            // This player makes a single-elimination tournament that begins in two seconds; two others join it.
+            int me = Certification.ViewerId;
+            long begin = DateTimeOffset.UtcNow.ToUnixTimeSeconds() + 2;
+            string made = _server.Handle("gathering/create", "{\"join_member_limit\":4,\"is_master_joined\":1,\"gathering_type\":2,\"tournament_format\":1,\"battle_type\":1,\"watch_type\":2,\"battle_begin_timestamp\":" + begin + "}", "", me.ToString());
+            string id = LitJson.JsonMapper.ToObject(made)["data"]["gathering"]["id"].ToString();
+            int second = SignUp(), third = SignUp();
+            _server.Handle("gathering/join", "{\"gathering_id\":\"" + id + "\"}", "", second.ToString());
+            _server.Handle("gathering/join", "{\"gathering_id\":\"" + id + "\"}", "", third.ToString());
+            System.Threading.Thread.Sleep(2000);
+
+            // Three members in a bracket of four: this player meets the third, the second has an empty seat opposite and goes on.
+            TournamentRoundData[] rounds = Rounds();
+            Assert.Equal(3, rounds.Length);
+            Assert.Equal(TournamentCellData.CellState.Active, StateOf(rounds[0], me));
+            Assert.Equal(TournamentCellData.CellState.Active, StateOf(rounds[0], third));
+            Assert.Equal(TournamentCellData.CellState.Win, StateOf(rounds[0], second));
+            Assert.Equal(TournamentCellData.CellState.Unresolved, StateOf(rounds[1], second));
+            Assert.Single(rounds[0].Watchs);
+
+            // The third reports its battle lost: this player goes on to the final against the second.
+            _server.Handle("gathering_room_battle/finish", "{\"battle_result\":0,\"class_id\":1}", "", third.ToString());
+            rounds = Rounds();
+            Assert.Equal(TournamentCellData.CellState.Win, StateOf(rounds[0], me));
+            Assert.Equal(TournamentCellData.CellState.Lose, StateOf(rounds[0], third));
+            Assert.Equal(TournamentCellData.CellState.Active, StateOf(rounds[1], me));
+            Assert.Equal(TournamentCellData.CellState.Active, StateOf(rounds[1], second));
         }
     }
 }
