@@ -77,14 +77,14 @@ namespace GameServer
 			};
 		}
 
-		/// <summary>free_card_pack_box_campaign/finish {campaign_id, prize, opened_box}: the day's box opened once gives its free packs and goods.</summary>
+		/// <summary>free_card_pack_box_campaign/finish {campaign_id, prize, opened_box}: the day's box opened once gives its free packs and goods (whichever box the screen shows was picked: the prize is the day's).</summary>
 		private JsonObject FreePackFinish(Call c)
 		{
 			User u = c.User;
 			int box = Int(c.Body, "opened_box");
 			var prize = FreePackPrize(u);
 			if (!FreePackCampaignHeld || u.FreePackBoxDay != DateTime.UtcNow.Date || u.FreePackOpenedBox != 0 || Int(c.Body, "campaign_id") != FREE_PACK_CAMPAIGN_ID
-				|| Int(c.Body, "prize") != prize.Prize || box < 1 || box > FREE_PACK_BOXES)
+				|| Int(c.Body, "prize") != prize.Prize || box < 1)
 			{
 				c.ResultCode = RESULT_BAD_REQUEST;
 				return null;
