@@ -168,6 +168,10 @@ namespace UnityEngine
             var host = c.m_gameObject.m_transform;
             bool view = c.m_gameObject.m_blank && OwnPart(c.GetType())
                 && c.GetType().GetMethods(BindingFlags.Instance | BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly).Length == 0;
+            // A holder of two roots shown as opposites (_emptyRoot, _activeRoot: a seat empty or taken) lays the widgets declared
+            // right after its active root (RoomPlayerDisplayBase: the seat's name, marks and pictures) under that root, as its prefab shows them only with it.
+            bool seat = c.m_gameObject.m_blank && SerializedFields(c.GetType()).Count(f => f.FieldType == typeof(GameObject) && (f.Name == "_emptyRoot" || f.Name == "_activeRoot")) == 2;
+            bool inActive = false;
             foreach (var f in SerializedFields(c.GetType()))
             {
                 var ft = f.FieldType;
@@ -209,6 +213,7 @@ namespace UnityEngine
                 bool isGo = ft == typeof(GameObject);
                 if (!isGo && ft.IsAbstract && typeof(Component).IsAssignableFrom(ft)) ft = NamedKind(ft, f.Name);
                 if (!isGo && (ft == null || !typeof(Component).IsAssignableFrom(ft) || ft.IsAbstract)) continue;
+                if (inActive && (isGo || !typeof(global::UIWidget).IsAssignableFrom(ft))) { inActive = false; host = c.m_gameObject.m_transform; }
                 if (!ReferenceEquals(f.GetValue(c), null)) continue;
                 // A prefab's reference to a component of its own (not the engine's, nor its own kind of an outside widget) that a parent object carries points at it.
                 var up = !isGo && OwnPart(ft) && c.m_gameObject.m_transform.m_parent != null
@@ -240,6 +245,7 @@ namespace UnityEngine
                 else { var made1 = child.AddComponentInternal(ft, true); f.SetValue(c, made1); made1?.OnFilled(c, f.Name); }
                 if (content != null) child.AddComponentInternal(content, true);
                 if (isGo && view && !isPrefab && (f.Name.EndsWith("BaseObject", StringComparison.Ordinal) || f.Name.EndsWith("BaseObj", StringComparison.Ordinal))) host = child.m_transform;
+                if (isGo && seat && f.Name == "_activeRoot") { host = child.m_transform; inActive = true; }
                 if (s_prefabOnlyParts.TryGetValue(c.GetType().Name + "." + f.Name, out var baseKind))
                     foreach (var k in SubKinds(c.GetType().Assembly.GetType(baseKind)))
                     {
