@@ -556,6 +556,8 @@ namespace Game.Tests
             StepUntil(() => guest.Has("DialogPrefab(Clone)/button1"));
             guest.Click("DialogPrefab(Clone)/button1");
             StepUntil(() => !guest.IsInRoom && owner.OpponentViewerId == 0);
+            // The emptied seat shows no name: only the owner's own seat's _playerName is shown.
+            StepUntil(() => !owner.Has("_playerName", 2));
             next.JoinRoom((string)owner.RoomId);
             StepUntil(() => next.RoomResult == "SUCCESS" && next.IsInRoom && owner.OpponentViewerId == next.ViewerId);
             foreach (var seat in new[] { owner, next })
