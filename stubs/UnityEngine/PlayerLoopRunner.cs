@@ -75,6 +75,8 @@ namespace UnityEngine
         public static void Reset()
         {
             foreach (var g in GameObject.s_all.ToArray()) if (g.transform.parent == null) g.DestroyNow();
+            // The parts of prefab assets (a screen's _xPrefab) are no scene objects: they leave the scene's list with it.
+            GameObject.s_all.RemoveAll(g => g.transform.root.gameObject.m_isAsset);
             s_behaviours.Clear(); s_coroutines.Clear(); s_operations.Clear(); s_destroyQueue.Clear(); s_scheduled.Clear(); s_endOfFrame.Clear();
         }
 
