@@ -1151,6 +1151,8 @@ namespace Wizard.RoomMatch
                 yield break;
 			}
 
+			// Connected again, as StartConnect ends: releasing the agent before the reconnect marked it not connected.
+			this.IsConnect = true;
 			OnConnectDone.Call();
 		}
 
