@@ -570,6 +570,40 @@ namespace Game.Tests
             }
             StepUntil(() => owner.IsBattleStarted && next.IsBattleStarted);
         }
+
+        [Fact]
+        public void AWatcherBackInTheRoomAfterABattleSeesTheRoomScreenAndFollowsTheNextBattle()
+        {
+            dynamic owner = NewClient("owner"), guest = NewClient("guest"), watcher = NewClient("watcher");
+            foreach (var c in new[] { owner, guest, watcher }) c.Login();
+            StepUntil(() => owner.IsLoggedIn && guest.IsLoggedIn && watcher.IsLoggedIn);
+            owner.JoinRoom(null);
+            StepUntil(() => owner.IsInRoom);
+            guest.JoinRoom((string)owner.RoomId);
+            watcher.JoinRoom((string)owner.RoomId, true);
+            StepUntil(() => guest.IsInRoom && watcher.IsInRoom && owner.OpponentViewerId == guest.ViewerId);
+            foreach (var seat in new[] { owner, guest })
+            {
+                seat.Click("_deckSelectButton");
+                StepUntil(() => seat.Has("_deckTableGrids1/_deckFrameOriginal", 3));
+                seat.ClickDeck("starter_forest");
+                StepUntil(() => seat.Has("DeckDecision(Clone)"));
+                seat.Click("DialogPrefab(Clone)/button1");
+                StepUntil(() => seat.Has("_deckUIRoot/_prefabDeckUI"));
+            }
+            for (int battle = 1; battle <= 2; battle++)
+            {
+                owner.Click("m_btnReady");
+                guest.Click("m_btnReady");
+                StepUntil(() => owner.IsBattleStarted && guest.IsBattleStarted && owner.IsInMulligan && guest.IsInMulligan);
+                owner.SubmitMulligan();
+                guest.SubmitMulligan();
+                StepUntil(() => watcher.IsBattleStarted && watcher.CurrentTurn == 1 && owner.CurrentTurn == 1);
+                guest.RetireFromMenu();
+                // Back in the room, the watcher's room screen shows (its panel faded in) with both seats.
+                StepUntil(() => owner.IsInRoom && guest.IsInRoom && watcher.IsInRoom && watcher.RoomPanelAlpha == 1f);
+            }
+        }
     }
 
     /// <summary>
@@ -1122,6 +1156,9 @@ namespace Game.Tests
 
         //! The room screen is up, its set-up (the room's connection) done.
         public bool IsInRoom { get { return UIManager.GetInstance().IsCurrentScene(UIManager.ViewScene.Room) && Wizard.RoomMatch.RoomBase.GetInstance() != null && Wizard.RoomMatch.RoomBase.GetInstance().IsInitializeDone; } }
+
+        //! The room screen's panel: 0 until its set-up has finished.
+        public float RoomPanelAlpha { get { return UnityEngine.Object.FindObjectOfType<Wizard.RoomMatch.RoomSingleDeckUIBase>().RoomBasePanel.alpha; } }
 
         //! The role labels of the room screen's seats, the player's seat first.
         public string SeatRoles { get { return string.Join(" ", UnityEngine.Object.FindObjectsOfType<Wizard.RoomMatch.RoomPlayerDisplayBase>().OrderBy(d => d.IsEnemy)
