@@ -104,6 +104,7 @@ namespace GameServer
 				}
 				return data;
 			};
+			RegisterDoubleElimination();
 		}
 
 		//! The answer of the realtime server's HTTP side (rooms, chat), with its result code.
@@ -150,6 +151,10 @@ namespace GameServer
 			while (size < g.Members.Count)
 			{
 				size *= 2;
+			}
+			if (IsDoubleElimination(g))
+			{
+				return DoubleBracket(g, size);
 			}
 			int id = 1;
 			for (int round = 1, count = size / 2; count >= 1; round++, count /= 2)
@@ -200,6 +205,11 @@ namespace GameServer
 		//! The match has its winner, who takes its seat in the next round's match.
 		private void MatchWon(Gathering g, GatheringMatch m, int winner)
 		{
+			if (m is DoubleMatch)
+			{
+				DoubleMatchWon(g, (DoubleMatch)m, winner);
+				return;
+			}
 			m.Winner = winner;
 			GatheringMatch parent = gatheringBrackets[g.Id].FirstOrDefault(p => p.Id == m.Parent);
 			if (parent == null)
