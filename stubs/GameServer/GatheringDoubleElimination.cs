@@ -75,16 +75,8 @@ namespace GameServer
 			List<int> dropFrom = new List<int>();
 			for (int w = 1; w < winners.Count; w++)
 			{
-				if (w == 1)
-				{
-					losers.Add(round(SIDE_LOSERS, losers.Count + 1, size / 4));
-					dropFrom.Add(0);
-				}
-				else
-				{
-					losers.Add(round(SIDE_LOSERS, losers.Count + 1, losers[losers.Count - 1].Count / 2));
-					dropFrom.Add(0);
-				}
+				losers.Add(round(SIDE_LOSERS, losers.Count + 1, w == 1 ? size / 4 : losers[losers.Count - 1].Count / 2));
+				dropFrom.Add(0);
 				losers.Add(round(SIDE_LOSERS, losers.Count + 1, winners[w].Count));
 				dropFrom.Add(w);
 			}
@@ -219,7 +211,6 @@ namespace GameServer
 				{
 					rounds[m.Round.ToString()] = new JsonArray();
 				}
-				byId.Remove(m.Id);
 				match.Parent.AsArray().Remove(match);
 				match["status"] = m.Decided ? MATCH_FINISHED : MATCH_OPEN;
 				match["side_type"] = m.IsReset ? SIDE_TYPE_RESET : 1;
