@@ -77,6 +77,17 @@ namespace Game.Tests
 
         private readonly List<dynamic> _clients = new List<dynamic>();
 
+        // A seat picks the forest starter deck on the room screen.
+        private void PickStarterDeck(dynamic seat)
+        {
+            seat.Click("_deckSelectButton");
+            StepUntil(() => seat.Has("_deckTableGrids1/_deckFrameOriginal", 3));
+            seat.ClickDeck("starter_forest");
+            StepUntil(() => seat.Has("DeckDecision(Clone)"));
+            seat.Click("DialogPrefab(Clone)/button1");
+            StepUntil(() => seat.Has("_deckUIRoot/_prefabDeckUI"));
+        }
+
         private void StepUntil(Func<bool> done)
         {
             var watch = Stopwatch.StartNew();
@@ -491,12 +502,7 @@ namespace Game.Tests
             // Each picks a deck on the room screen and readies: once both seats are ready the room battle starts for both.
             foreach (var seat in new[] { owner, guest })
             {
-                seat.Click("_deckSelectButton");
-                StepUntil(() => seat.Has("_deckTableGrids1/_deckFrameOriginal", 3));
-                seat.ClickDeck("starter_forest");
-                StepUntil(() => seat.Has("DeckDecision(Clone)"));
-                seat.Click("DialogPrefab(Clone)/button1");
-                StepUntil(() => seat.Has("_deckUIRoot/_prefabDeckUI"));
+                PickStarterDeck(seat);
                 seat.Click("m_btnReady");
             }
             StepUntil(() => owner.IsBattleStarted && guest.IsBattleStarted);
@@ -562,12 +568,7 @@ namespace Game.Tests
             StepUntil(() => next.RoomResult == "SUCCESS" && next.IsInRoom && owner.OpponentViewerId == next.ViewerId);
             foreach (var seat in new[] { owner, next })
             {
-                seat.Click("_deckSelectButton");
-                StepUntil(() => seat.Has("_deckTableGrids1/_deckFrameOriginal", 3));
-                seat.ClickDeck("starter_forest");
-                StepUntil(() => seat.Has("DeckDecision(Clone)"));
-                seat.Click("DialogPrefab(Clone)/button1");
-                StepUntil(() => seat.Has("_deckUIRoot/_prefabDeckUI"));
+                PickStarterDeck(seat);
                 seat.Click("m_btnReady");
             }
             StepUntil(() => owner.IsBattleStarted && next.IsBattleStarted);
@@ -584,15 +585,7 @@ namespace Game.Tests
             guest.JoinRoom((string)owner.RoomId);
             watcher.JoinRoom((string)owner.RoomId, true);
             StepUntil(() => guest.IsInRoom && watcher.IsInRoom && owner.OpponentViewerId == guest.ViewerId);
-            foreach (var seat in new[] { owner, guest })
-            {
-                seat.Click("_deckSelectButton");
-                StepUntil(() => seat.Has("_deckTableGrids1/_deckFrameOriginal", 3));
-                seat.ClickDeck("starter_forest");
-                StepUntil(() => seat.Has("DeckDecision(Clone)"));
-                seat.Click("DialogPrefab(Clone)/button1");
-                StepUntil(() => seat.Has("_deckUIRoot/_prefabDeckUI"));
-            }
+            foreach (var seat in new[] { owner, guest }) PickStarterDeck(seat);
             for (int battle = 1; battle <= 2; battle++)
             {
                 owner.Click("m_btnReady");
