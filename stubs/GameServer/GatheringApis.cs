@@ -12,6 +12,8 @@ namespace GameServer
 		public const int GATHERING_OPEN = 1;
 		public const int GATHERING_BATTLE = 2;
 		public const int GATHERING_FINISHED = 3;
+		// ChatMessageInfo.eMessageType: the gathering's notices in its chat.
+		public const int CHAT_GATHERING_CREATE = 12, CHAT_GATHERING_JOIN = 13, CHAT_GATHERING_LEAVE = 14, CHAT_GATHERING_REMOVE = 15, CHAT_GATHERING_BATTLE_START = 16, CHAT_GATHERING_BATTLE_END = 17;
 
 		/// <summary>
 		/// A gathering: its rule as the master sent it, the master and the members (master first
@@ -30,6 +32,8 @@ namespace GameServer
 			public Dictionary<int, int> Wins = new Dictionary<int, int>();
 			//! When the master ended it (gathering/interrupt); null while it runs its time.
 			public DateTime? Ended;
+			//! Whether its chat was told of the battles' begin and end.
+			public bool StartTold, EndTold;
 
 			public DateTime BattleEnd { get { return Ended ?? BattleBegin.AddHours(Math.Max(1, Int(Rule, "battle_hours", 1))); } }
 
@@ -61,8 +65,8 @@ namespace GameServer
 			handlers["gathering/info"] = c => GatheringAnswer(c, GatheringOf(c.User.ViewerId));
 			handlers["gathering/info_without_gathering"] = handlers["gathering/info"];
 			handlers["gathering/refresh"] = handlers["gathering/info"];
-			handlers["gathering_chat/post"] = c => GatheringOf(c.User.ViewerId) != null && Realtime != null ? Realtime.ChatPost(GatheringChat("gathering_chat", c.User), c.User.ViewerId, c.Body) : Refuse(c);
-			handlers["gathering_chat/messages"] = c => GatheringOf(c.User.ViewerId) != null && Realtime != null ? Realtime.ChatMessages(GatheringChat("gathering_chat", c.User), c.User.ViewerId, c.Body) : Refuse(c);
+			handlers["gathering_chat/post"] = c => GatheringOf(c.User.ViewerId) != null && Realtime != null && GatheringProgress(GatheringOf(c.User.ViewerId)) ? Realtime.ChatPost(GatheringChat("gathering_chat", c.User), c.User.ViewerId, c.Body) : Refuse(c);
+			handlers["gathering_chat/messages"] = c => GatheringOf(c.User.ViewerId) != null && Realtime != null && GatheringProgress(GatheringOf(c.User.ViewerId)) ? Realtime.ChatMessages(GatheringChat("gathering_chat", c.User), c.User.ViewerId, c.Body) : Refuse(c);
 			handlers["gathering/update_deck_name"] = c => PatchDeck(c, "deck_name");
 			handlers["gathering/update_deck_sleeve"] = c => PatchDeck(c, "sleeve_id");
 			handlers["gathering/update_deck_leader_skin"] = c => PatchDeck(c, "leader_skin_id");
@@ -151,6 +155,35 @@ namespace GameServer
 			return new JsonObject { ["ranking"] = ranking };
 		}
 
+		//! A notice in the gathering's chat: its kind, the member it tells of, the winners' ids for the end, when it happened.
+		private void GatheringNotice(Gathering g, int type, int viewerId, string message = "", DateTime? time = null)
+		{
+			Realtime?.ChatPost("gathering_chat/" + g.Id, viewerId, new JsonObject { ["type"] = type, ["message"] = message }, time);
+		}
+
+		/// <summary>
+		/// Tells the gathering's chat once of the battles' begin and once of their end (the winners: a tournament's
+		/// final's, else the members with the most wins), as their times pass; true.
+		/// </summary>
+		private bool GatheringProgress(Gathering g)
+		{
+			int status = GatheringStatus(g);
+			if (status != GATHERING_OPEN && !g.StartTold)
+			{
+				g.StartTold = true;
+				GatheringNotice(g, CHAT_GATHERING_BATTLE_START, g.Master, "", g.BattleBegin);
+			}
+			if (status == GATHERING_FINISHED && !g.EndTold)
+			{
+				g.EndTold = true;
+				int most = g.Wins.Values.DefaultIfEmpty(0).Max();
+				IEnumerable<int> winners = Int(g.Rule, "gathering_type") == GATHERING_TOURNAMENT ? Bracket(g).Select(m => m.Winner).Reverse().Take(1).Where(w => w != 0)
+					: g.Members.Where(m => most > 0 && g.Wins.TryGetValue(m, out int w) && w == most);
+				GatheringNotice(g, CHAT_GATHERING_BATTLE_END, g.Master, string.Join(",", winners), g.BattleEnd < DateTime.UtcNow ? g.BattleEnd : DateTime.UtcNow);
+			}
+			return true;
+		}
+
 		//! A chat kind's log of the user's gathering: each gathering has its own.
 		public string GatheringChat(string chat, User u)
 		{
@@ -196,6 +229,7 @@ namespace GameServer
 				g.Members.Add(c.User.ViewerId);
 			}
 			gatherings[g.Id] = g;
+			GatheringNotice(g, CHAT_GATHERING_CREATE, g.Master);
 			return GatheringAnswer(c, g);
 		}
 
@@ -208,6 +242,7 @@ namespace GameServer
 				return null;
 			}
 			g.Members.Add(c.User.ViewerId);
+			GatheringNotice(g, CHAT_GATHERING_JOIN, c.User.ViewerId);
 			gatheringInvites.RemoveAll(i => i.To == c.User.ViewerId && i.GatheringId == g.Id);
 			return GatheringAnswer(c, g);
 		}
@@ -231,6 +266,7 @@ namespace GameServer
 			else
 			{
 				g.Members.Remove(c.User.ViewerId);
+				GatheringNotice(g, CHAT_GATHERING_LEAVE, c.User.ViewerId);
 			}
 			return new JsonObject();
 		}
@@ -244,7 +280,10 @@ namespace GameServer
 			int target = Int(c.Body, "target_viewer_id");
 			return GatheringByMaster(c, g =>
 			{
-				g.Members.Remove(target);
+				if (g.Members.Remove(target))
+				{
+					GatheringNotice(g, CHAT_GATHERING_REMOVE, target);
+				}
 				if (Int(c.Body, "is_restrict") == 1)
 				{
 					g.Banned.Add(target);
@@ -327,6 +366,11 @@ namespace GameServer
 			gathering["is_battle_finished"] = GatheringStatus(g) == GATHERING_FINISHED ? 1 : 0;
 			gathering["description"] = g.Description;
 			gathering["status"] = GatheringStatus(g);
+			// The battle parameter as the program reads it (BattleParameter's words, as a room gives it): the rule the create named battle_type is room_rule.
+			foreach (var parameter in GatheringRoomParameters(g))
+			{
+				gathering[parameter.Key] = parameter.Value.DeepClone();
+			}
 			data["gathering"] = gathering;
 			data["gathering_config"] = new JsonObject { ["is_deck_entry"] = Int(g.Rule, "is_deck_entry"), ["format"] = Int(g.Rule, "tournament_format"), ["is_reset"] = Int(g.Rule, "is_reset") };
 			data["members"] = new JsonArray(g.Members.Where(users.ContainsKey).Select(id => (JsonNode)MemberInfo(c.User, users[id])).ToArray());

@@ -60,6 +60,7 @@ namespace GameServer
 		{
 			handlers["gathering/tournament_info"] = GatheringTournamentInfo;
 			handlers["gathering_room/enter_vacancy_room"] = GatheringVacancyRoom;
+			handlers["gathering_room/create_room"] = GatheringCreateRoom;
 			handlers["gathering_room/enter_room_for_tournament"] = GatheringTournamentRoom;
 			handlers["gathering_room_battle/finish"] = GatheringBattleFinish;
 			foreach (string path in new[] { "gathering/create", "gathering/join" })
@@ -287,8 +288,9 @@ namespace GameServer
 		}
 
 		/// <summary>
-		/// enter_vacancy_room {gathering_id}: a free battle's member waits for another (result_reason 12: ask again);
-		/// the next member who asks is matched with it into a new room, the waiting one its owner.
+		/// enter_vacancy_room {gathering_id}: a free battle's member takes the free seat of a room another member of the
+		/// gathering made and waits in; else waits for another (result_reason 12: ask again), and the next member who asks
+		/// is matched with it into a new room, the waiting one its owner.
 		/// </summary>
 		private JsonObject GatheringVacancyRoom(Call c)
 		{
@@ -305,6 +307,15 @@ namespace GameServer
 				vacancyMatched.Remove(me);
 				return Realtime.GatheringSeat(me, roomId);
 			}
+			foreach (string vacant in gatheringRoomOf.Where(r => r.Value == g.Id).Select(r => r.Key).ToList())
+			{
+				int owner = Realtime.VacantRoomOwner(vacant);
+				if (owner != 0 && owner != me && g.Members.Contains(owner))
+				{
+					Realtime.GatheringRoom(owner, me, GatheringRoomParameters(g), vacant);
+					return Realtime.GatheringSeat(me, vacant);
+				}
+			}
 			(int ViewerId, DateTime Time) waiting;
 			DateTime now = DateTime.UtcNow;
 			if (vacancyWaiting.TryGetValue(g.Id, out waiting) && waiting.ViewerId != me && now - waiting.Time < VacancyGone && g.Members.Contains(waiting.ViewerId))
@@ -317,6 +328,29 @@ namespace GameServer
 			}
 			vacancyWaiting[g.Id] = (me, now);
 			return new JsonObject { ["result_reason"] = ROOM_RETRY };
+		}
+
+		/// <summary>
+		/// gathering_room/create_room: a member who stopped asking for a vacant room makes its own, which the gathering's
+		/// other members asking take a seat in; one matched meanwhile gets the room it was matched into.
+		/// </summary>
+		private JsonNode GatheringCreateRoom(Call c)
+		{
+			Gathering g = GatheringOf(c.User.ViewerId);
+			if (g != null && vacancyWaiting.TryGetValue(g.Id, out var waiting) && waiting.ViewerId == c.User.ViewerId)
+			{
+				vacancyWaiting.Remove(g.Id);
+			}
+			if (g != null && Realtime != null && vacancyMatched.Remove(c.User.ViewerId, out string matched))
+			{
+				return Realtime.RoomMade(matched);
+			}
+			JsonObject made = Online(c) as JsonObject;
+			if (made != null && g != null && c.ResultCode == RESULT_SUCCESS)
+			{
+				gatheringRoomOf[made["room_id"].ToString()] = g.Id;
+			}
+			return made;
 		}
 
 		/// <summary>

@@ -141,7 +141,7 @@ namespace GameServer
 		private const int CHAT_OLD = 1;
 		private readonly Dictionary<string, List<JsonObject>> chats = new Dictionary<string, List<JsonObject>>();
 
-		public JsonObject ChatPost(string channel, int viewerId, JsonObject body)
+		public JsonObject ChatPost(string channel, int viewerId, JsonObject body, System.DateTime? time = null)
 		{
 			lock (gate)
 			{
@@ -155,7 +155,7 @@ namespace GameServer
 					["viewer_id"] = viewerId,
 					["message_type"] = type,
 					["message"] = S(body["message"]) ?? "",
-					["create_time"] = System.DateTimeOffset.UtcNow.ToUnixTimeSeconds(),
+					["create_time"] = new System.DateTimeOffset(time ?? System.DateTime.UtcNow).ToUnixTimeSeconds(),
 				});
 				return new JsonObject();
 			}
@@ -183,10 +183,13 @@ namespace GameServer
 				foreach (JsonObject m in page)
 				{
 					messages.Add(m.DeepClone());
-					int writer = (int)m["viewer_id"];
-					if (!seen.Add(writer)) continue;
-					JsonObject info = PlayerInfo(writer) ?? new JsonObject();
-					users.Add(new JsonObject { ["viewer_id"] = writer, ["name"] = info["userName"] != null ? info["userName"].DeepClone() : "", ["emblem_id"] = 0, ["degree_id"] = 0 });
+					// The writer, and the winners a gathering's end names.
+					IEnumerable<int> named = new[] { (int)m["viewer_id"] }.Concat((int)m["message_type"] == Server.CHAT_GATHERING_BATTLE_END ? S(m["message"]).Split(',', System.StringSplitOptions.RemoveEmptyEntries).Select(int.Parse) : new int[0]);
+					foreach (int writer in named.Where(seen.Add))
+					{
+						JsonObject info = PlayerInfo(writer) ?? new JsonObject();
+						users.Add(new JsonObject { ["viewer_id"] = writer, ["name"] = info["userName"] != null ? info["userName"].DeepClone() : "", ["emblem_id"] = 0, ["degree_id"] = 0 });
+					}
 				}
 				return new JsonObject { ["user_list"] = users, ["message_list"] = messages, ["wait_interval"] = CHAT_WAIT_INTERVAL, ["maintenance_card_list"] = new JsonArray() };
 			}
@@ -254,6 +257,18 @@ namespace GameServer
 				viewerRooms[viewerId] = roomId;
 				return new JsonObject { ["room_id"] = roomId, ["display_room_id"] = roomId, ["battle_id"] = battleId, ["node_server_url"] = Url, ["is_invitation_user"] = false };
 			}
+		}
+
+		//! The creation answer of a room made already (as CreateRoom's).
+		public JsonObject RoomMade(string roomId)
+		{
+			lock (gate) return new JsonObject { ["room_id"] = roomId, ["display_room_id"] = roomId, ["battle_id"] = rooms[roomId].BattleId, ["node_server_url"] = Url, ["is_invitation_user"] = false };
+		}
+
+		//! The owner of the room while it is open with its guest's seat free, else 0.
+		public int VacantRoomOwner(string roomId)
+		{
+			lock (gate) return rooms.TryGetValue(roomId, out var room) && !roomGuests.ContainsKey(roomId) ? room.Owner : 0;
 		}
 
 		/// <summary>result_reason 0 with the owner as the opponent; no such room is refused (RESULT_ROOM_NOT_FOUND).</summary>
