@@ -138,7 +138,7 @@ namespace GameServer
 		// Chat: one log per channel (guild_chat; a gathering's gathering_chat/ID, Server.GatheringChat), shared by everyone who posts to it.
 		public const int CHAT_PAGE = 30;
 		public const int CHAT_WAIT_INTERVAL = 5;
-		private const int CHAT_OLD = 1;
+		private const int CHAT_OLD = 1, CHAT_BOTH = 3;
 		private readonly Dictionary<string, List<JsonObject>> chats = new Dictionary<string, List<JsonObject>>();
 
 		public JsonObject ChatPost(string channel, int viewerId, JsonObject body, System.DateTime? time = null)
@@ -163,7 +163,7 @@ namespace GameServer
 
 		/// <summary>
 		/// A page of the log: from start_message_id 0 the newest; direction 1 (old) the messages
-		/// before start_message_id, 2 (new) those after it. Oldest first, with who wrote them.
+		/// before start_message_id, 2 (new) those after it, 3 (both) a page up to it and one after it. Oldest first, with who wrote them.
 		/// </summary>
 		public JsonObject ChatMessages(string channel, int viewerId, JsonObject body)
 		{
@@ -176,7 +176,7 @@ namespace GameServer
 				int.TryParse(S(body["direction"]), out direction);
 				IEnumerable<JsonObject> page = direction == CHAT_OLD || start == 0
 					? log.Where(m => start == 0 || (int)m["message_id"] < start).Reverse().Take(CHAT_PAGE).Reverse()
-					: log.Where(m => (int)m["message_id"] > start).Take(CHAT_PAGE);
+					: log.Where(m => direction == CHAT_BOTH && (int)m["message_id"] <= start).Reverse().Take(CHAT_PAGE).Reverse().Concat(log.Where(m => (int)m["message_id"] > start).Take(CHAT_PAGE));
 				JsonArray messages = new JsonArray();
 				JsonArray users = new JsonArray();
 				HashSet<int> seen = new HashSet<int>();

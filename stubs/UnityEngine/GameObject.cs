@@ -218,6 +218,11 @@ namespace UnityEngine
                 if (up == null && !isGo && OwnPart(ft) && !WidgetHolder(ft) && s_fillRoot != null)
                     up = s_fillRoot.SelfAndDescendants(true).Where(g => !made.Contains(g) && !(g.name == f.Name && g.m_transform.m_parent != null && !c.m_gameObject.m_transform.IsChildOf(g.m_transform.m_parent)))
                         .Select(g => g.FindComponent(ft)).FirstOrDefault(x => x != null && x != c);
+                // ... but one that a holder of this one's own keeps under a field of the same name is that one, widgets' holder or not
+                // (GatheringChat's _sendRoomMatchUI and _autoJoinRoomMatchUI are its _chatSettings' ones).
+                if (up == null && !isGo && OwnPart(ft))
+                    up = c.m_gameObject.SelfAndDescendants(true).Where(g => g.name == f.Name && !made.Contains(g) && g.m_transform.m_parent != c.m_gameObject.m_transform)
+                        .Select(g => g.FindComponent(ft)).FirstOrDefault(x => x != null);
                 if (up != null) { f.SetValue(c, up); continue; }
                 // A prefab root's object field named as its UI root (`_<the prefab name's last word>UIRoot`: DeckSelectUIDialogTitle._titleUIRoot) is that root.
                 if (isGo && c.m_gameObject.m_blank && c.m_gameObject.m_transform.m_parent == null && UIRootName(c.m_gameObject.name) == f.Name) { f.SetValue(c, c.m_gameObject); continue; }
