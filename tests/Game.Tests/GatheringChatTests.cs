@@ -69,7 +69,7 @@ namespace Game.Tests
         public void TheMastersOpenChat_ShowsAMembersJoin_AndTheBattlesBeginTellsThePage()
         {
             // This player makes a free battle gathering whose battles begin in a few seconds, and opens its page (the chat).
-            long begin = DateTimeOffset.UtcNow.ToUnixTimeSeconds() + 4;
+            long begin = DateTimeOffset.UtcNow.ToUnixTimeSeconds() + 6;
             string made = _server.Handle("gathering/create", "{\"join_member_limit\":4,\"is_master_joined\":1,\"gathering_type\":1,\"battle_type\":1,\"deck_format\":1,\"watch_type\":1,\"battle_hours\":1,\"battle_begin_timestamp\":" + begin + "}", "", Certification.ViewerId.ToString());
             string id = LitJson.JsonMapper.ToObject(made)["data"]["gathering"]["id"].ToString();
             UIManager.GetInstance().ChangeViewScene(UIManager.ViewScene.Gathering);
