@@ -221,7 +221,7 @@ namespace UnityEngine
                 // ... but one that a holder of this one's own keeps under a field of the same name is that one, widgets' holder or not
                 // (GatheringChat's _sendRoomMatchUI and _autoJoinRoomMatchUI are its _chatSettings' ones).
                 if (up == null && !isGo && OwnPart(ft))
-                    up = c.m_gameObject.SelfAndDescendants(true).Where(g => g.name == f.Name && !made.Contains(g) && g.m_transform.m_parent != c.m_gameObject.m_transform)
+                    up = c.m_gameObject.SelfAndDescendants(true).Where(g => g.name == f.Name && !made.Contains(g) && g.m_transform.m_parent?.m_parent == c.m_gameObject.m_transform)
                         .Select(g => g.FindComponent(ft)).FirstOrDefault(x => x != null);
                 if (up != null) { f.SetValue(c, up); continue; }
                 // A prefab root's object field named as its UI root (`_<the prefab name's last word>UIRoot`: DeckSelectUIDialogTitle._titleUIRoot) is that root.
