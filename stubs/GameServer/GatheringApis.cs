@@ -307,7 +307,7 @@ namespace GameServer
 		}
 
 		/// <summary>
-		/// The gathering as its readers take it: the gathering (rule members, master, members
+		/// The gathering as its readers take it: the gathering (rule members, its battle parameter, master, members
 		/// count, times, status), its config and members; none gives empty data but has_invite.
 		/// </summary>
 		private JsonObject GatheringAnswer(Call c, Gathering g)
@@ -318,6 +318,11 @@ namespace GameServer
 				return data;
 			}
 			JsonObject gathering = (JsonObject)g.Rule.DeepClone();
+			// Its battle parameter as a room's answer gives it (the client reads both alike), not the create request's rule number and API format.
+			foreach (var kv in GatheringRoomParameters(g))
+			{
+				gathering[kv.Key] = kv.Value.DeepClone();
+			}
 			gathering["id"] = g.Id;
 			gathering["master_viewer_id"] = g.Master;
 			gathering["master_user"] = UserInfo(users[g.Master]);

@@ -113,13 +113,17 @@ namespace Game.Tests
             return int.Parse(LitJson.JsonMapper.ToObject(_server.Handle("tool/signup", "{}", "u" + Guid.NewGuid(), "0"))["data_headers"]["viewer_id"].ToString());
         }
 
-        private TournamentRoundData[] Rounds()
+        private static T Connect<T>(T task) where T : BaseTask
         {
-            GatheringTournamentInfoTask task = new GatheringTournamentInfoTask();
             bool ended = false;
             Toolbox.NetworkManager.StartCoroutine(Toolbox.NetworkManager.Connect(task, r => ended = true));
             RunFramesUntil(() => ended);
-            return task.TournamentDataList.Single().Rounds.ToArray();
+            return task;
+        }
+
+        private TournamentRoundData[] Rounds()
+        {
+            return Connect(new GatheringTournamentInfoTask()).TournamentDataList.Single().Rounds.ToArray();
         }
 
         private static TournamentCellData.CellState StateOf(TournamentRoundData round, int viewerId)
@@ -133,12 +137,16 @@ namespace Game.Tests
             // This player makes a single-elimination tournament that begins in two seconds; two others join it.
             int me = Certification.ViewerId;
             long begin = DateTimeOffset.UtcNow.ToUnixTimeSeconds() + 2;
-            string made = _server.Handle("gathering/create", "{\"join_member_limit\":4,\"is_master_joined\":1,\"gathering_type\":2,\"tournament_format\":1,\"battle_type\":1,\"watch_type\":2,\"battle_begin_timestamp\":" + begin + "}", "", me.ToString());
+            string made = _server.Handle("gathering/create", "{\"join_member_limit\":4,\"is_master_joined\":1,\"gathering_type\":2,\"tournament_format\":1,\"battle_type\":1,\"deck_format\":2,\"watch_type\":2,\"battle_begin_timestamp\":" + begin + "}", "", me.ToString());
             string id = LitJson.JsonMapper.ToObject(made)["data"]["gathering"]["id"].ToString();
             int second = SignUp(), third = SignUp();
             _server.Handle("gathering/join", "{\"gathering_id\":\"" + id + "\"}", "", second.ToString());
             _server.Handle("gathering/join", "{\"gathering_id\":\"" + id + "\"}", "", third.ToString());
             System.Threading.Thread.Sleep(2000);
+            // Its rule as the create sent it (Bo1, the API's unlimited), read as the program reads a gathering.
+            BattleParameter rule = Connect(new GatheringGetSelfInfoTask(true)).Info.Rule.BattleParameterInstance;
+            Assert.Equal(Wizard.RoomMatch.RoomConnectController.BattleRule.Bo1, rule.Rule);
+            Assert.Equal(Format.Unlimited, rule.DeckFormat);
 
             // Three members in a bracket of four: this player meets the third, the second has an empty seat opposite and goes on.
             TournamentRoundData[] rounds = Rounds();
