@@ -32,6 +32,8 @@ namespace GameServer
 			public Dictionary<int, int> Wins = new Dictionary<int, int>();
 			//! When the master ended it (gathering/interrupt); null while it runs its time.
 			public DateTime? Ended;
+			//! Whether the master who ended it has gone (the program goes back to My Page "for drop"); members go by gathering/leave.
+			public bool MasterGone;
 			//! Whether its chat was told of the battles' begin and end.
 			public bool StartTold, EndTold;
 
@@ -73,7 +75,7 @@ namespace GameServer
 			handlers["gathering/update_deck_random_leader_skin"] = c => PatchDeck(c, "is_random_leader_skin", "leader_skin_id_list");
 			handlers["gathering/join"] = GatheringJoin;
 			handlers["gathering/leave"] = GatheringLeave;
-			handlers["gathering/interrupt"] = c => GatheringByMaster(c, g => g.Ended = DateTime.UtcNow);
+			handlers["gathering/interrupt"] = c => GatheringByMaster(c, g => { g.Ended ??= DateTime.UtcNow; g.MasterGone = true; });
 			handlers["gathering/kick_member"] = GatheringKick;
 			handlers["gathering/update_description"] = c => GatheringByMaster(c, g => g.Description = Str(c.Body, "description"));
 			handlers["gathering/send_invite"] = GatheringSendInvite;
@@ -200,7 +202,7 @@ namespace GameServer
 		//! The gathering the viewer is master or member of.
 		private Gathering GatheringOf(int viewerId)
 		{
-			return gatherings.Values.FirstOrDefault(g => g.Master == viewerId || g.Members.Contains(viewerId));
+			return gatherings.Values.FirstOrDefault(g => (g.Master == viewerId || g.Members.Contains(viewerId)) && !(g.MasterGone && g.Master == viewerId));
 		}
 
 		private JsonArray InviteList(Func<GatheringInvite, bool> match, Func<GatheringInvite, JsonObject> entry)
