@@ -164,13 +164,13 @@ namespace GameServer
 		}
 
 		/// <summary>
-		/// Tells the gathering's chat once of the battles' begin and once of their end (the winners: a tournament's
+		/// Tells the gathering's chat once of the battles' begin (unless it was ended before) and once of their end (the winners: a tournament's
 		/// final's, else the members with the most wins), as their times pass; true.
 		/// </summary>
 		private bool GatheringProgress(Gathering g)
 		{
 			int status = GatheringStatus(g);
-			if (status != GATHERING_OPEN && !g.StartTold)
+			if (status != GATHERING_OPEN && !g.StartTold && g.BattleBegin < g.BattleEnd)
 			{
 				g.StartTold = true;
 				GatheringNotice(g, CHAT_GATHERING_BATTLE_START, g.Master, "", g.BattleBegin);
