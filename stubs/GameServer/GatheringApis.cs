@@ -64,9 +64,10 @@ namespace GameServer
 		{
 			handlers["gathering/create"] = GatheringCreate;
 			handlers["gathering/search"] = c => FindGathering(Str(c.Body, "gathering_id")) is Gathering found ? GatheringAnswer(c, found) : Refuse(c);
-			handlers["gathering/info"] = c => GatheringAnswer(c, GatheringOf(c.User.ViewerId));
-			handlers["gathering/info_without_gathering"] = handlers["gathering/info"];
-			handlers["gathering/refresh"] = handlers["gathering/info"];
+			handlers["gathering/info_without_gathering"] = c => GatheringAnswer(c, GatheringOf(c.User.ViewerId));
+			handlers["gathering/refresh"] = handlers["gathering/info_without_gathering"];
+			// The joined pages' request (GatheringGetSelfInfoTask(true)): one in no gathering (a kicked member) is refused.
+			handlers["gathering/info"] = c => GatheringOf(c.User.ViewerId) != null ? GatheringAnswer(c, GatheringOf(c.User.ViewerId)) : Refuse(c);
 			handlers["gathering_chat/post"] = c => GatheringOf(c.User.ViewerId) != null && Realtime != null && GatheringProgress(GatheringOf(c.User.ViewerId)) ? Realtime.ChatPost(GatheringChat("gathering_chat", c.User), c.User.ViewerId, c.Body) : Refuse(c);
 			handlers["gathering_chat/messages"] = c => GatheringOf(c.User.ViewerId) != null && Realtime != null && GatheringProgress(GatheringOf(c.User.ViewerId)) ? Realtime.ChatMessages(GatheringChat("gathering_chat", c.User), c.User.ViewerId, c.Body) : Refuse(c);
 			handlers["gathering/update_deck_name"] = c => PatchDeck(c, "deck_name");
