@@ -49,6 +49,8 @@ namespace GameServer
 			public bool SetUp;
 			//! A watcher's last wSeq: the relayed messages it holds.
 			public int WatchFrom;
+			//! The seats a watcher knows: the users its last room poll named, and each seat told it since.
+			public HashSet<int> WatchUsers;
 			public int PlaySeq;
 			//! The highest pubSeq the player sent: its messages that the node holds.
 			public int PubSeq;
@@ -437,6 +439,7 @@ namespace GameServer
 				sends.Add((c, new JsonObject { [RECEIVE_URI] = uri, ["leaveCount"] = new JsonArray(0, 0), ["waitTime"] = 0 }));
 				return;
 			}
+			if (msg["users"] is JsonArray users) c.WatchUsers = new HashSet<int>(users.Select(u => int.TryParse(S(u), out int v) ? v : 0));
 			int from;
 			int.TryParse(S(msg["wSeq"]), out from);
 			c.WatchFrom = Math.Max(0, from);
@@ -456,6 +459,17 @@ namespace GameServer
 			bool on = m.Started && !m.Over;
 			foreach (Client p in m.Players) roomInfo[p.ViewerId.ToString()] = on ? 400 : 200;
 			answer["roomInfo"] = roomInfo;
+			// A seat the watcher does not know (it entered after the watcher came) is told once, as userInfo.
+			Client entered = c.WatchUsers == null ? null : m.Players.FirstOrDefault(p => !c.WatchUsers.Contains(p.ViewerId));
+			if (entered != null)
+			{
+				c.WatchUsers.Add(entered.ViewerId);
+				answer["userInfo"] = new JsonObject
+				{
+					["viewerId"] = entered.ViewerId, ["userName"] = PlayerInfo(entered.ViewerId)?["userName"]?.DeepClone() ?? "", ["battlePoint"] = 0, ["degreeId"] = 0, ["emblemId"] = 0,
+					["country_code"] = "", ["rank"] = 0, ["isOfficial"] = 0, ["isOwner"] = rooms.Values.Any(r => r.BattleId == m.BattleId && r.Owner == entered.ViewerId) ? 1 : 0,
+				};
+			}
 			answer["battleNum"] = on ? 1 : 0;
 			if (on)
 			{

@@ -582,18 +582,24 @@ namespace Game.Tests
             StepUntil(() => owner.IsLoggedIn && guest.IsLoggedIn && watcher.IsLoggedIn);
             owner.JoinRoom(null);
             StepUntil(() => owner.IsInRoom);
-            guest.JoinRoom((string)owner.RoomId);
+            // The watcher comes before the guest.
             watcher.JoinRoom((string)owner.RoomId, true);
-            StepUntil(() => guest.IsInRoom && watcher.IsInRoom && owner.OpponentViewerId == guest.ViewerId);
+            StepUntil(() => watcher.IsInRoom);
+            guest.JoinRoom((string)owner.RoomId);
+            StepUntil(() => guest.IsInRoom && owner.OpponentViewerId == guest.ViewerId);
             foreach (var seat in new[] { owner, guest }) PickStarterDeck(seat);
-            for (int battle = 1; battle <= 2; battle++)
+            // The second battle ends by a retire during the mulligan.
+            for (int battle = 1; battle <= 3; battle++)
             {
                 owner.Click("m_btnReady");
                 guest.Click("m_btnReady");
                 StepUntil(() => owner.IsBattleStarted && guest.IsBattleStarted && owner.IsInMulligan && guest.IsInMulligan);
-                owner.SubmitMulligan();
-                guest.SubmitMulligan();
-                StepUntil(() => watcher.IsBattleStarted && watcher.CurrentTurn == 1 && owner.CurrentTurn == 1);
+                if (battle != 2)
+                {
+                    owner.SubmitMulligan();
+                    guest.SubmitMulligan();
+                }
+                StepUntil(() => watcher.IsBattleStarted && (battle == 2 ? watcher.Has("PlayerKeepZone") : watcher.CurrentTurn == 1 && owner.CurrentTurn == 1));
                 guest.RetireFromMenu();
                 // Back in the room, the watcher's room screen shows (its panel faded in) with both seats.
                 StepUntil(() => owner.IsInRoom && guest.IsInRoom && watcher.IsInRoom && watcher.RoomPanelAlpha == 1f);
