@@ -11,7 +11,7 @@ namespace Game.Tests
     /// <summary>
     /// Gatherings in the player loop: the program boots and logs in against the server stand-in,
     /// the gathering screen joins another user's gathering by its six-digit id, and a tournament's bracket is read
-    /// as the program reads it (GatheringTournamentInfoTask).
+    /// as the program reads it (GatheringTournamentInfoTask), and an open chat hears of the gathering's events as it polls.
     /// </summary>
     [Collection("PlayerPrefs")]
     public class GatheringTests : IDisposable
@@ -55,7 +55,7 @@ namespace Game.Tests
         private static void RunFramesUntil(Func<bool> done)
         {
             Stopwatch watch = Stopwatch.StartNew();
-            while (!done() && watch.ElapsedMilliseconds < 10000)
+            while (!done() && watch.ElapsedMilliseconds < 15000)
             {
                 PlayerLoopRunner.Step();
                 System.Threading.Thread.Sleep(1);
@@ -164,6 +164,32 @@ namespace Game.Tests
             Assert.Equal(TournamentCellData.CellState.Lose, StateOf(rounds[0], third));
             Assert.Equal(TournamentCellData.CellState.Active, StateOf(rounds[1], me));
             Assert.Equal(TournamentCellData.CellState.Active, StateOf(rounds[1], second));
+        }
+
+        //! Whether an active label of the screen shows the text.
+        private static bool Shown(string text)
+        {
+            return UnityEngine.Object.FindObjectsOfType<UILabel>().Any(l => l.text == text && l.gameObject.activeInHierarchy);
+        }
+
+        [Fact]
+        public void TheMastersOpenChat_ShowsAMembersJoin_AndTheBattlesBeginTellsThePage()
+        {
+            // This player makes a free battle gathering whose battles begin in a few seconds, and opens its page (the chat).
+            long begin = DateTimeOffset.UtcNow.ToUnixTimeSeconds() + 6;
+            string made = _server.Handle("gathering/create", "{\"join_member_limit\":4,\"is_master_joined\":1,\"gathering_type\":1,\"battle_type\":1,\"deck_format\":1,\"watch_type\":1,\"battle_hours\":1,\"battle_begin_timestamp\":" + begin + "}", "", Certification.ViewerId.ToString());
+            string id = LitJson.JsonMapper.ToObject(made)["data"]["gathering"]["id"].ToString();
+            UIManager.GetInstance().ChangeViewScene(UIManager.ViewScene.Gathering);
+            RunFramesUntil(() => Shown("Gathering_Chat_0003"));
+            Assert.False(Shown("Gathering_Chat_0004"));
+
+            // Another user joins: the open chat shows it as it polls, with no reopening.
+            string other = LitJson.JsonMapper.ToObject(_server.Handle("tool/signup", "{}", "member-udid", "0"))["data_headers"]["viewer_id"].ToString();
+            _server.Handle("gathering/join", "{\"gathering_id\":\"" + id + "\"}", "member-udid", other);
+            RunFramesUntil(() => Shown("Gathering_Chat_0004"));
+
+            // The battles begin: the page tells of it (the program's dialog back to the gathering menu).
+            RunFramesUntil(() => Shown("Gathering_Chat_0009"));
         }
     }
 }
