@@ -44,6 +44,7 @@ namespace GameServer
 			handlers["sleeve/sleeve_list"] = c => new JsonArray(OwnedIds(c.User, GOODS_SLEEVE).Select(id => (JsonNode)new JsonObject { ["sleeve_id"] = id }).ToArray());
 			handlers["leader_skin/ids"] = c => new JsonObject { ["user_leader_skin_ids"] = new JsonArray(Enumerable.Range(1, CLASS_COUNT).Select(i => (long)i).Union(OwnedIds(c.User, GOODS_SKIN)).Select(id => (JsonNode)id).ToArray()) };
 			RegisterSupply();
+			RegisterExchanges();
 			// No items are on sale here: the list is empty.
 			handlers["item_purchase/info"] = c => new JsonObject { ["item_purchase_list"] = new JsonArray() };
 			handlers["payment/item_list"] = c => new JsonArray();
@@ -297,7 +298,7 @@ namespace GameServer
 					["override_draw_effect_pack_id"] = null,
 					["override_ui_effect_pack_id"] = null,
 					["cardpack_banner_list"] = new JsonArray(),
-					["gacha_point"] = null,
+					["gacha_point"] = GachaPoint(c.User, entry.Key),
 					["is_new"] = opens == 0,
 					["child_gacha_info"] = children,
 					["is_pre_release"] = false,
@@ -343,6 +344,7 @@ namespace GameServer
 					c.User.Goods[(price.PayType, price.PayId)] = have - price.Cost * packNum;
 					reward.Add(Goods(price.PayType, price.PayId, have - price.Cost * packNum));
 				}
+				c.User.GachaPoints[packId] = c.User.GachaPoints.GetValueOrDefault(packId) + GACHA_POINT_PER_PACK * packNum;
 			}
 			HashSet<int> excluded = new HashSet<int>((c.Body["exclude_card_ids"] as JsonArray ?? new JsonArray()).Select(n => n is JsonValue v && v.TryGetValue(out int i) ? i : 0));
 			List<int> pool = CardPool.Where(p => !excluded.Contains(p.Id) && (classId == 0 || p.Clan == 0 || p.Clan == classId)).Select(p => p.Id).ToList();

@@ -35,6 +35,11 @@ namespace Wizard.Scripts.Network.Data.TaskData.SpotCardExchange
                 return result;
             }
             ExchangeableRewardListInClassDict.Clear();
+            // Every class up to NONE gets a list, empty or not: the exchange's tabs look each up.
+            for (var clan = CardBasePrm.ClanType.ALL; clan < CardBasePrm.ClanType.NONE; clan++)
+            {
+                ExchangeableRewardListInClassDict[clan] = new List<GachaPointExchangeInfo>();
+            }
             JsonData list = ResponseData["data"]["gacha_point_reward_list"];
             for (int i = 0; i < list.Count; i++)
             {
