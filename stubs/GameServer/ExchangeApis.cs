@@ -12,6 +12,8 @@ namespace GameServer
 		public const int GACHA_POINT_PER_PACK = 1;
 		public const int GACHA_POINT_EXCHANGE = 10;
 		public const int SPOT_CARD_ENABLE = 0, SPOT_CARD_EXCHANGED = 1;
+		//! PackCategory.Character: a pack whose points are exchanged.
+		public const int PACK_CATEGORY_CHARACTER = 8;
 
 		public partial class User
 		{

@@ -290,7 +290,7 @@ namespace GameServer
 					["gacha_type"] = 1,
 					["sales_period_info"] = new JsonObject { ["end_time"] = "", ["is_display_end_time"] = false },
 					["gacha_detail"] = null,
-					["pack_category"] = 0,
+					["pack_category"] = PACK_CATEGORY_CHARACTER,
 					["complete_date"] = Time(DateTime.UtcNow.AddYears(1)),
 					["is_hide"] = false,
 					["open_count"] = opens,

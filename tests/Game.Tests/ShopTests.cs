@@ -6,6 +6,7 @@ using UnityEngine;
 using Wizard;
 using Wizard.Bingo;
 using Wizard.Lottery;
+using Wizard.Scripts.Network.Data.TaskData.SpotCardExchange;
 using Xunit;
 
 namespace Game.Tests
@@ -97,6 +98,69 @@ namespace Game.Tests
                 Assert.Equal(cards.Count(c => c.card_id == cardId), held);
                 Assert.Equal(held, PlayerStaticData.GetHaveUserGoods(UserGoods.Type.Card, cardId));
             }
+        }
+
+        [Fact]
+        public void SpotCardExchange_SpendsThePointsForTheCardOnce_AShortageIsRefused()
+        {
+            User.Goods[(GameServer.Server.GOODS_SPOT_CARD_POINT, 0)] = GameServer.Server.SPOT_CARD_EXCHANGE_POINT * 3 / 2;
+            var info = new SpotCardExchangeInfoTask();
+            Assert.Equal(1, Send(info));
+            Assert.Equal(GameServer.Server.SPOT_CARD_EXCHANGE_POINT * 3 / 2, info.HaveSpotCardPoint);
+            SpotCardExchangeInfo card = info.SpotCardExchangeInfoList[0], other = info.SpotCardExchangeInfoList[1];
+            Assert.Equal(SpotCardExchangeInfo.ExchangeStatus.EnableExchange, card.SpotCardExchangeStatus);
+            User.Goods.TryGetValue((GameServer.Server.GOODS_CARD, card.CardId), out int held);
+
+            var exchange = new SpotCardExchangeTask();
+            exchange.SetParameter(card.CardId);
+            Assert.Equal(1, Send(exchange));
+            Assert.Equal(held + 1, PlayerStaticData.GetHaveUserGoods(UserGoods.Type.Card, card.CardId));
+            Assert.Equal(GameServer.Server.SPOT_CARD_EXCHANGE_POINT / 2, PlayerStaticData.GetHaveUserGoods(UserGoods.Type.SpotCardPoint, 0));
+            var after = new SpotCardExchangeInfoTask();
+            Assert.Equal(1, Send(after));
+            Assert.Equal(SpotCardExchangeInfo.ExchangeStatus.AlreadyExchange, after.SpotCardExchangeInfoList[0].SpotCardExchangeStatus);
+
+            // The same card again, or another short of points, is refused.
+            User.Goods[(GameServer.Server.GOODS_SPOT_CARD_POINT, 0)] = GameServer.Server.SPOT_CARD_EXCHANGE_POINT;
+            Assert.Equal(GameServer.Server.RESULT_BAD_REQUEST, Send(exchange));
+            User.Goods[(GameServer.Server.GOODS_SPOT_CARD_POINT, 0)] = GameServer.Server.SPOT_CARD_EXCHANGE_POINT - 1;
+            exchange.SetParameter(other.CardId);
+            Assert.Equal(GameServer.Server.RESULT_BAD_REQUEST, Send(exchange));
+        }
+
+        [Fact]
+        public void PackPoints_AddedByEachPackBought_AreExchangedForACardOfThePack()
+        {
+            var pack = GameServer.Server.Packs.First(p => p.Value.Any(x => x.PayType == GameServer.Server.GOODS_RUPY));
+            var price = pack.Value.First(x => x.PayType == GameServer.Server.GOODS_RUPY);
+            User.Goods[(GameServer.Server.GOODS_RUPY, 0)] = price.Cost * GameServer.Server.GACHA_POINT_EXCHANGE;
+            LoadTask load = new LoadTask();
+            load.SetParameter();
+            Assert.Equal(1, Send(load));
+            PackOpenTask open = new PackOpenTask(false, null);
+            open.SetParameter(pack.Key, price.GachaId, 1, GameServer.Server.GACHA_POINT_EXCHANGE / GameServer.Server.GACHA_POINT_PER_PACK, null);
+            Assert.Equal(1, Send(open));
+            PackInfoTask packs = new PackInfoTask(ApiType.Type.GetCrystalPackInfo);
+            packs.SetParameter();
+            Assert.Equal(1, Send(packs));
+            GachaPointData points = Data.PackInfo.dataList.First(p => p.PackId == pack.Key).GachaPointData;
+            Assert.Equal(GameServer.Server.GACHA_POINT_EXCHANGE, points.GachaPoint);
+            Assert.True(points.IsExchangeableGachaPoint);
+
+            var list = new GachaPointExchangeInfoTask();
+            list.SetParameter(pack.Key, points.GachaPointPackId);
+            Assert.Equal(1, Send(list));
+            // Each class's tab finds its list, empty or not.
+            Assert.Equal(Enumerable.Range(0, (int)Wizard.Battle.Card.CardBasePrm.ClanType.NONE), list.ExchangeableRewardListInClassDict.Keys.Select(c => (int)c).OrderBy(c => c));
+            int cardId = list.ExchangeableRewardListInClassDict[Wizard.Battle.Card.CardBasePrm.ClanType.FOREST][0].CardId;
+            int held = PlayerStaticData.GetHaveUserGoods(UserGoods.Type.Card, cardId);
+            var exchange = new GachaPointExchangeTask();
+            exchange.SetParameter(cardId, points.GachaPointPackId, pack.Key);
+            Assert.Equal(1, Send(exchange));
+            Assert.Equal(held + 1, PlayerStaticData.GetHaveUserGoods(UserGoods.Type.Card, cardId));
+            Assert.Equal(1, Send(packs));
+            Assert.Equal(0, Data.PackInfo.dataList.First(p => p.PackId == pack.Key).GachaPointData.GachaPoint);
+            Assert.Equal(GameServer.Server.RESULT_BAD_REQUEST, Send(exchange));
         }
 
         [Fact]
