@@ -83,7 +83,7 @@ namespace GameServer
 		public static readonly HashSet<string> NotHeld = new HashSet<string>
 		{
 			"bingo", "lottery", "vote", "leader_skin_vote", "battle_pass", "quest", "bossrush",
-			"arena_colosseum", "arena_competition", "arena_sealed", "guild", "spot_card_exchange",
+			"arena_colosseum", "arena_competition", "arena_sealed", "guild",
 			"treasure", "upgrade_treasure_box_campaign", "crossover",
 		};
 
