@@ -210,12 +210,13 @@ namespace GameServer
 			return arenaEntries.TryGetValue((arenaEvent, u.ViewerId), out e) ? e : null;
 		}
 
-		//! The entry, its fee paid, begins; answer gives the reply with the holdings after the fee.
+		//! The entry, its fee paid, begins (refused while one is held); answer gives the reply with the holdings after the fee.
 		private JsonNode Enter(Call c, string arenaEvent, System.Func<JsonArray, JsonNode> answer)
 		{
-			JsonArray paid = PayArenaEntry(c);
+			JsonArray paid = EntryOf(c.User, arenaEvent) == null ? PayArenaEntry(c) : null;
 			if (paid == null)
 			{
+				c.ResultCode = RESULT_BAD_REQUEST;
 				return null;
 			}
 			arenaEntries[(arenaEvent, c.User.ViewerId)] = new ArenaEntry { EntryId = ++nextArenaEntryId };
@@ -282,7 +283,7 @@ namespace GameServer
 			JsonObject info = ArenaFees(new JsonObject
 			{
 				["competition_id"] = ARENA_EVENT_ID, ["rule"] = CompetitionTwoPick ? RULE_TWO_PICK : 0, ["deck_format"] = CompetitionTwoPick ? API_FORMAT_TWO_PICK : 1,
-				["max_deck_no"] = CompetitionTwoPick ? COMPETITION_TWO_PICK_DECKS : 1,
+				["max_deck_no"] = CompetitionTwoPick ? COMPETITION_TWO_PICK_DECKS : 1, ["entry_end_unix_time"] = ArenaRoundEnd,
 			});
 			// A two-pick entry's draft going on (or the last one): the classes offered and picked, the deck and the candidates.
 			if (e != null && e.Drafts.Count > 0)

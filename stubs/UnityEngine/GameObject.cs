@@ -229,6 +229,17 @@ namespace UnityEngine
                     up = c.m_gameObject.SelfAndDescendants(true).Where(g => g.name == f.Name && !made.Contains(g) && g.m_transform.m_parent?.m_parent == c.m_gameObject.m_transform)
                         .Select(g => g.FindComponent(ft)).FirstOrDefault(x => x != null);
                 if (up != null) { f.SetValue(c, up); continue; }
+                // The holder's own component _x beside its object field _xRoot, not yet set, lies on the object of that name beside the holder
+                // (CompetitionCardPanel._competitionEntry: MyPageItemArena._competitionEntryRoot), and _xRoot is the object carrying it,
+                // awake as the prefab's part woke with the holder's prefab, though hidden since.
+                var rootField = !isGo && OwnPart(ft) ? SerializedFields(c.GetType()).FirstOrDefault(g => g.Name == f.Name + "Root" && g.FieldType == typeof(GameObject) && g.GetValue(c) == null) : null;
+                var beside = rootField == null ? null : c.m_gameObject.m_transform.m_parent?.m_children.Select(t => t.gameObject).FirstOrDefault(g => g.name == rootField.Name && g.m_blank);
+                if (beside != null)
+                {
+                    var part = beside.FindComponent(ft) ?? beside.AddComponentInternal(ft, true);
+                    if (part is MonoBehaviour mb && !mb.m_awoken) { mb.m_awoken = true; mb.CallMessage("Awake"); }
+                    f.SetValue(c, part); rootField.SetValue(c, beside); continue;
+                }
                 // A prefab root's object field named as its UI root (`_<the prefab name's last word>UIRoot`: DeckSelectUIDialogTitle._titleUIRoot) is that root.
                 if (isGo && c.m_gameObject.m_blank && c.m_gameObject.m_transform.m_parent == null && UIRootName(c.m_gameObject.name) == f.Name) { f.SetValue(c, c.m_gameObject); continue; }
                 // A dialog's content (_dialogX) made by the program's component X (_dialogNotificationMenu: NotificationMenu) is that component's prefab.
