@@ -168,7 +168,7 @@ public partial class UIManager
 		}
 		else
 		{
-			cardManager.CardList2DObjs.AddRange(built);
+			cardManager.CardList2DObjs = built;
 		}
 		_cardLoadCount--;
 		cardManager.isAssetAllReady = _cardLoadCount == 0;

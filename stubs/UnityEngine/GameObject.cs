@@ -263,8 +263,9 @@ namespace UnityEngine
                 if (isGo && view && !isPrefab && (f.Name.EndsWith("BaseObject", StringComparison.Ordinal) || f.Name.EndsWith("BaseObj", StringComparison.Ordinal))) host = child.m_transform;
                 if (isGo && seat && f.Name == "_activeRoot") { host = child.m_transform; inActive = true; }
                 // A screen whose first part is a panel lays the parts after it in that panel, as its prefab lays the screen out
-                // (TwoPickUI.MatchingPanel: the battle button shows with the matching, once the deck is drafted).
-                if (ft == typeof(global::UIPanel) && made.Count == 1 && c.m_gameObject.m_blank && IsScreen(c.GetType())) host = child.m_transform;
+                // (TwoPickUI.MatchingPanel: the battle button shows with the matching, once the deck is drafted), as does a holder
+                // whose first part is its layout's root (GachaLayoutPurchaseButton._layoutRoot: the layout shown or hidden whole).
+                if (made.Count == 1 && c.m_gameObject.m_blank && (isGo ? f.Name == "_layoutRoot" : ft == typeof(global::UIPanel) && IsScreen(c.GetType()))) host = child.m_transform;
                 if (s_prefabOnlyParts.TryGetValue(c.GetType().Name + "." + f.Name, out var baseKind))
                     foreach (var k in SubKinds(c.GetType().Assembly.GetType(baseKind)))
                     {

@@ -162,5 +162,33 @@ namespace Game.Tests
 			Assert.Equal(DataMgr.BattleType.CompetitionNormal, GameMgr.GetIns().GetDataMgr().m_BattleType);
 			Assert.Equal("Competition_0006", UnityEngine.GameObject.Find("_titleWithRankIcon").GetComponent<UILabel>().text);
 		}
+
+		/// <summary>
+		/// A two-pick competition entered: back from its draft the page offers the entry's resume, not
+		/// a second entry, and a second entry is refused without its fee.
+		/// </summary>
+		[Fact]
+		public void TwoPickCompetition_EnteredUserIsOfferedResumeAndASecondEntryIsRefused()
+		{
+			_server.CompetitionTwoPick = true;
+			OpenArenaEvent(GameServer.Server.ARENA_COMPETITION, "_competitonCardPanel");
+			Click("_competitionEntryRoot/ButtonEntry");
+			Click("_rupyButton");
+			Click("button1");
+			Click("button1");
+			Click("button1");
+			Step(() => UIManager.GetInstance().IsCurrentScene(UIManager.ViewScene.Competition2Pick));
+			Click("Competition2Pick/TopBar/BackButton");
+			Step(() => UnityEngine.GameObject.Find("_competitionEntryRoot/ButtonResume") != null);
+			Assert.Null(UnityEngine.GameObject.Find("_competitionEntryRoot/ButtonEntry"));
+
+			var entry = new CompetitionEntryTask();
+			entry.SetParameter(ArenaData.eARENA_PAY.Rupy);
+			int code = 0;
+			Cute.Toolbox.NetworkManager.StartCoroutine(Cute.Toolbox.NetworkManager.Connect(entry, r => code = 1, r => code = -1, c => code = c, false, false, false));
+			Step(() => code != 0);
+			Assert.Equal(GameServer.Server.RESULT_BAD_REQUEST, code);
+			Assert.Equal(GameServer.Server.START_RUPY - GameServer.Server.ARENA_ENTRY_RUPY, _server.GetUser(Cute.Certification.ViewerId).Goods[(GameServer.Server.GOODS_RUPY, 0)]);
+		}
 	}
 }

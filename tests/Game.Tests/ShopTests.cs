@@ -280,13 +280,13 @@ namespace Game.Tests
             Click("_cardButton");
             Click("_buyCardPackButton");
             // The pack's rupy price shows (its cost label's text) once the pack list is laid out.
-            Step(() => ui.IsCurrentScene(UIManager.ViewScene.Gacha) && GameObject.Find("_layoutPurchaseRupyButton/_buyCostLabel")?.GetComponent<UILabel>().text == "Shop_0059", "pack screen");
+            Step(() => ui.IsCurrentScene(UIManager.ViewScene.Gacha) && GameObject.Find("_layoutPurchaseRupyButton/_layoutRoot/_buyCostLabel")?.GetComponent<UILabel>().text == "Shop_0059", "pack screen");
             GameServer.Server.User user = _server.GetUser(Certification.ViewerId);
             int rupies = user.Goods[(GameServer.Server.GOODS_RUPY, 0)];
             Assert.Equal(rupies, PlayerStaticData.UserRupyCount);
             var held = user.Goods.Where(g => g.Key.Item1 == GameServer.Server.GOODS_CARD).ToDictionary(g => g.Key.Item2, g => g.Value);
 
-            Click("_layoutPurchaseRupyButton/_purchaseButton");
+            Click("_layoutPurchaseRupyButton/_layoutRoot/_purchaseButton");
             Click("_prefabDialogSelectBuyNumber(Clone)/_buttonPurchase");
             Step(() => ui.NowOpenDialog != null && ui.NowOpenDialog.transform.Find("_insideRoot/_prefabDialogPurchaseConfirm(Clone)") != null, "confirmation");
             PlayerLoopRunner.RunFrames(60);
