@@ -117,8 +117,9 @@ namespace Game.Tests
 			{
 				Assert.NotEqual("", UnityEngine.GameObject.Find("ClassObjs" + i + "/labels0").GetComponent<UILabel>().text);
 			}
-			// The decide button is offered only once a class is picked.
+			// The decide button is offered only once a class is picked, the battle button once the deck is drafted.
 			Assert.Null(UnityEngine.GameObject.Find("DecideButton"));
+			Assert.Null(UnityEngine.GameObject.Find("BattleBtnObj/buttons0"));
 			Click("ClassObjs1");
 			Click("DecideButton");
 			Step(() => TwoPickUI.GetInstance().Step == TwoPickUI.STEP.SCENE_CARD_PICK && UnityEngine.GameObject.Find("_cardSelectPrefab(Clone)/_leftButton") != null);
@@ -140,6 +141,7 @@ namespace Game.Tests
 			Assert.Equal(30, Data.TwoPickInfo.deckInfo.cardIds.Length);
 			Assert.Equal("30/30", UnityEngine.GameObject.Find("_pickCountLabel").GetComponent<UILabel>().text);
 			Assert.Equal("Arena_0051", UnityEngine.GameObject.Find("BattleBtnObj/labels0").GetComponent<UILabel>().text);
+			Assert.True(UnityEngine.GameObject.Find("BattleBtnObj/buttons0").GetComponent<UIButton>().isEnabled);
 			// The deck view names the drafted deck's class.
 			Click("DeckViewBtnObj/buttons0");
 			Assert.Equal(GameMgr.GetIns().GetDataMgr().GetClanNameByKey(offered[1]), UnityEngine.GameObject.Find("_cardListPrefab(Clone)/_classNameLabel").GetComponent<UILabel>().text);

@@ -317,6 +317,35 @@ namespace Game.Tests
         }
 
         /// <summary>
+        /// Free packs (twenty, ten an open) opened twice: the free layout counts the opens left, and
+        /// with none left it goes.
+        /// </summary>
+        [Fact]
+        public void FreePacksOpenedToNone_TheirLayoutCountsDownAndGoes()
+        {
+            Home();
+            _server.GetUser(Certification.ViewerId).FreePacks = 20;
+            UIManager ui = UIManager.GetInstance();
+            ui._Footer._underButtons[5].SendMessage("OnClick");
+            Click("_cardButton");
+            Click("_buyCardPackButton");
+            Func<string> left = () => GameObject.Find("_layoutPurchaseFree10PacksButton/_layoutRoot/_haveItemLabel")?.GetComponent<UILabel>().text;
+            Step(() => left() == "2", "free packs");
+            Click("_firstTipsPrefab(Clone)/_closeButton");
+            Click("_skipToggleBtn");
+            foreach (string after in new[] { "1", null })
+            {
+                Click("_layoutPurchaseFree10PacksButton/_layoutRoot/_purchaseButton");
+                Step(() => ui.NowOpenDialog != null, "confirmation");
+                ui.NowOpenDialog.transform.Find("button1").gameObject.SendMessage("OnClick");
+                Click("_cardPackManager/_finishButton");
+                Step(() => ui.NowOpenDialog != null && ui.NowOpenDialog.transform.Find("_titleLabel").GetComponent<UILabel>().text == "Shop_0010" && GameObject.Find("cardObjPool")?.transform.childCount > 0, "result");
+                ui.NowOpenDialog.transform.Find("button1").gameObject.SendMessage("OnClick");
+                Step(() => left() == after, "packs again");
+            }
+        }
+
+        /// <summary>
         /// The sleeve page lists each sleeve of the series, the last one is bought with rupies, and
         /// the page's back button goes home to the shop page with its supply menu.
         /// </summary>
@@ -351,12 +380,12 @@ namespace Game.Tests
         {
             Home();
             Click("_bannerPrefab/_uiWrapContent/1");
-            Step(() => UIManager.GetInstance().IsCurrentScene(UIManager.ViewScene.Bingo) && GameObject.Find("_bingoTicketAreaLayout/_haveItemLabel")?.GetComponent<UILabel>().text == GameServer.Server.BINGO_START_TICKETS.ToString(), "bingo page");
+            Step(() => UIManager.GetInstance().IsCurrentScene(UIManager.ViewScene.Bingo) && GameObject.Find("_bingoTicketAreaLayout/_layoutRoot/_haveItemLabel")?.GetComponent<UILabel>().text == GameServer.Server.BINGO_START_TICKETS.ToString(), "bingo page");
             if (GameObject.Find("_firstTipsPrefab(Clone)/_closeButton") != null)
             {
                 Click("_firstTipsPrefab(Clone)/_closeButton");
             }
-            Click("_bingoTicketAreaLayout/_purchaseButton");
+            Click("_bingoTicketAreaLayout/_layoutRoot/_purchaseButton");
             Click("_prefabDialogSelectBuyNumber(Clone)/_buttonPurchase");
             Step(() => GameObject.Find("_stampTexutre") != null && GameMgr.GetIns().GetInputMgr().isBackKeyEnable, "stamp");
 
