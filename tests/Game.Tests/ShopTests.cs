@@ -344,13 +344,13 @@ namespace Game.Tests
             Click("_cardButton");
             Click("_buyCardPackButton");
             // The pack's rupy price shows (its cost label's text) once the pack list is laid out.
-            Step(() => ui.IsCurrentScene(UIManager.ViewScene.Gacha) && GameObject.Find("_layoutPurchaseRupyButton/_buyCostLabel")?.GetComponent<UILabel>().text == "Shop_0059", "pack screen");
+            Step(() => ui.IsCurrentScene(UIManager.ViewScene.Gacha) && GameObject.Find("_layoutPurchaseRupyButton/_layoutRoot/_buyCostLabel")?.GetComponent<UILabel>().text == "Shop_0059", "pack screen");
             GameServer.Server.User user = _server.GetUser(Certification.ViewerId);
             int rupies = user.Goods[(GameServer.Server.GOODS_RUPY, 0)];
             Assert.Equal(rupies, PlayerStaticData.UserRupyCount);
             var held = user.Goods.Where(g => g.Key.Item1 == GameServer.Server.GOODS_CARD).ToDictionary(g => g.Key.Item2, g => g.Value);
 
-            Click("_layoutPurchaseRupyButton/_purchaseButton");
+            Click("_layoutPurchaseRupyButton/_layoutRoot/_purchaseButton");
             Click("_prefabDialogSelectBuyNumber(Clone)/_buttonPurchase");
             Step(() => ui.NowOpenDialog != null && ui.NowOpenDialog.transform.Find("_insideRoot/_prefabDialogPurchaseConfirm(Clone)") != null, "confirmation");
             PlayerLoopRunner.RunFrames(60);
@@ -377,6 +377,35 @@ namespace Game.Tests
                 int have = (held.TryGetValue(cardId, out int h) ? h : 0) + drawn.Count(id => id == cardId);
                 Assert.Equal(have, user.Goods[(GameServer.Server.GOODS_CARD, cardId)]);
                 Assert.Equal(have, GameMgr.GetIns().GetDataMgr().GetPossessionCardNum(cardId));
+            }
+        }
+
+        /// <summary>
+        /// Free packs (twenty, ten an open) opened twice: the free layout counts the opens left, and
+        /// with none left it goes.
+        /// </summary>
+        [Fact]
+        public void FreePacksOpenedToNone_TheirLayoutCountsDownAndGoes()
+        {
+            Home();
+            _server.GetUser(Certification.ViewerId).FreePacks = 20;
+            UIManager ui = UIManager.GetInstance();
+            ui._Footer._underButtons[5].SendMessage("OnClick");
+            Click("_cardButton");
+            Click("_buyCardPackButton");
+            Func<string> left = () => GameObject.Find("_layoutPurchaseFree10PacksButton/_layoutRoot/_haveItemLabel")?.GetComponent<UILabel>().text;
+            Step(() => left() == "2", "free packs");
+            Click("_firstTipsPrefab(Clone)/_closeButton");
+            Click("_skipToggleBtn");
+            foreach (string after in new[] { "1", null })
+            {
+                Click("_layoutPurchaseFree10PacksButton/_layoutRoot/_purchaseButton");
+                Step(() => ui.NowOpenDialog != null, "confirmation");
+                ui.NowOpenDialog.transform.Find("button1").gameObject.SendMessage("OnClick");
+                Click("_cardPackManager/_finishButton");
+                Step(() => ui.NowOpenDialog != null && ui.NowOpenDialog.transform.Find("_titleLabel").GetComponent<UILabel>().text == "Shop_0010" && GameObject.Find("cardObjPool")?.transform.childCount > 0, "result");
+                ui.NowOpenDialog.transform.Find("button1").gameObject.SendMessage("OnClick");
+                Step(() => left() == after, "packs again");
             }
         }
 
@@ -415,12 +444,12 @@ namespace Game.Tests
         {
             Home();
             Click("_bannerPrefab/_uiWrapContent/1");
-            Step(() => UIManager.GetInstance().IsCurrentScene(UIManager.ViewScene.Bingo) && GameObject.Find("_bingoTicketAreaLayout/_haveItemLabel")?.GetComponent<UILabel>().text == GameServer.Server.BINGO_START_TICKETS.ToString(), "bingo page");
+            Step(() => UIManager.GetInstance().IsCurrentScene(UIManager.ViewScene.Bingo) && GameObject.Find("_bingoTicketAreaLayout/_layoutRoot/_haveItemLabel")?.GetComponent<UILabel>().text == GameServer.Server.BINGO_START_TICKETS.ToString(), "bingo page");
             if (GameObject.Find("_firstTipsPrefab(Clone)/_closeButton") != null)
             {
                 Click("_firstTipsPrefab(Clone)/_closeButton");
             }
-            Click("_bingoTicketAreaLayout/_purchaseButton");
+            Click("_bingoTicketAreaLayout/_layoutRoot/_purchaseButton");
             Click("_prefabDialogSelectBuyNumber(Clone)/_buttonPurchase");
             Step(() => GameObject.Find("_stampTexutre") != null && GameMgr.GetIns().GetInputMgr().isBackKeyEnable, "stamp");
 
