@@ -93,6 +93,10 @@ public partial class OperateMgr
     public VfxBase EvolutionCard(BattleCardBase card, bool isPlayer, List<BattleCardBase> skillTargets = null, object choiceInfo = null)
     {
         var player = GetPlayer(isPlayer);
+        // The evolve's effects are queued before those of the skills it sets off (queued as they resolve).
+        VfxBase evolved = null;
+        if (player.CanEvolve(card))
+            _battleMgr.VfxMgr.RegisterSequentialVfx(new DelaySetupVfx(() => evolved));
         bool accepted = player.Evolve(card, _battleMgr.SkillProcessor, skillTargets);
         if (!accepted)
             return NullVfx.GetInstance();
@@ -102,7 +106,8 @@ public partial class OperateMgr
         var vfxs = new List<VfxBase> { Done(true, "evolve", card) };
         if (OnEvoleComplete != null)
             vfxs.AddRange(OnEvoleComplete.GetInvocationList().Cast<Func<BattleCardBase, VfxBase>>().Select(f => f(card)));
-        return VfxChain.Of(vfxs);
+        evolved = VfxChain.Of(vfxs);
+        return InstantVfx.Create(() => { });
     }
 
     /// <summary>

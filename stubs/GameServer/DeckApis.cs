@@ -51,6 +51,13 @@ namespace GameServer
 			{
 				handlers[battle + "/finish"] = BattleFinish;
 			}
+			// A room battle's finish: the room's answer, and the battle kept for the replay list as a free battle's.
+			handlers["open_room_battle/finish"] = c =>
+			{
+				JsonNode answer = Online(c);
+				KeepBattle(c, Int(c.Body, "class_id"), Int(c.Body, "battle_result") == 1 && Int(c.Body, "is_retire") == 0);
+				return answer;
+			};
 		}
 
 		/// <summary>
@@ -72,6 +79,14 @@ namespace GameServer
 			c.User.ClassRecords.TryGetValue(classId, out record);
 			c.User.ClassRecords[classId] = (record.Win + (won ? 1 : 0), record.Battle + 1);
 			CountBattle(c.User, won);
+			KeepBattle(c, classId, won);
+			// The result as the client's BATTLE_RESULT_TYPE (1 won, 2 lost), no experience and no rewards.
+			return new JsonObject { ["battle_result"] = won ? 1 : 2, ["get_class_experience"] = 0, ["reward_list"] = new JsonArray() };
+		}
+
+		//! The user's latest pairing on the realtime server kept for the replay list, once.
+		private void KeepBattle(Call c, int classId, bool won)
+		{
 			var pairing = Realtime == null || c.Path.StartsWith("ai_") ? null : Realtime.LastPairing(c.User.ViewerId);
 			if (pairing != null && !c.User.Battles.Any(b => Str(b, "battle_id") == pairing.Value.BattleId))
 			{
@@ -91,8 +106,6 @@ namespace GameServer
 					["deck_format"] = c.Path.StartsWith("unlimited") ? API_FORMAT_UNLIMITED : 1,
 				});
 			}
-			// The result as the client's BATTLE_RESULT_TYPE (1 won, 2 lost), no experience and no rewards.
-			return new JsonObject { ["battle_result"] = won ? 1 : 2, ["get_class_experience"] = 0, ["reward_list"] = new JsonArray() };
 		}
 
 		//! Decks shared by code (the deck builder's part): the deck as it was sent, by code.

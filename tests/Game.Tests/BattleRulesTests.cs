@@ -195,7 +195,10 @@ namespace Game.Tests
                 mgr.TurnEnd();
             }
             int ep = player.Ep;
+            int queued = mgr.VfxMgr.GetVfxList<Wizard.Battle.View.Vfx.VfxBase>().Count;
             mgr.OperateMgr.EvolutionCard(captain, true);
+            // The evolve's effect is queued ahead of its skill's damage.
+            Assert.IsType<Wizard.Battle.View.Vfx.DelaySetupVfx>(mgr.VfxMgr.GetVfxList<Wizard.Battle.View.Vfx.VfxBase>()[queued]);
             Assert.True(captain.IsEvolution);
             Assert.Equal(5, captain.Atk);
             Assert.Equal(5, captain.Life);

@@ -574,6 +574,39 @@ namespace Game.Tests
             StepUntil(() => owner.IsBattleStarted && next.IsBattleStarted);
         }
 
+        /// <summary>A room battle the guest retires is listed in both players' replay lists (the owner's row won, the guest's lost), and the row replays it to its end.</summary>
+        [Fact]
+        public void ARoomBattleIsListedInBothPlayersReplayListsAndItsRowReplaysIt()
+        {
+            dynamic owner = NewClient("owner"), guest = NewClient("guest");
+            owner.Login();
+            guest.Login();
+            StepUntil(() => owner.IsLoggedIn && guest.IsLoggedIn);
+            owner.JoinRoom(null);
+            StepUntil(() => owner.RoomResult != "IDLE" && owner.IsRoomConnected);
+            guest.JoinRoom((string)owner.RoomId);
+            StepUntil(() => guest.IsInRoom && owner.OpponentViewerId == guest.ViewerId);
+            foreach (var seat in new[] { owner, guest })
+            {
+                PickStarterDeck(seat);
+                seat.Click("m_btnReady");
+            }
+            StepUntil(() => owner.IsBattleStarted && guest.IsBattleStarted && owner.IsInMulligan && guest.IsInMulligan);
+            owner.SubmitMulligan();
+            guest.SubmitMulligan();
+            StepUntil(() => owner.CurrentTurn == 1 && guest.CurrentTurn == 1);
+            guest.RetireFromMenu();
+            StepUntil(() => owner.IsFinishReported && guest.IsFinishReported && owner.IsInRoom && guest.IsInRoom);
+
+            owner.OpenReplayList();
+            guest.OpenReplayList();
+            StepUntil(() => owner.ReplayRowCount == 1 && guest.ReplayRowCount == 1);
+            Assert.True(owner.Has("_winLabel") && !owner.Has("_loseLabel") && guest.Has("_loseLabel") && !guest.Has("_winLabel"));
+            owner.PressReplay();
+            StepUntil(() => owner.ReplayLeft);
+            Assert.Equal("WIN", (string)owner.ReplayResult);
+        }
+
         [Fact]
         public void AWatcherBackInTheRoomAfterABattleSeesTheRoomScreenAndFollowsTheNextBattle()
         {
@@ -816,7 +849,11 @@ namespace Game.Tests
             var load = new LoadTask();
             load.SetParameter();
             yield return _manager.Connect(load, null, null, null);
-            GameMgr.GetIns().GetBattleCtrl().BattleEnd(UIManager.ViewScene.MyPage, null, p => p.IsDestroy_CurrentView = true);
+            // Back in a room after its battle (the battle dropped already), the home opens from the room screen.
+            if (UIManager.GetInstance().IsCurrentScene(UIManager.ViewScene.Room))
+                UIManager.GetInstance().ChangeViewScene(UIManager.ViewScene.MyPage);
+            else
+                GameMgr.GetIns().GetBattleCtrl().BattleEnd(UIManager.ViewScene.MyPage, null, p => p.IsDestroy_CurrentView = true);
             while (UIManager.GetInstance().GetCurrentScene() != UIManager.ViewScene.MyPage)
                 yield return null;
             var task = new ReplayInfoTask();
