@@ -94,7 +94,10 @@ public class AchievementWindowBase : MonoBehaviour
         SetActive(_separatorLine, isShowSeparator);
     }
 
-    /// <summary>The reward of completing so many bingo lines.</summary>
+    /// <summary>
+    /// The reward of completing so many bingo lines; the draw that completes the line gives it
+    /// (bingo/draw's line_reward_list), so the plate has no receive button.
+    /// </summary>
     public void SetBingoSideBarRewards(string lineNum, ReceivedReward reward, bool isCleared, bool isShowSeparator, ResourceHandler resourceHandler)
     {
         SetTitle(lineNum);
@@ -102,6 +105,7 @@ public class AchievementWindowBase : MonoBehaviour
         SetReward(reward, resourceHandler);
         SetState(isCleared ? AchievementType.Clear : AchievementType.Running);
         SetActive(_separatorLine, isShowSeparator);
+        SetActive(_receiveButton != null ? _receiveButton.gameObject : null, false);
     }
 
     /// <summary>

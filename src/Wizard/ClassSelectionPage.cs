@@ -31,7 +31,7 @@ namespace Wizard
             if (_classButtons.Count == 0)
             {
                 UIManager.GetInstance().CreateTopBar(gameObject, Data.SystemText.Get(isPractice ? "MyPage_0009" : "Story_0017"),
-                    isPractice ? UIManager.ViewScene.MyPage : UIManager.ViewScene.StorySelectPage);
+                    isPractice ? UIManager.ViewScene.MyPage : UIManager.ViewScene.StorySelectionWorld);
                 CreateClassButtons();
             }
             UIManager.GetInstance().OnReadyViewScene();
