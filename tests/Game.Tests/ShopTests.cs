@@ -365,5 +365,36 @@ namespace Game.Tests
             Assert.Single(user.BingoOpened);
             Assert.Single(UnityEngine.Object.FindObjectsOfType<BingoSheetBlock>().Where(b => b.transform.Find("_stampTexutre") != null && b.transform.Find("_stampTexutre").gameObject.activeInHierarchy));
         }
+
+        /// <summary>
+        /// A bingo line's reward comes with the draw that completes the line: its rupies are given
+        /// once and its side bar row is marked; no row, complete or not, offers a receive button.
+        /// </summary>
+        [Fact]
+        public void BingoLineCompletedByADraw_GivesItsRewardOnceAndMarksItsRow()
+        {
+            Home();
+            // Square 25 alone stays closed: its row, column and diagonal (lines 5, 10, 11) are incomplete.
+            _server.GetUser(Certification.ViewerId).BingoOpened.UnionWith(Enumerable.Range(1, 24));
+            Click("_bannerPrefab/_uiWrapContent/1");
+            Func<AchievementWindowBase[]> rows = () => GameObject.Find("_bingoRewardsGrid").GetComponentsInChildren<AchievementWindowBase>();
+            Step(() => GameObject.Find("_bingoRewardsGrid") != null && rows().Length == 12, "side bar");
+            Assert.Equal(new[] { "5", "10", "11" }, rows().Where(r => r.Type == AchievementWindowBase.AchievementType.Running).Select(r => r.GetComponentInChildren<UILabel>().text));
+            Assert.DoesNotContain(rows(), r => r.transform.Find("_receiveButton").gameObject.activeSelf);
+            if (GameObject.Find("_firstTipsPrefab(Clone)/_closeButton") != null)
+            {
+                Click("_firstTipsPrefab(Clone)/_closeButton");
+            }
+            int rupies = PlayerStaticData.GetHaveUserGoods(UserGoods.Type.Rupy, 0);
+            Click("_bingoTicketAreaLayout/_purchaseButton");
+            Click("_prefabDialogSelectBuyNumber(Clone)/_buttonPurchase");
+            Click("_hiddenFullScreenButton");
+            Step(() => UIManager.GetInstance().NowOpenDialog != null, "line rewards");
+            Assert.Equal(rupies + 3 * GameServer.Server.BINGO_LINE_RUPY, PlayerStaticData.GetHaveUserGoods(UserGoods.Type.Rupy, 0));
+            UIManager.GetInstance().NowOpenDialog.transform.Find("button1").gameObject.SendMessage("OnClick");
+            Step(() => rows().Length == 12 && rows().All(r => r.Type == AchievementWindowBase.AchievementType.Clear), "rows marked");
+            Assert.DoesNotContain(rows(), r => r.transform.Find("_receiveButton").gameObject.activeSelf);
+            Assert.Equal(rupies + 3 * GameServer.Server.BINGO_LINE_RUPY, _server.GetUser(Certification.ViewerId).Goods[(GameServer.Server.GOODS_RUPY, 0)]);
+        }
     }
 }
