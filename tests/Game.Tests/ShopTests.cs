@@ -479,7 +479,7 @@ namespace Game.Tests
                 Click("_firstTipsPrefab(Clone)/_closeButton");
             }
             int rupies = PlayerStaticData.GetHaveUserGoods(UserGoods.Type.Rupy, 0);
-            Click("_bingoTicketAreaLayout/_purchaseButton");
+            Click("_bingoTicketAreaLayout/_layoutRoot/_purchaseButton");
             Click("_prefabDialogSelectBuyNumber(Clone)/_buttonPurchase");
             Click("_hiddenFullScreenButton");
             Step(() => UIManager.GetInstance().NowOpenDialog != null, "line rewards");
