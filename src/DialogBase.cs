@@ -502,12 +502,13 @@ public partial class DialogBase : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Puts obj inside the dialog (in place of the text), at position when given.
+	/// Puts obj inside the dialog (in place of the text), at position when given: the dialog is its
+	/// direct parent, as its contents expect (TransitionDialog, NotificationMenu, DeckDecisionUI).
 	/// </summary>
 	public void SetObj(GameObject obj, Vector3? position = null)
 	{
 		_insideObject = obj;
-		obj.transform.parent = _insideRoot.transform;
+		obj.transform.parent = transform;
 		obj.transform.localScale = Vector3.one;
 		obj.transform.localPosition = position ?? Vector3.zero;
 		UIManager manager = UIManager.GetInstance();

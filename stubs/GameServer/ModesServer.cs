@@ -418,6 +418,7 @@ namespace GameServer
 			public int CurrentLife = START_LIFE;
 			public int MaxLife = START_LIFE;
 			public int WinCount;
+			public int TotalTurn;
 			public bool InBattle;
 		}
 
@@ -481,7 +482,7 @@ namespace GameServer
 
 		/// <summary>
 		/// quest/finish {quest_stage_id, is_win, ...} of the stage begun, or bossrush/finish {current_life,
-		/// max_life, is_win, total_turn, ...} of the run's battle begun (a win counts, the life is kept as sent):
+		/// max_life, is_win, total_turn, ...} of the run's battle begun (a win counts, the life is kept as sent, the turns added to the run's):
 		/// no points, experience, missions or rewards are given here.
 		/// </summary>
 		private static JsonNode Finish(bool started, Server.Call c, BossRushRun run)
@@ -508,7 +509,7 @@ namespace GameServer
 			run.WinCount += Int(c.Body, "is_win");
 			data["current_life"] = run.CurrentLife;
 			data["max_life"] = run.MaxLife;
-			data["total_turns"] = Int(c.Body, "total_turn");
+			data["total_turns"] = run.TotalTurn += Int(c.Body, "total_turn");
 			return data;
 		}
 
@@ -563,6 +564,7 @@ namespace GameServer
 			data["current_life"] = run.CurrentLife;
 			data["max_life"] = run.MaxLife;
 			data["win_count"] = run.WinCount;
+			data["total_turn"] = run.TotalTurn;
 			data["ability_list"] = new JsonArray(run.Abilities.Select(a => a.DeepClone()).ToArray());
 			// Candidates are offered until an ability is picked for the coming battle.
 			data["ability_candidate_list"] = run.Abilities.Count > run.WinCount ? new JsonArray() : new JsonArray(SkillCards.Select(cols => (JsonNode)new JsonObject

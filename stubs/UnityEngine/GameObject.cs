@@ -172,6 +172,10 @@ namespace UnityEngine
             // right after its active root (RoomPlayerDisplayBase: the seat's name, marks and pictures) under that root, as its prefab shows them only with it.
             bool seat = c.m_gameObject.m_blank && SerializedFields(c.GetType()).Count(f => f.FieldType == typeof(GameObject) && (f.Name == "_emptyRoot" || f.Name == "_activeRoot")) == 2;
             bool inActive = false;
+            // A holder of two menus shown one at a time (two ...MenuRoot objects: BattleMenuMgr's default and quest menus) lays the
+            // objects and outside widgets declared after each root under it, up to a part of the program's own, as its prefab groups them.
+            Func<FieldInfo, bool> menuRoot = f => f.FieldType == typeof(GameObject) && f.Name.EndsWith("MenuRoot", StringComparison.Ordinal);
+            bool menus = c.m_gameObject.m_blank && SerializedFields(c.GetType()).Count(menuRoot) == 2, inMenu = false;
             foreach (var f in SerializedFields(c.GetType()))
             {
                 var ft = f.FieldType;
@@ -214,6 +218,7 @@ namespace UnityEngine
                 if (!isGo && ft.IsAbstract && typeof(Component).IsAssignableFrom(ft)) ft = NamedKind(ft, f.Name);
                 if (!isGo && (ft == null || !typeof(Component).IsAssignableFrom(ft) || ft.IsAbstract)) continue;
                 if (inActive && (isGo || !typeof(global::UIWidget).IsAssignableFrom(ft))) { inActive = false; host = c.m_gameObject.m_transform; }
+                if (inMenu && (menuRoot(f) || OwnPart(ft))) { inMenu = false; host = c.m_gameObject.m_transform; }
                 if (!ReferenceEquals(f.GetValue(c), null)) continue;
                 // A prefab's reference to a component of its own (not the engine's, nor its own kind of an outside widget) that a parent object carries points at it.
                 var up = !isGo && OwnPart(ft) && c.m_gameObject.m_transform.m_parent != null
@@ -251,6 +256,7 @@ namespace UnityEngine
                 if (content != null) child.AddComponentInternal(content, true);
                 if (isGo && view && !isPrefab && (f.Name.EndsWith("BaseObject", StringComparison.Ordinal) || f.Name.EndsWith("BaseObj", StringComparison.Ordinal))) host = child.m_transform;
                 if (isGo && seat && f.Name == "_activeRoot") { host = child.m_transform; inActive = true; }
+                if (menus && menuRoot(f)) { host = child.m_transform; inMenu = true; }
                 if (s_prefabOnlyParts.TryGetValue(c.GetType().Name + "." + f.Name, out var baseKind))
                     foreach (var k in SubKinds(c.GetType().Assembly.GetType(baseKind)))
                     {

@@ -288,7 +288,7 @@ namespace Game.Tests
 
             Click("_layoutPurchaseRupyButton/_purchaseButton");
             Click("_prefabDialogSelectBuyNumber(Clone)/_buttonPurchase");
-            Step(() => ui.NowOpenDialog != null && ui.NowOpenDialog.transform.Find("_insideRoot/_prefabDialogPurchaseConfirm(Clone)") != null, "confirmation");
+            Step(() => ui.NowOpenDialog != null && ui.NowOpenDialog.transform.Find("_prefabDialogPurchaseConfirm(Clone)") != null, "confirmation");
             PlayerLoopRunner.RunFrames(60);
             ui.NowOpenDialog.transform.Find("button1").gameObject.SendMessage("OnClick");
             Step(() => GameObject.Find("_cardRoot/Card" + (GameServer.Server.CARDS_PER_PACK - 1)) != null, "opened pack");
@@ -333,7 +333,7 @@ namespace Game.Tests
             Step(() => GameObject.Find("_wrapContent/" + last + "/_nameLabel")?.GetComponent<UILabel>().text == "Sleeve " + (last + 1), "last sleeve");
             Click("_wrapContent/" + last + "/_buyButton");
             Click("_buyRupyButton");
-            Step(() => ui.NowOpenDialog != null && ui.NowOpenDialog.transform.Find("_insideRoot/_PrefabDialogPurchaseConfirm(Clone)") != null, "confirmation");
+            Step(() => ui.NowOpenDialog != null && ui.NowOpenDialog.transform.Find("_PrefabDialogPurchaseConfirm(Clone)") != null, "confirmation");
             ui.NowOpenDialog.transform.Find("button1").gameObject.SendMessage("OnClick");
             Step(() => GameObject.Find("_wrapContent/" + last + "/_purchasedMark") != null, "bought");
             Assert.Equal(1, _server.GetUser(Certification.ViewerId).Goods[(GameServer.Server.GOODS_SLEEVE, GameServer.Server.SLEEVE_IDS[last])]);
