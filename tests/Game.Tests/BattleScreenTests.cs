@@ -217,7 +217,7 @@ namespace Game.Tests
             Assert.True(PlayerLoopRunner.RunUntil(() => mgr.BattlePlayer.IsSelfTurn && mgr.VfxMgr.IsEnd, 3000));
             mgr.BattleUIContainer.ButtonControl.OnPressMenuBtn();
             PlayerLoopRunner.RunFrames(3);
-            UnityEngine.Object.FindObjectOfType<BattleMenuMgr>().transform.Find("_retireButton").SendMessage("OnClick");
+            UnityEngine.Object.FindObjectOfType<BattleMenuMgr>().transform.Find("_defaultMenuRoot/_retireButton").SendMessage("OnClick");
             PlayerLoopRunner.RunFrames(3);
             UIManager.GetInstance().NowOpenDialog.transform.Find("button1").SendMessage("OnClick");
             Assert.True(PlayerLoopRunner.RunUntil(() => mgr.GetCurrentPhase() is Wizard.Battle.Phase.IResultPhase, 600));
@@ -236,7 +236,7 @@ namespace Game.Tests
             Assert.True(PlayerLoopRunner.RunUntil(() => mgr.GetCurrentPhase() is Wizard.Battle.Phase.MulliganPhase && mgr.VfxMgr.IsEnd, 3000));
             mgr.BattleUIContainer.ButtonControl.OnPressMenuBtn();
             PlayerLoopRunner.RunFrames(3);
-            UnityEngine.Object.FindObjectOfType<BattleMenuMgr>().transform.Find("_retireButton").SendMessage("OnClick");
+            UnityEngine.Object.FindObjectOfType<BattleMenuMgr>().transform.Find("_defaultMenuRoot/_retireButton").SendMessage("OnClick");
             PlayerLoopRunner.RunFrames(3);
             UIManager.GetInstance().NowOpenDialog.transform.Find("button1").SendMessage("OnClick");
             Assert.True(PlayerLoopRunner.RunUntil(() => mgr.GetCurrentPhase() is Wizard.Battle.Phase.IResultPhase, 600));

@@ -425,7 +425,7 @@ namespace Game.Tests
 			Step(() => UIManager.GetInstance().IsCurrentScene(UIManager.ViewScene.QuestSelectionPage) && UnityEngine.GameObject.Find("_bossRushButtonPrefab1/_button") != null);
 			Click("_questButtonPrefab0/_button");
 			Click("_decideButton");
-			DeckData deck = ConfirmStarterDeck();
+			DeckData deck = ConfirmStarterDeck(true);
 			Step(() => UIManager.GetInstance().IsCurrentScene(UIManager.ViewScene.Battle) && BattleManagerBase.GetIns()?.SBattleLoad != null && BattleManagerBase.GetIns().SBattleLoad.isLoadEnd);
 			Assert.Equal(Wizard.Battle.Card.CardBasePrm.ClanType.ROYAL, BattleManagerBase.GetIns().BattleEnemy.Class.Clan);
 			Assert.Equal(deck.GetDeckClassID(), (int)GameMgr.GetIns().GetDataMgr().GetPlayerCharaData().clan);
@@ -453,6 +453,9 @@ namespace Game.Tests
 			Step(() => UIManager.GetInstance().IsCurrentScene(UIManager.ViewScene.Battle) && BattleManagerBase.GetIns()?.SBattleLoad != null && BattleManagerBase.GetIns().SBattleLoad.isLoadEnd);
 			Assert.Equal(DataMgr.BattleType.BossRushQuest, GameMgr.GetIns().GetDataMgr().m_BattleType);
 			LoseAndFinish(UIManager.ViewScene.BossRushLobby);
+			// The lobby counts the run's turns.
+			Assert.NotEqual(0, Wizard.Data.QuestFinish.data.BossRushTotalTurn);
+			Step(() => UnityEngine.GameObject.Find("_totalTurn")?.GetComponent<UILabel>().text == Wizard.Data.QuestFinish.data.BossRushTotalTurn.ToString());
 			// The lobby after the battle has its footer again, and its back button goes to the quest selection.
 			Step(() => UnityEngine.GameObject.Find("BossRushLobby/TopBar/BackButton") != null);
 			Click("BossRushLobby/TopBar/BackButton");
@@ -471,6 +474,14 @@ namespace Game.Tests
 			Step(() => mgr.GetCurrentPhase() is Wizard.Battle.Phase.MulliganPhase && mgr.VfxMgr.IsEnd);
 			Click(mgr.BattleUIContainer.transform.Find("MulliganDecideButton").gameObject);
 			Step(() => mgr.GetCurrentPhase() is Wizard.Battle.Phase.MainPhase);
+			// The battle menu shows its own retire only: the quest's menu, the boss rush the default one.
+			bool quest = back == UIManager.ViewScene.QuestSelectionPage;
+			Click("m_MenuButtonObject");
+			Step(() => UnityEngine.GameObject.Find(quest ? "_questMenuRoot/_questRetireButton" : "_defaultMenuRoot/_retireButton") != null);
+			Assert.Null(UnityEngine.GameObject.Find(quest ? "_retireButton" : "_questRetireButton"));
+			Click(quest ? "_questMenuRoot/_questBackButton" : "_defaultMenuRoot/_backButton");
+			// The boss rush's turns count from the player's first turn.
+			Step(() => quest || (mgr.BattlePlayer.IsSelfTurn && mgr.VfxMgr.IsEnd));
 			mgr.BattlePlayer.SetLose(Wizard.Battle.Player.BattlePlayerBase.LoseReason.Special);
 			mgr.CheckBattleEnd();
 			Step(() => mgr.IsBattleEnd);
@@ -496,13 +507,21 @@ namespace Game.Tests
 			return UnityEngine.GameObject.Find(path).GetComponent<UILabel>().text;
 		}
 
-		/// <summary>In the open deck selection, the first complete deck (starter_forest) is chosen and confirmed.</summary>
-		private static DeckData ConfirmStarterDeck()
+		/// <summary>In the open deck selection, the first complete deck (starter_forest) is chosen and confirmed (its card list viewed first when asked).</summary>
+		private static DeckData ConfirmStarterDeck(bool viewCardList = false)
 		{
 			Step(() => UnityEngine.Object.FindObjectsOfType<DeckUI>().Any(d => d.Deck != null && d.Deck.IsUsable()));
 			DeckUI chosen = UnityEngine.Object.FindObjectsOfType<DeckUI>().First(d => d.Deck != null && d.Deck.IsUsable());
 			chosen.gameObject.SendMessage("OnClick");
 			Step(() => UIManager.GetInstance().NowOpenDialog != null && UIManager.GetInstance().NowOpenDialog.transform.Find("_titleLabel").GetComponent<UILabel>().text == "Dia_DeckSelect_001_Title");
+			if (viewCardList)
+			{
+				// The confirmation's second button shows the deck's cards over the hidden dialogs, and their close brings the confirmation back.
+				UIManager.GetInstance().NowOpenDialog.transform.Find("button2").gameObject.SendMessage("OnClick");
+				Step(() => UnityEngine.GameObject.Find("_uiCardListPrefab(Clone)/_cardRoot/100011010") != null);
+				Click("_uiCardListPrefab(Clone)/_closeButton");
+				Step(() => UIManager.GetInstance().NowOpenDialog.gameObject.activeInHierarchy);
+			}
 			UIManager.GetInstance().NowOpenDialog.transform.Find("button1").gameObject.SendMessage("OnClick");
 			return chosen.Deck;
 		}

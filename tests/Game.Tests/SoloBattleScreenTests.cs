@@ -155,7 +155,7 @@ namespace Game.Tests
             PlayerLoopRunner.RunFrames(3);
             Transform menu = UnityEngine.Object.FindObjectOfType<BattleMenuMgr>().transform;
             Assert.Equal(GameMgr.GetIns().GetDataMgr().GetClanNameByKey(deck.GetDeckClassID()), menu.Find("_classInfoP/ClassNameLabel").GetComponent<UILabel>().text);
-            menu.Find("_backButton").SendMessage("OnClick");
+            menu.Find("_defaultMenuRoot/_backButton").SendMessage("OnClick");
             PlayerLoopRunner.RunFrames(3);
             Assert.Equal(mgr.BattlePlayer.DeckCardList.Count.ToString(), mgr.BattlePlayer.BattleView.StatusParentPanel.transform.Find("DeckLabel").GetComponent<UILabel>().text);
             // The battle's music plays on: the field's track (a field given no music of its own has the
