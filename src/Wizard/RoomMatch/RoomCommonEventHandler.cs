@@ -85,6 +85,7 @@ namespace Wizard.RoomMatch
         {
             GameMgr.GetIns().GetSoundMgr().PlaySe(Se.TYPE.SYS_BTN_DECIDE, false);
             var dialog = _parent.CreateDialog(Data.SystemText.Get("RoomBattle_0043"), Data.SystemText.Get("RoomBattle_0044"), null);
+            dialog.SetButtonLayout(DialogBase.ButtonLayout.BlueBtn_CancelBtn);
             // The kick is sent only when the confirm button is pushed. Closing the dialog sends
             // nothing.
             dialog.onPushButton1 = delegate () {

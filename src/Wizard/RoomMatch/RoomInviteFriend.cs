@@ -23,7 +23,7 @@ namespace Wizard.RoomMatch
         //! The dialogs of the invitation, newest last.
         public List<DialogBase> DialogList { get; } = new List<DialogBase>();
 
-        //! The friend invited last (null when none is).
+        //! The friend invited last (ViewerId 0 when none is).
         public Friend.PlayerData InviteFriend { get; set; }
 
         //! Set while the friend list or the cancel is being asked for.
@@ -67,7 +67,7 @@ namespace Wizard.RoomMatch
         /// <summary>Withdraws the invitation of the invited friend.</summary>
         public void OnClickInviteCancel()
         {
-            if (InviteFriend == null)
+            if (InviteFriend.ViewerId == 0)
             {
                 return;
             }
@@ -77,8 +77,8 @@ namespace Wizard.RoomMatch
             task.SetParameter(InviteFriend.ViewerId, PlayerStaticData.UserViewerID);
             StartCoroutine(Toolbox.NetworkManager.Connect(task, code =>
             {
-                InviteFriend = null;
-                SetGrayEnemyInfo(null, false);
+                InviteFriend = default(Friend.PlayerData);
+                SetGrayEnemyInfo(default(Friend.PlayerData), false);
                 IsWaitingAPI = false;
             }, null, code => IsWaitingAPI = false));
         }
@@ -95,10 +95,10 @@ namespace Wizard.RoomMatch
             DialogList.Clear();
         }
 
-        /// <summary>The invited friend shown grayed in the empty seat; null clears the seat.</summary>
+        /// <summary>The invited friend shown grayed in the empty seat; none (ViewerId 0) clears the seat.</summary>
         public void SetGrayEnemyInfo(Friend.PlayerData player, bool isFriend)
         {
-            bool isShow = player != null && player.ViewerId != 0;
+            bool isShow = player.ViewerId != 0;
             _grayEnemyRoot.SetActive(isShow);
             _inviteCancelButton.SetActive(isShow && isFriend);
             if (!isShow)

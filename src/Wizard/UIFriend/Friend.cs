@@ -30,9 +30,11 @@ namespace Wizard.UIFriend
 			public string TextId;
 		}
 
-		/// <summary>One player of a list, as the rows and the profile dialog show it.</summary>
-		public class PlayerData
+		/// <summary>One player of a list, as the rows and the profile dialog show it (a value: the room fills a default one).</summary>
+		public struct PlayerData
 		{
+			public PlayerData() { }
+
 			public int ViewerId;
 			public string Name = string.Empty;
 			public string Country = string.Empty;
@@ -399,7 +401,7 @@ namespace Wizard.UIFriend
 		private void LoadPlayerAssets(PlayerData player)
 		{
 			ResourcesManager resources = Toolbox.ResourcesManager;
-			if (resources == null || player == null)
+			if (resources == null)
 			{
 				return;
 			}
