@@ -575,6 +575,34 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void TheOwnerAsksTheSeatedGuestForFriendship_ThenKicksIt_TheGuestIsToldAndLeaves_AnotherEntersTheFreedSeat()
+        {
+            dynamic owner = NewClient("owner"), guest = NewClient("guest"), next = NewClient("next");
+            foreach (var c in new[] { owner, guest, next }) c.Login();
+            StepUntil(() => owner.IsLoggedIn && guest.IsLoggedIn && next.IsLoggedIn);
+            owner.JoinRoom(null);
+            StepUntil(() => owner.IsInRoom);
+            guest.JoinRoom((string)owner.RoomId);
+            StepUntil(() => guest.IsInRoom && owner.OpponentViewerId == guest.ViewerId);
+            // The guest's profile dialog; its button1 sends the friend request, answered as sent.
+            owner.Click("_enemyDisplayPrefab/_friendAddButton");
+            StepUntil(() => owner.Dialog == "OtherFriend_0031 OtherFriend_0032");
+            owner.Answer("button1");
+            StepUntil(() => owner.Dialog == "Dia_Friend_012_Title OK");
+            owner.Answer("button1");
+            StepUntil(() => !owner.Has("DialogPrefab(Clone)"));
+            // The kick asks first; its button1 sends it: the guest is told and leaves, its seat freed.
+            owner.Click("_enemyDisplayPrefab/_enemyKickButton");
+            StepUntil(() => owner.Dialog == "RoomBattle_0043 " && owner.Has("DialogPrefab(Clone)/button1"));
+            owner.Click("DialogPrefab(Clone)/button1");
+            StepUntil(() => guest.DialogText == "RoomBattle_0046" && owner.OpponentViewerId == 0);
+            guest.Answer("_closeButton");
+            StepUntil(() => !guest.IsInRoom);
+            next.JoinRoom((string)owner.RoomId);
+            StepUntil(() => next.IsInRoom && owner.OpponentViewerId == next.ViewerId);
+        }
+
+        [Fact]
         public void AWatcherBackInTheRoomAfterABattleSeesTheRoomScreenAndFollowsTheNextBattle()
         {
             dynamic owner = NewClient("owner"), guest = NewClient("guest"), watcher = NewClient("watcher");
@@ -968,6 +996,8 @@ namespace Game.Tests
                     : dialog.transform.Find("_titleLabel").GetComponent<UILabel>().text + " " + dialog.transform.Find("_button1Label").GetComponent<UILabel>().text;
             }
         }
+
+        public string DialogText { get { return UIManager.GetInstance().NowOpenDialog?.GetText(); } }
 
         public void Answer(string button)
         {
