@@ -79,6 +79,8 @@ namespace GameServer
 
 		private readonly object gate = new object();
 		private readonly Dictionary<string, Match> matches = new Dictionary<string, Match>();
+		//! Each room's first-turn choice (RoomConnectController.FirstTurn) as its owner last sent it.
+		private readonly Dictionary<string, int> roomTurns = new Dictionary<string, int>();
 		//! Every pairing of two players, oldest first.
 		private readonly List<(int A, int B, DateTime Time, string BattleId)> played = new List<(int, int, DateTime, string)>();
 
@@ -394,7 +396,7 @@ namespace GameServer
 			{
 				[RECEIVE_URI] = uri,
 				["bid"] = p.Match.BattleId,
-				["turnState"] = p.Match.Players.IndexOf(p),
+				["turnState"] = First(p.Match) == p ? 0 : 1,
 				["selfInfo"] = self.DeepClone(),
 				["oppoInfo"] = oppo.DeepClone(),
 			};
@@ -478,7 +480,7 @@ namespace GameServer
 				answer["uinfoList"] = infos;
 				answer["fieldId"] = m.FieldId;
 				answer["seed"] = m.Seed;
-				answer["firstTurn"] = m.Players.Count > 0 ? m.Players[0].ViewerId : 0;
+				answer["firstTurn"] = First(m)?.ViewerId ?? 0;
 			}
 			JsonArray playlist = new JsonArray();
 			for (int i = c.WatchFrom; i < m.Relayed.Count; i++)
@@ -547,6 +549,12 @@ namespace GameServer
 			}
 			// A room whose two seats are both set up is ready: both seats are told RoomReady.
 			string uri = S(msg[RECEIVE_URI]);
+			// The owner's first-turn choice holds for the room's battles; its sender is told it is set.
+			if (uri == "TurnSelect" && RoomOf(m) != null && int.TryParse(S(msg["turnSelect"]), out int turn))
+			{
+				roomTurns[RoomOf(m)] = turn;
+				sends.Add((c, new JsonObject { [RECEIVE_URI] = uri, ["turnSelect"] = turn, ["isSelf"] = 1, [PLAY_SEQ] = ++c.PlaySeq }));
+			}
 			if (uri != "SetupComplete" && uri != "SetupCancel") return;
 			c.SetUp = uri == "SetupComplete";
 			if (m.Players.Count < 2 || !m.Players.All(p => p.SetUp)) return;
@@ -555,6 +563,20 @@ namespace GameServer
 				p.SetUp = false;
 				sends.Add((p, new JsonObject { [RECEIVE_URI] = "RoomReady", [PLAY_SEQ] = ++p.PlaySeq }));
 			}
+		}
+
+		//! The room whose battle the match is, else null.
+		private string RoomOf(Match m)
+		{
+			return rooms.Keys.FirstOrDefault(r => rooms[r].BattleId == m.BattleId);
+		}
+
+		//! Who goes first: as the room's owner chose (2 the owner, 3 the guest), else the first to join.
+		private Client First(Match m)
+		{
+			string room = RoomOf(m);
+			if (room == null || !roomTurns.TryGetValue(room, out int turn) || turn < 2) return m.Players.FirstOrDefault();
+			return m.Players.FirstOrDefault(p => (p.ViewerId == rooms[room].Owner) == (turn == 2));
 		}
 
 		//! The node's result code for a room whose seats are both taken (NetworkBattleDefine.ReceiveNodeResultCode.RoomSetupLock).

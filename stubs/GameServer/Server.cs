@@ -160,13 +160,16 @@ namespace GameServer
 		}
 
 		/// <summary>
-		/// A port that is free on loopback now.
+		/// A port that is free on loopback now, with the next one (the realtime node's) free too.
 		/// </summary>
 		public static int FreePort()
 		{
 			TcpListener l = new TcpListener(IPAddress.Loopback, 0);
 			l.Start();
 			int port = ((IPEndPoint)l.LocalEndpoint).Port;
+			TcpListener next = new TcpListener(IPAddress.Loopback, port + 1);
+			try { next.Start(); next.Stop(); }
+			catch (SocketException) { port = FreePort(); }
 			l.Stop();
 			return port;
 		}

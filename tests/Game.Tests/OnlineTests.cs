@@ -31,7 +31,7 @@ namespace Game.Tests
             int port = GameServer.Server.FreePort();
             _server.Realtime = new GameServer.RealtimeServer();
             _server.Realtime.UseUsersOf(_server);
-            _server.Realtime.Start(GameServer.Server.FreePort());
+            _server.Realtime.Start(port + 1);
             _server.Start(port);
             Environment.SetEnvironmentVariable(CustomPreference.ENV_APPLICATION_SERVER_URL, _server.BaseUrl);
         }
@@ -575,6 +575,33 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void AnOwnersFirstTurnChangeShowsOnBothSeatsAndHoldsForTheRoomsBattles()
+        {
+            dynamic owner = NewClient("owner"), guest = NewClient("guest");
+            foreach (var c in new[] { owner, guest }) c.Login();
+            StepUntil(() => owner.IsLoggedIn && guest.IsLoggedIn);
+            owner.JoinRoom(null);
+            StepUntil(() => owner.IsInRoom);
+            guest.JoinRoom((string)owner.RoomId);
+            StepUntil(() => guest.IsInRoom && owner.OpponentViewerId == guest.ViewerId);
+            // From random to the owner first, then (the change answered) to the guest first, each seat from its own view.
+            owner.Click("_firstTurnChangeButton");
+            StepUntil(() => owner.Label("_firstTurnLabel") == "Battle_0430" && guest.Label("_firstTurnLabel") == "Battle_0431");
+            owner.Click("_firstTurnChangeButton");
+            StepUntil(() => owner.Label("_firstTurnLabel") == "Battle_0431" && guest.Label("_firstTurnLabel") == "Battle_0430");
+            foreach (var seat in new[] { owner, guest }) PickStarterDeck(seat);
+            for (int battle = 1; battle <= 2; battle++)
+            {
+                owner.Click("m_btnReady");
+                guest.Click("m_btnReady");
+                StepUntil(() => owner.IsBattleStarted && guest.IsBattleStarted && owner.IsInMulligan && guest.IsInMulligan);
+                Assert.True((bool)guest.IsFirst && !(bool)owner.IsFirst);
+                guest.RetireFromMenu();
+                StepUntil(() => owner.IsInRoom && guest.IsInRoom);
+            }
+        }
+
+        [Fact]
         public void AWatcherBackInTheRoomAfterABattleSeesTheRoomScreenAndFollowsTheNextBattle()
         {
             dynamic owner = NewClient("owner"), guest = NewClient("guest"), watcher = NewClient("watcher");
@@ -981,6 +1008,11 @@ namespace Game.Tests
             var zones = asOther ? new[] { "EHandDeck", "EFieldCard", "HandDeck", "FieldCard" } : new[] { "HandDeck", "FieldCard", "EHandDeck", "EFieldCard" };
             return string.Join(" | ", zones.Select(z => string.Join(" ", GameObject.Find(z).transform.Cast<Transform>().Where(t => t.gameObject.activeSelf)
                 .Select(t => t.name.Replace("_P_", "_").Replace("_E_", "_")).OrderBy(n => n))));
+        }
+
+        public string Label(string path)
+        {
+            return Find(path, 1).GetComponent<UILabel>().text;
         }
 
         public bool Has(string path, int nth = 1)
