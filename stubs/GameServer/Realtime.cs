@@ -382,7 +382,7 @@ namespace GameServer
 			PushWatch(m, sends);
 		}
 
-		/// <summary>Matched and BattleStart: both players' info, the own deck, and who goes first (0 first, 1 second: the first to join).</summary>
+		/// <summary>Matched and BattleStart: both players' info, the own deck, and who goes first (0 first, 1 second: First).</summary>
 		private JsonObject Info(Client p, string uri)
 		{
 			Client o = Opponent(p);
