@@ -49,13 +49,14 @@ public class MyPageCardPanelAnimation : MonoBehaviour
         }
     }
 
-    /// <summary>The panels fly in from below to their places (at once when skipped).</summary>
+    /// <summary>The panels fly in lit from below to their places (at once when skipped): one faded out when another was tapped shows again.</summary>
     public void StartCardPanelAnimation(bool isSkip)
     {
         StopMove();
         _moveTargets.Clear();
         for (int i = 0; i < _panels.Count; i++)
         {
+            _panels[i].GetComponent<UIPanel>().alpha = 1f;
             Vector3 target = DefaultPosition(i);
             _panels[i].transform.localPosition = target + new Vector3(0f, APPEAR_OFFSET_Y, 0f);
             _moveTargets.Add(new KeyValuePair<Transform, Vector3>(_panels[i].transform, target));

@@ -59,6 +59,8 @@ namespace Wizard
 			_resourceHandler = resourceHandler;
 			_onClickFriendApply = onClickFriendApply;
 			_onClickFriendCancel = onClickFriendCancel;
+			// The mission window's template stays hidden; SetData shows its copy.
+			_missionObjOriginal.gameObject.SetActive(false);
 		}
 
 		/// <summary>

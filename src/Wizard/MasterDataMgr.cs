@@ -143,7 +143,10 @@ namespace Wizard
 			ItemList = new List<Item>();
 			foreach (string[] row in LoadRows("item"))
 			{
-				ItemList.Add(new Item(row));
+				Item item = new Item(row);
+				ItemList.Add(item);
+				// Rewards and the ticket count name an item by its goods name.
+				UserGoods.RegisterName(UserGoods.Type.Item, item.UserGoodsId, item.name);
 			}
 
 			_aiCsvDic.Clear();

@@ -573,8 +573,12 @@ public class UIWrapContent : MonoBehaviour
         // (the program only fills them, through onInitializeItem): asked by the program to lay out
         // its items while it holds none, it holds as many as a blank holder's places, named by place.
         if (!mStarting && gameObject.m_blank && mTrans.childCount == 0)
+        {
             for (int i = 0; i < GameObject.BlankArrayLength; ++i)
                 new GameObject(i.ToString()) { m_blank = true, layer = gameObject.layer }.transform.SetParent(mTrans, false);
+            // Rows of a one-item list (minIndex = maxIndex = 0) lie downward as those numbered below zero do: its item is at 0 either way.
+            if (mScroll.gameObject.m_blank && minIndex == 0 && maxIndex == 0) { mScroll.movement = UIScrollView.Movement.Vertical; mHorizontal = false; }
+        }
         mChildren.Clear();
         for (int i = 0; i < mTrans.childCount; ++i)
         {

@@ -390,6 +390,16 @@ namespace UnityEngine
                 if (f.FieldType.IsArray && f.FieldType.GetArrayRank() == 1 && f.GetValue(c) == null) f.SetValue(c, Array.CreateInstance(f.FieldType.GetElementType(), 0));
                 if (f.FieldType.IsGenericType && f.FieldType.GetGenericTypeDefinition() == typeof(List<>) && f.GetValue(c) == null) f.SetValue(c, Activator.CreateInstance(f.FieldType));
                 var et = f.FieldType.IsArray ? f.FieldType.GetElementType() : null;
+                // An empty array of the program's own parts lists those of its kind that the holder keeps in its fields, in their declared
+                // order, as its prefab lists them (MyPageItemBattle._cardPanelList: free, rank, room match, CARD_INDEX 0, 1, 2); they rest
+                // inactive until the code shows those it lists (the arena's colosseum panel outside its period).
+                if (et != null && c.m_gameObject.m_blank && OwnPart(et) && !WidgetHolder(et) && f.GetValue(c) is Array { Length: 0 })
+                {
+                    var parts = SerializedFields(c.GetType()).Where(p => et.IsAssignableFrom(p.FieldType)).Select(p => p.GetValue(c) as Component).Where(p => p != null).ToArray();
+                    var listed = Array.CreateInstance(et, parts.Length);
+                    for (int i = 0; i < parts.Length; i++) { listed.SetValue(parts[i], i); parts[i].gameObject.SetActive(false); }
+                    f.SetValue(c, listed);
+                }
                 if (et == null || et.IsAbstract || (et != typeof(GameObject) && !typeof(Component).IsAssignableFrom(et)) || !(f.GetValue(c) is Array arr)) continue;
                 for (int i = 0; i < arr.Length; i++)
                 {

@@ -116,5 +116,18 @@ namespace Game.Tests
 			Send(receive);
 			Assert.Contains(Me.Presents, p => p.Message == "Beginner mission: " + played.achieved_message && p.Number == GameServer.Server.BEGINNER_MISSIONS[0].Rupy);
 		}
+
+		[Fact]
+		public void LegendPackTicketHeld_TheTicketCountListsItByName()
+		{
+			// The home's answer brings the held items; the count names them from the item master.
+			Me.Goods[(GameServer.Server.GOODS_ITEM, GameServer.Server.LEGEND_PACK_ID)] = 1;
+			MyPageTask home = new MyPageTask();
+			home.SetParameter();
+			Send(home);
+			var other = new GameObject("MyPageOtherBtns").AddComponent<MyPageOtherButtons>();
+			Find(other, "_btnTicketCount").SendMessage("OnClick");
+			Step(() => UIManager.GetInstance().NowOpenDialog.GetComponentsInChildren<UILabel>().Any(l => l.text == "Legend Pack Ticket ×1"));
+		}
 	}
 }
