@@ -386,7 +386,7 @@ namespace GameServer
 		}
 
 		/// <summary>
-		/// A gathering room's battle finish, as any room's (its answer), and the battle counted once for the room's
+		/// A gathering room's battle finish, as any room's (its answer, the battle kept for the replay list), and the battle counted once for the room's
 		/// gathering: the reporter won (battle_result 1) or lost (0, or retired) against the room's other seat; in a tournament
 		/// the match's winner is the first to win the battles its rule asks (Bo3 two) and goes on.
 		/// </summary>
@@ -394,6 +394,7 @@ namespace GameServer
 		{
 			JsonNode answer = Online(c);
 			int result = Int(c.Body, "is_retire") == 1 ? BATTLE_LOSE : Int(c.Body, "battle_result", -1);
+			KeepBattle(c, Int(c.Body, "class_id"), result == BATTLE_WIN);
 			var battle = Realtime != null ? Realtime.GatheringBattle(c.User.ViewerId) : null;
 			string id;
 			Gathering g;

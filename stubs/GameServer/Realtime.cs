@@ -352,7 +352,10 @@ namespace GameServer
 					if (!msg.ContainsKey(kv.Key) && kv.Key != "deck") msg[kv.Key] = kv.Value == null ? null : kv.Value.DeepClone();
 				}
 				// The seat is taken: the sender is told (resultCode 1; a room's owner entering the room the server made for it, as its creation), the others see who came.
-				sends.Add((c, new JsonObject { [RECEIVE_URI] = uri == "RoomEntry" && rooms.Values.Any(r => r.BattleId == m.BattleId && r.Owner == c.ViewerId) ? "RoomCreate" : uri, ["resultCode"] = 1 }));
+				JsonObject answer = new JsonObject { [RECEIVE_URI] = uri == "RoomEntry" && rooms.Values.Any(r => r.BattleId == m.BattleId && r.Owner == c.ViewerId) ? "RoomCreate" : uri, ["resultCode"] = 1 };
+				// The owner's first-turn choice made before: the entrant's seat shows it.
+				if (RoomOf(m) != null && roomTurns.TryGetValue(RoomOf(m), out int turn)) answer["turnSelect"] = turn;
+				sends.Add((c, answer));
 				Relay(c, msg, sends);
 				return;
 			}

@@ -29,6 +29,11 @@ namespace Wizard.RoomMatch
         //! Set while the friend list or the cancel is being asked for.
         public bool IsWaitingAPI { get; private set; }
 
+        private void Awake()
+        {
+            UIEventListener.Get(_inviteCancelButton).onClick = go => OnClickInviteCancel();
+        }
+
         public void OnInviteFriendButton()
         {
             GameMgr.GetIns().GetSoundMgr().PlaySe(Se.TYPE.SYS_BTN_DECIDE, false);
