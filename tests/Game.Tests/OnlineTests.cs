@@ -643,11 +643,11 @@ namespace Game.Tests
             StepUntil(() => owner.IsLoggedIn && guest.IsLoggedIn);
             owner.JoinRoom(null);
             StepUntil(() => owner.IsInRoom);
-            guest.JoinRoom((string)owner.RoomId);
-            StepUntil(() => guest.IsInRoom && owner.OpponentViewerId == guest.ViewerId);
-            // From random to the owner first, then (the change answered) to the guest first, each seat from its own view.
+            // From random to the owner first before the guest enters, then (the change answered) to the guest first, each seat from its own view.
             owner.Click("_firstTurnChangeButton");
-            StepUntil(() => owner.Label("_firstTurnLabel") == "Battle_0430" && guest.Label("_firstTurnLabel") == "Battle_0431");
+            StepUntil(() => owner.Label("_firstTurnLabel") == "Battle_0430");
+            guest.JoinRoom((string)owner.RoomId);
+            StepUntil(() => guest.IsInRoom && owner.OpponentViewerId == guest.ViewerId && guest.Label("_firstTurnLabel") == "Battle_0431");
             owner.Click("_firstTurnChangeButton");
             StepUntil(() => owner.Label("_firstTurnLabel") == "Battle_0431" && guest.Label("_firstTurnLabel") == "Battle_0430");
             foreach (var seat in new[] { owner, guest }) PickStarterDeck(seat);

@@ -179,5 +179,24 @@ namespace Game.Tests
             Assert.Equal(new[] { "Rival", "Second" }, rows.Select(r => r.Item2.text).ToArray());
             Assert.True(rows[1].y < rows[0].y);
         }
+
+        [Fact]
+        public void TheRoomOwnersInviteCancelButton_WithdrawsTheInvitation()
+        {
+            // A friend invited (straight to the server), shown grayed in the seat with the cancel button.
+            int id = int.Parse(LitJson.JsonMapper.ToObject(_server.Handle("tool/signup", "{}", "friend-udid", "0"))["data_headers"]["viewer_id"].ToString());
+            _server.Handle("friend/send_apply", "{\"friend_id\":" + Certification.ViewerId + "}", "friend-udid", id.ToString());
+            _server.Handle("friend/approve_apply", "{\"apply_id\":" + id + "}", "", Certification.ViewerId.ToString());
+            _server.Handle("friend_battle/invite", "{\"friend_viewer_id\":" + id + "}", "", Certification.ViewerId.ToString());
+            Func<int> invitations = () => LitJson.JsonMapper.ToObject(_server.Handle("friend_battle/invitation_list", "{}", "friend-udid", id.ToString()))["data"].Count;
+            Assert.Equal(1, invitations());
+            var invite = new GameObject("Room").AddComponent<Wizard.RoomMatch.RoomInviteFriend>();
+            invite.InviteFriend = new Wizard.UIFriend.Friend.PlayerData { ViewerId = id, Name = "Rival" };
+            invite.SetGrayEnemyInfo(invite.InviteFriend, true);
+            invite.transform.Find("_inviteCancelButton").gameObject.SendMessage("OnClick");
+            RunFramesUntil(() => invite.InviteFriend.ViewerId == 0 && !invite.IsWaitingAPI);
+            Assert.Equal(0, invitations());
+            Assert.False(invite.transform.Find("_grayEnemyRoot").gameObject.activeSelf);
+        }
     }
 }
