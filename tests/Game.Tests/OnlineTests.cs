@@ -78,6 +78,15 @@ namespace Game.Tests
         private readonly List<dynamic> _clients = new List<dynamic>();
 
         // A seat picks the forest starter deck on the room screen.
+        /// <summary>The owner makes a room and the guest enters it by its id.</summary>
+        private void SeatGuest(dynamic owner, dynamic guest)
+        {
+            owner.JoinRoom(null);
+            StepUntil(() => owner.IsInRoom);
+            guest.JoinRoom((string)owner.RoomId);
+            StepUntil(() => guest.IsInRoom && owner.OpponentViewerId == guest.ViewerId);
+        }
+
         private void PickStarterDeck(dynamic seat)
         {
             seat.Click("_deckSelectButton");
@@ -553,10 +562,7 @@ namespace Game.Tests
             dynamic owner = NewClient("owner"), guest = NewClient("guest"), next = NewClient("next");
             foreach (var c in new[] { owner, guest, next }) c.Login();
             StepUntil(() => owner.IsLoggedIn && guest.IsLoggedIn && next.IsLoggedIn);
-            owner.JoinRoom(null);
-            StepUntil(() => owner.RoomResult != "IDLE" && owner.IsRoomConnected);
-            guest.JoinRoom((string)owner.RoomId);
-            StepUntil(() => guest.IsInRoom && owner.OpponentViewerId == guest.ViewerId);
+            SeatGuest(owner, guest);
             // The room's back button asks first; its leave is answered, so the owner's screen drops the guest.
             guest.Click("Room/TopBar/BackButton");
             StepUntil(() => guest.Has("DialogPrefab(Clone)/button1"));
@@ -582,10 +588,7 @@ namespace Game.Tests
             owner.Login();
             guest.Login();
             StepUntil(() => owner.IsLoggedIn && guest.IsLoggedIn);
-            owner.JoinRoom(null);
-            StepUntil(() => owner.RoomResult != "IDLE" && owner.IsRoomConnected);
-            guest.JoinRoom((string)owner.RoomId);
-            StepUntil(() => guest.IsInRoom && owner.OpponentViewerId == guest.ViewerId);
+            SeatGuest(owner, guest);
             foreach (var seat in new[] { owner, guest })
             {
                 PickStarterDeck(seat);
@@ -613,10 +616,7 @@ namespace Game.Tests
             dynamic owner = NewClient("owner"), guest = NewClient("guest"), next = NewClient("next");
             foreach (var c in new[] { owner, guest, next }) c.Login();
             StepUntil(() => owner.IsLoggedIn && guest.IsLoggedIn && next.IsLoggedIn);
-            owner.JoinRoom(null);
-            StepUntil(() => owner.IsInRoom);
-            guest.JoinRoom((string)owner.RoomId);
-            StepUntil(() => guest.IsInRoom && owner.OpponentViewerId == guest.ViewerId);
+            SeatGuest(owner, guest);
             // The guest's profile dialog; its button1 sends the friend request, answered as sent.
             owner.Click("_enemyDisplayPrefab/_friendAddButton");
             StepUntil(() => owner.Dialog == "OtherFriend_0031 OtherFriend_0032");
@@ -641,10 +641,7 @@ namespace Game.Tests
             dynamic owner = NewClient("owner"), guest = NewClient("guest");
             foreach (var c in new[] { owner, guest }) c.Login();
             StepUntil(() => owner.IsLoggedIn && guest.IsLoggedIn);
-            owner.JoinRoom(null);
-            StepUntil(() => owner.IsInRoom);
-            guest.JoinRoom((string)owner.RoomId);
-            StepUntil(() => guest.IsInRoom && owner.OpponentViewerId == guest.ViewerId);
+            SeatGuest(owner, guest);
             // From random to the owner first, then (the change answered) to the guest first, each seat from its own view.
             owner.Click("_firstTurnChangeButton");
             StepUntil(() => owner.Label("_firstTurnLabel") == "Battle_0430" && guest.Label("_firstTurnLabel") == "Battle_0431");
