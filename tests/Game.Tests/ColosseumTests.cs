@@ -140,12 +140,8 @@ namespace Game.Tests
 			Assert.Equal(DataMgr.BattleType.ColosseumNormal, GameMgr.GetIns().GetDataMgr().m_BattleType);
 		}
 
-		/// <summary>
-		/// The competition: its entry, the join and a registered deck open the lobby; the lobby's
-		/// battle (a normal competition battle) goes to the competition's matching.
-		/// </summary>
-		[Fact]
-		public void Competition_EntryAndDeckOpenTheLobbyAndItsBattleGoesToMatching()
+		/// <summary>The competition's card panel, its entry paid with rupies and confirmed.</summary>
+		private void EnterCompetitionWithRupies()
 		{
 			OpenArenaEvent(GameServer.Server.ARENA_COMPETITION, "_competitonCardPanel");
 			Click("_competitionEntryRoot/ButtonEntry");
@@ -153,6 +149,16 @@ namespace Game.Tests
 			Click("button1");
 			Click("button1");
 			Click("button1");
+		}
+
+		/// <summary>
+		/// The competition: its entry, the join and a registered deck open the lobby; the lobby's
+		/// battle (a normal competition battle) goes to the competition's matching.
+		/// </summary>
+		[Fact]
+		public void Competition_EntryAndDeckOpenTheLobbyAndItsBattleGoesToMatching()
+		{
+			EnterCompetitionWithRupies();
 			ChooseDeck();
 
 			Step(() => UIManager.GetInstance().IsCurrentScene(UIManager.ViewScene.CompetitionLobby) && UnityEngine.GameObject.Find("_battleButton") != null);
@@ -171,12 +177,7 @@ namespace Game.Tests
 		public void TwoPickCompetition_EnteredUserIsOfferedResumeAndASecondEntryIsRefused()
 		{
 			_server.CompetitionTwoPick = true;
-			OpenArenaEvent(GameServer.Server.ARENA_COMPETITION, "_competitonCardPanel");
-			Click("_competitionEntryRoot/ButtonEntry");
-			Click("_rupyButton");
-			Click("button1");
-			Click("button1");
-			Click("button1");
+			EnterCompetitionWithRupies();
 			Step(() => UIManager.GetInstance().IsCurrentScene(UIManager.ViewScene.Competition2Pick));
 			Click("Competition2Pick/TopBar/BackButton");
 			Step(() => UnityEngine.GameObject.Find("_competitionEntryRoot/ButtonResume") != null);
