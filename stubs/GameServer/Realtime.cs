@@ -501,15 +501,15 @@ namespace GameServer
 			{
 				await Task.Delay(2000);
 				JsonObject answer;
-				lock (gate) answer = m.Started && c.Match == m ? WatchAnswer(c, m) : null;
+				lock (gate) answer = m.Started && c.Match == m && c.WatchUsers != null ? WatchAnswer(c, m) : null;
 				if (answer != null) await Emit(c, "synchronize", answer);
 			}
 		}
 
-		//! The watched room changed: each watcher is sent its Watch answer.
+		//! The watched room changed: each watcher that has polled (named the seats it knows) is sent its Watch answer.
 		private void PushWatch(Match m, List<(Client, JsonObject)> sends)
 		{
-			foreach (Client w in m.Watchers) sends.Add((w, WatchAnswer(w, m)));
+			foreach (Client w in m.Watchers.Where(w => w.WatchUsers != null)) sends.Add((w, WatchAnswer(w, m)));
 		}
 
 		/// <summary>
