@@ -105,7 +105,6 @@ public class AchievementWindowBase : MonoBehaviour
         SetReward(reward, resourceHandler);
         SetState(isCleared ? AchievementType.Clear : AchievementType.Running);
         SetActive(_separatorLine, isShowSeparator);
-        SetActive(_receiveButton != null ? _receiveButton.gameObject : null, false);
     }
 
     /// <summary>
@@ -276,6 +275,8 @@ public class AchievementWindowBase : MonoBehaviour
         bool isReceived = type == AchievementType.Received || type == AchievementType.PointReceived;
         SetActive(_clearMark, isClear);
         SetActive(_receivedMark, isReceived);
+        // The receive button shows only where a setter wires it, after this.
+        SetActive(_receiveButton != null ? _receiveButton.gameObject : null, false);
     }
 
     private static void SetActive(GameObject obj, bool active)

@@ -97,7 +97,7 @@ namespace GameServer
 			handlers["arena_colosseum/top"] = c => Held(c, ARENA_COLOSSEUM, () => ColosseumInfo(c.User));
 			handlers["arena_colosseum/event_info"] = c => Held(c, ARENA_COLOSSEUM, () => ColosseumInfo(c.User));
 			handlers["arena_colosseum/retire"] = c => Held(c, ARENA_COLOSSEUM, () => { arenaEntries.Remove((ARENA_COLOSSEUM, c.User.ViewerId)); return ColosseumInfo(c.User); });
-			handlers["arena_competition/entry"] = c => Held(c, ARENA_COMPETITION, () => Enter(c, ARENA_COMPETITION, paid => new JsonObject { ["reward_list"] = paid }));
+			handlers["arena_competition/entry"] = c => Held(c, ARENA_COMPETITION, () => Enter(c, ARENA_COMPETITION, paid => new JsonObject { ["reward_list"] = paid, ["rest_challenge_count"] = 1 }));
 			handlers["arena_competition/permanent_entry"] = handlers["arena_competition/entry"];
 			handlers["arena_competition/top"] = c => Held(c, ARENA_COMPETITION, () => CompetitionLobby(c.User));
 			handlers["arena_competition/join"] = c => Held(c, ARENA_COMPETITION, () => { NextDraft(EntryOf(c.User, ARENA_COMPETITION)); return CompetitionLobby(c.User); });
@@ -302,6 +302,8 @@ namespace GameServer
 					["id"] = e == null ? 0 : e.EntryId, ["current_deck_no"] = e == null ? 0 : e.CurrentDeckNo,
 					["status"] = e == null ? COMPETITION_NOT_ENTRY : e.DeckNos.Count == 0 ? COMPETITION_NOT_REGIST_DECK : COMPETITION_IN_BATTLE,
 					["is_completed_two_pick_deck"] = e != null && CompetitionTwoPick && e.DeckNos.Count > 0 ? 1 : 0,
+					// An entry is one run: its challenge lasts until the run is over.
+					["rest_challenge_count"] = e == null || e.Results.Count(r => r) >= ModesApis.MAX_BATTLE_COUNT || e.Results.Count(r => !r) >= ModesApis.MAX_BATTLE_COUNT ? 0 : 1,
 				},
 			};
 		}

@@ -454,6 +454,7 @@ namespace GameServer
 			handlers["bossrush/register_deck"] = RegisterDeck;
 			handlers["bossrush/set_ability"] = SetAbility;
 			handlers["bossrush/base"] = c => Lobby(c.User.BossRush);
+			handlers["bossrush/lose_finish_challange"] = c => { c.User.BossRush = null; return new JsonObject(); };
 			// The hidden boss: the class master's leader after the run's bosses.
 			handlers["bossrush/start_hidden_boss_battle"] = c =>
 			{
@@ -560,6 +561,8 @@ namespace GameServer
 			{
 				return data;
 			}
+			// The client's BossRushLobbyData.BossRushStatus.FINISH_LOSE once the run's life is gone.
+			data["status"] = run.CurrentLife <= 0 ? 2 : 0;
 			data["deck"] = run.Deck.DeepClone();
 			data["current_life"] = run.CurrentLife;
 			data["max_life"] = run.MaxLife;
