@@ -181,6 +181,8 @@ namespace Game.Tests
 			Click("Competition2Pick/TopBar/BackButton");
 			Step(() => UnityEngine.GameObject.Find("_competitionEntryRoot/ButtonResume") != null);
 			Assert.Null(UnityEngine.GameObject.Find("_competitionEntryRoot/ButtonEntry"));
+			// Its challenge lasts until the run is over: not disqualified (Colosseum_0051).
+			Assert.Equal("Colosseum_0050", UnityEngine.GameObject.Find("_ownAfterStatusLabel").GetComponent<UILabel>().text);
 
 			var entry = new CompetitionEntryTask();
 			entry.SetParameter(ArenaData.eARENA_PAY.Rupy);
