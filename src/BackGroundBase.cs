@@ -61,12 +61,13 @@ public abstract partial class BackGroundBase
     public virtual int FieldEffectId => FieldId;
 
     /// <summary>
-    /// フィールドを作る: カメラを覚えてシーンの部品を探し始める
+    /// フィールドを作る: カメラを覚え、フィールドのシーン (_str3DFieldPath) を足して読み込み、その部品を探し始める
     /// </summary>
     public void Build(BattleCamera battleCamera)
     {
         _battleCamera = battleCamera;
         IsLoadDone = false;
+        UnityEngine.SceneManagement.SceneManager.LoadSceneAsync(_str3DFieldPath, UnityEngine.SceneManagement.LoadSceneMode.Additive);
         BattleFieldBuild();
     }
 

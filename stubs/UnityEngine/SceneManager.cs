@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine's SceneManagement: loading a scene records its name, unloads the objects not kept with DontDestroyOnLoad (single mode) and fires sceneLoaded; a loaded scene holds no objects.
+// Stand-in for the Unity engine's SceneManagement: loading a scene records its name, unloads the objects not kept with DontDestroyOnLoad (single mode) and fires sceneLoaded; a loaded scene holds no objects but an added scene's blank root.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -79,6 +79,8 @@ namespace UnityEngine.SceneManagement
             int h = s_next++;
             s_loaded.Add((h, sceneName));
             var scene = new Scene(h);
+            // A scene added to others holds its root, named after the scene (GameMgr, a battle field bf_NNNN), as a blank placeholder.
+            if (mode == LoadSceneMode.Additive) new GameObject(sceneName) { m_blank = true, m_scene = scene };
             if (mode == LoadSceneMode.Single)
             {
                 s_active = h;

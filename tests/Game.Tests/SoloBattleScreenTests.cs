@@ -163,6 +163,10 @@ namespace Game.Tests
             Assert.True(GameMgr.GetIns().GetSoundMgr().IsPlayBGM(Bgm.BGM_TYPE.BATTLE));
             Assert.Contains(Enumerable.Range(0, Toolbox.AudioManager.GetBgmMaxCount()), i => Toolbox.AudioManager.IsPlayBgm(i) && Toolbox.AudioManager.GetBgmSource(i).cueName == Toolbox.AudioManager.bgmName);
             GameObject turnEnd = mgr.BattlePlayer.PlayerBattleView.TurnEndButtonUI.GetTurnEndButton();
+            // The leader's fall shakes the field (its particle from the field scene): nothing throws.
+            string thrown = null;
+            Application.LogCallback log = (text, trace, type) => thrown ??= type == LogType.Exception ? text : null;
+            Application.logMessageReceived += log;
             Step(() =>
             {
                 if (mgr.BattlePlayer.IsSelfTurn && mgr.VfxMgr.IsEnd)
@@ -181,6 +185,8 @@ namespace Game.Tests
             Step(() => result.transform.Find("ButtonGrid").gameObject.activeInHierarchy);
             // The practice result's animation plays to its end with the losing title.
             Step(() => finished);
+            Application.logMessageReceived -= log;
+            Assert.Null(thrown);
             // The AI's followers in play show their attack and life (they came face down from its hand, some evolved).
             Assert.All(mgr.BattleEnemy.InPlayCards.Where(c => c.IsUnit), c => Assert.Equal(c.Atk + "/" + c.Life,
                 c.BattleCardView.GameObject.GetComponent<CardTemplate>().AtkLabelTemp.text + "/" + c.BattleCardView.GameObject.GetComponent<CardTemplate>().LifeLabelTemp.text));
