@@ -30,14 +30,15 @@ namespace Game.Tests
         {
             _server.Realtime.UseUsersOf(_server);
             int[] members = { SignUp(), SignUp(), SignUp(), SignUp() };
-            long begin = DateTimeOffset.UtcNow.ToUnixTimeSeconds() + 1;
+            long begin = DateTimeOffset.UtcNow.ToUnixTimeSeconds() + 3;
             string made = _server.Handle("gathering/create", "{\"join_member_limit\":4,\"is_master_joined\":1,\"gathering_type\":2,\"tournament_format\":2,\"is_reset\":1,\"battle_type\":1,\"watch_type\":2,\"battle_begin_timestamp\":" + begin + "}", "", members[0].ToString());
             string id = LitJson.JsonMapper.ToObject(made)["data"]["gathering"]["id"].ToString();
             foreach (int m in members.Skip(1))
             {
                 _server.Handle("gathering/join", "{\"gathering_id\":\"" + id + "\"}", "", m.ToString());
             }
-            System.Threading.Thread.Sleep(1500);
+            // All four join before the begin, as the bracket is drawn once from the members at the begin.
+            while (DateTimeOffset.UtcNow.ToUnixTimeSeconds() <= begin) System.Threading.Thread.Sleep(100);
             Assert.Equal(2, Brackets(members[0])[0].Rounds[0].Watchs.Count);
 
             // The first round's two losers (the third and fourth to join) meet in the losers' bracket's first round.
