@@ -135,14 +135,13 @@ namespace Game.Tests
         public void Tournament_PairsItsMembers_AndTheWinnerGoesOnToTheFinal()
         {
             // This player makes a single-elimination tournament that begins in two seconds; two others join it.
-            int me = Certification.ViewerId;
+            int me = Certification.ViewerId, second = SignUp(), third = SignUp();
             long begin = DateTimeOffset.UtcNow.ToUnixTimeSeconds() + 2;
             string made = _server.Handle("gathering/create", "{\"join_member_limit\":4,\"is_master_joined\":1,\"gathering_type\":2,\"tournament_format\":1,\"battle_type\":1,\"deck_format\":2,\"watch_type\":2,\"battle_begin_timestamp\":" + begin + "}", "", me.ToString());
             string id = LitJson.JsonMapper.ToObject(made)["data"]["gathering"]["id"].ToString();
-            int second = SignUp(), third = SignUp();
             _server.Handle("gathering/join", "{\"gathering_id\":\"" + id + "\"}", "", second.ToString());
             _server.Handle("gathering/join", "{\"gathering_id\":\"" + id + "\"}", "", third.ToString());
-            System.Threading.Thread.Sleep(2000);
+            while (DateTimeOffset.UtcNow.ToUnixTimeSeconds() <= begin) System.Threading.Thread.Sleep(100);
             // Its rule as the create sent it (Bo1, the API's unlimited), read as the program reads a gathering.
             BattleParameter rule = Connect(new GatheringGetSelfInfoTask(true)).Info.Rule.BattleParameterInstance;
             Assert.Equal(Wizard.RoomMatch.RoomConnectController.BattleRule.Bo1, rule.Rule);
