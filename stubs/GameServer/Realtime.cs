@@ -356,6 +356,15 @@ namespace GameServer
 				// The owner's first-turn choice made before: the entrant's seat shows it.
 				if (RoomOf(m) != null && roomTurns.TryGetValue(RoomOf(m), out int turn)) answer["turnSelect"] = turn;
 				sends.Add((c, answer));
+				// An owner entering after its guest is told of the guest, as the guest's entry was relayed.
+				if (S(answer[RECEIVE_URI]) == "RoomCreate")
+				{
+					foreach (JsonObject e in m.Relayed.Select(r => JsonNode.Parse(r).AsObject()).Where(e => S(e[RECEIVE_URI]) == "RoomEntry" && (int)e["vid"] != c.ViewerId))
+					{
+						e[PLAY_SEQ] = ++c.PlaySeq;
+						sends.Add((c, e));
+					}
+				}
 				Relay(c, msg, sends);
 				return;
 			}
