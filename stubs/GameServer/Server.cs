@@ -209,7 +209,8 @@ namespace GameServer
 				{
 					return;
 				}
-				ThreadPool.QueueUserWorkItem(_ => Answer(ctx));
+				// A request cut off by the server's stop or the client's leaving is dropped (it must not end the process).
+				ThreadPool.QueueUserWorkItem(_ => { try { Answer(ctx); } catch (Exception e) when (e is HttpListenerException || e is ObjectDisposedException || e is IOException) { } });
 			}
 		}
 
