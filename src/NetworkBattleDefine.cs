@@ -81,10 +81,14 @@ public static class NetworkBattleDefine
         UnexpectedPhaseError = 30213,
     }
 
+    //! A play action's kind, sent as its "type" (the replay of the server's record reads it).
     public enum PlayActionType
     {
         PLAY_HAND_SELECT,
         EVOLUTION_SELECT,
+        PLAY_HAND,
+        EVOLUTION,
+        ATTACK,
     }
 
     public enum NetworkCardPlaceState

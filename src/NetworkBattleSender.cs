@@ -71,6 +71,7 @@ public partial class NetworkBattleSender
     }
 
     public const string KEY_OPERATION = "operation";
+    public const string KEY_TYPE = "type";
     public const string KEY_CARD_INDEX = "card_index";
     public const string KEY_TARGET_INDEX = "target_index";
     public const string KEY_SKILL_TARGETS = "skill_targets";
@@ -133,6 +134,7 @@ public partial class NetworkBattleSender
         var info = new Dictionary<string, object>
         {
             { KEY_OPERATION, operation },
+            { KEY_TYPE, (operation == OPERATION_EVOLVE ? NetworkBattleDefine.PlayActionType.EVOLUTION : NetworkBattleDefine.PlayActionType.PLAY_HAND).ToString() },
             { KEY_CARD_INDEX, card.Index },
         };
         if (skillTargets != null)
@@ -146,6 +148,7 @@ public partial class NetworkBattleSender
         var info = new Dictionary<string, object>
         {
             { KEY_OPERATION, OPERATION_ATTACK },
+            { KEY_TYPE, NetworkBattleDefine.PlayActionType.ATTACK.ToString() },
             { KEY_CARD_INDEX, attacker.Index },
             { KEY_TARGET_INDEX, IndexOf(target) },
         };
