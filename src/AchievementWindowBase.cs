@@ -84,13 +84,13 @@ public class AchievementWindowBase : MonoBehaviour
         SetActive(_separatorLine, isShowSeparator);
     }
 
-    /// <summary>A bingo reward already received.</summary>
+    /// <summary>A bingo line's reward, shown received once its line's reward was given.</summary>
     public void SetBingoRewardDetails(ReceivedReward reward, bool isShowSeparator, ResourceHandler resourceHandler)
     {
         SetTitle(UserGoods.getUserGoodsName((UserGoods.Type)reward.reward_type, reward.rewardUserGoodsId));
         SetProgress(0, 0, false);
         SetReward(reward, resourceHandler);
-        SetState(AchievementType.Received);
+        SetState(reward.isReceived ? AchievementType.Received : AchievementType.Running);
         SetActive(_separatorLine, isShowSeparator);
     }
 

@@ -15,6 +15,9 @@ namespace Wizard
 		/// <summary>The grade of the treasure box the reward came in (bingo boxes), when it came in one.</summary>
 		public int? _gradeId;
 
+		/// <summary>Whether a bingo line's reward was given (its line completed, the entry's is_achieved).</summary>
+		public bool isReceived;
+
 		public ReceivedReward(int type, long userGoodsId, int count)
 		{
 			reward_type = type;
@@ -48,11 +51,13 @@ namespace Wizard
 		}
 
 		/// <summary>
-		/// A bingo line reward is a plain reward entry.
+		/// A bingo line reward is a plain reward entry, with whether it was given.
 		/// </summary>
 		public static ReceivedReward CreateFromBingoLineReward(JsonData data)
 		{
-			return new ReceivedReward(data);
+			ReceivedReward reward = new ReceivedReward(data);
+			reward.isReceived = data.GetValueOrDefault("is_achieved", 0) == (int)GlobalDefine.BingoMissionState.Cleared;
+			return reward;
 		}
 
 		/// <summary>

@@ -100,7 +100,7 @@ namespace GameServer
 			return new JsonObject { ["reward_list"] = reward };
 		}
 
-		/// <summary>A battle of the user ended (its rank, free or solo battle's finish): the counts of the missions, and the red ether of the day's missions it achieves.</summary>
+		/// <summary>A battle of the user ended (its rank, free or solo battle's finish): the counts of the missions, the bingo missions' tickets, and the red ether of the day's missions it achieves.</summary>
 		private static void CountBattle(User u, bool won)
 		{
 			if (u.BattleDay != DateTime.UtcNow.Date)
@@ -113,6 +113,7 @@ namespace GameServer
 			u.DayBattles++;
 			u.BattlesWon += won ? 1 : 0;
 			u.DayWins += won ? 1 : 0;
+			GiveBingoMissionTickets(u);
 			foreach (var m in RED_ETHER_MISSIONS.Where(m => RedEtherAchieved(u, m) && !before.Contains(m)))
 			{
 				Acquire(u, GOODS_RED_ETHER, 0, m.Ether, "Red ether campaign: " + m.Name);

@@ -1,4 +1,4 @@
-// Stand-in for the game's server, events part: one bingo sheet, one lottery campaign, one battle pass season (its premium pass sold for crystals), one leader and one neutral card popularity vote, each kept per user from the requests seen (bingo tickets and opened squares, lottery rewards received, battle pass points, the cards voted for).
+// Stand-in for the game's server, events part: one bingo sheet, one lottery campaign, one battle pass season (its premium pass sold for crystals), one leader and one neutral card popularity vote, each kept per user from the requests seen (bingo tickets, given too by the sheet's missions as battles are counted, and opened squares, lottery rewards received, battle pass points, the cards voted for).
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -12,8 +12,12 @@ namespace GameServer
 		public const int BINGO_SIDE = 5;
 		public const int BINGO_DRAW_COST = 1;
 		public const int BINGO_LINE_RUPY = 100;
-		//! The tickets a new user holds (the bingo missions that give tickets are not kept).
+		//! The tickets a new user holds; the sheet's missions give more.
 		public const int BINGO_START_TICKETS = 3;
+		//! The bingo ticket as goods (an item; the ticket count's row takes 2001 to the bingo).
+		public const int BINGO_TICKET_ITEM_ID = 2001;
+		//! The sheet's missions: the battles played or won they need (ever, as the beginner missions count them), the tickets they give when achieved; three battles give the 21 draws that complete a line at the latest.
+		public static readonly (string Name, bool Wins, int Number, int Tickets)[] BINGO_MISSIONS = { ("Play 1 battle", false, 1, 5), ("Play 3 battles", false, 3, 15), ("Win 1 battle", true, 1, 5) };
 		public const int LOTTERY_CAMPAIGN_ID = 1;
 		//! Lottery missions (eight: the screen lays out 8, 10, 12 or 14 boxes): the login days that enter a draw, the rupies of each grade (1 the best).
 		public static readonly int[] LOTTERY_MISSION_DAYS = { 1, 2, 3, 4, 5, 6, 7, 8 };
@@ -28,6 +32,7 @@ namespace GameServer
 		{
 			public int BingoTickets = BINGO_START_TICKETS;
 			public SortedSet<int> BingoOpened = new SortedSet<int>();
+			public HashSet<string> BingoMissionsGiven = new HashSet<string>();
 			public HashSet<int> LotteryReceived = new HashSet<int>();
 			public int BattlePassPoint;
 			public bool BattlePassPremium;
@@ -63,15 +68,35 @@ namespace GameServer
 			{
 				squares.Add(new JsonObject { ["square_id"] = id, ["display_id"] = id, ["is_open"] = c.User.BingoOpened.Contains(id) ? 1 : 0, ["treasure_box_grade_id"] = 0 });
 			}
-			JsonArray lineRewards = new JsonArray(BingoLines.Select(l => (JsonNode)new JsonArray(Goods(GOODS_RUPY, 0, BINGO_LINE_RUPY))).ToArray());
+			// Each line's reward, achieved (given) once the line is complete.
+			JsonArray lineRewards = new JsonArray(BingoLines.Select(l => { JsonObject r = Goods(GOODS_RUPY, 0, BINGO_LINE_RUPY); r["is_achieved"] = l.All(c.User.BingoOpened.Contains) ? 1 : 0; return (JsonNode)new JsonArray(r); }).ToArray());
+			JsonArray missions = new JsonArray(BINGO_MISSIONS.Select(m => (JsonNode)new JsonObject
+			{
+				["mission_name"] = m.Name, ["total_count"] = BingoMissionCount(c.User, m), ["require_number"] = m.Number, ["is_achieved"] = c.User.BingoMissionsGiven.Contains(m.Name) ? 1 : 0,
+				["reward_list"] = new JsonArray(Goods(GOODS_ITEM, BINGO_TICKET_ITEM_ID, m.Tickets)),
+			}).ToArray());
 			JsonArray current = new JsonArray(BingoLines.Select((l, i) => (JsonNode)new JsonObject { ["line_num"] = (i + 1).ToString(), ["is_achieved"] = l.All(c.User.BingoOpened.Contains) ? 1 : 0, ["reward_type"] = GOODS_RUPY, ["reward_detail_id"] = 0, ["reward_number"] = BINGO_LINE_RUPY }).ToArray());
 			return new JsonObject
 			{
 				["campaign_id"] = BINGO_CAMPAIGN_ID, ["sheet_num"] = 1, ["bingo_ticket_num"] = c.User.BingoTickets, ["max_square_num"] = BINGO_SIDE * BINGO_SIDE,
 				["max_sheet_num"] = 1, ["bingo_draw_cost"] = BINGO_DRAW_COST, ["notice_text_id"] = "", ["start_time"] = Time(now.AddDays(-1)), ["end_time"] = Time(now.AddDays(7)),
 				["mission_end_time"] = Time(now.AddDays(7)), ["is_mission_active_period"] = true, ["square_list"] = squares, ["all_line_reward_list"] = lineRewards,
-				["mission_list"] = new JsonArray(), ["current_line_reward_list"] = current,
+				["mission_list"] = missions, ["current_line_reward_list"] = current,
 			};
+		}
+
+		private static int BingoMissionCount(User u, (string Name, bool Wins, int Number, int Tickets) m)
+		{
+			return m.Wins ? u.BattlesWon : u.BattlesPlayed;
+		}
+
+		/// <summary>A battle of the user was counted (CountBattle): each bingo mission it achieves gives its tickets, once.</summary>
+		private static void GiveBingoMissionTickets(User u)
+		{
+			foreach (var m in BINGO_MISSIONS.Where(m => BingoMissionCount(u, m) >= m.Number && u.BingoMissionsGiven.Add(m.Name)))
+			{
+				u.BingoTickets += m.Tickets;
+			}
 		}
 
 		/// <summary>
