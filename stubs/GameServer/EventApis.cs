@@ -1,4 +1,4 @@
-// Stand-in for the game's server, events part: one bingo sheet, one lottery campaign, one battle pass season (its premium pass sold for crystals), one leader and one neutral card popularity vote, each kept per user from the requests seen (bingo tickets, given too by the sheet's missions as battles are counted, and opened squares, lottery rewards received, battle pass points, the cards voted for).
+// Stand-in for the game's server, events part: one bingo campaign of five sheets, one lottery campaign, one battle pass season (its premium pass sold for crystals), one leader and one neutral card popularity vote, each kept per user from the requests seen (bingo tickets, given too by the sheet's missions as battles are counted, and opened squares, lottery rewards received, battle pass points, the cards voted for).
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -12,6 +12,8 @@ namespace GameServer
 		public const int BINGO_SIDE = 5;
 		public const int BINGO_DRAW_COST = 1;
 		public const int BINGO_LINE_RUPY = 100;
+		//! The sheets of the campaign (the rewards list has a tab for each of the first five): a completed sheet gives way to the next.
+		public const int BINGO_SHEETS = 5;
 		//! The tickets a new user holds; the sheet's missions give more.
 		public const int BINGO_START_TICKETS = 3;
 		//! The bingo ticket as goods (an item; the ticket count's row takes 2001 to the bingo).
@@ -31,6 +33,7 @@ namespace GameServer
 		public partial class User
 		{
 			public int BingoTickets = BINGO_START_TICKETS;
+			public int BingoSheet = 1;
 			public SortedSet<int> BingoOpened = new SortedSet<int>();
 			public HashSet<string> BingoMissionsGiven = new HashSet<string>();
 			public HashSet<int> LotteryReceived = new HashSet<int>();
@@ -68,8 +71,13 @@ namespace GameServer
 			{
 				squares.Add(new JsonObject { ["square_id"] = id, ["display_id"] = id, ["is_open"] = c.User.BingoOpened.Contains(id) ? 1 : 0, ["treasure_box_grade_id"] = 0 });
 			}
-			// Each line's reward, achieved (given) once the line is complete.
-			JsonArray lineRewards = new JsonArray(BingoLines.Select(l => { JsonObject r = Goods(GOODS_RUPY, 0, BINGO_LINE_RUPY); r["is_achieved"] = l.All(c.User.BingoOpened.Contains) ? 1 : 0; return (JsonNode)new JsonArray(r); }).ToArray());
+			// Each sheet's line rewards, achieved (given) once the line is complete: every line of an earlier sheet, none of a later one.
+			JsonArray lineRewards = new JsonArray(Enumerable.Range(1, BINGO_SHEETS).Select(s => (JsonNode)new JsonArray(BingoLines.Select(l =>
+			{
+				JsonObject r = Goods(GOODS_RUPY, 0, BINGO_LINE_RUPY);
+				r["is_achieved"] = s < c.User.BingoSheet || s == c.User.BingoSheet && l.All(c.User.BingoOpened.Contains) ? 1 : 0;
+				return (JsonNode)r;
+			}).ToArray())).ToArray());
 			JsonArray missions = new JsonArray(BINGO_MISSIONS.Select(m => (JsonNode)new JsonObject
 			{
 				["mission_name"] = m.Name, ["total_count"] = BingoMissionCount(c.User, m), ["require_number"] = m.Number, ["is_achieved"] = c.User.BingoMissionsGiven.Contains(m.Name) ? 1 : 0,
@@ -78,8 +86,8 @@ namespace GameServer
 			JsonArray current = new JsonArray(BingoLines.Select((l, i) => (JsonNode)new JsonObject { ["line_num"] = (i + 1).ToString(), ["is_achieved"] = l.All(c.User.BingoOpened.Contains) ? 1 : 0, ["reward_type"] = GOODS_RUPY, ["reward_detail_id"] = 0, ["reward_number"] = BINGO_LINE_RUPY }).ToArray());
 			return new JsonObject
 			{
-				["campaign_id"] = BINGO_CAMPAIGN_ID, ["sheet_num"] = 1, ["bingo_ticket_num"] = c.User.BingoTickets, ["max_square_num"] = BINGO_SIDE * BINGO_SIDE,
-				["max_sheet_num"] = 1, ["bingo_draw_cost"] = BINGO_DRAW_COST, ["notice_text_id"] = "", ["start_time"] = Time(now.AddDays(-1)), ["end_time"] = Time(now.AddDays(7)),
+				["campaign_id"] = BINGO_CAMPAIGN_ID, ["sheet_num"] = c.User.BingoSheet, ["bingo_ticket_num"] = c.User.BingoTickets, ["max_square_num"] = BINGO_SIDE * BINGO_SIDE,
+				["max_sheet_num"] = BINGO_SHEETS, ["bingo_draw_cost"] = BINGO_DRAW_COST, ["notice_text_id"] = "", ["start_time"] = Time(now.AddDays(-1)), ["end_time"] = Time(now.AddDays(7)),
 				["mission_end_time"] = Time(now.AddDays(7)), ["is_mission_active_period"] = true, ["square_list"] = squares, ["all_line_reward_list"] = lineRewards,
 				["mission_list"] = missions, ["current_line_reward_list"] = current,
 			};
@@ -101,7 +109,8 @@ namespace GameServer
 
 		/// <summary>
 		/// bingo/draw {draw_num}: spends the tickets of draw_num draws and opens that many closed
-		/// squares; each line completed by them gives its rupies.
+		/// squares; each line completed by them gives its rupies; a sheet all open gives way to the
+		/// next, but the last.
 		/// </summary>
 		private JsonObject BingoDraw(Call c)
 		{
@@ -135,6 +144,11 @@ namespace GameServer
 			if (lines.Count > 0)
 			{
 				reward.Add(Goods(GOODS_RUPY, 0, Have(u, GOODS_RUPY)));
+			}
+			if (u.BingoOpened.Count == BINGO_SIDE * BINGO_SIDE && u.BingoSheet < BINGO_SHEETS)
+			{
+				u.BingoSheet++;
+				u.BingoOpened.Clear();
 			}
 			return new JsonObject { ["hit_square_id_list"] = hits, ["completed_line_condition_list"] = lines, ["line_reward_list"] = lineRewards, ["treasure_box_reward_list"] = new JsonArray(), ["reward_list"] = reward };
 		}

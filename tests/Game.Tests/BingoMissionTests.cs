@@ -82,11 +82,29 @@ namespace Game.Tests
 			Assert.True(played.IsCleared);
 			Assert.Equal(1, played.MissionCurrent);
 			Assert.Equal(before.BingoTicketNum + played.Reward.reward_count, after.BingoTicketNum);
+			Assert.Equal("Bingo Ticket", UserGoods.getUserGoodsName((UserGoods.Type)played.Reward.reward_type, played.Reward.rewardUserGoodsId));
 			Battle();
 			BingoInfoTask.BingoInfoData again = Info();
 			Assert.Equal(2, again.MissionList[0].MissionCurrent);
 			Assert.False(again.MissionList[1].IsCleared);
 			Assert.Equal(after.BingoTicketNum, again.BingoTicketNum);
+		}
+
+		[Fact]
+		public void DrawCompletingTheSheet_ItsLineRewardsGiven_TheNextSheetBegins()
+		{
+			_server.GetUser(Certification.ViewerId).BingoOpened.UnionWith(System.Linq.Enumerable.Range(1, 24));
+			BingoInfoTask.BingoInfoData before = Info();
+			Assert.Equal(new[] { 0, 1, 2, 3, 4 }, before.AllLineRewardsListDic.Keys);
+			Assert.Equal(9, before.AllLineRewardsListDic[0].FindAll(r => r.isReceived).Count);
+			BingoDrawTask draw = new BingoDrawTask();
+			draw.SetParameter(1, Certification.ViewerId);
+			Send(draw);
+			Assert.Equal(3, draw.Result.LineRewardData.Count);
+			BingoInfoTask.BingoInfoData after = Info();
+			Assert.Equal(2, after.SheetNum);
+			Assert.DoesNotContain(after.SquareDataList, s => s.IsOpen);
+			Assert.True(after.AllLineRewardsListDic[0].TrueForAll(r => r.isReceived) && after.AllLineRewardsListDic[1].TrueForAll(r => !r.isReceived));
 		}
 	}
 }
