@@ -467,7 +467,8 @@ namespace Game.Tests
         public void BingoLineCompletedByADraw_GivesItsRewardOnceAndMarksItsRow()
         {
             Home();
-            // Square 25 alone stays closed: its row, column and diagonal (lines 5, 10, 11) are incomplete.
+            // Square 25 alone stays closed: its row, column and diagonal (lines 5, 10, 11) are incomplete; on the last sheet, which stays when completed.
+            _server.GetUser(Certification.ViewerId).BingoSheet = GameServer.Server.BINGO_SHEETS;
             _server.GetUser(Certification.ViewerId).BingoOpened.UnionWith(Enumerable.Range(1, 24));
             Click("_bannerPrefab/_uiWrapContent/1");
             Func<AchievementWindowBase[]> rows = () => GameObject.Find("_bingoRewardsGrid").GetComponentsInChildren<AchievementWindowBase>();
