@@ -19,7 +19,7 @@ public abstract partial class BattleManagerBase
     /// <summary>
     /// A battle the program made for the battle scene (GameMgr.CreateBattleMgr) is set up from the
     /// decks and classes the program chose for both sides; who goes first is the special battle's
-    /// setting, else drawn.
+    /// setting, else drawn, and the special battle's start follows.
     /// </summary>
     public void SetupBattleFromData(DataMgr data)
     {
@@ -29,6 +29,16 @@ public abstract partial class BattleManagerBase
         var isFirst = data.SpecialBattleSettingInfo.IsPlayerFirstTurn ?? (GameMgr.GetIns().IsNetworkBattle ? GameMgr.GetIns().GetNetworkUserInfoData().TurnState == 0 : Random.Next(2) == 0);
         SetupBattle((CardBasePrm.ClanType)data.GetPlayerClassId(), deck(data.GetCurrentDeckData()),
             (CardBasePrm.ClanType)data.GetEnemyClassId(), deck(data.GetCurrentEnemyDeckData()), isFirst);
+        // The special battle's start: each leader's life and the skills attached to it (a boss rush's stand for its
+        // abilities and the boss's skill), and the PP of its first turn (0: as usual).
+        var s = data.SpecialBattleSettingInfo;
+        var bossRush = data.m_BattleType == DataMgr.BattleType.BossRushQuest || data.m_BattleType == DataMgr.BattleType.SecretBossQuest ? data.BossRushBattleData : null;
+        BattlePlayer.Class.SetupSpecialStart(s.PlayerStartLife, s.PlayerMaxLife, s.PlayerAttachSkill, bossRush != null ? bossRush.PlayerSkillList : null, SkillProcessor);
+        BattleEnemy.Class.SetupSpecialStart(s.EnemyStartLife, s.EnemyStartLife, s.EnemyAttachSkill, bossRush != null ? new[] { bossRush.EnemySkill } : null, SkillProcessor);
+        if (s.PlayerStartPp > 0)
+            BattlePlayer.SetPpTotal(s.PlayerStartPp - 1, true);
+        if (s.EnemyStartPp > 0)
+            BattleEnemy.SetPpTotal(s.EnemyStartPp - 1, true);
     }
 
     public void SetupBattleViews(GameObject playerStatusPanel, GameObject enemyStatusPanel, GameObject uiContainer)

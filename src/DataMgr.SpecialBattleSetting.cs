@@ -7,8 +7,8 @@ public partial class DataMgr
 
 		public string EnemyAttachSkillText { get { return EnemyAttachSkill; } }
 
-		/// <summary>The max life the player's leader starts the battle with.</summary>
-		public int PlayerStartMaxLife { get { return PlayerMaxLife; } }
+		/// <summary>The life the player's leader starts the battle with (a story battle's is its max; a boss rush's is the run's, of PlayerMaxLife).</summary>
+		public int PlayerStartMaxLife { get { return PlayerStartLife; } }
 
 		/// <summary>The enemy's leader starts at its full life, so its start life is its max.</summary>
 		public int EnemyStartMaxLife { get { return EnemyStartLife; } }

@@ -1,5 +1,6 @@
 global using ClassBattleCardBase = Wizard.Battle.Card.ClassBattleCardBase;
 using System;
+using System.Collections.Generic;
 using Wizard.Battle.View;
 using Wizard.Battle.View.Vfx;
 
@@ -57,6 +58,34 @@ namespace Wizard.Battle.Card
             if (clan == CardBasePrm.ClanType.NONE)
                 return;
             BaseParameter = CardBasePrm.CreateClassCard(clan, BaseParameter.Life);
+        }
+
+        /// <summary>
+        /// A special battle's start (DataMgr.SpecialBattleSetting): the leader's max life and life (0: as they are)
+        /// and the skills attached to it ("," between them, each read as Skill_attach_skill reads its skill); the
+        /// n-th skill's buff stands for the n-th special skill given (the boss rush's), which the side lists.
+        /// </summary>
+        public void SetupSpecialStart(int life, int maxLife, string attachSkills, IList<Wizard.BossRushSpecialSkill> specialSkills, SkillProcessor processor)
+        {
+            if (maxLife > 0)
+                BaseParameter = CardBasePrm.CreateClassCard(BaseParameter.Clan, maxLife);
+            if (life > 0 && life < Life)
+                Damage(Life - life);
+            var texts = (attachSkills ?? string.Empty).Split(new[] { ',' }, StringSplitOptions.RemoveEmptyEntries);
+            for (int i = 0; i < texts.Length; i++)
+            {
+                var info = new Skill_attach_skill.AttachOptionInfo(texts[i]);
+                if (SkillCreator.FindSkillType(info.Skill) == null)
+                    continue;
+                var skill = CreateSkillCreator(SelfBattlePlayer, OpponentBattlePlayer, _buildInfo.ResourceMgr as Wizard.Battle.Resource.IBattleResourceMgr).Create(new CardBasePrm.SkillData(info.Skill, info.Timing, info.Condition, info.Target, info.Option));
+                AddSkill(skill);
+                var special = specialSkills != null && i < specialSkills.Count ? specialSkills[i] : null;
+                AddBuffInfo(new BuffInfo(skill, this, this) { SpecialSkillInfo = special });
+                if (special != null)
+                    SelfBattlePlayer.BossRushSpecialSkillList.Add(special);
+                if (info.Timing == "none")
+                    skill.Start(new SkillBase.CallParameter(new[] { this }, processor));
+            }
         }
 
         /// <summary>Tells every listener that the class retires; returns their vfx together.</summary>

@@ -536,6 +536,7 @@ namespace Wizard.Battle.Recovery
 			this._setupJsonData["story_special_battle_player_start_pp"] = setting.PlayerStartPp;
 			this._setupJsonData["story_special_battle_enemy_start_pp"] = setting.EnemyStartPp;
 			this._setupJsonData["story_special_battle_player_start_life"] = setting.PlayerStartMaxLife;
+			this._setupJsonData["story_special_battle_player_max_life"] = setting.PlayerMaxLife;
 			this._setupJsonData["story_special_battle_enemy_start_life"] = setting.EnemyStartMaxLife;
 			this._setupJsonData["story_special_battle_banish_effect_override"] = setting.IdOverrideInBattleLogText;
 			this._setupJsonData["story_special_battle_token_draw_effect_override"] = setting.TokenDrawEffectOverrideText;

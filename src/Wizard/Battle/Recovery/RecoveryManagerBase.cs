@@ -61,7 +61,7 @@ namespace Wizard.Battle.Recovery
         /// <summary>The enemy's deck ids of the record.</summary>
         public List<int> EnemyDeckIDList { get; private set; }
 
-        /// <summary>Both leaders and decks of the record are set for the battle to be rebuilt.</summary>
+        /// <summary>Both leaders and decks of the record, and its special battle setting, are set for the battle to be rebuilt.</summary>
         public virtual void Setup()
         {
             var setup = _operationInfo.SetupInfo;
@@ -71,6 +71,8 @@ namespace Wizard.Battle.Recovery
             dataMgr.SetEnemyCharaId(setup.EnemyInfo.CharaId);
             dataMgr.SetCurrentDeckData(setup.PlayerInfo.DeckCardInfos.Select(i => i.CardId.Value));
             dataMgr.SetCurrentEnemyDeckData(EnemyDeckIDList);
+            if (setup.SpecialBattleSetting != null)
+                dataMgr.SpecialBattleSettingInfo = setup.SpecialBattleSetting;
         }
 
         /// <summary>Before the mulligan nothing of the record is replayed: the mulligan comes first.</summary>

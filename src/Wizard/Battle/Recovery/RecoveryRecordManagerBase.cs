@@ -134,6 +134,10 @@ namespace Wizard.Battle.Recovery
             Recorder.RecordEnemyAIDeckId(data.m_EnemyAIDeckId);
             Recorder.RecordEnemyAIStyleId(data.m_EnemyAIStyleId);
             Recorder.RecordEnemyAIEmoteId(data.m_EnemyAIEmoteId);
+            // A resumed battle starts again as the special battle's setting says.
+            var aiRecorder = Recorder as AINetworkBattleOperationRecorder;
+            if (aiRecorder != null)
+                aiRecorder.RecordSpecialBattleSetting(data.SpecialBattleSettingInfo);
             battleMgr.BattlePlayer.OnMulliganStart += (player, before) => _handBeforeMulligan = before;
             battleMgr.BattlePlayer.OnMulliganEndForReplay += after => Recorder.RecordPlayerMulliganReplaceCards(
                 _handBeforeMulligan.Where(c => !after.Contains(c)), after.Where(c => _handBeforeMulligan.Contains(c)).Select(c => c.Index));

@@ -28,6 +28,9 @@ namespace Wizard.Battle.Recovery
 		/// <summary>Where a story battle was entered from (null: not a story battle).</summary>
 		public Wizard.Story.StoryRecoveryData StoryRecoveryData { get; private set; }
 
+		/// <summary>The special battle's setting as RecordSpecialBattleSetting wrote it (null: none written).</summary>
+		public DataMgr.SpecialBattleSetting SpecialBattleSetting { get; private set; }
+
 		public SetupConditionInfo(JsonData jsonData, bool useDefaultInPlayCardValue = true)
 			: base(jsonData, useDefaultInPlayCardValue)
 		{
@@ -40,6 +43,14 @@ namespace Wizard.Battle.Recovery
 			JsonData story;
 			if (jsonData.TryGetValue("story_recovery_data", out story) && story != null && story.IsObject)
 				StoryRecoveryData = new Wizard.Story.StoryRecoveryData(story);
+			if (jsonData.TryGetValue("story_special_battle_player_attach_skill", out story))
+				SpecialBattleSetting = new DataMgr.SpecialBattleSetting
+				{
+					PlayerAttachSkill = (string) story, EnemyAttachSkill = jsonData.GetValueOrDefault("story_special_battle_enemy_attach_skill", string.Empty),
+					PlayerStartPp = jsonData.GetValueOrDefault("story_special_battle_player_start_pp", 0), EnemyStartPp = jsonData.GetValueOrDefault("story_special_battle_enemy_start_pp", 0),
+					PlayerStartLife = jsonData.GetValueOrDefault("story_special_battle_player_start_life", 0), PlayerMaxLife = jsonData.GetValueOrDefault("story_special_battle_player_max_life", 0),
+					EnemyStartLife = jsonData.GetValueOrDefault("story_special_battle_enemy_start_life", 0),
+				};
 			JsonData abandon;
 			HasMulliganInfo = jsonData.TryGetValue("player_mulligan_complete", out abandon);
 			if (jsonData.TryGetValue("player_mulligan_abandon", out abandon) && abandon.IsArray)
