@@ -64,14 +64,16 @@ namespace Game.Tests
                 Assert.Equal(25, battle.BattlePlayer.Class.MaxLife);
                 Assert.Equal(30, battle.BattleEnemy.Class.Life);
                 Assert.True(Skill_shield.ModifyReceivedDamage(battle.BattlePlayer.Class, 3, null) < 3);
-                Assert.Equal(ability, battle.BattlePlayer.Class.BuffInfoList.First().SpecialSkillInfo);
-                Assert.Equal(new[] { bossSkill }, battle.BattleEnemy.BossRushSpecialSkillList);
             };
             startsAsTheRun(mgr);
+            // The leader's detail lists the ability and the boss's skill as the run's special skills.
+            Assert.Equal(ability, mgr.BattlePlayer.Class.BuffInfoList.First().SpecialSkillInfo);
+            Assert.Equal(new[] { bossSkill }, mgr.BattleEnemy.BossRushSpecialSkillList);
 
             // Resumed after a quit: the recovery file's setting sets the battle up again.
             mgr.DisposeBattleGameObj();
             data.ClearSpecialBattleSettingInfo();
+            data.SetBossRushBattleData(null);
             var recovery = new Wizard.BattleMgr.RecoverySingleBattleMgrContentsCreator();
             recovery.RecoveryManager.Setup();
             var resumed = new SingleBattleMgr(recovery.RecoveryManager.RandomSeed);
