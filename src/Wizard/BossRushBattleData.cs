@@ -1,4 +1,6 @@
 using System.Collections.Generic;
+using System.Linq;
+using LitJson;
 
 namespace Wizard
 {
@@ -32,6 +34,25 @@ namespace Wizard
 			EnemySkill = enemySkill;
 			CurrentWinCount = lobbyData.WinCount;
 			MaxBattleCount = lobbyData.BossDataList.Count;
+		}
+
+		/// <summary>A resumed battle's, as its recovery file's setup recorded it (the boss is the enemy's character).</summary>
+		public BossRushBattleData(JsonData setup, int charaId)
+		{
+			QuestStageId = setup.GetValueOrDefault("quest_stage_id", 0);
+			CharaId = charaId;
+			DegreeId = setup.GetValueOrDefault("quest_enemy_degree_id", 0);
+			EmblemId = setup.GetValueOrDefault("quest_enemy_emblem_id", 0);
+			PlayerSkillList = setup["quest_player_skill_list"].Cast<JsonData>().Select(Skill).ToList();
+			EnemySkill = Skill(setup["quest_enemy_skill"]);
+			CurrentWinCount = setup.GetValueOrDefault("quest_current_win_count", 0);
+			MaxBattleCount = setup.GetValueOrDefault("quest_max_battle_count", 1);
+		}
+
+		private static BossRushSpecialSkill Skill(JsonData skill)
+		{
+			return new BossRushSpecialSkill(skill.GetValueOrDefault("original_card_id", 0), skill.GetValueOrDefault("name", string.Empty),
+				skill.GetValueOrDefault("skill_text", string.Empty), skill.GetValueOrDefault("skill_desc_text", string.Empty), skill.GetValueOrDefault("is_foil", false));
 		}
 
 		/// <summary>The hidden boss: a run of its own single battle.</summary>

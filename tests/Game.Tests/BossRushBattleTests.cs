@@ -64,13 +64,13 @@ namespace Game.Tests
                 Assert.Equal(25, battle.BattlePlayer.Class.MaxLife);
                 Assert.Equal(30, battle.BattleEnemy.Class.Life);
                 Assert.True(Skill_shield.ModifyReceivedDamage(battle.BattlePlayer.Class, 3, null) < 3);
+                // The leaders' details list the ability and the boss's skill as the run's special skills.
+                Assert.Equal(ability.OriginalCardId, battle.BattlePlayer.Class.BuffInfoList.First().SpecialSkillInfo.OriginalCardId);
+                Assert.Equal(bossSkill.SkillDescText, battle.BattleEnemy.BossRushSpecialSkillList.Single().SkillDescText);
             };
             startsAsTheRun(mgr);
-            // The leader's detail lists the ability and the boss's skill as the run's special skills.
-            Assert.Equal(ability, mgr.BattlePlayer.Class.BuffInfoList.First().SpecialSkillInfo);
-            Assert.Equal(new[] { bossSkill }, mgr.BattleEnemy.BossRushSpecialSkillList);
 
-            // Resumed after a quit: the recovery file's setting sets the battle up again.
+            // Resumed after a quit (a new start knows no lobby): the recovery file's setting and boss rush data set the battle up again.
             mgr.DisposeBattleGameObj();
             data.ClearSpecialBattleSettingInfo();
             data.SetBossRushBattleData(null);

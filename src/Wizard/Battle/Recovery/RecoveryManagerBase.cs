@@ -61,7 +61,7 @@ namespace Wizard.Battle.Recovery
         /// <summary>The enemy's deck ids of the record.</summary>
         public List<int> EnemyDeckIDList { get; private set; }
 
-        /// <summary>Both leaders and decks of the record, and its special battle setting, are set for the battle to be rebuilt.</summary>
+        /// <summary>Both leaders and decks of the record, and its special battle setting (a boss rush's boss and skills), are set for the battle to be rebuilt.</summary>
         public virtual void Setup()
         {
             var setup = _operationInfo.SetupInfo;
@@ -73,6 +73,8 @@ namespace Wizard.Battle.Recovery
             dataMgr.SetCurrentEnemyDeckData(EnemyDeckIDList);
             if (setup.SpecialBattleSetting != null)
                 dataMgr.SpecialBattleSettingInfo = setup.SpecialBattleSetting;
+            if (setup.BossRushBattleData != null)
+                dataMgr.SetBossRushBattleData(setup.BossRushBattleData);
         }
 
         /// <summary>Before the mulligan nothing of the record is replayed: the mulligan comes first.</summary>

@@ -138,6 +138,18 @@ namespace Wizard.Battle.Recovery
             var aiRecorder = Recorder as AINetworkBattleOperationRecorder;
             if (aiRecorder != null)
                 aiRecorder.RecordSpecialBattleSetting(data.SpecialBattleSettingInfo);
+            var bossRush = data.BossRushBattleData;
+            if (bossRush != null && (data.m_BattleType == DataMgr.BattleType.BossRushQuest || data.m_BattleType == DataMgr.BattleType.SecretBossQuest))
+            {
+                // A boss rush battle's boss and special skills: what its leaders' details and its finish read.
+                Recorder.RecordQuestStageId(bossRush.QuestStageId);
+                Recorder.RecordQuestEnemyDegreeId(bossRush.DegreeId);
+                Recorder.RecordQuestEnemyEmblemId(bossRush.EmblemId);
+                Recorder.RecordQuestPlayerSkillList(bossRush.PlayerSkillList);
+                Recorder.RecordQuestEnemySkill(bossRush.EnemySkill);
+                Recorder.RecordQuestMaxBattleCount(bossRush.MaxBattleCount);
+                Recorder.RecordQuestCurrentWinCount(bossRush.CurrentWinCount);
+            }
             battleMgr.BattlePlayer.OnMulliganStart += (player, before) => _handBeforeMulligan = before;
             battleMgr.BattlePlayer.OnMulliganEndForReplay += after => Recorder.RecordPlayerMulliganReplaceCards(
                 _handBeforeMulligan.Where(c => !after.Contains(c)), after.Where(c => _handBeforeMulligan.Contains(c)).Select(c => c.Index));

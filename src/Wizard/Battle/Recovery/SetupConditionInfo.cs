@@ -31,6 +31,9 @@ namespace Wizard.Battle.Recovery
 		/// <summary>The special battle's setting as RecordSpecialBattleSetting wrote it (null: none written).</summary>
 		public DataMgr.SpecialBattleSetting SpecialBattleSetting { get; private set; }
 
+		/// <summary>A boss rush battle's boss and special skills as recorded (null: not a boss rush battle).</summary>
+		public Wizard.BossRushBattleData BossRushBattleData { get; private set; }
+
 		public SetupConditionInfo(JsonData jsonData, bool useDefaultInPlayCardValue = true)
 			: base(jsonData, useDefaultInPlayCardValue)
 		{
@@ -51,6 +54,8 @@ namespace Wizard.Battle.Recovery
 					PlayerStartLife = jsonData.GetValueOrDefault("story_special_battle_player_start_life", 0), PlayerMaxLife = jsonData.GetValueOrDefault("story_special_battle_player_max_life", 0),
 					EnemyStartLife = jsonData.GetValueOrDefault("story_special_battle_enemy_start_life", 0),
 				};
+			if (jsonData.TryGetValue("quest_player_skill_list", out story))
+				BossRushBattleData = new Wizard.BossRushBattleData(jsonData, EnemyInfo.CharaId);
 			JsonData abandon;
 			HasMulliganInfo = jsonData.TryGetValue("player_mulligan_complete", out abandon);
 			if (jsonData.TryGetValue("player_mulligan_abandon", out abandon) && abandon.IsArray)
