@@ -399,8 +399,8 @@ namespace GameServer
 	/// begins a run with one of the user's decks, set_ability adds an ability picked from the
 	/// offered candidates (the shipped card master's cards with a skill) with the life changes the
 	/// client sends, base shows the run, start marks the next boss's battle as begun. The bosses
-	/// are the first leaders of the shipped class master, the hidden boss the one after them. No
-	/// battle is judged here.
+	/// are the first leaders of the shipped class master (the n-th boss's skill is the n-th skill
+	/// card's), the hidden boss the one after them. No battle is judged here; a lost one ends the run.
 	/// </summary>
 	public static class QuestApis
 	{
@@ -506,7 +506,8 @@ namespace GameServer
 				return data;
 			}
 			run.InBattle = false;
-			run.CurrentLife = Math.Min(Int(c.Body, "current_life"), run.MaxLife);
+			// A lost battle (a retire too) ends the run, as the client's run result shows it (QuestSpecialResultAnimationAgent).
+			run.CurrentLife = Int(c.Body, "is_win") == 1 ? Math.Min(Int(c.Body, "current_life"), run.MaxLife) : 0;
 			run.WinCount += Int(c.Body, "is_win");
 			data["current_life"] = run.CurrentLife;
 			data["max_life"] = run.MaxLife;
@@ -577,7 +578,7 @@ namespace GameServer
 			data["boss_list"] = new JsonArray(Bosses.Select((cols, i) => (JsonNode)new JsonObject
 			{
 				["chara_id"] = int.Parse(cols[0]), ["class_id"] = Array.IndexOf(Clans, cols[2]) + 1, ["name"] = cols[1], ["life"] = START_LIFE,
-				["skill"] = "", ["skill_desc_text"] = "", ["ai_id"] = BOSS_AI_ID, ["quest_stage_id"] = i + 1,
+				["skill"] = SkillCards[i][10], ["skill_desc_text"] = Desc(SkillCards[i]), ["ai_id"] = BOSS_AI_ID, ["quest_stage_id"] = i + 1,
 				["status"] = i < run.WinCount ? 2 : i == run.WinCount && run.InBattle ? 1 : 0,
 			}).ToArray());
 			return data;
