@@ -99,11 +99,13 @@ public partial class OperateMgr
         return PlayCard(card, isPlayer, targets, false, null, false, isChoiceBrave);
     }
 
-    /// <summary>The pick is given up: the card that waited on the field stays where it was.</summary>
+    /// <summary>The pick is given up: a hand card that waited goes back to its place in the hand, to be played again.</summary>
     public void SelectCancel(BattleCardBase actCard, bool busy = false, bool completeFlag = false, bool isTransformSkill = false, bool isNotReturnHand = false)
     {
         if (_pendingCard == actCard)
             _pendingCard = null;
+        if (actCard != null && actCard.IsInHand && actCard.SelfBattlePlayer.BattleView != null)
+            actCard.SelfBattlePlayer.BattleView.HandView.UnhideCardFromView(actCard.BattleCardView, 0.2f);
     }
 
     public void StartSelectCard(BattleCardBase actCard, bool isEvolve, List<BattleCardBase> targetCards, bool isChoiceBrave = false)

@@ -20,9 +20,14 @@ public partial class TouchControl
         BattlePlayer.PlayerBattleView.CancelCardDrag(card);
     }
 
-    /// <summary>The card is set for play: its select skills decide the steps that follow.</summary>
+    /// <summary>The card is set for play: its select skills decide the steps that follow. A card the rules refuse (too few PP) goes back to the hand.</summary>
     public ITouchProcessor CreateSetCardProcessor(BattleCardBase card)
     {
+        if (!BattlePlayer.CanPlay(card))
+        {
+            StopMovingHandCard(card);
+            return null;
+        }
         var gameMgr = GameMgr.GetIns();
         var inputMgr = gameMgr != null ? gameMgr.GetInputMgr() : null;
         return new SetCardProcessor(_battleMgr, card, card.GetSelectTypeSkill(false).ToList(), _prediction, CreateSkillTargetSelectTouchProcessorFunc(inputMgr));
