@@ -117,7 +117,6 @@ namespace Game.Tests
             var player = mgr.BattlePlayer;
             var refused = player.HandCardList.First(c => c.Cost > player.Pp);
             var playable = player.HandCardList.First(c => player.CanPlay(c) && !c.GetSelectTypeSkill(false).Any());
-            var place = At(mgr, refused);
             Touch(mgr, refused, Up);
             Assert.True(refused.IsInHand);
             Assert.Equal(player.HandControl.GetHandCardPos(player.HandCardList.IndexOf(refused)), refused.BattleCardView.Transform.localPosition);
@@ -141,7 +140,6 @@ namespace Game.Tests
             var other = player.HandCardList.First(c => c != sting);
             var target = mgr.BattleEnemy.InPlayCards.First(c => c.IsUnit);
             int pp = player.Pp, life = target.Life;
-            var place = At(mgr, sting);
             Touch(mgr, sting, Up);
             Assert.True(mgr.TouchControl.HasTouchProcessor);
             Touch(mgr, other, Up);
