@@ -109,6 +109,11 @@ namespace Wizard
 				haveGoods[type] = byId;
 			}
 			byId[id] = number;
+			// The top bars show the rupies and crystals held (a count-up shows its first number by UpdateLastRupyNum).
+			if ((type == UserGoods.Type.Rupy || type == UserGoods.Type.Crystal) && UIManager.GetInstance() != null)
+			{
+				UIManager.GetInstance().UpDateRupyNum();
+			}
 			// The cards held are also the deck screens' own cards (DataMgr's, set at the start from the load).
 			if (type == UserGoods.Type.Card && GameMgr.GetIns() != null)
 			{

@@ -1,4 +1,4 @@
-// Stand-in for the game's server, events part: one bingo sheet, one lottery campaign, one battle pass season (its premium pass sold for crystals), one leader and one neutral card popularity vote, each kept per user from the requests seen (bingo tickets and opened squares, lottery rewards received, battle pass points, the cards voted for).
+// Stand-in for the game's server, events part: one bingo sheet, one lottery campaign (its login days' and battle missions' boxes), one battle pass season (its premium pass sold for crystals), one leader and one neutral card popularity vote, each kept per user from the requests seen (bingo tickets and opened squares, lottery rewards received (the battle missions count the home missions' battles), battle pass points, the cards voted for).
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -18,6 +18,8 @@ namespace GameServer
 		//! Lottery missions (eight: the screen lays out 8, 10, 12 or 14 boxes): the login days that enter a draw, the rupies of each grade (1 the best).
 		public static readonly int[] LOTTERY_MISSION_DAYS = { 1, 2, 3, 4, 5, 6, 7, 8 };
 		public static readonly int[] LOTTERY_GRADE_RUPY = { 0, 1000, 300, 100 };
+		//! The lottery's missions (the page places four at most; their ids follow the login days'): the battles played and won they need (the home missions' counts), the rupies of their box.
+		public static readonly (string Name, int Battles, int Wins, int Rupy)[] LOTTERY_BATTLE_MISSIONS = { ("Play 3 battles", 3, 0, 300), ("Win 1 battle", 0, 1, 500) };
 		public const int BATTLE_PASS_SEASON_ID = 1;
 		public const int BATTLE_PASS_MAX_LEVEL = 10;
 		public const int BATTLE_PASS_LEVEL_POINT = 100;
@@ -115,23 +117,38 @@ namespace GameServer
 		}
 
 		/// <summary>
-		/// A lottery entry of the user: reached when the user has logged in on the mission's days
-		/// (the login bonus count), its grade drawn from the viewer and mission.
+		/// A lottery entry of the user: a login day's is reached when the user has logged in on the mission's days
+		/// (the login bonus count), its grade drawn from the viewer and mission; a battle mission's when its battles are played and won.
 		/// </summary>
 		private static JsonObject LotteryEntry(User u, int missionId)
 		{
-			bool reached = Math.Max(1, u.BonusCount) >= LOTTERY_MISSION_DAYS[missionId - 1];
+			int days = LOTTERY_MISSION_DAYS.Length;
+			var battles = missionId > days ? LOTTERY_BATTLE_MISSIONS[missionId - days - 1] : default;
+			bool reached = missionId > days ? u.BattlesPlayed >= battles.Battles && u.BattlesWon >= battles.Wins : Math.Max(1, u.BonusCount) >= LOTTERY_MISSION_DAYS[missionId - 1];
 			int grade = new Random(u.ViewerId * 17 + missionId).Next(1, LOTTERY_GRADE_RUPY.Length);
 			int status = u.LotteryReceived.Contains(missionId) ? 5 : reached ? 4 : 6;
 			JsonArray got = new JsonArray();
 			if (status != 6)
 			{
-				got.Add(new JsonObject { ["reward_type"] = GOODS_RUPY, ["reward_id"] = 0, ["reward_got_num"] = LOTTERY_GRADE_RUPY[grade] });
+				got.Add(new JsonObject { ["reward_type"] = GOODS_RUPY, ["reward_id"] = 0, ["reward_got_num"] = missionId > days ? battles.Rupy : LOTTERY_GRADE_RUPY[grade] });
 			}
 			return new JsonObject
 			{
 				["mission_id"] = missionId, ["status"] = status, ["grade_id"] = status == 6 ? 0 : grade, ["is_current"] = 0, ["lottery_id"] = 0, ["lottery_url"] = "",
-				["dialog_message"] = "", ["got_reward_list"] = got, ["description_message"] = "Login on " + LOTTERY_MISSION_DAYS[missionId - 1] + " days",
+				["dialog_message"] = "", ["got_reward_list"] = got, ["description_message"] = missionId > days ? battles.Name : "Login on " + LOTTERY_MISSION_DAYS[missionId - 1] + " days",
+			};
+		}
+
+		/// <summary>A battle mission of the lottery with the user's counts (append_mission_info_list's entry).</summary>
+		private static JsonNode LotteryMission(User u, int i)
+		{
+			var m = LOTTERY_BATTLE_MISSIONS[i];
+			int require = Math.Max(m.Battles, m.Wins), count = Math.Min(require, m.Wins > 0 ? u.BattlesWon : u.BattlesPlayed);
+			return new JsonObject
+			{
+				["mission_id"] = LOTTERY_MISSION_DAYS.Length + 1 + i, ["reward_type"] = GOODS_RUPY, ["reward_detail_id"] = 0, ["reward_number"] = m.Rupy, ["mission_name"] = m.Name,
+				["total_count"] = count, ["require_number"] = require, ["is_achieved"] = count >= require ? 1 : 0, ["is_failed"] = 0,
+				["start_time"] = DateTimeOffset.UtcNow.AddDays(-1).ToUnixTimeSeconds(), ["end_time"] = DateTimeOffset.UtcNow.AddDays(7).ToUnixTimeSeconds(),
 			};
 		}
 
@@ -148,6 +165,8 @@ namespace GameServer
 				["campaign_id"] = LOTTERY_CAMPAIGN_ID, ["info_url"] = "", ["start_time"] = Time(now.AddDays(-1)), ["open_time"] = Time(now.AddDays(-1)),
 				["end_time"] = Time(now.AddDays(7)), ["close_time"] = Time(now.AddDays(14)), ["campaign_banner"] = "", ["campaign_bg_image"] = "",
 				["lottery_reward_list"] = new JsonArray(Enumerable.Range(1, LOTTERY_MISSION_DAYS.Length).Select(id => (JsonNode)LotteryEntry(c.User, id)).ToArray()),
+				["append_mission_info_list"] = new JsonArray(Enumerable.Range(0, LOTTERY_BATTLE_MISSIONS.Length).Select(i => LotteryMission(c.User, i)).ToArray()),
+				["append_lottery_reward_list"] = new JsonArray(Enumerable.Range(LOTTERY_MISSION_DAYS.Length + 1, LOTTERY_BATTLE_MISSIONS.Length).Select(id => (JsonNode)LotteryEntry(c.User, id)).ToArray()),
 			};
 		}
 
@@ -157,12 +176,12 @@ namespace GameServer
 		private JsonObject LotteryReceive(Call c)
 		{
 			int missionId = Int(c.Body, "mission_id");
-			if (missionId < 1 || missionId > LOTTERY_MISSION_DAYS.Length || Int(LotteryEntry(c.User, missionId), "status") != 4)
+			if (missionId < 1 || missionId > LOTTERY_MISSION_DAYS.Length + LOTTERY_BATTLE_MISSIONS.Length || Int(LotteryEntry(c.User, missionId), "status") != 4)
 			{
 				c.ResultCode = RESULT_BAD_REQUEST;
 				return null;
 			}
-			int rupy = LOTTERY_GRADE_RUPY[Int(LotteryEntry(c.User, missionId), "grade_id")];
+			int rupy = (int)LotteryEntry(c.User, missionId)["got_reward_list"][0]["reward_got_num"];
 			c.User.LotteryReceived.Add(missionId);
 			Acquire(c.User, GOODS_RUPY, 0, rupy, "Lottery");
 			JsonObject entry = LotteryEntry(c.User, missionId);

@@ -307,14 +307,14 @@ namespace GameServer
 		}
 
 		/// <summary>
-		/// send_invite {target_viewer_id}: the master or a member invites a friend who is in no
-		/// gathering.
+		/// send_invite {target_viewer_id}: the master or a member invites a user who is in no
+		/// gathering (a friend from the list, or anyone by the viewer id search).
 		/// </summary>
 		private JsonObject GatheringSendInvite(Call c)
 		{
 			Gathering g = GatheringOf(c.User.ViewerId);
 			int target = Int(c.Body, "target_viewer_id");
-			if (g == null || !c.User.Friends.Contains(target) || !users.ContainsKey(target) || GatheringOf(target) != null)
+			if (g == null || !users.ContainsKey(target) || GatheringOf(target) != null)
 			{
 				c.ResultCode = RESULT_BAD_REQUEST;
 				return null;
