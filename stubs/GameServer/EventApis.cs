@@ -19,7 +19,7 @@ namespace GameServer
 		public static readonly int[] LOTTERY_MISSION_DAYS = { 1, 2, 3, 4, 5, 6, 7, 8 };
 		public static readonly int[] LOTTERY_GRADE_RUPY = { 0, 1000, 300, 100 };
 		//! The lottery's missions (the page places four at most; their ids follow the login days'): the battles played and won they need (the home missions' counts), the rupies of their box.
-		public static readonly (string Name, int Battles, int Wins, int Rupy)[] LOTTERY_BATTLE_MISSIONS = { ("Play 3 battles", 3, 0, 300), ("Win 1 battle", 0, 1, 500) };
+		public static readonly (string Name, int Battles, int Wins, int Rupy)[] LOTTERY_BATTLE_MISSIONS = { ("Play 2 battles", 2, 0, 300), ("Win 1 battle", 0, 1, 500) };
 		public const int BATTLE_PASS_SEASON_ID = 1;
 		public const int BATTLE_PASS_MAX_LEVEL = 10;
 		public const int BATTLE_PASS_LEVEL_POINT = 100;
