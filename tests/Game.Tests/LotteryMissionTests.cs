@@ -9,7 +9,7 @@ using Xunit;
 
 namespace Game.Tests
 {
-	/// <summary>The lottery page's missions in the player loop: counted from the battles played, a reached one's box received.</summary>
+	/// <summary>The lottery page's missions in the player loop: counted from the battles played, a reached one's box received; and a gathering invitation by viewer id.</summary>
 	[Collection("PlayerPrefs")]
 	public class LotteryMissionTests : IDisposable
 	{
@@ -80,6 +80,42 @@ namespace Game.Tests
 			UILabel rupies = UIManager.GetInstance().GetUiBaseOfCurrentScene().GetComponentInChildren<TopBar>().RupyLabel;
 			Step(() => box().LotteryRewardData.state == LotteryRewardData.eLotteryRewardState.Received);
 			Assert.Equal((GameServer.Server.START_RUPY + mission.Rupy).ToString("#,0"), rupies.text);
+		}
+
+		private static GameObject Child(string name)
+		{
+			return UIManager.GetInstance().GetComponentsInChildren<Transform>().Select(t => t.gameObject).FirstOrDefault(g => g.name == name && g.activeInHierarchy);
+		}
+
+		//! The first button of the open dialog whose title is the text.
+		private static GameObject Button1(string title)
+		{
+			return UnityEngine.Object.FindObjectsOfType<DialogBase>().Where(d => d.GetComponentsInChildren<UILabel>().Any(l => l.text == title))
+				.Select(d => d.GetComponentsInChildren<Transform>().Select(t => t.gameObject).FirstOrDefault(g => g.name == "button1")).FirstOrDefault(b => b != null);
+		}
+
+		[Fact]
+		public void GatheringInvitationByViewerId_ReachesAUserWhoIsNoFriend()
+		{
+			_server.Realtime = new GameServer.RealtimeServer();
+			_server.Realtime.UseUsersOf(_server);
+			_server.Handle("gathering/create", "{\"join_member_limit\":8,\"is_master_joined\":1,\"deck_format\":1,\"battle_type\":1,\"watch_type\":1,"
+				+ "\"battle_hours\":2,\"gathering_type\":1,\"is_deck_entry\":0,\"tournament_format\":0,\"battle_begin_timestamp\":" + DateTimeOffset.UtcNow.AddHours(1).ToUnixTimeSeconds() + "}", "", Certification.ViewerId.ToString());
+			string invitee = LitJson.JsonMapper.ToObject(_server.Handle("tool/signup", "{}", "invitee-udid", "0"))["data_headers"]["viewer_id"].ToString();
+
+			UIManager.GetInstance().ChangeViewScene(UIManager.ViewScene.Gathering);
+			Step(() => Child("_inviteButton") != null && Child("_inviteButton").GetComponent<UIButton>().onClick.Count > 0);
+			Child("_inviteButton").SendMessage("OnClick");
+			Step(() => Child("_userIdSearchButton") != null && Child("_userIdSearchButton").GetComponent<UIButton>().onClick.Count > 0);
+			Child("_userIdSearchButton").SendMessage("OnClick");
+			Step(() => Child("_inputId") != null);
+			Child("_inputId").GetComponent<UIInput>().value = invitee;
+			Button1("Guild_List_0002").SendMessage("OnClick");
+			Step(() => Button1("Gathering_Invite_0002") != null);
+			Button1("Gathering_Invite_0002").SendMessage("OnClick");
+			Step(() => Button1("Gathering_Invite_0004") != null);
+			LitJson.JsonData invites = LitJson.JsonMapper.ToObject(_server.Handle("gathering/receive_invite_list", "{}", "", invitee))["data"]["invite_list"];
+			Assert.Equal(Certification.ViewerId.ToString(), invites[0]["gathering"]["master_user"]["viewer_id"].ToString());
 		}
 	}
 }
