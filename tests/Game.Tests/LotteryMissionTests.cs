@@ -64,14 +64,20 @@ namespace Game.Tests
 		public void MissionReachedByBattles_ItsBoxReceived_TheTopBarsRupiesFollow()
 		{
 			var mission = GameServer.Server.LOTTERY_BATTLE_MISSIONS[0];
+			Func<LotteryMissionTreasureBox> box = () => UIManager.GetInstance().GetComponentsInChildren<LotteryMissionTreasureBox>().FirstOrDefault(b => b.LotteryRewardData != null);
+			LotteryPage.ChangeSceneLotteryPage(GameServer.Server.LOTTERY_CAMPAIGN_ID);
+			Step(() => box() != null);
+			Assert.Equal(LotteryRewardData.eLotteryRewardState.NotAchieved, box().LotteryRewardData.state);
+			UIManager.GetInstance().ChangeViewScene(UIManager.ViewScene.MyPage);
+			Step(() => box() == null);
 			for (int i = 0; i < mission.Battles; i++)
 			{
 				PracticeFinishTask finish = new PracticeFinishTask();
 				finish.SetParameter(1, 0, 0, 3, 2, 1, Format.Rotation, 1);
 				Send(finish);
 			}
+			// The page opened again shows the missions anew.
 			LotteryPage.ChangeSceneLotteryPage(GameServer.Server.LOTTERY_CAMPAIGN_ID);
-			Func<LotteryMissionTreasureBox> box = () => UIManager.GetInstance().GetComponentsInChildren<LotteryMissionTreasureBox>().FirstOrDefault(b => b.LotteryRewardData != null);
 			Step(() => box() != null);
 			Assert.Equal(LotteryRewardData.eLotteryRewardState.NotReceived, box().LotteryRewardData.state);
 			Assert.Equal(mission.Battles, box().LotteryRewardData.MissionData.MissionCurrent);
