@@ -1,4 +1,4 @@
-// Stand-in for the game's server, events part: one bingo sheet, one lottery campaign (its login days' and battle missions' boxes), one battle pass season (its premium pass sold for crystals), one leader and one neutral card popularity vote, each kept per user from the requests seen (bingo tickets and opened squares, lottery rewards received (the battle missions count the home missions' battles), battle pass points, the cards voted for).
+// Stand-in for the game's server, events part: one bingo sheet, one lottery campaign, one battle pass season (its premium pass sold for crystals), one leader and one neutral card popularity vote, each kept per user from the requests seen (bingo tickets and opened squares, lottery rewards received, battle pass points, the cards voted for).
 using System;
 using System.Collections.Generic;
 using System.Linq;
