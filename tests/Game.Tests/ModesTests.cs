@@ -453,9 +453,9 @@ namespace Game.Tests
 			Step(() => UIManager.GetInstance().IsCurrentScene(UIManager.ViewScene.Battle) && BattleManagerBase.GetIns()?.SBattleLoad != null && BattleManagerBase.GetIns().SBattleLoad.isLoadEnd);
 			Assert.Equal(DataMgr.BattleType.BossRushQuest, GameMgr.GetIns().GetDataMgr().m_BattleType);
 			LoseAndFinish(UIManager.ViewScene.BossRushLobby);
-			// The lobby counts the run's turns.
+			// The run counts its turns; a lost battle ends it: the lobby offers its end.
 			Assert.NotEqual(0, Wizard.Data.QuestFinish.data.BossRushTotalTurn);
-			Step(() => UnityEngine.GameObject.Find("_totalTurn")?.GetComponent<UILabel>().text == Wizard.Data.QuestFinish.data.BossRushTotalTurn.ToString());
+			Step(() => UnityEngine.GameObject.Find("_loseButton") != null && UnityEngine.GameObject.Find("_totalTurn")?.GetComponent<UILabel>().text == Wizard.Data.SystemText.Get("BossRush_0040"));
 			// The lobby after the battle has its footer again, and its back button goes to the quest selection.
 			Step(() => UnityEngine.GameObject.Find("BossRushLobby/TopBar/BackButton") != null);
 			Click("BossRushLobby/TopBar/BackButton");
