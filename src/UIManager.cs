@@ -129,12 +129,12 @@ public partial class UIManager : MonoBehaviour
 	/// <summary>
 	/// Screens made anew on each visit, as their state starts from its first one (the story's
 	/// world selection and chapter selection, which builds its chapters when it opens; the battle, a scene the engine loads anew for each battle; the puzzle list,
-	/// the quest selection, the boss rush lobby, the competition lobby and its two-pick draft, and the gathering, which open their fade and
+	/// the quest selection, the boss rush lobby, the competition lobby and its two-pick draft, the gathering and the red ether campaign lobby, which open their fade and
 	/// load their data in onFirstStart only; the room, whose root destroys its room screen when
 	/// closed and makes it in Awake): they are destroyed when left.
 	/// </summary>
 	private static readonly HashSet<ViewScene> ViewScenesMadeEachVisit = new HashSet<ViewScene> { ViewScene.StorySelectionWorld, ViewScene.StoryChapterSelectionFlowChart, ViewScene.Battle,
-		ViewScene.PracticePuzzle, ViewScene.QuestSelectionPage, ViewScene.BossRushLobby, ViewScene.CompetitionLobby, ViewScene.Competition2Pick, ViewScene.Room, ViewScene.Gathering };
+		ViewScene.PracticePuzzle, ViewScene.QuestSelectionPage, ViewScene.BossRushLobby, ViewScene.CompetitionLobby, ViewScene.Competition2Pick, ViewScene.Room, ViewScene.Gathering, ViewScene.RedEtherCampaignLobby };
 
 	private static UIManager _instance;
 	private const string SCREEN_PREFAB_PATH = "UI/Scene/";

@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Linq;
 using LitJson;
 
 namespace Wizard
@@ -40,14 +41,15 @@ namespace Wizard
 		}
 
 		/// <summary>
-		/// The boss being fought (the first not beaten), or null once the run is over.
+		/// The boss being fought (the first not beaten), or the last one once the run is over (the
+		/// lobby still shows it).
 		/// </summary>
 		public BossRushLobbyBossData CurrentBattleBossData
 		{
 			get
 			{
 				BossRushLobbyBossData current = BossDataList.Find(b => b.Status == BossRushLobbyBossData.BattleStatus.CURRENT_BATTLE);
-				return current ?? BossDataList.Find(b => b.Status == BossRushLobbyBossData.BattleStatus.NO_BATTLE);
+				return current ?? BossDataList.Find(b => b.Status == BossRushLobbyBossData.BattleStatus.NO_BATTLE) ?? BossDataList.LastOrDefault();
 			}
 		}
 

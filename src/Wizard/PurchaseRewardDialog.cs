@@ -22,8 +22,9 @@ namespace Wizard
         private UIGrid _itemGrid;
         [SerializeField]
         private GameObject _purchaseRewardItemOriginal;
+        // The prefab's rewards a page (4, as InitializePage and ShowPage count their pages).
         [SerializeField]
-        private int _rewardNumParPage;
+        private int _rewardNumParPage = 4;
         [SerializeField]
         private UIButton _btnPrevPage;
         [SerializeField]

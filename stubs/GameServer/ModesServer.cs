@@ -385,6 +385,8 @@ namespace GameServer
 			public QuestApis.BossRushRun BossRush;
 			//! The quest stage whose battle quest/start began last (0: none).
 			public int QuestStageStarted;
+			//! A boss rush run was won through once: the hidden boss has appeared.
+			public bool HiddenBossAppeared;
 		}
 
 		//! The default decks a quest also offers: the complete (40-card) ones.
@@ -398,7 +400,8 @@ namespace GameServer
 	/// Quest stages (the deck list for a stage, a stage's start) and the boss rush: register_deck
 	/// begins a run with one of the user's decks, set_ability adds an ability picked from the
 	/// offered candidates (the shipped card master's cards with a skill) with the life changes the
-	/// client sends, base shows the run, start marks the next boss's battle as begun. The bosses
+	/// client sends, base shows the run, start marks the next boss's battle as begun, retire ends the run, receive_reward
+	/// gives a run won through its rewards. The bosses
 	/// are the first leaders of the shipped class master, the hidden boss the one after them. No
 	/// battle is judged here.
 	/// </summary>
@@ -409,6 +412,8 @@ namespace GameServer
 		public const int QUEST_STAGE_ID = 3;
 		//! The quest AI setting whose deck is none (-1): the boss plays its class's shipped deck.
 		public const int BOSS_AI_ID = 2;
+		//! What a run won through gives.
+		private static readonly (int Type, long Id, int Number)[] Rewards = { (Server.GOODS_RUPY, 0, 100), (Server.GOODS_RED_ETHER, 0, 50) };
 		private static readonly string[] Clans = { "FOREST", "ROYAL", "WITCH", "DRAGON", "NECRO", "VAMPIRE", "BISHOP", "NEMESIS" };
 
 		public class BossRushRun
@@ -455,6 +460,18 @@ namespace GameServer
 			handlers["bossrush/set_ability"] = SetAbility;
 			handlers["bossrush/base"] = c => Lobby(c.User.BossRush);
 			handlers["bossrush/lose_finish_challange"] = c => { c.User.BossRush = null; return new JsonObject(); };
+			// A run given up in its lobby ends: the next visit registers a new one.
+			handlers["bossrush/retire"] = c =>
+			{
+				if (c.User.BossRush == null || c.User.BossRush.WinCount >= BOSS_COUNT)
+				{
+					c.ResultCode = Server.RESULT_BAD_REQUEST;
+					return null;
+				}
+				c.User.BossRush = null;
+				return new JsonObject();
+			};
+			handlers["bossrush/receive_reward"] = ReceiveReward;
 			// The hidden boss: the class master's leader after the run's bosses.
 			handlers["bossrush/start_hidden_boss_battle"] = c =>
 			{
@@ -549,6 +566,38 @@ namespace GameServer
 			return new JsonObject();
 		}
 
+		/// <summary>
+		/// receive_reward: a run won through (every boss beaten) gives its rewards, added to what the user holds (rewards: what was
+		/// given, reward_list: the counts held now), and ends; the hidden boss appears with the user's first run won.
+		/// </summary>
+		private static JsonNode ReceiveReward(Server.Call c)
+		{
+			BossRushRun run = c.User.BossRush;
+			if (run == null || run.WinCount < BOSS_COUNT)
+			{
+				c.ResultCode = Server.RESULT_BAD_REQUEST;
+				return null;
+			}
+			c.User.BossRush = null;
+			bool appear = !c.User.HiddenBossAppeared;
+			c.User.HiddenBossAppeared = true;
+			foreach (var r in Rewards)
+			{
+				Server.Acquire(c.User, r.Type, r.Id, r.Number, "Boss rush");
+			}
+			return new JsonObject
+			{
+				["rewards"] = RewardList(r => r.Number),
+				["reward_list"] = RewardList(r => c.User.Goods[(r.Type, r.Id)]),
+				["is_play_hidden_boss_appear_animation"] = appear,
+			};
+		}
+
+		private static JsonArray RewardList(Func<(int Type, long Id, int Number), int> number)
+		{
+			return new JsonArray(Rewards.Select(r => (JsonNode)new JsonObject { ["reward_type"] = r.Type, ["reward_detail_id"] = r.Id, ["reward_number"] = number(r) }).ToArray());
+		}
+
 		private static string Desc(string[] card)
 		{
 			return card.Length > 15 ? card[15] : "";
@@ -561,8 +610,9 @@ namespace GameServer
 			{
 				return data;
 			}
-			// The client's BossRushLobbyData.BossRushStatus.FINISH_LOSE once the run's life is gone.
-			data["status"] = run.CurrentLife <= 0 ? 2 : 0;
+			// The client's BossRushLobbyData.BossRushStatus: FINISH_LOSE once the run's life is gone, FINISH_WIN once every boss is beaten.
+			data["status"] = run.CurrentLife <= 0 ? 2 : run.WinCount >= BOSS_COUNT ? 1 : 0;
+			data["reward_list"] = RewardList(r => r.Number);
 			data["deck"] = run.Deck.DeepClone();
 			data["current_life"] = run.CurrentLife;
 			data["max_life"] = run.MaxLife;
@@ -570,7 +620,7 @@ namespace GameServer
 			data["total_turn"] = run.TotalTurn;
 			data["ability_list"] = new JsonArray(run.Abilities.Select(a => a.DeepClone()).ToArray());
 			// Candidates are offered until an ability is picked for the coming battle.
-			data["ability_candidate_list"] = run.Abilities.Count > run.WinCount ? new JsonArray() : new JsonArray(SkillCards.Select(cols => (JsonNode)new JsonObject
+			data["ability_candidate_list"] = run.Abilities.Count > run.WinCount || run.WinCount >= BOSS_COUNT ? new JsonArray() : new JsonArray(SkillCards.Select(cols => (JsonNode)new JsonObject
 			{
 				["ability_id"] = int.Parse(cols[0]), ["card_name"] = cols[1], ["ability_detail"] = Desc(cols), ["is_foil"] = false,
 			}).ToArray());
