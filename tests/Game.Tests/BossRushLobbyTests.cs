@@ -1,121 +1,158 @@
 using System;
 using System.IO;
 using System.Linq;
-using LitJson;
 using Wizard;
 using Xunit;
 
 namespace Game.Tests
 {
 	/// <summary>
-	/// The boss rush lobby's ends of a run through the program's tasks against the server stand-in
-	/// on loopback: a run won through (its bosses beaten) and its reward received, a run retired.
+	/// The boss rush lobby's ends of a run, in the player loop against the server stand-in on
+	/// loopback: a run won through and its reward received, a run retired.
 	/// </summary>
 	[Collection("PlayerPrefs")]
 	public class BossRushLobbyTests : IDisposable
 	{
-		private readonly GameServer.Server _server = new GameServer.Server();
+		private readonly GameServer.Server _server = new GameServer.Server { NewUserTutorialStep = GameServer.Server.TUTORIAL_DONE_STEP };
 		private readonly string _oldUrl = Environment.GetEnvironmentVariable(Cute.CustomPreference.ENV_APPLICATION_SERVER_URL);
-		private readonly Cute.NetworkManager _manager;
+		private readonly string _oldRoot = UnityEngine.Application.DataRoot;
 
 		public BossRushLobbyTests()
 		{
 			_server.Start(GameServer.Server.FreePort());
 			Environment.SetEnvironmentVariable(Cute.CustomPreference.ENV_APPLICATION_SERVER_URL, _server.BaseUrl);
-			UnityEngine.PlayerLoopRunner.Reset();
-			UnityEngine.PlayerPrefs.DeleteAll();
+			UnityEngine.Application.DataRoot = Path.Combine(Path.GetTempPath(), "bossrush-" + Guid.NewGuid().ToString("N"));
+			UnityEngine.PlayerPrefs.Reload();
 			string dir = AppContext.BaseDirectory;
-			while (dir != null && !Directory.Exists(Path.Combine(dir, "src", "Resources", "Master")))
+			while (dir != null && !Directory.Exists(Path.Combine(dir, "src", "Resources")))
 			{
 				dir = Path.GetDirectoryName(dir);
 			}
 			UnityEngine.Resources.ResourcesRoot = Path.Combine(dir, "src", "Resources");
-			Cute.Certification.InitializeFileds();
-			var boot = new UnityEngine.GameObject("BootSystem").AddComponent<Cute.BootSystem>();
-			Step(() => boot.IsBootFinished);
-			_manager = Cute.Toolbox.NetworkManager;
-			_manager.Certification();
-			var certification = _manager._certification;
-			_manager.StartCoroutine(certification.Login());
-			Step(() => certification.IsLoginDone);
-			var deck = new DeckData(Format.Rotation, DeckAttributeType.CustomDeck);
-			deck.Initialize(JsonMapper.ToObject("{\"deck_no\":1,\"class_id\":1,\"card_id_array\":[100011010,100011020]}"));
-			_server.GetUser(Cute.Certification.ViewerId).Decks[1] = (System.Text.Json.Nodes.JsonObject)System.Text.Json.Nodes.JsonNode.Parse(
-				"{\"deck_no\":1,\"deck_name\":\"Mine\",\"class_id\":1,\"deck_format\":1,\"card_id_array\":[100011010,100011020]}");
-			var register = new QuestBossRushRegisterDeckTask();
-			register.SetParameter(deck);
-			Assert.Equal(1, Send(register));
+			UnityEngine.PlayerLoopRunner.Reset();
 		}
 
 		public void Dispose()
 		{
 			UnityEngine.PlayerLoopRunner.Reset();
-			UnityEngine.Resources.ResourcesRoot = null;
+			GameMgr.Destroy();
+			PlayerStaticData.UserName = "";
 			Environment.SetEnvironmentVariable(Cute.CustomPreference.ENV_APPLICATION_SERVER_URL, _oldUrl);
+			UnityEngine.Application.DataRoot = _oldRoot;
+			UnityEngine.PlayerPrefs.Reload();
+			UnityEngine.Resources.ResourcesRoot = null;
 			_server.Stop();
 		}
 
 		private static void Step(Func<bool> done)
 		{
 			var watch = System.Diagnostics.Stopwatch.StartNew();
-			while (!done() && watch.ElapsedMilliseconds < 10000)
+			while (!done() && watch.ElapsedMilliseconds < 30000)
 			{
 				UnityEngine.PlayerLoopRunner.Step();
-				System.Threading.Thread.Sleep(1);
 			}
-			Assert.True(done(), "timed out");
+			Assert.True(done(), "timed out in " + UIManager.GetInstance()?.GetCurrentScene());
 		}
 
-		private int Send(Cute.NetworkTask task)
+		private static void Click(string path)
 		{
-			int code = 0;
-			_manager.StartCoroutine(_manager.Connect(task, r => code = 1, r => code = -1, c => code = c, false, false, false, true));
-			Step(() => code != 0);
-			return code;
+			Step(() => UnityEngine.GameObject.Find(path) != null);
+			UnityEngine.GameObject.Find(path).SendMessage("OnClick");
+			UnityEngine.PlayerLoopRunner.Step();
 		}
 
-		private BossRushLobbyData Lobby()
+		private static string Label(string path)
 		{
-			var lobby = new BossRushLobbyInfoTask();
-			Assert.Equal(1, Send(lobby));
-			return lobby.Data;
+			return UnityEngine.GameObject.Find(path)?.GetComponent<UILabel>().text;
 		}
 
 		/// <summary>
-		/// Every boss beaten, the lobby is at its won status (the reward button's), offers no more
-		/// abilities and still shows a boss; its reward is what receive_reward gives, added to what
-		/// the user holds, the hidden boss appearing with this first run won; the run is over.
+		/// A new user booted to home (name given, the offers declined), the quest page's boss rush
+		/// registers the first complete deck and opens its lobby, where an ability is picked.
 		/// </summary>
-		[Fact]
-		public void AWonRunsRewardIsReceivedAddedToTheHoldingsAndEndsTheRun()
+		private static void Lobby()
 		{
-			_server.GetUser(Cute.Certification.ViewerId).BossRush.WinCount = GameServer.QuestApis.BOSS_COUNT;
-			BossRushLobbyData lobby = Lobby();
-			Assert.Equal(BossRushLobbyData.BossRushStatus.FINISH_WIN, lobby.Status);
-			Assert.False(lobby.NeedAbilityDecideFinish);
-			Assert.Same(lobby.BossDataList.Last(), lobby.CurrentBattleBossData);
-			ShopCommonRewardInfo rupies = lobby.RewardList.Single(r => r.Type == (int)UserGoods.Type.Rupy);
-			int had = _server.GetUser(Cute.Certification.ViewerId).Goods[(GameServer.Server.GOODS_RUPY, 0)];
-
-			var receive = new BossRushReceiveRewardTask();
-			Assert.Equal(1, Send(receive));
-			Assert.Equal(lobby.RewardList.Count, receive.RewardList.Count);
-			Assert.Equal(rupies.Num, receive.RewardList.Single(r => r.reward_type == rupies.Type).reward_count);
-			Assert.Equal(had + rupies.Num, PlayerStaticData.UserRupyCount);
-			Assert.True(receive.IsSecretBossAppear);
-			Assert.Null(Lobby().Deck);
-			Assert.NotEqual(1, Send(new BossRushReceiveRewardTask()));
+			new UnityEngine.GameObject("CommonBackGround").AddComponent<CommonBackGround>();
+			new UnityEngine.GameObject("BootSystem").AddComponent<Cute.BootSystem>();
+			Step(() => UnityEngine.GameObject.Find("BtnTouchStart") != null);
+			Step(() =>
+			{
+				UnityEngine.GameObject.Find("BtnTouchStart").SendMessage("OnClick");
+				UnityEngine.PlayerLoopRunner.Step();
+				return UIManager.GetInstance().NowOpenDialog != null;
+			});
+			while (!UIManager.GetInstance().IsCurrentScene(UIManager.ViewScene.MyPage) || UIManager.GetInstance().NowOpenDialog != null)
+			{
+				Step(() => UIManager.GetInstance().IsCurrentScene(UIManager.ViewScene.MyPage) || UIManager.GetInstance().NowOpenDialog != null);
+				DialogBase dialog = UIManager.GetInstance().NowOpenDialog;
+				if (dialog == null)
+				{
+					break;
+				}
+				string title = dialog.transform.Find("_titleLabel").GetComponent<UILabel>().text;
+				if (title == "Title_0001")
+				{
+					dialog.InputAreaObjs.GetComponent<UIInput>().value = "Taro";
+				}
+				dialog.transform.Find(title == "Account_0082" ? "button2" : "button1").gameObject.SendMessage("OnClick");
+				Step(() => dialog == null || !dialog.IsOpen());
+			}
+			Step(() => MyPageMenu.Instance != null && MyPageMenu.Instance.IsSetupComplete);
+			UIManager.GetInstance()._Footer._underButtons[MyPageMenu.STORY_INDEX].SendMessage("OnClick");
+			UnityEngine.PlayerLoopRunner.RunFrames(300);
+			Click("_questButton");
+			Click("_bossRushButtonPrefab1/_button");
+			Click("_decideButton");
+			Step(() => UnityEngine.Object.FindObjectsOfType<DeckUI>().Any(d => d.Deck != null && d.Deck.IsUsable()));
+			UnityEngine.Object.FindObjectsOfType<DeckUI>().First(d => d.Deck != null && d.Deck.IsUsable()).gameObject.SendMessage("OnClick");
+			Step(() => UIManager.GetInstance().NowOpenDialog?.transform.Find("_titleLabel").GetComponent<UILabel>().text == "Dia_DeckSelect_001_Title");
+			UIManager.GetInstance().NowOpenDialog.transform.Find("button1").gameObject.SendMessage("OnClick");
+			Click("_abilityObjectsGrid/_abilityObjectOriginal/_selectButton");
+			UnityEngine.PlayerLoopRunner.RunFrames(300);
 		}
 
-		/// <summary>The lobby's retire ends the run: the quest page's next visit registers a new one.</summary>
+		/// <summary>
+		/// Every boss beaten (the server's run won through), the lobby opened again shows the
+		/// reward button and its preview lists the run's rewards; the button shows them, adds
+		/// them to what the user holds, and the hidden boss's appearance (the user's first run won)
+		/// goes on to the quest page on a touch, whose next visit registers a new run.
+		/// </summary>
 		[Fact]
-		public void ARetiredRunEndsAndTheNextVisitOffersANewRun()
+		public void AWonRunsRewardButtonGivesTheRewardsAndGoesOnToTheQuestPage()
 		{
-			Assert.Equal(1, Send(new BossRushRetireTask()));
-			Assert.Null(Lobby().Deck);
-			var quest = new QuestInfoTask();
-			Assert.Equal(1, Send(quest));
-			Assert.False(quest.BossRushInfo.IsDeckRegistered);
+			Lobby();
+			_server.GetUser(Cute.Certification.ViewerId).BossRush.WinCount = GameServer.QuestApis.BOSS_COUNT;
+			Click("BossRushLobby/TopBar/BackButton");
+			Click("_bossRushButtonPrefab1/_button");
+			Click("_decideButton");
+			Step(() => UIManager.GetInstance().IsCurrentScene(UIManager.ViewScene.BossRushLobby) && UnityEngine.GameObject.Find("_battleButton") == null && UnityEngine.GameObject.Find("_receiveRewardButton") != null);
+			Click("_rewardPreviewButton");
+			Step(() => UnityEngine.GameObject.FindObjectsOfType<PurchaseRewardItem>().Length == 2);
+			Click("DialogPrefab(Clone)/_closeButton");
+			Step(() => UIManager.GetInstance().NowOpenDialog == null);
+
+			int rupies = PlayerStaticData.UserRupyCount;
+			Click("_receiveRewardButton");
+			Step(() => Label("DialogPrefab(Clone)/_titleLabel") == "Mail_0021");
+			Assert.Equal(rupies + 100, PlayerStaticData.UserRupyCount);
+			Click("DialogPrefab(Clone)/button1");
+			Step(() => UnityEngine.Object.FindObjectsOfType<UILabel>().Any(l => l.text == "BossRush_0043"));
+			UnityEngine.PlayerLoopRunner.RunFrames(300);
+			Click("_secretBossAnyTouchButton");
+			Step(() => UIManager.GetInstance().IsCurrentScene(UIManager.ViewScene.QuestSelectionPage) && Label("_bossRushButtonPrefab1/_rewardStatusLabel") == "BossRush_0013");
+		}
+
+		/// <summary>The lobby's retire, confirmed, ends the run (BossRush_0030) and goes back to the quest page, whose next visit registers a new run.</summary>
+		[Fact]
+		public void TheLobbysRetireEndsTheRunAndTheNextVisitOffersANewOne()
+		{
+			Lobby();
+			Click("_retireButton");
+			Click("DialogPrefab(Clone)/button1");
+			Step(() => Label("DialogPrefab(Clone)/_textLabel") == "BossRush_0030");
+			Click("DialogPrefab(Clone)/button1");
+			Step(() => UIManager.GetInstance().IsCurrentScene(UIManager.ViewScene.QuestSelectionPage) && Label("_bossRushButtonPrefab1/_rewardStatusLabel") == "BossRush_0013");
+			Assert.Null(_server.GetUser(Cute.Certification.ViewerId).BossRush);
 		}
 	}
 }
