@@ -19,4 +19,10 @@ public partial class CardDetailUI
 	{
 		get { return IsAbleToCraft; }
 	}
+
+	//! Whether a copy is held to destruct: its destruct button is enabled only then.
+	public bool IsDestructible
+	{
+		get { return IsAbleToDestruct; }
+	}
 }

@@ -6,7 +6,8 @@ namespace Wizard
     /// <summary>
     /// The craft and destruct buttons of the card detail, with the red ether crafting costs, the red
     /// ether destructing gives and the red ether the player holds. The craft button is enabled only
-    /// while the owner may craft the card (enough red ether among others), as its OK does nothing else.
+    /// while the owner may craft the card (enough red ether among others), the destruct button only
+    /// while a copy is held, as their OK does nothing else.
     /// </summary>
     public class CardCraftPanel : MonoBehaviour
     {
@@ -56,6 +57,10 @@ namespace Wizard
             if (_craftButton != null && _owner != null)
             {
                 _craftButton.isEnabled = _owner.IsCraftable;
+            }
+            if (_destructButton != null && _owner != null)
+            {
+                _destructButton.isEnabled = _owner.IsDestructible;
             }
             if (isUpdateHaveRedether)
             {

@@ -1,0 +1,93 @@
+using System;
+using System.Diagnostics;
+using System.Linq;
+using Cute;
+using UnityEngine;
+using Wizard;
+using Xunit;
+
+namespace Game.Tests
+{
+    /// <summary>
+    /// The card detail's craft panel in the player loop, against the server stand-in.
+    /// </summary>
+    [Collection("PlayerPrefs")]
+    public class CardCraftTests : IDisposable
+    {
+        private const int CARD_ID = 100011020;
+
+        private readonly GameServer.Server _server = new GameServer.Server();
+        private readonly string _oldUrl = Environment.GetEnvironmentVariable(CustomPreference.ENV_APPLICATION_SERVER_URL);
+
+        public CardCraftTests()
+        {
+            _server.Start(GameServer.Server.FreePort());
+            Environment.SetEnvironmentVariable(CustomPreference.ENV_APPLICATION_SERVER_URL, _server.BaseUrl);
+            PlayerLoopRunner.Reset();
+            PlayerPrefs.DeleteAll();
+            string dir = AppContext.BaseDirectory;
+            while (!System.IO.Directory.Exists(System.IO.Path.Combine(dir, "src", "Resources")))
+            {
+                dir = System.IO.Path.GetDirectoryName(dir);
+            }
+            Resources.ResourcesRoot = System.IO.Path.Combine(dir, "src", "Resources");
+            Certification.InitializeFileds();
+            BootSystem boot = new GameObject("BootSystem").AddComponent<BootSystem>();
+            RunFramesUntil(() => boot.IsBootFinished);
+            NetworkManager manager = Toolbox.NetworkManager;
+            manager.Certification();
+            manager.StartCoroutine(manager._certification.Login());
+            RunFramesUntil(() => manager._certification.IsLoginDone);
+            var load = new LoadTask();
+            load.SetParameter();
+            bool ended = false;
+            manager.StartCoroutine(manager.Connect(load, r => ended = true));
+            RunFramesUntil(() => ended);
+        }
+
+        public void Dispose()
+        {
+            PlayerLoopRunner.Reset();
+            Resources.ResourcesRoot = null;
+            Global.IS_LOAD_ALLDONE = false;
+            Environment.SetEnvironmentVariable(CustomPreference.ENV_APPLICATION_SERVER_URL, _oldUrl);
+            _server.Stop();
+        }
+
+        private static void RunFramesUntil(Func<bool> done)
+        {
+            Stopwatch watch = Stopwatch.StartNew();
+            while (!done() && watch.ElapsedMilliseconds < 10000)
+            {
+                PlayerLoopRunner.Step();
+                System.Threading.Thread.Sleep(1);
+            }
+            Assert.True(done(), "timed out");
+        }
+
+        [Fact]
+        public void DestructButton_IsDisabledOnceNoCopyIsHeld()
+        {
+            // One copy held, made through the card screen's CardMake.
+            CardMake make = new GameObject("CardDetail").AddComponent<CardMake>();
+            bool bought = false;
+            make.OnCardBuy = () => bought = true;
+            make.StartCardCraft(CARD_ID);
+            RunFramesUntil(() => bought);
+
+            UIManager ui = UIManager.GetInstance();
+            ui.ChangeViewScene(UIManager.ViewScene.CardAllList);
+            RunFramesUntil(() => ui.IsCurrentScene(UIManager.ViewScene.CardAllList) && ui.GetUiBaseOfCurrentScene().GetComponentsInChildren<CardListTemplate>().Any(c => c.Id == CARD_ID));
+            ui.GetUiBaseOfCurrentScene().GetComponentsInChildren<CardListTemplate>().First(c => c.Id == CARD_ID).gameObject.SendMessage("OnClick");
+            CardDetailUI detail = ui.GetUiBaseOfCurrentScene().GetComponentInChildren<CardDetailUI>();
+            UIButton destruct = detail.transform.Find("_craftPanel/_destructButton").GetComponent<UIButton>();
+            RunFramesUntil(() => destruct.gameObject.activeInHierarchy);
+            Assert.True(destruct.isEnabled);
+
+            // Its one copy destroyed: nothing left to destroy, the button is disabled.
+            destruct.gameObject.SendMessage("OnClick");
+            ui.NowOpenDialog.button1.gameObject.SendMessage("OnClick");
+            RunFramesUntil(() => PlayerStaticData.GetHaveUserGoods(UserGoods.Type.Card, CARD_ID) == 0 && !destruct.isEnabled);
+        }
+    }
+}
