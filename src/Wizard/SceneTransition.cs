@@ -66,7 +66,10 @@ namespace Wizard
 				return;
 			}
 			Current = data;
-			UIManager.GetInstance().ChangeViewScene(data.Scene, null, data.Status);
+			// The pack screen reads a status as the pack shown first (a ticket's id: its pack).
+			GachaUIParam gacha = new GachaUIParam();
+			if (data.Status != 0) gacha.SetDefaultPackId(data.Status);
+			UIManager.GetInstance().ChangeViewScene(data.Scene, null, data.Scene == UIManager.ViewScene.Gacha ? gacha : (object)data.Status);
 		}
 	}
 }

@@ -9,7 +9,7 @@ using Xunit;
 namespace Game.Tests
 {
     /// <summary>
-    /// The card detail's craft panel in the player loop, against the server stand-in.
+    /// The card detail's craft panel and the ticket count in the player loop, against the server stand-in.
     /// </summary>
     [Collection("PlayerPrefs")]
     public class CardCraftTests : IDisposable
@@ -40,8 +40,13 @@ namespace Game.Tests
             RunFramesUntil(() => manager._certification.IsLoginDone);
             var load = new LoadTask();
             load.SetParameter();
+            Send(load);
+        }
+
+        private static void Send(NetworkTask task)
+        {
             bool ended = false;
-            manager.StartCoroutine(manager.Connect(load, r => ended = true));
+            Toolbox.NetworkManager.StartCoroutine(Toolbox.NetworkManager.Connect(task, r => ended = true));
             RunFramesUntil(() => ended);
         }
 
@@ -88,6 +93,24 @@ namespace Game.Tests
             destruct.gameObject.SendMessage("OnClick");
             ui.NowOpenDialog.button1.gameObject.SendMessage("OnClick");
             RunFramesUntil(() => PlayerStaticData.GetHaveUserGoods(UserGoods.Type.Card, CARD_ID) == 0 && !destruct.isEnabled);
+        }
+
+        [Fact]
+        public void LegendPackTicket_ItsCountRowReadsItsDescription_AndGoesToItsPack()
+        {
+            _server.GetUser(Certification.ViewerId).Goods[(GameServer.Server.GOODS_ITEM, GameServer.Server.LEGEND_PACK_ID)] = 1;
+            var home = new MyPageTask();
+            home.SetParameter();
+            Send(home);
+            var other = new GameObject("MyPageOtherBtns").AddComponent<MyPageOtherButtons>();
+            other.GetComponentsInChildren<Transform>(true).First(t => t.name == "_btnTicketCount").gameObject.SendMessage("OnClick");
+            UserTicketCountContents row = null;
+            RunFramesUntil(() => (row = UIManager.GetInstance().NowOpenDialog?.GetComponentsInChildren<UserTicketCountContents>().FirstOrDefault(r => r.transform.Find("ItemNameLabel").GetComponent<UILabel>().text != "")) != null);
+            Assert.Equal("Opens one Legend Card Pack.", row.transform.Find("InfoLabel").GetComponent<UILabel>().text);
+
+            // Its go-to button opens the pack screen on the ticket's pack: the ticket layout, one held.
+            row.transform.Find("ButtonChangeScene").gameObject.SendMessage("OnClick");
+            RunFramesUntil(() => UIManager.GetInstance().IsCurrentScene(UIManager.ViewScene.Gacha) && GameObject.Find("_layoutPurchaseTicketButton/_layoutRoot/_haveItemLabel")?.GetComponent<UILabel>().text == "1");
         }
     }
 }
