@@ -40,6 +40,9 @@ namespace Game.Tests
             var player = decks["practice_player_forest"];
             var enemy = decks["practice_enemy_royal"];
             mgr.SetupBattle(player.Clan, player.Cards, enemy.Clan, enemy.Cards, true);
+            var data = GameMgr.GetIns().GetDataMgr();
+            data.SetPlayerCharaIdByClassId((int)player.Clan, false);
+            data.SetEnemyCharaId(data.GetCharaPrmByClassId((int)enemy.Clan, false).chara_id);
             mgr.AutoDecidePlayerMulligan = true;
             mgr.SetAutoPlay(true);
             return mgr;

@@ -42,6 +42,9 @@ namespace Game.Tests
             mgr.AutoDecidePlayerMulligan = true;
             mgr.SetAutoPlay(toTurn > 1);
             GameMgr.GetIns().Init();
+            var data = GameMgr.GetIns().GetDataMgr();
+            data.SetPlayerCharaIdByClassId((int)decks[playerDeck].Clan, false);
+            data.SetEnemyCharaId(data.GetCharaPrmByClassId((int)decks["practice_enemy_royal"].Clan, false).chara_id);
             var battleLoad = new GameObject("BattleLoad").AddComponent<SBattleLoad>();
             Assert.True(PlayerLoopRunner.RunUntil(() => battleLoad.isLoadEnd, 10));
             battleLoad.StartBattleScene();
