@@ -560,7 +560,9 @@ namespace GameServer
 			}
 			run.Abilities.Add(new JsonObject
 			{
-				["card_id"] = int.Parse(card[0]), ["name"] = card[1], ["skill"] = card[10], ["skill_desc_text"] = Desc(card), ["is_foil"] = Int(c.Body, "is_foil") == 1,
+				["card_id"] = int.Parse(card[0]), ["name"] = card[1], ["skill_desc_text"] = Desc(card), ["is_foil"] = Int(c.Body, "is_foil") == 1,
+				// A skill the card bears itself is borne by the leader with the card's condition and option (its "next damage" shield stays one).
+				["skill"] = card[13] == "character=me&target=self" ? "(skill:" + card[10] + ")(condition:" + card[12] + ")(option:" + card[14] + ")" : card[10],
 			});
 			run.MaxLife += Int(c.Body, "max_life_change");
 			run.CurrentLife = Math.Min(run.MaxLife, run.CurrentLife + Int(c.Body, "life_change"));
