@@ -66,10 +66,10 @@ public abstract class GrantedBuffSkillBase : SkillBase
     }
 
     /// <summary>
-    /// The skills of type T whose ability a card holds now.
+    /// The skills of type T whose ability a card holds now (a boss rush special skill's buff only shows the skill on its leader).
     /// </summary>
     public static IEnumerable<T> GrantedTo<T>(BattleCardBase card) where T : GrantedBuffSkillBase
     {
-        return card.BuffInfoList.Select(b => b.SkillFrom).OfType<T>().Distinct();
+        return card.BuffInfoList.Where(b => b.SpecialSkillInfo == null).Select(b => b.SkillFrom).OfType<T>().Distinct();
     }
 }
