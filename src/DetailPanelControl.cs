@@ -2285,9 +2285,8 @@ public class DetailPanelControl : CardDetailBase, IDetailPanelControl
 				}
 			}
 
-			// The first buff whose special-skill id matches is used. Every buff on the class is
-			// expected to carry SpecialSkillInfo, because each one is dereferenced here.
-			var buff = classCard.BuffInfoList.FirstOrDefault( b => b.SpecialSkillInfo.OriginalCardId == bossRushSpecialSkill.OriginalCardId );
+			// The first buff whose special-skill id matches is used; the class's other buffs (its started skills' own) carry none.
+			var buff = classCard.BuffInfoList.FirstOrDefault( b => b.SpecialSkillInfo != null && b.SpecialSkillInfo.OriginalCardId == bossRushSpecialSkill.OriginalCardId );
 			if( buff != null )
 			{
 				item = BattleLogManager.CreateBossRushPlayerSpecialSkillLogItem( buff.SkillFrom.SkillPrm.ownerCard, bossRushSpecialSkill );
