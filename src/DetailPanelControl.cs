@@ -2314,7 +2314,7 @@ public class DetailPanelControl : CardDetailBase, IDetailPanelControl
 
 		if( item == null )
 		{
-			var buff = classCard.BuffInfoList.FirstOrDefault( b => b.SpecialSkillInfo.OriginalCardId == bossRushSpecialSkill.OriginalCardId );
+			var buff = classCard.BuffInfoList.FirstOrDefault( b => b.SpecialSkillInfo != null && b.SpecialSkillInfo.OriginalCardId == bossRushSpecialSkill.OriginalCardId );
 			if( buff != null )
 			{
 				item = BattleLogManager.CreateEnemyBossRushSpecialSkillLogItem( buff.SkillFrom.SkillPrm.ownerCard, bossRushSpecialSkill );
