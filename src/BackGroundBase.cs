@@ -73,6 +73,14 @@ public abstract partial class BackGroundBase
 
     protected abstract void BattleFieldBuild();
 
+    /// <summary>フィールドを片付ける: ルート (派生クラスが GameMgr の下へ移したもの) を消し、Build で足したシーンを下ろす</summary>
+    public void Release()
+    {
+        if (Field != null)
+            UnityEngine.Object.Destroy(Field);
+        UnityEngine.SceneManagement.SceneManager.UnloadSceneAsync(_str3DFieldPath);
+    }
+
     /// <summary>読み込むアセットのほかに要るアセット</summary>
     protected virtual List<string> CollectAdditionalAssets()
     {

@@ -170,11 +170,13 @@ public abstract partial class BattleManagerBase
     }
 
     /// <summary>
-    /// Leaves the battle: drops its effects and stops being the battle GetIns returns.
+    /// Leaves the battle: drops its effects, unloads its field and stops being the battle GetIns returns.
     /// </summary>
     public virtual void DisposeBattleGameObj()
     {
         VfxMgr.Clear();
+        if (BackGround != null)
+            BackGround.Release();
         if (EnemyAI != null)
             EnemyAI.StopEnemyAI();
         if (_instance == this)

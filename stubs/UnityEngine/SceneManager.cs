@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine's SceneManagement: loading a scene records its name, unloads the objects not kept with DontDestroyOnLoad (single mode) and fires sceneLoaded; a loaded scene holds no objects but an added scene's blank root.
+// Stand-in for the Unity engine's SceneManagement: loading a scene records its name, unloads the objects not kept with DontDestroyOnLoad (single mode) and fires sceneLoaded; UnloadSceneAsync unloads an added scene; a loaded scene holds no objects but an added scene's blank root.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -59,6 +59,14 @@ namespace UnityEngine.SceneManagement
             AsyncOperation op = null;
             op = new AsyncOperation(() => op.allowSceneActivation);
             op.m_onComplete = () => DoLoad(sceneName, mode);
+            return op;
+        }
+
+        // An added scene is unloaded by name (the first loaded of that name) as the operation completes.
+        public static AsyncOperation UnloadSceneAsync(string sceneName)
+        {
+            var op = new AsyncOperation(() => true);
+            op.m_onComplete = () => { foreach (var s in s_loaded.Where(l => l.name == sceneName).Take(1).ToList()) Unload(new Scene(s.handle)); };
             return op;
         }
 
