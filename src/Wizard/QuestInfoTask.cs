@@ -4,13 +4,16 @@ namespace Wizard
 {
 	/// <summary>
 	/// The quests open now (quest/info): the opponents of the quest selection ({quest_list: [...]},
-	/// each as QuestOpponentData reads it) and the boss rush's state (boss_rush_info), if offered.
+	/// each as QuestOpponentData reads it), the boss rush's state (boss_rush_info) and the hidden boss a won boss
+	/// rush opened (hidden_boss_info, as bossrush/start_hidden_boss_battle names it), each if offered.
 	/// </summary>
 	public class QuestInfoTask : BaseTask
 	{
 		public List<QuestOpponentData> QuestList { get; private set; } = new List<QuestOpponentData>();
 
 		public BossRushInfo BossRushInfo { get; private set; }
+
+		public SecretBossInfo SecretBossInfo { get; private set; }
 
 		public QuestInfoTask()
 		{
@@ -35,6 +38,10 @@ namespace Wizard
 			if (data.Keys.Contains("boss_rush_info"))
 			{
 				BossRushInfo = new BossRushInfo(data["boss_rush_info"]);
+			}
+			if (data.Keys.Contains("hidden_boss_info"))
+			{
+				SecretBossInfo = new SecretBossInfo(data["hidden_boss_info"]);
 			}
 			return ret;
 		}

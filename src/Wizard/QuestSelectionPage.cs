@@ -4,15 +4,16 @@ using UnityEngine;
 namespace Wizard
 {
 	/// <summary>
-	/// The quest selection screen: a button per quest opponent and one for the boss rush, from
+	/// The quest selection screen: a button per quest opponent, one for the boss rush and one for its hidden boss, from
 	/// QuestInfoTask. A tap selects a button; the decide button goes on with the one selected (a
-	/// quest opponent to its stage's deck selection, the boss rush to its deck registration or lobby).
+	/// quest opponent to its stage's deck selection, the boss rush to its deck registration or lobby, the hidden boss to the decks that won a run).
 	/// </summary>
 	public partial class QuestSelectionPage : UIBase, IQuestSelectionPage
 	{
 		[SerializeField] private UIGrid _buttonGrid = null;
 		[SerializeField] private QuestClassSelectionButton _questButtonPrefab = null;
 		[SerializeField] private QuestEventBossRushButton _bossRushButtonPrefab = null;
+		[SerializeField] private QuestSecretBossButton _secretBossButtonPrefab = null;
 		[SerializeField] private UIButton _decideButton = null;
 
 		private readonly List<QuestSelectionButtonBase> _buttons = new List<QuestSelectionButtonBase>();
@@ -46,6 +47,10 @@ namespace Wizard
 					{
 						bossRush.SelectChara();
 					}
+				}
+				if (task.SecretBossInfo != null)
+				{
+					AddButton(_secretBossButtonPrefab, new QuestSelectionButtonData(task.SecretBossInfo));
 				}
 				_buttonGrid.Reposition();
 				UIManager.GetInstance().OnReadyViewScene(true, null, null);

@@ -355,7 +355,7 @@ namespace GameServer
 				["user_config"] = u.Config.DeepClone(),
 				["friend_battle_invite_count"] = InviteCount(u),
 				["quest"] = new JsonObject { ["is_open"] = false, ["name"] = "", ["is_display_badge"] = false, ["end_time"] = "" },
-				["is_hidden_boss_appeared"] = false,
+				["is_hidden_boss_appeared"] = u.HiddenBossAppeared,
 				// The banners: the decks of the Card page, then the bingo and the lottery campaign of the events (EventApis), the red ether campaign and the beginner missions (CampaignApis).
 				["banner"] = new JsonArray { new JsonObject { ["image_name"] = "banner_deck", ["click"] = "mypage_deck", ["status"] = "" }, new JsonObject { ["image_name"] = "banner_bingo", ["click"] = "bingo", ["status"] = "" }, new JsonObject { ["image_name"] = "banner_lottery", ["click"] = "lottery", ["status"] = LOTTERY_CAMPAIGN_ID.ToString() }, new JsonObject { ["image_name"] = "banner_card_vote", ["click"] = "card_vote", ["status"] = "" }, new JsonObject { ["image_name"] = "banner_red_ether", ["click"] = "red_ether", ["status"] = "" }, new JsonObject { ["image_name"] = "banner_beginner_mission", ["click"] = "beginner_mission", ["status"] = "" } },
 				["sub_banner_list"] = new JsonArray(),

@@ -383,10 +383,12 @@ namespace GameServer
 		{
 			//! The boss rush run (from register_deck on), null before.
 			public QuestApis.BossRushRun BossRush;
-			//! The quest stage whose battle quest/start began last (0: none).
+			//! The quest stage whose battle quest/start (or start_hidden_boss_battle: the hidden boss's stage) began last (0: none).
 			public int QuestStageStarted;
 			//! A boss rush run was won through once: the hidden boss has appeared.
 			public bool HiddenBossAppeared;
+			//! The boss rush runs won through (their decks and abilities), in order.
+			public List<QuestApis.BossRushRun> BossRushCleared = new List<QuestApis.BossRushRun>();
 		}
 
 		//! The default decks a quest also offers: the complete (40-card) ones.
@@ -403,7 +405,8 @@ namespace GameServer
 	/// client sends, base shows the run, start marks the next boss's battle as begun, retire ends the run, receive_reward
 	/// gives a run won through its rewards. The bosses
 	/// are the first leaders of the shipped class master (the n-th boss's skill is the n-th skill
-	/// card's), the hidden boss the one after them. No battle is judged here; a lost one ends the run.
+	/// card's), the hidden boss the one after them, offered once a run was won (clear_deck_info: the
+	/// won runs' decks and abilities). No battle is judged here; a lost one ends the run.
 	/// </summary>
 	public static class QuestApis
 	{
@@ -433,15 +436,23 @@ namespace GameServer
 
 		public static void Register(Dictionary<string, Func<Server.Call, JsonNode>> handlers)
 		{
-			// The quest open now: a stage against the second class master's leader, its AI the quest AI setting 1; and the boss rush.
-			handlers["quest/info"] = c => new JsonObject
+			// The quest open now: a stage against the second class master's leader, its AI the quest AI setting 1; the boss rush; the hidden boss once it appeared.
+			handlers["quest/info"] = c =>
 			{
-				["quest_list"] = new JsonArray(new JsonObject
+				JsonObject info = new JsonObject
 				{
-					["battle_data"] = new JsonObject { ["quest_stage_id"] = QUEST_STAGE_ID, ["chara_id"] = int.Parse(Bosses[1][0]), ["class_id"] = Array.IndexOf(Clans, Bosses[1][2]) + 1, ["ai_id"] = 1 },
-					["name"] = Bosses[1][1], ["difficulty"] = "1", ["quest_num"] = 3, ["clear_num"] = 0,
-				}),
-				["boss_rush_info"] = new JsonObject { ["is_unlocked"] = true, ["is_first_challenge"] = c.User.BossRush == null, ["is_deck_registered"] = c.User.BossRush != null },
+					["quest_list"] = new JsonArray(new JsonObject
+					{
+						["battle_data"] = new JsonObject { ["quest_stage_id"] = QUEST_STAGE_ID, ["chara_id"] = int.Parse(Bosses[1][0]), ["class_id"] = Array.IndexOf(Clans, Bosses[1][2]) + 1, ["ai_id"] = 1 },
+						["name"] = Bosses[1][1], ["difficulty"] = "1", ["quest_num"] = 3, ["clear_num"] = 0,
+					}),
+					["boss_rush_info"] = new JsonObject { ["is_unlocked"] = true, ["is_first_challenge"] = c.User.BossRush == null, ["is_deck_registered"] = c.User.BossRush != null },
+				};
+				if (c.User.HiddenBossAppeared)
+				{
+					info["hidden_boss_info"] = new JsonObject { ["chara_id"] = int.Parse(HiddenBoss[0]) };
+				}
+				return info;
 			};
 			handlers["quest/get_deck_list"] = c => new JsonObject
 			{
@@ -472,19 +483,33 @@ namespace GameServer
 				return new JsonObject();
 			};
 			handlers["bossrush/receive_reward"] = ReceiveReward;
-			// The hidden boss: the class master's leader after the run's bosses.
+			handlers["bossrush/clear_deck_info"] = c => new JsonArray(c.User.BossRushCleared.Select((run, i) =>
+			{
+				JsonObject deck = (JsonObject)run.Deck.DeepClone();
+				deck["challenge_count_num"] = i + 1;
+				deck["special_ability_list"] = new JsonArray(run.Abilities.Select(a => a.DeepClone()).ToArray());
+				return (JsonNode)deck;
+			}).ToArray());
+			// The hidden boss: the class master's leader after the run's bosses, with the skill card after theirs.
 			handlers["bossrush/start_hidden_boss_battle"] = c =>
 			{
+				if (!c.User.HiddenBossAppeared)
+				{
+					c.ResultCode = Server.RESULT_BAD_REQUEST;
+					return null;
+				}
 				string[] cols = HiddenBoss;
+				c.User.QuestStageStarted = BOSS_COUNT + 1;
 				return new JsonObject
 				{
 					["hidden_boss_info"] = new JsonObject
 					{
-						["chara_id"] = int.Parse(cols[0]), ["name"] = cols[1], ["life"] = START_LIFE, ["skill"] = "", ["skill_desc_text"] = "",
+						["chara_id"] = int.Parse(cols[0]), ["name"] = cols[1], ["life"] = START_LIFE, ["skill"] = SkillCards[BOSS_COUNT][10], ["skill_desc_text"] = Desc(SkillCards[BOSS_COUNT]),
 						["ai_id"] = BOSS_AI_ID, ["quest_stage_id"] = BOSS_COUNT + 1,
 					},
 				};
 			};
+			handlers["bossrush/finish_hidden_boss_battle"] = c => Finish(c.User.QuestStageStarted == BOSS_COUNT + 1, c, null);
 			handlers["bossrush/start"] = c =>
 			{
 				BossRushRun run = c.User.BossRush;
@@ -499,7 +524,7 @@ namespace GameServer
 		}
 
 		/// <summary>
-		/// quest/finish {quest_stage_id, is_win, ...} of the stage begun, or bossrush/finish {current_life,
+		/// quest/finish {quest_stage_id, is_win, ...} of the stage begun (finish_hidden_boss_battle: the hidden boss's), or bossrush/finish {current_life,
 		/// max_life, is_win, total_turn, ...} of the run's battle begun (a win counts, the life is kept as sent, the turns added to the run's):
 		/// no points, experience, missions or rewards are given here.
 		/// </summary>
@@ -580,6 +605,7 @@ namespace GameServer
 				return null;
 			}
 			c.User.BossRush = null;
+			c.User.BossRushCleared.Add(run);
 			bool appear = !c.User.HiddenBossAppeared;
 			c.User.HiddenBossAppeared = true;
 			foreach (var r in Rewards)
