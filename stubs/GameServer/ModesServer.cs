@@ -431,7 +431,7 @@ namespace GameServer
 		}
 
 		private static readonly List<string[]> Bosses = Server.ShippedTable("src/Resources/Master/class_chara_master.txt").Where(cols => cols.Length > 2 && int.TryParse(cols[0], out _)).Take(BOSS_COUNT).ToList();
-		private static readonly string[] HiddenBoss = Server.ShippedTable("src/Resources/Master/class_chara_master.txt").Where(cols => cols.Length > 2 && int.TryParse(cols[0], out _)).ElementAt(BOSS_COUNT);
+		public static readonly string[] HiddenBoss = Server.ShippedTable("src/Resources/Master/class_chara_master.txt").Where(cols => cols.Length > 2 && int.TryParse(cols[0], out _)).ElementAt(BOSS_COUNT);
 		private static readonly List<string[]> SkillCards = Server.ShippedTable(Server.CARD_MASTER_PATH).Where(cols => cols.Length > 10 && int.TryParse(cols[0], out _) && cols[10] != "").ToList();
 
 		public static void Register(Dictionary<string, Func<Server.Call, JsonNode>> handlers)

@@ -1,0 +1,140 @@
+using System;
+using System.IO;
+using System.Linq;
+using Wizard;
+using Xunit;
+
+namespace Game.Tests
+{
+	/// <summary>The boss rush's hidden boss, in the player loop against the server stand-in on loopback.</summary>
+	[Collection("PlayerPrefs")]
+	public class HiddenBossTests : IDisposable
+	{
+		private readonly GameServer.Server _server = new GameServer.Server { NewUserTutorialStep = GameServer.Server.TUTORIAL_DONE_STEP };
+		private readonly string _oldUrl = Environment.GetEnvironmentVariable(Cute.CustomPreference.ENV_APPLICATION_SERVER_URL);
+		private readonly string _oldRoot = UnityEngine.Application.DataRoot;
+
+		public HiddenBossTests()
+		{
+			_server.Start(GameServer.Server.FreePort());
+			Environment.SetEnvironmentVariable(Cute.CustomPreference.ENV_APPLICATION_SERVER_URL, _server.BaseUrl);
+			UnityEngine.Application.DataRoot = Path.Combine(Path.GetTempPath(), "hiddenboss-" + Guid.NewGuid().ToString("N"));
+			UnityEngine.PlayerPrefs.Reload();
+			string dir = AppContext.BaseDirectory;
+			while (dir != null && !Directory.Exists(Path.Combine(dir, "src", "Resources")))
+			{
+				dir = Path.GetDirectoryName(dir);
+			}
+			UnityEngine.Resources.ResourcesRoot = Path.Combine(dir, "src", "Resources");
+			UnityEngine.PlayerLoopRunner.Reset();
+		}
+
+		public void Dispose()
+		{
+			UnityEngine.PlayerLoopRunner.Reset();
+			GameMgr.Destroy();
+			PlayerStaticData.UserName = "";
+			Environment.SetEnvironmentVariable(Cute.CustomPreference.ENV_APPLICATION_SERVER_URL, _oldUrl);
+			UnityEngine.Application.DataRoot = _oldRoot;
+			UnityEngine.PlayerPrefs.Reload();
+			UnityEngine.Resources.ResourcesRoot = null;
+			_server.Stop();
+		}
+
+		private static void Step(Func<bool> done)
+		{
+			var watch = System.Diagnostics.Stopwatch.StartNew();
+			while (!done() && watch.ElapsedMilliseconds < 30000)
+			{
+				UnityEngine.PlayerLoopRunner.Step();
+			}
+			Assert.True(done(), "timed out in " + UIManager.GetInstance()?.GetCurrentScene());
+		}
+
+		private static void Click(string path)
+		{
+			Step(() => UnityEngine.GameObject.Find(path) != null);
+			UnityEngine.GameObject.Find(path).SendMessage("OnClick");
+			UnityEngine.PlayerLoopRunner.Step();
+		}
+
+		private static string Label(string path)
+		{
+			return UnityEngine.GameObject.Find(path)?.GetComponent<UILabel>().text;
+		}
+
+		/// <summary>
+		/// A new user booted to home (name given, the offers declined), the quest page's boss rush
+		/// registers the first complete deck and opens its lobby, where an ability is picked.
+		/// </summary>
+		private static void Lobby()
+		{
+			new UnityEngine.GameObject("CommonBackGround").AddComponent<CommonBackGround>();
+			new UnityEngine.GameObject("BootSystem").AddComponent<Cute.BootSystem>();
+			Step(() => UnityEngine.GameObject.Find("BtnTouchStart") != null);
+			Step(() =>
+			{
+				UnityEngine.GameObject.Find("BtnTouchStart").SendMessage("OnClick");
+				UnityEngine.PlayerLoopRunner.Step();
+				return UIManager.GetInstance().NowOpenDialog != null;
+			});
+			while (!UIManager.GetInstance().IsCurrentScene(UIManager.ViewScene.MyPage) || UIManager.GetInstance().NowOpenDialog != null)
+			{
+				Step(() => UIManager.GetInstance().IsCurrentScene(UIManager.ViewScene.MyPage) || UIManager.GetInstance().NowOpenDialog != null);
+				DialogBase dialog = UIManager.GetInstance().NowOpenDialog;
+				if (dialog == null)
+				{
+					break;
+				}
+				string title = dialog.transform.Find("_titleLabel").GetComponent<UILabel>().text;
+				if (title == "Title_0001")
+				{
+					dialog.InputAreaObjs.GetComponent<UIInput>().value = "Taro";
+				}
+				dialog.transform.Find(title == "Account_0082" ? "button2" : "button1").gameObject.SendMessage("OnClick");
+				Step(() => dialog == null || !dialog.IsOpen());
+			}
+			Step(() => MyPageMenu.Instance != null && MyPageMenu.Instance.IsSetupComplete);
+			UIManager.GetInstance()._Footer._underButtons[MyPageMenu.STORY_INDEX].SendMessage("OnClick");
+			UnityEngine.PlayerLoopRunner.RunFrames(300);
+			Click("_questButton");
+			Click("_bossRushButtonPrefab1/_button");
+			Click("_decideButton");
+			Step(() => UnityEngine.Object.FindObjectsOfType<DeckUI>().Any(d => d.Deck != null && d.Deck.IsUsable()));
+			UnityEngine.Object.FindObjectsOfType<DeckUI>().First(d => d.Deck != null && d.Deck.IsUsable()).gameObject.SendMessage("OnClick");
+			Step(() => UIManager.GetInstance().NowOpenDialog?.transform.Find("_titleLabel").GetComponent<UILabel>().text == "Dia_DeckSelect_001_Title");
+			UIManager.GetInstance().NowOpenDialog.transform.Find("button1").gameObject.SendMessage("OnClick");
+			Click("_abilityObjectsGrid/_abilityObjectOriginal/_selectButton");
+			UnityEngine.PlayerLoopRunner.RunFrames(300);
+		}
+
+		/// <summary>
+		/// Once a run was won (the server's run moved to the won ones, the hidden boss appeared), the quest page
+		/// offers the hidden boss: its button, the won run's deck and the confirm dialog start its battle against
+		/// the leader after the bosses, with the run's ability on the player's leader (its own buffs the ability's).
+		/// </summary>
+		[Fact]
+		public void TheQuestPageOffersTheHiddenBossAndItsBattleStarts()
+		{
+			Lobby();
+			GameServer.Server.User user = _server.GetUser(Cute.Certification.ViewerId);
+			user.BossRushCleared.Add(user.BossRush);
+			user.BossRush = null;
+			user.HiddenBossAppeared = true;
+			Click("BossRushLobby/TopBar/BackButton");
+			Click("_secretBossButtonPrefab2/_button");
+			Click("_decideButton");
+			Step(() => UnityEngine.Object.FindObjectsOfType<DeckUI>().Any(d => d.Deck != null && d.Deck.IsUsable()));
+			UnityEngine.Object.FindObjectsOfType<DeckUI>().First(d => d.Deck != null && d.Deck.IsUsable()).gameObject.SendMessage("OnClick");
+			Step(() => UnityEngine.GameObject.Find("SecretBossDeckConfirmDialog(Clone)/_cardGrid/_buttonOriginal") != null);
+			UIManager.GetInstance().NowOpenDialog.transform.Find("button1").gameObject.SendMessage("OnClick");
+			Step(() => BattleManagerBase.GetIns()?.BattlePlayer?.BossRushSpecialSkillList.Count > 0);
+			DataMgr data = GameMgr.GetIns().GetDataMgr();
+			Assert.Equal(DataMgr.BattleType.SecretBossQuest, data.m_BattleType);
+			Assert.Equal(int.Parse(GameServer.QuestApis.HiddenBoss[0]), data.GetEnemyCharaId());
+			var player = BattleManagerBase.GetIns().BattlePlayer;
+			Assert.Equal((int)user.BossRushCleared[0].Abilities[0]["card_id"], player.BossRushSpecialSkillList.Single().OriginalCardId);
+			Assert.All(player.Class.BuffInfoList, b => Assert.NotNull(b.SpecialSkillInfo));
+		}
+	}
+}
