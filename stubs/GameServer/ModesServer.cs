@@ -493,11 +493,6 @@ namespace GameServer
 			// The hidden boss: the class master's leader after the run's bosses, with the skill card after theirs.
 			handlers["bossrush/start_hidden_boss_battle"] = c =>
 			{
-				if (!c.User.HiddenBossAppeared)
-				{
-					c.ResultCode = Server.RESULT_BAD_REQUEST;
-					return null;
-				}
 				string[] cols = HiddenBoss;
 				c.User.QuestStageStarted = BOSS_COUNT + 1;
 				return new JsonObject
