@@ -63,7 +63,7 @@ namespace Wizard.Battle.Card
         /// <summary>
         /// A special battle's start (DataMgr.SpecialBattleSetting): the leader's max life and life (0: as they are)
         /// and the skills attached to it ("," between them, each read as Skill_attach_skill reads its skill); the
-        /// n-th skill's buffs stand for the n-th special skill given (the boss rush's), which the side lists.
+        /// n-th skill's buff stands for the n-th special skill given (the boss rush's), which the side lists.
         /// </summary>
         public void SetupSpecialStart(int life, int maxLife, string attachSkills, IList<Wizard.BossRushSpecialSkill> specialSkills, SkillProcessor processor)
         {
@@ -85,9 +85,6 @@ namespace Wizard.Battle.Card
                     SelfBattlePlayer.BossRushSpecialSkillList.Add(special);
                 if (info.Timing == "none")
                     skill.Start(new SkillBase.CallParameter(new[] { this }, processor));
-                // The skill's own buffs on the leader (a storm, a bane) are the special skill's too: the detail shows them in its panel alone.
-                foreach (var buff in BuffInfoList.FindAll(b => b.SkillFrom == skill))
-                    buff.SpecialSkillInfo = special;
             }
         }
 
