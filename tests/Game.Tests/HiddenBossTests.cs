@@ -134,7 +134,7 @@ namespace Game.Tests
 			Assert.Equal(int.Parse(GameServer.QuestApis.HiddenBoss[0]), data.GetEnemyCharaId());
 			var player = BattleManagerBase.GetIns().BattlePlayer;
 			Assert.Equal((int)user.BossRushCleared[0].Abilities[0]["card_id"], player.BossRushSpecialSkillList.Single().OriginalCardId);
-			Assert.All(player.Class.BuffInfoList, b => Assert.NotNull(b.SpecialSkillInfo));
+			Assert.Contains(player.Class.BuffInfoList, b => b.SpecialSkillInfo == player.BossRushSpecialSkillList.Single());
 		}
 	}
 }
