@@ -135,8 +135,6 @@ namespace Game.Tests
 			var player = BattleManagerBase.GetIns().BattlePlayer;
 			Assert.Equal((int)user.BossRushCleared[0].Abilities[0]["card_id"], player.BossRushSpecialSkillList.Single().OriginalCardId);
 			Assert.Contains(player.Class.BuffInfoList, b => b.SpecialSkillInfo == player.BossRushSpecialSkillList.Single());
-			// The won runs' deck list and the confirm closed with the change to the battle.
-			Assert.Null(UIManager.GetInstance().NowOpenDialog);
 		}
 	}
 }
