@@ -34,8 +34,7 @@ public partial class UIManager : MonoBehaviour
 		public bool IsFadeout = true;
 		//! 今の画面を破棄する (else it is only hidden).
 		public bool IsDestroy_CurrentView = false;
-		//! Closes the open dialogs (the program sets false where its dialogs outlive the change).
-		public bool IsDestroy_AllDialog = true;
+		public bool IsDestroy_AllDialog = false;
 		public bool IsInactive_AllView = false;
 		public bool IsUpdateFooterMenuTexture = false;
 		public bool IsCutCardMotion = false;
