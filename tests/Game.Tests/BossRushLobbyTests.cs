@@ -8,7 +8,7 @@ namespace Game.Tests
 {
 	/// <summary>
 	/// The boss rush lobby's ends of a run, in the player loop against the server stand-in on
-	/// loopback: a run won through and its reward received, a run retired.
+	/// loopback: a run won through and its reward received, a run retired, the hidden boss offered.
 	/// </summary>
 	[Collection("PlayerPrefs")]
 	public class BossRushLobbyTests : IDisposable
@@ -153,6 +153,35 @@ namespace Game.Tests
 			Click("DialogPrefab(Clone)/button1");
 			Step(() => UIManager.GetInstance().IsCurrentScene(UIManager.ViewScene.QuestSelectionPage) && Label("_bossRushButtonPrefab1/_rewardStatusLabel") == "BossRush_0013");
 			Assert.Null(_server.GetUser(Cute.Certification.ViewerId).BossRush);
+		}
+
+		/// <summary>
+		/// Once a run was won (the server's run moved to the won ones, the hidden boss appeared), the quest page
+		/// offers the hidden boss: its button, the won run's deck and the confirm dialog start its battle against
+		/// the leader after the bosses, with the run's ability on the player's leader (a special skill's buff on it).
+		/// </summary>
+		[Fact]
+		public void TheQuestPageOffersTheHiddenBossAndItsBattleStarts()
+		{
+			Lobby();
+			GameServer.Server.User user = _server.GetUser(Cute.Certification.ViewerId);
+			user.BossRushCleared.Add(user.BossRush);
+			user.BossRush = null;
+			user.HiddenBossAppeared = true;
+			Click("BossRushLobby/TopBar/BackButton");
+			Click("_secretBossButtonPrefab2/_button");
+			Click("_decideButton");
+			Step(() => UnityEngine.Object.FindObjectsOfType<DeckUI>().Any(d => d.Deck != null && d.Deck.IsUsable()));
+			UnityEngine.Object.FindObjectsOfType<DeckUI>().First(d => d.Deck != null && d.Deck.IsUsable()).gameObject.SendMessage("OnClick");
+			Step(() => UnityEngine.GameObject.Find("SecretBossDeckConfirmDialog(Clone)/_cardGrid/_buttonOriginal") != null);
+			UIManager.GetInstance().NowOpenDialog.transform.Find("button1").gameObject.SendMessage("OnClick");
+			Step(() => BattleManagerBase.GetIns()?.BattlePlayer?.BossRushSpecialSkillList.Count > 0);
+			DataMgr data = GameMgr.GetIns().GetDataMgr();
+			Assert.Equal(DataMgr.BattleType.SecretBossQuest, data.m_BattleType);
+			Assert.Equal(int.Parse(GameServer.QuestApis.HiddenBoss[0]), data.GetEnemyCharaId());
+			var player = BattleManagerBase.GetIns().BattlePlayer;
+			Assert.Equal((int)user.BossRushCleared[0].Abilities[0]["card_id"], player.BossRushSpecialSkillList.Single().OriginalCardId);
+			Assert.Contains(player.Class.BuffInfoList, b => b.SpecialSkillInfo == player.BossRushSpecialSkillList.Single());
 		}
 	}
 }
