@@ -496,7 +496,6 @@ public partial class UIManager : MonoBehaviour
 		_currentParam = param;
 		_sceneParams[scene] = sceneParam;
 		RegistBgm(before, scene, param);
-		param.OnChange.Call();
 		// The screen's atlases load with it; getAssetBundleEnd turns true when they are in.
 		UIAtlasManager.LoadCurrentScene();
 
@@ -524,6 +523,8 @@ public partial class UIManager : MonoBehaviour
 				}
 			}
 		}
+		// The new screen is made and current: a change's callback may read it (the deck editor's battle retry).
+		param.OnChange.Call();
 		next.gameObject.SetActive(true);
 		PrepareCommonBackGround(next);
 		if (param.BeforeOpening != null)
