@@ -415,8 +415,8 @@ namespace GameServer
 		public const int QUEST_STAGE_ID = 3;
 		//! The quest AI setting whose deck is none (-1): the boss plays its class's shipped deck.
 		public const int BOSS_AI_ID = 2;
-		//! What a run won through gives.
-		private static readonly (int Type, long Id, int Number)[] Rewards = { (Server.GOODS_RUPY, 0, 100), (Server.GOODS_RED_ETHER, 0, 50) };
+		//! What a run won through gives: goods of the kinds that the lobby's reward preview (PurchaseRewardItem) draws.
+		private static readonly (int Type, long Id, int Number)[] Rewards = { (Server.GOODS_ITEM, Server.LEGEND_PACK_ID, 1), (Server.GOODS_SLEEVE, Server.SLEEVE_IDS[0], 1) };
 		private static readonly string[] Clans = { "FOREST", "ROYAL", "WITCH", "DRAGON", "NECRO", "VAMPIRE", "BISHOP", "NEMESIS" };
 
 		public class BossRushRun

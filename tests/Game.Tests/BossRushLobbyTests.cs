@@ -131,10 +131,10 @@ namespace Game.Tests
 			Click("DialogPrefab(Clone)/_closeButton");
 			Step(() => UIManager.GetInstance().NowOpenDialog == null);
 
-			int rupies = PlayerStaticData.UserRupyCount;
+			int tickets = PlayerStaticData.GetItemNum(GameServer.Server.LEGEND_PACK_ID);
 			Click("_receiveRewardButton");
 			Step(() => Label("DialogPrefab(Clone)/_titleLabel") == "Mail_0021");
-			Assert.Equal(rupies + 100, PlayerStaticData.UserRupyCount);
+			Assert.Equal(tickets + 1, PlayerStaticData.GetItemNum(GameServer.Server.LEGEND_PACK_ID));
 			Click("DialogPrefab(Clone)/button1");
 			Step(() => UnityEngine.Object.FindObjectsOfType<UILabel>().Any(l => l.text == "BossRush_0043"));
 			UnityEngine.PlayerLoopRunner.RunFrames(300);
