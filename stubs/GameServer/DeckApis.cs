@@ -158,11 +158,19 @@ namespace GameServer
 
 		/// <summary>
 		/// introduce_deck/info: the sample decks are the decks of the deck master that the client
-		/// ships (deck_name, clan, card_ids), as one series in the unlimited format.
+		/// ships (deck_name, clan, card_ids), as one series in each format the client asks them in
+		/// (rotation and unlimited, as the default decks).
 		/// </summary>
 		private JsonObject IntroduceDecks(Call c)
 		{
-			JsonArray decks = ShippedDecks(API_FORMAT_UNLIMITED, 1);
+			JsonArray decks = new JsonArray();
+			foreach (int format in new[] { 1, API_FORMAT_UNLIMITED })
+			{
+				foreach (JsonNode deck in ShippedDecks(format, decks.Count + 1).ToList())
+				{
+					decks.Add(deck.DeepClone());
+				}
+			}
 			foreach (JsonObject deck in decks)
 			{
 				JsonArray cards = (JsonArray)deck["card_id_array"];
