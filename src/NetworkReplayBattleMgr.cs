@@ -18,7 +18,7 @@ public class NetworkReplayBattleMgr : NetworkWatchBattleMgr
 	/// <summary>
 	/// 現在のバトル再生状態
 	/// </summary>
-    public bool isStopReplay { get; protected set; }
+    public bool isStopReplay { get; set; }
 
 	public UIButton ReplayForwardBtn;
 	/// <summary>

@@ -49,6 +49,7 @@ public partial class NewReplayBattleMgr
         IsSelecting = false;
         IsChoiceSelecting = false;
         IsFusionSelecting = false;
+        CountTurnStart();
     }
 
     /// <summary>

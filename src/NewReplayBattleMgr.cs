@@ -51,6 +51,7 @@ public partial class NewReplayBattleMgr : NetworkReplayBattleMgr
 
     public NewReplayBattleMgr(IBattleMgrContentsCreator contentsCreator) : base(contentsCreator)
     {
+        CreateMoveTurnUI();
     }
 
     /// <summary>The player's side plays the recorded steps back (ReplayBattlePlayer).</summary>

@@ -972,6 +972,12 @@ namespace Game.Tests
             }
         }
 
+        /// <summary>The device replay moved to a recorded turn has reached that turn's start (NewReplayBattleMgr.IsRightAfterMoveTurn).</summary>
+        public bool ReplayMovedToTurn { get { return Replaying is NewReplayBattleMgr replay && replay.IsRightAfterMoveTurn; } }
+
+        /// <summary>Both sides as the battle (or its replay) shows them: leader life and board, hand, PP.</summary>
+        public string Sides { get { return string.Join(" / ", new Wizard.Battle.Player.BattlePlayerBase[] { _battle.BattlePlayer, _battle.BattleEnemy }.Select(side => Board(side) + " hand " + side.HandCardList.Count + " pp " + side.Pp)); } }
+
         public string ReplaySides { get { return Replaying.GetType().Name + " " + Replaying.BattlePlayer.GetType().Name + " " + Replaying.BattleEnemy.GetType().Name; } }
         public int ReplayPlayerClan { get { return (int)Replaying.BattlePlayer.Class.Clan; } }
 

@@ -52,6 +52,8 @@ namespace Wizard.Battle.Phase
                         networkWatchBattleManager.SetActiveMoveTurnButton(true);
                         networkWatchBattleManager.StopReplayBtn.gameObject.SetActive(false);
                         networkWatchBattleManager.ReplayForwardBtn.gameObject.SetActive(false);
+                        // With Stop and Forward gone a pause would never end: the replay plays on.
+                        networkWatchBattleManager.isStopReplay = false;
                     })
                 )
             );

@@ -1,0 +1,163 @@
+using System;
+using System.Collections.Generic;
+using System.Diagnostics;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Runtime.Loader;
+using Cute;
+using Xunit;
+
+namespace Game.Tests
+{
+    /// <summary>
+    /// A battle replayed from the device's record (NewReplayBattleMgr): a pause in the mulligan ends with it, and
+    /// the move-turn button's list moves the replay to a recorded turn. Two clients of the program in one process
+    /// (each in its own load context, as in OnlineTests) play the battle on the server stand-in.
+    /// </summary>
+    [Collection("PlayerPrefs")]
+    public class DeviceReplayMoveTurnTests : IDisposable
+    {
+        private readonly GameServer.Server _server = new GameServer.Server();
+        private readonly string _oldUrl = Environment.GetEnvironmentVariable(CustomPreference.ENV_APPLICATION_SERVER_URL);
+        private readonly string _dataDir = Path.Combine(Path.GetTempPath(), "device-replay-tests-" + Guid.NewGuid().ToString("N"));
+        private readonly List<dynamic> _clients = new List<dynamic>();
+        public DeviceReplayMoveTurnTests()
+        {
+            int port = GameServer.Server.FreePort();
+            _server.Realtime = new GameServer.RealtimeServer();
+            _server.Realtime.UseUsersOf(_server);
+            _server.Realtime.Start(port + 1);
+            _server.Start(port);
+            _server.NewUserTutorialStep = GameServer.Server.TUTORIAL_DONE_STEP;
+            Environment.SetEnvironmentVariable(CustomPreference.ENV_APPLICATION_SERVER_URL, _server.BaseUrl);
+        }
+
+        public void Dispose()
+        {
+            Environment.SetEnvironmentVariable(CustomPreference.ENV_APPLICATION_SERVER_URL, _oldUrl);
+            _server.Stop();
+            _server.Realtime.Stop();
+            try { Directory.Delete(_dataDir, true); } catch (IOException) { }
+        }
+
+        private sealed class ClientContext : AssemblyLoadContext
+        {
+            private static readonly string[] Own = { "Game", "Stubs", "Game.Tests", "LitJson", "MessagePack" };
+
+            public ClientContext(string name) : base(name) { }
+
+            protected override Assembly Load(AssemblyName name)
+            {
+                return Own.Contains(name.Name) ? LoadFromAssemblyPath(Path.Combine(AppContext.BaseDirectory, name.Name + ".dll")) : null;
+            }
+        }
+
+        private dynamic NewClient(string name)
+        {
+            string resources = AppContext.BaseDirectory;
+            while (!Directory.Exists(Path.Combine(resources, "src", "Resources", "Master")))
+                resources = Path.GetDirectoryName(resources);
+            var type = new ClientContext(name).LoadFromAssemblyPath(typeof(OnlineClient).Assembly.Location).GetType(typeof(OnlineClient).FullName);
+            dynamic client = Activator.CreateInstance(type, Path.Combine(_dataDir, name), Path.Combine(resources, "src", "Resources"), false);
+            _clients.Add(client);
+            return client;
+        }
+
+        private void StepUntil(Func<bool> done)
+        {
+            var watch = Stopwatch.StartNew();
+            while (!done() && watch.ElapsedMilliseconds < 20000)
+            {
+                foreach (var c in _clients)
+                    c.Step();
+                System.Threading.Thread.Sleep(1);
+            }
+            Assert.True(done(), "timed out: " + string.Join(" | ", _clients.Select(c => (string)c.State)));
+        }
+
+        /// <summary>
+        /// Both on decks of Goblins (1/2 for 1) play one and attack the leader with the others each turn; the first
+        /// retires in its fourth turn. Its replay list's row is pressed: the device's record plays. The battle as
+        /// the first saw it at the start of each of its turns (both sides, its own first).
+        /// </summary>
+        private (dynamic, List<string>) ABattleReplayedFromTheDevice()
+        {
+            dynamic a = NewClient("a"), b = NewClient("b");
+            a.Login();
+            b.Login();
+            StepUntil(() => a.IsLoggedIn && b.IsLoggedIn);
+            foreach (var c in new[] { a, b })
+                _server.GetUser((int)c.ViewerId).Decks[1] = new System.Text.Json.Nodes.JsonObject { ["deck_no"] = 1, ["class_id"] = 1, ["sleeve_id"] = 0,
+                    ["card_id_array"] = new System.Text.Json.Nodes.JsonArray(Enumerable.Repeat(100011010, 40).Select(id => (System.Text.Json.Nodes.JsonNode)id).ToArray()) };
+            a.StartMatching(1, 1);
+            StepUntil(() => a.MatchingState == 3003);
+            b.StartMatching(1, 1);
+            StepUntil(() => a.IsBattleStarted && b.IsBattleStarted);
+            StepUntil(() => a.IsInMulligan && b.IsInMulligan);
+            a.SubmitMulligan();
+            b.SubmitMulligan();
+            StepUntil(() => a.CurrentTurn == 1 && b.CurrentTurn == 1);
+            dynamic first = a.IsFirst ? a : b, second = a.IsFirst ? b : a;
+            var turnStarts = new List<string>();
+            for (int turn = 0; turn < 6; turn++)
+            {
+                dynamic side = turn % 2 == 0 ? first : second, other = turn % 2 == 0 ? second : first;
+                StepUntil(() => side.IsPlayerTurn && side.PlayerPp == turn / 2 + 1);
+                if (turn % 2 == 0)
+                    turnStarts.Add((string)first.Sides);
+                side.Attack();
+                side.PlayFirstPlayableCard();
+                StepUntil(() => side.PlayerBoard == other.EnemyBoard && side.EnemyBoard == other.PlayerBoard);
+                side.EndTurn();
+            }
+            StepUntil(() => first.IsPlayerTurn);
+            first.RetireFromMenu();
+            StepUntil(() => a.IsFinishReported && b.IsFinishReported);
+            first.OpenReplayList();
+            StepUntil(() => first.ReplayRowCount == 1);
+            first.PressReplay();
+            StepUntil(() => first.ReplayDealt);
+            return (first, turnStarts);
+        }
+
+        /// <summary>
+        /// Paused in the deal (BtnStopReplay) and stepped (BtnReplayForward) through the mulligan, the replay plays
+        /// on once the mulligan's end has taken Stop and Forward away (NewReplayMulliganPhase) and reaches its end.
+        /// </summary>
+        [Fact]
+        public void APauseInTheMulliganEndsWithItAndTheReplayReachesItsEnd()
+        {
+            var (first, _) = ABattleReplayedFromTheDevice();
+            first.Click("BtnStopReplay");
+            int frames = 0;
+            StepUntil(() =>
+            {
+                if (++frames % 100 == 0 && first.Has("BtnReplayForward"))
+                    first.Click("BtnReplayForward");
+                return first.ReplayLeft;
+            });
+            Assert.Equal("LOSE", (string)first.ReplayResult);
+            Assert.Empty(first.Exceptions);
+        }
+
+        /// <summary>
+        /// After the mulligan the move-turn button opens the list of the recorded turns; its fifth (the first's third
+        /// turn) moves the replay there: the boards, hands, life and PP of the battle at that turn's start, then on
+        /// to the replay's end.
+        /// </summary>
+        [Fact]
+        public void TheMoveTurnListMovesTheReplayToTheChosenTurnAndItPlaysOnToItsEnd()
+        {
+            var (first, turnStarts) = ABattleReplayedFromTheDevice();
+            StepUntil(() => first.Has("BtnMoveTurn"));
+            first.Click("BtnMoveTurn");
+            first.Click("ReplayMoveTurnItem/Button", 5);
+            StepUntil(() => first.ReplayMovedToTurn);
+            Assert.Equal(turnStarts[2], (string)first.Sides);
+            StepUntil(() => first.ReplayLeft);
+            Assert.Equal("LOSE", (string)first.ReplayResult);
+            Assert.Empty(first.Exceptions);
+        }
+    }
+}
