@@ -134,9 +134,8 @@ public partial class NewReplayBattleMgr
     }
 
     /// <summary>
-    /// A move to a recorded turn: the replay ends, as it does at its end, and starts again from its record (as
-    /// the replay list starts it), which it plays fast
-    /// up to that turn's start (IsMoveTurnScheduled), then on as before.
+    /// A move to a recorded turn: the replay's battle is released (as a retire leaves it) and the replay starts
+    /// again from its record, which it plays fast up to that turn's start (IsMoveTurnScheduled), then on as before.
     /// </summary>
     private void MoveTurn(int turn)
     {
@@ -148,11 +147,8 @@ public partial class NewReplayBattleMgr
         BattleCoroutine.GetInstance().StopAllCoroutines();
         ToolboxGame.RealTimeNetworkAgent.DestroyObj(RealTimeNetworkAgent.DESTROY_OBJECT_LOG.Replay);
         string battleId = GameMgr.GetIns().GetDataMgr().BattleId;
-        UIManager.ViewScene backScene = Data.ReplayBattleInfo.ReplayEndBackScene;
-        UIManager.ChangeViewSceneParam backSceneParam = Data.ReplayBattleInfo.ReplayEndBackSceneParam;
-        GameMgr.GetIns().IsWatchBattle = false;
-        GameMgr.GetIns().GetBattleCtrl().BattleEnd(backScene, null, param =>
-            param.OnFinishChangeView = () => ReplayController.StartPlayReplay(backScene, backSceneParam, true, battleId));
+        UIManager.GetInstance().StartCoroutine(GameMgr.GetIns().GetBattleCtrl().BattleEnd(() =>
+            ReplayController.StartPlayReplay(Data.ReplayBattleInfo.ReplayEndBackScene, Data.ReplayBattleInfo.ReplayEndBackSceneParam, true, battleId)));
     }
 
     /// <summary>The record plays fast while the move is scheduled (its own start sets the speed back once), then at the normal speed.</summary>
