@@ -81,7 +81,10 @@ namespace Wizard
             return objs;
         }
 
-        /// <summary>Lays the cells out; call it after the last AddReward.</summary>
+        /// <summary>
+        /// Lays the cells out; call it after the last AddReward. The content is in: the in-scene
+        /// loading that the dialog's caller opened before building it closes.
+        /// </summary>
         public void EndCreate()
         {
             if (_isOnlyIcon)
@@ -95,6 +98,7 @@ namespace Wizard
             {
                 _grid.Reposition();
             }
+            UIManager.GetInstance().closeInSceneCenterLoading();
         }
 
         /// <summary>Lays all cells on one line, scaled, with the cell width changed by the adjust.</summary>

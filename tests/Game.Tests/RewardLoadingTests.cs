@@ -1,0 +1,106 @@
+using System;
+using System.Diagnostics;
+using System.Linq;
+using Cute;
+using UnityEngine;
+using Wizard;
+using Xunit;
+
+namespace Game.Tests
+{
+    /// <summary>The in-scene loading that a reward dialog's caller opens, closed once the dialog's rewards are in, in the player loop.</summary>
+    [Collection("PlayerPrefs")]
+    public class RewardLoadingTests : IDisposable
+    {
+        private readonly GameServer.Server _server = new GameServer.Server { NewUserTutorialStep = GameServer.Server.TUTORIAL_DONE_STEP };
+        private readonly string _oldUrl = Environment.GetEnvironmentVariable(CustomPreference.ENV_APPLICATION_SERVER_URL);
+        private readonly string _oldRoot = Application.DataRoot;
+
+        public RewardLoadingTests()
+        {
+            _server.Start(GameServer.Server.FreePort());
+            Environment.SetEnvironmentVariable(CustomPreference.ENV_APPLICATION_SERVER_URL, _server.BaseUrl);
+            Application.DataRoot = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "reward-loading-" + Guid.NewGuid().ToString("N"));
+            PlayerPrefs.Reload();
+            Resources.ResourcesRoot = GameServer.Server.ShippedPath("src/Resources");
+            PlayerLoopRunner.Reset();
+        }
+
+        public void Dispose()
+        {
+            PlayerLoopRunner.Reset();
+            GameMgr.Destroy();
+            PlayerStaticData.UserName = "";
+            Environment.SetEnvironmentVariable(CustomPreference.ENV_APPLICATION_SERVER_URL, _oldUrl);
+            Application.DataRoot = _oldRoot;
+            PlayerPrefs.Reload();
+            Resources.ResourcesRoot = null;
+            _server.Stop();
+        }
+
+        private static void Step(Func<bool> done, string what = "")
+        {
+            Stopwatch watch = Stopwatch.StartNew();
+            while (!done() && watch.ElapsedMilliseconds < 30000)
+            {
+                PlayerLoopRunner.Step();
+            }
+            Assert.True(done(), "timed out " + what);
+        }
+
+        private static void Click(string path)
+        {
+            Step(() => GameObject.Find(path) != null, path);
+            PlayerLoopRunner.RunFrames(60);
+            GameObject.Find(path).SendMessage("OnClick");
+        }
+
+        /// <summary>
+        /// A draw completing a bingo line opens the line rewards dialog over the loading its caller
+        /// opened; once the dialog is closed and the page gives the touch back, no loading is shown.
+        /// </summary>
+        [Fact]
+        public void BingoLineRewardDialog_LeavesNoLoadingShown()
+        {
+            new GameObject("BootSystem").AddComponent<BootSystem>();
+            Step(() => GameObject.Find("BtnTouchStart") != null);
+            Step(() =>
+            {
+                GameObject.Find("BtnTouchStart").SendMessage("OnClick");
+                return UIManager.GetInstance().NowOpenDialog != null;
+            });
+            while (true)
+            {
+                Step(() => UIManager.GetInstance().IsCurrentScene(UIManager.ViewScene.MyPage) || UIManager.GetInstance().NowOpenDialog != null);
+                DialogBase dialog = UIManager.GetInstance().NowOpenDialog;
+                if (dialog == null)
+                {
+                    break;
+                }
+                string title = dialog.transform.Find("_titleLabel").GetComponent<UILabel>().text;
+                if (title == "Title_0001")
+                {
+                    dialog.InputAreaObjs.GetComponent<UIInput>().value = "Taro";
+                }
+                dialog.transform.Find(title == "Account_0082" ? "button2" : "button1").gameObject.SendMessage("OnClick");
+                Step(() => dialog == null || !dialog.IsOpen());
+            }
+            Step(() => MyPageMenu.Instance != null && MyPageMenu.Instance.IsSetupComplete, "home");
+            // Square 25 alone stays closed: the draw completes its lines.
+            _server.GetUser(Certification.ViewerId).BingoOpened.UnionWith(Enumerable.Range(1, 24));
+            Click("_bannerPrefab/_uiWrapContent/1");
+            Step(() => GameObject.Find("_bingoTicketAreaLayout/_layoutRoot/_purchaseButton") != null, "bingo page");
+            if (GameObject.Find("_firstTipsPrefab(Clone)/_closeButton") != null)
+            {
+                Click("_firstTipsPrefab(Clone)/_closeButton");
+            }
+            Click("_bingoTicketAreaLayout/_layoutRoot/_purchaseButton");
+            Click("_prefabDialogSelectBuyNumber(Clone)/_buttonPurchase");
+            Click("_hiddenFullScreenButton");
+            Step(() => UIManager.GetInstance().NowOpenDialog != null, "line rewards");
+            UIManager.GetInstance().NowOpenDialog.transform.Find("button1").gameObject.SendMessage("OnClick");
+            Step(() => GameMgr.GetIns().GetInputMgr().isBackKeyEnable && UIManager.GetInstance().NowOpenDialog == null, "page back");
+            Step(() => !UIManager.GetInstance().isOpenLoading(), "loading closed");
+        }
+    }
+}
