@@ -12,6 +12,7 @@ public partial class NoResultStoryResultAnimationAgent
         {
             yield break;
         }
-        yield return RunUI(battleResultControl, nextSceneSelector, isWin);
+        // Through the base type: a plain call binds to this overload again (an override is no candidate), an endless recursion.
+        yield return ((ResultAnimationAgent)this).RunUI(battleResultControl, nextSceneSelector, isWin);
     }
 }
