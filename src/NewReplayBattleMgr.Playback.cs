@@ -34,6 +34,21 @@ public partial class NewReplayBattleMgr
     public Stack<VfxWithLoadingSequential> SkillVfxStack { get; } = new Stack<VfxWithLoadingSequential>();
 
     /// <summary>
+    /// The record's deal names both first hands (the mulligan's StartDeal); the record keeps no seed, so the
+    /// replay's own first draw is not the battle's: it goes back to the decks before the screen shows it.
+    /// </summary>
+    public override void SetupBattle(CardBasePrm.ClanType playerClan, IEnumerable<CardBasePrm> playerDeck,
+        CardBasePrm.ClanType enemyClan, IEnumerable<CardBasePrm> enemyDeck, bool isFirst)
+    {
+        base.SetupBattle(playerClan, playerDeck, enemyClan, enemyDeck, isFirst);
+        foreach (BattlePlayerBase side in new BattlePlayerBase[] { BattlePlayer, BattleEnemy })
+        {
+            side.HandCardList.ForEach(c => { c.Place = BattleCardBase.CardPlace.Deck; side.DeckCardList.Add(c); });
+            side.HandCardList.Clear();
+        }
+    }
+
+    /// <summary>
     /// A recorded turn start: the side becomes the one whose turn it is and any pick left from
     /// the last turn is over.
     /// </summary>

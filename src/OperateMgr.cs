@@ -70,17 +70,16 @@ public partial class OperateMgr
     public VfxBase Attack(BattleCardBase attacker, BattleCardBase target, bool isPlayer)
     {
         var player = GetPlayer(isPlayer);
-        int dealAttack = attacker != null ? attacker.Atk : 0;
-        int receiveDamage = target != null && !target.IsClass ? target.Atk : 0;
         bool damaged = false;
+        // The damage told is what each fighter took (a damage cut or barrier counted), as the replay deals it again.
         bool accepted = player.Attack(attacker, target, _battleMgr.SkillProcessor,
             () => { if (OnAttackStart != null) OnAttackStart(attacker, target); },
-            () => { damaged = true; if (OnAttackDamageExecuted != null) OnAttackDamageExecuted(attacker, target, dealAttack, receiveDamage); });
+            (dealDamage, receiveDamage) => { damaged = true; if (OnAttackDamageExecuted != null) OnAttackDamageExecuted(attacker, target, dealDamage, receiveDamage); });
         if (!accepted)
             return NullVfx.GetInstance();
         // An attack its attack skills stopped deals no damage; it is told done all the same.
         if (!damaged && OnAttackDamageExecuted != null)
-            OnAttackDamageExecuted(attacker, target, dealAttack, receiveDamage);
+            OnAttackDamageExecuted(attacker, target, 0, 0);
         if (OnAttackProcessComplete != null)
             OnAttackProcessComplete(attacker);
         LastTargets = new List<BattleCardBase> { target };

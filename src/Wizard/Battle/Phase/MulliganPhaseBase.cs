@@ -74,12 +74,12 @@ namespace Wizard.Battle.Phase
             return _mulliganMgr.MulliganStartDraw(_battleMgr.IsFirst, _battleMgr.SkillProcessor);
         }
 
-        /// <summary>The server's deal: both sides' first hands by card index; the cards are moved to the hands (a hand card not named goes back to the deck).</summary>
+        /// <summary>The server's deal: both sides' first hands by card index; the cards are moved to the hands (a hand card not named goes back to the deck), the decks' counts follow.</summary>
         protected void StartDeal(List<int> playerCardIndexes, List<int> opponentCardIndexes)
         {
             TakeToHand(_battleMgr.BattlePlayer, playerCardIndexes);
             TakeToHand(_battleMgr.BattleEnemy, opponentCardIndexes);
-            _battleMgr.VfxMgr.RegisterSequentialVfx(Deal());
+            _battleMgr.VfxMgr.RegisterSequentialVfx(SequentialVfxPlayer.Create(Deal(), new DeckChangeVfx(_battleMgr.BattlePlayer), new DeckChangeVfx(_battleMgr.BattleEnemy)));
         }
 
         private static void TakeToHand(BattlePlayerBase player, List<int> cardIndexes)

@@ -707,10 +707,10 @@ namespace Wizard.Battle.Player
         /// </summary>
         /// <summary>
         /// A follower attacks. onStart is told when the attack is accepted, onDamage once the two
-        /// have dealt their damage and before the dead leave (the replay records the attack, then
-        /// the cards it destroyed).
+        /// have dealt their damage (the damage each took, after its barrier or damage cut) and
+        /// before the dead leave (the replay records the attack, then the cards it destroyed).
         /// </summary>
-        public bool Attack(BattleCardBase attacker, BattleCardBase target, SkillProcessor processor, Action onStart = null, Action onDamage = null)
+        public bool Attack(BattleCardBase attacker, BattleCardBase target, SkillProcessor processor, Action onStart = null, Action<int, int> onDamage = null)
         {
             if (BattleMgr.IsBattleEnd || !_inPlay.Contains(attacker) || !attacker.CanAttackTo(target))
                 return false;
@@ -732,9 +732,11 @@ namespace Wizard.Battle.Player
             }
 
             var dealt = target.Damage(attacker.Atk);
+            int received = 0;
             if (target.IsUnit)
             {
                 var counter = attacker.Damage(target.Atk);
+                received = counter.Damage;
                 if (target.SkillApplyInformation.IsKiller && counter.Damage > 0)
                     attacker.FlagKilledByBane();
                 if (attacker.SkillApplyInformation.IsKiller && dealt.Damage > 0)
@@ -748,7 +750,7 @@ namespace Wizard.Battle.Player
             if (attacker.SkillApplyInformation.IsSneak)
                 attacker.SkillApplyInformation.FourceDepriveSneak();
             if (onDamage != null)
-                onDamage();
+                onDamage(dealt.Damage, received);
 
             CheckDestroyAll(processor);
             processor.Run();
