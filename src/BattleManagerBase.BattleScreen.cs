@@ -119,7 +119,7 @@ public abstract partial class BattleManagerBase
     }
 
     /// <summary>The card's attack and life after a change (ParameterChangeVfx in play, StartBuffInHandVfx in the player's hand; the enemy's is face down).</summary>
-    private static VfxBase CreateParameterChangeViewVfx(BattleCardBase card)
+    protected static VfxBase CreateParameterChangeViewVfx(BattleCardBase card)
     {
         if (card.VfxCreator == null || card.IsClass || !(card.IsInplay || card.IsInHand && card.IsPlayer))
             return NullVfx.GetInstance();

@@ -299,7 +299,7 @@ public partial class NewReplayBattleMgr
 
     /// <summary>
     /// A recorded buff: each card gains the attack and life (a multiplier above 1 multiplies the
-    /// current value), after the skill's effect; then the record's leaves.
+    /// current value), after the skill's effect its labels show them; then the record's leaves.
     /// </summary>
     public VfxBase PowerUp(BattleCardBase ownerCard, List<BattleCardBase> targetCards, int attack, int life, int multiplyAttack, int multiplyLife,
         int maxLife, List<BattleCardBase> destroyList, List<NetworkBattleReceiver.DestroyType> destroyTypeList, List<BattleCardBase> banishList,
@@ -319,10 +319,10 @@ public partial class NewReplayBattleMgr
             }
         }
         VfxBase effect = CreateEffectVfx(effectInfo, ownerCard, targetCards);
-        return SequentialVfxPlayer.Create(effect, LeaveByRecord(destroyList, banishList));
+        return SequentialVfxPlayer.Create(effect, ParallelVfxPlayer.Create(targetCards.FindAll(c => c != null).ConvertAll(CreateParameterChangeViewVfx)), LeaveByRecord(destroyList, banishList));
     }
 
-    /// <summary>A recorded debuff (its amounts recorded negative): each card takes them, after the skill's effect; then the record's leaves.</summary>
+    /// <summary>A recorded debuff (its amounts recorded negative): each card takes them, after the skill's effect its labels show them; then the record's leaves.</summary>
     public VfxBase GainPowerDown(BattleCardBase ownerCard, List<BattleCardBase> targetCards, int attack, int life, int maxLife,
         List<BattleCardBase> destroyList, List<NetworkBattleReceiver.DestroyType> destroyTypeList, List<BattleCardBase> banishList,
         NetworkBattleReceiver.EffectInfo effectInfo, BattleCardBase playVoiceOnDeathCard, List<NetworkBattleReceiver.SideLogSkillInfo> sideLogSkillInfoList)
@@ -335,12 +335,12 @@ public partial class NewReplayBattleMgr
             }
         }
         VfxBase effect = CreateEffectVfx(effectInfo, ownerCard, targetCards);
-        return SequentialVfxPlayer.Create(effect, LeaveByRecord(destroyList, banishList));
+        return SequentialVfxPlayer.Create(effect, ParallelVfxPlayer.Create(targetCards.FindAll(c => c != null).ConvertAll(CreateParameterChangeViewVfx)), LeaveByRecord(destroyList, banishList));
     }
 
     /// <summary>
     /// A recorded "set to" debuff: each card's attack and max life become the given values (a
-    /// negative value leaves that one as it is), after the skill's effect; then the record's leaves.
+    /// negative value leaves that one as it is), after the skill's effect its labels show them; then the record's leaves.
     /// </summary>
     public VfxBase SetPowerDown(BattleCardBase ownerCard, List<BattleCardBase> targetCards, int attack, int life, int maxLife,
         List<BattleCardBase> destroyList, List<NetworkBattleReceiver.DestroyType> destroyTypeList, List<BattleCardBase> banishList,
@@ -361,7 +361,7 @@ public partial class NewReplayBattleMgr
             }
         }
         VfxBase effect = CreateEffectVfx(effectInfo, ownerCard, targetCards);
-        return SequentialVfxPlayer.Create(effect, LeaveByRecord(destroyList, banishList));
+        return SequentialVfxPlayer.Create(effect, ParallelVfxPlayer.Create(targetCards.FindAll(c => c != null).ConvertAll(CreateParameterChangeViewVfx)), LeaveByRecord(destroyList, banishList));
     }
 
     /// <summary>
