@@ -34,6 +34,21 @@ public partial class NewReplayBattleMgr
     public Stack<VfxWithLoadingSequential> SkillVfxStack { get; } = new Stack<VfxWithLoadingSequential>();
 
     /// <summary>
+    /// The record's deal names both first hands (the mulligan's StartDeal); the record keeps no seed, so the
+    /// replay's own first draw is not the battle's: it goes back to the decks before the screen shows it.
+    /// </summary>
+    public override void SetupBattle(CardBasePrm.ClanType playerClan, IEnumerable<CardBasePrm> playerDeck,
+        CardBasePrm.ClanType enemyClan, IEnumerable<CardBasePrm> enemyDeck, bool isFirst)
+    {
+        base.SetupBattle(playerClan, playerDeck, enemyClan, enemyDeck, isFirst);
+        foreach (BattlePlayerBase side in new BattlePlayerBase[] { BattlePlayer, BattleEnemy })
+        {
+            side.HandCardList.ForEach(c => { c.Place = BattleCardBase.CardPlace.Deck; side.DeckCardList.Add(c); });
+            side.HandCardList.Clear();
+        }
+    }
+
+    /// <summary>
     /// A recorded turn start: the side becomes the one whose turn it is and any pick left from
     /// the last turn is over.
     /// </summary>
@@ -285,7 +300,7 @@ public partial class NewReplayBattleMgr
 
     /// <summary>
     /// A recorded buff: each card gains the attack and life (a multiplier above 1 multiplies the
-    /// current value), after the skill's effect; then the record's leaves.
+    /// current value), after the skill's effect its labels show them; then the record's leaves.
     /// </summary>
     public VfxBase PowerUp(BattleCardBase ownerCard, List<BattleCardBase> targetCards, int attack, int life, int multiplyAttack, int multiplyLife,
         int maxLife, List<BattleCardBase> destroyList, List<NetworkBattleReceiver.DestroyType> destroyTypeList, List<BattleCardBase> banishList,
@@ -305,10 +320,10 @@ public partial class NewReplayBattleMgr
             }
         }
         VfxBase effect = CreateEffectVfx(effectInfo, ownerCard, targetCards);
-        return SequentialVfxPlayer.Create(effect, LeaveByRecord(destroyList, banishList));
+        return SequentialVfxPlayer.Create(effect, ParallelVfxPlayer.Create(targetCards.FindAll(c => c != null).ConvertAll(CreateParameterChangeViewVfx)), LeaveByRecord(destroyList, banishList));
     }
 
-    /// <summary>A recorded debuff (its amounts recorded negative): each card takes them, after the skill's effect; then the record's leaves.</summary>
+    /// <summary>A recorded debuff (its amounts recorded negative): each card takes them, after the skill's effect its labels show them; then the record's leaves.</summary>
     public VfxBase GainPowerDown(BattleCardBase ownerCard, List<BattleCardBase> targetCards, int attack, int life, int maxLife,
         List<BattleCardBase> destroyList, List<NetworkBattleReceiver.DestroyType> destroyTypeList, List<BattleCardBase> banishList,
         NetworkBattleReceiver.EffectInfo effectInfo, BattleCardBase playVoiceOnDeathCard, List<NetworkBattleReceiver.SideLogSkillInfo> sideLogSkillInfoList)
@@ -321,12 +336,12 @@ public partial class NewReplayBattleMgr
             }
         }
         VfxBase effect = CreateEffectVfx(effectInfo, ownerCard, targetCards);
-        return SequentialVfxPlayer.Create(effect, LeaveByRecord(destroyList, banishList));
+        return SequentialVfxPlayer.Create(effect, ParallelVfxPlayer.Create(targetCards.FindAll(c => c != null).ConvertAll(CreateParameterChangeViewVfx)), LeaveByRecord(destroyList, banishList));
     }
 
     /// <summary>
     /// A recorded "set to" debuff: each card's attack and max life become the given values (a
-    /// negative value leaves that one as it is), after the skill's effect; then the record's leaves.
+    /// negative value leaves that one as it is), after the skill's effect its labels show them; then the record's leaves.
     /// </summary>
     public VfxBase SetPowerDown(BattleCardBase ownerCard, List<BattleCardBase> targetCards, int attack, int life, int maxLife,
         List<BattleCardBase> destroyList, List<NetworkBattleReceiver.DestroyType> destroyTypeList, List<BattleCardBase> banishList,
@@ -347,7 +362,7 @@ public partial class NewReplayBattleMgr
             }
         }
         VfxBase effect = CreateEffectVfx(effectInfo, ownerCard, targetCards);
-        return SequentialVfxPlayer.Create(effect, LeaveByRecord(destroyList, banishList));
+        return SequentialVfxPlayer.Create(effect, ParallelVfxPlayer.Create(targetCards.FindAll(c => c != null).ConvertAll(CreateParameterChangeViewVfx)), LeaveByRecord(destroyList, banishList));
     }
 
     /// <summary>
