@@ -131,10 +131,11 @@ namespace Game.Tests
 			Click("DialogPrefab(Clone)/_closeButton");
 			Step(() => UIManager.GetInstance().NowOpenDialog == null);
 
-			int tickets = PlayerStaticData.GetItemNum(GameServer.Server.LEGEND_PACK_ID);
 			Click("_receiveRewardButton");
 			Step(() => Label("DialogPrefab(Clone)/_titleLabel") == "Mail_0021");
-			Assert.Equal(tickets + 1, PlayerStaticData.GetItemNum(GameServer.Server.LEGEND_PACK_ID));
+			// The count held is the server's (the client's counts are static: an earlier test's user may have left one).
+			Assert.Equal(1, _server.GetUser(Cute.Certification.ViewerId).Goods[(GameServer.Server.GOODS_ITEM, GameServer.Server.LEGEND_PACK_ID)]);
+			Assert.Equal(1, PlayerStaticData.GetItemNum(GameServer.Server.LEGEND_PACK_ID));
 			Click("DialogPrefab(Clone)/button1");
 			Step(() => UnityEngine.Object.FindObjectsOfType<UILabel>().Any(l => l.text == "BossRush_0043"));
 			UnityEngine.PlayerLoopRunner.RunFrames(300);
