@@ -402,6 +402,8 @@ namespace Game.Tests
                 Click("_layoutPurchaseFree10PacksButton/_layoutRoot/_purchaseButton");
                 Step(() => ui.NowOpenDialog != null, "confirmation");
                 ui.NowOpenDialog.transform.Find("button1").gameObject.SendMessage("OnClick");
+                // The finish button is there before the purchase is answered; it finishes the opened pack.
+                Step(() => GameObject.Find("_cardRoot/Card0") != null, "opened pack");
                 Click("_cardPackManager/_finishButton");
                 Step(() => ui.NowOpenDialog != null && ui.NowOpenDialog.transform.Find("_titleLabel").GetComponent<UILabel>().text == "Shop_0010" && GameObject.Find("cardObjPool")?.transform.childCount > 0, "result");
                 ui.NowOpenDialog.transform.Find("button1").gameObject.SendMessage("OnClick");
