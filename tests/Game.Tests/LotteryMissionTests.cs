@@ -110,9 +110,11 @@ namespace Game.Tests
 			string invitee = LitJson.JsonMapper.ToObject(_server.Handle("tool/signup", "{}", "invitee-udid", "0"))["data_headers"]["viewer_id"].ToString();
 
 			UIManager.GetInstance().ChangeViewScene(UIManager.ViewScene.Gathering);
-			Step(() => Child("_inviteButton") != null && Child("_inviteButton").GetComponent<UIButton>().onClick.Count > 0);
+			// A tab's loading keeps its buttons from touches until what it asked for is in (the chat tab opens first).
+			Func<string, bool> ready = name => Child(name) != null && Child(name).GetComponent<UIButton>().onClick.Count > 0 && !UIManager.GetInstance().LoadingViewManager.IsOpenAny();
+			Step(() => ready("_inviteButton"));
 			Child("_inviteButton").SendMessage("OnClick");
-			Step(() => Child("_userIdSearchButton") != null && Child("_userIdSearchButton").GetComponent<UIButton>().onClick.Count > 0);
+			Step(() => ready("_userIdSearchButton"));
 			Child("_userIdSearchButton").SendMessage("OnClick");
 			Step(() => Child("_inputId") != null);
 			Child("_inputId").GetComponent<UIInput>().value = invitee;
