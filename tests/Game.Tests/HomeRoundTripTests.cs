@@ -186,16 +186,18 @@ namespace Game.Tests
             edit.DeckName = "Forest";
 
             edit.OnPushSave();
-            RunFramesUntil(() => ui.IsCurrentScene(UIManager.ViewScene.DeckList) && ((DeckListUI)ui.GetUiBaseOfCurrentScene()).DeckGroupListData != null);
+            // The deck list kept from before shows its old frames at once; its loading goes once the decks asked for are in.
+            Func<bool> loaded = () => !ui.LoadingViewManager.IsOpenAny();
+            RunFramesUntil(() => ui.IsCurrentScene(UIManager.ViewScene.DeckList) && loaded());
             DeckData saved = DeckListUtility.DeckGroupDataBaseClone().SelectMany(g => g.DeckDataList).Single(d => d.GetDeckID() == deckNo && d.Format == Format.Rotation);
             Assert.Equal("Forest", saved.GetDeckName());
             Assert.Equal(new[] { CARD_ID, CARD_ID }, saved.GetCardIdList());
             // Seen again after home, the page in view shows each deck once: the saved deck and the "create new" frame.
             ui.ChangeViewScene(UIManager.ViewScene.MyPage);
-            RunFramesUntil(() => ui.IsCurrentScene(UIManager.ViewScene.MyPage));
+            RunFramesUntil(() => ui.IsCurrentScene(UIManager.ViewScene.MyPage) && loaded());
             DeckListUI.ChangeSceneToDeckList(Format.Rotation);
             Func<DeckUI[]> frames = () => ui.GetUiBaseOfCurrentScene().GetComponentsInChildren<DeckUI>().Where(d => d.gameObject.activeInHierarchy && d.Deck != null && d.transform.parent.localPosition == Vector3.zero).ToArray();
-            RunFramesUntil(() => ui.IsCurrentScene(UIManager.ViewScene.DeckList) && frames().Any(d => d.Deck.GetDeckID() == deckNo && d.ViewType == DeckUI.eViewType.Normal));
+            RunFramesUntil(() => ui.IsCurrentScene(UIManager.ViewScene.DeckList) && loaded() && frames().Any(d => d.Deck.GetDeckID() == deckNo && d.ViewType == DeckUI.eViewType.Normal));
             PlayerLoopRunner.RunFrames(60);
             Assert.Equal(new[] { DeckUI.eViewType.Normal, DeckUI.eViewType.CreateNew }, frames().Select(d => d.ViewType).OrderBy(v => v).ToArray());
             // The saved deck opens in the editor again, whose top bar goes back to the deck list.
