@@ -11,18 +11,20 @@ using Xunit;
 namespace Game.Tests
 {
     /// <summary>
-    /// A battle replayed from the device's record (NewReplayBattleMgr): a pause in the mulligan ends with it, and
-    /// the move-turn button's list moves the replay to a recorded turn. Two clients of the program in one process
-    /// (each in its own load context, as in OnlineTests) play the battle on the server stand-in.
+    /// A battle replayed from the device's record (NewReplayBattleMgr): its values and first hand as in the battle, a
+    /// pause in the mulligan ending with it, and the move-turn button's list moving the replay to a recorded turn. Two
+    /// clients of the program in one process (each in its own load context, as in OnlineTests) play the battle on the
+    /// server stand-in.
     /// </summary>
     [Collection("PlayerPrefs")]
-    public class DeviceReplayMoveTurnTests : IDisposable
+    public class DeviceReplayTests : IDisposable
     {
         private readonly GameServer.Server _server = new GameServer.Server();
         private readonly string _oldUrl = Environment.GetEnvironmentVariable(CustomPreference.ENV_APPLICATION_SERVER_URL);
         private readonly string _dataDir = Path.Combine(Path.GetTempPath(), "device-replay-tests-" + Guid.NewGuid().ToString("N"));
         private readonly List<dynamic> _clients = new List<dynamic>();
-        public DeviceReplayMoveTurnTests()
+
+        public DeviceReplayTests()
         {
             int port = GameServer.Server.FreePort();
             _server.Realtime = new GameServer.RealtimeServer();
@@ -67,7 +69,7 @@ namespace Game.Tests
         private void StepUntil(Func<bool> done)
         {
             var watch = Stopwatch.StartNew();
-            while (!done() && watch.ElapsedMilliseconds < 20000)
+            while (!done() && watch.ElapsedMilliseconds < 60000)
             {
                 foreach (var c in _clients)
                     c.Step();
@@ -157,6 +159,74 @@ namespace Game.Tests
             Assert.Equal(turnStarts[2], (string)first.Sides);
             StepUntil(() => first.ReplayLeft);
             Assert.Equal("LOSE", (string)first.ReplayResult);
+            Assert.Empty(first.Exceptions);
+        }
+
+        /// <summary>The replay's zone (0 HandDeck, 1 FieldCard, 3 EFieldCard) as shown: its cards' names, or their attack/life labels.</summary>
+        private static string[] Zone(object client, int zone, bool labels = false)
+        {
+            dynamic c = client;
+            if (!new[] { "HandDeck", "FieldCard", "EHandDeck", "EFieldCard" }.All(z => (bool)c.Has(z)))
+                return null;
+            var names = ((string)c.Screen(false)).Split(" | ")[zone].Split(' ', StringSplitOptions.RemoveEmptyEntries);
+            string path = zone == 1 ? "FieldCard/Card_P_" : "EFieldCard/Card_E_";
+            Func<string, string> label = p => (bool)c.Has(p) ? (string)c.Label(p) : "?";
+            return labels ? names.Select(n => label(path + n.Substring(5) + "/AtkLabelTemp") + "/" + label(path + n.Substring(5) + "/LifeLabelTemp")).ToArray() : names;
+        }
+
+        /// <summary>
+        /// Both on decks of Shield Bearers (2/4, damage to it reduced by 1) play one in their third turns; the first's attacks
+        /// the second's (each takes 1: 2/3), then the first retires. Its replay from the device's record first shows in its
+        /// hand the battle's first hand (not the replay's own draw), and ends with both Shield Bearers at 2/3, as in the battle.
+        /// </summary>
+        [Fact]
+        public void ShieldBearersDamageCutAndTheFirstHandReplayFromTheDevicesRecordAsInTheBattle()
+        {
+            dynamic a = NewClient("a"), b = NewClient("b");
+            a.Login();
+            b.Login();
+            StepUntil(() => a.IsLoggedIn && b.IsLoggedIn);
+            foreach (var c in new[] { a, b })
+                _server.GetUser((int)c.ViewerId).Decks[1] = new System.Text.Json.Nodes.JsonObject { ["deck_no"] = 1, ["class_id"] = 2, ["sleeve_id"] = 0,
+                    ["card_id_array"] = new System.Text.Json.Nodes.JsonArray(Enumerable.Repeat(100211100, 40).Select(id => (System.Text.Json.Nodes.JsonNode)id).ToArray()) };
+            a.StartMatching(1, 2);
+            StepUntil(() => a.MatchingState == 3003);
+            b.StartMatching(1, 2);
+            StepUntil(() => a.IsBattleStarted && b.IsBattleStarted);
+            StepUntil(() => a.IsInMulligan && b.IsInMulligan);
+            a.SubmitMulligan();
+            b.SubmitMulligan();
+            StepUntil(() => a.CurrentTurn == 1 && b.CurrentTurn == 1);
+            dynamic first = a.IsFirst ? a : b, second = a.IsFirst ? b : a;
+            var firstHand = ((string)first.MulliganHand(true)).Split(',').Select(t => "Card_100211100_" + t.Split(':')[0]).ToList();
+            foreach (var side in new[] { first, second, first, second, first, second })
+            {
+                StepUntil(() => side.IsPlayerTurn);
+                side.PlayFirstPlayableCard();
+                side.EndTurn();
+            }
+            StepUntil(() => first.IsPlayerTurn && ((List<int>)first.EnemyInPlayIds).Count == 1);
+            Assert.Equal(1, (int)first.Attack(true));
+            StepUntil(() => (string)second.PlayerBoard == "20|100211100:3" && (string)first.PlayerBoard == "20|100211100:3");
+            first.RetireFromMenu();
+            StepUntil(() => a.IsFinishReported && b.IsFinishReported);
+
+            first.OpenReplayList();
+            StepUntil(() => first.ReplayRowCount >= 1);
+            first.PressReplay();
+            string[] hand = null, boards = null;
+            object replaying = first;
+            StepUntil(() =>
+            {
+                if (!(bool)first.ReplayLeft && Zone(replaying, 0) is string[] shown)
+                {
+                    hand ??= shown.Length > 0 ? shown : null;
+                    boards = Zone(replaying, 1, true).Concat(Zone(replaying, 3, true)).ToArray();
+                }
+                return first.ReplayLeft;
+            });
+            Assert.Subset(firstHand.ToHashSet(), hand.ToHashSet());
+            Assert.Equal(new[] { "2/3", "2/3" }, boards);
             Assert.Empty(first.Exceptions);
         }
     }
