@@ -693,6 +693,30 @@ namespace Game.Tests
                 StepUntil(() => owner.IsInRoom && guest.IsInRoom && watcher.IsInRoom && watcher.RoomPanelAlpha == 1f);
             }
         }
+
+        /// <summary>A watcher decides nothing in the players' mulligan: its battle screen shows no decide button.</summary>
+        [Fact]
+        public void AWatchersBattleScreenShowsNoMulliganDecideButtonWhileThePlayersChoose()
+        {
+            dynamic owner = NewClient("owner"), guest = NewClient("guest"), watcher = NewClient("watcher");
+            foreach (var c in new[] { owner, guest, watcher }) c.Login();
+            StepUntil(() => owner.IsLoggedIn && guest.IsLoggedIn && watcher.IsLoggedIn);
+            owner.JoinRoom(null);
+            StepUntil(() => owner.IsInRoom);
+            watcher.JoinRoom((string)owner.RoomId, true);
+            StepUntil(() => watcher.IsInRoom);
+            guest.JoinRoom((string)owner.RoomId);
+            StepUntil(() => guest.IsInRoom && owner.OpponentViewerId == guest.ViewerId);
+            foreach (var seat in new[] { owner, guest })
+            {
+                PickStarterDeck(seat);
+                seat.Click("m_btnReady");
+            }
+            // Both players in their mulligan, undecided; the watcher's battle screen open.
+            StepUntil(() => owner.IsBattleStarted && guest.IsBattleStarted && owner.IsInMulligan && guest.IsInMulligan && watcher.Has("BattleSubUI"));
+            Assert.True(owner.Has("MulliganDecideButton"));
+            Assert.False(watcher.Has("MulliganDecideButton"));
+        }
     }
 
     /// <summary>
