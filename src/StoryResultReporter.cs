@@ -31,8 +31,8 @@ public class StoryResultReporter : IBattleResultReporter
     public List<UserMission> UserMission { get { return Wizard.Data.StoryFinish.data.AchievedInfo._missions; } }
     public List<ReceivedReward> MissionRewards { get { return Wizard.Data.StoryFinish.data.Rewards; } }
 
-    /// <summary>The rewards for clearing the chapter.</summary>
-    public List<ReceivedReward> VictoryRewards { get { return Wizard.Data.StoryFinish.data.StoryClearRewards; } }
+    /// <summary>None: the chapter's clear rewards are the story rewards the result shows under Story_0029 (StoryResultAnimationAgent's ShowRewardDialog with addStoryReward).</summary>
+    public List<ReceivedReward> VictoryRewards { get { return null; } }
 
     public LotteryApplyData LotteryData
     {
