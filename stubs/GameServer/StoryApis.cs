@@ -13,6 +13,8 @@ namespace GameServer
 		public const int STORY_NOT_CLEARED = 0;
 		public const int STORY_READ = 1;
 		public const int STORY_CLEARED = 2;
+		//! The rupies a chapter gives the first time it is cleared (story_clear_reward_list).
+		public const int STORY_CLEAR_RUPY = 100;
 
 		/// <summary>
 		/// One chapter of a section for one class (0: every class).
@@ -204,7 +206,8 @@ namespace GameServer
 
 		/// <summary>
 		/// start and all_finish {story_ids}, finish {story_id, is_finish}: the stories known are
-		/// marked read or cleared (never back); start answers no special battle.
+		/// marked read or cleared (never back); start answers no special battle. Each story cleared
+		/// for the first time gives its clear rupies (story_clear_reward_list).
 		/// </summary>
 		private JsonObject StoryMark(Call c, int status)
 		{
@@ -219,11 +222,17 @@ namespace GameServer
 				c.ResultCode = RESULT_BAD_REQUEST;
 				return null;
 			}
+			JsonArray clearRewards = new JsonArray();
 			foreach (int id in ids)
 			{
+				if (status == STORY_CLEARED && StoryStatusOf(c.User, id) != STORY_CLEARED)
+				{
+					Acquire(c.User, GOODS_RUPY, 0, STORY_CLEAR_RUPY, "Story clear");
+					clearRewards.Add(Goods(GOODS_RUPY, 0, STORY_CLEAR_RUPY));
+				}
 				c.User.StoryStatus[id] = Math.Max(status, StoryStatusOf(c.User, id));
 			}
-			return new JsonObject { ["special_battle_setting_info"] = new JsonObject(), ["reward_list"] = new JsonArray(), ["story_ids"] = new JsonArray(ids.Select(id => (JsonNode)id).ToArray()) };
+			return new JsonObject { ["special_battle_setting_info"] = new JsonObject(), ["reward_list"] = new JsonArray(), ["story_clear_reward_list"] = clearRewards, ["story_ids"] = new JsonArray(ids.Select(id => (JsonNode)id).ToArray()) };
 		}
 	}
 }

@@ -232,8 +232,10 @@ namespace Game.Tests
                 Assert.Equal("The wind carried the first cards across the plain.", LabelText("_plateOriginal000/_voicelessNarrationLogParts/_narrationLabel"));
                 Assert.True(ClickUntil("DialogPrefab(Clone)/_closeButton", () => GameObject.Find("_dialogContentPrefab") == null));
 
-                // The last line waits for its reverberation before a click ends the scenario.
-                ReadToTheEnd(ui);
+                // The last line waits for its reverberation before a click ends the scenario; the
+                // chapter's first clear shows its reward, whose OK goes back to the chapters.
+                Assert.True(ClickUntil("_readingCollider", () => LabelText("DialogPrefab(Clone)/_titleLabel") == "Story_0029"));
+                Assert.True(ClickUntil("DialogPrefab(Clone)/button1", () => ui.GetCurrentScene() != UIManager.ViewScene.Scenario2));
                 Assert.Equal(UIManager.ViewScene.StoryChapterSelectionFlowChart, ui.GetCurrentScene());
                 Assert.True(RunFramesUntil(() => Data.StoryInfo.ChapterDataList.Any(x => x.ChapterId == "1" && x.IsCleared)));
             });
