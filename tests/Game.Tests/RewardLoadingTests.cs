@@ -55,12 +55,8 @@ namespace Game.Tests
             GameObject.Find(path).SendMessage("OnClick");
         }
 
-        /// <summary>
-        /// A draw completing a bingo line opens the line rewards dialog over the loading its caller
-        /// opened; once the dialog is closed and the page gives the touch back, no loading is shown.
-        /// </summary>
-        [Fact]
-        public void BingoLineRewardDialog_LeavesNoLoadingShown()
+        /// <summary>The title's start, a new user's sign-up and name, up to the home screen.</summary>
+        private static void Home()
         {
             new GameObject("BootSystem").AddComponent<BootSystem>();
             Step(() => GameObject.Find("BtnTouchStart") != null);
@@ -86,6 +82,16 @@ namespace Game.Tests
                 Step(() => dialog == null || !dialog.IsOpen());
             }
             Step(() => MyPageMenu.Instance != null && MyPageMenu.Instance.IsSetupComplete, "home");
+        }
+
+        /// <summary>
+        /// A draw completing a bingo line opens the line rewards dialog over the loading its caller
+        /// opened; once the dialog is closed and the page gives the touch back, no loading is shown.
+        /// </summary>
+        [Fact]
+        public void BingoLineRewardDialog_LeavesNoLoadingShown()
+        {
+            Home();
             // Square 25 alone stays closed: the draw completes its lines.
             _server.GetUser(Certification.ViewerId).BingoOpened.UnionWith(Enumerable.Range(1, 24));
             Click("_bannerPrefab/_uiWrapContent/1");
@@ -100,6 +106,42 @@ namespace Game.Tests
             Step(() => UIManager.GetInstance().NowOpenDialog != null, "line rewards");
             UIManager.GetInstance().NowOpenDialog.transform.Find("button1").gameObject.SendMessage("OnClick");
             Step(() => GameMgr.GetIns().GetInputMgr().isBackKeyEnable && UIManager.GetInstance().NowOpenDialog == null, "page back");
+            Step(() => !UIManager.GetInstance().isOpenLoading(), "loading closed");
+        }
+
+        /// <summary>
+        /// A story chapter without a battle read to its end for the first time: its end steps show
+        /// the chapter's clear reward (Story_0029), whose OK goes back to the chapters with no
+        /// loading shown.
+        /// </summary>
+        [Fact]
+        public void StoryFirstClearRewardDialog_GoesBackToTheChapters()
+        {
+            Home();
+            Click("_underButtons1");
+            if (GameObject.Find("_firstTipsPrefab(Clone)/_closeButton") != null)
+            {
+                Click("_firstTipsPrefab(Clone)/_closeButton");
+            }
+            Click("_storyButton");
+            Click("world_1/_button");
+            Click("section_1/_button");
+            Click("Chapter 1/_focusedParts/_collider");
+            Click("button1");
+            Step(() => GameObject.Find("_readingCollider") != null, "scenario");
+            int frames = 0;
+            Step(() =>
+            {
+                if (frames++ % 30 == 0 && GameObject.Find("_readingCollider") != null)
+                {
+                    GameObject.Find("_readingCollider").SendMessage("OnClick");
+                }
+                return UIManager.GetInstance().NowOpenDialog != null;
+            }, "reward dialog");
+            DialogBase dialog = UIManager.GetInstance().NowOpenDialog;
+            Assert.Equal("Story_0029", dialog.transform.Find("_titleLabel").GetComponent<UILabel>().text);
+            dialog.transform.Find("button1").gameObject.SendMessage("OnClick");
+            Step(() => UIManager.GetInstance().IsCurrentScene(UIManager.ViewScene.StoryChapterSelectionFlowChart), "chapters");
             Step(() => !UIManager.GetInstance().isOpenLoading(), "loading closed");
         }
     }
