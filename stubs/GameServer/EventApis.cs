@@ -12,6 +12,9 @@ namespace GameServer
 		public const int BINGO_SIDE = 5;
 		public const int BINGO_DRAW_COST = 1;
 		public const int BINGO_LINE_RUPY = 100;
+		//! The square of each sheet that holds a treasure box (the centre); its grade is the sheet's number (1..5, the box sprites box_2pick_00..04), and drawing it gives the grade's rupies.
+		public const int BINGO_BOX_SQUARE = 13;
+		public const int BINGO_BOX_RUPY = 100;
 		//! The sheets of the campaign (the rewards list has a tab for each of the first five): a completed sheet gives way to the next.
 		public const int BINGO_SHEETS = 5;
 		//! The tickets a new user holds; the sheet's missions give more.
@@ -71,7 +74,7 @@ namespace GameServer
 			JsonArray squares = new JsonArray { new JsonObject() };
 			for (int id = 1; id <= BINGO_SIDE * BINGO_SIDE; id++)
 			{
-				squares.Add(new JsonObject { ["square_id"] = id, ["display_id"] = id, ["is_open"] = c.User.BingoOpened.Contains(id) ? 1 : 0, ["treasure_box_grade_id"] = 0 });
+				squares.Add(new JsonObject { ["square_id"] = id, ["display_id"] = id, ["is_open"] = c.User.BingoOpened.Contains(id) ? 1 : 0, ["treasure_box_grade_id"] = id == BINGO_BOX_SQUARE ? c.User.BingoSheet : 0 });
 			}
 			// Each sheet's line rewards, achieved (given) once the line is complete: every line of an earlier sheet, none of a later one.
 			JsonArray lineRewards = new JsonArray(Enumerable.Range(1, BINGO_SHEETS).Select(s => (JsonNode)new JsonArray(BingoLines.Select(l =>
@@ -111,8 +114,8 @@ namespace GameServer
 
 		/// <summary>
 		/// bingo/draw {draw_num}: spends the tickets of draw_num draws and opens that many closed
-		/// squares; each line completed by them gives its rupies; a sheet all open gives way to the
-		/// next, but the last.
+		/// squares; each line completed by them gives its rupies, the treasure box square drawn its
+		/// box's (grade_id the sheet's box grade); a sheet all open gives way to the next, but the last.
 		/// </summary>
 		private JsonObject BingoDraw(Call c)
 		{
@@ -142,8 +145,16 @@ namespace GameServer
 				Acquire(u, GOODS_RUPY, 0, BINGO_LINE_RUPY, "Bingo line");
 				lineRewards.Add(Goods(GOODS_RUPY, 0, BINGO_LINE_RUPY));
 			}
+			JsonArray boxRewards = new JsonArray();
+			if (hits.Any(h => (int)h == BINGO_BOX_SQUARE))
+			{
+				Acquire(u, GOODS_RUPY, 0, BINGO_BOX_RUPY * u.BingoSheet, "Bingo treasure box");
+				JsonObject box = Goods(GOODS_RUPY, 0, BINGO_BOX_RUPY * u.BingoSheet);
+				box["grade_id"] = u.BingoSheet;
+				boxRewards.Add(box);
+			}
 			JsonArray reward = new JsonArray();
-			if (lines.Count > 0)
+			if (lines.Count > 0 || boxRewards.Count > 0)
 			{
 				reward.Add(Goods(GOODS_RUPY, 0, Have(u, GOODS_RUPY)));
 			}
@@ -152,7 +163,7 @@ namespace GameServer
 				u.BingoSheet++;
 				u.BingoOpened.Clear();
 			}
-			return new JsonObject { ["hit_square_id_list"] = hits, ["completed_line_condition_list"] = lines, ["line_reward_list"] = lineRewards, ["treasure_box_reward_list"] = new JsonArray(), ["reward_list"] = reward };
+			return new JsonObject { ["hit_square_id_list"] = hits, ["completed_line_condition_list"] = lines, ["line_reward_list"] = lineRewards, ["treasure_box_reward_list"] = boxRewards, ["reward_list"] = reward };
 		}
 
 		/// <summary>
