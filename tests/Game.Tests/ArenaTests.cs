@@ -109,7 +109,8 @@ namespace Game.Tests
 			Click("_rupyEntryButton");
 			Click("button1");
 
-			Step(() => UIManager.GetInstance().IsCurrentScene(UIManager.ViewScene.TwoPick) && TwoPickUI.GetInstance().Step == TwoPickUI.STEP.SCENE_CLASS_SEL);
+			// The offered classes show once their images are loaded, under the screen's loading.
+			Step(() => UIManager.GetInstance().IsCurrentScene(UIManager.ViewScene.TwoPick) && TwoPickUI.GetInstance().Step == TwoPickUI.STEP.SCENE_CLASS_SEL && !UIManager.GetInstance().LoadingViewManager.IsOpenAny());
 			// The entry took its fee.
 			Assert.Equal(rupies - GameServer.Server.ARENA_ENTRY_RUPY, PlayerStaticData.UserRupyCount);
 			int[] offered = Data.TwoPickEntry.candidateClassIds;

@@ -131,7 +131,8 @@ namespace Game.Tests
 			Click("button1");
 			ChooseDeck();
 
-			Step(() => UIManager.GetInstance().IsCurrentScene(UIManager.ViewScene.Colosseum) && UnityEngine.GameObject.Find("BattleBtnObj/buttons0") != null);
+			// The screen's loading holds the player off until the colosseum's state (arena_colosseum/top) is in.
+			Step(() => UIManager.GetInstance().IsCurrentScene(UIManager.ViewScene.Colosseum) && UnityEngine.GameObject.Find("BattleBtnObj/buttons0") != null && !UIManager.GetInstance().LoadingViewManager.IsOpenAny());
 			Assert.True(Data.ArenaData.ColosseumData.isJoin);
 			Assert.True(Data.ArenaData.ColosseumData.IsDeckEntry);
 			Assert.Equal("starter_forest", Data.ArenaData.ColosseumData.DeckList[0].GetDeckName());
