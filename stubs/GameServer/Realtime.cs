@@ -16,7 +16,8 @@ namespace GameServer
 	/// Wire format, as the client's RealTimeNetworkAgent sends it: events "msg", "hand" and "alive"
 	/// with one binary attachment, a MessagePack string. A "msg" or "alive" string is the client's
 	/// JSON encrypted as Cute.CryptAES does it (AES-256-CBC, IV in front, Base64); a "hand" string is
-	/// a plain JSON list. An emit with an ack id is acked with its pubSeq.
+	/// a plain JSON list. An emit with an ack id is acked with its pubSeq; a numbered message the node
+	/// holds already (sent again after a late ack) is acked only, and the "alive" answer names the last held.
 	/// A match is keyed by its battle id (the message's battleId, else the BattleId query value);
 	/// a client that names none is paired with the first one waiting. "InitBattle" and
 	/// "InitRoomBattle" answer "Matched" once two are in; two "Loaded" answer "BattleStart". Room
@@ -300,13 +301,21 @@ namespace GameServer
 			string uri = S(msg[RECEIVE_URI]) ?? "";
 			if (ev == "alive")
 			{
-				await Emit(c, "alive", new JsonObject { [RECEIVE_URI] = "Gungnir", ["scs"] = "ONLINE", ["ocs"] = Opponent(c) != null ? "ONLINE" : "WAITING" });
+				JsonObject alive = new JsonObject { [RECEIVE_URI] = "Gungnir", ["scs"] = "ONLINE", ["ocs"] = Opponent(c) != null ? "ONLINE" : "WAITING" };
+				// The last of the player's numbered messages the node holds: a player whose ack came too late sends again from there.
+				lock (gate) if (c.PubSeq > 0) { alive["clientPubSeq"] = c.PubSeq; alive["reqResend"] = 0; }
+				await Emit(c, "alive", alive);
 				return;
 			}
 			List<(Client, JsonObject)> sends = new List<(Client, JsonObject)>();
 			lock (gate)
 			{
-				if (int.TryParse(S(msg[SEND_SEQ]), out int pubSeq)) c.PubSeq = Math.Max(c.PubSeq, pubSeq);
+				if (int.TryParse(S(msg[SEND_SEQ]), out int pubSeq))
+				{
+					// A message sent again that the node holds already is acked only.
+					if (pubSeq <= c.PubSeq) return;
+					c.PubSeq = pubSeq;
+				}
 				if (uri == "InitNetwork") sends.Add((c, new JsonObject { [RECEIVE_URI] = uri }));
 				else if (uri == "RecoveryStart") Rejoin(c);
 				else if (JoinUris.Contains(uri)) Join(c, msg, uri, sends);
