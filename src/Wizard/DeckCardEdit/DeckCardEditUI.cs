@@ -31,7 +31,7 @@ namespace Wizard.DeckCardEdit
         private string _deckName;
         private TopBar _topBar;
 
-        /// <summary>The battle result's "edit deck and retry" brought the player here.</summary>
+        /// <summary>A free or rank match's deck choice brought the player here: the save goes back to it.</summary>
         public bool IsBattleRetry { get; set; }
 
         public CardBundleController Bundle
@@ -225,6 +225,12 @@ namespace Wizard.DeckCardEdit
                 return;
             }
             GameMgr.GetIns().GetSoundMgr().PlaySe(Se.TYPE.SYS_BTN_DECIDE);
+            if (IsBattleRetry)
+            {
+                // A battle retry goes back to the match's deck choice (free or rank match, as it came) on the battle page.
+                UIManager.GetInstance().ChangeViewScene(UIManager.ViewScene.MyPage, new UIManager.ChangeViewSceneParam { MyPageMenuIndex = MyPageMenu.BATTLE_INDEX, IsCutCardMotion = true, OnFinishChangeView = () => MyPageMenu.Instance.BattleMenu.ShowMatchDeckSelect(_editDeck.Format, GameMgr.GetIns().GetDataMgr().m_BattleType) });
+                return;
+            }
             DeckListUI.ChangeSceneToDeckList(_editDeck.Format);
         }
 
