@@ -74,6 +74,37 @@ namespace Game.Tests
 		[Fact]
 		public void AnIncompleteDecksWarningOpensTheEditorOnItAsABattleRetry()
 		{
+			var edit = OpenTheEditorFromTheWarning(out DeckData deck);
+			Assert.True(edit.IsBattleRetry);
+			Assert.Equal(deck.GetDeckID(), edit.Bundle.Deck.GetDeckID());
+			Assert.Equal(deck.GetCardIdList(), edit.Bundle.Deck.GetCardIdList());
+		}
+
+		/// <summary>
+		/// The incomplete deck's editor, cards added up to forty and the deck saved: the save goes
+		/// back to the free match's deck choice (Battle_0005), which offers the deck with its forty
+		/// cards, not to the deck list.
+		/// </summary>
+		[Fact]
+		public void AnIncompleteDeckSavedFromItsWarningLeadsBackToTheFreeMatchsDeckChoice()
+		{
+			var edit = OpenTheEditorFromTheWarning(out DeckData deck);
+			Step(() => UnityEngine.GameObject.Find("_parentPagingObj")?.transform.childCount > 0);
+			UnityEngine.Transform plates = UnityEngine.GameObject.Find("_parentPagingObj").transform;
+			for (int i = 0; edit.Bundle.TotalCardNum < 40 && i < 200; i++)
+			{
+				plates.GetChild(i % plates.childCount).gameObject.SendMessage("OnClick");
+			}
+			Assert.Equal(40, edit.Bundle.TotalCardNum);
+			Click("_saveButton");
+
+			Step(() => UIManager.GetInstance().IsCurrentScene(UIManager.ViewScene.MyPage) && DialogTitle() == "Battle_0005"
+				&& UIManager.GetInstance().NowOpenDialog.GetComponentsInChildren<DeckUI>().Any(d => d.Deck?.GetDeckID() == deck.GetDeckID() && d.Deck.GetCardIdList().Count == 40));
+		}
+
+		/// <summary>A new user at home, the rotation free match's deck choice, an incomplete deck's warning and its button1.</summary>
+		private static Wizard.DeckCardEdit.DeckCardEditUI OpenTheEditorFromTheWarning(out DeckData deck)
+		{
 			new UnityEngine.GameObject("CommonBackGround").AddComponent<CommonBackGround>();
 			new UnityEngine.GameObject("BootSystem").AddComponent<Cute.BootSystem>();
 			Step(() => UnityEngine.GameObject.Find("BtnTouchStart") != null);
@@ -106,16 +137,13 @@ namespace Game.Tests
 			Click("_rotationButtonFreeMatch");
 			Func<DeckUI> incomplete = () => UnityEngine.Object.FindObjectsOfType<DeckUI>().FirstOrDefault(d => d.Deck != null && d.Deck.Format == Format.Rotation && !d.Deck.IsNoCard() && d.Deck.GetCardIdList().Count < 40);
 			Step(() => incomplete() != null);
-			DeckData deck = incomplete().Deck;
+			deck = incomplete().Deck;
 			incomplete().gameObject.SendMessage("OnClick");
 			Step(() => DialogTitle() == "Dia_DeckSelect_002_Title");
 			UIManager.GetInstance().NowOpenDialog.transform.Find("button1").gameObject.SendMessage("OnClick");
 
 			Step(() => UIManager.GetInstance().IsCurrentScene(UIManager.ViewScene.DeckCardEdit) && UIManager.GetInstance().NowOpenDialog == null);
-			var edit = (Wizard.DeckCardEdit.DeckCardEditUI)UIManager.GetInstance().GetUiBaseOfCurrentScene();
-			Assert.True(edit.IsBattleRetry);
-			Assert.Equal(deck.GetDeckID(), edit.Bundle.Deck.GetDeckID());
-			Assert.Equal(deck.GetCardIdList(), edit.Bundle.Deck.GetCardIdList());
+			return (Wizard.DeckCardEdit.DeckCardEditUI)UIManager.GetInstance().GetUiBaseOfCurrentScene();
 		}
 	}
 }
