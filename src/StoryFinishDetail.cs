@@ -20,13 +20,13 @@ public class StoryFinishDetail
 	}
 
 	/// <summary>
-	/// Reads the data part of a finish response: story_clear_reward_list, reward_list,
-	/// achieved_info, class_chara_level and class_chara_experience, each optional.
+	/// Reads the data part of a finish response: story_clear_reward_list, achieved_info,
+	/// class_chara_level and class_chara_experience, each optional (its reward_list holds the
+	/// goods' totals, for the held counts, and no rewards to show).
 	/// </summary>
 	public StoryFinishDetail(JsonData data)
 	{
 		ReadRewards(data, "story_clear_reward_list", StoryClearRewards);
-		ReadRewards(data, "reward_list", Rewards);
 		if (data.TryGetValue("achieved_info", out var achievedInfo))
 		{
 			AchievedInfo.Read(achievedInfo);

@@ -4,7 +4,7 @@ namespace Wizard
 {
     /// <summary>
     /// ストーリー終了API: reports the end of one chapter (its story id) and fills
-    /// Data.StoryFinish with the rewards of the answer.
+    /// Data.StoryFinish with the rewards of the answer; the held goods counts follow its reward_list.
     /// </summary>
     public class StoryFinishTask : BaseTask
     {
@@ -67,6 +67,8 @@ namespace Wizard
 
             LitJson.JsonData data = ResponseData["data"];
             Data.StoryFinish.data = data != null && data.IsObject ? new StoryFinishDetail(data) : new StoryFinishDetail();
+            // Held goods counts follow reward_list, the totals of the goods the answer changed.
+            PlayerStaticData.UpdateHaveUserGoodsNumByJsonData(data?.GetValueOrDefault<LitJson.JsonData>("reward_list", null));
             return result;
         }
     }

@@ -207,7 +207,8 @@ namespace GameServer
 		/// <summary>
 		/// start and all_finish {story_ids}, finish {story_id, is_finish}: the stories known are
 		/// marked read or cleared (never back); start answers no special battle. Each story cleared
-		/// for the first time gives its clear rupies (story_clear_reward_list).
+		/// for the first time gives its clear rupies (story_clear_reward_list); reward_list holds the
+		/// rupies and crystals then held.
 		/// </summary>
 		private JsonObject StoryMark(Call c, int status)
 		{
@@ -232,7 +233,7 @@ namespace GameServer
 				}
 				c.User.StoryStatus[id] = Math.Max(status, StoryStatusOf(c.User, id));
 			}
-			return new JsonObject { ["special_battle_setting_info"] = new JsonObject(), ["reward_list"] = new JsonArray(), ["story_clear_reward_list"] = clearRewards, ["story_ids"] = new JsonArray(ids.Select(id => (JsonNode)id).ToArray()) };
+			return new JsonObject { ["special_battle_setting_info"] = new JsonObject(), ["reward_list"] = Holdings(c.User, new (int, long)[0]), ["story_clear_reward_list"] = clearRewards, ["story_ids"] = new JsonArray(ids.Select(id => (JsonNode)id).ToArray()) };
 		}
 	}
 }

@@ -109,15 +109,9 @@ namespace Game.Tests
             Step(() => !UIManager.GetInstance().isOpenLoading(), "loading closed");
         }
 
-        /// <summary>
-        /// A story chapter without a battle read to its end for the first time: its end steps show
-        /// the chapter's clear reward (Story_0029), whose OK goes back to the chapters with no
-        /// loading shown.
-        /// </summary>
-        [Fact]
-        public void StoryFirstClearRewardDialog_GoesBackToTheChapters()
+        /// <summary>From home, chapter 1 (no battle) started and read to its end for the first time: the dialog then open.</summary>
+        private static DialogBase ReadChapter1ToItsFirstClear()
         {
-            Home();
             Click("_underButtons1");
             if (GameObject.Find("_firstTipsPrefab(Clone)/_closeButton") != null)
             {
@@ -138,11 +132,48 @@ namespace Game.Tests
                 }
                 return UIManager.GetInstance().NowOpenDialog != null;
             }, "reward dialog");
-            DialogBase dialog = UIManager.GetInstance().NowOpenDialog;
+            return UIManager.GetInstance().NowOpenDialog;
+        }
+
+        /// <summary>
+        /// A story chapter without a battle read to its end for the first time: its end steps show
+        /// the chapter's clear reward (Story_0029), whose OK goes back to the chapters with no
+        /// loading shown.
+        /// </summary>
+        [Fact]
+        public void StoryFirstClearRewardDialog_GoesBackToTheChapters()
+        {
+            Home();
+            DialogBase dialog = ReadChapter1ToItsFirstClear();
             Assert.Equal("Story_0029", dialog.transform.Find("_titleLabel").GetComponent<UILabel>().text);
             dialog.transform.Find("button1").gameObject.SendMessage("OnClick");
             Step(() => UIManager.GetInstance().IsCurrentScene(UIManager.ViewScene.StoryChapterSelectionFlowChart), "chapters");
             Step(() => !UIManager.GetInstance().isOpenLoading(), "loading closed");
+        }
+
+        /// <summary>
+        /// The rupies of a chapter's first clear (100) are held once its finish answers: back home,
+        /// the top bar's RupyLabel shows them at once, added once to the 1,000 held.
+        /// </summary>
+        [Fact]
+        public void StoryFirstClearRupies_ShowOnHomesRupyLabel()
+        {
+            Home();
+            ReadChapter1ToItsFirstClear().transform.Find("button1").gameObject.SendMessage("OnClick");
+            Step(() => UIManager.GetInstance().IsCurrentScene(UIManager.ViewScene.StoryChapterSelectionFlowChart), "chapters");
+            Click("StoryChapterSelectionFlowChart/TopBar/BackButton");
+            Step(() =>
+            {
+                GameObject back = GameObject.Find("StorySelectionWorld/TopBar/BackButton");
+                if (back != null && !UIManager.GetInstance().isOpenLoading())
+                {
+                    back.SendMessage("OnClick");
+                }
+                PlayerLoopRunner.RunFrames(30);
+                return UIManager.GetInstance().IsCurrentScene(UIManager.ViewScene.MyPage);
+            }, "home");
+            Step(() => MyPageMenu.Instance != null && MyPageMenu.Instance.IsSetupComplete && !UIManager.GetInstance().isOpenLoading(), "home shown");
+            Assert.Equal("1,100", MyPageMenu.Instance.TopBar.RupyLabel.text);
         }
     }
 }
