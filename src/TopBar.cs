@@ -99,13 +99,13 @@ public class TopBar : MonoBehaviour
 	}
 
 	/// <summary>
-	/// The back button moves to scene (with param) unless a delegate is given, in which case it
-	/// runs that; owner, when set, must be alive for the move.
+	/// The back button moves to scene (with param, else with the one it was given before) unless a
+	/// delegate is given, in which case it runs that; owner, when set, must be alive for the move.
 	/// </summary>
 	public void SetBackButtonEvent(GameObject owner, UIManager.ViewScene scene, EventDelegate onBack = null, UIManager.ChangeViewSceneParam param = null)
 	{
 		_backScene = scene;
-		_backParam = param;
+		_backParam = param ?? _backParam;
 		BackButton.onClick.Clear();
 		if (onBack != null)
 		{

@@ -56,7 +56,7 @@ namespace Game.Tests
 			Assert.True(done(), "timed out in " + UIManager.GetInstance()?.GetCurrentScene());
 		}
 
-		private static void Click(string path)
+		internal static void Click(string path)
 		{
 			Step(() => UnityEngine.GameObject.Find(path) != null);
 			UnityEngine.GameObject.Find(path).SendMessage("OnClick");

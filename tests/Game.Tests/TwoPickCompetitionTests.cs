@@ -97,6 +97,33 @@ namespace Game.Tests
 			}
 		}
 
+		/// <summary>
+		/// The draft's back, once a class is decided, opens the arena page's competition panel (the
+		/// draft's top bar gone with its screen), not the home page.
+		/// </summary>
+		[Fact]
+		public void TwoPickCompetition_DraftsBackOpensTheArenasCompetitionPanel()
+		{
+			var entry = new CompetitionEntryTask();
+			entry.SetParameter(ArenaData.eARENA_PAY.Rupy);
+			Assert.Equal(1, Send(entry));
+			Assert.Equal(1, Send(new CompetitionJoinTask()));
+			var load = new LoadTask();
+			load.SetParameter();
+			Assert.Equal(1, Send(load));
+			UIManager.GetInstance().ChangeViewScene(UIManager.ViewScene.Competition2Pick);
+			RunFramesUntil(() => UnityEngine.GameObject.Find("ClassObjs3") != null && !UIManager.GetInstance().LoadingViewManager.IsOpenAny());
+			ColosseumTests.Click("ClassObjs3");
+			ColosseumTests.Click("DecideButton");
+			RunFramesUntil(() => UnityEngine.GameObject.Find("_leftButton") != null && !UIManager.GetInstance().LoadingViewManager.IsOpenAny());
+
+			ColosseumTests.Click("Competition2Pick/TopBar/BackButton");
+			RunFramesUntil(() => UnityEngine.GameObject.Find("_competitionEntryRoot/ButtonResume") != null);
+			Assert.Equal(MyPageMenu.ARENA_INDEX, MyPageMenu.Instance.currentIndex);
+			Assert.Null(UIManager.GetInstance().GetView(UIManager.ViewScene.Competition2Pick));
+			Assert.DoesNotContain(UnityEngine.Object.FindObjectsOfType<TopBar>(), b => b.GetComponentInParent<Competition2Pick>() != null);
+		}
+
 		[Fact]
 		public void TwoPickCompetition_EntryJoinAndTwoDraftsGiveTheLobbyItsTwoDecks()
 		{
