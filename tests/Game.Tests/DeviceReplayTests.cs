@@ -229,5 +229,60 @@ namespace Game.Tests
             Assert.Equal(new[] { "2/3", "2/3" }, boards);
             Assert.Empty(first.Exceptions);
         }
+
+        /// <summary>
+        /// Both on decks of Shield Bearers and Sweeping Strikes (2 damage to each enemy follower, cut to 1 on a Shield Bearer)
+        /// play what their play points allow and attack never, until a Sweeping Strike has hit two Shield Bearers at once;
+        /// the first retires in its next turn. Its replay from the device's record ends with the boards' labels as the
+        /// battle's (each Shield Bearer the spell hit with its damage, not only the last).
+        /// </summary>
+        [Fact]
+        public void ASpellsDamageOnAShieldBearerReplaysFromTheDevicesRecordAsInTheBattle()
+        {
+            dynamic a = NewClient("a"), b = NewClient("b");
+            a.Login();
+            b.Login();
+            StepUntil(() => a.IsLoggedIn && b.IsLoggedIn);
+            foreach (var c in new[] { a, b })
+                _server.GetUser((int)c.ViewerId).Decks[1] = new System.Text.Json.Nodes.JsonObject { ["deck_no"] = 1, ["class_id"] = 2, ["sleeve_id"] = 0,
+                    ["card_id_array"] = new System.Text.Json.Nodes.JsonArray(Enumerable.Range(0, 40).Select(i => (System.Text.Json.Nodes.JsonNode)(i % 2 == 0 ? 100211100 : 100211060)).ToArray()) };
+            a.StartMatching(1, 2);
+            StepUntil(() => a.MatchingState == 3003);
+            b.StartMatching(1, 2);
+            StepUntil(() => a.IsBattleStarted && b.IsBattleStarted);
+            StepUntil(() => a.IsInMulligan && b.IsInMulligan);
+            a.SubmitMulligan();
+            b.SubmitMulligan();
+            StepUntil(() => a.CurrentTurn == 1 && b.CurrentTurn == 1);
+            dynamic first = a.IsFirst ? a : b, second = a.IsFirst ? b : a;
+            Func<bool> hit = () => new[] { (string)first.PlayerBoard, (string)first.EnemyBoard }.Any(b => b.Split('|', ',').Count(f => f.StartsWith("100211100:") && f != "100211100:4") >= 2);
+            for (int turn = 0; turn % 2 == 1 || !hit(); turn++)
+            {
+                dynamic side = turn % 2 == 0 ? first : second, other = turn % 2 == 0 ? second : first;
+                StepUntil(() => side.IsPlayerTurn);
+                for (int pp = side.PlayerPp; !hit() && side.PlayFirstPlayableCard(true) != 0 && side.PlayerPp < pp; pp = side.PlayerPp)
+                    StepUntil(() => side.PlayerBoard == other.EnemyBoard && side.EnemyBoard == other.PlayerBoard);
+                StepUntil(() => side.PlayerBoard == other.EnemyBoard && side.EnemyBoard == other.PlayerBoard);
+                side.EndTurn();
+            }
+            StepUntil(() => first.IsPlayerTurn);
+            object shown = first;
+            string[] battle = Zone(shown, 1, true).Concat(Zone(shown, 3, true)).ToArray();
+            first.RetireFromMenu();
+            StepUntil(() => a.IsFinishReported && b.IsFinishReported);
+
+            first.OpenReplayList();
+            StepUntil(() => first.ReplayRowCount >= 1);
+            first.PressReplay();
+            string[] boards = null;
+            StepUntil(() =>
+            {
+                if (!(bool)first.ReplayLeft && Zone(shown, 0) != null)
+                    boards = Zone(shown, 1, true).Concat(Zone(shown, 3, true)).ToArray();
+                return first.ReplayLeft;
+            });
+            Assert.Equal(battle, boards);
+            Assert.Empty(first.Exceptions);
+        }
     }
 }

@@ -317,7 +317,10 @@ namespace Wizard.Battle.Replay
 			{
 				return;
 			}
-			JsonData whenDamageCardList = new JsonData();
+			// A skill's damage is told card by card (BattlePlayerBase.OnCardDamaged): each adds to the entry's lists, which
+			// the first starts, so every target of a skill that hits several keeps its damage.
+			Func<int, JsonData> entryList = key => jsonData.Keys.Contains(key.ToString()) ? jsonData[key.ToString()] : new JsonData();
+			JsonData whenDamageCardList = entryList(38);
 			whenDamageCardList.SetJsonType(JsonType.Array);
 			for (int index = 0; index < targetCards.Count; index++)
 			{
@@ -327,9 +330,9 @@ namespace Wizard.Battle.Replay
 			// Set if any single damage result was reflected, so the reflected-damage card list
 			// under key 42 is written only when needed.
 			bool isReflectedDamage = false;
-			JsonData damageDataList = new JsonData();
+			JsonData damageDataList = entryList(30);
 			damageDataList.SetJsonType(JsonType.Array);
-			JsonData isReflectedDamageList = new JsonData();
+			JsonData isReflectedDamageList = entryList(32);
 			isReflectedDamageList.SetJsonType(JsonType.Array);
 			for (int damageIndex = 0; damageIndex < damageList.Count; damageIndex++)
 			{
@@ -341,7 +344,7 @@ namespace Wizard.Battle.Replay
 			jsonData[32.ToString()] = isReflectedDamageList;
 			if (isReflectedDamage)
 			{
-				JsonData whenReflectedDamageCardList = new JsonData();
+				JsonData whenReflectedDamageCardList = entryList(42);
 				whenReflectedDamageCardList.SetJsonType(JsonType.Array);
 				for (int effectIndex = 0; effectIndex < effectTargetCards.Count; effectIndex++)
 				{
