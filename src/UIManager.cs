@@ -34,7 +34,8 @@ public partial class UIManager : MonoBehaviour
 		public bool IsFadeout = true;
 		//! 今の画面を破棄する (else it is only hidden).
 		public bool IsDestroy_CurrentView = false;
-		public bool IsDestroy_AllDialog = false;
+		//! 開いているダイアログを全て閉じる (false: a change that keeps them, as a battle's loading does).
+		public bool IsDestroy_AllDialog = true;
 		public bool IsInactive_AllView = false;
 		public bool IsUpdateFooterMenuTexture = false;
 		public bool IsCutCardMotion = false;

@@ -159,7 +159,8 @@ namespace Game.Tests
 		/// <summary>
 		/// Once a run was won (the server's run moved to the won ones, the hidden boss appeared), the quest page
 		/// offers the hidden boss: its button, the won run's deck and the confirm dialog start its battle against
-		/// the leader after the bosses, with the run's ability on the player's leader (a special skill's buff on it).
+		/// the leader after the bosses, with the run's ability on the player's leader (a special skill's buff on it),
+		/// the deck list and its confirm dialog closed by the change to the battle.
 		/// </summary>
 		[Fact]
 		public void TheQuestPageOffersTheHiddenBossAndItsBattleStarts()
@@ -177,6 +178,8 @@ namespace Game.Tests
 			Step(() => UnityEngine.GameObject.Find("SecretBossDeckConfirmDialog(Clone)/_cardGrid/_buttonOriginal") != null);
 			UIManager.GetInstance().NowOpenDialog.transform.Find("button1").gameObject.SendMessage("OnClick");
 			Step(() => BattleManagerBase.GetIns()?.BattlePlayer?.BossRushSpecialSkillList.Count > 0);
+			// The change to the battle closed the deck list and its confirm dialog.
+			Assert.DoesNotContain(UnityEngine.Object.FindObjectsOfType<UILabel>(), l => l.text == "BossRush_0032" || l.text == "Common_0021");
 			DataMgr data = GameMgr.GetIns().GetDataMgr();
 			Assert.Equal(DataMgr.BattleType.SecretBossQuest, data.m_BattleType);
 			Assert.Equal(int.Parse(GameServer.QuestApis.HiddenBoss[0]), data.GetEnemyCharaId());
