@@ -112,24 +112,7 @@ namespace Game.Tests
         [Fact]
         public void APracticeBattleLeftByAQuitIsResumedAtTheNextStart()
         {
-            Boot(false);
-            if (!UIManager.GetInstance().GetView(UIManager.ViewScene.MyPage).GetComponent<MyPageMenu>().IsSetupComplete)
-            {
-                UIManager.GetInstance().Force_Decrement_LockCountChangeView();
-            }
-            var soloPlay = new GameObject("SoloPlay").AddComponent<MyPageItemSoroPlay>();
-            PlayerLoopRunner.Step();
-            soloPlay.transform.Find("_practiceBattleButton").gameObject.SendMessage("OnClick");
-            Step(() => UnityEngine.Object.FindObjectsOfType<Wizard.DeckUI>().Any(d => d.Deck != null && d.Deck.IsUsable()));
-            UnityEngine.Object.FindObjectsOfType<Wizard.DeckUI>().First(d => d.Deck != null && d.Deck.IsUsable()).gameObject.SendMessage("OnClick");
-            Step(() => DialogTitle() == "Dia_DeckSelect_001_Title");
-            UIManager.GetInstance().NowOpenDialog.transform.Find("button1").gameObject.SendMessage("OnClick");
-            Step(() => UIManager.GetInstance().IsCurrentScene(UIManager.ViewScene.ClassSelectionPage) && GameObject.Find("ClassButton2") != null);
-            GameObject.Find("ClassButton2").SendMessage("OnClick");
-            Step(() => BattleManagerBase.GetIns() != null && BattleManagerBase.GetIns().SBattleLoad != null && BattleManagerBase.GetIns().SBattleLoad.isLoadEnd);
-            var mgr = BattleManagerBase.GetIns();
-            Step(() => mgr.GetCurrentPhase() is Wizard.Battle.Phase.MulliganPhase);
-            Step(() => mgr.VfxMgr.IsEnd);
+            var mgr = StartPractice();
             var back = mgr.BattlePlayer.HandCardList[0];
             Touch(mgr, back, Vector3.zero);
             Assert.Contains(back, mgr.MulliganSwapCards);
@@ -165,26 +148,9 @@ namespace Game.Tests
             }
             string file = Wizard.Battle.Recovery.OperationRecorderBase.RecordDirectoryPath + "recovery_single.json";
             Assert.True(File.Exists(file));
-            Func<BattleManagerBase, string> state = m => string.Join("|", new[] { m.BattlePlayer, (BattlePlayerBase)m.BattleEnemy }.Select(side =>
-                string.Join(",", side.HandCardList.Select(c => c.Index)) + "/" + string.Join(",", side.InPlayCards.Select(c => c.Index + ":" + c.Atk + ":" + c.Life))
-                + "/" + side.Class.Life + "/" + side.Pp + "/" + side.DeckCardList.Count)) + "|" + m.CurrentTurn;
-            string left = state(mgr);
-
-            // The quit: the program ends where it is, its recovery file left on the device.
-            mgr.DisposeBattleGameObj();
-            PlayerLoopRunner.Reset();
-            GameMgr.Destroy();
-
-            // The title's battle recovery asks whether to go back to the battle (its first button).
-            Texts.Clear();
-            Boot(true);
-            Assert.Contains("Title_0019", Texts);
-            Step(() => BattleManagerBase.GetIns() != null && BattleManagerBase.GetIns() != mgr && BattleManagerBase.GetIns().SBattleLoad != null
-                && BattleManagerBase.GetIns().SBattleLoad.isLoadEnd, 60000);
-            var resumed = BattleManagerBase.GetIns();
-            Assert.IsType<Wizard.BattleMgr.RecoverySingleBattleMgrContentsCreator>(((SingleBattleMgr)resumed).ContentsCreator);
-            Step(() => resumed.GetCurrentPhase() is Wizard.Battle.Phase.MainPhase && resumed.VfxMgr.IsEnd, 60000);
-            Assert.Equal(left, state(resumed));
+            string left = State(mgr);
+            var resumed = Resume(mgr);
+            Assert.Equal(left, State(resumed));
             Assert.True(resumed.BattlePlayer.IsSelfTurn);
             // The replayed mulligans' returned cards (the AI's too) and the dead are not shown; the
             // board and the player's hand show their attack and life; the mulligan screen is gone.
@@ -201,6 +167,110 @@ namespace Game.Tests
             Step(() => resumed.VfxMgr.IsEnd && !resumed.TouchControl.HasTouchProcessor);
             Assert.DoesNotContain(card, player.HandCardList);
             Assert.True(File.Exists(file));
+        }
+
+        /// <summary>
+        /// A fanfare or spell played in a practice battle on the enemy follower the player picked
+        /// (the last of least attack, not the AI's own pick) is recorded with its target: the
+        /// resumed battle gives it to the same follower (the same boards and cemeteries).
+        /// </summary>
+        [Fact]
+        public void ATargetedPlayInAPracticeBattleIsResumedOnItsTarget()
+        {
+            // The player gives back at the mulligan the cards that pick no target, plays one that
+            // picks once the enemy has two followers, else one that does not, and ends its turn; a
+            // battle whose draws give no such play before its end is left and started anew.
+            Func<BattleCardBase, bool> picks = c => c.GetSelectTypeSkill(false).Any();
+            // Taking the abilities of a follower may change nothing to see; the other picks change their target.
+            Func<BattleCardBase, bool> seen = c => picks(c) && c.GetSelectTypeSkill(false).All(s => s.SkillName != "rob_skill");
+            Func<BattleManagerBase, bool> played = mgr =>
+            {
+                var player = mgr.BattlePlayer;
+                foreach (var back in player.HandCardList.Where(c => !seen(c)).ToList())
+                    Touch(mgr, back, Vector3.zero);
+                mgr.BattleUIContainer.transform.Find("MulliganDecideButton").gameObject.SendMessage("OnClick");
+                while (true)
+                {
+                    Step(() => mgr.IsBattleEnd || player.IsSelfTurn && mgr.VfxMgr.IsEnd, 60000);
+                    if (mgr.IsBattleEnd || mgr.CurrentTurn > 20)
+                        return false;
+                    var foes = mgr.BattleEnemy.InPlayCards.Where(c => c.IsUnit).OrderByDescending(c => c.Atk).ToList();
+                    var card = player.HandCardList.FirstOrDefault(c => player.CanPlay(c) && seen(c) && foes.Count > 1)
+                        ?? player.HandCardList.FirstOrDefault(c => player.CanPlay(c) && !picks(c));
+                    if (card != null)
+                        mgr.VfxMgr.RegisterSequentialVfx(mgr.OperateMgr.PlayCard(card, true, picks(card) ? new System.Collections.Generic.List<BattleCardBase> { foes.Last() } : null));
+                    Step(() => mgr.VfxMgr.IsEnd);
+                    if (card != null && picks(card))
+                        return true;
+                    int turn = mgr.CurrentTurn;
+                    player.PlayerBattleView.TurnEndButtonUI.GetTurnEndButton().SendMessage("OnClick");
+                    Step(() => mgr.IsBattleEnd || mgr.CurrentTurn >= turn + 2, 60000);
+                }
+            };
+            BattleManagerBase left;
+            while (!played(left = StartPractice()))
+            {
+                Quit(left);
+                Wizard.Battle.Recovery.RecoveryRecordManagerBase.DeleteRecoveryFile();
+            }
+            string state = State(left);
+            Assert.Equal(state, State(Resume(left)));
+        }
+
+        /// <summary>A practice battle started from the home screen (the first usable deck, the second class), at its mulligan.</summary>
+        private static BattleManagerBase StartPractice()
+        {
+            Boot(false);
+            if (!UIManager.GetInstance().GetView(UIManager.ViewScene.MyPage).GetComponent<MyPageMenu>().IsSetupComplete)
+            {
+                UIManager.GetInstance().Force_Decrement_LockCountChangeView();
+            }
+            var soloPlay = new GameObject("SoloPlay").AddComponent<MyPageItemSoroPlay>();
+            PlayerLoopRunner.Step();
+            soloPlay.transform.Find("_practiceBattleButton").gameObject.SendMessage("OnClick");
+            Step(() => UnityEngine.Object.FindObjectsOfType<Wizard.DeckUI>().Any(d => d.Deck != null && d.Deck.IsUsable()));
+            UnityEngine.Object.FindObjectsOfType<Wizard.DeckUI>().First(d => d.Deck != null && d.Deck.IsUsable()).gameObject.SendMessage("OnClick");
+            Step(() => DialogTitle() == "Dia_DeckSelect_001_Title");
+            UIManager.GetInstance().NowOpenDialog.transform.Find("button1").gameObject.SendMessage("OnClick");
+            Step(() => UIManager.GetInstance().IsCurrentScene(UIManager.ViewScene.ClassSelectionPage) && GameObject.Find("ClassButton2") != null);
+            GameObject.Find("ClassButton2").SendMessage("OnClick");
+            Step(() => BattleManagerBase.GetIns() != null && BattleManagerBase.GetIns().SBattleLoad != null && BattleManagerBase.GetIns().SBattleLoad.isLoadEnd);
+            var mgr = BattleManagerBase.GetIns();
+            Step(() => mgr.GetCurrentPhase() is Wizard.Battle.Phase.MulliganPhase);
+            Step(() => mgr.VfxMgr.IsEnd);
+            return mgr;
+        }
+
+        /// <summary>Both sides' hands, boards (attack and life), leaders' life, PP, deck and cemetery counts, and the turn.</summary>
+        private static string State(BattleManagerBase m) => string.Join("|", new[] { m.BattlePlayer, (BattlePlayerBase)m.BattleEnemy }.Select(side =>
+            string.Join(",", side.HandCardList.Select(c => c.Index)) + "/" + string.Join(",", side.InPlayCards.Select(c => c.Index + ":" + c.Atk + ":" + c.Life))
+            + "/" + side.Class.Life + "/" + side.Pp + "/" + side.DeckCardList.Count + "/" + side.CemeteryList.Count)) + "|" + m.CurrentTurn;
+
+        /// <summary>
+        /// The quit (the program ends where it is, its recovery file left on the device) and the
+        /// next start, whose title asks whether to go back to the battle (its first button): the
+        /// battle rebuilt from the recovery file, at its main phase.
+        /// </summary>
+        private static BattleManagerBase Resume(BattleManagerBase mgr)
+        {
+            Quit(mgr);
+            Texts.Clear();
+            Boot(true);
+            Assert.Contains("Title_0019", Texts);
+            Step(() => BattleManagerBase.GetIns() != null && BattleManagerBase.GetIns() != mgr && BattleManagerBase.GetIns().SBattleLoad != null
+                && BattleManagerBase.GetIns().SBattleLoad.isLoadEnd, 60000);
+            var resumed = BattleManagerBase.GetIns();
+            Assert.IsType<Wizard.BattleMgr.RecoverySingleBattleMgrContentsCreator>(((SingleBattleMgr)resumed).ContentsCreator);
+            Step(() => resumed.GetCurrentPhase() is Wizard.Battle.Phase.MainPhase && resumed.VfxMgr.IsEnd, 60000);
+            return resumed;
+        }
+
+        /// <summary>The quit: the program ends where it is, its recovery file left on the device.</summary>
+        private static void Quit(BattleManagerBase mgr)
+        {
+            mgr.DisposeBattleGameObj();
+            PlayerLoopRunner.Reset();
+            GameMgr.Destroy();
         }
 
         /// <summary>A finger on the card: down at its point on the screen, moved by the offset (none: a tap) and up, a frame's input ended after each frame as the player does.</summary>

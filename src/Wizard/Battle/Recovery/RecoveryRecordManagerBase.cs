@@ -173,13 +173,13 @@ namespace Wizard.Battle.Recovery
                 Recorder.RecordMulliganStart();
         }
 
-        /// <summary>An accepted play, evolve or turn end goes to the recorder (attacks come with their target).</summary>
+        /// <summary>An accepted play or evolve (with the skill targets picked for it) or turn end goes to the recorder (attacks come with their target).</summary>
         protected virtual void RecordOperation(string operation, BattleCardBase card)
         {
             if (operation == "play")
-                Recorder.RecordPlay(card, card, null);
+                Recorder.RecordPlay(card, card, card.SelfBattlePlayer.BattleMgr.OperateMgr.LastTargets);
             else if (operation == "evolve")
-                Recorder.RecordEvolve(card, card, null);
+                Recorder.RecordEvolve(card, card, card.SelfBattlePlayer.BattleMgr.OperateMgr.LastTargets);
             else if (operation == "turn_end")
                 Recorder.RecordTurnEnd();
         }
