@@ -162,7 +162,7 @@ namespace Game.Tests
             Assert.Empty(first.Exceptions);
         }
 
-        /// <summary>The replay's zone (0 HandDeck, 1 FieldCard, 3 EFieldCard) as shown: its cards' names, or their attack/life labels.</summary>
+        /// <summary>The replay's zone (0 HandDeck, 1 FieldCard, 2 EHandDeck, 3 EFieldCard) as shown: its cards' names, or their attack/life labels.</summary>
         private static string[] Zone(object client, int zone, bool labels = false)
         {
             dynamic c = client;
@@ -283,6 +283,51 @@ namespace Game.Tests
             });
             Assert.Equal(battle, boards);
             Assert.Empty(first.Exceptions);
+        }
+
+        /// <summary>
+        /// Both on decks of twelve Royal cards give back a card at the mulligan; the first retires in its first turn. In the
+        /// second's replay from the device's record the opponent's hand (EHandDeck) is first the first's hand after its
+        /// mulligan, then that with its turn-1 draw (in the battle that draw reaches EHandDeck before the mulligan's cards).
+        /// </summary>
+        [Fact]
+        public void TheOpponentsHandAfterItsMulliganReplaysFromTheDevicesRecordAsInTheBattle()
+        {
+            dynamic a = NewClient("a"), b = NewClient("b");
+            a.Login();
+            b.Login();
+            StepUntil(() => a.IsLoggedIn && b.IsLoggedIn);
+            foreach (var c in new[] { a, b })
+                _server.GetUser((int)c.ViewerId).Decks[1] = new System.Text.Json.Nodes.JsonObject { ["deck_no"] = 1, ["class_id"] = 2, ["sleeve_id"] = 0,
+                    ["card_id_array"] = new System.Text.Json.Nodes.JsonArray(Enumerable.Range(0, 40).Select(i => (System.Text.Json.Nodes.JsonNode)(100211010 + i % 12 * 10)).ToArray()) };
+            a.StartMatching(1, 2);
+            StepUntil(() => a.MatchingState == 3003);
+            b.StartMatching(1, 2);
+            StepUntil(() => a.IsBattleStarted && b.IsBattleStarted);
+            StepUntil(() => a.IsInMulligan && b.IsInMulligan);
+            dynamic first = a.IsFirst ? a : b, second = a.IsFirst ? b : a;
+            Func<string, string> names = hand => string.Join(" ", hand.Split(',').Select(t => "Card_" + t.Split(':')[1] + "_" + t.Split(':')[0]).OrderBy(n => n));
+            first.SubmitMulligan(1);
+            second.SubmitMulligan(1);
+            var battle = new List<string> { names(first.Hand(true)) };
+            StepUntil(() => first.IsPlayerTurn && first.Hand(true).Split(',').Length == 4);
+            battle.Add(names(first.Hand(true)));
+            first.RetireFromMenu();
+            StepUntil(() => a.IsFinishReported && b.IsFinishReported);
+
+            second.OpenReplayList();
+            StepUntil(() => second.ReplayRowCount >= 1);
+            second.PressReplay();
+            var replay = new List<string>();
+            object shown = second;
+            StepUntil(() =>
+            {
+                if (Zone(shown, 2) is string[] hand && hand.Length > 0 && replay.LastOrDefault() != string.Join(" ", hand))
+                    replay.Add(string.Join(" ", hand));
+                return second.ReplayLeft;
+            });
+            Assert.Equal(battle, replay.Take(2));
+            Assert.Empty(second.Exceptions);
         }
     }
 }
