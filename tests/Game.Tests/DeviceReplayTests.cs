@@ -78,6 +78,24 @@ namespace Game.Tests
             Assert.True(done(), "timed out: " + string.Join(" | ", _clients.Select(c => (string)c.State)));
         }
 
+        /// <summary>Two new clients on decks of the given class and cards (by position), matched, both in the mulligan.</summary>
+        private (dynamic, dynamic) InTheMulligan(int classId, Func<int, int> card)
+        {
+            dynamic a = NewClient("a"), b = NewClient("b");
+            a.Login();
+            b.Login();
+            StepUntil(() => a.IsLoggedIn && b.IsLoggedIn);
+            foreach (var c in new[] { a, b })
+                _server.GetUser((int)c.ViewerId).Decks[1] = new System.Text.Json.Nodes.JsonObject { ["deck_no"] = 1, ["class_id"] = classId, ["sleeve_id"] = 0,
+                    ["card_id_array"] = new System.Text.Json.Nodes.JsonArray(Enumerable.Range(0, 40).Select(i => (System.Text.Json.Nodes.JsonNode)card(i)).ToArray()) };
+            a.StartMatching(1, classId);
+            StepUntil(() => a.MatchingState == 3003);
+            b.StartMatching(1, classId);
+            StepUntil(() => a.IsBattleStarted && b.IsBattleStarted);
+            StepUntil(() => a.IsInMulligan && b.IsInMulligan);
+            return (a, b);
+        }
+
         /// <summary>
         /// Both on decks of Goblins (1/2 for 1) play one and attack the leader with the others each turn; the first
         /// retires in its fourth turn. Its replay list's row is pressed: the device's record plays. The battle as
@@ -85,18 +103,7 @@ namespace Game.Tests
         /// </summary>
         private (dynamic, List<string>) ABattleReplayedFromTheDevice()
         {
-            dynamic a = NewClient("a"), b = NewClient("b");
-            a.Login();
-            b.Login();
-            StepUntil(() => a.IsLoggedIn && b.IsLoggedIn);
-            foreach (var c in new[] { a, b })
-                _server.GetUser((int)c.ViewerId).Decks[1] = new System.Text.Json.Nodes.JsonObject { ["deck_no"] = 1, ["class_id"] = 1, ["sleeve_id"] = 0,
-                    ["card_id_array"] = new System.Text.Json.Nodes.JsonArray(Enumerable.Repeat(100011010, 40).Select(id => (System.Text.Json.Nodes.JsonNode)id).ToArray()) };
-            a.StartMatching(1, 1);
-            StepUntil(() => a.MatchingState == 3003);
-            b.StartMatching(1, 1);
-            StepUntil(() => a.IsBattleStarted && b.IsBattleStarted);
-            StepUntil(() => a.IsInMulligan && b.IsInMulligan);
+            var (a, b) = InTheMulligan(1, i => 100011010);
             a.SubmitMulligan();
             b.SubmitMulligan();
             StepUntil(() => a.CurrentTurn == 1 && b.CurrentTurn == 1);
@@ -182,18 +189,7 @@ namespace Game.Tests
         [Fact]
         public void ShieldBearersDamageCutAndTheFirstHandReplayFromTheDevicesRecordAsInTheBattle()
         {
-            dynamic a = NewClient("a"), b = NewClient("b");
-            a.Login();
-            b.Login();
-            StepUntil(() => a.IsLoggedIn && b.IsLoggedIn);
-            foreach (var c in new[] { a, b })
-                _server.GetUser((int)c.ViewerId).Decks[1] = new System.Text.Json.Nodes.JsonObject { ["deck_no"] = 1, ["class_id"] = 2, ["sleeve_id"] = 0,
-                    ["card_id_array"] = new System.Text.Json.Nodes.JsonArray(Enumerable.Repeat(100211100, 40).Select(id => (System.Text.Json.Nodes.JsonNode)id).ToArray()) };
-            a.StartMatching(1, 2);
-            StepUntil(() => a.MatchingState == 3003);
-            b.StartMatching(1, 2);
-            StepUntil(() => a.IsBattleStarted && b.IsBattleStarted);
-            StepUntil(() => a.IsInMulligan && b.IsInMulligan);
+            var (a, b) = InTheMulligan(2, i => 100211100);
             a.SubmitMulligan();
             b.SubmitMulligan();
             StepUntil(() => a.CurrentTurn == 1 && b.CurrentTurn == 1);
@@ -239,18 +235,7 @@ namespace Game.Tests
         [Fact]
         public void ASpellsDamageOnAShieldBearerReplaysFromTheDevicesRecordAsInTheBattle()
         {
-            dynamic a = NewClient("a"), b = NewClient("b");
-            a.Login();
-            b.Login();
-            StepUntil(() => a.IsLoggedIn && b.IsLoggedIn);
-            foreach (var c in new[] { a, b })
-                _server.GetUser((int)c.ViewerId).Decks[1] = new System.Text.Json.Nodes.JsonObject { ["deck_no"] = 1, ["class_id"] = 2, ["sleeve_id"] = 0,
-                    ["card_id_array"] = new System.Text.Json.Nodes.JsonArray(Enumerable.Range(0, 40).Select(i => (System.Text.Json.Nodes.JsonNode)(i % 2 == 0 ? 100211100 : 100211060)).ToArray()) };
-            a.StartMatching(1, 2);
-            StepUntil(() => a.MatchingState == 3003);
-            b.StartMatching(1, 2);
-            StepUntil(() => a.IsBattleStarted && b.IsBattleStarted);
-            StepUntil(() => a.IsInMulligan && b.IsInMulligan);
+            var (a, b) = InTheMulligan(2, i => i % 2 == 0 ? 100211100 : 100211060);
             a.SubmitMulligan();
             b.SubmitMulligan();
             StepUntil(() => a.CurrentTurn == 1 && b.CurrentTurn == 1);
@@ -293,18 +278,7 @@ namespace Game.Tests
         [Fact]
         public void TheOpponentsHandAfterItsMulliganReplaysFromTheDevicesRecordAsInTheBattle()
         {
-            dynamic a = NewClient("a"), b = NewClient("b");
-            a.Login();
-            b.Login();
-            StepUntil(() => a.IsLoggedIn && b.IsLoggedIn);
-            foreach (var c in new[] { a, b })
-                _server.GetUser((int)c.ViewerId).Decks[1] = new System.Text.Json.Nodes.JsonObject { ["deck_no"] = 1, ["class_id"] = 2, ["sleeve_id"] = 0,
-                    ["card_id_array"] = new System.Text.Json.Nodes.JsonArray(Enumerable.Range(0, 40).Select(i => (System.Text.Json.Nodes.JsonNode)(100211010 + i % 12 * 10)).ToArray()) };
-            a.StartMatching(1, 2);
-            StepUntil(() => a.MatchingState == 3003);
-            b.StartMatching(1, 2);
-            StepUntil(() => a.IsBattleStarted && b.IsBattleStarted);
-            StepUntil(() => a.IsInMulligan && b.IsInMulligan);
+            var (a, b) = InTheMulligan(2, i => 100211010 + i % 12 * 10);
             dynamic first = a.IsFirst ? a : b, second = a.IsFirst ? b : a;
             Func<string, string> names = hand => string.Join(" ", hand.Split(',').Select(t => "Card_" + t.Split(':')[1] + "_" + t.Split(':')[0]).OrderBy(n => n));
             first.SubmitMulligan(1);
