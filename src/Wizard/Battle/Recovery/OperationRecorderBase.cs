@@ -50,7 +50,7 @@ namespace Wizard.Battle.Recovery
         }
 
         /// <summary>
-        /// Adds the chosen skill targets to an operation as "skill_targets"; nothing is added when
+        /// Adds the chosen skill targets to an operation as "skill_target" (the key the network recovery reads, RecoveryDataHandler); nothing is added when
         /// there are none.
         /// </summary>
         protected void WriteSkillTargetInfoToJson(IEnumerable<BattleCardBase> targetCards, JsonData jsonData)
@@ -67,7 +67,7 @@ namespace Wizard.Battle.Recovery
             }
             if (targets.Count > 0)
             {
-                jsonData["skill_targets"] = targets;
+                jsonData["skill_target"] = targets;
             }
         }
 

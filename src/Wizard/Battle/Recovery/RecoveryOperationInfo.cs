@@ -57,7 +57,7 @@ namespace Wizard.Battle.Recovery
 			private List<BattleCardBase> ReadSkillTargets(BattleManagerBase battleMgr)
 			{
 				JsonData targets;
-				if (!_jsonData.TryGetValue("skill_targets", out targets) || !targets.IsArray)
+				if (!_jsonData.TryGetValue("skill_target", out targets) || !targets.IsArray)
 					return null;
 				var list = new List<BattleCardBase>();
 				for (int i = 0; i < targets.Count; i++)
