@@ -414,6 +414,43 @@ namespace Game.Tests
             Assert.True(File.GetLastWriteTimeUtc(Path.Combine(_dataDir, "a", "persistent", "NewReplay", (string)b.BattleId, "replay_network.json")) >= retired);
         }
 
+
+        /// <summary>
+        /// A targeted play the node never got (the connection lost) is in the device's record only: the resume in the
+        /// player's turn makes it again from the record on its target (Weakening Spy's -1/-1 kills the enemy's), and it
+        /// reaches the other.
+        /// </summary>
+        [Fact]
+        public void ATargetedPlayTheNodeMissedIsMadeAgainFromTheRecordAtTheResume()
+        {
+            var (a, b) = TwoPlayersInABattleOfDecksOf(100211030);
+            while (!(a.IsPlayerTurn && ((List<int>)a.EnemyInPlayIds).Count > 0))
+            {
+                dynamic active = a.IsPlayerTurn ? a : b, other = a.IsPlayerTurn ? b : a;
+                active.PlayFirstPlayableCard();
+                active.EndTurn();
+                StepUntil(() => other.IsPlayerTurn && other.PlayerBoard == active.EnemyBoard);
+            }
+            var socket = a.CutSending();
+            Assert.True(a.PlayWithTarget());
+            StepUntil(() => File.ReadAllText(Path.Combine(_dataDir, "a", "persistent", "recovery", "recovery_network.json")).Contains("\"skill_target\":[\"e"));
+            string boards = a.PlayerBoard + " / " + a.EnemyBoard, before = b.PlayerBoard;
+            _server.GetUser((int)a.ViewerId).Name = "A";
+            a.Quit();
+            socket.Abort();
+            _clients.Remove(a);
+            a = NewClient("a", true);
+            StepUntil(() => a.Dialog != null || a.Has("BtnTouchStart") && a.Click("BtnTouchStart") && false);
+            for (int i = 0; i < 5 && !((string)a.Dialog).EndsWith(" Title_0020"); i++)
+            {
+                a.Answer(((string)a.Dialog).StartsWith("Account_0082 ") ? "button2" : "button1");
+                StepUntil(() => a.Dialog != null);
+            }
+            Assert.Equal(before, (string)b.PlayerBoard);
+            a.Answer("button1");
+            StepUntil(() => a.IsBattleStarted && a.IsTurnEndEnabled && a.PlayerBoard + " / " + a.EnemyBoard == boards && b.EnemyBoard + " / " + b.PlayerBoard == boards);
+        }
+
         /// <summary>The two-pick drafts (or the sealed runs' decks) match into a battle with them.</summary>
         [Theory]
         [InlineData(false)]
@@ -1223,6 +1260,15 @@ namespace Game.Tests
         /// Plays the first card in hand whose fanfare picks a target, on the first enemy follower, as the
         /// touch does once the target is picked (PlayCardProcessor: the completed pick is sent, then the play).
         /// </summary>
+        /// <summary>The connection to the node stops sending (as a lost one), unknown to the program; the socket, to abort at the quit.</summary>
+        public System.Net.WebSockets.ClientWebSocket CutSending()
+        {
+            var field = typeof(BestHTTP.SocketIO.SocketManager).GetField("webSocket", BindingFlags.NonPublic | BindingFlags.Instance);
+            var socket = field.GetValue(_agent.SocketManager);
+            field.SetValue(_agent.SocketManager, null);
+            return (System.Net.WebSockets.ClientWebSocket)socket;
+        }
+
         public bool PlayWithTarget()
         {
             var player = _battle.BattlePlayer;

@@ -6,7 +6,8 @@ namespace Wizard.Battle.View.Vfx
     /// <summary>
     /// Plays the battle's effects. Sequential effects play one after another, each starting when
     /// the one before it ends; immediate effects play at once beside them. The rules register the
-    /// effect of each action here and wait for IsEnd before taking the next input.
+    /// effect of each action here and wait for IsEnd before taking the next input. A touch lock
+    /// (CanNotTouchCardVfx) is no effect being played: a resume holds one while it waits for IsEnd.
     /// </summary>
     public class VfxMgr
     {
@@ -18,7 +19,7 @@ namespace Wizard.Battle.View.Vfx
 
         public virtual bool IsEnd
         {
-            get { return _currentVfx == null && _sequentialQueue.Count == 0 && _immediateList.Count == 0; }
+            get { return _currentVfx == null && _sequentialQueue.Count == 0 && _immediateList.All(v => v is CanNotTouchCardVfx); }
         }
 
         public string CurrentVfxName
