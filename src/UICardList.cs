@@ -292,11 +292,12 @@ public class UICardList : MonoBehaviour
             .ToList();
     }
 
-    /// <summary>Drops the shown deck and its card plates.</summary>
+    /// <summary>Drops the shown deck, its class and its card plates (the next deck shown gives its own class).</summary>
     public void RemoveData()
     {
         ClearCardPlates();
         Deck = null;
+        Clan = null;
         _conventionDeckList = null;
         _isConventionDeckIntroduction = false;
         _isMyRotationDisplayAllowed = true;

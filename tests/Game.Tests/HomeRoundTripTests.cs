@@ -332,5 +332,26 @@ namespace Game.Tests
             RunFramesUntil(() => shown().Length > 0 && shown().All(p => (int)p.Clan == 2));
             Assert.All(shown(), p => Assert.Equal(2, p.Cost));
         }
+
+        [Fact]
+        public void CardList_ItsFilterMenuOpensAndFilters_OnASecondVisit()
+        {
+            UIManager ui = UIManager.GetInstance();
+            Func<bool> listShown = () => ui.IsCurrentScene(UIManager.ViewScene.CardAllList) && ui.GetUiBaseOfCurrentScene().GetComponentsInChildren<CardListTemplate>().Length > 0;
+            ui.ChangeViewScene(UIManager.ViewScene.CardAllList);
+            RunFramesUntil(listShown);
+            // Left by its top bar for home and opened again: the filter menu is there with its class toggles.
+            ui.GetUiBaseOfCurrentScene().transform.Find("TopBar/BackButton").gameObject.SendMessage("OnClick");
+            RunFramesUntil(() => ui.IsCurrentScene(UIManager.ViewScene.MyPage));
+            ui.ChangeViewScene(UIManager.ViewScene.CardAllList);
+            RunFramesUntil(listShown);
+            var list = (CardAllListUI)ui.GetUiBaseOfCurrentScene();
+            Func<int[]> classes = () => list.GetComponentsInChildren<CardListTemplate>().Select(c => c.Id / 100000 % 10).ToArray();
+            list.transform.Find("BtnCardCraft").gameObject.SendMessage("OnPress", true);
+            RunFramesUntil(() => classes().Any(c => c != 0));
+            list.transform.Find("CardSortingButton").gameObject.SendMessage("OnClick");
+            ui.NowOpenDialog.GetComponentInChildren<FilterController>().transform.Find("_classToggles2").gameObject.SendMessage("OnClick");
+            RunFramesUntil(() => classes().Length > 0 && classes().All(c => c == 2));
+        }
     }
 }
