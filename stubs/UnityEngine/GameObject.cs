@@ -516,14 +516,15 @@ namespace UnityEngine
             return found.Length > 0 || !m_blank || m_isAsset || m_destroyed || type != typeof(MeshFilter) || SelfAndDescendants(true).Any(g => g.FindComponent(type) != null) ? found : BlankModelLevels();
         }
         // A blank model copy asked for its meshes answers its two levels of detail, the detailed one first and the low one, each a child
-        // with its mesh and renderer (the card models' layout: CardDetailUI and the battle card views set a mesh on each).
+        // with its mesh and renderer (the card models' layout: CardDetailUI and the battle card views set a mesh on each), the renderer
+        // with the card mesh's three material slots (frame, art, class icon).
         Component[] BlankModelLevels()
         {
             return new[] { "LOD0", "LOD1" }.Select(n =>
             {
                 var level = new GameObject(n) { m_blank = true };
                 level.m_transform.SetParent(m_transform, false);
-                level.AddComponent<MeshRenderer>();
+                level.AddComponent<MeshRenderer>().sharedMaterials = new[] { new Material((Shader)null), new Material((Shader)null), new Material((Shader)null) };
                 return (Component)level.AddComponent<MeshFilter>();
             }).ToArray();
         }

@@ -99,6 +99,27 @@ namespace Game.Tests
             }
         }
 
+        /// <summary>
+        /// The home card's evolve button shows the card evolved (the Goblin's cost, evolved attack and life, its name)
+        /// and, pressed again, as it is.
+        /// </summary>
+        [Fact]
+        public void HomeCardsEvolveButton_ShowsTheCardEvolvedAndPressedAgainAsItIs()
+        {
+            BootToHome();
+            Func<string[]> card = () => Array.ConvertAll(new[] { "Cost(Clone)/CostLabel", "Atk(Clone)/AtkLabel", "Life(Clone)/LifeLabel", "Name(Clone)/NameLabel" },
+                label => GameObject.Find("FollowerCard/" + label)?.GetComponent<UILabel>().text);
+            for (int i = 0; i < 3000 && card()[1] == null; i++)
+            {
+                PlayerLoopRunner.Step();
+            }
+            Assert.Equal(new[] { "1", "1", "2", "Goblin" }, card());
+            Click("cardMoveManager/sinkaButton");
+            Assert.Equal(new[] { "1", "3", "4", "Goblin" }, card());
+            Click("cardMoveManager/sinkaButton");
+            Assert.Equal(new[] { "1", "1", "2", "Goblin" }, card());
+        }
+
         // A page's panels take taps once they have moved in.
         private static void Click(string path)
         {
