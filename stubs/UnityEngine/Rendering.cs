@@ -115,7 +115,12 @@ namespace UnityEngine
         public LightProbeUsage lightProbeUsage { get; set; }
     }
 
-    public partial class MeshRenderer : Renderer { }
+    public partial class MeshRenderer : Renderer
+    {
+        // A mesh the prefab rule made for a field (the card template's meshes: FieldEvolMeshTemp, which the evolve effects fill with
+        // the frame and the evolved art) carries the card mesh's three material slots (frame, art, class icon), as the model's levels do.
+        internal override void OnFilled(Component holder, string field) { if (sharedMaterials.Length == 0) sharedMaterials = new[] { new Material((Shader)null), new Material((Shader)null), new Material((Shader)null) }; }
+    }
     public partial class SkinnedMeshRenderer : Renderer
     {
     }
