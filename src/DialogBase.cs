@@ -377,6 +377,11 @@ public partial class DialogBase : MonoBehaviour
 		bool keepOpen = index == 1 ? isNotCloseWindowButton1 : (index == 2 ? isNotCloseWindowButton2 : isNotCloseWindowButton3);
 		_isSelected = true;
 		Action action = index == 1 ? onPushButton1 : (index == 2 ? onPushButton2 : onPushButton3);
+		if (index == 1 && _layout == ButtonLayout.BackToTitleBtn)
+		{
+			// The back-to-title layout's button goes back to the title (its own action first).
+			action += () => Wizard.SoftwareReset.exec();
+		}
 		if (!keepOpen)
 		{
 			// The return message goes before OnClose, which the close animation's end calls.

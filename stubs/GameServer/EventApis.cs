@@ -95,6 +95,8 @@ namespace GameServer
 				["max_sheet_num"] = BINGO_SHEETS, ["bingo_draw_cost"] = BINGO_DRAW_COST, ["notice_text_id"] = "", ["start_time"] = Time(now.AddDays(-1)), ["end_time"] = Time(now.AddDays(7)),
 				["mission_end_time"] = Time(now.AddDays(7)), ["is_mission_active_period"] = true, ["square_list"] = squares, ["all_line_reward_list"] = lineRewards,
 				["mission_list"] = missions, ["current_line_reward_list"] = current,
+				// The page's refresh (is_display_update) after the day changed sends it to the title for the day's login bonus.
+				["can_give_login_bonus"] = Int(c.Body, "is_display_update") == 1 && LoginBonusDue(c.User),
 			};
 		}
 

@@ -276,18 +276,29 @@ namespace GameServer
 		public const int LOGIN_BONUS_DAYS = 7;
 		public const int LOGIN_BONUS_RUPY = 100;
 
+		//! Days the login bonus's day is ahead of the UTC date (the console's "day": a program left running past midnight).
+		public int DaysAhead;
+
+		//! The day (UTC) whose login bonus a load counts.
+		public DateTime Today { get { return DateTime.UtcNow.Date.AddDays(DaysAhead); } }
+
+		//! The day's login bonus is not counted yet: the next load (the title's) gives it.
+		private bool LoginBonusDue(User u)
+		{
+			return u.TutorialStep >= TUTORIAL_DONE_STEP && u.LastBonusDay != Today;
+		}
+
 		/// <summary>
 		/// The first load of a day (UTC) after the tutorial counts a login day (1 to 7, then again)
 		/// and puts its rupies in the present box; null when the day was counted already.
 		/// </summary>
 		private JsonObject LoginBonus(User u)
 		{
-			DateTime today = DateTime.UtcNow.Date;
-			if (u.TutorialStep < TUTORIAL_DONE_STEP || u.LastBonusDay == today)
+			if (!LoginBonusDue(u))
 			{
 				return null;
 			}
-			u.LastBonusDay = today;
+			u.LastBonusDay = Today;
 			u.BonusCount = u.BonusCount % LOGIN_BONUS_DAYS + 1;
 			GivePresent(u, GOODS_RUPY, 0, LOGIN_BONUS_RUPY, "Login bonus day " + u.BonusCount);
 			JsonArray rewards = new JsonArray();
@@ -351,7 +362,7 @@ namespace GameServer
 				["convention"] = new JsonObject { ["is_join_tournament"] = false, ["recent_start_date"] = null, ["is_admin_watch_user"] = false },
 				["unfinished_battle_exists"] = false,
 				["is_joined_room"] = false,
-				["can_give_daily_login_bonus"] = false,
+				["can_give_daily_login_bonus"] = LoginBonusDue(u),
 				["user_config"] = u.Config.DeepClone(),
 				["friend_battle_invite_count"] = InviteCount(u),
 				["quest"] = new JsonObject { ["is_open"] = false, ["name"] = "", ["is_display_badge"] = false, ["end_time"] = "" },

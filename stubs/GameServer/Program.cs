@@ -1,4 +1,4 @@
-// Stand-in for the game's server: the command line entry. Usage: GameServer [port] [--tutorial-done] [--colosseum|--competition|--competition-2pick] [--free-pack-campaign]
+// Stand-in for the game's server: the command line entry. Usage: GameServer [port] [--tutorial-done] [--colosseum|--competition|--competition-2pick] [--free-pack-campaign]; reads "quit" and "day" (the next day) from its input
 using System;
 using System.Threading;
 
@@ -50,6 +50,12 @@ namespace GameServer
 					{
 						stop.Set();
 						return;
+					}
+					if (line.Trim() == "day")
+					{
+						// The day moves on, as past midnight: the day's login bonus is due again.
+						server.DaysAhead++;
+						Console.WriteLine("login bonus day " + server.Today.ToString("yyyy-MM-dd"));
 					}
 				}
 			}) { IsBackground = true }.Start();

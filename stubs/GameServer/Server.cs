@@ -367,7 +367,7 @@ namespace GameServer
 			if (u.TutorialStep >= TUTORIAL_DONE_STEP)
 			{
 				// The sign-up day is the day its tutorial ended: login days count from the next one.
-				u.LastBonusDay = DateTime.UtcNow.Date;
+				u.LastBonusDay = Today;
 				GiveStarterCards(u);
 			}
 			users[u.ViewerId] = u;
@@ -477,6 +477,8 @@ namespace GameServer
 			c.User.TutorialStep = Int(c.Body, "tutorial_step", c.User.TutorialStep);
 			if (before < TUTORIAL_DONE_STEP && c.User.TutorialStep >= TUTORIAL_DONE_STEP)
 			{
+				// The day its tutorial ended, as a sign-up's: login days count from the next one.
+				c.User.LastBonusDay = Today;
 				GiveStarterCards(c.User);
 			}
 			// The chapters done, the home's gift lesson's present waits: the legend pack's ticket its pack lesson opens.
@@ -496,6 +498,7 @@ namespace GameServer
 			}
 			if (step >= TUTORIAL_DONE_STEP)
 			{
+				c.User.LastBonusDay = Today;
 				GiveStarterCards(c.User);
 			}
 			c.User.TutorialStep = step;

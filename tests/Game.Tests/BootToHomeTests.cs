@@ -158,6 +158,50 @@ namespace Game.Tests
             Assert.Null(GameObject.Find("FadeSprite"));
         }
 
+        /// <summary>
+        /// A program left running past midnight: the home opened again after the server's day moved on
+        /// shows the login bonus dialog, whose button goes back to the title; the start from there gives
+        /// the day's login bonus.
+        /// </summary>
+        [Fact]
+        public void HomeAfterADayChange_ShowsTheLoginBonusDialog_ItsButtonGoesToTheTitleForTheDaysBonus()
+        {
+            BootToHome();
+            UIManager ui = UIManager.GetInstance();
+            StepFrames(() => ui.IsCurrentScene(UIManager.ViewScene.MyPage) && MyPageMenu.Instance.IsSetupComplete);
+            Assert.Null(ui.NowOpenDialog);
+            _server.DaysAhead++;
+            ui._Footer._underButtons[6].SendMessage("OnClick");
+            Click("_btnProfile");
+            StepFrames(() => ui.IsCurrentScene(UIManager.ViewScene.Profile));
+            Click("Profile/TopBar/BackButton");
+            StepFrames(() => ui.IsCurrentScene(UIManager.ViewScene.MyPage) && ui.NowOpenDialog != null);
+            DialogBase dialog = ui.NowOpenDialog;
+            Assert.Equal("Dia_LoginBonus_001_Title", dialog.transform.Find("_titleLabel").GetComponent<UILabel>().text);
+            dialog.button1.gameObject.SendMessage("OnClick");
+            StepFrames(() => GameObject.Find("BtnTouchStart") != null);
+            StepFrames(() =>
+            {
+                GameObject.Find("BtnTouchStart").SendMessage("OnClick");
+                return ui.NowOpenDialog != null;
+            });
+            // The account link offer, skipped.
+            ui.NowOpenDialog.button2.gameObject.SendMessage("OnClick");
+            StepFrames(() => ui.IsCurrentScene(UIManager.ViewScene.LoginBonus));
+            Assert.True(Wizard.Data.Load.data.IsExistLoginBonusData());
+        }
+
+        // Waits a count of frames at most (each with a pause for the server's answers).
+        private static void StepFrames(Func<bool> done, int frames = 20000)
+        {
+            for (int i = 0; i < frames && !done(); i++)
+            {
+                PlayerLoopRunner.Step();
+                System.Threading.Thread.Sleep(1);
+            }
+            Assert.True(done(), "not reached in " + frames + " frames in " + UIManager.GetInstance()?.GetCurrentScene());
+        }
+
         // Boots, taps the title and answers the first-start dialogs until the home opens; gives the name typed.
         private string BootToHome()
         {
