@@ -41,10 +41,10 @@ namespace Game.Tests
 
 		private static void Step(Func<bool> done)
 		{
-			Stopwatch watch = Stopwatch.StartNew();
-			while (!done() && watch.ElapsedMilliseconds < 20000)
+			for (int step = 0; !done() && step < 20000; step++)
 			{
 				PlayerLoopRunner.Step();
+				System.Threading.Thread.Sleep(1);
 			}
 			Assert.True(done(), "timed out");
 		}

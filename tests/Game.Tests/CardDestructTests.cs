@@ -66,8 +66,7 @@ namespace Game.Tests
 
         private static void RunFramesUntil(Func<bool> done)
         {
-            Stopwatch watch = Stopwatch.StartNew();
-            while (!done() && watch.ElapsedMilliseconds < 10000)
+            for (int step = 0; !done() && step < 10000; step++)
             {
                 PlayerLoopRunner.Step();
                 System.Threading.Thread.Sleep(1);

@@ -48,10 +48,10 @@ namespace Game.Tests
 
 		private static void Step(Func<bool> done)
 		{
-			var watch = System.Diagnostics.Stopwatch.StartNew();
-			while (!done() && watch.ElapsedMilliseconds < 30000)
+			for (int step = 0; !done() && step < 30000; step++)
 			{
 				UnityEngine.PlayerLoopRunner.Step();
+				System.Threading.Thread.Sleep(1);
 			}
 			Assert.True(done(), "timed out in " + UIManager.GetInstance()?.GetCurrentScene());
 		}

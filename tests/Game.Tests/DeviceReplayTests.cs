@@ -68,8 +68,7 @@ namespace Game.Tests
 
         private void StepUntil(Func<bool> done)
         {
-            var watch = Stopwatch.StartNew();
-            while (!done() && watch.ElapsedMilliseconds < 60000)
+            for (int step = 0; !done() && step < 20000; step++)
             {
                 foreach (var c in _clients)
                     c.Step();

@@ -139,8 +139,7 @@ namespace Game.Tests
 
 		private static void RunFramesUntil(Func<bool> done)
 		{
-			var watch = System.Diagnostics.Stopwatch.StartNew();
-			while (!done() && watch.ElapsedMilliseconds < 10000)
+			for (int step = 0; !done() && step < 10000; step++)
 			{
 				UnityEngine.PlayerLoopRunner.Step();
 				System.Threading.Thread.Sleep(1);
@@ -287,10 +286,10 @@ namespace Game.Tests
 
 		private static void Step(Func<bool> done)
 		{
-			var watch = System.Diagnostics.Stopwatch.StartNew();
-			while (!done() && watch.ElapsedMilliseconds < 30000)
+			for (int step = 0; !done() && step < 30000; step++)
 			{
 				UnityEngine.PlayerLoopRunner.Step();
+				System.Threading.Thread.Sleep(1);
 			}
 			Assert.True(done(), "timed out in " + UIManager.GetInstance()?.GetCurrentScene());
 		}

@@ -45,12 +45,12 @@ namespace Game.Tests
             _server.Stop();
         }
 
-        private static void Step(Func<bool> done, int ms = 30000)
+        private static void Step(Func<bool> done, int steps = 30000)
         {
-            Stopwatch watch = Stopwatch.StartNew();
-            while (!done() && watch.ElapsedMilliseconds < ms)
+            for (int step = 0; !done() && step < steps; step++)
             {
                 PlayerLoopRunner.Step();
+                System.Threading.Thread.Sleep(1);
             }
             Assert.True(done(), "timed out");
         }

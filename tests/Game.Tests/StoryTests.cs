@@ -81,8 +81,7 @@ namespace Game.Tests
 
         internal static bool RunFramesUntil(Func<bool> done)
         {
-            Stopwatch watch = Stopwatch.StartNew();
-            while (!done() && watch.ElapsedMilliseconds < 15000)
+            for (int step = 0; !done() && step < 15000; step++)
             {
                 PlayerLoopRunner.Step();
                 System.Threading.Thread.Sleep(1);
@@ -299,12 +298,14 @@ namespace Game.Tests
             Assert.Contains(100211120, data.GetCurrentEnemyDeckData());
         }
 
-        // Runs frames (a battle's turns take many) until done, within two minutes.
+        // Runs frames (a battle's turns take many) until done, within 120000 frames.
         internal static bool Step(Func<bool> done)
         {
-            Stopwatch watch = Stopwatch.StartNew();
-            while (!done() && watch.ElapsedMilliseconds < 120000)
+            for (int step = 0; !done() && step < 120000; step++)
+            {
                 PlayerLoopRunner.Step();
+                System.Threading.Thread.Sleep(1);
+            }
             return done();
         }
 

@@ -47,8 +47,7 @@ namespace Game.Tests
 
         private static void Step(Func<bool> done, string what)
         {
-            Stopwatch watch = Stopwatch.StartNew();
-            while (!done() && watch.ElapsedMilliseconds < 30000)
+            for (int step = 0; !done() && step < 30000; step++)
             {
                 PlayerLoopRunner.Step();
                 System.Threading.Thread.Sleep(1);

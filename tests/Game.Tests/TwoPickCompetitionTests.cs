@@ -55,8 +55,7 @@ namespace Game.Tests
 
 		private static void RunFramesUntil(Func<bool> done)
 		{
-			var watch = System.Diagnostics.Stopwatch.StartNew();
-			while (!done() && watch.ElapsedMilliseconds < 10000)
+			for (int step = 0; !done() && step < 10000; step++)
 			{
 				UnityEngine.PlayerLoopRunner.Step();
 				System.Threading.Thread.Sleep(1);
