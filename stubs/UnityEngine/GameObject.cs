@@ -123,6 +123,8 @@ namespace UnityEngine
             c.m_gameObject = this;
             m_components.Add(c);
             c.OnAdded();
+            // Registered before the parts its fields are given, so it starts before them, as a prefab's component before those under it.
+            if (c is MonoBehaviour added) PlayerLoopRunner.Register(added);
             if (fillFields && s_fillDepth < MaxFillDepth)
             {
                 var root = s_fillRoot;
@@ -131,7 +133,7 @@ namespace UnityEngine
                 try { FillSerializedFields(c); FillSerializedArrays(c); WireHandlerButtons(c); } finally { s_fillDepth--; s_fillRoot = root; }
             }
             else if (fillFields) c.m_fillCut = true;
-            if (c is MonoBehaviour mb) { PlayerLoopRunner.Register(mb); if (m_hierActive) mb.RefreshState(); }
+            if (c is MonoBehaviour mb && m_hierActive) mb.RefreshState();
             return c;
         }
 
