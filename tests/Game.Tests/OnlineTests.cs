@@ -87,11 +87,11 @@ namespace Game.Tests
             StepUntil(() => guest.IsInRoom && owner.OpponentViewerId == guest.ViewerId);
         }
 
-        private void PickStarterDeck(dynamic seat)
+        private void PickStarterDeck(dynamic seat, string deck = "starter_forest", int listed = 3)
         {
             seat.Click("_deckSelectButton");
-            StepUntil(() => seat.Has("_deckTableGrids1/_deckFrameOriginal", 3));
-            seat.ClickDeck("starter_forest");
+            StepUntil(() => seat.Has("_deckTableGrids1/_deckFrameOriginal", listed));
+            seat.ClickDeck(deck);
             StepUntil(() => seat.Has("DeckDecision(Clone)"));
             seat.Click("DialogPrefab(Clone)/button1");
             StepUntil(() => seat.Has("_deckUIRoot/_prefabDeckUI"));
@@ -593,6 +593,51 @@ namespace Game.Tests
             StepUntil(() => owner.IsBattleStarted && guest.IsBattleStarted);
         }
 
+        /// <summary>
+        /// A free-battle gathering made without entry decks: its members' room decks are their own. The gathering page's match button
+        /// seats both in one room, each plays its own deck; the battle is in both replay lists, the retire's winner's win in the gathering's ranking.
+        /// </summary>
+        [Fact]
+        public void AGatheringWithoutEntryDecks_ItsMembersMatchedIntoARoomPlayTheirOwnDecks()
+        {
+            _server.NewUserTutorialStep = GameServer.Server.TUTORIAL_DONE_STEP;
+            dynamic master = NewClient("master"), member = NewClient("member");
+            master.Login();
+            member.Login();
+            StepUntil(() => master.IsLoggedIn && member.IsLoggedIn);
+            // Each has a deck of its own (a shipped deck's cards, held from the tutorial, saved as its deck "Mine"), and the battles have begun.
+            string vid = master.ViewerId.ToString(), other = member.ViewerId.ToString();
+            var deck = System.Text.Json.Nodes.JsonNode.Parse(_server.Handle("deck/info", "{}", "", vid))["data"]["default_deck_list"].AsArray().First(d => (string)d["deck_name"] == "starter_forest");
+            deck["deck_no"] = 1;
+            deck["deck_name"] = "Mine";
+            foreach (string id in new[] { vid, other }) _server.Handle("deck/update", deck.ToJsonString(), "", id);
+            string made = _server.Handle("gathering/create", "{\"join_member_limit\":2,\"is_master_joined\":1,\"gathering_type\":1,\"battle_type\":1,\"deck_format\":1,\"watch_type\":1,\"battle_hours\":1,\"is_deck_entry\":0,\"battle_begin_timestamp\":"
+                + (DateTimeOffset.UtcNow.ToUnixTimeSeconds() - 60) + "}", "", vid);
+            _server.Handle("gathering/join", "{\"gathering_id\":\"" + LitJson.JsonMapper.ToObject(made)["data"]["gathering"]["id"] + "\"}", "", other);
+
+            foreach (var seat in new[] { master, member }) seat.OpenGathering();
+            StepUntil(() => master.Has("_buttonAutoJoinRoomMatch") && member.Has("_buttonAutoJoinRoomMatch"));
+            master.Click("_buttonAutoJoinRoomMatch");
+            member.Click("_buttonAutoJoinRoomMatch");
+            StepUntil(() => master.IsInRoom && member.IsInRoom && master.Label("m_labelRoomID") == member.Label("m_labelRoomID"));
+            foreach (var seat in new[] { master, member })
+            {
+                PickStarterDeck(seat, "Mine", 1);
+                seat.Click("m_btnReady");
+            }
+            StepUntil(() => master.IsBattleStarted && member.IsBattleStarted && master.IsInMulligan && member.IsInMulligan);
+            master.SubmitMulligan();
+            member.SubmitMulligan();
+            StepUntil(() => master.CurrentTurn == 1 && member.CurrentTurn == 1);
+            member.RetireFromMenu();
+            StepUntil(() => master.IsFinishReported && member.IsFinishReported && master.IsInRoom && member.IsInRoom);
+            master.OpenReplayList();
+            member.OpenReplayList();
+            StepUntil(() => master.ReplayRowCount == 1 && member.ReplayRowCount == 1);
+            var ranking = LitJson.JsonMapper.ToObject(_server.Handle("gathering/ranking", "{}", "", vid))["data"]["ranking"];
+            Assert.Equal(vid + " 1", ranking[0]["user"]["viewer_id"] + " " + ranking[0]["score"]);
+        }
+
         [Fact]
         public void AGuestWhoLeavesByTheBackButtonFreesItsSeatAtOnce_AnotherEntersTheRoomAndTheBattleStarts()
         {
@@ -1088,6 +1133,21 @@ namespace Game.Tests
             // Connected, the room screen opens and takes the room's messages.
             if (_roomConnected)
                 UIManager.GetInstance().ChangeViewScene(UIManager.ViewScene.Room);
+        }
+
+        /// <summary>The gathering's page (its chat), as the home's gathering menu opens it.</summary>
+        public void OpenGathering()
+        {
+            if (ToolboxGame.UIManager == null)
+                new GameObject("UIManager").AddComponent<UIManager>();
+            var load = new LoadTask();
+            load.SetParameter();
+            _manager.StartCoroutine(_manager.Connect(load, r =>
+            {
+                // The held cards, as the set-up scene keeps them from the load (SetUp.BuildFirstScene).
+                GameMgr.GetIns().GetDataMgr().SetUserOwnCardData(Data.Load.data.UserCardList.GroupBy(c => c.card_id).ToDictionary(g => g.Key, g => g.First().number));
+                UIManager.GetInstance().ChangeViewScene(UIManager.ViewScene.Gathering);
+            }));
         }
 
         /// <summary>The program ends where it is, as the player's quit: its quit, its preferences saved, its connections gone with it.</summary>
