@@ -50,13 +50,13 @@ public class CardMake : MonoBehaviour
     /// Destroys every card of the set, as many copies as each value says. Cards with no copies
     /// are left out; an empty set ends at once.
     /// </summary>
-    //! The same from a list of card id to count as texts (the card list's surplus).
+    //! The same from a list of card id to "count to destroy,count held" as texts (the card list's surplus).
     public void StartDestructAll(IDictionary<string, string> cardIdNumDict, Action onFinish = null)
     {
         var dict = new Dictionary<int, int>();
         foreach (KeyValuePair<string, string> pair in cardIdNumDict)
         {
-            dict[int.Parse(pair.Key)] = int.Parse(pair.Value);
+            dict[int.Parse(pair.Key)] = int.Parse(pair.Value.Split(',')[0]);
         }
         StartDestructAll(dict, onFinish);
     }

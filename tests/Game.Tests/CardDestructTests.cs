@@ -92,5 +92,44 @@ namespace Game.Tests
             }
             Assert.Equal(2, screen.SelectionAreaList.CountSum);
         }
+
+        /// <summary>
+        /// The card list's sell all (BtnSellAll, the auto destruct mode, its red button) destroys the copies
+        /// beyond three on the server, shows the new counts and red ether at once and closes its dialogs.
+        /// </summary>
+        [Fact]
+        public void SellAll_DestroysTheCopiesBeyondThree_AndClosesItsDialogs()
+        {
+            // Five copies of CARD_ID and four of OTHER_CARD_ID, made through the card screen's CardMake.
+            CardMake make = new GameObject("Craft").AddComponent<CardMake>();
+            int bought = 0;
+            make.OnCardBuy = () => bought++;
+            foreach (int id in new[] { CARD_ID, CARD_ID, CARD_ID, OTHER_CARD_ID, OTHER_CARD_ID, OTHER_CARD_ID })
+            {
+                make.StartCardCraft(id);
+                int expected = bought + 1;
+                RunFramesUntil(() => bought == expected);
+            }
+            GameServer.Server.User user = _server.GetUser(Certification.ViewerId);
+            int ether = user.Goods[(GameServer.Server.GOODS_RED_ETHER, 0)];
+            UIManager ui = UIManager.GetInstance();
+            ui.ChangeViewScene(UIManager.ViewScene.CardAllList);
+            RunFramesUntil(() => ui.IsCurrentScene(UIManager.ViewScene.CardAllList) && ui.GetUiBaseOfCurrentScene().GetComponentsInChildren<CardListTemplate>().Any(c => c.Id == CARD_ID));
+            Component list = ui.GetUiBaseOfCurrentScene();
+
+            list.transform.Find("BtnSellAll").gameObject.SendMessage("OnClick");
+            RunFramesUntil(() => GameObject.Find("_btnAutoDestructMode") != null);
+            GameObject.Find("_btnAutoDestructMode").SendMessage("OnClick");
+            RunFramesUntil(() => ui.NowOpenDialog != null && ui.NowOpenDialog.transform.Find("_titleLabel").GetComponent<UILabel>().text == "Card_0065");
+            ui.NowOpenDialog.button1.gameObject.SendMessage("OnClick");
+            RunFramesUntil(() => ui.NowOpenDialog != null && ui.NowOpenDialog.transform.Find("_titleLabel").GetComponent<UILabel>().text == "Card_0152");
+            Assert.Equal(3, user.Goods[(GameServer.Server.GOODS_CARD, CARD_ID)]);
+            Assert.Equal(3, user.Goods[(GameServer.Server.GOODS_CARD, OTHER_CARD_ID)]);
+            Assert.Equal(ether + 3 * GameServer.Server.DESTROY_RED_ETHER, user.Goods[(GameServer.Server.GOODS_RED_ETHER, 0)]);
+            Assert.Equal((ether + 3 * GameServer.Server.DESTROY_RED_ETHER).ToString(), list.transform.Find("RedEtherLabel").GetComponent<UILabel>().text);
+            Assert.Equal("×3", list.GetComponentsInChildren<CardListTemplate>().First(c => c.Id == CARD_ID)._numLabel.text);
+            ui.NowOpenDialog.button1.gameObject.SendMessage("OnClick");
+            RunFramesUntil(() => ui.NowOpenDialog == null);
+        }
     }
 }
