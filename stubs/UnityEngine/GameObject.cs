@@ -335,10 +335,12 @@ namespace UnityEngine
                 string name = clicked ? m.Name.Substring(0, m.Name.Length - "Clicked".Length) : m.Name.Substring(2);
                 if (c.m_gameObject.m_transform.m_children.Any(t => t.gameObject.name == name)) continue;
                 if (onBtn && c.m_gameObject.SelfAndDescendants(true).SelectMany(g => g.GetComponents<global::UIButton>()).Any(b0 => b0.onClick.Any(d => d.target == c && d.methodName == m.Name))) continue;
-                // ... on the holder's object _xButton where it has one (OnBtnRating: _ratingButton).
-                var button = onBtn ? SerializedFields(c.GetType()).FirstOrDefault(f => f.FieldType == typeof(GameObject) && string.Equals(f.Name, "_" + m.Name.Substring(5) + "Button", StringComparison.OrdinalIgnoreCase))?.GetValue(c) as GameObject : null;
+                // ... on the holder's object or button _xButton where it has one, x the handler's name after OnBtn or its last words (OnBtnRating: _ratingButton, OnBtnPushDestruct: _destructButton).
+                var tails = System.Text.RegularExpressions.Regex.Matches(m.Name.Substring(5), "[A-Z][a-z0-9]*").Select(w => m.Name.Substring(5 + w.Index));
+                var held = onBtn ? tails.Select(t => SerializedFields(c.GetType()).FirstOrDefault(f => (f.FieldType == typeof(GameObject) || f.FieldType == typeof(global::UIButton)) && string.Equals(f.Name, "_" + t + "Button", StringComparison.OrdinalIgnoreCase))).FirstOrDefault(f => f != null)?.GetValue(c) : null;
+                var button = held is global::UIButton hb ? hb.gameObject : held as GameObject;
                 if (button == null) { button = new GameObject(name) { m_blank = true }; button.m_transform.SetParent(c.m_gameObject.m_transform, false); }
-                var b = (global::UIButton)button.AddComponentInternal(typeof(global::UIButton), true);
+                var b = held as global::UIButton ?? (global::UIButton)button.AddComponentInternal(typeof(global::UIButton), true);
                 b.onClick.Add(new global::EventDelegate((MonoBehaviour)c, m.Name));
             }
         }
