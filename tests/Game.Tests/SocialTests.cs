@@ -197,5 +197,30 @@ namespace Game.Tests
             Assert.Equal(0, invitations());
             Assert.False(invite.transform.Find("_grayEnemyRoot").gameObject.activeSelf);
         }
+
+        /// <summary>
+        /// The ranking opens again on a second visit, its class tab showing that visit's ranking: a win
+        /// more since the first.
+        /// </summary>
+        [Fact]
+        public void Ranking_OpensOnASecondVisit_ItsClassTabShowingThatVisitsRanking()
+        {
+            UIManager ui = UIManager.GetInstance();
+            GameServer.Server.User user = _server.GetUser(Certification.ViewerId);
+            foreach (int wins in new[] { 1, 2 })
+            {
+                // A won rotation battle of class 1, this season (straight to the server).
+                user.Battles.Add(new System.Text.Json.Nodes.JsonObject { ["class_id"] = 1, ["is_win"] = "1", ["deck_format"] = 1,
+                    ["battle_start_time"] = DateTime.UtcNow.Add(GameServer.Server.SERVER_UTC_OFFSET).ToString(GameServer.Server.TIME_FORMAT) });
+                ui.ChangeViewScene(UIManager.ViewScene.Ranking);
+                // The first visit opens on the master point ranking, the next on the class tab it left.
+                Func<string, string> shown = compo => ui.GetUiBaseOfCurrentScene().transform.Find(compo)?.GetComponentsInChildren<UILabel>().FirstOrDefault(l => l.name == "_label_winNum" && l.transform.parent.name == "1(Clone)")?.text;
+                RunFramesUntil(() => ui.IsCurrentScene(UIManager.ViewScene.Ranking) && (shown("_normalRankingCompo") == wins.ToString() || shown("_classRankingCompo") == wins.ToString()));
+                ui.GetUiBaseOfCurrentScene().GetComponentsInChildren<Transform>().Where(t => t.name == "_menuItemOriginal(Clone)").ElementAt(2).gameObject.SendMessage("OnClick");
+                RunFramesUntil(() => shown("_classRankingCompo") == wins.ToString());
+                ui.ChangeViewScene(UIManager.ViewScene.Friend);
+                RunFramesUntil(() => ui.IsCurrentScene(UIManager.ViewScene.Friend));
+            }
+        }
     }
 }
