@@ -135,7 +135,15 @@ public class TopBar : MonoBehaviour
 			room.CreateChangeSceneDialog(_backScene, _backParam);
 			return;
 		}
-		UIManager.GetInstance().ChangeViewScene(_backScene, _backParam);
+		// The open screen may keep the user first (UIBase.IsGetOutOfScene); it is handed the leave to run later.
+		UIManager manager = UIManager.GetInstance();
+		Action leave = () => manager.ChangeViewScene(_backScene, _backParam);
+		UIBase view = manager.GetUiBaseOfCurrentScene();
+		if (view != null && !view.IsGetOutOfScene(leave))
+		{
+			return;
+		}
+		leave();
 	}
 
 	private void OnClickBuyCrystal()

@@ -312,6 +312,27 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void CardList_BackWithACardsDetailOpen_ClosesTheDetailFirst()
+        {
+            UIManager ui = UIManager.GetInstance();
+            ui.ChangeViewScene(UIManager.ViewScene.CardAllList);
+            RunFramesUntil(() => ui.IsCurrentScene(UIManager.ViewScene.CardAllList) && ui.GetUiBaseOfCurrentScene().GetComponentsInChildren<CardListTemplate>().Length > 0);
+            var list = (CardAllListUI)ui.GetUiBaseOfCurrentScene();
+            list.GetComponentsInChildren<CardListTemplate>().First(c => c.Id == CARD_ID).gameObject.SendMessage("OnClick");
+            PlayerLoopRunner.RunFrames(60);
+            GameObject detail = list.transform.Find("CardDetailPrefab(Clone)").gameObject;
+            Assert.True(detail.activeSelf);
+            // The first Back closes the detail and keeps the list; the second leaves it.
+            GameObject back = list.transform.Find("TopBar/BackButton").gameObject;
+            back.SendMessage("OnClick");
+            PlayerLoopRunner.RunFrames(60);
+            Assert.False(detail.activeSelf);
+            Assert.True(ui.IsCurrentScene(UIManager.ViewScene.CardAllList));
+            back.SendMessage("OnClick");
+            RunFramesUntil(() => ui.IsCurrentScene(UIManager.ViewScene.MyPage));
+        }
+
+        [Fact]
         public void CardList_IsFilteredByClassAndCost_InItsFilterMenu()
         {
             UIManager ui = UIManager.GetInstance();
