@@ -128,14 +128,14 @@ public partial class UIManager : MonoBehaviour
 	};
 
 	/// <summary>
-	/// Screens made anew on each visit, as their state starts from its first one (the story's
+	/// Screens made anew on each visit, as their state starts from its first one (the destruct mode, whose picks only its destroy clears: a leave drops them; the story's
 	/// world selection and chapter selection, which builds its chapters when it opens; the battle, a scene the engine loads anew for each battle; the puzzle list,
 	/// the quest selection, the boss rush lobby, the competition lobby and its two-pick draft, the gathering and the red ether campaign lobby, which open their fade and
 	/// load their data in onFirstStart only; the room, whose root destroys its room screen when
 	/// closed and makes it in Awake; the lottery, whose boxes are cloned from templates it hides once built; the card list, which makes its filter
 	/// in onFirstStart and destroys it in onClose): they are destroyed when left.
 	/// </summary>
-	private static readonly HashSet<ViewScene> ViewScenesMadeEachVisit = new HashSet<ViewScene> { ViewScene.StorySelectionWorld, ViewScene.StoryChapterSelectionFlowChart, ViewScene.Battle,
+	private static readonly HashSet<ViewScene> ViewScenesMadeEachVisit = new HashSet<ViewScene> { ViewScene.StorySelectionWorld, ViewScene.CardDestruct, ViewScene.StoryChapterSelectionFlowChart, ViewScene.Battle,
 		ViewScene.PracticePuzzle, ViewScene.QuestSelectionPage, ViewScene.BossRushLobby, ViewScene.CompetitionLobby, ViewScene.Competition2Pick, ViewScene.Room, ViewScene.Gathering, ViewScene.LotteryPage, ViewScene.RedEtherCampaignLobby,
 		ViewScene.CardAllList };
 
