@@ -1,4 +1,4 @@
-// Stand-in for NGUI's UICamera: the static event state (current camera, touch, hit, selected and hovered objects) that NGUI's event system exposes; the player drives clicks by sending the same messages.
+// Stand-in for NGUI's UICamera: the static event state (current camera, touch, hit, selected and hovered objects) that NGUI's event system exposes; the player drives clicks by sending the same messages, and a finger's press, moves and release on an object through ProcessTouch, which sends them as NGUI's UICamera does.
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -9,6 +9,11 @@ public class UICamera : MonoBehaviour
     public class MouseOrTouch
     {
         public GameObject pressed;
+        public GameObject dragged;
+        public Vector2 pos;
+        public Vector2 delta;
+        public Vector2 totalDelta;
+        public bool dragStarted;
     }
 
     public static List<UICamera> list = new List<UICamera>();
@@ -21,6 +26,7 @@ public class UICamera : MonoBehaviour
     public static int currentTouchID = -100;
     public static MouseOrTouch currentTouch = null;
     public static bool inputHasFocus = false;
+    public static float mouseDragThreshold = 4f;
 
     static GameObject mSelected;
     static readonly MouseOrTouch mMouse = new MouseOrTouch();
@@ -58,6 +64,57 @@ public class UICamera : MonoBehaviour
         if (go == null) return false;
         if (mMouse.pressed == go) return true;
         return currentTouch != null && currentTouch.pressed == go;
+    }
+
+    // A touch of the mouse's left button on the object NGUI's raycast hits (the camera given sees it), a frame's state as NGUI's
+    // UICamera takes it: the press sends OnPress(true); a move sends its delta as OnDrag (the first past the drag threshold sends
+    // OnDragStart first, with the whole move since the press); the release sends OnDragEnd after a drag, OnPress(false), and OnClick
+    // if it never dragged. currentCamera, currentTouch and lastEventPosition are the touch's while its messages go.
+    public static void ProcessTouch(GameObject hit, Camera cam, Vector2 pos, bool pressed, bool unpressed)
+    {
+        if (!pressed && mMouse.pressed == null) return;
+        currentCamera = cam;
+        currentTouchID = -1;
+        currentTouch = mMouse;
+        lastEventPosition = pos;
+        if (pressed)
+        {
+            mMouse.pressed = mMouse.dragged = hit;
+            mMouse.pos = pos;
+            mMouse.delta = mMouse.totalDelta = Vector2.zero;
+            mMouse.dragStarted = false;
+            Notify(hit, "OnPress", true);
+        }
+        mMouse.delta = pos - mMouse.pos;
+        mMouse.pos = pos;
+        if (mMouse.delta != Vector2.zero)
+        {
+            mMouse.totalDelta += mMouse.delta;
+            if (!mMouse.dragStarted && mMouse.totalDelta.magnitude > mouseDragThreshold)
+            {
+                mMouse.dragStarted = true;
+                mMouse.delta = mMouse.totalDelta;
+                Notify(mMouse.dragged, "OnDragStart", null);
+            }
+            if (mMouse.dragStarted) Notify(mMouse.dragged, "OnDrag", mMouse.delta);
+        }
+        if (unpressed)
+        {
+            GameObject go = mMouse.pressed;
+            if (mMouse.dragStarted) Notify(mMouse.dragged, "OnDragEnd", null);
+            Notify(go, "OnPress", false);
+            if (!mMouse.dragStarted) Notify(go, "OnClick", null);
+            mMouse.pressed = mMouse.dragged = null;
+        }
+        currentTouch = null;
+        currentTouchID = -100;
+    }
+
+    static void Notify(GameObject go, string funcName, object obj)
+    {
+        if (go == null || !go.activeInHierarchy) return;
+        if (obj == null) go.SendMessage(funcName, SendMessageOptions.DontRequireReceiver);
+        else go.SendMessage(funcName, obj, SendMessageOptions.DontRequireReceiver);
     }
 
     static int sLastWidth, sLastHeight;

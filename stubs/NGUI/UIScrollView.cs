@@ -39,6 +39,9 @@ public class UIScrollView : MonoBehaviour
 
     public UIPanel panel { get { Cache(); return mPanel; } }
 
+    // As NGUI, a drag, a release and a scroll keep the content within a clipped panel only.
+    bool clipped { get { return panel != null && panel.clipping != UIDrawCall.Clipping.None; } }
+
     public Vector3 currentMomentum { get { return mMomentum; } set { mMomentum = value; mShouldMove = true; } }
 
     void Cache()
@@ -304,7 +307,7 @@ public class UIScrollView : MonoBehaviour
         Vector3 offset = new Vector3(canMoveHorizontally ? delta.x : 0f, canMoveVertically ? delta.y : 0f, 0f);
         if (movement == Movement.Custom) offset = new Vector3(delta.x * customMovement.x, delta.y * customMovement.y, 0f);
         MoveRelative(offset);
-        if (restrictWithinPanel) RestrictWithinBounds(true, canMoveHorizontally, canMoveVertically);
+        if (restrictWithinPanel && clipped) RestrictWithinBounds(true, canMoveHorizontally, canMoveVertically);
     }
 
     public void Press(bool pressed)
@@ -320,20 +323,20 @@ public class UIScrollView : MonoBehaviour
         else
         {
             mDragID = -10;
-            if (restrictWithinPanel) RestrictWithinBounds(dragEffect == DragEffect.None, canMoveHorizontally, canMoveVertically);
+            if (restrictWithinPanel && clipped) RestrictWithinBounds(dragEffect == DragEffect.None, canMoveHorizontally, canMoveVertically);
             if (onDragFinished != null) onDragFinished();
         }
     }
 
-    // Mouse wheel: scrolls by the delta times scrollWheelFactor (in UI units of 100).
+    // Mouse wheel: scrolls by the delta times scrollWheelFactor (in UI units of 100), the content back (down or left) for a positive delta.
     public void Scroll(float delta)
     {
         if (enabled && NGUITools.GetActive(gameObject) && scrollWheelFactor != 0f)
         {
             float amount = delta * scrollWheelFactor * 100f;
-            Vector3 offset = canMoveVertically ? new Vector3(0f, -amount, 0f) : new Vector3(amount, 0f, 0f);
+            Vector3 offset = canMoveVertically ? new Vector3(0f, -amount, 0f) : new Vector3(-amount, 0f, 0f);
             MoveRelative(offset);
-            if (restrictWithinPanel) RestrictWithinBounds(true, canMoveHorizontally, canMoveVertically);
+            if (restrictWithinPanel && clipped) RestrictWithinBounds(true, canMoveHorizontally, canMoveVertically);
         }
     }
 }

@@ -28,6 +28,8 @@ namespace Player
             var end = to != null ? camera.WorldToScreenPoint(to.transform.position) : start + new Vector3(dx, dy, 0f);
             Input.mousePosition = start;
             Input.SetMouseButton(0, true);
+            // NGUI's touch on the object (its raycast's hit) goes with the pointer: press, drag and release.
+            UICamera.ProcessTouch(from, camera, start, true, false);
             RunFrames(moves ? 3 : 2);
             if (moves)
             {
@@ -35,12 +37,14 @@ namespace Player
                 for (int i = 1; i <= steps; i++)
                 {
                     Input.mousePosition = Vector3.Lerp(start, end, i / (float)steps);
+                    UICamera.ProcessTouch(from, camera, Input.mousePosition, false, false);
                     RunFrames(1);
                 }
                 // Held there a moment: a drag is never taken for a tap.
                 RunFrames(3);
             }
             Input.SetMouseButton(0, false);
+            UICamera.ProcessTouch(from, camera, end, false, true);
             RunFrames(1);
             Console.WriteLine("dragged " + PathOf(from.transform) + " from (" + start.x + ", " + start.y + ")"
                 + (to != null ? " to " + PathOf(to.transform) : "") + (moves ? " to (" + end.x + ", " + end.y + ")" : ""));

@@ -61,6 +61,10 @@ namespace Player
                 Console.Out.Flush();
             }
             if (!Application.isQuitting) Application.Quit();
+            // As Unity's end: the scene's objects are destroyed (OnDisable, OnDestroy; what lies under each root before the roots,
+            // whose managers the screens under them call) before the saved settings are written.
+            foreach (var t in Roots().SelectMany(r => r.Cast<Transform>()).ToList()) Object.DestroyImmediate(t.gameObject);
+            PlayerLoopRunner.Reset();
             PlayerPrefs.Save();
             return 0;
         }

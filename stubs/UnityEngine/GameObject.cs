@@ -282,6 +282,27 @@ namespace UnityEngine
                         part.AddComponentInternal(k, true);
                     }
             }
+            if (c.m_gameObject.m_blank) LayScrollParts(c, made);
+        }
+
+        // A blank holder's scroll view (its UIScrollView field) takes the drags of its collider (an object field named after it with
+        // Collider: MyPageCharaMenu's scrollColliderObj), which carries NGUI's UIDragScrollView for it; with a centerer (UICenterOnChild),
+        // the view holds the centerer and the base of the items centred (an object field ...Base right after the widget it holds copies
+        // of: texBase after originalTex), as NGUI's centerer finds its view in its parents and the items move with the view.
+        static void LayScrollParts(Component c, List<GameObject> made)
+        {
+            var fields = SerializedFields(c.GetType());
+            var viewField = fields.FirstOrDefault(f => f.FieldType == typeof(global::UIScrollView));
+            var view = viewField?.GetValue(c) as global::UIScrollView;
+            if (view == null || !made.Contains(view.m_gameObject)) return;
+            var collider = fields.FirstOrDefault(f => f.FieldType == typeof(GameObject) && f.Name.StartsWith(viewField.Name + "Collider", StringComparison.Ordinal))?.GetValue(c) as GameObject;
+            if (collider != null && made.Contains(collider)) ((global::UIDragScrollView)collider.AddComponentInternal(typeof(global::UIDragScrollView), true)).scrollView = view;
+            var centerer = fields.Where(f => f.FieldType == typeof(global::UICenterOnChild)).Select(f => f.GetValue(c) as global::UICenterOnChild).FirstOrDefault(x => x != null && made.Contains(x.m_gameObject));
+            var items = fields.Where((f, i) => i > 0 && f.FieldType == typeof(GameObject) && f.Name.EndsWith("Base", StringComparison.Ordinal) && typeof(global::UIWidget).IsAssignableFrom(fields[i - 1].FieldType))
+                .Select(f => f.GetValue(c) as GameObject).FirstOrDefault(g => g != null && made.Contains(g));
+            if (centerer == null || items == null) return;
+            items.m_transform.SetParent(view.m_gameObject.m_transform, false);
+            centerer.m_gameObject.m_transform.SetParent(view.m_gameObject.m_transform, false);
         }
 
         static bool IsScreen(Type t)

@@ -119,6 +119,66 @@ namespace Game.Tests
             Assert.Equal(new[] { "1", "1", "2", "Goblin" }, card());
         }
 
+        /// <summary>
+        /// Home's card ring turned by a drag on it brings another held card to the front, which the evolve button evolves;
+        /// after a restart (the objects destroyed, the settings written and read again) the home shows that card at the front.
+        /// </summary>
+        [Fact]
+        public void HomeRingTurnedByADrag_BringsAnotherCardToTheFront_KeptAfterARestart()
+        {
+            BootToHome();
+            Func<string[]> card = () => Array.ConvertAll(new[] { "Cost(Clone)/CostLabel", "Atk(Clone)/AtkLabel", "Life(Clone)/LifeLabel", "Name(Clone)/NameLabel" },
+                label => GameObject.Find("FollowerCard/" + label)?.GetComponent<UILabel>().text);
+            StepFrames(() => card()[1] != null);
+            DragAcross("cardMoveManager/scrollColliderObj", -300f);
+            StepFrames(() => card()[3] == "Storm Rider", 300);
+            Assert.Equal(new[] { "3", "3", "1", "Storm Rider" }, card());
+            Click("cardMoveManager/sinkaButton");
+            Assert.Equal(new[] { "3", "5", "3", "Storm Rider" }, card());
+
+            PlayerLoopRunner.Reset();
+            GameMgr.Destroy();
+            PlayerPrefs.Save();
+            PlayerPrefs.Reload();
+            BootToHome();
+            StepFrames(() => card()[1] != null);
+            Assert.Equal(new[] { "3", "3", "1", "Storm Rider" }, card());
+        }
+
+        /// <summary>A card's detail in the card list, a drag across it shows the next card.</summary>
+        [Fact]
+        public void CardDetailInTheCardList_ADragAcrossItShowsTheNextCard()
+        {
+            BootToHome();
+            UIManager ui = UIManager.GetInstance();
+            StepFrames(() => ui.IsCurrentScene(UIManager.ViewScene.MyPage) && MyPageMenu.Instance.IsSetupComplete);
+            ui._Footer._underButtons[4].SendMessage("OnClick");
+            Click("_cardListButton");
+            Click("AllCardGrid/100011010");
+            Func<string> name = () => GameObject.Find("CardDetailPrefab(Clone)/_nameValueLabel")?.GetComponent<UILabel>().text;
+            StepFrames(() => name() == "Goblin");
+            DragAcross("CardDetailPrefab(Clone)/Frame", -500f);
+            StepFrames(() => name() == "Fighter", 300);
+        }
+
+        // A finger across the object once it has moved in, as the player's drag moves it (NGUI's touch on it): down, dx pixels over five frames, held, up.
+        private static void DragAcross(string path, float dx)
+        {
+            Step(() => GameObject.Find(path) != null, path);
+            PlayerLoopRunner.RunFrames(60);
+            GameObject go = GameObject.Find(path);
+            Camera camera = UIManager.GetInstance().getCamera();
+            Vector2 start = camera.WorldToScreenPoint(go.transform.position);
+            UICamera.ProcessTouch(go, camera, start, true, false);
+            PlayerLoopRunner.RunFrames(3);
+            for (int i = 1; i <= 5; i++)
+            {
+                UICamera.ProcessTouch(go, camera, start + new Vector2(dx * i / 5f, 0f), false, false);
+                PlayerLoopRunner.RunFrames(i == 5 ? 4 : 1);
+            }
+            UICamera.ProcessTouch(go, camera, start + new Vector2(dx, 0f), false, true);
+        }
+
         // A page's panels take taps once they have moved in.
         private static void Click(string path)
         {
