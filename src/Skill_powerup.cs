@@ -51,6 +51,8 @@ public class Skill_powerup : SkillBase
             SetOnLoseEvent(card, buff, container);
         }
         IsActivity = targets.Count > 0;
+        if (Sign > 0)
+            SkillPrm.ownerCard.SelfBattlePlayer.CallOnPowerUp(SkillPrm.ownerCard, targets, offense, life, 1, 1, 0);
         CallOnUpdateSkillEffect(targets, true);
         return CreateSkillEffect(SkillPrm.resourceMgr, targets);
     }

@@ -270,6 +270,51 @@ namespace Game.Tests
         }
 
         /// <summary>
+        /// Both on decks of Rallying Elves (2/2, fanfare: the other followers +1/+1) play one each turn from their third and
+        /// attack never, until an Elf has buffed another; then the first's followers attack the second's, and it retires. Its
+        /// replay from the device's record ends with the boards' labels as the battle's (the buffs recorded, Skill_powerup).
+        /// </summary>
+        [Fact]
+        public void ARallyingElfsBuffReplaysFromTheDevicesRecordAsInTheBattle()
+        {
+            var (a, b) = InTheMulligan(1, i => 100111020);
+            a.SubmitMulligan();
+            b.SubmitMulligan();
+            StepUntil(() => a.CurrentTurn == 1 && b.CurrentTurn == 1);
+            dynamic first = a.IsFirst ? a : b, second = a.IsFirst ? b : a;
+            Func<bool> hit = () => ((string)first.PlayerBoard + "," + (string)first.EnemyBoard).Contains("100111020:3");
+            for (int turn = 0; turn % 2 == 1 || !hit(); turn++)
+            {
+                dynamic side = turn % 2 == 0 ? first : second, other = turn % 2 == 0 ? second : first;
+                StepUntil(() => side.IsPlayerTurn);
+                if (!hit())
+                    side.PlayFirstPlayableCard();
+                StepUntil(() => side.PlayerBoard == other.EnemyBoard && side.EnemyBoard == other.PlayerBoard);
+                side.EndTurn();
+            }
+            StepUntil(() => first.IsPlayerTurn);
+            first.Attack(true);
+            StepUntil(() => first.PlayerBoard == second.EnemyBoard && first.EnemyBoard == second.PlayerBoard);
+            object shown = first;
+            string[] battle = Zone(shown, 1, true).Concat(Zone(shown, 3, true)).ToArray();
+            first.RetireFromMenu();
+            StepUntil(() => a.IsFinishReported && b.IsFinishReported);
+
+            first.OpenReplayList();
+            StepUntil(() => first.ReplayRowCount >= 1);
+            first.PressReplay();
+            string[] boards = null;
+            StepUntil(() =>
+            {
+                if (!(bool)first.ReplayLeft && Zone(shown, 0) != null)
+                    boards = Zone(shown, 1, true).Concat(Zone(shown, 3, true)).ToArray();
+                return first.ReplayLeft;
+            });
+            Assert.Equal(battle, boards);
+            Assert.Empty(first.Exceptions);
+        }
+
+        /// <summary>
         /// Both on decks of twelve Royal cards give back a card at the mulligan; the first retires in its first turn. In the
         /// second's replay from the device's record the opponent's hand (EHandDeck) is first the first's hand after its
         /// mulligan, then that with its turn-1 draw (in the battle that draw reaches EHandDeck before the mulligan's cards).
