@@ -103,7 +103,7 @@ namespace GameServer
 					["opponent_degree_id"] = other != null ? other.DegreeId.ToString() : "0",
 					["is_win"] = won ? "1" : "0",
 					["battle_start_time"] = Time(pairing.Value.Time),
-					["deck_format"] = c.Path.StartsWith("unlimited") ? API_FORMAT_UNLIMITED : 1,
+					["deck_format"] = c.Path.StartsWith("unlimited") || (c.Path.Contains("room_battle") && Realtime.IsUnlimitedRoom(c.User.ViewerId)) ? API_FORMAT_UNLIMITED : 1,
 				});
 			}
 		}

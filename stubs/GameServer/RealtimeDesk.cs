@@ -307,6 +307,12 @@ namespace GameServer
 			}
 		}
 
+		//! Whether the room the viewer sits in was made with deck_format (the client's Format) Unlimited (1).
+		public bool IsUnlimitedRoom(int viewerId)
+		{
+			lock (gate) { string id = RoomOf(viewerId, null); return id != null && roomParameters.TryGetValue(id, out JsonObject p) && S(p["deck_format"]) == "1"; }
+		}
+
 		/// <summary>
 		/// The room of the id, else the room the viewer made or entered last while it is open and the
 		/// viewer in it, else one the viewer owns or entered; null when none.
