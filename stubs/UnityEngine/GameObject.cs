@@ -174,10 +174,12 @@ namespace UnityEngine
             // right after its active root (RoomPlayerDisplayBase: the seat's name, marks and pictures) under that root, as its prefab shows them only with it.
             bool seat = c.m_gameObject.m_blank && SerializedFields(c.GetType()).Count(f => f.FieldType == typeof(GameObject) && (f.Name == "_emptyRoot" || f.Name == "_activeRoot")) == 2;
             bool inActive = false;
-            // A holder of two menus shown one at a time (two ...MenuRoot objects: BattleMenuMgr's default and quest menus) lays the
-            // objects and outside widgets declared after each root under it, up to a part of the program's own, as its prefab groups them.
-            Func<FieldInfo, bool> menuRoot = f => f.FieldType == typeof(GameObject) && f.Name.EndsWith("MenuRoot", StringComparison.Ordinal);
-            bool menus = c.m_gameObject.m_blank && SerializedFields(c.GetType()).Count(menuRoot) == 2, inMenu = false;
+            // A holder of two menus shown one at a time (two ...MenuRoot objects: BattleMenuMgr's default and quest menus; or two choices,
+            // ...SelectRoot: the arena page's convention-or-gathering and make-or-join choices) lays the objects and outside widgets
+            // declared after each root under it, up to another root or a part of the program's own, as its prefab groups them.
+            Func<FieldInfo, string, bool> rootOf = (f, kind) => f.FieldType == typeof(GameObject) && f.Name.EndsWith(kind + "Root", StringComparison.Ordinal);
+            Func<FieldInfo, bool> menuRoot = f => new[] { "Menu", "Select" }.Any(k => rootOf(f, k) && SerializedFields(c.GetType()).Count(g => rootOf(g, k)) == 2);
+            bool menus = c.m_gameObject.m_blank, inMenu = false;
             foreach (var f in SerializedFields(c.GetType()))
             {
                 var ft = f.FieldType;
@@ -220,7 +222,7 @@ namespace UnityEngine
                 if (!isGo && ft.IsAbstract && typeof(Component).IsAssignableFrom(ft)) ft = NamedKind(ft, f.Name);
                 if (!isGo && (ft == null || !typeof(Component).IsAssignableFrom(ft) || ft.IsAbstract)) continue;
                 if (inActive && (isGo || !typeof(global::UIWidget).IsAssignableFrom(ft))) { inActive = false; host = c.m_gameObject.m_transform; }
-                if (inMenu && (menuRoot(f) || OwnPart(ft))) { inMenu = false; host = c.m_gameObject.m_transform; }
+                if (inMenu && (rootOf(f, "") || OwnPart(ft))) { inMenu = false; host = c.m_gameObject.m_transform; }
                 if (!ReferenceEquals(f.GetValue(c), null)) continue;
                 // A prefab's reference to a component of its own (not the engine's, nor its own kind of an outside widget) that a parent object carries points at it.
                 var up = !isGo && OwnPart(ft) && c.m_gameObject.m_transform.m_parent != null

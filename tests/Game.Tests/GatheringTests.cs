@@ -16,7 +16,7 @@ namespace Game.Tests
     [Collection("PlayerPrefs")]
     public class GatheringTests : IDisposable
     {
-        private readonly GameServer.Server _server = new GameServer.Server();
+        private readonly GameServer.Server _server = new GameServer.Server { NewUserTutorialStep = GameServer.Server.TUTORIAL_DONE_STEP };
         private readonly string _oldUrl = Environment.GetEnvironmentVariable(CustomPreference.ENV_APPLICATION_SERVER_URL);
 
         public GatheringTests()
@@ -188,6 +188,42 @@ namespace Game.Tests
 
             // The battles begin: the page tells of it (the program's dialog back to the gathering menu).
             RunFramesUntil(() => Shown("Gathering_Chat_0009"));
+        }
+
+        [Fact]
+        public void AMemberOfAStoppedGathering_TheArenaPageOffersItsPageNotAnEntry()
+        {
+            // Another user makes a gathering, this player joins it and its master stops it.
+            string master = SignUp().ToString();
+            string made = _server.Handle("gathering/create", "{\"join_member_limit\":4,\"is_master_joined\":1,\"gathering_type\":1,\"battle_type\":1,\"deck_format\":1,\"watch_type\":1,\"battle_hours\":1}", "", master);
+            string id = LitJson.JsonMapper.ToObject(made)["data"]["gathering"]["id"].ToString();
+            _server.Handle("gathering/join", "{\"gathering_id\":\"" + id + "\"}", "", Certification.ViewerId.ToString());
+            _server.Handle("gathering/interrupt", "{}", "", master);
+
+            // The arena page's convention card: the member's gathering menu, its page's button alone.
+            new GameObject("CommonBackGround").AddComponent<CommonBackGround>();
+            RunFramesUntil(() => GameObject.Find("BtnTouchStart") != null);
+            GameObject.Find("BtnTouchStart").SendMessage("OnClick");
+            // The first start's dialogs (language, account link, name), as the player's start script answers them.
+            Func<bool> home = () => MyPageMenu.Instance != null && MyPageMenu.Instance.IsSetupComplete;
+            for (int step = 0; step < 10 && !home(); step++)
+            {
+                RunFramesUntil(() => home() || UIManager.GetInstance().NowOpenDialog != null);
+                DialogBase dialog = UIManager.GetInstance().NowOpenDialog;
+                if (dialog == null) break;
+                string title = dialog.transform.Find("_titleLabel").GetComponent<UILabel>().text;
+                if (title == "Title_0001") dialog.InputAreaObjs.GetComponent<UIInput>().value = "Taro";
+                dialog.transform.Find(title == "Account_0082" ? "button2" : "button1").gameObject.SendMessage("OnClick");
+                RunFramesUntil(() => dialog == null || !dialog.IsOpen());
+            }
+            UIManager.GetInstance()._Footer._underButtons[MyPageMenu.ARENA_INDEX].SendMessage("OnClick");
+            RunFramesUntil(() => Child("_conventionCardPanel") != null);
+            PlayerLoopRunner.RunFrames(300);
+            Child("_conventionCardPanel").SendMessage("OnClick");
+            RunFramesUntil(() => Child("_moveGatheringPageButton") != null);
+            Assert.Null(Child("_gatheringEntryButton"));
+            Child("_moveGatheringPageButton").SendMessage("OnClick");
+            RunFramesUntil(() => Child("_interruptOrLeaveUI") != null);
         }
     }
 }
