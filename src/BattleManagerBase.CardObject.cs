@@ -15,7 +15,8 @@ public abstract partial class BattleManagerBase
 
     /// <summary>
     /// The card's game object, named after the card's id, side and index, holding its mesh object
-    /// (CardObj, whose materials the card's view sets once loaded); the player's cards are put
+    /// (CardObj, whose materials the card's view sets once loaded, with its in-play model NormalField
+    /// that InPlayModelActive shows and hides); the player's cards are put
     /// under the player's card place.
     /// </summary>
     protected GameObject CreateBaseCardGameObject(Wizard.CardParameter cardParameter, bool isPlayer, int cardIndex)
@@ -23,6 +24,7 @@ public abstract partial class BattleManagerBase
         int cardId = cardParameter != null ? cardParameter.CardId : 0;
         var cardObject = new GameObject(string.Format("Card_{0}_{1}_{2}", isPlayer ? "P" : "E", cardId, cardIndex));
         new GameObject("CardObj").transform.SetParent(cardObject.transform, false);
+        new GameObject("NormalField").transform.SetParent(cardObject.transform.Find("CardObj"), false);
         if (isPlayer && PCardPlace != null)
             cardObject.transform.SetParent(PCardPlace.transform, false);
         return cardObject;

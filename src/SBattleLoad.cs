@@ -395,7 +395,9 @@ public class SBattleLoad : MonoBehaviour
 		ScenePart<UISprite>(panel, "AnchorL/StatusPanel/GraveIcon");
 		ScenePart<UISprite>(panel, "AnchorL/StatusPanel/DeckIcon");
 		ScenePart<UISprite>(panel, "AnchorL/StatusPanel");
-		ScenePart(panel, "AnchorB/EpPanel/EpIcon");
+		// パネルの EP の欄 (EpPanel) とそのアイコン (EpIcon) は AnchorB の下にある
+		panel.transform.Find("EpPanel").SetParent(ScenePart(panel, "AnchorB").transform, false);
+		panel.transform.Find("EpIcon").SetParent(panel.transform.Find("AnchorB/EpPanel"), false);
 		ScenePart(panel, "AnchorB/PPPanel");
 		return panel;
 	}

@@ -184,7 +184,7 @@ namespace Wizard.Battle.Resource
                 return NullVfx.GetInstance();
             return new WaitLoadResourceVfx(path, () =>
             {
-                var material = Resources.LoadObject(path, false) as Material;
+                var material = Resources.LoadObject<Material>(path, false);
                 if (material != null)
                     _materials[path] = material;
             });
