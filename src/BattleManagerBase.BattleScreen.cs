@@ -53,6 +53,8 @@ public abstract partial class BattleManagerBase
             {
                 CreateBattleCardView(card);
             }
+            // The hand's view moves the leader's life icon as the hand is focused (the hand was made before the leader's view).
+            view.HandView.SetClassBattleCardView(side.Class.BattleCardView);
             // The first hand shows its cards' attack and life, as drawn cards do.
             side.HandCardList.ForEach(c => { side.HandControl.AttachCardView(c.BattleCardView); c.BattleCardView.UpdateOffence(c.Atk); c.BattleCardView.UpdateLife(c.Life); });
             view.HandView.AddCardsToView(side.HandCardList.Select(c => c.BattleCardView).ToList(), 0f);

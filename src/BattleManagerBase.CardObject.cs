@@ -15,14 +15,19 @@ public abstract partial class BattleManagerBase
 
     /// <summary>
     /// The card's game object, named after the card's id, side and index, holding its mesh object
-    /// (CardObj, whose materials the card's view sets once loaded); the player's cards are put
-    /// under the player's card place.
+    /// (CardObj, whose materials the card's view sets once loaded; a spell's is a copy of the
+    /// spell card model, which holds its face, Skill); the player's cards are put under the
+    /// player's card place.
     /// </summary>
     protected GameObject CreateBaseCardGameObject(Wizard.CardParameter cardParameter, bool isPlayer, int cardIndex)
     {
         int cardId = cardParameter != null ? cardParameter.CardId : 0;
         var cardObject = new GameObject(string.Format("Card_{0}_{1}_{2}", isPlayer ? "P" : "E", cardId, cardIndex));
-        new GameObject("CardObj").transform.SetParent(cardObject.transform, false);
+        var cardObj = (cardParameter != null && cardParameter.IsSpell
+            ? Cute.Toolbox.ResourcesManager.LoadObject<GameObject>(Cute.Toolbox.ResourcesManager.GetAssetTypePath("Spell", Cute.ResourcesManager.AssetLoadPathType.HandCard, true), true, true)
+            : null) ?? new GameObject();
+        cardObj.name = "CardObj";
+        cardObj.transform.SetParent(cardObject.transform, false);
         if (isPlayer && PCardPlace != null)
             cardObject.transform.SetParent(PCardPlace.transform, false);
         return cardObject;

@@ -132,12 +132,9 @@ public class SBattleLoad : MonoBehaviour
 		battleMgr.SubUIOverLayBG = m_SubUIOverLayBG;
 		battleMgr.MenuButtonObject = m_MenuButtonObject;
 		battleMgr.BattleStartControl = m_BattleStartControl;
-		// 通信対戦 (復帰・観戦・リプレイでない) は開始の演出が相手の情報を待って準備し、マッチングがそれを待ってバトルへ進む
+		// 開始の演出を準備する: 通信対戦 (復帰・観戦・リプレイでない) は相手の情報を待って準備し、マッチングがそれを待ってバトルへ進む
 		bool isLiveNetwork = GameMgr.GetIns().IsNetworkBattle && !battleMgr.IsRecovery && !GameMgr.GetIns().IsWatchBattle && !GameMgr.GetIns().IsReplayBattle;
-		if (isLiveNetwork)
-		{
-			m_BattleStartControl.SetUp(this);
-		}
+		m_BattleStartControl.SetUp(this);
 		battleMgr.CardHolder = m_CardHolder;
 		battleMgr.ECardHolder = m_ECardHolder;
 		battleMgr.ChoiceCardHolder = m_ChoiceCardHolder;

@@ -52,7 +52,7 @@ namespace Game.Tests
         /// </summary>
         private static void ShowBattle(BattleManagerBase mgr, bool isOpeningByControl)
         {
-            var battleLoad = new UnityEngine.GameObject("BattleLoad").AddComponent<SBattleLoad>();
+            var battleLoad = UnityEngine.Object.Instantiate(UnityEngine.Resources.Load<UnityEngine.GameObject>("BattleLoad")).AddComponent<SBattleLoad>();
             Assert.True(PlayerLoopRunner.RunUntil(() => battleLoad.isLoadEnd, 10));
             if (isOpeningByControl)
                 mgr.StartOpening(1);

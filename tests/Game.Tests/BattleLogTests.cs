@@ -80,7 +80,7 @@ namespace Game.Tests
 
             // The battle screen (its sub UI with the log window and button); its log button opens
             // the log on its battle tab.
-            var battleLoad = new GameObject("BattleLoad").AddComponent<SBattleLoad>();
+            var battleLoad = UnityEngine.Object.Instantiate(UnityEngine.Resources.Load<UnityEngine.GameObject>("BattleLoad")).AddComponent<SBattleLoad>();
             Assert.True(PlayerLoopRunner.RunUntil(() => battleLoad.isLoadEnd, 10));
             UnityEngine.Object.FindObjectOfType<BattleLogButton>().transform.Find("_button").gameObject.SendMessage("OnClick");
             Assert.True(BattleLogManager.GetInstance().IsOpen);

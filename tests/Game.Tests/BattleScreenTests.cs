@@ -59,7 +59,7 @@ namespace Game.Tests
         public void APlayedCardsViewGoesFromTheHandToTheBoardInThePlayerLoop()
         {
             var mgr = BootAndSetUpSoloBattle();
-            var battleLoad = new GameObject("BattleLoad").AddComponent<SBattleLoad>();
+            var battleLoad = UnityEngine.Object.Instantiate(UnityEngine.Resources.Load<UnityEngine.GameObject>("BattleLoad")).AddComponent<SBattleLoad>();
             Assert.True(PlayerLoopRunner.RunUntil(() => battleLoad.isLoadEnd, 10));
             var playerView = mgr.BattlePlayer.BattleView;
             Assert.NotNull(playerView);
@@ -128,7 +128,7 @@ namespace Game.Tests
             mgr.SetAutoPlay(false);
             // The common effects (the card-move effect) load as the set-up scene loads them.
             GameMgr.GetIns().Init();
-            var battleLoad = new GameObject("BattleLoad").AddComponent<SBattleLoad>();
+            var battleLoad = UnityEngine.Object.Instantiate(UnityEngine.Resources.Load<UnityEngine.GameObject>("BattleLoad")).AddComponent<SBattleLoad>();
             Assert.True(PlayerLoopRunner.RunUntil(() => battleLoad.isLoadEnd, 10));
             battleLoad.StartBattleScene();
             var player = mgr.BattlePlayer;
@@ -214,7 +214,7 @@ namespace Game.Tests
         {
             var mgr = BootAndSetUpSoloBattle();
             mgr.SetAutoPlay(false);
-            var battleLoad = new GameObject("BattleLoad").AddComponent<SBattleLoad>();
+            var battleLoad = UnityEngine.Object.Instantiate(UnityEngine.Resources.Load<UnityEngine.GameObject>("BattleLoad")).AddComponent<SBattleLoad>();
             Assert.True(PlayerLoopRunner.RunUntil(() => battleLoad.isLoadEnd, 10));
             battleLoad.StartBattleScene();
             Assert.True(PlayerLoopRunner.RunUntil(() => mgr.BattlePlayer.IsSelfTurn && mgr.VfxMgr.IsEnd, 3000));
@@ -233,7 +233,7 @@ namespace Game.Tests
         {
             var mgr = BootAndSetUpSoloBattle();
             mgr.AutoDecidePlayerMulligan = false;
-            var battleLoad = new GameObject("BattleLoad").AddComponent<SBattleLoad>();
+            var battleLoad = UnityEngine.Object.Instantiate(UnityEngine.Resources.Load<UnityEngine.GameObject>("BattleLoad")).AddComponent<SBattleLoad>();
             Assert.True(PlayerLoopRunner.RunUntil(() => battleLoad.isLoadEnd, 10));
             battleLoad.StartBattleScene();
             Assert.True(PlayerLoopRunner.RunUntil(() => mgr.GetCurrentPhase() is Wizard.Battle.Phase.MulliganPhase && mgr.VfxMgr.IsEnd, 3000));
@@ -257,7 +257,7 @@ namespace Game.Tests
         {
             var mgr = BootAndSetUpSoloBattle();
             mgr.SetAutoPlay(false);
-            var battleLoad = new GameObject("BattleLoad").AddComponent<SBattleLoad>();
+            var battleLoad = UnityEngine.Object.Instantiate(UnityEngine.Resources.Load<UnityEngine.GameObject>("BattleLoad")).AddComponent<SBattleLoad>();
             Assert.True(PlayerLoopRunner.RunUntil(() => battleLoad.isLoadEnd, 10));
             battleLoad.StartBattleScene();
             var player = mgr.BattlePlayer;
@@ -291,7 +291,7 @@ namespace Game.Tests
             // The battle is made as the program makes it (its resource manager loads the drawn cards).
             var mgr = BootAndSetUpSoloBattle(() => new SingleBattleMgr(new Wizard.BattleMgr.StandardBattleMgrContentsCreator(null, null)));
             mgr.SetAutoPlay(false);
-            var battleLoad = new GameObject("BattleLoad").AddComponent<SBattleLoad>();
+            var battleLoad = UnityEngine.Object.Instantiate(UnityEngine.Resources.Load<UnityEngine.GameObject>("BattleLoad")).AddComponent<SBattleLoad>();
             Assert.True(PlayerLoopRunner.RunUntil(() => battleLoad.isLoadEnd, 10));
             var player = mgr.BattlePlayer;
             BattleCardBase drawn = null;
@@ -338,7 +338,7 @@ namespace Game.Tests
         public void BattleEffectsRunOverFramesInThePlayerLoopAndEnd()
         {
             var mgr = BootAndSetUpSoloBattle();
-            var battleLoad = new GameObject("BattleLoad").AddComponent<SBattleLoad>();
+            var battleLoad = UnityEngine.Object.Instantiate(UnityEngine.Resources.Load<UnityEngine.GameObject>("BattleLoad")).AddComponent<SBattleLoad>();
             var loaded = false;
             battleLoad.OnEndWaitCallBack += () => loaded = true;
             battleLoad.WaitCallBack();

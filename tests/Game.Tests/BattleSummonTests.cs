@@ -44,7 +44,7 @@ namespace Game.Tests
             mgr.SetupBattle(decks[playerDeck].Clan, decks[playerDeck].Cards,
                 decks["practice_enemy_royal"].Clan, decks["practice_enemy_royal"].Cards, true);
             mgr.AutoDecidePlayerMulligan = true;
-            var battleLoad = new GameObject("BattleLoad").AddComponent<SBattleLoad>();
+            var battleLoad = UnityEngine.Object.Instantiate(UnityEngine.Resources.Load<UnityEngine.GameObject>("BattleLoad")).AddComponent<SBattleLoad>();
             Assert.True(PlayerLoopRunner.RunUntil(() => battleLoad.isLoadEnd, 10));
             battleLoad.StartBattleScene();
             Assert.True(PlayerLoopRunner.RunUntil(() => mgr.BattlePlayer.IsSelfTurn && mgr.VfxMgr.IsEnd, 3000));

@@ -45,7 +45,7 @@ namespace Game.Tests
             var data = GameMgr.GetIns().GetDataMgr();
             data.SetPlayerCharaIdByClassId((int)decks[playerDeck].Clan, false);
             data.SetEnemyCharaId(data.GetCharaPrmByClassId((int)decks["practice_enemy_royal"].Clan, false).chara_id);
-            var battleLoad = new GameObject("BattleLoad").AddComponent<SBattleLoad>();
+            var battleLoad = UnityEngine.Object.Instantiate(Resources.Load<GameObject>("BattleLoad")).AddComponent<SBattleLoad>();
             Assert.True(PlayerLoopRunner.RunUntil(() => battleLoad.isLoadEnd, 10));
             battleLoad.StartBattleScene();
             var player = mgr.BattlePlayer;
@@ -83,6 +83,22 @@ namespace Game.Tests
         }
 
         private static readonly Vector3 Up = new Vector3(0, 250, 0);
+
+        /// <summary>The opening's versus screen of a solo battle shows the user's name on the user's panel.</summary>
+        [Fact]
+        public void TheOpeningShowsTheUsersName()
+        {
+            Wizard.PlayerStaticData.UserName = "Hana";
+            try
+            {
+                var mgr = StartBattle("starter_royal", 1);
+                Assert.Contains(mgr.BattleStartControl.GetComponentsInChildren<UILabel>(true), l => l.text == "Hana");
+            }
+            finally
+            {
+                Wizard.PlayerStaticData.UserName = "";
+            }
+        }
 
         /// <summary>
         /// Field Marshal (cost 4; it evolves for no evolution point) dragged up at PP 6 is played for

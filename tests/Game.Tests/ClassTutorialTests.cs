@@ -47,7 +47,7 @@ namespace Game.Tests
             var mgr = (TutorialBattleMgrBase)BattleManagerBase.GetIns();
             // Set up and opened as the battle scene and its control do (SBattleLoad, BattleControl).
             mgr.SetupTutorialBattle();
-            var battleLoad = new GameObject("BattleLoad").AddComponent<SBattleLoad>();
+            var battleLoad = UnityEngine.Object.Instantiate(UnityEngine.Resources.Load<UnityEngine.GameObject>("BattleLoad")).AddComponent<SBattleLoad>();
             Assert.True(PlayerLoopRunner.RunUntil(() => battleLoad.isLoadEnd, 10));
             mgr.StartOpening(1);
             Assert.True(Until(mgr, () => mgr.BattlePlayer.IsSelfTurn && mgr.CurrentPlayerAction?.actionType == TutorialAction.ActionType.PLAY && mgr.VfxMgr.IsEnd));
