@@ -176,7 +176,8 @@ namespace UnityEngine
             bool inActive = false;
             // A holder of two menus shown one at a time (two ...MenuRoot objects: BattleMenuMgr's default and quest menus; or two choices,
             // ...SelectRoot: the arena page's convention-or-gathering and make-or-join choices) lays the objects and outside widgets
-            // declared after each root under it, up to another root or a part of the program's own, as its prefab groups them.
+            // declared after each root under it, up to another root, a part of the program's own or a prefab, as its prefab groups them;
+            // a root declared right after a menu's parts is the next menu (the arena page's _gatheringRunnninRoot/_moveGatheringPageButton).
             Func<FieldInfo, string, bool> rootOf = (f, kind) => f.FieldType == typeof(GameObject) && f.Name.EndsWith(kind + "Root", StringComparison.Ordinal);
             Func<FieldInfo, bool> menuRoot = f => new[] { "Menu", "Select" }.Any(k => rootOf(f, k) && SerializedFields(c.GetType()).Count(g => rootOf(g, k)) == 2);
             bool menus = c.m_gameObject.m_blank, inMenu = false;
@@ -222,7 +223,8 @@ namespace UnityEngine
                 if (!isGo && ft.IsAbstract && typeof(Component).IsAssignableFrom(ft)) ft = NamedKind(ft, f.Name);
                 if (!isGo && (ft == null || !typeof(Component).IsAssignableFrom(ft) || ft.IsAbstract)) continue;
                 if (inActive && (isGo || !typeof(global::UIWidget).IsAssignableFrom(ft))) { inActive = false; host = c.m_gameObject.m_transform; }
-                if (inMenu && (rootOf(f, "") || OwnPart(ft))) { inMenu = false; host = c.m_gameObject.m_transform; }
+                bool nextMenu = inMenu && rootOf(f, "");
+                if (inMenu && (rootOf(f, "") || OwnPart(ft) || f.Name.IndexOf("prefab", StringComparison.OrdinalIgnoreCase) >= 0)) { inMenu = false; host = c.m_gameObject.m_transform; }
                 if (!ReferenceEquals(f.GetValue(c), null)) continue;
                 // A prefab's reference to a component of its own (not the engine's, nor its own kind of an outside widget) that a parent object carries points at it.
                 var up = !isGo && OwnPart(ft) && c.m_gameObject.m_transform.m_parent != null
@@ -275,7 +277,7 @@ namespace UnityEngine
                 // (TwoPickUI.MatchingPanel: the battle button shows with the matching, once the deck is drafted), as does a holder
                 // whose first part is its layout's root (GachaLayoutPurchaseButton._layoutRoot: the layout shown or hidden whole).
                 if (made.Count == 1 && c.m_gameObject.m_blank && (isGo ? f.Name == "_layoutRoot" : ft == typeof(global::UIPanel) && IsScreen(c.GetType()))) host = child.m_transform;
-                if (menus && menuRoot(f)) { host = child.m_transform; inMenu = true; }
+                if (menus && (menuRoot(f) || nextMenu)) { host = child.m_transform; inMenu = true; }
                 if (s_prefabOnlyParts.TryGetValue(c.GetType().Name + "." + f.Name, out var baseKind))
                     foreach (var k in SubKinds(c.GetType().Assembly.GetType(baseKind)))
                     {

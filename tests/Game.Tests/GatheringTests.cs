@@ -201,6 +201,25 @@ namespace Game.Tests
             _server.Handle("gathering/interrupt", "{}", "", master);
 
             // The arena page's convention card: the member's gathering menu, its page's button alone.
+            OpenTheArenasConventionCard();
+            RunFramesUntil(() => Child("_moveGatheringPageButton") != null);
+            Assert.Null(Child("_gatheringEntryButton"));
+            Child("_moveGatheringPageButton").SendMessage("OnClick");
+            RunFramesUntil(() => Child("_interruptOrLeaveUI") != null);
+        }
+
+        [Fact]
+        public void AUserInNoGathering_TheArenaPageOffersMakeAndJoinButNoPage()
+        {
+            OpenTheArenasConventionCard();
+            RunFramesUntil(() => Child("_gatheringEntryButton") != null);
+            Assert.NotNull(Child("_gatheringCreateButton"));
+            Assert.Null(Child("_moveGatheringPageButton"));
+        }
+
+        //! Starts the program as a new user does, to home, and clicks the arena page's convention card.
+        private static void OpenTheArenasConventionCard()
+        {
             new GameObject("CommonBackGround").AddComponent<CommonBackGround>();
             RunFramesUntil(() => GameObject.Find("BtnTouchStart") != null);
             GameObject.Find("BtnTouchStart").SendMessage("OnClick");
@@ -220,10 +239,6 @@ namespace Game.Tests
             RunFramesUntil(() => Child("_conventionCardPanel") != null);
             PlayerLoopRunner.RunFrames(300);
             Child("_conventionCardPanel").SendMessage("OnClick");
-            RunFramesUntil(() => Child("_moveGatheringPageButton") != null);
-            Assert.Null(Child("_gatheringEntryButton"));
-            Child("_moveGatheringPageButton").SendMessage("OnClick");
-            RunFramesUntil(() => Child("_interruptOrLeaveUI") != null);
         }
     }
 }
