@@ -175,9 +175,23 @@ namespace Game.Tests
             if (!new[] { "HandDeck", "FieldCard", "EHandDeck", "EFieldCard" }.All(z => (bool)c.Has(z)))
                 return null;
             var names = ((string)c.Screen(false)).Split(" | ")[zone].Split(' ', StringSplitOptions.RemoveEmptyEntries);
-            string path = zone == 1 ? "FieldCard/Card_P_" : "EFieldCard/Card_E_";
+            string path = new[] { "HandDeck/Card_P_", "FieldCard/Card_P_", "EHandDeck/Card_E_", "EFieldCard/Card_E_" }[zone];
             Func<string, string> label = p => (bool)c.Has(p) ? (string)c.Label(p) : "?";
             return labels ? names.Select(n => label(path + n.Substring(5) + "/AtkLabelTemp") + "/" + label(path + n.Substring(5) + "/LifeLabelTemp")).ToArray() : names;
+        }
+
+        /// <summary>
+        /// The replay's first hands, dealt from the record after its own first draw went back to the decks, show each
+        /// follower's attack and life (Goblins: 1/2) in both hands, as the battle's first hands did.
+        /// </summary>
+        [Fact]
+        public void TheReplaysDealtFirstHandsShowTheirFollowersAttackAndLife()
+        {
+            var (first, _) = ABattleReplayedFromTheDevice();
+            StepUntil(() => first.Has("BtnMoveTurn"));
+            object shown = first;
+            Assert.All(Zone(shown, 0, true).Concat(Zone(shown, 2, true)), labels => Assert.Equal("1/2", labels));
+            Assert.Empty(first.Exceptions);
         }
 
         /// <summary>

@@ -94,6 +94,9 @@ namespace Wizard.Battle.Phase
                     continue;
                 player.DeckCardList.Remove(card);
                 player.MoveToHand(card);
+                // The dealt card shows its attack and life, as the battle's first hand does (the screen was made before the deal).
+                card.BattleCardView.UpdateOffence(card.Atk);
+                card.BattleCardView.UpdateLife(card.Life);
             }
         }
 
