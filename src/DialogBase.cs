@@ -204,10 +204,12 @@ public partial class DialogBase : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Shows the buttons the layout names and labels them with the default texts.
+	/// Shows the buttons the layout names and labels them with the default texts; a text the code
+	/// set before the dialog's first layout (under NONE the labels are empty) stays.
 	/// </summary>
 	public void SetButtonLayout(ButtonLayout layout)
 	{
+		bool keepText = _layout == ButtonLayout.NONE;
 		_layout = layout;
 		int count;
 		bool close;
@@ -237,9 +239,9 @@ public partial class DialogBase : MonoBehaviour
 		button2.gameObject.SetActive(count >= 2);
 		button3.gameObject.SetActive(count >= 3);
 		_closeButton.gameObject.SetActive(close || count == 0);
-		_button1Label.text = DefaultButtonText(layout, 1);
-		_button2Label.text = DefaultButtonText(layout, 2);
-		_button3Label.text = DefaultButtonText(layout, 3);
+		_button1Label.text = keepText && _button1Label.text != "" ? _button1Label.text : DefaultButtonText(layout, 1);
+		_button2Label.text = keepText && _button2Label.text != "" ? _button2Label.text : DefaultButtonText(layout, 2);
+		_button3Label.text = keepText && _button3Label.text != "" ? _button3Label.text : DefaultButtonText(layout, 3);
 		if (Button2Grey)
 		{
 			UIManager.SetObjectToGrey(button2.gameObject, true);

@@ -32,7 +32,11 @@ namespace Wizard
                     _dialog.SetSize(DialogBase.Size.L);
                     _dialog.SetTitleLabel(Data.SystemText.Get("Shop_0128"));
                     _dialog.SetButtonLayout(DialogBase.ButtonLayout.CloseBtn);
-                    _dialog.OnClose = () => _dialog = null;
+                    // The list is the dialog's: shown in it, and back on the page, hidden, once it closes.
+                    Transform page = transform.parent;
+                    gameObject.SetActive(true);
+                    _dialog.SetObj(gameObject);
+                    _dialog.OnClose = () => { _dialog = null; transform.parent = page; gameObject.SetActive(false); };
                 }
                 ShowList(task);
             }));

@@ -644,9 +644,9 @@ namespace Game.Tests
             foreach (var c in new[] { owner, guest, next }) c.Login();
             StepUntil(() => owner.IsLoggedIn && guest.IsLoggedIn && next.IsLoggedIn);
             SeatGuest(owner, guest);
-            // The room's back button asks first; its leave is answered, so the owner's screen drops the guest.
+            // The room's back button asks first (its button keeps the text the room gave it); its leave is answered, so the owner's screen drops the guest.
             guest.Click("Room/TopBar/BackButton");
-            StepUntil(() => guest.Has("DialogPrefab(Clone)/button1"));
+            StepUntil(() => guest.Dialog == "RoomBattle_0035 RoomBattle_0037");
             guest.Click("DialogPrefab(Clone)/button1");
             StepUntil(() => !guest.IsInRoom && owner.OpponentViewerId == 0);
             // The emptied seat shows no name: only the owner's own seat's _playerName is shown.

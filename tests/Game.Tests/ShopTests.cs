@@ -380,6 +380,27 @@ namespace Game.Tests
         }
 
         /// <summary>
+        /// The spot card exchange's list is its dialog's: shown in it, gone from the shop page once
+        /// it closes, and shown again by the next opening.
+        /// </summary>
+        [Fact]
+        public void SpotCardExchangeList_GoesWithItsDialog_AndComesBackWithTheNext()
+        {
+            Home();
+            UIManager ui = UIManager.GetInstance();
+            ui._Footer._underButtons[5].SendMessage("OnClick");
+            Click("_cardButton");
+            for (int open = 0; open < 2; open++)
+            {
+                Click("_exchangeSpotCardButton");
+                Step(() => ui.NowOpenDialog?.transform.Find("_dialogSpotCardExchange/_plateGrid")?.childCount > 0, "list");
+                ui.NowOpenDialog.transform.Find("_closeButton").gameObject.SendMessage("OnClick");
+                Step(() => ui.NowOpenDialog == null, "closed");
+                Assert.Null(GameObject.Find("_plateGrid/_plateOriginal"));
+            }
+        }
+
+        /// <summary>
         /// Free packs (twenty, ten an open) opened twice: the free layout counts the opens left, and
         /// with none left it goes.
         /// </summary>
