@@ -19,6 +19,16 @@ namespace Wizard
 
         public SpotCardExchangeInfoTask LastInfo { get; private set; }
 
+        private void Awake()
+        {
+            // The list shows only in its dialog, its plate the original that the list copies.
+            if (_plateOriginal != null)
+            {
+                _plateOriginal.gameObject.SetActive(false);
+            }
+            gameObject.SetActive(false);
+        }
+
         /// <summary>Loads the exchange list and opens the dialog with it.</summary>
         public void CreateSpotCardExchangeDialog()
         {
