@@ -1,4 +1,4 @@
-// Stand-in for the game's server, replays part: a recorded online battle's detail (replay/detail), and replays shared in the guild and gathering chats (add_replay, replay_detail).
+// Stand-in for the game's server, replays part: a recorded online battle's detail (replay/detail), and replays and decks shared in the guild and gathering chats (add_replay, replay_detail, add_deck).
 using System.Linq;
 using System.Text.Json.Nodes;
 
@@ -6,7 +6,7 @@ namespace GameServer
 {
 	public partial class Server
 	{
-		public const int CHAT_MESSAGE_REPLAY = 5;
+		public const int CHAT_MESSAGE_DECK = 2, CHAT_MESSAGE_REPLAY = 5;
 
 		private void RegisterReplays()
 		{
@@ -22,6 +22,16 @@ namespace GameServer
 						return null;
 					}
 					Realtime.ChatPostReplay(GatheringChat(chat, c.User), c.User.ViewerId, (JsonObject)battle.DeepClone());
+					return new JsonObject();
+				};
+				handlers[chat + "/add_deck"] = c =>
+				{
+					JsonObject deck;
+					if (!c.User.Decks.TryGetValue(Int(c.Body, "deck_no"), out deck) || Realtime == null)
+					{
+						return Refuse(c);
+					}
+					Realtime.ChatPostDeck(GatheringChat(chat, c.User), c.User.ViewerId, (JsonObject)deck.DeepClone());
 					return new JsonObject();
 				};
 				handlers[chat + "/replay_detail"] = c =>
@@ -122,6 +132,18 @@ namespace GameServer
 			{
 				ChatPost(channel, viewerId, new JsonObject { ["type"] = Server.CHAT_MESSAGE_REPLAY, ["message"] = "" });
 				chats[channel].Last()["replay"] = replay;
+			}
+		}
+
+		/// <summary>A deck shared in a chat: a message of the deck kind carrying the user's deck, with its message's id (the stand-in deletes none).</summary>
+		public void ChatPostDeck(string channel, int viewerId, JsonObject deck)
+		{
+			lock (gate)
+			{
+				ChatPost(channel, viewerId, new JsonObject { ["type"] = Server.CHAT_MESSAGE_DECK, ["message"] = "" });
+				deck["message_id"] = chats[channel].Count;
+				deck["delete_permission_exists"] = false;
+				chats[channel].Last()["deck"] = deck;
 			}
 		}
 

@@ -193,12 +193,7 @@ namespace Game.Tests
         [Fact]
         public void AMemberOfAStoppedGathering_TheArenaPageOffersItsPageNotAnEntry()
         {
-            // Another user makes a gathering, this player joins it and its master stops it.
-            string master = SignUp().ToString();
-            string made = _server.Handle("gathering/create", "{\"join_member_limit\":4,\"is_master_joined\":1,\"gathering_type\":1,\"battle_type\":1,\"deck_format\":1,\"watch_type\":1,\"battle_hours\":1}", "", master);
-            string id = LitJson.JsonMapper.ToObject(made)["data"]["gathering"]["id"].ToString();
-            _server.Handle("gathering/join", "{\"gathering_id\":\"" + id + "\"}", "", Certification.ViewerId.ToString());
-            _server.Handle("gathering/interrupt", "{}", "", master);
+            JoinAGatheringItsMasterStops();
 
             // The arena page's convention card: the member's gathering menu, its page's button alone.
             OpenTheArenasConventionCard();
@@ -206,6 +201,40 @@ namespace Game.Tests
             Assert.Null(Child("_gatheringEntryButton"));
             Child("_moveGatheringPageButton").SendMessage("OnClick");
             RunFramesUntil(() => Child("_interruptOrLeaveUI") != null);
+        }
+
+        //! Another user makes a gathering, this player joins it and its master stops it.
+        private void JoinAGatheringItsMasterStops()
+        {
+            string master = SignUp().ToString();
+            string made = _server.Handle("gathering/create", "{\"join_member_limit\":4,\"is_master_joined\":1,\"gathering_type\":1,\"battle_type\":1,\"deck_format\":1,\"watch_type\":1,\"battle_hours\":1}", "", master);
+            string id = LitJson.JsonMapper.ToObject(made)["data"]["gathering"]["id"].ToString();
+            _server.Handle("gathering/join", "{\"gathering_id\":\"" + id + "\"}", "", Certification.ViewerId.ToString());
+            _server.Handle("gathering/interrupt", "{}", "", master);
+        }
+
+        [Fact]
+        public void AMemberOfAStoppedGathering_SharesItsDeckInTheChat()
+        {
+            // This player has a deck of its own ("Mine": a shipped deck's cards) and is a member of a stopped gathering.
+            string me = Certification.ViewerId.ToString();
+            var deck = System.Text.Json.Nodes.JsonNode.Parse(_server.Handle("deck/info", "{}", "", me))["data"]["default_deck_list"].AsArray().First(d => (string)d["deck_name"] == "starter_forest");
+            deck["deck_no"] = 1;
+            deck["deck_name"] = "Mine";
+            _server.Handle("deck/update", deck.ToJsonString(), "", me);
+            JoinAGatheringItsMasterStops();
+
+            // The finished page's chat: the deck share lists the player's decks; the deck picked and confirmed is posted to the chat.
+            OpenTheArenasConventionCard();
+            RunFramesUntil(() => Child("_moveGatheringPageButton") != null);
+            Child("_moveGatheringPageButton").SendMessage("OnClick");
+            RunFramesUntil(() => Child("_buttonDeckShare") != null);
+            Child("_buttonDeckShare").SendMessage("OnClick");
+            RunFramesUntil(() => Shown("Mine"));
+            UnityEngine.Object.FindObjectsOfType<UILabel>().First(l => l.text == "Mine" && l.gameObject.activeInHierarchy).transform.parent.gameObject.SendMessage("OnClick");
+            RunFramesUntil(() => Button1("Guild_Chat_0012") != null);
+            Button1("Guild_Chat_0012").SendMessage("OnClick");
+            RunFramesUntil(() => Child("ChatLogContentDeck") != null);
         }
 
         [Fact]
