@@ -253,6 +253,9 @@ public class UIScrollView : MonoBehaviour
     {
         if (NGUITools.GetActive(this))
         {
+            // A blank placeholder's view first takes its axis from the wrap content it holds, as the program numbers its items (UIWrapContent.CacheScrollView).
+            UIWrapContent wrap = gameObject.m_blank ? System.Array.Find(GetComponentsInChildren<UIWrapContent>(true), w => w.transform.parent == transform) : null;
+            if (wrap != null) wrap.CacheScrollView();
             mCalculatedBounds = false;
             Vector2 pv = NGUIMath.GetPivotOffset(contentPivot);
             SetDragAmount(pv.x, 1f - pv.y, false);
@@ -594,7 +597,7 @@ public class UIWrapContent : MonoBehaviour
         ResetChildPositions();
     }
 
-    protected bool CacheScrollView()
+    protected internal bool CacheScrollView()
     {
         mTrans = transform;
         mPanel = NGUITools.FindInParents<UIPanel>(gameObject);

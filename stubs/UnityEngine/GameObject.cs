@@ -229,7 +229,8 @@ namespace UnityEngine
                     ? c.m_gameObject.m_transform.m_parent.gameObject.GetComponentInParent(ft, true) : null;
                 // ... and one that the prefab already carries elsewhere (not made for a field of this same holder) is that one; a holder of widgets (NguiObjs) is each field's own,
                 // as is a part another holder off this one's line keeps under a field of the same name (the chat's text and stamp panels each their _uiOpenCloseAnimation).
-                if (up == null && !isGo && OwnPart(ft) && !WidgetHolder(ft) && s_fillRoot != null)
+                // A list's wrap content is the one its prefab carries (the list's scroll bar sizer, WrapContentsScrollBarSize.wrapContent).
+                if (up == null && !isGo && (OwnPart(ft) || ft == typeof(global::UIWrapContent)) && !WidgetHolder(ft) && s_fillRoot != null)
                     up = s_fillRoot.SelfAndDescendants(true).Where(g => !made.Contains(g) && !(g.name == f.Name && g.m_transform.m_parent != null && !c.m_gameObject.m_transform.IsChildOf(g.m_transform.m_parent)))
                         .Select(g => g.FindComponent(ft)).FirstOrDefault(x => x != null && x != c);
                 // ... but one that a holder of this one's own keeps under a field of the same name is that one, widgets' holder or not
@@ -288,7 +289,7 @@ namespace UnityEngine
         }
 
         // A blank holder's scroll view (its UIScrollView field) takes the drags of its collider (an object field named after it with
-        // Collider: MyPageCharaMenu's scrollColliderObj), which carries NGUI's UIDragScrollView for it; with a centerer (UICenterOnChild),
+        // Collider: MyPageCharaMenu's scrollColliderObj), which carries NGUI's UIDragScrollView for it, and holds its wrap content; with a centerer (UICenterOnChild),
         // the view holds the centerer and the base of the items centred (an object field ...Base right after the widget it holds copies
         // of: texBase after originalTex), as NGUI's centerer finds its view in its parents and the items move with the view.
         static void LayScrollParts(Component c, List<GameObject> made)
@@ -299,6 +300,11 @@ namespace UnityEngine
             if (view == null || !made.Contains(view.m_gameObject)) return;
             var collider = fields.FirstOrDefault(f => f.FieldType == typeof(GameObject) && f.Name.StartsWith(viewField.Name + "Collider", StringComparison.Ordinal))?.GetValue(c) as GameObject;
             if (collider != null && made.Contains(collider)) ((global::UIDragScrollView)collider.AddComponentInternal(typeof(global::UIDragScrollView), true)).scrollView = view;
+            // Its wrap content (a UIWrapContent field) lies in the view, as NGUI's wrap content finds its view in its parents, and
+            // beside it the parts that size the content after it (a part whose field holds that wrap content: the list's scroll bar sizer).
+            var wrap = fields.Select(f => f.GetValue(c) as global::UIWrapContent).FirstOrDefault(x => x != null && made.Contains(x.m_gameObject));
+            if (wrap != null) foreach (var part in fields.Select(f => f.GetValue(c) as Component).Where(x => x != null && made.Contains(x.m_gameObject)))
+                if (part == wrap || SerializedFields(part.GetType()).Any(f => f.GetValue(part) == wrap)) part.m_gameObject.m_transform.SetParent(view.m_gameObject.m_transform, false);
             var centerer = fields.Where(f => f.FieldType == typeof(global::UICenterOnChild)).Select(f => f.GetValue(c) as global::UICenterOnChild).FirstOrDefault(x => x != null && made.Contains(x.m_gameObject));
             var items = fields.Where((f, i) => i > 0 && f.FieldType == typeof(GameObject) && f.Name.EndsWith("Base", StringComparison.Ordinal) && typeof(global::UIWidget).IsAssignableFrom(fields[i - 1].FieldType))
                 .Select(f => f.GetValue(c) as GameObject).FirstOrDefault(g => g != null && made.Contains(g));

@@ -491,5 +491,50 @@ namespace Game.Tests
             Assert.DoesNotContain(rows(), r => r.transform.Find("_receiveButton").gameObject.activeSelf);
             Assert.Equal(rupies + 3 * GameServer.Server.BINGO_LINE_RUPY, _server.GetUser(Certification.ViewerId).Goods[(GameServer.Server.GOODS_RUPY, 0)]);
         }
+
+        /// <summary>
+        /// The items history of 40 entries (ten rows recycled by its wrap content) scrolls by a
+        /// finger on a row: dragged up, later entries come into the rows; dragged back down, the
+        /// first entry is at the top again.
+        /// </summary>
+        [Fact]
+        public void ItemsHistoryOfFortyEntries_ScrollsByADragOnARow()
+        {
+            Home();
+            GameServer.Server.User user = _server.GetUser(Certification.ViewerId);
+            for (int i = 1; i <= 40; i++)
+            {
+                GameServer.Server.Acquire(user, GameServer.Server.GOODS_RUPY, 0, i, "Entry " + i);
+            }
+            UIManager.GetInstance()._Footer._underButtons[6].SendMessage("OnClick");
+            Click("_btnItemsHistory");
+            // The rows shown, top first (the newest entry first).
+            Func<AchievementWindowBase[]> rows = () => GameObject.Find("_dialogRewardScroll(Clone)")?.GetComponentsInChildren<AchievementWindowBase>().OrderByDescending(r => r.transform.position.y).ToArray() ?? new AchievementWindowBase[0];
+            Func<string[]> shown = () => rows().Select(r => r.transform.Find("_labelTitle").GetComponent<UILabel>().text).ToArray();
+            Step(() => shown().FirstOrDefault() == "Entry 40", "history");
+            Assert.DoesNotContain("Entry 30", shown());
+            DragUp(rows()[3].gameObject, 300f);
+            Assert.Equal("Entry 38", shown()[0]);
+            Assert.Contains("Entry 30", shown());
+            DragUp(rows()[3].gameObject, -300f);
+            Assert.Equal("Entry 40", shown()[0]);
+            Assert.DoesNotContain("Entry 30", shown());
+        }
+
+        // A finger on the object, as the player's drag moves it (NGUI's touch on it): down, dy pixels up over five frames, held, up.
+        private static void DragUp(GameObject go, float dy)
+        {
+            Camera camera = UIManager.GetInstance().getCamera();
+            Vector2 start = camera.WorldToScreenPoint(go.transform.position);
+            UICamera.ProcessTouch(go, camera, start, true, false);
+            PlayerLoopRunner.RunFrames(3);
+            for (int i = 1; i <= 5; i++)
+            {
+                UICamera.ProcessTouch(go, camera, start + new Vector2(0f, dy * i / 5f), false, false);
+                PlayerLoopRunner.RunFrames(i == 5 ? 4 : 1);
+            }
+            UICamera.ProcessTouch(go, camera, start + new Vector2(0f, dy), false, true);
+            PlayerLoopRunner.RunFrames(1);
+        }
     }
 }
