@@ -1,4 +1,5 @@
-// Stand-in for the game's server, replays part: a recorded online battle's detail (replay/detail), and replays and decks shared in the guild and gathering chats (add_replay, replay_detail, add_deck).
+// Stand-in for the game's server, replays part: a recorded online battle's detail (replay/detail), and replays and decks shared in the guild and gathering chats (add_replay, replay_detail, add_deck, deck_log).
+using System.Collections.Generic;
 using System.Linq;
 using System.Text.Json.Nodes;
 
@@ -34,6 +35,7 @@ namespace GameServer
 					Realtime.ChatPostDeck(GatheringChat(chat, c.User), c.User.ViewerId, (JsonObject)deck.DeepClone());
 					return new JsonObject();
 				};
+				handlers[chat + "/deck_log"] = c => Realtime == null ? Refuse(c) : new JsonObject { ["deck_log"] = Realtime.ChatDeckLog(GatheringChat(chat, c.User)), ["maintenance_card_list"] = new JsonArray() };
 				handlers[chat + "/replay_detail"] = c =>
 				{
 					var shared = Realtime != null ? Realtime.ChatReplay(GatheringChat(chat, c.User), Int(c.Body, "message_id")) : null;
@@ -144,6 +146,22 @@ namespace GameServer
 				deck["message_id"] = chats[channel].Count;
 				deck["delete_permission_exists"] = false;
 				chats[channel].Last()["deck"] = deck;
+			}
+		}
+
+		/// <summary>The decks shared in a chat, oldest first, under their format's API number (rotation, unlimited and pre-rotation always listed).</summary>
+		public JsonObject ChatDeckLog(string channel)
+		{
+			lock (gate)
+			{
+				JsonObject log = new JsonObject { ["1"] = new JsonArray(), ["2"] = new JsonArray(), ["3"] = new JsonArray() };
+				foreach (JsonObject deck in (chats.TryGetValue(channel, out var messages) ? messages : new List<JsonObject>()).Select(m => m["deck"]).OfType<JsonObject>())
+				{
+					string format = S(deck["deck_format"]);
+					if (log[format] == null) log[format] = new JsonArray();
+					((JsonArray)log[format]).Add(deck.DeepClone());
+				}
+				return log;
 			}
 		}
 

@@ -213,15 +213,22 @@ namespace Game.Tests
             _server.Handle("gathering/interrupt", "{}", "", master);
         }
 
-        [Fact]
-        public void AMemberOfAStoppedGathering_SharesItsDeckInTheChat()
+        //! Saves this player's deck no. 1, "Mine" (a shipped deck's cards); gives its viewer id.
+        private string SaveADeckOfItsOwn()
         {
-            // This player has a deck of its own ("Mine": a shipped deck's cards) and is a member of a stopped gathering.
             string me = Certification.ViewerId.ToString();
             var deck = System.Text.Json.Nodes.JsonNode.Parse(_server.Handle("deck/info", "{}", "", me))["data"]["default_deck_list"].AsArray().First(d => (string)d["deck_name"] == "starter_forest");
             deck["deck_no"] = 1;
             deck["deck_name"] = "Mine";
             _server.Handle("deck/update", deck.ToJsonString(), "", me);
+            return me;
+        }
+
+        [Fact]
+        public void AMemberOfAStoppedGathering_SharesItsDeckInTheChat()
+        {
+            // This player has a deck of its own ("Mine": a shipped deck's cards) and is a member of a stopped gathering.
+            SaveADeckOfItsOwn();
             JoinAGatheringItsMasterStops();
 
             // The finished page's chat: the deck share lists the player's decks; the deck picked and confirmed is posted to the chat.
@@ -235,6 +242,24 @@ namespace Game.Tests
             RunFramesUntil(() => Button1("Guild_Chat_0012") != null);
             Button1("Guild_Chat_0012").SendMessage("OnClick");
             RunFramesUntil(() => Child("ChatLogContentDeck") != null);
+        }
+
+        [Fact]
+        public void AStoppedGatheringsChat_ListsTheDeckSharedInItInTheDeckLog()
+        {
+            // This player's deck ("Mine") is shared in the chat of the stopped gathering it is a member of.
+            string me = SaveADeckOfItsOwn();
+            JoinAGatheringItsMasterStops();
+            _server.Handle("gathering_chat/add_deck", "{\"deck_no\":1,\"deck_format\":1}", "", me);
+
+            // The chat's deck log lists it in its dialog.
+            OpenTheArenasConventionCard();
+            RunFramesUntil(() => Child("_moveGatheringPageButton") != null);
+            Child("_moveGatheringPageButton").SendMessage("OnClick");
+            RunFramesUntil(() => Child("_btnDeckLogList") != null);
+            Child("_btnDeckLogList").SendMessage("OnClick");
+            RunFramesUntil(() => UnityEngine.Object.FindObjectsOfType<DialogBase>().Any(d => d.GetComponentsInChildren<UILabel>().Any(l => l.text == "Guild_Chat_0013")
+                && d.GetComponentsInChildren<UILabel>().Any(l => l.text == "Mine" && l.gameObject.activeInHierarchy)));
         }
 
         [Fact]
