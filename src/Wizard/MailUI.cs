@@ -36,6 +36,7 @@ namespace Wizard
 			}
 		}
 
+		[SerializeField] private UIScrollView _scrollView;
 		[SerializeField] private UIGrid _grid;
 		[SerializeField] private MailItem _mailItemOriginal;
 		[SerializeField] private UILabel _labelEmpty;
@@ -66,6 +67,8 @@ namespace Wizard
 		{
 			foreach (MailItem item in _items)
 			{
+				// Out of the grid at once: Destroy takes it at the frame's end, after the grid has laid out the new rows.
+				item.transform.SetParent(null, false);
 				Destroy(item.gameObject);
 			}
 			_items.Clear();

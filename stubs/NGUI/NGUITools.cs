@@ -49,8 +49,8 @@ public static class NGUITools
                 t.localRotation = Quaternion.identity;
                 t.localScale = Vector3.one;
                 go.layer = parent.layer;
-                // A blank row copied into a list that a wrap content recycles carries a UIDragScrollView, as a list's row prefab does.
-                if (go.m_blank && parent.GetComponentInParent<UIWrapContent>(true) != null) go.AddMissingComponent<UIDragScrollView>();
+                // A blank row copied into a list that a wrap content recycles, or into a scroll view's grid, carries a UIDragScrollView, as a list's row prefab does.
+                if (go.m_blank && (parent.GetComponentInParent<UIWrapContent>(true) != null || (parent.GetComponent<UIGrid>() != null && parent.transform.parent != null && parent.transform.parent.GetComponent<UIScrollView>() != null))) go.AddMissingComponent<UIDragScrollView>();
             }
         }
         return go;

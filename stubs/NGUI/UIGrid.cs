@@ -15,10 +15,20 @@ public class UIGrid : MonoBehaviour
     public UIWidget.Pivot pivot = UIWidget.Pivot.TopLeft;
     public int maxPerLine = 0;
 
-    // A grid a blank placeholder's prefab carried held a set number a line, as many as a blank holder's places.
+    // A grid a blank placeholder's prefab carried held a set number a line, as many as a blank holder's places;
+    // one declared right after its holder's scroll view is that view's list: it lies in the view, one cell a line down it.
     internal override void OnFilled(Component holder, string field)
     {
-        if (maxPerLine == 0 && gameObject.m_blank) maxPerLine = GameObject.BlankArrayLength;
+        System.Reflection.FieldInfo[] fields = GameObject.SerializedFields(holder.GetType());
+        int i = Array.FindIndex(fields, f => f.Name == field);
+        UIScrollView view = i > 0 ? fields[i - 1].GetValue(holder) as UIScrollView : null;
+        if (view != null && view.gameObject.m_blank && view.transform.parent == transform.parent)
+        {
+            transform.SetParent(view.transform, false);
+            view.movement = UIScrollView.Movement.Vertical;
+            arrangement = Arrangement.Vertical;
+        }
+        else if (maxPerLine == 0 && gameObject.m_blank) maxPerLine = GameObject.BlankArrayLength;
     }
     public float cellWidth = 200f;
     public float cellHeight = 200f;

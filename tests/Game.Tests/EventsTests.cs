@@ -101,6 +101,38 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void PresentBoxOfEightPresents_ListsThemOneUnderAnother_AndADragBringsTheEighthToItsOwnReceiveButton()
+		{
+			for (int i = 2; i <= 8; i++)
+			{
+				_server.GivePresent(Me, GameServer.Server.GOODS_RUPY, 0, i, "Present " + i);
+			}
+			UIManager ui = UIManager.GetInstance();
+			MailTopTask top = GameMgr.GetIns().GetMailTopTask();
+			top.SetParameter(false);
+			bool opened = false;
+			Toolbox.NetworkManager.StartCoroutine(Toolbox.NetworkManager.Connect(top, r =>
+				ui.ChangeViewScene(UIManager.ViewScene.Mail, new UIManager.ChangeViewSceneParam { OnFinishChangeView = () => opened = true })));
+			Step(() => opened);
+			var box = (MailUI)ui.GetUiBaseOfCurrentScene();
+			Func<int, float> y = i => ui.getCamera().WorldToScreenPoint(box.Items[i].transform.position).y;
+			Assert.Equal(8, box.Items.Count);
+			Assert.All(Enumerable.Range(1, 7), i => Assert.True(y(i) < y(i - 1)));
+			float second = y(1);
+
+			// A finger on a row, four times 300 pixels up: the eighth stands where the second stood.
+			for (int k = 1; k <= 4; k++)
+			{
+				ShopScreenTests.DragUp(box.Items[k].gameObject, 300f);
+			}
+			Assert.Equal(Mathf.Round(second), Mathf.Round(y(7)));
+			Assert.Equal("Present 8", box.Items[7].MessageText);
+			Click(box.Items[7], "_receiveButton");
+			Step(() => box.Items.Count == 7);
+			Assert.Equal(GameServer.Server.START_RUPY + 8, Me.Goods[(GameServer.Server.GOODS_RUPY, 0)]);
+		}
+
+		[Fact]
 		public void AchievedMissionReceivedFromItsPlate_ItsRewardWaitsInThePresentBox()
 		{
 			UIManager ui = UIManager.GetInstance();

@@ -543,7 +543,7 @@ namespace Game.Tests
         }
 
         // A finger on the object, as the player's drag moves it (NGUI's touch on it): down, dy pixels up over five frames, held, up.
-        private static void DragUp(GameObject go, float dy)
+        internal static void DragUp(GameObject go, float dy)
         {
             Camera camera = UIManager.GetInstance().getCamera();
             Vector2 start = camera.WorldToScreenPoint(go.transform.position);
