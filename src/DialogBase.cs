@@ -248,18 +248,20 @@ public partial class DialogBase : MonoBehaviour
 		}
 	}
 
+	//! The text of the layout's index-th button by its kind (the evolve confirmation's are a decision and a cancel).
 	private static string DefaultButtonText(ButtonLayout layout, int index)
 	{
-		string name = layout.ToString();
-		if (index == 2 && name.EndsWith("CancelBtn"))
+		string[] kinds = (layout == ButtonLayout.BattleEvolveConfirm ? "DecisionBtn_CancelBtn" : layout.ToString()).Split('_');
+		string kind = index <= kinds.Length ? kinds[index - 1] : "";
+		if (kind == "CancelBtn")
 		{
 			return "Cancel";
 		}
-		if (index == 1 && layout == ButtonLayout.OkBtn)
+		if (kind == "OkBtn" || kind == "DecisionBtn" || kind.StartsWith("Blue"))
 		{
 			return "OK";
 		}
-		if (index == 1 && layout == ButtonLayout.BackToTitleBtn)
+		if (kind == "BackToTitleBtn")
 		{
 			return "Title";
 		}
@@ -300,7 +302,7 @@ public partial class DialogBase : MonoBehaviour
 		button.gameObject.SetActive(true);
 		_closeButton.gameObject.SetActive(type == ButtonType.Close);
 		UILabel label = index == 1 ? _button1Label : (index == 2 ? _button2Label : _button3Label);
-		label.text = type == ButtonType.OK ? "OK" : (type == ButtonType.BackToTitle ? "Title" : label.text);
+		label.text = type == ButtonType.OK ? "OK" : (type == ButtonType.BackToTitle ? "Title" : (type == ButtonType.Close ? "Close" : label.text));
 		if (text != null)
 		{
 			label.text = text;
@@ -509,7 +511,7 @@ public partial class DialogBase : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Puts obj inside the dialog (in place of the text), at position when given: the dialog is its
+	/// Puts obj inside the dialog (in place of an unset text), at position when given: the dialog is its
 	/// direct parent, as its contents expect (TransitionDialog, NotificationMenu, DeckDecisionUI).
 	/// </summary>
 	public void SetObj(GameObject obj, Vector3? position = null)
@@ -523,7 +525,11 @@ public partial class DialogBase : MonoBehaviour
 		{
 			manager.SetLayerRecursive(obj.transform, gameObject.layer);
 		}
-		_textLabel.gameObject.SetActive(false);
+		if (string.IsNullOrEmpty(_textLabel.text))
+		{
+			// A text set by SetText stays beside the object.
+			_textLabel.gameObject.SetActive(false);
+		}
 	}
 
 	public void AttachObjToTitleLabel(GameObject obj, Vector3 position)

@@ -707,7 +707,7 @@ namespace Game.Tests
             StepUntil(() => !owner.Has("DialogPrefab(Clone)"));
             // The kick asks first; its button1 sends it: the guest is told and leaves, its seat freed.
             owner.Click("_enemyDisplayPrefab/_enemyKickButton");
-            StepUntil(() => owner.Dialog == "RoomBattle_0043 " && owner.Has("DialogPrefab(Clone)/button1"));
+            StepUntil(() => owner.Dialog == "RoomBattle_0043 OK" && owner.Has("DialogPrefab(Clone)/button1"));
             owner.Click("DialogPrefab(Clone)/button1");
             StepUntil(() => guest.DialogText == "RoomBattle_0046" && owner.OpponentViewerId == 0);
             guest.Answer("_closeButton");

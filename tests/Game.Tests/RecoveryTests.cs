@@ -55,7 +55,7 @@ namespace Game.Tests
             Assert.True(done(), "timed out");
         }
 
-        /// <summary>The texts of the dialogs the start went through.</summary>
+        /// <summary>The texts shown by the dialogs the start went through.</summary>
         private static readonly System.Collections.Generic.List<string> Texts = new System.Collections.Generic.List<string>();
 
         private static string DialogTitle()
@@ -89,7 +89,8 @@ namespace Game.Tests
                 {
                     break;
                 }
-                Texts.Add(dialog.transform.Find("_textLabel").GetComponent<UILabel>().text);
+                UILabel text = dialog.transform.Find("_textLabel").GetComponent<UILabel>();
+                Texts.Add(text.gameObject.activeInHierarchy ? text.text : "");
                 if (title == "Title_0001")
                 {
                     dialog.InputAreaObjs.GetComponent<UIInput>().value = "Taro";
