@@ -353,6 +353,20 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void BeginnerMissions_OpenedAgainAfterHome_ShowOneTopBar()
+        {
+            UIManager ui = UIManager.GetInstance();
+            for (int visit = 0; visit < 2; visit++)
+            {
+                ui.ChangeViewScene(UIManager.ViewScene.BeginnerMission);
+                RunFramesUntil(() => ui.IsCurrentScene(UIManager.ViewScene.BeginnerMission) && ui.GetUiBaseOfCurrentScene().transform.Find("TopBar/BackButton") != null);
+                Assert.Single(ui.GetUiBaseOfCurrentScene().GetComponentsInChildren<TopBar>(true));
+                ui.GetUiBaseOfCurrentScene().transform.Find("TopBar/BackButton").gameObject.SendMessage("OnClick");
+                RunFramesUntil(() => ui.IsCurrentScene(UIManager.ViewScene.MyPage));
+            }
+        }
+
+        [Fact]
         public void CardList_ItsFilterMenuOpensAndFilters_OnASecondVisit()
         {
             UIManager ui = UIManager.GetInstance();
