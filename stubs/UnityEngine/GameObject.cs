@@ -181,9 +181,16 @@ namespace UnityEngine
             Func<FieldInfo, string, bool> rootOf = (f, kind) => f.FieldType == typeof(GameObject) && f.Name.EndsWith(kind + "Root", StringComparison.Ordinal);
             Func<FieldInfo, bool> menuRoot = f => new[] { "Menu", "Select" }.Any(k => rootOf(f, k) && SerializedFields(c.GetType()).Count(g => rootOf(g, k)) == 2);
             bool menus = c.m_gameObject.m_blank, inMenu = false;
+            // A root (_xRoot) no other rule lays holds the widgets and buttons declared right after it that are named for it: by its stem
+            // (RoomInviteFriend._grayEnemyRoot: _grayEnemyNameLabel, _grayEnemyEmblemTexture) or by a value of the holder's enum named for it
+            // (GatheringTournament._doubleRoot, DoubleTab: _winnersButton, _losersButton), as its prefab shows them only with it.
+            string stem = null; string[] stemValues = null; Transform stemHost = null;
             foreach (var f in SerializedFields(c.GetType()))
             {
                 var ft = f.FieldType;
+                if (stem != null && !((typeof(global::UIWidget).IsAssignableFrom(ft) || typeof(global::UIButtonColor).IsAssignableFrom(ft))
+                    && ((f.Name.Length > stem.Length && f.Name.StartsWith(stem, StringComparison.Ordinal) && char.IsUpper(f.Name[stem.Length])) || stemValues.Any(v => f.Name.StartsWith("_" + v, StringComparison.OrdinalIgnoreCase)))))
+                { stem = null; host = stemHost; }
                 // Serialized arrays and lists are never null, as the engine's serializer makes them: they stay empty, but on a blank
                 // placeholder a program's holder of widgets (objects, labels, sprites...) holds a few (a child each, as many places as
                 // its callers read: up to 7, the colosseum's battle orbs).
@@ -272,6 +279,7 @@ namespace UnityEngine
                 if (isGo) f.SetValue(c, child);
                 else { var made1 = child.AddComponentInternal(ft, true); f.SetValue(c, made1); made1?.OnFilled(c, f.Name); }
                 if (content != null) child.AddComponentInternal(content, true);
+                var laid = host;
                 if (isGo && view && !isPrefab && (f.Name.EndsWith("BaseObject", StringComparison.Ordinal) || f.Name.EndsWith("BaseObj", StringComparison.Ordinal))) host = child.m_transform;
                 if (isGo && seat && f.Name == "_activeRoot") { host = child.m_transform; inActive = true; }
                 // A screen whose first part is a panel lays the parts after it in that panel, as its prefab lays the screen out
@@ -279,6 +287,11 @@ namespace UnityEngine
                 // whose first part is its layout's root (GachaLayoutPurchaseButton._layoutRoot: the layout shown or hidden whole).
                 if (made.Count == 1 && c.m_gameObject.m_blank && (isGo ? f.Name == "_layoutRoot" : ft == typeof(global::UIPanel) && IsScreen(c.GetType()))) host = child.m_transform;
                 if (menus && (menuRoot(f) || nextMenu)) { host = child.m_transform; inMenu = true; }
+                if (isGo && !isPrefab && c.m_gameObject.m_blank && host == laid && f.Name.Length > 5 && f.Name.EndsWith("Root", StringComparison.Ordinal))
+                {
+                    stem = f.Name.Substring(0, f.Name.Length - 4); stemHost = host; host = child.m_transform;
+                    stemValues = c.GetType().GetNestedTypes(BindingFlags.Public | BindingFlags.NonPublic).Where(e => e.IsEnum && e.Name.StartsWith(stem.TrimStart('_'), StringComparison.OrdinalIgnoreCase)).SelectMany(Enum.GetNames).ToArray();
+                }
                 if (s_prefabOnlyParts.TryGetValue(c.GetType().Name + "." + f.Name, out var baseKind))
                     foreach (var k in SubKinds(c.GetType().Assembly.GetType(baseKind)))
                     {

@@ -164,6 +164,25 @@ namespace Game.Tests
             Assert.Equal(TournamentCellData.CellState.Active, StateOf(rounds[1], second));
         }
 
+        [Fact]
+        public void ASingleEliminationBracket_ShowsNoWinnersOrLosersTabs()
+        {
+            // This player makes a single-elimination tournament that begins in two seconds; two others join it.
+            long begin = DateTimeOffset.UtcNow.ToUnixTimeSeconds() + 2;
+            string made = _server.Handle("gathering/create", "{\"join_member_limit\":4,\"is_master_joined\":1,\"gathering_type\":2,\"tournament_format\":1,\"battle_type\":1,\"deck_format\":2,\"watch_type\":2,\"battle_begin_timestamp\":" + begin + "}", "", Certification.ViewerId.ToString());
+            string id = LitJson.JsonMapper.ToObject(made)["data"]["gathering"]["id"].ToString();
+            foreach (int member in new[] { SignUp(), SignUp() }) _server.Handle("gathering/join", "{\"gathering_id\":\"" + id + "\"}", "", member.ToString());
+            while (DateTimeOffset.UtcNow.ToUnixTimeSeconds() <= begin) System.Threading.Thread.Sleep(100);
+
+            // The page's ranking shows the bracket under its single-elimination root, without the double elimination's tabs.
+            UIManager.GetInstance().ChangeViewScene(UIManager.ViewScene.Gathering);
+            RunFramesUntil(() => Child("_rankingButton") != null && Shown("Gathering_Chat_0007"));
+            Child("_rankingButton").SendMessage("OnClick");
+            RunFramesUntil(() => Child("_singleRoot") != null);
+            Assert.Null(Child("_winnersButton"));
+            Assert.Null(Child("_losersButton"));
+        }
+
         //! Whether an active label of the screen shows the text.
         private static bool Shown(string text)
         {
