@@ -76,6 +76,8 @@ namespace GameServer
 			//! Both players' battles draw from the same seed on the same field.
 			public int Seed = Environment.TickCount & 0x7fffffff;
 			public int FieldId = 1;
+			//! Each player's info (name, class, sleeve, deck) as the battle started with it, by viewer id.
+			public readonly Dictionary<int, JsonObject> Infos = new Dictionary<int, JsonObject>();
 		}
 
 		private readonly object gate = new object();
@@ -394,6 +396,7 @@ namespace GameServer
 			if (m.Players.Count < 2 || !m.Players.All(p => p.Loaded) || m.Started) return;
 			m.Started = true;
 			long micro = DateTimeOffset.UtcNow.ToUnixTimeMilliseconds() * 1000;
+			foreach (Client p in m.Players) m.Infos[p.ViewerId] = PlayerInfo(p.ViewerId) ?? new JsonObject();
 			foreach (Client p in m.Players)
 			{
 				JsonObject start = Info(p, "BattleStart");

@@ -88,8 +88,9 @@ namespace GameServer
 	{
 		/// <summary>
 		/// A battle as the viewer played it: battle id, seed, field, who went first (the first to
-		/// join), the opponent, each side's deck and sleeve, and the relayed messages as a watch
-		/// answer ({uri: Watch, playlist}); null when the viewer played no such battle.
+		/// join), the opponent, each side's deck and sleeve as the battle started with them, and the
+		/// relayed messages as a watch answer ({uri: Watch, playlist}); null when the viewer played
+		/// no such battle.
 		/// </summary>
 		public JsonObject Replay(string battleId, int viewerId)
 		{
@@ -103,8 +104,8 @@ namespace GameServer
 			}
 			Client self = m.Players.First(p => p.ViewerId == viewerId);
 			Client oppo = m.Players.FirstOrDefault(p => p != self);
-			JsonObject selfInfo = PlayerInfo(viewerId) ?? new JsonObject();
-			JsonObject oppoInfo = oppo != null ? PlayerInfo(oppo.ViewerId) ?? new JsonObject() : new JsonObject();
+			JsonObject selfInfo = m.Infos.GetValueOrDefault(viewerId) ?? new JsonObject();
+			JsonObject oppoInfo = oppo != null ? m.Infos.GetValueOrDefault(oppo.ViewerId) ?? new JsonObject() : new JsonObject();
 			JsonArray playlist = new JsonArray();
 			foreach (string relayed in Relayed(battleId))
 			{
@@ -137,13 +138,14 @@ namespace GameServer
 			}
 		}
 
-		/// <summary>A deck shared in a chat: a message of the deck kind carrying the user's deck, with its message's id (the stand-in deletes none).</summary>
+		/// <summary>A deck shared in a chat: a message of the deck kind carrying the user's deck, with its message's id, also its id in the chat's log (the stand-in deletes none).</summary>
 		public void ChatPostDeck(string channel, int viewerId, JsonObject deck)
 		{
 			lock (gate)
 			{
 				ChatPost(channel, viewerId, new JsonObject { ["type"] = Server.CHAT_MESSAGE_DECK, ["message"] = "" });
 				deck["message_id"] = chats[channel].Count;
+				deck["deck_no"] = chats[channel].Count;
 				deck["delete_permission_exists"] = false;
 				chats[channel].Last()["deck"] = deck;
 			}

@@ -203,23 +203,25 @@ namespace Game.Tests
             RunFramesUntil(() => Child("_interruptOrLeaveUI") != null);
         }
 
-        //! Another user makes a gathering, this player joins it and its master stops it.
-        private void JoinAGatheringItsMasterStops()
+        //! Another user makes a gathering, this player (and the other viewers) join it and its master stops it.
+        private void JoinAGatheringItsMasterStops(params string[] others)
         {
             string master = SignUp().ToString();
             string made = _server.Handle("gathering/create", "{\"join_member_limit\":4,\"is_master_joined\":1,\"gathering_type\":1,\"battle_type\":1,\"deck_format\":1,\"watch_type\":1,\"battle_hours\":1}", "", master);
             string id = LitJson.JsonMapper.ToObject(made)["data"]["gathering"]["id"].ToString();
             _server.Handle("gathering/join", "{\"gathering_id\":\"" + id + "\"}", "", Certification.ViewerId.ToString());
+            foreach (string other in others)
+                _server.Handle("gathering/join", "{\"gathering_id\":\"" + id + "\"}", "", other);
             _server.Handle("gathering/interrupt", "{}", "", master);
         }
 
-        //! Saves this player's deck no. 1, "Mine" (a shipped deck's cards); gives its viewer id.
-        private string SaveADeckOfItsOwn()
+        //! Saves this player's (or the viewer's) deck no. 1, "Mine" (or the name; a shipped deck's cards); gives its viewer id.
+        private string SaveADeckOfItsOwn(string me = null, string name = "Mine")
         {
-            string me = Certification.ViewerId.ToString();
+            me = me ?? Certification.ViewerId.ToString();
             var deck = System.Text.Json.Nodes.JsonNode.Parse(_server.Handle("deck/info", "{}", "", me))["data"]["default_deck_list"].AsArray().First(d => (string)d["deck_name"] == "starter_forest");
             deck["deck_no"] = 1;
-            deck["deck_name"] = "Mine";
+            deck["deck_name"] = name;
             _server.Handle("deck/update", deck.ToJsonString(), "", me);
             return me;
         }
@@ -247,9 +249,10 @@ namespace Game.Tests
         [Fact]
         public void AStoppedGatheringsChat_ListsTheDeckSharedInItInTheDeckLog()
         {
-            // This player's deck ("Mine") is shared in the chat of the stopped gathering it is a member of.
-            string me = SaveADeckOfItsOwn();
-            JoinAGatheringItsMasterStops();
+            // Another member's deck no. 1 ("Theirs"), then this player's ("Mine"), are shared in the chat of the stopped gathering it is a member of.
+            string me = SaveADeckOfItsOwn(), other = SaveADeckOfItsOwn(SignUp().ToString(), "Theirs");
+            JoinAGatheringItsMasterStops(other);
+            _server.Handle("gathering_chat/add_deck", "{\"deck_no\":1,\"deck_format\":1}", "", other);
             _server.Handle("gathering_chat/add_deck", "{\"deck_no\":1,\"deck_format\":1}", "", me);
 
             // The chat's deck log lists it in its dialog.
@@ -259,7 +262,13 @@ namespace Game.Tests
             RunFramesUntil(() => Child("_btnDeckLogList") != null);
             Child("_btnDeckLogList").SendMessage("OnClick");
             RunFramesUntil(() => UnityEngine.Object.FindObjectsOfType<DialogBase>().Any(d => d.GetComponentsInChildren<UILabel>().Any(l => l.text == "Guild_Chat_0013")
-                && d.GetComponentsInChildren<UILabel>().Any(l => l.text == "Mine" && l.gameObject.activeInHierarchy)));
+                && d.GetComponentsInChildren<UILabel>().Any(l => l.text == "Mine" && l.gameObject.activeInHierarchy)
+                && d.GetComponentsInChildren<UILabel>().Any(l => l.text == "Theirs" && l.gameObject.activeInHierarchy)));
+
+            // Mine's frame opens its own deck's view, not the other deck no. 1.
+            UnityEngine.Object.FindObjectsOfType<UILabel>().First(l => l.text == "Mine" && l.gameObject.activeInHierarchy && l.transform.parent.name == "_deckFrameOriginal").transform.parent.gameObject.SendMessage("OnClick");
+            RunFramesUntil(() => Child("_deckViewPrefab(Clone)") != null);
+            Assert.Equal("Mine", Child("_deckViewPrefab(Clone)").transform.Find("_deckNameLabel").GetComponent<UILabel>().text);
         }
 
         [Fact]

@@ -75,13 +75,8 @@ namespace Game.Tests
             Assert.True(done(), "timed out: " + string.Join(" | ", _clients.Select(c => (string)c.State)));
         }
 
-        /// <summary>
-        /// Each plays a Goblin (cost 1) in its first turn, then the first retires. Its replay from the server's
-        /// record, paused (BtnStopReplay), moves by BtnReplayForward alone, a recorded play at a step; played again
-        /// and skipped (BtnSkipReplay), it runs to the recorded retire and leaves.
-        /// </summary>
-        [Fact]
-        public void TheServersRecordPausedStepsForwardPlayByPlayThenSkipsToItsEnd()
+        /// <summary>Two players of 40 Goblins (cost 1) each play a Goblin in their first turn, then the first retires: the first.</summary>
+        private dynamic PlayGoblinsThenRetire()
         {
             dynamic a = NewClient("a"), b = NewClient("b");
             a.Login();
@@ -109,7 +104,18 @@ namespace Game.Tests
             StepUntil(() => first.IsPlayerTurn);
             first.RetireFromMenu();
             StepUntil(() => a.IsFinishReported && b.IsFinishReported);
+            return first;
+        }
 
+        /// <summary>
+        /// Each plays a Goblin (cost 1) in its first turn, then the first retires. Its replay from the server's
+        /// record, paused (BtnStopReplay), moves by BtnReplayForward alone, a recorded play at a step; played again
+        /// and skipped (BtnSkipReplay), it runs to the recorded retire and leaves.
+        /// </summary>
+        [Fact]
+        public void TheServersRecordPausedStepsForwardPlayByPlayThenSkipsToItsEnd()
+        {
+            dynamic first = PlayGoblinsThenRetire();
             first.OpenReplayList();
             StepUntil(() => first.ReplayRowCount == 1);
             first.ForgetDeviceReplays();
@@ -127,6 +133,23 @@ namespace Game.Tests
             first.Click("BtnStopReplay");
             first.Click("BtnSkipReplay");
             StepUntil(() => first.ReplayLeft);
+            Assert.Equal("LOSE", (string)first.ReplayResult);
+            Assert.Empty(first.Exceptions);
+        }
+
+        /// <summary>A battle of Goblins, its players' decks then changed to Forest Wardens: its replay from the server's record deals and plays the Goblins.</summary>
+        [Fact]
+        public void TheServersRecordReplaysTheBattlesOwnDecksAfterADeckChange()
+        {
+            dynamic first = PlayGoblinsThenRetire();
+            foreach (var c in _clients)
+                _server.GetUser((int)c.ViewerId).Decks[1]["card_id_array"] = new System.Text.Json.Nodes.JsonArray(Enumerable.Repeat(100111010, 40).Select(id => (System.Text.Json.Nodes.JsonNode)id).ToArray());
+            first.OpenReplayList();
+            StepUntil(() => first.ReplayRowCount == 1);
+            first.ForgetDeviceReplays();
+            first.PressReplay();
+            StepUntil(() => first.ReplayLeft);
+            Assert.Equal("Card_P_100011010 | Card_E_100011010", (string)first.ReplayBoard);
             Assert.Equal("LOSE", (string)first.ReplayResult);
             Assert.Empty(first.Exceptions);
         }
