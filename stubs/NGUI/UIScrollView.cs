@@ -47,7 +47,18 @@ public class UIScrollView : MonoBehaviour
     void Cache()
     {
         if (mTrans == null) mTrans = transform;
-        if (mPanel == null) mPanel = GetComponent<UIPanel>();
+        if (mPanel == null)
+        {
+            mPanel = GetComponent<UIPanel>();
+            // A blank placeholder's view answers for its prefab's, whose panel clips the list to its view: its panel keeps the content
+            // within the view it shows unclipped (the screen), so a drag past an end is pulled back, as NGUI restricts a clipped panel's.
+            if (mPanel != null && gameObject.m_blank && mPanel.clipping == UIDrawCall.Clipping.None)
+            {
+                Vector2 size = NGUITools.screenSize;
+                mPanel.clipping = UIDrawCall.Clipping.ConstrainButDontClip;
+                mPanel.baseClipRegion = new Vector4(0f, 0f, size.x, size.y);
+            }
+        }
     }
 
     // Bounds of the content in the scroll view's local space.
@@ -649,11 +660,11 @@ public class UIWrapContent : MonoBehaviour
                 Vector3 pos = t.localPosition;
                 float shift = distance < -extents ? ext2 : -ext2;
                 if (mHorizontal) pos.x += shift; else pos.y += shift;
-                distance = mHorizontal ? pos.x - center.x : pos.y - center.y;
                 int realIndex = Mathf.RoundToInt((mHorizontal ? pos.x : pos.y) / itemSize);
                 if (InRange(realIndex))
                 {
                     t.localPosition = pos;
+                    distance = mHorizontal ? pos.x - center.x : pos.y - center.y;
                     UpdateItem(t, i);
                 }
                 else allWithinRange = false;

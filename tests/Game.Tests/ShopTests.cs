@@ -515,11 +515,11 @@ namespace Game.Tests
 
         /// <summary>
         /// The items history of 40 entries (ten rows recycled by its wrap content) scrolls by a
-        /// finger on a row: dragged up, later entries come into the rows; dragged back down, the
-        /// first entry is at the top again.
+        /// finger on a row: dragged up three times and down four (the last past the first entry),
+        /// it shows consecutive entries after each drag and at the end its first entries again.
         /// </summary>
         [Fact]
-        public void ItemsHistoryOfFortyEntries_ScrollsByADragOnARow()
+        public void ItemsHistoryOfFortyEntries_DraggedUpAndBackReturnsToItsFirstEntries()
         {
             Home();
             GameServer.Server.User user = _server.GetUser(Certification.ViewerId);
@@ -533,13 +533,20 @@ namespace Game.Tests
             Func<AchievementWindowBase[]> rows = () => GameObject.Find("_dialogRewardScroll(Clone)")?.GetComponentsInChildren<AchievementWindowBase>().OrderByDescending(r => r.transform.position.y).ToArray() ?? new AchievementWindowBase[0];
             Func<string[]> shown = () => rows().Select(r => r.transform.Find("_labelTitle").GetComponent<UILabel>().text).ToArray();
             Step(() => shown().FirstOrDefault() == "Entry 40", "history");
-            Assert.DoesNotContain("Entry 30", shown());
-            DragUp(rows()[3].gameObject, 300f);
-            Assert.Equal("Entry 38", shown()[0]);
-            Assert.Contains("Entry 30", shown());
-            DragUp(rows()[3].gameObject, -300f);
-            Assert.Equal("Entry 40", shown()[0]);
-            Assert.DoesNotContain("Entry 30", shown());
+            string[] opening = shown();
+            Assert.DoesNotContain("Entry 30", opening);
+            for (int i = 0; i < 7; i++)
+            {
+                DragUp(rows()[2].gameObject, i < 3 ? 300f : -300f);
+                string[] now = shown();
+                int top = int.Parse(now[0].Substring(6));
+                Assert.Equal(i < 3 ? 38 - 3 * i : Math.Min(40, 32 + 3 * (i - 2)), top);
+                Assert.Equal(Enumerable.Range(0, now.Length).Select(k => "Entry " + (top - k)), now);
+                // No row lies beyond the view by more than a row.
+                Vector3[] view = rows()[0].GetComponentInParent<UIScrollView>().panel.worldCorners;
+                Assert.All(rows(), r => Assert.InRange(r.transform.position.y, view[0].y - 100f, view[1].y + 100f));
+            }
+            Assert.Equal(opening, shown());
         }
 
         // A finger on the object, as the player's drag moves it (NGUI's touch on it): down, dy pixels up over five frames, held, up.
