@@ -47,18 +47,7 @@ public class UIScrollView : MonoBehaviour
     void Cache()
     {
         if (mTrans == null) mTrans = transform;
-        if (mPanel == null)
-        {
-            mPanel = GetComponent<UIPanel>();
-            // A blank placeholder's view answers for its prefab's, whose panel clips the list to its view: its panel keeps the content
-            // within the view it shows unclipped (the screen), so a drag past an end is pulled back, as NGUI restricts a clipped panel's.
-            if (mPanel != null && gameObject.m_blank && mPanel.clipping == UIDrawCall.Clipping.None)
-            {
-                Vector2 size = NGUITools.screenSize;
-                mPanel.clipping = UIDrawCall.Clipping.ConstrainButDontClip;
-                mPanel.baseClipRegion = new Vector4(0f, 0f, size.x, size.y);
-            }
-        }
+        if (mPanel == null) mPanel = GetComponent<UIPanel>();
     }
 
     // Bounds of the content in the scroll view's local space.
@@ -617,6 +606,13 @@ public class UIWrapContent : MonoBehaviour
         // A blank placeholder's scroll view answers for its prefab's: NGUI numbers a vertical view's items downward from 0
         // (y / itemSize) and a horizontal view's rightward, so one whose items the program numbers below zero is vertical.
         if (mScroll.gameObject.m_blank && maxIndex == 0 && minIndex < 0) mScroll.movement = UIScrollView.Movement.Vertical;
+        // Its panel, as a recycled list's, clips the list to its view: it keeps the content within the view it shows unclipped (the
+        // screen), so the view springs back at the list's ends as NGUI restricts a clipped panel's (restrictWithinPanel, set below).
+        if (mScroll.gameObject.m_blank && mPanel.clipping == UIDrawCall.Clipping.None)
+        {
+            mPanel.baseClipRegion = new Vector4(0f, 0f, NGUITools.screenSize.x, NGUITools.screenSize.y);
+            mPanel.clipping = UIDrawCall.Clipping.ConstrainButDontClip;
+        }
         if (mScroll.movement == UIScrollView.Movement.Horizontal) mHorizontal = true;
         else if (mScroll.movement == UIScrollView.Movement.Vertical) mHorizontal = false;
         else return false;
