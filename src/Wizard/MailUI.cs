@@ -81,6 +81,7 @@ namespace Wizard
 				_items.Add(item);
 			}
 			_grid.Reposition();
+			_scrollView.ResetPosition();
 			_labelEmpty.gameObject.SetActive(_items.Count == 0);
 		}
 

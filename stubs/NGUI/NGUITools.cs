@@ -50,7 +50,8 @@ public static class NGUITools
                 t.localScale = Vector3.one;
                 go.layer = parent.layer;
                 // A blank row copied into a list that a wrap content recycles, or into a scroll view's grid, carries a UIDragScrollView, as a list's row prefab does.
-                if (go.m_blank && (parent.GetComponentInParent<UIWrapContent>(true) != null || (parent.GetComponent<UIGrid>() != null && parent.transform.parent != null && parent.transform.parent.GetComponent<UIScrollView>() != null))) go.AddMissingComponent<UIDragScrollView>();
+                // (The grid and view its parents carry: asked with GetComponent, a blank parent would take on a grid that lays out its children.)
+                if (go.m_blank && (parent.GetComponentInParent<UIWrapContent>(true) != null || (parent.GetComponents<UIGrid>().Length > 0 && parent.transform.parent != null && parent.transform.parent.GetComponents<UIScrollView>().Length > 0))) go.AddMissingComponent<UIDragScrollView>();
             }
         }
         return go;

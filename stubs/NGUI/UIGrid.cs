@@ -16,7 +16,7 @@ public class UIGrid : MonoBehaviour
     public int maxPerLine = 0;
 
     // A grid a blank placeholder's prefab carried held a set number a line, as many as a blank holder's places;
-    // one declared right after its holder's scroll view is that view's list: it lies in the view, one cell a line down it.
+    // one declared right after its holder's scroll view is that view's list: it lies in the view, one cell a line down it, kept within it.
     internal override void OnFilled(Component holder, string field)
     {
         System.Reflection.FieldInfo[] fields = GameObject.SerializedFields(holder.GetType());
@@ -26,6 +26,7 @@ public class UIGrid : MonoBehaviour
         {
             transform.SetParent(view.transform, false);
             view.movement = UIScrollView.Movement.Vertical;
+            view.ClipAsList();
             arrangement = Arrangement.Vertical;
         }
         else if (maxPerLine == 0 && gameObject.m_blank) maxPerLine = GameObject.BlankArrayLength;

@@ -50,6 +50,18 @@ public class UIScrollView : MonoBehaviour
         if (mPanel == null) mPanel = GetComponent<UIPanel>();
     }
 
+    // A blank placeholder's view of a list (a recycled one's, a grid's) answers for its prefab's, whose panel clips the list to its view:
+    // it keeps the content within the view it shows unclipped (the screen), so the view springs back at the list's ends as NGUI restricts a clipped panel's.
+    internal void ClipAsList()
+    {
+        Cache();
+        if (gameObject.m_blank && mPanel.clipping == UIDrawCall.Clipping.None)
+        {
+            mPanel.baseClipRegion = new Vector4(0f, 0f, NGUITools.screenSize.x, NGUITools.screenSize.y);
+            mPanel.clipping = UIDrawCall.Clipping.ConstrainButDontClip;
+        }
+    }
+
     // Bounds of the content in the scroll view's local space.
     public virtual Bounds bounds
     {
@@ -606,13 +618,8 @@ public class UIWrapContent : MonoBehaviour
         // A blank placeholder's scroll view answers for its prefab's: NGUI numbers a vertical view's items downward from 0
         // (y / itemSize) and a horizontal view's rightward, so one whose items the program numbers below zero is vertical.
         if (mScroll.gameObject.m_blank && maxIndex == 0 && minIndex < 0) mScroll.movement = UIScrollView.Movement.Vertical;
-        // Its panel, as a recycled list's, clips the list to its view: it keeps the content within the view it shows unclipped (the
-        // screen), so the view springs back at the list's ends as NGUI restricts a clipped panel's (restrictWithinPanel, set below).
-        if (mScroll.gameObject.m_blank && mPanel.clipping == UIDrawCall.Clipping.None)
-        {
-            mPanel.baseClipRegion = new Vector4(0f, 0f, NGUITools.screenSize.x, NGUITools.screenSize.y);
-            mPanel.clipping = UIDrawCall.Clipping.ConstrainButDontClip;
-        }
+        // Its panel, as a recycled list's, clips the list to its view (restrictWithinPanel, set below).
+        mScroll.ClipAsList();
         if (mScroll.movement == UIScrollView.Movement.Horizontal) mHorizontal = true;
         else if (mScroll.movement == UIScrollView.Movement.Vertical) mHorizontal = false;
         else return false;

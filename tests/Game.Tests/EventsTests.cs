@@ -116,16 +116,21 @@ namespace Game.Tests
 			Step(() => opened);
 			var box = (MailUI)ui.GetUiBaseOfCurrentScene();
 			Func<int, float> y = i => ui.getCamera().WorldToScreenPoint(box.Items[i].transform.position).y;
+			UIPanel view = box.GetComponentInChildren<UIScrollView>().panel;
+			Func<int, bool> shown = i => view.worldCorners[0].y < box.Items[i].transform.position.y && box.Items[i].transform.position.y < view.worldCorners[2].y;
 			Assert.Equal(8, box.Items.Count);
 			Assert.All(Enumerable.Range(1, 7), i => Assert.True(y(i) < y(i - 1)));
-			float second = y(1);
+			Assert.Equal(new[] { 0, 1, 2, 3 }, Enumerable.Range(0, 8).Where(shown));
 
-			// A finger on a row, four times 300 pixels up: the eighth stands where the second stood.
+			// A finger on a row, four times 300 pixels up: the eighth comes into the view, and a drag past the end leaves it there.
 			for (int k = 1; k <= 4; k++)
 			{
 				ShopScreenTests.DragUp(box.Items[k].gameObject, 300f);
 			}
-			Assert.Equal(Mathf.Round(second), Mathf.Round(y(7)));
+			Assert.True(shown(7));
+			float last = y(7);
+			ShopScreenTests.DragUp(box.Items[6].gameObject, 300f);
+			Assert.Equal(last, y(7));
 			Assert.Equal("Present 8", box.Items[7].MessageText);
 			Click(box.Items[7], "_receiveButton");
 			Step(() => box.Items.Count == 7);
