@@ -75,10 +75,9 @@ namespace Game.Tests
 			root.GetComponentsInChildren<Transform>(true).First(t => t.name == name && t.gameObject.activeInHierarchy).gameObject.SendMessage("OnClick");
 		}
 
-		[Fact]
-		public void PresentsReceivedFromTheBox_ReachTheGoodsHeld_AndADegreeIsOfferedToTheProfile()
+		// The present box as its top's answer opens it.
+		private MailUI OpenThePresentBox()
 		{
-			_server.GivePresent(Me, GameServer.Server.GOODS_DEGREE, 1, 1, "Novice");
 			UIManager ui = UIManager.GetInstance();
 			MailTopTask top = GameMgr.GetIns().GetMailTopTask();
 			top.SetParameter(false);
@@ -86,7 +85,15 @@ namespace Game.Tests
 			Toolbox.NetworkManager.StartCoroutine(Toolbox.NetworkManager.Connect(top, r =>
 				ui.ChangeViewScene(UIManager.ViewScene.Mail, new UIManager.ChangeViewSceneParam { OnFinishChangeView = () => opened = true })));
 			Step(() => opened);
-			var box = (MailUI)ui.GetUiBaseOfCurrentScene();
+			return (MailUI)ui.GetUiBaseOfCurrentScene();
+		}
+
+		[Fact]
+		public void PresentsReceivedFromTheBox_ReachTheGoodsHeld_AndADegreeIsOfferedToTheProfile()
+		{
+			_server.GivePresent(Me, GameServer.Server.GOODS_DEGREE, 1, 1, "Novice");
+			UIManager ui = UIManager.GetInstance();
+			MailUI box = OpenThePresentBox();
 			Assert.Equal(new[] { "Welcome", "Novice" }, box.Items.Select(i => i.MessageText).ToArray());
 
 			Click(box.Items[0], "_receiveButton");
@@ -108,13 +115,7 @@ namespace Game.Tests
 				_server.GivePresent(Me, GameServer.Server.GOODS_RUPY, 0, i, "Present " + i);
 			}
 			UIManager ui = UIManager.GetInstance();
-			MailTopTask top = GameMgr.GetIns().GetMailTopTask();
-			top.SetParameter(false);
-			bool opened = false;
-			Toolbox.NetworkManager.StartCoroutine(Toolbox.NetworkManager.Connect(top, r =>
-				ui.ChangeViewScene(UIManager.ViewScene.Mail, new UIManager.ChangeViewSceneParam { OnFinishChangeView = () => opened = true })));
-			Step(() => opened);
-			var box = (MailUI)ui.GetUiBaseOfCurrentScene();
+			MailUI box = OpenThePresentBox();
 			Func<int, float> y = i => ui.getCamera().WorldToScreenPoint(box.Items[i].transform.position).y;
 			UIPanel view = box.GetComponentInChildren<UIScrollView>().panel;
 			Func<int, bool> shown = i => view.worldCorners[0].y < box.Items[i].transform.position.y && box.Items[i].transform.position.y < view.worldCorners[2].y;
