@@ -190,6 +190,7 @@ namespace Game.Tests
             Func<int> invitations = () => LitJson.JsonMapper.ToObject(_server.Handle("friend_battle/invitation_list", "{}", "friend-udid", id.ToString()))["data"].Count;
             Assert.Equal(1, invitations());
             var invite = new GameObject("Room").AddComponent<Wizard.RoomMatch.RoomInviteFriend>();
+            Assert.False(invite.transform.Find("_inviteCancelButton").gameObject.activeSelf);
             invite.InviteFriend = new Wizard.UIFriend.Friend.PlayerData { ViewerId = id, Name = "Rival" };
             invite.SetGrayEnemyInfo(invite.InviteFriend, true);
             invite.transform.Find("_inviteCancelButton").gameObject.SendMessage("OnClick");

@@ -32,6 +32,8 @@ namespace Wizard.RoomMatch
         private void Awake()
         {
             UIEventListener.Get(_inviteCancelButton).onClick = go => OnClickInviteCancel();
+            // No friend invited yet: the seat shows none and nothing to withdraw.
+            SetGrayEnemyInfo(default(Friend.PlayerData), false);
         }
 
         public void OnInviteFriendButton()
