@@ -181,16 +181,11 @@ namespace UnityEngine
             Func<FieldInfo, string, bool> rootOf = (f, kind) => f.FieldType == typeof(GameObject) && f.Name.EndsWith(kind + "Root", StringComparison.Ordinal);
             Func<FieldInfo, bool> menuRoot = f => new[] { "Menu", "Select" }.Any(k => rootOf(f, k) && SerializedFields(c.GetType()).Count(g => rootOf(g, k)) == 2);
             bool menus = c.m_gameObject.m_blank, inMenu = false;
-            // A root (_xRoot) no other rule lays holds the widgets and buttons declared right after it that are named for it: by its stem
-            // (RoomInviteFriend._grayEnemyRoot: _grayEnemyNameLabel, _grayEnemyEmblemTexture) or by a value of the holder's enum named for it
-            // (GatheringTournament._doubleRoot, DoubleTab: _winnersButton, _losersButton), as its prefab shows them only with it.
-            string stem = null; string[] stemValues = null; Transform stemHost = null;
+            // Roots (_xRoot) no other rule lays, for LayRootParts.
+            var roots = new List<FieldInfo>();
             foreach (var f in SerializedFields(c.GetType()))
             {
                 var ft = f.FieldType;
-                if (stem != null && !((typeof(global::UIWidget).IsAssignableFrom(ft) || typeof(global::UIButtonColor).IsAssignableFrom(ft))
-                    && ((f.Name.Length > stem.Length && f.Name.StartsWith(stem, StringComparison.Ordinal) && char.IsUpper(f.Name[stem.Length])) || stemValues.Any(v => f.Name.StartsWith("_" + v, StringComparison.OrdinalIgnoreCase)))))
-                { stem = null; host = stemHost; }
                 // Serialized arrays and lists are never null, as the engine's serializer makes them: they stay empty, but on a blank
                 // placeholder a program's holder of widgets (objects, labels, sprites...) holds a few (a child each, as many places as
                 // its callers read: up to 7, the colosseum's battle orbs).
@@ -210,9 +205,12 @@ namespace UnityEngine
                     for (int i = 0; i < n; i++)
                     {
                         if (LayoutKind(et)) { var layout = FillLayout(c.m_gameObject, et, f.Name + i, i + 1); if (ft.IsArray) list[i] = layout; else list.Add(layout); continue; }
-                        var item = held(i) ?? new GameObject(keys ? i.ToString() : f.Name + i) { m_blank = true };
+                        var was = held(i); var item = was ?? new GameObject(keys ? i.ToString() : f.Name + i) { m_blank = true };
                         if (item.m_transform.m_parent == null) item.m_transform.SetParent(host, false);
                         object v = et == typeof(GameObject) ? item : item.FindComponent(et) ?? item.AddComponentInternal(et, true);
+                        // A view's places for holders of widgets stand hidden, as its prefab holds them: the code driving the view shows
+                        // those it uses (TwoPickClassSelectView.ClassObjs: InitClassObjects shows the offered classes only).
+                        if (view && WidgetHolder(et) && was == null) item.SetActive(false);
                         if (ft.IsArray) list[i] = v; else list.Add(v);
                     }
                     f.SetValue(c, list);
@@ -287,11 +285,7 @@ namespace UnityEngine
                 // whose first part is its layout's root (GachaLayoutPurchaseButton._layoutRoot: the layout shown or hidden whole).
                 if (made.Count == 1 && c.m_gameObject.m_blank && (isGo ? f.Name == "_layoutRoot" : ft == typeof(global::UIPanel) && IsScreen(c.GetType()))) host = child.m_transform;
                 if (menus && (menuRoot(f) || nextMenu)) { host = child.m_transform; inMenu = true; }
-                if (isGo && !isPrefab && c.m_gameObject.m_blank && host == laid && f.Name.Length > 5 && f.Name.EndsWith("Root", StringComparison.Ordinal))
-                {
-                    stem = f.Name.Substring(0, f.Name.Length - 4); stemHost = host; host = child.m_transform;
-                    stemValues = c.GetType().GetNestedTypes(BindingFlags.Public | BindingFlags.NonPublic).Where(e => e.IsEnum && e.Name.StartsWith(stem.TrimStart('_'), StringComparison.OrdinalIgnoreCase)).SelectMany(Enum.GetNames).ToArray();
-                }
+                if (isGo && !isPrefab && c.m_gameObject.m_blank && host == laid && f.Name.Length > 5 && f.Name.EndsWith("Root", StringComparison.Ordinal)) roots.Add(f);
                 if (s_prefabOnlyParts.TryGetValue(c.GetType().Name + "." + f.Name, out var baseKind))
                     foreach (var k in SubKinds(c.GetType().Assembly.GetType(baseKind)))
                     {
@@ -300,7 +294,54 @@ namespace UnityEngine
                         part.AddComponentInternal(k, true);
                     }
             }
+            if (c.m_gameObject.m_blank) LayRootParts(c, made, roots);
             if (c.m_gameObject.m_blank) LayScrollParts(c, made);
+        }
+
+        // Roots declared with the widgets and buttons named for them group them as their prefab does, which shows them only with
+        // their root: in a run of the holder's fields made of roots (_xRoot, no other rule laying it) and widgets, each widget named
+        // for a root of the run, wherever in the run declared, lies in that root (the longest named). Named for a root: by its stem,
+        // one letter slipped at most in its last word but the first (RoomInviteFriend._grayEnemyRoot: _grayEnemyNameLabel; RoomRuleSelectDialog's
+        // _baseRuleRoot: _baseRuluChangeButton, _baseRuluLabel; its _twoPickRoot: _twoPickRuleChangeButton declared before it and
+        // _twoPickLabel after _normalRuleRoot's _normalRuleLabel), or by a value of the holder's enum named for it
+        // (GatheringTournament._doubleRoot, DoubleTab: _winnersButton, _losersButton).
+        static void LayRootParts(Component c, List<GameObject> made, List<FieldInfo> roots)
+        {
+            if (roots.Count == 0) return;
+            var fields = SerializedFields(c.GetType());
+            var enums = c.GetType().GetNestedTypes(BindingFlags.Public | BindingFlags.NonPublic).Where(e => e.IsEnum).ToArray();
+            Func<FieldInfo, FieldInfo, bool> namedFor = (f, r) =>
+            {
+                string stem = r.Name.Substring(0, r.Name.Length - 4), name = f.Name;
+                if (enums.Where(e => e.Name.StartsWith(stem.TrimStart('_'), StringComparison.OrdinalIgnoreCase)).SelectMany(Enum.GetNames).Any(v => name.StartsWith("_" + v, StringComparison.OrdinalIgnoreCase))) return true;
+                if (name.Length <= stem.Length || !char.IsUpper(name[stem.Length])) return false;
+                int lastWord = stem.Length - 1; while (lastWord > 0 && !char.IsUpper(stem[lastWord])) lastWord--;
+                if (lastWord == 0) lastWord = stem.Length - 1;
+                return string.CompareOrdinal(name, 0, stem, 0, lastWord + 1) == 0 && Enumerable.Range(lastWord + 1, stem.Length - lastWord - 1).Count(i => name[i] != stem[i]) <= 1;
+            };
+            bool[] inRun = fields.Select(f => roots.Contains(f) || typeof(global::UIWidget).IsAssignableFrom(f.FieldType) || typeof(global::UIButtonColor).IsAssignableFrom(f.FieldType)).ToArray();
+            Func<int, FieldInfo> rootOf = i =>
+            {
+                int a = i, b = i;
+                while (a > 0 && inRun[a - 1]) a--;
+                while (b < fields.Length - 1 && inRun[b + 1]) b++;
+                return Enumerable.Range(a, b - a + 1).Select(j => fields[j]).Where(r => roots.Contains(r) && namedFor(fields[i], r)).OrderByDescending(r => r.Name.Length).FirstOrDefault();
+            };
+            // A widget named for no root of its run breaks the run.
+            for (bool cut = true; cut; )
+            {
+                cut = false;
+                for (int i = 0; i < fields.Length; i++)
+                    if (inRun[i] && !roots.Contains(fields[i]) && rootOf(i) == null) { inRun[i] = false; cut = true; }
+            }
+            for (int i = 0; i < fields.Length; i++)
+            {
+                if (!inRun[i] || roots.Contains(fields[i])) continue;
+                var part = fields[i].GetValue(c) as Component;
+                var root = rootOf(i).GetValue(c) as GameObject;
+                if (part != null && root != null && made.Contains(part.m_gameObject) && part.m_gameObject.m_transform.m_parent == root.m_transform.m_parent)
+                    part.m_gameObject.m_transform.SetParent(root.m_transform, false);
+            }
         }
 
         // A blank holder's scroll view (its UIScrollView field) takes the drags of its collider (an object field named after it with
