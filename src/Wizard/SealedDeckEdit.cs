@@ -10,6 +10,13 @@ namespace Wizard
 	/// </summary>
 	public class SealedDeckEdit : UIBase
 	{
+		//! The drawn cards not in the deck above, the deck's below: lines of ten across the screen, so that all 45 drawn cards lie within it.
+		private const int GRID_COLUMN = 10;
+		private const float CELL_WIDTH = 120f;
+		private const float CELL_HEIGHT = 60f;
+		private const float POOL_GRID_TOP = 250f;
+		private const float DECK_GRID_TOP = -60f;
+
 		[SerializeField] private UIGrid _poolGrid = null;
 		[SerializeField] private UIGrid _deckGrid = null;
 		[SerializeField] private UILabel _deckCountLabel = null;
@@ -27,6 +34,19 @@ namespace Wizard
 			base.onFirstStart();
 			UIManager.GetInstance().CreateTopBar(gameObject, Data.SystemText.Get("Sealed_Entry_0001"), UIManager.ViewScene.Sealed, false, new UIManager.ChangeViewSceneParam(), false);
 			_saveButton.onClick.Add(new EventDelegate(Save));
+			Lay(_poolGrid, POOL_GRID_TOP);
+			Lay(_deckGrid, DECK_GRID_TOP);
+		}
+
+		//! The grid's lines of GRID_COLUMN cells, centred across the screen from its top line down.
+		private static void Lay(UIGrid grid, float top)
+		{
+			grid.arrangement = UIGrid.Arrangement.Horizontal;
+			grid.maxPerLine = GRID_COLUMN;
+			grid.cellWidth = CELL_WIDTH;
+			grid.cellHeight = CELL_HEIGHT;
+			grid.pivot = UIWidget.Pivot.Top;
+			grid.transform.localPosition = new Vector3(0f, top, 0f);
 		}
 
 		protected override void onOpen()

@@ -483,6 +483,9 @@ namespace UnityEngine
                     item.m_transform.SetParent(c.m_gameObject.m_transform, false);
                     item.m_blank = c.m_gameObject.m_blank;
                     arr.SetValue(et == typeof(GameObject) ? (object)item : item.AddComponentInternal(et, true), i);
+                    // A blank holder's array of grids is its pages, the one in view at the holder's centre (DeckSelectUI._deckTableGrids,
+                    // the code moving each to VIEW_PAGE_POSITION, zero): each lays its cells six a line about its origin, the page across the screen.
+                    if (item.m_blank && arr.GetValue(i) is global::UIGrid page) { page.maxPerLine = BlankArrayLength; page.pivot = global::UIWidget.Pivot.Center; }
                 }
             }
         }

@@ -9,6 +9,17 @@ namespace Wizard.DeckCardEdit
     /// </summary>
     public class DeckCardEditUI : UIBase
     {
+        //! The held cards' page: two lines of eight cards, as the card list lays a page (CardSelectListUI_Positioning), above the deck's cards.
+        private const int PAGE_COLUMN_NUM = 8;
+        private static readonly Vector2 PAGE_CELL_SIZE = new Vector2(150f, 210f);
+        private const float PAGE_TOP = 255f;
+        //! The deck's kinds under the page: lines of ten plates, as many lines as the deck's kinds fill.
+        private const int SELECTION_COLUMN_NUM = 10;
+        private static readonly Vector2 SELECTION_CELL_SIZE = new Vector2(120f, 60f);
+        private const float SELECTION_TOP = -90f;
+        //! A drag across a card of at least this much in a frame turns the page, as the card list's flicker.
+        private const float PAGE_DRAG_DISTANCE = 70f;
+
         private static DeckData _editDeck;
         private static ConventionDeckList _editConventionDeckList;
         private static DeckData _buildDeckSource;
@@ -26,6 +37,9 @@ namespace Wizard.DeckCardEdit
         [SerializeField] private UIButton _btnFilter;
 
         private FilterController _filter;
+        //! The page of held cards shown (0 the first), and whether the finger now down has turned it already.
+        private int _page;
+        private bool _isPageTurned;
 
         private CardBundleController _bundle;
         private string _deckName;
@@ -99,6 +113,7 @@ namespace Wizard.DeckCardEdit
             }
             IFormatBehavior behavior = FormatBehaviorManager.Create(_editDeck.Format, _editConventionDeckList);
             _bundle = new CardBundleController(_editDeck, behavior);
+            _page = 0;
             _filter = Instantiate(_prefabFilter);
             _filter.transform.parent = transform;
             _filter.Initialize(behavior);
@@ -154,6 +169,7 @@ namespace Wizard.DeckCardEdit
             };
         }
 
+        //! The held cards of the deck's class and the neutral ones, a page of them (CardBundleControllerBase.PAGE_CARD_NUM) at a time; a drag across a card turns the page.
         private void ShowCards()
         {
             foreach (Transform old in _parentPagingObj)
@@ -163,17 +179,48 @@ namespace Wizard.DeckCardEdit
             var creator = new CardCreator();
             CardMaster master = CardMaster.GetInstance(_bundle.FormatBehavior.CardMasterId);
             var held = _filter.GetFilterParameter(new UIBase_CardManager.FilterParameter { Own = 1 });
+            var ids = new List<int>();
             foreach (int id in UIManager.GetInstance().getUIBase_CardManager().SelectAllCardIDInConditionMask(held, _bundle.FormatBehavior, null, true, false))
             {
                 CardBasePrm.ClanType clan = master.GetCardParameterFromId(id).Clan;
                 if (clan == CardBasePrm.ClanType.ALL || (int)clan == _editDeck.GetDeckClassID())
                 {
-                    GameObject plate = creator.Create(id, _parentPagingObj, _bundle.FormatBehavior.CardMasterId);
-                    plate.GetComponent<CardListTemplate>().SetNum(_bundle.FormatBehavior.GetPossessionCardNum(id, true));
-                    UIEventListener.Get(plate).onClick = g => AddCard(id);
+                    ids.Add(id);
                 }
             }
+            _page = Mathf.Clamp(_page, 0, Mathf.Max(0, (ids.Count - 1) / CardBundleControllerBase.PAGE_CARD_NUM));
+            for (int i = 0; i < CardBundleControllerBase.PAGE_CARD_NUM && _page * CardBundleControllerBase.PAGE_CARD_NUM + i < ids.Count; i++)
+            {
+                int id = ids[_page * CardBundleControllerBase.PAGE_CARD_NUM + i];
+                GameObject plate = creator.Create(id, _parentPagingObj, _bundle.FormatBehavior.CardMasterId);
+                plate.transform.localPosition = CellPosition(i, PAGE_COLUMN_NUM, PAGE_CELL_SIZE, PAGE_TOP);
+                plate.GetComponent<CardListTemplate>().SetNum(_bundle.FormatBehavior.GetPossessionCardNum(id, true));
+                UIEventListener listener = UIEventListener.Get(plate);
+                listener.onClick = g => AddCard(id);
+                listener.onPress = (g, isPressed) => _isPageTurned = _isPageTurned && !isPressed;
+                listener.onDrag = (g, delta) => TurnPage(delta, ids.Count);
+            }
             ShowDeckCards();
+        }
+
+        //! A leftward drag shows the next page, a rightward one the page before; once a drag.
+        private void TurnPage(Vector2 delta, int cardNum)
+        {
+            int page = _page + (delta.x <= -PAGE_DRAG_DISTANCE ? 1 : delta.x >= PAGE_DRAG_DISTANCE ? -1 : 0);
+            if (_isPageTurned || page == _page || page < 0 || page * CardBundleControllerBase.PAGE_CARD_NUM >= cardNum)
+            {
+                return;
+            }
+            _isPageTurned = true;
+            _page = page;
+            GameMgr.GetIns().GetSoundMgr().PlaySe(Se.TYPE.SYS_COMMON_BUTTON, false);
+            ShowCards();
+        }
+
+        //! The place of the index-th cell of a grid centred across the editor, its first line at top.
+        private static Vector3 CellPosition(int index, int columnNum, Vector2 cellSize, float top)
+        {
+            return new Vector3((index % columnNum - (columnNum - 1) * 0.5f) * cellSize.x, top - index / columnNum * cellSize.y, 0f);
         }
 
         //! The deck's kinds in the selection area, each with its copies in the deck.
@@ -184,10 +231,12 @@ namespace Wizard.DeckCardEdit
                 Destroy(old.gameObject);
             }
             var creator = new CardCreator();
+            int index = 0;
             foreach (KeyValuePair<int, int> card in _bundle.CloneCardNumDict())
             {
                 int id = card.Key;
                 GameObject plate = creator.Create(id, _parentSelectionObj, _bundle.FormatBehavior.CardMasterId);
+                plate.transform.localPosition = CellPosition(index++, SELECTION_COLUMN_NUM, SELECTION_CELL_SIZE, SELECTION_TOP);
                 plate.GetComponent<CardListTemplate>().SetNum(card.Value);
                 UIEventListener.Get(plate).onClick = g => RemoveCard(id);
             }
