@@ -92,7 +92,8 @@ public partial class NewReplayBattleMgr
         GameMgr.GetIns().GetSoundMgr().PlaySe(Se.TYPE.SYS_BTN_DECIDE, false);
         List<bool> turns = RecordedTurnSides();
         SetActiveMoveTurnDialog(true);
-        UIGrid grid = MoveTurnWindow.InnerPanel.GetComponent<ReplayMoveTurnPanel>().LogGrid;
+        ReplayMoveTurnPanel panel = MoveTurnWindow.InnerPanel.GetComponent<ReplayMoveTurnPanel>();
+        UIGrid grid = panel.LogGrid;
         if (grid.transform.childCount == 0)
         {
             GameMgr.GetIns().GetPrefabMgr().Load(MOVE_TURN_ITEM_PATH);
@@ -105,6 +106,8 @@ public partial class NewReplayBattleMgr
                 item.Button.onClick.Add(new EventDelegate(() => MoveTurn(turn)));
             }
             grid.Reposition();
+            // The list opens at its top, the first turn.
+            panel.ScrollView.ResetPosition();
         }
         MoveTurnWindow.Show();
         MoveTurnWindow.AdjustScrollPosition(PlayedTurnCount, turns.Count);

@@ -11,6 +11,7 @@ namespace Wizard
     public class SpotCardExchangeDialog : MonoBehaviour
     {
         [SerializeField] private SpotCardExchangePlate _plateOriginal;
+        [SerializeField] private UIScrollView _scrollView;
         [SerializeField] private UIGrid _plateGrid;
         [SerializeField] private UILabel _spotCardPointLabel;
 
@@ -81,6 +82,11 @@ namespace Wizard
             if (_plateGrid != null)
             {
                 _plateGrid.Reposition();
+            }
+            // The list opens at its top (its first plate), a reload too.
+            if (_scrollView != null)
+            {
+                _scrollView.ResetPosition();
             }
         }
 

@@ -136,6 +136,8 @@ public class UIButton : UIButtonColor
             if (ms.Length == 1) m = ms[0];
         }
         if (m != null && holder is MonoBehaviour mb) onClick.Add(new EventDelegate(mb, m.Name));
+        // A button made for a list's blank row (one carrying a UIDragScrollView: ReplayMoveTurnItem's Button) passes its drags to the list too, as a row prefab's colliders do.
+        if (holder.gameObject.m_blank && holder.GetComponents<UIDragScrollView>().Length > 0) gameObject.AddComponent<UIDragScrollView>();
     }
 
     static string[] Words(string name) => System.Text.RegularExpressions.Regex.Matches(name, "[A-Z]?[a-z0-9]+|[A-Z]+(?![a-z])").Select(x => x.Value.ToLowerInvariant()).ToArray();

@@ -31,6 +31,19 @@ public class UIGrid : MonoBehaviour
         }
         else if (maxPerLine == 0 && gameObject.m_blank) maxPerLine = GameObject.BlankArrayLength;
     }
+    // A grid that a blank scroll view's own object carries (asked of the view: BaseRanking's _scrollView.GetComponent<UIGrid>(), its rows
+    // added to the view itself) is the view's list as one declared right after its view is: one cell a line down the view, kept within it;
+    // the view's own scroll bars, made under it for its fields, lie beside it, as a prefab's view holds only its rows.
+    internal override void OnAdded()
+    {
+        UIScrollView[] views = gameObject.m_blank ? GetComponents<UIScrollView>() : new UIScrollView[0];
+        if (views.Length == 0) return;
+        foreach (UIProgressBar bar in new[] { views[0].horizontalScrollBar, views[0].verticalScrollBar })
+            if (bar != null && bar.transform.parent == transform) bar.transform.SetParent(transform.parent, false);
+        views[0].movement = UIScrollView.Movement.Vertical;
+        views[0].ClipAsList();
+        arrangement = Arrangement.Vertical;
+    }
     public float cellWidth = 200f;
     public float cellHeight = 200f;
     public bool animateSmoothly = false;

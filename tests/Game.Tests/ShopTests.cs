@@ -393,7 +393,7 @@ namespace Game.Tests
             for (int open = 0; open < 2; open++)
             {
                 Click("_exchangeSpotCardButton");
-                Step(() => ui.NowOpenDialog?.transform.Find("_dialogSpotCardExchange/_plateGrid")?.childCount > 0, "list");
+                Step(() => ui.NowOpenDialog?.transform.Find("_dialogSpotCardExchange/_scrollView/_plateGrid")?.childCount > 0, "list");
                 ui.NowOpenDialog.transform.Find("_closeButton").gameObject.SendMessage("OnClick");
                 Step(() => ui.NowOpenDialog == null, "closed");
                 Assert.Null(GameObject.Find("_plateGrid/_plateOriginal"));
