@@ -72,6 +72,21 @@ public class UIScrollView : MonoBehaviour
             {
                 mCalculatedBounds = true;
                 mBounds = NGUIMath.CalculateRelativeWidgetBounds(mTrans, mTrans);
+                // A blank placeholder's scroll bars, made as the view's children, stand beside its content as a prefab's do
+                // (a bar within the content would scroll away with it): the content is the widgets of its other children,
+                // e.g. the beginner missions' two rows, not the vertical bar's foreground reaching past them.
+                if (gameObject.m_blank && ((horizontalScrollBar != null && horizontalScrollBar.transform.parent == mTrans) || (verticalScrollBar != null && verticalScrollBar.transform.parent == mTrans)))
+                {
+                    bool isSet = false;
+                    foreach (Transform child in mTrans)
+                    {
+                        if ((horizontalScrollBar != null && child == horizontalScrollBar.transform) || (verticalScrollBar != null && child == verticalScrollBar.transform)) continue;
+                        if (child.GetComponentsInChildren<UIWidget>().Length == 0) continue;
+                        Bounds b = NGUIMath.CalculateRelativeWidgetBounds(mTrans, child);
+                        if (isSet) mBounds.Encapsulate(b); else mBounds = b;
+                        isSet = true;
+                    }
+                }
             }
             return mBounds;
         }
@@ -115,7 +130,16 @@ public class UIScrollView : MonoBehaviour
         Cache();
         if (mPanel == null) return false;
         Bounds b = bounds;
-        Vector3 constraint = mPanel.CalculateConstrainOffset(b.min, b.max);
+        // A content that fits its view keeps to the view's side of its content pivot, where ResetPosition puts it (its top
+        // for TopLeft): a list of rows that all fit its view springs back to its top after any drag, as NGUI's does.
+        Vector4 clip = mPanel.finalClipRegion;
+        Vector2 pv = NGUIMath.GetPivotOffset(contentPivot);
+        // (A centred list keeps to its centerer, an empty one to nothing.)
+        Vector3 bmin = b.min, bmax = b.max;
+        bool pinned = centerOnChild == null && b.size.sqrMagnitude > 0f;
+        if (pinned && clip.z > 0f && bmax.x - bmin.x < clip.z) { bmin.x -= (clip.z - (bmax.x - bmin.x)) * pv.x; bmax.x = bmin.x + clip.z; }
+        if (pinned && clip.w > 0f && bmax.y - bmin.y < clip.w) { bmin.y -= (clip.w - (bmax.y - bmin.y)) * pv.y; bmax.y = bmin.y + clip.w; }
+        Vector3 constraint = mPanel.CalculateConstrainOffset(bmin, bmax);
         if (!horizontal) constraint.x = 0f;
         if (!vertical) constraint.y = 0f;
         if (constraint.sqrMagnitude > 0.1f)
@@ -318,6 +342,8 @@ public class UIScrollView : MonoBehaviour
     // Drag by a screen delta: moved along the allowed axes, then kept within bounds.
     public void Drag(Vector2 delta)
     {
+        // As NGUI, a disabled or inactive view takes no drag (e.g. the replay list that fits its view, its view disabled by ReplayDialog).
+        if (!enabled || !NGUITools.GetActive(gameObject)) return;
         Cache();
         Vector3 offset = new Vector3(canMoveHorizontally ? delta.x : 0f, canMoveVertically ? delta.y : 0f, 0f);
         if (movement == Movement.Custom) offset = new Vector3(delta.x * customMovement.x, delta.y * customMovement.y, 0f);
@@ -327,6 +353,9 @@ public class UIScrollView : MonoBehaviour
 
     public void Press(bool pressed)
     {
+        if (!enabled || !NGUITools.GetActive(gameObject)) return;
+        // As NGUI, the content is measured anew on each press and release.
+        mCalculatedBounds = false;
         mPressed = pressed;
         if (pressed)
         {
@@ -700,6 +729,10 @@ public class UIWrapContent : MonoBehaviour
                 ? Mathf.RoundToInt(item.localPosition.y / itemSize)
                 : Mathf.RoundToInt(item.localPosition.x / itemSize);
             onInitializeItem(item.gameObject, index, realIndex);
+            // A blank placeholder's wrap content answers for its prefab's, whose culling the program's own hiding tells: a program
+            // that leaves an item off past the list's ends (a short list's spare plates, e.g. the beginner missions' two rows in four)
+            // fills a list that doesn't cull (cullContent off), as NGUI's culling would turn that row on again, shown empty.
+            if (gameObject.m_blank && !InRange(realIndex) && !item.gameObject.activeSelf) cullContent = false;
         }
     }
 }

@@ -367,6 +367,28 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void BeginnerMissions_TwoRowsFittingTheView_SpringBackToTheTopAfterADrag_WithNoEmptyRow()
+        {
+            UIManager ui = UIManager.GetInstance();
+            ui.ChangeViewScene(UIManager.ViewScene.BeginnerMission);
+            RunFramesUntil(() => ui.IsCurrentScene(UIManager.ViewScene.BeginnerMission) && ui.GetUiBaseOfCurrentScene().transform.Find("TopBar/BackButton") != null);
+            // The rows shown (of the four recycled plates), by their height under the screen's root.
+            Transform list = ui.GetUiBaseOfCurrentScene().transform.Find("_scrollView/_wrapContent");
+            Func<float[]> rows = () => list.Cast<Transform>().Where(t => t.gameObject.activeInHierarchy).Select(t => t.localPosition.y + list.parent.localPosition.y).ToArray();
+            RunFramesUntil(() => rows().Length > 0);
+            PlayerLoopRunner.RunFrames(30);
+            float[] top = rows();
+            Assert.Equal(2, top.Length);
+            // A finger on the first row, 200 pixels down, then up: the list is back at its top, its two rows alone.
+            foreach (float dy in new[] { -200f, 200f })
+            {
+                ShopScreenTests.DragUp(list.Cast<Transform>().First(t => t.gameObject.activeInHierarchy).gameObject, dy);
+                PlayerLoopRunner.RunFrames(300);
+                Assert.Equal(top, rows());
+            }
+        }
+
+        [Fact]
         public void CardList_ItsFilterMenuOpensAndFilters_OnASecondVisit()
         {
             UIManager ui = UIManager.GetInstance();
