@@ -373,7 +373,8 @@ namespace GameServer
 				["is_available_colosseum_free_entry"] = false,
 				["master_point_ranking_period"] = MasterPeriod(),
 				["pre_release_status"] = 0,
-				["room_type_in_session"] = new JsonObject { ["format_list"] = new JsonArray(), ["two_pick_format_list"] = new JsonArray() },
+				// A two-pick room is offered the plain draft (TwoPickFormat.Normal, 1), the one the stand-in drafts.
+				["room_type_in_session"] = new JsonObject { ["format_list"] = new JsonArray(), ["two_pick_format_list"] = new JsonArray { new JsonObject { ["two_pick_format"] = 1 } } },
 				["user_item_list"] = items,
 				["is_battle_pass_period"] = true, // the events hold one battle pass season (EventApis)
 				["user_mypage_info"] = new JsonObject { ["user_mypage_setting"] = u.MyPageSetting.DeepClone() },
