@@ -221,12 +221,13 @@ public partial class DialogBase : MonoBehaviour
 				count = 0; close = true; break;
 			case ButtonLayout.OkBtn:
 			case ButtonLayout.BlueButton:
-			case ButtonLayout.RedBtn:
 			case ButtonLayout.GrayBtn:
 			case ButtonLayout.BackToTitleBtn:
 				count = 1; close = false; break;
 			case ButtonLayout.DecisionBtn:
+			case ButtonLayout.RedBtn:
 				// An input's decide button waits for a valid input (SetButtonDisable); the close button leaves without one.
+				// A red button does what can't be undone (a battle's retire, a replay's or a watch's quit); the close button declines it.
 				count = 1; close = true; break;
 			case ButtonLayout.BlueButton_BlueButton_BlueButton:
 			case ButtonLayout.GrayBtn_CancelBtn_BlueBtn:

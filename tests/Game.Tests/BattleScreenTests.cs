@@ -227,6 +227,35 @@ namespace Game.Tests
             Assert.Equal(BattleManagerBase.BATTLE_RESULT_TYPE.LOSE, mgr.BattleResult);
         }
 
+        /// <summary>
+        /// The retire confirmation closed by its close button returns to the battle, which goes on: the
+        /// player's turn ended after it brings the next one.
+        /// </summary>
+        [Fact]
+        public void TheRetireConfirmationsCloseLeavesTheBattleGoingOn()
+        {
+            var mgr = BootAndSetUpSoloBattle();
+            mgr.SetAutoPlay(false);
+            var battleLoad = UnityEngine.Object.Instantiate(UnityEngine.Resources.Load<UnityEngine.GameObject>("BattleLoad")).AddComponent<SBattleLoad>();
+            Assert.True(PlayerLoopRunner.RunUntil(() => battleLoad.isLoadEnd, 10));
+            battleLoad.StartBattleScene();
+            var player = mgr.BattlePlayer;
+            Assert.True(PlayerLoopRunner.RunUntil(() => player.IsSelfTurn && mgr.VfxMgr.IsEnd, 3000));
+            int turn = player.Turn;
+            mgr.BattleUIContainer.ButtonControl.OnPressMenuBtn();
+            PlayerLoopRunner.RunFrames(3);
+            UnityEngine.Object.FindObjectOfType<BattleMenuMgr>().transform.Find("_defaultMenuRoot/_retireButton").SendMessage("OnClick");
+            PlayerLoopRunner.RunFrames(3);
+            var dialog = UIManager.GetInstance().NowOpenDialog;
+            var close = dialog.transform.Find("_closeButton");
+            Assert.True(close.gameObject.activeInHierarchy && dialog.transform.Find("button1").gameObject.activeInHierarchy);
+            close.SendMessage("OnClick");
+            Assert.True(PlayerLoopRunner.RunUntil(() => dialog == null, 100));
+            player.PlayerBattleView.TurnEndButtonUI.GetTurnEndButton().SendMessage("OnClick");
+            Assert.True(PlayerLoopRunner.RunUntil(() => player.IsSelfTurn && player.Turn == turn + 1 && mgr.VfxMgr.IsEnd, 3000));
+            Assert.False(mgr.IsBattleEnd);
+        }
+
         /// <summary>A retire during the mulligan ends the battle at once (no turn starts), with no battle menu over the result.</summary>
         [Fact]
         public void TheMenusRetireDuringTheMulliganEndsTheBattleAtOnce()
