@@ -206,33 +206,12 @@ namespace Game.Tests
         }
 
         /// <summary>
-        /// The battle menu's retire, confirmed, ends the player's battle as lost, and the battle goes on to
-        /// its result (the menu's hand lock does not hold it).
+        /// The battle menu's retire: its confirmation closed by its close button returns to the battle, which
+        /// goes on (the player's turn ended after it brings the next one); confirmed, it ends the player's
+        /// battle as lost, and the battle goes on to its result (the menu's hand lock does not hold it).
         /// </summary>
         [Fact]
-        public void TheMenusRetireEndsTheBattleInTheResult()
-        {
-            var mgr = BootAndSetUpSoloBattle();
-            mgr.SetAutoPlay(false);
-            var battleLoad = UnityEngine.Object.Instantiate(UnityEngine.Resources.Load<UnityEngine.GameObject>("BattleLoad")).AddComponent<SBattleLoad>();
-            Assert.True(PlayerLoopRunner.RunUntil(() => battleLoad.isLoadEnd, 10));
-            battleLoad.StartBattleScene();
-            Assert.True(PlayerLoopRunner.RunUntil(() => mgr.BattlePlayer.IsSelfTurn && mgr.VfxMgr.IsEnd, 3000));
-            mgr.BattleUIContainer.ButtonControl.OnPressMenuBtn();
-            PlayerLoopRunner.RunFrames(3);
-            UnityEngine.Object.FindObjectOfType<BattleMenuMgr>().transform.Find("_defaultMenuRoot/_retireButton").SendMessage("OnClick");
-            PlayerLoopRunner.RunFrames(3);
-            UIManager.GetInstance().NowOpenDialog.transform.Find("button1").SendMessage("OnClick");
-            Assert.True(PlayerLoopRunner.RunUntil(() => mgr.GetCurrentPhase() is Wizard.Battle.Phase.IResultPhase, 600));
-            Assert.Equal(BattleManagerBase.BATTLE_RESULT_TYPE.LOSE, mgr.BattleResult);
-        }
-
-        /// <summary>
-        /// The retire confirmation closed by its close button returns to the battle, which goes on: the
-        /// player's turn ended after it brings the next one.
-        /// </summary>
-        [Fact]
-        public void TheRetireConfirmationsCloseLeavesTheBattleGoingOn()
+        public void TheMenusRetire_ClosedLeavesTheBattleGoingOn_ConfirmedEndsItInTheResult()
         {
             var mgr = BootAndSetUpSoloBattle();
             mgr.SetAutoPlay(false);
@@ -241,12 +220,16 @@ namespace Game.Tests
             battleLoad.StartBattleScene();
             var player = mgr.BattlePlayer;
             Assert.True(PlayerLoopRunner.RunUntil(() => player.IsSelfTurn && mgr.VfxMgr.IsEnd, 3000));
+            Func<DialogBase> retire = () =>
+            {
+                mgr.BattleUIContainer.ButtonControl.OnPressMenuBtn();
+                PlayerLoopRunner.RunFrames(3);
+                UnityEngine.Object.FindObjectOfType<BattleMenuMgr>().transform.Find("_defaultMenuRoot/_retireButton").SendMessage("OnClick");
+                PlayerLoopRunner.RunFrames(3);
+                return UIManager.GetInstance().NowOpenDialog;
+            };
             int turn = player.Turn;
-            mgr.BattleUIContainer.ButtonControl.OnPressMenuBtn();
-            PlayerLoopRunner.RunFrames(3);
-            UnityEngine.Object.FindObjectOfType<BattleMenuMgr>().transform.Find("_defaultMenuRoot/_retireButton").SendMessage("OnClick");
-            PlayerLoopRunner.RunFrames(3);
-            var dialog = UIManager.GetInstance().NowOpenDialog;
+            var dialog = retire();
             var close = dialog.transform.Find("_closeButton");
             Assert.True(close.gameObject.activeInHierarchy && dialog.transform.Find("button1").gameObject.activeInHierarchy);
             close.SendMessage("OnClick");
@@ -254,6 +237,9 @@ namespace Game.Tests
             player.PlayerBattleView.TurnEndButtonUI.GetTurnEndButton().SendMessage("OnClick");
             Assert.True(PlayerLoopRunner.RunUntil(() => player.IsSelfTurn && player.Turn == turn + 1 && mgr.VfxMgr.IsEnd, 3000));
             Assert.False(mgr.IsBattleEnd);
+            retire().transform.Find("button1").SendMessage("OnClick");
+            Assert.True(PlayerLoopRunner.RunUntil(() => mgr.GetCurrentPhase() is Wizard.Battle.Phase.IResultPhase, 600));
+            Assert.Equal(BattleManagerBase.BATTLE_RESULT_TYPE.LOSE, mgr.BattleResult);
         }
 
         /// <summary>A retire during the mulligan ends the battle at once (no turn starts), with no battle menu over the result.</summary>
