@@ -1,6 +1,7 @@
 // Stand-in for NGUI's UIGrid and UITable: Reposition lays the children out (grid cells of cellWidth x cellHeight; table rows and columns from each child's widget bounds plus padding), with the pivot offset applied.
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using UnityEngine;
 
 public class UIGrid : MonoBehaviour
@@ -16,20 +17,34 @@ public class UIGrid : MonoBehaviour
     public int maxPerLine = 0;
 
     // A grid a blank placeholder's prefab carried held a set number a line, as many as a blank holder's places;
-    // one declared right after its holder's scroll view is that view's list: it lies in the view, one cell a line down it, kept within it.
+    // one declared right after its holder's scroll view (MailUI._grid) or right before it (ChapterObjectView._grid, the story's
+    // flow chart; BattleLogTabBattle._logGrid, the battle log; the view made after it, UIScrollView.OnFilled) is that view's list:
+    // it lies in the view, one cell a line down it, kept within it.
     internal override void OnFilled(Component holder, string field)
     {
         System.Reflection.FieldInfo[] fields = GameObject.SerializedFields(holder.GetType());
         int i = Array.FindIndex(fields, f => f.Name == field);
         UIScrollView view = i > 0 ? fields[i - 1].GetValue(holder) as UIScrollView : null;
-        if (view != null && view.gameObject.m_blank && view.transform.parent == transform.parent)
-        {
-            transform.SetParent(view.transform, false);
-            view.movement = UIScrollView.Movement.Vertical;
-            view.ClipAsList();
-            arrangement = Arrangement.Vertical;
-        }
-        else if (maxPerLine == 0 && gameObject.m_blank) maxPerLine = GameObject.BlankArrayLength;
+        if (!LieIn(view) && maxPerLine == 0 && gameObject.m_blank) maxPerLine = GameObject.BlankArrayLength;
+    }
+
+    internal static void OnViewFilled(Component holder, string field, UIScrollView view)
+    {
+        System.Reflection.FieldInfo[] fields = GameObject.SerializedFields(holder.GetType());
+        int i = Array.FindIndex(fields, f => f.Name == field);
+        UIGrid grid = i > 0 ? fields[i - 1].GetValue(holder) as UIGrid : null;
+        if (grid != null && grid.gameObject.m_blank) grid.LieIn(view);
+    }
+
+    bool LieIn(UIScrollView view)
+    {
+        if (view == null || !view.gameObject.m_blank || view.transform.parent != transform.parent) return false;
+        transform.SetParent(view.transform, false);
+        view.movement = UIScrollView.Movement.Vertical;
+        view.ClipAsList();
+        arrangement = Arrangement.Vertical;
+        maxPerLine = 0;
+        return true;
     }
     public float cellWidth = 200f;
     public float cellHeight = 200f;
@@ -123,6 +138,14 @@ public class UIGrid : MonoBehaviour
         mReposition = false;
         List<Transform> list = GetChildList();
         ResetPosition(list);
+        // A grid a scroll view holds lays out the view's list: a blank row (a placeholder prefab's copy, however the program put it
+        // in: BattleLogTabBattle's log rows, set in the grid) carries a UIDragScrollView, as do the colliders in it (the flow chart's
+        // chapters in its rows: a chapter's _notFocusedParts/_collider), as a list's row prefab carries them: a drag on a row moves the list.
+        if (transform.parent != null && transform.parent.GetComponents<UIScrollView>().Length > 0)
+            foreach (Transform t in list)
+                if (t.gameObject.m_blank)
+                    foreach (GameObject g in new[] { t.gameObject }.Concat(t.GetComponentsInChildren<Collider>(true).Select(c => c.gameObject)))
+                        if (g.GetComponents<UIDragScrollView>().Length == 0) g.AddComponent<UIDragScrollView>();
         if (keepWithinPanel) ConstrainWithinPanel();
         if (onReposition != null) onReposition();
     }

@@ -62,6 +62,9 @@ public class UIScrollView : MonoBehaviour
         }
     }
 
+    // A blank holder's view declared right after its grid holds that grid as its list (UIGrid.OnFilled).
+    internal override void OnFilled(Component holder, string field) { UIGrid.OnViewFilled(holder, field, this); }
+
     // Bounds of the content in the scroll view's local space.
     public virtual Bounds bounds
     {
@@ -335,6 +338,13 @@ public class UIScrollView : MonoBehaviour
             mDragID = 0;
             if (onDragStarted != null) onDragStarted();
         }
+        // As NGUI, a view with a centerer centres its nearest item on release instead.
+        else if (centerOnChild != null)
+        {
+            mDragID = -10;
+            if (onDragFinished != null) onDragFinished();
+            centerOnChild.Recenter();
+        }
         else
         {
             mDragID = -10;
@@ -468,6 +478,23 @@ public class UICenterOnChild : MonoBehaviour
 
     UIScrollView mScrollView;
     GameObject mCenteredObject;
+    Transform mList;
+
+    // A blank holder's centerer stands for the one its prefab put on the holder's list grid, the grid a view of the holder holds
+    // (UIGrid.OnFilled): it lies in that view, and centres the items the list's rows hold, as the holder centres them
+    // (ChapterObjectView: the chapters in its flow chart's rows, CenterOn(chapterObject), its onCenter taking a chapter).
+    internal override void OnFilled(Component holder, string field)
+    {
+        foreach (System.Reflection.FieldInfo f in GameObject.SerializedFields(holder.GetType()))
+        {
+            UIGrid grid = f.GetValue(holder) as UIGrid;
+            Transform view = grid != null && grid.gameObject.m_blank ? grid.transform.parent : null;
+            if (view == null || view.parent != transform.parent || view.GetComponents<UIScrollView>().Length == 0) continue;
+            transform.SetParent(view, false);
+            mList = grid.transform;
+            return;
+        }
+    }
 
     void Start() { Recenter(); }
 
@@ -504,10 +531,13 @@ public class UICenterOnChild : MonoBehaviour
         Vector3 panelCenter = (corners[2] + corners[0]) * 0.5f;
         float min = float.MaxValue;
         Transform closest = null;
-        Transform trans = transform;
-        for (int i = 0, imax = trans.childCount; i < imax; ++i)
+        List<Transform> items = new List<Transform>();
+        foreach (Transform t in mList != null ? mList : transform)
+            if (mList == null) items.Add(t); else foreach (Transform item in t) items.Add(item);
+        // As NGUI, nothing to centre: nothing done.
+        if (items.Count == 0) return;
+        foreach (Transform t in items)
         {
-            Transform t = trans.GetChild(i);
             if (!t.gameObject.activeInHierarchy) continue;
             float sqrDist = (t.position - panelCenter).sqrMagnitude;
             if (sqrDist < min)

@@ -241,6 +241,43 @@ namespace Game.Tests
         }
 
         /// <summary>
+        /// Chapter 1 cleared, the chapters come back with chapter 2 focused at the centre and chapter 1
+        /// below it; a finger on chapter 1 dragged up to the centre focuses it (the view's centerer),
+        /// and its focused collider plays it again.
+        /// </summary>
+        [Fact]
+        public void ClearedChapter_BroughtToTheCentreByADrag_PlaysAgain()
+        {
+            InChapterSelection((ui, info) =>
+            {
+                Assert.True(ClickUntil("Chapter 1/_focusedParts/_collider", () => LabelText("DialogPrefab(Clone)/_titleLabel") == "Story_0028"));
+                Assert.True(ClickUntil("button1", () => ui.GetCurrentScene() == UIManager.ViewScene.Scenario2));
+                Assert.True(ClickUntil("_readingCollider", () => LabelText("DialogPrefab(Clone)/_titleLabel") == "Story_0029"));
+                Assert.True(ClickUntil("DialogPrefab(Clone)/button1", () => ui.GetCurrentScene() != UIManager.ViewScene.Scenario2));
+
+                Func<string, Transform> chapter = id => UnityEngine.Object.FindObjectsOfType<Transform>().FirstOrDefault(t => t.name == "Chapter " + id && t.GetComponents<Wizard.Story.ChapterSelection.FlowChart.ChapterObject>().Length > 0);
+                Func<string, string, bool> shows = (id, parts) => chapter(id) != null && chapter(id).Find(parts).gameObject.activeInHierarchy;
+                Assert.True(RunFramesUntil(() => shows("2", "_focusedParts") && shows("1", "_notFocusedParts/_collider")));
+                PlayerLoopRunner.RunFrames(60);
+                // How far a chapter stands below the view's centre, in the view's units (a drag's pixels).
+                Transform view = chapter("2").GetComponentInParent<UIScrollView>().transform;
+                Func<string, float> below = id =>
+                {
+                    Vector3[] corners = view.GetComponent<UIPanel>().worldCorners;
+                    return view.InverseTransformPoint((corners[0] + corners[2]) * 0.5f).y - view.InverseTransformPoint(chapter(id).position).y;
+                };
+                Assert.Equal(0f, below("2"), 1);
+                Assert.True(below("1") > 0f);
+
+                ShopScreenTests.DragUp(chapter("1").Find("_notFocusedParts/_collider").gameObject, below("1"));
+                Assert.True(RunFramesUntil(() => shows("1", "_focusedParts") && !shows("2", "_focusedParts") && Mathf.Abs(below("1")) < 1f));
+                Assert.True(ClickUntil("Chapter 1/_focusedParts/_collider", () => LabelText("DialogPrefab(Clone)/_titleLabel") == "Story_0028"));
+                Assert.True(ClickUntil("button1", () => ui.GetCurrentScene() == UIManager.ViewScene.Scenario2));
+                Assert.True(RunFramesUntil(() => LabelText("_messageLabel") == "The wind carried the first cards across the plain."));
+            });
+        }
+
+        /// <summary>
         /// Back from the chapters opens the world selection anew on the section list; back again
         /// shows the one world panel, and back from there goes home.
         /// </summary>
