@@ -18,22 +18,39 @@ public class UIGrid : MonoBehaviour
 
     // A grid a blank placeholder's prefab carried held a set number a line, as many as a blank holder's places;
     // one declared right after its holder's scroll view (MailUI._grid) or right before it (ChapterObjectView._grid, the story's
-    // flow chart; BattleLogTabBattle._logGrid, the battle log; the view made after it, UIScrollView.OnFilled) is that view's list:
+    // flow chart; BattleLogTabBattle._logGrid, the battle log; the view made after it, UIScrollView.OnFilled), or apart from it
+    // by the list's buttons alone (BingoRewardsDialog's _grid, its five tab buttons, then _scrollPanel), is that view's list:
     // it lies in the view, one cell a line down it, kept within it.
+    // A page of items (a holder named ...Page that is no screen: the vote's SelectionPage) lays its grid's block about its origin,
+    // as a blank holder's array of pages does (DeckSelectUI), the page across the screen.
     internal override void OnFilled(Component holder, string field)
     {
-        System.Reflection.FieldInfo[] fields = GameObject.SerializedFields(holder.GetType());
-        int i = Array.FindIndex(fields, f => f.Name == field);
-        UIScrollView view = i > 0 ? fields[i - 1].GetValue(holder) as UIScrollView : null;
-        if (!LieIn(view) && maxPerLine == 0 && gameObject.m_blank) maxPerLine = GameObject.BlankArrayLength;
+        UIScrollView view = Beside(holder, field) as UIScrollView;
+        if (LieIn(view) || maxPerLine != 0 || !gameObject.m_blank) return;
+        maxPerLine = GameObject.BlankArrayLength;
+        mBlankLine = true;
+        if (IsPage(holder.GetType())) pivot = UIWidget.Pivot.Center;
+    }
+
+    static bool IsPage(Type t)
+    {
+        for (Type b = t; b != null; b = b.BaseType) if (b.Name == "UIBase") return false;
+        return t.Name.EndsWith("Page", StringComparison.Ordinal);
     }
 
     internal static void OnViewFilled(Component holder, string field, UIScrollView view)
     {
-        System.Reflection.FieldInfo[] fields = GameObject.SerializedFields(holder.GetType());
-        int i = Array.FindIndex(fields, f => f.Name == field);
-        UIGrid grid = i > 0 ? fields[i - 1].GetValue(holder) as UIGrid : null;
+        UIGrid grid = Beside(holder, field) as UIGrid;
         if (grid != null && grid.gameObject.m_blank) grid.LieIn(view);
+    }
+
+    // The field declared before a holder's field, past the buttons declared between them.
+    static object Beside(Component holder, string field)
+    {
+        System.Reflection.FieldInfo[] fields = GameObject.SerializedFields(holder.GetType());
+        int i = Array.FindIndex(fields, f => f.Name == field) - 1;
+        while (i >= 0 && typeof(UIButton).IsAssignableFrom(fields[i].FieldType)) i--;
+        return i >= 0 ? fields[i].GetValue(holder) : null;
     }
 
     bool LieIn(UIScrollView view)
@@ -70,6 +87,7 @@ public class UIGrid : MonoBehaviour
     protected bool mReposition = false;
     protected UIPanel mPanel;
     protected bool mInitDone = false;
+    bool mBlankLine;
 
     // Setting it makes the grid lay its children out on its next Update.
     public bool repositionNow
@@ -150,6 +168,16 @@ public class UIGrid : MonoBehaviour
         if (!mInitDone && NGUITools.GetActive(gameObject)) Init();
         mReposition = false;
         List<Transform> list = GetChildList();
+        // Rows that show a separator (a part named _separator...: AchievementWindowBase's _separatorLine, shown on every row but the
+        // last) are a list down their grid: a blank grid in no view, left as laid here (LotteryMissionDialog._grid, the lottery's
+        // missions), lays them one a line about its origin, within the dialog that holds it.
+        if (mBlankLine && arrangement == Arrangement.Horizontal && maxPerLine == GameObject.BlankArrayLength
+            && list.Any(t => t.Cast<Transform>().Any(c => c.gameObject.activeSelf && c.name.StartsWith("_separator", StringComparison.Ordinal))))
+        {
+            arrangement = Arrangement.Vertical;
+            maxPerLine = 0;
+            pivot = UIWidget.Pivot.Center;
+        }
         ResetPosition(list);
         // A grid a scroll view holds lays out the view's list: a blank row (a placeholder prefab's copy, however the program put it
         // in: BattleLogTabBattle's log rows, set in the grid) carries a UIDragScrollView, as do the colliders in it (the flow chart's
