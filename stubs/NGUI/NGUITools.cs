@@ -43,8 +43,10 @@ public static class NGUITools
         GameObject go = Object.Instantiate(prefab, parent != null ? parent.transform : null, false);
         // A blank prefab's template (a live part it copies rows from) copied into a grid lies out of view in its prefab, kept under a
         // hidden holder as a prefab keeps such parts: once copied it is hidden, and its copies come out shown as it was
-        // (DeckSelectUI._deckFrameOriginal, copied into each page's grid, never hidden by the program).
-        if (go != null && parent != null && prefab.m_blank && !prefab.m_isAsset && prefab.transform.parent != parent.transform && parent.GetComponents<UIGrid>().Length > 0)
+        // (DeckSelectUI._deckFrameOriginal, copied into each page's grid, never hidden by the program), as does one copied into the rows
+        // of a wrap content (DialogRewardScroll.Item, a copy in each of its rows).
+        if (go != null && parent != null && prefab.m_blank && !prefab.m_isAsset && prefab.transform.parent != parent.transform && (parent.GetComponents<UIGrid>().Length > 0
+            || (parent.transform.parent != null && parent.transform.parent.GetComponents<UIWrapContent>().Length > 0)))
         {
             if (prefab.activeSelf) { s_hiddenTemplates.Add(prefab); prefab.SetActive(false); }
             if (s_hiddenTemplates.Contains(prefab)) go.SetActive(true);

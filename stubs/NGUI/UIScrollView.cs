@@ -649,12 +649,16 @@ public class UIWrapContent : MonoBehaviour
         // A wrap content of a blank prefab placeholder answers for the item copies its prefab held
         // (the program only fills them, through onInitializeItem): asked by the program to lay out
         // its items while it holds none, it holds as many as a blank holder's places, named by place.
+        // Rows of a one-item list (minIndex = maxIndex = 0) lie downward as those numbered below zero do: its item is at 0 either way.
+        // As NGUI wraps such a list without a limit, the prefab's rows cover its view and one more (the program hides those past
+        // its item), from the view's top (UserTicketCountDialog: its one ticket's row on top).
+        bool oneItem = !mStarting && gameObject.m_blank && mTrans.childCount == 0 && mScroll.gameObject.m_blank && minIndex == 0 && maxIndex == 0;
         if (!mStarting && gameObject.m_blank && mTrans.childCount == 0)
         {
-            for (int i = 0; i < GameObject.BlankArrayLength; ++i)
+            int rows = oneItem ? Mathf.Max(GameObject.BlankArrayLength, Mathf.CeilToInt(mPanel.height / itemSize) + 1) : GameObject.BlankArrayLength;
+            for (int i = 0; i < rows; ++i)
                 new GameObject(i.ToString()) { m_blank = true, layer = gameObject.layer }.transform.SetParent(mTrans, false);
-            // Rows of a one-item list (minIndex = maxIndex = 0) lie downward as those numbered below zero do: its item is at 0 either way.
-            if (mScroll.gameObject.m_blank && minIndex == 0 && maxIndex == 0) { mScroll.movement = UIScrollView.Movement.Vertical; mHorizontal = false; }
+            if (oneItem) { mScroll.movement = UIScrollView.Movement.Vertical; mHorizontal = false; }
         }
         mChildren.Clear();
         for (int i = 0; i < mTrans.childCount; ++i)
@@ -666,6 +670,16 @@ public class UIWrapContent : MonoBehaviour
         if (mHorizontal) mChildren.Sort(UIGrid.SortHorizontal);
         else mChildren.Sort(UIGrid.SortVertical);
         ResetChildPositions();
+        if (oneItem)
+        {
+            // (Its view shows the screen where it lies, though its holder was moved since the program's reset: UserTicketCountDialog's, put in its dialog.)
+            Vector3 at = mScroll.transform.localPosition;
+            mScroll.panel.clipOffset = new Vector2(-at.x, -at.y);
+            mScroll.InvalidateBounds();
+            Vector2 pv = NGUIMath.GetPivotOffset(mScroll.contentPivot);
+            mScroll.SetDragAmount(pv.x, 1f - pv.y, false);
+            mScroll.SetDragAmount(pv.x, 1f - pv.y, true);
+        }
     }
 
     protected internal bool CacheScrollView()
@@ -677,6 +691,11 @@ public class UIWrapContent : MonoBehaviour
         // A blank placeholder's scroll view answers for its prefab's: NGUI numbers a vertical view's items downward from 0
         // (y / itemSize) and a horizontal view's rightward, so one whose items the program numbers below zero is vertical.
         if (mScroll.gameObject.m_blank && maxIndex == 0 && minIndex < 0) mScroll.movement = UIScrollView.Movement.Vertical;
+        // So is a one-item list (minIndex = maxIndex = 0) whose content the program sizes by its height (a WrapContentsScrollBarSize
+        // beside it in the view: DialogRewardScroll's items history of one entry), as the longer lists it sizes.
+        if (mScroll.gameObject.m_blank && maxIndex == 0 && minIndex == 0 && System.Array.Exists(mScroll.GetComponentsInChildren<MonoBehaviour>(true),
+            m => m.GetType().Name == "WrapContentsScrollBarSize" && m.transform.parent == mTrans.parent && m.GetType().GetField("wrapContent")?.GetValue(m) == (object)this))
+            mScroll.movement = UIScrollView.Movement.Vertical;
         // Its panel, as a recycled list's, clips the list to its view (restrictWithinPanel, set below).
         mScroll.ClipAsList();
         if (mScroll.movement == UIScrollView.Movement.Horizontal) mHorizontal = true;
@@ -762,7 +781,8 @@ public class UIWrapContent : MonoBehaviour
             // A blank placeholder's wrap content answers for its prefab's, whose culling the program's own hiding tells: a program
             // that leaves an item off past the list's ends (a short list's spare plates, e.g. the beginner missions' two rows in four)
             // fills a list that doesn't cull (cullContent off), as NGUI's culling would turn that row on again, shown empty.
-            if (gameObject.m_blank && !InRange(realIndex) && !item.gameObject.activeSelf) cullContent = false;
+            // (The list's ends are its indexes' even when it wraps without a limit: a one-item list's spare rows, UserTicketCountDialog's.)
+            if (gameObject.m_blank && !(minIndex <= realIndex && realIndex <= maxIndex) && !item.gameObject.activeSelf) cullContent = false;
         }
     }
 }

@@ -186,6 +186,8 @@ namespace UnityEngine
             foreach (var f in SerializedFields(c.GetType()))
             {
                 var ft = f.FieldType;
+                // A field hidden from the inspector is not set in the prefab, an array no more than another (BaseRanking._items): the code sets it.
+                if (f.IsDefined(typeof(HideInInspector), false)) continue;
                 // Serialized arrays and lists are never null, as the engine's serializer makes them: they stay empty, but on a blank
                 // placeholder a program's holder of widgets (objects, labels, sprites...) holds a few (a child each, as many places as
                 // its callers read: up to 7, the colosseum's battle orbs).
@@ -216,8 +218,6 @@ namespace UnityEngine
                     f.SetValue(c, list);
                     continue;
                 }
-                // A field hidden from the inspector is not set in the prefab: the code sets it.
-                if (f.IsDefined(typeof(HideInInspector), false)) continue;
                 // A plain [Serializable] class of the program that the holder makes (AreaSelectUI._BG) is serialized inline: its fields are filled on the holder.
                 if (ft.IsClass && ft.Assembly != typeof(Object).Assembly && !typeof(Object).IsAssignableFrom(ft) && ft.IsDefined(typeof(SerializableAttribute), false) && f.GetValue(c) != null)
                 { FillInline(c.m_gameObject, f.GetValue(c)); continue; }
@@ -307,8 +307,8 @@ namespace UnityEngine
         // (GatheringTournament._doubleRoot, DoubleTab: _winnersButton, _losersButton).
         static void LayRootParts(Component c, List<GameObject> made, List<FieldInfo> roots)
         {
-            if (roots.Count == 0) return;
             var fields = SerializedFields(c.GetType());
+            if (roots.Count == 0) { LayPartsBeforeRoots(c, made, roots, fields); return; }
             var enums = c.GetType().GetNestedTypes(BindingFlags.Public | BindingFlags.NonPublic).Where(e => e.IsEnum).ToArray();
             Func<FieldInfo, FieldInfo, bool> namedFor = (f, r) =>
             {
@@ -341,6 +341,45 @@ namespace UnityEngine
                 var root = rootOf(i).GetValue(c) as GameObject;
                 if (part != null && root != null && made.Contains(part.m_gameObject) && part.m_gameObject.m_transform.m_parent == root.m_transform.m_parent)
                     part.m_gameObject.m_transform.SetParent(root.m_transform, false);
+            }
+            LayPartsBeforeRoots(c, made, roots, fields);
+        }
+
+        // Roots declared right after the widgets, buttons and objects they hold (a run sharing the roots' first word, left beside
+        // them by the rule above) hold them as their prefab does, shown only with them: each lies in the root it is named for by the
+        // root's words but the last, then a word of its own before its kind (two roots or more, the longest named: MyPageItemBattle._roomCreateTypeRoot:
+        // _roomCreateNormalBattleButton, _roomCreate2PickBattleButton, _roomCreateNormalLabel; its _roomActionRoot: _roomCreateButton,
+        // _roomJoinButton, _roomWatchButton, _roomWatchLabel, _roomInviteIconOnJoinButton); a base of parts of one kind (`_xKindBase`) holds
+        // those of its kind (MyPageItemArena._conventionButtonBase: _conventionRoomJoinButton, _conventionRoomCreateButton, _conventionDeckViewButton).
+        static void LayPartsBeforeRoots(Component c, List<GameObject> made, List<FieldInfo> roots, FieldInfo[] fields)
+        {
+            var holder = c.m_gameObject.m_transform;
+            Func<FieldInfo, GameObject> part = f => (f.GetValue(c) as Component)?.m_gameObject ?? f.GetValue(c) as GameObject;
+            Func<FieldInfo, bool> isRoot = f => f.FieldType == typeof(GameObject) && (roots.Contains(f) || (f.Name.Length > 5 && f.Name.EndsWith("Base", StringComparison.Ordinal)))
+                && part(f) != null && made.Contains(part(f)) && part(f).m_transform.m_parent == holder;
+            Func<FieldInfo, string> prefix = r => { string stem = r.Name.Substring(0, r.Name.Length - 4); int w = stem.Length - 1; while (w > 0 && !char.IsUpper(stem[w])) w--; return stem.Substring(0, w); };
+            Func<string, string> firstWord = n => { int w = 1; while (w < n.Length && !char.IsUpper(n[w])) w++; return n.Substring(0, w); };
+            for (int a = 0; a < fields.Length; a++)
+            {
+                if (!isRoot(fields[a]) || (a > 0 && isRoot(fields[a - 1]) && firstWord(fields[a - 1].Name) == firstWord(fields[a].Name))) continue;
+                string word = firstWord(fields[a].Name);
+                var block = fields.Skip(a).TakeWhile(f => isRoot(f) && firstWord(f.Name) == word && prefix(f).Length >= word.Length).ToList();
+                var laid = new List<(GameObject, GameObject)>();
+                for (int i = a - 1; i >= 0 && !isRoot(fields[i]) && firstWord(fields[i].Name) == word
+                    && (fields[i].FieldType == typeof(GameObject) || typeof(global::UIWidget).IsAssignableFrom(fields[i].FieldType) || typeof(global::UIButtonColor).IsAssignableFrom(fields[i].FieldType)); i--)
+                {
+                    var p = part(fields[i]);
+                    if (p == null || !made.Contains(p) || p.m_transform.m_parent != holder) continue;
+                    string name = fields[i].Name;
+                    // (Two roots or more; a base holds the parts of its kind: _<x>ButtonBase the _<x>...Buttons.)
+                    var root = block.Where(r => name.StartsWith(prefix(r), StringComparison.Ordinal) && name.Length > prefix(r).Length
+                            && !char.IsLower(name[prefix(r).Length]) && name.Substring(prefix(r).Length).Count(char.IsUpper) >= 2
+                            && (r.Name.EndsWith("Base", StringComparison.Ordinal) ? name.EndsWith(r.Name.Substring(prefix(r).Length, r.Name.Length - prefix(r).Length - 4), StringComparison.Ordinal) : block.Count >= 2))
+                        .OrderByDescending(r => prefix(r).Length).FirstOrDefault();
+                    if (root != null) laid.Add((p, part(root)));
+                }
+                // (A run of two parts or more.)
+                if (laid.Count >= 2) foreach (var (p, root) in laid) p.m_transform.SetParent(root.m_transform, false);
             }
         }
 
