@@ -12,7 +12,8 @@ using Wizard;
 /// </summary>
 public class UICardList : MonoBehaviour
 {
-    [SerializeField] private GameObject _cardRoot = null;
+    [SerializeField] private UIScrollView _scrollView = null;
+    [SerializeField] private UIGrid _cardRoot = null;
     [SerializeField] private GameObject _cardPlatePrefab = null;
     [SerializeField] private UILabel _deckNameLabel = null;
     [SerializeField] private UILabel _classNameLabel = null;
@@ -30,9 +31,6 @@ public class UICardList : MonoBehaviour
     [SerializeField] private UILabel _shortageRedEtherLabel = null;
     [SerializeField] private GameObject _avatarFormatRoot = null;
     [SerializeField] private UIPanel _panel = null;
-
-    //! Height of one card plate in the list.
-    private const float CARD_PLATE_HEIGHT = 60f;
 
     private Action _onClose;
     private bool _isUseSort;
@@ -317,12 +315,12 @@ public class UICardList : MonoBehaviour
 
     private GameObject AddCardPlate(int cardId, int count)
     {
-        GameObject plate = NGUITools.AddChild(_cardRoot, _cardPlatePrefab);
+        GameObject plate = NGUITools.AddChild(_cardRoot.gameObject, _cardPlatePrefab);
         plate.name = cardId.ToString();
-        plate.transform.localPosition = new Vector3(0f, -CARD_PLATE_HEIGHT * _cardPlates.Count, 0f);
         SetPlateCount(plate, count);
         UIEventListener.Get(plate).onClick = go => OpenCardDetail(cardId);
         _cardPlates.Add(plate);
+        _cardRoot.Reposition();
         return plate;
     }
 
@@ -373,11 +371,7 @@ public class UICardList : MonoBehaviour
     /// <summary>Scrolls the card list back to its first card.</summary>
     public void ResetScroll()
     {
-        UIScrollView scrollView = NGUITools.FindInParents<UIScrollView>(_cardRoot);
-        if (scrollView != null)
-        {
-            scrollView.ResetPosition();
-        }
+        _scrollView.ResetPosition();
     }
 
     private void ClearCardPlates()
@@ -385,6 +379,7 @@ public class UICardList : MonoBehaviour
         _scrollItemCounts.Clear();
         foreach (var plate in _cardPlates)
         {
+            plate.transform.parent = null;
             Destroy(plate);
         }
         _cardPlates.Clear();

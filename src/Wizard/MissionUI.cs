@@ -32,6 +32,7 @@ namespace Wizard
 			base.onOpen();
 			foreach (AchievementWindowBase item in _items)
 			{
+				item.transform.parent = null;
 				Destroy(item.gameObject);
 			}
 			_items.Clear();
@@ -44,6 +45,8 @@ namespace Wizard
 				item.SetMission(missions[i], null, false, i < missions.Count - 1);
 				_items.Add(item);
 			}
+			_missionBase.MissionScrollView.GetComponent<UIGrid>().Reposition();
+			_missionBase.MissionScrollView.ResetPosition();
 			UIManager.GetInstance().OnReadyViewScene();
 		}
 	}

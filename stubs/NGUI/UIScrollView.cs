@@ -295,11 +295,23 @@ public class UIScrollView : MonoBehaviour
             // A blank placeholder's view first takes its axis from the wrap content it holds, as the program numbers its items (UIWrapContent.CacheScrollView).
             UIWrapContent wrap = gameObject.m_blank ? System.Array.Find(GetComponentsInChildren<UIWrapContent>(true), w => w.transform.parent == transform) : null;
             if (wrap != null) wrap.CacheScrollView();
+            else if (gameObject.m_blank && RowsLieDown()) { movement = Movement.Vertical; ClipAsList(); }
             mCalculatedBounds = false;
             Vector2 pv = NGUIMath.GetPivotOffset(contentPivot);
             SetDragAmount(pv.x, 1f - pv.y, false);
             SetDragAmount(pv.x, 1f - pv.y, true);
         }
+    }
+
+    // A blank placeholder's view whose program lays its rows itself, one under another (CreateItemList's crystal rows, each at
+    // (0, -i * height) in CrystalScrollView), is its prefab's list down its view: NGUI's default axis, across, would move them aside.
+    bool RowsLieDown()
+    {
+        List<Vector3> rows = new List<Vector3>();
+        foreach (Transform child in transform)
+            if (child.gameObject.activeSelf && (horizontalScrollBar == null || child != horizontalScrollBar.transform) && (verticalScrollBar == null || child != verticalScrollBar.transform)
+                && child.GetComponentsInChildren<UIWidget>().Length > 0) rows.Add(child.localPosition);
+        return rows.Count > 1 && rows.TrueForAll(p => Mathf.Abs(p.x - rows[0].x) < 0.01f) && !rows.TrueForAll(p => Mathf.Abs(p.y - rows[0].y) < 0.01f);
     }
 
     // Moves the content to where the scroll bars say.

@@ -138,8 +138,8 @@ namespace Game.Tests
 			Assert.Equal(GameServer.Server.START_RUPY + 8, Me.Goods[(GameServer.Server.GOODS_RUPY, 0)]);
 		}
 
-		[Fact]
-		public void AchievedMissionReceivedFromItsPlate_ItsRewardWaitsInThePresentBox()
+		// The missions as the home's mission button opens them: asked for, then the screen opens on them.
+		private MissionUI OpenTheMissions()
 		{
 			UIManager ui = UIManager.GetInstance();
 			MissionInfoTask missions = GameMgr.GetIns().GetMissionInfoTask();
@@ -148,13 +148,31 @@ namespace Game.Tests
 			Toolbox.NetworkManager.StartCoroutine(Toolbox.NetworkManager.Connect(missions, r =>
 				ui.ChangeViewScene(UIManager.ViewScene.Mission, new UIManager.ChangeViewSceneParam { OnFinishChangeView = () => opened = true })));
 			Step(() => opened);
-			AchievementWindowBase achieved = ((MissionUI)ui.GetUiBaseOfCurrentScene()).Items[0];
+			return (MissionUI)ui.GetUiBaseOfCurrentScene();
+		}
+
+		[Fact]
+		public void MissionScreen_LaysItsRowsOneUnderAnotherWithinItsView()
+		{
+			MissionUI missions = OpenTheMissions();
+			Func<int, Vector3> at = i => UIManager.GetInstance().getCamera().WorldToScreenPoint(missions.Items[i].transform.position);
+			UIPanel view = missions.GetComponentInChildren<UIScrollView>().panel;
+			Assert.Equal(GameServer.Server.MISSIONS.Length, missions.Items.Count);
+			Assert.All(Enumerable.Range(1, missions.Items.Count - 1), i => Assert.True(at(i).y < at(i - 1).y && at(i).x == at(0).x));
+			Assert.All(missions.Items, m => Assert.True(view.worldCorners[0].y < m.transform.position.y && m.transform.position.y < view.worldCorners[2].y));
+		}
+
+		[Fact]
+		public void AchievedMissionReceivedFromItsPlate_ItsRewardWaitsInThePresentBox()
+		{
+			UIManager ui = UIManager.GetInstance();
+			AchievementWindowBase achieved = OpenTheMissions().Items[0];
 			Click(achieved, "_receiveButton");
 			Step(() => achieved.Type == AchievementWindowBase.AchievementType.Received);
 
 			MailTopTask top = GameMgr.GetIns().GetMailTopTask();
 			top.SetParameter(false);
-			opened = false;
+			bool opened = false;
 			Toolbox.NetworkManager.StartCoroutine(Toolbox.NetworkManager.Connect(top, r =>
 				ui.ChangeViewScene(UIManager.ViewScene.Mail, new UIManager.ChangeViewSceneParam { OnFinishChangeView = () => opened = true })));
 			Step(() => opened);

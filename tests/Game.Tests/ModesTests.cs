@@ -517,7 +517,7 @@ namespace Game.Tests
 			{
 				// The confirmation's second button shows the deck's cards over the hidden dialogs, and their close brings the confirmation back.
 				UIManager.GetInstance().NowOpenDialog.transform.Find("button2").gameObject.SendMessage("OnClick");
-				Step(() => UnityEngine.GameObject.Find("_uiCardListPrefab(Clone)/_cardRoot/100011010") != null);
+				Step(() => UnityEngine.GameObject.Find("_uiCardListPrefab(Clone)/_scrollView/_cardRoot/100011010") != null);
 				Click("_uiCardListPrefab(Clone)/_closeButton");
 				Step(() => UIManager.GetInstance().NowOpenDialog.gameObject.activeInHierarchy);
 			}
