@@ -149,7 +149,10 @@ public class SimpleScrollViewUI : MonoBehaviour
 
 		Transform panelTransform = _scrollView.panel.transform;
 		Vector3 start = panelTransform.localPosition;
-		Vector3 target = new Vector3(start.x, offset, start.z);
+		// How far the list's top already lies above the view's top.
+		Vector4 clip = _scrollView.panel.finalClipRegion;
+		float scrolled = _scrollView.bounds.max.y - (clip.y + clip.w * 0.5f);
+		Vector3 target = new Vector3(start.x, start.y + offset - scrolled, start.z);
 		if (isAnimation)
 		{
 			SpringPanel.Begin(_scrollView.panel.gameObject, target, SPRING_STRENGTH);

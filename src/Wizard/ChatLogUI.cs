@@ -172,8 +172,9 @@ namespace Wizard
 
         private void OnDragFinished()
         {
-            // The view is back at the top (the clip no longer moved down): the oldest entry shows.
-            if (_panel.clipOffset.y >= 0f)
+            // The view is back at the top (its top reaches the log's top): the oldest entry shows.
+            Vector4 clip = _panel.finalClipRegion;
+            if (clip.y + clip.w / 2f >= _scrollView.bounds.max.y - 1f)
             {
                 _onReachOldest.Call();
             }

@@ -59,10 +59,10 @@ public static class NGUITools
                 t.localRotation = Quaternion.identity;
                 t.localScale = Vector3.one;
                 go.layer = parent.layer;
-                // A blank row copied into a list that a wrap content recycles, into a scroll view's grid, or into a scroll view itself (BaseRanking's rows), carries a UIDragScrollView, as a list's row prefab does.
+                // A blank row copied into a list that a wrap content recycles, into a scroll view's grid or content root (ChatLogUI._logRoot), or into a scroll view itself (BaseRanking's rows), carries a UIDragScrollView, as a list's row prefab does.
                 // (The grid and view its parents carry: asked with GetComponent, a blank parent would take on a grid that lays out its children.)
                 if (go.m_blank && (parent.GetComponentInParent<UIWrapContent>(true) != null || parent.GetComponents<UIScrollView>().Length > 0
-                    || (parent.GetComponents<UIGrid>().Length > 0 && parent.transform.parent != null && parent.transform.parent.GetComponents<UIScrollView>().Length > 0))) go.AddMissingComponent<UIDragScrollView>();
+                    || ((parent.GetComponents<UIGrid>().Length > 0 || parent.name.EndsWith("Root")) && parent.transform.parent != null && parent.transform.parent.GetComponents<UIScrollView>().Length > 0))) go.AddMissingComponent<UIDragScrollView>();
             }
         }
         return go;

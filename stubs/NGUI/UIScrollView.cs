@@ -62,8 +62,24 @@ public class UIScrollView : MonoBehaviour
         }
     }
 
-    // A blank holder's view declared right after its grid holds that grid as its list (UIGrid.OnFilled).
-    internal override void OnFilled(Component holder, string field) { UIGrid.OnViewFilled(holder, field, this); }
+    // A blank holder's view declared right after its grid holds that grid as its list (UIGrid.OnFilled). A panel declared right after
+    // the view is the view's own, as NGUI keeps a view's panel on its object (ChatLogUI._panel, whose clip region the log sizes), clipping
+    // the list it holds, one row under another as a grid's list lies (UIGrid.LieIn); an object root declared right after that panel is
+    // the view's content, where the holder lays its rows (ChatLogUI._logRoot, UserListView._plateRoot).
+    internal override void OnFilled(Component holder, string field)
+    {
+        UIGrid.OnViewFilled(holder, field, this);
+        System.Reflection.FieldInfo[] fields = GameObject.SerializedFields(holder.GetType());
+        int i = System.Array.FindIndex(fields, f => f.Name == field);
+        if (!gameObject.m_blank || i + 1 >= fields.Length || fields[i + 1].FieldType != typeof(UIPanel) || fields[i + 1].GetValue(holder) != null) return;
+        fields[i + 1].SetValue(holder, panel);
+        movement = Movement.Vertical;
+        ClipAsList();
+        if (i + 2 >= fields.Length || fields[i + 2].FieldType != typeof(GameObject) || fields[i + 2].GetValue(holder) != null || !fields[i + 2].Name.EndsWith("Root")) return;
+        GameObject root = new GameObject(fields[i + 2].Name) { m_blank = true, layer = gameObject.layer };
+        root.transform.SetParent(transform, false);
+        fields[i + 2].SetValue(holder, root);
+    }
 
     // Bounds of the content in the scroll view's local space.
     public virtual Bounds bounds
@@ -140,8 +156,9 @@ public class UIScrollView : MonoBehaviour
         // (A centred list keeps to its centerer, an empty one to nothing.)
         Vector3 bmin = b.min, bmax = b.max;
         bool pinned = centerOnChild == null && b.size.sqrMagnitude > 0f;
-        if (pinned && clip.z > 0f && bmax.x - bmin.x < clip.z) { bmin.x -= (clip.z - (bmax.x - bmin.x)) * pv.x; bmax.x = bmin.x + clip.z; }
-        if (pinned && clip.w > 0f && bmax.y - bmin.y < clip.w) { bmin.y -= (clip.w - (bmax.y - bmin.y)) * pv.y; bmax.y = bmin.y + clip.w; }
+        // (Only along an axis it scrolls: a vertical list narrower than its view stays where it lies across, as ChatLogUI's log, which restricts both.)
+        if (pinned && canMoveHorizontally && clip.z > 0f && bmax.x - bmin.x < clip.z) { bmin.x -= (clip.z - (bmax.x - bmin.x)) * pv.x; bmax.x = bmin.x + clip.z; }
+        if (pinned && canMoveVertically && clip.w > 0f && bmax.y - bmin.y < clip.w) { bmin.y -= (clip.w - (bmax.y - bmin.y)) * pv.y; bmax.y = bmin.y + clip.w; }
         Vector3 constraint = mPanel.CalculateConstrainOffset(bmin, bmax);
         if (!horizontal) constraint.x = 0f;
         if (!vertical) constraint.y = 0f;
