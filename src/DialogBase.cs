@@ -389,13 +389,14 @@ public partial class DialogBase : MonoBehaviour
 		}
 		if (!keepOpen)
 		{
-			// The return message goes before OnClose, which the close animation's end calls.
-			Close(() => { action.Call(); SendReturn(index - 1); });
+			// The return message goes before the button's own action (a battle's retire confirmation is told while
+			// the battle stands; a replay's or watch's quit then leaves it) and before OnClose, which the close animation's end calls.
+			Close(() => { SendReturn(index - 1); action.Call(); });
 		}
 		else
 		{
-			action.Call();
 			SendReturn(index - 1);
+			action.Call();
 		}
 	}
 

@@ -459,8 +459,9 @@ public partial class NetworkWatchBattleMgr : NetworkBattleManagerBase
             }
             else
             {
+                // The tab is changed once the home shows its page (OnFinishChangeView), not as the home is made.
                 GetBattleControl()
-                .BattleEnd(UIManager.ViewScene.MyPage, () =>
+                .BattleEnd(UIManager.ViewScene.MyPage, null, param => param.OnFinishChangeView = () =>
                 {
                     if (MyPageMenu.Instance != null)
                     {
@@ -470,7 +471,7 @@ public partial class NetworkWatchBattleMgr : NetworkBattleManagerBase
                             MyPageMenu.Instance.GoToRoomMatch();
                         }
                     }
-                }, null, null);
+                }, null);
 
                 RoomBase.DestroyMyRoomInfo();
             }

@@ -169,6 +169,25 @@ namespace Game.Tests
         }
 
         /// <summary>The replay's zone (0 HandDeck, 1 FieldCard, 2 EHandDeck, 3 EFieldCard) as shown: its cards' names, or their attack/life labels.</summary>
+        /// <summary>
+        /// The replay's quit (the battle menu's retire, Battle_0471, and its button1) leaves to the replay list with no
+        /// dialog left over it.
+        /// </summary>
+        [Fact]
+        public void TheReplaysQuitLeavesToTheReplayListWithNoDialogLeft()
+        {
+            var (first, _) = ABattleReplayedFromTheDevice();
+            first.Click("m_MenuButtonObject");
+            StepUntil(() => first.Has("_retireButton"));
+            first.Click("_retireButton");
+            Assert.Equal("Battle_0471", (string)first.Label("DialogPrefab(Clone)/_textLabel"));
+            first.Click("DialogPrefab(Clone)/button1");
+            StepUntil(() => first.Has("ReplayButton"));
+            Assert.Equal("OtherTop_0033", (string)first.Label("DialogPrefab(Clone)/_titleLabel"));
+            Assert.False(first.Has("DialogPrefab(Clone)", 2));
+            Assert.Empty(first.Exceptions);
+        }
+
         private static string[] Zone(object client, int zone, bool labels = false)
         {
             dynamic c = client;
