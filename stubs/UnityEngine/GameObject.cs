@@ -381,6 +381,18 @@ namespace UnityEngine
                 // (A run of two parts or more.)
                 if (laid.Count >= 2) foreach (var (p, root) in laid) p.m_transform.SetParent(root.m_transform, false);
             }
+            // A menu's root (_<x>...MenuRoot) declared right before a run of two parts or more whose names carry its own words (those
+            // between its first and Menu) holds them, shown only with the menu (MyPageItemBattle._roomInviteMenuRoot: _roomIdInputButtonInInvite, _roomInviteReceiveButton).
+            Func<string, string[]> words = n => System.Text.RegularExpressions.Regex.Matches(n.TrimStart('_'), "^[a-z0-9]+|[A-Z][a-z0-9]*").Select(m => m.Value).ToArray();
+            for (int a = 0; a < fields.Length; a++)
+            {
+                if (!isRoot(fields[a]) || !fields[a].Name.EndsWith("MenuRoot", StringComparison.Ordinal)) continue;
+                var own = words(fields[a].Name).Skip(1).SkipLast(2).ToArray();
+                var run = fields.Skip(a + 1).TakeWhile(f => own.Length > 0 && !f.Name.EndsWith("Root", StringComparison.Ordinal) && own.All(w => words(f.Name).Contains(w, StringComparer.OrdinalIgnoreCase))
+                        && (f.FieldType == typeof(GameObject) || typeof(global::UIWidget).IsAssignableFrom(f.FieldType) || typeof(global::UIButtonColor).IsAssignableFrom(f.FieldType)))
+                    .Select(part).Where(p => p != null && made.Contains(p) && p.m_transform.m_parent == holder).ToList();
+                if (run.Count >= 2) foreach (var p in run) p.m_transform.SetParent(part(fields[a]).m_transform, false);
+            }
         }
 
         // A blank holder's scroll view (its UIScrollView field) takes the drags of its collider (an object field named after it with
