@@ -691,7 +691,7 @@ public partial class NewReplayBattleMgr
         return SequentialVfxPlayer.Create(steps);
     }
 
-    /// <summary>A card of the side made from a record (its id and index), or null when the card master lacks the id.</summary>
+    /// <summary>A card of the side made from a record (its id and index), of its kind as the battle makes it (a follower, a spell, an amulet), or null when the card master lacks the id.</summary>
     private static BattleCardBase CreateRecordedCard(BattlePlayerBase player, NetworkBattleReceiver.CardInfo info)
     {
         CardBasePrm parameter = info != null ? CardBasePrm.GetFromMaster(info.Id) : null;
@@ -699,7 +699,7 @@ public partial class NewReplayBattleMgr
         {
             return null;
         }
-        var card = new BattleCardBase(new BattleCardBase.BuildInfo(parameter, player.IsPlayer, info.Index, player.ResourceMgr));
+        var card = BattleCardBase.CreateByType(new BattleCardBase.BuildInfo(parameter, player.IsPlayer, info.Index, player.ResourceMgr));
         card.Setup(player, player.Opponent);
         return card;
     }

@@ -329,6 +329,57 @@ namespace Game.Tests
         }
 
         /// <summary>
+        /// Both on decks of Call to Arms (two 1/1 Soldier tokens) play one each turn from their second; the first evolves
+        /// its token (3/3) in its fifth turn and retires. Each side's replay from its device's record plays the evolve
+        /// through to its end, its boards' labels at the end as the battle's.
+        /// </summary>
+        [Fact]
+        public void ADeviceReplayOfABattleWhoseTokenIsEvolvedPlaysToItsEnd()
+        {
+            var (a, b) = InTheMulligan(2, i => 100211080);
+            a.SubmitMulligan();
+            b.SubmitMulligan();
+            StepUntil(() => a.CurrentTurn == 1 && b.CurrentTurn == 1);
+            dynamic first = a.IsFirst ? a : b, second = a.IsFirst ? b : a;
+            for (int turn = 0; turn < 8; turn++)
+            {
+                dynamic side = turn % 2 == 0 ? first : second, other = turn % 2 == 0 ? second : first;
+                StepUntil(() => side.IsPlayerTurn);
+                side.PlayFirstPlayableCard(true);
+                StepUntil(() => side.PlayerBoard == other.EnemyBoard && side.EnemyBoard == other.PlayerBoard);
+                side.EndTurn();
+            }
+            StepUntil(() => first.IsPlayerTurn);
+            Assert.Equal(900011010, (int)first.Evolve());
+            object shownA = first, shownB = second;
+            StepUntil(() => Zone(shownA, 1, true).Contains("3/3") && Zone(shownB, 3, true).Contains("3/3"));
+            var battle = new[] { shownA, shownB }.Select(c => Zone(c, 1, true).Concat(Zone(c, 3, true)).ToArray()).ToList();
+            first.RetireFromMenu();
+            StepUntil(() => a.IsFinishReported && b.IsFinishReported);
+
+            var boards = new List<string[]> { null, null };
+            foreach (var c in new[] { first, second })
+            {
+                c.OpenReplayList();
+                StepUntil(() => c.ReplayRowCount >= 1);
+                c.PressReplay();
+            }
+            StepUntil(() =>
+            {
+                for (int i = 0; i < 2; i++)
+                {
+                    object shown = i == 0 ? shownA : shownB;
+                    if (!(bool)((dynamic)shown).ReplayLeft && Zone(shown, 0) != null)
+                        boards[i] = Zone(shown, 1, true).Concat(Zone(shown, 3, true)).ToArray();
+                }
+                return (first.ReplayLeft && second.ReplayLeft) || first.Exceptions.Count + second.Exceptions.Count > 0;
+            });
+            Assert.Empty(first.Exceptions);
+            Assert.Empty(second.Exceptions);
+            Assert.Equal(battle, boards);
+        }
+
+        /// <summary>
         /// Both on decks of twelve Royal cards give back a card at the mulligan; the first retires in its first turn. In the
         /// second's replay from the device's record the opponent's hand (EHandDeck) is first the first's hand after its
         /// mulligan, then that with its turn-1 draw (in the battle that draw reaches EHandDeck before the mulligan's cards).

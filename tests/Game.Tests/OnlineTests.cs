@@ -1315,6 +1315,18 @@ namespace Game.Tests
             return card.CardId;
         }
 
+        /// <summary>Evolves the first follower in play the side may evolve, as the evolve touch does (CheckEvolutionCardProcessor, EvolutionCardProcessor); its card id (0: none).</summary>
+        public int Evolve()
+        {
+            var player = _battle.BattlePlayer;
+            var card = player.InPlayCards.FirstOrDefault(c => player.CanEvolve(c));
+            if (card == null)
+                return 0;
+            _battle.OperateMgr.BeforeEvolutionCard(card);
+            _battle.VfxMgr.RegisterSequentialVfx(_battle.OperateMgr.EvolutionCard(card, true));
+            return card.CardId;
+        }
+
         /// <summary>
         /// Plays the first card in hand whose fanfare picks a target, on the first enemy follower, as the
         /// touch does once the target is picked (PlayCardProcessor: the completed pick is sent, then the play).
