@@ -87,7 +87,7 @@ public partial class NetworkBattleManagerBase
         var prm = CardBasePrm.GetFromMaster(cardId);
         if (prm == null)
             return;
-        var card = new BattleCardBase(new BattleCardBase.BuildInfo(prm, isPlayer, index, player.ResourceMgr));
+        var card = BattleCardBase.CreateByType(new BattleCardBase.BuildInfo(prm, isPlayer, index, player.ResourceMgr));
         card.Setup(player, player.Opponent);
         card.Place = BattleCardBase.CardPlace.Deck;
         card.BattleCardView = deck[pos].BattleCardView;

@@ -479,7 +479,7 @@ public partial class NewReplayBattleMgr
         {
             return (card, NullVfx.GetInstance());
         }
-        var replaced = new BattleCardBase(new BattleCardBase.BuildInfo(parameter, player.IsPlayer, card.Index, player.ResourceMgr));
+        var replaced = BattleCardBase.CreateByType(new BattleCardBase.BuildInfo(parameter, player.IsPlayer, card.Index, player.ResourceMgr));
         replaced.Setup(player, player.Opponent);
         replaced.Place = card.Place;
         replaced.BattleCardView = card.BattleCardView;
