@@ -51,6 +51,10 @@ public static class NGUITools
             if (prefab.activeSelf) { s_hiddenTemplates.Add(prefab); prefab.SetActive(false); }
             if (s_hiddenTemplates.Contains(prefab)) go.SetActive(true);
         }
+        // So does one copied into a scroll view's content whose copies the program shows: once the program shows a copy, the
+        // template is hidden (CreateItemList.BuyButtons, copied into CrystalScrollView); one whose copies it never shows stays as it is.
+        else if (go != null && parent != null && prefab.m_blank && !prefab.m_isAsset && prefab.transform.parent != parent.transform && parent.GetComponents<UIScrollView>().Length > 0)
+            go.m_hidesTemplate = prefab;
         if (go != null)
         {
             go.name = prefab.name;

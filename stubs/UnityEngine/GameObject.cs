@@ -21,6 +21,8 @@ namespace UnityEngine
         internal bool m_isAsset;
         // A copy of a blank prefab placeholder: it answers for the content the real prefab had (a child asked for by name, a component asked for).
         internal bool m_blank;
+        // A blank template that this copy hides when the program shows it (NGUITools.AddChild: one copied into a scroll view).
+        internal GameObject m_hidesTemplate;
         internal Scene m_scene;
         string m_tag = "Untagged";
 
@@ -48,6 +50,7 @@ namespace UnityEngine
 
         public void SetActive(bool value)
         {
+            if (value && m_hidesTemplate != null) { m_hidesTemplate.SetActive(false); m_hidesTemplate = null; }
             if (m_activeSelf == value) return;
             m_activeSelf = value;
             RefreshHierarchyActive(this);
