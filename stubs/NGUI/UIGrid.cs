@@ -61,6 +61,7 @@ public class UIGrid : MonoBehaviour
         view.ClipAsList();
         arrangement = Arrangement.Vertical;
         maxPerLine = 0;
+        mList = view;
         return true;
     }
     // A grid that a blank scroll view's own object carries (asked of the view: BaseRanking's _scrollView.GetComponent<UIGrid>(), its rows
@@ -88,6 +89,7 @@ public class UIGrid : MonoBehaviour
     protected UIPanel mPanel;
     protected bool mInitDone = false;
     bool mBlankLine;
+    UIScrollView mList;
 
     // Setting it makes the grid lay its children out on its next Update.
     public bool repositionNow
@@ -179,6 +181,14 @@ public class UIGrid : MonoBehaviour
             pivot = UIWidget.Pivot.Center;
         }
         ResetPosition(list);
+        // A blank view's list grid (LieIn), once laid and shown, starts at its view's top edge, as its prefab's designer places it
+        // (a list that fits keeps to its top): UICardList's plates, shown without ResetScroll, open at its first card.
+        if (mList != null && NGUITools.GetActive(gameObject))
+        {
+            Bounds b = NGUIMath.CalculateRelativeWidgetBounds(mList.transform, transform);
+            Vector4 clip = mList.panel.finalClipRegion;
+            if (b.size.sqrMagnitude > 0f) { transform.localPosition += new Vector3(0f, clip.y + clip.w * 0.5f - b.max.y, 0f); mList = null; }
+        }
         // A grid a scroll view holds lays out the view's list: a blank row (a placeholder prefab's copy, however the program put it
         // in: BattleLogTabBattle's log rows, set in the grid) carries a UIDragScrollView, as do the colliders in it (the flow chart's
         // chapters in its rows: a chapter's _notFocusedParts/_collider), as a list's row prefab carries them: a drag on a row moves the list.
