@@ -396,7 +396,41 @@ namespace UnityEngine
                     .Select(part).Where(p => p != null && made.Contains(p) && p.m_transform.m_parent == holder).ToList();
                 if (run.Count >= 2) foreach (var p in run) p.m_transform.SetParent(part(fields[a]).m_transform, false);
             }
+            LayPartsInShownRoots(c, made, fields);
         }
+
+        #region Roots shown with their parts
+        // A root named with words of its own after Root (`_<x>Root<Y>`) declared right before a run of two parts or more whose
+        // names carry Y's words holds them (MyPageItemBattle._formatSelectRootFreeMatch: _rotationButtonFreeMatch, _unlimitedButtonFreeMatchLabel);
+        // a menu's root (`_<x>...MenuRoot`) declared after the button that opens it (`_<x>Button`, the last before it named for its
+        // first word) holds the buttons and widgets declared between them, roots aside (MyPageItemShop._supplyMenuRoot after
+        // _supplyButton: _buyCardSleeveButton, _buyLeaderSkinButton, _buyItemButton; its _cardPackMenuRoot after _cardButton and
+        // _cardMenuRoot: _buyCardPackButton, _buyDeckButton, _exchangeSpotCardButton); each shown only with its root.
+        static void LayPartsInShownRoots(Component c, List<GameObject> made, FieldInfo[] fields)
+        {
+            var holder = c.m_gameObject.m_transform;
+            Func<FieldInfo, GameObject> part = f => (f.GetValue(c) as Component)?.m_gameObject ?? f.GetValue(c) as GameObject;
+            Func<string, string[]> words = n => System.Text.RegularExpressions.Regex.Matches(n.TrimStart('_'), "^[a-z0-9]+|[A-Z][a-z0-9]*").Select(m => m.Value).ToArray();
+            Func<FieldInfo, bool> laid = f => part(f) != null && made.Contains(part(f)) && part(f).m_transform.m_parent == holder;
+            Func<FieldInfo, bool> widget = f => f.FieldType == typeof(GameObject) || typeof(global::UIWidget).IsAssignableFrom(f.FieldType) || typeof(global::UIButtonColor).IsAssignableFrom(f.FieldType);
+            Func<FieldInfo, bool> isRoot = f => words(f.Name).Contains("Root");
+            for (int a = 0; a < fields.Length; a++)
+            {
+                if (fields[a].FieldType != typeof(GameObject) || !laid(fields[a])) continue;
+                var w = words(fields[a].Name);
+                int r = Array.IndexOf(w, "Root");
+                var run = new List<GameObject>();
+                if (r > 0 && r < w.Length - 1)
+                    run = fields.Skip(a + 1).TakeWhile(f => !isRoot(f) && widget(f) && w.Skip(r + 1).All(x => words(f.Name).Contains(x))).Where(laid).Select(part).ToList();
+                else if (r == w.Length - 1 && r >= 2 && w[r - 1] == "Menu")
+                {
+                    int o = Array.FindLastIndex(fields, a, f => f.Name == "_" + w[0] + "Button" && typeof(global::UIButtonColor).IsAssignableFrom(f.FieldType));
+                    if (o >= 0) run = fields.Skip(o + 1).Take(a - o - 1).Where(f => !isRoot(f) && widget(f) && laid(f)).Select(part).ToList();
+                }
+                if (run.Count >= 2) foreach (var p in run) p.m_transform.SetParent(part(fields[a]).m_transform, false);
+            }
+        }
+        #endregion
 
         // A blank holder's scroll view (its UIScrollView field) takes the drags of its collider (an object field named after it with
         // Collider: MyPageCharaMenu's scrollColliderObj), which carries NGUI's UIDragScrollView for it, and holds its wrap content; with a centerer (UICenterOnChild),

@@ -133,6 +133,8 @@ namespace Game.Tests
 			Step(() => MyPageMenu.Instance != null && MyPageMenu.Instance.IsSetupComplete);
 			UIManager.GetInstance()._Footer._underButtons[MyPageMenu.BATTLE_INDEX].SendMessage("OnClick");
 			UnityEngine.PlayerLoopRunner.RunFrames(300);
+			// The free match's format buttons show with their root only, once the free match opens.
+			Assert.Null(UnityEngine.GameObject.Find("_rotationButtonFreeMatch"));
 			Click("_freeMatchButton");
 			Click("_rotationButtonFreeMatch");
 			Func<DeckUI> incomplete = () => UnityEngine.Object.FindObjectsOfType<DeckUI>().FirstOrDefault(d => d.Deck != null && d.Deck.Format == Format.Rotation && !d.Deck.IsNoCard() && d.Deck.GetCardIdList().Count < 40);

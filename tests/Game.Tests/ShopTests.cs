@@ -442,6 +442,8 @@ namespace Game.Tests
             UIManager ui = UIManager.GetInstance();
             ui._Footer._underButtons[5].SendMessage("OnClick");
             Click("_supplyButton");
+            // The supply menu shows its own buttons, not the card menu's.
+            Assert.Null(GameObject.Find("_buyDeckButton"));
             Click("_buyCardSleeveButton");
             Step(() => ui.IsCurrentScene(UIManager.ViewScene.CardSleevePurchasePage), "sleeve page");
             int last = GameServer.Server.SLEEVE_IDS.Length - 1;
