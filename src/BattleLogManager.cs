@@ -170,6 +170,9 @@ public partial class BattleLogManager
     public void HideLog()
     {
         IsOpen = false;
+        // The detail of a row tapped in the log closes with it, as a page change or a side change closes it.
+        if (_clickLogItem != null)
+            _clickLogItem.OnUnClickLog();
         if (_logWindow == null)
             return;
         _logWindow.Hide();

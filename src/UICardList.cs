@@ -303,14 +303,18 @@ public class UICardList : MonoBehaviour
         ShortageRedEther = 0;
     }
 
-    private void OpenCardDetail(int cardId)
+    //! The plate's card (its CharIdx) opens in the detail, as a card tapped in other lists does.
+    private void OpenCardDetail(GameObject plate)
     {
         if (CardDetail == null)
         {
             return;
         }
-        CardDetail.gameObject.SetActive(true);
-        OnCardDetailOpen.Call();
+        CardDetail.OnPushCardDetailOn(plate);
+        if (CardDetail.GetIsDetailOn())
+        {
+            OnCardDetailOpen.Call();
+        }
     }
 
     private GameObject AddCardPlate(int cardId, int count)
@@ -318,7 +322,8 @@ public class UICardList : MonoBehaviour
         GameObject plate = NGUITools.AddChild(_cardRoot.gameObject, _cardPlatePrefab);
         plate.name = cardId.ToString();
         SetPlateCount(plate, count);
-        UIEventListener.Get(plate).onClick = go => OpenCardDetail(cardId);
+        NGUITools.AddMissingComponent<CharIdx>(plate).SetCardId(cardId);
+        UIEventListener.Get(plate).onClick = OpenCardDetail;
         _cardPlates.Add(plate);
         _cardRoot.Reposition();
         return plate;
@@ -331,6 +336,8 @@ public class UICardList : MonoBehaviour
         {
             countLabel.text = "×" + count;
         }
+        // The plate is the list item whose count the card detail shows.
+        NGUITools.AddMissingComponent<CardListTemplate>(plate).SetNum(count);
     }
 
     //! What a deck code of the shown deck is made as (two-pick decks name their own kinds).

@@ -146,6 +146,15 @@ namespace Game.Tests
 			// The deck view names the drafted deck's class.
 			Click("DeckViewBtnObj/buttons0");
 			Assert.Equal(GameMgr.GetIns().GetDataMgr().GetClanNameByKey(offered[1]), UnityEngine.GameObject.Find("_cardListPrefab(Clone)/_classNameLabel").GetComponent<UILabel>().text);
+			// A plate's tap opens its card's detail; the detail's return leaves the deck view.
+			string plate = UnityEngine.GameObject.Find("_cardListPrefab(Clone)/_scrollView/_cardRoot").transform.GetChild(0).name;
+			Click("_cardRoot/" + plate);
+			CardParameter card = CardMaster.GetInstance().GetCardParameterFromId(int.Parse(plate));
+			Assert.Equal(card.CardName, UnityEngine.GameObject.Find("CardDetailPrefab(Clone)/_nameValueLabel").GetComponent<UILabel>().text);
+			Assert.Equal(card.Atk.ToString(), UnityEngine.GameObject.Find("CardDetailPrefab(Clone)/UnitCardAtkRight").GetComponent<UILabel>().text);
+			Click("CardDetailPrefab(Clone)/ReturnButton");
+			Assert.Null(UnityEngine.GameObject.Find("CardDetailPrefab(Clone)"));
+			Assert.NotNull(UnityEngine.GameObject.Find("_cardListPrefab(Clone)/_scrollView/_cardRoot/" + plate));
 		}
 
 		/// <summary>
