@@ -131,6 +131,7 @@ public class UICardList : MonoBehaviour
         }
         _cardNumLabel.text = string.Format("{0}/{1}", cardIds.Count, _maxCardNum);
         UpdateShortageRedEther();
+        _isScrollToTop = true;
     }
 
     public void SetFormat(Format format, ConventionDeckList conventionDeckList = null)
@@ -372,6 +373,18 @@ public class UICardList : MonoBehaviour
     public void ResetScroll()
     {
         _scrollView.ResetPosition();
+    }
+
+    //! A deck set shows from its first card once its view is shown (a reused view, set while hidden, keeps no scroll of the deck before).
+    private bool _isScrollToTop;
+
+    private void LateUpdate()
+    {
+        if (_isScrollToTop && NGUITools.GetActive(_scrollView))
+        {
+            _isScrollToTop = false;
+            ResetScroll();
+        }
     }
 
     private void ClearCardPlates()

@@ -59,6 +59,7 @@ namespace Wizard
             {
                 if (plate != null)
                 {
+                    plate.transform.parent = null;
                     Destroy(plate.gameObject);
                 }
             }
