@@ -678,16 +678,15 @@ public class UIWrapContent : MonoBehaviour
         // A wrap content of a blank prefab placeholder answers for the item copies its prefab held
         // (the program only fills them, through onInitializeItem): asked by the program to lay out
         // its items while it holds none, it holds as many as a blank holder's places, named by place.
-        // Rows of a one-item list (minIndex = maxIndex = 0) lie downward as those numbered below zero do: its item is at 0 either way.
-        // As NGUI wraps such a list without a limit, the prefab's rows cover its view and one more (the program hides those past
-        // its item), from the view's top (UserTicketCountDialog: its one ticket's row on top).
+        // Rows of a one-item list (minIndex = maxIndex = 0) lie along its view's axis (CacheScrollView), its item at 0 either way
+        // (the build deck page's one deck in its first row, as the sleeves' first). As NGUI wraps such a list without a limit, the prefab's
+        // rows cover its view and one more (the program hides those past its item), from the view's top (UserTicketCountDialog: its one ticket's row on top).
         bool oneItem = !mStarting && gameObject.m_blank && mTrans.childCount == 0 && mScroll.gameObject.m_blank && minIndex == 0 && maxIndex == 0;
         if (!mStarting && gameObject.m_blank && mTrans.childCount == 0)
         {
-            int rows = oneItem ? Mathf.Max(GameObject.BlankArrayLength, Mathf.CeilToInt(mPanel.height / itemSize) + 1) : GameObject.BlankArrayLength;
+            int rows = oneItem ? Mathf.Max(GameObject.BlankArrayLength, Mathf.CeilToInt((mHorizontal ? mPanel.width : mPanel.height) / itemSize) + 1) : GameObject.BlankArrayLength;
             for (int i = 0; i < rows; ++i)
                 new GameObject(i.ToString()) { m_blank = true, layer = gameObject.layer }.transform.SetParent(mTrans, false);
-            if (oneItem) { mScroll.movement = UIScrollView.Movement.Vertical; mHorizontal = false; }
         }
         mChildren.Clear();
         for (int i = 0; i < mTrans.childCount; ++i)
@@ -721,10 +720,11 @@ public class UIWrapContent : MonoBehaviour
         // (y / itemSize) and a horizontal view's rightward, so one whose items the program numbers below zero is vertical.
         if (mScroll.gameObject.m_blank && maxIndex == 0 && minIndex < 0) mScroll.movement = UIScrollView.Movement.Vertical;
         // So is a one-item list (minIndex = maxIndex = 0) whose content the program sizes by its height (a WrapContentsScrollBarSize
-        // beside it in the view: DialogRewardScroll's items history of one entry), as the longer lists it sizes.
+        // beside it in the view: DialogRewardScroll's items history of one entry), as the longer lists it sizes; sized by its indexes,
+        // the list has ends, and its prefab wraps it within them (EnableNoLimit off): its one row springs back to its top after a drag.
         if (mScroll.gameObject.m_blank && maxIndex == 0 && minIndex == 0 && System.Array.Exists(mScroll.GetComponentsInChildren<MonoBehaviour>(true),
             m => m.GetType().Name == "WrapContentsScrollBarSize" && m.transform.parent == mTrans.parent && m.GetType().GetField("wrapContent")?.GetValue(m) == (object)this))
-            mScroll.movement = UIScrollView.Movement.Vertical;
+        { mScroll.movement = UIScrollView.Movement.Vertical; EnableNoLimit = false; }
         // Its panel, as a recycled list's, clips the list to its view (restrictWithinPanel, set below).
         mScroll.ClipAsList();
         if (mScroll.movement == UIScrollView.Movement.Horizontal) mHorizontal = true;

@@ -549,6 +549,28 @@ namespace Game.Tests
             Assert.Equal(opening, shown());
         }
 
+        /// <summary>An items history of one entry keeps its row at the top of its view after a drag either way.</summary>
+        [Fact]
+        public void ItemsHistoryOfOneEntry_DraggedEitherWayKeepsItsRowAtTheTop()
+        {
+            Home();
+            GameServer.Server.Acquire(_server.GetUser(Certification.ViewerId), GameServer.Server.GOODS_RUPY, 0, 1, "Entry 1");
+            UIManager.GetInstance()._Footer._underButtons[6].SendMessage("OnClick");
+            Click("_btnItemsHistory");
+            Func<AchievementWindowBase> row = () => GameObject.Find("_dialogRewardScroll(Clone)")?.GetComponentsInChildren<AchievementWindowBase>().FirstOrDefault(r => r.name == "Item");
+            Step(() => row() != null, "history");
+            PlayerLoopRunner.RunFrames(60);
+            Camera camera = UIManager.GetInstance().getCamera();
+            float top = camera.WorldToScreenPoint(row().transform.position).y;
+            foreach (float dy in new[] { 300f, -300f })
+            {
+                DragUp(row().gameObject, dy);
+                PlayerLoopRunner.RunFrames(120);
+                AchievementWindowBase shown = row();
+                Assert.True(shown != null && Mathf.Abs(camera.WorldToScreenPoint(shown.transform.position).y - top) < 1f, "row at the top after " + dy);
+            }
+        }
+
         // A finger on the object, as the player's drag moves it (NGUI's touch on it): down, dy pixels up over five frames, held, up.
         internal static void DragUp(GameObject go, float dy)
         {
