@@ -40,6 +40,8 @@ namespace Wizard
 
         public static UserListView CreateView(GameObject original, GameObject parent, List<UserInfoBase> userList, Action<UserInfoBase> onSelect, string buttonText)
         {
+            // The original is the screen's template: it stays out of view, its copy shown.
+            original.SetActive(false);
             var view = NGUITools.AddChild(parent, original).GetComponent<UserListView>();
             view.gameObject.SetActive(true);
             view.Setup(userList, onSelect, buttonText);

@@ -271,6 +271,8 @@ namespace UnityEngine
                 // A screen that starts itself (a UIBase with its own onFirstStart) held inside another screen is kept hidden in the holder's
                 // prefab until the holder shows it (Competition2Pick._lobby, its CompetitionLobby shown once the drafts are done).
                 if (!isPrefab && !isGo && StartsItself(ft) && StartsItself(c.GetType())) child.SetActive(false);
+                // A template that the holder's code only copies lies out of view (Templates.cs: MyPageItemArena._arenaConfigDialog).
+                if (!isPrefab && c.m_gameObject.m_blank && CopiedOnly(f)) HideTemplate(child);
                 // A page indicator's first dot (m_IndicatorBase), which the program clones beside itself, sits in a grid of its own under the holder.
                 if (!isPrefab && f.Name.EndsWith("IndicatorBase", StringComparison.OrdinalIgnoreCase))
                 { var grid = new GameObject(f.Name.TrimStart('_') + "Grid") { m_blank = true }; grid.m_transform.SetParent(host, false); child.m_transform.SetParent(grid.m_transform, false); }

@@ -95,6 +95,7 @@ namespace UnityEngine
             }
             finally { GameObject.s_suspendActivation--; }
             GameObject.FinishClone(clone, map);
+            GameObject.ShowTemplateCopy(srcGo, clone, map);
             if (original is GameObject) return clone;
             return map[original];
         }

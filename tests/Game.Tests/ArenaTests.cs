@@ -103,6 +103,8 @@ namespace Game.Tests
 		public void TwoPick_FromHomeTheDraftPicksItsClassAndCardsIntoADeck()
 		{
 			ArenaPage();
+			// The settings dialog's template, which the page only copies, stands out of view.
+			Assert.Null(UnityEngine.GameObject.Find("_arenaConfigDialog"));
 			Click("_challengeCardPanelButton");
 			Click("MyPageTransitionButton2Pick/_button");
 			int rupies = PlayerStaticData.UserRupyCount;
