@@ -680,13 +680,19 @@ public class UIWrapContent : MonoBehaviour
         // its items while it holds none, it holds as many as a blank holder's places, named by place.
         // Rows of a one-item list (minIndex = maxIndex = 0) lie downward as those numbered below zero do: its item is at 0 either way.
         // As NGUI wraps such a list without a limit, the prefab's rows cover its view and one more (the program hides those past
-        // its item), from the view's top (UserTicketCountDialog: its one ticket's row on top).
+        // its item), from the view's top (UserTicketCountDialog: its one ticket's row on top). So do a downward list's rows (a vertical view's),
+        // as a prefab's pool covers its view: none shown is wrapped away (RoomInviteDialog's first friend, at its view's top).
         bool oneItem = !mStarting && gameObject.m_blank && mTrans.childCount == 0 && mScroll.gameObject.m_blank && minIndex == 0 && maxIndex == 0;
         if (!mStarting && gameObject.m_blank && mTrans.childCount == 0)
         {
-            int rows = oneItem ? Mathf.Max(GameObject.BlankArrayLength, Mathf.CeilToInt(mPanel.height / itemSize) + 1) : GameObject.BlankArrayLength;
+            int rows = oneItem || !mHorizontal ? Mathf.Max(GameObject.BlankArrayLength, Mathf.CeilToInt(mPanel.height / itemSize) + 1) : GameObject.BlankArrayLength;
+            // (Each carries a UIDragScrollView, as a list's row prefab does: a drag on a shown row moves the list.)
             for (int i = 0; i < rows; ++i)
-                new GameObject(i.ToString()) { m_blank = true, layer = gameObject.layer }.transform.SetParent(mTrans, false);
+            {
+                GameObject row = new GameObject(i.ToString()) { m_blank = true, layer = gameObject.layer };
+                row.transform.SetParent(mTrans, false);
+                row.AddComponent<UIDragScrollView>();
+            }
             if (oneItem) { mScroll.movement = UIScrollView.Movement.Vertical; mHorizontal = false; }
         }
         mChildren.Clear();
@@ -821,6 +827,17 @@ public class UIWrapContent : MonoBehaviour
 public class UIScrollBarWrapContent : UIScrollBar
 {
     [System.NonSerialized] public UIWrapContent m_WrapContents;
+
+    // Its value set (by the program or a drag) moves the list's view there, as NGUI's scroll bar moves its view (OnScrollBar):
+    // 0 shows the list's first item (RoomInviteDialog sets it so once its long list is laid, to show its top).
+    void Awake() { EventDelegate.Add(onChange, OnValue); }
+
+    void OnValue()
+    {
+        UIPanel panel = m_WrapContents != null ? NGUITools.FindInParents<UIPanel>(m_WrapContents.gameObject) : null;
+        UIScrollView sv = panel != null ? panel.GetComponent<UIScrollView>() : null;
+        if (sv != null) sv.SetDragAmount(value, value, false);
+    }
 
     void LateUpdate()
     {

@@ -402,11 +402,13 @@ namespace UnityEngine
         // Collider: MyPageCharaMenu's scrollColliderObj), which carries NGUI's UIDragScrollView for it, and holds its wrap content; with a centerer (UICenterOnChild),
         // the view holds the centerer and the base of the items centred (an object field ...Base right after the widget it holds copies
         // of: texBase after originalTex), as NGUI's centerer finds its view in its parents and the items move with the view.
+        // A holder of a wrap content with no UIScrollView field has its view on its object field named as a scroll view (RoomInviteDialog.ScrollViewObject).
         static void LayScrollParts(Component c, List<GameObject> made)
         {
             var fields = SerializedFields(c.GetType());
-            var viewField = fields.FirstOrDefault(f => f.FieldType == typeof(global::UIScrollView));
-            var view = viewField?.GetValue(c) as global::UIScrollView;
+            var viewField = fields.FirstOrDefault(f => f.FieldType == typeof(global::UIScrollView)) ?? fields.FirstOrDefault(f => f.FieldType == typeof(GameObject)
+                && f.Name.IndexOf("ScrollView", StringComparison.OrdinalIgnoreCase) >= 0 && fields.Any(g => g.FieldType == typeof(global::UIWrapContent)));
+            var view = viewField?.GetValue(c) as global::UIScrollView ?? (viewField?.GetValue(c) as GameObject)?.GetComponent<global::UIScrollView>();
             if (view == null || !made.Contains(view.m_gameObject)) return;
             var collider = fields.FirstOrDefault(f => f.FieldType == typeof(GameObject) && f.Name.StartsWith(viewField.Name + "Collider", StringComparison.Ordinal))?.GetValue(c) as GameObject;
             if (collider != null && made.Contains(collider)) ((global::UIDragScrollView)collider.AddComponentInternal(typeof(global::UIDragScrollView), true)).scrollView = view;

@@ -155,10 +155,9 @@ namespace Game.Tests
             Assert.Equal(2, guild.GuildInfo.DetailInfo.MemberNum);
         }
 
-        [Fact]
-        public void TheRoomOwnersFriendInvitation_ListsEachFriendInARowDownward()
+        // Two friends (each applies to this player, who approves).
+        private void MakeTwoFriends()
         {
-            // Two friends (each applies to this player, who approves).
             foreach (string name in new[] { "Rival", "Second" })
             {
                 string signup = _server.Handle("tool/signup", "{}", name + "-udid", "0");
@@ -167,6 +166,28 @@ namespace Game.Tests
                 _server.Handle("friend/send_apply", "{\"friend_id\":" + Certification.ViewerId + "}", name + "-udid", id.ToString());
                 _server.Handle("friend/approve_apply", "{\"apply_id\":" + id + "}", "", Certification.ViewerId.ToString());
             }
+        }
+
+        [Fact]
+        public void TheFriendList_LaysItsRowsOneUnderAnotherWithinItsView()
+        {
+            MakeTwoFriends();
+            UIManager ui = UIManager.GetInstance();
+            ui.ChangeViewScene(UIManager.ViewScene.Friend);
+            RunFramesUntil(() => ui.IsCurrentScene(UIManager.ViewScene.Friend) && ui.GetUiBaseOfCurrentScene().GetComponentsInChildren<Wizard.UIFriend.FriendData>().Length == 2);
+            var rows = ui.GetUiBaseOfCurrentScene().GetComponentsInChildren<Wizard.UIFriend.FriendData>();
+            UIScrollView view = NGUITools.FindInParents<UIScrollView>(rows[0].gameObject);
+            Vector4 clip = view.panel.finalClipRegion;
+            Vector3[] at = rows.Select(r => view.transform.InverseTransformPoint(r.transform.position)).ToArray();
+            Assert.Equal(at[0].x, at[1].x);
+            Assert.True(at[1].y < at[0].y);
+            Assert.All(at, p => Assert.True(Mathf.Abs(p.x - clip.x) < clip.z / 2 && Mathf.Abs(p.y - clip.y) < clip.w / 2));
+        }
+
+        [Fact]
+        public void TheRoomOwnersFriendInvitation_ListsEachFriendInARowDownward()
+        {
+            MakeTwoFriends();
 
             // The room's invite button asks for the friends, then fills the dialog's wrap content.
             var invite = UnityEngine.Object.Instantiate(Resources.Load<GameObject>("Prefab/Room")).AddComponent<Wizard.RoomMatch.RoomInviteFriend>();

@@ -76,6 +76,9 @@ namespace Wizard.UIFriend
 		private FriendData _friendDataOriginal;
 
 		[SerializeField]
+		private UIScrollView _scrollView;
+
+		[SerializeField]
 		private UIGrid _grid;
 
 		[SerializeField]
@@ -381,6 +384,7 @@ namespace Wizard.UIFriend
 			if (_grid != null)
 			{
 				_grid.Reposition();
+				_scrollView.ResetPosition();
 			}
 			CategoryMenuUpdate();
 		}
@@ -391,6 +395,8 @@ namespace Wizard.UIFriend
 			{
 				if (row != null)
 				{
+					// Out of the grid at once (Destroy ends it after the frame): the new rows are laid from the grid's first cell.
+					row.transform.parent = null;
 					Destroy(row.gameObject);
 				}
 			}
