@@ -118,7 +118,7 @@ public abstract partial class BattleManagerBase
         if (prm == null)
             return originalCard;
         int index = originalCard != null ? originalCard.Index : -1;
-        var card = new BattleCardBase(new BattleCardBase.BuildInfo(prm, isPlayer, index, player.ResourceMgr));
+        var card = BattleCardBase.CreateByType(new BattleCardBase.BuildInfo(prm, isPlayer, index, player.ResourceMgr));
         card.Setup(player, player.Opponent);
         if (originalCard != null)
         {
@@ -141,7 +141,7 @@ public abstract partial class BattleManagerBase
             return null;
         if (player == null)
             player = GetBattlePlayer(isPlayer);
-        var card = new BattleCardBase(new BattleCardBase.BuildInfo(prm, isPlayer, index, player.ResourceMgr));
+        var card = BattleCardBase.CreateByType(new BattleCardBase.BuildInfo(prm, isPlayer, index, player.ResourceMgr));
         card.Setup(player, player.Opponent);
         return card;
     }
