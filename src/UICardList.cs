@@ -304,13 +304,14 @@ public class UICardList : MonoBehaviour
         ShortageRedEther = 0;
     }
 
-    //! The plate's card (its CharIdx) opens in the detail, as a card tapped in other lists does.
+    //! The plate's card (its CharIdx) opens in the detail, as a card tapped in other lists does; its close calls OnCardDetailClose.
     private void OpenCardDetail(GameObject plate)
     {
         if (CardDetail == null)
         {
             return;
         }
+        CardDetail.OnClose = OnCardDetailClose;
         CardDetail.OnPushCardDetailOn(plate);
         if (CardDetail.GetIsDetailOn())
         {
