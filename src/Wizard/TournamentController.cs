@@ -11,10 +11,10 @@ namespace Wizard
     /// </summary>
     public class TournamentController : MonoBehaviour
     {
+        [SerializeField] private UIScrollView _scrollView = null;
         [SerializeField] private GameObject _cellRoot = null;
         [SerializeField] private TournamentCell _cellPrefab = null;
         [SerializeField] private TournamentWatch _watchPrefab = null;
-        [SerializeField] private UIScrollView _scrollView = null;
 
         //! Distance between two rounds' columns, and between two cells of the first round.
         private const float COLUMN_WIDTH = 300f;
@@ -24,7 +24,6 @@ namespace Wizard
 
         public IEnumerator Setup(TournamentData data, TournamentCellData currentCell, GatheringInfo info, bool isVisible)
         {
-            SetVisible(isVisible);
             var cellOf = new Dictionary<TournamentCellData, TournamentCell>();
             var roundCells = new List<List<TournamentCell>>();
             for (int r = 0; r < data.Rounds.Count; r++)
@@ -49,6 +48,17 @@ namespace Wizard
                 }
                 roundCells.Add(cells);
             }
+            // The bracket opens at its start and the player's cell is brought to the middle of the view,
+            // before a bracket of the other tab is hidden: a hidden view is not reset.
+            _scrollView.ResetPosition();
+            if (currentCell != null && cellOf.ContainsKey(currentCell))
+            {
+                Vector4 clip = _scrollView.panel.finalClipRegion;
+                Vector3 at = _scrollView.transform.InverseTransformPoint(cellOf[currentCell].transform.position);
+                _scrollView.MoveRelative(new Vector3(clip.x - at.x, clip.y - at.y, 0f));
+                _scrollView.RestrictWithinBounds(true);
+            }
+            SetVisible(isVisible);
             // Lines need every cell placed.
             yield return null;
             foreach (var pair in cellOf)
@@ -69,13 +79,6 @@ namespace Wizard
                     watch.UpdatePosition();
                     _watches.Add(watch);
                 }
-            }
-            if (currentCell != null && cellOf.ContainsKey(currentCell))
-            {
-                // Bring the player's cell to the middle of the view.
-                _scrollView.ResetPosition();
-                _scrollView.MoveRelative(-cellOf[currentCell].transform.localPosition);
-                _scrollView.RestrictWithinBounds(true);
             }
         }
 

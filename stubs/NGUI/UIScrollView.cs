@@ -71,6 +71,18 @@ public class UIScrollView : MonoBehaviour
         UIGrid.OnViewFilled(holder, field, this);
         System.Reflection.FieldInfo[] fields = GameObject.SerializedFields(holder.GetType());
         int i = System.Array.FindIndex(fields, f => f.Name == field);
+        // An object root declared right after the view, the prefab of its rows right after it (_xRoot, _xPrefab), is the view's content,
+        // where the holder lays its rows across and down (TournamentController._cellRoot: a bracket's rounds side by side): the view scrolls both ways.
+        if (gameObject.m_blank && i + 2 < fields.Length && fields[i + 1].FieldType == typeof(GameObject) && fields[i + 1].GetValue(holder) == null && fields[i + 1].Name.EndsWith("Root")
+            && fields[i + 2].Name == fields[i + 1].Name.Substring(0, fields[i + 1].Name.Length - 4) + "Prefab")
+        {
+            movement = Movement.Unrestricted;
+            ClipAsList();
+            GameObject content = new GameObject(fields[i + 1].Name) { m_blank = true, layer = gameObject.layer };
+            content.transform.SetParent(transform, false);
+            fields[i + 1].SetValue(holder, content);
+            return;
+        }
         if (!gameObject.m_blank || i + 1 >= fields.Length || fields[i + 1].FieldType != typeof(UIPanel) || fields[i + 1].GetValue(holder) != null) return;
         fields[i + 1].SetValue(holder, panel);
         movement = Movement.Vertical;

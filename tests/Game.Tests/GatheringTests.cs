@@ -165,7 +165,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void ASingleEliminationBracket_ShowsNoWinnersOrLosersTabs()
+        public void ASingleEliminationBracket_ShowsNoWinnersOrLosersTabs_ItsCellsFromItsViewsTop()
         {
             // This player makes a single-elimination tournament that begins in two seconds; two others join it.
             long begin = DateTimeOffset.UtcNow.ToUnixTimeSeconds() + 2;
@@ -178,9 +178,12 @@ namespace Game.Tests
             UIManager.GetInstance().ChangeViewScene(UIManager.ViewScene.Gathering);
             RunFramesUntil(() => Child("_rankingButton") != null && Shown("Gathering_Chat_0007"));
             Child("_rankingButton").SendMessage("OnClick");
-            RunFramesUntil(() => Child("_singleRoot") != null);
+            RunFramesUntil(() => Child("_singleRoot") != null && Child("_cellPrefab") != null);
             Assert.Null(Child("_winnersButton"));
             Assert.Null(Child("_losersButton"));
+            // Its cells lie in its view from the view's top (the first round's first cell's top there).
+            UIScrollView view = NGUITools.FindInParents<UIScrollView>(Child("_cellPrefab"));
+            Assert.Equal(view.panel.finalClipRegion.y + view.panel.finalClipRegion.w / 2, NGUIMath.CalculateRelativeWidgetBounds(view.transform, Child("_cellPrefab").transform).max.y, 1);
         }
 
         //! Whether an active label of the screen shows the text.
