@@ -169,6 +169,7 @@ public partial class UIManager : MonoBehaviour
 	private ChangeViewSceneParam _currentParam;
 	private int _lockCountChangeView;
 	private bool _isChangingView;
+	private ViewScene _changingScene;
 
 	// 状態フラグ
 	public bool isBattleRecovery = false;
@@ -425,6 +426,11 @@ public partial class UIManager : MonoBehaviour
 		{
 			param = new ChangeViewSceneParam();
 		}
+		// A change to the screen that the running change goes to (a button tapped twice) is that change.
+		if (_isChangingView && scene == _changingScene)
+		{
+			return;
+		}
 		StartCoroutine(ChangeViewSceneCoroutine(scene, param, sceneParam));
 	}
 
@@ -443,6 +449,7 @@ public partial class UIManager : MonoBehaviour
 			yield break;
 		}
 		_isChangingView = true;
+		_changingScene = scene;
 		param.OnBeforeChange.Call();
 		if (param.WaitTime > 0f)
 		{

@@ -298,6 +298,25 @@ namespace Game.Tests
         }
 
         /// <summary>
+        /// A section tapped twice (two clicks in one frame) opens its chapters once.
+        /// </summary>
+        [Fact]
+        public void SectionTappedTwice_OpensItsChaptersOnce()
+        {
+            InChapterSelection((ui, info) =>
+            {
+                Assert.True(ClickUntil("StoryChapterSelectionFlowChart/TopBar/BackButton", () => GameObject.Find("section_1") != null));
+                Assert.True(RunFramesUntil(() => GameObject.Find("section_1").GetComponentInChildren<UIButton>().isEnabled));
+                GameObject button = GameObject.Find("section_1").GetComponentInChildren<UIButton>().gameObject;
+                button.SendMessage("OnClick");
+                button.SendMessage("OnClick");
+                Assert.True(RunFramesUntil(() => LabelText("_chapterTitleLabel") == "The Journey Begins"));
+                PlayerLoopRunner.RunFrames(120);
+                Assert.Single(UnityEngine.Object.FindObjectsOfType<Transform>(), t => t.name == "Chapter 1" && t.parent.name == "_grid");
+            });
+        }
+
+        /// <summary>
         /// Chapter 2 has a battle (the server's answer): started with the Forest deck of the
         /// story's deck list, its first half plays, and its end processing opens the battle screen
         /// with a solo battle against the story AI's deck (Resources/ai).
