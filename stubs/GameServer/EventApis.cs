@@ -301,7 +301,8 @@ namespace GameServer
 		}
 
 		public const int CARD_VOTE_CAMPAIGN_ID = 1;
-		public const int CARD_VOTE_CANDIDATES = 6;
+		//! More candidates than the vote screen's page holds (eight), so its cards are paged.
+		public const int CARD_VOTE_CANDIDATES = 10;
 		//! The points of each place of a vote: as many places as cards voted for.
 		public static readonly int[] CARD_VOTE_POINTS = { 3, 2, 1 };
 

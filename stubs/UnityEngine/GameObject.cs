@@ -301,6 +301,7 @@ namespace UnityEngine
             }
             if (c.m_gameObject.m_blank) LayRootParts(c, made, roots);
             if (c.m_gameObject.m_blank) LayScrollParts(c, made);
+            if (c.m_gameObject.m_blank) LayPagesInRoots(c, made);
         }
 
         // Roots declared with the widgets and buttons named for them group them as their prefab does, which shows them only with
@@ -701,6 +702,7 @@ namespace UnityEngine
         public Component[] GetComponentsInChildren(Type type, bool includeInactive = false)
         {
             var found = SelfAndDescendants(includeInactive).SelectMany(g => g.GetComponents(type)).ToArray();
+            if (found.Length == 0 && type == typeof(BoxCollider) && m_blank && !m_isAsset && !m_destroyed) found = BlankButtonColliders(includeInactive);
             return found.Length > 0 || !m_blank || m_isAsset || m_destroyed || type != typeof(MeshFilter) || SelfAndDescendants(true).Any(g => g.FindComponent(type) != null) ? found : BlankModelLevels();
         }
         // A blank model copy asked for its meshes answers its two levels of detail, the detailed one first and the low one, each a child
