@@ -1030,10 +1030,10 @@ namespace Game.Tests
             ReplayResult = null;
         }
 
-        /// <summary>A row's replay button; the errors logged while the replay is the battle are kept.</summary>
+        /// <summary>A row's replay button; the errors logged while the replay is the battle, or its screen still shows, are kept.</summary>
         public void PressReplay()
         {
-            Application.logMessageReceived += (text, trace, type) => { if (type == LogType.Exception && Replaying != null) Exceptions.Add(text + trace); };
+            Application.logMessageReceived += (text, trace, type) => { if (type == LogType.Exception && (Replaying != null || UIManager.GetInstance().IsCurrentScene(UIManager.ViewScene.Battle))) Exceptions.Add(text + trace); };
             var row = UnityEngine.Object.FindObjectsOfType<ReplayDialogContent>().First();
             row.transform.Find("ReplayButton").gameObject.SendMessage("OnClick");
         }
