@@ -348,6 +348,8 @@ public abstract partial class BattleManagerBase
         IsBattleEnd = true;
         BattleResult = result;
         FinishType = finishType;
+        // The screens that may be open in the battle (its menu, a retire's dialog) close as it ends.
+        BattleUIContainer?.ButtonControl?.HideAllMenu(true);
         if (OnBattleEnd != null)
             OnBattleEnd(result);
     }

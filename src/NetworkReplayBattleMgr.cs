@@ -180,8 +180,8 @@ public class NetworkReplayBattleMgr : NetworkWatchBattleMgr
 	{
 		BattlePlayer.PlayerBattleView.OnRetire += () =>
 		{
-			// Without a network agent, or once the replay has reached its recorded end (its result leads back), retiring does nothing.
-			if(ToolboxGame.RealTimeNetworkAgent == null || IsBattleEnd) { return; }
+			// Without a network agent, retiring does nothing.
+			if(ToolboxGame.RealTimeNetworkAgent == null) { return; }
 
             // Speed, replay data and battle coroutines are stopped before the network log object
             // is destroyed and the battle is ended. The return scene comes from ReplayBattleInfo.

@@ -171,7 +171,7 @@ namespace Game.Tests
         /// <summary>The replay's zone (0 HandDeck, 1 FieldCard, 2 EHandDeck, 3 EFieldCard) as shown: its cards' names, or their attack/life labels.</summary>
         /// <summary>
         /// The replay's quit (the battle menu's retire, Battle_0471, and its button1) leaves to the replay list with no
-        /// dialog left over it; so does a quit pressed as the replay reaches its recorded retire (its result, TitleLose, then leads back).
+        /// dialog left over it; a quit dialog open as the replay reaches its recorded retire closes with the battle (its result, TitleLose, then leads back).
         /// </summary>
         [Fact]
         public void TheReplaysQuitLeavesToTheReplayListWithNoDialogLeft()
@@ -191,7 +191,7 @@ namespace Game.Tests
             StepUntil(() => first.Has("_retireButton"));
             first.Click("_retireButton");
             StepUntil(() => first.Has("TitleLose"));
-            first.Click("DialogPrefab(Clone)/button1");
+            Assert.False(first.Has("DialogPrefab(Clone)"));
             StepUntil(() => first.Has("ReplayButton"));
             Assert.False(first.Has("DialogPrefab(Clone)", 2));
             Assert.Empty(first.Exceptions);
