@@ -23,6 +23,8 @@ namespace Wizard
 		{
 			IsShowFooterMenu = true;
 			_missionItemOriginal.gameObject.SetActive(false);
+			// The base's own row template stays out of view: the rows are copies of _missionItemOriginal.
+			_missionBase.ListItemObjs.gameObject.SetActive(false);
 			UIManager.GetInstance().CreateTopBar(gameObject, Data.SystemText.Get("Mission_0001"), UIManager.ViewScene.MyPage);
 			base.onFirstStart();
 		}

@@ -302,6 +302,7 @@ namespace UnityEngine
             if (c.m_gameObject.m_blank) LayRootParts(c, made, roots);
             if (c.m_gameObject.m_blank) LayScrollParts(c, made);
             if (c.m_gameObject.m_blank) LayPagesInRoots(c, made);
+            if (c.m_gameObject.m_blank) LayPartsAfterRoots(c, made);
         }
 
         // Roots declared with the widgets and buttons named for them group them as their prefab does, which shows them only with
@@ -348,6 +349,7 @@ namespace UnityEngine
                 if (part != null && root != null && made.Contains(part.m_gameObject) && part.m_gameObject.m_transform.m_parent == root.m_transform.m_parent)
                     part.m_gameObject.m_transform.SetParent(root.m_transform, false);
             }
+            LayRootsInRoots(c, made, roots, fields, inRun, namedFor);
             LayPartsBeforeRoots(c, made, roots, fields);
         }
 
@@ -406,8 +408,8 @@ namespace UnityEngine
         // A root named with words of its own after Root (`_<x>Root<Y>`) declared right before a run of two parts or more whose
         // names carry Y's words holds them (MyPageItemBattle._formatSelectRootFreeMatch: _rotationButtonFreeMatch, _unlimitedButtonFreeMatchLabel);
         // a menu's root (`_<x>...MenuRoot`) declared after the button that opens it (`_<x>Button`, the last before it named for its
-        // first word) holds the buttons and widgets declared between them, roots aside (MyPageItemShop._supplyMenuRoot after
-        // _supplyButton: _buyCardSleeveButton, _buyLeaderSkinButton, _buyItemButton; its _cardPackMenuRoot after _cardButton and
+        // first word) holds the buttons, widgets and buttons' badges declared between them, roots aside (MyPageItemShop._supplyMenuRoot after
+        // _supplyButton: _buyCardSleeveButton, _sleeveAppealItem, _buyLeaderSkinButton, _skinAppealItem, _buyItemButton; its _cardPackMenuRoot after _cardButton and
         // _cardMenuRoot: _buyCardPackButton, _buyDeckButton, _exchangeSpotCardButton); each shown only with its root.
         static void LayPartsInShownRoots(Component c, List<GameObject> made, FieldInfo[] fields)
         {
@@ -417,6 +419,9 @@ namespace UnityEngine
             Func<FieldInfo, bool> laid = f => part(f) != null && made.Contains(part(f)) && part(f).m_transform.m_parent == holder;
             Func<FieldInfo, bool> widget = f => f.FieldType == typeof(GameObject) || typeof(global::UIWidget).IsAssignableFrom(f.FieldType) || typeof(global::UIButtonColor).IsAssignableFrom(f.FieldType);
             Func<FieldInfo, bool> isRoot = f => words(f.Name).Contains("Root");
+            // (A badge: a part of the program's own, no dialog, declared right after the button it marks: MyPageItemShop._sleeveAppealItem.)
+            Func<FieldInfo, bool> badge = f => { int i = Array.IndexOf(fields, f); return i > 0 && OwnPart(f.FieldType) && typeof(global::UIButtonColor).IsAssignableFrom(fields[i - 1].FieldType)
+                && f.Name.IndexOf("Dialog", StringComparison.Ordinal) < 0 && f.FieldType.Name.IndexOf("Dialog", StringComparison.Ordinal) < 0; };
             for (int a = 0; a < fields.Length; a++)
             {
                 if (fields[a].FieldType != typeof(GameObject) || !laid(fields[a])) continue;
@@ -428,7 +433,7 @@ namespace UnityEngine
                 else if (r == w.Length - 1 && r >= 2 && w[r - 1] == "Menu")
                 {
                     int o = Array.FindLastIndex(fields, a, f => f.Name == "_" + w[0] + "Button" && typeof(global::UIButtonColor).IsAssignableFrom(f.FieldType));
-                    if (o >= 0) run = fields.Skip(o + 1).Take(a - o - 1).Where(f => !isRoot(f) && widget(f) && laid(f)).Select(part).ToList();
+                    if (o >= 0) run = fields.Skip(o + 1).Take(a - o - 1).Where(f => !isRoot(f) && (widget(f) || badge(f)) && laid(f)).Select(part).ToList();
                 }
                 if (run.Count >= 2) foreach (var p in run) p.m_transform.SetParent(part(fields[a]).m_transform, false);
             }

@@ -16,7 +16,7 @@ namespace UnityEngine
         static readonly Dictionary<Type, List<KeyValuePair<MethodBase, List<Instruction>>>> s_code = new Dictionary<Type, List<KeyValuePair<MethodBase, List<Instruction>>>>();
         static Dictionary<short, OpCode> s_opCodes;
 
-        // A holder's private field that its code only copies (each read of it an argument of Instantiate, the copy placed by the program,
+        // A holder's private field that its code only copies (each read of it an argument of Instantiate or the prefab of NGUI's AddChild, the copy placed by the program,
         // the field itself never shown: MyPageItemArena._arenaConfigDialog, ChallangeHistroyDialog._twoPickConfigDialog) holds a template
         // that its prefab keeps out of view (inactive, or a prefab asset of its own).
         static bool CopiedOnly(FieldInfo f)
@@ -37,6 +37,7 @@ namespace UnityEngine
                         int j = i + 1;
                         if (il[i].Op == OpCodes.Ldfld && j < il.Count && Getter(m, il[j], "get_gameObject")) j++;
                         else if (j < il.Count && Getter(m, il[j], "get_transform")) { other = true; break; }
+                        if (il[i].Op == OpCodes.Ldfld && j < il.Count && CopiedAsChild(m, il[j])) { copies++; continue; }
                         while (j < il.Count && PlainLoad(m, il[j])) j++;
                         if (il[i].Op == OpCodes.Ldfld && j < il.Count && il[j].Op == OpCodes.Call && Called(m, il[j]) is MethodInfo mi
                             && mi.Name == "Instantiate" && mi.DeclaringType == typeof(Object)) copies++;
@@ -46,6 +47,14 @@ namespace UnityEngine
                 }
                 return s_copiedOnly[f] = copies > 0 && !other;
             }
+        }
+
+        // NGUI's AddChild(parent, prefab) copies its last argument under the parent: the field read right before it is copied
+        // (BaseRanking._partsHeader, _partsRankingItem: AddChild(_scrollView.gameObject, _partsRankingItem)).
+        static bool CopiedAsChild(MethodBase m, Instruction ins)
+        {
+            return ins.Op == OpCodes.Call && Called(m, ins) is MethodInfo mi && mi.Name == "AddChild" && mi.DeclaringType == typeof(global::NGUITools)
+                && mi.GetParameters().Length == 2 && mi.GetParameters()[1].ParameterType == typeof(GameObject);
         }
 
         // The template made for such a field stands hidden; Instantiate shows its copies.

@@ -253,6 +253,7 @@ namespace Game.Tests
 			Wizard.UI.Ranking.RankingItem[] rows = null;
 			Step(() => (rows = ui.GetComponentsInChildren<Wizard.UI.Ranking.RankingItem>().Where(r => r._label_playerName.text != "").ToArray()).Length == 2);
 			Assert.Equal(new[] { "1 Rival 2", "2 Taro 1" }, rows.Select(r => r._label_order.text + " " + r._label_playerName.text + " " + r._label_winNum.text).ToArray());
+			Assert.Null(GameObject.Find("_partsRankingItem")); // the row it copies stays out of view
 		}
 
 		[Fact]
