@@ -57,9 +57,9 @@ public class UIGrid : MonoBehaviour
     {
         if (view == null || !view.gameObject.m_blank || view.transform.parent != transform.parent) return false;
         transform.SetParent(view.transform, false);
-        view.movement = UIScrollView.Movement.Vertical;
+        view.movement = view.m_across ? UIScrollView.Movement.Horizontal : UIScrollView.Movement.Vertical;
         view.ClipAsList();
-        arrangement = Arrangement.Vertical;
+        arrangement = view.m_across ? Arrangement.Horizontal : Arrangement.Vertical;
         maxPerLine = 0;
         mList = view;
         return true;
@@ -187,7 +187,8 @@ public class UIGrid : MonoBehaviour
         {
             Bounds b = NGUIMath.CalculateRelativeWidgetBounds(mList.transform, transform);
             Vector4 clip = mList.panel.finalClipRegion;
-            if (b.size.sqrMagnitude > 0f) { transform.localPosition += new Vector3(0f, clip.y + clip.w * 0.5f - b.max.y, 0f); mList = null; }
+            // (One across its view, its left edge.)
+            if (b.size.sqrMagnitude > 0f) { transform.localPosition += mList.m_across ? new Vector3(clip.x - clip.z * 0.5f - b.min.x, 0f, 0f) : new Vector3(0f, clip.y + clip.w * 0.5f - b.max.y, 0f); mList = null; }
         }
         // A grid a scroll view holds lays out the view's list: a blank row (a placeholder prefab's copy, however the program put it
         // in: BattleLogTabBattle's log rows, set in the grid) carries a UIDragScrollView, as do the colliders in it (the flow chart's

@@ -68,6 +68,7 @@ public class UIScrollView : MonoBehaviour
     // the view's content, where the holder lays its rows (ChatLogUI._logRoot, UserListView._plateRoot).
     internal override void OnFilled(Component holder, string field)
     {
+        ScrollAcrossFor(holder, field);
         UIGrid.OnViewFilled(holder, field, this);
         System.Reflection.FieldInfo[] fields = GameObject.SerializedFields(holder.GetType());
         int i = System.Array.FindIndex(fields, f => f.Name == field);
@@ -91,6 +92,16 @@ public class UIScrollView : MonoBehaviour
         GameObject root = new GameObject(fields[i + 2].Name) { m_blank = true, layer = gameObject.layer };
         root.transform.SetParent(transform, false);
         fields[i + 2].SetValue(holder, root);
+    }
+
+    // A blank holder's view that its code moves by its horizontal scroll bar alone (GameObject.ScrolledAcross: WorldPanelView's worlds)
+    // is its prefab's horizontal view: the grid that is its list lies across it, from its left edge (UIGrid.LieIn).
+    [System.NonSerialized] internal bool m_across;
+
+    void ScrollAcrossFor(Component holder, string field)
+    {
+        System.Reflection.FieldInfo f = System.Array.Find(GameObject.SerializedFields(holder.GetType()), x => x.Name == field);
+        m_across = gameObject.m_blank && f != null && GameObject.ScrolledAcross(f);
     }
 
     // Bounds of the content in the scroll view's local space.

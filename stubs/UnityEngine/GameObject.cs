@@ -871,6 +871,32 @@ namespace UnityEngine
             RefreshHierarchyActive(root);
         }
 
+        #region Views scrolled across by their bar
+        // A holder's scroll view that its code moves by the view's horizontal scroll bar alone (it reads _view.horizontalScrollBar, never
+        // its verticalScrollBar: WorldPanelView.FocusOn) is scrolled across, as its prefab's view is laid (UIScrollView.OnFilled).
+        internal static bool ScrolledAcross(FieldInfo view)
+        {
+            if (view.DeclaringType.IsGenericType) return false;
+            bool across = false;
+            lock (s_copiedOnly)
+            {
+                if (!s_code.TryGetValue(view.DeclaringType, out var code))
+                    s_code[view.DeclaringType] = code = DeclaredMethods(view.DeclaringType).Select(x => new KeyValuePair<MethodBase, List<Instruction>>(x, Instructions(x))).ToList();
+                foreach (var (m, il) in code)
+                    for (int i = 0; i + 1 < il.Count; i++)
+                    {
+                        if (il[i].Op != System.Reflection.Emit.OpCodes.Ldfld || il[i].Token != view.MetadataToken || m.Module != view.Module || il[i + 1].Op != System.Reflection.Emit.OpCodes.Ldfld) continue;
+                        FieldInfo bar;
+                        try { bar = m.Module.ResolveField(il[i + 1].Token); } catch (Exception) { continue; }
+                        if (bar.DeclaringType != typeof(global::UIScrollView)) continue;
+                        if (bar.Name == "verticalScrollBar") return false;
+                        if (bar.Name == "horizontalScrollBar") across = true;
+                    }
+            }
+            return across;
+        }
+        #endregion
+
         static object CopyValue(object v, Dictionary<Object, Object> map)
         {
             if (v == null) return null;
