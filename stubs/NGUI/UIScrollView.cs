@@ -69,6 +69,7 @@ public class UIScrollView : MonoBehaviour
     internal override void OnFilled(Component holder, string field)
     {
         ScrollAcrossFor(holder, field);
+        TakeHoldersBar(holder);
         UIGrid.OnViewFilled(holder, field, this);
         System.Reflection.FieldInfo[] fields = GameObject.SerializedFields(holder.GetType());
         int i = System.Array.FindIndex(fields, f => f.Name == field);
@@ -102,6 +103,33 @@ public class UIScrollView : MonoBehaviour
     {
         System.Reflection.FieldInfo f = System.Array.Find(GameObject.SerializedFields(holder.GetType()), x => x.Name == field);
         m_across = gameObject.m_blank && f != null && GameObject.ScrolledAcross(f);
+    }
+
+    // A blank view laid in a holder of the program's that keeps a scroll bar and no view (ReplayMoveTurnWindow._scrollBar, its turn
+    // panel's view in its InnerPanel) is that bar's view, as NGUI's UIScrollView.verticalScrollBar ties them in the prefab: the bar's
+    // value set (by the program or a drag) moves the view there along its axis, 0 its top (or left) end, 1 the other.
+    void TakeHoldersBar(Component holder)
+    {
+        if (!gameObject.m_blank) return;
+        for (Transform t = holder.transform; t != null; t = t.parent)
+            foreach (MonoBehaviour m in t.GetComponents<MonoBehaviour>())
+            {
+                System.Reflection.FieldInfo[] fields = GameObject.SerializedFields(m.GetType());
+                if (m.GetType().Assembly == typeof(UIScrollView).Assembly || System.Array.Exists(fields, f => typeof(UIScrollView).IsAssignableFrom(f.FieldType))) continue;
+                System.Reflection.FieldInfo barField = System.Array.Find(fields, f => f.FieldType == typeof(UIScrollBar));
+                UIScrollBar bar = barField != null ? barField.GetValue(m) as UIScrollBar : null;
+                if (bar == null || !bar.gameObject.m_blank) continue;
+                EventDelegate.Add(bar.onChange, OnHoldersBar);
+                return;
+            }
+    }
+
+    void OnHoldersBar()
+    {
+        if (UIProgressBar.current == null) return;
+        Vector2 pv = NGUIMath.GetPivotOffset(contentPivot);
+        float v = UIProgressBar.current.value;
+        SetDragAmount(canMoveHorizontally ? v : pv.x, canMoveVertically ? v : 1f - pv.y, false);
     }
 
     // Bounds of the content in the scroll view's local space.

@@ -97,10 +97,10 @@ namespace Game.Tests
 
         /// <summary>
         /// Both on decks of Goblins (1/2 for 1) play one and attack the leader with the others each turn; the first
-        /// retires in its fourth turn. Its replay list's row is pressed: the device's record plays. The battle as
+        /// retires in its fourth turn (or after the turns given). Its replay list's row is pressed: the device's record plays. The battle as
         /// the first saw it at the start of each of its turns (both sides, its own first).
         /// </summary>
-        private (dynamic, List<string>) ABattleReplayedFromTheDevice()
+        private (dynamic, List<string>) ABattleReplayedFromTheDevice(int turns = 6)
         {
             var (a, b) = InTheMulligan(1, i => 100011010);
             a.SubmitMulligan();
@@ -108,7 +108,7 @@ namespace Game.Tests
             StepUntil(() => a.CurrentTurn == 1 && b.CurrentTurn == 1);
             dynamic first = a.IsFirst ? a : b, second = a.IsFirst ? b : a;
             var turnStarts = new List<string>();
-            for (int turn = 0; turn < 6; turn++)
+            for (int turn = 0; turn < turns; turn++)
             {
                 dynamic side = turn % 2 == 0 ? first : second, other = turn % 2 == 0 ? second : first;
                 StepUntil(() => side.IsPlayerTurn && side.PlayerPp == turn / 2 + 1);
@@ -165,6 +165,20 @@ namespace Game.Tests
             Assert.Equal(turnStarts[2], (string)first.Sides);
             StepUntil(() => first.ReplayLeft);
             Assert.Equal("LOSE", (string)first.ReplayResult);
+            Assert.Empty(first.Exceptions);
+        }
+
+        /// <summary>
+        /// The move-turn list of a replay of more turns than its view shows opens at the turn being played
+        /// (ReplayMoveTurnWindow.AdjustScrollPosition: the window's scroll bar moves the turn panel's view).
+        /// </summary>
+        [Fact]
+        public void TheMoveTurnListOpensAtTheTurnBeingPlayed()
+        {
+            var (first, _) = ABattleReplayedFromTheDevice(8);
+            StepUntil(() => first.ReplayPlayedTurns >= 5 && first.Has("BtnMoveTurn"));
+            first.Click("BtnMoveTurn");
+            Assert.True(first.PlayedTurnInMoveTurnList);
             Assert.Empty(first.Exceptions);
         }
 

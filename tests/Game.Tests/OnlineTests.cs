@@ -1079,6 +1079,20 @@ namespace Game.Tests
 
         /// <summary>The device replay moved to a recorded turn has reached that turn's start (NewReplayBattleMgr.IsRightAfterMoveTurn).</summary>
         public bool ReplayMovedToTurn { get { return Replaying is NewReplayBattleMgr replay && replay.IsRightAfterMoveTurn; } }
+        public int ReplayPlayedTurns { get { return Replaying is NewReplayBattleMgr replay ? replay.PlayedTurnCount : 0; } }
+
+        /// <summary>The move-turn list's item of the turn being played lies within the list's view.</summary>
+        public bool PlayedTurnInMoveTurnList
+        {
+            get
+            {
+                var replay = (NewReplayBattleMgr)Replaying;
+                var list = replay.MoveTurnWindow.InnerPanel.GetComponent<ReplayMoveTurnPanel>();
+                var clip = list.ScrollView.panel.finalClipRegion;
+                var at = list.ScrollView.panel.cachedTransform.InverseTransformPoint(list.LogGrid.transform.GetChild(replay.PlayedTurnCount - 1).position);
+                return Mathf.Abs(at.y - clip.y) < clip.w * 0.5f;
+            }
+        }
 
         /// <summary>Both sides as the battle (or its replay) shows them: leader life and board, hand, PP.</summary>
         public string Sides { get { return string.Join(" / ", new Wizard.Battle.Player.BattlePlayerBase[] { _battle.BattlePlayer, _battle.BattleEnemy }.Select(side => Board(side) + " hand " + side.HandCardList.Count + " pp " + side.Pp)); } }
