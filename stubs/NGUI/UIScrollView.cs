@@ -107,7 +107,10 @@ public class UIScrollView : MonoBehaviour
 
     // A blank view laid in a holder of the program's that keeps a scroll bar and no view (ReplayMoveTurnWindow._scrollBar, its turn
     // panel's view in its InnerPanel) is that bar's view, as NGUI's UIScrollView.verticalScrollBar ties them in the prefab: the bar's
-    // value set (by the program or a drag) moves the view there along its axis, 0 its top (or left) end, 1 the other.
+    // value set (by the program or a drag) moves the view there along its axis, 0 its top (or left) end, 1 the other; the view's moves set it
+    // as they set the view's own bars (a list opened at its top: 0).
+    UIScrollBar mHoldersBar;
+
     void TakeHoldersBar(Component holder)
     {
         if (!gameObject.m_blank) return;
@@ -120,16 +123,27 @@ public class UIScrollView : MonoBehaviour
                 UIScrollBar bar = barField != null ? barField.GetValue(m) as UIScrollBar : null;
                 if (bar == null || !bar.gameObject.m_blank) continue;
                 EventDelegate.Add(bar.onChange, OnHoldersBar);
+                mHoldersBar = bar;
                 return;
             }
     }
 
     void OnHoldersBar()
     {
-        if (UIProgressBar.current == null) return;
+        if (mIgnoreCallbacks || UIProgressBar.current == null) return;
         Vector2 pv = NGUIMath.GetPivotOffset(contentPivot);
         float v = UIProgressBar.current.value;
         SetDragAmount(canMoveHorizontally ? v : pv.x, canMoveVertically ? v : 1f - pv.y, false);
+    }
+
+    void SyncHoldersBar()
+    {
+        UIProgressBar own = canMoveVertically ? verticalScrollBar : horizontalScrollBar;
+        if (mHoldersBar == null || own == null) return;
+        bool ignoring = mIgnoreCallbacks;
+        mIgnoreCallbacks = true;
+        mHoldersBar.value = own.value;
+        mIgnoreCallbacks = ignoring;
     }
 
     // Bounds of the content in the scroll view's local space.
@@ -280,6 +294,7 @@ public class UIScrollView : MonoBehaviour
                 float contentMax = bmax.y - (clip.y + halfViewSize);
                 UpdateScrollbars(verticalScrollBar, contentMin, contentMax, contentSize, viewSize, true);
             }
+            SyncHoldersBar();
         }
         else if (recalculateBounds) mCalculatedBounds = false;
     }
