@@ -20,7 +20,7 @@ public class UIGrid : MonoBehaviour
     // one declared right after its holder's scroll view (MailUI._grid) or right before it (ChapterObjectView._grid, the story's
     // flow chart; BattleLogTabBattle._logGrid, the battle log; the view made after it, UIScrollView.OnFilled), or apart from it
     // by the list's buttons alone (BingoRewardsDialog's _grid, its five tab buttons, then _scrollPanel), is that view's list:
-    // it lies in the view, one cell a line down it, kept within it.
+    // it lies in the view, one cell a line down it (across it, a view its holder scrolls across: UIScrollView.m_across), kept within it.
     // A page of items (a holder named ...Page that is no screen: the vote's SelectionPage) lays its grid's block about its origin,
     // as a blank holder's array of pages does (DeckSelectUI), the page across the screen.
     internal override void OnFilled(Component holder, string field)
