@@ -68,6 +68,8 @@ public class UIScrollView : MonoBehaviour
     // the view's content, where the holder lays its rows (ChatLogUI._logRoot, UserListView._plateRoot).
     internal override void OnFilled(Component holder, string field)
     {
+        ScrollAcrossFor(holder, field);
+        TakeHoldersBar(holder);
         UIGrid.OnViewFilled(holder, field, this);
         System.Reflection.FieldInfo[] fields = GameObject.SerializedFields(holder.GetType());
         int i = System.Array.FindIndex(fields, f => f.Name == field);
@@ -91,6 +93,57 @@ public class UIScrollView : MonoBehaviour
         GameObject root = new GameObject(fields[i + 2].Name) { m_blank = true, layer = gameObject.layer };
         root.transform.SetParent(transform, false);
         fields[i + 2].SetValue(holder, root);
+    }
+
+    // A blank holder's view that its code moves by its horizontal scroll bar alone (GameObject.ScrolledAcross: WorldPanelView's worlds)
+    // is its prefab's horizontal view: the grid that is its list lies across it, from its left edge (UIGrid.LieIn).
+    [System.NonSerialized] internal bool m_across;
+
+    void ScrollAcrossFor(Component holder, string field)
+    {
+        System.Reflection.FieldInfo f = System.Array.Find(GameObject.SerializedFields(holder.GetType()), x => x.Name == field);
+        m_across = gameObject.m_blank && f != null && GameObject.ScrolledAcross(f);
+    }
+
+    // A blank view laid in a holder of the program's that keeps a scroll bar and no view (ReplayMoveTurnWindow._scrollBar, its turn
+    // panel's view in its InnerPanel) is that bar's view, as NGUI's UIScrollView.verticalScrollBar ties them in the prefab: the bar's
+    // value set (by the program or a drag) moves the view there along its axis, 0 its top (or left) end, 1 the other; the view's moves set it
+    // as they set the view's own bars (a list opened at its top: 0).
+    UIScrollBar mHoldersBar;
+
+    void TakeHoldersBar(Component holder)
+    {
+        if (!gameObject.m_blank) return;
+        for (Transform t = holder.transform; t != null; t = t.parent)
+            foreach (MonoBehaviour m in t.GetComponents<MonoBehaviour>())
+            {
+                System.Reflection.FieldInfo[] fields = GameObject.SerializedFields(m.GetType());
+                if (m.GetType().Assembly == typeof(UIScrollView).Assembly || System.Array.Exists(fields, f => typeof(UIScrollView).IsAssignableFrom(f.FieldType))) continue;
+                System.Reflection.FieldInfo barField = System.Array.Find(fields, f => f.FieldType == typeof(UIScrollBar));
+                UIScrollBar bar = barField != null ? barField.GetValue(m) as UIScrollBar : null;
+                if (bar == null || !bar.gameObject.m_blank) continue;
+                EventDelegate.Add(bar.onChange, OnHoldersBar);
+                mHoldersBar = bar;
+                return;
+            }
+    }
+
+    void OnHoldersBar()
+    {
+        if (mIgnoreCallbacks || UIProgressBar.current == null) return;
+        Vector2 pv = NGUIMath.GetPivotOffset(contentPivot);
+        float v = UIProgressBar.current.value;
+        SetDragAmount(canMoveHorizontally ? v : pv.x, canMoveVertically ? v : 1f - pv.y, false);
+    }
+
+    void SyncHoldersBar()
+    {
+        UIProgressBar own = canMoveVertically ? verticalScrollBar : horizontalScrollBar;
+        if (mHoldersBar == null || own == null) return;
+        bool ignoring = mIgnoreCallbacks;
+        mIgnoreCallbacks = true;
+        mHoldersBar.value = own.value;
+        mIgnoreCallbacks = ignoring;
     }
 
     // Bounds of the content in the scroll view's local space.
@@ -241,6 +294,7 @@ public class UIScrollView : MonoBehaviour
                 float contentMax = bmax.y - (clip.y + halfViewSize);
                 UpdateScrollbars(verticalScrollBar, contentMin, contentMax, contentSize, viewSize, true);
             }
+            SyncHoldersBar();
         }
         else if (recalculateBounds) mCalculatedBounds = false;
     }
