@@ -282,6 +282,7 @@ namespace UnityEngine
                 if (isGo) f.SetValue(c, child);
                 else { var made1 = child.AddComponentInternal(ft, true); f.SetValue(c, made1); made1?.OnFilled(c, f.Name); }
                 if (content != null) child.AddComponentInternal(content, true);
+                if (isPrefab && !isGo && OpensItself(ft)) child.SetActive(false);
                 var laid = host;
                 if (isGo && view && !isPrefab && (f.Name.EndsWith("BaseObject", StringComparison.Ordinal) || f.Name.EndsWith("BaseObj", StringComparison.Ordinal))) host = child.m_transform;
                 if (isGo && seat && f.Name == "_activeRoot") { host = child.m_transform; inActive = true; }
@@ -303,6 +304,7 @@ namespace UnityEngine
             if (c.m_gameObject.m_blank) LayScrollParts(c, made);
             if (c.m_gameObject.m_blank) LayPagesInRoots(c, made);
             if (c.m_gameObject.m_blank) LayPartsAfterRoots(c, made);
+            if (c.m_gameObject.m_blank) LayPartsInShownParts(c, made);
         }
 
         // Roots declared with the widgets and buttons named for them group them as their prefab does, which shows them only with

@@ -92,6 +92,24 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void TransferCodePasswordDialog_ShowsNoneOfTheAccountMenusButtons()
+        {
+            var other = new GameObject("MyPageOtherBtns").AddComponent<MyPageOtherButtons>();
+            Child(other, "_btnData").SendMessage("OnClick");
+            UIManager ui = UIManager.GetInstance();
+            ui.NowOpenDialog.transform.Find("button1").gameObject.SendMessage("OnClick");
+            AccountBase menu = ui.NowOpenDialog.InsideObject.GetComponent<AccountBase>();
+            Assert.True(menu.ButtonGetCode.gameObject.activeInHierarchy);
+            menu.ButtonGetCode.buttons[0].SendMessage("OnClick");
+            ui.NowOpenDialog.transform.Find("button1").gameObject.SendMessage("OnClick");
+            AccountBase password = ui.NowOpenDialog.InsideObject.GetComponent<AccountBase>();
+            PlayerLoopRunner.Step();
+            Assert.True(password._passwordSetting.gameObject.activeInHierarchy);
+            Assert.All(new Component[] { password.BtnTransferCode, password.BtnFaceBook, password.ButtonGetCode, password.CommonLabelTop, password.CommonLabelBtm },
+                part => Assert.False(part.gameObject.activeInHierarchy, part.name));
+        }
+
+        [Fact]
         public void TransferCode_IsIssuedFromTheOtherMenusDataButtonThroughItsDialogs()
         {
             // The other menu's data button (it first asks the video hosting manager whether a video is being made).

@@ -1,0 +1,96 @@
+// Stand-in for the Unity engine's GameObject (its prefab rule, continued): parts that a prefab keeps in the object the code shows them with.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
+using System.Reflection.Emit;
+
+namespace UnityEngine
+{
+    public sealed partial class GameObject
+    {
+        // A holder whose first part is a container (`...Container`) holds its later parts in it, but for the parts declared right
+        // after it that its code shows or hides as often as the container, the pages shown in its stead (AccountBase.TransferContainer:
+        // the account menu's containers, buttons and texts, hidden in the password dialogs; InputContainer, _idPasswordInput,
+        // _passwordSetting beside it); a root `_xRoot` holds the widget `_x` declared right after it (MyPageItemHome._giftNumberRoot:
+        // _giftNumber); an object `_obj_x` holds the texts `_<kind>_x` declared right after it (Profile's MainPage._obj_masterMenuBtn:
+        // _label_masterMenuBtn), as a button carries its label.
+        static void LayPartsInShownParts(Component c, List<GameObject> made)
+        {
+            var holder = c.m_gameObject.m_transform;
+            var fields = SerializedFields(c.GetType());
+            Func<FieldInfo, GameObject> part = f => (f.GetValue(c) as Component)?.m_gameObject ?? f.GetValue(c) as GameObject;
+            Func<FieldInfo, bool> laid = f => part(f) != null && made.Contains(part(f)) && part(f).m_transform.m_parent == holder;
+            Func<FieldInfo, bool> widget = f => typeof(global::UIWidget).IsAssignableFrom(f.FieldType);
+            if (fields.Length > 0 && fields[0].FieldType == typeof(GameObject) && fields[0].Name.EndsWith("Container", StringComparison.Ordinal) && laid(fields[0]))
+            {
+                int n = ShownOrHiddenSites(fields[0]), a = 1;
+                while (n > 0 && a < fields.Length && ShownOrHiddenSites(fields[a]) == n) a++;
+                if (a > 1) foreach (var p in fields.Skip(a).Where(laid).Select(part).ToList()) p.m_transform.SetParent(part(fields[0]).m_transform, false);
+            }
+            for (int a = 0; a + 1 < fields.Length; a++)
+            {
+                if (fields[a].FieldType != typeof(GameObject) || !laid(fields[a])) continue;
+                string name = fields[a].Name;
+                var run = name.EndsWith("Root", StringComparison.Ordinal) && fields[a + 1].Name == name.Substring(0, name.Length - 4) && widget(fields[a + 1]) ? fields.Skip(a + 1).Take(1)
+                    : name.StartsWith("_obj_", StringComparison.Ordinal) ? fields.Skip(a + 1).TakeWhile(f => widget(f) && f.Name.IndexOf('_', 1) > 1 && f.Name.Substring(f.Name.IndexOf('_', 1)) == name.Substring(4))
+                    : Enumerable.Empty<FieldInfo>();
+                foreach (var p in run.Where(laid).Select(part).ToList()) p.m_transform.SetParent(part(fields[a]).m_transform, false);
+            }
+        }
+
+        // The places where the holder's code shows or hides the part of a field (`_x.SetActive(true)`, `_x.gameObject.SetActive(false)`).
+        static int ShownOrHiddenSites(FieldInfo f)
+        {
+            if (f.DeclaringType.IsGenericType) return 0;
+            int n = 0;
+            lock (s_copiedOnly)
+            {
+                if (!s_code.TryGetValue(f.DeclaringType, out var code))
+                    s_code[f.DeclaringType] = code = DeclaredMethods(f.DeclaringType).Select(x => new KeyValuePair<MethodBase, List<Instruction>>(x, Instructions(x))).ToList();
+                foreach (var (m, il) in code)
+                    for (int i = 0; i < il.Count; i++)
+                    {
+                        if (il[i].Op != OpCodes.Ldfld || il[i].Token != f.MetadataToken || m.Module != f.Module) continue;
+                        int j = i + 1 < il.Count && Getter(m, il[i + 1], "get_gameObject") ? i + 2 : i + 1;
+                        if (j + 1 < il.Count && (il[j].Op == OpCodes.Ldc_I4_0 || il[j].Op == OpCodes.Ldc_I4_1) && SetsActive(m, il[j + 1])) n++;
+                    }
+            }
+            return n;
+        }
+
+        // A part of the program's own that shows its own object in a coroutine of its own and hides it (it opens itself once its
+        // data has come: MasterMenu.Open, made by Profile's MainPage at its start) is saved hidden in its prefab: its copies stay out of view until it opens.
+        static bool OpensItself(Type t)
+        {
+            if (!OwnPart(t) || t.IsGenericType) return false;
+            bool opens = false, closes = false;
+            lock (s_copiedOnly)
+            {
+                if (!s_code.TryGetValue(t, out var code))
+                    s_code[t] = code = DeclaredMethods(t).Select(x => new KeyValuePair<MethodBase, List<Instruction>>(x, Instructions(x))).ToList();
+                foreach (var (m, il) in code)
+                    for (int i = 1; i + 2 < il.Count; i++)
+                    {
+                        if (!Getter(m, il[i], "get_gameObject") || !SetsActive(m, il[i + 2])) continue;
+                        bool self = m.DeclaringType == t ? il[i - 1].Op == OpCodes.Ldarg_0
+                            : m.Name == "MoveNext" && il[i - 1].Op == OpCodes.Ldfld && FieldNamed(m, il[i - 1], "<>4__this");
+                        if (self && m.DeclaringType != t && il[i + 1].Op == OpCodes.Ldc_I4_1) opens = true;
+                        if (self && il[i + 1].Op == OpCodes.Ldc_I4_0) closes = true;
+                    }
+            }
+            return opens && closes;
+        }
+
+        static bool SetsActive(MethodBase m, Instruction ins)
+        {
+            return (ins.Op == OpCodes.Call || ins.Op == OpCodes.Callvirt) && Called(m, ins) is MethodInfo mi && mi.Name == "SetActive" && mi.DeclaringType == typeof(GameObject);
+        }
+
+        static bool FieldNamed(MethodBase m, Instruction ins, string name)
+        {
+            try { return m.Module.ResolveField(ins.Token, m.DeclaringType.IsGenericType ? m.DeclaringType.GetGenericArguments() : null, null).Name == name; }
+            catch (Exception) { return false; }
+        }
+    }
+}
