@@ -96,13 +96,17 @@ public class UIScrollView : MonoBehaviour
     }
 
     // A blank holder's view that its code moves by its horizontal scroll bar alone (GameObject.ScrolledAcross: WorldPanelView's worlds)
-    // is its prefab's horizontal view: the grid that is its list lies across it, from its left edge (UIGrid.LieIn).
+    // is its prefab's horizontal view: the grid that is its list lies across it, from its left edge (UIGrid.LieIn). One it moves or shows
+    // by its vertical bar alone is its prefab's vertical view (ReplayDialog's list, its bar shown when the rows page): a lone row the holder
+    // puts in it lies from its top (ResetPosition), where a longer list's first row lies.
     [System.NonSerialized] internal bool m_across;
 
     void ScrollAcrossFor(Component holder, string field)
     {
         System.Reflection.FieldInfo f = System.Array.Find(GameObject.SerializedFields(holder.GetType()), x => x.Name == field);
-        m_across = gameObject.m_blank && f != null && GameObject.ScrolledAcross(f);
+        bool? across = gameObject.m_blank && f != null ? GameObject.ScrolledAcross(f) : null;
+        m_across = across == true;
+        if (across == false) movement = Movement.Vertical;
     }
 
     // A blank view laid in a holder of the program's that keeps a scroll bar and no view (ReplayMoveTurnWindow._scrollBar, its turn

@@ -234,9 +234,11 @@ namespace UnityEngine
                 bool nextMenu = inMenu && rootOf(f, "");
                 if (inMenu && (rootOf(f, "") || OwnPart(ft) || f.Name.IndexOf("prefab", StringComparison.OrdinalIgnoreCase) >= 0)) { inMenu = false; host = c.m_gameObject.m_transform; }
                 if (!ReferenceEquals(f.GetValue(c), null)) continue;
-                // A prefab's reference to a component of its own (not the engine's, nor its own kind of an outside widget) that a parent object carries points at it.
-                var up = !isGo && OwnPart(ft) && c.m_gameObject.m_transform.m_parent != null
-                    ? c.m_gameObject.m_transform.m_parent.gameObject.GetComponentInParent(ft, true) : null;
+                // A prefab's reference to a component of its own (not the engine's, nor its own kind of an outside widget) that its object (another
+                // part of it: GatheringFriendInviteListPlate._friendListPlate, its row's UserListViewPlate) or a parent object carries points at it.
+                var up = !isGo && OwnPart(ft) ? c.m_gameObject.m_components.FirstOrDefault(x => x != c && !x.m_destroyed && ft.IsInstanceOfType(x)) : null;
+                if (up == null && !isGo && OwnPart(ft) && c.m_gameObject.m_transform.m_parent != null)
+                    up = c.m_gameObject.m_transform.m_parent.gameObject.GetComponentInParent(ft, true);
                 // ... and one that the prefab already carries elsewhere (not made for a field of this same holder) is that one; a holder of widgets (NguiObjs) is each field's own,
                 // as is a part another holder off this one's line keeps under a field of the same name (the chat's text and stamp panels each their _uiOpenCloseAnimation).
                 // A list's wrap content is the one its prefab carries (the list's scroll bar sizer, WrapContentsScrollBarSize.wrapContent).
@@ -878,11 +880,12 @@ namespace UnityEngine
 
         #region Views scrolled across by their bar
         // A holder's scroll view that its code moves by the view's horizontal scroll bar alone (it reads _view.horizontalScrollBar, never
-        // its verticalScrollBar: WorldPanelView.FocusOn) is scrolled across, as its prefab's view is laid (UIScrollView.OnFilled).
-        internal static bool ScrolledAcross(FieldInfo view)
+        // its verticalScrollBar: WorldPanelView.FocusOn) is scrolled across, as its prefab's view is laid (UIScrollView.OnFilled); one
+        // whose vertical bar alone it reads (ReplayDialog's list) is scrolled down (false); neither or both: null.
+        internal static bool? ScrolledAcross(FieldInfo view)
         {
-            if (view.DeclaringType.IsGenericType) return false;
-            bool across = false;
+            if (view.DeclaringType.IsGenericType) return null;
+            bool across = false, down = false;
             lock (s_copiedOnly)
             {
                 if (!s_code.TryGetValue(view.DeclaringType, out var code))
@@ -894,11 +897,11 @@ namespace UnityEngine
                         FieldInfo bar;
                         try { bar = m.Module.ResolveField(il[i + 1].Token); } catch (Exception) { continue; }
                         if (bar.DeclaringType != typeof(global::UIScrollView)) continue;
-                        if (bar.Name == "verticalScrollBar") return false;
+                        if (bar.Name == "verticalScrollBar") down = true;
                         if (bar.Name == "horizontalScrollBar") across = true;
                     }
             }
-            return across;
+            return across == down ? (bool?)null : across;
         }
         #endregion
 
