@@ -1,0 +1,54 @@
+// Stand-in for the Unity engine's GameObject (its prefab rule, continued): parts that lie in the root, menu or card panel the code shows them with.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
+
+namespace UnityEngine
+{
+    public sealed partial class GameObject
+    {
+        // A root `_<x>Root<Y>` holds the parts declared after it named Y and one word of its own, and the objects of such a plain
+        // [Serializable] class held inline (MyPageItemBattle._formatSelectRootRankMatch: _rankMatchGrid, _rankMatchLayouts' format
+        // and reward buttons); a menu's root (`_<x>...MenuRoot`) holds the parts declared right after it, arrays' places or named `_<x>...`,
+        // up to a prefab (MyPageItemCard._deckEditMenuRoot: _deckEditMenuTypeRoots, _deckUnlimitedButtons, _deckRotationButtons, ...);
+        // a button `_<x>Button` declared after the holder's part of the program's own `_<x>...Panel` lies in it, the panel the
+        // prefab draws the button on (MyPageItemShop._cardButton in _cardPackCardPanel); each shown only with what holds it.
+        static void LayPartsInHolders(Component c, List<GameObject> made)
+        {
+            var holder = c.m_gameObject.m_transform;
+            var fields = SerializedFields(c.GetType());
+            Func<object, GameObject> part = v => (v as Component)?.m_gameObject ?? v as GameObject;
+            Func<GameObject, bool> loose = g => g != null && g.m_transform.m_parent == holder;
+            Func<FieldInfo, bool> laid = f => loose(part(f.GetValue(c))) && made.Contains(part(f.GetValue(c)));
+            Func<string, string[]> words = n => System.Text.RegularExpressions.Regex.Matches(n.TrimStart('_'), "^[a-z0-9]+|[A-Z][a-z0-9]*").Select(m => m.Value).ToArray();
+            var moves = new List<(GameObject, GameObject)>();
+            for (int a = 0; a < fields.Length; a++)
+            {
+                if (fields[a].FieldType != typeof(GameObject) || !laid(fields[a])) continue;
+                var root = part(fields[a].GetValue(c));
+                var w = words(fields[a].Name);
+                int r = Array.IndexOf(w, "Root");
+                if (r > 0 && r < w.Length - 1)
+                    foreach (var f in fields.Skip(a + 1).Where(f => words(f.Name).Length == w.Length - r && words(f.Name).Take(w.Length - r - 1).SequenceEqual(w.Skip(r + 1), StringComparer.OrdinalIgnoreCase)))
+                    {
+                        var v = f.GetValue(c);
+                        var inline = v != null && f.FieldType.IsClass && f.FieldType.Assembly == c.GetType().Assembly && !typeof(Object).IsAssignableFrom(f.FieldType) && f.FieldType.IsDefined(typeof(SerializableAttribute), false)
+                            ? SerializedFields(f.FieldType).Select(g => part(g.GetValue(v))).Where(loose) : Enumerable.Empty<GameObject>();
+                        moves.AddRange(inline.Concat(laid(f) ? new[] { part(v) } : new GameObject[0]).Select(p => (p, root)));
+                    }
+                if (fields[a].Name.EndsWith("MenuRoot", StringComparison.Ordinal))
+                    foreach (var f in fields.Skip(a + 1).TakeWhile(f => f.Name.IndexOf("prefab", StringComparison.OrdinalIgnoreCase) < 0 && (f.FieldType.IsArray || words(f.Name)[0] == w[0])))
+                        moves.AddRange((f.GetValue(c) as Array ?? (laid(f) ? new[] { f.GetValue(c) } : new object[0])).Cast<object>().Select(part).Where(loose).Select(p => (p, root)));
+            }
+            foreach (var b in fields.Where(f => typeof(global::UIButtonColor).IsAssignableFrom(f.FieldType) && f.Name.EndsWith("Button", StringComparison.Ordinal) && laid(f)))
+            {
+                string x = b.Name.Substring(0, b.Name.Length - 6);
+                var panels = fields.Take(Array.IndexOf(fields, b)).Where(f => OwnPart(f.FieldType) && f.Name.EndsWith("Panel", StringComparison.Ordinal) && f.Name.Length > x.Length
+                    && f.Name.StartsWith(x, StringComparison.Ordinal) && char.IsUpper(f.Name[x.Length]) && laid(f)).ToList();
+                if (x.TrimStart('_').Length > 0 && panels.Count == 1) moves.Add((part(b.GetValue(c)), part(panels[0].GetValue(c))));
+            }
+            foreach (var (p, root) in moves) p.m_transform.SetParent(root.m_transform, false);
+        }
+    }
+}
