@@ -303,6 +303,7 @@ namespace UnityEngine
             if (c.m_gameObject.m_blank) LayScrollParts(c, made);
             if (c.m_gameObject.m_blank) LayPagesInRoots(c, made);
             if (c.m_gameObject.m_blank) LayPartsAfterRoots(c, made);
+            if (c.m_gameObject.m_blank) { LayPartsForRoots(c, made); LayToggledPopups(c, made); }
         }
 
         // Roots declared with the widgets and buttons named for them group them as their prefab does, which shows them only with

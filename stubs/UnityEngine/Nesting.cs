@@ -63,5 +63,34 @@ namespace UnityEngine
                 foreach (var p in run) p.m_transform.SetParent(part(fields[a]).m_transform, false);
             }
         }
+
+        // A part named for a root after `For` (`_<x>For<Y>`) lies in the holder's root `_<y>Root`, shown only with it, as a prefab keeps
+        // what serves one case in that case's root (OptionSettingWindow._buttonSoundVisualForBattleScene, _buttonBattleForBattleScene:
+        // the battle's tabs, in _battleSceneRoot, which the window shows in a battle only); the part `_x` whose cases' copies
+        // (`_xFor<Y>`) lie so lies in the one root of their set that no part is named for, the other cases' (_buttonSoundVisual,
+        // _buttonBattle, _buttonOther: in _normalSceneRoot, shown outside a battle and a room).
+        static void LayPartsForRoots(Component c, List<GameObject> made)
+        {
+            var fields = SerializedFields(c.GetType());
+            Func<FieldInfo, GameObject> part = f => (f.GetValue(c) as Component)?.m_gameObject ?? f.GetValue(c) as GameObject;
+            var named = new HashSet<string>();
+            var cased = new HashSet<string>();
+            string kind = null;
+            foreach (var f in fields)
+            {
+                int at = f.Name.LastIndexOf("For", StringComparison.Ordinal);
+                if (at <= 1 || at + 3 >= f.Name.Length || !char.IsUpper(f.Name[at + 3]) || part(f) == null || !made.Contains(part(f))) continue;
+                string rootName = "_" + char.ToLowerInvariant(f.Name[at + 3]) + f.Name.Substring(at + 4) + "Root";
+                var root = fields.FirstOrDefault(g => g.Name == rootName && g.FieldType == typeof(GameObject))?.GetValue(c) as GameObject;
+                if (root == null || !made.Contains(root) || part(f).m_transform.m_parent != root.m_transform.m_parent) continue;
+                part(f).m_transform.SetParent(root.m_transform, false);
+                named.Add(rootName); cased.Add(f.Name.Substring(0, at));
+                kind = f.Name.Substring(f.Name.Length - Enumerable.Range(1, f.Name.Length - at - 3).First(n => char.IsUpper(f.Name[f.Name.Length - n]))) + "Root";
+            }
+            var others = fields.Where(g => kind != null && g.FieldType == typeof(GameObject) && g.Name.EndsWith(kind, StringComparison.Ordinal) && !named.Contains(g.Name)).ToList();
+            if (others.Count != 1 || !(others[0].GetValue(c) is GameObject rest) || !made.Contains(rest)) return;
+            foreach (var f in fields.Where(g => cased.Contains(g.Name) && part(g) != null && made.Contains(part(g)) && part(g).m_transform.m_parent == rest.m_transform.m_parent))
+                part(f).m_transform.SetParent(rest.m_transform, false);
+        }
     }
 }
