@@ -306,6 +306,7 @@ namespace UnityEngine
             if (c.m_gameObject.m_blank) LayScrollParts(c, made);
             if (c.m_gameObject.m_blank) LayPagesInRoots(c, made);
             if (c.m_gameObject.m_blank) LayPartsAfterRoots(c, made);
+            if (c.m_gameObject.m_blank) { LayPartsForRoots(c, made); LayToggledPopups(c, made); }
             if (c.m_gameObject.m_blank) LayPartsInShownParts(c, made);
             if (c.m_gameObject.m_blank) LayPartsInHolders(c, made);
         }
