@@ -290,7 +290,7 @@ namespace Wizard
         private void AddNewChatLogAfterSendChat()
         {
             // After any send the log scrolls to the newest message; polling instead calls
-            // AddNewChatLog with no callback and keeps the scroll position.
+            // AddNewChatLog with no callback: the log follows the newest only where it showed it.
             AddNewChatLog(() =>
             {
                 _chatLogUI.MoveNewMessagePosition();

@@ -47,6 +47,8 @@ namespace Wizard
             _deckView.Init(chatSettings.ApiSettings, chatConnectCtr, CloseChatLogContent);
             _partsForPlate = new PartsForPlate { DeckView = _deckView };
             _panelBaseHeight = _panel.baseClipRegion.w;
+            // A log shorter than its view keeps to the view's bottom, where the newest entry lies.
+            _scrollView.contentPivot = UIWidget.Pivot.BottomLeft;
             _scrollView.onDragFinished = OnDragFinished;
         }
 
@@ -111,6 +113,7 @@ namespace Wizard
             }
             _scrollView.ResetPosition();
             _scrollView.SetDragAmount(0f, (float)index / (ChatAllLogList.Count - 1), false);
+            _scrollView.RestrictWithinBounds(true);
         }
 
         /// <summary>Scrolls to the newest message.</summary>
@@ -180,9 +183,11 @@ namespace Wizard
             }
         }
 
-        /// <summary>One entry per message, top to bottom, each below the previous.</summary>
+        /// <summary>One entry per message, top to bottom, each below the previous; a view that showed the newest entry shows the newest again.</summary>
         private void Layout()
         {
+            Vector4 clip = _panel.finalClipRegion;
+            bool isShowNewest = _scrollView.bounds.min.y >= clip.y - clip.w / 2f - 1f;
             while (_plateList.Count < ChatAllLogList.Count)
             {
                 GameObject go = NGUITools.AddChild(_logRoot, _chatSettings.PrefabChatLogPlate.gameObject);
@@ -207,6 +212,10 @@ namespace Wizard
                 }
             }
             _scrollView.InvalidateBounds();
+            if (isShowNewest)
+            {
+                MoveNewMessagePosition();
+            }
         }
 
         private void ClearPlates()

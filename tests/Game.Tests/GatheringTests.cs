@@ -213,6 +213,27 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void AMessageFromAnotherMember_LiesInTheOpenChatUnderTheEntryBeforeIt()
+        {
+            // This player makes a gathering and opens its page (the chat); another user joins it and writes in its chat.
+            string made = _server.Handle("gathering/create", "{\"join_member_limit\":4,\"is_master_joined\":1,\"gathering_type\":1,\"battle_type\":1,\"deck_format\":1,\"watch_type\":1,\"battle_hours\":1}", "", Certification.ViewerId.ToString());
+            string id = LitJson.JsonMapper.ToObject(made)["data"]["gathering"]["id"].ToString();
+            UIManager.GetInstance().ChangeViewScene(UIManager.ViewScene.Gathering);
+            RunFramesUntil(() => Shown("Gathering_Chat_0003"));
+            string other = SignUp().ToString();
+            _server.Handle("gathering/join", "{\"gathering_id\":\"" + id + "\"}", "", other);
+            _server.Handle("gathering_chat/post", "{\"type\":0,\"message\":\"Hello\"}", "", other);
+
+            // The open chat shows it as it polls: under the entry before it (the join), both within the log's view.
+            RunFramesUntil(() => Shown("Hello"));
+            ChatLogPlate[] plates = Child("_logRoot").GetComponentsInChildren<ChatLogPlate>();
+            ChatLogPlate before = plates[plates.Length - 2], hello = plates[plates.Length - 1];
+            UIPanel view = NGUITools.FindInParents<UIScrollView>(hello.gameObject).panel;
+            Assert.True(hello.transform.position.y <= before.transform.position.y - before.Height);
+            Assert.True(view.worldCorners[0].y < hello.transform.position.y && before.transform.position.y < view.worldCorners[2].y);
+        }
+
+        [Fact]
         public void AMemberOfAStoppedGathering_TheArenaPageOffersItsPageNotAnEntry()
         {
             JoinAGatheringItsMasterStops();
