@@ -301,6 +301,7 @@ namespace UnityEngine
             }
             if (c.m_gameObject.m_blank) LayRootParts(c, made, roots);
             if (c.m_gameObject.m_blank) LayScrollParts(c, made);
+            if (c.m_gameObject.m_blank) LayPartsInAlikeViews(c, made);
             if (c.m_gameObject.m_blank) LayPagesInRoots(c, made);
             if (c.m_gameObject.m_blank) LayPartsAfterRoots(c, made);
         }

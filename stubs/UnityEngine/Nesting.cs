@@ -3,6 +3,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
+using System.Reflection.Emit;
 
 namespace UnityEngine
 {
@@ -61,6 +62,48 @@ namespace UnityEngine
                         && f.Name.StartsWith(stem, StringComparison.Ordinal) && char.IsUpper(f.Name[stem.Length])).Where(laid).Select(part).ToList();
                 }
                 foreach (var p in run) p.m_transform.SetParent(part(fields[a]).m_transform, false);
+            }
+        }
+
+        // Scroll views named alike but for their first words (`<x><Y>ScrollView`, two or more, Y a word or more) each hold the parts
+        // named `<x>...`, as a prefab gives each kind of content its own view, shown one at a time (CardDetailUI's UnitCardTextScrollView:
+        // UnitCardStatusObj, UnitCardSkill, UnitCardAtkRight, hidden with it on a spell's detail, whose SpellCardTextScrollView holds SpellCardSkill).
+        static void LayPartsInAlikeViews(Component c, List<GameObject> made)
+        {
+            var holder = c.m_gameObject.m_transform;
+            var fields = SerializedFields(c.GetType());
+            Func<string, string[]> words = n => System.Text.RegularExpressions.Regex.Matches(n.TrimStart('_'), "^[a-z0-9]+|[A-Z][a-z0-9]*").Select(m => m.Value).ToArray();
+            var views = fields.Where(f => f.FieldType == typeof(global::UIScrollView) && f.GetValue(c) is global::UIScrollView v && made.Contains(v.m_gameObject)).ToList();
+            if (views.Count < 2) return;
+            int y = 0;
+            while (views.All(f => words(f.Name).Length > y + 1 && words(f.Name).Reverse().ElementAt(y) == words(views[0].Name).Reverse().ElementAt(y))) y++;
+            if (y < 3) return;
+            Func<FieldInfo, GameObject> part = f => (f.GetValue(c) as Component)?.m_gameObject ?? f.GetValue(c) as GameObject;
+            foreach (var v in views)
+            {
+                var x = words(v.Name).SkipLast(y).ToArray();
+                foreach (var f in fields.Where(f => !views.Contains(f) && (f.FieldType == typeof(GameObject) || typeof(global::UIWidget).IsAssignableFrom(f.FieldType) || typeof(global::UIButtonColor).IsAssignableFrom(f.FieldType))
+                    && words(f.Name).Length > x.Length && words(f.Name).Take(x.Length).SequenceEqual(x)))
+                {
+                    var p = part(f);
+                    if (p != null && made.Contains(p) && p.m_transform.m_parent == holder) p.m_transform.SetParent(((global::UIScrollView)v.GetValue(c)).m_gameObject.m_transform, false);
+                }
+            }
+            // ... as do the parts the code uses only where it uses that view's parts and no other view's (FollowerCardAbilityTexActive: _normalTitleLavel).
+            Func<FieldInfo, FieldInfo> viewOf = f => views.FirstOrDefault(v => part(f) != null && part(f).m_transform.IsChildOf(((global::UIScrollView)v.GetValue(c)).m_gameObject.m_transform));
+            var code = new List<KeyValuePair<MethodBase, List<Instruction>>>();
+            lock (s_copiedOnly)
+                foreach (var t in fields.Select(f => f.DeclaringType).Append(c.GetType()).Distinct())
+                {
+                    if (!s_code.TryGetValue(t, out var own)) s_code[t] = own = DeclaredMethods(t).Select(m => new KeyValuePair<MethodBase, List<Instruction>>(m, Instructions(m))).ToList();
+                    code.AddRange(own);
+                }
+            var uses = code.Select(m => fields.Where(f => m.Value.Any(i => (i.Op == OpCodes.Ldfld || i.Op == OpCodes.Ldflda) && i.Token == f.MetadataToken && m.Key.Module == f.Module)).ToList()).ToList();
+            foreach (var f in fields.Where(f => part(f) != null && made.Contains(part(f)) && part(f).m_transform.m_parent == holder && !views.Contains(f)))
+            {
+                var seen = uses.Where(u => u.Contains(f)).Select(u => u.Select(viewOf).Where(v => v != null).Distinct().ToList()).ToList();
+                if (seen.Count > 0 && seen.All(s => s.Count == 1 && s[0] == seen[0][0]))
+                    part(f).m_transform.SetParent(((global::UIScrollView)seen[0][0].GetValue(c)).m_gameObject.m_transform, false);
             }
         }
     }

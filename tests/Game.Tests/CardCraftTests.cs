@@ -95,6 +95,36 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void SpellDetail_AfterAFollowersDetail_ShowsOnlyTheSpellsText()
+        {
+            // A follower (Fighter) and a spell (Mana Bolt) made, one copy each.
+            foreach (int id in new[] { CARD_ID, 100011070 })
+            {
+                CardMake make = new GameObject("CardDetail").AddComponent<CardMake>();
+                bool bought = false;
+                make.OnCardBuy = () => bought = true;
+                make.StartCardCraft(id);
+                RunFramesUntil(() => bought);
+            }
+            UIManager ui = UIManager.GetInstance();
+            ui.ChangeViewScene(UIManager.ViewScene.CardAllList);
+            Func<int, GameObject> plate = id => ui.GetUiBaseOfCurrentScene()?.GetComponentsInChildren<CardListTemplate>().FirstOrDefault(c => c.Id == id)?.gameObject;
+            RunFramesUntil(() => ui.IsCurrentScene(UIManager.ViewScene.CardAllList) && plate(100011070) != null);
+            plate(CARD_ID).SendMessage("OnClick");
+            CardDetailUI detail = ui.GetUiBaseOfCurrentScene().GetComponentInChildren<CardDetailUI>();
+            Func<string, GameObject> part = n => detail.GetComponentsInChildren<Transform>(true).First(t => t.name == n).gameObject;
+            RunFramesUntil(() => part("UnitCardSkill").activeInHierarchy && detail.IsEnableShowDetail);
+
+            // Back to the list and the spell's detail: its text, none of the follower's skill and values.
+            part("ReturnButton").SendMessage("OnClick");
+            RunFramesUntil(() => !detail.gameObject.activeInHierarchy);
+            plate(100011070).SendMessage("OnClick");
+            RunFramesUntil(() => part("SpellCardSkill").activeInHierarchy);
+            Assert.False(part("UnitCardSkill").activeInHierarchy);
+            Assert.False(part("UnitCardAtkRight").activeInHierarchy);
+        }
+
+        [Fact]
         public void LegendPackTicket_ItsCountRowReadsItsDescription_AndGoesToItsPack()
         {
             _server.GetUser(Certification.ViewerId).Goods[(GameServer.Server.GOODS_ITEM, GameServer.Server.LEGEND_PACK_ID)] = 1;
