@@ -306,9 +306,42 @@ namespace GameServer
 			{
 				rewards.Add(Goods(GOODS_RUPY, 0, LOGIN_BONUS_RUPY));
 			}
-			return new JsonObject
+			JsonObject bonus = new JsonObject
 			{
 				["normal"] = new JsonObject { ["name"] = "Login bonus", ["now_count"] = u.BonusCount, ["is_next_reward"] = true, ["reward"] = rewards },
+			};
+			if (SpecialLoginBonusHeld)
+			{
+				bonus["special"] = new JsonArray(SpecialLoginBonus(u, false), SpecialLoginBonus(u, true));
+			}
+			return bonus;
+		}
+
+		//! Whether special login bonuses are held (the start option --special-login-bonus).
+		public bool SpecialLoginBonusHeld;
+
+		/// <summary>
+		/// A special login bonus of the week, after the day's: three rewards of rupies, the login day's one each day, or all three at
+		/// once (is_one_day_multi_rewards); what it gives goes to the present box.
+		/// </summary>
+		private JsonObject SpecialLoginBonus(User u, bool allAtOnce)
+		{
+			const int REWARDS = 3;
+			JsonArray rewards = new JsonArray();
+			for (int day = 1; day <= REWARDS; day++)
+			{
+				rewards.Add(Goods(GOODS_RUPY, 0, LOGIN_BONUS_RUPY));
+			}
+			GivePresent(u, GOODS_RUPY, 0, LOGIN_BONUS_RUPY * (allAtOnce ? REWARDS : 1), "Special login bonus");
+			return new JsonObject
+			{
+				["name"] = allAtOnce ? "Special login bonus (all at once)" : "Special login bonus",
+				["now_count"] = allAtOnce ? 1 : (u.BonusCount - 1) % REWARDS + 1,
+				["start_date"] = Time(Today.AddDays(-1)),
+				["end_date"] = Time(Today.AddDays(6)),
+				["img"] = "login_bonus_special",
+				["reward"] = rewards,
+				["is_one_day_multi_rewards"] = allAtOnce,
 			};
 		}
 

@@ -1,4 +1,4 @@
-// Stand-in for the game's server: the command line entry. Usage: GameServer [port] [--tutorial-done] [--colosseum|--competition|--competition-2pick] [--free-pack-campaign]; reads "quit" and "day" (the next day) from its input
+// Stand-in for the game's server: the command line entry. Usage: GameServer [port] [--tutorial-done] [--colosseum|--competition|--competition-2pick] [--free-pack-campaign] [--special-login-bonus]; reads "quit" and "day" (the next day) from its input
 using System;
 using System.Threading;
 
@@ -12,7 +12,7 @@ namespace GameServer
 			int port = 8080;
 			if (args.Length > 0 && !int.TryParse(args[0], out port))
 			{
-				Console.Error.WriteLine("usage: GameServer [port] [--tutorial-done] [--colosseum|--competition|--competition-2pick] [--free-pack-campaign]");
+				Console.Error.WriteLine("usage: GameServer [port] [--tutorial-done] [--colosseum|--competition|--competition-2pick] [--free-pack-campaign] [--special-login-bonus]");
 				return 2;
 			}
 			Server server = new Server();
@@ -21,6 +21,7 @@ namespace GameServer
 				server.NewUserTutorialStep = Server.TUTORIAL_DONE_STEP;
 			}
 			server.FreePackCampaignHeld = Array.IndexOf(args, "--free-pack-campaign") >= 0;
+			server.SpecialLoginBonusHeld = Array.IndexOf(args, "--special-login-bonus") >= 0;
 			foreach (string arenaEvent in new[] { Server.ARENA_COLOSSEUM, Server.ARENA_COMPETITION })
 			{
 				if (Array.IndexOf(args, "--" + arenaEvent) >= 0)

@@ -248,6 +248,7 @@ namespace UnityEngine
                 if (up == null && !isGo && OwnPart(ft))
                     up = c.m_gameObject.SelfAndDescendants(true).Where(g => g.name == f.Name && !made.Contains(g) && g.m_transform.m_parent?.m_parent == c.m_gameObject.m_transform)
                         .Select(g => g.FindComponent(ft)).FirstOrDefault(x => x != null);
+                if (up == null && !isGo) up = SharedPart(c, f);
                 if (up != null) { f.SetValue(c, up); continue; }
                 // The holder's own component _x beside its object field _xRoot, not yet set, lies on the object of that name beside the holder
                 // (CompetitionCardPanel._competitionEntry: MyPageItemArena._competitionEntryRoot), and _xRoot is the object carrying it,
@@ -273,6 +274,7 @@ namespace UnityEngine
                 if (!isPrefab && !isGo && StartsItself(ft) && StartsItself(c.GetType())) child.SetActive(false);
                 // A template that the holder's code only copies lies out of view (Templates.cs: MyPageItemArena._arenaConfigDialog).
                 if (!isPrefab && c.m_gameObject.m_blank && CopiedOnly(f)) HideTemplate(child);
+                if (!isPrefab && c.m_gameObject.m_blank && Variant(c, f)) child.SetActive(false);
                 // A page indicator's first dot (m_IndicatorBase), which the program clones beside itself, sits in a grid of its own under the holder.
                 if (!isPrefab && f.Name.EndsWith("IndicatorBase", StringComparison.OrdinalIgnoreCase))
                 { var grid = new GameObject(f.Name.TrimStart('_') + "Grid") { m_blank = true }; grid.m_transform.SetParent(host, false); child.m_transform.SetParent(grid.m_transform, false); }
@@ -303,6 +305,7 @@ namespace UnityEngine
             if (c.m_gameObject.m_blank) LayScrollParts(c, made);
             if (c.m_gameObject.m_blank) LayPagesInRoots(c, made);
             if (c.m_gameObject.m_blank) LayPartsAfterRoots(c, made);
+            if (c.m_gameObject.m_blank) LayModeParts(c, made);
         }
 
         // Roots declared with the widgets and buttons named for them group them as their prefab does, which shows them only with

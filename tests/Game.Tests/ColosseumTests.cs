@@ -146,7 +146,7 @@ namespace Game.Tests
 		{
 			OpenArenaEvent(GameServer.Server.ARENA_COMPETITION, "_competitonCardPanel");
 			Click("_competitionEntryRoot/ButtonEntry");
-			Click("_rupyButton");
+			Click("_entryRupyButton");
 			Click("button1");
 			Click("button1");
 			Click("button1");
