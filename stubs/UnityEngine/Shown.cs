@@ -12,9 +12,13 @@ namespace UnityEngine
         // A holder whose first part is a container (`...Container`) holds its later parts in it, but for the parts declared right
         // after it that its code shows or hides as often as the container, the pages shown in its stead (AccountBase.TransferContainer:
         // the account menu's containers, buttons and texts, hidden in the password dialogs; InputContainer, _idPasswordInput,
-        // _passwordSetting beside it); a root `_xRoot` holds the widget `_x` declared right after it (MyPageItemHome._giftNumberRoot:
-        // _giftNumber); an object `_obj_x` holds the texts `_<kind>_x` declared right after it (Profile's MainPage._obj_masterMenuBtn:
-        // _label_masterMenuBtn), as a button carries its label.
+        // _passwordSetting beside it), and of the parts it holds, a grid the run sharing a first word declared right after it, the last
+        // container declared before the grid the parts declared after that run (AccountBase.ButtonGrid: BtnTransferCode, BtnGoogle,
+        // BtnFaceBook; OtherContainer, shown in the home's account menu only: ButtonGetCode, CommonLabelTop, CommonLabelBtm);
+        // a root `_xRoot` holds the widget `_x` declared right after it (MyPageItemHome._giftNumberRoot: _giftNumber); an object
+        // `_obj_x` holds the texts `_<kind>_x` declared right after it (Profile's MainPage._obj_masterMenuBtn: _label_masterMenuBtn),
+        // and a button `_xButton` (`_xBtn`) the label `_xButtonLabel` declared with it (UserListViewPlate._actionButton:
+        // _actionButtonLabel, hidden with it on an invited friend's row), as a button carries its label.
         static void LayPartsInShownParts(Component c, List<GameObject> made)
         {
             var holder = c.m_gameObject.m_transform;
@@ -26,7 +30,17 @@ namespace UnityEngine
             {
                 int n = ShownOrHiddenSites(fields[0]), a = 1;
                 while (n > 0 && a < fields.Length && ShownOrHiddenSites(fields[a]) == n) a++;
-                if (a > 1) foreach (var p in fields.Skip(a).Where(laid).Select(part).ToList()) p.m_transform.SetParent(part(fields[0]).m_transform, false);
+                var later = a > 1 ? fields.Skip(a).Where(laid).ToList() : new List<FieldInfo>();
+                foreach (var p in later.Select(part).ToList()) p.m_transform.SetParent(part(fields[0]).m_transform, false);
+                int g = later.FindIndex(f => typeof(global::UIGrid).IsAssignableFrom(f.FieldType));
+                var last = later.Take(Math.Max(g, 0)).LastOrDefault(f => f.FieldType == typeof(GameObject) && f.Name.EndsWith("Container", StringComparison.Ordinal));
+                Func<FieldInfo, string> first = f => System.Text.RegularExpressions.Regex.Match(f.Name.TrimStart('_'), "^[a-z0-9]+|^[A-Z][a-z0-9]*").Value;
+                var run = last == null || g + 1 >= later.Count ? new List<FieldInfo>() : later.Skip(g + 1).TakeWhile(f => first(f) == first(later[g + 1])).ToList();
+                if (run.Count > 1)
+                {
+                    foreach (var f in run) part(f).m_transform.SetParent(part(later[g]).m_transform, false);
+                    foreach (var f in later.Skip(g + 1 + run.Count)) part(f).m_transform.SetParent(part(last).m_transform, false);
+                }
             }
             for (int a = 0; a + 1 < fields.Length; a++)
             {
@@ -36,6 +50,12 @@ namespace UnityEngine
                     : name.StartsWith("_obj_", StringComparison.Ordinal) ? fields.Skip(a + 1).TakeWhile(f => widget(f) && f.Name.IndexOf('_', 1) > 1 && f.Name.Substring(f.Name.IndexOf('_', 1)) == name.Substring(4))
                     : Enumerable.Empty<FieldInfo>();
                 foreach (var p in run.Where(laid).Select(part).ToList()) p.m_transform.SetParent(part(fields[a]).m_transform, false);
+            }
+            foreach (var b in fields.Where(f => System.Text.RegularExpressions.Regex.IsMatch(f.Name, "^_*[A-Za-z0-9]\\w*?(Button|Btn)$")))
+            {
+                var label = fields.Where(f => f.Name == b.Name + "Label" && widget(f)).Select(part).FirstOrDefault();
+                if (label != null && part(b) != null && made.Contains(part(b)) && made.Contains(label) && label.m_transform.m_parent == part(b).m_transform.m_parent)
+                    label.m_transform.SetParent(part(b).m_transform, false);
             }
         }
 
