@@ -276,7 +276,7 @@ namespace UnityEngine
                 if (!isPrefab && !isGo && StartsItself(ft) && StartsItself(c.GetType())) child.SetActive(false);
                 // A template that the holder's code only copies lies out of view (Templates.cs: MyPageItemArena._arenaConfigDialog).
                 if (!isPrefab && c.m_gameObject.m_blank && CopiedOnly(f)) HideTemplate(child);
-                if (!isPrefab && c.m_gameObject.m_blank && Variant(c, f)) child.SetActive(false);
+                if (!isPrefab && c.m_gameObject.m_blank && (Variant(c, f) || VariantsOwn(c, f))) child.SetActive(false);
                 // A page indicator's first dot (m_IndicatorBase), which the program clones beside itself, sits in a grid of its own under the holder.
                 if (!isPrefab && f.Name.EndsWith("IndicatorBase", StringComparison.OrdinalIgnoreCase))
                 { var grid = new GameObject(f.Name.TrimStart('_') + "Grid") { m_blank = true }; grid.m_transform.SetParent(host, false); child.m_transform.SetParent(grid.m_transform, false); }
@@ -306,13 +306,14 @@ namespace UnityEngine
             }
             if (c.m_gameObject.m_blank) LayRootParts(c, made, roots);
             if (c.m_gameObject.m_blank) LayScrollParts(c, made);
-            if (c.m_gameObject.m_blank) LayPartsInAlikeViews(c, made);
+            if (c.m_gameObject.m_blank) { LayPartsInAlikeViews(c, made); LayPartsInAlikeObjects(c, made); }
             if (c.m_gameObject.m_blank) LayPagesInRoots(c, made);
             if (c.m_gameObject.m_blank) LayPartsAfterRoots(c, made);
             if (c.m_gameObject.m_blank) { LayPartsForRoots(c, made); LayToggledPopups(c, made); }
             if (c.m_gameObject.m_blank) LayPartsInShownParts(c, made);
             if (c.m_gameObject.m_blank) LayPartsInHolders(c, made);
             if (c.m_gameObject.m_blank) LayModeParts(c, made);
+            if (c.m_gameObject.m_blank) HideUnsetBlocks(c, made);
         }
 
         // Roots declared with the widgets and buttons named for them group them as their prefab does, which shows them only with

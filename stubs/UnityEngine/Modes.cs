@@ -22,6 +22,98 @@ namespace UnityEngine
                 && f.Name.StartsWith(g.Name, StringComparison.Ordinal) && char.IsUpper(f.Name[g.Name.Length]);
         }
 
+        // A part that its holder's code null-checks (`_x != null`) and that is named with the words a variant of the holder's object has
+        // of its own (`_y`, `_yZ`, see Variant: Z's words in order) is the variant's own, which the other's prefab leaves out: it stands
+        // hidden there (LoginBonusUI._special's _backGroundForAllItemGet, the background of all rewards got at once, is _specialAllGet's).
+        static bool VariantsOwn(Component c, FieldInfo f)
+        {
+            Func<string, string[]> words = n => System.Text.RegularExpressions.Regex.Matches(n.TrimStart('_'), "^[a-z0-9]+|[A-Z][a-z0-9]*").Select(m => m.Value.ToLowerInvariant()).ToArray();
+            if (!NullChecked(f)) return false;
+            for (var up = c.m_gameObject.m_transform.m_parent; up != null; up = up.m_parent)
+                foreach (var h in up.gameObject.m_components.Where(o => OwnPart(o.GetType())))
+                {
+                    var fields = SerializedFields(h.GetType());
+                    int i = Array.FindIndex(fields, g => g.Name == c.m_gameObject.name && g.FieldType.IsInstanceOfType(c));
+                    if (i < 0 || i + 1 >= fields.Length || !Variant(h, fields[i + 1])) continue;
+                    var own = words(fields[i + 1].Name.Substring(fields[i].Name.Length));
+                    int k = 0;
+                    foreach (var w in words(f.Name)) if (k < own.Length && w == own[k]) k++;
+                    return k == own.Length;
+                }
+            return false;
+        }
+
+        // The holder's code compares the field with null (`_x != null`, `_x == null`, or `if (_x)`).
+        static bool NullChecked(FieldInfo f)
+        {
+            if (f.DeclaringType.IsGenericType) return false;
+            lock (s_copiedOnly)
+            {
+                if (!s_code.TryGetValue(f.DeclaringType, out var code))
+                    s_code[f.DeclaringType] = code = DeclaredMethods(f.DeclaringType).Select(x => new KeyValuePair<MethodBase, List<Instruction>>(x, Instructions(x))).ToList();
+                return code.Any(kv => Enumerable.Range(0, kv.Value.Count).Any(i => kv.Value[i].Op == OpCodes.Ldfld && kv.Value[i].Token == f.MetadataToken && kv.Key.Module == f.Module
+                    && NullTest(kv.Key, kv.Value, i + 1) > 0));
+            }
+        }
+
+        // Past a field's load at `at`, a test of it against null (`ldnull`, `op_Inequality`/`op_Equality`, or `op_Implicit`): the index after it, else 0.
+        static int NullTest(MethodBase m, List<Instruction> il, int at)
+        {
+            if (at + 1 < il.Count && il[at].Op == OpCodes.Ldnull && Called(m, il[at + 1]) is MethodInfo eq && (eq.Name == "op_Inequality" || eq.Name == "op_Equality")) return at + 2;
+            return at < il.Count && Called(m, il[at]) is MethodInfo b && b.Name == "op_Implicit" && b.ReturnType == typeof(bool) ? at + 1 : 0;
+        }
+
+        // A part of a holder of parts that another component of the program on the same blank object reads only behind a null check
+        // (`if (data._x != null) { ... }`), in a block that also reads a reference of that component's own that none of its classes sets,
+        // is one the object's prefab leaves out: it and the holder's parts read in that block stand hidden (ArenaEntryDialogData's
+        // _mainText and the ticket block, _ticketHaveTitle, _ticketButton, ..., on the competition's entry dialog, whose
+        // CompetitionEntryDialog sets no _mainTextId nor _ticketSpriteName, as the colosseum's and the two-pick's dialogs do).
+        static void HideUnsetBlocks(Component c, List<GameObject> made)
+        {
+            var fields = SerializedFields(c.GetType());
+            Func<MethodBase, Instruction, FieldInfo> field = (m, ins) =>
+            {
+                try { return m.Module.ResolveField(ins.Token, m.DeclaringType.IsGenericType ? m.DeclaringType.GetGenericArguments() : null, null); }
+                catch (Exception) { return null; }
+            };
+            Func<FieldInfo, FieldInfo, bool> same = (a, b) => a != null && b != null && a.Module == b.Module && a.MetadataToken == b.MetadataToken;
+            foreach (var r in c.m_gameObject.m_components.Where(o => o != c && !o.m_destroyed && OwnPart(o.GetType())).ToList())
+            {
+                var kinds = new List<Type>();
+                for (var t = r.GetType(); t != null && t.Assembly == r.GetType().Assembly && !t.IsGenericType; t = t.BaseType) kinds.Add(t);
+                var code = new List<KeyValuePair<MethodBase, List<Instruction>>>();
+                lock (s_copiedOnly)
+                    foreach (var t in kinds)
+                    {
+                        if (!s_code.TryGetValue(t, out var own)) s_code[t] = own = DeclaredMethods(t).Select(x => new KeyValuePair<MethodBase, List<Instruction>>(x, Instructions(x))).ToList();
+                        code.AddRange(own);
+                    }
+                List<FieldInfo> set = null;
+                var serialized = SerializedFields(r.GetType());
+                Func<FieldInfo, bool> unset = g => kinds.Contains(g.DeclaringType) && !g.IsStatic && !g.IsPublic && !g.FieldType.IsValueType
+                    && !(set = set ?? code.SelectMany(kv => kv.Value.Where(i => i.Op == OpCodes.Stfld).Select(i => field(kv.Key, i))).Where(x => x != null).ToList()).Any(s => same(s, g))
+                    && !serialized.Any(s => same(s, g));
+                foreach (var (m, il) in code)
+                    for (int i = 1; i < il.Count; i++)
+                    {
+                        if (il[i].Op != OpCodes.Ldfld || il[i - 1].Op != OpCodes.Ldfld || !(field(m, il[i - 1]) is FieldInfo h) || !h.FieldType.IsInstanceOfType(c)) continue;
+                        var f = fields.FirstOrDefault(g => g.Module == m.Module && g.MetadataToken == il[i].Token);
+                        if (f == null) continue;
+                        int j = NullTest(m, il, i + 1);
+                        if (j > 0 && Called(m, il[j - 1]).Name == "op_Equality") continue;
+                        while (j > 0 && j < il.Count && (il[j].Op.Name.StartsWith("stloc") || il[j].Op.Name.StartsWith("ldloc"))) j++;
+                        if (j == 0 || j >= il.Count || (il[j].Op != OpCodes.Brfalse && il[j].Op != OpCodes.Brfalse_S)) continue;
+                        var read = il.Skip(j + 1).TakeWhile(x => x.End <= il[j].End + il[j].Token).Where(x => x.Op == OpCodes.Ldfld).Select(x => field(m, x)).Where(g => g != null).ToList();
+                        if (!read.Any(unset)) continue;
+                        foreach (var g in fields.Where(g => g == f || read.Any(x => same(x, g))))
+                        {
+                            var p = (g.GetValue(c) as Component)?.m_gameObject ?? g.GetValue(c) as GameObject;
+                            if (p != null && made.Contains(p)) p.SetActive(false);
+                        }
+                    }
+            }
+        }
+
         // A part of an outside kind (`_x`, two words or more) that another component of the program on the same blank object holds
         // under the field named with words of its own before it (`_<y>X`) is that part, as the prefab wires both components to one
         // (CompetitionEntryDialog's _entryRupyButton and _entryCrystalButton, shown by the costs, are ArenaEntryDialogData's _rupyButton

@@ -119,7 +119,40 @@ namespace UnityEngine
                 }
             }
             // ... as do the parts the code uses only where it uses that view's parts and no other view's (FollowerCardAbilityTexActive: _normalTitleLavel).
-            Func<FieldInfo, FieldInfo> viewOf = f => views.FirstOrDefault(v => part(f) != null && part(f).m_transform.IsChildOf(((global::UIScrollView)v.GetValue(c)).m_gameObject.m_transform));
+            LayPartsUsedWith(c, made, views, holder);
+        }
+
+        // Objects named alike but for one word before `Obj` (`<x><Y>Obj`, x two words or more, two or more side by side) share the
+        // parts beside them named `<x>...`: each holds those named `<x><Y>...`, the one that no part is named for the others, as a
+        // prefab gives each page of a view its own object, shown one at a time; each also holds the parts beside them that the code
+        // uses only where it uses its parts and no other's (CardDetailUI.UnitCardIntroductionObj: UnitCardIntroduction, the flavour
+        // text; UnitCardStatusObj: UnitCardSkill, UnitCardAtkRight, ..., _normalTitleLavel, hidden while the flavour text shows).
+        static void LayPartsInAlikeObjects(Component c, List<GameObject> made)
+        {
+            var fields = SerializedFields(c.GetType());
+            Func<string, string[]> words = n => System.Text.RegularExpressions.Regex.Matches(n.TrimStart('_'), "^[a-z0-9]+|[A-Z][a-z0-9]*").Select(m => m.Value).ToArray();
+            Func<FieldInfo, GameObject> part = f => (f.GetValue(c) as Component)?.m_gameObject ?? f.GetValue(c) as GameObject;
+            foreach (var set in fields.Where(f => f.FieldType == typeof(GameObject) && words(f.Name).Length >= 4 && words(f.Name).Last() == "Obj" && part(f) != null && made.Contains(part(f)))
+                .GroupBy(f => (string.Join(" ", words(f.Name).SkipLast(2)), part(f).m_transform.m_parent)).Where(g => g.Count() >= 2).ToList())
+            {
+                var objs = set.ToList();
+                var x = set.Key.Item1.Split(' ');
+                Func<FieldInfo, FieldInfo> namedFor = f => objs.FirstOrDefault(o => words(f.Name).Length > x.Length && words(f.Name)[x.Length] == words(o.Name)[x.Length]);
+                var beside = fields.Where(f => !objs.Contains(f) && part(f) != null && made.Contains(part(f)) && part(f).m_transform.m_parent == set.Key.Item2
+                    && words(f.Name).Length > x.Length && words(f.Name).Take(x.Length).SequenceEqual(x)).ToList();
+                var rest = objs.Where(o => !beside.Any(f => namedFor(f) == o)).ToList();
+                if (rest.Count != 1 || rest.Count == objs.Count) continue;
+                foreach (var f in beside) part(f).m_transform.SetParent(part(namedFor(f) ?? rest[0]).m_transform, false);
+                LayPartsUsedWith(c, made, objs, set.Key.Item2);
+            }
+        }
+
+        // The parts lying in `from` that the code uses only where it uses one holder's parts (those its object holds) and no other holder's lie in that holder.
+        static void LayPartsUsedWith(Component c, List<GameObject> made, List<FieldInfo> holders, Transform from)
+        {
+            var fields = SerializedFields(c.GetType());
+            Func<FieldInfo, GameObject> part = f => (f.GetValue(c) as Component)?.m_gameObject ?? f.GetValue(c) as GameObject;
+            Func<FieldInfo, FieldInfo> holderOf = f => holders.FirstOrDefault(v => part(f) != null && part(f).m_transform.IsChildOf(part(v).m_transform));
             var code = new List<KeyValuePair<MethodBase, List<Instruction>>>();
             lock (s_copiedOnly)
                 foreach (var t in fields.Select(f => f.DeclaringType).Append(c.GetType()).Distinct())
@@ -128,11 +161,11 @@ namespace UnityEngine
                     code.AddRange(own);
                 }
             var uses = code.Select(m => fields.Where(f => m.Value.Any(i => (i.Op == OpCodes.Ldfld || i.Op == OpCodes.Ldflda) && i.Token == f.MetadataToken && m.Key.Module == f.Module)).ToList()).ToList();
-            foreach (var f in fields.Where(f => part(f) != null && made.Contains(part(f)) && part(f).m_transform.m_parent == holder && !views.Contains(f)))
+            foreach (var f in fields.Where(f => part(f) != null && made.Contains(part(f)) && part(f).m_transform.m_parent == from && !holders.Contains(f)))
             {
-                var seen = uses.Where(u => u.Contains(f)).Select(u => u.Select(viewOf).Where(v => v != null).Distinct().ToList()).ToList();
+                var seen = uses.Where(u => u.Contains(f)).Select(u => u.Select(holderOf).Where(v => v != null).Distinct().ToList()).ToList();
                 if (seen.Count > 0 && seen.All(s => s.Count == 1 && s[0] == seen[0][0]))
-                    part(f).m_transform.SetParent(((global::UIScrollView)seen[0][0].GetValue(c)).m_gameObject.m_transform, false);
+                    part(f).m_transform.SetParent(part(seen[0][0]).m_transform, false);
             }
         }
     }

@@ -81,7 +81,7 @@ namespace UnityEngine
                 foreach (var m in DeclaredMethods(n)) yield return m;
         }
 
-        struct Instruction { public OpCode Op; public int Token; }
+        struct Instruction { public OpCode Op; public int Token; public int End; }
 
         static List<Instruction> Instructions(MethodBase m)
         {
@@ -100,13 +100,14 @@ namespace UnityEngine
                 switch (op.OperandType)
                 {
                     case OperandType.InlineNone: break;
-                    case OperandType.ShortInlineBrTarget: case OperandType.ShortInlineI: case OperandType.ShortInlineVar: i += 1; break;
+                    case OperandType.ShortInlineBrTarget: token = (sbyte)il[i]; i += 1; break;
+                    case OperandType.ShortInlineI: case OperandType.ShortInlineVar: i += 1; break;
                     case OperandType.InlineVar: i += 2; break;
                     case OperandType.InlineI8: case OperandType.InlineR: i += 8; break;
                     case OperandType.InlineSwitch: i += 4 + 4 * BitConverter.ToInt32(il, i); break;
                     default: token = BitConverter.ToInt32(il, i); i += 4; break;
                 }
-                list.Add(new Instruction { Op = op, Token = token });
+                list.Add(new Instruction { Op = op, Token = token, End = i });
             }
             return list;
         }

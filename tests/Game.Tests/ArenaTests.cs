@@ -153,7 +153,7 @@ namespace Game.Tests
 			Click("_cardRoot/" + plate);
 			CardParameter card = CardMaster.GetInstance().GetCardParameterFromId(int.Parse(plate));
 			Assert.Equal(card.CardName, UnityEngine.GameObject.Find("CardDetailPrefab(Clone)/_nameValueLabel").GetComponent<UILabel>().text);
-			Assert.Equal(card.Atk.ToString(), UnityEngine.GameObject.Find("CardDetailPrefab(Clone)/UnitCardTextScrollView/UnitCardAtkRight").GetComponent<UILabel>().text);
+			Assert.Equal(card.Atk.ToString(), UnityEngine.GameObject.Find("CardDetailPrefab(Clone)/UnitCardTextScrollView/UnitCardStatusObj/UnitCardAtkRight").GetComponent<UILabel>().text);
 			Click("CardDetailPrefab(Clone)/ReturnButton");
 			Assert.Null(UnityEngine.GameObject.Find("CardDetailPrefab(Clone)"));
 			Assert.NotNull(UnityEngine.GameObject.Find("_cardListPrefab(Clone)/_scrollView/_cardRoot/" + plate));
