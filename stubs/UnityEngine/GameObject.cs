@@ -647,6 +647,7 @@ namespace UnityEngine
             // A blank prefab asset (loaded, not live) carries the outside library's component it was saved with (an atlas prefab its
             // UIAtlas); the program's own parts are made on its live copies.
             if (!m_blank || (m_isAsset && type.Assembly != typeof(Object).Assembly) || m_destroyed || !typeof(Component).IsAssignableFrom(type)) return null;
+            if (type.Assembly != typeof(Object).Assembly && Passing(type)) return null;
             // An object made for a button (its first part a UIButton) holds no panel of its own, as a button's prefab draws in the panel above
             // it: asked for one it answers none (UITweenAlpha fades its object's panel where it has one, else its widget: `_roomCreateButton`
             // fades its sprite, which MyPageItemBattle sets back). One made for the program's own part may be a panel (a `MyPageCardPanel`).

@@ -14,7 +14,8 @@ namespace UnityEngine
         // the account menu's containers, buttons and texts, hidden in the password dialogs; InputContainer, _idPasswordInput,
         // _passwordSetting beside it); a root `_xRoot` holds the widget `_x` declared right after it (MyPageItemHome._giftNumberRoot:
         // _giftNumber); an object `_obj_x` holds the texts `_<kind>_x` declared right after it (Profile's MainPage._obj_masterMenuBtn:
-        // _label_masterMenuBtn), as a button carries its label.
+        // _label_masterMenuBtn), as a button carries its label; a button `<x>Button` its widgets `<x>...` declared right after it, and
+        // the label the code writes by the state it shows the button by (both below).
         static void LayPartsInShownParts(Component c, List<GameObject> made)
         {
             var holder = c.m_gameObject.m_transform;
@@ -37,6 +38,85 @@ namespace UnityEngine
                     : Enumerable.Empty<FieldInfo>();
                 foreach (var p in run.Where(laid).Select(part).ToList()) p.m_transform.SetParent(part(fields[a]).m_transform, false);
             }
+            LayPartsOnButtons(c, fields, f => laid(f) ? part(f) : null);
+            foreach (var f in fields.Where(f => f.FieldType.IsClass && f.FieldType.Assembly == c.GetType().Assembly && !typeof(Object).IsAssignableFrom(f.FieldType)
+                && f.FieldType.IsDefined(typeof(SerializableAttribute), false) && f.GetValue(c) != null))
+                LayPartsOnButtons(c, SerializedFields(f.FieldType), g => (g.GetValue(f.GetValue(c)) as Component)?.m_gameObject ?? g.GetValue(f.GetValue(c)) as GameObject);
+            var texts = fields.Where(f => f.FieldType == typeof(global::UILabel) && laid(f) && ShownOrHiddenSites(f) == 0).Select(f => (f, state: ReadBefore(f, false).Distinct().ToList())).Where(t => t.state.Count == 1).ToList();
+            var shownBy = texts.Count == 0 ? null : fields.Where(b => typeof(global::UIButtonColor).IsAssignableFrom(b.FieldType) && laid(b)).Select(b => (b, states: ReadBefore(b, true).ToList())).ToList();
+            foreach (var (f, state) in texts)
+            {
+                var buttons = shownBy.Where(b => b.states.Contains(state[0])).ToList();
+                if (buttons.Count == 1) part(f).m_transform.SetParent(part(buttons[0].b).m_transform, false);
+            }
+        }
+
+        // A label that its holder's code writes (never shows or hides) first right after reading a state of the program's (a property)
+        // lies on the one button that the code shows or hides right after reading that state, as the prefab puts a text on the button
+        // it tells of (MyPageItemCard._preReleaseTimeLimitLabel, written by Prerelease.Status: _deckPreRotationButton, shown by it).
+        static IEnumerable<MethodInfo> ReadBefore(FieldInfo f, bool shown)
+        {
+            if (f.DeclaringType.IsGenericType) yield break;
+            List<KeyValuePair<MethodBase, List<Instruction>>> code;
+            lock (s_copiedOnly)
+                if (!s_code.TryGetValue(f.DeclaringType, out code))
+                    s_code[f.DeclaringType] = code = DeclaredMethods(f.DeclaringType).Select(x => new KeyValuePair<MethodBase, List<Instruction>>(x, Instructions(x))).ToList();
+            foreach (var (m, il) in code)
+                for (int i = 1; i < il.Count; i++)
+                {
+                    if (il[i].Op != OpCodes.Ldfld || il[i].Token != f.MetadataToken || m.Module != f.Module) continue;
+                    if (shown && !(i + 3 < il.Count && Getter(m, il[i + 1], "get_gameObject") && il[i + 2].Op.Name.StartsWith("ld") && SetsActive(m, il[i + 3]))) continue;
+                    int j = i - 1;
+                    while (j > 0 && il[j].Op != OpCodes.Call && il[j].Op != OpCodes.Callvirt) j--;
+                    if ((il[j].Op == OpCodes.Call || il[j].Op == OpCodes.Callvirt) && Called(m, il[j]) is MethodInfo g && g.Name.StartsWith("get_", StringComparison.Ordinal) && g.DeclaringType.Assembly == f.Module.Assembly) yield return g;
+                    if (!shown) break;
+                }
+        }
+
+        // A button `<x>Button` carries the widgets and objects declared right after it named `<x>...` (one letter slipped at most
+        // past its first three), as a button's prefab carries its label and marks: they show only with it (MyPageItemBattle's
+        // _rankMatchLayouts.CrossoverButton: CrossoverLabel, CrossoverRankTexture; _myrotaionFreeMatchButton: _myRotationFreeMatchLabel);
+        // not one that the code shows where it hides the button, in its stead (DetailPanelControl.EvolutionButton's EvolutionComment).
+        static void LayPartsOnButtons(Component c, FieldInfo[] fields, Func<FieldInfo, GameObject> part)
+        {
+            var holder = c.m_gameObject.m_transform;
+            Func<GameObject, bool> loose = g => g != null && g.m_transform.m_parent == holder;
+            for (int a = 0; a < fields.Length; a++)
+            {
+                string x = fields[a].Name.EndsWith("Button", StringComparison.Ordinal) ? fields[a].Name.Substring(0, fields[a].Name.Length - 6).ToLowerInvariant() : "";
+                if (x.TrimStart('_').Length < 4 || !typeof(global::UIButtonColor).IsAssignableFrom(fields[a].FieldType) || !loose(part(fields[a]))) continue;
+                foreach (var f in fields.Skip(a + 1).TakeWhile(f => (f.FieldType == typeof(GameObject) || typeof(global::UIWidget).IsAssignableFrom(f.FieldType)) && !f.Name.EndsWith("Root", StringComparison.Ordinal)
+                    && Enumerable.Range(x.Length - 1, 3).Any(n => n < f.Name.Length && char.IsUpper(f.Name[n]) && Slipped(x, f.Name.Substring(0, n).ToLowerInvariant())))
+                    .Where(f => !InStead(c.GetType(), f, fields[a])).Select(part).Where(loose).ToList())
+                    f.m_transform.SetParent(part(fields[a]).m_transform, false);
+            }
+        }
+
+        // The holder's code shows the part and hides the button in one stretch (no branch between them).
+        static bool InStead(Type holder, FieldInfo f, FieldInfo button)
+        {
+            var code = new List<KeyValuePair<MethodBase, List<Instruction>>>();
+            lock (s_copiedOnly)
+                foreach (var t in new[] { holder, f.DeclaringType }.Distinct().Where(t => !t.IsGenericType))
+                {
+                    if (!s_code.TryGetValue(t, out var own)) s_code[t] = own = DeclaredMethods(t).Select(x => new KeyValuePair<MethodBase, List<Instruction>>(x, Instructions(x))).ToList();
+                    code.AddRange(own);
+                }
+            Func<MethodBase, List<Instruction>, int, int> at = (m, il, i) => i + 1 < il.Count && Getter(m, il[i + 1], "get_gameObject") ? i + 2 : i + 1;
+            Func<MethodBase, List<Instruction>, FieldInfo, OpCode, IEnumerable<int>> sites = (m, il, g, on) => Enumerable.Range(0, il.Count).Where(i => il[i].Op == OpCodes.Ldfld && il[i].Token == g.MetadataToken
+                && m.Module == g.Module && at(m, il, i) + 1 < il.Count && il[at(m, il, i)].Op == on && SetsActive(m, il[at(m, il, i) + 1]));
+            return code.Any(kv => sites(kv.Key, kv.Value, f, OpCodes.Ldc_I4_1).Any(i => sites(kv.Key, kv.Value, button, OpCodes.Ldc_I4_0)
+                .Any(k => Enumerable.Range(Math.Min(i, k), Math.Abs(i - k)).All(n => kv.Value[n].Op.FlowControl == FlowControl.Next || kv.Value[n].Op.FlowControl == FlowControl.Call))));
+        }
+
+        // Alike but for one letter (left out, added or another) past the first three.
+        static bool Slipped(string x, string y)
+        {
+            x = x.TrimStart('_'); y = y.TrimStart('_');
+            int i = 0;
+            while (i < x.Length && i < y.Length && x[i] == y[i]) i++;
+            Func<string, int, string> from = (s, k) => s.Substring(Math.Min(k, s.Length));
+            return x == y || (i >= 3 && (from(x, i + 1) == from(y, i + 1) || from(x, i + 1) == from(y, i) || from(x, i) == from(y, i + 1)));
         }
 
         // The places where the holder's code shows or hides the part of a field (`_x.SetActive(true)`, `_x.gameObject.SetActive(false)`).
