@@ -276,6 +276,8 @@ namespace UnityEngine
                 if (!isPrefab && !isGo && StartsItself(ft) && StartsItself(c.GetType())) child.SetActive(false);
                 // A template that the holder's code only copies lies out of view (Templates.cs: MyPageItemArena._arenaConfigDialog).
                 if (!isPrefab && c.m_gameObject.m_blank && CopiedOnly(f)) HideTemplate(child);
+                // A part that opens itself, which its holder only hands on, stands hidden until it opens (Shown.cs: CompetitionEntryDialog._cardDetailDialog).
+                if (!isPrefab && !isGo && c.m_gameObject.m_blank && HandedOn(f) && OpensItself(ft, true)) child.SetActive(false);
                 if (!isPrefab && c.m_gameObject.m_blank && (Variant(c, f) || VariantsOwn(c, f))) child.SetActive(false);
                 // A page indicator's first dot (m_IndicatorBase), which the program clones beside itself, sits in a grid of its own under the holder.
                 if (!isPrefab && f.Name.EndsWith("IndicatorBase", StringComparison.OrdinalIgnoreCase))

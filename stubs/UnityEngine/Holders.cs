@@ -13,7 +13,8 @@ namespace UnityEngine
         // and reward buttons); a menu's root (`_<x>...MenuRoot`) holds the parts declared right after it, arrays' places or named `_<x>...`,
         // up to a prefab (MyPageItemCard._deckEditMenuRoot: _deckEditMenuTypeRoots, _deckUnlimitedButtons, _deckRotationButtons, ...);
         // a button `_<x>Button` declared after the holder's part of the program's own `_<x>...Panel` lies in it, the panel the
-        // prefab draws the button on (MyPageItemShop._cardButton in _cardPackCardPanel); each shown only with what holds it.
+        // prefab draws the button on (MyPageItemShop._cardButton in _cardPackCardPanel), as does a part of the program's own declared
+        // right after the panel and named with its first word (its badge: MyPageItemShop._supplyAppealItem in _supplyCardPanel); each shown only with what holds it.
         static void LayPartsInHolders(Component c, List<GameObject> made)
         {
             var holder = c.m_gameObject.m_transform;
@@ -48,6 +49,12 @@ namespace UnityEngine
                     && f.Name.StartsWith(x, StringComparison.Ordinal) && char.IsUpper(f.Name[x.Length]) && laid(f)).ToList();
                 if (x.TrimStart('_').Length > 0 && panels.Count == 1) moves.Add((part(b.GetValue(c)), part(panels[0].GetValue(c))));
             }
+            // ... as does a part of the program's own declared right after such a panel and named with its first word, the panel's badge
+            // (MyPageItemShop._supplyAppealItem in _supplyCardPanel, _cardPackAppealItem in _cardPackCardPanel).
+            for (int a = 0; a + 1 < fields.Length; a++)
+                if (OwnPart(fields[a].FieldType) && OwnPart(fields[a + 1].FieldType) && fields[a].Name.EndsWith("Panel", StringComparison.Ordinal) && !fields[a + 1].Name.EndsWith("Panel", StringComparison.Ordinal)
+                    && words(fields[a].Name)[0] == words(fields[a + 1].Name)[0] && laid(fields[a]) && laid(fields[a + 1]))
+                    moves.Add((part(fields[a + 1].GetValue(c)), part(fields[a].GetValue(c))));
             foreach (var (p, root) in moves) p.m_transform.SetParent(root.m_transform, false);
         }
     }

@@ -161,7 +161,10 @@ namespace UnityEngine
 
         // A part of the program's own that shows its own object in a coroutine of its own and hides it (it opens itself once its
         // data has come: MasterMenu.Open, made by Profile's MainPage at its start) is saved hidden in its prefab: its copies stay out of view until it opens.
-        static bool OpensItself(Type t)
+        // So is one its holder only hands on (each read of it the last argument of a call), that shows its own object anywhere and
+        // hides it: the holder never shows it, the one it is handed to opens it (CompetitionEntryDialog._cardDetailDialog, handed to
+        // the rewards' RewardBase, whose card opens CardDetailUI.OnPushCardDetailOn).
+        static bool OpensItself(Type t, bool anywhere = false)
         {
             if (!OwnPart(t) || t.IsGenericType) return false;
             bool opens = false, closes = false;
@@ -175,11 +178,31 @@ namespace UnityEngine
                         if (!Getter(m, il[i], "get_gameObject") || !SetsActive(m, il[i + 2])) continue;
                         bool self = m.DeclaringType == t ? il[i - 1].Op == OpCodes.Ldarg_0
                             : m.Name == "MoveNext" && il[i - 1].Op == OpCodes.Ldfld && FieldNamed(m, il[i - 1], "<>4__this");
-                        if (self && m.DeclaringType != t && il[i + 1].Op == OpCodes.Ldc_I4_1) opens = true;
+                        if (self && (anywhere || m.DeclaringType != t) && il[i + 1].Op == OpCodes.Ldc_I4_1) opens = true;
                         if (self && il[i + 1].Op == OpCodes.Ldc_I4_0) closes = true;
                     }
             }
             return opens && closes;
+        }
+
+        static bool HandedOn(FieldInfo f)
+        {
+            if (!f.IsPrivate || f.DeclaringType.IsGenericType) return false;
+            int handed = 0;
+            lock (s_copiedOnly)
+            {
+                if (!s_code.TryGetValue(f.DeclaringType, out var code))
+                    s_code[f.DeclaringType] = code = DeclaredMethods(f.DeclaringType).Select(x => new KeyValuePair<MethodBase, List<Instruction>>(x, Instructions(x))).ToList();
+                foreach (var (m, il) in code)
+                    for (int i = 0; i < il.Count; i++)
+                    {
+                        if ((il[i].Op != OpCodes.Ldfld && il[i].Op != OpCodes.Ldflda) || il[i].Token != f.MetadataToken || m.Module != f.Module) continue;
+                        if (il[i].Op == OpCodes.Ldfld && i + 1 < il.Count && (il[i + 1].Op == OpCodes.Call || il[i + 1].Op == OpCodes.Callvirt) && Called(m, il[i + 1]) is MethodInfo mi
+                            && mi.GetParameters().Length > 0 && mi.GetParameters().Last().ParameterType.IsAssignableFrom(f.FieldType)) handed++;
+                        else return false;
+                    }
+            }
+            return handed > 0;
         }
 
         static bool SetsActive(MethodBase m, Instruction ins)

@@ -15,13 +15,15 @@ namespace UnityEngine
         static readonly Dictionary<FieldInfo, bool> s_copiedOnly = new Dictionary<FieldInfo, bool>();
         static readonly Dictionary<Type, List<KeyValuePair<MethodBase, List<Instruction>>>> s_code = new Dictionary<Type, List<KeyValuePair<MethodBase, List<Instruction>>>>();
         static Dictionary<short, OpCode> s_opCodes;
+        static readonly Dictionary<Module, Dictionary<int, List<MethodBase>>> s_publicReaders = new Dictionary<Module, Dictionary<int, List<MethodBase>>>();
 
         // A holder's private field that its code only copies (each read of it an argument of Instantiate or the prefab of NGUI's AddChild, the copy placed by the program,
         // the field itself never shown: MyPageItemArena._arenaConfigDialog, ChallangeHistroyDialog._twoPickConfigDialog) holds a template
-        // that its prefab keeps out of view (inactive, or a prefab asset of its own).
+        // that its prefab keeps out of view (inactive, or a prefab asset of its own); so does a public one that the program's code only copies
+        // wherever it reads it (ArenaEntryDialogData.BuyDialogObject, copied by ArenaEntryDialogBase for each payment's confirmation).
         static bool CopiedOnly(FieldInfo f)
         {
-            if (!f.IsPrivate || f.DeclaringType.IsGenericType) return false;
+            if ((!f.IsPrivate && !f.IsPublic) || f.DeclaringType.IsGenericType) return false;
             lock (s_copiedOnly)
             {
                 if (s_copiedOnly.TryGetValue(f, out bool known)) return known;
@@ -29,6 +31,7 @@ namespace UnityEngine
                 bool other = false;
                 if (!s_code.TryGetValue(f.DeclaringType, out var code))
                     s_code[f.DeclaringType] = code = DeclaredMethods(f.DeclaringType).Select(x => new KeyValuePair<MethodBase, List<Instruction>>(x, Instructions(x))).ToList();
+                if (f.IsPublic) code = PublicReaders(f);
                 foreach (var (m, il) in code)
                 {
                     for (int i = 0; i < il.Count && !other; i++)
@@ -47,6 +50,22 @@ namespace UnityEngine
                 }
                 return s_copiedOnly[f] = copies > 0 && !other;
             }
+        }
+
+        // The program's methods that read a public field of its own (all its kinds' code looked through once, as Passing does).
+        static List<KeyValuePair<MethodBase, List<Instruction>>> PublicReaders(FieldInfo f)
+        {
+            if (!s_publicReaders.TryGetValue(f.Module, out var readers))
+            {
+                s_publicReaders[f.Module] = readers = new Dictionary<int, List<MethodBase>>();
+                foreach (var m in f.Module.Assembly.GetTypes().Where(k => !k.IsGenericTypeDefinition && k.Module == f.Module).SelectMany(DeclaredMethods).Distinct())
+                    foreach (int token in Instructions(m).Where(x => x.Op == OpCodes.Ldfld || x.Op == OpCodes.Ldflda).Select(x => x.Token).Distinct())
+                    {
+                        if (!readers.TryGetValue(token, out var list)) readers[token] = list = new List<MethodBase>();
+                        list.Add(m);
+                    }
+            }
+            return (readers.TryGetValue(f.MetadataToken, out var found) ? found : new List<MethodBase>()).Select(m => new KeyValuePair<MethodBase, List<Instruction>>(m, Instructions(m))).ToList();
         }
 
         // NGUI's AddChild(parent, prefab) copies its last argument under the parent: the field read right before it is copied
