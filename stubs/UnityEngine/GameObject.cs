@@ -900,8 +900,7 @@ namespace UnityEngine
             bool across = false, down = false;
             lock (s_copiedOnly)
             {
-                if (!s_code.TryGetValue(view.DeclaringType, out var code))
-                    s_code[view.DeclaringType] = code = DeclaredMethods(view.DeclaringType).Select(x => new KeyValuePair<MethodBase, List<Instruction>>(x, Instructions(x))).ToList();
+                var code = CodeOf(view.DeclaringType);
                 foreach (var (m, il) in code)
                     for (int i = 0; i + 1 < il.Count; i++)
                     {

@@ -49,8 +49,7 @@ namespace UnityEngine
             if (f.DeclaringType.IsGenericType) return false;
             lock (s_copiedOnly)
             {
-                if (!s_code.TryGetValue(f.DeclaringType, out var code))
-                    s_code[f.DeclaringType] = code = DeclaredMethods(f.DeclaringType).Select(x => new KeyValuePair<MethodBase, List<Instruction>>(x, Instructions(x))).ToList();
+                var code = CodeOf(f.DeclaringType);
                 return code.Any(kv => Enumerable.Range(0, kv.Value.Count).Any(i => kv.Value[i].Op == OpCodes.Ldfld && kv.Value[i].Token == f.MetadataToken && kv.Key.Module == f.Module
                     && NullTest(kv.Key, kv.Value, i + 1) > 0));
             }
@@ -84,10 +83,7 @@ namespace UnityEngine
                 var code = new List<KeyValuePair<MethodBase, List<Instruction>>>();
                 lock (s_copiedOnly)
                     foreach (var t in kinds)
-                    {
-                        if (!s_code.TryGetValue(t, out var own)) s_code[t] = own = DeclaredMethods(t).Select(x => new KeyValuePair<MethodBase, List<Instruction>>(x, Instructions(x))).ToList();
-                        code.AddRange(own);
-                    }
+                        code.AddRange(CodeOf(t));
                 List<FieldInfo> set = null;
                 var serialized = SerializedFields(r.GetType());
                 Func<FieldInfo, bool> unset = g => kinds.Contains(g.DeclaringType) && !g.IsStatic && !g.IsPublic && !g.FieldType.IsValueType
@@ -172,8 +168,7 @@ namespace UnityEngine
             if (root.DeclaringType.IsGenericType || parts.Count < 2) return false;
             lock (s_copiedOnly)
             {
-                if (!s_code.TryGetValue(root.DeclaringType, out var code))
-                    s_code[root.DeclaringType] = code = DeclaredMethods(root.DeclaringType).Select(x => new KeyValuePair<MethodBase, List<Instruction>>(x, Instructions(x))).ToList();
+                var code = CodeOf(root.DeclaringType);
                 foreach (var (m, il) in code)
                 {
                     var hidden = new HashSet<FieldInfo>();

@@ -156,10 +156,7 @@ namespace UnityEngine
             var code = new List<KeyValuePair<MethodBase, List<Instruction>>>();
             lock (s_copiedOnly)
                 foreach (var t in fields.Select(f => f.DeclaringType).Append(c.GetType()).Distinct())
-                {
-                    if (!s_code.TryGetValue(t, out var own)) s_code[t] = own = DeclaredMethods(t).Select(m => new KeyValuePair<MethodBase, List<Instruction>>(m, Instructions(m))).ToList();
-                    code.AddRange(own);
-                }
+                    code.AddRange(CodeOf(t));
             var uses = code.Select(m => fields.Where(f => m.Value.Any(i => (i.Op == OpCodes.Ldfld || i.Op == OpCodes.Ldflda) && i.Token == f.MetadataToken && m.Key.Module == f.Module)).ToList()).ToList();
             foreach (var f in fields.Where(f => part(f) != null && made.Contains(part(f)) && part(f).m_transform.m_parent == from && !holders.Contains(f)))
             {

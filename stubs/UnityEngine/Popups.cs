@@ -31,8 +31,7 @@ namespace UnityEngine
             lock (s_copiedOnly)
             {
                 if (s_toggled.TryGetValue(f, out bool known)) return known;
-                if (!s_code.TryGetValue(f.DeclaringType, out var code))
-                    s_code[f.DeclaringType] = code = DeclaredMethods(f.DeclaringType).Select(x => new KeyValuePair<MethodBase, List<Instruction>>(x, Instructions(x))).ToList();
+                var code = CodeOf(f.DeclaringType);
                 return s_toggled[f] = code.Any(kv => Enumerable.Range(0, System.Math.Max(0, kv.Value.Count - 3)).Any(i => kv.Value[i].Op == OpCodes.Ldfld && kv.Value[i].Token == f.MetadataToken
                     && kv.Key.Module == f.Module && Getter(kv.Key, kv.Value[i + 1], "get_activeSelf") && kv.Value[i + 2].Op == OpCodes.Ldc_I4_0 && kv.Value[i + 3].Op == OpCodes.Ceq));
             }

@@ -79,8 +79,7 @@ namespace UnityEngine
             if (f.DeclaringType.IsGenericType) yield break;
             List<KeyValuePair<MethodBase, List<Instruction>>> code;
             lock (s_copiedOnly)
-                if (!s_code.TryGetValue(f.DeclaringType, out code))
-                    s_code[f.DeclaringType] = code = DeclaredMethods(f.DeclaringType).Select(x => new KeyValuePair<MethodBase, List<Instruction>>(x, Instructions(x))).ToList();
+                code = CodeOf(f.DeclaringType);
             foreach (var (m, il) in code)
                 for (int i = 1; i < il.Count; i++)
                 {
@@ -118,10 +117,7 @@ namespace UnityEngine
             var code = new List<KeyValuePair<MethodBase, List<Instruction>>>();
             lock (s_copiedOnly)
                 foreach (var t in new[] { holder, f.DeclaringType }.Distinct().Where(t => !t.IsGenericType))
-                {
-                    if (!s_code.TryGetValue(t, out var own)) s_code[t] = own = DeclaredMethods(t).Select(x => new KeyValuePair<MethodBase, List<Instruction>>(x, Instructions(x))).ToList();
-                    code.AddRange(own);
-                }
+                    code.AddRange(CodeOf(t));
             Func<MethodBase, List<Instruction>, int, int> at = (m, il, i) => i + 1 < il.Count && Getter(m, il[i + 1], "get_gameObject") ? i + 2 : i + 1;
             Func<MethodBase, List<Instruction>, FieldInfo, OpCode, IEnumerable<int>> sites = (m, il, g, on) => Enumerable.Range(0, il.Count).Where(i => il[i].Op == OpCodes.Ldfld && il[i].Token == g.MetadataToken
                 && m.Module == g.Module && at(m, il, i) + 1 < il.Count && il[at(m, il, i)].Op == on && SetsActive(m, il[at(m, il, i) + 1]));
@@ -146,8 +142,7 @@ namespace UnityEngine
             int n = 0;
             lock (s_copiedOnly)
             {
-                if (!s_code.TryGetValue(f.DeclaringType, out var code))
-                    s_code[f.DeclaringType] = code = DeclaredMethods(f.DeclaringType).Select(x => new KeyValuePair<MethodBase, List<Instruction>>(x, Instructions(x))).ToList();
+                var code = CodeOf(f.DeclaringType);
                 foreach (var (m, il) in code)
                     for (int i = 0; i < il.Count; i++)
                     {
@@ -170,8 +165,7 @@ namespace UnityEngine
             bool opens = false, closes = false;
             lock (s_copiedOnly)
             {
-                if (!s_code.TryGetValue(t, out var code))
-                    s_code[t] = code = DeclaredMethods(t).Select(x => new KeyValuePair<MethodBase, List<Instruction>>(x, Instructions(x))).ToList();
+                var code = CodeOf(t);
                 foreach (var (m, il) in code)
                     for (int i = 1; i + 2 < il.Count; i++)
                     {
@@ -191,8 +185,7 @@ namespace UnityEngine
             int handed = 0;
             lock (s_copiedOnly)
             {
-                if (!s_code.TryGetValue(f.DeclaringType, out var code))
-                    s_code[f.DeclaringType] = code = DeclaredMethods(f.DeclaringType).Select(x => new KeyValuePair<MethodBase, List<Instruction>>(x, Instructions(x))).ToList();
+                var code = CodeOf(f.DeclaringType);
                 foreach (var (m, il) in code)
                     for (int i = 0; i < il.Count; i++)
                     {

@@ -29,8 +29,7 @@ namespace UnityEngine
                 if (s_copiedOnly.TryGetValue(f, out bool known)) return known;
                 int copies = 0;
                 bool other = false;
-                if (!s_code.TryGetValue(f.DeclaringType, out var code))
-                    s_code[f.DeclaringType] = code = DeclaredMethods(f.DeclaringType).Select(x => new KeyValuePair<MethodBase, List<Instruction>>(x, Instructions(x))).ToList();
+                var code = CodeOf(f.DeclaringType);
                 if (f.IsPublic) code = PublicReaders(f);
                 foreach (var (m, il) in code)
                 {
@@ -89,6 +88,13 @@ namespace UnityEngine
             foreach (var kv in map)
                 if (kv.Key is GameObject g && g != src && g.m_template) ((GameObject)kv.Value).m_template = true;
             if (src.m_template) clone.SetActive(true);
+        }
+
+        // A type's own code, read once (its caller holds s_copiedOnly).
+        static List<KeyValuePair<MethodBase, List<Instruction>>> CodeOf(Type t)
+        {
+            if (!s_code.TryGetValue(t, out var code)) s_code[t] = code = DeclaredMethods(t).Select(x => new KeyValuePair<MethodBase, List<Instruction>>(x, Instructions(x))).ToList();
+            return code;
         }
 
         static IEnumerable<MethodBase> DeclaredMethods(Type t)
