@@ -3,6 +3,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
+using System.Reflection.Emit;
 
 namespace UnityEngine
 {
@@ -67,10 +68,10 @@ namespace UnityEngine
             var holder = c.m_gameObject.m_transform;
             FieldInfo root = null;
             lock (s_copiedOnly)
-                foreach (var (m, il) in CodeOf(c.GetType()).Select(kv => (kv.Key, kv.Value.Where(x => x.Op != System.Reflection.Emit.OpCodes.Nop).ToList())))
+                foreach (var (m, il) in CodeOf(c.GetType()).Select(kv => (kv.Key, kv.Value.Where(x => x.Op != OpCodes.Nop).ToList())))
                     for (int i = 1; i + 6 < il.Count && root == null; i++)
-                        if (Getter(m, il[i], "get_gameObject") && il[i - 1].Op == System.Reflection.Emit.OpCodes.Ldarg_0 && il[i + 1].Op == System.Reflection.Emit.OpCodes.Ldc_I4_1 && SetsActive(m, il[i + 2])
-                            && il[i + 3].Op == System.Reflection.Emit.OpCodes.Ldarg_0 && il[i + 4].Op == System.Reflection.Emit.OpCodes.Ldfld && il[i + 5].Op == System.Reflection.Emit.OpCodes.Ldc_I4_0 && SetsActive(m, il[i + 6]))
+                        if (Getter(m, il[i], "get_gameObject") && il[i - 1].Op == OpCodes.Ldarg_0 && il[i + 1].Op == OpCodes.Ldc_I4_1 && SetsActive(m, il[i + 2])
+                            && il[i + 3].Op == OpCodes.Ldarg_0 && il[i + 4].Op == OpCodes.Ldfld && il[i + 5].Op == OpCodes.Ldc_I4_0 && SetsActive(m, il[i + 6]))
                             root = SerializedFields(c.GetType()).FirstOrDefault(f => f.MetadataToken == il[i + 4].Token && f.Module == m.Module && f.FieldType == typeof(GameObject) && f.Name.EndsWith("Root", StringComparison.Ordinal));
             var content = root?.GetValue(c) as GameObject;
             if (content == null || !made.Contains(content) || content.m_transform.m_parent != holder) return;
