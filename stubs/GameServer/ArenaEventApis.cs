@@ -13,6 +13,8 @@ namespace GameServer
 		public const int COLOSSEUM_ROUND1 = 1, COLOSSEUM_SET_UP_COMPLETE = 3;
 		// The client's ArenaCompetition.EntryStatusType.
 		public const int COMPETITION_NOT_ENTRY = 0, COMPETITION_NOT_REGIST_DECK = 1, COMPETITION_IN_BATTLE = 2;
+		// The client's ArenaCompetition.EntryCostType.EntryWithCost (an entry paid, no free trial) and FreebieStatusType.Before, PermanentEntryDone.
+		public const int COMPETITION_ENTRY_WITH_COST = 1, COMPETITION_FREEBIE_BEFORE = 0, COMPETITION_FREEBIE_PERMANENT_ENTRY_DONE = 4;
 
 		//! The arena event held (ARENA_COLOSSEUM, ARENA_COMPETITION), or null for none.
 		public string HeldArenaEvent;
@@ -284,6 +286,8 @@ namespace GameServer
 			{
 				["competition_id"] = ARENA_EVENT_ID, ["rule"] = CompetitionTwoPick ? RULE_TWO_PICK : 0, ["deck_format"] = CompetitionTwoPick ? API_FORMAT_TWO_PICK : 1,
 				["max_deck_no"] = CompetitionTwoPick ? COMPETITION_TWO_PICK_DECKS : 1, ["entry_end_unix_time"] = ArenaRoundEnd,
+				// Held for a fee: an entry is paid for and is one challenge.
+				["cost_type"] = COMPETITION_ENTRY_WITH_COST, ["max_challenge_count"] = 1,
 			});
 			// A two-pick entry's draft going on (or the last one): the classes offered and picked, the deck and the candidates.
 			if (e != null && e.Drafts.Count > 0)
@@ -302,6 +306,8 @@ namespace GameServer
 					["id"] = e == null ? 0 : e.EntryId, ["current_deck_no"] = e == null ? 0 : e.CurrentDeckNo,
 					["status"] = e == null ? COMPETITION_NOT_ENTRY : e.DeckNos.Count == 0 ? COMPETITION_NOT_REGIST_DECK : COMPETITION_IN_BATTLE,
 					["is_completed_two_pick_deck"] = e != null && CompetitionTwoPick && e.DeckNos.Count > 0 ? 1 : 0,
+					// A paid entry is the permanent one.
+					["freebie_status"] = e == null ? COMPETITION_FREEBIE_BEFORE : COMPETITION_FREEBIE_PERMANENT_ENTRY_DONE,
 					// An entry is one run: its challenge lasts until the run is over.
 					["rest_challenge_count"] = e == null || e.Results.Count(r => r) >= ModesApis.MAX_BATTLE_COUNT || e.Results.Count(r => !r) >= ModesApis.MAX_BATTLE_COUNT ? 0 : 1,
 				},

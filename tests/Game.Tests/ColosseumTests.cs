@@ -171,6 +171,24 @@ namespace Game.Tests
 		}
 
 		/// <summary>
+		/// A competition held for a fee, its entry paid and a deck registered: the lobby shows its win
+		/// and loss orbs and none of a free trial's locked parts (the lock and its text, the grey panel).
+		/// </summary>
+		[Fact]
+		public void Competition_LobbyAfterAPaidEntryShowsNoneOfTheFreeTrialsLockedParts()
+		{
+			EnterCompetitionWithRupies();
+			ChooseDeck();
+
+			Step(() => UIManager.GetInstance().IsCurrentScene(UIManager.ViewScene.CompetitionLobby) && UnityEngine.GameObject.Find("_battleButton") != null && !UIManager.GetInstance().LoadingViewManager.IsOpenAny());
+			Assert.Null(UnityEngine.GameObject.Find("_battleLocked"));
+			Assert.Null(UnityEngine.GameObject.Find("_lockedLabel"));
+			Assert.Null(UnityEngine.GameObject.Find("_freeBattleGreyPanel").GetComponent<UITexture>().mainTexture);
+			Assert.NotNull(UnityEngine.GameObject.Find("_loseObjects"));
+			Assert.Equal(GameServer.ModesApis.MAX_BATTLE_COUNT, UnityEngine.GameObject.Find("_loseOrbgrid").transform.childCount);
+		}
+
+		/// <summary>
 		/// A two-pick competition entered: back from its draft the page offers the entry's resume, not
 		/// a second entry, and a second entry is refused without its fee.
 		/// </summary>
