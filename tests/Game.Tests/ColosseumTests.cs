@@ -171,13 +171,20 @@ namespace Game.Tests
 		}
 
 		/// <summary>
-		/// A competition held for a fee, its entry paid and a deck registered: the lobby shows its win
-		/// and loss orbs and none of a free trial's locked parts (the lock and its text, the grey panel).
+		/// A competition held for a fee: its entry dialog tells of the fee; entry paid and a deck
+		/// registered, the lobby shows its win and loss orbs and none of a free trial's locked parts
+		/// (the lock and its text, the grey panel).
 		/// </summary>
 		[Fact]
 		public void Competition_LobbyAfterAPaidEntryShowsNoneOfTheFreeTrialsLockedParts()
 		{
-			EnterCompetitionWithRupies();
+			OpenArenaEvent(GameServer.Server.ARENA_COMPETITION, "_competitonCardPanel");
+			Click("_competitionEntryRoot/ButtonEntry");
+			Assert.Equal("Competition_0077", UnityEngine.GameObject.Find("CompetitionEntryDialog(Clone)/_mainText").GetComponent<UILabel>().text);
+			Click("_entryRupyButton");
+			Click("button1");
+			Click("button1");
+			Click("button1");
 			ChooseDeck();
 
 			Step(() => UIManager.GetInstance().IsCurrentScene(UIManager.ViewScene.CompetitionLobby) && UnityEngine.GameObject.Find("_battleButton") != null && !UIManager.GetInstance().LoadingViewManager.IsOpenAny());
