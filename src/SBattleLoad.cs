@@ -408,6 +408,9 @@ public class SBattleLoad : MonoBehaviour
 		{
 			ScenePart<UIGrid>(m_BtlContainer, grid);
 		}
+		// 場の列: 自分の列は中央の下、相手の列は上。カード (アイコンが上下 118 にある) の高さより離れ、画面の中にある
+		ScenePart(m_BtlContainer, "FieldCard").transform.localPosition = new Vector3(0f, -150f, 0f);
+		ScenePart(m_BtlContainer, "EFieldCard").transform.localPosition = new Vector3(0f, 150f, 0f);
 		foreach (var place in new[] { "PlayerCemetery", "PlayerBanish", "EnemyCemetery", "EnemyBanish" })
 		{
 			ScenePart(m_BtlUIContainer, place);

@@ -6,8 +6,8 @@ using Wizard.Battle.View.Vfx;
 
 /// <summary>
 /// The touches on the player's board cards and on the first hand at the mulligan: a follower
-/// pressed in the player's turn is dragged to the target of its attack; a board card tapped shows
-/// its detail (with the evolve button), a leader tapped its own; a first-hand card tapped at the mulligan is marked to go
+/// pressed in the player's turn is dragged to the target of its attack; a board card tapped, either
+/// side's, shows its detail (the player's with the evolve button), a leader tapped its own; a first-hand card tapped at the mulligan is marked to go
 /// back, or kept again.
 /// </summary>
 public partial class TouchControl
@@ -22,13 +22,13 @@ public partial class TouchControl
         return StartTouchProcessor(new AttackTargetSelectTouchProcessor(_battleMgr, card, inputMgr, _prediction), card);
     }
 
-    /// <summary>A tap (a click: let go soon, without moving) on one of the player's board cards or on a leader opens its detail (a leader's: its buffs and special skills).</summary>
+    /// <summary>A tap (a click: let go soon, without moving) on a board card of either side or on a leader opens its detail (a leader's: its buffs and special skills).</summary>
     private void OpenTappedInPlayCardDetail(Camera camera)
     {
         var inputMgr = GameMgr.GetIns() != null ? GameMgr.GetIns().GetInputMgr() : null;
         if (inputMgr == null || !inputMgr.IsClick() || !CanStartTouch())
             return;
-        var cards = BattlePlayer.ClassAndInPlayCardList.Concat(new[] { _battleMgr.BattleEnemy.Class }).Where(c => c != null && c.BattleCardView != null).ToList();
+        var cards = BattlePlayer.ClassAndInPlayCardList.Concat(_battleMgr.BattleEnemy.ClassAndInPlayCardList).Where(c => c != null && c.BattleCardView != null).ToList();
         var hit = FindTouchPositionObject(cards.Select(c => c.BattleCardView.GameObject), camera);
         var card = cards.FirstOrDefault(c => c.BattleCardView.GameObject == hit);
         if (card != null)
