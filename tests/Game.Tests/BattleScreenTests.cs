@@ -117,7 +117,8 @@ namespace Game.Tests
         /// playable hand card dragged up is played (its view leaves the hand for the board, the PP
         /// drops); on a later turn a follower dragged onto an enemy it may attack hits it (its life
         /// drops); a follower tapped shows its detail, whose evolve button (confirmed) evolves it (its labels
-        /// show the evolved attack and life); a hand card plays after the evolve and after a detail closed.
+        /// show the evolved attack and life); a hand card plays after the evolve and after a detail closed; an
+        /// opponent's board card, apart from the player's, tapped shows its own detail.
         /// </summary>
         [Fact]
         public void ThePlayersTouchesPlayAttackAndEvolve()
@@ -203,6 +204,13 @@ namespace Game.Tests
             Assert.True(PlayerLoopRunner.RunUntil(() => !detail.IsShow, 100));
             inPlay = player.InPlayCards.Count;
             playUntil(() => player.InPlayCards.Count > inPlay);
+            // An opponent's board card stands apart from the player's; tapped, it shows its own detail, with no evolve button.
+            BattleCardBase enemyCard = null;
+            playUntil(() => player.InPlayCards.Any() && (enemyCard = mgr.BattleEnemy.InPlayCards.FirstOrDefault(c => c.BattleCardView.GameObject.activeInHierarchy)) != null);
+            Assert.All(player.InPlayCards, c => Assert.True(Vector3.Distance(at(c), at(enemyCard)) > 100f));
+            tap(at(enemyCard));
+            Assert.True(PlayerLoopRunner.RunUntil(() => detail.IsShow && detail._card == enemyCard, 100));
+            Assert.False(detail.EvolveButton.gameObject.activeSelf);
         }
 
         /// <summary>
