@@ -9,7 +9,7 @@ public partial class InputMgr
     /// <summary>Pixels a hand card must be dragged up to count as played.</summary>
     public const float DRAG_DISTANCE_HAND_PLAY = 100f;
 
-    /// <summary>The drag of the press in progress went over the hand play threshold once.</summary>
+    /// <summary>The pointer went over the hand play threshold once since the last press.</summary>
     public bool WentOverDrag { get; private set; }
 
     /// <summary>The pointer is held and has moved from where it went down.</summary>
@@ -24,13 +24,14 @@ public partial class InputMgr
         return IsOverDragDistanceHandPlay(_pressPosition);
     }
 
+    /// <summary>
+    /// The pointer is up far enough from the start: while held, and with the mouse also while no
+    /// button is held (a hand card taken up by a click follows the cursor).
+    /// </summary>
     public bool IsOverDragDistanceHandPlay(Vector2 startPosition)
     {
-        if (IsNone())
-        {
-            WentOverDrag = false;
+        if (IsNone() && !MouseControl)
             return false;
-        }
         bool isOver = Input.mousePosition.y - startPosition.y >= DRAG_DISTANCE_HAND_PLAY;
         WentOverDrag |= isOver;
         return isOver;

@@ -23,9 +23,21 @@ public partial class InputMgr
     public const float FLICK_SPEED = 1000f;
 
     /// <summary>
-    /// Battle controls with the mouse (click to select) instead of touch (drag).
+    /// Battle controls with the mouse (click to select) instead of touch (drag): the options' saved
+    /// choice (off for a new user), read at its first use; the options set it as they change it.
     /// </summary>
-    public static bool MouseControl { get; set; }
+    public static bool MouseControl
+    {
+        get
+        {
+            if (!_mouseControl.HasValue)
+                _mouseControl = Wizard.PlayerPrefsWrapper.GetBool(Wizard.PlayerPrefsWrapper.MOUSE_CONTROL);
+            return _mouseControl.Value;
+        }
+        set { _mouseControl = value; }
+    }
+
+    private static bool? _mouseControl;
 
     public static bool KeyboardControl { get; set; }
 
@@ -84,6 +96,7 @@ public partial class InputMgr
             if (_state == State.NONE || _state == State.UP)
             {
                 _state = State.DOWN;
+                WentOverDrag = false;
                 _pressTime = now;
                 _pressPosition = position;
                 _isLongPressFired = false;

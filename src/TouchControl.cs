@@ -101,6 +101,8 @@ public partial class TouchControl
         var vfxs = new List<VfxBase> { _touchProcessor.Update(dt, camera) };
         if (!_touchProcessor.CheckIsEnd() && !IsForceEnd)
             return VfxChain.Of(vfxs);
+        var pressedHandCard = _touchProcessor == _handCardPress ? _hitCard : null;
+        _handCardPress = null;
         var end = _touchProcessor.End();
         vfxs.Add(end.Vfx);
         _touchProcessor = end.Value;
@@ -108,12 +110,27 @@ public partial class TouchControl
         IsTouchCancel = false;
         if (_touchProcessor != null)
             vfxs.Add(_touchProcessor.Start());
+        else if (IsClickOnHandCard(pressedHandCard))
+            vfxs.Add(StartTouchProcessor(new SelectCardProcessor(_battleMgr, pressedHandCard, GameMgr.GetIns().GetInputMgr(), false), pressedHandCard));
         else
         {
             _hitCard = null;
             OpenTappedInPlayCardDetail(camera);
         }
         return VfxChain.Of(vfxs);
+    }
+
+    /// <summary>The hand card's press (SelectCardProcessor) in progress.</summary>
+    private ITouchProcessor _handCardPress;
+
+    /// <summary>
+    /// With the mouse, a click on a hand card (pressed and let go without moving) selects it: it is
+    /// held by the cursor, without a button down, until the next click plays it (over the board) or
+    /// puts it back.
+    /// </summary>
+    private bool IsClickOnHandCard(BattleCardBase card)
+    {
+        return card != null && card.IsInHand && BattleManagerBase.UseCustomMouse && GameMgr.GetIns().GetInputMgr().IsClick();
     }
 
     /// <summary>
@@ -131,7 +148,11 @@ public partial class TouchControl
             return NullVfx.GetInstance();
         var hit = FindTouchPositionObject(BattlePlayer.HandCardList.Select(c => c.BattleCardView.GameObject), camera);
         var card = BattlePlayer.HandCardList.FirstOrDefault(c => c.BattleCardView.GameObject == hit);
-        return card == null ? StartInPlayCardTouch(inputMgr, camera) : StartTouchProcessor(new SelectCardProcessor(_battleMgr, card, inputMgr, true), card);
+        if (card == null)
+            return StartInPlayCardTouch(inputMgr, camera);
+        var vfx = StartTouchProcessor(new SelectCardProcessor(_battleMgr, card, inputMgr, true), card);
+        _handCardPress = _touchProcessor;
+        return vfx;
     }
 
     /// <summary>

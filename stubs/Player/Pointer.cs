@@ -26,6 +26,13 @@ namespace Player
             var start = camera.WorldToScreenPoint(from.transform.position);
             bool moves = to != null || isOffset;
             var end = to != null ? camera.WorldToScreenPoint(to.transform.position) : start + new Vector3(dx, dy, 0f);
+            // A mouse's cursor goes there first, its button up, over the frames it takes (the program sees it move).
+            var from0 = Input.mousePosition;
+            for (int i = 1; i <= 3 && from0 != start; i++)
+            {
+                Input.mousePosition = Vector3.Lerp(from0, start, i / 3f);
+                RunFrames(1);
+            }
             Input.mousePosition = start;
             Input.SetMouseButton(0, true);
             // NGUI's touch on the object (its raycast's hit) goes with the pointer: press, drag and release.
