@@ -412,6 +412,45 @@ namespace Game.Tests
 		}
 
 		/// <summary>
+		/// A new user's battle takes drags, as the options show: after the battle menu's options were
+		/// opened on their battle tab and closed, a hand card dragged up is played.
+		/// </summary>
+		[Fact]
+		public void PracticePuzzle_AHandCardDraggedAfterTheOptionsBattleTabWasShownIsPlayed()
+		{
+			SoloPlayPage();
+			Click("_practiceButton");
+			Click("_practiceBattlePazzle");
+			Step(() => UnityEngine.GameObject.Find("_plateOriginal000/_button") != null);
+			Click("_plateOriginal000/_button");
+			Click("_decideButton");
+			Step(() => UnityEngine.GameObject.Find("_rowPrefab/_normalButton") != null);
+			Click("_rowPrefab/_normalButton");
+			Step(() => BattleManagerBase.GetIns() is PuzzleBattleManager mgr && mgr.SBattleLoad != null && mgr.SBattleLoad.IsBattleSceneStarted
+				&& mgr.GetCurrentPhase() is Wizard.Battle.Phase.MainPhase && mgr.VfxMgr.IsEnd);
+			var puzzle = (PuzzleBattleManager)BattleManagerBase.GetIns();
+			Click("m_MenuButtonObject");
+			Click("_defaultMenuRoot/_settingButton");
+			Click("_battleSceneRoot/_buttonBattleForBattleScene");
+			// The battle's control is the one the options show: a new user's, drags.
+			Assert.False(UnityEngine.GameObject.Find("MOUSE_CONTROL/_toggle").GetComponent<UIToggle>().value);
+			Assert.False(BattleManagerBase.UseCustomMouse);
+			Click("DialogPrefab(Clone)/button1");
+			Click("_defaultMenuRoot/_backButton");
+			Step(() => puzzle.VfxMgr.IsEnd);
+
+			var rider = puzzle.BattlePlayer.HandCardList.Single(c => c.BaseParameter.CardId == 100011040);
+			var from = puzzle.Camera.Camera.WorldToScreenPoint(rider.BattleCardView.Transform.position);
+			UnityEngine.Input.mousePosition = from;
+			UnityEngine.Input.SetMouseButton(0, true);
+			UnityEngine.PlayerLoopRunner.RunFrames(3);
+			UnityEngine.Input.mousePosition = from + 250f * UnityEngine.Vector3.up;
+			UnityEngine.PlayerLoopRunner.RunFrames(8);
+			UnityEngine.Input.SetMouseButton(0, false);
+			Step(() => rider.IsInplay);
+		}
+
+		/// <summary>
 		/// Quest: the Solo page's quest button opens the quest selection; the quest opponent is
 		/// tapped and decided, a complete deck confirmed, and the stage's battle opens against the
 		/// stage's opponent, led by the deck's class. Lost, its result sends the quest's finish.
