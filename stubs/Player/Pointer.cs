@@ -1,4 +1,4 @@
-// Stand-in for the Unity player: the pointer as a finger moves it on the screen (Input's mouse button and position), for `drag`.
+// Stand-in for the Unity player: the pointer as a finger or the mouse moves it on the screen (Input's mouse button and position), for `drag`.
 using System;
 using System.Globalization;
 using System.Linq;
