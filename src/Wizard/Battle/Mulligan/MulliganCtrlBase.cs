@@ -198,6 +198,12 @@ namespace Wizard.Battle.Mulligan
                         card.BattleCardView.GameObject.SetActive(true);
                         if (!isOpen)
                             card.BattleCardView.CardTemplate.HideNameLabel();
+                        else
+                        {
+                            // A card taken from the deck by its index was not drawn: shown open, it shows its attack and life as a drawn card does.
+                            card.BattleCardView.UpdateOffence(card.Atk);
+                            card.BattleCardView.UpdateLife(card.Life);
+                        }
                     }
                 }));
                 move.Register(MoveCardToStaticPosition(card, pair.Key, false));

@@ -73,7 +73,7 @@ namespace Wizard.Battle.Mulligan
             return _opponentMulliganControl.SubmitMulliganVfx(cards);
         }
 
-        /// <summary>Both sides are done: the mulligan screen closes.</summary>
+        /// <summary>Both sides are done: the mulligan screen closes (its keep zones go once the cards have gone to the hands).</summary>
         public virtual VfxBase CompleteMulligan(BattleManagerBase battleMgr)
         {
             IsComplete = true;
@@ -81,7 +81,7 @@ namespace Wizard.Battle.Mulligan
             var info = GetMulliganInfo();
             if (info == null)
                 return NullVfx.GetInstance();
-            return new MulliganEndVfx(info, battleMgr.BattlePlayer, battleMgr.BattleEnemy);
+            return SequentialVfxPlayer.Create(new MulliganEndVfx(info, battleMgr.BattlePlayer, battleMgr.BattleEnemy), InstantVfx.Create(() => info.gameObject.SetActive(false)));
         }
 
         /// <summary>

@@ -119,7 +119,12 @@ namespace Wizard.Battle.Phase
         {
             var info = _mulliganMgr.GetMulliganInfo();
             if (info != null)
+            {
                 info.StopTimer();
+                // A battle ended in the mulligan: its screen goes, the keep zones with it (a decided one's goes at the end of its end effect).
+                if (!_mulliganMgr.IsComplete)
+                    info.gameObject.SetActive(false);
+            }
             MulliganPhase.HideDecideButton(_battleMgr);
             return NullVfx.GetInstance();
         }
