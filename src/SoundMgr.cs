@@ -27,7 +27,6 @@ public partial class SoundMgr
 	private Se _se;
 	private Bgm _bgm;
 	private readonly HashSet<string> _loadedCueSheets = new HashSet<string>();
-	private bool _isAllMute;
 
 	private AudioManager Audio
 	{
@@ -308,16 +307,15 @@ public partial class SoundMgr
 	//! 全消音.
 	public void AllMute(bool isMute)
 	{
-		_isAllMute = isMute;
 		_se.Mute(isMute);
 		_bgm.Mute(isMute);
 		MuteVoice(isMute);
 	}
 
-	//! 新しい音を鳴らさない時 (all muted, or the app in the background).
+	//! 新しい音を鳴らさない時 (the app in the background; a mute only silences the categories, its sounds still play).
 	public bool IsRejectNewSound()
 	{
 		UIManager manager = UIManager.GetInstance();
-		return _isAllMute || (manager != null && !manager.ApplicationHasFocus);
+		return manager != null && !manager.ApplicationHasFocus;
 	}
 }

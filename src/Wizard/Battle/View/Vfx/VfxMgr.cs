@@ -98,13 +98,10 @@ namespace Wizard.Battle.View.Vfx
             for (int i = _effectVfxList.Count - 1; i >= 0; i--)
             {
                 var effect = _effectVfxList[i];
+                // UpdateEffect checks the effect's object and removes it once it has played.
                 effect.UpdateEffect();
-                effect.RemoveCheck();
                 if (effect.IsEffectEnd)
-                {
-                    effect.DestroyEffect();
                     _effectVfxList.RemoveAt(i);
-                }
             }
         }
 
