@@ -3,6 +3,7 @@ using System.IO;
 using System.Linq;
 using UnityEngine;
 using Wizard.Battle.Card;
+using Wizard.Battle.View.Vfx;
 using Xunit;
 
 namespace Game.Tests
@@ -170,6 +171,34 @@ namespace Game.Tests
             Assert.False(sting.IsInHand);
             Assert.Equal(pp - sting.Cost, player.Pp);
             Assert.True(target.Life < life);
+        }
+
+        /// <summary>
+        /// With the sound muted, a hand card dragged up plays, and an effect with its sound plays
+        /// its object (a mute silences the sounds, it drops none) and ends; one that gets no object
+        /// (the app out of focus takes no new sound) ends too, and the battle's effects go on.
+        /// </summary>
+        [Fact]
+        public void WithTheSoundMutedCardsPlayAndEffectsPlayAndEnd()
+        {
+            var mgr = StartBattle("starter_royal", 2);
+            var player = mgr.BattlePlayer;
+            GameMgr.GetIns().GetSoundMgr().AllMute(true);
+            var playable = player.HandCardList.First(c => player.CanPlay(c) && !c.GetSelectTypeSkill(false).Any());
+            Touch(mgr, playable, Up);
+            Assert.True(playable.IsInplay);
+
+            var muted = new LoadAndPlayEffectVfx("stt_act_chant_1", "se_stt_act_chant_1", playable.BattleCardView.Transform, 0f);
+            mgr.VfxMgr.RegisterSequentialVfx(muted);
+            Assert.True(PlayerLoopRunner.RunUntil(() => muted.PlayEffectAndSeVfxData.IsEffectEnd, 300));
+            Assert.Equal(2, muted.PlayEffectAndSeVfxData.NowStep);
+
+            UIManager.GetInstance().gameObject.SendMessage("OnApplicationFocus", false);
+            var unfocused = new LoadAndPlayEffectVfx("stt_act_chant_1", "se_stt_act_chant_1", playable.BattleCardView.Transform, 0f);
+            mgr.VfxMgr.RegisterSequentialVfx(unfocused);
+            Assert.True(PlayerLoopRunner.RunUntil(() => mgr.VfxMgr.IsEnd, 300));
+            mgr.VfxMgr.Update(0f);
+            Assert.True(unfocused.PlayEffectAndSeVfxData.IsEffectEnd && unfocused.PlayEffectAndSeVfxData.NowStep == 0);
         }
     }
 }
