@@ -78,9 +78,13 @@ public abstract class HandViewBase
         RearrangeHand(deckRearrangeTime);
     }
 
+    /// <summary>カードを手札から外す。手札の並べ直しの動き (位置・回転・拡縮) が残っていれば止める (場に出たカードを手札の向きと大きさに戻さない)</summary>
     public virtual void RemoveCardFromViewWithoutRearrange(IBattleCardView cardViewToRemove)
     {
-        _battleCardViewList.Remove(cardViewToRemove);
+        if (_battleCardViewList.Remove(cardViewToRemove) && cardViewToRemove.GameObject != null)
+        {
+            iTween.Stop(cardViewToRemove.GameObject);
+        }
     }
 
     /// <summary>

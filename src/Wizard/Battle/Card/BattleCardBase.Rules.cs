@@ -407,7 +407,8 @@ namespace Wizard.Battle.Card
 
         /// <summary>
         /// Rebuilds the in-play view after a recovery (the replayed moves played no effects): the
-        /// card shows on its side's board; index is the card's place in play.
+        /// card leaves the hand's view that the first hand was laid out in and shows on its side's
+        /// board, upright at its board size; index is the card's place in play.
         /// </summary>
         public VfxBase RecoveryInPlay(int index)
         {
@@ -419,7 +420,10 @@ namespace Wizard.Battle.Card
                 {
                     if (view.GameObject != null)
                     {
+                        SelfBattlePlayer.BattleView.HandView.RemoveCardFromViewWithoutRearrange(view);
                         SelfBattlePlayer.BattleView.InPlayView.AttachCardView(view);
+                        view.Transform.rotation = Quaternion.identity;
+                        view.Transform.localScale = Vector3.one;
                         SelfBattlePlayer.BattleView.InPlayView.AddCardToView(view);
                         view.GameObject.SetActive(true);
                         view.GameObject.transform.SetSiblingIndex(index);
