@@ -118,7 +118,8 @@ namespace Game.Tests
         /// drops); on a later turn a follower dragged onto an enemy it may attack hits it (its life
         /// drops); a follower tapped shows its detail, whose evolve button (confirmed) evolves it (its labels
         /// show the evolved attack and life); a hand card plays after the evolve and after a detail closed; an
-        /// opponent's board card, apart from the player's, tapped shows its own detail.
+        /// opponent's board card, apart from the player's, tapped shows its own detail; at each own turn
+        /// every board card, either side's, stands face up at its board size.
         /// </summary>
         [Fact]
         public void ThePlayersTouchesPlayAttackAndEvolve()
@@ -158,6 +159,9 @@ namespace Game.Tests
                 while (true)
                 {
                     Assert.True(PlayerLoopRunner.RunUntil(idle, 3000));
+                    // Each board card, either side's, stands face up at its board size (no hand's move left running on it).
+                    Assert.All(player.InPlayCards.Concat(mgr.BattleEnemy.InPlayCards), c => Assert.True(c.BattleCardView.Transform.localScale == Vector3.one
+                        && (c.BattleCardView.Transform.localRotation * Vector3.forward).z > 0f, c.BaseParameter.CardName));
                     if (done())
                         return played;
                     var card = player.HandCardList.FirstOrDefault(c => c.IsUnit && player.CanPlay(c) && !c.GetSelectTypeSkill(false).Any());

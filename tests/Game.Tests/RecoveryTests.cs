@@ -106,8 +106,8 @@ namespace Game.Tests
         /// turns until followers of both sides have died, and the program stops there (a quit). At
         /// the next start the title offers to go back to the battle; taking it rebuilds the battle
         /// from the recovery file, which resumes on the same turn with the same hands, boards and
-        /// cards shown (the dead not at all, the others with their attack and life, no mulligan
-        /// screen), takes the player's touch (a card dragged up is played) and records on into the
+        /// cards shown (the dead not at all, the others with their attack and life, board cards face
+        /// up at their own places, no mulligan screen), takes the player's touch (a card dragged up is played) and records on into the
         /// recovery file.
         /// </summary>
         [Fact]
@@ -161,6 +161,11 @@ namespace Game.Tests
             Assert.All(player.HandCardList.Concat(player.InPlayCards).Concat(resumed.BattleEnemy.InPlayCards).Where(c => c.IsUnit),
                 c => Assert.Equal(c.Atk + "/" + c.Life, c.BattleCardView.CardTemplate.AtkLabelTemp.text + "/" + c.BattleCardView.CardTemplate.LifeLabelTemp.text));
             Assert.DoesNotContain(UnityEngine.Object.FindObjectsOfType<Wizard.Battle.Mulligan.MulliganInfoControl>(), i => i.gameObject.activeInHierarchy);
+            // Each board card, either side's, stands at its own place on its board, face up at its board size (out of the hand's view).
+            PlayerLoopRunner.RunFrames(30);
+            Assert.All(player.InPlayCards.Concat(resumed.BattleEnemy.InPlayCards), c => Assert.True(c.BattleCardView.Transform.localScale == Vector3.one
+                && (c.BattleCardView.Transform.localRotation * Vector3.forward).z > 0f
+                && c.BattleCardView.Transform.localPosition == c.SelfBattlePlayer.BattleView.InPlayView.GetPositionInView(c.BattleCardView), c.BaseParameter.CardName));
             // The player's touch: a playable card that picks no target dragged up is played (it
             // leaves the hand; a crystallized one is in play as another card).
             var card = player.HandCardList.First(free);
