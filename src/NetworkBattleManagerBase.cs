@@ -130,7 +130,7 @@ public partial class NetworkBattleManagerBase : BattleManagerBase
     public override bool IsResultReady { get { return !_isFinishAwaited || IsNetworkBattleEnd; } }
 
     /// <summary>
-    /// The rules ended the battle (a leader fell, a side retired): once the effects queued so far
+    /// The rules ended the battle (a leader fell, a side retired): its menu button goes; once the effects queued so far
     /// have played (the last hit, the leader's death; the judgement's answer clears the queue), the
     /// server is asked to judge it, unless its judgement already came.
     /// </summary>
@@ -138,6 +138,7 @@ public partial class NetworkBattleManagerBase : BattleManagerBase
     {
         _isFinishAwaited |= RealTimeNetworkAgent.IsNormalNetworkBattle() && !IsNetworkBattleEnd;
         base.FinishBattle(result, finishType);
+        SetBattleMenuBtnVisibility();
         VfxMgr.RegisterSequentialVfx(Wizard.Battle.View.Vfx.InstantVfx.Create(() =>
         {
             if (JudgeResultReceiveCode == NetworkBattleReceiver.RESULT_CODE.NoResultReceivedYet)
