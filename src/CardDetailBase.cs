@@ -86,10 +86,13 @@ public abstract class CardDetailBase : MonoBehaviour
 	protected DetailPanelInfo _nonFollowerPanel = new DetailPanelInfo();
 
 	/// <summary>
-	/// フォロワーの通常時と進化後の説明文を入れる
+	/// フォロワーの通常時と進化後の説明文を入れ、その2枚を出してフォロワー以外のパネルを隠す
 	/// </summary>
 	protected void SetFollowerDetailLabel( string skillDescription, string evoSkillDescription, bool isButtonShown, bool isResetScroll )
 	{
+		this._followerPanel._root.SetActive( true );
+		this._followerEvoPanel._root.SetActive( true );
+		this._nonFollowerPanel._root.SetActive( false );
 		this._followerPanel.SetText( skillDescription, false, isResetScroll );
 		this._followerEvoPanel.SetText( evoSkillDescription, isButtonShown, isResetScroll );
 	}

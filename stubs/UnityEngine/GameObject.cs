@@ -316,6 +316,7 @@ namespace UnityEngine
             if (c.m_gameObject.m_blank) LayPartsInHolders(c, made);
             if (c.m_gameObject.m_blank) LayModeParts(c, made);
             if (c.m_gameObject.m_blank) HideUnsetBlocks(c, made);
+            if (c.m_gameObject.m_blank) LayPartsInFadedPanel(c, made);
         }
 
         // Roots declared with the widgets and buttons named for them group them as their prefab does, which shows them only with
