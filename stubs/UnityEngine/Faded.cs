@@ -48,7 +48,7 @@ namespace UnityEngine
                 foreach (var f in fields.Skip(a + 1).TakeWhile(f => widget(f) && viewOf(f) == null).Where(f => loose(part(f.GetValue(c)))).ToList())
                     part(f.GetValue(c)).m_transform.SetParent(part(fields[a].GetValue(c)).m_transform, false);
             }
-            var panel = made.Count > 0 ? made[0].GetComponent<global::UIPanel>() : null;
+            var panel = made.Count > 0 ? made[0].FindComponent(typeof(global::UIPanel)) as global::UIPanel : null;
             var field = panel == null ? null : fields.FirstOrDefault(f => f.FieldType == typeof(global::UIPanel) && ReferenceEquals(f.GetValue(c), panel));
             if (field == null || !FadedOut(field)) return;
             var later = fields.Skip(Array.IndexOf(fields, field) + 1).ToList();
