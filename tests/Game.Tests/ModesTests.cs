@@ -306,6 +306,22 @@ namespace Game.Tests
 		}
 
 		/// <summary>Boots to the home screen as the player's start script does, and opens the Solo Play page.</summary>
+		// From the Solo page, the first puzzle's battle, on its board in the player's turn.
+		private static PuzzleBattleManager FirstPuzzlesBattle()
+		{
+			SoloPlayPage();
+			Click("_practiceButton");
+			Click("_practiceBattlePazzle");
+			Step(() => UIManager.GetInstance().IsCurrentScene(UIManager.ViewScene.PracticePuzzle) && UnityEngine.GameObject.Find("_plateOriginal000/_button") != null);
+			Click("_plateOriginal000/_button");
+			Click("_decideButton");
+			Step(() => UnityEngine.GameObject.Find("_rowPrefab/_normalButton") != null);
+			Click("_rowPrefab/_normalButton");
+			Step(() => BattleManagerBase.GetIns() is PuzzleBattleManager mgr && mgr.SBattleLoad != null && mgr.SBattleLoad.IsBattleSceneStarted
+				&& mgr.GetCurrentPhase() is Wizard.Battle.Phase.MainPhase && mgr.VfxMgr.IsEnd);
+			return (PuzzleBattleManager)BattleManagerBase.GetIns();
+		}
+
 		private static void SoloPlayPage()
 		{
 			new UnityEngine.GameObject("CommonBackGround").AddComponent<CommonBackGround>();
@@ -349,18 +365,7 @@ namespace Game.Tests
 		public void PracticePuzzle_StartsFromTheSoloPageOnItsBoardAndItsClearIsFinished()
 		{
 			Wizard.Data.PracticePuzzleFinishData = new PracticePuzzleFinishData();
-			SoloPlayPage();
-			Click("_practiceButton");
-			Click("_practiceBattlePazzle");
-			Step(() => UIManager.GetInstance().IsCurrentScene(UIManager.ViewScene.PracticePuzzle) && UnityEngine.GameObject.Find("_plateOriginal000/_button") != null);
-			Click("_plateOriginal000/_button");
-			Click("_decideButton");
-			Step(() => UnityEngine.GameObject.Find("_rowPrefab/_normalButton") != null);
-			Click("_rowPrefab/_normalButton");
-
-			Step(() => BattleManagerBase.GetIns() is PuzzleBattleManager mgr && mgr.SBattleLoad != null && mgr.SBattleLoad.IsBattleSceneStarted
-				&& mgr.GetCurrentPhase() is Wizard.Battle.Phase.MainPhase && mgr.VfxMgr.IsEnd);
-			var puzzle = (PuzzleBattleManager)BattleManagerBase.GetIns();
+			var puzzle = FirstPuzzlesBattle();
 			Assert.Equal(1, puzzle.PuzzleQuestData.Id);
 			Assert.Equal("5", Label("PlayerStatusPanel/PPLabel"));
 			Assert.Equal("5", UnityEngine.GameObject.Find("class_chara_2").GetComponentsInChildren<UILabel>().Single(l => l.name == "LifeLabel").text);
@@ -418,17 +423,7 @@ namespace Game.Tests
 		[Fact]
 		public void PracticePuzzle_AHandCardDraggedAfterTheOptionsBattleTabWasShownIsPlayed()
 		{
-			SoloPlayPage();
-			Click("_practiceButton");
-			Click("_practiceBattlePazzle");
-			Step(() => UnityEngine.GameObject.Find("_plateOriginal000/_button") != null);
-			Click("_plateOriginal000/_button");
-			Click("_decideButton");
-			Step(() => UnityEngine.GameObject.Find("_rowPrefab/_normalButton") != null);
-			Click("_rowPrefab/_normalButton");
-			Step(() => BattleManagerBase.GetIns() is PuzzleBattleManager mgr && mgr.SBattleLoad != null && mgr.SBattleLoad.IsBattleSceneStarted
-				&& mgr.GetCurrentPhase() is Wizard.Battle.Phase.MainPhase && mgr.VfxMgr.IsEnd);
-			var puzzle = (PuzzleBattleManager)BattleManagerBase.GetIns();
+			var puzzle = FirstPuzzlesBattle();
 			Click("m_MenuButtonObject");
 			Click("_defaultMenuRoot/_settingButton");
 			Click("_battleSceneRoot/_buttonBattleForBattleScene");
