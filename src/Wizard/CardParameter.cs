@@ -77,7 +77,7 @@ namespace Wizard
 
         public string TribeName
         {
-            get { return string.Join("/", Tribe.Tribes.Select(t => DataMgr.GetTribeNameByKey((int)t)).ToArray()); }
+            get { return Tribe.Tribes.Any() ? string.Join("/", Tribe.Tribes.Select(t => DataMgr.GetTribeNameByKey((int)t)).ToArray()) : CardBasePrm.TribeType.ALL.ToString(); }
         }
 
         // The skill columns of the master, the skills' entries joined by ','.
