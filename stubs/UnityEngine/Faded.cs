@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine's GameObject (its prefab rule, continued): a window drawn in the panel its code fades, and views held inline in their roots.
+// Stand-in for the Unity engine's GameObject (its prefab rule, continued): a window drawn in the panel its code fades or hides, and views held inline in their roots.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -61,6 +61,29 @@ namespace UnityEngine
             foreach (var f in later.Where(f => loose(part(f.GetValue(c))) && MovedAway(f))) part(f.GetValue(c)).SetActive(false);
             var parts = later.Select(f => part(f.GetValue(c))).Concat(later.Where(inlines.Contains).SelectMany(f => SerializedFields(f.FieldType).Select(g => part(g.GetValue(f.GetValue(c))))));
             foreach (var p in parts.Where(p => loose(p) && p != panel.m_gameObject).Distinct().ToList()) p.m_transform.SetParent(panel.m_gameObject.m_transform, false);
+        }
+
+        // A holder whose first part is an object `_<x>Panel` that a method of its own does nothing but hide (`_xPanel.SetActive(false)`:
+        // TwoPickCompetitionLobby.PanelDisabled, which the plain competition's lobby calls) draws the parts declared after it in that
+        // panel, as its prefab lays its view out: they hide with it (_selectedFrame, _deckInfoUnitBase, _deckSelectText).
+        static void LayPartsInHiddenPanel(Component c, List<GameObject> made)
+        {
+            var fields = SerializedFields(c.GetType());
+            var panel = fields.Length > 1 ? fields[0].GetValue(c) as GameObject : null;
+            if (panel == null || !fields[0].Name.EndsWith("Panel", StringComparison.Ordinal) || !made.Contains(panel) || panel.m_transform.m_parent != c.m_gameObject.m_transform || !OnlyHidden(fields[0])) return;
+            foreach (var p in fields.Skip(1).Select(f => (f.GetValue(c) as Component)?.m_gameObject ?? f.GetValue(c) as GameObject)
+                .Where(g => g != null && g != panel && made.Contains(g) && g.m_transform.m_parent == c.m_gameObject.m_transform).Distinct().ToList()) p.m_transform.SetParent(panel.m_transform, false);
+        }
+
+        // A method of the holder's whose whole body hides the part (`_xPanel.SetActive(false)`, then returns).
+        static bool OnlyHidden(FieldInfo f)
+        {
+            if (f.DeclaringType.IsGenericType) return false;
+            lock (s_copiedOnly)
+                foreach (var (m, il) in CodeOf(f.DeclaringType).Select(kv => (kv.Key, kv.Value.Where(x => x.Op != OpCodes.Nop).ToList())))
+                    if (il.Count == 5 && il[0].Op == OpCodes.Ldarg_0 && il[1].Op == OpCodes.Ldfld && il[1].Token == f.MetadataToken && m.Module == f.Module
+                        && il[2].Op == OpCodes.Ldc_I4_0 && SetsActive(m, il[3]) && il[4].Op == OpCodes.Ret) return true;
+            return false;
         }
 
         // The holder's code puts the part under another object (`EvoTargetPanel.transform.parent = card.BattleCardView.Transform`).

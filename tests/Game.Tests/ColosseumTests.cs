@@ -173,7 +173,7 @@ namespace Game.Tests
 		/// <summary>
 		/// A competition held for a fee: its entry dialog tells of the fee; entry paid and a deck
 		/// registered, the lobby shows its win and loss orbs and none of a free trial's locked parts
-		/// (the lock and its text, the grey panel).
+		/// (the lock and its text, the grey panel) nor the two-pick competition's deck list.
 		/// </summary>
 		[Fact]
 		public void Competition_LobbyAfterAPaidEntryShowsNoneOfTheFreeTrialsLockedParts()
@@ -190,6 +190,7 @@ namespace Game.Tests
 			Step(() => UIManager.GetInstance().IsCurrentScene(UIManager.ViewScene.CompetitionLobby) && UnityEngine.GameObject.Find("_battleButton") != null && !UIManager.GetInstance().LoadingViewManager.IsOpenAny());
 			Assert.Null(UnityEngine.GameObject.Find("_battleLocked"));
 			Assert.Null(UnityEngine.GameObject.Find("_lockedLabel"));
+			Assert.Null(UnityEngine.GameObject.Find("_deckSelectText"));
 			Assert.Null(UnityEngine.GameObject.Find("_freeBattleGreyPanel").GetComponent<UITexture>().mainTexture);
 			Assert.NotNull(UnityEngine.GameObject.Find("_loseObjects"));
 			Assert.Equal(GameServer.ModesApis.MAX_BATTLE_COUNT, UnityEngine.GameObject.Find("_loseOrbgrid").transform.childCount);
