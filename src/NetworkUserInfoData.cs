@@ -172,7 +172,7 @@ public class NetworkUserInfoData
 	public bool GetSelfIsOfficialUser() { return _self.Bool("isOfficial"); }
 	public int GetSelfClassId() { return _self.Int("classId"); }
 	public int GetSelfCharaId() { return _self.Int("charaId"); }
-	public int GetSelfSubClassId() { return _self.Int("subClassId"); }
+	public int GetSelfSubClassId() { return _self.Has("subclassId") ? _self.Int("subclassId") : DataMgr.NO_SUB_CLASS_ID; }
 	public string GetSelfMyRotationId() { return _self.Str("myRotationId"); }
 	public long GetSelfSleeveId() { return _self.Long("sleeveId"); }
 	public int GetSelfChaosId() { return _self.Has("chaosId") ? _self.Int("chaosId") : -1; }
@@ -189,7 +189,7 @@ public class NetworkUserInfoData
 	public bool GetOpponentIsOfficialUser() { return _opponent.Bool("isOfficial"); }
 	public int GetOpponentClassId() { return _opponent.Int("classId"); }
 	public int GetOpponentCharaId() { return _opponent.Int("charaId"); }
-	public int GetOpponentSubClassId() { return _opponent.Int("subClassId"); }
+	public int GetOpponentSubClassId() { return _opponent.Has("subclassId") ? _opponent.Int("subclassId") : DataMgr.NO_SUB_CLASS_ID; }
 	public string GetOpponentMyRotationId() { return _opponent.Str("myRotationId"); }
 	public long GetOpponentSleeveId() { return _opponent.Long("sleeveId"); }
 	public int GetOpponentChaosId() { return _opponent.Has("chaosId") ? _opponent.Int("chaosId") : -1; }

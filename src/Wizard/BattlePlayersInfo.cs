@@ -84,7 +84,7 @@ namespace Wizard
 			sleeve_id = data.GetValueOrDefault("sleeve_id", 0);
 			deck = ToList(data, "deck");
 			deck_format = Data.ParseApiFormat(data.GetValueOrDefault("deck_format", 0));
-			SubClassId = data.GetValueOrDefault("sub_class_id", 0);
+			SubClassId = data.GetValueOrDefault("sub_class_id", DataMgr.NO_SUB_CLASS_ID);
 			MyRotationId = data.GetValueOrDefault("rotation_id", (string)null);
 			ChaosId = data.GetValueOrDefault("chaos_id", 0);
 			IsOfficialUser = data.GetValueOrDefault("is_official", false);
@@ -103,7 +103,7 @@ namespace Wizard
 			opponent_class_id = data.GetValueOrDefault("opponent_class_id", 0);
 			opponent_sleeve_id = data.GetValueOrDefault("opponent_sleeve_id", 0);
 			opponent_deck = ToList(data, "opponent_deck");
-			OpponentSubClassId = data.GetValueOrDefault("opponent_sub_class_id", 0);
+			OpponentSubClassId = data.GetValueOrDefault("opponent_sub_class_id", DataMgr.NO_SUB_CLASS_ID);
 			OpponentMyRotationId = data.GetValueOrDefault("opponent_rotation_id", (string)null);
 			OpponentChaosId = data.GetValueOrDefault("opponent_chaos_id", 0);
 			IsOpponentOfficialUser = data.GetValueOrDefault("is_opponent_official", false);
