@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine's GameObject (its prefab rule, continued): a state's text lies on the object that shows the state.
+// Stand-in for the Unity engine's GameObject (its prefab rule, continued): a state's text lies on the object that shows the state, a section's title and contents in the panel that shows the section.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -24,6 +24,36 @@ namespace UnityEngine
                 y = char.ToUpperInvariant(y[0]) + y.Substring(1, y.Length - 6);
                 var states = Enumerable.Range(0, a).Where(i => fields[i].FieldType == typeof(GameObject) && fields[i].Name.TrimStart('_').Length > y.Length && fields[i].Name.EndsWith(y, StringComparison.Ordinal)).ToList();
                 if (states.Count == 1 && laid(states[0]) && SetActiveSites(fields[states[0]]) > 0) part(a).m_transform.SetParent(part(states[0]).m_transform, false);
+            }
+        }
+
+        // A section's panel `_<x>ContentsPanel` that its holder's code shows or hides holds the run of parts declared around it
+        // named `_<x>…`, as its prefab draws the section's title and contents in it: shown only with it (DetailPanelControl's
+        // _bossRushSpecialSkillContentsPanel: _bossRushSpecialSkillTitleLabel, _bossRushSpecialSkillContentsParent); and the section
+        // lies in the nearest root `_<y>Root…` declared before it that has parts named `_<y>…` declared after it, the window its
+        // prefab stacks the sections in (DetailPanelControl._buffRootWidget, hidden on a follower's detail with no buff).
+        static void LayPartsInSectionPanels(Component c, List<GameObject> made)
+        {
+            var fields = SerializedFields(c.GetType());
+            Func<int, GameObject> part = i => (fields[i].GetValue(c) as Component)?.m_gameObject ?? fields[i].GetValue(c) as GameObject;
+            for (int a = 0; a < fields.Length; a++)
+            {
+                string x = fields[a].Name;
+                if (fields[a].FieldType != typeof(global::UIPanel) || !x.EndsWith("ContentsPanel", StringComparison.Ordinal) || x.TrimStart('_').Length <= 13
+                    || part(a) == null || !made.Contains(part(a)) || SetActiveSites(fields[a]) == 0) continue;
+                x = x.Substring(0, x.Length - 13);
+                Func<int, bool> named = i => fields[i].Name.Length > x.Length && fields[i].Name.StartsWith(x, StringComparison.Ordinal) && char.IsUpper(fields[i].Name[x.Length]);
+                int from = a, to = a;
+                while (from > 0 && named(from - 1)) from--;
+                while (to < fields.Length - 1 && named(to + 1)) to++;
+                for (int i = from; i <= to; i++)
+                    if (i != a && part(i) != null && made.Contains(part(i)) && part(i).m_transform.m_parent == part(a).m_transform.m_parent)
+                        part(i).m_transform.SetParent(part(a).m_transform, false);
+                int r = Enumerable.Range(0, from).Reverse().FirstOrDefault(i => fields[i].Name.IndexOf("Root", StringComparison.Ordinal) > 1, -1);
+                string y = r < 0 ? null : fields[r].Name.Substring(0, fields[r].Name.IndexOf("Root", StringComparison.Ordinal));
+                if (r >= 0 && part(r) != null && part(r).m_transform.m_parent == part(a).m_transform.m_parent
+                    && fields.Skip(to + 1).Any(f => f.Name.Length > y.Length && f.Name.StartsWith(y, StringComparison.Ordinal) && char.IsUpper(f.Name[y.Length])))
+                    part(a).m_transform.SetParent(part(r).m_transform, false);
             }
         }
 
