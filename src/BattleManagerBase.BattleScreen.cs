@@ -58,7 +58,8 @@ public abstract partial class BattleManagerBase
             // The first hand shows its cards' attack and life, as drawn cards do.
             side.HandCardList.ForEach(c => { side.HandControl.AttachCardView(c.BattleCardView); c.BattleCardView.UpdateOffence(c.Atk); c.BattleCardView.UpdateLife(c.Life); });
             view.HandView.AddCardsToView(side.HandCardList.Select(c => c.BattleCardView).ToList(), 0f);
-            side.InPlayCards.ForEach(c => view.InPlayView.AttachCardView(c.BattleCardView));
+            // A board laid out before the battle (a puzzle's) shows its cards' attack and life, as played cards do.
+            side.InPlayCards.ForEach(c => { view.InPlayView.AttachCardView(c.BattleCardView); ShowInPlayParameters(c); });
             view.InPlayView.AddCardsToView(side.InPlayCards.Select(c => c.BattleCardView).ToList());
             side.OnDrawCards += (before, count, drawn, player, isOpen) => VfxMgr.RegisterSequentialVfx(SequentialVfxPlayer.Create(CreateDrawViewVfx(player, drawn, isOpen), new DeckChangeVfx(player)));
             // The status panel's deck and cemetery counts follow their zones.

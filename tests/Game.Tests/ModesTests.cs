@@ -372,6 +372,9 @@ namespace Game.Tests
 			Assert.Equal(1, UnityEngine.GameObject.Find("FieldCard").transform.childCount);
 			Assert.Equal(1, UnityEngine.GameObject.Find("EFieldCard").transform.childCount);
 			Assert.Equal(2, UnityEngine.GameObject.Find("HandDeck").transform.childCount);
+			// The board the puzzle laid out shows its cards' attack and life (the enemy's guard, 1/3).
+			Assert.Equal("1", Label("EFieldCard/Card_E_100211010_11/AtkLabelTemp"));
+			Assert.Equal("3", Label("EFieldCard/Card_E_100211010_11/LifeLabelTemp"));
 
 			// Cleared by the player's touches: the spell dragged up and its target tapped (the guard
 			// falls), the storm rider dragged up, then it and the fighter dragged onto the leader.
