@@ -57,6 +57,9 @@ public abstract partial class BattleManagerBase
             view.HandView.SetClassBattleCardView(side.Class.BattleCardView);
             // The first hand shows its cards' attack and life, as drawn cards do.
             side.HandCardList.ForEach(c => { side.HandControl.AttachCardView(c.BattleCardView); c.BattleCardView.UpdateOffence(c.Atk); c.BattleCardView.UpdateLife(c.Life); });
+            // The player's shows its cost too, as the player's drawn cards do (CreateDrawViewVfx; a solo battle has no MulliganEndVfx).
+            if (side.IsPlayer)
+                side.HandCardList.ForEach(c => c.BattleCardView.UpdateCost(c.BattleCardView.GetUseCostList(c.Cost), true, false));
             view.HandView.AddCardsToView(side.HandCardList.Select(c => c.BattleCardView).ToList(), 0f);
             side.InPlayCards.ForEach(c => view.InPlayView.AttachCardView(c.BattleCardView));
             view.InPlayView.AddCardsToView(side.InPlayCards.Select(c => c.BattleCardView).ToList());
@@ -173,8 +176,10 @@ public abstract partial class BattleManagerBase
     private VfxBase CreateDrawViewVfx(BattlePlayerBase side, List<BattleCardBase> drawn, bool isOpen)
     {
         var views = drawn.Where(c => c.BattleCardView != null).Select(c => c.BattleCardView).ToList();
-        // The side's draw effect: the cards show, move out (the opponent's face down unless open) and join the hand's view.
+        // The side's draw effect: the cards show, move out (the opponent's face down unless open) and join the hand's view;
+        // the player's show their cost first (CalcHandCost, as MulliganEndVfx shows the dealt hand's).
         return SequentialVfxPlayer.Create(InstantVfx.Create(() => views.ForEach(v => side.HandControl.AttachCardView(v))),
-            side.IsPlayer ? side.VfxCreator.CreateCardDraw(drawn, isOpen) : SequentialVfxPlayer.Create(new OpponentDrawCardVfx(drawn, isOpen), side.MoveToHand(drawn)));
+            side.IsPlayer ? SequentialVfxPlayer.Create(ParallelVfxPlayer.Create(drawn.Select(c => c.CalcHandCost(false, false))), side.VfxCreator.CreateCardDraw(drawn, isOpen))
+                : SequentialVfxPlayer.Create(new OpponentDrawCardVfx(drawn, isOpen), side.MoveToHand(drawn)));
     }
 }
