@@ -135,11 +135,12 @@ public partial class UIManager : MonoBehaviour
 	/// closed and makes it in Awake; the lottery, whose boxes are cloned from templates it hides once built; the card list, which makes its filter
 	/// in onFirstStart and destroys it in onClose; the ranking, which builds its kinds on each open and marks itself destroyed in onClose; the beginner missions, the bingo,
 	/// the crossover portal and the story selection, which make their top bar on each open; the login bonus, which shows its normal page and hides only
-	/// the special page it doesn't use, its all-at-once page hidden as its prefab holds it, and adds its effects under its effect root on each open): they are destroyed when left.
+	/// the special page it doesn't use, its all-at-once page hidden as its prefab holds it, and adds its effects under its effect root on each open; the colosseum, which adds its
+	/// battle orbs' and its battle button's effects on each open): they are destroyed when left.
 	/// </summary>
 	private static readonly HashSet<ViewScene> ViewScenesMadeEachVisit = new HashSet<ViewScene> { ViewScene.StorySelectionWorld, ViewScene.CardDestruct, ViewScene.StoryChapterSelectionFlowChart, ViewScene.Battle,
 		ViewScene.PracticePuzzle, ViewScene.QuestSelectionPage, ViewScene.BossRushLobby, ViewScene.CompetitionLobby, ViewScene.Competition2Pick, ViewScene.Room, ViewScene.Gathering, ViewScene.LotteryPage, ViewScene.RedEtherCampaignLobby,
-		ViewScene.CardAllList, ViewScene.Ranking, ViewScene.BeginnerMission, ViewScene.Bingo, ViewScene.CrossoverPortal, ViewScene.StorySelectPage, ViewScene.LoginBonus };
+		ViewScene.CardAllList, ViewScene.Ranking, ViewScene.BeginnerMission, ViewScene.Bingo, ViewScene.CrossoverPortal, ViewScene.StorySelectPage, ViewScene.LoginBonus, ViewScene.Colosseum };
 
 	private static UIManager _instance;
 	private const string SCREEN_PREFAB_PATH = "UI/Scene/";

@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Linq;
 using Wizard;
 using Xunit;
 
@@ -136,6 +137,11 @@ namespace Game.Tests
 			Assert.True(Data.ArenaData.ColosseumData.isJoin);
 			Assert.True(Data.ArenaData.ColosseumData.IsDeckEntry);
 			Assert.Equal("starter_forest", Data.ArenaData.ColosseumData.DeckList[0].GetDeckName());
+			// A second visit (back to the arena, then ButtonResume) makes the screen anew: its battle button holds one effect.
+			Click("Colosseum/TopBar/BackButton");
+			Click("_colosseumEntryRoot/ButtonResume");
+			Step(() => UIManager.GetInstance().IsCurrentScene(UIManager.ViewScene.Colosseum) && UnityEngine.GameObject.Find("BattleBtnObj/cmn_ui_btn_1") != null && !UIManager.GetInstance().LoadingViewManager.IsOpenAny());
+			Assert.Equal(1, UnityEngine.GameObject.Find("BattleBtnObj").transform.Cast<UnityEngine.Transform>().Count(t => t.name == "cmn_ui_btn_1"));
 			Click("BattleBtnObj/buttons0");
 			Step(() => UIManager.GetInstance().IsCurrentScene(UIManager.ViewScene.RankMatch));
 			Assert.Equal(DataMgr.BattleType.ColosseumNormal, GameMgr.GetIns().GetDataMgr().m_BattleType);
