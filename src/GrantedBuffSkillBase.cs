@@ -66,10 +66,12 @@ public abstract class GrantedBuffSkillBase : SkillBase
     }
 
     /// <summary>
-    /// The skills of type T whose ability a card holds now (a boss rush special skill's buff only shows the skill on its leader).
+    /// The skills of type T whose ability a card holds now (a boss rush special skill's buff only shows the skill on its leader;
+    /// the card's own skills on itself put no buff).
     /// </summary>
     public static IEnumerable<T> GrantedTo<T>(BattleCardBase card) where T : GrantedBuffSkillBase
     {
-        return card.BuffInfoList.Where(b => b.SpecialSkillInfo == null).Select(b => b.SkillFrom).OfType<T>().Distinct();
+        return card.BuffInfoList.Where(b => b.SpecialSkillInfo == null).Select(b => b.SkillFrom).OfType<T>()
+            .Concat(card.Skills.OfType<T>().Where(s => s.GetBuffInfoContainer().Any(c => c._targetCard == card))).Distinct();
     }
 }

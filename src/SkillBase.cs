@@ -273,10 +273,13 @@ public abstract partial class SkillBase
     }
 
     /// <summary>
-    /// Puts a buff record of this skill on the card (or the one given) and returns it.
+    /// Puts a buff record of this skill on the card (or the one given) and returns it; a card's own
+    /// skill on itself, with no record given, is no buff: none is put (null).
     /// </summary>
     protected BuffInfo AddBuffInfoIfNeeded(BattleCardBase targetCard, BuffInfo buffInfo = null)
     {
+        if (buffInfo == null && targetCard == SkillPrm.ownerCard)
+            return null;
         var buff = buffInfo ?? new BuffInfo(this, SkillPrm.ownerCard, targetCard);
         targetCard.AddBuffInfo(buff);
         return buff;

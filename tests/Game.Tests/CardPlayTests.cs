@@ -126,6 +126,20 @@ namespace Game.Tests
             Assert.Equal(ep, player.Ep);
         }
 
+        /// <summary>A follower's own Ward lists no buff in its battle detail: Royal Guard played and tapped shows no buff row.</summary>
+        [Fact]
+        public void AFollowersOwnWardListsNoBuffInItsBattleDetail()
+        {
+            var mgr = StartBattle("starter_royal", 2, 100211010);
+            var guard = mgr.BattlePlayer.HandCardList.First(c => c.BaseParameter.CardId == 100211010);
+            Touch(mgr, guard, Up);
+            Assert.True(guard.IsInplay && guard.SkillApplyInformation.IsGuard);
+            Touch(mgr, guard, Vector3.zero);
+            var detail = mgr.DetailMgr.DetailPanelControl;
+            Assert.True(detail.IsShow && detail._card == guard);
+            Assert.Empty(detail.GetComponentsInChildren<Wizard.Battle.UI.BattleLogItem>());
+        }
+
         /// <summary>
         /// A hand card that costs more than the PP, dragged up, goes back to its place in the hand;
         /// another hand card the PP allows then plays.
