@@ -4,7 +4,7 @@ using Wizard.Battle.View.Vfx;
 
 /// <summary>
 /// A lasting skill that puts one ability on each of its targets (shown as a buff of the skill on
-/// the card) until it stops or the card loses its effects. Subclasses give and take back what
+/// a card other than its owner) until it stops or the card loses its effects. Subclasses give and take back what
 /// the ability changes on the card.
 /// </summary>
 public abstract class GrantedBuffSkillBase : SkillBase
