@@ -58,9 +58,9 @@ namespace Player
         }
 
         // The camera that draws the object on the screen (not into a texture): its layer in the camera's
-        // culling mask, between its clip planes; of those, one that has it within its view, then the one
-        // nearest it in the hierarchy (a scene puts a camera beside what it draws: the layers here are all
-        // the default one) and not under another camera, then the one drawn last (as Unity's depth orders them).
+        // culling mask, between its clip planes; of those, one that has it within its view, then one that sees
+        // the whole of its NGUI root, then the one nearest it in the hierarchy (a scene puts a camera beside
+        // what it draws: the layers here are all the default one) and not under another camera, then the one drawn last (as Unity's depth orders them).
         static Camera CameraSeeing(GameObject go)
         {
             Func<Camera, Vector3> at = c => c.WorldToViewportPoint(go.transform.position);
@@ -73,7 +73,21 @@ namespace Player
             return Camera.allCameras
                 .Where(c => c.targetTexture == null && (c.cullingMask & (1 << go.layer)) != 0 && at(c).z > c.nearClipPlane && at(c).z < c.farClipPlane)
                 .OrderByDescending(c => at(c).x >= 0f && at(c).x <= 1f && at(c).y >= 0f && at(c).y <= 1f)
+                .ThenByDescending(c => SeesItsRoot(c, go))
                 .ThenByDescending(shared).ThenBy(c => c.transform.GetComponentsInParent<Camera>().Length).ThenByDescending(c => c.depth).FirstOrDefault();
+        }
+
+        // Whether the camera sees the whole screen of the object's NGUI root (its active height, the screen's
+        // width to it), as the root's own camera does (NGUI sizes a root to its camera's view): one that sees a
+        // corner of it only draws it not (UIManager's orthographic _frontCamera at the engine's default size sees
+        // ten units of a layout in pixels). An object under no root: any camera.
+        static bool SeesItsRoot(Camera camera, GameObject go)
+        {
+            var root = go.GetComponentInParent<UIRoot>();
+            if (root == null) return true;
+            float h = root.activeHeight / 2f, w = h * Screen.width / Screen.height;
+            return new[] { new Vector3(-w, -h, 0f), new Vector3(w, h, 0f) }.Select(p => camera.WorldToViewportPoint(root.transform.TransformPoint(p)))
+                .All(v => v.x > -0.01f && v.x < 1.01f && v.y > -0.01f && v.y < 1.01f);
         }
     }
 }
