@@ -315,6 +315,27 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void AChatsSharedDecksAndAStampAfterThem_LieOneUnderAnother()
+        {
+            // Two members of this player's gathering (its battles an hour off) share a deck each in its chat, then one sends a stamp; the page opens on them.
+            string me = SaveADeckOfItsOwn(), other = SaveADeckOfItsOwn(SignUp().ToString(), "Theirs");
+            string made = _server.Handle("gathering/create", "{\"join_member_limit\":4,\"is_master_joined\":1,\"gathering_type\":1,\"battle_type\":1,\"deck_format\":1,\"watch_type\":1,\"battle_hours\":1,\"battle_begin_timestamp\":"
+                + (DateTimeOffset.UtcNow.ToUnixTimeSeconds() + 3600) + "}", "", me);
+            _server.Handle("gathering/join", "{\"gathering_id\":\"" + LitJson.JsonMapper.ToObject(made)["data"]["gathering"]["id"] + "\"}", "", other);
+            _server.Handle("gathering_chat/add_deck", "{\"deck_no\":1,\"deck_format\":1}", "", other);
+            _server.Handle("gathering_chat/add_deck", "{\"deck_no\":1,\"deck_format\":1}", "", me);
+            _server.Handle("gathering_chat/post", "{\"type\":1,\"message\":\"2\"}", "", other);
+            UIManager.GetInstance().ChangeViewScene(UIManager.ViewScene.Gathering);
+            RunFramesUntil(() => Child("ChatLogContentStamp") != null);
+
+            // The two decks (172 high) and the stamp, last in the log, each under the one before it by that one's height and the log's gap.
+            ChatLogPlate[] plates = Child("_logRoot").GetComponentsInChildren<ChatLogPlate>().TakeLast(3).ToArray();
+            Assert.Equal(new[] { ChatMessageInfo.eMessageType.DECK, ChatMessageInfo.eMessageType.DECK, ChatMessageInfo.eMessageType.STAMP }, plates.Select(p => p.MessageInfo.MessageType));
+            for (int i = 1; i < plates.Length; i++)
+                Assert.InRange(plates[i - 1].transform.position.y - plates[i].transform.position.y, plates[i - 1].Height, plates[i - 1].Height + 8);
+        }
+
+        [Fact]
         public void AUserInNoGathering_TheArenaPageOffersMakeAndJoinButNoPage()
         {
             OpenTheArenasConventionCard();
