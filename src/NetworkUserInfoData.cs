@@ -162,35 +162,35 @@ public class NetworkUserInfoData
 	public int GetFieldId() { return _self.Int("fieldId"); }
 
 	public int GetSelfViewerId() { return _self.Int("viewerId"); }
-	public string GetSelfName() { return _self.Str("name"); }
+	public string GetSelfName() { return _self.Str("userName"); }
 	public int GetSelfRank() { return _self.Int("rank"); }
 	public int GetSelfBattlePoint() { return _self.Int("battlePoint"); }
 	public int GetSelfMasterPoint() { return _self.Int("masterPoint"); }
 	public int GetSelfEmblemId() { return _self.Int("emblemId"); }
 	public int GetSelfDegreeId() { return _self.Int("degreeId"); }
-	public string GetSelfCountryCode() { return _self.Str("countryCode"); }
+	public string GetSelfCountryCode() { return _self.Str("country_code"); }
 	public bool GetSelfIsOfficialUser() { return _self.Bool("isOfficial"); }
 	public int GetSelfClassId() { return _self.Int("classId"); }
 	public int GetSelfCharaId() { return _self.Int("charaId"); }
 	public int GetSelfSubClassId() { return _self.Has("subclassId") ? _self.Int("subclassId") : DataMgr.NO_SUB_CLASS_ID; }
-	public string GetSelfMyRotationId() { return _self.Str("myRotationId"); }
+	public string GetSelfMyRotationId() { return _self.Str("rotationId"); }
 	public long GetSelfSleeveId() { return _self.Long("sleeveId"); }
 	public int GetSelfChaosId() { return _self.Has("chaosId") ? _self.Int("chaosId") : -1; }
 
 	public int GetOpponentUserID() { return _opponent.Int("viewerId"); }
-	public string GetOpponentName() { return _opponent.Str("name"); }
+	public string GetOpponentName() { return _opponent.Str("userName"); }
 	public int GetOpponentRank() { return _opponent.Int("rank"); }
 	public int GetOpponentBattlePoint() { return _opponent.Int("battlePoint"); }
 	public int GetOpponentMasterPoint() { return _opponent.Int("masterPoint"); }
 	public bool GetOpponentIsMasterRank() { return _opponent.Bool("isMasterRank"); }
 	public int GetOpponentEmblemId() { return _opponent.Int("emblemId"); }
 	public int GetOpponentDegreeId() { return _opponent.Int("degreeId"); }
-	public string GetOpponentCountryCode() { return _opponent.Str("countryCode"); }
+	public string GetOpponentCountryCode() { return _opponent.Str("country_code"); }
 	public bool GetOpponentIsOfficialUser() { return _opponent.Bool("isOfficial"); }
 	public int GetOpponentClassId() { return _opponent.Int("classId"); }
 	public int GetOpponentCharaId() { return _opponent.Int("charaId"); }
 	public int GetOpponentSubClassId() { return _opponent.Has("subclassId") ? _opponent.Int("subclassId") : DataMgr.NO_SUB_CLASS_ID; }
-	public string GetOpponentMyRotationId() { return _opponent.Str("myRotationId"); }
+	public string GetOpponentMyRotationId() { return _opponent.Str("rotationId"); }
 	public long GetOpponentSleeveId() { return _opponent.Long("sleeveId"); }
 	public int GetOpponentChaosId() { return _opponent.Has("chaosId") ? _opponent.Int("chaosId") : -1; }
 	public bool GetOpponentChaosOverrideSkin() { return _opponent.Bool("chaosOverrideSkin"); }
