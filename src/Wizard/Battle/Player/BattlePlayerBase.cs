@@ -445,14 +445,15 @@ namespace Wizard.Battle.Player
         }
 
         /// <summary>
-        /// The hand's costs follow the cards' parameters; this tells the screen to show them again
+        /// The hand's costs follow the cards' parameters (and the PP): the player's hand shows them again
         /// (during a recovery without the change effect).
         /// </summary>
         public VfxBase UpdateHandCardsCost(bool isPlayEffect = true, bool isRecovery = false)
         {
-            if (OnUpdateHandCardsCost != null)
+                        if (OnUpdateHandCardsCost != null)
                 OnUpdateHandCardsCost(_hand.ToList(), isPlayEffect && !isRecovery);
-            return NullVfx.GetInstance();
+            // The player's hand shows each card's cost at the PP now (a fixed-use cost follows the PP).
+            return IsPlayer ? ParallelVfxPlayer.Create(_hand.Select(c => c.CalcHandCost(isPlayEffect && !isRecovery, false))) : NullVfx.GetInstance();
         }
 
         public event Action<List<BattleCardBase>, bool> OnUpdateHandCardsCost;
