@@ -10,5 +10,14 @@ namespace Wizard.Battle.UI
 		{
 			Setup(card, battlePlayer as BattlePlayer, battleMgr, battleLogMng, false);
 		}
+
+		/// <summary>
+		/// Makes this a row of a card detail's buff list, as that list's row prefab is (isBuff): set
+		/// before Setup, the row shows its card's name and a tap opens that card's buff detail.
+		/// </summary>
+		public void SetBuffRow()
+		{
+			isBuff = true;
+		}
 	}
 }

@@ -40,6 +40,7 @@ public partial class BattleLogManager
         {
             return null;
         }
+        item.SetBuffRow();
         var battleMgr = BattleManagerBase.GetIns();
         item.Setup(ownerCard, battleMgr.BattlePlayer, battleMgr, GetInstance(), ownerCard.IsPlayer == battleMgr.BattlePlayer.IsPlayer,
             textureOption, detailCard, isPlayer, buff, isReserveTokenDraw ? -1 : buffMomentCardId);
@@ -108,6 +109,7 @@ public partial class BattleLogManager
         {
             return null;
         }
+        item.SetBuffRow();
         var battleMgr = BattleManagerBase.GetIns();
         item.Setup(ownerCard, battleMgr.BattlePlayer, battleMgr, GetInstance(), ownerCard.IsPlayer,
             BattleLogItem.CardTextureOption.Null, ownerCard, ownerCard.IsPlayer, null, -1, specialSkill);
