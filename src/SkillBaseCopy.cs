@@ -10,7 +10,7 @@ using Wizard.Battle.View.Vfx;
 /// </summary>
 public abstract class SkillBaseCopy : SkillBase
 {
-    private static readonly string[] DetailSkillTypes = { "quick", "rush", "killer", "drain", "guard", "sneak" };
+    private static readonly string[] DetailSkillTypes = { "quick", "rush", "killer", "drain" };
 
     /// <summary>
     /// The ability copied last ("quick", "drain"...).
