@@ -320,7 +320,8 @@ namespace UnityEngine
             if (c.m_gameObject.m_blank) HideUnsetBlocks(c, made);
             if (c.m_gameObject.m_blank) LayPartsInFadedPanel(c, made);
             if (c.m_gameObject.m_blank) LayPartsInHiddenPanel(c, made);
-            if (c.m_gameObject.m_blank) LayPartsInSectionPanels(c, made);
+                        if (c.m_gameObject.m_blank) LayPartsInSectionPanels(c, made);
+            if (c.m_gameObject.m_blank) LaySectionTitles(c, made);
         }
 
         // Roots declared with the widgets and buttons named for them group them as their prefab does, which shows them only with

@@ -57,7 +57,22 @@ namespace UnityEngine
             }
         }
 
-        // The places where the holder's code shows or hides the part of a field by any value (`_x.SetActive(state)`, `_x.gameObject.SetActive(!y.Z)`).
+                // A section's title `_<x>TitleLabel` that its holder's code never shows or hides lies in the section's panel `_<x>Panel` that the
+        // code shows or hides, as its prefab draws the title in it: shown only with it (DetailPanelControl._buffTitleLabel in _buffPanel,
+        // hidden with it on a leader's detail that lists the boss rush's special skills but no buff).
+        static void LaySectionTitles(Component c, List<GameObject> made)
+        {
+            var fields = SerializedFields(c.GetType());
+            Func<FieldInfo, GameObject> part = f => (f?.GetValue(c) as Component)?.m_gameObject;
+            foreach (var p in fields.Where(f => f.FieldType == typeof(global::UIPanel) && f.Name.EndsWith("Panel", StringComparison.Ordinal) && f.Name.TrimStart('_').Length > 5))
+            {
+                var t = fields.FirstOrDefault(f => f.FieldType == typeof(global::UILabel) && f.Name == p.Name.Substring(0, p.Name.Length - 5) + "TitleLabel");
+                if (part(p) != null && part(t) != null && made.Contains(part(p)) && made.Contains(part(t)) && part(t).m_transform.m_parent == part(p).m_transform.m_parent
+                    && SetActiveSites(p) > 0 && SetActiveSites(t) == 0) part(t).m_transform.SetParent(part(p).m_transform, false);
+            }
+        }
+
+// The places where the holder's code shows or hides the part of a field by any value (`_x.SetActive(state)`, `_x.gameObject.SetActive(!y.Z)`).
         static int SetActiveSites(FieldInfo f)
         {
             if (f.DeclaringType.IsGenericType) return 0;
