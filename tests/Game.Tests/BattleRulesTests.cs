@@ -320,6 +320,7 @@ namespace Game.Tests
             Assert.False(warden.SkillApplyInformation.IsGuard);
             Assert.True(serpent.SkillApplyInformation.IsKiller);
             Assert.Contains(thief.BuffInfoList, b => b.IsCopied && b.PreviousOwner == warden);
+            Assert.False(BuffDetailInfoUI.NeedBuffDetailText(thief));
         }
 
         [Fact]
