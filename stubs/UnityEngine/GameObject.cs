@@ -315,6 +315,7 @@ namespace UnityEngine
             if (c.m_gameObject.m_blank) LayPartsInShownParts(c, made);
             if (c.m_gameObject.m_blank) LayStateTexts(c, made);
             if (c.m_gameObject.m_blank) LayPartsInHolders(c, made);
+            if (c.m_gameObject.m_blank) LayPartsInGroups(c, made);
             if (c.m_gameObject.m_blank) LayModeParts(c, made);
             if (c.m_gameObject.m_blank) LayPartsInContentRoot(c, made);
             if (c.m_gameObject.m_blank) HideUnsetBlocks(c, made);

@@ -59,6 +59,24 @@ namespace UnityEngine
             foreach (var (p, root) in moves) p.m_transform.SetParent(root.m_transform, false);
         }
 
+        // An object named as a group of parts (`_<x>Objects`, `_<x>Parts`) that its holder's code shows or hides holds the holder's
+        // parts named `_<x>…` that the code never shows or hides, laid loose beside it, as its prefab groups them: they show only with it
+        // (CompetitionLobby._loseObjects: _loseOrbgrid, the loss orbs, hidden before a free trial's permanent entry; its
+        // _permanentEntryParts: _permanentEntryDetailTextLabel, shown while the permanent entry is offered).
+        static void LayPartsInGroups(Component c, List<GameObject> made)
+        {
+            var fields = SerializedFields(c.GetType());
+            Func<FieldInfo, GameObject> part = f => (f.GetValue(c) as Component)?.m_gameObject ?? f.GetValue(c) as GameObject;
+            Func<FieldInfo, bool> laid = f => part(f) != null && made.Contains(part(f)) && part(f).m_transform.m_parent == c.m_gameObject.m_transform;
+            foreach (var g in fields.Where(f => f.FieldType == typeof(GameObject) && laid(f)))
+            {
+                string x = g.Name.EndsWith("Objects", StringComparison.Ordinal) ? g.Name.Substring(0, g.Name.Length - 7) : g.Name.EndsWith("Parts", StringComparison.Ordinal) ? g.Name.Substring(0, g.Name.Length - 5) : null;
+                if (x == null || x.TrimStart('_').Length == 0 || SetActiveSites(g) == 0) continue;
+                foreach (var f in fields.Where(f => f != g && f.Name.Length > x.Length && f.Name.StartsWith(x, StringComparison.Ordinal) && char.IsUpper(f.Name[x.Length]) && laid(f) && SetActiveSites(f) == 0).ToList())
+                    part(f).m_transform.SetParent(part(g).m_transform, false);
+            }
+        }
+
         // A holder that keeps its own object shown as it hides one of its object roots (`gameObject.SetActive(true)` right before
         // `_xRoot.SetActive(false)`: MyPageItemHome.Hide, which keeps the tab's Update running) shows its content by that root alone:
         // the parts it declares, laid loose, lie in it, as its prefab groups them (MyPageItemHome._contentsRoot: the gift, mission, guild and battle

@@ -200,6 +200,7 @@ namespace Game.Tests
 			Assert.Null(UnityEngine.GameObject.Find("_freeBattleGreyPanel").GetComponent<UITexture>().mainTexture);
 			Assert.NotNull(UnityEngine.GameObject.Find("_loseObjects"));
 			Assert.Equal(GameServer.ModesApis.MAX_BATTLE_COUNT, UnityEngine.GameObject.Find("_loseOrbgrid").transform.childCount);
+			Assert.Same(UnityEngine.GameObject.Find("_loseObjects").transform, UnityEngine.GameObject.Find("_loseOrbgrid").transform.parent);
 		}
 
 		/// <summary>
