@@ -15,6 +15,8 @@ namespace GameServer
 		public const int COMPETITION_NOT_ENTRY = 0, COMPETITION_NOT_REGIST_DECK = 1, COMPETITION_IN_BATTLE = 2;
 		// The client's ArenaCompetition.EntryCostType.EntryWithCost (an entry paid, no free trial) and FreebieStatusType.Before, PermanentEntryDone.
 		public const int COMPETITION_ENTRY_WITH_COST = 1, COMPETITION_FREEBIE_BEFORE = 0, COMPETITION_FREEBIE_PERMANENT_ENTRY_DONE = 4;
+		//! The entries a user may make in the competition held (max_entry_count), a retired one counted.
+		public const int COMPETITION_MAX_ENTRIES = 3;
 
 		//! The arena event held (ARENA_COLOSSEUM, ARENA_COMPETITION), or null for none.
 		public string HeldArenaEvent;
@@ -89,6 +91,8 @@ namespace GameServer
 		}
 
 		private readonly Dictionary<(string, int), ArenaEntry> arenaEntries = new Dictionary<(string, int), ArenaEntry>();
+		//! The entries each user has made in each event, kept past a retire.
+		private readonly Dictionary<(string, int), int> arenaEntriesMade = new Dictionary<(string, int), int>();
 		private int nextArenaEntryId;
 
 		private void RegisterArenaEvents()
@@ -212,16 +216,20 @@ namespace GameServer
 			return arenaEntries.TryGetValue((arenaEvent, u.ViewerId), out e) ? e : null;
 		}
 
-		//! The entry, its fee paid, begins (refused while one is held); answer gives the reply with the holdings after the fee.
+		//! The competition's entries the user has left (rest_entry_count).
+		private int CompetitionEntriesLeft(User u) => COMPETITION_MAX_ENTRIES - arenaEntriesMade.GetValueOrDefault((ARENA_COMPETITION, u.ViewerId));
+
+		//! The entry, its fee paid, begins (refused while one is held, or with no competition entry left); answer gives the reply with the holdings after the fee.
 		private JsonNode Enter(Call c, string arenaEvent, System.Func<JsonArray, JsonNode> answer)
 		{
-			JsonArray paid = EntryOf(c.User, arenaEvent) == null ? PayArenaEntry(c) : null;
+			JsonArray paid = EntryOf(c.User, arenaEvent) == null && (arenaEvent != ARENA_COMPETITION || CompetitionEntriesLeft(c.User) > 0) ? PayArenaEntry(c) : null;
 			if (paid == null)
 			{
 				c.ResultCode = RESULT_BAD_REQUEST;
 				return null;
 			}
 			arenaEntries[(arenaEvent, c.User.ViewerId)] = new ArenaEntry { EntryId = ++nextArenaEntryId };
+			arenaEntriesMade[(arenaEvent, c.User.ViewerId)] = arenaEntriesMade.GetValueOrDefault((arenaEvent, c.User.ViewerId)) + 1;
 			return answer(paid);
 		}
 
@@ -287,7 +295,7 @@ namespace GameServer
 				["competition_id"] = ARENA_EVENT_ID, ["rule"] = CompetitionTwoPick ? RULE_TWO_PICK : 0, ["deck_format"] = CompetitionTwoPick ? API_FORMAT_TWO_PICK : 1,
 				["max_deck_no"] = CompetitionTwoPick ? COMPETITION_TWO_PICK_DECKS : 1, ["entry_end_unix_time"] = ArenaRoundEnd,
 				// Held for a fee: an entry is paid for and is one challenge.
-				["cost_type"] = COMPETITION_ENTRY_WITH_COST, ["max_challenge_count"] = 1,
+				["cost_type"] = COMPETITION_ENTRY_WITH_COST, ["max_challenge_count"] = 1, ["max_entry_count"] = COMPETITION_MAX_ENTRIES,
 			});
 			// A two-pick entry's draft going on (or the last one): the classes offered and picked, the deck and the candidates.
 			if (e != null && e.Drafts.Count > 0)
@@ -308,6 +316,7 @@ namespace GameServer
 					["is_completed_two_pick_deck"] = e != null && CompetitionTwoPick && e.DeckNos.Count > 0 ? 1 : 0,
 					// A paid entry is the permanent one.
 					["freebie_status"] = e == null ? COMPETITION_FREEBIE_BEFORE : COMPETITION_FREEBIE_PERMANENT_ENTRY_DONE,
+					["rest_entry_count"] = CompetitionEntriesLeft(u),
 					// An entry is one run: its challenge lasts until the run is over.
 					["rest_challenge_count"] = e == null || e.Results.Count(r => r) >= ModesApis.MAX_BATTLE_COUNT || e.Results.Count(r => !r) >= ModesApis.MAX_BATTLE_COUNT ? 0 : 1,
 				},
