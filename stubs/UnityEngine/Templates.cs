@@ -18,7 +18,8 @@ namespace UnityEngine
         static readonly Dictionary<Module, Dictionary<int, List<MethodBase>>> s_publicReaders = new Dictionary<Module, Dictionary<int, List<MethodBase>>>();
 
         // A holder's private field that its code only copies (each read of it an argument of Instantiate or the prefab of NGUI's AddChild, the copy placed by the program,
-        // the field itself never shown: MyPageItemArena._arenaConfigDialog, ChallangeHistroyDialog._twoPickConfigDialog) holds a template
+        // or a test of it against null: RewardBase._rewardItemOriginal, a reward's cell; the field itself never shown: MyPageItemArena._arenaConfigDialog,
+        // ChallangeHistroyDialog._twoPickConfigDialog) holds a template
         // that its prefab keeps out of view (inactive, or a prefab asset of its own); so does a public one that the program's code only copies
         // wherever it reads it (ArenaEntryDialogData.BuyDialogObject, copied by ArenaEntryDialogBase for each payment's confirmation).
         static bool CopiedOnly(FieldInfo f)
@@ -36,6 +37,7 @@ namespace UnityEngine
                     for (int i = 0; i < il.Count && !other; i++)
                     {
                         if ((il[i].Op != OpCodes.Ldfld && il[i].Op != OpCodes.Ldflda) || il[i].Token != f.MetadataToken || m.Module != f.Module) continue;
+                        if (il[i].Op == OpCodes.Ldfld && NullTest(m, il, i + 1) > 0) continue;
                         int j = i + 1;
                         if (il[i].Op == OpCodes.Ldfld && j < il.Count && Getter(m, il[j], "get_gameObject")) j++;
                         else if (j < il.Count && Getter(m, il[j], "get_transform")) { other = true; break; }
