@@ -187,6 +187,7 @@ namespace Game.Tests
 			OpenArenaEvent(GameServer.Server.ARENA_COMPETITION, "_competitonCardPanel");
 			Click("_competitionEntryRoot/ButtonEntry");
 			Assert.Equal("Competition_0077", UnityEngine.GameObject.Find("CompetitionEntryDialog(Clone)/_mainText").GetComponent<UILabel>().text);
+			Assert.Equal(GameServer.Server.ARENA_ENTRY_RUPY.ToString(), UnityEngine.GameObject.Find("_entryRupyButton/_rupyButtonUseNum").GetComponent<UILabel>().text);
 			Click("_entryRupyButton");
 			Click("button1");
 			Click("button1");
