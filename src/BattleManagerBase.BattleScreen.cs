@@ -55,11 +55,11 @@ public abstract partial class BattleManagerBase
             }
             // The hand's view moves the leader's life icon as the hand is focused (the hand was made before the leader's view).
             view.HandView.SetClassBattleCardView(side.Class.BattleCardView);
-            // The first hand shows its cards' attack and life, as drawn cards do.
-            side.HandCardList.ForEach(c => { side.HandControl.AttachCardView(c.BattleCardView); c.BattleCardView.UpdateOffence(c.Atk); c.BattleCardView.UpdateLife(c.Life); });
-            // The player's shows its cost too, as the player's drawn cards do (CreateDrawViewVfx; a solo battle has no MulliganEndVfx).
+            side.HandCardList.ForEach(c => side.HandControl.AttachCardView(c.BattleCardView));
+            // The player's first hand shows its cards' cost, attack and life, as the player's drawn cards do (CreateDrawViewVfx;
+            // a solo battle has no MulliganEndVfx); the opponent's shows none (ShowHandCardInfo shows an opponent's to an admin).
             if (side.IsPlayer)
-                side.HandCardList.ForEach(c => c.BattleCardView.UpdateCost(c.BattleCardView.GetUseCostList(c.Cost), true, false));
+                side.HandCardList.ForEach(c => { c.BattleCardView.UpdateOffence(c.Atk); c.BattleCardView.UpdateLife(c.Life); c.BattleCardView.UpdateCost(c.BattleCardView.GetUseCostList(c.Cost), true, false); });
             view.HandView.AddCardsToView(side.HandCardList.Select(c => c.BattleCardView).ToList(), 0f);
             // A board laid out before the battle (a puzzle's) shows its cards' attack and life, as played cards do.
             side.InPlayCards.ForEach(c => { view.InPlayView.AttachCardView(c.BattleCardView); ShowInPlayParameters(c); });

@@ -450,7 +450,7 @@ namespace Wizard.Battle.Player
         /// </summary>
         public VfxBase UpdateHandCardsCost(bool isPlayEffect = true, bool isRecovery = false)
         {
-                        if (OnUpdateHandCardsCost != null)
+            if (OnUpdateHandCardsCost != null)
                 OnUpdateHandCardsCost(_hand.ToList(), isPlayEffect && !isRecovery);
             // The player's hand shows each card's cost at the PP now (a fixed-use cost follows the PP).
             return IsPlayer ? ParallelVfxPlayer.Create(_hand.Select(c => c.CalcHandCost(isPlayEffect && !isRecovery, false))) : NullVfx.GetInstance();
