@@ -57,10 +57,10 @@ public partial class NetworkBattleReceiver
         { 81, "isWin" }, { 82, "IsPlayerDead" }, { 83, "IsEnemyDead" }, { 84, "FinishType" }, { 85, "ResultCode" },
     };
 
-    /// <summary>The numbers of a card entry (BattleReplayDefine.CardInfoKey): its id, its index, whether it is the player's.</summary>
+    /// <summary>The numbers of a card entry (BattleReplayDefine.CardInfoKey): its id, its index, whether it is the player's, its cost (4, as CreateCardInfo writes it).</summary>
     private static readonly Dictionary<int, string> ReplayCardKeys = new Dictionary<int, string>
     {
-        { BattleReplayDefine.CardInfoKey.CardId, "Id" }, { BattleReplayDefine.CardInfoKey.Index, "Index" }, { (int)ReplayCardInfoKeyType.CardInfo_IsSelf, "IsSelf" },
+        { BattleReplayDefine.CardInfoKey.CardId, "Id" }, { BattleReplayDefine.CardInfoKey.Index, "Index" }, { (int)ReplayCardInfoKeyType.CardInfo_IsSelf, "IsSelf" }, { 4, "Cost" },
     };
 
     /// <summary>

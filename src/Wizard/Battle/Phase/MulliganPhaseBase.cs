@@ -94,7 +94,10 @@ namespace Wizard.Battle.Phase
                     continue;
                 player.DeckCardList.Remove(card);
                 player.MoveToHand(card);
-                // The dealt card shows its attack and life, as the battle's first hand does (the screen was made before the deal).
+                // The dealt card shows its attack and life, as the battle's first hand does (the screen was made before the deal);
+                // the player's its cost too (SetupBattleViews).
+                if (player.IsPlayer)
+                    card.BattleCardView.UpdateCost(card.BattleCardView.GetUseCostList(card.Cost), true, false);
                 card.BattleCardView.UpdateOffence(card.Atk);
                 card.BattleCardView.UpdateLife(card.Life);
             }
