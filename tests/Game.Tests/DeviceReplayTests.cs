@@ -237,6 +237,26 @@ namespace Game.Tests
         }
 
         /// <summary>
+        /// The replay's hand shows each Goblin's cost (1) from the moment it enters, dealt or drawn, to the replay's end, as
+        /// the battle's did (the record's card entries carry their costs).
+        /// </summary>
+        [Fact]
+        public void TheReplaysHandShowsItsCardsCostsFromTheirEntryToItsEnd()
+        {
+            var (first, _) = ABattleReplayedFromTheDevice();
+            object shown = first;
+            var costs = new HashSet<string>();
+            StepUntil(() =>
+            {
+                if (!(bool)first.ReplayLeft && Zone(shown, 0) is string[] hand)
+                    costs.UnionWith(hand.Select(n => (string)first.Label("HandDeck/Card_P_" + n.Substring(5) + "/NormalCostLabelTemp")));
+                return first.ReplayLeft;
+            });
+            Assert.Equal(new[] { "1" }, costs);
+            Assert.Empty(first.Exceptions);
+        }
+
+        /// <summary>
         /// Both on decks of Shield Bearers (2/4, damage to it reduced by 1) play one in their third turns; the first's attacks
         /// the second's (each takes 1: 2/3), then the first retires. Its replay from the device's record first shows in its
         /// hand the battle's first hand (not the replay's own draw), and ends with both Shield Bearers at 2/3, as in the battle.
