@@ -130,6 +130,8 @@ namespace Game.Tests
             Assert.Equal(deck.GetDeckClassID(), (int)mgr.BattlePlayer.Class.Clan);
             Assert.Equal(Wizard.Battle.Card.CardBasePrm.ClanType.ROYAL, mgr.BattleEnemy.Class.Clan);
             Assert.All(mgr.BattlePlayer.HandCardList, c => Assert.Same(mgr.BattlePlayer.BattleView.HandDeck.transform, c.BattleCardView.Transform.parent));
+            // The AI's dealt hand shows no attack and life (only the player's hand does).
+            Assert.All(mgr.BattleEnemy.HandCardList, c => Assert.Equal("/", c.BattleCardView.CardTemplate.AtkLabelTemp.text + "/" + c.BattleCardView.CardTemplate.LifeLabelTemp.text));
             Assert.Equal(20, mgr.BattleEnemy.Class.Life);
             // The card detail sits in the battle sub UI: its keyword presses go to the battle's one button control.
             Assert.Same(mgr.BattleUIContainer.ButtonControl, Assert.Single(UnityEngine.Object.FindObjectsOfType<BattleButtonControl>(true)));

@@ -94,7 +94,9 @@ namespace Wizard.Battle.Phase
                     continue;
                 player.DeckCardList.Remove(card);
                 player.MoveToHand(card);
-                // The dealt card shows its attack and life, as the battle's first hand does (the screen was made before the deal).
+                // The player's dealt card shows its attack and life, as the battle's first hand does (the screen was made before the deal); the opponent's shows none.
+                if (!player.IsPlayer)
+                    continue;
                 card.BattleCardView.UpdateOffence(card.Atk);
                 card.BattleCardView.UpdateLife(card.Life);
             }
