@@ -60,6 +60,9 @@ public abstract partial class BattleManagerBase
             // a solo battle has no MulliganEndVfx); the opponent's shows none (ShowHandCardInfo shows an opponent's to an admin).
             if (side.IsPlayer)
                 side.HandCardList.ForEach(c => { c.BattleCardView.UpdateOffence(c.Atk); c.BattleCardView.UpdateLife(c.Life); c.BattleCardView.UpdateCost(c.BattleCardView.GetUseCostList(c.Cost), true, false); });
+            // A watcher sees the opponent's hand open: its first hand shows attack and life, as its drawn cards do (OpponentDrawCardVfx).
+            else if (GameMgr.GetIns().IsWatchBattle)
+                side.HandCardList.ForEach(c => { c.BattleCardView.UpdateOffence(c.Atk); c.BattleCardView.UpdateLife(c.Life); });
             view.HandView.AddCardsToView(side.HandCardList.Select(c => c.BattleCardView).ToList(), 0f);
             // A board laid out before the battle (a puzzle's) shows its cards' attack and life, as played cards do.
             side.InPlayCards.ForEach(c => { view.InPlayView.AttachCardView(c.BattleCardView); ShowInPlayParameters(c); });
