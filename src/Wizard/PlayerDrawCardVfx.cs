@@ -22,7 +22,7 @@ namespace Wizard
 					public PlayerDrawCardVfx(IEnumerable<BattleCardBase> drawCards, bool isOpenDrawSkill = false)
 					{
 						//コマンドからの再生なら、本来の処理が起動しないように。
-						if (BattleManagerBase.GetIns().IsRecovery)
+						if (BattleManagerBase.GetIns().IsRecovery || BattleManagerBase.GetIns().IsPreRecovery)
 						{
 							return;
 						}
