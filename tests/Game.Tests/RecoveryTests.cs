@@ -107,7 +107,7 @@ namespace Game.Tests
         /// the next start the title offers to go back to the battle; taking it rebuilds the battle
         /// from the recovery file, which resumes on the same turn with the same hands, boards and
         /// cards shown (the dead not at all, the others with their attack and life, board cards face
-        /// up at their own places, no mulligan screen), takes the player's touch (a card dragged up is played) and records on into the
+        /// up at their own places, each opening its detail on a tap, no mulligan screen), takes the player's touch (a card dragged up is played) and records on into the
         /// recovery file.
         /// </summary>
         [Fact]
@@ -166,6 +166,13 @@ namespace Game.Tests
             Assert.All(player.InPlayCards.Concat(resumed.BattleEnemy.InPlayCards), c => Assert.True(c.BattleCardView.Transform.localScale == Vector3.one
                 && (c.BattleCardView.Transform.localRotation * Vector3.forward).z > 0f
                 && c.BattleCardView.Transform.localPosition == c.SelfBattlePlayer.BattleView.InPlayView.GetPositionInView(c.BattleCardView), c.BaseParameter.CardName));
+            // A tap on each board card, either side's, opens its detail (one drawn in the replayed mulligan or first turn too).
+            foreach (var c in player.InPlayCards.Concat(resumed.BattleEnemy.InPlayCards).ToList())
+            {
+                Touch(resumed, c, Vector3.zero);
+                Step(() => resumed.DetailMgr.DetailPanelControl.IsShow && ((Wizard.Battle.View.BattlePlayerView)player.PlayerBattleView).DetailOpenCard == c, 300);
+                resumed.TouchControl.ResetDetail();
+            }
             // The player's touch: a playable card that picks no target dragged up is played (it
             // leaves the hand; a crystallized one is in play as another card).
             var card = player.HandCardList.First(free);
