@@ -224,7 +224,7 @@ namespace Game.Tests
 
         /// <summary>
         /// The replay's first hands, dealt from the record after its own first draw went back to the decks, show each
-        /// follower's attack and life (Goblins: 1/2) in the player's hand, and none in the opponent's, as the battle's first hands did.
+        /// follower's attack and life (Goblins: 1/2) in both hands, as the battle's first hands did.
         /// </summary>
         [Fact]
         public void TheReplaysDealtFirstHandsShowTheirFollowersAttackAndLife()
@@ -232,8 +232,7 @@ namespace Game.Tests
             var (first, _) = ABattleReplayedFromTheDevice();
             StepUntil(() => first.Has("BtnMoveTurn"));
             object shown = first;
-            Assert.All(Zone(shown, 0, true), labels => Assert.Equal("1/2", labels));
-            Assert.All(Zone(shown, 2, true), labels => Assert.Equal("/", labels));
+            Assert.All(Zone(shown, 0, true).Concat(Zone(shown, 2, true)), labels => Assert.Equal("1/2", labels));
             Assert.Empty(first.Exceptions);
         }
 

@@ -94,11 +94,11 @@ namespace Wizard.Battle.Phase
                     continue;
                 player.DeckCardList.Remove(card);
                 player.MoveToHand(card);
-                // The player's dealt card shows its cost, attack and life, as the battle's first hand does (SetupBattleViews; the
-                // screen was made before the deal); the opponent's shows none.
-                if (!player.IsPlayer)
-                    continue;
-                card.BattleCardView.UpdateCost(card.BattleCardView.GetUseCostList(card.Cost), true, false);
+                // The dealt card shows its attack and life, as the battle's first hand does (the screen was made before the deal;
+                // a watch, and a replay that runs as one, shows the opponent's hand open: OpponentDrawCardVfx); the player's its
+                // cost too (SetupBattleViews).
+                if (player.IsPlayer)
+                    card.BattleCardView.UpdateCost(card.BattleCardView.GetUseCostList(card.Cost), true, false);
                 card.BattleCardView.UpdateOffence(card.Atk);
                 card.BattleCardView.UpdateLife(card.Life);
             }
