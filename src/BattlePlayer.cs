@@ -25,14 +25,14 @@ public class BattlePlayer : BattlePlayerBase
     }
 
     /// <summary>
-    /// The side's state is rebuilt: the hand's cards show (the replayed draws played no effects)
+    /// The side's state is rebuilt: the hand's cards show with their costs (the replayed draws played no effects)
     /// and what can be played is shown again.
     /// </summary>
     public VfxBase Recovery()
     {
         return SequentialVfxPlayer.Create(
             InstantVfx.Create(() => HandCardList.ForEach(c => { if (c.BattleCardView != null) c.BattleCardView.GameObject.SetActive(true); })),
-            InstantVfx.Create(RecoveryCardViews),
+            InstantVfx.Create(RecoveryCardViews), UpdateHandCardsCost(false, true),
             UpdateHandCardsPlayability(true));
     }
 }

@@ -175,6 +175,17 @@ namespace Game.Tests
             Assert.True(File.Exists(file));
         }
 
+        /// <summary>A resumed battle's hand shows its cards' costs at once, as the hand of a battle played from its start does.</summary>
+        [Fact]
+        public void AResumedBattlesHandShowsItsCardsCosts()
+        {
+            var mgr = StartPractice();
+            mgr.BattleUIContainer.transform.Find("MulliganDecideButton").gameObject.SendMessage("OnClick");
+            Step(() => mgr.BattlePlayer.IsSelfTurn && mgr.VfxMgr.IsEnd, 60000);
+            var hand = Resume(mgr).BattlePlayer.HandCardList;
+            Assert.All(hand, c => Assert.Equal(c.Cost.ToString(), c.BattleCardView.CardTemplate.NormalCostLabelTemp.text));
+        }
+
         /// <summary>
         /// A fanfare or spell played in a practice battle on the enemy follower the player picked
         /// (the last of least attack, not the AI's own pick) is recorded with its target: the
