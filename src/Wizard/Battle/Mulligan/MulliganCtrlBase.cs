@@ -200,9 +200,12 @@ namespace Wizard.Battle.Mulligan
                             card.BattleCardView.CardTemplate.HideNameLabel();
                         else
                         {
-                            // A card taken from the deck by its index was not drawn: shown open, it shows its attack and life as a drawn card does.
+                            // A card taken from the deck by its index was not drawn: shown open, it shows its attack and life as a drawn card does
+                            // (the player's its cost too, as CreateDrawViewVfx shows a drawn one's).
                             card.BattleCardView.UpdateOffence(card.Atk);
                             card.BattleCardView.UpdateLife(card.Life);
+                            if (_player.IsPlayer)
+                                card.BattleCardView.UpdateCost(card.BattleCardView.GetUseCostList(card.Cost), true, false);
                         }
                     }
                 }));
