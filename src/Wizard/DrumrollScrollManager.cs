@@ -33,8 +33,8 @@ namespace Wizard
         public bool IsCreated { get; private set; }
 
         /// <summary>
-        /// Lines the objects up under the roll with the one of initIndex at the centre, tells the
-        /// select callback, then onFinish once laid out.
+        /// Lines the objects up under the roll with the one of initIndex at the centre, then tells
+        /// onFinish once laid out (the select callback only on a later move: callers select initIndex themselves).
         /// </summary>
         public IEnumerator CreateDrumrollScroll_Coroutine(List<GameObject> items, int initIndex, Action<int> selectCallback = null, Action onFinish = null, Action<int> clickCallback = null)
         {
@@ -59,10 +59,6 @@ namespace Wizard
             CurrentIndex = Mathf.Clamp(initIndex, 0, Math.Max(0, _itemList.Count - 1));
             Layout();
             IsCreated = true;
-            if (_itemList.Count > 0 && _selectCallback != null)
-            {
-                _selectCallback(CurrentIndex);
-            }
             if (onFinish != null)
             {
                 onFinish();

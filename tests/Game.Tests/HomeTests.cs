@@ -68,7 +68,7 @@ namespace Game.Tests
             drum.Prev();
             drum.Select(-3);
             drum.Select(0);
-            Assert.Equal(new[] { 2, 1, 0 }, selected.ToArray());
+            Assert.Equal(new[] { 1, 0 }, selected.ToArray());
             Assert.Equal(Vector3.zero, items[0].transform.localPosition);
         }
 

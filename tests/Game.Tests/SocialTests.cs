@@ -221,6 +221,21 @@ namespace Game.Tests
         }
 
         /// <summary>
+        /// The ranking's fade is open once it shows, on each visit.
+        /// </summary>
+        [Fact]
+        public void Ranking_ItsFadeIsOpenOnceItShows()
+        {
+            UIManager ui = UIManager.GetInstance();
+            foreach (UIManager.ViewScene scene in new[] { UIManager.ViewScene.Ranking, UIManager.ViewScene.Friend, UIManager.ViewScene.Ranking })
+            {
+                ui.ChangeViewScene(scene);
+                RunFramesUntil(() => ui.IsCurrentScene(scene) && ui.IsFadeIn);
+                Assert.Null(GameObject.Find("FadeSprite"));
+            }
+        }
+
+        /// <summary>
         /// The ranking opens again on a second visit, its class tab showing that visit's ranking: a win
         /// more since the first.
         /// </summary>
