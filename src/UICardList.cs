@@ -324,6 +324,11 @@ public class UICardList : MonoBehaviour
         GameObject plate = NGUITools.AddChild(_cardRoot.gameObject, _cardPlatePrefab);
         plate.name = cardId.ToString();
         SetPlateCount(plate, count);
+        // The plate shows its card's name and cost with its count, as the card list's plates (CardCreator).
+        CardListTemplate template = plate.GetComponent<CardListTemplate>();
+        var data = new UIBase_CardManager.CardObjData(plate, cardId);
+        template._nameLabel.text = data.Names ?? string.Empty;
+        template._costLabel.text = data.Cost ?? string.Empty;
         NGUITools.AddMissingComponent<CharIdx>(plate).SetCardId(cardId);
         UIEventListener.Get(plate).onClick = OpenCardDetail;
         _cardPlates.Add(plate);

@@ -555,6 +555,9 @@ namespace Game.Tests
 				// The confirmation's second button shows the deck's cards over the hidden dialogs, and their close brings the confirmation back.
 				UIManager.GetInstance().NowOpenDialog.transform.Find("button2").gameObject.SendMessage("OnClick");
 				Step(() => UnityEngine.GameObject.Find("_uiCardListPrefab(Clone)/_scrollView/_cardRoot/100011010") != null);
+				// Each plate shows its card's name and cost with its count.
+				CardListTemplate plate = UnityEngine.GameObject.Find("_uiCardListPrefab(Clone)/_scrollView/_cardRoot/100011010").GetComponent<CardListTemplate>();
+				Assert.Equal("Goblin 1 ×1", plate._nameLabel.text + " " + plate._costLabel.text + " " + plate._numLabel.text);
 				Click("_uiCardListPrefab(Clone)/_closeButton");
 				Step(() => UIManager.GetInstance().NowOpenDialog.gameObject.activeInHierarchy);
 			}
