@@ -82,7 +82,10 @@ public partial class UIManager
 		{
 			return;
 		}
-		StartCoroutine(CardLoad(parent, new List<int>(deck.GetCardIdList()), layer, true, null, false, CardMaster.CardMasterId.Default, -1, _cardListObjs));
+		// The ring has a place for each of 40 cards (MyPageCharaMenu), as a full deck holds: a shorter deck's cards fill them in turn.
+		List<int> ids = new List<int>(deck.GetCardIdList());
+		for (int i = 0; i < ids.Count && ids.Count < 40; i++) { ids.Add(ids[i]); }
+		StartCoroutine(CardLoad(parent, ids, layer, true, null, false, CardMaster.CardMasterId.Default, -1, _cardListObjs));
 	}
 
 	/// <summary>Loads the card frame assets every card screen uses; they stay loaded.</summary>
