@@ -473,8 +473,8 @@ namespace GameServer
 		}
 
 		/// <summary>
-		/// Each seat's state (200 in the room, 400 once the battle started), the players' info once
-		/// the battle is on, and the relayed messages after the watcher's wSeq as the playlist, each
+		/// Each seat's state (200 in the room, 400 once the battle started), the owner's first-turn
+		/// choice, the players' info once the battle is on, and the relayed messages after the watcher's wSeq as the playlist, each
 		/// numbered seq with its sender's vid.
 		/// </summary>
 		private JsonObject WatchAnswer(Client c, Match m)
@@ -497,6 +497,8 @@ namespace GameServer
 				};
 			}
 			answer["battleNum"] = on ? 1 : 0;
+			// The owner's first-turn choice, as the room's seats are told it.
+			if (RoomOf(m) != null && roomTurns.TryGetValue(RoomOf(m), out int turn)) answer["turnSelect"] = turn;
 			if (on)
 			{
 				JsonArray infos = new JsonArray();

@@ -744,6 +744,26 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void AWatcherSeesTheOwnersFirstTurnChoiceAsItEntersAndBackFromABattle()
+        {
+            dynamic owner = NewClient("owner"), guest = NewClient("guest"), watcher = NewClient("watcher");
+            foreach (var c in new[] { owner, guest, watcher }) c.Login();
+            StepUntil(() => owner.IsLoggedIn && guest.IsLoggedIn && watcher.IsLoggedIn);
+            SeatGuest(owner, guest);
+            owner.Click("_firstTurnChangeButton");
+            StepUntil(() => owner.Label("_firstTurnLabel") == "Battle_0430");
+            // The watcher shows the owner as the player: the owner first reads as the player's first turn.
+            watcher.JoinRoom((string)owner.RoomId, true);
+            StepUntil(() => watcher.IsInRoom && watcher.Label("_firstTurnLabel") == "Battle_0430");
+            foreach (var seat in new[] { owner, guest }) PickStarterDeck(seat);
+            owner.Click("m_btnReady");
+            guest.Click("m_btnReady");
+            StepUntil(() => owner.IsBattleStarted && guest.IsBattleStarted && owner.IsInMulligan && guest.IsInMulligan && watcher.IsBattleStarted && watcher.Has("PlayerKeepZone"));
+            guest.RetireFromMenu();
+            StepUntil(() => owner.IsInRoom && guest.IsInRoom && watcher.IsInRoom && watcher.Label("_firstTurnLabel") == "Battle_0430");
+        }
+
+        [Fact]
         public void AWatcherBackInTheRoomAfterABattleSeesTheRoomScreenAndFollowsTheNextBattle()
         {
             dynamic owner = NewClient("owner"), guest = NewClient("guest"), watcher = NewClient("watcher");
