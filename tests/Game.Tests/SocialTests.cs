@@ -155,8 +155,8 @@ namespace Game.Tests
             Assert.Equal(2, guild.GuildInfo.DetailInfo.MemberNum);
         }
 
-        // Two friends (each applies to this player, who approves).
-        private void MakeTwoFriends()
+        // Two friends (each applies to this player, who approves unless told not to).
+        private void MakeTwoFriends(bool approve = true)
         {
             foreach (string name in new[] { "Rival", "Second" })
             {
@@ -164,8 +164,31 @@ namespace Game.Tests
                 int id = int.Parse(LitJson.JsonMapper.ToObject(signup)["data_headers"]["viewer_id"].ToString());
                 _server.GetUser(id).Name = name;
                 _server.Handle("friend/send_apply", "{\"friend_id\":" + Certification.ViewerId + "}", name + "-udid", id.ToString());
-                _server.Handle("friend/approve_apply", "{\"apply_id\":" + id + "}", "", Certification.ViewerId.ToString());
+                if (approve)
+                {
+                    _server.Handle("friend/approve_apply", "{\"apply_id\":" + id + "}", "", Certification.ViewerId.ToString());
+                }
             }
+        }
+
+        [Fact]
+        public void TheFriendScreen_OpensOnTheWaitingRequests_CountedAsTheHomeCountsThem()
+        {
+            MakeTwoFriends(approve: false);
+            // The home's load and answer, which count the requests waiting.
+            LoadTask load = new LoadTask();
+            load.SetParameter();
+            Send(load);
+            MyPageTask home = new MyPageTask();
+            home.SetParameter();
+            Send(home);
+            UIManager ui = UIManager.GetInstance();
+            ui.ChangeViewScene(UIManager.ViewScene.Friend);
+            RunFramesUntil(() => ui.IsCurrentScene(UIManager.ViewScene.Friend) && ui.GetUiBaseOfCurrentScene() is Wizard.UIFriend.Friend f
+                && (f.isGetServerData(Wizard.UIFriend.Friend.CATEGORY.APPLY_RECEIVED) || f.isGetServerData(Wizard.UIFriend.Friend.CATEGORY.FRIEND)));
+            var friends = (Wizard.UIFriend.Friend)ui.GetUiBaseOfCurrentScene();
+            Assert.Equal(Wizard.UIFriend.Friend.CATEGORY.APPLY_RECEIVED, friends.ChoiceCategory);
+            Assert.Contains(Labels(friends), l => l.name == "PopLabel" && l.text == "2" && l.gameObject.activeInHierarchy);
         }
 
         [Fact]

@@ -105,13 +105,13 @@ namespace Wizard.UIFriend
 		private readonly List<string> _loadList = new List<string>();
 		private DialogBase _dialog;
 
-		//! Requests received and not answered yet.
+		//! Requests received and not answered yet: the received list once this visit fetched it, else the home's count.
 		public int WaitApplyNumber
 		{
 			get
 			{
 				ReceiveFriendApplyInfo info = Data.ReceiveFriendApplyInfo;
-				return (info == null || info.data == null || info.data.applyList == null) ? 0 : info.data.applyList.Count;
+				return (info == null || info.data == null || info.data.applyList == null || !isGetServerData(CATEGORY.APPLY_RECEIVED)) ? Data.MyPageNotifications.data.ReceiveFriendApplyCount : info.data.applyList.Count;
 			}
 		}
 
