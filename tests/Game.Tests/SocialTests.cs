@@ -25,6 +25,8 @@ namespace Game.Tests
             Environment.SetEnvironmentVariable(CustomPreference.ENV_APPLICATION_SERVER_URL, _server.BaseUrl);
             PlayerLoopRunner.Reset();
             PlayerPrefs.DeleteAll();
+            // No home's count of waiting friend requests left by a test before (as at a new start).
+            Data.MyPageNotifications = new MyPageNotifications();
             string dir = AppContext.BaseDirectory;
             while (!System.IO.Directory.Exists(System.IO.Path.Combine(dir, "src", "Resources")))
             {
