@@ -191,6 +191,13 @@ namespace Game.Tests
             var friends = (Wizard.UIFriend.Friend)ui.GetUiBaseOfCurrentScene();
             Assert.Equal(Wizard.UIFriend.Friend.CATEGORY.APPLY_RECEIVED, friends.ChoiceCategory);
             Assert.Contains(Labels(friends), l => l.name == "PopLabel" && l.text == "2" && l.gameObject.activeInHierarchy);
+            // Accepting one there leaves the other counted.
+            RunFramesUntil(() => friends.GetComponentsInChildren<Wizard.UIFriend.FriendData>().Length == 2);
+            Child(friends.GetComponentsInChildren<Wizard.UIFriend.FriendData>()[0], "RightButton").SendMessage("OnClick");
+            Func<GameObject> accept = () => UnityEngine.Object.FindObjectsOfType<DialogBase>().Select(d => Child(d, "button1")).FirstOrDefault(b => b != null && b.activeInHierarchy);
+            RunFramesUntil(() => accept() != null);
+            accept().SendMessage("OnClick");
+            RunFramesUntil(() => Labels(friends).Any(l => l.name == "PopLabel" && l.text == "1"));
         }
 
         [Fact]

@@ -141,12 +141,19 @@ namespace Wizard.UIFriend
 			_fetchedCategories.Clear();
 			// The row template (its FriendClass this screen) stays hidden; the rows are its copies.
 			_friendDataOriginal.gameObject.SetActive(false);
-			if (_categoryMenu != null)
+			// The friends and their limit (Data.FriendInfo), which accepting a request checks, come with the screen, whichever tab it opens on.
+			FriendInfoTask task = new FriendInfoTask();
+			task.SetParameter();
+			StartCoroutine(Toolbox.NetworkManager.Connect(task, code =>
 			{
-				_categoryMenu.ConnectButtons();
-				_categoryMenu.FriendCategoryMenuInit();
-			}
-			UIManager.GetInstance().OnReadyViewScene();
+				_fetchedCategories.Add(CATEGORY.FRIEND);
+				if (_categoryMenu != null)
+				{
+					_categoryMenu.ConnectButtons();
+					_categoryMenu.FriendCategoryMenuInit();
+				}
+				UIManager.GetInstance().OnReadyViewScene();
+			}));
 		}
 
 		//! True when the category's list came from the server and is still current.
