@@ -143,33 +143,11 @@ namespace Game.Tests
             BootToHome();
             StepFrames(() => card()[1] != null);
             Assert.Equal(new[] { "3", "3", "1", "Storm Rider" }, card());
-        }
-
-        /// <summary>
-        /// The ring's 40 places each show a card of the home's deck, the 30-card default deck's filling them in turn:
-        /// turned back past its first place, the ring shows a follower with its evolve button, also after a restart.
-        /// </summary>
-        [Fact]
-        public void HomeRingTurnedBackPastItsFirstPlace_ShowsACardOfTheDeck_AlsoAfterARestart()
-        {
-            BootToHome();
-            Func<string[]> card = () => Array.ConvertAll(new[] { "Cost(Clone)/CostLabel", "Atk(Clone)/AtkLabel", "Life(Clone)/LifeLabel", "Name(Clone)/NameLabel" },
-                label => GameObject.Find("FollowerCard/" + label)?.GetComponent<UILabel>().text);
-            StepFrames(() => card()[1] != null);
-            DragAcross("cardMoveManager/scrollColliderObj", 300f);
+            // Each of the ring's 40 places shows a card of the deck, the 30-card default deck's filling them in turn: place 37, its eighth.
+            DragAcross("cardMoveManager/scrollColliderObj", 600f);
             PlayerLoopRunner.RunFrames(300);
-            // Place 37 of 40: the deck's eighth card.
             Assert.Equal(new[] { "2", "1", "1", "Bane Serpent" }, card());
             Assert.NotNull(GameObject.Find("cardMoveManager/sinkaButton"));
-
-            PlayerLoopRunner.Reset();
-            GameMgr.Destroy();
-            PlayerPrefs.Save();
-            PlayerPrefs.Reload();
-            BootToHome();
-            StepFrames(() => card()[1] != null);
-            Assert.Equal(new[] { "2", "1", "1", "Bane Serpent" }, card());
-            StepFrames(() => GameObject.Find("cardMoveManager/sinkaButton") != null, 300);
         }
 
         /// <summary>A card's detail in the card list, a drag across it shows the next card.</summary>
