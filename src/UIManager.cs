@@ -20,7 +20,7 @@ public partial class UIManager : MonoBehaviour
 		SealedCardPackOpen, CardAllList, CardDestruct, StorySelectionWorld, StorySelectPage, StoryChapterSelectionFlowChart,
 		Ranking, FreePackCampaign, Bingo, Profile, LotteryPage, BuildDeckPurchasePage, BossRushLobby, RedEtherCampaignLobby,
 		Prologue, Ending, PracticePuzzle, Mail, Guild, Friend, ClassSkinPurchasePage, CardSleevePurchasePage, NeutralPopularityVote,
-		Mission, BeginnerMission, Lobby, CrossoverPortal, BattlePass, CommonBackGround,
+		LeaderPopularityVote, Mission, BeginnerMission, Lobby, CrossoverPortal, BattlePass, CommonBackGround,
 	}
 
 	/// <summary>
@@ -111,6 +111,7 @@ public partial class UIManager : MonoBehaviour
 		{ ViewScene.ClassSkinPurchasePage, "Wizard.ClassSkinPurchasePage" },
 		{ ViewScene.CardSleevePurchasePage, "CardSleevePurchasePage" },
 		{ ViewScene.NeutralPopularityVote, "Wizard.PopularityVote.Neutral.RootView" },
+		{ ViewScene.LeaderPopularityVote, "Wizard.PopularityVote.Leader.RootView" },
 		{ ViewScene.Mission, "Wizard.MissionUI" },
 		{ ViewScene.BeginnerMission, "Wizard.BeginnerMission" },
 		{ ViewScene.Lobby, "Wizard.LobbyUI" },

@@ -34,6 +34,7 @@ namespace Wizard
 			{ "battle_pass", UIManager.ViewScene.BattlePass },
 			{ "lottery", UIManager.ViewScene.LotteryPage },
 			{ "card_vote", UIManager.ViewScene.NeutralPopularityVote },
+			{ "leader_skin_vote", UIManager.ViewScene.LeaderPopularityVote },
 		};
 
 		public class TransitionData

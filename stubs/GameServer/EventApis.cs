@@ -376,7 +376,7 @@ namespace GameServer
 				return null;
 			}
 			c.User.LeaderVotes.AddRange(votes);
-			return new JsonObject { ["reward_list"] = new JsonArray() };
+			return new JsonObject { ["mission_result"] = new JsonObject(), ["reward_list"] = new JsonArray() };
 		}
 	}
 }

@@ -138,6 +138,33 @@ namespace Game.Tests
 			Assert.Equal(GameServer.Server.START_RUPY + 8, Me.Goods[(GameServer.Server.GOODS_RUPY, 0)]);
 		}
 
+		[Fact]
+		public void LeaderVoteOpenedFromTheHomeBanner_SendsTheCardChosenInEachSlot_AndShowsThemAfter()
+		{
+			UIManager ui = UIManager.GetInstance();
+			ui.ChangeViewScene(UIManager.ViewScene.MyPage);
+			Step(() => GameObject.Find("_bannerPrefab/_uiWrapContent/6")?.GetComponent<UIEventListener>()?.onClick != null);
+			// The home answer's last banner, the leader vote's (leader_skin_vote).
+			GameObject.Find("_bannerPrefab/_uiWrapContent/6").SendMessage("OnClick");
+			Wizard.PopularityVote.Leader.BeforeView before = null;
+			Step(() => (before = ui.GetComponentInChildren<Wizard.PopularityVote.Leader.BeforeView>()) != null && ui.NowOpenDialog == null && !ui.isOpenLoading());
+			// Each class's slot of the drum roll, then the first card of its page.
+			foreach (var slot in before.GetComponentsInChildren<Wizard.PopularityVote.Leader.VoteSlot>())
+			{
+				slot.SendMessage("OnClick");
+				Click(before, "_selectButton");
+			}
+			Click(before, "_okButton");
+			Step(() => ui.NowOpenDialog != null);
+			ui.NowOpenDialog.transform.Find("button1").gameObject.SendMessage("OnClick");
+			Step(() => ui.NowOpenDialog != null && ui.NowOpenDialog.transform.Find("_completeDialogPrefab") != null);
+			Assert.Equal(GameServer.Server.CLASS_COUNT, Me.LeaderVotes.Count);
+			ui.NowOpenDialog.transform.Find("button1").gameObject.SendMessage("OnClick");
+			Wizard.PopularityVote.Leader.AfterView after = null;
+			Step(() => (after = ui.GetComponentInChildren<Wizard.PopularityVote.Leader.AfterView>()) != null && !ui.isOpenLoading());
+			Assert.Equal(Me.LeaderVotes, after.GetComponentsInChildren<CardListTemplate>().Select(c => c.Id));
+		}
+
 		// The missions as the home's mission button opens them: asked for, then the screen opens on them.
 		private MissionUI OpenTheMissions()
 		{
