@@ -32,6 +32,18 @@ namespace Wizard
         /// <summary>Whether the held amount covers the cost.</summary>
         public bool IsEnough { get; private set; }
 
+        private void Awake()
+        {
+            // The pack points and the free packs show only for the purchases that set them.
+            foreach (GameObject root in new[] { _pointRoot, _preReleasePointRoot, _freePackRoot })
+            {
+                if (root != null)
+                {
+                    root.SetActive(false);
+                }
+            }
+        }
+
         public void SetClystalConfirmDialog(int cost, string desc, int have, ShopExpirtyInfo expirtyInfo)
         {
             SetCostDialog(cost, desc, have, "icon_crystal");

@@ -13,9 +13,10 @@ namespace UnityEngine
         // [Serializable] class held inline (MyPageItemBattle._formatSelectRootRankMatch: _rankMatchGrid, _rankMatchLayouts' format
         // and reward buttons); a menu's root (`_<x>...MenuRoot`) holds the parts declared right after it, arrays' places or named `_<x>...`,
         // up to a prefab (MyPageItemCard._deckEditMenuRoot: _deckEditMenuTypeRoots, _deckUnlimitedButtons, _deckRotationButtons, ...);
-        // a button `_<x>Button` declared after the holder's part of the program's own `_<x>...Panel` lies in it, the panel the
-        // prefab draws the button on (MyPageItemShop._cardButton in _cardPackCardPanel), as does a part of the program's own declared
-        // right after the panel and named with its first word (its badge: MyPageItemShop._supplyAppealItem in _supplyCardPanel); each shown only with what holds it.
+        // a button `_<x>Button` declared after the holder's part of the program's own `_<x>...Panel` (or the panel `_<x>` itself) lies in
+        // it, the panel the prefab draws the button on (MyPageItemShop._cardButton in _cardPackCardPanel; MyPageItemArena's
+        // _challengeCardPanelButton in _challengeCardPanel, hidden with it when the arena page opens on the competition's panel alone),
+        // as does a part of the program's own declared right after the panel and named with its first word (its badge: MyPageItemShop._supplyAppealItem in _supplyCardPanel); each shown only with what holds it.
         static void LayPartsInHolders(Component c, List<GameObject> made)
         {
             var holder = c.m_gameObject.m_transform;
@@ -46,8 +47,8 @@ namespace UnityEngine
             foreach (var b in fields.Where(f => typeof(global::UIButtonColor).IsAssignableFrom(f.FieldType) && f.Name.EndsWith("Button", StringComparison.Ordinal) && laid(f)))
             {
                 string x = b.Name.Substring(0, b.Name.Length - 6);
-                var panels = fields.Take(Array.IndexOf(fields, b)).Where(f => OwnPart(f.FieldType) && f.Name.EndsWith("Panel", StringComparison.Ordinal) && f.Name.Length > x.Length
-                    && f.Name.StartsWith(x, StringComparison.Ordinal) && char.IsUpper(f.Name[x.Length]) && laid(f)).ToList();
+                var panels = fields.Take(Array.IndexOf(fields, b)).Where(f => OwnPart(f.FieldType) && f.Name.EndsWith("Panel", StringComparison.Ordinal)
+                    && f.Name.StartsWith(x, StringComparison.Ordinal) && (f.Name == x || char.IsUpper(f.Name[x.Length])) && laid(f)).ToList();
                 if (x.TrimStart('_').Length > 0 && panels.Count == 1) moves.Add((part(b.GetValue(c)), part(panels[0].GetValue(c))));
             }
             // ... as does a part of the program's own declared right after such a panel and named with its first word, the panel's badge

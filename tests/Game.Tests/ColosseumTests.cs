@@ -217,6 +217,8 @@ namespace Game.Tests
 			Click("Competition2Pick/TopBar/BackButton");
 			Step(() => UnityEngine.GameObject.Find("_competitionEntryRoot/ButtonResume") != null);
 			Assert.Null(UnityEngine.GameObject.Find("_competitionEntryRoot/ButtonEntry"));
+			// The page opens on the competition's panel alone: the challenge panel's button hides with its panel.
+			Assert.Null(UnityEngine.GameObject.Find("_challengeCardPanelButton"));
 			// Its challenge lasts until the run is over: not disqualified (Colosseum_0051).
 			Assert.Equal("Colosseum_0050", UnityEngine.GameObject.Find("_ownAfterStatusLabel").GetComponent<UILabel>().text);
 

@@ -353,6 +353,10 @@ namespace Game.Tests
             Click("_prefabDialogSelectBuyNumber(Clone)/_buttonPurchase");
             Step(() => ui.NowOpenDialog != null && ui.NowOpenDialog.transform.Find("_prefabDialogPurchaseConfirm(Clone)") != null, "confirmation");
             PlayerLoopRunner.RunFrames(60);
+            // The pack's confirmation shows its pack points, not the pre-release points nor the free packs.
+            Assert.NotNull(GameObject.Find("_prefabDialogPurchaseConfirm(Clone)/_pointRoot"));
+            Assert.Null(GameObject.Find("_prefabDialogPurchaseConfirm(Clone)/_preReleasePointRoot"));
+            Assert.Null(GameObject.Find("_prefabDialogPurchaseConfirm(Clone)/_freePackRoot"));
             ui.NowOpenDialog.transform.Find("button1").gameObject.SendMessage("OnClick");
             Step(() => GameObject.Find("_cardRoot/Card" + (GameServer.Server.CARDS_PER_PACK - 1)) != null, "opened pack");
             // Each card opened shows its name from the card master, in the open: no fade or loading over it.
@@ -451,6 +455,8 @@ namespace Game.Tests
             Click("_wrapContent/" + last + "/_buyButton");
             Click("_buyRupyButton");
             Step(() => ui.NowOpenDialog != null && ui.NowOpenDialog.transform.Find("_PrefabDialogPurchaseConfirm(Clone)") != null, "confirmation");
+            // A sleeve's confirmation shows no pack points nor free packs.
+            Assert.All(new[] { "_pointRoot", "_preReleasePointRoot", "_freePackRoot" }, r => Assert.Null(GameObject.Find("_PrefabDialogPurchaseConfirm(Clone)/" + r)));
             ui.NowOpenDialog.transform.Find("button1").gameObject.SendMessage("OnClick");
             Step(() => GameObject.Find("_wrapContent/" + last + "/_purchasedMark") != null, "bought");
             Assert.Equal(1, _server.GetUser(Certification.ViewerId).Goods[(GameServer.Server.GOODS_SLEEVE, GameServer.Server.SLEEVE_IDS[last])]);
