@@ -102,7 +102,10 @@ namespace Wizard
             Layout();
         }
 
-        /// <summary>Scrolls to the given message, or to the newest for -1 or an unknown id.</summary>
+        /// <summary>
+        /// Scrolls the given message's entry to the view's top as far as the log reaches (entries from it that
+        /// fit the view leave the newest at the bottom), or to the newest for -1 or an unknown id.
+        /// </summary>
         public void ResetScrollDefaultPosition(int messageId)
         {
             int index = ChatAllLogList.FindIndex(m => m.MessageId == messageId);
@@ -112,7 +115,9 @@ namespace Wizard
                 return;
             }
             _scrollView.ResetPosition();
-            _scrollView.SetDragAmount(0f, (float)index / (ChatAllLogList.Count - 1), false);
+            Bounds log = _scrollView.bounds;
+            float top = NGUIMath.CalculateRelativeWidgetBounds(_scrollView.transform, _plateList[index].transform).max.y;
+            _scrollView.SetDragAmount(0f, Mathf.Clamp01((log.max.y - top) / Mathf.Max(1f, log.size.y - _panel.finalClipRegion.w)), false);
             _scrollView.RestrictWithinBounds(true);
         }
 

@@ -234,6 +234,30 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void AChatOpenedAgain_ShowsTheMessagesSinceItWasReadWithTheNewestAtTheViewsBottom()
+        {
+            // This player's gathering chat, longer than its view, is read; another member writes twice while the page shows its members.
+            string made = _server.Handle("gathering/create", "{\"join_member_limit\":4,\"is_master_joined\":1,\"gathering_type\":1,\"battle_type\":1,\"deck_format\":1,\"watch_type\":1,\"battle_hours\":1}", "", Certification.ViewerId.ToString());
+            string other = SignUp().ToString();
+            _server.Handle("gathering/join", "{\"gathering_id\":\"" + LitJson.JsonMapper.ToObject(made)["data"]["gathering"]["id"] + "\"}", "", other);
+            for (int i = 1; i <= 8; i++) _server.Handle("gathering_chat/post", "{\"type\":0,\"message\":\"m" + i + "\"}", "", other);
+            UIManager.GetInstance().ChangeViewScene(UIManager.ViewScene.Gathering);
+            RunFramesUntil(() => Shown("m8"));
+            Child("_memberListButton").SendMessage("OnClick");
+            RunFramesUntil(() => !Shown("m8"));
+            _server.Handle("gathering_chat/post", "{\"type\":0,\"message\":\"m9\"}", "", other);
+            _server.Handle("gathering_chat/post", "{\"type\":0,\"message\":\"m10\"}", "", other);
+
+            // The chat opened again: the two unread messages fit the view, so the newest lies at its bottom.
+            Child("_chatButton").SendMessage("OnClick");
+            RunFramesUntil(() => Shown("m10"));
+            PlayerLoopRunner.RunFrames(300);
+            ChatLogPlate newest = Child("_logRoot").GetComponentsInChildren<ChatLogPlate>().Last();
+            UIPanel view = NGUITools.FindInParents<UIScrollView>(newest.gameObject).panel;
+            Assert.Equal(view.finalClipRegion.y - view.finalClipRegion.w / 2, NGUIMath.CalculateRelativeWidgetBounds(view.transform, newest.transform).min.y, 1);
+        }
+
+        [Fact]
         public void AMemberOfAStoppedGathering_TheArenaPageOffersItsPageNotAnEntry()
         {
             JoinAGatheringItsMasterStops();
