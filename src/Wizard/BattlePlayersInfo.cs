@@ -86,7 +86,7 @@ namespace Wizard
 			deck_format = Data.ParseApiFormat(data.GetValueOrDefault("deck_format", 0));
 			SubClassId = data.GetValueOrDefault("sub_class_id", DataMgr.NO_SUB_CLASS_ID);
 			MyRotationId = data.GetValueOrDefault("rotation_id", (string)null);
-			ChaosId = data.GetValueOrDefault("chaos_id", 0);
+			ChaosId = data.GetValueOrDefault("chaos_id", -1);
 			IsOfficialUser = data.GetValueOrDefault("is_official", false);
 
 			opponent_viewer_id = data.GetValueOrDefault("opponent_viewer_id", 0);
@@ -105,7 +105,7 @@ namespace Wizard
 			opponent_deck = ToList(data, "opponent_deck");
 			OpponentSubClassId = data.GetValueOrDefault("opponent_sub_class_id", DataMgr.NO_SUB_CLASS_ID);
 			OpponentMyRotationId = data.GetValueOrDefault("opponent_rotation_id", (string)null);
-			OpponentChaosId = data.GetValueOrDefault("opponent_chaos_id", 0);
+			OpponentChaosId = data.GetValueOrDefault("opponent_chaos_id", -1);
 			IsOpponentOfficialUser = data.GetValueOrDefault("is_opponent_official", false);
 
 			IsChaosSkinOverride = data.GetValueOrDefault("is_chaos_skin_override", false);

@@ -346,7 +346,7 @@ namespace Game.Tests
 
         /// <summary>
         /// A player who quits an online battle mid-battle (the other plays on meanwhile) and starts again with the same data is
-        /// offered the battle at the title (Title_0020). Taken (button1), its screen shows the battle as the other has it and a
+        /// offered the battle at the title (Title_0020). Taken (button1), its screen shows the battle as the other has it (its menu each leader's class) and a
         /// play and an attack reach the other; its retire ends it for both. Given up (button2), the other wins by a retire.
         /// </summary>
         [Theory]
@@ -405,6 +405,10 @@ namespace Game.Tests
             Assert.Equal(seqs.Count, seqs.Distinct().Count());
             a.Click("_turnEndButton");
             StepUntil(() => b.IsPlayerTurn);
+            // Its menu names each leader's class (both Royal), as the battle's start did.
+            a.Click("m_MenuButtonObject");
+            StepUntil(() => a.Has("_classInfoE/ClassNameLabel"));
+            Assert.Equal("Royal Royal", a.Label("_classInfoP/ClassNameLabel") + " " + a.Label("_classInfoE/ClassNameLabel"));
             var retired = DateTime.UtcNow;
             a.RetireFromMenu();
             StepUntil(() => a.IsResultHomeShown && b.IsResultHomeShown);
