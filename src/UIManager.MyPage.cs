@@ -64,6 +64,9 @@ public partial class UIManager
 		else
 		{
 			MyPageMenu.Instance.ChangeMenu(param.MyPageMenuIndex, param.IsCutCardMotion);
+			// The home is set up already: the footer that its opening hid shows again, as its set-up shows it, and the fade the change closed opens.
+			ShowFooterMenu(true);
+			CreatFadeOpen();
 			param.OnFinishChangeView.Call();
 		}
 	}

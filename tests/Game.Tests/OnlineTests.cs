@@ -818,6 +818,31 @@ namespace Game.Tests
             Assert.True(owner.Has("MulliganDecideButton"));
             Assert.False(watcher.Has("MulliganDecideButton"));
         }
+
+        /// <summary>
+        /// A watcher's wrong room id, keyed on the home's room menu, is refused by the server: its error dialog's button goes
+        /// back home, the home itself, whose fade opens and whose footer shows.
+        /// </summary>
+        [Fact]
+        public void AWatchersWrongRoomIdGoesBackHomeWithItsFadeOpen()
+        {
+            _server.NewUserTutorialStep = GameServer.Server.TUTORIAL_DONE_STEP;
+            dynamic watcher = NewClient("watcher");
+            watcher.Login();
+            StepUntil(() => watcher.IsLoggedIn);
+            watcher.OpenHome();
+            StepUntil(() => watcher.IsFadeOpen && watcher.Has("_Footer/_underButtons2"));
+            // The battle tab's room menu, its watch button (each clicked until its page has moved in), the keypad's wrong id.
+            string[] menu = { "_Footer/_underButtons2", "_roomMatchButton", "_roomWatchButton", "IdInputPrefab/9" };
+            for (int i = 0; i + 1 < menu.Length; i++)
+                StepUntil(() => watcher.Has(menu[i + 1]) || watcher.Has(menu[i]) && watcher.Click(menu[i]) && false);
+            for (int digit = 0; digit < 5; digit++)
+                watcher.Click("IdInputPrefab/9");
+            watcher.Click("DialogPrefab(Clone)/button1");
+            StepUntil(() => watcher.Dialog == "ErrorHeader_DEFAULT System_0010");
+            watcher.Answer("button1");
+            StepUntil(() => watcher.IsFadeOpen && watcher.Has("_Footer/_currentMarks0"));
+        }
     }
 
     /// <summary>
@@ -1182,6 +1207,17 @@ namespace Game.Tests
                 UIManager.GetInstance().ChangeViewScene(UIManager.ViewScene.Gathering);
             }));
         }
+
+        /// <summary>The home screen, as the title's start opens it once the home's data is loaded.</summary>
+        public void OpenHome()
+        {
+            var load = new LoadTask();
+            load.SetParameter();
+            _manager.StartCoroutine(_manager.Connect(load, r => UIManager.GetInstance().ChangeViewScene(UIManager.ViewScene.MyPage)));
+        }
+
+        /// <summary>The screen shows: UIManager's fade is open.</summary>
+        public bool IsFadeOpen { get { return UIManager.GetInstance().IsFadeIn; } }
 
         /// <summary>The program ends where it is, as the player's quit: its quit, its preferences saved, its connections gone with it.</summary>
         public void Quit()
