@@ -119,7 +119,7 @@ namespace Game.Tests
         /// drops); a follower tapped shows its detail, whose evolve button (confirmed) evolves it (its labels
         /// show the evolved attack and life); a hand card plays after the evolve and after a detail closed; an
         /// opponent's board card, apart from the player's, tapped shows its own detail; at each own turn
-        /// every board card, either side's, stands face up at its board size.
+        /// every board card, either side's, stands face up at its board size showing its base cost.
         /// </summary>
         [Fact]
         public void ThePlayersTouchesPlayAttackAndEvolve()
@@ -159,9 +159,11 @@ namespace Game.Tests
                 while (true)
                 {
                     Assert.True(PlayerLoopRunner.RunUntil(idle, 3000));
-                    // Each board card, either side's, stands face up at its board size (no hand's move left running on it).
+                    // Each board card, either side's, stands face up at its board size (no hand's move left running on it)
+                    // and shows its base cost, evolved or not.
                     Assert.All(player.InPlayCards.Concat(mgr.BattleEnemy.InPlayCards), c => Assert.True(c.BattleCardView.Transform.localScale == Vector3.one
-                        && (c.BattleCardView.Transform.localRotation * Vector3.forward).z > 0f, c.BaseParameter.CardName));
+                        && (c.BattleCardView.Transform.localRotation * Vector3.forward).z > 0f
+                        && c.BattleCardView.CardTemplate.NormalCostLabelTemp.text == c.BaseParameter.Cost.ToString(), c.BaseParameter.CardName));
                     if (done())
                         return played;
                     var card = player.HandCardList.FirstOrDefault(c => c.IsUnit && player.CanPlay(c) && !c.GetSelectTypeSkill(false).Any());

@@ -106,7 +106,7 @@ namespace Game.Tests
         /// turns until followers of both sides have died, and the program stops there (a quit). At
         /// the next start the title offers to go back to the battle; taking it rebuilds the battle
         /// from the recovery file, which resumes on the same turn with the same hands, boards and
-        /// cards shown (the dead not at all, the others with their attack and life, board cards face
+        /// cards shown (the dead not at all, the others with their attack and life, board cards with their base cost, face
         /// up at their own places, each opening its detail on a tap, no mulligan screen), takes the player's touch (a card dragged up is played) and records on into the
         /// recovery file.
         /// </summary>
@@ -160,6 +160,8 @@ namespace Game.Tests
                 c => Assert.False(c.BattleCardView.GameObject.activeSelf));
             Assert.All(player.HandCardList.Concat(player.InPlayCards).Concat(resumed.BattleEnemy.InPlayCards).Where(c => c.IsUnit),
                 c => Assert.Equal(c.Atk + "/" + c.Life, c.BattleCardView.CardTemplate.AtkLabelTemp.text + "/" + c.BattleCardView.CardTemplate.LifeLabelTemp.text));
+            // Each board card, either side's, shows its base cost, as before the quit.
+            Assert.All(player.InPlayCards.Concat(resumed.BattleEnemy.InPlayCards), c => Assert.Equal(c.BaseParameter.Cost.ToString(), c.BattleCardView.CardTemplate.NormalCostLabelTemp.text));
             Assert.DoesNotContain(UnityEngine.Object.FindObjectsOfType<Wizard.Battle.Mulligan.MulliganInfoControl>(), i => i.gameObject.activeInHierarchy);
             // Each board card, either side's, stands at its own place on its board, face up at its board size (out of the hand's view).
             PlayerLoopRunner.RunFrames(30);

@@ -4,7 +4,8 @@ namespace Wizard.Battle.View.Vfx
 {
     /// <summary>
     /// A follower or amulet played from the hand: it leaves the hand's view, is made ready on the
-    /// board (SummonCardPreperationVfx) and shows there as the board is rearranged.
+    /// board (SummonCardPreperationVfx), takes its board look with its base cost (ChangeInPlayViewVfx, as a
+    /// summoned card's landing) and shows there as the board is rearranged.
     /// </summary>
     public class StartSummonCardVfx : SequentialVfxPlayer
     {
@@ -15,6 +16,7 @@ namespace Wizard.Battle.View.Vfx
             var side = card.SelfBattlePlayer.BattleView;
             Register(InstantVfx.Create(() => side.HandView.RemoveCardFromView(cardView, MOVE_TIME)));
             Register(new SummonCardPreperationVfx(card));
+            Register(new ChangeInPlayViewVfx(cardView));
             Register(InstantVfx.Create(() =>
             {
                 cardView.isHiddenFromInPlayView = false;
