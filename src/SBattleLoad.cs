@@ -156,8 +156,8 @@ public class SBattleLoad : MonoBehaviour
 		var buttons = battleMgr.BattleUIContainer.ButtonControl;
 		m_TurnEndBtnUI.GetComponent<TurnEndButtonUI>().GetTurnEndButton().GetComponent<UIButton>().onClick.Add(new EventDelegate(buttons.OnPressTurnEnd));
 		ScenePart<UIButton>(subUI, "MulliganDecideButton").onClick.Add(new EventDelegate(buttons.OnPressMulliganSubmit));
-		// 観戦者は何も決めない: マリガンの決定ボタンは出さない (その画面は観戦するバトルのマリガンを待って開く)
-		if (GameMgr.GetIns().IsWatchBattle) Wizard.Battle.Phase.MulliganPhase.HideDecideButton(battleMgr);
+		// マリガンの決定ボタンはプレイヤーのマリガンが出るまで隠す (開始の演出の間は押せない。観戦者は何も決めないので出ない)
+		Wizard.Battle.Phase.MulliganPhase.HideDecideButton(battleMgr);
 		// バトルのメニュー (リタイア・設定) を開くボタン
 		(m_MenuButtonObject.GetComponent<UIButton>() ?? m_MenuButtonObject.AddComponent<UIButton>()).onClick.Add(new EventDelegate(buttons.OnPressMenuBtn));
 		m_BattleResultUI = NGUITools.AddChild(m_BtlUIContainer, GameMgr.GetIns().GetPrefabMgr().Get(ResultPrefabPath(GameMgr.GetIns().GetDataMgr()))).GetComponent<BattleResultUIController>();

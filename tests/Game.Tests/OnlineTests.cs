@@ -624,9 +624,15 @@ namespace Game.Tests
                 PickStarterDeck(seat, "Mine", 1);
                 seat.Click("m_btnReady");
             }
+            // The versus screen offers no mulligan decide button (a click there would be lost); the mulligan brings it, and it decides.
+            foreach (var seat in new[] { master, member })
+            {
+                StepUntil(() => seat.Has("BattleSubUI") && seat.Has("m_BattleStartControl"));
+                Assert.False(seat.Has("MulliganDecideButton"));
+            }
             StepUntil(() => master.IsBattleStarted && member.IsBattleStarted && master.IsInMulligan && member.IsInMulligan);
-            master.SubmitMulligan();
-            member.SubmitMulligan();
+            master.Click("MulliganDecideButton");
+            member.Click("MulliganDecideButton");
             StepUntil(() => master.CurrentTurn == 1 && member.CurrentTurn == 1);
             member.RetireFromMenu();
             StepUntil(() => master.IsFinishReported && member.IsFinishReported && master.IsInRoom && member.IsInRoom);

@@ -30,6 +30,8 @@ namespace Wizard.Battle.Phase
 
         public virtual VfxBase Setup()
         {
+            // The mulligan shows: its decide button with it.
+            ShowDecideButton(_battleMgr);
             // Both first hands are dealt: each side's mulligan starts with its hand.
             _battleMgr.BattlePlayer.CallOnMulliganStart(_battleMgr.BattlePlayer.HandCardList.ToList());
             _battleMgr.BattleEnemy.CallOnMulliganStart(_battleMgr.BattleEnemy.HandCardList.ToList());
@@ -63,9 +65,20 @@ namespace Wizard.Battle.Phase
         /// <summary>The mulligan is over: its decide button (in the battle's sub UI) goes.</summary>
         public static void HideDecideButton(BattleManagerBase battleMgr)
         {
+            SetDecideButtonActive(battleMgr, false);
+        }
+
+        /// <summary>The player's mulligan shows: its decide button (hidden from the battle screen's load on) comes.</summary>
+        public static void ShowDecideButton(BattleManagerBase battleMgr)
+        {
+            SetDecideButtonActive(battleMgr, true);
+        }
+
+        private static void SetDecideButtonActive(BattleManagerBase battleMgr, bool active)
+        {
             var button = battleMgr.BattleUIContainer != null ? battleMgr.BattleUIContainer.transform.Find("MulliganDecideButton") : null;
             if (button != null)
-                button.gameObject.SetActive(false);
+                button.gameObject.SetActive(active);
         }
 
         public virtual void Pause()

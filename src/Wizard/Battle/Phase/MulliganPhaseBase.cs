@@ -38,6 +38,7 @@ namespace Wizard.Battle.Phase
         protected virtual void ShowMulliganInfo()
         {
             _mulliganMgr.GetMulliganInfo().Show(MulliganInfoControl.ViewType.Player);
+            MulliganPhase.ShowDecideButton(_battleMgr);
         }
 
         public virtual VfxBase Setup()
