@@ -13,6 +13,12 @@ public class NewReplayOperateReceive : OperateReceive
 	/// </summary>
 	private bool _isFirstMulligan = true;
 
+	/// <summary>
+	/// The mulligan's end effect (the kept cards going to the hands), queued after the first turn's draw: the battle
+	/// queues that draw first (its first turn starts while the end is made: NetworkMulliganPhase.EndMulligan).
+	/// </summary>
+	private Wizard.Battle.View.Vfx.VfxBase _mulliganEndVfx;
+
 	public NewReplayOperateReceive(NetworkBattleManagerBase networkBattleMgr, RegisterActionManager registerCardList, OperateMgr operateMgr, NetworkBattleData networkBattleData)
 		: base(networkBattleMgr, registerCardList, operateMgr, networkBattleData)
 	{
@@ -67,7 +73,7 @@ public class NewReplayOperateReceive : OperateReceive
 				_isFirstMulligan = true;
 				// Only this pass is given OnEndMulligan, so the mulligan end callback is handed
 				// over once, and only after both MulliganEnd steps have arrived.
-				networkOperationCollection.SecondMulliganOperation(OnReceiveOpponentMulligan, OnReceivePlayerMulligan, OnEndMulligan);
+				_mulliganEndVfx = networkOperationCollection.SecondMulliganOperation(OnReceiveOpponentMulligan, OnReceivePlayerMulligan, OnEndMulligan);
 			}
 			break;
 		case NetworkBattleReceiver.ReplayOperationType.TurnStart:
@@ -99,6 +105,9 @@ public class NewReplayOperateReceive : OperateReceive
 			break;
 		case NetworkBattleReceiver.ReplayOperationType.Draw:
 			networkOperationCollection.DrawCardOperation();
+			if (_mulliganEndVfx != null)
+				_battleMgr.VfxMgr.RegisterSequentialVfx(_mulliganEndVfx);
+			_mulliganEndVfx = null;
 			break;
 		case NetworkBattleReceiver.ReplayOperationType.TokenDraw:
 			networkOperationCollection.TokenDrawCardOperation();

@@ -67,11 +67,11 @@ public class NewReplayOperationCollection
 		OperateMulligan(OnReceiveOpponentMulligan, OnReceivePlayerMulligan);
 	}
 
-	public void SecondMulliganOperation(Func<List<int>, VfxBase> OnReceiveOpponentMulligan, Func<List<int>, VfxBase> OnReceivePlayerMulligan, Func<VfxBase> OnEndMulligan)
+	public VfxBase SecondMulliganOperation(Func<List<int>, VfxBase> OnReceiveOpponentMulligan, Func<List<int>, VfxBase> OnReceivePlayerMulligan, Func<VfxBase> OnEndMulligan)
 	{
 		OperateMulligan(OnReceiveOpponentMulligan, OnReceivePlayerMulligan);
-		// The end-of-mulligan effect is queued after this side's mulligan effect.
-		RegisterSequentialVfx(OnEndMulligan.GetAllFuncVfxResults());
+		// The end-of-mulligan effect is handed back, to be queued after the first turn's draw (NewReplayOperateReceive).
+		return OnEndMulligan.GetAllFuncVfxResults();
 	}
 
 	private void OperateMulligan(Func<List<int>, VfxBase> OnReceiveOpponentMulligan, Func<List<int>, VfxBase> OnReceivePlayerMulligan)

@@ -211,12 +211,12 @@ namespace Game.Tests
             Assert.Empty(first.Exceptions);
         }
 
-        private static string[] Zone(object client, int zone, bool labels = false)
+        private static string[] Zone(object client, int zone, bool labels = false, bool inZoneOrder = false)
         {
             dynamic c = client;
             if (!new[] { "HandDeck", "FieldCard", "EHandDeck", "EFieldCard" }.All(z => (bool)c.Has(z)))
                 return null;
-            var names = ((string)c.Screen(false)).Split(" | ")[zone].Split(' ', StringSplitOptions.RemoveEmptyEntries);
+            var names = ((string)c.Screen(false, inZoneOrder)).Split(" | ")[zone].Split(' ', StringSplitOptions.RemoveEmptyEntries);
             string path = new[] { "HandDeck/Card_P_", "FieldCard/Card_P_", "EHandDeck/Card_E_", "EFieldCard/Card_E_" }[zone];
             Func<string, string> label = p => (bool)c.Has(p) ? (string)c.Label(p) : "?";
             return labels ? names.Select(n => label(path + n.Substring(5) + "/AtkLabelTemp") + "/" + label(path + n.Substring(5) + "/LifeLabelTemp")).ToArray() : names;
@@ -442,37 +442,45 @@ namespace Game.Tests
         }
 
         /// <summary>
-        /// Both on decks of twelve Royal cards give back a card at the mulligan; the first retires in its first turn. In the
-        /// second's replay from the device's record the opponent's hand (EHandDeck) is first the first's hand after its
-        /// mulligan, then that with its turn-1 draw (in the battle that draw reaches EHandDeck before the mulligan's cards).
+        /// Both on decks of twelve Royal cards give back a card at the mulligan; the first retires in its first turn. Each
+        /// side's replay from its device's record ends the mulligan as the battle did: the first's hand after its turn-1 draw
+        /// in the battle's order (the card swapped in laid in the keep zone, the draw reaching the hand before the mulligan's
+        /// cards), in the second's replay (EHandDeck) open, the swapped-in card too, with the labels the first's battle showed.
         /// </summary>
         [Fact]
-        public void TheOpponentsHandAfterItsMulliganReplaysFromTheDevicesRecordAsInTheBattle()
+        public void TheFirstsHandAfterItsMulliganReplaysOnBothDevicesAsInTheBattle()
         {
-            var (a, b) = InTheMulligan(2, i => 100211010 + i % 12 * 10);
+            var (a, b) = InTheMulligan(2, i => 100211100 + i % 3 * 10);
             dynamic first = a.IsFirst ? a : b, second = a.IsFirst ? b : a;
-            Func<string, string> names = hand => string.Join(" ", hand.Split(',').Select(t => "Card_" + t.Split(':')[1] + "_" + t.Split(':')[0]).OrderBy(n => n));
             first.SubmitMulligan(1);
             second.SubmitMulligan(1);
-            var battle = new List<string> { names(first.Hand(true)) };
-            StepUntil(() => first.IsPlayerTurn && first.Hand(true).Split(',').Length == 4);
-            battle.Add(names(first.Hand(true)));
+            object shownA = first, shownB = second;
+            Func<object, int, string> hand = (c, zone) => string.Join(" ", Zone(c, zone, false, true)) + " " + string.Join(" ", Zone(c, zone, true, true));
+            StepUntil(() => first.IsPlayerTurn && Zone(shownA, 0)?.Length == 4 && Zone(shownB, 2)?.Length == 4);
+            string battle = hand(shownA, 0);
             first.RetireFromMenu();
             StepUntil(() => a.IsFinishReported && b.IsFinishReported);
 
-            second.OpenReplayList();
-            StepUntil(() => second.ReplayRowCount >= 1);
-            second.PressReplay();
-            var replay = new List<string>();
-            object shown = second;
+            var replay = new string[2];
+            foreach (var c in new[] { first, second })
+            {
+                c.OpenReplayList();
+                StepUntil(() => c.ReplayRowCount >= 1);
+                c.PressReplay();
+            }
             StepUntil(() =>
             {
-                if (Zone(shown, 2) is string[] hand && hand.Length > 0 && replay.LastOrDefault() != string.Join(" ", hand))
-                    replay.Add(string.Join(" ", hand));
-                return second.ReplayLeft;
+                for (int i = 0; i < 2; i++)
+                {
+                    object shown = i == 0 ? shownA : shownB;
+                    if (!(bool)((dynamic)shown).ReplayLeft && Zone(shown, 0) != null)
+                        replay[i] = hand(shown, i * 2);
+                }
+                return ((bool)first.ReplayLeft && (bool)second.ReplayLeft) || first.Exceptions.Count + second.Exceptions.Count > 0;
             });
-            Assert.Equal(battle, replay.Take(2));
+            Assert.Empty(first.Exceptions);
             Assert.Empty(second.Exceptions);
+            Assert.Equal(new[] { battle, battle }, replay);
         }
     }
 }

@@ -1229,12 +1229,12 @@ namespace Game.Tests
             _answered.transform.Find(button).gameObject.SendMessage("OnClick");
         }
 
-        /// <summary>The cards shown in the hands and on the boards (the other side's view: opponent first), by name less the side.</summary>
-        public string Screen(bool asOther)
+        /// <summary>The cards shown in the hands and on the boards (the other side's view: opponent first), by name less the side (in their zone's order if asked).</summary>
+        public string Screen(bool asOther, bool inZoneOrder = false)
         {
             var zones = asOther ? new[] { "EHandDeck", "EFieldCard", "HandDeck", "FieldCard" } : new[] { "HandDeck", "FieldCard", "EHandDeck", "EFieldCard" };
             return string.Join(" | ", zones.Select(z => string.Join(" ", GameObject.Find(z).transform.Cast<Transform>().Where(t => t.gameObject.activeSelf)
-                .Select(t => t.name.Replace("_P_", "_").Replace("_E_", "_")).OrderBy(n => n))));
+                .Select(t => t.name.Replace("_P_", "_").Replace("_E_", "_")).OrderBy(n => inZoneOrder ? "" : n))));
         }
 
         public string Label(string path)

@@ -144,13 +144,14 @@ namespace Wizard.Battle.Mulligan
             var newCards = new List<BattleCardBase>();
             foreach (int cardIndex in _mulliganAfterCardIndexList)
             {
-                if (_player.HandCardList.Any(c => c.Index == cardIndex))
+                // A card of the first hand is kept; one drawn since (a replay's recorded mulligan draw) is new, as one from the deck.
+                if (_firstDrawList.Any(c => c.Index == cardIndex))
                     continue;
-                var card = _player.DeckCardList.FirstOrDefault(c => c.Index == cardIndex);
+                var card = _player.DeckCardList.Concat(_player.HandCardList).FirstOrDefault(c => c.Index == cardIndex);
                 if (card == null)
                     continue;
-                _player.DeckCardList.Remove(card);
-                _player.MoveToHand(card);
+                if (_player.DeckCardList.Remove(card))
+                    _player.MoveToHand(card);
                 newCards.Add(card);
             }
             foreach (var card in oldList)
