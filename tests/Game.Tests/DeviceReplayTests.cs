@@ -259,7 +259,8 @@ namespace Game.Tests
         /// <summary>
         /// Both on decks of Shield Bearers (2/4, damage to it reduced by 1) play one in their third turns; the first's attacks
         /// the second's (each takes 1: 2/3), then the first retires. Its replay from the device's record first shows in its
-        /// hand the battle's first hand (not the replay's own draw), and ends with both Shield Bearers at 2/3, as in the battle.
+        /// hand the battle's first hand (not the replay's own draw) joining the turn-1 draw, and ends with both Shield Bearers
+        /// at 2/3, as in the battle.
         /// </summary>
         [Fact]
         public void ShieldBearersDamageCutAndTheFirstHandReplayFromTheDevicesRecordAsInTheBattle()
@@ -291,12 +292,12 @@ namespace Game.Tests
             {
                 if (!(bool)first.ReplayLeft && Zone(replaying, 0) is string[] shown)
                 {
-                    hand ??= shown.Length > 0 ? shown : null;
+                    hand ??= shown.Length > 1 ? shown : null;
                     boards = Zone(replaying, 1, true).Concat(Zone(replaying, 3, true)).ToArray();
                 }
                 return first.ReplayLeft;
             });
-            Assert.Subset(firstHand.ToHashSet(), hand.ToHashSet());
+            Assert.Superset(firstHand.ToHashSet(), hand.ToHashSet());
             Assert.Equal(new[] { "2/3", "2/3" }, boards);
             Assert.Empty(first.Exceptions);
         }
