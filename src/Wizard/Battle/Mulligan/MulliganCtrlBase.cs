@@ -19,6 +19,8 @@ namespace Wizard.Battle.Mulligan
         protected List<int> _mulliganAfterCardIndexList = new List<int>();
         protected MulliganViewBase _mulliganView;
         protected bool _isSetOnCard;
+        /// <summary>Whether this side's cards are hidden (the opponent's, unless watched).</summary>
+        protected bool _isHideCard;
 
         protected MulliganCtrlBase(BattlePlayerBase player, MulliganInfoControl mulliganInfo)
         {
@@ -172,7 +174,7 @@ namespace Wizard.Battle.Mulligan
 
         /// <summary>
         /// The cards that went back leave the zone; the new ones are shown (named when
-        /// <paramref name="isOpen"/>) and moved into their slots, with a card sound when asked.
+        /// <paramref name="isOpen"/>, or where this side's cards are not hidden: a watched opponent's) and moved into their slots, with a card sound when asked.
         /// </summary>
         protected VfxBase _CardSwapAndMoveToStaticPositionVfx(IDictionary<int, BattleCardBase> newList,
             IList<BattleCardBase> oldList, bool isOpen, bool isPlaySe)
@@ -197,7 +199,7 @@ namespace Wizard.Battle.Mulligan
                     {
                         // A card not open shows as the opponent's drawn cards do, without its name.
                         card.BattleCardView.GameObject.SetActive(true);
-                        if (!isOpen)
+                        if (!isOpen && _isHideCard)
                             card.BattleCardView.CardTemplate.HideNameLabel();
                         else
                         {
@@ -244,12 +246,12 @@ namespace Wizard.Battle.Mulligan
     /// <summary>The opponent's side: its cards stay hidden unless told otherwise.</summary>
     public class OpponentMulliganCtrl : MulliganCtrlBase
     {
-        protected bool _isHideCard = true;
         protected readonly bool _isUseExchangeMark;
 
         public OpponentMulliganCtrl(BattlePlayerBase player, MulliganInfoControl mulliganInfo, bool isUseExchangeMark)
             : base(player, mulliganInfo)
         {
+            _isHideCard = true;
             _isUseExchangeMark = isUseExchangeMark;
             _mulliganView = new MulliganViewBase(mulliganInfo != null ? mulliganInfo.OpponentKeepZone : null, mulliganInfo);
         }

@@ -184,8 +184,8 @@ namespace Wizard.Battle.Mulligan
 
         protected override VfxBase _MulliganSwap(IDictionary<int, BattleCardBase> newList, IList<BattleCardBase> oldList)
         {
-            // Shown open, as the watched opponent's first hand is.
-            return _CardSwapAndMoveToStaticPositionVfx(newList, oldList, !_isHideCard, false);
+            // Unlike the player side, the third argument here is false.
+            return _CardSwapAndMoveToStaticPositionVfx(newList, oldList, false, false);
         }
     }
 
