@@ -64,8 +64,9 @@ public abstract partial class BattleManagerBase
             else if (GameMgr.GetIns().IsWatchBattle)
                 side.HandCardList.ForEach(c => { c.BattleCardView.UpdateOffence(c.Atk); c.BattleCardView.UpdateLife(c.Life); });
             view.HandView.AddCardsToView(side.HandCardList.Select(c => c.BattleCardView).ToList(), 0f);
-            // A board laid out before the battle (a puzzle's) shows its cards' attack and life, as played cards do.
-            side.InPlayCards.ForEach(c => { view.InPlayView.AttachCardView(c.BattleCardView); ShowInPlayParameters(c); });
+            // A board laid out before the battle (a puzzle's) takes the board look with its base cost (ChangeInPlayViewVfx) and
+            // shows its cards' attack and life, as played cards do.
+            side.InPlayCards.ForEach(c => { view.InPlayView.AttachCardView(c.BattleCardView); new ChangeInPlayViewVfx(c.BattleCardView).Play(); ShowInPlayParameters(c); });
             view.InPlayView.AddCardsToView(side.InPlayCards.Select(c => c.BattleCardView).ToList());
             side.OnDrawCards += (before, count, drawn, player, isOpen) => VfxMgr.RegisterSequentialVfx(SequentialVfxPlayer.Create(CreateDrawViewVfx(player, drawn, isOpen), new DeckChangeVfx(player)));
             // The status panel's deck and cemetery counts follow their zones.

@@ -375,6 +375,9 @@ namespace Game.Tests
 			// The board the puzzle laid out shows its cards' attack and life (the enemy's guard, 1/3).
 			Assert.Equal("1", Label("EFieldCard/Card_E_100211010_11/AtkLabelTemp"));
 			Assert.Equal("3", Label("EFieldCard/Card_E_100211010_11/LifeLabelTemp"));
+			// and its cards' base cost on both sides (the fighter's and the guard's, 2), as a card landing on the board does.
+			Assert.Equal("2", Label("FieldCard/Card_P_100011020_11/NormalCostLabelTemp"));
+			Assert.Equal("2", Label("EFieldCard/Card_E_100211010_11/NormalCostLabelTemp"));
 
 			// Cleared by the player's touches: the spell dragged up and its target tapped (the guard
 			// falls), the storm rider dragged up, then it and the fighter dragged onto the leader.
