@@ -12,15 +12,22 @@ public class CardCreator
 		GameObject obj = new GameObject(cardId.ToString());
 		obj.transform.parent = parent;
 		obj.transform.localScale = Vector3.one;
-		CardListTemplate template = obj.AddComponent<CardListTemplate>();
+		SetCard(obj.AddComponent<CardListTemplate>(), cardId, cardMasterId);
+		return obj;
+	}
+
+	/// <summary>Gives a card plate its card: its id, the CharIdx a tap's detail reads, its name and stats.</summary>
+	public UIBase_CardManager.CardObjData SetCard(CardListTemplate template, int cardId, CardMaster.CardMasterId cardMasterId = CardMaster.CardMasterId.Default)
+	{
+		GameObject obj = template.gameObject;
 		template.SetId(cardId);
 		// The card prefab carries its card id for the card detail a tap opens.
-		obj.AddComponent<CharIdx>().SetCardId(cardId);
+		NGUITools.AddMissingComponent<CharIdx>(obj).SetCardId(cardId);
 		var data = new UIBase_CardManager.CardObjData(obj, cardId, cardMasterId);
 		template._nameLabel.text = data.Names ?? string.Empty;
 		template._costLabel.text = data.Cost ?? string.Empty;
 		template._atkLabel.text = data.Atks ?? string.Empty;
 		template._lifeLabel.text = data.lifes ?? string.Empty;
-		return obj;
+		return data;
 	}
 }

@@ -191,11 +191,17 @@ public class CardListTemplate : MonoBehaviour
     /// <summary>Boss rush skills have no cost, attack, life or count.</summary>
     public void HideLabelsForBossRushSkill()
     {
+        HideLabels();
+        HideNum();
+    }
+
+    /// <summary>Hides the name, cost, attack and life, as on a card that shows another's values on its own parts.</summary>
+    public void HideLabels()
+    {
         SetActive(_costLabel, false);
         SetActive(_atkLabel, false);
         SetActive(_lifeLabel, false);
         SetActive(_nameLabel, false);
-        HideNum();
     }
 
     public void HideNewLabel()

@@ -358,6 +358,7 @@ public class MyPageCenterCard : MonoBehaviour
 		AmuletCardObj = _amuletCardObj;
 		AmuletCardObj.gameObject.SetActive(true);
 		AmuletCardObj.name = "AmmuletCard";
+		AmuletCardObj.GetComponent<CardListTemplate>().HideLabels();   // It shows the front card on its Cost/Name labels, not the copied card's.
 		_amuletCardTransform = AmuletCardObj.transform;
 		_amuletCostLabel = _amuletCardTransform.Find("Cost(Clone)/CostLabel").GetComponent<UILabel>();              //子供から持ってくる
 		_amuletCardTransform.Find("Cost(Clone)").gameObject.SetActive(true);
@@ -398,6 +399,7 @@ public class MyPageCenterCard : MonoBehaviour
 		SpellCardObj = _spellCardObj;
 		SpellCardObj.gameObject.SetActive(true);
 		SpellCardObj.name = "SpellCard";
+		SpellCardObj.GetComponent<CardListTemplate>().HideLabels();   // It shows the front card on its Cost/Name labels, not the copied card's.
 		_spellCardTransform = SpellCardObj.transform;
 		_spellCostLabel = _spellCardTransform.Find("Cost(Clone)/CostLabel").GetComponent<UILabel>();              //子供から持ってくる
 		_spellCardTransform.Find("Cost(Clone)").gameObject.SetActive(true);
@@ -438,6 +440,7 @@ public class MyPageCenterCard : MonoBehaviour
 		followerCardObj = _followerCardObj;
 		followerCardObj.gameObject.SetActive(true);
 		followerCardObj.name = "FollowerCard";
+		followerCardObj.GetComponent<CardListTemplate>().HideLabels();   // It shows the front card on its Cost/Name labels, not the copied card's.
 		_followerTransform = followerCardObj.transform;
 
 		_followerAtkLabel = _followerTransform.Find("Atk(Clone)/AtkLabel").GetComponent<UILabel>();              //子供から持ってくる

@@ -141,6 +141,7 @@ public partial class UIManager
 		}
 		Transform root = parent != null ? parent.transform : cardManager.transform;
 		List<UIBase_CardManager.CardObjData> built = new List<UIBase_CardManager.CardObjData>();
+		CardCreator creator = new CardCreator();
 		foreach (int cardId in ids)
 		{
 			CardParameter param = master.GetCardParameterFromId(cardId);
@@ -151,7 +152,7 @@ public partial class UIManager
 			card.transform.parent = root;
 			card.layer = layer;
 			CardListTemplate template = card.GetComponent<CardListTemplate>() ?? card.AddComponent<CardListTemplate>();
-			template.SetId(cardId);
+			UIBase_CardManager.CardObjData data = creator.SetCard(template, cardId, cardMasterId);
 			template.SetFrame(param);
 			if (param != null && resources != null)
 			{
@@ -159,7 +160,7 @@ public partial class UIManager
 				template.AttachCardTexture(resources.LoadObject<Texture>(path, false));
 			}
 			SetLayerRecursive(card.transform, layer);
-			built.Add(new UIBase_CardManager.CardObjData(card, cardId, cardMasterId));
+			built.Add(data);
 		}
 		if (into != null)
 		{

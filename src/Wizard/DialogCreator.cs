@@ -24,6 +24,8 @@ namespace Wizard
 			{
 				cardDetail = obj.AddComponent<CardDetailUI>();
 			}
+			// Its card models and buttons are made on its layer, as a tap on a card then shows them.
+			cardDetail.Initialize(LayerMask.NameToLayer(layerName), CardMaster.CardMasterId.Default);
 			obj.SetActive(false);
 			return cardDetail;
 		}

@@ -148,6 +148,14 @@ namespace Game.Tests
 			GameObject.Find("_bannerPrefab/_uiWrapContent/6").SendMessage("OnClick");
 			Wizard.PopularityVote.Leader.BeforeView before = null;
 			Step(() => (before = ui.GetComponentInChildren<Wizard.PopularityVote.Leader.BeforeView>()) != null && ui.NowOpenDialog == null && !ui.isOpenLoading());
+			// A candidate card names itself; a tap on it opens its detail, whose return button closes it.
+			CardListTemplate candidate = before.GetComponentsInChildren<CardListTemplate>().First();
+			Assert.Equal(CardMaster.GetInstance(CardMaster.CardMasterId.Default).GetCardParameterFromId(candidate.Id).CardName, candidate._nameLabel.text);
+			CardDetailUI detail = before.GetComponentInParent<Wizard.PopularityVote.Leader.RootView>().GetComponentInChildren<CardDetailUI>(true);
+			candidate._frameSprite.SendMessage("OnClick");
+			Step(() => detail.GetIsDetailOn() && detail.IsEnableShowDetail && detail.CardData.CardId == candidate.Id);
+			Click(detail, "ReturnButton");
+			Step(() => !detail.gameObject.activeSelf);
 			// Each class's slot of the drum roll, then the first card of its page.
 			foreach (var slot in before.GetComponentsInChildren<Wizard.PopularityVote.Leader.VoteSlot>())
 			{
