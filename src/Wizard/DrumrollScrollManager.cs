@@ -8,7 +8,7 @@ namespace Wizard
     /// <summary>
     /// A drum roll of given objects: they stand in a column, the one at the centre is selected,
     /// the others tilt and fade with their distance from it. Selecting moves the roll and tells
-    /// the select callback; a tap on an item tells the click callback.
+    /// the select callback; a tap on an item other than the selected one tells the click callback.
     /// </summary>
     public class DrumrollScrollManager : MonoBehaviour
     {
@@ -92,7 +92,7 @@ namespace Wizard
 
         protected virtual void OnClickItem(int index)
         {
-            if (_clickCallback != null)
+            if (_clickCallback != null && index != CurrentIndex)
             {
                 _clickCallback(index);
             }

@@ -152,6 +152,8 @@ namespace Game.Tests
 			foreach (var slot in before.GetComponentsInChildren<Wizard.PopularityVote.Leader.VoteSlot>())
 			{
 				slot.SendMessage("OnClick");
+				slot.SendMessage("OnClick"); // A tap on the focused slot leaves its page's cards.
+				Assert.All(before.GetComponentsInChildren<Wizard.PopularityVote.Leader.SelectionItem>(), i => Assert.StartsWith("Card_", i.transform.Find("_cardRoot").GetChild(0).name));
 				Click(before, "_selectButton");
 			}
 			Click(before, "_okButton");
