@@ -13,10 +13,16 @@ namespace UnityEngine
         // [Serializable] class held inline (MyPageItemBattle._formatSelectRootRankMatch: _rankMatchGrid, _rankMatchLayouts' format
         // and reward buttons); a menu's root (`_<x>...MenuRoot`) holds the parts declared right after it, arrays' places or named `_<x>...`,
         // up to a prefab (MyPageItemCard._deckEditMenuRoot: _deckEditMenuTypeRoots, _deckUnlimitedButtons, _deckRotationButtons, ...);
-        // a button `_<x>Button` declared after the holder's part of the program's own `_<x>...Panel` (or the panel `_<x>` itself) lies in
-        // it, the panel the prefab draws the button on (MyPageItemShop._cardButton in _cardPackCardPanel; MyPageItemArena's
-        // _challengeCardPanelButton in _challengeCardPanel, hidden with it when the arena page opens on the competition's panel alone),
-        // as does a part of the program's own declared right after the panel and named with its first word (its badge: MyPageItemShop._supplyAppealItem in _supplyCardPanel); each shown only with what holds it.
+        // a button `_<x>Button` declared after the holder's part of the program's own `_<x>...Panel` (or the panel `_<x>` itself), or before it
+        // with only buttons and such panels between them, lies in it, the panel the prefab draws the button on (MyPageItemShop._cardButton in
+        // _cardPackCardPanel; MyPageItemArena's _challengeCardPanelButton in _challengeCardPanel, hidden with it when the arena page opens on the
+        // competition's panel alone; MyPageItemBattle's _freeMatchButton and _rankMatchButton, declared right before their panels), as do the
+        // widgets named for the button of the panel `_<x>Panel` itself (`_<x>Button<Y>`: MyPageItemArena._conventionCardButtonTitle and
+        // _conventionCardButtonSubTitle in _conventionCardPanel) and the parts declared right after the panel and named with its first word
+        // (its badge: MyPageItemShop._supplyAppealItem in _supplyCardPanel; MyPageItemSoroPlay._questCardPanel's _questExtraIcon, _questBand,
+        // _questEndTimeRoot); a menu's root among those (`_<x>...MenuRoot`, `_<x>...SelectRoot`), the menu the card opens, lies beside the
+        // panel and holds the parts of the run declared after it (MyPageItemSoroPlay._practiceTypeSelectRoot after _practiceCardPanel:
+        // _practiceBattleButton, _practiceBattlePazzle, _practiceTypePuzzleLabel); each shown only with what holds it.
         static void LayPartsInHolders(Component c, List<GameObject> made)
         {
             var holder = c.m_gameObject.m_transform;
@@ -47,16 +53,32 @@ namespace UnityEngine
             foreach (var b in fields.Where(f => typeof(global::UIButtonColor).IsAssignableFrom(f.FieldType) && f.Name.EndsWith("Button", StringComparison.Ordinal) && laid(f)))
             {
                 string x = b.Name.Substring(0, b.Name.Length - 6);
-                var panels = fields.Take(Array.IndexOf(fields, b)).Where(f => OwnPart(f.FieldType) && f.Name.EndsWith("Panel", StringComparison.Ordinal)
+                int at = Array.IndexOf(fields, b);
+                Func<FieldInfo, bool> buttonOrPanel = f => typeof(global::UIButtonColor).IsAssignableFrom(f.FieldType) || (OwnPart(f.FieldType) && f.Name.EndsWith("Panel", StringComparison.Ordinal));
+                var panels = fields.Where((f, i) => (i < at || fields.Skip(at).Take(i - at).All(buttonOrPanel)) && OwnPart(f.FieldType) && f.Name.EndsWith("Panel", StringComparison.Ordinal)
                     && f.Name.StartsWith(x, StringComparison.Ordinal) && (f.Name == x || char.IsUpper(f.Name[x.Length])) && laid(f)).ToList();
                 if (x.TrimStart('_').Length > 0 && panels.Count == 1) moves.Add((part(b.GetValue(c)), part(panels[0].GetValue(c))));
             }
-            // ... as does a part of the program's own declared right after such a panel and named with its first word, the panel's badge
-            // (MyPageItemShop._supplyAppealItem in _supplyCardPanel, _cardPackAppealItem in _cardPackCardPanel).
-            for (int a = 0; a + 1 < fields.Length; a++)
-                if (OwnPart(fields[a].FieldType) && OwnPart(fields[a + 1].FieldType) && fields[a].Name.EndsWith("Panel", StringComparison.Ordinal) && !fields[a + 1].Name.EndsWith("Panel", StringComparison.Ordinal)
-                    && words(fields[a].Name)[0] == words(fields[a + 1].Name)[0] && laid(fields[a]) && laid(fields[a + 1]))
-                    moves.Add((part(fields[a + 1].GetValue(c)), part(fields[a].GetValue(c))));
+            // ... as do the widgets named for the panel's own button, and the parts declared right after the panel named with its first word,
+            // those after a menu's root among them in that root.
+            foreach (var w in fields.Where(f => !f.Name.EndsWith("Button", StringComparison.Ordinal) && laid(f)))
+            {
+                int k = w.Name.IndexOf("Button", 1, StringComparison.Ordinal);
+                var panel = k < 0 || k + 6 >= w.Name.Length || !char.IsUpper(w.Name[k + 6]) ? null : fields.FirstOrDefault(f => f.Name == w.Name.Substring(0, k) + "Panel" && OwnPart(f.FieldType) && laid(f));
+                if (panel != null) moves.Add((part(w.GetValue(c)), part(panel.GetValue(c))));
+            }
+            for (int a = 0; a < fields.Length; a++)
+            {
+                if (!OwnPart(fields[a].FieldType) || !fields[a].Name.EndsWith("Panel", StringComparison.Ordinal) || !laid(fields[a])) continue;
+                var holds = part(fields[a].GetValue(c));
+                foreach (var f in fields.Skip(a + 1).TakeWhile(f => part(f.GetValue(c)) != null && !f.Name.EndsWith("Panel", StringComparison.Ordinal)
+                    && f.Name.IndexOf("prefab", StringComparison.OrdinalIgnoreCase) < 0 && words(f.Name)[0] == words(fields[a].Name)[0]))
+                {
+                    bool menu = f.FieldType == typeof(GameObject) && (f.Name.EndsWith("MenuRoot", StringComparison.Ordinal) || f.Name.EndsWith("SelectRoot", StringComparison.Ordinal));
+                    if (laid(f) && menu) holds = part(f.GetValue(c));
+                    else if (laid(f)) moves.Add((part(f.GetValue(c)), holds));
+                }
+            }
             foreach (var (p, root) in moves) p.m_transform.SetParent(root.m_transform, false);
         }
 

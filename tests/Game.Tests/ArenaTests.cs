@@ -106,6 +106,9 @@ namespace Game.Tests
 			// The settings dialog's template, which the page only copies, stands out of view.
 			Assert.Null(UnityEngine.GameObject.Find("_arenaConfigDialog"));
 			Click("_challengeCardPanelButton");
+			// The challenge menu shows without the convention panel's labels, hidden with their panel.
+			Step(() => UnityEngine.GameObject.Find("_conventionCardPanel") == null);
+			Assert.Null(UnityEngine.GameObject.Find("_conventionCardButtonTitle"));
 			Click("MyPageTransitionButton2Pick/_button");
 			int rupies = PlayerStaticData.UserRupyCount;
 			Click("_rupyEntryButton");

@@ -214,7 +214,12 @@ namespace Game.Tests
             UIManager ui = UIManager.GetInstance();
             Step(() => ui.IsCurrentScene(UIManager.ViewScene.MyPage) && MyPageMenu.Instance.IsSetupComplete);
             ui._Footer._underButtons[2].SendMessage("OnClick");
-            foreach (string button in new[] { "_roomMatchButton", "_roomCreateButton", "_roomCreateNormalBattleButton", "DialogPrefab(Clone)/button1" })
+            Click("_roomMatchButton");
+            // The room menu shows without the free and rank matches' buttons, hidden with their card panels.
+            Step(() => GameObject.Find("_roomCreateButton") != null && GameObject.Find("_freeMatchCardPanel") == null && GameObject.Find("_rankMatchCardPanel") == null, "room menu");
+            Assert.Null(GameObject.Find("_freeMatchButton"));
+            Assert.Null(GameObject.Find("_rankMatchButton"));
+            foreach (string button in new[] { "_roomCreateButton", "_roomCreateNormalBattleButton", "DialogPrefab(Clone)/button1" })
             {
                 Click(button);
             }

@@ -219,6 +219,7 @@ namespace Game.Tests
 			Assert.Null(UnityEngine.GameObject.Find("_competitionEntryRoot/ButtonEntry"));
 			// The page opens on the competition's panel alone: the challenge panel's button hides with its panel.
 			Assert.Null(UnityEngine.GameObject.Find("_challengeCardPanelButton"));
+			Assert.Null(UnityEngine.GameObject.Find("_conventionCardButtonTitle"));
 			// Its challenge lasts until the run is over: not disqualified (Colosseum_0051).
 			Assert.Equal("Colosseum_0050", UnityEngine.GameObject.Find("_ownAfterStatusLabel").GetComponent<UILabel>().text);
 

@@ -310,6 +310,9 @@ namespace Game.Tests
 		private static PuzzleBattleManager FirstPuzzlesBattle()
 		{
 			SoloPlayPage();
+			// The practice menu's buttons show with the menu, and the quest's band with its panel (no quest open).
+			Assert.Null(UnityEngine.GameObject.Find("_practiceBattlePazzle"));
+			Assert.Null(UnityEngine.GameObject.Find("_questBand"));
 			Click("_practiceButton");
 			Click("_practiceBattlePazzle");
 			Step(() => UIManager.GetInstance().IsCurrentScene(UIManager.ViewScene.PracticePuzzle) && UnityEngine.GameObject.Find("_plateOriginal000/_button") != null);
