@@ -26,8 +26,11 @@ public class CardCreator
 		var data = new UIBase_CardManager.CardObjData(obj, cardId, cardMasterId);
 		template._nameLabel.text = data.Names ?? string.Empty;
 		template._costLabel.text = data.Cost ?? string.Empty;
-		template._atkLabel.text = data.Atks ?? string.Empty;
-		template._lifeLabel.text = data.lifes ?? string.Empty;
+		// Only a follower shows attack and life (a spell or an amulet has none), as ResourceDownloadCardFactory.
+		CardParameter param = CardMaster.GetInstance(cardMasterId).GetCardParameterFromId(cardId);
+		bool isFollower = param != null && param.CharType == CardBasePrm.CharaType.NORMAL;
+		template._atkLabel.text = isFollower ? data.Atks : string.Empty;
+		template._lifeLabel.text = isFollower ? data.lifes : string.Empty;
 		return data;
 	}
 }

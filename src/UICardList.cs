@@ -324,12 +324,8 @@ public class UICardList : MonoBehaviour
         GameObject plate = NGUITools.AddChild(_cardRoot.gameObject, _cardPlatePrefab);
         plate.name = cardId.ToString();
         SetPlateCount(plate, count);
-        // The plate shows its card's name and cost with its count, as the card list's plates (CardCreator).
-        CardListTemplate template = plate.GetComponent<CardListTemplate>();
-        var data = new UIBase_CardManager.CardObjData(plate, cardId);
-        template._nameLabel.text = data.Names ?? string.Empty;
-        template._costLabel.text = data.Cost ?? string.Empty;
-        NGUITools.AddMissingComponent<CharIdx>(plate).SetCardId(cardId);
+        // The plate shows its card's values with its count, as the card list's plates (CardCreator).
+        new CardCreator().SetCard(plate.GetComponent<CardListTemplate>(), cardId);
         UIEventListener.Get(plate).onClick = OpenCardDetail;
         _cardPlates.Add(plate);
         _cardRoot.Reposition();
@@ -338,12 +334,7 @@ public class UICardList : MonoBehaviour
 
     private static void SetPlateCount(GameObject plate, int count)
     {
-        UILabel countLabel = plate.GetComponentInChildren<UILabel>(true);
-        if (countLabel != null)
-        {
-            countLabel.text = "×" + count;
-        }
-        // The plate is the list item whose count the card detail shows.
+        // The plate is the list item whose count the card detail shows; its _numLabel shows the count.
         NGUITools.AddMissingComponent<CardListTemplate>(plate).SetNum(count);
     }
 

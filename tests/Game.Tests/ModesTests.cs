@@ -561,9 +561,12 @@ namespace Game.Tests
 				// The confirmation's second button shows the deck's cards over the hidden dialogs, and their close brings the confirmation back.
 				UIManager.GetInstance().NowOpenDialog.transform.Find("button2").gameObject.SendMessage("OnClick");
 				Step(() => UnityEngine.GameObject.Find("_uiCardListPrefab(Clone)/_scrollView/_cardRoot/100011010") != null);
-				// Each plate shows its card's name and cost with its count.
+				// Each plate shows its card's name and cost, a follower's attack and life, and its count once (in _numLabel); a spell has no attack or life.
 				CardListTemplate plate = UnityEngine.GameObject.Find("_uiCardListPrefab(Clone)/_scrollView/_cardRoot/100011010").GetComponent<CardListTemplate>();
-				Assert.Equal("Goblin 1 ×1", plate._nameLabel.text + " " + plate._costLabel.text + " " + plate._numLabel.text);
+				Assert.Equal("Goblin 1 1 2 ×1", plate._nameLabel.text + " " + plate._costLabel.text + " " + plate._atkLabel.text + " " + plate._lifeLabel.text + " " + plate._numLabel.text);
+				CardListTemplate spell = UnityEngine.GameObject.Find("_uiCardListPrefab(Clone)/_scrollView/_cardRoot/100111040").GetComponent<CardListTemplate>();
+				Assert.Equal("Thorn Burst 2   ×3", spell._nameLabel.text + " " + spell._costLabel.text + " " + spell._atkLabel.text + " " + spell._lifeLabel.text + " " + spell._numLabel.text);
+				Assert.Single(spell.GetComponentsInChildren<UILabel>(true), l => l.text == "×3");
 				Click("_uiCardListPrefab(Clone)/_closeButton");
 				Step(() => UIManager.GetInstance().NowOpenDialog.gameObject.activeInHierarchy);
 			}
