@@ -140,9 +140,10 @@ public class CardPackManager : MonoBehaviour
         GameObject card = _cards[index];
         CardListTemplate template = card.GetComponent<CardListTemplate>();
         CardPack drawn = Data.PackOpen.data.pack_list[index];
-        if (template != null && template._nameLabel != null)
+        if (template != null)
         {
-            template._nameLabel.text = UserGoods.getUserGoodsName(UserGoods.Type.Card, drawn.card_id);
+            // Turned, the card shows what a card list's card shows: its name, cost and stats.
+            new CardCreator().SetCard(template, drawn.card_id);
         }
         if (_cardDetail != null)
         {

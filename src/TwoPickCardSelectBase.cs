@@ -130,7 +130,7 @@ public abstract class TwoPickCardSelectBase : MonoBehaviour
 
     /// <summary>
     /// The offered cards in the card places, two a set (left set first): each place holds its
-    /// card (named by its id) with the card's name.
+    /// card (named by its id), a card plate as a card list makes it (CardCreator.SetCard).
     /// </summary>
     private void ShowCandidateCards()
     {
@@ -138,7 +138,6 @@ public abstract class TwoPickCardSelectBase : MonoBehaviour
         {
             return;
         }
-        CardMaster master = CardMaster.GetInstance();
         for (int i = 0; i < _viewData.CardContainer.Length; i++)
         {
             GameObject place = _viewData.CardContainer[i];
@@ -154,9 +153,7 @@ public abstract class TwoPickCardSelectBase : MonoBehaviour
             int cardId = i % 2 == 0 ? CurrentCandidates[set].cardId1 : CurrentCandidates[set].cardId2;
             GameObject card = NGUITools.AddChild(place);
             card.name = cardId.ToString();
-            NGUITools.AddMissingComponent<CharIdx>(card).SetCardId(cardId);
-            CardParameter param = master.GetCardParameterFromId(cardId);
-            NGUITools.AddChild<UILabel>(card).text = param != null ? param.CardName : string.Empty;
+            new CardCreator().SetCard(card.AddComponent<CardListTemplate>(), cardId);
         }
     }
 

@@ -81,22 +81,20 @@ namespace Wizard
 			_saveButton.gameObject.SetActive(_deck.Count == DeckSize);
 		}
 
-		/// <summary>The grid shows the cards (Card0, Card1, ...: the card id and its name); a tap moves the card and shows both lists again.</summary>
+		/// <summary>The grid shows the cards (Card0, Card1, ...: card plates as a card list makes them, CardCreator.SetCard); a tap moves the card and shows both lists again.</summary>
 		private void Fill(UIGrid grid, List<int> cardIds, System.Action<int> onTap)
 		{
 			for (int i = grid.transform.childCount - 1; i >= 0; i--)
 			{
 				DestroyImmediate(grid.transform.GetChild(i).gameObject);
 			}
-			CardMaster master = CardMaster.GetInstance(FormatBehaviorManager.GetDefaultBehaviour(Format.Sealed).CardMasterId);
+			CardMaster.CardMasterId masterId = FormatBehaviorManager.GetDefaultBehaviour(Format.Sealed).CardMasterId;
 			for (int i = 0; i < cardIds.Count; i++)
 			{
 				int cardId = cardIds[i];
 				GameObject card = NGUITools.AddChild(grid.gameObject);
 				card.name = "Card" + i;
-				NGUITools.AddMissingComponent<CharIdx>(card).SetCardId(cardId);
-				CardParameter param = master.GetCardParameterFromId(cardId);
-				NGUITools.AddChild<UILabel>(card).text = param != null ? param.CardName : cardId.ToString();
+				new CardCreator().SetCard(card.AddComponent<CardListTemplate>(), cardId, masterId);
 				card.AddComponent<UIButton>().onClick.Add(new EventDelegate(() =>
 				{
 					onTap(cardId);

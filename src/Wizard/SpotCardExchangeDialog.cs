@@ -73,13 +73,34 @@ namespace Wizard
                 return;
             }
             GameObject parent = _plateGrid != null ? _plateGrid.gameObject : gameObject;
+            List<int> cardIds = new List<int>();
             foreach (SpotCardExchangeInfo card in info.SpotCardExchangeInfoList)
             {
                 SpotCardExchangePlate plate = NGUITools.AddChild(parent, _plateOriginal.gameObject).GetComponent<SpotCardExchangePlate>();
                 plate.gameObject.SetActive(true);
                 plate.SetData(card, info.HaveSpotCardPoint, info.PrereleaseInfo, OnClickExchange);
                 _plates.Add(plate);
+                cardIds.Add(card.CardId);
             }
+            // Each plate shows its card, made as a card list's cards are (UIManager.CardLoadSelect), once they are loaded.
+            List<SpotCardExchangePlate> plates = new List<SpotCardExchangePlate>(_plates);
+            UIManager.GetInstance().CardLoadSelect(null, cardIds, gameObject.layer, false, () =>
+            {
+                List<UIBase_CardManager.CardObjData> cards = new List<UIBase_CardManager.CardObjData>(UIManager.GetInstance().getCardList2DObjs());
+                UIManager.GetInstance().getCardList2DObjs().Clear();
+                for (int i = 0; i < cards.Count; i++)
+                {
+                    if (plates[i] != null)
+                    {
+                        plates[i].SetCardObject(cards[i].CardObj, gameObject);
+                    }
+                    else
+                    {
+                        // The list was shown again before the cards came: this card's plate is gone.
+                        Destroy(cards[i].CardObj);
+                    }
+                }
+            });
             if (_plateGrid != null)
             {
                 _plateGrid.Reposition();

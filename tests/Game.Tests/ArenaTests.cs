@@ -135,6 +135,8 @@ namespace Game.Tests
 			var first = offers.Where(c => c.turn == offers.Min(m => m.turn)).OrderBy(c => c.id).First();
 			Assert.Equal(first.cardId1.ToString(), UnityEngine.GameObject.Find("CardContainer0").transform.GetChild(0).name);
 			Assert.Equal(first.cardId2.ToString(), UnityEngine.GameObject.Find("CardContainer1").transform.GetChild(0).name);
+			// Each pick is a card plate with its cost (CardCreator), not its name alone.
+			Assert.Equal(CardMaster.GetInstance().GetCardParameterFromId(first.cardId1).Cost.ToString(), UnityEngine.GameObject.Find("CardContainer0/" + first.cardId1 + "/_costLabel").GetComponent<UILabel>().text);
 
 			for (int pick = 0; pick < 15; pick++)
 			{
@@ -183,10 +185,14 @@ namespace Game.Tests
 			Assert.Equal(2, Data.ArenaData.SealedData.ClassId);
 			int drawn = Data.ArenaData.SealedData.GachaCardList.Count;
 			Assert.Equal(Data.ArenaData.SealedData.GachaCardList[0].card_id, UnityEngine.GameObject.Find("Card0").GetComponent<CharIdx>().GetCardId());
+			// A turned card and a drawn card of the deck edit show their cost, as a card list's card does.
+			string cost = CardMaster.GetInstance().GetCardParameterFromId(Data.ArenaData.SealedData.GachaCardList[0].card_id).Cost.ToString();
+			Assert.Equal(cost, UnityEngine.GameObject.Find("Card0/_costLabel").GetComponent<UILabel>().text);
 			Click("_finishButton");
 
 			Step(() => UIManager.GetInstance().IsCurrentScene(UIManager.ViewScene.SealedDeckEdit) && UnityEngine.GameObject.Find("_poolGrid/Card0") != null);
 			Assert.Equal(drawn, UnityEngine.GameObject.Find("_poolGrid").transform.childCount);
+			Assert.Equal(cost, UnityEngine.GameObject.Find("_poolGrid/Card0/_costLabel").GetComponent<UILabel>().text);
 			for (int i = 0; i < 40; i++)
 			{
 				UnityEngine.GameObject.Find("_poolGrid/Card0").SendMessage("OnClick");

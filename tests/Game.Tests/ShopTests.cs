@@ -398,6 +398,16 @@ namespace Game.Tests
             {
                 Click("_exchangeSpotCardButton");
                 Step(() => ui.NowOpenDialog?.transform.Find("_dialogSpotCardExchange/_scrollView/_plateGrid")?.childCount > 0, "list");
+                // Each plate shows its card (SpotCardExchangePlate.SetCardObject), made as a card list's cards are.
+                Transform[] plates = ui.NowOpenDialog.transform.Find("_dialogSpotCardExchange/_scrollView/_plateGrid").Cast<Transform>().Where(p => p.gameObject.activeSelf).ToArray();
+                Step(() => plates.All(p => p.Find("_objCardRoot").childCount > 0), "cards");
+                foreach (Transform plate in plates)
+                {
+                    string name = plate.Find("_labelSpotCardName").GetComponent<UILabel>().text;
+                    CardListTemplate card = plate.Find("_objCardRoot").GetChild(0).GetComponent<CardListTemplate>();
+                    Assert.Equal(name, card._nameLabel.text);
+                    Assert.Equal(CardMaster.GetInstance().GetCardParameterFromId(card.Id).Cost.ToString(), card._costLabel.text);
+                }
                 ui.NowOpenDialog.transform.Find("_closeButton").gameObject.SendMessage("OnClick");
                 Step(() => ui.NowOpenDialog == null, "closed");
                 Assert.Null(GameObject.Find("_plateGrid/_plateOriginal"));
@@ -428,6 +438,8 @@ namespace Game.Tests
                 ui.NowOpenDialog.transform.Find("button1").gameObject.SendMessage("OnClick");
                 // The finish button is there before the purchase is answered; it finishes the opened pack.
                 Step(() => GameObject.Find("_cardRoot/Card0") != null, "opened pack");
+                // The turned card shows its cost, as a card list's card does.
+                Assert.Equal(CardMaster.GetInstance().GetCardParameterFromId(Data.PackOpen.data.pack_list[0].card_id).Cost.ToString(), GameObject.Find("_cardRoot/Card0/_costLabel").GetComponent<UILabel>().text);
                 Click("_cardPackManager/_finishButton");
                 Step(() => ui.NowOpenDialog != null && ui.NowOpenDialog.transform.Find("_titleLabel").GetComponent<UILabel>().text == "Shop_0010" && GameObject.Find("cardObjPool")?.transform.childCount > 0, "result");
                 ui.NowOpenDialog.transform.Find("button1").gameObject.SendMessage("OnClick");
