@@ -3,11 +3,11 @@ using Wizard;
 
 /// <summary>
 /// A small card detail window (the home screen's center card): the card's name, cost, attack,
-/// life and text. It opens over the card and closes with a tap outside when that is enabled.
+/// life and text. It is closed until a tap opens it over the card, labels and all, and closes with a
+/// tap outside when that is enabled.
 /// </summary>
 public class SimpleCardDetail : MonoBehaviour
 {
-    [SerializeField] private GameObject _root;
     [SerializeField] private UILabel _nameLabel;
     [SerializeField] private UILabel _costLabel;
     [SerializeField] private UILabel _atkLabel;
@@ -20,12 +20,12 @@ public class SimpleCardDetail : MonoBehaviour
 
     public bool IsVisible
     {
-        get { return Root.activeSelf; }
+        get { return gameObject.activeSelf; }
     }
 
-    private GameObject Root
+    private void Awake()
     {
-        get { return _root != null ? _root : gameObject; }
+        HideDetail();
     }
 
     /// <summary>Shows the card's details and opens the window.</summary>
@@ -42,12 +42,12 @@ public class SimpleCardDetail : MonoBehaviour
             SetText(_lifeLabel, isFollower ? param.Life.ToString() : string.Empty);
             SetText(_skillLabel, param.ConvertedSkillDescription);
         }
-        Root.SetActive(true);
+        gameObject.SetActive(true);
     }
 
     public void HideDetail()
     {
-        Root.SetActive(false);
+        gameObject.SetActive(false);
     }
 
     public void SetLocalOffset(Vector3 offset)

@@ -113,6 +113,20 @@ namespace Game.Tests
                 PlayerLoopRunner.Step();
             }
             Assert.Equal(new[] { "1", "1", "2", "Goblin" }, card());
+            // The small card detail is closed until a tap on the front card opens it with that card's values, the banner hidden;
+            // the next tap closes it, labels and all, and the banner shows again.
+            Func<string[]> detail = () => Array.ConvertAll(new[] { "_costLabel", "_atkLabel", "_lifeLabel", "_nameLabel" },
+                label => GameObject.Find("m_CardDetail/prefabCardDetailWindow/" + label)?.GetComponent<UILabel>().text);
+            Assert.Equal(new string[4], detail());
+            Assert.NotNull(GameObject.Find("_bannerPrefab"));
+            Click("m_CardDetail/m_TouchEventListener");
+            PlayerLoopRunner.RunFrames(60);
+            Assert.Equal(new[] { "1", "1", "2", "Goblin" }, detail());
+            Assert.Null(GameObject.Find("_bannerPrefab"));
+            Click("m_CardDetail/m_TouchEventListener");
+            PlayerLoopRunner.RunFrames(60);
+            Assert.Equal(new string[4], detail());
+            Assert.NotNull(GameObject.Find("_bannerPrefab"));
             Click("cardMoveManager/sinkaButton");
             Assert.Equal(new[] { "1", "3", "4", "Goblin" }, card());
             Click("cardMoveManager/sinkaButton");
