@@ -721,7 +721,9 @@ namespace UnityEngine
         public Component GetComponentInChildren(Type type, bool includeInactive)
         {
             foreach (var g in SelfAndDescendants(includeInactive)) { var c = g.FindComponent(type); if (c != null) return c; }
-            return BlankAnswer(type);
+            // A hidden blank object asked again answers the part it gave before, as a prefab's button carries one label
+            // (CompetitionEntry's hidden ButtonResume and ButtonEntry, asked on each visit).
+            return (m_blank ? FindComponent(type) : null) ?? BlankAnswer(type);
         }
         public T[] GetComponentsInChildren<T>() { return GetComponentsInChildren<T>(false); }
         public T[] GetComponentsInChildren<T>(bool includeInactive) { return GetComponentsInChildren(typeof(T), includeInactive).Cast<T>().ToArray(); }

@@ -222,6 +222,18 @@ namespace Game.Tests
 			Assert.Null(UnityEngine.GameObject.Find("_conventionCardButtonTitle"));
 			// Its challenge lasts until the run is over: not disqualified (Colosseum_0051).
 			Assert.Equal("Colosseum_0050", UnityEngine.GameObject.Find("_ownAfterStatusLabel").GetComponent<UILabel>().text);
+			// Home and the competition's panel again, twice: each entry button keeps its one label, the hidden entry button too.
+			for (int visit = 0; visit < 2; visit++)
+			{
+				UIManager.GetInstance()._Footer._underButtons[0].SendMessage("OnClick");
+				UnityEngine.PlayerLoopRunner.RunFrames(300);
+				UIManager.GetInstance()._Footer._underButtons[MyPageMenu.ARENA_INDEX].SendMessage("OnClick");
+				UnityEngine.PlayerLoopRunner.RunFrames(300);
+				Click("_competitonCardPanel");
+			}
+			UnityEngine.Transform resume = UnityEngine.GameObject.Find("_competitionEntryRoot/ButtonResume").transform;
+			Assert.Equal("Arena_0024", Assert.Single(resume.GetComponentsInChildren<UILabel>(true)).text);
+			Assert.Equal("Competition_0012", Assert.Single(resume.parent.Find("ButtonEntry").GetComponentsInChildren<UILabel>(true)).text);
 
 			var entry = new CompetitionEntryTask();
 			entry.SetParameter(ArenaData.eARENA_PAY.Rupy);
