@@ -31,7 +31,7 @@ namespace Wizard
         // 定期ログ確認中に、画面を離れる場合に元に戻すために、フォースで閉じるかのフラグ.
         private bool _isActiveCenterLoading = false;
         // チャットシステムが開いているかどうか(処理止める系の処理以外で、接続エラーにより強制終了する際に使用する).
-        private static bool _isOpenChat = false;
+        private bool _isOpenChat = false;
 
 
         // ポーリング管理.
@@ -52,8 +52,8 @@ namespace Wizard
             System.Action eventOnPolling,
             System.Action onConnectResultError)
         {
-            // Static flag shared by all instances; while false, success callbacks are dropped, so
-            // replies that arrive after closing are ignored.
+            // This chat's own flag (another chat's Close or OnDestroy leaves it); while false, success
+            // callbacks are dropped, so replies that arrive after closing are ignored.
             _isOpenChat = true;
             _eventOnPolling = eventOnPolling;
             _onConnectResultError = onConnectResultError;
