@@ -255,6 +255,24 @@ namespace Game.Tests
             ChatLogPlate newest = Child("_logRoot").GetComponentsInChildren<ChatLogPlate>().Last();
             UIPanel view = NGUITools.FindInParents<UIScrollView>(newest.gameObject).panel;
             Assert.Equal(view.finalClipRegion.y - view.finalClipRegion.w / 2, NGUIMath.CalculateRelativeWidgetBounds(view.transform, newest.transform).min.y, 1);
+
+            // The chat's tab tapped again while the chat is open, the page's reply in before the next frame (the new
+            // chat starts in the frame whose end ends the old one): the new chat takes its replies, its log, another
+            // member's post as it polls, and this player's own message.
+            int asked = _server.Log.Count;
+            Child("_chatButton").SendMessage("OnClick");
+            for (int i = 0; i < 2000 && _server.Log.Count == asked; i++) System.Threading.Thread.Sleep(1);
+            System.Threading.Thread.Sleep(100);
+            _server.Handle("gathering_chat/post", "{\"type\":0,\"message\":\"m11\"}", "", other);
+            RunFramesUntil(() => Shown("m11"));
+            Assert.True(Shown("m10"));
+            Child("_buttonStartInput").SendMessage("OnClick");
+            RunFramesUntil(() => Child("_uiInputPC") != null);
+            UIInputWizard input = Child("_uiInputPC").GetComponent<UIInputWizard>();
+            input.value = "mine";
+            Child("_buttonSendMessage").SendMessage("OnClick");
+            RunFramesUntil(() => Child("_logRoot").GetComponentsInChildren<UILabel>().Any(l => l.text == "mine"));
+            Assert.Equal("", input.value);
         }
 
         [Fact]
@@ -366,6 +384,18 @@ namespace Game.Tests
             RunFramesUntil(() => Child("_gatheringEntryButton") != null);
             Assert.NotNull(Child("_gatheringCreateButton"));
             Assert.Null(Child("_moveGatheringPageButton"));
+
+            // The create dialog's start time: its day drum reads five days running, each its date.
+            Child("_gatheringCreateButton").SendMessage("OnClick");
+            RunFramesUntil(() => Child("_battleStartTimeChangeButton") != null);
+            PlayerLoopRunner.RunFrames(100);
+            Child("_battleStartTimeChangeButton").SendMessage("OnClick");
+            RunFramesUntil(() => Child("_daySelectDrum") != null && Child("_daySelectDrum").transform.Find("_itemRoot/Item4") != null);
+            string[] days = Enumerable.Range(0, 5).Select(i => Child("_daySelectDrum").transform.Find("_itemRoot/Item" + i).GetComponent<UILabel>().text).ToArray();
+            System.Globalization.CultureInfo english = System.Globalization.CultureInfo.GetCultureInfo("en-US");
+            DateTime first = DateTime.ParseExact(days[0], "yyyy/MM/dd (ddd)", english);
+            Assert.InRange(first, DateTime.Today.AddDays(-1), DateTime.Today.AddDays(2));
+            Assert.Equal(Enumerable.Range(0, 5).Select(i => first.AddDays(i).ToString("yyyy/MM/dd (ddd)", english)), days);
         }
 
         //! Starts the program as a new user does, to home, and clicks the arena page's convention card.
