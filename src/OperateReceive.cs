@@ -67,8 +67,11 @@ public class OperateReceive
             _networkBattleData.isOppoMulliganEnd = true;
         var handler = isPlayer ? OnReceivePlayerMulligan : OnReceiveOpponentMulligan;
         var vfx = handler != null ? handler(mulliganAfterCardIndexes) : NullVfx.GetInstance();
-        if (_networkBattleData.isPlayerMulliganEnd && _networkBattleData.isOppoMulliganEnd && OnEndMulligan != null)
-            return SequentialVfxPlayer.Create(vfx, OnEndMulligan());
-        return vfx;
+        if (!_networkBattleData.isPlayerMulliganEnd || !_networkBattleData.isOppoMulliganEnd || OnEndMulligan == null)
+            return vfx;
+        // The swap is queued before the end is made: the end starts the battle, which queues the first turn's draw, so the
+        // swapped-in cards stand in the keep zone while that draw comes to the hand (as the device's replay shows them).
+        _battleMgr.VfxMgr.RegisterSequentialVfx(vfx);
+        return OnEndMulligan();
     }
 }

@@ -447,6 +447,9 @@ namespace Game.Tests
         /// side's replay from its device's record ends the mulligan as the battle did: the first's hand after its turn-1 draw
         /// in the battle's order (the card swapped in laid in the keep zone, the draw reaching the hand before the mulligan's
         /// cards), in the second's replay (EHandDeck) open, the swapped-in card too, with the labels the first's battle showed.
+        /// With the devices' records gone (as after a takeover), each side's replay of the server's record, the second's whose
+        /// mulligan came last too, lays both swapped-in cards in the keep zones: they hold three cards each as the first turn's
+        /// draw shows in the hand.
         /// </summary>
         [Fact]
         public void TheFirstsHandAfterItsMulliganReplaysOnBothDevicesAsInTheBattle()
@@ -482,6 +485,22 @@ namespace Game.Tests
             Assert.Empty(first.Exceptions);
             Assert.Empty(second.Exceptions);
             Assert.Equal(new[] { battle, battle }, replay);
+
+            foreach (var c in new[] { first, second })
+            {
+                c.ForgetDeviceReplays();
+                StepUntil(() => c.ReplayRowCount >= 1);
+                c.PressReplay();
+                string keeps = null;
+                StepUntil(() =>
+                {
+                    if (keeps == null && c.Shown("PlayerKeepZone") > 0 && c.Shown("OpponentKeepZone") > 0 && c.Shown("HandDeck") + c.Shown("EHandDeck") > 0)
+                        keeps = c.Shown("PlayerKeepZone") + " " + c.Shown("OpponentKeepZone");
+                    return (bool)c.ReplayLeft || c.Exceptions.Count > 0;
+                });
+                Assert.Empty(c.Exceptions);
+                Assert.Equal("3 3", keeps);
+            }
         }
     }
 }

@@ -1283,6 +1283,13 @@ namespace Game.Tests
                 .Select(t => t.name.Replace("_P_", "_").Replace("_E_", "_")).OrderBy(n => inZoneOrder ? "" : n))));
         }
 
+        /// <summary>How many cards a zone (PlayerKeepZone, HandDeck, ...) shows (0: none, or no such zone).</summary>
+        public int Shown(string zone)
+        {
+            var o = GameObject.Find(zone);
+            return o == null ? 0 : o.transform.Cast<Transform>().Count(t => t.gameObject.activeSelf);
+        }
+
         public string Label(string path)
         {
             return Find(path, 1).GetComponent<UILabel>().text;
