@@ -317,6 +317,8 @@ namespace GameServer
 					// A paid entry is the permanent one.
 					["freebie_status"] = e == null ? COMPETITION_FREEBIE_BEFORE : COMPETITION_FREEBIE_PERMANENT_ENTRY_DONE,
 					["rest_entry_count"] = CompetitionEntriesLeft(u),
+					// An entry over (retired) has had its rewards handed with the retire's answer.
+					["is_reward_received"] = e == null && CompetitionEntriesLeft(u) < COMPETITION_MAX_ENTRIES,
 					// An entry is one run: its challenge lasts until the run is over.
 					["rest_challenge_count"] = e == null || e.Results.Count(r => r) >= ModesApis.MAX_BATTLE_COUNT || e.Results.Count(r => !r) >= ModesApis.MAX_BATTLE_COUNT ? 0 : 1,
 				},

@@ -202,6 +202,35 @@ namespace Game.Tests
 			Assert.NotNull(UnityEngine.GameObject.Find("_loseObjects"));
 			Assert.Equal(GameServer.ModesApis.MAX_BATTLE_COUNT, UnityEngine.GameObject.Find("_loseOrbgrid").transform.childCount);
 			Assert.Same(UnityEngine.GameObject.Find("_loseObjects").transform, UnityEngine.GameObject.Find("_loseOrbgrid").transform.parent);
+
+			// Retired, and the other two entries made and retired: with none left the page's entry is greyed, not offered.
+			Click("_retireButton");
+			Click("button1");
+			for (int i = 1; i < GameServer.Server.COMPETITION_MAX_ENTRIES; i++)
+			{
+				var entry = new CompetitionEntryTask();
+				entry.SetParameter(ArenaData.eARENA_PAY.Rupy);
+				Assert.Equal(1, Connect(entry));
+				Assert.Equal(1, Connect(new CompetitionRetireTask()));
+			}
+			Click("button1");
+			Step(() => MyPageMenu.Instance != null && MyPageMenu.Instance.IsSetupComplete && UIManager.GetInstance().IsCurrentScene(UIManager.ViewScene.MyPage));
+			UIManager.GetInstance()._Footer._underButtons[MyPageMenu.ARENA_INDEX].SendMessage("OnClick");
+			UnityEngine.PlayerLoopRunner.RunFrames(300);
+			Click("_competitonCardPanel");
+			Step(() => UnityEngine.GameObject.Find("_competitionEntryRoot/ButtonEntry") != null);
+			UnityEngine.PlayerLoopRunner.RunFrames(100);
+			Assert.Equal(0, Data.ArenaData.CompetitionData.RestEntryCount);
+			Assert.False(UnityEngine.GameObject.Find("_competitionEntryRoot/ButtonEntry").GetComponent<UIButton>().isEnabled);
+		}
+
+		//! A task's round trip: 1 on success, else its result code.
+		private static int Connect(BaseTask task)
+		{
+			int code = 0;
+			Cute.Toolbox.NetworkManager.StartCoroutine(Cute.Toolbox.NetworkManager.Connect(task, r => code = 1, r => code = -1, c => code = c, false, false, false));
+			Step(() => code != 0);
+			return code;
 		}
 
 		/// <summary>
