@@ -827,6 +827,9 @@ namespace Game.Tests
             StepUntil(() => owner.IsBattleStarted && guest.IsBattleStarted && owner.IsInMulligan && guest.IsInMulligan && watcher.Has("BattleSubUI"));
             Assert.True(owner.Has("MulliganDecideButton"));
             Assert.False(watcher.Has("MulliganDecideButton"));
+            // The guest never decides: its mulligan timer's end decides it, and the battle starts for both.
+            owner.SubmitMulligan();
+            StepUntil(() => owner.CurrentTurn == 1 && guest.CurrentTurn == 1);
         }
 
         /// <summary>

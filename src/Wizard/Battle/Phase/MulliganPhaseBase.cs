@@ -175,6 +175,9 @@ namespace Wizard.Battle.Phase
             // Recovery before the submit reports the end of recovery instead and arms the submit later.
             if (!(this is RecoveryNetworkBeforeSubmitMulliganPhase))
                 SetUpSubmitEvent();
+            // The timer's end decides the player's mulligan as the decide button does.
+            if (_mulliganMgr.GetMulliganInfo() != null)
+                _mulliganMgr.GetMulliganInfo().OnTimeUp += _networkBattleMgr.MulliganSubmit;
             return vfx;
         }
 
