@@ -143,7 +143,7 @@ public abstract partial class BattleManagerBase
     {
         var cardObject = CreateBaseCardGameObject(card.BaseParameter, card.IsPlayer, card.Index);
         cardObject.transform.SetParent(Battle3DContainer.transform, false);
-        cardObject.AddComponent<CardTemplate>();
+        var template = cardObject.AddComponent<CardTemplate>();
         cardObject.SetActive(!card.IsInDeck);
         var info = new BattleCardView.BuildInfo(card, new BattlePlayerReadOnlyInfoPair(card.SelfBattlePlayer, card.OpponentBattlePlayer),
             cardObject, Camera, BackGround, BattleResourceMgr,
@@ -151,6 +151,8 @@ public abstract partial class BattleManagerBase
             index => false, () => card.SelfBattlePlayer.CardOnPlay == card, () => card.CanAttack(), () => card.IsCantAttackClass,
             () => HandCardFrameEffectType.NONE);
         card.SetupView(info);
+        // The card shows its name, as an evolve's name change writes it (EvolveNameChangeVfx; an opponent's hand hides it).
+        Global.SetRepositionNameLabel(template.NormalNameLabelTemp, card.BaseParameter != null ? card.BaseParameter.CardName : null, false);
         // A destroyed card plays its view's destroy effect (a follower or amulet leaves the board's view for the cemetery).
         card.OnDestroy += (destroyed, processor) => destroyed.VfxCreator.CreateDestroy(destroyed.DeathType, destroyed.SelfBattlePlayer);
         return card.BattleCardView;

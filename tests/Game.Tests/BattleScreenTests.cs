@@ -164,6 +164,8 @@ namespace Game.Tests
                     Assert.All(player.InPlayCards.Concat(mgr.BattleEnemy.InPlayCards), c => Assert.True(c.BattleCardView.Transform.localScale == Vector3.one
                         && (c.BattleCardView.Transform.localRotation * Vector3.forward).z > 0f
                         && c.BattleCardView.CardTemplate.NormalCostLabelTemp.text == c.BaseParameter.Cost.ToString(), c.BaseParameter.CardName));
+                    // Each hand card shows its name (NormalNameLabelTemp), not only once evolved.
+                    Assert.All(player.HandCardList, c => Assert.Equal(c.BaseParameter.CardName, c.BattleCardView.CardTemplate.NormalNameLabelTemp.text));
                     if (done())
                         return played;
                     var card = player.HandCardList.FirstOrDefault(c => c.IsUnit && player.CanPlay(c) && !c.GetSelectTypeSkill(false).Any());
