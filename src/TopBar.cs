@@ -59,6 +59,7 @@ public class TopBar : MonoBehaviour
 		NameWindowObject.SetActive(true);
 		NameWindowObject.transform.localPosition = _nameWindowDefaultPosition;
 		NameLabel.text = PlayerStaticData.UserName;
+		_titleLabel.text = string.Empty;
 	}
 
 	private UIManager.ViewScene _backScene = UIManager.ViewScene.None;

@@ -233,6 +233,16 @@ namespace Game.Tests
             Step(() => GameObject.Find("_roomCreateButton") != null && GameObject.Find("_freeMatchCardPanel") == null && GameObject.Find("_rankMatchCardPanel") == null, "room menu");
             Assert.Null(GameObject.Find("_freeMatchButton"));
             Assert.Null(GameObject.Find("_rankMatchButton"));
+            // The top bar's title follows the page shown: the room menu's, then none on the home, then the room menu's again.
+            Func<string> title = () => GameObject.Find("MyPage/_myPageLayerRoot/TopBar/_titleLabel").GetComponent<UILabel>().text;
+            Assert.Equal("RoomBattle_0001", title());
+            ui._Footer._underButtons[0].SendMessage("OnClick");
+            Step(() => GameObject.Find("_roomCreateButton") == null && GameObject.Find("_giftButton") != null, "home");
+            Assert.Equal("", title());
+            ui._Footer._underButtons[2].SendMessage("OnClick");
+            Click("_roomMatchButton");
+            Step(() => GameObject.Find("_roomCreateButton") != null, "room menu again");
+            Assert.Equal("RoomBattle_0001", title());
             foreach (string button in new[] { "_roomCreateButton", "_roomCreateNormalBattleButton", "DialogPrefab(Clone)/button1" })
             {
                 Click(button);
