@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine's GameObject (its prefab rule, continued): a state's text lies on the object that shows the state, a section's title and contents in the panel that shows the section.
+// Stand-in for the Unity engine's GameObject (its prefab rule, continued): a state's text lies on the object that shows the state, a badge's background in its count, a section's title and contents in the panel that shows the section.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -24,6 +24,25 @@ namespace UnityEngine
                 y = char.ToUpperInvariant(y[0]) + y.Substring(1, y.Length - 6);
                 var states = Enumerable.Range(0, a).Where(i => fields[i].FieldType == typeof(GameObject) && fields[i].Name.TrimStart('_').Length > y.Length && fields[i].Name.EndsWith(y, StringComparison.Ordinal)).ToList();
                 if (states.Count == 1 && laid(states[0]) && SetActiveSites(fields[states[0]]) > 0) part(a).m_transform.SetParent(part(states[0]).m_transform, false);
+            }
+            LayBadgeSprites(c, made);
+        }
+
+        // A sprite `<x>Sprite` that its holder's code never shows or hides, declared right before the label `<x>Label` that the code
+        // shows or hides, lies in that label, as a prefab lays a badge's background under its count: it shows only with the count
+        // (FriendCategoryMenu.PopSprite in PopLabel, hidden with no request waiting).
+        static void LayBadgeSprites(Component c, List<GameObject> made)
+        {
+            var fields = SerializedFields(c.GetType());
+            Func<int, GameObject> part = i => (fields[i].GetValue(c) as Component)?.m_gameObject;
+            for (int a = 0; a + 1 < fields.Length; a++)
+            {
+                string x = fields[a].Name;
+                if (fields[a].FieldType != typeof(global::UISprite) || fields[a + 1].FieldType != typeof(global::UILabel) || !x.EndsWith("Sprite", StringComparison.Ordinal)
+                    || x.TrimStart('_').Length <= 6 || fields[a + 1].Name != x.Substring(0, x.Length - 6) + "Label") continue;
+                if (part(a) != null && part(a + 1) != null && made.Contains(part(a)) && made.Contains(part(a + 1)) && part(a).m_transform.m_parent == c.m_gameObject.m_transform
+                    && part(a + 1).m_transform.m_parent == c.m_gameObject.m_transform && SetActiveSites(fields[a]) == 0 && SetActiveSites(fields[a + 1]) > 0)
+                    part(a).m_transform.SetParent(part(a + 1).m_transform, false);
             }
         }
 

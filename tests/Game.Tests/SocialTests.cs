@@ -191,6 +191,7 @@ namespace Game.Tests
             var friends = (Wizard.UIFriend.Friend)ui.GetUiBaseOfCurrentScene();
             Assert.Equal(Wizard.UIFriend.Friend.CATEGORY.APPLY_RECEIVED, friends.ChoiceCategory);
             Assert.Contains(Labels(friends), l => l.name == "PopLabel" && l.text == "2" && l.gameObject.activeInHierarchy);
+            Assert.Contains(friends.GetComponentsInChildren<UISprite>(), s => s.name == "PopSprite");
             // Accepting one there leaves the other counted.
             RunFramesUntil(() => friends.GetComponentsInChildren<Wizard.UIFriend.FriendData>().Length == 2);
             Child(friends.GetComponentsInChildren<Wizard.UIFriend.FriendData>()[0], "RightButton").SendMessage("OnClick");
@@ -208,6 +209,8 @@ namespace Game.Tests
             ui.ChangeViewScene(UIManager.ViewScene.Friend);
             RunFramesUntil(() => ui.IsCurrentScene(UIManager.ViewScene.Friend) && ui.GetUiBaseOfCurrentScene().GetComponentsInChildren<Wizard.UIFriend.FriendData>().Length == 2);
             var rows = ui.GetUiBaseOfCurrentScene().GetComponentsInChildren<Wizard.UIFriend.FriendData>();
+            // No request waiting: the category menu's badge shows neither its count nor its background.
+            Assert.DoesNotContain(ui.GetUiBaseOfCurrentScene().GetComponentsInChildren<UIWidget>(), w => w.name == "PopLabel" || w.name == "PopSprite");
             UIScrollView view = NGUITools.FindInParents<UIScrollView>(rows[0].gameObject);
             Vector4 clip = view.panel.finalClipRegion;
             Vector3[] at = rows.Select(r => view.transform.InverseTransformPoint(r.transform.position)).ToArray();
