@@ -409,12 +409,13 @@ namespace Game.Tests
             a.Click("m_MenuButtonObject");
             StepUntil(() => a.Has("_classInfoE/ClassNameLabel"));
             Assert.Equal("Royal Royal", a.Label("_classInfoP/ClassNameLabel") + " " + a.Label("_classInfoE/ClassNameLabel"));
-            var retired = DateTime.UtcNow;
+            string replay = Path.Combine(_dataDir, "a", "persistent", "NewReplay", (string)b.BattleId, "replay_network.json");
+            string keptBefore = File.Exists(replay) ? File.ReadAllText(replay) : null;
             a.RetireFromMenu();
             StepUntil(() => a.IsResultHomeShown && b.IsResultHomeShown);
             Assert.True(b.Has("TitleWin") && !b.Has("TitleLose") && a.Has("TitleLose") && !a.Has("TitleWin"));
             // The replay is kept at the battle's end, not at the judge the recovery asked for.
-            Assert.True(File.GetLastWriteTimeUtc(Path.Combine(_dataDir, "a", "persistent", "NewReplay", (string)b.BattleId, "replay_network.json")) >= retired);
+            Assert.NotEqual(keptBefore, File.ReadAllText(replay));
         }
 
 
