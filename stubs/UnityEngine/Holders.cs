@@ -103,17 +103,22 @@ namespace UnityEngine
         // A holder that keeps its own object shown as it hides one of its object roots (`gameObject.SetActive(true)` right before
         // `_xRoot.SetActive(false)`: MyPageItemHome.Hide, which keeps the tab's Update running) shows its content by that root alone:
         // the parts it declares, laid loose, lie in it, as its prefab groups them (MyPageItemHome._contentsRoot: the gift, mission, guild and battle
-        // pass buttons, hidden as home is left).
+        // pass buttons, hidden as home is left); so does a holder whose own Hide does nothing but hide such a root (MyPageHomeStatic._contentsRoot:
+        // _centerCardMove, the card ring with its small card detail, hidden as home is left).
         static void LayPartsInContentRoot(Component c, List<GameObject> made)
         {
             var holder = c.m_gameObject.m_transform;
             FieldInfo root = null;
             lock (s_copiedOnly)
                 foreach (var (m, il) in CodeOf(c.GetType()).Select(kv => (kv.Key, kv.Value.Where(x => x.Op != OpCodes.Nop).ToList())))
+                {
                     for (int i = 1; i + 6 < il.Count && root == null; i++)
                         if (Getter(m, il[i], "get_gameObject") && il[i - 1].Op == OpCodes.Ldarg_0 && il[i + 1].Op == OpCodes.Ldc_I4_1 && SetsActive(m, il[i + 2])
                             && il[i + 3].Op == OpCodes.Ldarg_0 && il[i + 4].Op == OpCodes.Ldfld && il[i + 5].Op == OpCodes.Ldc_I4_0 && SetsActive(m, il[i + 6]))
                             root = SerializedFields(c.GetType()).FirstOrDefault(f => f.MetadataToken == il[i + 4].Token && f.Module == m.Module && f.FieldType == typeof(GameObject) && f.Name.EndsWith("Root", StringComparison.Ordinal));
+                    if (root == null && m.Name == "Hide" && il.Count == 5 && il[0].Op == OpCodes.Ldarg_0 && il[1].Op == OpCodes.Ldfld && il[2].Op == OpCodes.Ldc_I4_0 && SetsActive(m, il[3]))
+                        root = SerializedFields(c.GetType()).FirstOrDefault(f => f.MetadataToken == il[1].Token && f.Module == m.Module && f.FieldType == typeof(GameObject) && f.Name.EndsWith("Root", StringComparison.Ordinal));
+                }
             var content = root?.GetValue(c) as GameObject;
             if (content == null || !made.Contains(content) || content.m_transform.m_parent != holder) return;
             foreach (var p in SerializedFields(c.GetType()).Where(f => f.DeclaringType == root.DeclaringType).Select(f => (f.GetValue(c) as Component)?.m_gameObject ?? f.GetValue(c) as GameObject)

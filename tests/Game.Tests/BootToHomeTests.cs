@@ -131,6 +131,20 @@ namespace Game.Tests
             Assert.Equal(new[] { "1", "3", "4", "Goblin" }, card());
             Click("cardMoveManager/sinkaButton");
             Assert.Equal(new[] { "1", "1", "2", "Goblin" }, card());
+            // The card ring and an open small detail lie in home's contents: the arena tab hides them, home shows the ring again.
+            Click("m_CardDetail/m_TouchEventListener");
+            PlayerLoopRunner.RunFrames(60);
+            Assert.NotNull(GameObject.Find("m_CardDetail/prefabCardDetailWindow"));
+            UIManager ui = UIManager.GetInstance();
+            ui._Footer._underButtons[MyPageMenu.ARENA_INDEX].SendMessage("OnClick");
+            Step(() => MyPageMenu.Instance.currentIndex == MyPageMenu.ARENA_INDEX, "arena");
+            PlayerLoopRunner.RunFrames(60);
+            Assert.Null(GameObject.Find("m_CardDetail/prefabCardDetailWindow"));
+            Assert.Null(GameObject.Find("CardOyaObj"));
+            ui._Footer._underButtons[0].SendMessage("OnClick");
+            Step(() => MyPageMenu.Instance.currentIndex == 0, "home");
+            PlayerLoopRunner.RunFrames(60);
+            Assert.NotNull(GameObject.Find("_contentsRoot/_centerCardMove/CardOyaObj"));
         }
 
         /// <summary>
