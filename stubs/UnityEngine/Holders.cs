@@ -67,6 +67,14 @@ namespace UnityEngine
                 var panel = k < 0 || k + 6 >= w.Name.Length || !char.IsUpper(w.Name[k + 6]) ? null : fields.FirstOrDefault(f => f.Name == w.Name.Substring(0, k) + "Panel" && OwnPart(f.FieldType) && laid(f));
                 if (panel != null) moves.Add((part(w.GetValue(c)), part(panel.GetValue(c))));
             }
+            // ... as does a widget named with one word before its kind (`_<x>Icon`) declared after the one such panel named with that word,
+            // the card the prefab draws it on (MyPageItemBattle._rankIcon, the player's rank, in _rankMatchCardPanel).
+            foreach (var w in fields.Where(f => typeof(global::UIWidget).IsAssignableFrom(f.FieldType) && words(f.Name).Length == 2 && laid(f)))
+            {
+                var named = fields.Take(Array.IndexOf(fields, w)).Where(f => OwnPart(f.FieldType) && f.Name.EndsWith("Panel", StringComparison.Ordinal) && words(f.Name)[0] == words(w.Name)[0] && laid(f)).ToList();
+                if (named.Count == 1 && fields.Count(f => OwnPart(f.FieldType) && f.Name.EndsWith("Panel", StringComparison.Ordinal) && words(f.Name)[0] == words(w.Name)[0]) == 1)
+                    moves.Add((part(w.GetValue(c)), part(named[0].GetValue(c))));
+            }
             for (int a = 0; a < fields.Length; a++)
             {
                 if (!OwnPart(fields[a].FieldType) || !fields[a].Name.EndsWith("Panel", StringComparison.Ordinal) || !laid(fields[a])) continue;

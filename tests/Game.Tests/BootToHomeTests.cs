@@ -242,11 +242,15 @@ namespace Game.Tests
             UIManager ui = UIManager.GetInstance();
             Step(() => ui.IsCurrentScene(UIManager.ViewScene.MyPage) && MyPageMenu.Instance.IsSetupComplete);
             ui._Footer._underButtons[2].SendMessage("OnClick");
+            // The player's rank shows on the rank match's card.
+            Step(() => GameObject.Find("_rankMatchButton") != null, "battle tab");
+            Assert.NotNull(GameObject.Find("_rankMatchCardPanel/_rankIcon"));
             Click("_roomMatchButton");
-            // The room menu shows without the free and rank matches' buttons, hidden with their card panels.
+            // The room menu shows without the free and rank matches' buttons, hidden with their card panels, nor the rank.
             Step(() => GameObject.Find("_roomCreateButton") != null && GameObject.Find("_freeMatchCardPanel") == null && GameObject.Find("_rankMatchCardPanel") == null, "room menu");
             Assert.Null(GameObject.Find("_freeMatchButton"));
             Assert.Null(GameObject.Find("_rankMatchButton"));
+            Assert.Null(GameObject.Find("_rankIcon"));
             foreach (string button in new[] { "_roomCreateButton", "_roomCreateNormalBattleButton", "DialogPrefab(Clone)/button1" })
             {
                 Click(button);
