@@ -87,6 +87,14 @@ namespace UnityEngine
                     else if (laid(f)) moves.Add((part(f.GetValue(c)), holds));
                 }
             }
+            // A grid `_<x>...Grid` declared right after two buttons or more named `_<x>...Button` lays them, the row of choices it repositions
+            // as the code shows some of them (CompetitionEntryDialog._entryButtonGrid: _entryRupyButton, _entryCrystalButton, shown by the costs).
+            for (int a = 0; a < fields.Length; a++)
+            {
+                if (!typeof(global::UIGrid).IsAssignableFrom(fields[a].FieldType) || !laid(fields[a])) continue;
+                var run = fields.Take(a).Reverse().TakeWhile(f => typeof(global::UIButtonColor).IsAssignableFrom(f.FieldType) && f.Name.EndsWith("Button", StringComparison.Ordinal) && words(f.Name)[0] == words(fields[a].Name)[0]).Reverse().ToList();
+                if (run.Count >= 2 && run.All(laid)) moves.AddRange(run.Select(f => (part(f.GetValue(c)), part(fields[a].GetValue(c)))));
+            }
             foreach (var (p, root) in moves) p.m_transform.SetParent(root.m_transform, false);
         }
 

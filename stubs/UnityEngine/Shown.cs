@@ -62,14 +62,15 @@ namespace UnityEngine
             // A button `_<x>Button` (x one word) in a run of two buttons or more declared together, a row of choices, carries the
             // widgets declared after the run named `_<x>…`, as the prefab gives each choice its texts: they show only with it
             // (ArenaEntryDialogData._rupyButton: _rupyHaveTitle, …, _rupyButtonUseNum; _crystalButton: _crystal…, shown by the competition's
-            // costs); not one that shares more first words with another part of the holder, no widget (MyPageItemSoroPlay._questBandLabel: _questBand's).
+            // costs, in CompetitionEntryDialog's _entryButtonGrid); not one that shares more first words with another part of the holder, no widget
+            // (MyPageItemSoroPlay._questBandLabel: _questBand's).
             Func<int, bool> choice = i => i >= 0 && i < fields.Length && typeof(global::UIButtonColor).IsAssignableFrom(fields[i].FieldType)
                 && System.Text.RegularExpressions.Regex.IsMatch(fields[i].Name, "^_?[a-z0-9]+Button$");
             Func<string, string[]> words = n => System.Text.RegularExpressions.Regex.Matches(n.TrimStart('_'), "^[a-z0-9]+|[A-Z][a-z0-9]*").Select(m => m.Value).ToArray();
             Func<FieldInfo, FieldInfo, bool> namedFor = (f, g) => words(f.Name).Zip(words(g.Name)).TakeWhile(p => p.First == p.Second).Count() >= 2;
             for (int a = 0; a < fields.Length; a++)
             {
-                if (!choice(a) || !(choice(a - 1) || choice(a + 1)) || part(fields[a])?.m_transform.m_parent != holder) continue;
+                if (!choice(a) || !(choice(a - 1) || choice(a + 1)) || part(fields[a]) == null || part(fields[a]).m_transform == holder || !part(fields[a]).m_transform.IsChildOf(holder)) continue;
                 int e = a; while (choice(e + 1)) e++;
                 string x = fields[a].Name.Substring(0, fields[a].Name.Length - 6);
                 foreach (var f in fields.Skip(e + 1).Where(f => typeof(global::UIWidget).IsAssignableFrom(f.FieldType) && f.Name.Length > x.Length

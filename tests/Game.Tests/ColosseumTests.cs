@@ -188,6 +188,13 @@ namespace Game.Tests
 			Click("_competitionEntryRoot/ButtonEntry");
 			Assert.Equal("Competition_0077", UnityEngine.GameObject.Find("CompetitionEntryDialog(Clone)/_mainText").GetComponent<UILabel>().text);
 			Assert.Equal(GameServer.Server.ARENA_ENTRY_RUPY.ToString(), UnityEngine.GameObject.Find("_entryRupyButton/_rupyButtonUseNum").GetComponent<UILabel>().text);
+			// The pay buttons, with their texts, lie in the grid that lays the ones shown side by side.
+			var rupy = UnityEngine.GameObject.Find("_entryButtonGrid/_entryRupyButton");
+			var crystal = UnityEngine.GameObject.Find("_entryButtonGrid/_entryCrystalButton");
+			Assert.NotNull(rupy);
+			Assert.NotNull(crystal);
+			Assert.NotNull(UnityEngine.GameObject.Find("_entryCrystalButton/_crystalButtonUseNum"));
+			Assert.NotEqual(rupy.transform.localPosition, crystal.transform.localPosition);
 			Click("_entryRupyButton");
 			Click("button1");
 			Click("button1");
