@@ -67,6 +67,14 @@ namespace UnityEngine
                 var panel = k < 0 || k + 6 >= w.Name.Length || !char.IsUpper(w.Name[k + 6]) ? null : fields.FirstOrDefault(f => f.Name == w.Name.Substring(0, k) + "Panel" && OwnPart(f.FieldType) && laid(f));
                 if (panel != null) moves.Add((part(w.GetValue(c)), part(panel.GetValue(c))));
             }
+            // ... as does a widget named with one word before its kind (`_<x>Icon`) declared after the one such panel named with that word,
+            // the card the prefab draws it on (MyPageItemBattle._rankIcon, the player's rank, in _rankMatchCardPanel).
+            foreach (var w in fields.Where(f => typeof(global::UIWidget).IsAssignableFrom(f.FieldType) && words(f.Name).Length == 2 && laid(f)))
+            {
+                var named = fields.Take(Array.IndexOf(fields, w)).Where(f => OwnPart(f.FieldType) && f.Name.EndsWith("Panel", StringComparison.Ordinal) && words(f.Name)[0] == words(w.Name)[0] && laid(f)).ToList();
+                if (named.Count == 1 && fields.Count(f => OwnPart(f.FieldType) && f.Name.EndsWith("Panel", StringComparison.Ordinal) && words(f.Name)[0] == words(w.Name)[0]) == 1)
+                    moves.Add((part(w.GetValue(c)), part(named[0].GetValue(c))));
+            }
             for (int a = 0; a < fields.Length; a++)
             {
                 if (!OwnPart(fields[a].FieldType) || !fields[a].Name.EndsWith("Panel", StringComparison.Ordinal) || !laid(fields[a])) continue;
@@ -78,6 +86,14 @@ namespace UnityEngine
                     if (laid(f) && menu) holds = part(f.GetValue(c));
                     else if (laid(f)) moves.Add((part(f.GetValue(c)), holds));
                 }
+            }
+            // A grid `_<x>...Grid` declared right after two buttons or more named `_<x>...Button` lays them, the row of choices it repositions
+            // as the code shows some of them (CompetitionEntryDialog._entryButtonGrid: _entryRupyButton, _entryCrystalButton, shown by the costs).
+            for (int a = 0; a < fields.Length; a++)
+            {
+                if (!typeof(global::UIGrid).IsAssignableFrom(fields[a].FieldType) || !laid(fields[a])) continue;
+                var run = fields.Take(a).Reverse().TakeWhile(f => typeof(global::UIButtonColor).IsAssignableFrom(f.FieldType) && f.Name.EndsWith("Button", StringComparison.Ordinal) && words(f.Name)[0] == words(fields[a].Name)[0]).Reverse().ToList();
+                if (run.Count >= 2 && run.All(laid)) moves.AddRange(run.Select(f => (part(f.GetValue(c)), part(fields[a].GetValue(c)))));
             }
             foreach (var (p, root) in moves) p.m_transform.SetParent(root.m_transform, false);
         }
@@ -103,17 +119,22 @@ namespace UnityEngine
         // A holder that keeps its own object shown as it hides one of its object roots (`gameObject.SetActive(true)` right before
         // `_xRoot.SetActive(false)`: MyPageItemHome.Hide, which keeps the tab's Update running) shows its content by that root alone:
         // the parts it declares, laid loose, lie in it, as its prefab groups them (MyPageItemHome._contentsRoot: the gift, mission, guild and battle
-        // pass buttons, hidden as home is left).
+        // pass buttons, hidden as home is left); so does a holder whose own Hide does nothing but hide such a root (MyPageHomeStatic._contentsRoot:
+        // _centerCardMove, the card ring with its small card detail, hidden as home is left).
         static void LayPartsInContentRoot(Component c, List<GameObject> made)
         {
             var holder = c.m_gameObject.m_transform;
             FieldInfo root = null;
             lock (s_copiedOnly)
                 foreach (var (m, il) in CodeOf(c.GetType()).Select(kv => (kv.Key, kv.Value.Where(x => x.Op != OpCodes.Nop).ToList())))
+                {
                     for (int i = 1; i + 6 < il.Count && root == null; i++)
                         if (Getter(m, il[i], "get_gameObject") && il[i - 1].Op == OpCodes.Ldarg_0 && il[i + 1].Op == OpCodes.Ldc_I4_1 && SetsActive(m, il[i + 2])
                             && il[i + 3].Op == OpCodes.Ldarg_0 && il[i + 4].Op == OpCodes.Ldfld && il[i + 5].Op == OpCodes.Ldc_I4_0 && SetsActive(m, il[i + 6]))
                             root = SerializedFields(c.GetType()).FirstOrDefault(f => f.MetadataToken == il[i + 4].Token && f.Module == m.Module && f.FieldType == typeof(GameObject) && f.Name.EndsWith("Root", StringComparison.Ordinal));
+                    if (root == null && m.Name == "Hide" && il.Count == 5 && il[0].Op == OpCodes.Ldarg_0 && il[1].Op == OpCodes.Ldfld && il[2].Op == OpCodes.Ldc_I4_0 && SetsActive(m, il[3]))
+                        root = SerializedFields(c.GetType()).FirstOrDefault(f => f.MetadataToken == il[1].Token && f.Module == m.Module && f.FieldType == typeof(GameObject) && f.Name.EndsWith("Root", StringComparison.Ordinal));
+                }
             var content = root?.GetValue(c) as GameObject;
             if (content == null || !made.Contains(content) || content.m_transform.m_parent != holder) return;
             foreach (var p in SerializedFields(c.GetType()).Where(f => f.DeclaringType == root.DeclaringType).Select(f => (f.GetValue(c) as Component)?.m_gameObject ?? f.GetValue(c) as GameObject)

@@ -131,6 +131,20 @@ namespace Game.Tests
             Assert.Equal(new[] { "1", "3", "4", "Goblin" }, card());
             Click("cardMoveManager/sinkaButton");
             Assert.Equal(new[] { "1", "1", "2", "Goblin" }, card());
+            // The card ring and an open small detail lie in home's contents: the arena tab hides them, home shows the ring again.
+            Click("m_CardDetail/m_TouchEventListener");
+            PlayerLoopRunner.RunFrames(60);
+            Assert.NotNull(GameObject.Find("m_CardDetail/prefabCardDetailWindow"));
+            UIManager ui = UIManager.GetInstance();
+            ui._Footer._underButtons[MyPageMenu.ARENA_INDEX].SendMessage("OnClick");
+            Step(() => MyPageMenu.Instance.currentIndex == MyPageMenu.ARENA_INDEX, "arena");
+            PlayerLoopRunner.RunFrames(60);
+            Assert.Null(GameObject.Find("m_CardDetail/prefabCardDetailWindow"));
+            Assert.Null(GameObject.Find("CardOyaObj"));
+            ui._Footer._underButtons[0].SendMessage("OnClick");
+            Step(() => MyPageMenu.Instance.currentIndex == 0, "home");
+            PlayerLoopRunner.RunFrames(60);
+            Assert.NotNull(GameObject.Find("_contentsRoot/_centerCardMove/CardOyaObj"));
         }
 
         /// <summary>
@@ -228,11 +242,15 @@ namespace Game.Tests
             UIManager ui = UIManager.GetInstance();
             Step(() => ui.IsCurrentScene(UIManager.ViewScene.MyPage) && MyPageMenu.Instance.IsSetupComplete);
             ui._Footer._underButtons[2].SendMessage("OnClick");
+            // The player's rank shows on the rank match's card.
+            Step(() => GameObject.Find("_rankMatchButton") != null, "battle tab");
+            Assert.NotNull(GameObject.Find("_rankMatchCardPanel/_rankIcon"));
             Click("_roomMatchButton");
-            // The room menu shows without the free and rank matches' buttons, hidden with their card panels.
+            // The room menu shows without the free and rank matches' buttons, hidden with their card panels, nor the rank.
             Step(() => GameObject.Find("_roomCreateButton") != null && GameObject.Find("_freeMatchCardPanel") == null && GameObject.Find("_rankMatchCardPanel") == null, "room menu");
             Assert.Null(GameObject.Find("_freeMatchButton"));
             Assert.Null(GameObject.Find("_rankMatchButton"));
+            Assert.Null(GameObject.Find("_rankIcon"));
             // The top bar's title follows the page shown: the room menu's, then none on the home, then the room menu's again.
             Func<string> title = () => GameObject.Find("MyPage/_myPageLayerRoot/TopBar/_titleLabel").GetComponent<UILabel>().text;
             Assert.Equal("RoomBattle_0001", title());
