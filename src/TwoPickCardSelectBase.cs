@@ -130,7 +130,8 @@ public abstract class TwoPickCardSelectBase : MonoBehaviour
 
     /// <summary>
     /// The offered cards in the card places, two a set (left set first): each place holds its
-    /// card (named by its id), a card plate as a card list makes it (CardCreator.SetCard).
+    /// card (named by its id), a card plate as a card list makes it (CardCreator.SetCard), whose tap
+    /// opens its detail.
     /// </summary>
     private void ShowCandidateCards()
     {
@@ -154,6 +155,8 @@ public abstract class TwoPickCardSelectBase : MonoBehaviour
             GameObject card = NGUITools.AddChild(place);
             card.name = cardId.ToString();
             new CardCreator().SetCard(card.AddComponent<CardListTemplate>(), cardId);
+            // A tap on the card opens it in the draft's card detail, as a card list's card does.
+            UIEventListener.Get(card).onClick = go => UiCardDetail.OnPushCardDetailOn(go);
         }
     }
 

@@ -137,6 +137,11 @@ namespace Game.Tests
 			Assert.Equal(first.cardId2.ToString(), UnityEngine.GameObject.Find("CardContainer1").transform.GetChild(0).name);
 			// Each pick is a card plate with its cost (CardCreator), not its name alone.
 			Assert.Equal(CardMaster.GetInstance().GetCardParameterFromId(first.cardId1).Cost.ToString(), UnityEngine.GameObject.Find("CardContainer0/" + first.cardId1 + "/_costLabel").GetComponent<UILabel>().text);
+			// A tap on an offered card opens its detail; the detail's return leaves the draft to go on.
+			Click("CardContainer1/" + first.cardId2);
+			Assert.Equal(CardMaster.GetInstance().GetCardParameterFromId(first.cardId2).CardName, UnityEngine.GameObject.Find("CardDetailPrefab(Clone)/_nameValueLabel").GetComponent<UILabel>().text);
+			Click("CardDetailPrefab(Clone)/ReturnButton");
+			Assert.Null(UnityEngine.GameObject.Find("CardDetailPrefab(Clone)"));
 
 			for (int pick = 0; pick < 15; pick++)
 			{
