@@ -124,6 +124,8 @@ namespace GameServer
 
 		/// <summary>The selfInfo and selfDeck of a viewer, as the game server holds them; the default gives the viewer id only.</summary>
 		public Func<int, JsonObject> PlayerInfo = viewerId => new JsonObject { ["viewerId"] = viewerId, ["userName"] = "Player" + viewerId, ["name"] = "Player" + viewerId };
+		/// <summary>Whether the first viewer has the second in its friend list; the default knows no friends.</summary>
+		public Func<int, int, bool> IsFriendOf = (viewerId, other) => false;
 
 		/// <summary>
 		/// Players are the game server's users: their names, and the deck they matched with (as
@@ -131,6 +133,7 @@ namespace GameServer
 		/// </summary>
 		public void UseUsersOf(Server server)
 		{
+			IsFriendOf = (viewerId, other) => server.GetUser(viewerId)?.Friends.Contains(other) == true;
 			PlayerInfo = viewerId =>
 			{
 				Server.User u = server.GetUser(viewerId);

@@ -271,7 +271,10 @@ namespace GameServer
 			lock (gate) return rooms.TryGetValue(roomId, out var room) && !roomGuests.ContainsKey(roomId) ? room.Owner : 0;
 		}
 
-		/// <summary>result_reason 0 with the owner as the opponent; no such room is refused (RESULT_ROOM_NOT_FOUND).</summary>
+		/// <summary>
+		/// result_reason 0 with the owner as the opponent, is_friend 1 when the entrant has the owner in its friend list (the
+		/// entrant's RoomEntry then carries it, isFriend, to the owner's seat); no such room is refused (RESULT_ROOM_NOT_FOUND).
+		/// </summary>
 		public JsonObject EnterRoom(int viewerId, string roomId)
 		{
 			lock (gate)
@@ -288,7 +291,7 @@ namespace GameServer
 					["display_room_id"] = roomId,
 					["battle_id"] = room.BattleId,
 					["node_server_url"] = Url,
-					["is_friend"] = 0,
+					["is_friend"] = IsFriendOf(viewerId, room.Owner) ? 1 : 0,
 					["guild_id"] = 0,
 					["oppo_guild_id"] = 0,
 					["oppo_info"] = new JsonObject

@@ -525,6 +525,9 @@ namespace Game.Tests
             owner.Login();
             guest.Login();
             StepUntil(() => owner.IsLoggedIn && guest.IsLoggedIn);
+            // The two are friends (the owner's request accepted, straight to the server).
+            _server.Handle("friend/send_apply", "{\"friend_id\":" + guest.ViewerId + "}", "", owner.ViewerId.ToString());
+            _server.Handle("friend/approve_apply", "{\"apply_id\":" + owner.ViewerId + "}", "", guest.ViewerId.ToString());
             owner.JoinRoom(null);
             StepUntil(() => owner.RoomResult != "IDLE" && owner.IsRoomConnected);
 
@@ -542,6 +545,9 @@ namespace Game.Tests
             StepUntil(() => owner.OpponentViewerId == guest.ViewerId && guest.OpponentViewerId == owner.ViewerId);
             // Each seat shows its own role (the owner's "RoomBattle_0031", the guest's "RoomBattle_0032") on both screens.
             StepUntil(() => owner.SeatRoles == "RoomBattle_0031 RoomBattle_0032" && guest.SeatRoles == "RoomBattle_0032 RoomBattle_0031");
+            // Each seat marks the other as a friend, and offers no friend request.
+            StepUntil(() => owner.Has("_enemyDisplayPrefab/_activeRoot/_friendMark") && guest.Has("_enemyDisplayPrefab/_activeRoot/_friendMark")
+                && !owner.Has("_enemyDisplayPrefab/_friendAddButton") && !guest.Has("_enemyDisplayPrefab/_friendAddButton"));
 
             // A chat stamp of one reaches the other as the opponent's.
             guest.SendStamp(3);
