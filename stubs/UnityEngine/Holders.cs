@@ -120,7 +120,9 @@ namespace UnityEngine
         // `_xRoot.SetActive(false)`: MyPageItemHome.Hide, which keeps the tab's Update running) shows its content by that root alone:
         // the parts it declares, laid loose, lie in it, as its prefab groups them (MyPageItemHome._contentsRoot: the gift, mission, guild and battle
         // pass buttons, hidden as home is left); so does a holder whose own Hide does nothing but hide such a root (MyPageHomeStatic._contentsRoot:
-        // _centerCardMove, the card ring with its small card detail, hidden as home is left).
+        // the card ring's cards, camera, small card detail and turning, hidden as home is left). A part that runs on its own (a behaviour with its
+        // own Update) stays beside the root, shown, and the parts it declares lie in the root instead: MyPageHomeStatic._centerCardMove, the ring,
+        // loads its cards again while another tab shows (GachaUI, CardAllListUI ask it) as MyPageMenu waits on it.
         static void LayPartsInContentRoot(Component c, List<GameObject> made)
         {
             var holder = c.m_gameObject.m_transform;
@@ -137,8 +139,12 @@ namespace UnityEngine
                 }
             var content = root?.GetValue(c) as GameObject;
             if (content == null || !made.Contains(content) || content.m_transform.m_parent != holder) return;
-            foreach (var p in SerializedFields(c.GetType()).Where(f => f.DeclaringType == root.DeclaringType).Select(f => (f.GetValue(c) as Component)?.m_gameObject ?? f.GetValue(c) as GameObject)
-                .Where(g => g != null && g != content && made.Contains(g) && g.m_transform.m_parent == holder).ToList()) p.m_transform.SetParent(content.m_transform, false);
+            Func<object, GameObject> part = v => (v as Component)?.m_gameObject ?? v as GameObject;
+            Func<object, bool> runs = v => v is MonoBehaviour b && OwnPart(b.GetType()) && b.GetType().GetMethod("Update", BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null) != null;
+            foreach (var p in SerializedFields(c.GetType()).Where(f => f.DeclaringType == root.DeclaringType).Select(f => f.GetValue(c))
+                .Where(v => part(v) != null && part(v) != content && made.Contains(part(v)) && part(v).m_transform.m_parent == holder)
+                .SelectMany(v => runs(v) ? SerializedFields(v.GetType()).Select(f => part(f.GetValue(v))).Where(g => g != null && g.m_transform.m_parent == part(v).m_transform) : new[] { part(v) }).ToList())
+                p.m_transform.SetParent(content.m_transform, false);
         }
     }
 }

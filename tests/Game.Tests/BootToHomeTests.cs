@@ -96,6 +96,13 @@ namespace Game.Tests
                 }
                 Step(() => ui.IsCurrentScene(route.Screen), route.Screen.ToString());
             }
+            // The card list's Back gives the card tab, no fade left over it as home's ring makes its cards again; the footer then opens the Other tab.
+            Click("CardAllList/TopBar/BackButton");
+            Step(() => onPage(4), "card tab");
+            PlayerLoopRunner.RunFrames(300);
+            Assert.Null(GameObject.Find("_loadingLayerObject/Fade/FadeSprite"));
+            ui._Footer._underButtons[6].SendMessage("OnClick");
+            Step(() => onPage(6), "other tab");
         }
 
         /// <summary>
@@ -144,7 +151,7 @@ namespace Game.Tests
             ui._Footer._underButtons[0].SendMessage("OnClick");
             Step(() => MyPageMenu.Instance.currentIndex == 0, "home");
             PlayerLoopRunner.RunFrames(60);
-            Assert.NotNull(GameObject.Find("_contentsRoot/_centerCardMove/CardOyaObj"));
+            Assert.NotNull(GameObject.Find("_contentsRoot/CardOyaObj"));
         }
 
         /// <summary>

@@ -381,6 +381,13 @@ namespace Game.Tests
                 Assert.Equal(have, user.Goods[(GameServer.Server.GOODS_CARD, cardId)]);
                 Assert.Equal(have, GameMgr.GetIns().GetDataMgr().GetPossessionCardNum(cardId));
             }
+            // Back gives the shop tab, no fade left over it as home's ring makes its cards again; the footer then opens the Other tab.
+            Click("Gacha/TopBar/BackButton");
+            Step(() => ui.IsCurrentScene(UIManager.ViewScene.MyPage) && MyPageMenu.Instance.IsSetupComplete && MyPageMenu.Instance.currentIndex == 5, "shop tab");
+            PlayerLoopRunner.RunFrames(300);
+            Assert.Null(GameObject.Find("_loadingLayerObject/Fade/FadeSprite"));
+            ui._Footer._underButtons[6].SendMessage("OnClick");
+            Step(() => MyPageMenu.Instance.currentIndex == 6, "other tab");
         }
 
         /// <summary>
