@@ -63,6 +63,9 @@ public abstract partial class BattleManagerBase
             // A watcher sees the opponent's hand open: its first hand shows attack and life, as its drawn cards do (OpponentDrawCardVfx).
             else if (GameMgr.GetIns().IsWatchBattle)
                 side.HandCardList.ForEach(c => { c.BattleCardView.UpdateOffence(c.Atk); c.BattleCardView.UpdateLife(c.Life); });
+            // Else its first hand hides its names, as its drawn cards do (OpponentDrawCardVfx; played, a card shows it again: HookPlayView).
+            else
+                side.HandCardList.ForEach(c => c.BattleCardView.CardTemplate.HideNameLabel());
             view.HandView.AddCardsToView(side.HandCardList.Select(c => c.BattleCardView).ToList(), 0f);
             // A board laid out before the battle (a puzzle's) takes the board look with its base cost (ChangeInPlayViewVfx) and
             // shows its cards' attack and life, as played cards do.
@@ -103,10 +106,12 @@ public abstract partial class BattleManagerBase
         OperateMgr.OnEvoleComplete += evolved => IsRecovery ? new RecoveryEvolveVfx(evolved, BattleResourceMgr) : new EvolveVfx(evolved, BattleResourceMgr);
     }
 
-    /// <summary>The played card goes into play showing its attack and life (an enemy's card was face down in its hand).</summary>
+    /// <summary>The played card shows its name and goes into play showing its attack and life (an enemy's card was face down in its hand,
+    /// its name hidden: a card opened shows it, OpenCardVfx.RotateToAndShowCardName).</summary>
     private static void HookPlayView(BattleCardBase played)
     {
-        played.OnPlay += () => SequentialVfxPlayer.Create(played.VfxCreator.CreatePick(), InstantVfx.Create(() => ShowInPlayParameters(played)));
+        played.OnPlay += () => SequentialVfxPlayer.Create(InstantVfx.Create(() => played.BattleCardView.CardTemplate.ShowNameLabel()),
+            played.VfxCreator.CreatePick(), InstantVfx.Create(() => ShowInPlayParameters(played)));
     }
 
     /// <summary>

@@ -244,6 +244,8 @@ namespace Player
             // A widget NGUI draws at alpha 0 (its own, or its panel's) is not seen.
             var rect = t.GetComponent<UIRect>();
             if (rect != null && (rect.alpha < 0.001f || (rect is UIWidget w && w.panel != null && w.panel.alpha < 0.001f))) sb.Append(" (alpha 0)");
+            // NGUI draws no widget switched off (its component disabled, as a hidden hand card's name label).
+            if (rect is UIWidget widget && !widget.enabled) sb.Append(" (off)");
             if (t.GetComponent<UIButton>() is UIButton button && !button.isEnabled) sb.Append(" (disabled)");
             foreach (var c in t.GetComponents<Component>())
             {

@@ -128,6 +128,8 @@ namespace Game.Tests
             // view once the battle has loaded its resources).
             var mgr = BootAndSetUpSoloBattle(() => new SingleBattleMgr(3));
             mgr.SetAutoPlay(false);
+            // The opponent's first hand, dealt before the battle's views.
+            var enemyFirstHand = mgr.BattleEnemy.HandCardList.ToList();
             // The common effects (the card-move effect) load as the set-up scene loads them.
             GameMgr.GetIns().Init();
             var battleLoad = UnityEngine.Object.Instantiate(UnityEngine.Resources.Load<UnityEngine.GameObject>("BattleLoad")).AddComponent<SBattleLoad>();
@@ -164,8 +166,12 @@ namespace Game.Tests
                     Assert.All(player.InPlayCards.Concat(mgr.BattleEnemy.InPlayCards), c => Assert.True(c.BattleCardView.Transform.localScale == Vector3.one
                         && (c.BattleCardView.Transform.localRotation * Vector3.forward).z > 0f
                         && c.BattleCardView.CardTemplate.NormalCostLabelTemp.text == c.BaseParameter.Cost.ToString(), c.BaseParameter.CardName));
-                    // Each hand card shows its name (NormalNameLabelTemp), not only once evolved.
-                    Assert.All(player.HandCardList, c => Assert.Equal(c.BaseParameter.CardName, c.BattleCardView.CardTemplate.NormalNameLabelTemp.text));
+                    // Each hand card shows its name (NormalNameLabelTemp), not only once evolved; the opponent's first hand hides it
+                    // (its label switched off) until played.
+                    Assert.All(player.HandCardList, c => Assert.True(c.BattleCardView.CardTemplate.NormalNameLabelTemp.enabled
+                        && c.BattleCardView.CardTemplate.NormalNameLabelTemp.text == c.BaseParameter.CardName, c.BaseParameter.CardName));
+                    Assert.All(mgr.BattleEnemy.HandCardList.Intersect(enemyFirstHand), c => Assert.False(c.BattleCardView.CardTemplate.NormalNameLabelTemp.enabled, c.BaseParameter.CardName));
+                    Assert.All(mgr.BattleEnemy.InPlayCards.Intersect(enemyFirstHand), c => Assert.True(c.BattleCardView.CardTemplate.NormalNameLabelTemp.enabled, c.BaseParameter.CardName));
                     if (done())
                         return played;
                     var card = player.HandCardList.FirstOrDefault(c => c.IsUnit && player.CanPlay(c) && !c.GetSelectTypeSkill(false).Any());

@@ -136,6 +136,12 @@ namespace Game.Tests
             // The battle screen's mulligan decide on both; each side's submit reaches the other and
             // the server's first player (the first on the node) starts.
             StepUntil(() => a.IsInMulligan && b.IsInMulligan);
+            // Each shows its own first hand's names and none of the opponent's.
+            foreach (var c in new[] { a, b })
+            {
+                Assert.Equal("", (string)c.HandNames(false));
+                Assert.Equal(((string)c.Hand(true)).Split(',').Length, ((string)c.HandNames(true)).Split(',').Length);
+            }
             a.SubmitMulligan();
             b.SubmitMulligan();
             StepUntil(() => a.CurrentTurn == 1 && b.CurrentTurn == 1);
@@ -770,6 +776,9 @@ namespace Game.Tests
             owner.Click("m_btnReady");
             guest.Click("m_btnReady");
             StepUntil(() => owner.IsBattleStarted && guest.IsBattleStarted && owner.IsInMulligan && guest.IsInMulligan && watcher.IsBattleStarted && watcher.Has("PlayerKeepZone"));
+            // The watcher sees both first hands open, with their names.
+            foreach (var isPlayer in new[] { true, false })
+                Assert.Equal(((string)watcher.Hand(isPlayer)).Split(',').Length, ((string)watcher.HandNames(isPlayer)).Split(',').Length);
             guest.RetireFromMenu();
             StepUntil(() => owner.IsInRoom && guest.IsInRoom && watcher.IsInRoom && watcher.Label("_firstTurnLabel") == "Battle_0430");
         }
@@ -1377,6 +1386,13 @@ namespace Game.Tests
         public string MulliganHand(bool isPlayer)
         {
             return string.Join(",", _battle.GetBattlePlayer(isPlayer).HandCardList.Take(3).Select(c => c.Index + ":" + (c.BattleCardView != null && c.BattleCardView.GameObject.activeInHierarchy)).OrderBy(t => t));
+        }
+
+        /// <summary>The names a side's hand shows (its cards' name labels switched on), each with the card's index.</summary>
+        public string HandNames(bool isPlayer)
+        {
+            return string.Join(",", _battle.GetBattlePlayer(isPlayer).HandCardList.Where(c => c.BattleCardView.CardTemplate.NormalNameLabelTemp.enabled)
+                .Select(c => c.Index + ":" + c.BattleCardView.CardTemplate.NormalNameLabelTemp.text).OrderBy(t => t));
         }
 
         /// <summary>A side's hand, each card's index and id.</summary>
