@@ -398,7 +398,8 @@ namespace GameServer
 				["can_give_daily_login_bonus"] = LoginBonusDue(u),
 				["user_config"] = u.Config.DeepClone(),
 				["friend_battle_invite_count"] = InviteCount(u),
-				["quest"] = new JsonObject { ["is_open"] = false, ["name"] = "", ["is_display_badge"] = false, ["end_time"] = "" },
+				// The quest period open, as quest/info answers (ModesServer's QuestApis): the Solo page shows the quest card.
+				["quest"] = new JsonObject { ["is_open"] = true, ["name"] = "Quest", ["is_display_badge"] = false, ["end_time"] = Time(Today.AddDays(6)) },
 				["is_hidden_boss_appeared"] = u.HiddenBossAppeared,
 				// The banners: the decks of the Card page, then the bingo, the lottery campaign and the neutral card vote of the events (EventApis), the red ether campaign and the beginner missions (CampaignApis), then the leader vote (EventApis).
 				["banner"] = new JsonArray { new JsonObject { ["image_name"] = "banner_deck", ["click"] = "mypage_deck", ["status"] = "" }, new JsonObject { ["image_name"] = "banner_bingo", ["click"] = "bingo", ["status"] = "" }, new JsonObject { ["image_name"] = "banner_lottery", ["click"] = "lottery", ["status"] = LOTTERY_CAMPAIGN_ID.ToString() }, new JsonObject { ["image_name"] = "banner_card_vote", ["click"] = "card_vote", ["status"] = "" }, new JsonObject { ["image_name"] = "banner_red_ether", ["click"] = "red_ether", ["status"] = "" }, new JsonObject { ["image_name"] = "banner_beginner_mission", ["click"] = "beginner_mission", ["status"] = "" }, new JsonObject { ["image_name"] = "banner_leader_skin_vote", ["click"] = "leader_skin_vote", ["status"] = "" } },

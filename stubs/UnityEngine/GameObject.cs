@@ -252,11 +252,11 @@ namespace UnityEngine
                         .Select(g => g.FindComponent(ft)).FirstOrDefault(x => x != null);
                 if (up == null && !isGo) up = SharedPart(c, f);
                 if (up != null) { f.SetValue(c, up); continue; }
-                // The holder's own component _x beside its object field _xRoot, not yet set, lies on the object of that name beside the holder
-                // (CompetitionCardPanel._competitionEntry: MyPageItemArena._competitionEntryRoot), and _xRoot is the object carrying it,
+                // The holder's own component _x beside its object field _xRoot, not yet set, lies on the object of that name beside the holder, or in
+                // a root beside it (CompetitionCardPanel._competitionEntry: MyPageItemArena's _competitionRoot/_competitionEntryRoot), and _xRoot is the object carrying it,
                 // awake as the prefab's part woke with the holder's prefab, though hidden since.
                 var rootField = !isGo && OwnPart(ft) ? SerializedFields(c.GetType()).FirstOrDefault(g => g.Name == f.Name + "Root" && g.FieldType == typeof(GameObject) && g.GetValue(c) == null) : null;
-                var beside = rootField == null ? null : c.m_gameObject.m_transform.m_parent?.m_children.Select(t => t.gameObject).FirstOrDefault(g => g.name == rootField.Name && g.m_blank);
+                var beside = rootField == null ? null : c.m_gameObject.m_transform.m_parent?.m_children.SelectMany(t => t.name.EndsWith("Root", StringComparison.Ordinal) ? t.m_children.Prepend(t) : new[] { t }).Select(t => t.gameObject).FirstOrDefault(g => g.name == rootField.Name && g.m_blank);
                 if (beside != null)
                 {
                     var part = beside.FindComponent(ft) ?? beside.AddComponentInternal(ft, true);

@@ -14,9 +14,10 @@ namespace UnityEngine
         // and reward buttons); a menu's root (`_<x>...MenuRoot`) holds the parts declared right after it, arrays' places or named `_<x>...`,
         // up to a prefab (MyPageItemCard._deckEditMenuRoot: _deckEditMenuTypeRoots, _deckUnlimitedButtons, _deckRotationButtons, ...);
         // a button `_<x>Button` declared after the holder's part of the program's own `_<x>...Panel` (or the panel `_<x>` itself), or before it
-        // with only buttons and such panels between them, lies in it, the panel the prefab draws the button on (MyPageItemShop._cardButton in
+        // in a run of buttons declared right before such panels, lies in it, the panel the prefab draws the button on (MyPageItemShop._cardButton in
         // _cardPackCardPanel; MyPageItemArena's _challengeCardPanelButton in _challengeCardPanel, hidden with it when the arena page opens on the
-        // competition's panel alone; MyPageItemBattle's _freeMatchButton and _rankMatchButton, declared right before their panels), as do the
+        // competition's panel alone; MyPageItemBattle's _freeMatchButton and _rankMatchButton, declared right before their panels; MyPageItemSoroPlay's
+        // _storyButton, _practiceButton, _questButton, the quest card's, hidden with it while no quest is open), as do the
         // widgets named for the button of the panel `_<x>Panel` itself (`_<x>Button<Y>`: MyPageItemArena._conventionCardButtonTitle and
         // _conventionCardButtonSubTitle in _conventionCardPanel) and the parts declared right after the panel and named with its first word
         // (its badge: MyPageItemShop._supplyAppealItem in _supplyCardPanel; MyPageItemSoroPlay._questCardPanel's _questExtraIcon, _questBand,
@@ -55,7 +56,7 @@ namespace UnityEngine
                 string x = b.Name.Substring(0, b.Name.Length - 6);
                 int at = Array.IndexOf(fields, b);
                 Func<FieldInfo, bool> buttonOrPanel = f => typeof(global::UIButtonColor).IsAssignableFrom(f.FieldType) || (OwnPart(f.FieldType) && f.Name.EndsWith("Panel", StringComparison.Ordinal));
-                var panels = fields.Where((f, i) => (i < at || fields.Skip(at).Take(i - at).All(buttonOrPanel)) && OwnPart(f.FieldType) && f.Name.EndsWith("Panel", StringComparison.Ordinal)
+                var panels = fields.Where((f, i) => (i < at || fields.Skip(at).SkipWhile(g => typeof(global::UIButtonColor).IsAssignableFrom(g.FieldType)).Take(1).All(buttonOrPanel)) && OwnPart(f.FieldType) && f.Name.EndsWith("Panel", StringComparison.Ordinal)
                     && f.Name.StartsWith(x, StringComparison.Ordinal) && (f.Name == x || char.IsUpper(f.Name[x.Length])) && laid(f)).ToList();
                 if (x.TrimStart('_').Length > 0 && panels.Count == 1) moves.Add((part(b.GetValue(c)), part(panels[0].GetValue(c))));
             }

@@ -11,7 +11,9 @@ namespace UnityEngine
     {
         // In a run of roots and the widgets named for them (LayRootParts), a root named for another root of the run (that root's stem,
         // then words of its own) lies in it, a part of that root's whole, shown only with it (MyPageItemBattle._roomCampaignRoot:
-        // _roomCampaignTimeRoot, the campaign's end time that the code shows at each update, hidden with the campaign).
+        // _roomCampaignTimeRoot, the campaign's end time that the code shows at each update, hidden with the campaign); in a run of roots alone,
+        // one declared right after the root it is named for, both shown or hidden by the holder's code (MyPageItemArena._colosseumRoot:
+        // _colosseumEntryRoot, _competitionRoot: _competitionEntryRoot, the entry that the code shows as the root slides in).
         static void LayRootsInRoots(Component c, List<GameObject> made, List<FieldInfo> roots, FieldInfo[] fields, bool[] inRun, Func<FieldInfo, FieldInfo, bool> namedFor)
         {
             for (int i = 0; i < fields.Length; i++)
@@ -21,7 +23,7 @@ namespace UnityEngine
                 while (a > 0 && inRun[a - 1]) a--;
                 while (b < fields.Length - 1 && inRun[b + 1]) b++;
                 var run = Enumerable.Range(a, b - a + 1).Select(j => fields[j]).ToList();
-                if (run.All(roots.Contains)) continue;
+                if (run.All(roots.Contains) && !(i > 0 && namedFor(fields[i], fields[i - 1]) && ShownOrHiddenSites(fields[i]) > 0 && ShownOrHiddenSites(fields[i - 1]) > 0)) continue;
                 var whole = run.Where(r => r != fields[i] && roots.Contains(r) && namedFor(fields[i], r)).OrderByDescending(r => r.Name.Length).FirstOrDefault()?.GetValue(c) as GameObject;
                 var inner = fields[i].GetValue(c) as GameObject;
                 if (whole != null && inner != null && made.Contains(inner) && inner.m_transform.m_parent == whole.m_transform.m_parent)

@@ -139,7 +139,7 @@ namespace Game.Tests
 			Assert.Equal("starter_forest", Data.ArenaData.ColosseumData.DeckList[0].GetDeckName());
 			// A second visit (back to the arena, then ButtonResume) makes the screen anew: its battle button holds one effect.
 			Click("Colosseum/TopBar/BackButton");
-			Click("_colosseumEntryRoot/ButtonResume");
+			Click("_colosseumRoot/_colosseumEntryRoot/ButtonResume");
 			Step(() => UIManager.GetInstance().IsCurrentScene(UIManager.ViewScene.Colosseum) && UnityEngine.GameObject.Find("BattleBtnObj/cmn_ui_btn_1") != null && !UIManager.GetInstance().LoadingViewManager.IsOpenAny());
 			Assert.Equal(1, UnityEngine.GameObject.Find("BattleBtnObj").transform.Cast<UnityEngine.Transform>().Count(t => t.name == "cmn_ui_btn_1"));
 			Click("BattleBtnObj/buttons0");
@@ -253,6 +253,8 @@ namespace Game.Tests
 			Click("Competition2Pick/TopBar/BackButton");
 			Step(() => UnityEngine.GameObject.Find("_competitionEntryRoot/ButtonResume") != null);
 			Assert.Null(UnityEngine.GameObject.Find("_competitionEntryRoot/ButtonEntry"));
+			// The entry lies in the competition's root, which the page slides in with it.
+			Assert.NotNull(UnityEngine.GameObject.Find("_competitionRoot/_competitionEntryRoot/ButtonResume"));
 			// The page opens on the competition's panel alone: the challenge panel's button hides with its panel.
 			Assert.Null(UnityEngine.GameObject.Find("_challengeCardPanelButton"));
 			Assert.Null(UnityEngine.GameObject.Find("_conventionCardButtonTitle"));

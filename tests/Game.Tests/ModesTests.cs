@@ -310,9 +310,10 @@ namespace Game.Tests
 		private static PuzzleBattleManager FirstPuzzlesBattle()
 		{
 			SoloPlayPage();
-			// The practice menu's buttons show with the menu, and the quest's band with its panel (no quest open).
+			// The practice menu's buttons show with the menu, and the quest's band and button with its card (the stand-in's quest open).
 			Assert.Null(UnityEngine.GameObject.Find("_practiceBattlePazzle"));
-			Assert.Null(UnityEngine.GameObject.Find("_questBand"));
+			Assert.NotNull(UnityEngine.GameObject.Find("_questCardPanel/_questBand"));
+			Assert.NotNull(UnityEngine.GameObject.Find("_questCardPanel/_questButton"));
 			Click("_practiceButton");
 			Click("_practiceBattlePazzle");
 			Step(() => UIManager.GetInstance().IsCurrentScene(UIManager.ViewScene.PracticePuzzle) && UnityEngine.GameObject.Find("_plateOriginal000/_button") != null);
