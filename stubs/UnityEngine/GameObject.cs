@@ -630,6 +630,14 @@ namespace UnityEngine
                 if (et != null && c.m_gameObject.m_blank && OwnPart(et) && !WidgetHolder(et) && f.GetValue(c) is Array { Length: 0 })
                 {
                     var parts = SerializedFields(c.GetType()).Where(p => et.IsAssignableFrom(p.FieldType)).Select(p => p.GetValue(c) as Component).Where(p => p != null).ToArray();
+                    // A holder keeping none in its fields lists those the buttons lying in it carry (its menus' buttons lie in their roots): each
+                    // button is a card panel, drawn in a panel of its own that the panels' animation fades (MyPageItemCard: _deckButton, _cardListButton).
+                    if (parts.Length == 0)
+                    {
+                        parts = SerializedFields(c.GetType()).Select(p => p.GetValue(c) as global::UIButton).Where(b => b != null && b.m_gameObject.m_transform.m_parent == c.m_gameObject.m_transform)
+                            .Select(b => b.m_gameObject.GetComponent(et)).Where(p => p != null).ToArray();
+                        foreach (var part in parts) part.m_gameObject.AddComponent(typeof(global::UIPanel));
+                    }
                     var listed = Array.CreateInstance(et, parts.Length);
                     for (int i = 0; i < parts.Length; i++) { listed.SetValue(parts[i], i); parts[i].gameObject.SetActive(false); }
                     f.SetValue(c, listed);

@@ -71,10 +71,15 @@ namespace Game.Tests
             Step(() => GameObject.Find("_bannerPrefab/_uiWrapContent/0")?.GetComponent<UIEventListener>()?.onClick != null, "banner made");
             Click("_bannerPrefab/_uiWrapContent/0");
             Step(() => onPage(4) && GameObject.Find("_deckUnlimitedButtons0") != null, "banner");
-            for (int tab = 1; tab <= 6; tab++)
+            // The card tab shown again after its deck menu (the banner's, then its _deckButton's) shows its card list button again.
+            foreach (int tab in new[] { 1, 2, 3, 4, 5, 6, 4 })
             {
                 ui._Footer._underButtons[tab].SendMessage("OnClick");
                 Step(() => onPage(tab));
+                if (tab != 4) continue;
+                PlayerLoopRunner.RunFrames(60);
+                Assert.NotNull(GameObject.Find("_pagePrefabCard(Clone)/_cardListButton"));
+                Click("_deckButton");
             }
 
             var routes = new (int Tab, string[] Buttons, UIManager.ViewScene Screen)[]
