@@ -49,7 +49,6 @@ public class CardPackManager : MonoBehaviour
         {
             _finishButton.onClick.Clear();
             _finishButton.onClick.Add(new EventDelegate(Finish));
-            _finishButton.gameObject.SetActive(false);
         }
         if (onReady != null)
         {
@@ -57,11 +56,18 @@ public class CardPackManager : MonoBehaviour
         }
     }
 
+    private void Awake()
+    {
+        // Over the pack list, before any opening, neither button shows.
+        ShowButtons(false, false);
+    }
+
     /// <summary>Lays out the drawn cards and starts turning them.</summary>
     public void StartInstantiateCardPack(PackConfig packConfig)
     {
         ClearCards();
         gameObject.SetActive(true);
+        ShowButtons(true, false);
         GameObject parent = _cardRoot != null ? _cardRoot : gameObject;
         List<CardPack> packList = Data.PackOpen.data.pack_list;
         for (int i = 0; i < packList.Count; i++)
@@ -118,6 +124,7 @@ public class CardPackManager : MonoBehaviour
     {
         IsOpening = false;
         ClearCards();
+        ShowButtons(false, false);
         if (_cardDetail != null)
         {
             _cardDetail.gameObject.SetActive(false);
@@ -155,13 +162,19 @@ public class CardPackManager : MonoBehaviour
     private void OnAllOpened()
     {
         IsOpening = false;
-        if (_finishButton != null)
-        {
-            _finishButton.gameObject.SetActive(true);
-        }
+        ShowButtons(false, true);
+    }
+
+    /// <summary>The skip button shows while the cards turn, the finish button once all are turned.</summary>
+    private void ShowButtons(bool skip, bool finish)
+    {
         if (_skipButton != null)
         {
-            _skipButton.gameObject.SetActive(false);
+            _skipButton.gameObject.SetActive(skip);
+        }
+        if (_finishButton != null)
+        {
+            _finishButton.gameObject.SetActive(finish);
         }
     }
 

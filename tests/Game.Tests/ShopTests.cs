@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Diagnostics;
 using System.Linq;
 using Cute;
@@ -349,32 +350,57 @@ namespace Game.Tests
             Assert.Equal(rupies, PlayerStaticData.UserRupyCount);
             var held = user.Goods.Where(g => g.Key.Item1 == GameServer.Server.GOODS_CARD).ToDictionary(g => g.Key.Item2, g => g.Value);
 
-            Click("_layoutPurchaseRupyButton/_layoutRoot/_purchaseButton");
-            Click("_prefabDialogSelectBuyNumber(Clone)/_buttonPurchase");
-            Step(() => ui.NowOpenDialog != null && ui.NowOpenDialog.transform.Find("_prefabDialogPurchaseConfirm(Clone)") != null, "confirmation");
-            PlayerLoopRunner.RunFrames(60);
-            // The pack's confirmation shows its pack points, not the pre-release points nor the free packs.
-            Assert.NotNull(GameObject.Find("_prefabDialogPurchaseConfirm(Clone)/_pointRoot"));
-            Assert.Null(GameObject.Find("_prefabDialogPurchaseConfirm(Clone)/_preReleasePointRoot"));
-            Assert.Null(GameObject.Find("_prefabDialogPurchaseConfirm(Clone)/_freePackRoot"));
-            ui.NowOpenDialog.transform.Find("button1").gameObject.SendMessage("OnClick");
-            Step(() => GameObject.Find("_cardRoot/Card" + (GameServer.Server.CARDS_PER_PACK - 1)) != null, "opened pack");
-            // Each card opened shows its name from the card master, in the open: no fade or loading over it.
-            PlayerLoopRunner.RunFrames(300);
-            Assert.False(ui.IsFadeClosed || ui.LoadingViewManager.IsOpenAny());
-            for (int i = 0; i < GameServer.Server.CARDS_PER_PACK; i++)
+            // Two packs bought in one visit: each opening shows the skip button while its cards turn (the second is skipped with
+            // it), the finish button only once all are turned; over the packs, before and after, neither shows.
+            var drawn = new List<int>();
+            for (int open = 0; open < 2; open++)
             {
-                Assert.Equal(CardMaster.GetInstance().GetCardParameterFromId(Data.PackOpen.data.pack_list[i].card_id).CardName, GameObject.Find("_cardRoot/Card" + i).GetComponent<CardListTemplate>()._nameLabel.text);
+                Assert.Null(GameObject.Find("_cardPackManager/_skipButton"));
+                Assert.Null(GameObject.Find("_cardPackManager/_finishButton"));
+                Click("_layoutPurchaseRupyButton/_layoutRoot/_purchaseButton");
+                Click("_prefabDialogSelectBuyNumber(Clone)/_buttonPurchase");
+                Step(() => ui.NowOpenDialog != null && ui.NowOpenDialog.transform.Find("_prefabDialogPurchaseConfirm(Clone)") != null, "confirmation");
+                PlayerLoopRunner.RunFrames(60);
+                // The pack's confirmation shows its pack points, not the pre-release points nor the free packs.
+                Assert.NotNull(GameObject.Find("_prefabDialogPurchaseConfirm(Clone)/_pointRoot"));
+                Assert.Null(GameObject.Find("_prefabDialogPurchaseConfirm(Clone)/_preReleasePointRoot"));
+                Assert.Null(GameObject.Find("_prefabDialogPurchaseConfirm(Clone)/_freePackRoot"));
+                ui.NowOpenDialog.transform.Find("button1").gameObject.SendMessage("OnClick");
+                Step(() => GameObject.Find("_cardRoot/Card" + (GameServer.Server.CARDS_PER_PACK - 1)) != null, "opened pack");
+                Assert.NotNull(GameObject.Find("_cardPackManager/_skipButton"));
+                Assert.Null(GameObject.Find("_cardPackManager/_finishButton"));
+                if (open == 1)
+                {
+                    GameObject.Find("_cardPackManager/_skipButton").SendMessage("OnClick");
+                    Assert.NotNull(GameObject.Find("_cardPackManager/_finishButton"));
+                }
+                // Each card opened shows its name from the card master, in the open: no fade or loading over it.
+                PlayerLoopRunner.RunFrames(300);
+                Assert.False(ui.IsFadeClosed || ui.LoadingViewManager.IsOpenAny());
+                for (int i = 0; i < GameServer.Server.CARDS_PER_PACK; i++)
+                {
+                    Assert.Equal(CardMaster.GetInstance().GetCardParameterFromId(Data.PackOpen.data.pack_list[i].card_id).CardName, GameObject.Find("_cardRoot/Card" + i).GetComponent<CardListTemplate>()._nameLabel.text);
+                }
+                Assert.Null(GameObject.Find("_cardPackManager/_skipButton"));
+                Click("_cardPackManager/_finishButton");
+                Step(() => !((GachaUI)ui.GetUiBaseOfCurrentScene()).IsDuringPackOpen && GameObject.Find("_cardPackTopPanel") != null, "packs again");
+                if (open == 1)
+                {
+                    // The skipped opening shows its cards in the result dialog.
+                    Step(() => ui.NowOpenDialog?.transform.Find("_titleLabel")?.GetComponent<UILabel>().text == "Shop_0010", "result");
+                    ui.NowOpenDialog.transform.Find("button1").gameObject.SendMessage("OnClick");
+                    Step(() => ui.NowOpenDialog == null, "result closed");
+                }
+                // No campaign was applied: no notice waits to be closed.
+                Assert.Null(ui.NowOpenDialog);
+                drawn.AddRange(Data.PackOpen.data.pack_list.Select(c => c.card_id));
             }
-            Click("_cardPackManager/_finishButton");
-            Step(() => !((GachaUI)ui.GetUiBaseOfCurrentScene()).IsDuringPackOpen && GameObject.Find("_cardPackTopPanel") != null, "packs again");
-            // No campaign was applied: no notice waits to be closed.
-            Assert.Null(ui.NowOpenDialog);
+            Assert.Null(GameObject.Find("_cardPackManager/_skipButton"));
+            Assert.Null(GameObject.Find("_cardPackManager/_finishButton"));
 
-            var drawn = Data.PackOpen.data.pack_list.Select(c => c.card_id).ToList();
-            Assert.Equal(GameServer.Server.CARDS_PER_PACK, drawn.Count);
-            Assert.Equal(rupies - GameServer.Server.PACK_COST, user.Goods[(GameServer.Server.GOODS_RUPY, 0)]);
-            Assert.Equal(rupies - GameServer.Server.PACK_COST, PlayerStaticData.UserRupyCount);
+            Assert.Equal(2 * GameServer.Server.CARDS_PER_PACK, drawn.Count);
+            Assert.Equal(rupies - 2 * GameServer.Server.PACK_COST, user.Goods[(GameServer.Server.GOODS_RUPY, 0)]);
+            Assert.Equal(rupies - 2 * GameServer.Server.PACK_COST, PlayerStaticData.UserRupyCount);
             foreach (int cardId in drawn.Distinct())
             {
                 int have = (held.TryGetValue(cardId, out int h) ? h : 0) + drawn.Count(id => id == cardId);
