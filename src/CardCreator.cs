@@ -31,6 +31,8 @@ public class CardCreator
 		bool isFollower = param != null && param.CharType == CardBasePrm.CharaType.NORMAL;
 		template._atkLabel.text = isFollower ? data.Atks : string.Empty;
 		template._lifeLabel.text = isFollower ? data.lifes : string.Empty;
+		// The boss rush icon shows only where the boss rush sets one, as ResourceDownloadCardFactory hides it.
+		template.SetBossRushIconSprite(string.Empty);
 		return data;
 	}
 }

@@ -542,7 +542,9 @@ namespace UnityEngine
                 var tails = System.Text.RegularExpressions.Regex.Matches(m.Name.Substring(5), "[A-Z][a-z0-9]*").Select(w => m.Name.Substring(5 + w.Index));
                 var held = onBtn ? tails.Select(t => SerializedFields(c.GetType()).FirstOrDefault(f => (f.FieldType == typeof(GameObject) || f.FieldType == typeof(global::UIButton)) && string.Equals(f.Name, "_" + t + "Button", StringComparison.OrdinalIgnoreCase))).FirstOrDefault(f => f != null)?.GetValue(c) : null;
                 var button = held is global::UIButton hb ? hb.gameObject : held as GameObject;
-                if (button == null) { button = new GameObject(name) { m_blank = true }; button.m_transform.SetParent(c.m_gameObject.m_transform, false); }
+                // ... one no field holds lies in the holder's pool of buttons where it has one (Holders.cs: MyPageOtherButtons' BtnShutdown).
+                var pool = SerializedFields(c.GetType()).FirstOrDefault(f => f.FieldType == typeof(GameObject) && f.Name.EndsWith("ButtonPool", StringComparison.OrdinalIgnoreCase))?.GetValue(c) as GameObject;
+                if (button == null) { button = new GameObject(name) { m_blank = true }; button.m_transform.SetParent((pool ?? c.m_gameObject).m_transform, false); }
                 var b = held as global::UIButton ?? (global::UIButton)button.AddComponentInternal(typeof(global::UIButton), true);
                 b.onClick.Add(new global::EventDelegate((MonoBehaviour)c, m.Name));
             }

@@ -115,6 +115,20 @@ namespace UnityEngine
                 foreach (var f in fields.Where(f => f != g && f.Name.Length > x.Length && f.Name.StartsWith(x, StringComparison.Ordinal) && char.IsUpper(f.Name[x.Length]) && laid(f) && SetActiveSites(f) == 0).ToList())
                     part(f).m_transform.SetParent(part(g).m_transform, false);
             }
+            // A pool of buttons (`_<x>ButtonPool`) that its holder's code hides holds the buttons and objects declared after it that no method
+            // using the pool adds to a list (those it lays in its grid or shows), as its prefab keeps the buttons left unused there
+            // (MyPageOtherButtons._buttonPool: _achievementIcon, _btnAchievement, _btnAccountConnect, _btnVideoHosting, _btnSignInOut, _smallResourceButton).
+            foreach (var pool in fields.Where(f => f.FieldType == typeof(GameObject) && f.Name.EndsWith("ButtonPool", StringComparison.OrdinalIgnoreCase) && laid(f) && ShownOrHiddenSites(f) > 0))
+                foreach (var f in fields.Skip(Array.IndexOf(fields, pool) + 1).Where(f => (f.FieldType == typeof(GameObject) || typeof(global::UIButtonColor).IsAssignableFrom(f.FieldType)) && laid(f) && !Listed(f, pool)).ToList())
+                    part(f).m_transform.SetParent(part(pool).m_transform, false);
+        }
+
+        // A method that uses the pool adds the part to a list (`buttons.Add(_btnSetting)`, `_enableOtherButtons.Add(_btnProfile)`).
+        static bool Listed(FieldInfo f, FieldInfo pool)
+        {
+            lock (s_copiedOnly)
+                return CodeOf(f.DeclaringType).Select(kv => (m: kv.Key, il: kv.Value.Where(x => x.Op != OpCodes.Nop).ToList())).Any(k => k.il.Any(i => i.Op == OpCodes.Ldfld && i.Token == pool.MetadataToken)
+                    && Enumerable.Range(0, k.il.Count - 1).Any(i => k.il[i].Op == OpCodes.Ldfld && k.il[i].Token == f.MetadataToken && k.m.Module == f.Module && Called(k.m, k.il[i + 1])?.Name == "Add"));
         }
 
         // A holder that keeps its own object shown as it hides one of its object roots (`gameObject.SetActive(true)` right before

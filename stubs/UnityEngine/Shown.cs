@@ -15,10 +15,11 @@ namespace UnityEngine
         // _passwordSetting beside it), and of the parts it holds, a grid the run sharing a first word declared right after it, the last
         // container declared before the grid the parts declared after that run (AccountBase.ButtonGrid: BtnTransferCode, BtnGoogle,
         // BtnFaceBook; OtherContainer, shown in the home's account menu only: ButtonGetCode, CommonLabelTop, CommonLabelBtm);
-        // a root `_xRoot` holds the widget `_x` declared right after it (MyPageItemHome._giftNumberRoot: _giftNumber); an object
+        // a root `_xRoot` holds the widget `_x` declared right after it (MyPageItemHome._giftNumberRoot: _giftNumber), and the part `_x` declared
+        // right before or after it where the code shows or hides the root (AchievementWindowBase._gaugeRoot: _gauge, hidden on a mission's row); an object
         // `_obj_x` holds the texts `_<kind>_x` declared right after it (Profile's MainPage._obj_masterMenuBtn: _label_masterMenuBtn),
         // and a button `_xButton` (`_xBtn`) the label `_xButtonLabel` declared with it (UserListViewPlate._actionButton:
-        // _actionButtonLabel, hidden with it on an invited friend's row), as a button carries its label; a button `<x>Button` its widgets `<x>...`
+        // _actionButtonLabel, hidden with it on an invited friend's row; `_btnX`: MyPageOtherButtons._btnSignInOutLabel), as a button carries its label; a button `<x>Button` its widgets `<x>...`
         // declared right after it, and the label the code writes by the state it shows the button by (both below).
         static void LayPartsInShownParts(Component c, List<GameObject> made)
         {
@@ -48,11 +49,12 @@ namespace UnityEngine
                 if (fields[a].FieldType != typeof(GameObject) || !laid(fields[a])) continue;
                 string name = fields[a].Name;
                 var run = name.EndsWith("Root", StringComparison.Ordinal) && fields[a + 1].Name == name.Substring(0, name.Length - 4) && widget(fields[a + 1]) ? fields.Skip(a + 1).Take(1)
+                    : name.EndsWith("Root", StringComparison.Ordinal) && ShowsOrHides(fields[a]) ? fields.Where((f, i) => (i == a - 1 || i == a + 1) && f.Name == name.Substring(0, name.Length - 4))
                     : name.StartsWith("_obj_", StringComparison.Ordinal) ? fields.Skip(a + 1).TakeWhile(f => widget(f) && f.Name.IndexOf('_', 1) > 1 && f.Name.Substring(f.Name.IndexOf('_', 1)) == name.Substring(4))
                     : Enumerable.Empty<FieldInfo>();
                 foreach (var p in run.Where(laid).Select(part).ToList()) p.m_transform.SetParent(part(fields[a]).m_transform, false);
             }
-            foreach (var b in fields.Where(f => System.Text.RegularExpressions.Regex.IsMatch(f.Name, "^_*[A-Za-z0-9]\\w*?(Button|Btn)$")))
+            foreach (var b in fields.Where(f => System.Text.RegularExpressions.Regex.IsMatch(f.Name, "^_*([A-Za-z0-9]\\w*?(Button|Btn)|btn[A-Z]\\w*)$")))
             {
                 var label = fields.Where(f => f.Name == b.Name + "Label" && widget(f)).Select(part).FirstOrDefault();
                 if (label != null && part(b) != null && made.Contains(part(b)) && made.Contains(label) && label.m_transform.m_parent == part(b).m_transform.m_parent)
@@ -152,6 +154,21 @@ namespace UnityEngine
             while (i < x.Length && i < y.Length && x[i] == y[i]) i++;
             Func<string, int, string> from = (s, k) => s.Substring(Math.Min(k, s.Length));
             return x == y || (i >= 3 && (from(x, i + 1) == from(y, i + 1) || from(x, i + 1) == from(y, i) || from(x, i) == from(y, i + 1)));
+        }
+
+        // The holder's code shows or hides the part by a SetActive, the engine's or a helper of its own (`SetActive(_gaugeRoot, isActive)`).
+        static bool ShowsOrHides(FieldInfo f)
+        {
+            if (f.DeclaringType.IsGenericType) return false;
+            lock (s_copiedOnly)
+                foreach (var (m, il) in CodeOf(f.DeclaringType).Select(kv => (kv.Key, kv.Value.Where(x => x.Op != OpCodes.Nop).ToList())))
+                    for (int i = 0; i + 2 < il.Count; i++)
+                    {
+                        if (il[i].Op != OpCodes.Ldfld || il[i].Token != f.MetadataToken || m.Module != f.Module) continue;
+                        int j = Getter(m, il[i + 1], "get_gameObject") ? i + 2 : i + 1;
+                        if (j + 1 < il.Count && il[j].Op.Name.StartsWith("ld", StringComparison.Ordinal) && (il[j + 1].Op == OpCodes.Call || il[j + 1].Op == OpCodes.Callvirt) && Called(m, il[j + 1])?.Name == "SetActive") return true;
+                    }
+            return false;
         }
 
         // The places where the holder's code shows or hides the part of a field (`_x.SetActive(true)`, `_x.gameObject.SetActive(false)`).

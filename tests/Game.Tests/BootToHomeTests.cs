@@ -103,6 +103,9 @@ namespace Game.Tests
             Assert.Null(GameObject.Find("_loadingLayerObject/Fade/FadeSprite"));
             ui._Footer._underButtons[6].SendMessage("OnClick");
             Step(() => onPage(6), "other tab");
+            // The buttons Init leaves in its pool show nowhere, nor the prefab's shutdown button.
+            Assert.All(new[] { "_achievementIcon", "_btnAchievement", "_btnAccountConnect", "_btnVideoHosting", "_btnSignInOut", "_btnSignInOutLabel", "_smallResourceButton", "BtnShutdown" }, b => Assert.Null(GameObject.Find(b)));
+            Assert.NotNull(GameObject.Find("_myPageOtherBtns/_btnFriend"));
         }
 
         /// <summary>
@@ -197,6 +200,8 @@ namespace Game.Tests
             Click("AllCardGrid/100011010");
             Func<string> name = () => GameObject.Find("CardDetailPrefab(Clone)/_nameValueLabel")?.GetComponent<UILabel>().text;
             StepFrames(() => name() == "Goblin");
+            // No boss rush icon on a plate of the card list.
+            Assert.Null(GameObject.Find("AllCardGrid/100011010/_bossRushIconSprite"));
             DragAcross("CardDetailPrefab(Clone)/Frame", -500f);
             StepFrames(() => name() == "Fighter", 300);
         }

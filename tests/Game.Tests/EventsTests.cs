@@ -197,6 +197,8 @@ namespace Game.Tests
 			Assert.Equal(GameServer.Server.MISSIONS.Length, missions.Items.Count);
 			Assert.All(Enumerable.Range(1, missions.Items.Count - 1), i => Assert.True(at(i).y < at(i - 1).y && at(i).x == at(0).x));
 			Assert.All(missions.Items, m => Assert.True(view.worldCorners[0].y < m.transform.position.y && m.transform.position.y < view.worldCorners[2].y));
+			// A row with no progress to show hides its gauge with its root (SetActiveGaugeUI(false)).
+			Assert.All(missions.Items, m => Assert.False(m.GetComponentInChildren<UIGauge>(true).gameObject.activeInHierarchy));
 		}
 
 		[Fact]
