@@ -19,7 +19,8 @@ namespace UnityEngine
         // right before or after it where the code shows or hides the root (AchievementWindowBase._gaugeRoot: _gauge, hidden on a mission's row); an object
         // `_obj_x` holds the texts `_<kind>_x` declared right after it (Profile's MainPage._obj_masterMenuBtn: _label_masterMenuBtn),
         // and a button `_xButton` (`_xBtn`) the label `_xButtonLabel` declared with it (UserListViewPlate._actionButton:
-        // _actionButtonLabel, hidden with it on an invited friend's row; `_btnX`: MyPageOtherButtons._btnSignInOutLabel), as a button carries its label; a button `<x>Button` its widgets `<x>...`
+        // _actionButtonLabel, hidden with it on an invited friend's row; a button `_btnX` the label `_btnXLabel` or `_labelX`: MyPageOtherButtons._btnSignInOutLabel,
+        // _labelVideoHosting; BeginnerMissionItemPlate._labelFriendAction), as a button carries its label; a button `<x>Button` its widgets `<x>...`
         // declared right after it, and the label the code writes by the state it shows the button by (both below).
         static void LayPartsInShownParts(Component c, List<GameObject> made)
         {
@@ -56,7 +57,7 @@ namespace UnityEngine
             }
             foreach (var b in fields.Where(f => System.Text.RegularExpressions.Regex.IsMatch(f.Name, "^_*([A-Za-z0-9]\\w*?(Button|Btn)|btn[A-Z]\\w*)$")))
             {
-                var label = fields.Where(f => f.Name == b.Name + "Label" && widget(f)).Select(part).FirstOrDefault();
+                var label = fields.Where(f => (f.Name == b.Name + "Label" || (b.Name.StartsWith("_btn", StringComparison.Ordinal) && f.Name == "_label" + b.Name.Substring(4))) && widget(f)).Select(part).FirstOrDefault();
                 if (label != null && part(b) != null && made.Contains(part(b)) && made.Contains(label) && label.m_transform.m_parent == part(b).m_transform.m_parent)
                     label.m_transform.SetParent(part(b).m_transform, false);
             }

@@ -104,7 +104,7 @@ namespace Game.Tests
             ui._Footer._underButtons[6].SendMessage("OnClick");
             Step(() => onPage(6), "other tab");
             // The buttons Init leaves in its pool show nowhere, nor the prefab's shutdown button.
-            Assert.All(new[] { "_achievementIcon", "_btnAchievement", "_btnAccountConnect", "_btnVideoHosting", "_btnSignInOut", "_btnSignInOutLabel", "_smallResourceButton", "BtnShutdown" }, b => Assert.Null(GameObject.Find(b)));
+            Assert.All(new[] { "_labelVideoHosting", "_achievementIcon", "_btnAchievement", "_btnAccountConnect", "_btnVideoHosting", "_btnSignInOut", "_btnSignInOutLabel", "_smallResourceButton", "BtnShutdown" }, b => Assert.Null(GameObject.Find(b)));
             Assert.NotNull(GameObject.Find("_myPageOtherBtns/_btnFriend"));
         }
 
