@@ -161,5 +161,33 @@ namespace UnityEngine
                 .SelectMany(v => runs(v) ? SerializedFields(v.GetType()).Select(f => part(f.GetValue(v))).Where(g => g != null && g.m_transform.m_parent == part(v).m_transform) : new[] { part(v) }).ToList())
                 p.m_transform.SetParent(content.m_transform, false);
         }
+    
+        // A panel object `_<x>Panel` that its holder's code hides and shows again only where it is hidden (`if (!_x.activeSelf) _x.SetActive(true)`:
+        // GachaUI.CreateCardPackTop, which lays the pack list out again after an opening) holds the parts the code uses in that method, in the
+        // holder's methods it calls or hands on, and in those that call it (the format buttons' handlers), as its prefab draws the list in it: they
+        // hide with it while a pack opens (GachaUI._cardPackTopPanel: _skipToggleBtn, _drumrollManager, _rotationBtn, _unlimitedBtn, _packAreaLayout).
+        static void LayPartsInRemadePanel(Component c, List<GameObject> made)
+        {
+            var fields = SerializedFields(c.GetType());
+            Func<FieldInfo, GameObject> part = f => (f.GetValue(c) as Component)?.m_gameObject ?? f.GetValue(c) as GameObject;
+            Func<FieldInfo, bool> laid = f => part(f) != null && made.Contains(part(f)) && part(f).m_transform.m_parent == c.m_gameObject.m_transform;
+            lock (s_copiedOnly)
+            {
+                var code = CodeOf(c.GetType()).Select(kv => (m: kv.Key, il: kv.Value.Where(x => x.Op != OpCodes.Nop).ToList())).ToList();
+                Func<MethodBase, Instruction, MethodBase> own = (m, i) => (i.Op == OpCodes.Call || i.Op == OpCodes.Callvirt || i.Op == OpCodes.Ldftn) && Called(m, i) is MethodBase t && code.Any(k => k.m == t) ? t : null;
+                foreach (var panel in fields.Where(f => f.FieldType == typeof(GameObject) && f.Name.EndsWith("Panel", StringComparison.Ordinal) && laid(f) && ShownOrHiddenSites(f) > 0))
+                {
+                    Func<List<Instruction>, MethodBase, bool> loads = (il, m) => m.Module == panel.Module && il.Any(i => i.Op == OpCodes.Ldfld && i.Token == panel.MetadataToken);
+                    var shows = code.Where(k => loads(k.il, k.m) && Enumerable.Range(0, k.il.Count - 1).Any(i => k.il[i].Op == OpCodes.Ldfld && k.il[i].Token == panel.MetadataToken && Getter(k.m, k.il[i + 1], "get_activeSelf"))).Select(k => k.m).ToList();
+                    if (shows.Count != 1) continue;
+                    var reached = code.Where(k => k.il.Any(i => own(k.m, i) == shows[0])).Select(k => k.m).Append(shows[0]).ToList();
+                    for (int n = 0; n < reached.Count; n++)
+                        reached.AddRange(code.First(k => k.m == reached[n]).il.Select(i => own(reached[n], i)).Where(t => t != null && !reached.Contains(t)).Distinct());
+                    var used = reached.SelectMany(m => code.First(k => k.m == m).il.Where(i => i.Op == OpCodes.Ldfld && m.Module == panel.Module).Select(i => i.Token)).ToList();
+                    foreach (var f in fields.Where(f => f != panel && used.Contains(f.MetadataToken) && laid(f)).ToList())
+                        part(f).m_transform.SetParent(part(panel).m_transform, false);
+                }
+            }
+        }
     }
 }

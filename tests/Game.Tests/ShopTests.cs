@@ -369,6 +369,11 @@ namespace Game.Tests
                 Step(() => GameObject.Find("_cardRoot/Card" + (GameServer.Server.CARDS_PER_PACK - 1)) != null, "opened pack");
                 Assert.NotNull(GameObject.Find("_cardPackManager/_skipButton"));
                 Assert.Null(GameObject.Find("_cardPackManager/_finishButton"));
+                // The pack list hides with its panel while the cards show: its skip toggle, drumroll, format buttons and purchase layouts.
+                foreach (string listPart in new[] { "_skipToggleBtn", "_drumrollManager", "_rotationBtn", "_unlimitedBtn", "_packAreaLayout", "_layoutPurchaseRupyButton" })
+                {
+                    Assert.Null(GameObject.Find(listPart));
+                }
                 if (open == 1)
                 {
                     GameObject.Find("_cardPackManager/_skipButton").SendMessage("OnClick");
@@ -384,6 +389,7 @@ namespace Game.Tests
                 Assert.Null(GameObject.Find("_cardPackManager/_skipButton"));
                 Click("_cardPackManager/_finishButton");
                 Step(() => !((GachaUI)ui.GetUiBaseOfCurrentScene()).IsDuringPackOpen && GameObject.Find("_cardPackTopPanel") != null, "packs again");
+                Assert.NotNull(GameObject.Find("_cardPackTopPanel/_packAreaLayout/_layoutPurchaseRupyButton"));
                 if (open == 1)
                 {
                     // The skipped opening shows its cards in the result dialog.
