@@ -234,6 +234,7 @@ namespace UnityEngine
                 bool nextMenu = inMenu && rootOf(f, "");
                 if (inMenu && (rootOf(f, "") || OwnPart(ft) || f.Name.IndexOf("prefab", StringComparison.OrdinalIgnoreCase) >= 0)) { inMenu = false; host = c.m_gameObject.m_transform; }
                 if (!ReferenceEquals(f.GetValue(c), null)) continue;
+                if (seat && OtherSeatsPart(c, f)) continue;
                 // A prefab's reference to a component of its own (not the engine's, nor its own kind of an outside widget) that its object (another
                 // part of it: GatheringFriendInviteListPlate._friendListPlate, its row's UserListViewPlate) or a parent object carries points at it.
                 var up = !isGo && OwnPart(ft) ? c.m_gameObject.m_components.FirstOrDefault(x => x != c && !x.m_destroyed && ft.IsInstanceOfType(x)) : null;

@@ -189,5 +189,40 @@ namespace UnityEngine
                 }
             }
         }
+
+        // A seat whose flag `_isX` stays false (its prefab not named for X: the own seat, `_playerDisplayPrefab`) has none of the parts
+        // named for X (RoomPlayerDisplayBase._enemyKickButton) nor of those its code may show only inside an `if (_isX)` (`_friendMark`,
+        // `_sameGuildIcon`, `_friendAddButton`, `_inviteGuildAndFriendButton`): they lie on the other seat's prefab alone, the field left empty.
+        static bool OtherSeatsPart(Component c, FieldInfo f)
+        {
+            foreach (var flag in SerializedFields(c.GetType()).Where(g => g.FieldType == typeof(bool) && g.Name.StartsWith("_is", StringComparison.Ordinal) && g.Name.Length > 3 && !(bool)g.GetValue(c)))
+            {
+                string x = "_" + char.ToLowerInvariant(flag.Name[3]) + flag.Name.Substring(4);
+                if (f.Name.Length > x.Length && f.Name.StartsWith(x, StringComparison.Ordinal) && char.IsUpper(f.Name[x.Length])) return true;
+                int shown = 0, outside = 0;
+                lock (s_copiedOnly)
+                    foreach (var (m, il) in CodeOf(f.DeclaringType))
+                    {
+                        // The blocks under the flag: its load, kept in a local or not, then a branch past the block when it is false.
+                        var blocks = Enumerable.Range(0, il.Count).Where(i => il[i].Op == OpCodes.Ldfld && il[i].Token == flag.MetadataToken && m.Module == flag.Module)
+                            .Select(i => { int j = i + 1; while (j < il.Count && (il[j].Op.Name.StartsWith("stloc") || il[j].Op.Name.StartsWith("ldloc"))) j++; return j; })
+                            .Where(j => j < il.Count && (il[j].Op == OpCodes.Brfalse || il[j].Op == OpCodes.Brfalse_S)).Select(j => (from: il[j].End, to: il[j].End + il[j].Token)).ToList();
+                        for (int i = 0; i < il.Count; i++)
+                        {
+                            if (il[i].Op != OpCodes.Ldfld || il[i].Token != f.MetadataToken || m.Module != f.Module) continue;
+                            int j = i + 1 < il.Count && Getter(m, il[i + 1], "get_gameObject") ? i + 2 : i + 1;
+                            // The value's code up to the SetActive it feeds (a store, a pop or another call of no value ends it).
+                            int k = j;
+                            while (k < il.Count && k < j + 12 && !SetsActive(m, il[k]) && !il[k].Op.Name.StartsWith("st") && il[k].Op != OpCodes.Pop
+                                && !(il[k].Op.FlowControl == FlowControl.Call && (Called(m, il[k]) as MethodInfo)?.ReturnType == typeof(void))) k++;
+                            if (k >= il.Count || !SetsActive(m, il[k]) || (k == j + 1 && il[j].Op == OpCodes.Ldc_I4_0)) continue;
+                            shown++;
+                            if (!blocks.Any(b => il[i].End > b.from && il[i].End <= b.to)) outside++;
+                        }
+                    }
+                if (shown > 0 && outside == 0) return true;
+            }
+            return false;
+        }
     }
 }

@@ -554,6 +554,11 @@ namespace Game.Tests
             // Each seat marks the other as a friend, and offers no friend request.
             StepUntil(() => owner.Has("_enemyDisplayPrefab/_activeRoot/_friendMark") && guest.Has("_enemyDisplayPrefab/_activeRoot/_friendMark")
                 && !owner.Has("_enemyDisplayPrefab/_friendAddButton") && !guest.Has("_enemyDisplayPrefab/_friendAddButton"));
+            // Each one's own seat shows none of the other seat's parts (its friend mark, friend request, guild invite, kick); the owner's kick is on the guest's seat alone.
+            foreach (var seat in new[] { owner, guest })
+                foreach (var part in new[] { "_friendMark", "_sameGuildIcon", "_friendAddButton", "_inviteGuildAndFriendButton", "_enemyKickButton" })
+                    Assert.False((bool)seat.Has("_playerDisplayPrefab/" + part) || (bool)seat.Has("_playerDisplayPrefab/_activeRoot/" + part), part);
+            Assert.True(owner.Has("_enemyDisplayPrefab/_enemyKickButton") && !guest.Has("_enemyDisplayPrefab/_enemyKickButton"));
 
             // A chat stamp of one reaches the other as the opponent's.
             guest.SendStamp(3);
