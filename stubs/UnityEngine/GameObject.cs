@@ -228,7 +228,8 @@ namespace UnityEngine
                 if (ft == typeof(bool) && c.m_gameObject.m_blank && f.Name.StartsWith("_is", StringComparison.Ordinal) && f.Name.Length > 3
                     && c.m_gameObject.name.IndexOf(f.Name.Substring(3), StringComparison.OrdinalIgnoreCase) >= 0) { f.SetValue(c, true); continue; }
                 bool isGo = ft == typeof(GameObject);
-                if (!isGo && ft.IsAbstract && typeof(Component).IsAssignableFrom(ft)) ft = NamedKind(ft, f.Name);
+                // An abstract field holds the kind named for it, or else the program's part of its kind a parent carries, as the prefab points it at its holder (RoomTwoPickDeckSelect._roomUIClass: the room's RoomTwoPickMultiDeckUI).
+                if (!isGo && ft.IsAbstract && typeof(Component).IsAssignableFrom(ft)) ft = NamedKind(ft, f.Name) ?? (OwnPart(ft) ? c.m_gameObject.m_transform.m_parent?.gameObject.GetComponentInParent(ft, true)?.GetType() : null);
                 if (!isGo && (ft == null || !typeof(Component).IsAssignableFrom(ft) || ft.IsAbstract)) continue;
                 if (inActive && (isGo || !typeof(global::UIWidget).IsAssignableFrom(ft))) { inActive = false; host = c.m_gameObject.m_transform; }
                 bool nextMenu = inMenu && rootOf(f, "");

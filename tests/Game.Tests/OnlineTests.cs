@@ -821,6 +821,25 @@ namespace Game.Tests
             }
         }
 
+        /// <summary>In a two-pick room each seat's deck creation opens the draft's class pick.</summary>
+        [Fact]
+        public void InATwoPickRoomEachSeatsDeckCreationOpensTheClassPick()
+        {
+            dynamic owner = NewClient("owner"), guest = NewClient("guest");
+            foreach (var c in new[] { owner, guest }) c.Login();
+            StepUntil(() => owner.IsLoggedIn && guest.IsLoggedIn);
+            owner.JoinRoom(null, false, true);
+            StepUntil(() => owner.IsInRoom);
+            guest.JoinRoom((string)owner.RoomId, false, true);
+            StepUntil(() => guest.IsInRoom && owner.OpponentViewerId == guest.ViewerId);
+            foreach (var seat in new[] { owner, guest })
+            {
+                StepUntil(() => seat.Has("_deckCreateButtonObj"));
+                seat.Click("_deckCreateButtonObj");
+                StepUntil(() => seat.Has("_roomTwoPickUI/_classSelectPrefab(Clone)"));
+            }
+        }
+
         /// <summary>A watcher decides nothing in the players' mulligan: its battle screen shows no decide button.</summary>
         [Fact]
         public void AWatchersBattleScreenShowsNoMulliganDecideButtonWhileThePlayersChoose()
@@ -1199,20 +1218,20 @@ namespace Game.Tests
         /// (MyPageItemBattle.JoinRoomSub): a room connection controller that creates or enters the
         /// room on the server, then on the realtime node.
         /// </summary>
-        public void JoinRoom(string roomId, bool watch = false)
+        public void JoinRoom(string roomId, bool watch = false, bool twoPick = false)
         {
             if (ToolboxGame.UIManager == null)
                 new GameObject("UIManager").AddComponent<UIManager>();
             var load = new LoadTask();
             load.SetParameter();
-            _manager.StartCoroutine(JoinRoomAfter(load, roomId, watch));
+            _manager.StartCoroutine(JoinRoomAfter(load, roomId, watch, twoPick));
         }
 
-        private System.Collections.IEnumerator JoinRoomAfter(LoadTask load, string roomId, bool watch)
+        private System.Collections.IEnumerator JoinRoomAfter(LoadTask load, string roomId, bool watch, bool twoPick)
         {
             yield return _manager.Connect(load, null, null, null);
             GameMgr.GetIns().GetDataMgr().m_BattleType = DataMgr.BattleType.RoomBattle;
-            var parameter = new Wizard.BattleParameter(NetworkDefine.ServerBattleType.OpenRoom, Format.Rotation, TwoPickFormat.None, Wizard.RoomMatch.RoomConnectController.BattleRule.Bo1, false);
+            var parameter = new Wizard.BattleParameter(twoPick ? NetworkDefine.ServerBattleType.RoomTwoPick : NetworkDefine.ServerBattleType.OpenRoom, Format.Rotation, twoPick ? TwoPickFormat.Normal : TwoPickFormat.None, Wizard.RoomMatch.RoomConnectController.BattleRule.Bo1, false);
             _room = new Wizard.RoomMatch.RoomConnectController(new Wizard.RoomMatch.RoomConnectController.InitializeParameter(
                 roomId == null ? Wizard.RoomMatch.RoomConnectController.PositionMode.OWNER : watch ? Wizard.RoomMatch.RoomConnectController.PositionMode.WATCHER : Wizard.RoomMatch.RoomConnectController.PositionMode.VISITOR, parameter, roomId));
             _room.OnConnectDone += () => _roomConnected = true;
