@@ -184,11 +184,11 @@ namespace GameServer
 			return Server.ArenaFees(new JsonObject { ["is_join"] = runs.TryGetValue(u, out run) });
 		}
 
-		/// <summary>The user's arena draft as a deck (class, two-pick sleeve, cards) for the battle it matched into; null without one.</summary>
-		public static JsonObject TwoPickDeck(Server.User u)
+		/// <summary>The user's arena draft (or its two-pick room's draft) as a deck (class, two-pick sleeve, cards) for the battle it matched into; null without one.</summary>
+		public static JsonObject TwoPickDeck(Server.User u, bool room = false)
 		{
 			Run run;
-			if (!runs.TryGetValue(u, out run) || run.SelectedClassId == 0) return null;
+			if (!(room ? roomRuns : runs).TryGetValue(u, out run) || run.SelectedClassId == 0) return null;
 			return new JsonObject { ["class_id"] = run.SelectedClassId, ["sleeve_id"] = u.ChallengeConfig["two_pick_sleeve_id"].DeepClone(), ["card_id_array"] = new JsonArray(run.CardIds.Select(id => (JsonNode)id).ToArray()) };
 		}
 

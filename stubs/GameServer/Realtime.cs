@@ -140,17 +140,17 @@ namespace GameServer
 				string name = u != null && u.Name != "" ? u.Name : "Player" + viewerId;
 				JsonObject info = new JsonObject { ["viewerId"] = viewerId, ["userName"] = name, ["name"] = name };
 				int deckNo;
-				bool twoPick, sealedRun;
+				bool twoPick, roomDraft, sealedRun;
 				string arena;
 				JsonObject deck;
 				lock (gate)
 				{
 					if (!matchDecks.TryGetValue(viewerId, out deckNo)) deckNo = 0;
-					twoPick = twoPickMatches.Contains(viewerId);
+					twoPick = twoPickMatches.TryGetValue(viewerId, out roomDraft);
 					sealedRun = sealedMatches.Contains(viewerId);
 					if (!arenaMatches.TryGetValue(viewerId, out arena)) arena = null;
 				}
-				if (u != null && (deck = twoPick ? ModesApis.TwoPickDeck(u) : sealedRun ? SealedApis.SealedDeck(u) : arena != null ? server.ArenaEntryDeck(u, arena) : Server.DeckOf(u, deckNo)) != null)
+				if (u != null && (deck = twoPick ? ModesApis.TwoPickDeck(u, roomDraft) : sealedRun ? SealedApis.SealedDeck(u) : arena != null ? server.ArenaEntryDeck(u, arena) : Server.DeckOf(u, deckNo)) != null)
 				{
 					info["classId"] = deck["class_id"] != null ? deck["class_id"].DeepClone() : 0;
 					info["sleeveId"] = deck["sleeve_id"] != null ? deck["sleeve_id"].DeepClone() : 0;

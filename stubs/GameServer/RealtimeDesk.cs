@@ -22,8 +22,8 @@ namespace GameServer
 		private const int MATCHING_RETRY_PERIOD = 1;
 		//! The deck each viewer asked to match with.
 		private readonly Dictionary<int, int> matchDecks = new Dictionary<int, int>();
-		//! The viewers who matched from the two-pick arena (their deck is their draft, deck_no its entry id).
-		private readonly HashSet<int> twoPickMatches = new HashSet<int>();
+		//! The viewers who matched from the two-pick arena or a two-pick room (true: their deck is their draft, the room's apart; deck_no its entry id).
+		private readonly Dictionary<int, bool> twoPickMatches = new Dictionary<int, bool>();
 		//! The viewers who matched from the sealed arena (their deck is their run's, deck_no its number).
 		private readonly HashSet<int> sealedMatches = new HashSet<int>();
 		//! The viewers who matched in an arena event (colosseum, competition): deck_no names their entry, whose current deck they play.
@@ -83,7 +83,7 @@ namespace GameServer
 				int deckNo;
 				if (body != null && int.TryParse(S(body["deck_no"]), out deckNo)) lock (gate) matchDecks[viewerId] = deckNo;
 				Matching(viewerId, "/" + path);
-				lock (gate) { if (path.StartsWith("arena_two_pick")) twoPickMatches.Add(viewerId); else twoPickMatches.Remove(viewerId); }
+				lock (gate) { if (path.StartsWith("arena_two_pick") || path.StartsWith("open_room_two_pick")) twoPickMatches[viewerId] = path.StartsWith("open_room"); else twoPickMatches.Remove(viewerId); }
 				lock (gate) { if (path.StartsWith("arena_sealed")) sealedMatches.Add(viewerId); else sealedMatches.Remove(viewerId); }
 				lock (gate) { if (path.StartsWith("colosseum")) arenaMatches[viewerId] = Server.ARENA_COLOSSEUM; else if (path.StartsWith("competition")) arenaMatches[viewerId] = Server.ARENA_COMPETITION; else arenaMatches.Remove(viewerId); }
 				if (path.StartsWith("open_room") || path.StartsWith("gathering_room")) return RoomMatching(viewerId, body != null ? S(body["room_id"]) : null);

@@ -821,9 +821,10 @@ namespace Game.Tests
             }
         }
 
-        /// <summary>In a two-pick room each seat's deck creation opens the draft's class pick.</summary>
+        /// <summary>In a two-pick room each seat's deck creation opens the draft's class pick; each drafts its deck
+        /// (fifteen picks) and both ready: the battle starts with the drafted decks.</summary>
         [Fact]
-        public void InATwoPickRoomEachSeatsDeckCreationOpensTheClassPick()
+        public void InATwoPickRoomEachSeatDraftsItsDeck_AndBothReadyStartTheBattle()
         {
             dynamic owner = NewClient("owner"), guest = NewClient("guest");
             foreach (var c in new[] { owner, guest }) c.Login();
@@ -838,6 +839,22 @@ namespace Game.Tests
                 seat.Click("_deckCreateButtonObj");
                 StepUntil(() => seat.Has("_roomTwoPickUI/_classSelectPrefab(Clone)"));
             }
+            foreach (var seat in new[] { owner, guest })
+            {
+                StepUntil(() => seat.Has("ClassObjs1"));
+                seat.Click("ClassObjs1");
+                StepUntil(() => seat.Has("DecideButton"));
+                seat.Click("DecideButton");
+                for (int pick = 0; pick < 15; pick++)
+                {
+                    StepUntil(() => seat.Has("_cardSelectPrefab(Clone)/_leftButton") && seat.Label("_pickCountLabel") == pick * 2 + "/30");
+                    seat.Click("_cardSelectPrefab(Clone)/_leftButton");
+                }
+                StepUntil(() => !seat.Has("_cardSelectPrefab(Clone)") && seat.Has("m_btnReady"));
+            }
+            owner.Click("m_btnReady");
+            guest.Click("m_btnReady");
+            StepUntil(() => owner.IsBattleStarted && guest.IsBattleStarted && owner.Has("MulliganDecideButton") && guest.Has("MulliganDecideButton"));
         }
 
         /// <summary>A watcher decides nothing in the players' mulligan: its battle screen shows no decide button.</summary>
