@@ -348,8 +348,9 @@ public abstract partial class BattleManagerBase
         IsBattleEnd = true;
         BattleResult = result;
         FinishType = finishType;
-        // The screens that may be open in the battle (its menu, a retire's dialog) close as it ends.
+        // The screens that may be open in the battle (its menu, a retire's dialog, a card's or leader's detail) close as it ends.
         BattleUIContainer?.ButtonControl?.HideAllMenu(true);
+        TouchControl?.ResetDetail();
         if (OnBattleEnd != null)
             OnBattleEnd(result);
     }

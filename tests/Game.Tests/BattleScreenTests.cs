@@ -237,6 +237,8 @@ namespace Game.Tests
         {
             var mgr = BootAndSetUpSoloBattle();
             mgr.SetAutoPlay(false);
+            // The common effects (the detail's select effect) load as the set-up scene loads them.
+            GameMgr.GetIns().Init();
             var battleLoad = UnityEngine.Object.Instantiate(UnityEngine.Resources.Load<UnityEngine.GameObject>("BattleLoad")).AddComponent<SBattleLoad>();
             Assert.True(PlayerLoopRunner.RunUntil(() => battleLoad.isLoadEnd, 10));
             battleLoad.StartBattleScene();
@@ -259,9 +261,17 @@ namespace Game.Tests
             player.PlayerBattleView.TurnEndButtonUI.GetTurnEndButton().SendMessage("OnClick");
             Assert.True(PlayerLoopRunner.RunUntil(() => player.IsSelfTurn && player.Turn == turn + 1 && mgr.VfxMgr.IsEnd, 3000));
             Assert.False(mgr.IsBattleEnd);
+            // The menu that the closed confirmation reopened closed by its back button, a leader's detail opened (as a tap
+            // on it opens it) closes with the retire: none stays over the result.
+            UnityEngine.Object.FindObjectOfType<BattleMenuMgr>().transform.Find("_defaultMenuRoot/_backButton").SendMessage("OnClick");
+            PlayerLoopRunner.RunFrames(3);
+            var detail = mgr.DetailMgr.DetailPanelControl;
+            player.PlayerBattleView.ShowDetailPanel(mgr, mgr.OperateMgr, mgr.BattleEnemy.Class, DetailPanelControl.ShowRequest.NORMAL);
+            Assert.True(PlayerLoopRunner.RunUntil(() => detail.IsShow && detail._card == mgr.BattleEnemy.Class, 100));
             retire().transform.Find("button1").SendMessage("OnClick");
             Assert.True(PlayerLoopRunner.RunUntil(() => mgr.GetCurrentPhase() is Wizard.Battle.Phase.IResultPhase, 600));
             Assert.Equal(BattleManagerBase.BATTLE_RESULT_TYPE.LOSE, mgr.BattleResult);
+            Assert.False(detail.IsShow);
         }
 
         /// <summary>A retire during the mulligan ends the battle at once (no turn starts), with no battle menu over the result.</summary>
