@@ -31,6 +31,16 @@ public abstract class NextSceneSelectorBase : INextSceneSelector
 		_isMoving = false;
 		SetupButton(_controller.HomeBtnObj, HomeScene);
 		SetupButton(_controller.RetryBtnObj, RetryScene);
+		UIEventListener.Get(_controller.MissionBtnObj.gameObject).onClick = go => OpenMission();
+	}
+
+	/// <summary>ミッションボタン: ミッションを読み直して一覧のダイアログを出す (CreateMissionList がローディングを閉じる)</summary>
+	protected virtual void OpenMission()
+	{
+		UIManager.GetInstance().createInSceneCenterLoading(false, false, true);
+		Wizard.MissionInfoTask task = GameMgr.GetIns().GetMissionInfoTask();
+		task.SetParameter();
+		_controller.StartCoroutine(Cute.Toolbox.NetworkManager.Connect(task, result => _controller.CreateMissionList()));
 	}
 
 	public void Show()

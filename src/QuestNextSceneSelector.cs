@@ -16,4 +16,10 @@ public class QuestNextSceneSelector : NextSceneSelectorBase
 				: UIManager.ViewScene.QuestSelectionPage;
 		}
 	}
+
+	/// <summary>クエストのリザルト: そのクエストのミッション (Data.QuestMissionInfo) の一覧</summary>
+	protected override void OpenMission()
+	{
+		_controller.QuestBattleResultObject.CreateQuestList();
+	}
 }

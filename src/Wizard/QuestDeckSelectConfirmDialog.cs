@@ -117,10 +117,14 @@ namespace Wizard
                     task,
                     (ret) =>
                     {
-                        //2回目以降はデザインをスキップして、カード紹介画面に直接戻す
-                        UIManager.ChangeViewSceneParam param = new UIManager.ChangeViewSceneParam();
-                        param.IsShow_CardIntroduction = true;
-                        UIManager.GetInstance().ChangeViewScene(UIManager.ViewScene.Battle, param);
+                        // The stage's missions (the battle menu's and the result's list), once the stage is begun.
+                        UIManager.GetInstance().StartCoroutine(NetworkManager.Connect(new QuestMissionInfoTask(), (result) =>
+                        {
+                            //2回目以降はデザインをスキップして、カード紹介画面に直接戻す
+                            UIManager.ChangeViewSceneParam param = new UIManager.ChangeViewSceneParam();
+                            param.IsShow_CardIntroduction = true;
+                            UIManager.GetInstance().ChangeViewScene(UIManager.ViewScene.Battle, param);
+                        }));
                     }));
         }
     }

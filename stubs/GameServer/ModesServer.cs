@@ -399,7 +399,7 @@ namespace GameServer
 	}
 
 	/// <summary>
-	/// Quest stages (the deck list for a stage, a stage's start) and the boss rush: register_deck
+	/// Quest stages (the deck list for a stage, a stage's start, its missions) and the boss rush: register_deck
 	/// begins a run with one of the user's decks, set_ability adds an ability picked from the
 	/// offered candidates (the shipped card master's cards with a skill) with the life changes the
 	/// client sends, base shows the run, start marks the next boss's battle as begun, retire ends the run, receive_reward
@@ -418,6 +418,9 @@ namespace GameServer
 		//! What a run won through gives: goods of the kinds that the lobby's reward preview (PurchaseRewardItem) draws.
 		private static readonly (int Type, long Id, int Number)[] Rewards = { (Server.GOODS_ITEM, Server.LEGEND_PACK_ID, 1), (Server.GOODS_SLEEVE, Server.SLEEVE_IDS[0], 1) };
 		private static readonly string[] Clans = { "FOREST", "ROYAL", "WITCH", "DRAGON", "NECRO", "VAMPIRE", "BISHOP", "NEMESIS" };
+		//! The quest stage's missions (quest/info's quest_num), each worth MISSION_POINT; none is judged cleared, as no finish gives missions (clear_num 0).
+		private static readonly string[] Missions = { "Win the battle", "Win by turn 10", "Win with 10 life or more" };
+		public const int MISSION_POINT = 100;
 
 		public class BossRushRun
 		{
@@ -444,7 +447,7 @@ namespace GameServer
 					["quest_list"] = new JsonArray(new JsonObject
 					{
 						["battle_data"] = new JsonObject { ["quest_stage_id"] = QUEST_STAGE_ID, ["chara_id"] = int.Parse(Bosses[1][0]), ["class_id"] = Array.IndexOf(Clans, Bosses[1][2]) + 1, ["ai_id"] = 1 },
-						["name"] = Bosses[1][1], ["difficulty"] = "1", ["quest_num"] = 3, ["clear_num"] = 0,
+						["name"] = Bosses[1][1], ["difficulty"] = "1", ["quest_num"] = Missions.Length, ["clear_num"] = 0,
 					}),
 					["boss_rush_info"] = new JsonObject { ["is_unlocked"] = true, ["is_first_challenge"] = c.User.BossRush == null, ["is_deck_registered"] = c.User.BossRush != null },
 				};
@@ -465,6 +468,11 @@ namespace GameServer
 				c.User.QuestStageStarted = Int(c.Body, "quest_stage_id");
 				return new JsonObject { ["mission_parameter"] = new JsonObject { ["class_life"] = 0 } };
 			};
+			// The missions of the stage begun, as its end judges them (QuestMissionInfoTask).
+			handlers["quest/mission"] = c => new JsonArray(Missions.Select((text, i) => (JsonNode)new JsonObject
+			{
+				["mission_id"] = i + 1, ["mission_text"] = text, ["point"] = MISSION_POINT, ["is_clear"] = false,
+			}).ToArray());
 			handlers["quest/finish"] = c => Finish(c.User.QuestStageStarted == Int(c.Body, "quest_stage_id") && c.User.QuestStageStarted > 0, c, null);
 			handlers["bossrush/finish"] = c => Finish(c.User.BossRush != null && c.User.BossRush.InBattle, c, c.User.BossRush);
 			handlers["bossrush/register_deck"] = RegisterDeck;

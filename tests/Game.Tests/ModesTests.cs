@@ -522,6 +522,15 @@ namespace Game.Tests
 			Click("m_MenuButtonObject");
 			Step(() => UnityEngine.GameObject.Find(quest ? "_questMenuRoot/_questRetireButton" : "_defaultMenuRoot/_retireButton") != null);
 			Assert.Null(UnityEngine.GameObject.Find(quest ? "_retireButton" : "_questRetireButton"));
+			if (quest)
+			{
+				// Its mission button lists the stage's missions (quest/mission, asked as the stage began); closed, the menu comes back.
+				Click("_questMenuRoot/_questMissionButton");
+				Step(() => UnityEngine.GameObject.Find("_questMissionDialogPrefab(Clone)/_grid/Mission_1") != null);
+				Assert.Equal(3, UnityEngine.GameObject.Find("_questMissionDialogPrefab(Clone)/_grid").transform.childCount);
+				Click("DialogPrefab(Clone)/_closeButton");
+				Step(() => UnityEngine.GameObject.Find("_questMenuRoot/_questBackButton") != null);
+			}
 			Click(quest ? "_questMenuRoot/_questBackButton" : "_defaultMenuRoot/_backButton");
 			// The boss rush's turns count from the player's first turn.
 			Step(() => quest || (mgr.BattlePlayer.IsSelfTurn && mgr.VfxMgr.IsEnd));
@@ -541,6 +550,17 @@ namespace Game.Tests
 				});
 			}
 			Step(() => UnityEngine.GameObject.Find("HomeBtnObj") != null);
+			if (quest)
+			{
+				// The result's mission button lists the quest's missions; its close button closes them.
+				var result = UnityEngine.Object.FindObjectsOfType<BattleResultUIController>(true).Single();
+				Click("MissionBtnObj");
+				Step(() => result._missionDialog != null && UnityEngine.GameObject.Find("_questAllConfirmDialogOriginal(Clone)/_grid/Mission_1") != null);
+				Assert.Equal(3, UnityEngine.GameObject.Find("_questAllConfirmDialogOriginal(Clone)/_grid").transform.childCount);
+				Assert.Equal("Quest_0005", result._missionDialog.transform.Find("_titleLabel").GetComponent<UILabel>().text);
+				Click(result._missionDialog.transform.Find("_closeButton").gameObject);
+				Step(() => UnityEngine.GameObject.Find("_questAllConfirmDialogOriginal(Clone)") == null);
+			}
 			Click("HomeBtnObj");
 			Step(() => UIManager.GetInstance().IsCurrentScene(back));
 		}

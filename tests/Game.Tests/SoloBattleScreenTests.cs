@@ -198,6 +198,12 @@ namespace Game.Tests
             Assert.Equal(0f, result.TitleMatch.alpha);
             Assert.True(result.gameObject.activeInHierarchy);
             Assert.True(UIManager.GetInstance().IsCurrentScene(UIManager.ViewScene.Battle));
+            // The result's mission button lists the player's missions (mission/info) in its dialog; its close button closes it.
+            result.MissionBtnObj.gameObject.SendMessage("OnClick");
+            Step(() => result._missionDialog != null && result._missionDialog.GetComponentsInChildren<AchievementWindowBase>().Length == GameServer.Server.MISSIONS.Length);
+            Assert.Equal("Mission_0003", result._missionDialog.transform.Find("_titleLabel").GetComponent<UILabel>().text);
+            result._missionDialog.transform.Find("_closeButton").SendMessage("OnClick");
+            Step(() => GameObject.Find("m_MissionBase(Clone)") == null);
         }
     }
 }
