@@ -528,6 +528,7 @@ namespace Game.Tests
 				Click("_questMenuRoot/_questMissionButton");
 				Step(() => UnityEngine.GameObject.Find("_questMissionDialogPrefab(Clone)/_grid/Mission_1") != null);
 				Assert.Equal(3, UnityEngine.GameObject.Find("_questMissionDialogPrefab(Clone)/_grid").transform.childCount);
+				Assert.Equal("Win the battle", UnityEngine.GameObject.Find("_questMissionDialogPrefab(Clone)/_grid/Mission_1/_itemNameLabel").GetComponent<UILabel>().text);
 				Click("DialogPrefab(Clone)/_closeButton");
 				Step(() => UnityEngine.GameObject.Find("_questMenuRoot/_questBackButton") != null);
 			}
