@@ -259,7 +259,8 @@ public class RoomMatchResultAnimationAgent : ResultAnimationAgent
             if (GameMgr.GetIns().IsReplayBattle)
             {
                 // Replay end runs on the UIManager so the coroutine is not tied to this agent's
-                // object; the scene to return to comes from the replay info, not the room.
+                // object; the scene to return to comes from the replay info, not the room. Its agent goes as at a retire.
+                ToolboxGame.RealTimeNetworkAgent.DestroyObj(RealTimeNetworkAgent.DESTROY_OBJECT_LOG.Replay);
                 UIManager.GetInstance().StartCoroutine(GameMgr.GetIns().GetBattleCtrl().BattleEnd(() =>
                 {
                     // The replay watched its record (Matching_RoomWatch): the watch ends with it.

@@ -146,6 +146,8 @@ namespace Game.Tests
                 return first.ReplayLeft;
             });
             Assert.Equal("LOSE", (string)first.ReplayResult);
+            // The replay's end lets its network agent go, as its retire does.
+            Assert.False(first.Has("_TurnBaseManager"));
             Assert.Empty(first.Exceptions);
         }
 
