@@ -29,13 +29,14 @@ public partial class NewReplayBattleMgr
 
     /// <summary>
     /// A card is picked to be played: it becomes the acting card with its recorded cost shown and
-    /// takes its pick effect (a follower or amulet goes from the hand to its board, a spell is cast).
+    /// takes its pick effect (a follower or amulet goes from the hand to its board, a spell is cast); it shows its name,
+    /// as a card played in the battle does (an opponent's first hand hid it, EnemyHandView.ShuffleHand).
     /// </summary>
     public VfxBase CreatePick(BattleCardBase card, NetworkBattleReceiver.CardInfo cardInfo)
     {
         ActCard = card;
         ClearAndUpdateParameterModifier(card, cardInfo);
-        return SequentialVfxPlayer.Create(ShowCardsFace(new List<BattleCardBase> { card }), card.VfxCreator.CreatePick());
+        return SequentialVfxPlayer.Create(ShowCardsFace(new List<BattleCardBase> { card }), InstantVfx.Create(() => card.BattleCardView.CardTemplate.ShowNameLabel()), card.VfxCreator.CreatePick());
     }
 
     /// <summary>The card evolves into the chosen evolution: it becomes that card and shows it.</summary>

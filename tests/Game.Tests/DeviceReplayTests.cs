@@ -349,7 +349,8 @@ namespace Game.Tests
         /// <summary>
         /// Both on decks of Rallying Elves (2/2, fanfare: the other followers +1/+1) play one each turn from their third and
         /// attack never, until an Elf has buffed another; then the first's followers attack the second's, and it retires. Its
-        /// replay from the device's record ends with the boards' labels as the battle's (the buffs recorded, Skill_powerup).
+        /// replay from the device's record ends with the boards' labels as the battle's (the buffs recorded, Skill_powerup);
+        /// the second's Elves (played from its first hand, whose names its mulligan's end hid) show their names in play, as in the battle.
         /// </summary>
         [Fact]
         public void ARallyingElfsBuffReplaysFromTheDevicesRecordAsInTheBattle()
@@ -381,13 +382,18 @@ namespace Game.Tests
             StepUntil(() => first.ReplayRowCount >= 1);
             first.PressReplay();
             string[] boards = null;
+            var names = new HashSet<string>();
             StepUntil(() =>
             {
                 if (!(bool)first.ReplayLeft && Zone(shown, 0) != null)
+                {
                     boards = Zone(shown, 1, true).Concat(Zone(shown, 3, true)).ToArray();
+                    names.UnionWith(Zone(shown, 3).Select(n => "EFieldCard/Card_E_" + n.Substring(5) + "/NormalNameLabelTemp").Select(p => (bool)first.Shows(p) ? (string)first.Label(p) : "(off)"));
+                }
                 return first.ReplayLeft;
             });
             Assert.Equal(battle, boards);
+            Assert.Equal(new[] { "Rallying Elf" }, names);
             Assert.Empty(first.Exceptions);
         }
 

@@ -1355,6 +1355,12 @@ namespace Game.Tests
             return Find(path, 1).GetComponent<UILabel>().text;
         }
 
+        /// <summary>Whether the label at the path is switched on (drawn; the player's tree marks one off '(off)').</summary>
+        public bool Shows(string path)
+        {
+            return Find(path, 1).GetComponent<UILabel>().enabled;
+        }
+
         public bool Has(string path, int nth = 1)
         {
             try { return Find(path, nth) != null; } catch (InvalidOperationException) { return false; }

@@ -160,8 +160,9 @@ namespace Game.Tests
                 c => Assert.False(c.BattleCardView.GameObject.activeSelf));
             Assert.All(player.HandCardList.Concat(player.InPlayCards).Concat(resumed.BattleEnemy.InPlayCards).Where(c => c.IsUnit),
                 c => Assert.Equal(c.Atk + "/" + c.Life, c.BattleCardView.CardTemplate.AtkLabelTemp.text + "/" + c.BattleCardView.CardTemplate.LifeLabelTemp.text));
-            // Each board card, either side's, shows its base cost, as before the quit.
+            // Each board card, either side's, shows its base cost and its name (the enemy's from its first hand too), as before the quit.
             Assert.All(player.InPlayCards.Concat(resumed.BattleEnemy.InPlayCards), c => Assert.Equal(c.BaseParameter.Cost.ToString(), c.BattleCardView.CardTemplate.NormalCostLabelTemp.text));
+            Assert.All(player.InPlayCards.Concat(resumed.BattleEnemy.InPlayCards), c => Assert.True(c.BattleCardView.CardTemplate.NormalNameLabelTemp.enabled, c.BaseParameter.CardName));
             Assert.DoesNotContain(UnityEngine.Object.FindObjectsOfType<Wizard.Battle.Mulligan.MulliganInfoControl>(), i => i.gameObject.activeInHierarchy);
             // Each board card, either side's, stands at its own place on its board, face up at its board size (out of the hand's view).
             PlayerLoopRunner.RunFrames(30);

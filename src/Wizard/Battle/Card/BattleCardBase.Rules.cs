@@ -408,7 +408,7 @@ namespace Wizard.Battle.Card
         /// <summary>
         /// Rebuilds the in-play view after a recovery (the replayed moves played no effects): the
         /// card leaves the hand's view that the first hand was laid out in and shows on its side's
-        /// board, upright at its board size, with its base cost (as its landing shows it); index is the card's place in play.
+        /// board, upright at its board size, with its base cost and its name (as its landing shows them); index is the card's place in play.
         /// </summary>
         public VfxBase RecoveryInPlay(int index)
         {
@@ -428,6 +428,7 @@ namespace Wizard.Battle.Card
                         view.GameObject.SetActive(true);
                         view.GameObject.transform.SetSiblingIndex(index);
                         view.UpdateCostWithoutFixedUse(BaseParameter.Cost);
+                        view.CardTemplate.ShowNameLabel();
                     }
                 }),
                 view.RecoveryInPlay());
