@@ -9,8 +9,8 @@ namespace GameServer
 	{
 		public const string ARENA_COLOSSEUM = "colosseum", ARENA_COMPETITION = "competition";
 		public const int ARENA_EVENT_ID = 1;
-		// The client's ArenaColosseum.eRound.Round1 and eEntryStatus.SetUpComplete.
-		public const int COLOSSEUM_ROUND1 = 1, COLOSSEUM_SET_UP_COMPLETE = 3;
+		// The client's ArenaColosseum.eRound.Round1 and eEntryStatus.SetUpComplete; its rounds Round1 to FinalB (the detail's groups).
+		public const int COLOSSEUM_ROUND1 = 1, COLOSSEUM_SET_UP_COMPLETE = 3, COLOSSEUM_ROUNDS = 5;
 		// The client's ArenaCompetition.EntryStatusType.
 		public const int COMPETITION_NOT_ENTRY = 0, COMPETITION_NOT_REGIST_DECK = 1, COMPETITION_IN_BATTLE = 2;
 		// The client's ArenaCompetition.EntryCostType.EntryWithCost (an entry paid, no free trial) and FreebieStatusType.Before, PermanentEntryDone.
@@ -190,6 +190,12 @@ namespace GameServer
 		//! The event's round ends a week after the server started.
 		private static readonly long ArenaRoundEnd = System.DateTimeOffset.UtcNow.AddDays(7).ToUnixTimeSeconds();
 
+		//! The date text of the given weeks after the first round's end; the colosseum's stages (round 1, round 2 A/B, the finals A/B) follow each other a week each.
+		private static string ArenaWeekText(int weeks) => Time(System.DateTimeOffset.FromUnixTimeSeconds(ArenaRoundEnd).AddDays(7 * weeks).UtcDateTime);
+
+		//! A period's text: from the start's date text to the end's.
+		private static string ArenaPeriodText(int startWeeks, int endWeeks) => ArenaWeekText(startWeeks) + " ~ " + ArenaWeekText(endWeeks);
+
 		/// <summary>The deck an arena event's battle is played with: the current deck of the user's entry (null: none).</summary>
 		public JsonObject ArenaEntryDeck(User u, string arenaEvent)
 		{
@@ -279,6 +285,9 @@ namespace GameServer
 				["is_join"] = e != null, ["is_deck_entry"] = nos.Count > 0, ["is_round_period"] = true,
 				["round_id"] = COLOSSEUM_ROUND1, ["entry_status"] = nos.Count > 0 ? COLOSSEUM_SET_UP_COMPLETE : 0,
 				["deck_entry_id"] = e == null ? 0 : e.EntryId, ["round_end_unix_time"] = ArenaRoundEnd,
+				// The event from round 1's start to the finals' end; each round's (its stage's) start and end (round / 2 weeks after round 1's end).
+				["colosseum_time_text"] = ArenaPeriodText(-1, 2), ["now_round_time_text"] = ArenaPeriodText(-1, 0),
+				["detail_list"] = new JsonArray(Enumerable.Range(COLOSSEUM_ROUND1, COLOSSEUM_ROUNDS).Select(r => (JsonNode)new JsonObject { ["round_start_time_text"] = ArenaWeekText(r / 2 - 1), ["round_end_time_text"] = ArenaWeekText(r / 2) }).ToArray()),
 				// The two-pick run's count of battles; no rewards here, so each win count's box is of the first grade.
 				["max_battle_count"] = ModesApis.MAX_BATTLE_COUNT, ["battle_result_list"] = new JsonArray((e == null ? new List<bool>() : e.Results).Select(r => (JsonNode)(r ? 1 : 0)).ToArray()),
 				["win_count"] = e == null ? 0 : e.Results.Count(r => r),
@@ -294,6 +303,8 @@ namespace GameServer
 			{
 				["competition_id"] = ARENA_EVENT_ID, ["rule"] = CompetitionTwoPick ? RULE_TWO_PICK : 0, ["deck_format"] = CompetitionTwoPick ? API_FORMAT_TWO_PICK : 1,
 				["max_deck_no"] = CompetitionTwoPick ? COMPETITION_TWO_PICK_DECKS : 1, ["entry_end_unix_time"] = ArenaRoundEnd,
+				// The entry period and the round, both until the round's end.
+				["entry_time_text"] = ArenaPeriodText(-1, 0), ["now_round_time_text"] = ArenaPeriodText(-1, 0),
 				// Held for a fee: an entry is paid for and is one challenge.
 				["cost_type"] = COMPETITION_ENTRY_WITH_COST, ["max_challenge_count"] = 1, ["max_entry_count"] = COMPETITION_MAX_ENTRIES,
 			});

@@ -137,6 +137,16 @@ namespace Game.Tests
 			Assert.True(Data.ArenaData.ColosseumData.isJoin);
 			Assert.True(Data.ArenaData.ColosseumData.IsDeckEntry);
 			Assert.Equal("starter_forest", Data.ArenaData.ColosseumData.DeckList[0].GetDeckName());
+			// Its detail shows each stage's start and end, the server's rounds' times (round 1's end the second stage's start).
+			Click("Colosseum/_colosseumDetailButton");
+			var details = Data.ArenaData.ColosseumData.DetailData;
+			Assert.Equal(GameServer.Server.COLOSSEUM_ROUNDS, details.Count);
+			Assert.NotEqual("", details[3].RoundTimeEndText);
+			Assert.Equal(details[0].RoundTimeEndText, details[1].RoundTimeStartText);
+			Assert.Equal(details[1].RoundTimeStartText, UnityEngine.GameObject.Find("_round2TitleLabels1").GetComponent<UILabel>().text);
+			Assert.Equal(details[3].RoundTimeEndText, UnityEngine.GameObject.Find("_round3TitleLabels2").GetComponent<UILabel>().text);
+			UIManager.GetInstance().NowOpenDialog.Close();
+			Step(() => UIManager.GetInstance().NowOpenDialog == null);
 			// A second visit (back to the arena, then ButtonResume) makes the screen anew: its battle button holds one effect.
 			Click("Colosseum/TopBar/BackButton");
 			Click("_colosseumRoot/_colosseumEntryRoot/ButtonResume");
@@ -185,6 +195,9 @@ namespace Game.Tests
 		public void Competition_LobbyAfterAPaidEntryShowsNoneOfTheFreeTrialsLockedParts()
 		{
 			OpenArenaEvent(GameServer.Server.ARENA_COMPETITION, "_competitonCardPanel");
+			// Before an entry the page shows the entry period, the server's.
+			Assert.NotEqual("", Data.ArenaData.CompetitionData.EntryTimeText);
+			Assert.Equal(Data.ArenaData.CompetitionData.EntryTimeText, UnityEngine.GameObject.Find("_periodTimeLabel").GetComponent<UILabel>().text);
 			Click("_competitionEntryRoot/ButtonEntry");
 			Assert.Equal("Competition_0077", UnityEngine.GameObject.Find("CompetitionEntryDialog(Clone)/_mainText").GetComponent<UILabel>().text);
 			Assert.Equal(GameServer.Server.ARENA_ENTRY_RUPY.ToString(), UnityEngine.GameObject.Find("_entryRupyButton/_rupyButtonUseNum").GetComponent<UILabel>().text);
