@@ -80,6 +80,7 @@ public class CardPackManager : MonoBehaviour
             {
                 template.SetId(packList[i].card_id);
                 template.HideNum();
+                template.SetBossRushIconSprite(string.Empty);
                 if (template._nameLabel != null)
                 {
                     template._nameLabel.text = string.Empty;

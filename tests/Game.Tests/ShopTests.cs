@@ -367,6 +367,9 @@ namespace Game.Tests
                 Assert.Null(GameObject.Find("_prefabDialogPurchaseConfirm(Clone)/_freePackRoot"));
                 ui.NowOpenDialog.transform.Find("button1").gameObject.SendMessage("OnClick");
                 Step(() => GameObject.Find("_cardRoot/Card" + (GameServer.Server.CARDS_PER_PACK - 1)) != null, "opened pack");
+                // A card waiting to turn shows no boss rush icon.
+                Assert.Equal(string.Empty, GameObject.Find("_cardRoot/Card" + (GameServer.Server.CARDS_PER_PACK - 1)).GetComponent<CardListTemplate>()._nameLabel.text);
+                Assert.Null(GameObject.Find("_cardRoot/Card" + (GameServer.Server.CARDS_PER_PACK - 1) + "/_bossRushIconSprite"));
                 Assert.NotNull(GameObject.Find("_cardPackManager/_skipButton"));
                 Assert.Null(GameObject.Find("_cardPackManager/_finishButton"));
                 // The pack list hides with its panel while the cards show: its skip toggle, drumroll, format buttons and purchase layouts.
