@@ -49,6 +49,8 @@ public partial class UIManager
 		}
 		_Footer = Instantiate(_footerPrefab, transform);
 		_Footer.name = "_Footer";
+		// Made again, it marks the screen's tab, as the screen marked it when it was first made.
+		_Footer.UpdateCurrentIndex(next.ViewScene);
 	}
 
 	public void DisposeFooterMenu()

@@ -494,6 +494,13 @@ namespace Game.Tests
                 var ids = picks["deck_info"]["card_ids"];
                 drafts[viewerId] = (classId, picks["deck_info"]["entry_id"].ToInt(), Enumerable.Range(0, ids.Count).Select(i => ids[i].ToInt()).ToList());
             }
+            // The two-pick screen shows the draft (its footer marks the arena's tab), as the arena page opens it.
+            if (!sealedRun)
+            {
+                a.OpenTwoPick();
+                b.OpenTwoPick();
+                StepUntil(() => a.Has("_Footer/_currentMarks3") && b.Has("_Footer/_currentMarks3"));
+            }
             a.StartMatching(drafts[(int)a.ViewerId].Entry, drafts[(int)a.ViewerId].Class, !sealedRun, sealedRun);
             StepUntil(() => a.MatchingState == 3003);
             b.StartMatching(drafts[(int)b.ViewerId].Entry, drafts[(int)b.ViewerId].Class, !sealedRun, sealedRun);
@@ -522,6 +529,14 @@ namespace Game.Tests
                 : LitJson.JsonMapper.ToObject(_server.Handle("arena_two_pick/top", "{}", _server.GetUser((int)c.ViewerId).Udid, c.ViewerId.ToString()))["data"]["battle_result"]["result_list"].ToJson();
             Assert.Equal(sealedRun ? "False" : "[0]", results(a));
             Assert.Equal(sealedRun ? "True" : "[1]", results(b));
+            if (!sealedRun)
+            {
+                // The home button goes back to the two-pick screen, its footer marking the arena's tab alone.
+                StepUntil(() => a.IsResultHomeShown);
+                a.Click("HomeBtnObj");
+                StepUntil(() => a.IsTwoPickShown);
+                Assert.Equal("_currentMarks3", string.Join(" ", Enumerable.Range(0, 7).Select(i => "_currentMarks" + i).Where(m => a.Has("_Footer/" + m))));
+            }
         }
 
         [Fact]
@@ -1277,6 +1292,19 @@ namespace Game.Tests
                 UIManager.GetInstance().ChangeViewScene(UIManager.ViewScene.Gathering);
             }));
         }
+
+        /// <summary>The two-pick screen, as the arena page opens it.</summary>
+        public void OpenTwoPick()
+        {
+            if (ToolboxGame.UIManager == null)
+                new GameObject("UIManager").AddComponent<UIManager>();
+            var load = new LoadTask();
+            load.SetParameter();
+            _manager.StartCoroutine(_manager.Connect(load, r => UIManager.GetInstance().ChangeViewScene(UIManager.ViewScene.TwoPick)));
+        }
+
+        /// <summary>The two-pick screen shows, its fade open.</summary>
+        public bool IsTwoPickShown { get { return UIManager.GetInstance().IsCurrentScene(UIManager.ViewScene.TwoPick) && UIManager.GetInstance().IsFadeIn; } }
 
         /// <summary>The home screen, as the title's start opens it once the home's data is loaded.</summary>
         public void OpenHome()
