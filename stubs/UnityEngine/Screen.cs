@@ -9,16 +9,17 @@ namespace UnityEngine
 
     public sealed partial class Screen
     {
-        static int s_width = 1280, s_height = 720;
-        public static int width { get { return s_width; } }
-        public static int height { get { return s_height; } }
+        // The window's size is kept with the saved settings (PlayerPrefs, under the data folder), as a standalone player keeps it between runs.
+        const string WidthKey = "Screenmanager Resolution Width", HeightKey = "Screenmanager Resolution Height";
+        public static int width { get { return PlayerPrefs.GetInt(WidthKey, 1280); } }
+        public static int height { get { return PlayerPrefs.GetInt(HeightKey, 720); } }
         public static bool fullScreen { get; set; }
         public static ScreenOrientation orientation { get; set; } = ScreenOrientation.LandscapeLeft;
         public static int sleepTimeout { get; set; } = SleepTimeout.SystemSetting;
         public static bool autorotateToLandscapeLeft { get; set; } = true;
         public static bool autorotateToLandscapeRight { get; set; } = true;
-        public static Rect safeArea { get { return new Rect(0, 0, s_width, s_height); } }
-        public static void SetResolution(int width, int height, bool fullscreen) { s_width = width; s_height = height; fullScreen = fullscreen; }
+        public static Rect safeArea { get { return new Rect(0, 0, width, height); } }
+        public static void SetResolution(int width, int height, bool fullscreen) { PlayerPrefs.SetInt(WidthKey, width); PlayerPrefs.SetInt(HeightKey, height); fullScreen = fullscreen; }
     }
 
     public enum KeyCode

@@ -164,7 +164,7 @@ namespace Game.Tests
 
         /// <summary>
         /// Home's card ring turned by a drag on it brings another held card to the front, which the evolve button evolves;
-        /// after a restart (the objects destroyed, the settings written and read again) the home shows that card at the front.
+        /// after a restart (the objects destroyed, the settings written and read again) the home shows that card at the front, and the options the resolution set before.
         /// </summary>
         [Fact]
         public void HomeRingTurnedByADrag_BringsAnotherCardToTheFront_KeptAfterARestart()
@@ -178,14 +178,29 @@ namespace Game.Tests
             Assert.Equal(new[] { "3", "3", "1", "Storm Rider" }, card());
             Click("cardMoveManager/sinkaButton");
             Assert.Equal(new[] { "3", "5", "3", "Storm Rider" }, card());
+            // The options' resolution set to its first row, 1024×768.
+            Func<string> resolution = () => GameObject.Find("RESOLUTION/_state/width")?.GetComponent<UILabel>().text + "×" + GameObject.Find("RESOLUTION/_state/height")?.GetComponent<UILabel>().text;
+            Wizard.Dialog.Setting.SettingBase.CreateDialog(Wizard.Dialog.Setting.SettingBase.Type.NORMAL);
+            Click("RESOLUTION/_button");
+            Click("_table/_resolutionItem");
+            Assert.Equal("1024×768", resolution());
+            Click("DialogPrefab(Clone)/button1");
+            StepFrames(() => UIManager.GetInstance().NowOpenDialog == null);
 
             PlayerLoopRunner.Reset();
             GameMgr.Destroy();
             PlayerPrefs.Save();
             PlayerPrefs.Reload();
+            // The window's size is kept with the settings for the next start, as the engine keeps a standalone player's.
+            Assert.Equal(1024, PlayerPrefs.GetInt("Screenmanager Resolution Width"));
             BootToHome();
             StepFrames(() => card()[1] != null);
             Assert.Equal(new[] { "3", "3", "1", "Storm Rider" }, card());
+            Wizard.Dialog.Setting.SettingBase.CreateDialog(Wizard.Dialog.Setting.SettingBase.Type.NORMAL);
+            StepFrames(() => resolution() != "×");
+            Assert.Equal("1024×768", resolution());
+            Click("DialogPrefab(Clone)/button1");
+            StepFrames(() => UIManager.GetInstance().NowOpenDialog == null);
             // Each of the ring's 40 places shows a card of the deck, the 30-card default deck's filling them in turn: place 37, its eighth.
             DragAcross("cardMoveManager/scrollColliderObj", 600f);
             PlayerLoopRunner.RunFrames(300);
