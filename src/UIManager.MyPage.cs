@@ -28,6 +28,8 @@ public partial class UIManager
 		background.ViewScene = ViewScene.CommonBackGround;
 		_views[ViewScene.CommonBackGround] = background;
 		background.FirstStartView();
+		// Made (again after a battle), it loads the home's background, which the screens that use it wait for (the gathering's page, left to from a room, before its fade opens).
+		background.ChangeMyPageBG();
 	}
 
 	//! The title hands over with a simple change and a change lock (NextSceneSwitcher); the next screen gives it back when it is ready or destroys the title.

@@ -673,6 +673,12 @@ namespace Game.Tests
             StepUntil(() => master.CurrentTurn == 1 && member.CurrentTurn == 1);
             member.RetireFromMenu();
             StepUntil(() => master.IsFinishReported && member.IsFinishReported && master.IsInRoom && member.IsInRoom);
+            // The member leaves the room: the gathering's page shows again, its fade open.
+            member.Click("Room/TopBar/BackButton");
+            StepUntil(() => member.Has("DialogPrefab(Clone)/button1"));
+            member.Click("DialogPrefab(Clone)/button1");
+            StepUntil(() => member.Has("Gathering/_joiningRoot") && member.IsFadeOpen);
+            Assert.False(member.Has("_loadingLayerObject/Fade/FadeSprite"));
             master.OpenReplayList();
             member.OpenReplayList();
             StepUntil(() => master.ReplayRowCount == 1 && member.ReplayRowCount == 1);
@@ -1139,8 +1145,8 @@ namespace Game.Tests
             var load = new LoadTask();
             load.SetParameter();
             yield return _manager.Connect(load, null, null, null);
-            // Back in a room after its battle (the battle dropped already), the home opens from the room screen.
-            if (UIManager.GetInstance().IsCurrentScene(UIManager.ViewScene.Room))
+            // Back in a room after its battle (the battle dropped already), the home opens from the room screen (or the gathering's page left to).
+            if (UIManager.GetInstance().IsCurrentScene(UIManager.ViewScene.Room) || UIManager.GetInstance().IsCurrentScene(UIManager.ViewScene.Gathering))
                 UIManager.GetInstance().ChangeViewScene(UIManager.ViewScene.MyPage);
             else
                 GameMgr.GetIns().GetBattleCtrl().BattleEnd(UIManager.ViewScene.MyPage, null, p => p.IsDestroy_CurrentView = true);
