@@ -52,12 +52,15 @@ namespace GameServer
 				handlers[battle + "/finish"] = BattleFinish;
 			}
 			// A room battle's finish: the room's answer, and the battle kept for the replay list as a free battle's.
-			handlers["open_room_battle/finish"] = c =>
+			foreach (string room in new[] { "open_room_battle", "open_room_two_pick_battle" })
 			{
-				JsonNode answer = Online(c);
-				KeepBattle(c, Int(c.Body, "class_id"), Int(c.Body, "battle_result") == 1 && Int(c.Body, "is_retire") == 0);
-				return answer;
-			};
+				handlers[room + "/finish"] = c =>
+				{
+					JsonNode answer = Online(c);
+					KeepBattle(c, Int(c.Body, "class_id"), Int(c.Body, "battle_result") == 1 && Int(c.Body, "is_retire") == 0);
+					return answer;
+				};
+			}
 		}
 
 		/// <summary>

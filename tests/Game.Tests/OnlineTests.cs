@@ -860,6 +860,15 @@ namespace Game.Tests
             owner.Click("m_btnReady");
             guest.Click("m_btnReady");
             StepUntil(() => owner.IsBattleStarted && guest.IsBattleStarted && owner.Has("MulliganDecideButton") && guest.Has("MulliganDecideButton"));
+            // A retire ends the battle (open_room_two_pick_battle/finish): it is in both replay lists.
+            owner.Click("MulliganDecideButton");
+            guest.Click("MulliganDecideButton");
+            StepUntil(() => owner.CurrentTurn == 1 && guest.CurrentTurn == 1);
+            guest.RetireFromMenu();
+            StepUntil(() => owner.IsFinishReported && guest.IsFinishReported && owner.IsInRoom && guest.IsInRoom);
+            owner.OpenReplayList();
+            guest.OpenReplayList();
+            StepUntil(() => owner.ReplayRowCount == 1 && guest.ReplayRowCount == 1);
         }
 
         /// <summary>A watcher decides nothing in the players' mulligan: its battle screen shows no decide button.</summary>
