@@ -319,7 +319,7 @@ namespace UnityEngine
             if (c.m_gameObject.m_blank) LayPartsInHolders(c, made);
             if (c.m_gameObject.m_blank) LayPartsInGroups(c, made);
             if (c.m_gameObject.m_blank) LayModeParts(c, made);
-            if (c.m_gameObject.m_blank) { LayPartsInContentRoot(c, made); LayPartsInRemadePanel(c, made); }
+            if (c.m_gameObject.m_blank) { LayPartsInContentRoot(c, made); LayPartsInRemadePanel(c, made); LayPartsInHandedRoot(c, made); }
             if (c.m_gameObject.m_blank) HideUnsetBlocks(c, made);
             if (c.m_gameObject.m_blank) LayPartsInFadedPanel(c, made);
             if (c.m_gameObject.m_blank) LayPartsInHiddenPanel(c, made);

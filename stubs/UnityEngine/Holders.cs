@@ -190,6 +190,32 @@ namespace UnityEngine
             }
         }
 
+        // A root object that its holder's code hands to another of the program's parts which takes it in (the next call after reading it
+        // makes its own object the parent of its first argument, `obj.transform.parent = transform`: DialogBase.SetObj) is the content the
+        // holder's prefab draws there: the holder's parts laid loose beside it lie in it, and it draws in a panel of its own, as a dialog's
+        // content does (DeckIntroduction._dialogAttachRoot: the tabs, class texts and deck list shown in the dialog; CreateSelectSeriesIdDialog
+        // stacks the period picker over its panel).
+        static void LayPartsInHandedRoot(Component c, List<GameObject> made)
+        {
+            var fields = SerializedFields(c.GetType());
+            Func<FieldInfo, GameObject> part = f => (f.GetValue(c) as Component)?.m_gameObject ?? f.GetValue(c) as GameObject;
+            Func<FieldInfo, bool> laid = f => part(f) != null && made.Contains(part(f)) && part(f).m_transform.m_parent == c.m_gameObject.m_transform;
+            Func<MethodBase, List<Instruction>, int, bool> takes = (m, il, k) => il[k].Op == OpCodes.Ldarg_1 && Getter(m, il[k + 1], "get_transform") && il[k + 2].Op == OpCodes.Ldarg_0
+                && Getter(m, il[k + 3], "get_transform") && Called(m, il[k + 4])?.Name == "set_parent";
+            Func<MethodBase, bool> takesIn = m => m != null && !m.IsStatic && m.DeclaringType != c.GetType() && OwnPart(m.DeclaringType) && m.GetParameters().FirstOrDefault()?.ParameterType == typeof(GameObject)
+                && Instructions(m).Where(i => i.Op != OpCodes.Nop).ToList() is var il && Enumerable.Range(0, Math.Max(il.Count - 4, 0)).Any(k => takes(m, il, k));
+            foreach (var root in fields.Where(f => f.FieldType == typeof(GameObject) && laid(f)))
+            {
+                bool handed;
+                lock (s_copiedOnly)
+                    handed = CodeOf(c.GetType()).Any(kv => Enumerable.Range(0, kv.Value.Count).Any(i => kv.Value[i].Op == OpCodes.Ldfld && kv.Value[i].Token == root.MetadataToken && kv.Key.Module == root.Module
+                        && kv.Value.Skip(i + 1).FirstOrDefault(x => x.Op == OpCodes.Call || x.Op == OpCodes.Callvirt) is Instruction n && takesIn(Called(kv.Key, n))));
+                if (!handed) continue;
+                foreach (var f in fields.Where(f => f != root && laid(f)).ToList()) part(f).m_transform.SetParent(part(root).m_transform, false);
+                if (part(root).FindComponent(typeof(global::UIPanel)) == null) part(root).AddComponent(typeof(global::UIPanel));
+            }
+        }
+
         // A seat whose flag `_isX` stays false (its prefab not named for X: the own seat, `_playerDisplayPrefab`) has none of the parts
         // named for X (RoomPlayerDisplayBase._enemyKickButton) nor of those its code may show only inside an `if (_isX)` (`_friendMark`,
         // `_sameGuildIcon`, `_friendAddButton`, `_inviteGuildAndFriendButton`): they lie on the other seat's prefab alone, the field left empty.

@@ -81,6 +81,17 @@ namespace Game.Tests
                 Assert.NotNull(GameObject.Find("_pagePrefabCard(Clone)/_cardListButton"));
                 Click("_deckButton");
             }
+            // The deck menu's introduction shows its contents in its dialog (the class, the decks), and the dialog's period button opens
+            // the picker over it; its decision closes it, the introduction left open.
+            Click("_deckIntroductionButtons0");
+            Step(() => GameObject.Find("DialogPrefab(Clone)/_dialogAttachRoot/_className")?.GetComponent<UILabel>().text == "Forest"
+                && GameObject.Find("DialogPrefab(Clone)/_dialogAttachRoot/_scrollView/_deckListGrid/_introductionItemPrefab") != null, "deck introduction");
+            Click("DialogPrefab(Clone)/button1");
+            Step(() => ui.NowOpenDialog?.transform.Find("DeckIntroductionPeriodSelectDialog(Clone)") != null, "period picker");
+            ui.NowOpenDialog.transform.Find("button1").gameObject.SendMessage("OnClick");
+            Step(() => GameObject.Find("DeckIntroductionPeriodSelectDialog(Clone)") == null && ui.NowOpenDialog?.transform.Find("_dialogAttachRoot") != null, "picker closed");
+            ui.NowOpenDialog.transform.Find("button2").gameObject.SendMessage("OnClick");
+            Step(() => GameObject.Find("_dialogAttachRoot") == null, "introduction closed");
 
             var routes = new (int Tab, string[] Buttons, UIManager.ViewScene Screen)[]
             {
