@@ -55,6 +55,13 @@ namespace UnityEngine
                     : Enumerable.Empty<FieldInfo>();
                 foreach (var p in run.Where(laid).Select(part).ToList()) p.m_transform.SetParent(part(fields[a]).m_transform, false);
             }
+            // An object `X` that the code shows or hides holds the label `_xLabel` made beside it, as the prefab draws the text in the object
+            // it shows it with (CardDetailUI.CardNum: _cardNumLabel, hidden for a plate that shows no count; GachaLayoutPurchaseButton._ribbon: _ribbonLabel).
+            Func<string, string> lower = n => n.TrimStart('_').Length == 0 ? n : char.ToLowerInvariant(n.TrimStart('_')[0]) + n.TrimStart('_').Substring(1);
+            foreach (var o in fields.Where(f => f.FieldType == typeof(GameObject) && part(f) != null && made.Contains(part(f)) && ShowsOrHides(f)))
+                foreach (var l in fields.Where(f => f.FieldType == typeof(global::UILabel) && lower(f.Name) == lower(o.Name) + "Label" && part(f) != null && made.Contains(part(f))
+                    && part(f).m_transform.m_parent == part(o).m_transform.m_parent).ToList())
+                    part(l).m_transform.SetParent(part(o).m_transform, false);
             foreach (var b in fields.Where(f => System.Text.RegularExpressions.Regex.IsMatch(f.Name, "^_*([A-Za-z0-9]\\w*?(Button|Btn)|btn[A-Z]\\w*)$")))
             {
                 var label = fields.Where(f => (f.Name == b.Name + "Label" || (b.Name.StartsWith("_btn", StringComparison.Ordinal) && f.Name == "_label" + b.Name.Substring(4))) && widget(f)).Select(part).FirstOrDefault();

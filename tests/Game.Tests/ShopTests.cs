@@ -386,6 +386,15 @@ namespace Game.Tests
                 {
                     Assert.Equal(CardMaster.GetInstance().GetCardParameterFromId(Data.PackOpen.data.pack_list[i].card_id).CardName, GameObject.Find("_cardRoot/Card" + i).GetComponent<CardListTemplate>()._nameLabel.text);
                 }
+                if (open == 0)
+                {
+                    // A pack card's detail shows no count, as its plate shows none: CardNum hides with its label.
+                    Click("_cardRoot/Card3");
+                    Step(() => GameObject.Find("_cardDetailPrefab(Clone)/_nameValueLabel") != null, "card detail");
+                    Assert.Null(GameObject.Find("_cardNumLabel"));
+                    Click("_cardDetailPrefab(Clone)/ReturnButton");
+                    Step(() => GameObject.Find("_cardDetailPrefab(Clone)/_nameValueLabel") == null, "detail closed");
+                }
                 Assert.Null(GameObject.Find("_cardPackManager/_skipButton"));
                 Click("_cardPackManager/_finishButton");
                 Step(() => !((GachaUI)ui.GetUiBaseOfCurrentScene()).IsDuringPackOpen && GameObject.Find("_cardPackTopPanel") != null, "packs again");
