@@ -241,9 +241,9 @@ namespace Player
         {
             if (!t.gameObject.activeInHierarchy) return;
             sb.Append(' ', depth * 2).Append(t.name);
-            // A widget NGUI draws at alpha 0 (its own, or its panel's, a panel's taken with those it lies in) is not seen.
+            // A widget NGUI draws at alpha 0 (its own, or its panel's) is not seen.
             var rect = t.GetComponent<UIRect>();
-            if (rect != null && (rect.alpha < 0.001f || (rect is UIWidget w && w.panel != null && w.panel.gameObject.GetComponentsInParent<UIPanel>(true).Any(p => p.alpha < 0.001f)))) sb.Append(" (alpha 0)");
+            if (rect != null && (rect.alpha < 0.001f || (rect is UIWidget w && w.panel != null && w.panel.alpha < 0.001f))) sb.Append(" (alpha 0)");
             // NGUI draws no widget switched off (its component disabled, as a hidden hand card's name label).
             if (rect is UIWidget widget && !widget.enabled) sb.Append(" (off)");
             if (t.GetComponent<UIButton>() is UIButton button && !button.isEnabled) sb.Append(" (disabled)");
