@@ -902,11 +902,21 @@ public partial class NewReplayBattleMgr
         return choiceCards;
     }
 
-    /// <summary>The two sides' status panels show the recorded hand, cemetery and deck counts.</summary>
+    /// <summary>
+    /// The two sides' status panels show the recorded hand, cemetery and deck counts when the step's turn in the queue
+    /// comes, after the card moves queued before it (a played spell leaves the hand before the cemetery counts it).
+    /// </summary>
     public void UpdateStatusPanel(LitJson.JsonData playerStatus, LitJson.JsonData enemyStatus)
     {
-        ShowRecordedStatus(BattlePlayer, playerStatus);
-        ShowRecordedStatus(BattleEnemy, enemyStatus);
+        VfxBase show = InstantVfx.Create(() => { ShowRecordedStatus(BattlePlayer, playerStatus); ShowRecordedStatus(BattleEnemy, enemyStatus); });
+        if (IsDuringSkillProcess)
+        {
+            SkillVfxStack.Peek().RegisterToMainVfx(show);
+        }
+        else
+        {
+            VfxMgr.RegisterSequentialVfx(show);
+        }
     }
 
     private static void ShowRecordedStatus(BattlePlayerBase player, LitJson.JsonData status)

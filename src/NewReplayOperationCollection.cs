@@ -1300,7 +1300,7 @@ public class NewReplayOperationCollection
 	/// <summary>ステータス情報を表示更新</summary>
 	public void UpdateStatusPanel()
 	{
-		// This applies at once and is not sequenced with the queued effects.
+		// This is queued behind the effects registered before it (NewReplayBattleMgr.UpdateStatusPanel).
 		_networkReplayBattleMgr.UpdateStatusPanel(_receivedData.PlayerStatusPanelInfo, _receivedData.EnemyStatusPanelInfo);
 	}
 

@@ -96,13 +96,13 @@ namespace Game.Tests
         }
 
         /// <summary>
-        /// Both on decks of Goblins (1/2 for 1) play one and attack the leader with the others each turn; the first
+        /// Both on decks of Goblins (1/2 for 1; or of the class and card given) play one and attack the leader with the others each turn; the first
         /// retires in its fourth turn (or after the turns given). Its replay list's row is pressed: the device's record plays. The battle as
         /// the first saw it at the start of each of its turns (both sides, its own first).
         /// </summary>
-        private (dynamic, List<string>) ABattleReplayedFromTheDevice(int turns = 6)
+        private (dynamic, List<string>) ABattleReplayedFromTheDevice(int turns = 6, int classId = 1, int card = 100011010)
         {
-            var (a, b) = InTheMulligan(1, i => 100011010);
+            var (a, b) = InTheMulligan(classId, i => card);
             a.SubmitMulligan();
             b.SubmitMulligan();
             StepUntil(() => a.CurrentTurn == 1 && b.CurrentTurn == 1);
@@ -115,7 +115,7 @@ namespace Game.Tests
                 if (turn % 2 == 0)
                     turnStarts.Add((string)first.Sides);
                 side.Attack();
-                side.PlayFirstPlayableCard();
+                side.PlayFirstPlayableCard(true);
                 StepUntil(() => side.PlayerBoard == other.EnemyBoard && side.EnemyBoard == other.PlayerBoard);
                 side.EndTurn();
             }
@@ -152,19 +152,31 @@ namespace Game.Tests
         }
 
         /// <summary>
-        /// After the mulligan the move-turn button opens the list of the recorded turns; its fifth (the first's third
-        /// turn) moves the replay there: the boards, hands, life and PP of the battle at that turn's start, then on
-        /// to the replay's end.
+        /// On decks of Volleys (3 to the enemy leader, played from the second turn on), after the mulligan the move-turn
+        /// button opens the list of the recorded turns; its fifth (the first's third turn) moves the replay there: the
+        /// boards, hands, life and PP of the battle at that turn's start, its cemetery count till the turn's Volley has
+        /// left the hand, then on to the replay's end.
         /// </summary>
         [Fact]
         public void TheMoveTurnListMovesTheReplayToTheChosenTurnAndItPlaysOnToItsEnd()
         {
-            var (first, turnStarts) = ABattleReplayedFromTheDevice();
+            var (first, turnStarts) = ABattleReplayedFromTheDevice(6, 2, 100211050);
             StepUntil(() => first.Has("BtnMoveTurn"));
             first.Click("BtnMoveTurn");
             first.Click("ReplayMoveTurnItem/Button", 5);
             StepUntil(() => first.ReplayMovedToTurn);
             Assert.Equal(turnStarts[2], (string)first.Sides);
+            // The player's cemetery count stays the battle's at that turn's start (its second turn's Volley) until the
+            // turn's Volley has left the hand; it counts it after.
+            int most = 0;
+            StepUntil(() =>
+            {
+                int shown = first.Shown("HandDeck");
+                most = Math.Max(most, shown);
+                Assert.True(shown < most || (string)first.PlayerGraveLabel == "1", "the cemetery counts a card in hand: " + (string)first.PlayerGraveLabel);
+                return shown < most;
+            });
+            StepUntil(() => first.PlayerGraveLabel == "2");
             StepUntil(() => first.ReplayLeft);
             Assert.Equal("LOSE", (string)first.ReplayResult);
             Assert.Empty(first.Exceptions);

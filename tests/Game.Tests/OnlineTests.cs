@@ -1239,6 +1239,9 @@ namespace Game.Tests
             }
         }
 
+        /// <summary>The player's cemetery count as its status panel shows it (GraveLabel).</summary>
+        public string PlayerGraveLabel { get { return ((UILabel)typeof(PlayerStatusPanelControl).GetField("GraveLabel", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(_battle.BattlePlayer.StatusPanelControl)).text; } }
+
         /// <summary>Both sides as the battle (or its replay) shows them: leader life and board, hand, PP.</summary>
         public string Sides { get { return string.Join(" / ", new Wizard.Battle.Player.BattlePlayerBase[] { _battle.BattlePlayer, _battle.BattleEnemy }.Select(side => Board(side) + " hand " + side.HandCardList.Count + " pp " + side.Pp)); } }
 
