@@ -727,13 +727,7 @@ namespace Game.Tests
             StepUntil(() => owner.IsBattleStarted && guest.IsBattleStarted && owner.IsInMulligan && guest.IsInMulligan);
             owner.SubmitMulligan();
             guest.SubmitMulligan();
-            StepUntil(() => owner.CurrentTurn == 1 && guest.CurrentTurn == 1);
-            guest.RetireFromMenu();
-            StepUntil(() => owner.IsFinishReported && guest.IsFinishReported && owner.IsInRoom && guest.IsInRoom);
-
-            owner.OpenReplayList();
-            guest.OpenReplayList();
-            StepUntil(() => owner.ReplayRowCount == 1 && guest.ReplayRowCount == 1);
+            GuestRetiresAndBothListTheRoomBattle(owner, guest);
             Assert.True(owner.Has("_winLabel") && !owner.Has("_loseLabel") && guest.Has("_loseLabel") && !guest.Has("_winLabel"));
             owner.PressReplay();
             StepUntil(() => owner.ReplayLeft);
@@ -884,6 +878,12 @@ namespace Game.Tests
             // A retire ends the battle (open_room_two_pick_battle/finish): it is in both replay lists.
             owner.Click("MulliganDecideButton");
             guest.Click("MulliganDecideButton");
+            GuestRetiresAndBothListTheRoomBattle(owner, guest);
+        }
+
+        /// <summary>The guest retires in turn 1: both are back in the room and the battle is in both replay lists.</summary>
+        private void GuestRetiresAndBothListTheRoomBattle(dynamic owner, dynamic guest)
+        {
             StepUntil(() => owner.CurrentTurn == 1 && guest.CurrentTurn == 1);
             guest.RetireFromMenu();
             StepUntil(() => owner.IsFinishReported && guest.IsFinishReported && owner.IsInRoom && guest.IsInRoom);
