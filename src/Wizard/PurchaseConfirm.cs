@@ -27,7 +27,6 @@ namespace Wizard
         [SerializeField] private UILabel _preReleasePointLabel;
         [SerializeField] private GameObject _freePackRoot;
         [SerializeField] private UILabel _freePackLabel;
-        [SerializeField] private GameObject _tutorialGuide;
 
         /// <summary>Whether the held amount covers the cost.</summary>
         public bool IsEnough { get; private set; }

@@ -186,7 +186,7 @@ namespace GameServer
 				["series_id"] = INTRODUCE_SERIES_ID,
 				["display_format"] = API_FORMAT_UNLIMITED,
 				["display_deck_list"] = decks,
-				["series_list"] = new JsonArray(new JsonObject { ["series_id"] = INTRODUCE_SERIES_ID, ["series_name"] = "", ["is_ts_rotation"] = 0 }),
+				["series_list"] = new JsonArray(new JsonObject { ["series_id"] = INTRODUCE_SERIES_ID, ["series_name"] = "Series " + INTRODUCE_SERIES_ID, ["is_ts_rotation"] = 0 }),
 			};
 		}
 
