@@ -37,8 +37,9 @@ namespace UnityEngine
     {
         public static Display[] displays { get; } = { new Display() };
         public static Display main { get { return displays[0]; } }
-        public int systemWidth { get { return Screen.width; } }
-        public int systemHeight { get { return Screen.height; } }
+        // The monitor's own size, fixed: the window (Screen) starts at it, and Screen.SetResolution changes the window only.
+        public int systemWidth { get { return 1280; } }
+        public int systemHeight { get { return 720; } }
     }
 
     public partial struct WebCamDevice { public string name { get; set; } }

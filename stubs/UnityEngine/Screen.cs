@@ -11,8 +11,8 @@ namespace UnityEngine
     {
         // The window's size is kept with the saved settings (PlayerPrefs, under the data folder), as a standalone player keeps it between runs.
         const string WidthKey = "Screenmanager Resolution Width", HeightKey = "Screenmanager Resolution Height";
-        public static int width { get { return PlayerPrefs.GetInt(WidthKey, 1280); } }
-        public static int height { get { return PlayerPrefs.GetInt(HeightKey, 720); } }
+        public static int width { get { return PlayerPrefs.GetInt(WidthKey, Display.main.systemWidth); } }
+        public static int height { get { return PlayerPrefs.GetInt(HeightKey, Display.main.systemHeight); } }
         public static bool fullScreen { get; set; }
         public static ScreenOrientation orientation { get; set; } = ScreenOrientation.LandscapeLeft;
         public static int sleepTimeout { get; set; } = SleepTimeout.SystemSetting;

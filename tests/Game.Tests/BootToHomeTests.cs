@@ -210,8 +210,16 @@ namespace Game.Tests
             Wizard.Dialog.Setting.SettingBase.CreateDialog(Wizard.Dialog.Setting.SettingBase.Type.NORMAL);
             StepFrames(() => resolution() != "×");
             Assert.Equal("1024×768", resolution());
+            // The list still offers the sizes that fit the display (1280×720), not only the kept window's: its second row is chosen.
+            Click("RESOLUTION/_button");
+            Step(() => GameObject.Find("_table/_resolutionItem") != null, "resolution list");
+            Transform rows = GameObject.Find("_table/_resolutionItem").transform.parent;
+            Assert.Equal(2, rows.childCount);
+            rows.GetChild(1).gameObject.SendMessage("OnClick");
+            Assert.Equal("1280×720", resolution());
             Click("DialogPrefab(Clone)/button1");
             StepFrames(() => UIManager.GetInstance().NowOpenDialog == null);
+            Assert.Equal(1280, PlayerPrefs.GetInt("Screenmanager Resolution Width"));
             // Each of the ring's 40 places shows a card of the deck, the 30-card default deck's filling them in turn: place 37, its eighth.
             DragAcross("cardMoveManager/scrollColliderObj", 600f);
             PlayerLoopRunner.RunFrames(300);
