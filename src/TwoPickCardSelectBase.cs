@@ -101,6 +101,8 @@ public abstract class TwoPickCardSelectBase : MonoBehaviour
         {
             _pickCountLabel.text = string.Format("{0}/{1}", deck.cardIds.Length, Deck.DECK_CARD_NUM);
             CurrentCandidates = new List<CandidateCard>();
+            _leftButton.gameObject.SetActive(false);
+            _rightButton.gameObject.SetActive(false);
             ShowCandidateCards();
             SetUiCardList();
             CardSelectEndAction();

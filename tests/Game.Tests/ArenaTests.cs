@@ -153,6 +153,9 @@ namespace Game.Tests
 			Assert.True(Data.TwoPickInfo.deckInfo.isSelectCompleted);
 			Assert.Equal(30, Data.TwoPickInfo.deckInfo.cardIds.Length);
 			Assert.Equal("30/30", UnityEngine.GameObject.Find("_pickCountLabel").GetComponent<UILabel>().text);
+			// The last pick takes the arrows with its offer.
+			Assert.Null(UnityEngine.GameObject.Find("_cardSelectPrefab(Clone)/_leftButton"));
+			Assert.Null(UnityEngine.GameObject.Find("_cardSelectPrefab(Clone)/_rightButton"));
 			Assert.Equal("Arena_0051", UnityEngine.GameObject.Find("BattleBtnObj/labels0").GetComponent<UILabel>().text);
 			Assert.True(UnityEngine.GameObject.Find("BattleBtnObj/buttons0").GetComponent<UIButton>().isEnabled);
 			// The deck view names the drafted deck's class.
