@@ -98,6 +98,8 @@ public partial class DialogBase : MonoBehaviour
 	private string[] _returnMessages = new string[4];
 	private bool _isFadeButtonEnabled = true;
 	private bool _isNoClose;
+	//! 閉じるボタンの表示をコードが決めたか (CloseOnOff).
+	private bool _isCloseSet;
 	private bool _isClosing;
 	private bool _isSelected;
 	private GameObject _insideObject;
@@ -154,6 +156,15 @@ public partial class DialogBase : MonoBehaviour
 			PlaySe(DialogSound.Open);
 		}
 		_scene = DialogScene.WAIT;
+		// A dialog that each of its shown buttons keeps open (they open other views: the colosseum's detail, the
+		// two-pick challenge history) is left by its close button or a tap beside it; the callers set the flags
+		// after the layout. A close button that the code hides itself (CloseOnOff, SetDialogNoClose) stays hidden.
+		bool shown = button1.gameObject.activeSelf || button2.gameObject.activeSelf || button3.gameObject.activeSelf;
+		if (shown && !_isNoClose && !_isCloseSet && (!button1.gameObject.activeSelf || isNotCloseWindowButton1)
+			&& (!button2.gameObject.activeSelf || isNotCloseWindowButton2) && (!button3.gameObject.activeSelf || isNotCloseWindowButton3))
+		{
+			_closeButton.gameObject.SetActive(true);
+		}
 	}
 
 	//! ダイアログの音の種類 (the sound part plays the SE set for each).
@@ -623,6 +634,7 @@ public partial class DialogBase : MonoBehaviour
 	//! 閉じるボタンの表示.
 	public void CloseOnOff(bool isOn)
 	{
+		_isCloseSet = true;
 		_closeButton.gameObject.SetActive(isOn);
 	}
 

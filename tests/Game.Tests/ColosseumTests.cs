@@ -145,8 +145,12 @@ namespace Game.Tests
 			Assert.Equal(details[0].RoundTimeEndText, details[1].RoundTimeStartText);
 			Assert.Equal(details[1].RoundTimeStartText, UnityEngine.GameObject.Find("_round2TitleLabels1").GetComponent<UILabel>().text);
 			Assert.Equal(details[3].RoundTimeEndText, UnityEngine.GameObject.Find("_round3TitleLabels2").GetComponent<UILabel>().text);
-			UIManager.GetInstance().NowOpenDialog.Close();
+			// Both its buttons keep it open (the announcement, the tips): its close button leaves it.
+			DialogBase detail = UIManager.GetInstance().NowOpenDialog;
+			Assert.NotNull(UnityEngine.GameObject.Find("DialogPrefab(Clone)/_closeButton"));
+			UnityEngine.GameObject.Find("DialogPrefab(Clone)/_closeButton").SendMessage("OnClick");
 			Step(() => UIManager.GetInstance().NowOpenDialog == null);
+			Assert.True(detail == null || !detail.IsOpen());
 			// A second visit (back to the arena, then ButtonResume) makes the screen anew: its battle button holds one effect.
 			Click("Colosseum/TopBar/BackButton");
 			Click("_colosseumRoot/_colosseumEntryRoot/ButtonResume");
