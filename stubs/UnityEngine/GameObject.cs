@@ -191,6 +191,8 @@ namespace UnityEngine
                 var ft = f.FieldType;
                 // A field hidden from the inspector is not set in the prefab, an array no more than another (BaseRanking._items): the code sets it.
                 if (f.IsDefined(typeof(HideInInspector), false)) continue;
+                // Nor is one the code only sets itself with a part it made (Passing.cs: BattleResultUIController._missionDialog).
+                if (SetWithMade(f)) continue;
                 // Serialized arrays and lists are never null, as the engine's serializer makes them: they stay empty, but on a blank
                 // placeholder a program's holder of widgets (objects, labels, sprites...) holds a few (a child each, as many places as
                 // its callers read: up to 7, the colosseum's battle orbs).

@@ -128,8 +128,9 @@ namespace UnityEngine
                 {
                     case OperandType.InlineNone: break;
                     case OperandType.ShortInlineBrTarget: token = (sbyte)il[i]; i += 1; break;
-                    case OperandType.ShortInlineI: case OperandType.ShortInlineVar: i += 1; break;
-                    case OperandType.InlineVar: i += 2; break;
+                    case OperandType.ShortInlineI: i += 1; break;
+                    case OperandType.ShortInlineVar: token = il[i]; i += 1; break;
+                    case OperandType.InlineVar: token = BitConverter.ToUInt16(il, i); i += 2; break;
                     case OperandType.InlineI8: case OperandType.InlineR: i += 8; break;
                     case OperandType.InlineSwitch: i += 4 + 4 * BitConverter.ToInt32(il, i); break;
                     default: token = BitConverter.ToInt32(il, i); i += 4; break;

@@ -555,6 +555,7 @@ namespace Game.Tests
 			{
 				// The result's mission button lists the quest's missions; its close button closes them.
 				var result = UnityEngine.Object.FindObjectsOfType<BattleResultUIController>(true).Single();
+				Assert.Null(result._missionDialog);
 				Click("MissionBtnObj");
 				Step(() => result._missionDialog != null && UnityEngine.GameObject.Find("_questAllConfirmDialogOriginal(Clone)/_grid/Mission_1") != null);
 				Assert.Equal(3, UnityEngine.GameObject.Find("_questAllConfirmDialogOriginal(Clone)/_grid").transform.childCount);

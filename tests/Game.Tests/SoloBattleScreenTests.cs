@@ -198,12 +198,19 @@ namespace Game.Tests
             Assert.Equal(0f, result.TitleMatch.alpha);
             Assert.True(result.gameObject.activeInHierarchy);
             Assert.True(UIManager.GetInstance().IsCurrentScene(UIManager.ViewScene.Battle));
+            // No mission dialog stands on the result before its button makes one.
+            Assert.Null(result._missionDialog);
+            Assert.Empty(result.GetComponentsInChildren<DialogBase>(true));
             // The result's mission button lists the player's missions (mission/info) in its dialog; its close button closes it.
             result.MissionBtnObj.gameObject.SendMessage("OnClick");
             Step(() => result._missionDialog != null && result._missionDialog.GetComponentsInChildren<AchievementWindowBase>().Length == GameServer.Server.MISSIONS.Length);
             Assert.Equal("Mission_0003", result._missionDialog.transform.Find("_titleLabel").GetComponent<UILabel>().text);
             result._missionDialog.transform.Find("_closeButton").SendMessage("OnClick");
             Step(() => GameObject.Find("m_MissionBase(Clone)") == null);
+            // Closed, the list is gone: Update reads no dialog's keys.
+            Assert.True(result._missionDialog == null);
+            Assert.Empty(result.GetComponentsInChildren<DialogBase>(true));
+            Assert.True(result.MissionBtnObj.gameObject.activeInHierarchy);
         }
     }
 }
