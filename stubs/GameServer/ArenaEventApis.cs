@@ -287,7 +287,12 @@ namespace GameServer
 				["deck_entry_id"] = e == null ? 0 : e.EntryId, ["round_end_unix_time"] = ArenaRoundEnd,
 				// The event from round 1's start to the finals' end; each round's (its stage's) start and end (round / 2 weeks after round 1's end).
 				["colosseum_time_text"] = ArenaPeriodText(-1, 2), ["now_round_time_text"] = ArenaPeriodText(-1, 0),
-				["detail_list"] = new JsonArray(Enumerable.Range(COLOSSEUM_ROUND1, COLOSSEUM_ROUNDS).Select(r => (JsonNode)new JsonObject { ["round_start_time_text"] = ArenaWeekText(r / 2 - 1), ["round_end_time_text"] = ArenaWeekText(r / 2) }).ToArray()),
+				// Its groups in the detail's rows' order (round 1, then each later stage's group B and group A), named by stage and group; each group's entry plays the run's count of battles.
+				["detail_list"] = new JsonArray(Enumerable.Range(COLOSSEUM_ROUND1, COLOSSEUM_ROUNDS).Select(r => (JsonNode)new JsonObject
+				{
+					["round_start_time_text"] = ArenaWeekText(r / 2 - 1), ["round_end_time_text"] = ArenaWeekText(r / 2),
+					["group_name"] = (r / 2 + 1) + (r == COLOSSEUM_ROUND1 ? "" : r % 2 == 0 ? "B" : "A"), ["max_battle_num"] = ModesApis.MAX_BATTLE_COUNT,
+				}).ToArray()),
 				// The two-pick run's count of battles; no rewards here, so each win count's box is of the first grade.
 				["max_battle_count"] = ModesApis.MAX_BATTLE_COUNT, ["battle_result_list"] = new JsonArray((e == null ? new List<bool>() : e.Results).Select(r => (JsonNode)(r ? 1 : 0)).ToArray()),
 				["win_count"] = e == null ? 0 : e.Results.Count(r => r),

@@ -145,6 +145,10 @@ namespace Game.Tests
 			Assert.Equal(details[0].RoundTimeEndText, details[1].RoundTimeStartText);
 			Assert.Equal(details[1].RoundTimeStartText, UnityEngine.GameObject.Find("_round2TitleLabels1").GetComponent<UILabel>().text);
 			Assert.Equal(details[3].RoundTimeEndText, UnityEngine.GameObject.Find("_round3TitleLabels2").GetComponent<UILabel>().text);
+			// and each group's name in its row (a later stage's group B before its group A) and its count of battles.
+			Assert.Equal("2B", UnityEngine.GameObject.Find("_round2GroupBLabels0").GetComponent<UILabel>().text);
+			Assert.Equal("3A", UnityEngine.GameObject.Find("_round3GroupALabels0").GetComponent<UILabel>().text);
+			Assert.All(details, d => Assert.Equal(GameServer.ModesApis.MAX_BATTLE_COUNT, d.MaxBattleNum));
 			// Both its buttons keep it open (the announcement, the tips): its close button leaves it.
 			DialogBase detail = UIManager.GetInstance().NowOpenDialog;
 			Assert.NotNull(UnityEngine.GameObject.Find("DialogPrefab(Clone)/_closeButton"));
