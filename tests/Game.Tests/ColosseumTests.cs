@@ -149,6 +149,7 @@ namespace Game.Tests
 			Assert.Equal("2B", UnityEngine.GameObject.Find("_round2GroupBLabels0").GetComponent<UILabel>().text);
 			Assert.Equal("3A", UnityEngine.GameObject.Find("_round3GroupALabels0").GetComponent<UILabel>().text);
 			Assert.All(details, d => Assert.Equal(GameServer.ModesApis.MAX_BATTLE_COUNT, d.MaxBattleNum));
+			Assert.Equal("Battles: " + GameServer.ModesApis.MAX_BATTLE_COUNT, UnityEngine.GameObject.Find("_round2GroupBLabels1").GetComponent<UILabel>().text);
 			// Both its buttons keep it open (the announcement, the tips): its close button leaves it.
 			DialogBase detail = UIManager.GetInstance().NowOpenDialog;
 			Assert.NotNull(UnityEngine.GameObject.Find("DialogPrefab(Clone)/_closeButton"));
