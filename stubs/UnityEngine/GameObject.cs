@@ -311,6 +311,7 @@ namespace UnityEngine
                     }
             }
             if (c.m_gameObject.m_blank) LayRootParts(c, made, roots);
+            if (seat) LayInvitesInEmptySeat(c, made);
             if (c.m_gameObject.m_blank) LayScrollParts(c, made);
             if (c.m_gameObject.m_blank) { LayPartsInAlikeViews(c, made); LayPartsInAlikeObjects(c, made); }
             if (c.m_gameObject.m_blank) LayPagesInRoots(c, made);

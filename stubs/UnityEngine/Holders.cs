@@ -250,5 +250,34 @@ namespace UnityEngine
             }
             return false;
         }
+
+        // A seat's buttons named for inviting (`_friendInviteButton`, `_inviteTextCopyButton`, `_inviteTwitterButton`) that its code shows
+        // nowhere it takes the seat (a method calling the one that shows `_activeRoot`, or one such a method calls: SetPlayerData shows
+        // _inviteGuildAndFriendButton to the seated player, SetInviteDisplay the _friendInviteCancelButton of a pending invitation) lie in
+        // `_emptyRoot`, as its prefab offers them on an empty seat alone.
+        static void LayInvitesInEmptySeat(Component c, List<GameObject> made)
+        {
+            var fields = SerializedFields(c.GetType());
+            Func<FieldInfo, GameObject> part = f => (f.GetValue(c) as Component)?.m_gameObject ?? f.GetValue(c) as GameObject;
+            var active = fields.First(f => f.Name == "_activeRoot");
+            var empty = part(fields.First(f => f.Name == "_emptyRoot"));
+            // A method shows the part where it feeds SetActive a value other than false (its code up to the call; a store, a pop or another call of no value ends it).
+            Func<MethodBase, List<Instruction>, FieldInfo, bool> shows = (m, il, f) => Enumerable.Range(0, il.Count).Any(i => il[i].Op == OpCodes.Ldfld && il[i].Token == f.MetadataToken && m.Module == f.Module
+                && (i + 1 < il.Count && Getter(m, il[i + 1], "get_gameObject") ? i + 2 : i + 1) is int j && il.Skip(j).Take(12).TakeWhile(x => SetsActive(m, x) || !(x.Op.Name.StartsWith("st") || x.Op == OpCodes.Pop
+                    || (x.Op.FlowControl == FlowControl.Call && (Called(m, x) as MethodInfo)?.ReturnType == typeof(void)))).ToList() is var v
+                && v.FindIndex(x => SetsActive(m, x)) is int k && k > 0 && !(k == 1 && v[0].Op == OpCodes.Ldc_I4_0));
+            Func<MethodBase, Instruction, MethodBase, bool> calls = (m, i, to) => i.Op.FlowControl == FlowControl.Call && Called(m, i) is MethodBase x && x.MetadataToken == to.MetadataToken && x.Module == to.Module;
+            lock (s_copiedOnly)
+            {
+                var code = CodeOf(active.DeclaringType);
+                var switches = code.Where(kv => shows(kv.Key, kv.Value, active)).Select(kv => kv.Key).ToList();
+                var taking = code.Where(kv => kv.Value.Any(i => switches.Any(to => calls(kv.Key, i, to)))).Select(kv => kv.Key).ToList();
+                for (int n = 0; n < taking.Count; n++)
+                    taking.AddRange(code.Where(kv => !taking.Contains(kv.Key) && code.First(t => t.Key == taking[n]).Value.Any(i => calls(taking[n], i, kv.Key))).Select(kv => kv.Key).ToList());
+                foreach (var f in fields.Where(f => typeof(global::UIButtonColor).IsAssignableFrom(f.FieldType) && f.Name.EndsWith("Button", StringComparison.Ordinal)
+                    && System.Text.RegularExpressions.Regex.IsMatch(f.Name, "^_invite[A-Z]|[a-z]Invite[A-Z]") && part(f) != null && made.Contains(part(f)) && part(f).m_transform.m_parent == c.m_gameObject.m_transform).ToList())
+                    if (!code.Any(kv => taking.Contains(kv.Key) && shows(kv.Key, kv.Value, f))) part(f).m_transform.SetParent(empty.m_transform, false);
+            }
+        }
     }
 }

@@ -551,6 +551,10 @@ namespace Game.Tests
             _server.Handle("friend/approve_apply", "{\"apply_id\":" + owner.ViewerId + "}", "", guest.ViewerId.ToString());
             owner.JoinRoom(null);
             StepUntil(() => owner.RoomResult != "IDLE" && owner.IsRoomConnected);
+            // The empty seat offers its invitations (a friend, the invitation text copied); the owner's own seat, taken, offers none.
+            StepUntil(() => owner.Has("_enemyDisplayPrefab/_emptyRoot/_friendInviteButton"));
+            Assert.True(owner.Has("_enemyDisplayPrefab/_emptyRoot/_inviteTextCopyButton"));
+            Assert.False(owner.Has("_playerDisplayPrefab/_friendInviteButton") || owner.Has("_playerDisplayPrefab/_inviteTextCopyButton"));
 
             // No such room: the server refuses it with its room-not-found result code, so the entry ends in error.
             guest.EnterRoomByKeypad("99999");
@@ -574,6 +578,10 @@ namespace Game.Tests
                 foreach (var part in new[] { "_friendMark", "_sameGuildIcon", "_friendAddButton", "_inviteGuildAndFriendButton", "_enemyKickButton" })
                     Assert.False((bool)seat.Has("_playerDisplayPrefab/" + part) || (bool)seat.Has("_playerDisplayPrefab/_activeRoot/" + part), part);
             Assert.True(owner.Has("_enemyDisplayPrefab/_enemyKickButton") && !guest.Has("_enemyDisplayPrefab/_enemyKickButton"));
+            // Both seats taken, neither offers an invitation on either screen.
+            foreach (var seat in new[] { owner, guest })
+                foreach (var part in new[] { "_friendInviteButton", "_inviteTextCopyButton" })
+                    Assert.False((bool)seat.Has(part), part);
 
             // A chat stamp of one reaches the other as the opponent's.
             guest.SendStamp(3);
