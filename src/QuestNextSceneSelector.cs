@@ -17,9 +17,17 @@ public class QuestNextSceneSelector : NextSceneSelectorBase
 		}
 	}
 
-	/// <summary>クエストのリザルト: そのクエストのミッション (Data.QuestMissionInfo) の一覧</summary>
+	/// <summary>
+	/// クエストのリザルト: そのクエストのミッション (Data.QuestMissionInfo) の一覧。
+	/// ボスラッシュと隠しボスはバトル中のメニュー (BattleMenuMgr) と同じくクエストのミッションを持たず、通常のミッション
+	/// </summary>
 	protected override void OpenMission()
 	{
+		if (GameMgr.GetIns().GetDataMgr().m_BattleType != DataMgr.BattleType.Quest)
+		{
+			base.OpenMission();
+			return;
+		}
 		_controller.QuestBattleResultObject.CreateQuestList();
 	}
 }

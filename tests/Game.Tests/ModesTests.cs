@@ -563,6 +563,17 @@ namespace Game.Tests
 				Click(result._missionDialog.transform.Find("_closeButton").gameObject);
 				Step(() => UnityEngine.GameObject.Find("_questAllConfirmDialogOriginal(Clone)") == null);
 			}
+			else
+			{
+				// The boss rush has no quest missions (as its battle menu): the result's mission button lists the player's missions (mission/info).
+				var result = UnityEngine.Object.FindObjectsOfType<BattleResultUIController>(true).Single();
+				Click("MissionBtnObj");
+				Step(() => result._missionDialog != null);
+				Assert.Equal("Mission_0003", result._missionDialog.transform.Find("_titleLabel").GetComponent<UILabel>().text);
+				Assert.Equal(GameServer.Server.MISSIONS.Length, result._missionDialog.GetComponentsInChildren<AchievementWindowBase>().Length);
+				Click(result._missionDialog.transform.Find("_closeButton").gameObject);
+				Step(() => UnityEngine.GameObject.Find("m_MissionBase(Clone)") == null);
+			}
 			Click("HomeBtnObj");
 			Step(() => UIManager.GetInstance().IsCurrentScene(back));
 		}
