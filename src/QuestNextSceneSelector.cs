@@ -19,7 +19,7 @@ public class QuestNextSceneSelector : NextSceneSelectorBase
 
 	/// <summary>
 	/// クエストのリザルト: そのクエストのミッション (Data.QuestMissionInfo) の一覧。
-	/// ボスラッシュと隠しボスはバトル中のメニュー (BattleMenuMgr) と同じくクエストのミッションを持たず、通常のミッション
+	/// ボスラッシュと隠しボスはバトル中のメニュー (BattleMenuMgr) と同じくクエストのミッションを持たず、通常のミッション (mission/info) の一覧
 	/// </summary>
 	protected override void OpenMission()
 	{
