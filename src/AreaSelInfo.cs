@@ -340,7 +340,11 @@ public class AreaSelInfo : MonoBehaviour
             _cardDetail.IsShowEvolutionButton = true;
         }
 
-        // The old slot objects are not destroyed here. New slots are added on every load.
+        // The old slot objects are destroyed here. New slots are added on every load.
+        for (int i = 0; i < _clearRewardList.Count; ++i)
+        {
+            Destroy(_clearRewardList[i].gameObject);
+        }
         _clearRewardList.Clear();
         // 報酬カードの生成分
         for (int i = 0; i < CLEARPRESENT_MAX; ++i)
@@ -540,9 +544,9 @@ public class AreaSelInfo : MonoBehaviour
         {
             for (int i = 0; i < _cardObjList.Count ; ++i)
             {
-                // Destroys each card object before the list is cleared. A null CardObj here would
-                // throw.
-                Destroy(_cardObjList[i].CardObj.gameObject);
+                // Destroys each card object before the list is cleared. A null CardObj is skipped.
+                if (_cardObjList[i].CardObj != null)
+                    Destroy(_cardObjList[i].CardObj.gameObject);
             }
             _cardObjList.Clear();
         }
