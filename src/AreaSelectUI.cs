@@ -61,6 +61,7 @@ public partial class AreaSelectUI : UIBase
   {
     ChangeStateUnlockChapter(CHAPTERUNLOCK_STATE.STATE_NULL);
     NewAreaTimer = 0.0f;
+    IsNewMapIconFocused = false;
     // プレイヤーアイコンを非表示にする
     SetPlayerIconVisible(false);
     IsPlayingUnlockChapter = false;
@@ -315,8 +316,8 @@ public partial class AreaSelectUI : UIBase
       IsClearLabelDisplayed = true;
     }
     // IsNewMapIconFocused keeps the move from being started more than once while the delay
-    // coroutine waits. It is never reset in the shown code, so this move can start only once per
-    // component lifetime.
+    // coroutine waits. It is reset by InitUnlockChapter, so this move can start once per opening
+    // of the screen.
     if (NewAreaTimer < 0 && !IsNewMapIconFocused)
     {
       IsNewMapIconFocused = true;
