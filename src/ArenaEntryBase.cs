@@ -66,7 +66,7 @@ public abstract class ArenaEntryBase : UnityEngine.MonoBehaviour
 	private void OnDestroy()
 	{
 		if (_initCoroutine != null)
-			StopCoroutine(_initCoroutine);
+			UIManager.GetInstance().StopCoroutine(_initCoroutine);
 	}
 
 	/// <summary>
