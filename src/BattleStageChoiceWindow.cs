@@ -150,7 +150,7 @@ public class BattleStageChoiceWindow : MonoBehaviour
         for (int i = 0; i < Data.Load.data.OpenBattleFieldIdList.Count; i++)
         {
             string textureName = "BattleStage_"+(int.Parse(Data.Load.data.OpenBattleFieldIdList[i])).ToString("00");
-            _loadedResourceList.Add(ras.GetAssetTypePath(textureName, Cute.ResourcesManager.AssetLoadPathType.BattlePass));
+            _loadedResourceList.Add(ras.GetAssetTypePath(textureName, Cute.ResourcesManager.AssetLoadPathType.BattleStage));
         }
         yield return StartCoroutine(ras.LoadAssetGroupAsync(_loadedResourceList));
 
