@@ -515,6 +515,7 @@ public class BattleStartControl : MonoBehaviour
 				// same widgets are used again in the next battle.
 				CardP.color = Color.white;
 				CardE.color = Color.white;
+				CardLabelE.color = Color.white;
 				TurnLabel.alpha = 0f;
 
 				// Zero-length tweens set the user panels' alpha at once, so they stay hidden even
