@@ -94,6 +94,12 @@ public class BingoBall : MonoBehaviour
 			this._numSpriteLeft.gameObject.SetActive(true);
 			this._numSpriteLeft.spriteName = NUM_SPRITE_NAME_HEAD + (this._ballNum / 10).ToString();
 			this._numSpriteRight.spriteName = NUM_SPRITE_NAME_HEAD + (this._ballNum % 10).ToString();
+			Vector3 spriteTempPosition = Vector3.zero;
+			// Two-digit numbers sit NUM_SPACE units either side of the centre.
+			spriteTempPosition.x = NUM_SPACE * -1;
+			this._numSpriteLeft.transform.localPosition = spriteTempPosition;
+			spriteTempPosition.x = NUM_SPACE;
+			this._numSpriteRight.transform.localPosition = spriteTempPosition;
 		}
 	}
 
@@ -153,22 +159,24 @@ public class BingoBall : MonoBehaviour
 	{
 		// The first dust appears at 16.4% of the fall time after the delay, the second 32.3%
 		// later, e.g. 1s fall: 0.164s then 0.487s.
+		GameObject dustEffect1 = this._dustEffect1;
+		GameObject dustEffect2 = this._dustEffect2;
 		yield return new WaitForSeconds(delayTime + fallTime * 0.164f);//落下中、ボールが底面から2.9回下でエフェクトを出す
 		Vector3 tmpPosition = this.gameObject.transform.position;
 		// The dust is placed below the landing height by nearly the ball's centre-to-bottom
 		// distance, so it sits at the ball's base.
 		tmpPosition.y = endWorldPosY - (this.gameObject.transform.position.y - this._bottomPos.transform.position.y) * 0.95f;
-		this._dustEffect1.transform.position = tmpPosition;
-		this._dustEffect1.SetActive(true);
+		dustEffect1.transform.position = tmpPosition;
+		dustEffect1.SetActive(true);
 		yield return new WaitForSeconds(fallTime * 0.323f);//落下中、ボールが底面から1回下でエフェクトを出す
 		tmpPosition = this.gameObject.transform.position;
 		tmpPosition.y = endWorldPosY - (this.gameObject.transform.position.y - this._bottomPos.transform.position.y) * 0.98f;
-		this._dustEffect2.transform.position = tmpPosition;
-		this._dustEffect2.SetActive(true);
+		dustEffect2.transform.position = tmpPosition;
+		dustEffect2.SetActive(true);
 		// Both dust objects live 0.4s after the second appears.
 		yield return new WaitForSeconds(0.4f);
-		GameObject.Destroy(this._dustEffect1);
-		GameObject.Destroy(this._dustEffect2);
+		GameObject.Destroy(dustEffect1);
+		GameObject.Destroy(dustEffect2);
 	}
 
 	public void StopCoroutine()
