@@ -36,7 +36,7 @@ public class BuyCrystal : MonoBehaviour {
 		payment.initialize();
 
 		payment.ProductListFailed += PaymentListErrorDialog;
-		payment.ProductListSucceeded += () => OpenItemList(scrollToProductId, onlyInputBirthday, onCancel, onFinish, isSpecialCrystal);
+		payment.ProductListSucceeded += () => CheckVideoHostingRunningAndOpenItemList(scrollToProductId, onlyInputBirthday, onCancel, onFinish, isSpecialCrystal);
 	}
 
 	private static void CheckVideoHostingRunningAndOpenItemList(string scrollToProductid, bool onlyInputBirthday = false, System.Action onCancel = null, System.Action onFinish = null, bool isSpecialCrystal = false) {
