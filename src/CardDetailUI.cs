@@ -923,13 +923,14 @@ public partial class CardDetailUI : UIBase
 
                 // Example: with the list [A, X, C, B] and a table [B, C], the matched indices 3
                 // and 2 are sorted to 2 and 3, giving [A, X, B, C]. Table IDs that are not in the
-                // list are skipped, but the table is still indexed from 0, so the written values
-                // follow the table's own order.
+                // list are skipped, and the written values are the matched IDs in the table's own
+                // order.
+                List<int> matchedIds = indices.Select(i => originalList[i]).ToList();
                 indices.Sort();
                 for (int index = 0; index < indices.Count; index++)
                 {
                     int listIndex = indices[index];
-                    sortedCardIdList[listIndex] = sortList[index];
+                    sortedCardIdList[listIndex] = matchedIds[index];
                 }
             }
         }
