@@ -290,6 +290,12 @@ public class CreateItemList : MonoBehaviour
 			}
 		}
 
+		//最後に表示される商品の区切りを非表示
+		if(_itemObjectList.Count > 0)
+		{
+			_itemObjectList[_itemObjectList.Count-1].objs[NGUI_SEPARATOR].SetActive(false);
+		}
+
 		//リスト幅の初期化
 		OneButtonBase.SetActive(false);
 		ButtonBase.SetActive(false);
