@@ -144,7 +144,7 @@ public class Voice
 				cuename = "vo_" + quenameid;
 				if (UIManager.GetInstance().GetCurrentScene() != UIManager.ViewScene.Battle)
 				{
-					Cute.Toolbox.AudioManager.StopVoice(VoiceA, 500f);
+					Cute.Toolbox.AudioManager.StopVoice(VoiceA, 0.5f);
 				}
 				Cute.Toolbox.AudioManager.PlayVoice(VoiceB, cuename, m_VoiceAudioSourceB.cueSheet, cuename);
 			}
@@ -153,7 +153,7 @@ public class Voice
 				cuename = "vo_" + quenameid;
 				if (UIManager.GetInstance().GetCurrentScene() != UIManager.ViewScene.Battle)
 				{
-					Cute.Toolbox.AudioManager.StopVoice(VoiceB, 500f);
+					Cute.Toolbox.AudioManager.StopVoice(VoiceB, 0.5f);
 				}
 				Cute.Toolbox.AudioManager.PlayVoice(VoiceA, cuename, m_VoiceAudioSourceA.cueSheet, cuename);
 			}
@@ -161,8 +161,8 @@ public class Voice
 		else
 		{
 			// A forced play fades out both slots and always restarts on A.
-			Cute.Toolbox.AudioManager.StopVoice(VoiceA, 500f);
-			Cute.Toolbox.AudioManager.StopVoice(VoiceB, 500f);
+			Cute.Toolbox.AudioManager.StopVoice(VoiceA, 0.5f);
+			Cute.Toolbox.AudioManager.StopVoice(VoiceB, 0.5f);
 			cuename = "vo_" + quenameid;
 			Cute.Toolbox.AudioManager.PlayVoice(VoiceA, cuename, m_VoiceAudioSourceA.cueSheet, cuename);
 		}

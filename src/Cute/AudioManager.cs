@@ -363,7 +363,7 @@ public class AudioManager : MonoBehaviour, IManager {
 	{
 		long sample;
 		int rate;
-		if ( _playback.GetNumPlayedSamples(out sample, out rate) )
+		if ( _bgmPlayback.GetNumPlayedSamples(out sample, out rate) )
 		{
 			_sampleTime = (float)sample / (float)rate;
 		}
@@ -634,6 +634,7 @@ public class AudioManager : MonoBehaviour, IManager {
 			player.ResetFaderParameters();
 			player.SetFadeOutTime(0);
 			se.Play( seData._cueName );
+			_playingSe[index] = seData;
 			return index;
 		}
 		return index;
@@ -722,7 +723,7 @@ public class AudioManager : MonoBehaviour, IManager {
 	/// fadeout is converted from seconds to milliseconds. Out-of-range indexes are ignored.
 	/// ResumeSe only unpauses a source in Playing status.
 	/// </summary>
-	public void StopSe(int index, float fadeout = 500.0f) {
+	public void StopSe(int index, float fadeout = SE_FADE_TIME) {
 		if (index < 0 || index >= _seSourceCount)
 		{
 			return;
@@ -736,7 +737,7 @@ public class AudioManager : MonoBehaviour, IManager {
 	/// SE停止
 	/// </summary>
 	/// <param name="cuename"></param>
-	public void StopSe(string cuename, float fadeout = 500.0f) {
+	public void StopSe(string cuename, float fadeout = SE_FADE_TIME) {
 		for (int i = 0; i < _se.Length; i++)
 		{
 			if (_se[i].cueName.CompareTo(cuename) == 0)
@@ -748,7 +749,7 @@ public class AudioManager : MonoBehaviour, IManager {
 		}
 	}
 
-	public void StopSeAll(float fadeout = 500.0f) {
+	public void StopSeAll(float fadeout = SE_FADE_TIME) {
 		for (int i = 0; i < _seSourceCount; i++)
 		{
 			StopSe(i, fadeout);
@@ -968,7 +969,7 @@ public class AudioManager : MonoBehaviour, IManager {
 	/// <summary>
 	/// fadetout is converted from seconds to milliseconds.
 	/// </summary>
-	public void StopVoice(int voiceId, float fadetout = 500.0f) {
+	public void StopVoice(int voiceId, float fadetout = 0.5f) {
 		CriAtomSource voiceSrc = _voice[voiceId];
 		if( voiceSrc != null && voiceSrc.player != null )
 		{
