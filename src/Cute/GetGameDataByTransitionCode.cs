@@ -111,10 +111,16 @@ namespace Cute
                 }
 
                 //動作検証用仕様、現在のユーザー情報、管理権限者のみ
-                NowUserName = ResponseData["data"]["now_name"].ToString();
-                JsonData now = ResponseData["data"]["now_rank"];
-                NowUserRankRotation  = systemText.Get(now[rankLevelRotation].ToString());
-                NowUserRankUnlimited = systemText.Get(now[rankLevelUnlimited].ToString());
+                if (ResponseData["data"].Keys.Contains("now_name") && ResponseData["data"]["now_name"] != null)
+                {
+                    NowUserName = ResponseData["data"]["now_name"].ToString();
+                }
+                if (ResponseData["data"].Keys.Contains("now_rank") && ResponseData["data"]["now_rank"] != null)
+                {
+                    JsonData now = ResponseData["data"]["now_rank"];
+                    NowUserRankRotation  = systemText.Get(now[rankLevelRotation].ToString());
+                    NowUserRankUnlimited = systemText.Get(now[rankLevelUnlimited].ToString());
+                }
             }
 
             return ret;
