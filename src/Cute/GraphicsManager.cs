@@ -64,10 +64,10 @@ namespace Cute{
 		}
 
 		/// <summary>
-		/// Compares names, so two cameras sharing a name count as the same camera.
+		/// Compares references, so only the tracked camera itself counts as the same camera.
 		/// </summary>
 		private bool isFirstCamera( Camera cam ){
-			return ( cam.name.Equals( m_FirstCamera.camera.name ));
+			return ( cam == m_FirstCamera.camera );
 		}
 	}
 }
