@@ -115,8 +115,8 @@ namespace Cute
 			if (ifps == 0)
 				return -1;
 
-			// Dividing before multiplying gives whole seconds, e.g. 910 frames at 30 gives 30000.
-			return totalFrames / ifps * 1000; // ミリ秒
+			// Multiplying before dividing keeps part seconds, e.g. 910 frames at 30 gives 30333.
+			return (int)((long)totalFrames * 1000 / ifps); // ミリ秒
 		}
 
 		//! 再生中のフレームを％で取得
