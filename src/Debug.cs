@@ -107,14 +107,14 @@ public static class Debug
 
 	public static void LogErrorFormat(string format, params object[] args)
 	{
-		// Only the format string is stored; the arguments are never substituted into it.
-		Wizard.LocalLog.AccumulateTraceLog(format.ToString());
+		// The arguments are substituted into the format string before it is stored.
+		Wizard.LocalLog.AccumulateTraceLog(string.Format(format, args));
 	}
 
 	public static void LogErrorFormat(UnityEngine.Object context, string format, params object[] args )
 	{
-		// args.ToString() gives the array's type name and not its elements.
-		Wizard.LocalLog.AccumulateTraceLog(format + "Context:" + context.ToString() + "Params:" + args.ToString());
+		// The arguments are substituted into the format string; a null context is logged as empty.
+		Wizard.LocalLog.AccumulateTraceLog(string.Format(format, args) + "Context:" + context);
 	}
 
 	public static void LogException(System.Exception exception)
