@@ -620,13 +620,16 @@ public class DeckIntroduction : MonoBehaviour
             _formatState = Format.Rotation;
         }
 
-        if (!rotationExistence)
+        if (_formatState != Format.Crossover)
         {
-            _formatState = Format.Unlimited;
-        }
-        else if (!unlimitedExistence)
-        {
-            _formatState = Format.Rotation;
+            if (!rotationExistence)
+            {
+                _formatState = Format.Unlimited;
+            }
+            else if (!unlimitedExistence)
+            {
+                _formatState = Format.Rotation;
+            }
         }
 
         _formatChangeUI.ChangeFormat(FORMAT_TO_FORMAT_CATEGORY[_formatState]);
