@@ -93,7 +93,7 @@ public class DeckIntroductionItem : MonoBehaviour
 		// Each press starts its own animation coroutine.
 		UIEventListener.Get(_button.gameObject).onPress += (go, b) => 
 		{
-			StartCoroutine(ButtonAnimation());
+			if( b ) StartCoroutine(ButtonAnimation());
 		};
 	}
 
