@@ -40,6 +40,7 @@ public class Effect3dInformation : MonoBehaviour
 		private string _effectResoucePath = "Jpn/Effect/Effects/";
 
         private bool _isPlay;
+        private int _playCount;
         private bool _isLoad;
 
         private bool _isSetShader;
@@ -94,10 +95,13 @@ public class Effect3dInformation : MonoBehaviour
             if (_effectInstance != null && _isPlay)
             {
                 // The bone lookup runs again only when AttachBone changes. A bone that Start did
-                // not find has no key, so the lookup throws. None always maps to ModelRoot.
+                // not find has no key, so it falls back to ModelRoot. None always maps to ModelRoot.
                 if (AttachBone != _selectBone || _attachRoot == null)
                 {
-                    _attachRoot = info._boneList[AttachBone];
+                    if (!info._boneList.TryGetValue(AttachBone, out _attachRoot))
+                    {
+                        _attachRoot = info._boneList[ModelBone.None];
+                    }
                     _selectBone = AttachBone;
                 }
 
@@ -213,7 +217,7 @@ public class Effect3dInformation : MonoBehaviour
                     if(particleSystemRenderer != null)
                     {
                         string[] texName = renderers[i].name.Split('&');
-                        if (particleSystemRenderer.trailMaterial != null || texName.Length > 1)
+                        if (texName.Length > 1)
                         {
                             particleSystemRenderer.trailMaterial = ResourcesManager.LoadObject(ResourcesManager.GetAssetTypePath(texName[1], ResourcesManager.AssetLoadPathType.Effect2DMaterials, true), true, false) as Material;
                             particleSystemRenderer.trailMaterial.shader = Shader.Find(particleSystemRenderer.trailMaterial.shader.name);
@@ -354,7 +358,12 @@ public class Effect3dInformation : MonoBehaviour
 
         private IEnumerator StopEffect()
         {
+            int playId = ++_playCount;
             yield return new WaitForSeconds(PlayTime);
+            if (playId != _playCount)
+            {
+                yield break;
+            }
             _effectInstance.SetActive(false);
             _isPlay = false;
         }
