@@ -1063,9 +1063,9 @@ public partial class EffectMgr
                 // 個数.
                 num = int.Parse(block["NUM"].ToString());
 
-                // isFollowScale is declared outside the loop and only set when the key is present,
-                // so an entry without SCALE_FOLLOW keeps the value of the previous entry that had
-                // it.
+                // isFollowScale is reset for each entry, so an entry without SCALE_FOLLOW
+                // defaults to off.
+                isFollowScale = false;
                 if(block.Contains("SCALE_FOLLOW"))
                 {
                     isFollowScale = block["SCALE_FOLLOW"].ToString() == "1";
@@ -1830,6 +1830,7 @@ public partial class EffectMgr
 
     public Effect Start(EffectType type, float posX, float posY)
     {
+        _lastCacheEffect = null;
         for (int i = 0; i < _effectList.Count; i++)
         {
             if (_effectList[i].GetEffectType() == type && !_effectList[i].IsOn())
