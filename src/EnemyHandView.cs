@@ -107,9 +107,7 @@ public class EnemyHandView : HandViewBase {
             RearrangeHand(WATCH_REARRANGE_TIME);
         }));
 
-        sequential.Register(InstantVfx.Create(() =>  {
-            WaitVfx.Create(WATCH_REARRANGE_TIME);
-        }));
+        sequential.Register(WaitVfx.Create(WATCH_REARRANGE_TIME));
 
         sequential.Register(InstantVfx.Create(() => {
             // Enemy cards move down 50 local units, which mirrors the player's lift.
