@@ -34,7 +34,8 @@ public class HandControlPlayer : HandControl
 			var watch = BattleManagerBase.GetIns() as NetworkWatchBattleMgr;
 			if (watch.IsHandCardInvisible)
 			{
-				BattleManagerBase.GetIns().VfxMgr.RegisterImmediateVfx(new CanNotTouchCardVfx(true, false));
+				_canNotTouchCardVfx = new CanNotTouchCardVfx(true, false);
+				BattleManagerBase.GetIns().VfxMgr.RegisterImmediateVfx(_canNotTouchCardVfx);
 			}
 			// A spectator may start with the hand hidden, and the touch-block effect registered at
 			// once.
