@@ -456,6 +456,7 @@ public class LoadingDownLoad : LoadingBase {
 		do
 		{
 			time += Time.deltaTime;
+			yield return null;
 		} while (time < CHARACTER_TWEEN_TIME);
 
 		_isAnimatingNowCharacterView = false;
