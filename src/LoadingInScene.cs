@@ -191,6 +191,8 @@ public class LoadingInScene : MonoBehaviour
             LoadingTextObj.labels[0].text = pCardParameter.CardName;
             LoadingTextObj.labels[1].SetWrapText(pCardParameter.Description);
             // 画像をロード
+            if (resourcePathList != null)
+                resMgr.RemoveAssetGroup(resourcePathList);
             resourcePathList = new List<string>();
             resourcePathList.Add(resMgr.GetAssetTypePath(LoadCardID.ToString(), PathType));
             resourcePathList.Add(resMgr.GetAssetTypePath("class_base_common", AssetLoadPathType.ClassCharaMaterialMain));
