@@ -999,7 +999,7 @@ public partial class Matching : MatchingBase
         }
 
         //SessionErrorの場合はエラー文出してGoLogIn
-        bool isSessionError = code == 101 || (code >= 2000 && code <= 2999);
+        bool isSessionError = code == 101;
         bool isNotUserDataError = (code >= 2000 && code <= 2999);
         //SessionErrorの場合はエラー文出してGoLogIn
         if (isSessionError)
