@@ -363,9 +363,19 @@ public abstract class MyPageBannerBase : MonoBehaviour
 			loadImagePath.Add(ResourcesManager.GetAssetTypePath(_bannerList[i].ImageName, Cute.ResourcesManager.AssetLoadPathType.UiDownLoad));
 		}
 		// バナーをダウンロード
-		yield return UIManager.GetInstance().StartCoroutine(ResourcesManager.LoadAssetGroupAsync(loadImagePath));
+		yield return UIManager.GetInstance().StartCoroutine(LoadBannerGroup(loadImagePath));
 		// Record the loaded paths so OnDestroy can release them.
 		_loadAssetList.AddRange(loadImagePath);
+	}
+
+	private IEnumerator LoadBannerGroup(List<string> paths)
+	{
+		yield return ResourcesManager.LoadAssetGroupAsync(paths);
+		// 読み込み中にDestroyされていたらここで解放する
+		if (this == null)
+		{
+			ResourcesManager.RemoveAssetGroup(paths);
+		}
 	}
 
 	/// <summary>
