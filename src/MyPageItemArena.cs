@@ -1175,6 +1175,7 @@ public class MyPageItemArena : MyPageItem
 
         MyPageMenu.Instance.SetDefaultBackButtonHandler();
 
+        RestoreDefaultPosition(_competitionRoot);
         AppearAnimation(_competitionRoot);
 
         UIManager.GetInstance().CheckFirstTips(CompetitionUtility.GetCompetitionTipsType(Data.ArenaData.CompetitionData.Rule));
