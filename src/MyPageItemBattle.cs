@@ -317,7 +317,7 @@ public class MyPageItemBattle : MyPageItem
 		,{ RankMatchLayoutType.DefaultWithReward, new FormatSelectLayout(106, 150, true, false, false, new Vector3(381f, -141f, 0f), Vector3.zero)}
 		,{ RankMatchLayoutType.DefaultWithRewardAndSpeicalReward, new FormatSelectLayout(106, 150, true, true, false, new Vector3(381f, -141f, 0f), new Vector3(175f, -141f, 0f))}
 		,{ RankMatchLayoutType.Crossover, new FormatSelectLayout(163, 146, false, false, true, Vector3.zero, Vector3.zero)}
-		,{ RankMatchLayoutType.CrossoverWithReward, new FormatSelectLayout(162, 131, true, true, false, new Vector3(381f, -190f, 0f), Vector3.zero)}
+		,{ RankMatchLayoutType.CrossoverWithReward, new FormatSelectLayout(162, 131, true, false, true, new Vector3(381f, -190f, 0f), Vector3.zero)}
 		,{ RankMatchLayoutType.CrossoverWithRewardAndSpeicalReward, new FormatSelectLayout(162, 131, true, true, true, new Vector3(381f, -190f, 0f), new Vector3(175f, -190f, 0f))}
 	};
 	private List<string>      _rankIconPathList = new List<string>();
