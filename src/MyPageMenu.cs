@@ -1082,6 +1082,8 @@ public partial class MyPageMenu : UIBase
 					// reparents it when a guide is needed.
 					FirstGuidEffect = GameMgr.GetIns().GetEffectMgr().Start(EffectMgr.EffectType.CMN_TUTORIAL_TAP_1, Vector3.zero, Quaternion.identity, -1);
 
+					_firstGuidEffectParent = FirstGuidEffect.transform.parent;
+
 					FirstGuidEffect.gameObject.SetActive(false);
 
 			}));
@@ -1921,7 +1923,7 @@ LocalLog.AddRoomCreateLog("GetMyPageInfo4 ");
 
 
 
-			while (!task.isServerResultCodeOK ())
+			while (!finishBattleTask.isServerResultCodeOK ())
 
 			{
 

@@ -85,6 +85,12 @@ namespace Wizard
 			return ret;
 		}
 
+		/// <summary>True once the server answered the request with the success code.</summary>
+		public bool isServerResultCodeOK()
+		{
+			return ResponseData != null && resultCode == NetworkManager.RESULT_CODE_SUCCESS;
+		}
+
 		/// <summary>
 		/// True when the answer carries a non-empty "data" object.
 		/// </summary>
