@@ -173,6 +173,8 @@ public class NetworkReplayBattleMgr : NetworkWatchBattleMgr
         {
             isStopReplay = false;
             isForwardReplay = false;
+            StopReplayBtn.transform.GetChild(0).GetComponent<UISprite>().spriteName = PAUSE_BUTTON_NAME;
+            UIManager.SetObjectToGrey(ReplayForwardBtn.gameObject, true);
         }
     }
 
