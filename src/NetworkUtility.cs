@@ -32,6 +32,6 @@ public static class NetworkUtility
         var timer = System.DateTime.Now;
         var timeSpanTicks = (timer.Ticks - oldTimer);
         var ts = new System.TimeSpan(timeSpanTicks);
-        return (float)ts.TotalSeconds;
+        return (float)ts.TotalMilliseconds;
     }
 }

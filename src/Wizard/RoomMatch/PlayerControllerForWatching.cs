@@ -211,11 +211,11 @@ namespace Wizard.RoomMatch
 				break;
 			}
 
-			var timerSpan = NetworkUtility.GetTimeSpanMilliSecond(aliveSendTimer);
+			var timerSpan = NetworkUtility.GetTimeSpanMilliSecond(aliveSendTimer) / 1000f;
 
-			// GetTimeSpanMilliSecond is compared against seconds-like constants, 2.0 or 0.2. Both
-			// this check and the room timeout accumulation below use the same unit, so changing
-			// one needs the other changed to match.
+			// The span is in seconds, as the constants 2.0 or 0.2 are. Both this check and the
+			// room timeout accumulation below use the same unit, so changing one needs the other
+			// changed to match.
 			if (timerSpan >= _watchEmitInterval)
 			{
 				startTick = TimeUtil.GetAbsoluteTime().Ticks;
