@@ -446,8 +446,8 @@ public partial class NetworkWatchBattleMgr : NetworkBattleManagerBase
             // 残存している演出を削除
             VfxMgr.Clear();
 
-            // This path reads ConnectController without a null check, unlike the constructor.
-            if (RoomBase.ConnectController.IsGathering)
+            // This path reads ConnectController with a null check, like the constructor.
+            if (RoomBase.ConnectController != null && RoomBase.ConnectController.IsGathering)
             {
                 GetBattleControl()
                 .BattleEnd(UIManager.ViewScene.Gathering, null, param =>
