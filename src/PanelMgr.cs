@@ -323,6 +323,10 @@ public class PanelMgr : MonoBehaviour
         if(isAutoStop) {
             AutoStopAlertDialogue();
         }
+        else if(_autoStopCoroutine != null) {
+            StopCoroutine(_autoStopCoroutine);
+            _autoStopCoroutine = null;
+        }
     }
 
     /// <summary>
