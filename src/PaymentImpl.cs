@@ -118,6 +118,8 @@ public class PaymentImpl : PaymentBase, IPaymentCallback
 	{
 		Debug.LogError("OnItemListFailure" + code.ToString());
         Debug.LogError("プロダクトIDリストリクエストが失敗しました。やり直してください。");
+
+        this.ProductListFailed.Call ();
 	}
 
 	private void OnItemListResultCodeError(int code)
@@ -376,6 +378,8 @@ public class PaymentImpl : PaymentBase, IPaymentCallback
 			//       再決済リストの選択処理に支障があるので、無意味な呼び出しを行わないようにした。
 			paymentUI.StopLoading ();
 		}
+
+		this.ProductListSucceeded.Call ();
 	}
 
 	public void evGetProductListFailed (string error)
