@@ -116,6 +116,9 @@ public class PaymentPC : PaymentBase
 	{
 		Debug.LogError("OnItemListFailure" + code.ToString());
         Debug.LogError("プロダクトIDリストリクエストが失敗しました。やり直してください。");
+		if(ProductListFailed != null){
+			ProductListFailed();
+		}
 	}
 
 	private void OnItemListResultCodeError(int code)
