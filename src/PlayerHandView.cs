@@ -130,9 +130,7 @@ public class PlayerHandView : HandViewBase {
             RearrangeHand(WATCH_REARRANGE_TIME);
         }));
 
-        sequential.Register(InstantVfx.Create(() =>  {
-            WaitVfx.Create(WATCH_REARRANGE_TIME);
-        }));
+        sequential.Register(WaitVfx.Create(WATCH_REARRANGE_TIME));
 
         sequential.Register(InstantVfx.Create(() => {
             // The target is read when this step runs, so the lift is measured from where the card
