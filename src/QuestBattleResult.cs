@@ -450,7 +450,7 @@ public class QuestBattleResult : MonoBehaviour
         int needNow    = Mathf.Max(0, questFinishDetail.NecessaryPointList[nowLv - 1] - pointNow);
         _questPointLabel.text      = initPoint.ToString();
         // The "+N" label counts down as the gauge takes in the same points.
-        _questPointAddLabel.text   = "+" + (questFinishDetail.AddPoint - diffPoint).ToString();
+        _questPointAddLabel.text   = (questFinishDetail.AddPoint - diffPoint >= 0 ? "+" : string.Empty) + (questFinishDetail.AddPoint - diffPoint).ToString();
         _questPointRestLabel.text  = needNow.ToString();
         // A level cost of zero or less shows a full gauge instead of dividing by zero.
         _questPointGaugeBar.Value  = 

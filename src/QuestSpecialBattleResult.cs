@@ -384,7 +384,7 @@ public class QuestSpecialBattleResult : MonoBehaviour
         var pointAllowance = Mathf.Max(0, (questFinishData.NecessaryPointList[questLv - 1] - pointNow));
 
         _questPointLabel.text = initPoint.ToString();
-        _questPointAddLabel.text = "+" + (questFinishData.AddPoint - diffPoint).ToString();
+        _questPointAddLabel.text = (questFinishData.AddPoint - diffPoint >= 0 ? "+" : string.Empty) + (questFinishData.AddPoint - diffPoint).ToString();
         _questPointRestLabel.text = pointAllowance.ToString();
         // A threshold of 0 shows a full gauge and avoids dividing by zero.
         _questPointGaugeBar.Value = (questFinishData.NecessaryPointList[questLv - 1] > 0) ? Mathf.Min((float)pointNow / (float)questFinishData.NecessaryPointList[questLv - 1], 1.0f) : 1.0f;
