@@ -56,7 +56,7 @@ public class ReplayInPlayAction : WatchInPlayAction
             return;
         }
 
-        base.SelectCard(selectedCardIndex, isSelfCard, isEvolve, isPlayer, isBurialRite, isComplete: true);
+        base.SelectCard(selectedCardIndex, isSelfCard, isEvolve, isPlayer, isBurialRite, isComplete: isComplete);
     }
 
     public override void CompleteSelectCard(int selectedCardIndex, bool isSelfCard, bool isEvolve, bool isPlayer, bool isBurialRite,
