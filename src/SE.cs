@@ -375,6 +375,11 @@ public class Se
 
 	private void AddSeCueSheetPlay(TYPE SeType, bool isSeSysSummonLandingDuplicateCheck = false)
 	{
+		AddSeCueSheetPlay(SeType, isSeSysSummonLandingDuplicateCheck, false);
+	}
+
+	private void AddSeCueSheetPlay(TYPE SeType, bool isSeSysSummonLandingDuplicateCheck, bool isLoop)
+	{
 		bool isBreak = false;
 		// Types outside every MIN/MAX range, including the SYS_ UI sounds, play from the
 		// preinstall sheet.
@@ -429,8 +434,8 @@ public class Se
 
 		if (!isBreak)
 		{
-			// The loop flag is false here, so PlayLoop also plays the cue without looping it.
-			Cute.Toolbox.AudioManager.PlaySeFromName(CueSheet, seName, false, 0f, 0L);
+			// The loop flag comes from the caller; PlayLoop passes true.
+			Cute.Toolbox.AudioManager.PlaySeFromName(CueSheet, seName, isLoop, 0f, 0L);
 		}
 			
 	}
@@ -479,7 +484,7 @@ public class Se
 	public void PlayLoop(TYPE SeType)
 	{
         try {
-            AddSeCueSheetPlay(SeType, false);
+            AddSeCueSheetPlay(SeType, false, true);
         }catch{
             Debug.LogError("SE ERR " + SeType.ToString());
         }
