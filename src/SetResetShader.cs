@@ -33,7 +33,7 @@ public class SetResetShader : MonoBehaviour
 			Material[] array = matResetMaterials;
 			foreach (Material material in array)
 			{
-				if (!(material == null))
+				if (!(material == null) && (material.GetTexture("_MainTex") as Texture2D) != null)
 				{
 					// Sleeves 2–6 get the fixed card shader, sleeve 1 gets its own shader again,
 					// and any other texture is left alone.
