@@ -18,9 +18,9 @@ public class SkillTargetHealingCardFilter : ISkillTargetFilter
 
         foreach (var info in battlePlayerInfos)
         {
-            tmp = option.HealingCardAndValue
+            tmp = tmp.Concat(option.HealingCardAndValue
                 .Select(h => h.Card)
-                .Where(c => c.IsPlayer == info.IsPlayer);
+                .Where(c => c.IsPlayer == info.IsPlayer));
         }
 
         return tmp;
