@@ -18,8 +18,8 @@ public class SkillTargetReceivedDamageCardFilter : ISkillTargetFilter
 
         foreach (var info in battlePlayerInfos)
         {
-            tmp = option.DamageCards
-                .Where(c => c.IsPlayer == info.IsPlayer);
+            tmp = tmp.Concat(option.DamageCards
+                .Where(c => c.IsPlayer == info.IsPlayer));
         }
 
         return tmp;
