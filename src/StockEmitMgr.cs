@@ -46,7 +46,7 @@ public class StockEmitMgr : StockSequenceMgr
             {
                 if (_pubSequenceSendAllData[i].ContainsKey("pubSeq") &&
                     data.ContainsKey("pubSeq") &&
-                    _pubSequenceSendAllData[i]["pubSeq"] == data["pubSeq"])
+                    object.Equals(_pubSequenceSendAllData[i]["pubSeq"], data["pubSeq"]))
                 {
                     isHit = true;
                     break;
