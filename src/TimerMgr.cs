@@ -61,9 +61,9 @@ public class TimerMgr
     /// </summary>
     public void Flush()
     {
-        // Fires every listed timer once, soonest first, whatever its IsEnd state. Repeat timers
+        // Fires every listed timer that has not ended once, soonest first. Repeat timers
         // fire only once here. The list is cleared afterwards.
-        foreach (Timer timer in timerList.OrderBy( x => x.RemainTimeSec ) ) {
+        foreach (Timer timer in timerList.Where( x => x.IsEnd == false ).OrderBy( x => x.RemainTimeSec ) ) {
             timer.CallEvent();
         }
         timerList.Clear();
