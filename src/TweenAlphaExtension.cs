@@ -29,6 +29,6 @@ public static class TweenAlphaExtension
 
         // NGUIで実行
         tweenAlpha.ResetToBeginning();
-        tweenAlpha.PlayForward();
+        tweenAlpha.Play(isForward);
     }
 }
