@@ -183,7 +183,7 @@ public class Twitter : MonoBehaviour
         // Start download
         using (UnityWebRequest request = UnityWebRequestTexture.GetTexture(url))
         {
-            yield return request.SendWebRequest();
+            request.SendWebRequest();
 
             bool isTimeout = false;
             // The timeout is TIMEOUT (20 s) of game time, measured with Time.time.
@@ -238,13 +238,13 @@ public class Twitter : MonoBehaviour
         }
         else
         {
-            onError(false);
+            onError(isFileTimeout);
         }
     }
 
     private static string GetImagePath()
     {
-        return Application.persistentDataPath + SAVED_IMAGE_NAME;
+        return Path.Combine(Application.persistentDataPath, SAVED_IMAGE_NAME);
     }
 
     /// <summary>
@@ -337,14 +337,6 @@ public class Twitter : MonoBehaviour
     // SNSソーシャル出力結果表示ダイアログ
     public void OnResult(string result)
     {
-        bool isBackKeyEnable = GameMgr.GetIns().GetInputMgr().isBackKeyEnable;
-        GameMgr.GetIns().GetInputMgr().isBackKeyEnable = true;
-
-        DialogBase dialog = UIManager.GetInstance().CreateDialogClose();
-        dialog.SetButtonLayout(DialogBase.ButtonLayout.OkBtn);
-        SystemText systemText = Data.SystemText;
-        dialog.SetTitleLabel(systemText.Get("Dia_Share_005"));  // シェア
-
         // result is "status" or "status,requestCode". A request code other than REQUEST_CODE is
         // ignored. Non-numeric parts make int.Parse throw. Example: "1,555" shows Dia_Share_001,
         // and any other status shows Dia_Share_002.
@@ -353,6 +345,14 @@ public class Twitter : MonoBehaviour
         {
             return;
         }
+
+        bool isBackKeyEnable = GameMgr.GetIns().GetInputMgr().isBackKeyEnable;
+        GameMgr.GetIns().GetInputMgr().isBackKeyEnable = true;
+
+        DialogBase dialog = UIManager.GetInstance().CreateDialogClose();
+        dialog.SetButtonLayout(DialogBase.ButtonLayout.OkBtn);
+        SystemText systemText = Data.SystemText;
+        dialog.SetTitleLabel(systemText.Get("Dia_Share_005"));  // シェア
 
         if (int.Parse(results[0]) == 1)
         {
