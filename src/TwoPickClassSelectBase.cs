@@ -844,9 +844,10 @@ public abstract class TwoPickClassSelectBase : MonoBehaviour
 				}
 				else
 				{
-					// Here DecideAction is never called and the loading cover stays open.
+					// The stored chaos and class ids replace the local pick.
 					_selectedChaosId = candidateChaos.SelectedChaosId;
 					_selectClassId = candidateChaos.SelectedClassId;
+					return_ArenaClassChara();
 				}
 			}
 			else
