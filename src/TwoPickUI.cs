@@ -289,9 +289,10 @@ public class TwoPickUI : ArenaUIBase
 			GenerateDeckCodeTask task = new GenerateDeckCodeTask();
 			Deck deck = Wizard.Data.TwoPickInfo.deckInfo;
 			int deckId = deck.classId;
-			// Always submits as TWO_PICK with the stored deck's class id, even in Chaos format,
-			// unlike the SubmitDeckType set on the card list above.
-			task.SetParameter(deckId, Wizard.GenerateDeckCodeTask.SubmitDeckType.TWO_PICK, deck.cardIds);
+			// Submits with the stored deck's class id, using the same SubmitDeckType choice as the
+			// card list above.
+			task.SetParameter(deckId, Data.ArenaData.TwoPickData.ChallengeData.TwoPickFormat == Wizard.TwoPickFormat.Chaos ?
+				Wizard.GenerateDeckCodeTask.SubmitDeckType.TWO_PICK_CHAOS : Wizard.GenerateDeckCodeTask.SubmitDeckType.TWO_PICK, deck.cardIds);
 			StartCoroutine(NetworkManager.Connect(task, GenerateDeckCodeSuccessful, BaseTask.OnRequestFailed, BaseTask.OnFailedErrorCode, false, false, true, true));
 		} ));
 		RetireBtnObj.buttons[0].onClick.Clear();
@@ -991,6 +992,7 @@ public class TwoPickUI : ArenaUIBase
 				new string[] { ConvertTime.UnixTimeToDateTime(campaignBattleWin.EndUnixTime).ToLocal(ConvertTime.FORMAT.TIME_DATE_LONG) });
 
 			// 宝箱報酬確認ボタン
+			_treasureRoot.buttons[0].onClick.Clear();
 			_treasureRoot.buttons[0].onClick.Add(new EventDelegate(delegate () {
 				OnClickWinReward();
 			}));
@@ -1031,6 +1033,7 @@ public class TwoPickUI : ArenaUIBase
 		{
 			_treasureEvolveCpRoot.gameObject.SetActive(true);
 
+			_treasureEvolveCpRoot.buttons[0].onClick.Clear();
 			_treasureEvolveCpRoot.buttons[0].onClick.Add(new EventDelegate(delegate ()
 			{
 				OnClickTreasureCp();
