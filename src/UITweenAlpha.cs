@@ -248,6 +248,11 @@ public class UITweenAlpha : MonoBehaviour
 	{
 		if(gameObject.activeSelf)
 		{
+			if(_initialized == false)
+			{
+				Initialize();
+			}
+
 			if(_curve == null) { return; }
 
 			_isPlayFoward = false;
