@@ -41,7 +41,7 @@ public class VoiceDictionaries
 
         // Starts empty, so it never supplies the VoiceId at construction.
         attachSkillVoices = new List<VoiceDictionary>();
-        VoiceId = GetVoiceId();
+        VoiceId = param != null ? GetVoiceId() : "";
     }
 
     /// <summary>
@@ -136,7 +136,7 @@ public class VoiceDictionaries
     /// </summary>
     public List<string> GetNormalPlayVoices()
     {
-        var fileNameList = this.playVoices.GetAllVoiceList().ToList();
+        var fileNameList = this.playVoices != null ? this.playVoices.GetAllVoiceList().ToList() : new List<string>();
         var delIndexList = new List<string>();
 
         for(int i = 0;i < fileNameList.Count; i++)
