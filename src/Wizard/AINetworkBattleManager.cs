@@ -521,7 +521,7 @@ namespace Wizard
 
 		public override BattleCardBase MetamorphoseCard(int cardId, bool isPlayer, int addIndex, SkillBase skill, bool isFusion = false)
 		{
-			return CreateBattleCardWithGameObject(new BattleManagerBase.CardCreateInfo(cardId, isPlayer, skill.ApplyingTargetFilter is SkillTargetChosenCardsFilter, NetworkBattleDefine.NetworkCardPlaceState.None, isFusion: false, skill), new BattleManagerBase.IndexInfo(addIndex));
+			return CreateBattleCardWithGameObject(new BattleManagerBase.CardCreateInfo(cardId, isPlayer, skill.ApplyingTargetFilter is SkillTargetChosenCardsFilter, NetworkBattleDefine.NetworkCardPlaceState.None, isFusion: isFusion, skill), new BattleManagerBase.IndexInfo(addIndex));
 		}
 
 		public override BattleCardBase CreateBattleCardWithGameObject(BattleManagerBase.CardCreateInfo info, BattleManagerBase.IndexInfo indexInfo, int repeatCount = -1, bool isVirtual = false, bool isActualCard = false)
