@@ -59,6 +59,7 @@ namespace Wizard
                         {
                             var token1 = new EnemyHandVirtualCard(token.BaseCard, field);
                             token1.InitAtDrawToken(tagOwner, situation);
+                            token = token1;
                         }
 
                         tokenCards = AIParamQuery.AddElementToList(token, tokenCards, false);

@@ -111,7 +111,7 @@ namespace Game.Tests
 
             var handCard = Assert.IsType<EnemyHandVirtualCard>(Assert.Single(field.GetEnemyHandCardList()));
             var drawn = Assert.Single(_situation.OwnDrewCardList);
-            Assert.NotSame(handCard, drawn);
+            Assert.Same(handCard, drawn);
             Assert.Same(drawn.BaseCard, handCard.BaseCard);
             Assert.True(drawn.BaseCard.IsPlayer);
         }
