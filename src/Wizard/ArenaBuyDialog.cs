@@ -105,9 +105,9 @@ namespace Wizard
                 _expirtyTextLabel.gameObject.SetActive(false);
             }
 
-            // Only the law root is hidden here. The scroll view and scroll bar stay active in the
+            // The law root is shown here. The scroll view and scroll bar stay active in the
             // crystal case, unlike the ticket and coin cases.
-            _jpnLawRoot.SetActive(false);
+            _jpnLawRoot.SetActive(true);
         }
 
         /// <summary>
