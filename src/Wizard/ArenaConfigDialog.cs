@@ -138,6 +138,7 @@ namespace Wizard
             // started.
             if (loadPathList.Count == 0)
             {// ロードするアセットが存在しない
+                _loadedSleeveIdList.Add(sleeveId);
                 onFinish.Call();
                 return;
             }
