@@ -65,7 +65,7 @@ namespace Wizard
                 _avatarBattleDictionary[battleInfo.LeaderSkinId] = battleInfo;
 
                 // 保持しているスキル、コスト、オーブの情報のセット.
-                battleInfo.SetAbility(abilitiesData[battleInfo.LeaderSkinId]);
+                battleInfo.SetAbility(abilitiesData[key]);
 
                 // 全てのリストに追加.
                 AvatarBattleInfoList.Add(battleInfo);
