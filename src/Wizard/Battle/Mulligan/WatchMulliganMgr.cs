@@ -174,10 +174,13 @@ namespace Wizard.Battle.Mulligan
             parent.Register(WaitVfx.Create(0.5f));
 
             // Card detail display finished
-            foreach (BattleCardBase card in _firstDrawList)
+            parent.Register(InstantVfx.Create(() =>
             {
-                card.BattleCardView.CardTemplate.CardNormalTemp.gameObject.SetActive(true);
-            }
+                foreach (BattleCardBase card in _firstDrawList)
+                {
+                    card.BattleCardView.CardTemplate.CardNormalTemp.gameObject.SetActive(true);
+                }
+            }));
 
             return parent;
         }
