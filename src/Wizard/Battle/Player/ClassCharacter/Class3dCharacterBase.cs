@@ -472,6 +472,7 @@ namespace Wizard.Battle.Player.ClassCharacter
             //start中にエフェクトが再生されてしまうのでちょっとだけ待ってから再生する
             animator.ResetTrigger(ClassCharaPrm.MotionType.idle.ToString());
             animator.SetTrigger(motionType.ToString());
+            _currentMotion = motionType;
             _effectInfo.PlayEffect(motionType);
         }
 
@@ -705,9 +706,11 @@ namespace Wizard.Battle.Player.ClassCharacter
             if (_norCamera != null && _norCamera.targetTexture != null)
             {
                 // Release frees the GPU memory. The texture is then detached so the camera no
-                // longer holds it.
-                _norCamera.targetTexture.Release();
+                // longer holds it, and destroyed.
+                RenderTexture class3DTexture = _norCamera.targetTexture;
+                class3DTexture.Release();
                 _norCamera.targetTexture = null;
+                UnityEngine.Object.Destroy(class3DTexture);
             }
 
             if (_effectInfo != null)
