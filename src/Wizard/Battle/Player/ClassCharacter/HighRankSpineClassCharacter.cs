@@ -226,9 +226,10 @@ namespace Wizard.Battle.Player.ClassCharacter
 
             if (isEvolve)
             {
-                // Starting one frame in, e.g. 1/30 s for a 30 fps clip. This reads the front
-                // animator before its null check, so an evolve motion requires a front animator.
-                float delay = 1.0f / _frontSpineObject._animator.GetCurrentAnimatorClipInfo(0)[0].clip.frameRate;
+                // Starting one frame in, e.g. 1/30 s for a 30 fps clip. The frame rate comes from
+                // the front animator, or from the back one when there is no front animator.
+                Animator clipAnimator = null != _frontSpineObject._animator ? _frontSpineObject._animator : _backSpineObject._animator;
+                float delay = 1.0f / clipAnimator.GetCurrentAnimatorClipInfo(0)[0].clip.frameRate;
 
                 if (null != _frontSpineObject._animator)
                 {
