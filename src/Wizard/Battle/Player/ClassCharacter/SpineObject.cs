@@ -297,9 +297,27 @@ namespace Wizard.Battle.Player.ClassCharacter
 			{
 				Object.Destroy(_spineObject);
 			}
+			if (_maskSprite != null)
+			{
+				Object.Destroy(_maskSprite.gameObject);
+			}
+			if (_maskOutSprite != null)
+			{
+				Object.Destroy(_maskOutSprite.gameObject);
+			}
+			if (_spineMaterial != null)
+			{
+				Object.Destroy(_spineMaterial);
+			}
+			if (_maskMaterial != null)
+			{
+				Object.Destroy(_maskMaterial);
+			}
 			_spineObject = null;
 			_skeletonMecanim = null;
 			_animator = null;
+			_maskSprite = null;
+			_maskOutSprite = null;
 			_spineMaterial = null;
 			_maskMaterial = null;
 		}
