@@ -25,6 +25,7 @@ namespace Wizard.Battle.Recovery
 				JsonData jsonData = RecoveryOperationInfo.ReadRecoveryFile(filePath);
 				this._setupJsonData = jsonData["setup"];
 				this._battleType = (BattleType)jsonData["battle_type"].ToInt();
+				this._turnStartTime = jsonData.GetValueOrDefault("turn_start_time", 0L);
 				// The "operations" key may be missing from an older file, so it is checked before
 				// it is read, and the list stays empty when it is absent.
 				if (jsonData.Keys.Any((string a) => a == "operations"))
@@ -41,7 +42,7 @@ namespace Wizard.Battle.Recovery
 				{
 					foreach (object obj2 in jsonData["skill_targets"])
 					{
-						string item = (string)obj2;
+						string item = ((JsonData)obj2).ToString();
 						this._skillTargetList.Add(item);
 					}
 				}
