@@ -194,8 +194,8 @@ namespace Wizard.Battle.Recovery
         }
 
         /// <summary>
-        /// Stores card names under "abandoned_cards", unlike the other moves, which store an index
-        /// name. The kept cards in completeCards are not written. There is no player check here;
+        /// Stores index names under "abandoned_cards", like the other moves. The kept cards in
+        /// completeCards are not written. There is no player check here;
         /// enemy mulligans arrive through the separate enemy method, which records nothing.
         /// </summary>
         public override void RecordPlayerMulliganReplaceCards(IEnumerable<BattleCardBase> replaceCards, IEnumerable<int> completeCards)
@@ -205,7 +205,7 @@ namespace Wizard.Battle.Recovery
             indices.SetJsonType(JsonType.Array);
             foreach (var card in replaceCards)
             {
-                indices.Add(card.GetName());
+                indices.Add(CardToIndexName(card));
             }
             action["operation"] = "mulligan";
             action["seq"] = GetCurrentSequenceNumber();
