@@ -564,7 +564,7 @@ namespace Wizard.Battle.Recovery {
             else
             {
                 // viewer id は挑戦者が自分かどうかで中身がかわるため、取得して判定
-                data.Add("viewerId", Data.BattleRecoveryInfo.viewer_id);
+                data.Add("viewerId", Data.BattleRecoveryInfo.opponent_viewer_id);
                 data.Add("charaId", Data.BattleRecoveryInfo.opponent_chara_id);
                 data.Add("classId", Data.BattleRecoveryInfo.opponent_class_id);
                 data.Add("sleeveId", Data.BattleRecoveryInfo.opponent_sleeve_id);
