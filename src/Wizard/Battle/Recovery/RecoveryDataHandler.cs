@@ -908,6 +908,7 @@ namespace Wizard.Battle.Recovery
 
         private void AckToComplete(Dictionary<string, object> objs)
         {
+            StopTimeOut();
             ToolboxGame.RealTimeNetworkAgent.OnAck -= AckToComplete;
             OnCompleteRecovery.Call();
         }
