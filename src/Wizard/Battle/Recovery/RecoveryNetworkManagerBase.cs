@@ -32,7 +32,7 @@ namespace Wizard.Battle.Recovery
         /// The BGM id is the literal "NONE" for every network recovery.
         /// </summary>
         public string BgmId { get { return "NONE"; } }
-        public long RecordTime { get { return long.Parse(DateTime.Now.ToLongTimeString()); } }
+        public long RecordTime { get { return long.Parse(DateTime.Now.ToString("HHmmss")); } }
         public int IdxChangeSeed { get { return Data.BattleRecoveryInfo.IdxChangeSeed; } }
         /// <summary>
         /// Subclasses invoke these delegates directly. Outside code can only subscribe through the
