@@ -125,7 +125,7 @@ namespace Wizard.Battle.Recovery
                 com.Operation(mgr);
             }
             _commands = _commands.Skip(1);
-            if (_commands.Any() || _commands is TurnEndOperationCommand)
+            if (_commands.Any() || com is TurnEndOperationCommand)
             {
                 return NullVfx.GetInstance();
             }
