@@ -59,7 +59,7 @@ namespace Wizard.Battle.Replay
             // and a preprocess that reveals cards; the player's own draws are never marked open
             // here.
             bool hasOnWhenDrawSkill = drawCards.Any(c => c.Skills.Any(s => s.OnWhenDraw != 0));
-            bool hasDrawOpenPreprocess = drawCards.Any(c => c.Skills.Any(s =>
+            bool hasDrawOpenPreprocess = drawCards.Any(c => c.Skills.Any(s => s.OnWhenDraw != 0 &&
                 s.PreprocessList.Any(p => p is SkillPreprocessOpenCard)));
             numberJsonData[BattleReplayDefine.ReplayCommand.IsOpen.ToString()] =
                 (!player.IsPlayer && hasOnWhenDrawSkill && hasDrawOpenPreprocess) ? 1 : 0;
