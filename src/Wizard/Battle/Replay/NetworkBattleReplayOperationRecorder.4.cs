@@ -524,12 +524,13 @@ namespace Wizard.Battle.Replay
                     }
                 }
             }
-            // When a composite selection is pending, the entry is inserted right after it. The Add
-            // below also runs in that case.
+            // When a composite selection is pending, the entry is inserted right after it instead
+            // of being appended.
             if (_latestCompSelectData != null)
             {
                 int index = _currentOperationJsonData.IndexOf(_latestCompSelectData);
                 _currentOperationJsonData.Insert(index + 1, jsonData);
+                return;
             }
             _currentOperationJsonData.Add(jsonData);
         }
@@ -541,12 +542,13 @@ namespace Wizard.Battle.Replay
             // This is 1 when the player can play any choice brave card.
             jsonData[((int)Key.IsPlayable).ToString()] = ((!player.CanPlayAnyChoiceBraveCard) ? 0 : 1);
             jsonData[((int)Key.IsPlayabilityWithTaskActionRegion).ToString()] = ((!_isImmediate || _isCompSelect) ? 0 : 1);
-            // When a composite selection is pending, the entry is inserted right after it, and the
-            // Add below also runs.
+            // When a composite selection is pending, the entry is inserted right after it instead
+            // of being appended.
             if (_latestCompSelectData != null)
             {
                 int index = _currentOperationJsonData.IndexOf(_latestCompSelectData);
                 _currentOperationJsonData.Insert(index + 1, jsonData);
+                return;
             }
             _currentOperationJsonData.Add(jsonData);
         }
