@@ -457,8 +457,11 @@ namespace Wizard.Battle.Touch
                     });
                 }
 
-                _battleManager.OperateMgr.CancelChoice(_actCard, _isEvolve, _isChoiceBrave);
-                EmitHandUtility.SendSelectSkill(NetworkBattleSender.SELECT_SKILL_OPERATION.CancelChoiceSelect, _battleManager, null, _isEvolve);
+                if (_battlePlayer.IsSelfTurn)
+                {
+                    _battleManager.OperateMgr.CancelChoice(_actCard, _isEvolve, _isChoiceBrave);
+                    EmitHandUtility.SendSelectSkill(NetworkBattleSender.SELECT_SKILL_OPERATION.CancelChoiceSelect, _battleManager, null, _isEvolve);
+                }
             }
 
             vfx.Register(playCardVfx);
