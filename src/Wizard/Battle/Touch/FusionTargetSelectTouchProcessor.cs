@@ -292,7 +292,7 @@ namespace Wizard.Battle.Touch
 			if (_isNoSelectFusion)
 			{
 				_selectCompleteFlag = true;
-				_selectedCards = _selectableCards;
+				_selectedCards = _selectableCards ?? new List<BattleCardBase>();
 			}
 			// 0枚選択で確定はありえないはなんだけど
 			if (!_selectedCards.Any() || _battleManager.TouchControl.IsTouchCancel)
