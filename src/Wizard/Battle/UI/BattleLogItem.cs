@@ -1617,6 +1617,7 @@ namespace Wizard.Battle.UI
 				str = num.ToString(); // ここで - を付けてくれてる
 			}
 
+			this._logSkill = skill;
 			_SetInnerOnSkillTarget(LogType.AddCost, rightValueText: str);
 		}
 
