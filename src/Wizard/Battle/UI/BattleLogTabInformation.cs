@@ -281,7 +281,10 @@ namespace Wizard.Battle.UI
                 // An empty condition still stores false, so the cache indexes stay in line with
                 // conditionIndex.
                 var emptyCondCache = card.SelfBattlePlayer.IsPlayer ? _cacheFusionConditionsPlayer : _cacheFusionConditionsEnemy;
-                emptyCondCache[card.Index].Add(false);
+                if (conditionIndex >= emptyCondCache[card.Index].Count)
+                {
+                    emptyCondCache[card.Index].Add(false);
+                }
                 return;
             }
 
