@@ -155,7 +155,7 @@ namespace Wizard.Battle.UI
 			{
 				// Cards entering play get the board layout (index -1) so icons created in hand are
 				// not left in hand positions.
-				InitIconTrans(card.BattleCardView.GetChild("RoyalIcon"), -1);
+				InitIconTrans(card.BattleCardView.GetChild(ROYAL_ICON_PARENT), -1);
 			};
 
 		}
