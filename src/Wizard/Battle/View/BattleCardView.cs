@@ -1026,7 +1026,7 @@ namespace Wizard.Battle.View
         {
             // The lambda reads the flag at call time, so the cost view sees later play-queue
             // changes.
-            Func<bool> getCardQueuedToBePlayed = () => _hasCardEnteredPlayQueue;
+            Func<bool> getCardQueuedToBePlayed = () => _isCardQueuedToBePlayed;
 
             if (type == HandCostViewType.FixedUse) {
                 return new HandCostViewFixedUse(this, GetIsFixedUseEnable, GetIsActionCard, getCardQueuedToBePlayed);
