@@ -199,7 +199,7 @@ namespace Wizard.Battle.View
             // expected to remove the popup from the list, through the AddPopUpPanel callback.
             if (PopUpPanelList.Count > 0)
             {
-                for (int popIndex = 0; popIndex < PopUpPanelList.Count; ++popIndex)
+                for (int popIndex = PopUpPanelList.Count - 1; popIndex >= 0; --popIndex)
                 {
                     bool deselectionFlag = false;
                     foreach (BattleDialogItem dialogItem in deselectionItem)
@@ -619,7 +619,10 @@ namespace Wizard.Battle.View
         public void HideModeEffect(bool On)
         {
             // CardMoveEffect is null after a switch-off or a failed start.
-            CardMoveEffect.SetActive(On);
+            if (CardMoveEffect != null)
+            {
+                CardMoveEffect.SetActive(On);
+            }
         }
 
         /// <summary>
