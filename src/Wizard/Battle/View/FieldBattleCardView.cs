@@ -60,9 +60,9 @@ namespace Wizard.Battle.View
 			// マテリアルのセット
 			player.Register<InstantVfx>( InstantVfx.Create( () =>
 			{
-				// This only skips when both conditions hold. Outside that case a null GameObject
-				// would fail at transform.Find below.
-				if( BattleManagerBase.GetIns().IsVirtualBattleEnemyTurn && GameObject == null )
+				// This skips during the virtual enemy turn or when GameObject is null, so
+				// transform.Find below never runs on a null GameObject.
+				if( BattleManagerBase.GetIns().IsVirtualBattleEnemyTurn || GameObject == null )
 				{
 					return; // 対面探索は元となるカードの GameObject を操作するのはもったいないのでここで止める
 				}
