@@ -51,6 +51,10 @@ namespace Wizard.Battle.View
             // The resource ID of the normal card picks the material asset to wait for, while the
             // material itself is looked up by ResourceCardId further down.
             var cardId = cardMaster.GetCardParameterFromId(cardParameter.NormalCardId).ResourceCardId.ToString();
+            if (cardId.Length > 9)
+            {
+                cardId = cardId.Remove(cardId.Length - 1);
+            }
 
             var resourceName = cardId.GetAssetTypePath(CardMaster.IsMutationCardCheck(cardParameter.BaseCardId) ? Cute.ResourcesManager.AssetLoadPathType.SpellCardMutationMaterial : Cute.ResourcesManager.AssetLoadPathType.CardMaterial);
             vfxPlayer.Register(new WaitLoadResourceVfx(new[] { resourceName }));
@@ -60,17 +64,20 @@ namespace Wizard.Battle.View
             // GetRerityMaterial need the loaded assets.
             vfxPlayer.Register(InstantVfx.Create(() =>
             {
+                var resourceId = cardParameter.ResourceCardId / 1000000000 == 1
+                    ? cardParameter.ResourceCardId / 10
+                    : cardParameter.ResourceCardId;
                 var cardMaterial = Cute.Toolbox.ResourcesManager.FindCardMaterial(cardParameter.ResourceCardId,
                     Cute.ResourcesManager.AssetLoadPathType.SpellCardMaterial, false,
                     CardMaster.IsMutationCardCheck(cardParameter.BaseCardId),
-                    cardMaster.GetCardParameterFromId(cardParameter.ResourceCardId).CharType);
+                    cardMaster.GetCardParameterFromId(resourceId).CharType);
                 CardShaderDefine.ReplaceShader(cardMaterial);
 
                 var top = parentObj.Find("Skill");
                 var lodGroup = top.GetComponent<LODGroup>();
                 UIManager.GetInstance().SetLayerRecursive(top, 10);
 
-                var baseMaterial = _resourceMgr.GetRerityMaterial(true, true, cardParameter.Rarity);
+                var baseMaterial = _resourceMgr.GetRerityMaterial(true, true, cardParameter.Rarity, CardMaster.IsChoiceBraveCardCheck(cardParameter.BaseCardId));
                 SetupMaterialSelfShader(baseMaterial);
 
                 // Material slot order is rarity base, card face, class icon; the Skill mesh
