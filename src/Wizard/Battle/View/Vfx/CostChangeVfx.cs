@@ -18,9 +18,9 @@ namespace Wizard.Battle.View.Vfx
         private const string COST_UP_EFFECT_SE = "se_stt_act_costup_1";
 
         /// <summary>
-        /// Cards with this id get their cost recalculated only after their highlight is registered,
-        /// so the cost shows with the effect; with isStop set they are recalculated with the
-        /// others.
+        /// Cards with this id get their cost recalculated after their highlight is registered,
+        /// so the cost shows with the effect, or in the main step when no highlight plays; with
+        /// isStop set they are recalculated with the others.
         /// </summary>
         private const int LORD_ATOMY_ID = 101541020;  // ログアトミー（cost:15以上のカードのコスト変動の演出をカードの枠外に移動してコストを表示するカード）
         
@@ -65,6 +65,7 @@ namespace Wizard.Battle.View.Vfx
                 for (var i = 0; i < targetList.Count; i++)
                 {
                     var target = targetList[i];
+                    var costRegistered = isStop || target.BaseParameter.BaseCardId != LORD_ATOMY_ID;
                     if ((target.IsPlayer || GameMgr.GetIns().IsAdminWatch) && !isStop && !isSpellCharge &&
                         //コストが変わったカードが手札にある場合は演出を再生
                         target.IsInHand &&
@@ -76,8 +77,8 @@ namespace Wizard.Battle.View.Vfx
                     {
                         GameObject effectObject;
                         // Guards indexing by i: if loading was skipped or returned a different
-                        // count, no effect plays, and cards with the special id are never
-                        // recalculated in that case.
+                        // count, no effect plays, and cards with the special id are recalculated
+                        // without a highlight in that case.
                         if (targetList.Count == effectObjectList.Count)
                         {
                             effectObject = effectObjectList[i];
@@ -89,8 +90,14 @@ namespace Wizard.Battle.View.Vfx
                             if (target.BaseParameter.BaseCardId == LORD_ATOMY_ID)
                             {
                                 costChangeVfx.Register(target.CalcHandCost(true, false));
+                                costRegistered = true;
                             }
                         }
+                    }
+
+                    if (!costRegistered)
+                    {
+                        costChangeVfx.Register(target.CalcHandCost(true, false));
                     }
                 }
 
