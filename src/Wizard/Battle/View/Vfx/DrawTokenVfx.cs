@@ -245,7 +245,7 @@ namespace Wizard.Battle.View.Vfx
                     }
                     else
                     {
-                        BattleManagerBase.GetIns().SBattleLoad.AddDeckCards(changeCount - 1, m_isPlayer);
+                        BattleManagerBase.GetIns().SBattleLoad.AddDeckCards(changeCount - i, m_isPlayer);
                         break;
                     }
                 }
