@@ -66,7 +66,7 @@ namespace Wizard.Battle.View.Vfx
 			{
 				// The object is turned off around the parent change and then turned back on.
 				card.BattleCardView.GameObject.SetActive(false);
-				card.BattleCardView.GameObject.transform.parent = BattleManagerBase.GetIns().PCardPlace.transform;
+				card.BattleCardView.GameObject.transform.parent = BattleManagerBase.GetIns().ECardHolder.transform.parent;
 				card.BattleCardView.GameObject.SetActive(true);
 			}
 		}
