@@ -129,7 +129,7 @@ namespace Wizard.Battle.View.Vfx
         {
             var vfx = ParallelVfxPlayer.Create();
             var i = 0;
-            var firstCardPosX = drawCards.Count() % 2 == 1 ? -CARD_SORT_OFFSET : -CARD_SORT_OFFSET * 0.5f;
+            var firstCardPosX = drawCards.Count() % 2 == 1 ? 0f : -CARD_SORT_OFFSET * 0.5f;
             firstCardPosX += -CARD_SORT_OFFSET * ((drawCards.Count() - 1) / 2);
             foreach (var card in drawCards)
             {
