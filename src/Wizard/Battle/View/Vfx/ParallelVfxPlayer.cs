@@ -181,7 +181,7 @@ namespace Wizard.Battle.View.Vfx
                 {
                     foreach (var sequentialVfx in ((SequentialVfxPlayer)vfx).GetVfxQueue())
                     {
-                        queue.Enqueue(vfx);
+                        queue.Enqueue(sequentialVfx);
                     }
                 }
             }
