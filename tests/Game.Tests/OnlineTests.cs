@@ -998,6 +998,8 @@ namespace Game.Tests
             PlayerPrefs.DeleteAll();
             _manager.Certification();
             Global.IS_LOAD_ALLDONE = true;
+            // The common effects, as SetUp's loading starts them.
+            GameMgr.GetIns().Init();
             Wizard.Battle.Card.CardBasePrm.LoadMaster();
         }
 

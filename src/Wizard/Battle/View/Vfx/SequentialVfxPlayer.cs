@@ -75,8 +75,9 @@ namespace Wizard.Battle.View.Vfx
                     _currentVfx = null;
                 }
             }
-            catch (System.Exception)
+            catch (System.Exception e)
             {
+                UnityEngine.Debug.LogException(e);
                 _currentVfx = null;
             }
         }
@@ -93,7 +94,7 @@ namespace Wizard.Battle.View.Vfx
         public void Register<T>(T vfx) where T : VfxBase
         {
             //無効なVfxだった場合は追加しない
-            if (!vfx.IsVfxNonEmpty()) return;
+            if (vfx == null || !vfx.IsVfxNonEmpty()) return;
             _vfxQueue.Enqueue(vfx);
         }
 
