@@ -243,8 +243,7 @@ namespace Wizard.Battle.View.Vfx
 				list.Add(new Vector3(0f, 0f, -20f));
 				return list;
 			}
-			// At most four columns; nine cards use rows of five, so x for column 4 goes past the
-			// right edge: 350 + 4/3·700.
+			// At most four columns; nine cards use rows of five, spread across the same width.
 			int columnCount = ((count <= 3) ? count : 4);
 			int rowLength = ((count == 9) ? 5 : columnCount);
 			// Half width shrinks by 100 per missing column: 3 columns give ±250, 2 give ±150.
@@ -255,7 +254,7 @@ namespace Wizard.Battle.View.Vfx
 			{
 				int column = i % rowLength;
 				// With 4 columns x is -350, -116.7, 116.7, 350.
-				float x = -halfWidth + (float)column / ((float)columnCount - 1f) * width;
+				float x = -halfWidth + (float)column / ((float)rowLength - 1f) * width;
 				float y = 0f;
 				if (rowCount == 1)
 				{
