@@ -19,6 +19,11 @@ namespace Wizard.Battle.View.Vfx
             Register(InstantVfx.Create(() =>
             {
                 var resource = CreateMessageObject(resourceMgr);
+                var updatePosition = resource.GetComponent<UpdatePositionWithFunc>();
+                if (updatePosition != null)
+                {
+                    updatePosition.GetPosition = () => position;
+                }
                 resource.transform.position = position;
             } ));
         }
