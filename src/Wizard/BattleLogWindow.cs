@@ -543,11 +543,14 @@ namespace Wizard
                 }
 
                 /// <summary>
-                /// This clears only onPress. The drag handlers set by SetSwipeEvent stay attached.
+                /// This clears onPress and the drag handlers set by SetSwipeEvent.
                 /// </summary>
                 public void RemoveSwipeEvent()
                 {
                     UIEventListener.Get(_backSprite).onPress = null;
+                    UIEventListener.Get(_backSprite).onDragStart = null;
+                    UIEventListener.Get(_backSprite).onDrag = null;
+                    UIEventListener.Get(_backSprite).onDragEnd = null;
                 }
 
                 /// <summary>
