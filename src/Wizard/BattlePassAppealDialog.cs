@@ -340,7 +340,10 @@ namespace Wizard
                 {
                     // Destroys only objects still in _cardList, including those reparented under
                     // reward items.
-                    GameObject.Destroy(data.CardObj.gameObject);
+                    if (data.CardObj != null)
+                    {
+                        GameObject.Destroy(data.CardObj.gameObject);
+                    }
                 }
                 _cardList.Clear();
             }
