@@ -331,7 +331,11 @@ namespace Wizard
 
             if (_grandPrixAtlasList != null)
             {
-                Cute.Toolbox.ResourcesManager.LoadObject<GameObject>(Cute.Toolbox.ResourcesManager.GetAssetTypePath(SPECIAL_ATLAS_NAME, Cute.ResourcesManager.AssetLoadPathType.GrandPrixSpecialAtlas, true)).GetComponent<UIAtlas>();
+                UIAtlas specialAtlas = Cute.Toolbox.ResourcesManager.LoadObject<GameObject>(Cute.Toolbox.ResourcesManager.GetAssetTypePath(SPECIAL_ATLAS_NAME, Cute.ResourcesManager.AssetLoadPathType.GrandPrixSpecialAtlas, true)).GetComponent<UIAtlas>();
+                foreach (UISprite atlasSprite in _grandPrixAtlasList)
+                {
+                    atlasSprite.atlas = specialAtlas;
+                }
             }
 
             _bossPanel.Initialize(_lobbyData.CurrentBattleBossData, new System.Action<BossRushLobbyBossData>(CreateEnemySkillDialog));
