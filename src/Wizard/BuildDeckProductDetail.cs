@@ -139,6 +139,10 @@ namespace Wizard
                 CardParameter cardParameterX = CardMaster.GetInstance(CardMaster.CardMasterId.Default).GetCardParameterFromId(x);
                 CardParameter cardParameterY = CardMaster.GetInstance(CardMaster.CardMasterId.Default).GetCardParameterFromId(y);
                 
+                if (x == y) {
+                    return 0;
+                }
+                
                 // 目玉カードは一番上にする
                 if (cardParameterX.CardId == featuredCardId) {
                     return -1;
