@@ -400,7 +400,7 @@ namespace Wizard {
 		}
 		if (_subClassOptionRootItemToggle != null)
 		{
-			_subClassOptionRootItemToggle.SetTitleLabel("Card_0281");
+			_subClassOptionRootItemToggle.SetTitleLabel(Data.SystemText.Get("Card_0281"));
 			_subClassOptionRootItemToggle.SetValue(PlayerPrefsWrapper.GetBool(PlayerPrefsWrapper.IS_COPY_SUBCLASS_CARDS), true);
 			_subClassOptionRootItemToggle.AddChangeCallback(delegate
 			{
