@@ -22,7 +22,7 @@ namespace Wizard
             // 400 and necessary 150, the result is 350 - 250 = 100.
             ret.ExpInCurrentLv = classCharaPrm.GetClassCharaExp() - (classCharaExp.accumulate_exp - classCharaExp.necessary_exp);
             ret.MaxExpInCurrentLv = classCharaExp.necessary_exp;
-            ret.ExpRatioInCurrentLv = classCharaExp.necessary_exp >= 0 ? (float)ret.ExpInCurrentLv / (float)ret.MaxExpInCurrentLv : 1;
+            ret.ExpRatioInCurrentLv = classCharaExp.necessary_exp > 0 ? (float)ret.ExpInCurrentLv / (float)ret.MaxExpInCurrentLv : 1;
             // The remainder is clamped at 0, so exp above necessary_exp never gives a negative
             // value.
             ret.ExpRequiredInLvUp = Mathf.Max(0, ret.MaxExpInCurrentLv - ret.ExpInCurrentLv);
