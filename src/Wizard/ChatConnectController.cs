@@ -71,7 +71,7 @@ namespace Wizard
             {
                 // Passes force false when hiding the overlay while a poll is still in flight; the
                 // flag only changes if an overlay is recorded as shown.
-                SetActiveCenterLoading(true, false);
+                SetActiveCenterLoading(false, false);
             }
             
             // ポーリング停止.
