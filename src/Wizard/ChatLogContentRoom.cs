@@ -122,7 +122,10 @@ namespace Wizard
             _labelWinType.transform.parent.gameObject.SetActive(true);
             _labelWinType.text = RoomMatch.RoomRuleSetting.GetWinTypeString(_roomData.BattleParameterInstance.Rule);
             // The watch button is shown only when the room allows watching.
-            _btnJoinRoomWatcher.gameObject.SetActive(_roomData.IsWatchEnabled);
+            if (_btnJoinRoomWatcher != null)
+            {
+                _btnJoinRoomWatcher.gameObject.SetActive(_roomData.IsWatchEnabled);
+            }
 
             // Lets the chat settings adjust the join button before the grid lays it out.
             Cute.EventExtension.Call(_chatSettings.OnSetChatLogRoomInfoViewJoinButton, _btnJoinRoomVisitor.gameObject);
