@@ -345,8 +345,11 @@ namespace Wizard
           // added then.
           if ( ReplayInfo != null )
           {
-            pathList.Add( ResourcesManager.GetAssetTypePath( UserInfo.EmblemId.ToString(),
-                                        global::Cute.ResourcesManager.AssetLoadPathType.Emblem_S ) );
+            if ( UserInfo != null )
+            {
+              pathList.Add( ResourcesManager.GetAssetTypePath( UserInfo.EmblemId.ToString(),
+                                          global::Cute.ResourcesManager.AssetLoadPathType.Emblem_S ) );
+            }
             pathList.Add( ResourcesManager.GetAssetTypePath( ReplayInfo.OpponentEmblemId,
                                         global::Cute.ResourcesManager.AssetLoadPathType.Emblem_S ) );
           }
