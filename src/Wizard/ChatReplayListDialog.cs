@@ -77,8 +77,7 @@ namespace Wizard
       }
             
       var needLoadPathList = loadPathList.Distinct().Except(_loadedResourceList).ToList();
-      // When nothing new needs loading, the callback and the loading close are never reached, so
-      // the list is not built and the spinner stays.
+      // When nothing new needs loading, the loading is closed and the callback runs at once.
       if (needLoadPathList.Count > 0)
       {
         StartCoroutine(ResourcesManager.LoadAssetGroupAsync(needLoadPathList, () =>
@@ -89,6 +88,11 @@ namespace Wizard
           UIManager.GetInstance().closeInSceneCenterLoading(true, false);
           callBack.Call();
         }, true));
+      }
+      else
+      {
+        UIManager.GetInstance().closeInSceneCenterLoading(true, false);
+        callBack.Call();
       }
     }
 
