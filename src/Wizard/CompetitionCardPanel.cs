@@ -31,6 +31,7 @@ namespace Wizard
 
         private bool _firstInitialize = false;
         private string _cardPanelPath;
+        private Coroutine _panelImageUpdateCoroutine;
         private const int SECONDS_PER_MINUTE = 60;
         /// <summary>
         /// Channels are given on the 0–255 scale and divided down to Unity's 0–1 range.
@@ -189,7 +190,8 @@ namespace Wizard
 
             // テキスト更新のタイマー設定
             float updateCardTextTime = (float)(SECONDS_PER_MINUTE - nowUnixTime % 60);
-            StartCoroutine(PanelImageUpdateTimer(updateCardTextTime));
+            if (_panelImageUpdateCoroutine != null) StopCoroutine(_panelImageUpdateCoroutine);
+            _panelImageUpdateCoroutine = StartCoroutine(PanelImageUpdateTimer(updateCardTextTime));
 
             _infoTimeLabel.text = timeText;
 
@@ -201,6 +203,7 @@ namespace Wizard
         {
             yield return new WaitForSeconds(seconds);
 
+            _panelImageUpdateCoroutine = null;
             PanelImageUpdate();
         }
 
