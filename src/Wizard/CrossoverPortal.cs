@@ -162,6 +162,7 @@ namespace Wizard
             // cleared so that on the next open AddLoadPath sees no path as already added.
             Toolbox.ResourcesManager.RemoveAssetGroup(_loadPathList);
             _loadPathList.Clear();
+            _isInitializedMasterMenu = false;
         }
 
         #endregion
@@ -207,6 +208,10 @@ namespace Wizard
                     (code) =>
                     {
                         // The menu is created only in the success callback.
+                        if (_masterMenu != null)
+                        {
+                            Destroy(_masterMenu.gameObject);
+                        }
                         _masterMenu = Instantiate(_masterMenuPrefab, transform);
                         UIManager.GetInstance().AttachAtlas(_masterMenu.gameObject, true);
                         _masterMenu.Create(new List<Format>() { Format.Crossover });
