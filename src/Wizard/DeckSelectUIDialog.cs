@@ -302,9 +302,10 @@ namespace Wizard
 
 		private static Format GetFormatByFormatCategory(FormatChangeUI.FormatCategory formatCategory)
 		{
-			// Throws KeyNotFoundException for a category missing from FORMAT_CATEGORY_TO_FORMAT,
+			// Returns Format.All for a category missing from FORMAT_CATEGORY_TO_FORMAT,
 			// such as Invalid.
-			return FORMAT_CATEGORY_TO_FORMAT[formatCategory];
+			Format format;
+			return FORMAT_CATEGORY_TO_FORMAT.TryGetValue(formatCategory, out format) ? format : Format.All;
 		}
 
 		/// <summary>
