@@ -59,7 +59,7 @@ namespace Wizard
 				_dialog.OnClose = _cardListView.OnCloseView;
 				callback.Call();
 			}, 
-			CardMaster.CardMasterId.Default);
+			_formatBehavior.CardMasterId);
 		}
 
 
