@@ -160,6 +160,7 @@ namespace Wizard
 				DialogBase dialog = dialogObjList[ dialogObjList.Count - 1 ];
 				
 				if( dialog ) { dialog.CloseWithoutSelect(); dialogObjList.Remove( dialog ); }
+				else { dialogObjList.RemoveAt( dialogObjList.Count - 1 ); }
 				
 				return true;
 			}
