@@ -125,6 +125,7 @@ namespace Wizard
 
             if (isAnotherFormatEnable)
             {
+                _btnAnother.onClick.Clear();
                 _btnAnother.onClick.Add(new EventDelegate(() => OnClickChangeFormatBtn(anotherFormatCategory)));
                 // Item2 is the off sprite used as normal; Item1 is the on sprite used as pressed.
                 _btnAnother.normalSprite = ANOTHER_BTN_SPRITES[anotherFormatCategory].Item2;
