@@ -53,7 +53,7 @@ namespace Wizard
 				RewardList = new List<ReceivedReward>();
 				foreach (JsonData item2 in jsonData["rewards"])
 				{
-					RewardList.Add(new ReceivedReward(item2["reward_type"].ToInt(), item2["reward_type"].ToLong(), item2["reward_number"].ToInt()));
+					RewardList.Add(new ReceivedReward(item2["reward_type"].ToInt(), item2["reward_detail_id"].ToLong(), item2["reward_number"].ToInt()));
 				}
 			}
 			// Goods counts are updated separately from RewardList and only when "reward_list"
