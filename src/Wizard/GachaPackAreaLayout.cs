@@ -729,6 +729,7 @@ namespace Wizard
                 return;
             }
 
+            rewardButton.gameObject.SetActive(true);
             rewardButton.onClick.Clear();
 
             rewardButton.onClick.Add(new EventDelegate(delegate
