@@ -68,12 +68,13 @@ namespace Wizard
 						onClickExchangButton (gachaPointInfo);
 					}
 				));
+				_btnExchangeCard.isEnabled = true;
 				UIManager.SetObjectToGrey(_btnExchangeCard.gameObject, false);
 			}
 			else
 			{
-				// A disabled button is never re-enabled on this path, so reusing a plate that was
-				// once disabled keeps it off.
+				// The button is disabled here and enabled again when a reused plate shows an
+				// exchangeable card.
 				_btnExchangeCard.isEnabled = false;
 				UIManager.SetObjectToGrey(_btnExchangeCard.gameObject, true);
 			}
