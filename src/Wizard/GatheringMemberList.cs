@@ -86,9 +86,12 @@ namespace Wizard
             // The center loading stays up until images are loaded and the scroll view is built,
             // then closes in the callback.
             UIManager.GetInstance().createInSceneCenterLoading();
-            StartCoroutine(LoadImages(task, () =>
+            UIManager.GetInstance().StartCoroutine(LoadImages(task, () =>
             {
-                _memberListScrollView.CreateScrollView(task.Info.MemberList.Count, InitializePlate);
+                if (this != null)
+                {
+                    _memberListScrollView.CreateScrollView(task.Info.MemberList.Count, InitializePlate);
+                }
                 UIManager.GetInstance().closeInSceneCenterLoading();
             }));
         }
@@ -107,10 +110,17 @@ namespace Wizard
             var loadPathList = pathList.Distinct().Except(_loadedResourceList).ToList();
             if (loadPathList.Count > 0)
             {
-                yield return StartCoroutine(ResourcesManager.LoadAssetGroupAsync(loadPathList, loadingDialog: true));
+                yield return UIManager.GetInstance().StartCoroutine(ResourcesManager.LoadAssetGroupAsync(loadPathList, loadingDialog: true));
                 // Recorded only after the load finishes, so OnDestroy releases only groups that
-                // were loaded.
-                _loadedResourceList.AddRange(loadPathList);
+                // were loaded; a list destroyed during the load releases them here.
+                if (this == null)
+                {
+                    ResourcesManager.RemoveAssetGroup(loadPathList);
+                }
+                else
+                {
+                    _loadedResourceList.AddRange(loadPathList);
+                }
             }
             callBack?.Invoke();
         }
