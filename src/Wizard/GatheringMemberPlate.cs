@@ -33,10 +33,10 @@ namespace Wizard
             // Only a guest sees a leave button, and only on their own row.
             _dropOutButton.gameObject.SetActive(info.Role == GatheringRule.eRole.GUEST && userInfo.IsSelf);
             // These flags are nullable; the comparison with false treats null as not a friend and
-            // not sending. The two lines below read .Value and require them set.
+            // not sending. The two lines below treat null as false.
             _friendRequestButton.gameObject.SetActive(userInfo.IsFriend == false && !userInfo.IsSelf && userInfo.IsFriendRequestSending == false);
-            _friendIcon.SetActive(userInfo.IsFriend.Value);
-            _friendRequestSending.SetActive(userInfo.IsFriendRequestSending.Value);
+            _friendIcon.SetActive(userInfo.IsFriend == true);
+            _friendRequestSending.SetActive(userInfo.IsFriendRequestSending == true);
             _kickButton.gameObject.SetActive(info.Role == GatheringRule.eRole.OWNER && !userInfo.IsSelf);
 
             // Plates are reused, so old handlers are cleared first; otherwise one click would fire
