@@ -113,6 +113,12 @@ namespace Wizard
 		{
 			yield return UIManager.GetInstance().StartCoroutine(Cute.Toolbox.ResourcesManager.LoadAssetGroupAsync(loadResourceList, ()=>
 			                                                                                                      {
+				if(this == null)
+				{
+					// The view was destroyed during the load, so nothing will release these later.
+					Cute.Toolbox.ResourcesManager.RemoveAssetGroup(loadResourceList);
+					return;
+				}
 				_loadResourcePath.AddRange(loadResourceList);
 			}));
 			
