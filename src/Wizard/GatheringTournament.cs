@@ -248,8 +248,12 @@ namespace Wizard
             _doubleTab = tab;
             UpdateDoubleTab();
 
-            // Guarded by nothing: clicking a tab before the assets load finishes meets a null
-            // _tournamentControllers.
+            // _tournamentControllers is null until the assets load finishes; the controllers built
+            // then take their visibility from _doubleTab.
+            if (_tournamentControllers == null)
+            {
+                return;
+            }
             for(int i = 0; i < _tournamentControllers.Count; ++i)
             {
                 _tournamentControllers[i].SetVisible(i == (int)tab);
