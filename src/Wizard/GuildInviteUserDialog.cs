@@ -114,7 +114,7 @@ namespace Wizard
             {
                 task.SkipAllCuteResultCodeCheckErrorPopup();
             }
-			StartCoroutine(NetworkManager.Connect(task, OnSuccessInvite, null, OnErrorInvite));
+			UIManager.GetInstance().StartCoroutine(NetworkManager.Connect(task, OnSuccessInvite, null, OnErrorInvite));
         }
     }
 }
