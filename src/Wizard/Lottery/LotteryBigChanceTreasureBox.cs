@@ -43,7 +43,7 @@ namespace Wizard.Lottery
 			switch (_lotteryRewardData.state) {
 			case LotteryRewardData.eLotteryRewardState.Unapplied:
 				_labelStatus.text = SystemText.Get ("Mission_0087");
-				_labelInfoText.color = LabelDefine.TEXT_COLOR_ORANGE;
+				_labelStatus.color = LabelDefine.TEXT_COLOR_ORANGE;
 				// Only the Unapplied state writes the text above the box; other states leave its
 				// previous text in place.
 				_labelOverTrasureBox.text = SystemText.Get ("Mission_0010");
