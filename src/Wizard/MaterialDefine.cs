@@ -9,7 +9,7 @@ namespace Wizard
 		/// </summary>
         public static Material CreateNguiStencilMaskMaterial(int stencil = 1)
         {
-            var mat = new Material(Shader.Find("/Unlit/UIMask"));
+            var mat = new Material(Shader.Find("Unlit/UIMask"));
             mat.SetInt("_StencilMask", stencil);
             return mat;
         }
