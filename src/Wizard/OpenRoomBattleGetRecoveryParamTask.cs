@@ -140,6 +140,8 @@ namespace Wizard
 
 		public Deck TwoPickDraftEnemyChoiceDeck { get; private set; }
 
+		private List<int> _selfDeckEntryNums;
+
 		public OpenRoomBattleGetRecoveryParamTask()
 		{
 			type = ApiType.Type.OpenRoomGetRecoverParam;
@@ -345,6 +347,7 @@ namespace Wizard
 			if (jsonData2 != null && jsonData2.Count > 0)
 			{
 				SelfDeckList = new List<DeckData>();
+				_selfDeckEntryNums = new List<int>();
 				for (int i = 0; i < jsonData2.Count; i++)
 				{
 					string text = "deck" + (i + 1).ToString();
@@ -371,6 +374,10 @@ namespace Wizard
 					else
 					{
 						Debug.LogError("未知のデッキ：" + num);
+					}
+					if (SelfDeckList.Count > _selfDeckEntryNums.Count)
+					{
+						_selfDeckEntryNums.Add(i + 1);
 					}
 				}
 			}
@@ -427,7 +434,8 @@ namespace Wizard
 			if (jsonData.TryGetValue("oppo_ban_deck", out var value2))
 			{
 				int num2 = value2["entry_num"].ToInt();
-				SelfBanDeck = SelfDeckList[num2 - 1];
+				int index = _selfDeckEntryNums.IndexOf(num2);
+				SelfBanDeck = (index >= 0) ? SelfDeckList[index] : null;
 			}
 		}
 	}
