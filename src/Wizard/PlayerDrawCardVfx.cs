@@ -26,8 +26,7 @@ namespace Wizard
 						{
 							return;
 						}
-						// drawCards may be null here, but the loop below runs over it without a
-						// check.
+						// drawCards may be null here, so both loops below allow for that.
 						if (drawCards != null)
 						{
 							foreach (var c in drawCards)
@@ -36,7 +35,7 @@ namespace Wizard
 							}
 						}
 						var draw = ParallelVfxPlayer.Create();
-						foreach (var card in drawCards)
+						foreach (var card in drawCards ?? Enumerable.Empty<BattleCardBase>())
 						{
 							// Atk and Life are read when the vfx is built, so the display shows
 							// the values at draw time.
