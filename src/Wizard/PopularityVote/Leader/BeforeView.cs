@@ -142,8 +142,8 @@ namespace Wizard.PopularityVote.Leader
 
         void UpdateOkButton()
         {
-            // The button is only greyed, not disabled, so OnClickOkButton can still fire while
-            // slots are empty.
+            // Greying also disables the button, so OnClickOkButton fires only when every slot
+            // holds a card.
             UIManager.SetObjectToGrey(_okButton.gameObject, !_slotInfoManager.IsFull);
         }
 
@@ -292,9 +292,10 @@ namespace Wizard.PopularityVote.Leader
 
             // A missing file counts as failure even if the capture reports success, because the
             // post needs the file path. On failure the loading overlay is closed and the error
-            // dialog shown; the capture scene is not destroyed on this path.
+            // dialog shown; the capture scene is destroyed on this path too.
             if (!isCaptureSuccess || !System.IO.File.Exists(tweetImageParam.SavePath))
             {
+                Destroy(tweetImageScene.gameObject);
                 UIManager.GetInstance().closeInSceneCenterLoading(true, false);
                 OpenTweetErrorDialog();
                 yield break;
