@@ -27,6 +27,10 @@ namespace Wizard.PopularityVote.Leader
 
         void UnloadAssets()
         {
+            if (_loadedAssets == null)
+            {
+                return;
+            }
             Cute.Toolbox.ResourcesManager.RemoveAssetGroup(_loadedAssets);
             _loadedAssets.Clear();
         }
