@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 using LitJson;
 
@@ -27,10 +28,10 @@ namespace Wizard.PopularityVote.Leader
         public SceneInfo(JsonData data)
         {
             CampaignId = data["campaign_id"].ToInt();
-            // DateTime.Parse follows the current culture, so the server string must be in a format
+            // DateTime.Parse uses the invariant culture, so the server string must be in a format
             // that culture accepts.
-            BeginTime = DateTime.Parse(data["begin_time"].ToString());
-            EndTime = DateTime.Parse(data["end_time"].ToString());
+            BeginTime = DateTime.Parse(data["begin_time"].ToString(), CultureInfo.InvariantCulture);
+            EndTime = DateTime.Parse(data["end_time"].ToString(), CultureInfo.InvariantCulture);
             AnnounceId = GetAnnounceId(data["announce_id"]);
             IsDisplayPremiumCard = data["is_premium_card_vote"].ToInt() == 1;
             IsDisplayPremiumCardTweetImage = data["is_premium_card_tweet"].ToInt() == 1;

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 using LitJson;
 
@@ -31,10 +32,10 @@ namespace Wizard.PopularityVote.Neutral
         public SceneInfo(JsonData data)
         {
             CampaignId = data["campaign_id"].ToInt();
-            // The times are parsed with DateTime.Parse using the current culture, with no explicit
-            // format.
-            BeginTime = DateTime.Parse(data["begin_time"].ToString());
-            EndTime = DateTime.Parse(data["end_time"].ToString());
+            // The times are parsed with DateTime.Parse using the invariant culture, with no
+            // explicit format.
+            BeginTime = DateTime.Parse(data["begin_time"].ToString(), CultureInfo.InvariantCulture);
+            EndTime = DateTime.Parse(data["end_time"].ToString(), CultureInfo.InvariantCulture);
             AnnounceId = GetAnnounceId(data["announce_id"]);
             VotePoints = GetVotePoints(data["vote_pt_list"]);
             CandidateCardInfos = GetCandidateCardInfos(data["candidate_card_list"]);
