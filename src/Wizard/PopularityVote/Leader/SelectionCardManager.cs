@@ -32,6 +32,10 @@ namespace Wizard.PopularityVote.Leader
 
         private void UnloadAssets()
         {
+            if (_loadedAssets == null)
+            {
+                return;
+            }
             Toolbox.ResourcesManager.RemoveAssetGroup(_loadedAssets);
             _loadedAssets.Clear();
         }
