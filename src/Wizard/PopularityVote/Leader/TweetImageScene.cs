@@ -35,6 +35,10 @@ namespace Wizard.PopularityVote.Leader
 
         private void UnloadAssets()
         {
+            if (_loadedAssets == null)
+            {
+                return;
+            }
             ResourcesManager.RemoveAssetGroup(_loadedAssets);
             _loadedAssets.Clear();
         }
