@@ -221,6 +221,7 @@ namespace Wizard.PopularityVote.Neutral
             
             if (!isCaptureSuccess || !File.Exists(tweetImageParam.SavePath))
             {
+                Destroy(tweetImageScene.gameObject);
                 UIManager.GetInstance().closeInSceneCenterLoading(true, false);
                 OpenTweetErrorDialog();
                 yield break;
