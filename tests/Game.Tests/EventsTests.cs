@@ -175,6 +175,30 @@ namespace Game.Tests
 			Assert.Equal(Me.LeaderVotes, after.GetComponentsInChildren<CardListTemplate>().Select(c => c.Id));
 		}
 
+		[Fact]
+		public void NeutralVote_ASlotTappedWhileThePageTurnsShowsItsCardsPage_ItsDotLit()
+		{
+			UIManager ui = UIManager.GetInstance();
+			ui.ChangeViewScene(UIManager.ViewScene.MyPage);
+			Step(() => GameObject.Find("_bannerPrefab/_uiWrapContent/3")?.GetComponent<UIEventListener>()?.onClick != null);
+			// The home answer's neutral vote banner (card_vote).
+			GameObject.Find("_bannerPrefab/_uiWrapContent/3").SendMessage("OnClick");
+			Wizard.PopularityVote.Neutral.BeforeView before = null;
+			Step(() => (before = ui.GetComponentInChildren<Wizard.PopularityVote.Neutral.BeforeView>()) != null && ui.NowOpenDialog == null && !ui.isOpenLoading());
+			PaginationDots dots = before.GetComponentInChildren<Wizard.PopularityVote.Neutral.SelectionView>().GetComponentInChildren<PaginationDots>();
+			Func<string> lit = () => dots.GetComponentsInChildren<UISprite>().Single(d => d.spriteName == "page_dot_on").name;
+			// A card of the first page fills the first slot; the next page's button lights its dot as the page turns.
+			before.GetComponentsInChildren<Wizard.PopularityVote.Neutral.SelectionItem>().First(i => i.LinkedCardInfo != null)
+				.transform.Find("_cardThumbnail/_thumbnailButton").gameObject.SendMessage("OnClick");
+			Assert.Equal("Dot1", lit());
+			Click(before, "_nextPageButton");
+			Assert.Equal("Dot2", lit());
+			// The slot tapped while the page still turns goes back to its card's page, and so does the dot.
+			before.GetComponentsInChildren<Wizard.PopularityVote.Neutral.VoteSlot>().First().transform.Find("_slotButton").gameObject.SendMessage("OnClick");
+			Step(() => true);
+			Assert.Equal("Dot1", lit());
+		}
+
 		// The missions as the home's mission button opens them: asked for, then the screen opens on them.
 		private MissionUI OpenTheMissions()
 		{

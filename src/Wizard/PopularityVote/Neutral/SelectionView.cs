@@ -198,6 +198,8 @@ namespace Wizard.PopularityVote.Neutral
             var sound = UpdateView()
                 ? Se.TYPE.SYS_TARGET_MOVE
                 : Se.TYPE.SYS_SCREEN_SHAKE;
+            UpdatePaginationDots();
+            UpdatePageChangeButtons();
             GameMgr.GetIns().GetSoundMgr().PlaySe(sound, false);
         }
 
