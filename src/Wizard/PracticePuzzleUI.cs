@@ -102,12 +102,15 @@ namespace Wizard
                     _puzzleListScrollView.CreateScrollView(_puzzleListData.Count, InitializePlate);
 
                     //　前回のスクロール位置を調べて、プレートの位置を表示する
-                    int defaultIndex = GetDefaultScrollIndex(_puzzleListData);
-                    _puzzleListScrollView.MovePlateByIndex(defaultIndex, SimpleScrollViewUI.VerticalMovement.Center, false);
-                    // Plates made by CreateScrollView compared against a null _selectData, so the
-                    // cursor is set again here once the selection is known.
-                    _selectData = _puzzleListData[defaultIndex];
-                    UpdateSelectCursor(_selectData);
+                    if (_puzzleListData.Count > 0)
+                    {
+                        int defaultIndex = GetDefaultScrollIndex(_puzzleListData);
+                        _puzzleListScrollView.MovePlateByIndex(defaultIndex, SimpleScrollViewUI.VerticalMovement.Center, false);
+                        // Plates made by CreateScrollView compared against a null _selectData, so the
+                        // cursor is set again here once the selection is known.
+                        _selectData = _puzzleListData[defaultIndex];
+                        UpdateSelectCursor(_selectData);
+                    }
 
                     UIManager.GetInstance().OnReadyViewScene(true, null, null);
                 });
