@@ -101,13 +101,15 @@ namespace Wizard
                 }
 
                 // Below the Crossover default limit, the allowed count is shown. A card allowed
-                // the full count during the period leaves the label's active state unchanged.
+                // the full count during the period shows no warning.
                 if (canInsertNum < FormatBehaviorManager.GetDefaultBehaviour(Format.Crossover).DeckSameKindCardNumMax)
                 {
                     _textWarning.gameObject.SetActive(true);
                     _textWarning.text = systemText.Get("Card_0278", canInsertNum.ToString());
                     return;
                 }
+
+                _textWarning.gameObject.SetActive(false);
             }
             else
             {
