@@ -479,6 +479,7 @@ namespace Wizard
                 for (int i = 0; i < _cardObjList.Count; i++)
                 {
                     // The dialog owns the card objects it fetched and destroys them with itself.
+                    if (null == _cardObjList[i].CardObj) continue;
                     UnityEngine.Object.Destroy(_cardObjList[i].CardObj.gameObject);
                 }
                 _cardObjList.Clear();
