@@ -266,6 +266,7 @@ namespace Wizard
 				if (isMyRotationFormat)
 				{
 					myRotationInfo = Data.MyRotationAllInfo.Get(cardHashIdList[2]);
+					format = Format.MyRotation;
 				}
 				
 				// Only classes 1 to 9 are accepted.
