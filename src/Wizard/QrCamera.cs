@@ -385,6 +385,7 @@ namespace Wizard
 			texture.LoadImage(bytes);
 			
 			_qrCodeCameraText = QRCodeUtility.DecodeContentText(texture.GetPixels32(), texture.width, texture.height, false);
+			UnityEngine.Object.Destroy(texture);
 			bool parseSuccess = false;
 			if (!string.IsNullOrEmpty(_qrCodeCameraText))
 			{
