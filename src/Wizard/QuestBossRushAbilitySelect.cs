@@ -182,7 +182,6 @@ namespace Wizard
                 {
                     AbilityObject = _abilityObjectsDic[ability.AbilityId],
                     SelectButtonClickCallback = () => {
-                        GameMgr.GetIns().GetSoundMgr().PlaySe(Se.TYPE.SYS_BTN_DECIDE, false);
                         OnSelectAbility(ability.AbilityId, ability.IsFoil);
                     },
                     AbilityText = ability.AbilityDetail,
