@@ -280,8 +280,11 @@ namespace Wizard
 
 			yield return new WaitForSeconds( 0.3f ); 
 
-			// The object is only deactivated, never destroyed.
-			_rewardObject.SetActive( false );
+			// Only deactivated here; RemoveObject, which may have run during the wait, destroys it.
+			if( _rewardObject != null )
+			{
+				_rewardObject.SetActive( false );
+			}
 		}
 
 		/// <summary>
@@ -291,7 +294,8 @@ namespace Wizard
 		{
 			if( _rewardObject != null )
 			{
-				_rewardObject.SetActive( false );
+				Destroy( _rewardObject );
+				_rewardObject = null;
 			}
 
 			// Clearing the list keeps a second call from removing the same assets again.
