@@ -223,7 +223,7 @@ namespace Wizard
         {
             // Float division is needed because integer division would give 0 until the day is
             // complete. Example: 1500/3500 gives 0.43.
-            _gauge.Value = (float)_lobbyData.DailyGetRedEther / (float)_lobbyData.DailyMaxRedEther;
+            _gauge.Value = _lobbyData.DailyMaxRedEther > 0 ? (float)_lobbyData.DailyGetRedEther / (float)_lobbyData.DailyMaxRedEther : 1f;
         }
 
         private IEnumerator LoadResources(System.Action callBack)
