@@ -158,6 +158,7 @@ namespace Wizard
                 }
                 else
                 {
+                    _classNameLabel.width = CLASS_LABEL_ORIGINAL_WIDTH;
                     // Avatar format shows the opponent's character name instead of the clan name.
                     if(item.BattleFormat == Format.Avatar)
                     {
