@@ -130,7 +130,13 @@ namespace Wizard
 			// リソース読み込み
 			UIManager.GetInstance ().StartCoroutine (ResourcesManager.LoadAssetGroupAsync (rewardPathList, () => {
 				// The path list is kept only after loading finishes. If the view is destroyed
-				// before then, OnDestroy has nothing to release.
+				// before then, the group is released here instead of in OnDestroy, and the loading
+				// overlay is closed as onFinish would close it.
+				if (this == null) {
+					ResourcesManager.RemoveAssetGroup (rewardPathList);
+					UIManager.GetInstance ().closeInSceneCenterLoading (true, false);
+					return;
+				}
 				_loadedResourceList = rewardPathList;
 				onFinish.Call ();
 			}, true));
