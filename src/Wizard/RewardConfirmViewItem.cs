@@ -58,6 +58,7 @@ namespace Wizard
 			SetTexture (userGoods);
 
 			// 報酬名を生成
+			_labelRewardItemName.gameObject.SetActive (true);
 			string itemName = AreaSelInfo.GetPresentItemName ((int)userGoods.GoodsType, userGoods.Id);
 			_labelRewardItemName.SetWrapText (itemName + SystemText.Get ("Common_0040", new string[] {
 				number.ToString ()
