@@ -136,6 +136,14 @@ namespace Wizard.RoomMatch
   {
       _watchEmitInterval = WATCH_INTERVAL;
 
+      if (_watchDataHandler != null)
+      {
+          _watchDataHandler.Stop();
+          if (_roomConnectController.NetworkAgent != null)
+          {
+              _roomConnectController.NetworkAgent.OnReceivedEvent -= _watchDataHandler.OnBattleReceived;
+          }
+      }
       _watchDataHandler = null;
       _roomTimeOutCounter = 0.0f;
       isExistBattle = false;
