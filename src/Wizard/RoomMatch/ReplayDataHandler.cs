@@ -293,6 +293,10 @@ namespace Wizard.RoomMatch
             var playDirectory = Directory.GetDirectories(replayDataDirectoryPath, "*", SearchOption.TopDirectoryOnly)
                 .Select(d => d.Replace("\\", "/"))
                 .FirstOrDefault(f => f == replayDataDirectoryPath + "/" + this._battleId);
+            if (string.IsNullOrEmpty(playDirectory))
+            {
+                yield break;
+            }
             // ファイル取得
             var fileName = Directory.GetFiles(playDirectory, "*", SearchOption.AllDirectories)
                 .FirstOrDefault(x => x.Contains("replay_network.json"));
