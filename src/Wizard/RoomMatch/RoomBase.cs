@@ -556,7 +556,7 @@ namespace Wizard.RoomMatch
             if (!_isReturnFromBattle)
             {
                 //観戦で入るときは初期化待ち
-                if (!IsConnectControllerActive() && ConnectController.PositionModeValue == RoomConnectController.PositionMode.WATCHER)
+                if (IsConnectControllerActive() && ConnectController.PositionModeValue == RoomConnectController.PositionMode.WATCHER)
                 {
                     // A watcher cannot build the lobby until both sides' init-watch data has
                     // arrived. IsNeedWaitInitWatch ends the wait if the connection drops.
