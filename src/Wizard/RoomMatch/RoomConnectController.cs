@@ -1040,7 +1040,7 @@ namespace Wizard.RoomMatch
             {
                 // The recovery flag is cleared before the agent is destroyed so no later
                 // connection inherits recovery mode.
-                NetworkAgent.SetIsRecovery(false);
+                NetworkAgent?.SetIsRecovery(false);
                 DestroyRealTimeNetwork();
                 yield break;
             }
@@ -1194,7 +1194,7 @@ namespace Wizard.RoomMatch
         {
             var playerController = OwnCtrl;
             // コンベンション時はホストもRoomIDに画面遷移しない為、ここで退出処理
-            if (PositionModeValue != PositionMode.VISITOR && !IsTournament)
+            if (PositionModeValue == PositionMode.OWNER && !IsTournament)
             {
                 var closeRoom = new OpenRoomBattleCloseRoomTask( this );
                 playerController.ConnectAPI(closeRoom, null);
