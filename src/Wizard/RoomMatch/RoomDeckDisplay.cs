@@ -251,6 +251,7 @@ namespace Wizard.RoomMatch
             {
                 if (FormatBehaviorManager.GetDefaultBehaviour(deck.Format).UseSubClass)
                 {
+                    this._deckSubClassIconSprite.gameObject.SetActive(true);
                     this._deckSubClassIconSprite.spriteName = ClassCharaPrm.GetIconSpriteName((CardBasePrm.ClanType)deck.GetDeckSubClassID());
                     text = string.Empty;
                 }
