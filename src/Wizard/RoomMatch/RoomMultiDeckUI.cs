@@ -210,6 +210,7 @@ namespace Wizard.RoomMatch
 
             // Everything is hidden first, so each state only needs to turn its own button back on.
             HideAllCenterButton();
+            _isWaitReadyState = false;
 
             if (OwnRole == RoomConnectController.PositionMode.WATCHER)
             {
