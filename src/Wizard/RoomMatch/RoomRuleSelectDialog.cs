@@ -308,10 +308,14 @@ namespace Wizard.RoomMatch
             var codeList = Data.MaintenanceCodeList ?? new List<NetworkDefine.MAINTENANCE_TYPE>();
             if (_is2pick)
             {
-                // In two-pick mode a rule counts as under maintenance if any of the normal, cube
-                // or chaos tables lists it. The rule must be Bo1, Bo3 or Bo5, or the indexer
+                // In two-pick mode the cube or chaos table is used for those formats, and the
+                // normal table otherwise. The rule must be Bo1, Bo3 or Bo5, or the indexer
                 // throws KeyNotFoundException. Ban rules are never offered in two-pick.
-                return codeList.Contains(MaintenanceDataTwoPick[rule]) || codeList.Contains(MaintenanceDataTwoPickCube[rule]) || codeList.Contains(MaintenanceDataTwoPickChaos[rule]);
+                var twoPickFormat = _setting.BattleParameterInstance.TwoPickFormat;
+                var table = (twoPickFormat == TwoPickFormat.Cube || twoPickFormat == TwoPickFormat.BackdraftCube) ? MaintenanceDataTwoPickCube
+                    : (twoPickFormat == TwoPickFormat.Chaos || twoPickFormat == TwoPickFormat.BackdraftChaos) ? MaintenanceDataTwoPickChaos
+                    : MaintenanceDataTwoPick;
+                return codeList.Contains(table[rule]);
             }
             else
             {
@@ -711,11 +715,11 @@ namespace Wizard.RoomMatch
 
             // Falls back to the first format not under maintenance. For example, if Rotation is
             // the current format but is under maintenance while Unlimited is not, index 1 is
-            // preselected.
+            // preselected. With every format under maintenance the first row is preselected.
             if (selectIndex < 0)
             {
                 // 未選択ならメンテでない最初のフォーマットを選ぶ
-                selectIndex = firstSelectIndex;
+                selectIndex = Math.Max(firstSelectIndex, 0);
             }
             // The preselected format is what onDecide receives if the user confirms without
             // scrolling.
