@@ -41,6 +41,7 @@ public class RoomRuleSetting
 	{
 		BattleParameterInstance = new BattleParameter(src.BattleParameterInstance.BattleType, src.BattleParameterInstance.DeckFormat, src.BattleParameterInstance.TwoPickFormat, src.BattleParameterInstance.Rule, src.BattleParameterInstance.IsOpenDeckRoom);
 		EnableFriendWatch = src.EnableFriendWatch;
+		EnableGuildWatch = src.EnableGuildWatch;
 		OnDecide = src.OnDecide;
 		OnCancel = src.OnCancel;
 	}
