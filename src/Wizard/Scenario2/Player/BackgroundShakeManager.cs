@@ -43,9 +43,12 @@ namespace Wizard.Scenario2.Player
 		/// </summary>
 		public void Stop()
 		{
+			_tweenPosition.from = _tweenPosition.transform.localPosition;
 			_tweenPosition.to = Vector3.zero;
 			_tweenPosition.duration = BRAKING_TIME;
 			_tweenPosition.style = UITweener.Style.Once;
+			_tweenPosition.ResetToBeginning();
+			_tweenPosition.PlayForward();
 			_remainingTime = 0f;
 		}
 
