@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Globalization;
 
 namespace Wizard.Scenario2.MasterData
 {
@@ -24,9 +25,9 @@ namespace Wizard.Scenario2.MasterData
 			// Endless shakes use int.MaxValue so code that counts repeats still has a number to
 			// count toward.
 			Times = IsLoop ? int.MaxValue : int.Parse(values[1]);
-			CycleTime = float.Parse(values[2]);
-			VectorX = float.Parse(values[3]);
-			VectorY = float.Parse(values[4]);
+			CycleTime = float.Parse(values[2], CultureInfo.InvariantCulture);
+			VectorX = float.Parse(values[3], CultureInfo.InvariantCulture);
+			VectorY = float.Parse(values[4], CultureInfo.InvariantCulture);
 		}
 	}
 }

@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Globalization;
 
 namespace Wizard.Scenario2.MasterData
 {
@@ -18,7 +19,7 @@ namespace Wizard.Scenario2.MasterData
 		{
 			Id = values[0];
 			FileName = values[1];
-			FadeOutTime = float.Parse(values[2]);
+			FadeOutTime = float.Parse(values[2], CultureInfo.InvariantCulture);
 			// "-" means the effect follows no character, and FolloweeCharacterId stays null.
 			if (values[3] != NONE_STRING)
 			{

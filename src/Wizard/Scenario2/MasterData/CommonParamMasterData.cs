@@ -1,3 +1,5 @@
+using System.Globalization;
+
 namespace Wizard.Scenario2.MasterData
 {
 	/// <summary>
@@ -119,24 +121,24 @@ namespace Wizard.Scenario2.MasterData
 			{
 				(value => {}), // 0はコメント列なので弾く
 				(value => DefaultTypewriterSpeed = int.Parse(value)),
-				(value => DefaultBgmVolume = float.Parse(value)),
-				(value => DefaultEnvSoundVolume = float.Parse(value)),
-				(value => DefaultMovieVolume = float.Parse(value)),
-				(value => DefaultBgmFadeInTimeWhenPlayTop = float.Parse(value)),
-				(value => DefaultBgmFadeInTimeWhenPlayMiddle = float.Parse(value)),
-				(value => DefaultBgmFadeOutTime = float.Parse(value)),
-				(value => DefaultBgmCrossFadeOutTime = float.Parse(value)),
-				(value => DefaultBgmCrossFadeInTime = float.Parse(value)),
-				(value => DefaultEnvSoundFadeInTime = float.Parse(value)),
-				(value => DefaultEnvSoundFadeOutTime = float.Parse(value)),
-				(value => DefaultVoiceFadeOutTime = float.Parse(value)),
-				(value => DefaultSeFadeOutTime = float.Parse(value)),
-				(value => Default3dCameraFieldOfView = float.Parse(value)),
-				(value => Default3dCameraNearClip = float.Parse(value)),
-				(value => Default3dCameraFarClip = float.Parse(value)),
+				(value => DefaultBgmVolume = float.Parse(value, CultureInfo.InvariantCulture)),
+				(value => DefaultEnvSoundVolume = float.Parse(value, CultureInfo.InvariantCulture)),
+				(value => DefaultMovieVolume = float.Parse(value, CultureInfo.InvariantCulture)),
+				(value => DefaultBgmFadeInTimeWhenPlayTop = float.Parse(value, CultureInfo.InvariantCulture)),
+				(value => DefaultBgmFadeInTimeWhenPlayMiddle = float.Parse(value, CultureInfo.InvariantCulture)),
+				(value => DefaultBgmFadeOutTime = float.Parse(value, CultureInfo.InvariantCulture)),
+				(value => DefaultBgmCrossFadeOutTime = float.Parse(value, CultureInfo.InvariantCulture)),
+				(value => DefaultBgmCrossFadeInTime = float.Parse(value, CultureInfo.InvariantCulture)),
+				(value => DefaultEnvSoundFadeInTime = float.Parse(value, CultureInfo.InvariantCulture)),
+				(value => DefaultEnvSoundFadeOutTime = float.Parse(value, CultureInfo.InvariantCulture)),
+				(value => DefaultVoiceFadeOutTime = float.Parse(value, CultureInfo.InvariantCulture)),
+				(value => DefaultSeFadeOutTime = float.Parse(value, CultureInfo.InvariantCulture)),
+				(value => Default3dCameraFieldOfView = float.Parse(value, CultureInfo.InvariantCulture)),
+				(value => Default3dCameraNearClip = float.Parse(value, CultureInfo.InvariantCulture)),
+				(value => Default3dCameraFarClip = float.Parse(value, CultureInfo.InvariantCulture)),
 				(value => {}), // 17はduration列なので弾く
 				(value => {}), // 18はfadeType列なので弾く
-				(value => BackgourndScale = float.Parse(value)),
+				(value => BackgourndScale = float.Parse(value, CultureInfo.InvariantCulture)),
 			};
 			
 			// Every row is expected to hold an index in column 0 and a value in column 1.

@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Globalization;
 
 namespace Wizard.Scenario2.MasterData
 {
@@ -15,7 +16,7 @@ namespace Wizard.Scenario2.MasterData
 		{
 			Id = values[0];
 			FileName = values[1];
-			FadeOutTime = float.Parse(values[2]);
+			FadeOutTime = float.Parse(values[2], CultureInfo.InvariantCulture);
 		}
 
 		/// <summary>

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 
 namespace Wizard.Scenario2.Player
 {
@@ -18,7 +19,7 @@ namespace Wizard.Scenario2.Player
             Action<string>[] argFuncs =
             {
                 x => { PrefabName = x; },
-                x => { ExecutionDelayTime = float.Parse(x); },
+                x => { ExecutionDelayTime = float.Parse(x, CultureInfo.InvariantCulture); },
                 x => { IsCancelDelayExecution = int.Parse(x) == 0; } 
             };
 

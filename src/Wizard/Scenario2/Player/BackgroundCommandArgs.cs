@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 
 namespace Wizard.Scenario2.Player
 {
@@ -19,10 +20,10 @@ namespace Wizard.Scenario2.Player
             Action<string>[] argFuncs =
             {
                 x => { DefineId = x; },
-                x => { R = float.Parse(x); },
-                x => { G = float.Parse(x); },
-                x => { B = float.Parse(x); },
-                x => { ExecutionDelayTime = float.Parse(x); },
+                x => { R = float.Parse(x, CultureInfo.InvariantCulture); },
+                x => { G = float.Parse(x, CultureInfo.InvariantCulture); },
+                x => { B = float.Parse(x, CultureInfo.InvariantCulture); },
+                x => { ExecutionDelayTime = float.Parse(x, CultureInfo.InvariantCulture); },
                 x => { IsCancelDelayExecution = int.Parse(x) == 0; } 
             };
 

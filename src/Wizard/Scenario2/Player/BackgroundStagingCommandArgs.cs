@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 
 namespace Wizard.Scenario2.Player
 {
@@ -22,7 +23,7 @@ namespace Wizard.Scenario2.Player
             var actionList = new Action<string>[]
             {
                 value => PrefabName = value,
-                value => ExecutionDelayTime = float.Parse(value),
+                value => ExecutionDelayTime = float.Parse(value, CultureInfo.InvariantCulture),
                 value => IsCancelDelayExecution = int.Parse(value) == (int)CancelDelayExecutionType.Cancel,
             };
 

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 
 namespace Wizard.Scenario2.Player
 {
@@ -25,9 +26,9 @@ namespace Wizard.Scenario2.Player
             var actionList = new Action<string>[]
             {
                 value => DefineId = value,
-                value => StartTime = float.Parse(value),
-                value => FadeInTime = float.Parse(value),
-                value => ExecutionDelayTime = float.Parse(value),
+                value => StartTime = float.Parse(value, CultureInfo.InvariantCulture),
+                value => FadeInTime = float.Parse(value, CultureInfo.InvariantCulture),
+                value => ExecutionDelayTime = float.Parse(value, CultureInfo.InvariantCulture),
                 value => IsCancelDelayExecution = int.Parse(value) == (int)CancelDelayExecutionType.Cancel,
             };
 

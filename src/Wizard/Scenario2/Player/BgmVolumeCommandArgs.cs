@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 
 namespace Wizard.Scenario2.Player
 {
@@ -20,8 +21,8 @@ namespace Wizard.Scenario2.Player
             // The index is the column number: 0 volume, 1 delay, 2 cancel flag.
             var actionList = new Action<string>[]
             {
-                value => Volume = float.Parse(value),
-                value => ExecutionDelayTime = float.Parse(value),
+                value => Volume = float.Parse(value, CultureInfo.InvariantCulture),
+                value => ExecutionDelayTime = float.Parse(value, CultureInfo.InvariantCulture),
                 value => IsCancelDelayExecution = int.Parse(value) == (int)CancelDelayExecutionType.Cancel,
             };
 

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Text.RegularExpressions;
 
 namespace Wizard.Scenario2.Player
@@ -46,15 +47,15 @@ namespace Wizard.Scenario2.Player
                 value => IsActive = int.Parse(value) == (int)IsActiveType.Enable,
                 value => throw new NotSupportedException(),
                 value => throw new NotSupportedException(),
-                value => PositionX = float.Parse(value),
-                value => PositionY = float.Parse(value),
+                value => PositionX = float.Parse(value, CultureInfo.InvariantCulture),
+                value => PositionY = float.Parse(value, CultureInfo.InvariantCulture),
                 value => SortingLayerIndex = int.Parse(value),
                 value => IsHorizontalDirectionDefault = int.Parse(value) == (int)HorizontalDirectionDefaultFlag.Default,
                 value =>
                 {
                     // A scale that does not parse is ignored and Scale stays null. This differs
                     // from other columns, which throw on a bad value.
-                    if (float.TryParse(value, out var v))
+                    if (float.TryParse(value, NumberStyles.Float, CultureInfo.InvariantCulture, out var v))
                     {
                         Scale = v;
                     }
@@ -63,7 +64,7 @@ namespace Wizard.Scenario2.Player
                 value => Motion = value,
                 value => SkinOnEndVoice = CorrectSkinId(value),
                 value => MotionOnEndVoice = value,
-                value => ExecutionDelayTime = float.Parse(value),
+                value => ExecutionDelayTime = float.Parse(value, CultureInfo.InvariantCulture),
                 value => { },
                 value => IsCancelDelayExecution = int.Parse(value) == (int)CancelDelayExecutionType.Cancel,
                 value => throw new NotSupportedException(),

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 
 namespace Wizard.Scenario2.Player
 {
@@ -42,14 +43,14 @@ namespace Wizard.Scenario2.Player
                 value => IsActive = int.Parse(value) == (int)IsActiveType.Enable,
                 value => throw new NotSupportedException(),
                 value => throw new NotSupportedException(),
-                value => PositionX = float.Parse(value),
-                value => PositionY = float.Parse(value),
+                value => PositionX = float.Parse(value, CultureInfo.InvariantCulture),
+                value => PositionY = float.Parse(value, CultureInfo.InvariantCulture),
                 value => IsHorizontalDirectionDefault = int.Parse(value) == (int)HorizontalDirectionDefaultFlag.Default,
                 value =>
                 {
                     // A scale that does not parse leaves Scale null, so the scale is left as it
                     // is.
-                    if (float.TryParse(value, out var v))
+                    if (float.TryParse(value, NumberStyles.Float, CultureInfo.InvariantCulture, out var v))
                     {
                         Scale = v;
                     }
@@ -58,7 +59,7 @@ namespace Wizard.Scenario2.Player
                 value => throw new NotSupportedException(),
                 value => throw new NotSupportedException(),
                 value => SortingLayerIndex = int.Parse(value),
-                value => ExecutionDelayTime = float.Parse(value),
+                value => ExecutionDelayTime = float.Parse(value, CultureInfo.InvariantCulture),
                 value => IsVisible = int.Parse(value) == (int)IsVisibleType.Visible,
                 value => { },
                 value => IsCancelDelayExecution = int.Parse(value) == (int)CancelDelayExecutionType.Cancel,

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 
 namespace Wizard.Scenario2.Player
 {
@@ -34,7 +35,7 @@ namespace Wizard.Scenario2.Player
 			// throws.
 			Action<string>[] setters = new Action<string>[]
 			{
-				value => this.ExecutionDelayTime = float.Parse(value),
+				value => this.ExecutionDelayTime = float.Parse(value, CultureInfo.InvariantCulture),
 				value => this.IsCancelDelayExecution = int.Parse(value) == 0
 			};
 			foreach (KeyValuePair<int, string> pair in argDict)

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using Wizard.Scenario2.Resource;
 
 namespace Wizard.Scenario2.Player
@@ -60,7 +61,7 @@ namespace Wizard.Scenario2.Player
 			Action<string>[] setters = new Action<string>[]
 			{
 				value => this.MovieId = value,
-				value => this.ExecutionDelayTime = float.Parse(value),
+				value => this.ExecutionDelayTime = float.Parse(value, CultureInfo.InvariantCulture),
 				value => this.IsCancelDelayExecution = int.Parse(value) == 0
 			};
 			foreach (KeyValuePair<int, string> pair in argDict)

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 
 namespace Wizard.Scenario2.Player
 {
@@ -35,8 +36,8 @@ namespace Wizard.Scenario2.Player
 			// Argument 0 is the volume, 1 the delay, 2 the cancel flag, where 0 means true.
 			Action<string>[] setters = new Action<string>[]
 			{
-				value => this.Volume = float.Parse(value),
-				value => this.ExecutionDelayTime = float.Parse(value),
+				value => this.Volume = float.Parse(value, CultureInfo.InvariantCulture),
+				value => this.ExecutionDelayTime = float.Parse(value, CultureInfo.InvariantCulture),
 				value => this.IsCancelDelayExecution = int.Parse(value) == 0
 			};
 			foreach (KeyValuePair<int, string> pair in argDict)

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 
 namespace Wizard.Scenario2.Player
 {
@@ -29,7 +30,7 @@ namespace Wizard.Scenario2.Player
 			// Only argument 0 is accepted; any other key throws.
 			Action<string>[] setters = new Action<string>[]
 			{
-				value => this.Time = float.Parse(value)
+				value => this.Time = float.Parse(value, CultureInfo.InvariantCulture)
 			};
 			foreach (KeyValuePair<int, string> pair in argDict)
 			{

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 
 namespace Wizard.Scenario2.Player
 {
@@ -35,7 +36,7 @@ namespace Wizard.Scenario2.Player
 			Action<string>[] setters = new Action<string>[]
 			{
 				value => this.ViewType = (ViewType)int.Parse(value),
-				value => this.ExecutionDelayTime = float.Parse(value),
+				value => this.ExecutionDelayTime = float.Parse(value, CultureInfo.InvariantCulture),
 				value => this.IsCancelDelayExecution = int.Parse(value) == 0
 			};
 			foreach (KeyValuePair<int, string> pair in argDict)

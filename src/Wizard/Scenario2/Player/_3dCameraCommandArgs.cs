@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 
 namespace Wizard.Scenario2.Player
 {
@@ -113,16 +114,16 @@ namespace Wizard.Scenario2.Player
 			Action<string>[] setters = new Action<string>[]
 			{
 				value => this.IsActive = int.Parse(value) == 0,
-				value => this.PositionX = float.Parse(value),
-				value => this.PositionY = float.Parse(value),
-				value => this.PositionZ = float.Parse(value),
-				value => this.RotationX = float.Parse(value),
-				value => this.RotationY = float.Parse(value),
-				value => this.RotationZ = float.Parse(value),
-				value => this.FieldOfView = float.Parse(value),
-				value => this.NearClip = float.Parse(value),
-				value => this.FarClip = float.Parse(value),
-				value => this.ExecutionDelayTime = float.Parse(value),
+				value => this.PositionX = float.Parse(value, CultureInfo.InvariantCulture),
+				value => this.PositionY = float.Parse(value, CultureInfo.InvariantCulture),
+				value => this.PositionZ = float.Parse(value, CultureInfo.InvariantCulture),
+				value => this.RotationX = float.Parse(value, CultureInfo.InvariantCulture),
+				value => this.RotationY = float.Parse(value, CultureInfo.InvariantCulture),
+				value => this.RotationZ = float.Parse(value, CultureInfo.InvariantCulture),
+				value => this.FieldOfView = float.Parse(value, CultureInfo.InvariantCulture),
+				value => this.NearClip = float.Parse(value, CultureInfo.InvariantCulture),
+				value => this.FarClip = float.Parse(value, CultureInfo.InvariantCulture),
+				value => this.ExecutionDelayTime = float.Parse(value, CultureInfo.InvariantCulture),
 				value => this.IsCancelDelayExecution = int.Parse(value) == 0
 			};
 			foreach (KeyValuePair<int, string> pair in argDict)

@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Globalization;
 
 namespace Wizard.Scenario2.Player
 {
@@ -46,14 +47,14 @@ namespace Wizard.Scenario2.Player
                 value => DefineId = value,
                 value => IsActive = int.Parse(value) == 0,
                 value => { },
-                value => PositionX = float.Parse(value),
-                value => PositionY = float.Parse(value),
-                value => PositionZ = float.Parse(value),
-                value => RotationX = float.Parse(value),
-                value => RotationY = float.Parse(value),
-                value => RotationZ = float.Parse(value),
-                value => Scale = float.Parse(value),
-                value => ExecutionDelayTime = float.Parse(value),
+                value => PositionX = float.Parse(value, CultureInfo.InvariantCulture),
+                value => PositionY = float.Parse(value, CultureInfo.InvariantCulture),
+                value => PositionZ = float.Parse(value, CultureInfo.InvariantCulture),
+                value => RotationX = float.Parse(value, CultureInfo.InvariantCulture),
+                value => RotationY = float.Parse(value, CultureInfo.InvariantCulture),
+                value => RotationZ = float.Parse(value, CultureInfo.InvariantCulture),
+                value => Scale = float.Parse(value, CultureInfo.InvariantCulture),
+                value => ExecutionDelayTime = float.Parse(value, CultureInfo.InvariantCulture),
                 value => IsCancelDelayExecution = int.Parse(value) == 0
             };
 
