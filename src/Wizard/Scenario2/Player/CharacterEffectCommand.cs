@@ -42,12 +42,16 @@ namespace Wizard.Scenario2.Player
             if (_isStill)
             {
                 effect = Player.ViewManager.SceneManager.StillCharacterEffectManager.CreateOrGetEffect(_defineData, _handle.GetPrefab());
+                // 連動キャラクター
+                SetFolloweeCharacter(effect, _args.FolloweeCharacterId);
                 // 位置
                 SetPosition(effect, _args.PositionX, _args.PositionY);
             }
             else
             {
                 effect = Player.ViewManager.SceneManager.CharacterEffectManager.CreateOrGetEffect(_defineData, _handle.GetPrefab());
+                // 連動キャラクター
+                SetFolloweeCharacter(effect, _args.FolloweeCharacterId);
                 // 位置
                 SetScenarioPosition(effect, _args.PositionX, _args.PositionY);
             }
@@ -62,8 +66,6 @@ namespace Wizard.Scenario2.Player
             SetScale(effect, _args.Scale);
             // 表示順
             SetSotringLayer(effect, _args.SortingLayerIndex, SortingLayerName.GetCharacterLayer);
-            // 連動キャラクター
-            SetFolloweeCharacter(effect, _args.FolloweeCharacterId);
         }
 
         /// <summary>
