@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using UnityEngine;
 
 namespace Wizard.Scenario2.Player
@@ -40,8 +41,8 @@ namespace Wizard.Scenario2.Player
 			// flag. A key past the array end throws, and a missing key leaves the default.
 			Action<string>[] setters = new Action<string>[]
 			{
-				value => this.Time = float.Parse(value),
-				value => this.ExecutionDelayTime = float.Parse(value),
+				value => this.Time = float.Parse(value, CultureInfo.InvariantCulture),
+				value => this.ExecutionDelayTime = float.Parse(value, CultureInfo.InvariantCulture),
 				value => this.IsCancelDelayExecution = int.Parse(value) == 0
 			};
 			// The value 0 means true for the cancel flag; any other integer means false.
