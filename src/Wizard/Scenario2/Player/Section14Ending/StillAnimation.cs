@@ -105,7 +105,8 @@ namespace Wizard.Scenario2.Player.Section14Ending
             iTween.RotateTo(gameObject, iTween.Hash(
                 "rotation", endRotation,
                 "time", _stillParameter.MoveTime,
-                "easetype", _stillParameter.EaseType));
+                "easetype", _stillParameter.EaseType,
+                "isLocal", true));
         }
 
         private void PlayScaleAnimation()
