@@ -65,6 +65,7 @@ namespace Wizard.Scenario2.Player.Section14Ending
         {
             // Stills from an earlier play are destroyed first, so a replay does not pile up
             // copies.
+            StopAllCoroutines();
             DestroyAnimations();
             _animations = CreateAnimations(gameObject, _animationPrefab, _commonParameter, _animationVariablePacks);
             foreach (var x in _animations)
