@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 
 namespace Wizard.Scenario2.Player
 {
@@ -30,7 +31,7 @@ namespace Wizard.Scenario2.Player
 			Action<string>[] setters = new Action<string>[]
 			{
 				value => { },
-				value => this.Time = float.Parse(value)
+				value => this.Time = float.Parse(value, CultureInfo.InvariantCulture)
 			};
 			foreach (KeyValuePair<int, string> pair in argDict)
 			{
