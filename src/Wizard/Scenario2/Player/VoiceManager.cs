@@ -146,7 +146,8 @@ namespace Wizard.Scenario2.Player
             // 小さい音量では口パクしない
             if (voiceVol < LIPSYNC_MIN_VOLUME)
             {
-                // IsTalking keeps its last value here, so at low volume the mouth stays as it was.
+                // At low volume the mouth stays closed.
+                IsTalking = false;
                 return;
             }
 
