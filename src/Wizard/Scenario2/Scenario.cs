@@ -155,7 +155,10 @@ namespace Wizard.Scenario2
         {
             // DestroyImmediate removes the player at once so that onOpen in ResetScene can add a
             // new one in the same frame.
-            DestroyImmediate(Player.gameObject);
+            if (Player != null)
+            {
+                DestroyImmediate(Player.gameObject);
+            }
             Player = null;
         }
 
