@@ -9,14 +9,11 @@ namespace Wizard {
 
 		AnimatorStateInfo stateInfoBefore;
 		override public void OnStateEnter (Animator animator, AnimatorStateInfo stateInfo, int layerIndex) {
-			//情報は常に取得する
-			AnimatorClipInfo info = animator.GetCurrentAnimatorClipInfo(0)[0];
-			
 			if (stateInfo.loop) {
 				// Re-entering the same state, which includes the state reached through this
 				// CrossFade, is skipped so the restart does not repeat.
 				if ( stateInfo.fullPathHash != stateInfoBefore.fullPathHash ) {
-					animator.CrossFade( info.clip.name, 0f, 0, Random.value );
+					animator.CrossFade( stateInfo.fullPathHash, 0f, layerIndex, Random.value );
 				}
 			}
 

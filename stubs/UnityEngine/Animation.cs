@@ -144,6 +144,7 @@ namespace UnityEngine
             m_layers[Math.Max(0, layer)] = (stateNameHash, Time.time - nt * len, len);
         }
         public void CrossFade(string stateName, float normalizedTransitionDuration, int layer, float normalizedTimeOffset) { Play(stateName, layer, normalizedTimeOffset); }
+        public void CrossFade(int stateHashName, float normalizedTransitionDuration, int layer, float normalizedTimeOffset) { Play(stateHashName, layer, normalizedTimeOffset); }
         public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex)
         {
             if (!m_layers.TryGetValue(layerIndex, out var s)) return new AnimatorStateInfo { m_normalized = 1f, m_length = 0f, m_speed = speed };
