@@ -51,17 +51,17 @@ namespace Wizard.ScenarioData
 
             if (type == ScenarioFormat.PREFAB_TYPE.キャラエフェクト)
             {
-                // Only character effects collect renderers, so SetLayer on other types would meet
-                // a null list.
+                // Only character effects collect renderers, so SetLayer on other types only
+                // records the layer.
                 _rendererList = _gameObj.GetComponentsInChildren<ParticleSystemRenderer>(includeInactive: true);
             }
 
             SetPos(0, 0, 0, true);
             Layer = ScenarioFormat.CHARA_LAYER.中間;
 
-            _particleSystems = _gameObj.GetComponentsInChildren<ParticleSystem>();
-            // Particle systems are gathered while the object is inactive without includeInactive,
-            // so inactive children are left out.
+            _particleSystems = _gameObj.GetComponentsInChildren<ParticleSystem>(includeInactive: true);
+            // Particle systems are gathered while the object is inactive, so inactive children
+            // are included.
             IsLoop = _particleSystems.Any(x => x.main.loop);
         }
 
@@ -236,6 +236,7 @@ namespace Wizard.ScenarioData
             if (Layer == layer) return;
             Layer = layer;
             var layerName = ScenarioFormat.GetCharaSortingLayerName(Layer);
+            if (_rendererList == null) return;
             foreach (var rendererItem in _rendererList)
             {
                 rendererItem.sortingLayerName = layerName;
