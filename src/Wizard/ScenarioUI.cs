@@ -239,9 +239,15 @@ namespace Wizard
 
 		private void OnClickBg(GameObject g)
 		{
-			// After the scene has ended, a tap on the background leaves the scene instead of going
-			// to the next message.
-			if (m_isPossibleTransitNextScene)
+			// While the hide-UI button has hidden the UI, a tap on the background brings it back
+			// and resumes the scenario. After the scene has ended, a tap leaves the scene instead
+			// of going to the next message.
+			if (m_isHideUiMode && m_dispUiType != ScenarioFormat.DISP_UI_TYPE.非表示)
+			{
+				SetHideUiMode(false);
+				m_scenario.SetPause(false);
+			}
+			else if (m_isPossibleTransitNextScene)
 			{
 				End(ScenarioEndType.Normal);
 			}
