@@ -929,7 +929,8 @@ namespace Wizard.Scripts.Network.Data.TaskData.BuildDeckPurchase
 					StartCoroutine(loadSeriesImages(Cute.ResourcesManager.AssetLoadPathType.ShopBuildDeck, seriesIdList, seriesMasterDic, onFinish: () =>
 					{
 						var drumrollItemList = _drumrollSeriesImageList
-							.ConvertAll(tex => new ShopDrumrollScrollManager.DrumrollItem(tex, false));
+							.Select((tex, i) => new ShopDrumrollScrollManager.DrumrollItem(tex, newSeriesList[i]._isNew))
+							.ToList();
 
 						StartCoroutine(_drumrollManager.CreateDrumrollScroll_Coroutine(drumrollItemList, DEFAULT_INDEX, onSeriesSelect: onSelectSeries, onDrumrollAbsorbFinish: () =>
 						{
