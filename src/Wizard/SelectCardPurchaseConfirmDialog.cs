@@ -122,14 +122,15 @@ namespace Wizard
         /// </summary>
         private void SetSelectCardList(List<int> selectCardIdList, bool hasTargetSkin)
         {
-            // Even with an empty list, the label is turned on again just below and shows empty
-            // text.
+            // With an empty list, the label is hidden; otherwise it is shown.
             if (selectCardIdList.Count == 0)
             {
                 _labelSelectCardList.gameObject.SetActive(false);
             }
-
-            _labelSelectCardList.gameObject.SetActive(true);
+            else
+            {
+                _labelSelectCardList.gameObject.SetActive(true);
+            }
             StringBuilder stringBuilder = new StringBuilder();
             for (var i = 0; i < selectCardIdList.Count; i++)
             {
