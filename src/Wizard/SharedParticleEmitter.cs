@@ -78,6 +78,11 @@ namespace Wizard
 				// Only looping systems rearm the timer for the next burst.
 				m_Timer = m_EmissionFrequency;
 			}
+			else
+			{
+				// A non-looping system emits its single burst once.
+				m_Timer = float.PositiveInfinity;
+			}
 		}
 	}
 }
