@@ -72,8 +72,8 @@ namespace Wizard {
 
 		// Use this for initialization
 		private void Start () {
-			float totalFullStrageUseSizeMb = Cute.Toolbox.AssetManager.GetTotalStrageUseSize(isSmallResource: true);
-			float totalSmallStrageUseSizeMb = Cute.Toolbox.AssetManager.GetTotalStrageUseSize(isSmallResource: false);
+			float totalFullStrageUseSizeMb = Cute.Toolbox.AssetManager.GetTotalStrageUseSize(isSmallResource: false);
+			float totalSmallStrageUseSizeMb = Cute.Toolbox.AssetManager.GetTotalStrageUseSize(isSmallResource: true);
 			
 			string fullStrageUseSize = Cute.AssetManager.GetSuffixByDigit(totalFullStrageUseSizeMb);
 			string smallStrageUseSize = Cute.AssetManager.GetSuffixByDigit(totalSmallStrageUseSizeMb);
