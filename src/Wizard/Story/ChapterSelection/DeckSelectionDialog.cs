@@ -268,9 +268,9 @@ namespace Wizard.Story.ChapterSelection
         /// <param name="deckId">デッキID</param>
         static DeckData FindDeck(List<DeckGroup> deckGroups, Format format, int deckId)
         {
-            // Unlike the attribute overload, this overload matches on format alone and takes the
-            // first group with that format.
-            var group = deckGroups.Find(x => x.DeckFormat == format);
+            // Unlike the attribute overload, this overload always looks in the custom deck group
+            // of the given format.
+            var group = deckGroups.Find(x => x.DeckFormat == format && x.AttributeType == DeckAttributeType.CustomDeck);
             if (group == null)
             {
                 // フォーマットが満たしているグループが見つからなかった場合はNULL
