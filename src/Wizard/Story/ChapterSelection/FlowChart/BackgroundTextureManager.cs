@@ -30,6 +30,7 @@ namespace Wizard.Story.ChapterSelection.FlowChart
         {
             // The texture references are dropped before their asset group is released.
             _textureDict.Clear();
+            _currentTextureId = null;
 
             ResourcesManager.RemoveAssetGroup(_loadedAssets);
             _loadedAssets.Clear();
