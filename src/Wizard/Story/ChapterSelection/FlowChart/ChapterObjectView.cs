@@ -333,7 +333,7 @@ namespace Wizard.Story.ChapterSelection.FlowChart
                     // An unreleased branch chapter is shown only when the chapter where the
                     // branches rejoin is already released. It is then flagged so that no line is
                     // drawn from it.
-                    if (releasedNotBranchChapterData.IsReleased == true)
+                    if (releasedNotBranchChapterData?.IsReleased == true)
                     {
                         chapter.IsNotReleasedDisplayChapter = true;
                         returnDatas.Add(chapter);
@@ -554,9 +554,9 @@ namespace Wizard.Story.ChapterSelection.FlowChart
             }
             else
             {
-                // For an even width the centre term is halved. For example, with a width of 4,
-                // Ceil(4 / 2) * 0.5 = 1, so slot 1 maps to 0 and slot 4 maps to 3.
-                posX = pos - (int)Mathf.Ceil(_maxSameRowChapterNum / 2.0f) * 0.5f;
+                // For an even width the centre lies between the two middle slots. For example, with
+                // a width of 4, (4 + 1) / 2 = 2.5, so slot 1 maps to -1.5 and slot 4 maps to 1.5.
+                posX = pos - (_maxSameRowChapterNum + 1) / 2.0f;
             }
             return posX;
         }
@@ -738,6 +738,12 @@ namespace Wizard.Story.ChapterSelection.FlowChart
                 // CalcBranchNodeStartAndEnd, which runs first in InitCoroutine.
                 startNode = _branchNodeStartAndEndDict.GetValueOrDefault(data.ChapterId, null)[0];
                 endNode = _branchNodeStartAndEndDict.GetValueOrDefault(data.ChapterId, null)[1];
+            }
+
+            // A branch with no non-branch chapter in any later row (one at the end of the current
+            // content) has no start node and keeps the straight line.
+            if (startNode != null)
+            {
                 var allBranchNodes = new List<StoryChapterData>();
                 // The collected rows run from the end node up to, but not including, the start
                 // node, which covers every row of the branch.
@@ -752,7 +758,7 @@ namespace Wizard.Story.ChapterSelection.FlowChart
                 isUnLockedLinesExist = isUnLockedSameRowChapters.Count() < allPositionsList.Count();
             }
 
-            if (data.IsBranchChapter)
+            if (startNode != null)
             {
                 if (isUnLockedLinesExist) returnInfo.AnimationType = NextChapterLine.LineAnimationType.InsideOnly;
                 // A special corner or cross line is drawn only while the chapter is unplayed, or
