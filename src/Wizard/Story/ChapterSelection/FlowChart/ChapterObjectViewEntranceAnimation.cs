@@ -129,8 +129,8 @@ namespace Wizard.Story.ChapterSelection.FlowChart
             var delayRange = DELAY_CHAPTER_NUM / 2;
             var minDelayIndex = 0;
             var maxDelayIndex = result.Count - 1;
-            // The focus row is matched only by the first chapter in its row.
-            var focusChapterIndex = result.FindIndex(x => x[0].ChapterData.ChapterId == focusChapterId);
+            // The focus row is matched by any chapter in its row.
+            var focusChapterIndex = result.FindIndex(x => x.Any(c => c.ChapterData.ChapterId == focusChapterId));
             // Both ends are clamped, so near the top or bottom of the chart the window is cut
             // short and no merged group is made on that side.
             var lowerDelayChapterIndex = Mathf.Max(focusChapterIndex - delayRange, minDelayIndex);
