@@ -57,9 +57,12 @@ namespace Wizard.Story
             this.ReleasedChapterNum = jsonData[RELEASED_CHAPTER_NUM_KEY].ToInt();
             this.ReplayChapterIndex = GetNullableValue(
                 jsonData[REPLAY_CHAPTER_INDEX_KEY].ToInt(), REPLAY_CHAPTER_NONE);
-            // An empty saved string becomes an array with one empty element, not null, so null
-            // does not survive a save and load.
-            this.UnlockedSelections = jsonData[UNLOCKED_SELECTIONS_KEY].ToString().Split(' ');
+            // An empty saved string stands for no selections and is read back as an empty list,
+            // as the chapter selection passed it when the story started (a null list would count
+            // as a new clear when the chapters show again).
+            var unlockedSelections = jsonData[UNLOCKED_SELECTIONS_KEY].ToString();
+            this.UnlockedSelections = unlockedSelections == UNLOCKED_SELECTIONS_NONE
+                ? new string[0] : unlockedSelections.Split(' ');
         }
 
         public StoryRecoveryData(SelectedStoryInfo data)
