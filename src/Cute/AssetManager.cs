@@ -181,13 +181,12 @@ namespace Cute
 		}
 
 		//! 未取得アセット一覧とその容量 (normal list, small list, normal size, small size).
-		//! Callers also take it without running it: the lists are made and handed on at once.
 		public IEnumerator PreDownloadListCoroutine(Action<List<string>, List<string>, float, float> onFinish, bool isTutorial)
 		{
+			yield return null;
 			List<string> normal = GetMissingList(true, x => !isTutorial || x.Category == TUTORIAL_CATEGORY);
 			List<string> small = GetMissingList(false, x => !isTutorial || x.Category == TUTORIAL_CATEGORY);
 			onFinish.Call(normal, small, normal.Sum(x => (float)_handles[x].GetSize(true)), small.Sum(x => (float)_handles[x].GetSize(false)));
-			return new object[0].GetEnumerator();
 		}
 
 		//! ダウンロード容量 (bytes) for the chosen quality.

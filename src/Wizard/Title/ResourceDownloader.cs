@@ -314,12 +314,11 @@ namespace Wizard.Title
 		/// <param name="onFinish">通常画質、小画質、通常画質容量、小画質容量</param>
 		private static void CalculatePredownloadListNoTutorial(System.Action<List<string>, List<string>, float, float> onFinish)
 		{
-			// This coroutine is neither started nor iterated here, so it is not driven by any
-			// MonoBehaviour in this class.
-			Cute.Toolbox.AssetManager.PreDownloadListCoroutine((normalResourceDownloadList, smallResourceDownloadList, size, smallResourceSize) =>
+			// This method is static, so the coroutine is driven by the UIManager instance.
+			UIManager.GetInstance().StartCoroutine(Cute.Toolbox.AssetManager.PreDownloadListCoroutine((normalResourceDownloadList, smallResourceDownloadList, size, smallResourceSize) =>
 			{
 				onFinish.Call(normalResourceDownloadList, smallResourceDownloadList, size, smallResourceSize);
-			}, false);
+			}, false));
 		}
 
 		private void BackToTitle()
