@@ -708,11 +708,14 @@ namespace Wizard.UI.Dialog.ImageSelection
 		}
 		private void ChangeSelectItem(PageItem item)
 		{
-			// In multi-select mode item must be non-null; clicks always pass one, but
-			// SelectItemWithKey passes null when the key is not found.
+			// In multi-select mode a null item, which SelectItemWithKey passes when the key is
+			// not found, toggles nothing.
 			if (_selectType == SelectType.MULTI)
 			{
-				item.IsSelected = !item.IsSelected;
+				if (item != null)
+				{
+					item.IsSelected = !item.IsSelected;
+				}
 				UpdateSelectMark();
 			}
 			else
