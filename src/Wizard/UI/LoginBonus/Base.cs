@@ -365,7 +365,7 @@ namespace Wizard.UI.LoginBonus
             }
 
             // 次回分を取得
-            int nextTimeRewardIndex = thisTimeRewardIndex + 1;
+            int nextTimeRewardIndex = thisTimeRewardIndex + _data.ReceiveRewardCount;
             // Wraps to the first reward after the last one, e.g. index 6 of 7 items gives next
             // index 0.
             if (nextTimeRewardIndex >= _itemList.Count)
