@@ -455,6 +455,9 @@ namespace Wizard.UI.Profile
                 yield return null;
             }
             
+            // A format switch cut off by an earlier close left the flag set, which would block
+            // the arrows and the swipe.
+            _isAnimatingNow = false;
             Init();
             gameObject.SetActive(true);
             // Reposition runs after activation so the new digit sprites are laid out.
@@ -649,6 +652,11 @@ namespace Wizard.UI.Profile
         /// <param name="delta">前後にどれだけシフトするか.</param>
         private IEnumerator ChangeFormat(int delta)
         {
+            if (_isAnimatingNow)
+            {
+                yield break;
+            }
+
             SoundManager soundMgr = GameMgr.GetIns().GetSoundMgr();
             soundMgr.PlaySe(Se.TYPE.SYS_SLIDE_BTN);
 
