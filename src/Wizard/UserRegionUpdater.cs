@@ -46,6 +46,7 @@ namespace Wizard {
 		public void UpDateRegion(System.Action callback) {
 			string installRegionStr = PlayerPrefsWrapper.GetValue(PlayerPrefsWrapper.INSTALL_REGION_CODE);
 			string currentRegionStr = PlayerPrefsWrapper.GetValue(PlayerPrefsWrapper.CURRENT_REGION_CODE);
+			_isUpdateRegion = false;
 
 			// 導入時地域コードが保存されていない場合は、すぐに地域コードを変更し、導入時地域コードを保存する
 			if (string.IsNullOrEmpty(installRegionStr) && string.IsNullOrEmpty(currentRegionStr) == false) {
