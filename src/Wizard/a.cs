@@ -220,11 +220,11 @@ namespace Wizard
         private void StartDeckSelect()
         {
             _deckDecideButton.gameObject.SetActive(true);
-            // Deck tiles are created once, sized by the first class chosen, and reused afterwards.
-            // A later class with more decks than that would index past the list below.
-            if (_deckSelectAllDeck.Count == 0)
+            // Deck tiles are reused across classes; more are created only when a class has more
+            // decks than there are tiles.
+            if (_deckSelectAllDeck.Count < _selectClass.DeckList.Count)
             {
-                for (int i = 0; i < _selectClass.DeckList.Count; i++)
+                for (int i = _deckSelectAllDeck.Count; i < _selectClass.DeckList.Count; i++)
                 {
                     var deckObj = NGUITools.AddChild(_deckSelectGrid.gameObject, _deckSinglePrefab.gameObject);
                     _deckSelectAllDeck.Add(deckObj.GetComponent<HeroesGrandPrixDeckSingle>());
@@ -306,8 +306,12 @@ namespace Wizard
 
         private void OnClickDeckDecideButton()
         {
+            if (_selectDeck == null)
+            {
+                return;
+            }
             GameMgr.GetIns().GetSoundMgr().PlaySe(Se.TYPE.SYS_BTN_DECIDE_TRANS);
-            // Reads _selectDeck.Deck with no null check.
+            // Reached only with a deck selected.
             _onFinish.Call(_selectDeck.Deck);
             _isDecide = true;
             // Clearing the handlers makes the decision one-shot. _isDecide also blocks going back
