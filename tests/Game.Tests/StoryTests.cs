@@ -511,5 +511,22 @@ namespace Game.Tests
             Assert.StartsWith("[ruby=\u304b\u3093\u3058]\u6f22\u5b57[/ruby]", Wizard.RubyText.ReplaceDotTagToRubyTag(text));
             Assert.Null(Wizard.RubyText.RemoveRubyTag(null));
         }
+
+        [Fact]
+        public void CharacterCommand_ReadsItsNumbersAsWritten_UnderAGermanCulture()
+        {
+            var culture = System.Globalization.CultureInfo.CurrentCulture;
+            System.Globalization.CultureInfo.CurrentCulture = System.Globalization.CultureInfo.GetCultureInfo("de-DE");
+            try
+            {
+                var args = new CharacterCommandArgs(new Dictionary<int, string> { { 0, "001" }, { 4, "0.5" }, { 13, "1.5" } });
+                Assert.Equal(0.5f, args.PositionX);
+                Assert.Equal(1.5f, args.ExecutionDelayTime);
+            }
+            finally
+            {
+                System.Globalization.CultureInfo.CurrentCulture = culture;
+            }
+        }
     }
 }
