@@ -478,6 +478,25 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void BackgroundShake_EasesBackToTheOrigin_WhenStopped()
+        {
+            var shake = new GameObject("shake").AddComponent<BackgroundShakeManager>();
+            var moved = shake.GetComponentInChildren<TweenPosition>(true).transform;
+            shake.Init();
+            // An endless shake with 1s cycles that moves the background 40 to the right.
+            shake.Play(new Wizard.Scenario2.MasterData.BackgroundShakeData(new[] { "shake", "-", "1", "40", "0" }));
+            PlayerLoopRunner.RunFrames(15);
+            Assert.True(moved.localPosition.x > 10f);
+            // Stopped, it brakes back to the origin over 2s instead of snapping there.
+            shake.Stop();
+            PlayerLoopRunner.RunFrames(1);
+            Assert.True(moved.localPosition.x > 10f);
+            PlayerLoopRunner.RunFrames(61);
+            Assert.Equal(Vector3.zero, moved.localPosition);
+            UnityEngine.Object.DestroyImmediate(shake.gameObject);
+        }
+
+        [Fact]
         public void ChapterOfTheStoryInfoAnswer_ChoosesItsStoriesAndBattle()
         {
             var chapter = new StoryChapterData(JsonMapper.ToObject(
