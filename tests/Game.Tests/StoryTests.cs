@@ -278,6 +278,36 @@ namespace Game.Tests
         }
 
         /// <summary>
+        /// A branch chapter with no chapter after it to rejoin at (chapter 2, the section's last):
+        /// the chapters show while it is closed, and again once chapter 1 is cleared and opens it.
+        /// </summary>
+        [Fact]
+        public void BranchChapterAtTheEnd_ShowsClosedAndOpen()
+        {
+            var flags = (Dictionary<int, string>)GameServer.Server.ChapterFlags;
+            flags[10002] = "{\"is_branch\":true,\"selection_display_position\":\"1\"}";
+            try
+            {
+                InChapterSelection((ui, info) =>
+                {
+                    Assert.True(ClickUntil("Chapter 1/_focusedParts/_collider", () => LabelText("DialogPrefab(Clone)/_titleLabel") == "Story_0028"));
+                    Assert.True(ClickUntil("button1", () => ui.GetCurrentScene() == UIManager.ViewScene.Scenario2));
+                    Assert.True(ClickUntil("_readingCollider", () => LabelText("DialogPrefab(Clone)/_titleLabel") == "Story_0029"));
+                    Assert.True(ClickUntil("DialogPrefab(Clone)/button1", () => ui.GetCurrentScene() != UIManager.ViewScene.Scenario2));
+                    Func<string, Transform> chapter = id => UnityEngine.Object.FindObjectsOfType<Wizard.Story.ChapterSelection.FlowChart.ChapterObject>().FirstOrDefault(x => x.name == "Chapter " + id)?.transform;
+                    Assert.True(RunFramesUntil(() => chapter("2") != null && chapter("2").Find("_focusedParts").gameObject.activeInHierarchy));
+                    PlayerLoopRunner.RunFrames(60);
+                    // The rows are laid out: chapter 2 stands above chapter 1.
+                    Assert.True(chapter("1").position.y < chapter("2").position.y);
+                });
+            }
+            finally
+            {
+                flags.Remove(10002);
+            }
+        }
+
+        /// <summary>
         /// Back from the chapters opens the world selection anew on the section list; back again
         /// shows the one world panel, and back from there goes home.
         /// </summary>
