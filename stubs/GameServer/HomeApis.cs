@@ -55,7 +55,7 @@ namespace GameServer
 			// The loading screen shows cards once the user holds some, else story stills.
 			handlers["download_time/start"] = c => { c.User.Downloads++; return new JsonObject { ["image_type"] = OwnedIds(c.User, GOODS_CARD).Any() ? "card" : "still" }; };
 			handlers["download_time/end"] = c => new JsonObject();
-			handlers["item_acquire_history/info"] = c => new JsonObject { ["histories"] = new JsonArray(c.User.Acquired.AsEnumerable().Reverse().Select(h => (JsonNode)h.DeepClone()).ToArray()) };
+			handlers["item_acquire_history/info"] = c => new JsonObject { ["histories"] = new JsonArray(c.User.Acquired.AsEnumerable().Reverse().Select(h => h.DeepClone()).ToArray()) };
 			handlers["gift/top"] = GiftTop;
 			handlers["tutorial/gift_top"] = GiftTop;
 			handlers["gift/receive_gift"] = GiftReceive;
@@ -63,7 +63,7 @@ namespace GameServer
 			handlers["check/accept_agreement"] = AcceptAgreement;
 			// The stand-in holds no tournaments; replays are the online battles finished.
 			handlers["offline_event/info"] = c => new JsonObject { ["tournament_list"] = new JsonArray() };
-			handlers["replay/info"] = c => new JsonObject { ["replay_list"] = new JsonArray(c.User.Battles.AsEnumerable().Reverse().Select(b => (JsonNode)b.DeepClone()).ToArray()) };
+			handlers["replay/info"] = c => new JsonObject { ["replay_list"] = new JsonArray(c.User.Battles.AsEnumerable().Reverse().Select(b => b.DeepClone()).ToArray()) };
 			handlers["check/check_time_slip_card_master_hash"] = c => new JsonObject { ["card_master_hash"] = Str(c.Body, "card_master_hash") };
 			handlers["config/update"] = c => UpdateConfig(c, c.User.Config);
 			handlers["config/update_foil_preferred"] = c => SetConfig(c, "is_foil_preferred", "is_foil_preferred");

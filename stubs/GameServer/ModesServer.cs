@@ -459,7 +459,7 @@ namespace GameServer
 			};
 			handlers["quest/get_deck_list"] = c => new JsonObject
 			{
-				["deck_list"] = new JsonArray(c.User.Decks.OrderBy(d => d.Key).Select(d => (JsonNode)d.Value.DeepClone()).ToArray()),
+				["deck_list"] = new JsonArray(c.User.Decks.OrderBy(d => d.Key).Select(d => d.Value.DeepClone()).ToArray()),
 				["default_deck_list"] = Server.QuestDefaultDecks(),
 				["maintenance_card_list"] = new JsonArray(), ["bonus_deck_format"] = new JsonArray(), ["bonus_class_id"] = new JsonArray(),
 			};

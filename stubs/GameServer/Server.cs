@@ -510,7 +510,7 @@ namespace GameServer
 
 		private static JsonArray Decks(User u)
 		{
-			return new JsonArray(u.Decks.OrderBy(d => d.Key).Select(d => (JsonNode)d.Value.DeepClone()).ToArray());
+			return new JsonArray(u.Decks.OrderBy(d => d.Key).Select(d => d.Value.DeepClone()).ToArray());
 		}
 
 		private JsonObject DeckList(Call c)

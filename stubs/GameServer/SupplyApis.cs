@@ -45,7 +45,7 @@ namespace GameServer
 		{
 			int salesType = Int(c.Body, "sales_type", SALES_CRYSTAL);
 			int type = salesType == SALES_RUPY ? GOODS_RUPY : GOODS_CRYSTAL;
-			int? price = salesType == SALES_RUPY ? rupy : salesType == SALES_CRYSTAL ? crystal : (rupy == 0 && crystal == 0 ? 0 : (int?)null);
+			int? price = salesType == SALES_RUPY ? rupy : salesType == SALES_CRYSTAL ? crystal : (rupy == 0 && crystal == 0 ? 0 : null);
 			if (price == null || Have(c.User, type) < price)
 			{
 				c.ResultCode = RESULT_BAD_REQUEST;
