@@ -587,7 +587,7 @@ namespace UnityEngine
                 {
                     var g = new GameObject(f.Name + i) { m_blank = true };
                     g.m_transform.SetParent(root.m_transform, false);
-                    arr.SetValue(et == typeof(GameObject) ? (object)g : g.AddComponentInternal(et, true), i);
+                    arr.SetValue(et == typeof(GameObject) ? g : g.AddComponentInternal(et, true), i);
                 }
                 f.SetValue(o, arr);
             }
@@ -656,7 +656,7 @@ namespace UnityEngine
                     var item = new GameObject(f.Name + i);
                     item.m_transform.SetParent(c.m_gameObject.m_transform, false);
                     item.m_blank = c.m_gameObject.m_blank;
-                    arr.SetValue(et == typeof(GameObject) ? (object)item : item.AddComponentInternal(et, true), i);
+                    arr.SetValue(et == typeof(GameObject) ? item : item.AddComponentInternal(et, true), i);
                     // A blank holder's array of grids is its pages, the one in view at the holder's centre (DeckSelectUI._deckTableGrids,
                     // the code moving each to VIEW_PAGE_POSITION, zero): each lays its cells six a line about its origin, the page across the screen.
                     if (item.m_blank && arr.GetValue(i) is global::UIGrid page) { page.maxPerLine = BlankArrayLength; page.pivot = global::UIWidget.Pivot.Center; }
@@ -936,7 +936,7 @@ namespace UnityEngine
                         if (bar.Name == "horizontalScrollBar") across = true;
                     }
             }
-            return across == down ? (bool?)null : across;
+            return across == down ? null : across;
         }
         #endregion
 

@@ -88,7 +88,7 @@ namespace UnityEngine
         {
             string n = ins.Op.Name;
             if (!n.StartsWith(kind, StringComparison.Ordinal)) return null;
-            return n.Length == kind.Length + 2 && char.IsDigit(n[kind.Length + 1]) ? n[kind.Length + 1] - '0' : n == kind || n == kind + ".s" ? ins.Token : (int?)null;
+            return n.Length == kind.Length + 2 && char.IsDigit(n[kind.Length + 1]) ? n[kind.Length + 1] - '0' : n == kind || n == kind + ".s" ? ins.Token : null;
         }
 
         // The value just got is tested against null (kept in a local first, a coroutine's field, or at once): `x != null`, `x == null`, `if (x)`.
