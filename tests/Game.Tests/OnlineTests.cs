@@ -1039,7 +1039,7 @@ namespace Game.Tests
             Data.CurrentFormat = twoPick ? Format.TwoPick : sealedRun ? Format.Sealed : Format.Rotation;
             GameMgr.GetIns().GetDataMgr().m_BattleType = twoPick ? DataMgr.BattleType.TwoPick : sealedRun ? DataMgr.BattleType.Sealed : DataMgr.BattleType.FreeBattle;
             // The mode's matching names the battle's finish task.
-            _finishTask = twoPick ? (Matching)new Matching_TwoPick() : sealedRun ? new Matching_Sealed() : new Matching_Free();
+            _finishTask = twoPick ? new Matching_TwoPick() : sealedRun ? new Matching_Sealed() : new Matching_Free();
             _matching = _manager.StartCoroutine(Matching(deckNo, twoPick, sealedRun));
         }
 

@@ -173,7 +173,7 @@ namespace Game.Tests
             foreach (var c in player.InPlayCards.Concat(resumed.BattleEnemy.InPlayCards).ToList())
             {
                 Touch(resumed, c, Vector3.zero);
-                Step(() => resumed.DetailMgr.DetailPanelControl.IsShow && ((Wizard.Battle.View.BattlePlayerView)player.PlayerBattleView).DetailOpenCard == c, 300);
+                Step(() => resumed.DetailMgr.DetailPanelControl.IsShow && player.PlayerBattleView.DetailOpenCard == c, 300);
                 resumed.TouchControl.ResetDetail();
             }
             // The player's touch: a playable card that picks no target dragged up is played (it
