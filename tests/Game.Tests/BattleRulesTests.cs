@@ -112,7 +112,7 @@ namespace Game.Tests
             // The cards' skills resolved through the skill classes during the battle.
             Assert.Contains(mgr.SkillProcessor.ActivatedSkills, s => s is Skill_guard || s is Skill_quick || s is Skill_killer);
             Assert.Contains(mgr.SkillProcessor.ActivatedSkills, s => s is Skill_damage || s is Skill_powerup || s is Skill_power_down);
-            // Among them the first commit's own skill classes.
+            // Among them more of the skill classes.
             Assert.Contains(mgr.SkillProcessor.ActivatedSkills, s => s is Skill_rob_skill || s is Skill_damage_modifier || s is Skill_destroy || s is Skill_rush || s is Skill_sneak);
         }
 
