@@ -64,8 +64,7 @@ namespace UnityEngine
         {
             var p = projectionMatrix * (worldToCameraMatrix * new Vector4(position.x, position.y, position.z, 1f));
             float w = p.w == 0 ? 1f : p.w;
-            var vp = new Vector3((p.x / w + 1f) * 0.5f, (p.y / w + 1f) * 0.5f, -(worldToCameraMatrix.MultiplyPoint(position)).z);
-            return vp;
+            return new Vector3((p.x / w + 1f) * 0.5f, (p.y / w + 1f) * 0.5f, -(worldToCameraMatrix.MultiplyPoint(position)).z);
         }
         public Vector3 ViewportToWorldPoint(Vector3 position)
         {
