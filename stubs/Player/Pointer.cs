@@ -27,10 +27,10 @@ namespace Player
             bool moves = to != null || isOffset;
             var end = to != null ? camera.WorldToScreenPoint(to.transform.position) : start + new Vector3(dx, dy, 0f);
             // A mouse's cursor goes there first, its button up, over the frames it takes (the program sees it move).
-            var from0 = Input.mousePosition;
-            for (int i = 1; i <= 3 && from0 != start; i++)
+            var cursor = Input.mousePosition;
+            for (int i = 1; i <= 3 && cursor != start; i++)
             {
-                Input.mousePosition = Vector3.Lerp(from0, start, i / 3f);
+                Input.mousePosition = Vector3.Lerp(cursor, start, i / 3f);
                 RunFrames(1);
             }
             Input.mousePosition = start;

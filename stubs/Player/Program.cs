@@ -163,9 +163,9 @@ namespace Player
                 case "input":
                     {
                         // The path has no spaces: the text is everything after it.
-                        int s2 = rest.IndexOf(' ');
-                        string path = s2 < 0 ? rest : rest.Substring(0, s2);
-                        string text = s2 < 0 ? "" : rest.Substring(s2 + 1);
+                        int pathEnd = rest.IndexOf(' ');
+                        string path = pathEnd < 0 ? rest : rest.Substring(0, pathEnd);
+                        string text = pathEnd < 0 ? "" : rest.Substring(pathEnd + 1);
                         var go = FindPath(path);
                         if (go == null) { Console.WriteLine("not found: " + path); break; }
                         Component input = null;
