@@ -290,7 +290,7 @@ namespace UnityEngine
                 child.m_blank = isPrefab || isGo || ft == typeof(Transform) || c.m_gameObject.m_blank;
                 made.Add(child);
                 if (isGo) f.SetValue(c, child);
-                else { var made1 = child.AddComponentInternal(ft, true); f.SetValue(c, made1); made1?.OnFilled(c, f.Name); }
+                else { var added = child.AddComponentInternal(ft, true); f.SetValue(c, added); added?.OnFilled(c, f.Name); }
                 if (content != null) child.AddComponentInternal(content, true);
                 if (isPrefab && !isGo && OpensItself(ft)) child.SetActive(false);
                 var laid = host;
