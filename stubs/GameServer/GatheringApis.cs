@@ -136,7 +136,7 @@ namespace GameServer
 			{
 				int wins;
 				g.Wins.TryGetValue(viewerId, out wins);
-				g.Wins[viewerId] = wins + (battleResult == 1 ? 1 : 0);
+				g.Wins[viewerId] = wins + (battleResult == BATTLE_WIN ? 1 : 0);
 			}
 		}
 

@@ -405,8 +405,8 @@ namespace GameServer
 			}
 			int winner = result == BATTLE_WIN ? c.User.ViewerId : battle.Value.Opponent;
 			int loser = result == BATTLE_WIN ? battle.Value.Opponent : c.User.ViewerId;
-			RecordGatheringResult(winner, 1);
-			RecordGatheringResult(loser, 0);
+			RecordGatheringResult(winner, BATTLE_WIN);
+			RecordGatheringResult(loser, BATTLE_LOSE);
 			GatheringMatch m = Bracket(g).FirstOrDefault(x => x.Winner == 0 && x.RoomId == battle.Value.RoomId);
 			if (m != null)
 			{
