@@ -221,7 +221,7 @@ namespace GameServer
 					paired[viewerId] = battleId;
 				}
 				paired.Remove(viewerId);
-				return new JsonObject { ["matching_state"] = MATCHING_SUCCEEDED, ["battle_id"] = battleId, ["node_server_url"] = Url, ["retry_period"] = 1, ["timeout_period"] = 60 };
+				return new JsonObject { ["matching_state"] = MATCHING_SUCCEEDED, ["battle_id"] = battleId, ["node_server_url"] = Url, ["retry_period"] = MATCHING_RETRY_PERIOD, ["timeout_period"] = 60 };
 			}
 		}
 
@@ -243,7 +243,7 @@ namespace GameServer
 				string id = RoomOf(viewerId, roomId);
 				if (id == null) return new JsonObject { ["matching_state"] = 5316 };
 				bool owner = rooms[id].Owner == viewerId;
-				return new JsonObject { ["matching_state"] = owner ? 3007 : MATCHING_SUCCEEDED, ["battle_id"] = rooms[id].BattleId, ["node_server_url"] = Url, ["retry_period"] = 1, ["timeout_period"] = 60 };
+				return new JsonObject { ["matching_state"] = owner ? 3007 : MATCHING_SUCCEEDED, ["battle_id"] = rooms[id].BattleId, ["node_server_url"] = Url, ["retry_period"] = MATCHING_RETRY_PERIOD, ["timeout_period"] = 60 };
 			}
 		}
 
