@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using System.Linq;
-using System.Reflection;
 using UnityEngine;
 
 namespace Wizard
@@ -351,11 +350,7 @@ namespace Wizard
         private static List<int> OpenBattleFieldIds()
         {
             var result = new List<int>();
-            // Read through reflection while Data.Start.cs and LoadDetail.cs are still left out
-            // of the build; it becomes Data.Load.data.OpenBattleFieldIdList once they compile.
-            var load = typeof(Data).GetField("Load", BindingFlags.Public | BindingFlags.Static)?.GetValue(null);
-            var detail = load?.GetType().GetField("data")?.GetValue(load);
-            var list = detail?.GetType().GetField("OpenBattleFieldIdList")?.GetValue(detail) as IEnumerable<string>;
+            var list = Data.Load?.data?.OpenBattleFieldIdList;
             if (list == null)
             {
                 return result;
