@@ -150,17 +150,17 @@ namespace Wizard
 		protected override int Parse()
 		{
 			// A base result other than 1 is handed back unchanged, and no room fields are read.
-			int num = base.Parse();
-			if (num != 1)
+			int result = base.Parse();
+			if (result != 1)
 			{
-				return num;
+				return result;
 			}
 			ResultReason = ResponseData["data"]["result_reason"].ToInt();
 			// A non-zero result_reason still returns the base result, so callers must check
 			// ResultReason and must not rely on the room properties, which stay unset.
 			if (ResultReason != 0)
 			{
-				return num;
+				return result;
 			}
 			JsonData jsonData = ResponseData["data"];
 			Data.MyPageNotifications.ParseBadgeInfos(ResponseData);
@@ -195,8 +195,8 @@ namespace Wizard
 			// IsOwner stays false when ownerId is null.
 			if (jsonData["ownerId"] != null)
 			{
-				int num2 = jsonData["ownerId"].ToInt();
-				IsOwner = num2 == PlayerStaticData.UserViewerID;
+				int ownerId = jsonData["ownerId"].ToInt();
+				IsOwner = ownerId == PlayerStaticData.UserViewerID;
 			}
 			// An opponent block and an invite block are mutually exclusive; invite_info is only
 			// read when there is no seated opponent.
@@ -211,52 +211,52 @@ namespace Wizard
 			}
 			else if (jsonData.Keys.Contains("invite_info"))
 			{
-				JsonData jsonData2 = jsonData["invite_info"];
-				InviteData = new PlayerData(jsonData2);
-				int num3 = jsonData["guild_id"].ToInt();
-				int num4 = jsonData2["oppo_guild_id"].ToInt();
+				JsonData inviteInfo = jsonData["invite_info"];
+				InviteData = new PlayerData(inviteInfo);
+				int guildId = jsonData["guild_id"].ToInt();
+				int opponentGuildId = inviteInfo["oppo_guild_id"].ToInt();
 				// A guild id of 0 or less means no guild, so two guildless players are never
 				// counted as the same guild.
-				InviteData.IsSameGuild = num3 > 0 && num3 == num4;
-				InviteData.IsFriend = jsonData2["is_friend"].ToInt() == 1;
+				InviteData.IsSameGuild = guildId > 0 && guildId == opponentGuildId;
+				InviteData.IsFriend = inviteInfo["is_friend"].ToInt() == 1;
 			}
 			if (jsonData.Keys.Contains("battle_result"))
 			{
-				JsonData jsonData3 = jsonData["battle_result"];
+				JsonData battleResult = jsonData["battle_result"];
 				// Win history is only built when an opponent is present, because both maps are
 				// keyed by the two viewer ids.
 				if (OpponentInfo != null)
 				{
-					Dictionary<int, List<InitializeRoomBattle.Result>> resultMapRoomRecovery = OpenRoomInitilizeRoomBattle.GetResultMapRoomRecovery(jsonData3, "my_battle_result", OpponentInfo.ViewerId);
-					Dictionary<int, List<InitializeRoomBattle.Result>> resultMapRoomRecovery2 = OpenRoomInitilizeRoomBattle.GetResultMapRoomRecovery(jsonData3, "opponent_battle_result", PlayerStaticData.UserViewerID);
-					SelfWinClassIdList = PlayerControllerForOwn.ConvertResultMap(resultMapRoomRecovery, OpponentInfo.ViewerId);
-					OpponentWinClassIdList = PlayerControllerForOwn.ConvertResultMap(resultMapRoomRecovery2, PlayerStaticData.UserViewerID);
-					SelfWinClassListRawData = resultMapRoomRecovery;
-					OpponentWinClassListRawData = resultMapRoomRecovery2;
-					int resultMapCount = GetResultMapCount(resultMapRoomRecovery, OpponentInfo.ViewerId);
-					int resultMapCount2 = GetResultMapCount(resultMapRoomRecovery2, PlayerStaticData.UserViewerID);
+					Dictionary<int, List<InitializeRoomBattle.Result>> selfResultMap = OpenRoomInitilizeRoomBattle.GetResultMapRoomRecovery(battleResult, "my_battle_result", OpponentInfo.ViewerId);
+					Dictionary<int, List<InitializeRoomBattle.Result>> opponentResultMap = OpenRoomInitilizeRoomBattle.GetResultMapRoomRecovery(battleResult, "opponent_battle_result", PlayerStaticData.UserViewerID);
+					SelfWinClassIdList = PlayerControllerForOwn.ConvertResultMap(selfResultMap, OpponentInfo.ViewerId);
+					OpponentWinClassIdList = PlayerControllerForOwn.ConvertResultMap(opponentResultMap, PlayerStaticData.UserViewerID);
+					SelfWinClassListRawData = selfResultMap;
+					OpponentWinClassListRawData = opponentResultMap;
+					int selfResultCount = GetResultMapCount(selfResultMap, OpponentInfo.ViewerId);
+					int opponentResultCount = GetResultMapCount(opponentResultMap, PlayerStaticData.UserViewerID);
 					// If the counts differ, for example 3 wins recorded on one side and 2 on the
 					// other, the owner's win-class history has to be cleared.
-					IsNeedClearOwnerWinClassHistory = resultMapCount != resultMapCount2;
+					IsNeedClearOwnerWinClassHistory = selfResultCount != opponentResultCount;
 				}
 			}
 			OpponentIsFriend = jsonData["is_friend"].ToInt() == 1;
-			if (jsonData.TryGetValue("upgrade_treasure_box_info", out var value2))
+			if (jsonData.TryGetValue("upgrade_treasure_box_info", out var treasureBoxInfo))
 			{
-				Data.TreasureBoxCp.Parse(value2, ResponseData["data_headers"]);
+				Data.TreasureBoxCp.Parse(treasureBoxInfo, ResponseData["data_headers"]);
 			}
 			if (jsonData.TryGetValue("room_type_in_session", out var _))
 			{
 				Data.MyPageNotifications.data.RoomRule = new RoomRuleInfo(jsonData);
 			}
-			BaseRoomBattleEnterRoomTask.GetGuildResponse(ResponseData, out var memberOfMyGuild, out var isJoinGuild, out var isJoinGuild2);
-			OpponentIsJoinGuild = isJoinGuild;
-			OpponentIsSameGuildMember = memberOfMyGuild;
-			OwnIsJoingGuild = isJoinGuild2;
+			BaseRoomBattleEnterRoomTask.GetGuildResponse(ResponseData, out var isSameGuild, out var opponentIsJoinGuild, out var ownIsJoinGuild);
+			OpponentIsJoinGuild = opponentIsJoinGuild;
+			OpponentIsSameGuildMember = isSameGuild;
+			OwnIsJoingGuild = ownIsJoinGuild;
 			// Must run after BattleParameterInstance is set, because it branches on the battle
 			// type and the two-pick format.
 			ParseTwoPick();
-			return num;
+			return result;
 		}
 
 		/// <summary>
@@ -343,37 +343,37 @@ namespace Wizard
 			{
 				return;
 			}
-			JsonData jsonData2 = jsonData["selfDeck"];
-			if (jsonData2 != null && jsonData2.Count > 0)
+			JsonData selfDeck = jsonData["selfDeck"];
+			if (selfDeck != null && selfDeck.Count > 0)
 			{
 				SelfDeckList = new List<DeckData>();
 				_selfDeckEntryNums = new List<int>();
-				for (int i = 0; i < jsonData2.Count; i++)
+				for (int i = 0; i < selfDeck.Count; i++)
 				{
-					string text = "deck" + (i + 1).ToString();
-					int num = jsonData2[text]["deck_no"].ToInt();
+					string deckKey = "deck" + (i + 1).ToString();
+					int deckNo = selfDeck[deckKey]["deck_no"].ToInt();
 					// The lookup order is custom, then trial, then default, then sample; the first
 					// match wins. A number found nowhere is logged and skipped, so the list can
 					// come out shorter than the reply.
-					if (deckGroupListData.GetDeckByAttribute(DeckAttributeType.CustomDeck, num, BattleParameterInstance.DeckFormat) != null)
+					if (deckGroupListData.GetDeckByAttribute(DeckAttributeType.CustomDeck, deckNo, BattleParameterInstance.DeckFormat) != null)
 					{
-						SelfDeckList.Add(deckGroupListData.GetDeckByAttribute(DeckAttributeType.CustomDeck, num, BattleParameterInstance.DeckFormat));
+						SelfDeckList.Add(deckGroupListData.GetDeckByAttribute(DeckAttributeType.CustomDeck, deckNo, BattleParameterInstance.DeckFormat));
 					}
-					else if (deckGroupListData.GetDeckByAttribute(DeckAttributeType.TrialDeck, num, BattleParameterInstance.DeckFormat) != null)
+					else if (deckGroupListData.GetDeckByAttribute(DeckAttributeType.TrialDeck, deckNo, BattleParameterInstance.DeckFormat) != null)
 					{
-						SelfDeckList.Add(deckGroupListData.GetDeckByAttribute(DeckAttributeType.TrialDeck, num, BattleParameterInstance.DeckFormat));
+						SelfDeckList.Add(deckGroupListData.GetDeckByAttribute(DeckAttributeType.TrialDeck, deckNo, BattleParameterInstance.DeckFormat));
 					}
-					else if (deckGroupListData.GetDeckByAttribute(DeckAttributeType.DefaultDeck, num, BattleParameterInstance.DeckFormat) != null)
+					else if (deckGroupListData.GetDeckByAttribute(DeckAttributeType.DefaultDeck, deckNo, BattleParameterInstance.DeckFormat) != null)
 					{
-						SelfDeckList.Add(deckGroupListData.GetDeckByAttribute(DeckAttributeType.DefaultDeck, num, BattleParameterInstance.DeckFormat));
+						SelfDeckList.Add(deckGroupListData.GetDeckByAttribute(DeckAttributeType.DefaultDeck, deckNo, BattleParameterInstance.DeckFormat));
 					}
-					else if (deckGroupListData.GetDeckByAttribute(DeckAttributeType.SampleDeck, num, BattleParameterInstance.DeckFormat) != null)
+					else if (deckGroupListData.GetDeckByAttribute(DeckAttributeType.SampleDeck, deckNo, BattleParameterInstance.DeckFormat) != null)
 					{
-						SelfDeckList.Add(deckGroupListData.GetDeckByAttribute(DeckAttributeType.SampleDeck, num, BattleParameterInstance.DeckFormat));
+						SelfDeckList.Add(deckGroupListData.GetDeckByAttribute(DeckAttributeType.SampleDeck, deckNo, BattleParameterInstance.DeckFormat));
 					}
 					else
 					{
-						Debug.LogError("未知のデッキ：" + num);
+						Debug.LogError("未知のデッキ：" + deckNo);
 					}
 					if (SelfDeckList.Count > _selfDeckEntryNums.Count)
 					{
@@ -383,35 +383,35 @@ namespace Wizard
 			}
 			if (jsonData.Keys.Contains("oppoDeckList"))
 			{
-				JsonData jsonData3 = jsonData["oppoDeckList"];
-				if (jsonData3 != null && jsonData3.Count > 0)
+				JsonData oppoDeckList = jsonData["oppoDeckList"];
+				if (oppoDeckList != null && oppoDeckList.Count > 0)
 				{
 					OpponentDeckList = new List<DeckData>();
-					for (int j = 0; j < jsonData3.Count; j++)
+					for (int j = 0; j < oppoDeckList.Count; j++)
 					{
 						string key = "deck" + (j + 1).ToString();
-						JsonData jsonData4 = jsonData3[key];
-						int num2 = jsonData4["class_id"].ToInt();
-						long num3 = jsonData4["sleeve_id"].ToLong();
-						int num4 = jsonData4["leader_skin_id"].ToInt();
+						JsonData oppoDeck = oppoDeckList[key];
+						int classId = oppoDeck["class_id"].ToInt();
+						long sleeveId = oppoDeck["sleeve_id"].ToLong();
+						int skinId = oppoDeck["leader_skin_id"].ToInt();
 						DeckData deckData = new DeckData(BattleParameterInstance.DeckFormat, DeckAttributeType.Invalid);
-						deckData.SetDeckSleeveID(num3);
-						deckData.SetDeckClassID(num2);
-						deckData.SetSkinId(num4);
+						deckData.SetDeckSleeveID(sleeveId);
+						deckData.SetDeckClassID(classId);
+						deckData.SetSkinId(skinId);
 						// Opponent decks carry no real id, so the 1-based entry position is used
 						// instead, matching the "deckN" key.
 						deckData.SetDeckID(j + 1);
-						if (jsonData4.TryGetValue("sub_class_id", out var value))
+						if (oppoDeck.TryGetValue("sub_class_id", out var subClassId))
 						{
-							deckData.SetDeckSubClassID(value.ToInt());
+							deckData.SetDeckSubClassID(subClassId.ToInt());
 						}
-						if (jsonData4.TryGetValue("rotation_id", out var value2))
+						if (oppoDeck.TryGetValue("rotation_id", out var rotationId))
 						{
-							deckData.MyRotationId = value2.ToString();
+							deckData.MyRotationId = rotationId.ToString();
 						}
-						if (jsonData4.Keys.Contains("card_id_array"))
+						if (oppoDeck.Keys.Contains("card_id_array"))
 						{
-							deckData.ParseCardIdList(jsonData4);
+							deckData.ParseCardIdList(oppoDeck);
 						}
 						OpponentDeckList.Add(deckData);
 					}
@@ -424,17 +424,17 @@ namespace Wizard
 		private void ParseBanDeck()
 		{
 			JsonData jsonData = ResponseData["data"];
-			if (jsonData.TryGetValue("ban_deck", out var value))
+			if (jsonData.TryGetValue("ban_deck", out var banDeck))
 			{
-				int num = value["entry_num"].ToInt();
+				int entryNum = banDeck["entry_num"].ToInt();
 				// entry_num is 1-based, so an entry_num of 2 selects index 1. The deck we banned
 				// is taken from the opponent's list, and the deck they banned from ours.
-				OpponentBanDeck = OpponentDeckList[num - 1];
+				OpponentBanDeck = OpponentDeckList[entryNum - 1];
 			}
-			if (jsonData.TryGetValue("oppo_ban_deck", out var value2))
+			if (jsonData.TryGetValue("oppo_ban_deck", out var oppoBanDeck))
 			{
-				int num2 = value2["entry_num"].ToInt();
-				int index = _selfDeckEntryNums.IndexOf(num2);
+				int oppoEntryNum = oppoBanDeck["entry_num"].ToInt();
+				int index = _selfDeckEntryNums.IndexOf(oppoEntryNum);
 				SelfBanDeck = (index >= 0) ? SelfDeckList[index] : null;
 			}
 		}
