@@ -27,8 +27,7 @@ namespace Wizard
 
         protected override int Parse()
         {
-            var _check_point_0 = base.Parse();
-            return _check_point_0;
+            return base.Parse();
         }
     }
 }

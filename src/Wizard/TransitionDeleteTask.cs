@@ -13,8 +13,7 @@ namespace Wizard
 
         protected override int Parse()
         {
-            var _check_point_0 = base.Parse();
-            return _check_point_0;
+            return base.Parse();
         }
     }
 }
