@@ -21,21 +21,21 @@ namespace Wizard
 
         protected override int Parse()
         {
-            int _check_point_0 = base.Parse();
-            if (_check_point_0 != ReturnCodeDef.Success)
+            int result = base.Parse();
+            if (result != ReturnCodeDef.Success)
             {
-                return _check_point_0;
+                return result;
             }
 
-            var _data_1 = this.ResponseData["data"];
+            var data = this.ResponseData["data"];
 
-            for (int _i_puzzle_list_index_3 = 0; _i_puzzle_list_index_3 < _data_1.Count; _i_puzzle_list_index_3++)
+            for (int puzzleIndex = 0; puzzleIndex < data.Count; puzzleIndex++)
             {
                 // "data" is itself the array of puzzles. Each successful Parse appends entries to
                 // this list.
-                PuzzleDataList.Add(new PracticePuzzleData(_data_1[_i_puzzle_list_index_3]));
+                PuzzleDataList.Add(new PracticePuzzleData(data[puzzleIndex]));
             }
-            return _check_point_0;
+            return result;
         }
     }
 }

@@ -43,21 +43,21 @@ namespace Wizard
 
         protected override int Parse()
         {
-            var _check_point_0 = base.Parse();
-            if (_check_point_0 != ReturnCodeDef.Success)
+            var result = base.Parse();
+            if (result != ReturnCodeDef.Success)
             {
-                return _check_point_0;
+                return result;
             }
 
-            var _data_1 = (LitJson.JsonData)this.ResponseData["data"];
+            var data = (LitJson.JsonData)this.ResponseData["data"];
 
             // Both the badge flag and the quest info are read from the same "data" object.
-            IsDisplayBadge = _data_1["is_display_badge"].ToBoolean();
+            IsDisplayBadge = data["is_display_badge"].ToBoolean();
 
 
-            PuzzleQuestInfo = new PuzzleQuestInfo(_data_1);
+            PuzzleQuestInfo = new PuzzleQuestInfo(data);
 
-            return _check_point_0;
+            return result;
         }
     }
 }

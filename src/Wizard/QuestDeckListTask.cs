@@ -46,40 +46,40 @@ namespace Wizard
         /// </summary>
         protected override int Parse()
         {
-            var check_point_0 = base.Parse();
-            if (check_point_0 != ReturnCodeDef.Success)
+            var result = base.Parse();
+            if (result != ReturnCodeDef.Success)
             {
-                return check_point_0;
+                return result;
             }
 
-            var data_1 = this.ResponseData["data"];
+            var data = this.ResponseData["data"];
 
             // Maintenance card IDs are stored in the data manager before the deck groups are built
             // from the same data.
             GameMgr.GetIns().GetDataMgr().SetMaintenanceCardIds(this.ResponseData["data"]["maintenance_card_list"]);
             // Deck groups are built under Format.All, whatever the stage's bonus formats are.
-            this.DeckGroupListData = new DeckGroupListData(data_1, Format.All);
+            this.DeckGroupListData = new DeckGroupListData(data, Format.All);
             this.DeckGroupListData.RemoveUseSubClassDeckList(); // サブクラスデッキのFormatAll対戦時はサポートの表示を削除する。
 
             // デッキのボーナスフォーマットのIDリストを取得
             this.BonusFormatList = new List<Format>();
-            for (int data_index = 0; data_index < data_1["bonus_deck_format"].Count; data_index++)
+            for (int data_index = 0; data_index < data["bonus_deck_format"].Count; data_index++)
             {
                 // Each API format number is mapped back to a Format. An empty array leaves an
                 // empty list.
-                this.BonusFormatList.Add(Data.ParseApiFormat(data_1["bonus_deck_format"][data_index].ToInt()));
+                this.BonusFormatList.Add(Data.ParseApiFormat(data["bonus_deck_format"][data_index].ToInt()));
             }
 
             // デッキのボーナスクラスのIDリストを取得
             this.BonusClassList = new List<CardBasePrm.ClanType>();
-            for (int data_index = 0; data_index < data_1["bonus_class_id"].Count; data_index++)
+            for (int data_index = 0; data_index < data["bonus_class_id"].Count; data_index++)
             {
                 // Class IDs are cast directly with no range check, so an unknown ID becomes an
                 // undefined ClanType value.
-                this.BonusClassList.Add((CardBasePrm.ClanType)data_1["bonus_class_id"][data_index].ToInt());
+                this.BonusClassList.Add((CardBasePrm.ClanType)data["bonus_class_id"][data_index].ToInt());
             }
 
-            return check_point_0;
+            return result;
         }
     }
 }
