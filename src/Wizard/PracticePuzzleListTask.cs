@@ -49,7 +49,7 @@ namespace Wizard
                 return result;
             }
 
-            var data = (LitJson.JsonData)this.ResponseData["data"];
+            var data = this.ResponseData["data"];
 
             // Both the badge flag and the quest info are read from the same "data" object.
             IsDisplayBadge = data["is_display_badge"].ToBoolean();
