@@ -36,15 +36,15 @@ namespace Wizard
 
 		protected override int Parse()
 		{
-			int num = base.Parse();
-			if (num != 1)
+			int result = base.Parse();
+			if (result != 1)
 			{
-				return num;
+				return result;
 			}
 			// room_result 1 is a closed room; an answer without it counts as closed too.
 			LitJson.JsonData data = ResponseData["data"];
 			IsSuccess = !data.IsObject || !data.Keys.Contains("room_result") || data["room_result"].ToInt() == 1;
-			return num;
+			return result;
 		}
 	}
 }

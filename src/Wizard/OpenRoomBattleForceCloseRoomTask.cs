@@ -36,9 +36,9 @@ namespace Wizard
 
 		protected override int Parse()
 		{
-			int num = base.Parse();
-			IsSuccess = num == 1;
-			return num;
+			int result = base.Parse();
+			IsSuccess = result == 1;
+			return result;
 		}
 	}
 }

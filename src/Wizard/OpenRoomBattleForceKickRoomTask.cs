@@ -37,14 +37,14 @@ namespace Wizard
 
 		protected override int Parse()
 		{
-			int num = base.Parse();
-			if (num != 1)
+			int result = base.Parse();
+			if (result != 1)
 			{
-				return num;
+				return result;
 			}
 			LitJson.JsonData data = ResponseData["data"];
 			IsSuccess = !data.IsObject || !data.Keys.Contains("room_result") || data["room_result"].ToInt() == 1;
-			return num;
+			return result;
 		}
 	}
 }

@@ -27,10 +27,10 @@ namespace Wizard
 
 		protected override int Parse()
 		{
-			int num = base.Parse();
-			if (num != 1)
+			int result = base.Parse();
+			if (result != 1)
 			{
-				return num;
+				return result;
 			}
 			// Success is only reported when room_result equals 1; anything else leaves IsSuccess
 			// false.
@@ -38,7 +38,7 @@ namespace Wizard
 			{
 				IsSuccess = true;
 			}
-			return num;
+			return result;
 		}
 	}
 }

@@ -76,10 +76,10 @@ namespace Wizard
 
 		protected override int Parse()
 		{
-			int num = base.Parse();
-			if (num != 1)
+			int result = base.Parse();
+			if (result != 1)
 			{
-				return num;
+				return result;
 			}
 			if (ResponseData.Keys.Contains("data"))
 			{
@@ -94,7 +94,7 @@ namespace Wizard
 					}
 				}
 			}
-			return num;
+			return result;
 		}
 	}
 }

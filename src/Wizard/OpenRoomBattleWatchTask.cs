@@ -35,15 +35,15 @@ namespace Wizard
 
 		protected override int Parse()
 		{
-			int num = base.Parse();
-			if (num != 1)
+			int result = base.Parse();
+			if (result != 1)
 			{
-				return num;
+				return result;
 			}
 			// Requires owner_info.sleeveId in every successful reply, including non-two-pick
 			// rooms.
 			OwnerSleeveIdForTwoPick = ResponseData["data"]["owner_info"]["sleeveId"].ToLong();
-			return num;
+			return result;
 		}
 	}
 }

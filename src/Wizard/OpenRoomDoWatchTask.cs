@@ -24,10 +24,10 @@ namespace Wizard
 
 		protected override int Parse()
 		{
-			int num = base.Parse();
-			if (num != 1)
+			int result = base.Parse();
+			if (result != 1)
 			{
-				return num;
+				return result;
 			}
 			// The base parse runs a second time after it has already succeeded, and its result is
 			// what gets returned.

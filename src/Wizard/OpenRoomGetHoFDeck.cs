@@ -19,20 +19,20 @@ namespace Wizard
 
 		protected override int Parse()
 		{
-			int num = base.Parse();
-			if (num != 1)
+			int result = base.Parse();
+			if (result != 1)
 			{
-				return num;
+				return result;
 			}
-			JsonData jsonData = ResponseData["data"];
-			for (int i = 0; i < jsonData.Count; i++)
+			JsonData data = ResponseData["data"];
+			for (int i = 0; i < data.Count; i++)
 			{
-				JsonData json = jsonData[i];
+				JsonData json = data[i];
 				DeckData deckData = new DeckData(Format.Hof, DeckAttributeType.CustomDeck);
 				deckData.Initialize(json);
 				DeckList.Add(deckData);
 			}
-			return num;
+			return result;
 		}
 	}
 }
