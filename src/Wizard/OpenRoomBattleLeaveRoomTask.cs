@@ -83,11 +83,11 @@ namespace Wizard
 			}
 			if (ResponseData.Keys.Contains("data"))
 			{
-				JsonData jsonData = ResponseData["data"];
+				JsonData data = ResponseData["data"];
 				// room_result is only read when result_reason is present, so IsSuccess needs both.
-				if (jsonData.Keys.Contains("result_reason"))
+				if (data.Keys.Contains("result_reason"))
 				{
-					ResultReason = (ResultReasonType)jsonData["result_reason"].ToInt();
+					ResultReason = (ResultReasonType)data["result_reason"].ToInt();
 					if (ResponseData["data"]["room_result"].ToInt() == 1)
 					{
 						IsSuccess = true;

@@ -206,14 +206,14 @@ namespace Wizard
         {
             // Every element must have "class_id" and "battle_result". A missing key stops the
             // whole list from being built.
-            List<InitializeRoomBattle.Result> list = new List<InitializeRoomBattle.Result>(resultListData.Count);
+            List<InitializeRoomBattle.Result> resultList = new List<InitializeRoomBattle.Result>(resultListData.Count);
             foreach (JsonData data in resultListData)
             {
-                list.Add(new InitializeRoomBattle.Result(data[CLASS_ID_KEY].ToInt(),
+                resultList.Add(new InitializeRoomBattle.Result(data[CLASS_ID_KEY].ToInt(),
                     (EventBattleResult) data[RESULT_KEY].ToInt()));
             }
 
-            return list;
+            return resultList;
         }
 
         /// <summary> [Send]パラメータ </summary>
