@@ -292,9 +292,9 @@ namespace Wizard
 		/// </summary>
 		private static IEnumerable<string[]> EntryValues(string[] values)
 		{
-			var num = int.Parse(values[0]);
-			var width = (values.Length - 1) / num;
-			for (var i = 0; i < num; i++)
+			var entryCount = int.Parse(values[0]);
+			var width = (values.Length - 1) / entryCount;
+			for (var i = 0; i < entryCount; i++)
 			{
 				yield return values.Skip(1 + i * width).Take(width).ToArray();
 			}

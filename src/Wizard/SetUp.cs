@@ -114,20 +114,20 @@ namespace Wizard
             string voiceLanguage = Toolbox.SavedataManager.GetString("LANG_SOUND_SETTING", SwitchLanguage.GetDefaultVoiceLanguage(textLanguage));
 
 
-            string str = "";
+            string categoryNames = "";
             string[] categoryNameArray;
 
             // The names are joined with commas and then split again, so a name containing a comma
             // becomes two entries, and an empty list yields one empty name.
             for (int i = 0; i < AssetBundleEditorTag.categoryNameList.Length; i++)
             {
-                if (str != "")
+                if (categoryNames != "")
                 {
-                    str += ",";
+                    categoryNames += ",";
                 }
-                str += AssetBundleEditorTag.categoryNameList[i].name;
+                categoryNames += AssetBundleEditorTag.categoryNameList[i].name;
             }
-            categoryNameArray = str.Split(',');
+            categoryNameArray = categoryNames.Split(',');
 
             Toolbox.AssetManager.SetCategoryList(categoryNameArray);
             Toolbox.AssetManager.createSavePath();
