@@ -16,8 +16,8 @@ namespace Wizard
     {
         public static MultiDeckSelectDialog Create(int deckCount, Format format, string deckListHeader)
         {
-            GameObject gameObject = new GameObject();
-            MultiDeckSelectDialog multiDeckSelectDialog = gameObject.AddComponent<MultiDeckSelectDialog>();
+            GameObject dialogObject = new GameObject();
+            MultiDeckSelectDialog multiDeckSelectDialog = dialogObject.AddComponent<MultiDeckSelectDialog>();
             multiDeckSelectDialog.Initialize(deckCount, format, deckListHeader);
             return multiDeckSelectDialog;
         }

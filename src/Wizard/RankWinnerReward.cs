@@ -161,10 +161,10 @@ namespace Wizard
 															false
 												) );
 
-            var gameObject = (transform.parent).gameObject;
-            MonoBehaviour component = gameObject.GetComponent<MonoBehaviour>();
+            var parentObject = (transform.parent).gameObject;
+            MonoBehaviour parentBehaviour = parentObject.GetComponent<MonoBehaviour>();
             // Runs the load on a MonoBehaviour of the parent object. The parent must have one.
-            yield return component.StartCoroutine(ResourcesManager.LoadAssetGroupAsync(loadList, unloadUnusedAssetFlag: true));
+            yield return parentBehaviour.StartCoroutine(ResourcesManager.LoadAssetGroupAsync(loadList, unloadUnusedAssetFlag: true));
 
             // These paths are recorded so RemoveObject can release them later.
             _assetPathList.AddRange( loadList );

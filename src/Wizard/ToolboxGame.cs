@@ -20,10 +20,10 @@ namespace Wizard
                 // not exist.
                 if (!_gameTransform)
                 {
-                    GameObject gameObject = GameObject.Find("_Game");
-                    if (gameObject)
+                    GameObject gameRoot = GameObject.Find("_Game");
+                    if (gameRoot)
                     {
-                        _gameTransform = gameObject.transform;
+                        _gameTransform = gameRoot.transform;
                     }
                 }
                 return _gameTransform;

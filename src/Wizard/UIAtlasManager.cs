@@ -369,8 +369,8 @@ namespace Wizard
             // A null prefab would throw at GetComponent, so the prefab must be loadable when this
             // is called. Adding the same atlas twice stores it twice.
             string path =GetAtlasPath(atlasName, isload: true);
-            GameObject gameObject = ResourcesManager.LoadObject<GameObject>(path, isCheckAssetOnly:true);
-            UIAtlas atlas = gameObject.GetComponent<UIAtlas>();
+            GameObject atlasObject = ResourcesManager.LoadObject<GameObject>(path, isCheckAssetOnly:true);
+            UIAtlas atlas = atlasObject.GetComponent<UIAtlas>();
             _residentAtlasList.Add(atlas);
         }
 
