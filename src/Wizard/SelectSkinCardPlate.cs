@@ -218,56 +218,56 @@ namespace Wizard {
 		/// <summary>
 		/// グレーにする
 		/// </summary>
-		private void SetObjectToGreyEnableCollider(GameObject o, bool b) {
-			Color color = (Color)(b ? LabelDefine.TEXT_COLOR_BUTTON_DISABLE : LabelDefine.TEXT_COLOR_BUTTON_ENABLE);
-			Color color2 = (Color)(b ? LabelDefine.TEXT_COLOR_BUTTON_DISABLE : ((Color32)Color.white));
-			string text = "_grey";
-			if (b)
+		private void SetObjectToGreyEnableCollider(GameObject targetObject, bool isGrey) {
+			Color labelColor = (Color)(isGrey ? LabelDefine.TEXT_COLOR_BUTTON_DISABLE : LabelDefine.TEXT_COLOR_BUTTON_ENABLE);
+			Color widgetColor = (Color)(isGrey ? LabelDefine.TEXT_COLOR_BUTTON_DISABLE : ((Color32)Color.white));
+			string greySuffix = "_grey";
+			if (isGrey)
 			{
 				// The suffix is added only once, so repeated greying does not stack it, and
 				// un-greying removes it.
-				if (!o.name.Contains(text))
+				if (!targetObject.name.Contains(greySuffix))
 				{
-					o.name += text;
+					targetObject.name += greySuffix;
 				}
 			}
 			else
 			{
-				o.name = o.name.Replace(text, "");
+				targetObject.name = targetObject.name.Replace(greySuffix, "");
 			}
-			foreach (UISprite uisprite in o.GetComponents<UISprite>())
+			foreach (UISprite uisprite in targetObject.GetComponents<UISprite>())
 			{
-				uisprite.color = color2;
+				uisprite.color = widgetColor;
 			}
-			foreach (UITexture uitexture in o.GetComponentsInChildren<UITexture>(true))
+			foreach (UITexture uitexture in targetObject.GetComponentsInChildren<UITexture>(true))
 			{
-				uitexture.color = color2;
+				uitexture.color = widgetColor;
 			}
-			foreach (UISprite uisprite2 in o.GetComponentsInChildren<UISprite>(true))
+			foreach (UISprite childSprite in targetObject.GetComponentsInChildren<UISprite>(true))
 			{
-				uisprite2.color = color2;
+				childSprite.color = widgetColor;
 			}
-			foreach (UIWidget uiwidget in o.GetComponentsInChildren<UIWidget>(true))
+			foreach (UIWidget uiwidget in targetObject.GetComponentsInChildren<UIWidget>(true))
 			{
-				uiwidget.color = color2;
+				uiwidget.color = widgetColor;
 			}
-			foreach (UIButton uibutton in o.GetComponentsInChildren<UIButton>(true))
+			foreach (UIButton uibutton in targetObject.GetComponentsInChildren<UIButton>(true))
 			{
-				uibutton.defaultColor = color2;
-				uibutton.disabledColor = color2;
+				uibutton.defaultColor = widgetColor;
+				uibutton.disabledColor = widgetColor;
 			}
 			// Labels use the enable/disable text colors, while other widgets use white or the
 			// disable color.
-			foreach (UILabel uilabel in o.GetComponentsInChildren<UILabel>(true))
+			foreach (UILabel uilabel in targetObject.GetComponentsInChildren<UILabel>(true))
 			{
-				uilabel.color = color;
+				uilabel.color = labelColor;
 			}
-			foreach (TweenColor tweenColor in o.GetComponentsInChildren<TweenColor>(true))
+			foreach (TweenColor tweenColor in targetObject.GetComponentsInChildren<TweenColor>(true))
 			{
 				// Both ends of each color tween are set to the same color, so the tween keeps the
 				// grey state.
-				tweenColor.from = color2;
-				tweenColor.to = color2;
+				tweenColor.from = widgetColor;
+				tweenColor.to = widgetColor;
 			}
 		}
 	}
