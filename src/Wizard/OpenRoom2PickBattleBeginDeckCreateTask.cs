@@ -26,7 +26,7 @@ namespace Wizard
 		protected override int Parse()
 		{
 			int ret = base.Parse();
-			if (ret != 1) { return ret; }
+			if (ret != ReturnCodeDef.Success) { return ret; }
 			JsonData data = ResponseData["data"];
 			JsonData classInfo;
 			if (!data.IsObject || !data.TryGetValue("class_info", out classInfo))

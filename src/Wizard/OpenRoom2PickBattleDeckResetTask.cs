@@ -22,7 +22,7 @@ namespace Wizard
 		protected override int Parse()
 		{
 			int ret = base.Parse();
-			if (ret != 1) { return ret; }
+			if (ret != ReturnCodeDef.Success) { return ret; }
 			Data.RoomTwoPickInfo = new RoomTwoPickInfo();
 			return ret;
 		}

@@ -31,7 +31,7 @@ namespace Wizard
 		protected override int Parse()
 		{
 			int ret = base.Parse();
-			if (ret != 1) { return ret; }
+			if (ret != ReturnCodeDef.Success) { return ret; }
 			JsonData data = ResponseData["data"];
 			if (!data.IsObject)
 			{

@@ -40,7 +40,7 @@ namespace Wizard
 		protected override int Parse()
 		{
 			int ret = base.Parse();
-			if (ret != 1) { return ret; }
+			if (ret != ReturnCodeDef.Success) { return ret; }
 			JsonData data = ResponseData["data"];
 			result_reason = data.IsObject && data.Keys.Contains("result_reason") ? data["result_reason"].ToInt() : 0;
 			return ret;

@@ -45,7 +45,7 @@ namespace Wizard
 		protected override int Parse()
 		{
 			int ret = base.Parse();
-			if (ret != 1) { return ret; }
+			if (ret != ReturnCodeDef.Success) { return ret; }
 
 			var responseData = ResponseData["data"];
 			_room.RoomID = responseData["room_id"].ToString();

@@ -37,7 +37,7 @@ namespace Wizard
 		protected override int Parse()
 		{
 			int result = base.Parse();
-			IsSuccess = result == 1;
+			IsSuccess = result == ReturnCodeDef.Success;
 			return result;
 		}
 	}

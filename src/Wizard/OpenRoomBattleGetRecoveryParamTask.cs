@@ -151,7 +151,7 @@ namespace Wizard
 		{
 			// A base result other than 1 is handed back unchanged, and no room fields are read.
 			int result = base.Parse();
-			if (result != 1)
+			if (result != ReturnCodeDef.Success)
 			{
 				return result;
 			}
