@@ -48,7 +48,7 @@ namespace Wizard
         {
             int ret = base.Parse();
             // Any code other than 1 returns before the admin flags or the battle type are touched.
-            if (ret != 1)
+            if (ret != ReturnCodeDef.Success)
             {
                 return ret;
             }

@@ -76,7 +76,7 @@ namespace Wizard
 		protected override int Parse()
 		{
 			int result = base.Parse();
-			if (result != 1)
+			if (result != ReturnCodeDef.Success)
 			{
 				return result;
 			}
@@ -97,7 +97,7 @@ namespace Wizard
 		protected override int Parse()
 		{
 			int result = base.Parse();
-			if (result != 1)
+			if (result != ReturnCodeDef.Success)
 			{
 				return result;
 			}
@@ -126,7 +126,7 @@ namespace Wizard
 		protected override int Parse()
 		{
 			int result = base.Parse();
-			if (result == 1)
+			if (result == ReturnCodeDef.Success)
 			{
 				Data.ArenaData.SealedData.DeckCardIds = _cardIds;
 			}
