@@ -423,15 +423,15 @@ namespace Wizard
                 item.sortingOrder = CHARACTER_BACK_EFFECT_SORT_ORDER;
             }
 
-            bool isLoading = true;
-            bool isLoading2 = true;
+            bool isBackLoading = true;
+            bool isFrontLoading = true;
             // The returned paths join _loadFileList so OnDestroy releases them with the rest.
-            _loadFileList.AddRange(GameMgr.GetIns().GetEffectMgr().SetUIParticleShader(effectCharacterBack, () => { isLoading = false; }, false, false));
-            _loadFileList.AddRange(GameMgr.GetIns().GetEffectMgr().SetUIParticleShader(effectCharacterFront, () => { isLoading2 = false; },false, false));
+            _loadFileList.AddRange(GameMgr.GetIns().GetEffectMgr().SetUIParticleShader(effectCharacterBack, () => { isBackLoading = false; }, false, false));
+            _loadFileList.AddRange(GameMgr.GetIns().GetEffectMgr().SetUIParticleShader(effectCharacterFront, () => { isFrontLoading = false; },false, false));
 
             // Waits for both shader callbacks. If either never fires, loading never ends and
             // IsLoading stays true.
-            while (isLoading || isLoading2)
+            while (isBackLoading || isFrontLoading)
             {
                 yield return null;
             }

@@ -160,8 +160,8 @@ namespace Wizard
                 // Adds only the missing sprites. When enough already exist this is zero or
                 // negative and the loop is skipped. With 2 formats and 4 sprites, sprites 2 and 3
                 // are hidden below.
-                var i1 = formatList.Count - _formatSpriteList.Count;
-                for (var i = 0; i < i1; i++)
+                var missingSpriteCount = formatList.Count - _formatSpriteList.Count;
+                for (var i = 0; i < missingSpriteCount; i++)
                 {
                     var sprite = NGUITools.AddChild(_formatTable.gameObject, _formatSpriteOriginal.gameObject)
                         .GetComponent<UISprite>();
@@ -190,8 +190,8 @@ namespace Wizard
             {
                 _classTable.gameObject.SetActive(true);
 
-                var i1 = classList.Count - _classSpriteList.Count;
-                for (var i = 0; i < i1; i++)
+                var missingSpriteCount = classList.Count - _classSpriteList.Count;
+                for (var i = 0; i < missingSpriteCount; i++)
                 {
                     var sprite = NGUITools.AddChild(_classTable.gameObject, _classSpriteOriginal.gameObject)
                         .GetComponent<UISprite>();
@@ -280,8 +280,8 @@ namespace Wizard
             _clearLabel.gameObject.SetActive(false);
             _starTable.gameObject.SetActive(true);
 
-            var i1 = max - _startSpriteList.Count;
-            for (var i = 0; i < i1; i++)
+            var missingSpriteCount = max - _startSpriteList.Count;
+            for (var i = 0; i < missingSpriteCount; i++)
             {
                 var sprite = NGUITools.AddChild(_starTable.gameObject, _starOriginal.gameObject).GetComponent<UISprite>();
                 _startSpriteList.Add(sprite);
