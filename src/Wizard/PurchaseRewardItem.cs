@@ -236,7 +236,7 @@ public class PurchaseRewardItem : MonoBehaviour
 				texturePath = Toolbox.ResourcesManager.GetAssetTypePath(rewardInfo.UserGoodsId.ToString(), ResourcesManager.AssetLoadPathType.Emblem_M);
 				break;
 			case UserGoods.Type.Item:
-				Item data = Data.Master.ItemList.Find(data2 => data2.UserGoodsId == rewardInfo.UserGoodsId);
+				Item data = Data.Master.ItemList.Find(item => item.UserGoodsId == rewardInfo.UserGoodsId);
 				if (data == null)
 				{
 					return;

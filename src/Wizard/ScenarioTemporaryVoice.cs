@@ -98,7 +98,7 @@ namespace Wizard
             yield return LoadAndGetAssetCoroutine<TextAsset>(
                 "scenario_param_diff_list",
                 ResourcesManager.AssetLoadPathType.StoryParamDiff,
-                (arg1, arg2) => (asset, assetName) = (arg1, arg2));
+                (loadedAsset, loadedAssetName) => (asset, assetName) = (loadedAsset, loadedAssetName));
 
             finishCallback(asset.text);
             // The text is handed on before the asset is released, so callers receive the string
@@ -125,7 +125,7 @@ namespace Wizard
             string assetName = null;
             yield return LoadAndGetAssetCoroutine<TextAsset>(
                 effectiveBaseName, pathType,
-                (arg1, arg2) => (asset, assetName) = (arg1, arg2));
+                (loadedAsset, loadedAssetName) => (asset, assetName) = (loadedAsset, loadedAssetName));
 
             finishCallback(Cute.Utility.ConvertCSV(asset.ToString()));
             Toolbox.ResourcesManager.RemoveAsset(assetName);

@@ -77,15 +77,15 @@ namespace Wizard
 			_labelCardPossessionNum.text = haveNum.ToString();
 
 			var cardCostText = "";
-			var cardCostText2 = "";
+			var cardCostTypeName = "";
 			ShopCommonUtility.GetRewardNames(
 				(int)Wizard.Item.Type.CATEGORY_SPOT_CARD,
 				Item.REWARD_ID_DEFAULT,
 				spotCardInfo.ExchangePoint,
 				out cardCostText,
-				out cardCostText2);
+				out cardCostTypeName);
 
-			_labelCostSpotCardPoint.text = systemText.Get("Shop_0129", cardCostText, cardCostText2);
+			_labelCostSpotCardPoint.text = systemText.Get("Shop_0129", cardCostText, cardCostTypeName);
 
 			//交換
 			switch (spotCardInfo.SpotCardExchangeStatus)
