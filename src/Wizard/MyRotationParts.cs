@@ -46,10 +46,10 @@ public class MyRotationParts : MonoBehaviour
 		{
 			while (enumerator.MoveNext())
 			{
-				MyRotationInfo.MyRotationBonus current = enumerator.Current;
-				GameObject obj = NGUITools.AddChild(_bonusIconGrid.gameObject, _bonusIconOriginal);
-				obj.GetComponent<UISprite>().spriteName = current.IconName;
-				obj.SetActive(true);
+				MyRotationInfo.MyRotationBonus bonus = enumerator.Current;
+				GameObject bonusIcon = NGUITools.AddChild(_bonusIconGrid.gameObject, _bonusIconOriginal);
+				bonusIcon.GetComponent<UISprite>().spriteName = bonus.IconName;
+				bonusIcon.SetActive(true);
 			}
 		}
 		_bonusIconGrid.Reposition();
