@@ -56,27 +56,27 @@ namespace Wizard
 
             resMgr.StartCoroutine_LoadAssetGroupAsync(_loadedAsset, () =>
                 {
-                    var rt_string = resMgr.LoadObject(resMgr.GetAssetTypePath(fileName, ResourcesManager.AssetLoadPathType.StoryText, true), true) as TextAsset;
-                    var paramData = Cute.Utility.ConvertCSV(rt_string.ToString());
+                    var textAsset = resMgr.LoadObject(resMgr.GetAssetTypePath(fileName, ResourcesManager.AssetLoadPathType.StoryText, true), true) as TextAsset;
+                    var paramData = Cute.Utility.ConvertCSV(textAsset.ToString());
                     // Row layout: class id, chapter id, optional sub-chapter id, title, past,
                     // before and after summary. A short or non-numeric row throws here.
-                    foreach (System.Collections.ArrayList tmp in paramData)
+                    foreach (System.Collections.ArrayList row in paramData)
                     {
-                        string[] _array_param = (System.String[])tmp.ToArray(typeof(System.String));
+                        string[] columns = (System.String[])row.ToArray(typeof(System.String));
 
                         int i = 0;
-                        if (int.Parse(_array_param[i++]) != processedClassId)
+                        if (int.Parse(columns[i++]) != processedClassId)
                         {
                             continue;
                         }
-                        var chapterId = _array_param[i++];
-                        var _subChapterIdStr = _array_param[i++];
-                        var subChapterId = string.IsNullOrEmpty(_subChapterIdStr) ? (int?)null : int.Parse(_subChapterIdStr);
+                        var chapterId = columns[i++];
+                        var subChapterIdText = columns[i++];
+                        var subChapterId = string.IsNullOrEmpty(subChapterIdText) ? (int?)null : int.Parse(subChapterIdText);
                         var key = CreateKey(chapterId, subChapterId);
-                        var title = _array_param[i++];
-                        var pastSummary = _array_param[i++];
-                        var beforeSummary = _array_param[i++];
-                        var afterSummary = _array_param[i++];
+                        var title = columns[i++];
+                        var pastSummary = columns[i++];
+                        var beforeSummary = columns[i++];
+                        var afterSummary = columns[i++];
                         var data = new Data(title, pastSummary, beforeSummary, afterSummary);
                         // Add throws on a duplicate key, so two rows with the same chapter and
                         // sub-chapter for one class stop the load and leave IsValid false.
@@ -99,10 +99,10 @@ namespace Wizard
         public Data GetData(string chapterId, int? subChapterId = null)
         {
             var key = CreateKey(chapterId, subChapterId);
-            Data tmp;
-            if (_dataTable.TryGetValue(key, out tmp))
+            Data data;
+            if (_dataTable.TryGetValue(key, out data))
             {
-                return tmp;
+                return data;
             }
 
             Debug.LogError("チャプター 「" + chapterId + "」 の ScenarioSummary のデータが見つかりませんでした。");

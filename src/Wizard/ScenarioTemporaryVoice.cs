@@ -147,9 +147,9 @@ namespace Wizard
 
         private static IEnumerable<string> GeTemporaryVoiceNames(ArrayList paramCsv)
         {
-            foreach (System.Collections.ArrayList tmp in paramCsv)
+            foreach (System.Collections.ArrayList row in paramCsv)
             {
-                var items = tmp.ToArray(typeof(string)) as string[];
+                var items = row.ToArray(typeof(string)) as string[];
                 var index = 0;
                 // Only rows whose first column is 3 carry voices: the next column gives a count,
                 // followed by that many voice names. Other rows are skipped whole.
