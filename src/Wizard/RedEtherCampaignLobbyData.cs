@@ -43,15 +43,13 @@ namespace Wizard {
             var missionList = data["mission_list"];
             for (int i = 0; i < missionList.Count; i++)
             {
-                RedEtherCampaignRewardData tmp = new RedEtherCampaignRewardData(missionList[i], false);
-                RewardList.Add(tmp);
+                RewardList.Add(new RedEtherCampaignRewardData(missionList[i], false));
             }
 
             var missionAchievedList = data["achieved_mission_list_over_dateline"];
             for (int i = 0; i < missionAchievedList.Count; i++)
             {
-                RedEtherCampaignRewardData tmp = new RedEtherCampaignRewardData(missionAchievedList[i], true);
-                RewardList.Add(tmp);
+                RewardList.Add(new RedEtherCampaignRewardData(missionAchievedList[i], true));
             }
         }
 
