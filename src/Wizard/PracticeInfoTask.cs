@@ -9,17 +9,17 @@ namespace Wizard
 
         protected override int Parse()
         {
-            int check_point = base.Parse();
-            if (check_point != ReturnCodeDef.Success)
+            int result = base.Parse();
+            if (result != ReturnCodeDef.Success)
             {
-                return check_point;
+                return result;
             }
 
             // The shared practice data is replaced only on success. A failure keeps the previous
             // manager.
             Data.PracticeDataMgr = new PracticeDataMgr(this.ResponseData["data"]);
 
-            return check_point;
+            return result;
         }
     }
 }

@@ -29,13 +29,13 @@ namespace Wizard
 
         protected override int Parse()
         {
-            int check_point = base.Parse();
-            if (check_point != ReturnCodeDef.Success)
+            int result = base.Parse();
+            if (result != ReturnCodeDef.Success)
             {
                 // The failure code is passed on so the recovery file handling can react to it
                 // before returning.
-                DeleteRecoveryFileIfBattleAlreadyEnded(check_point);
-                return check_point;
+                DeleteRecoveryFileIfBattleAlreadyEnded(result);
+                return result;
             }
 
             // A fresh result object is created for each successful finish, so no values carry over
@@ -62,7 +62,7 @@ namespace Wizard
             // Updates the player's held goods counts from the rewards granted for this puzzle.
             PlayerStaticData.UpdateHaveUserGoodsNumByJsonData(this.ResponseData["data"]["reward_list"]);
             
-            return check_point;
+            return result;
         }
     }
 }

@@ -12,10 +12,10 @@ namespace Wizard
             // The data manager is fetched before the result check. It is used only on success.
             var dataMgr = GameMgr.GetIns().GetDataMgr();
 
-            int check_point = base.Parse();
-            if (check_point != ReturnCodeDef.Success)
+            int result = base.Parse();
+            if (result != ReturnCodeDef.Success)
             {
-                return check_point;
+                return result;
             }
 
             // "mission_parameter" is optional. Without it, the mission information is left
@@ -25,7 +25,7 @@ namespace Wizard
                 dataMgr.SetMissionNecessaryInformation(this.ResponseData["data"]["mission_parameter"]);
             }
 
-            return check_point;
+            return result;
         }
     }
 }

@@ -16,14 +16,14 @@ namespace Wizard
 
         protected override int Parse()
         {
-            int check_point = base.Parse();
-            if (check_point != ReturnCodeDef.Success)
+            int result = base.Parse();
+            if (result != ReturnCodeDef.Success)
             {
-                return check_point;
+                return result;
             }
 
             Status = this.ResponseData["data"]["status"].ToInt();
-            return check_point;
+            return result;
         }
     }
 }

@@ -18,15 +18,15 @@ namespace Wizard
         /// </summary>
         protected override int Parse()
         {
-            int check_point = base.Parse();
-            if (check_point != ReturnCodeDef.Success)
+            int result = base.Parse();
+            if (result != ReturnCodeDef.Success)
             {
-                return check_point;
+                return result;
             }
 
             // The JSON string value is copied as is.
             this.Password = this.ResponseData["data"]["password"].ToString();
-            return check_point;
+            return result;
         }
     }
 }
