@@ -51,12 +51,12 @@ namespace Wizard
             // The dialog is set up and Initialize is run before SetObj hands the content object to
             // the dialog.
             GameObject obj = Instantiate(Resources.Load("UI/layoutParts/MyPage/ProfileRankList")) as GameObject;
-            ProfileRankList component = obj.GetComponent<ProfileRankList>();
+            ProfileRankList rankList = obj.GetComponent<ProfileRankList>();
             DialogBase dialogBase = UIManager.GetInstance().CreateDialogClose(false);
             dialogBase.SetSize(DialogBase.Size.M);
             dialogBase.SetTitleLabel(ProfileRankList.GetTitleText(type));
             dialogBase.SetButtonLayout(DialogBase.ButtonLayout.OkBtn);
-            component.Initialize(dialogBase, type);
+            rankList.Initialize(dialogBase, type);
             dialogBase.SetObj(obj);
         }
 

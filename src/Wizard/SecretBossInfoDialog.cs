@@ -55,8 +55,8 @@ namespace Wizard
             dialog.SetObj(obj);
 
             // 初期化
-            SecretBossInfoDialog component = obj.GetComponent<SecretBossInfoDialog>();
-            component.Initialize();
+            SecretBossInfoDialog infoDialog = obj.GetComponent<SecretBossInfoDialog>();
+            infoDialog.Initialize();
         }
 
         private void Initialize()
