@@ -46,10 +46,10 @@ namespace Wizard
 			
 			foreach (var ability in myRotationInfo.Abilities)
 			{
-				var t = NGUITools.AddChild(_grid.gameObject, _iconOriginal);
-				var sprite = t.GetComponent<UISprite>();
+				var icon = NGUITools.AddChild(_grid.gameObject, _iconOriginal);
+				var sprite = icon.GetComponent<UISprite>();
 				sprite.spriteName = ability.IconName;
-				t.SetActive(true);
+				icon.SetActive(true);
 				_spriteList.Add(sprite);
 			}
 			// Lay the grid out again after adding the clones.

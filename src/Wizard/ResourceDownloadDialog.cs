@@ -10,13 +10,13 @@ namespace Wizard
         public static DialogBase Create(bool isTutorial)
         {
             var txt = Data.SystemText;
-            var d = UIManager.GetInstance().CreateDialogClose();
-            d.SetTitleLabel(txt.Get("Title_0010"));
-            d.SetButtonLayout(DialogBase.ButtonLayout.BlueBtn_CancelBtn);
-            d.SetButtonText(txt.Get("Title_0032"));
+            var dialog = UIManager.GetInstance().CreateDialogClose();
+            dialog.SetTitleLabel(txt.Get("Title_0010"));
+            dialog.SetButtonLayout(DialogBase.ButtonLayout.BlueBtn_CancelBtn);
+            dialog.SetButtonText(txt.Get("Title_0032"));
 
             // 後から生成するので、隠れないように
-            d.SetPanelDepth(2000);
+            dialog.SetPanelDepth(2000);
 
             // The size is for the resource set the player chose, and the tutorial and normal cases
             // use different message text.
@@ -25,19 +25,19 @@ namespace Wizard
                     CustomPreference.IsNormalResource);
             if (isTutorial)
             {
-                d.SetText(
+                dialog.SetText(
                     txt.Get(
                         "Title_0060",
                         AssetManager.GetSuffixByDigit(size)));
             }
             else
             {
-                d.SetText(
+                dialog.SetText(
                     txt.Get(
                         "Title_0059",
                         AssetManager.GetSuffixByDigit(size)));
             }
-            return d;
+            return dialog;
         }
     }
 }
