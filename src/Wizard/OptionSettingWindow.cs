@@ -625,7 +625,7 @@ namespace Wizard
         /// Swaps the "_on" and "_off" parts of the sprite name. For example, "tab_off" with
         /// isEnable true becomes "tab_on". Every occurrence in the name is replaced.
         /// </summary>
-        private string RenameSpriteString(string str, bool isEnable)
+        private string RenameSpriteString(string spriteName, bool isEnable)
         {
             string enableStr = "_on";
             string disableStr = "_off";
@@ -633,7 +633,7 @@ namespace Wizard
             string removeStr = isEnable ? disableStr : enableStr;
             string replaceStr = isEnable ? enableStr : disableStr;
 
-            return str.Replace(removeStr, replaceStr);
+            return spriteName.Replace(removeStr, replaceStr);
         }
 
         private const float STAGE_SELECT_LABEL_POSITION_X = -5.0f;
