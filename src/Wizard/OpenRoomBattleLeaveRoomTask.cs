@@ -76,25 +76,25 @@ namespace Wizard
 
 		protected override int Parse()
 		{
-			int num = base.Parse();
-			if (num != 1)
+			int result = base.Parse();
+			if (result != ReturnCodeDef.Success)
 			{
-				return num;
+				return result;
 			}
 			if (ResponseData.Keys.Contains("data"))
 			{
-				JsonData jsonData = ResponseData["data"];
+				JsonData data = ResponseData["data"];
 				// room_result is only read when result_reason is present, so IsSuccess needs both.
-				if (jsonData.Keys.Contains("result_reason"))
+				if (data.Keys.Contains("result_reason"))
 				{
-					ResultReason = (ResultReasonType)jsonData["result_reason"].ToInt();
+					ResultReason = (ResultReasonType)data["result_reason"].ToInt();
 					if (ResponseData["data"]["room_result"].ToInt() == 1)
 					{
 						IsSuccess = true;
 					}
 				}
 			}
-			return num;
+			return result;
 		}
 	}
 }

@@ -98,7 +98,7 @@ namespace Wizard
             yield return LoadAndGetAssetCoroutine<TextAsset>(
                 "scenario_param_diff_list",
                 ResourcesManager.AssetLoadPathType.StoryParamDiff,
-                (arg1, arg2) => (asset, assetName) = (arg1, arg2));
+                (loadedAsset, loadedAssetName) => (asset, assetName) = (loadedAsset, loadedAssetName));
 
             finishCallback(asset.text);
             // The text is handed on before the asset is released, so callers receive the string
@@ -125,7 +125,7 @@ namespace Wizard
             string assetName = null;
             yield return LoadAndGetAssetCoroutine<TextAsset>(
                 effectiveBaseName, pathType,
-                (arg1, arg2) => (asset, assetName) = (arg1, arg2));
+                (loadedAsset, loadedAssetName) => (asset, assetName) = (loadedAsset, loadedAssetName));
 
             finishCallback(Cute.Utility.ConvertCSV(asset.ToString()));
             Toolbox.ResourcesManager.RemoveAsset(assetName);
@@ -147,9 +147,9 @@ namespace Wizard
 
         private static IEnumerable<string> GeTemporaryVoiceNames(ArrayList paramCsv)
         {
-            foreach (System.Collections.ArrayList tmp in paramCsv)
+            foreach (System.Collections.ArrayList row in paramCsv)
             {
-                var items = tmp.ToArray(typeof(string)) as string[];
+                var items = row.ToArray(typeof(string)) as string[];
                 var index = 0;
                 // Only rows whose first column is 3 carry voices: the next column gives a count,
                 // followed by that many voice names. Other rows are skipped whole.
