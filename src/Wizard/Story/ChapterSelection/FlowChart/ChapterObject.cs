@@ -173,26 +173,26 @@ namespace Wizard.Story.ChapterSelection.FlowChart
 		{
 			// Only the leading digits of the id are used, so "12b" gives "12". An id with no
 			// leading digits gives an empty number.
-			string value = System.Text.RegularExpressions.Regex.Match(chapterId, "^\\d+").Value;
-			_notFocusedParts.SetChapterNumberText(Data.SystemText.Get("Story_Short_Chapter_Number", value));
+			string chapterNumber = System.Text.RegularExpressions.Regex.Match(chapterId, "^\\d+").Value;
+			_notFocusedParts.SetChapterNumberText(Data.SystemText.Get("Story_Short_Chapter_Number", chapterNumber));
 		}
 		private void SetFocusedParts(Texture headerTexture, string chapterTitle, StoryChapterData chapterData, Action clickCallback)
 		{
 			// The title is split at its first space into number and name, so "Chapter3 Title"
 			// gives "Chapter3" and "Title". With no space, or a space at index 0, the number shows
 			// as a red "???" and the whole title is the name.
-			int num = chapterTitle.IndexOf(" ");
-			string text = ((num > 0) ? chapterTitle.Substring(0, num) : "[FF0000]???[-]");
-			string text2 = ((num > 0) ? chapterTitle.Substring(num + 1) : chapterTitle);
+			int spaceIndex = chapterTitle.IndexOf(" ");
+			string chapterNumberText = ((spaceIndex > 0) ? chapterTitle.Substring(0, spaceIndex) : "[FF0000]???[-]");
+			string chapterTitleText = ((spaceIndex > 0) ? chapterTitle.Substring(spaceIndex + 1) : chapterTitle);
 			// Unreleased-display chapters, and released but locked chapters that are not branch
 			// chapters, hide their real name behind the unreleased text.
 			if (chapterData.IsNotReleasedDisplayChapter || (chapterData.IsReleased && chapterData.IsLocked && !chapterData.IsBranchChapter))
 			{
-				text2 = Data.SystemText.Get("Route_unreleased_name");
+				chapterTitleText = Data.SystemText.Get("Route_unreleased_name");
 			}
 			_focusedParts.SetPanelTexture(headerTexture);
-			_focusedParts.SetChapterNumberText(text);
-			_focusedParts.SetChapterTitleText(text2);
+			_focusedParts.SetChapterNumberText(chapterNumberText);
+			_focusedParts.SetChapterTitleText(chapterTitleText);
 			_focusedParts.SetClickCallback(clickCallback);
 		}
 		public void UpdateChapterTitleMarqueeWidth()

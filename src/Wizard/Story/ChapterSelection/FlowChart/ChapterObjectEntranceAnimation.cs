@@ -49,14 +49,14 @@ namespace Wizard.Story.ChapterSelection.FlowChart
 			// Counts the two running tweens. The loop ends when both callbacks have decremented
 			// the count back to 0.
 			int waitCount = 0;
-			int num = waitCount + 1;
-			waitCount = num;
+			int newWaitCount = waitCount + 1;
+			waitCount = newWaitCount;
 			StartCoroutine(PlayRootTweenPositionCoroutine(delegate
 			{
 				waitCount--;
 			}));
-			num = waitCount + 1;
-			waitCount = num;
+			newWaitCount = waitCount + 1;
+			waitCount = newWaitCount;
 			StartCoroutine(PlayTweenAlphaCoroutine(_rootTweenAlpha, delegate
 			{
 				waitCount--;

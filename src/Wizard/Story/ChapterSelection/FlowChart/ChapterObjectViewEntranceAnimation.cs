@@ -113,24 +113,24 @@ namespace Wizard.Story.ChapterSelection.FlowChart
                 .ToList();
 
             int chapterRowNumBase = 0;
-            var result = new List<List<ChapterObject>>();
+            var chapterObjectRows = new List<List<ChapterObject>>();
             foreach (var ownChapterObject in allChapterObjectsOrderedByChapterRowNum)
             {
                 if (ownChapterObject.ChapterData.ChapterRowNum != chapterRowNumBase)
                 {
-                    result.Add(new List<ChapterObject>());
+                    chapterObjectRows.Add(new List<ChapterObject>());
                     chapterRowNumBase = ownChapterObject.ChapterData.ChapterRowNum;
                 }
 
-                result[result.Count - 1].Add(ownChapterObject);
+                chapterObjectRows[chapterObjectRows.Count - 1].Add(ownChapterObject);
             }
 
             // フォーカス位置Chapter行からDELAY_CHAPTER_NUMの範囲内のチャプターが演出の完了基準
             var delayRange = DELAY_CHAPTER_NUM / 2;
             var minDelayIndex = 0;
-            var maxDelayIndex = result.Count - 1;
+            var maxDelayIndex = chapterObjectRows.Count - 1;
             // The focus row is matched by any chapter in its row.
-            var focusChapterIndex = result.FindIndex(x => x.Any(c => c.ChapterData.ChapterId == focusChapterId));
+            var focusChapterIndex = chapterObjectRows.FindIndex(x => x.Any(c => c.ChapterData.ChapterId == focusChapterId));
             // Both ends are clamped, so near the top or bottom of the chart the window is cut
             // short and no merged group is made on that side.
             var lowerDelayChapterIndex = Mathf.Max(focusChapterIndex - delayRange, minDelayIndex);
@@ -139,11 +139,11 @@ namespace Wizard.Story.ChapterSelection.FlowChart
             var completionStandardChapterObjectsList = new List<List<ChapterObject>>();
             if (minDelayIndex < lowerDelayChapterIndex)
             {
-                var list = result.Take(lowerDelayChapterIndex).ToList();
+                var lowerRows = chapterObjectRows.Take(lowerDelayChapterIndex).ToList();
                 var merged = new List<ChapterObject>();
-                foreach (var item in list)
+                foreach (var row in lowerRows)
                 {
-                    merged.AddRange(item);
+                    merged.AddRange(row);
                 }
 
                 completionStandardChapterObjectsList.Add(merged);
@@ -152,9 +152,9 @@ namespace Wizard.Story.ChapterSelection.FlowChart
             for (var i = lowerDelayChapterIndex; i <= upperDelayChapterIndex; i++)
             {
                 var onRowChapterData = new List<ChapterObject>();
-                foreach (var item in result[i])
+                foreach (var chapterObject in chapterObjectRows[i])
                 {
-                    onRowChapterData.Add(item);
+                    onRowChapterData.Add(chapterObject);
                 }
 
                 completionStandardChapterObjectsList.Add(onRowChapterData);
@@ -162,11 +162,11 @@ namespace Wizard.Story.ChapterSelection.FlowChart
 
             if (upperDelayChapterIndex < maxDelayIndex)
             {
-                var list = result.Skip(upperDelayChapterIndex + 1).ToList();
+                var upperRows = chapterObjectRows.Skip(upperDelayChapterIndex + 1).ToList();
                 var merged = new List<ChapterObject>();
-                foreach (var item in list)
+                foreach (var row in upperRows)
                 {
-                    merged.AddRange(item);
+                    merged.AddRange(row);
                 }
 
                 completionStandardChapterObjectsList.Add(merged);

@@ -65,37 +65,37 @@ namespace Wizard.Story.ChapterSelection.FlowChart
 			{
 			case NextChapterLine.LineType.StraightLine:
 			{
-				bool flag = this._isNextChapterLockedList[0];
-				this._firstLine.SetTextures(this.GetTexture(NextChapterLine.LineType.StraightLine, null), this.GetTexture(NextChapterLine.LineType.StraightLine, new bool?(flag)));
-				this._secondLine.SetTextures(this.GetTexture(NextChapterLine.LineType.StraightLine, null), this.GetTexture(NextChapterLine.LineType.StraightLine, new bool?(flag)));
+				bool isLocked = this._isNextChapterLockedList[0];
+				this._firstLine.SetTextures(this.GetTexture(NextChapterLine.LineType.StraightLine, null), this.GetTexture(NextChapterLine.LineType.StraightLine, new bool?(isLocked)));
+				this._secondLine.SetTextures(this.GetTexture(NextChapterLine.LineType.StraightLine, null), this.GetTexture(NextChapterLine.LineType.StraightLine, new bool?(isLocked)));
 				return;
 			}
 			case NextChapterLine.LineType.LeftCorner:
 			{
-				bool flag2 = this._isNextChapterLockedList[0];
-				this._firstLine.SetTextures(this.GetTexture(NextChapterLine.LineType.StraightLine, null), this.GetTexture(NextChapterLine.LineType.StraightLine, new bool?(flag2)));
-				this._secondLine.SetTextures(this.GetTexture(NextChapterLine.LineType.LeftCorner, null), this.GetTexture(NextChapterLine.LineType.LeftCorner, new bool?(flag2)));
-				this._extraLine.SetTextures(this.GetTexture(NextChapterLine.LineType.StraightLine, null), this.GetTexture(NextChapterLine.LineType.StraightLine, new bool?(flag2)));
+				bool isLocked = this._isNextChapterLockedList[0];
+				this._firstLine.SetTextures(this.GetTexture(NextChapterLine.LineType.StraightLine, null), this.GetTexture(NextChapterLine.LineType.StraightLine, new bool?(isLocked)));
+				this._secondLine.SetTextures(this.GetTexture(NextChapterLine.LineType.LeftCorner, null), this.GetTexture(NextChapterLine.LineType.LeftCorner, new bool?(isLocked)));
+				this._extraLine.SetTextures(this.GetTexture(NextChapterLine.LineType.StraightLine, null), this.GetTexture(NextChapterLine.LineType.StraightLine, new bool?(isLocked)));
 				return;
 			}
 			case NextChapterLine.LineType.RightCorner:
 			{
-				bool flag3 = this._isNextChapterLockedList[0];
-				this._firstLine.SetTextures(this.GetTexture(NextChapterLine.LineType.StraightLine, null), this.GetTexture(NextChapterLine.LineType.StraightLine, new bool?(flag3)));
-				this._secondLine.SetTextures(this.GetTexture(NextChapterLine.LineType.RightCorner, null), this.GetTexture(NextChapterLine.LineType.RightCorner, new bool?(flag3)));
-				this._extraLine.SetTextures(this.GetTexture(NextChapterLine.LineType.StraightLine, null), this.GetTexture(NextChapterLine.LineType.StraightLine, new bool?(flag3)));
+				bool isLocked = this._isNextChapterLockedList[0];
+				this._firstLine.SetTextures(this.GetTexture(NextChapterLine.LineType.StraightLine, null), this.GetTexture(NextChapterLine.LineType.StraightLine, new bool?(isLocked)));
+				this._secondLine.SetTextures(this.GetTexture(NextChapterLine.LineType.RightCorner, null), this.GetTexture(NextChapterLine.LineType.RightCorner, new bool?(isLocked)));
+				this._extraLine.SetTextures(this.GetTexture(NextChapterLine.LineType.StraightLine, null), this.GetTexture(NextChapterLine.LineType.StraightLine, new bool?(isLocked)));
 				return;
 			}
 			case NextChapterLine.LineType.Cross:
 			{
-				bool flag4 = this._isNextChapterLockedList[1];
+				bool isCenterLocked = this._isNextChapterLockedList[1];
 				// The inside is given null when at least one entry is true. This is an "any
 				// locked" test over the whole list.
-				bool flag5 = Enumerable.Count<bool>(Enumerable.ToList<bool>(Enumerable.Where<bool>(Enumerable.Select<bool, bool>(this._isNextChapterLockedList, (bool x) => x), (bool x) => !x))) < Enumerable.Count<bool>(this._isNextChapterLockedList);
-				this._firstLine.SetTextures(this.GetTexture(NextChapterLine.LineType.StraightLine, null), this.GetTexture(NextChapterLine.LineType.StraightLine, new bool?(flag4)));
-				this._secondLine.SetTextures(this.GetTexture(NextChapterLine.LineType.Cross, null), this.GetTexture(NextChapterLine.LineType.Cross, new bool?(flag4)));
+				bool isAnyLocked = Enumerable.Count<bool>(Enumerable.ToList<bool>(Enumerable.Where<bool>(Enumerable.Select<bool, bool>(this._isNextChapterLockedList, (bool x) => x), (bool x) => !x))) < Enumerable.Count<bool>(this._isNextChapterLockedList);
+				this._firstLine.SetTextures(this.GetTexture(NextChapterLine.LineType.StraightLine, null), this.GetTexture(NextChapterLine.LineType.StraightLine, new bool?(isCenterLocked)));
+				this._secondLine.SetTextures(this.GetTexture(NextChapterLine.LineType.Cross, null), this.GetTexture(NextChapterLine.LineType.Cross, new bool?(isCenterLocked)));
 				this._secondLine.SetInsideActive(false);
-				this._extraLine.SetTextures(this.GetTexture(NextChapterLine.LineType.StraightLine, null), this.GetTexture(NextChapterLine.LineType.StraightLine, new bool?(flag5)));
+				this._extraLine.SetTextures(this.GetTexture(NextChapterLine.LineType.StraightLine, null), this.GetTexture(NextChapterLine.LineType.StraightLine, new bool?(isAnyLocked)));
 				return;
 			}
 			case NextChapterLine.LineType.OneToThreeLine:
@@ -104,14 +104,14 @@ namespace Wizard.Story.ChapterSelection.FlowChart
 				IEnumerable<bool> source = Enumerable.Where<bool>(Enumerable.Select<bool, bool>(this._isNextChapterLockedList, (bool x) => x), (bool x) => !x);
 				// The trunk gets null only when no entry is true. With an empty list this is also
 				// true.
-				bool flag6 = Enumerable.Count<bool>(source) == 0;
-				bool flag7 = Enumerable.Count<bool>(source) < Enumerable.Count<bool>(this._isNextChapterLockedList);
+				bool isAllLocked = Enumerable.Count<bool>(source) == 0;
+				bool isAnyLocked = Enumerable.Count<bool>(source) < Enumerable.Count<bool>(this._isNextChapterLockedList);
 				// The extra line gets null only when the centre target is locked and some entry is
 				// true.
-				bool flag8 = Enumerable.Count<bool>(source) < Enumerable.Count<bool>(this._isNextChapterLockedList) && this._isNextChapterLockedList[1];
-				this._firstLine.SetTextures(this.GetTexture(NextChapterLine.LineType.StraightLine, null), this.GetTexture(NextChapterLine.LineType.StraightLine, new bool?(flag6)));
-				this._secondLine.SetTextures(this.GetTexture(NextChapterLine.LineType.Cross, null), this.GetTexture(NextChapterLine.LineType.Cross, new bool?(flag7)));
-				this._extraLine.SetTextures(this.GetTexture(NextChapterLine.LineType.StraightLine, null), this.GetTexture(NextChapterLine.LineType.StraightLine, new bool?(flag8)));
+				bool isCenterAndAnyLocked = Enumerable.Count<bool>(source) < Enumerable.Count<bool>(this._isNextChapterLockedList) && this._isNextChapterLockedList[1];
+				this._firstLine.SetTextures(this.GetTexture(NextChapterLine.LineType.StraightLine, null), this.GetTexture(NextChapterLine.LineType.StraightLine, new bool?(isAllLocked)));
+				this._secondLine.SetTextures(this.GetTexture(NextChapterLine.LineType.Cross, null), this.GetTexture(NextChapterLine.LineType.Cross, new bool?(isAnyLocked)));
+				this._extraLine.SetTextures(this.GetTexture(NextChapterLine.LineType.StraightLine, null), this.GetTexture(NextChapterLine.LineType.StraightLine, new bool?(isCenterAndAnyLocked)));
 				this._oneToThreeObject.SetTextures(this.GetTexture(NextChapterLine.LineType.StraightLine, null), this.GetTexture(NextChapterLine.LineType.LeftCorner, null), this.GetTexture(NextChapterLine.LineType.RightCorner, null), this.GetTexture(NextChapterLine.LineType.StraightLine, new bool?(this._isNextChapterLockedList[0])), this.GetTexture(NextChapterLine.LineType.StraightLine, new bool?(this._isNextChapterLockedList[2])), this.GetTexture(NextChapterLine.LineType.LeftCorner, new bool?(this._isNextChapterLockedList[0])), this.GetTexture(NextChapterLine.LineType.RightCorner, new bool?(this._isNextChapterLockedList[2])));
 				return;
 			}
@@ -134,10 +134,10 @@ namespace Wizard.Story.ChapterSelection.FlowChart
 			{
 				// For example, length 2 gives 80 + 180 = 260 px for the first piece, and the
 				// second piece of 100 px starts at its top.
-				int num = 80 + 180 * (this._lineLength - 1);
-				this._firstLine.SetDimensions(24, num);
+				int firstLineHeight = 80 + 180 * (this._lineLength - 1);
+				this._firstLine.SetDimensions(24, firstLineHeight);
 				this._secondLine.SetDimensions(24, 100);
-				this._secondLine.SetPos(0f, (float)num);
+				this._secondLine.SetPos(0f, (float)firstLineHeight);
 				this._extraLine.SetActive(false);
 				break;
 			}
@@ -186,11 +186,11 @@ namespace Wizard.Story.ChapterSelection.FlowChart
 			{
 				this.SetHightBeforeNode();
 				this._secondLine.SetInsideActive(false);
-				bool flag = this._isNextChapterLockedList[0];
-				bool flag2 = this._isNextChapterLockedList[1];
-				bool flag3 = this._isNextChapterLockedList[2];
+				bool isLeftLocked = this._isNextChapterLockedList[0];
+				bool isCenterLocked = this._isNextChapterLockedList[1];
+				bool isRightLocked = this._isNextChapterLockedList[2];
 				// The trunk fill is extended when any of the three targets is unlocked.
-				if (!flag2 || !flag || !flag3)
+				if (!isCenterLocked || !isLeftLocked || !isRightLocked)
 				{
 					this._firstLine.SetInsideDimensions(this._firstLine.Width, (int)(this._firstLine.Height + (float)this.HALF_LINE_TEXTURE_WIDTH + 2f));
 				}
