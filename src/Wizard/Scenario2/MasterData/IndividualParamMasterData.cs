@@ -152,9 +152,9 @@ namespace Wizard.Scenario2.MasterData
 				
 				var index = int.Parse(values[0]);
 				// The index is removed, so each handler sees its own data starting at position 0.
-				var value = values.Skip(1).ToArray();
+				var rowValues = values.Skip(1).ToArray();
 				
-				setValueAction[index](value);
+				setValueAction[index](rowValues);
 			}
 
 			// This is assigned only after all rows are read.
@@ -172,13 +172,13 @@ namespace Wizard.Scenario2.MasterData
 			var dataList = new List<T>();
 			// values[0] is the entry count, and the remaining cells are split evenly among the
 			// entries. E.g. 7 cells with a count of 3 give (7-1)/3 = 2 cells per entry.
-			var num = int.Parse(values[0]);
+			var entryCount = int.Parse(values[0]);
 			// A count of 0 throws DivideByZeroException. If the cells do not divide evenly, the
 			// extra cells at the end are ignored.
-			var x = (values.Length - 1) / num;
-			for (int i = 0; i < num; i++)
+			var cellsPerEntry = (values.Length - 1) / entryCount;
+			for (int i = 0; i < entryCount; i++)
 			{
-				var defineDataValues = values.Skip(1 + i * x).Take(x).ToArray();
+				var defineDataValues = values.Skip(1 + i * cellsPerEntry).Take(cellsPerEntry).ToArray();
 				var defineData = dataCreateFunc(defineDataValues);
 				dataList.Add(defineData);
 			}

@@ -25,18 +25,18 @@ namespace Wizard.Scenario2.MasterData {
 		{
 			// Stays null until the list coroutine below reports back; every later step depends on
 			// it being filled first.
-			DifferenceParamListMasterData list = null;
+			DifferenceParamListMasterData differenceParamList = null;
 			
 			// The list must be loaded before the handles are built, because each param handle's
 			// second argument comes from list.Contains.
-			yield return GetDifferenceParamListCoroutine(resourceManager, result => list = result);
+			yield return GetDifferenceParamListCoroutine(resourceManager, result => differenceParamList = result);
 
 			var scenarioMasterId = scenarioInfo.ScenarioId;
-			var commonParamHandle = new ParamMasterHandle(MasterDataManager.COMMON_PARAM_MASTER_ID, list.Contains(MasterDataManager.COMMON_PARAM_MASTER_ID));
-			var bgShakeParamHandle = new ParamMasterHandle(MasterDataManager.BG_SHAKE_PARAM_MASTER_ID, list.Contains(MasterDataManager.BG_SHAKE_PARAM_MASTER_ID));
+			var commonParamHandle = new ParamMasterHandle(MasterDataManager.COMMON_PARAM_MASTER_ID, differenceParamList.Contains(MasterDataManager.COMMON_PARAM_MASTER_ID));
+			var bgShakeParamHandle = new ParamMasterHandle(MasterDataManager.BG_SHAKE_PARAM_MASTER_ID, differenceParamList.Contains(MasterDataManager.BG_SHAKE_PARAM_MASTER_ID));
 			// The per-scenario param table is keyed by the scenario id, so it only takes the
 			// language-specific variant when that id appears in the list.
-			var individualParamHandle = new ParamMasterHandle(scenarioMasterId, list.Contains(scenarioMasterId));
+			var individualParamHandle = new ParamMasterHandle(scenarioMasterId, differenceParamList.Contains(scenarioMasterId));
 			// The summary text id joins the fixed id and the section id with an underscore, e.g.
 			// section 5 gives "summary_5".
 			var summaryTextHandle = new TextMasterHandle(string.Format("{0}_{1}", MasterDataManager.SUMMARY_TEXT_MASTER_ID, scenarioInfo.SectionId));

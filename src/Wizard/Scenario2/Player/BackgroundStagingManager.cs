@@ -131,10 +131,10 @@ namespace Wizard.Scenario2.Player
 			{
 				return _nullStaging;
 			}
-			BackgroundStagingBase value;
-			if (_stagingDict.TryGetValue(prefabName, out value))
+			BackgroundStagingBase cachedStaging;
+			if (_stagingDict.TryGetValue(prefabName, out cachedStaging))
 			{
-				return value;
+				return cachedStaging;
 			}
 			// A failed load is cached as the null staging, so Resources.Load is not retried for
 			// that name.
@@ -169,19 +169,19 @@ namespace Wizard.Scenario2.Player
 
 		private static BackgroundStagingBase CreateStaging(GameObject parent, string prefabName, BackgroundStagingInitParameter initParameter)
 		{
-			GameObject gameObject = Resources.Load(GetStagingPrefabPath(prefabName)) as GameObject;
-			if (gameObject == null)
+			GameObject prefab = Resources.Load(GetStagingPrefabPath(prefabName)) as GameObject;
+			if (prefab == null)
 			{
 				return null;
 			}
-			GameObject gameObject2 = NGUITools.AddChild(parent, gameObject);
-			BackgroundStagingBase component = gameObject2.GetComponent<BackgroundStagingBase>();
+			GameObject stagingObject = NGUITools.AddChild(parent, prefab);
+			BackgroundStagingBase staging = stagingObject.GetComponent<BackgroundStagingBase>();
 			// Init runs DerivedInit and Stop before the object is hidden and moved to the parent's
 			// layer.
-			component.Init(initParameter);
-			component.gameObject.SetActive(false);
-			GameObjectExtension.SetLayer(component.gameObject, parent.layer, true);
-			return component;
+			staging.Init(initParameter);
+			staging.gameObject.SetActive(false);
+			GameObjectExtension.SetLayer(staging.gameObject, parent.layer, true);
+			return staging;
 		}
 
 		public void ChangeStagingByStagingCommand(BackgroundStagingBase staging)
@@ -229,12 +229,12 @@ namespace Wizard.Scenario2.Player
 		private static Transform[] GetChildTransforms(Transform parentTransform)
 		{
 			int childCount = parentTransform.childCount;
-			Transform[] array = new Transform[childCount];
+			Transform[] childTransforms = new Transform[childCount];
 			for (int i = 0; i < childCount; i++)
 			{
-				array[i] = parentTransform.GetChild(i);
+				childTransforms[i] = parentTransform.GetChild(i);
 			}
-			return array;
+			return childTransforms;
 		}
 
 		private static void ChangeParent(IReadOnlyCollection<Transform> targetTransforms, Transform parentTransform)

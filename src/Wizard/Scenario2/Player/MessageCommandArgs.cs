@@ -16,16 +16,16 @@ namespace Wizard.Scenario2.Player
 			// DefineId fails here while the command is built, not when it runs.
 			MessageDefineData messageDefineData = masterDataManager.IndividualParamMasterData.GetMessageDefineData(messageCommandArgs.DefineId);
 			IndividualTextMasterData individualTextMasterData = masterDataManager.IndividualTextMasterData;
-			string text = masterDataManager.CharacterNameTextMasterData.GetText(messageDefineData.CharacterNameTextId);
+			string characterName = masterDataManager.CharacterNameTextMasterData.GetText(messageDefineData.CharacterNameTextId);
 			string textId = messageCommandArgs.TextId;
 			string messageWindowText = individualTextMasterData.GetMessageWindowText(textId);
 			string logText = individualTextMasterData.GetLogText(textId);
 			// Window text and log text are looked up separately under the same TextId, so the
 			// window and the log can show different strings.
-			base.MessageWindowData = new Wizard.Scenario2.Player.MessageWindowData.MessageData(text, messageWindowText, messageCommandArgs.TypewriterSpeed);
+			base.MessageWindowData = new Wizard.Scenario2.Player.MessageWindowData.MessageData(characterName, messageWindowText, messageCommandArgs.TypewriterSpeed);
 			this.MessageTextId = textId;
 			this.MessageCharacterId = messageDefineData.CharacterId;
-			base.MessageLogData = new MessageLogData(base.Index, text, logText);
+			base.MessageLogData = new MessageLogData(base.Index, characterName, logText);
 		}
 
 		/// <summary>

@@ -37,8 +37,8 @@ namespace Wizard.Scenario2.Player
 		private void Adjust()
 		{
 			float adjustedScale = GetAdjustedScale();
-			float num = adjustedScale * BASE_SCALE;
-			_scaleTransform.localScale = new Vector3(num, num, 1f);
+			float scale = adjustedScale * BASE_SCALE;
+			_scaleTransform.localScale = new Vector3(scale, scale, 1f);
 		}
 
 		/// <summary>
@@ -47,9 +47,9 @@ namespace Wizard.Scenario2.Player
 		/// </summary>
 		private float GetAdjustedScale()
 		{
-			float num = (float)Screen.width / (float)Screen.height;
+			float screenAspect = (float)Screen.width / (float)Screen.height;
 			// Throws or yields infinity if the texture width is zero.
-			return _viewAnchorTop.transform.localPosition.y * 2f * num / (float)this._spriteAnimationUiTexture.width;
+			return _viewAnchorTop.transform.localPosition.y * 2f * screenAspect / (float)this._spriteAnimationUiTexture.width;
 		}
 	}
 }

@@ -110,9 +110,9 @@ namespace Wizard.Scenario2.Player
 
 		private EnvironmentEffect FindEffect(string id)
 		{
-			EnvironmentEffect value;
-			_effectDict.TryGetValue(id, out value);
-			return value;
+			EnvironmentEffect effect;
+			_effectDict.TryGetValue(id, out effect);
+			return effect;
 		}
 
 		private EnvironmentEffectDefineData CreateEffectDefineData(string effectId)

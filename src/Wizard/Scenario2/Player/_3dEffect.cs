@@ -90,7 +90,7 @@ namespace Wizard.Scenario2.Player
 
 		#region Public methods
 
-		public void Init(GameObject obj)
+		public void Init(GameObject effectObject)
 		{
 			//  HD Profile
 			//  配置するパーティクルの文言を、2DView と IntroView で共用しているため、2DView と同じスケールで表示されてしまっている
@@ -98,24 +98,24 @@ namespace Wizard.Scenario2.Player
 			var uiScale = UIManager.GetInstance().UIManagerRoot.transform.localScale;
 			// Cancels the UI root scale so the effect shows at its own size; for example a root
 			// scale of 0.5 gives a local scale of 2.
-			obj.transform.localScale = new Vector3(1f / uiScale.x, 1f / uiScale.y, 1f / uiScale.z);
+			effectObject.transform.localScale = new Vector3(1f / uiScale.x, 1f / uiScale.y, 1f / uiScale.z);
 
 			// The object is only set active once the shader setup calls back; the returned paths
 			// are kept so the asset group can be released in OnDestroy.
-			_loadedAssetPaths = GameMgr.GetIns().GetEffectMgr().SetUIParticleShader(obj, () =>
+			_loadedAssetPaths = GameMgr.GetIns().GetEffectMgr().SetUIParticleShader(effectObject, () =>
 			{
-				obj.SetActive(true);
+				effectObject.SetActive(true);
 			}, false, false);
-			_particleSystem = obj.GetComponent<ParticleSystem>();
+			_particleSystem = effectObject.GetComponent<ParticleSystem>();
 			// Only renderers enabled at this point are kept, so ones enabled later never get a
 			// sorting layer or take part in alpha fades.
-			_renderers = obj.GetComponentsInChildren<ParticleSystemRenderer>().Where(x => x.enabled).ToArray();
+			_renderers = effectObject.GetComponentsInChildren<ParticleSystemRenderer>().Where(x => x.enabled).ToArray();
 			_materials = _renderers.SelectMany(x => x.materials).ToArray();
 			// The root is left out, so IsLoop is true only when some child system loops.
-			_loopParticleSystems = obj.GetComponentsInChildren<ParticleSystem>().Where(x => x.gameObject != obj && x.main.loop).ToArray();
+			_loopParticleSystems = effectObject.GetComponentsInChildren<ParticleSystem>().Where(x => x.gameObject != effectObject && x.main.loop).ToArray();
 			AlphaController = gameObject.AddComponent<EffectAlphaController>();
 			AlphaController.Init(_materials);
-			_animations = obj.GetComponentsInChildren<Animation>().ToArray();
+			_animations = effectObject.GetComponentsInChildren<Animation>().ToArray();
 		}
 
 		public void SetSortingLayer(string layerName)
