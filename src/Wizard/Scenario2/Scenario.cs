@@ -102,8 +102,8 @@ namespace Wizard.Scenario2
 
         private static IEnumerator CreateScenarioInfoCoroutine(Story.SelectedStoryInfo storyInfo, System.Action<ScenarioInfo> finishCallback)
         {
-            var result = new ScenarioInfo(storyInfo);
-            finishCallback.Call(result);
+            var scenarioInfo = new ScenarioInfo(storyInfo);
+            finishCallback.Call(scenarioInfo);
             yield break;
         }
 

@@ -33,12 +33,12 @@ namespace Wizard.Scenario2.MasterData
             var dict = new Dictionary<string, BackgroundShakeData>();
 
             // The first row holds the field names and is skipped below.
-            var array = Cute.Utility.ConvertCSV(originalData, true);
+            var rows = Cute.Utility.ConvertCSV(originalData, true);
 
             //! フィールド名はいらない
-            for (var index = 1; index < array.Count; ++index)
+            for (var index = 1; index < rows.Count; ++index)
             {
-                var data = new BackgroundShakeData(((ArrayList)(array[index])).ToArray(typeof(string)) as string[]);
+                var data = new BackgroundShakeData(((ArrayList)(rows[index])).ToArray(typeof(string)) as string[]);
                 // Add throws on a duplicate id, so the table must have unique ids.
                 dict.Add(data.Id, data);
             }

@@ -32,16 +32,16 @@ namespace Wizard.Scenario2.MasterData
         private static Dictionary<string, string> CreateTextDict(string originalData)
         {
             var dict = new Dictionary<string, string>();
-            var array = Cute.Utility.ConvertCSV(originalData, true);
+            var rows = Cute.Utility.ConvertCSV(originalData, true);
             // Unlike the shake table, every row is read here, including the first; each row needs
             // at least two columns.
-            foreach (ArrayList raw in array)
+            foreach (ArrayList row in rows)
             {
-                var strArray = raw.ToArray(typeof(String)) as String[];
-                var erogeId = strArray[0];
-                var nameText = strArray[1];
+                var columns = row.ToArray(typeof(String)) as String[];
+                var nameTextId = columns[0];
+                var nameText = columns[1];
                 // Add throws on a duplicate id.
-                dict.Add(erogeId, nameText);
+                dict.Add(nameTextId, nameText);
             }
             return dict;
         }

@@ -186,8 +186,8 @@ namespace Wizard.Story.ChapterSelection
             // selectable state they already had.
             if (deckUI.ViewType == 0)
             {
-                bool result = availableDeckClassIds.Contains(deckUI.Deck.GetDeckClassID());
-                deckUI.SetSelectable(result);
+                bool isSelectable = availableDeckClassIds.Contains(deckUI.Deck.GetDeckClassID());
+                deckUI.SetSelectable(isSelectable);
             }
         }
 
@@ -201,8 +201,8 @@ namespace Wizard.Story.ChapterSelection
             var deck = deckUI.Deck;
             // In the battle result flow a deck must both belong to an allowed class and be usable.
             // The story flow checks only the class and lets OnSelectDeck deal with unusable decks.
-            var result = availableDeckClassIds.Contains(deck.GetDeckClassID()) && deck.IsUsable();
-            deckUI.SetSelectable(result);
+            var isSelectable = availableDeckClassIds.Contains(deck.GetDeckClassID()) && deck.IsUsable();
+            deckUI.SetSelectable(isSelectable);
             // The appeal label appears only when both the format and the deck id match the
             // currently selected deck.
             if (deck.Format == GameMgr.GetIns().GetDataMgr().GetSelectDeckFormat() &&
