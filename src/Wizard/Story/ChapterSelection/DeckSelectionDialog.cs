@@ -184,7 +184,7 @@ namespace Wizard.Story.ChapterSelection
         {
             // Only decks with ViewType 0 are checked here. Other view types keep whatever
             // selectable state they already had.
-            if (deckUI.ViewType == 0)
+            if (deckUI.ViewType == DeckUI.eViewType.Normal)
             {
                 bool isSelectable = availableDeckClassIds.Contains(deckUI.Deck.GetDeckClassID());
                 deckUI.SetSelectable(isSelectable);

@@ -54,7 +54,7 @@ namespace Wizard.Story.ChapterSelection.SelectionProcessing.Main
             var viewScene = UIManager.ViewScene.Scenario2;
             // Only this step with a battle goes straight to the battle scene with the chapter-3
             // tutorial manager. Every other case opens the scenario.
-            if (step == 21 && chapterData.IsDoBattle)
+            if (step == (int)TutorialMgr.TutorialMyPageStep.CHAPTER_3 && chapterData.IsDoBattle)
             {
                 viewScene = UIManager.ViewScene.Battle;
                 GameMgr.GetIns().SetTutorialBattleManager(GameMgr.TutorialBattleType.Chapter3);
