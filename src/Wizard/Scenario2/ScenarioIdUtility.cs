@@ -21,10 +21,10 @@ namespace Wizard.Scenario2
             // A missing class id is written as 0, so section 3, no class, chapter "5", part 1
             // gives "3_0_5_1".
             var classId = chapterClassId != null ? chapterClassId.Value : NO_CLASS_ID;
-            var partFlg = (int)part;
+            var partNumber = (int)part;
 
             var scenarioId =
-                $"{sectionId}{DELIMITER}{classId}{DELIMITER}{chapterId}{DELIMITER}{partFlg}";
+                $"{sectionId}{DELIMITER}{classId}{DELIMITER}{chapterId}{DELIMITER}{partNumber}";
 
             // The suffix is left off when there is no subchapter or it equals SUB_CHAPTER_ALL, for
             // example "3_0_5_1_subchapter2".

@@ -62,13 +62,13 @@ namespace Wizard.Scenario2.Player
             // キャラクター生成
             if (_isStill)
             {
-                var still = Player.ViewManager.SceneManager.StillCharacterManager;
-                chara = still.CreateOrGetCharacter(_defineData, _handle.GetPrefab());
+                var stillCharacterManager = Player.ViewManager.SceneManager.StillCharacterManager;
+                chara = stillCharacterManager.CreateOrGetCharacter(_defineData, _handle.GetPrefab());
             }
             else
             {
-                var still = Player.ViewManager.SceneManager.CharacterManager;
-                chara = still.CreateOrGetCharacter(_defineData, _handle.GetPrefab());
+                var characterManager = Player.ViewManager.SceneManager.CharacterManager;
+                chara = characterManager.CreateOrGetCharacter(_defineData, _handle.GetPrefab());
             }
 
             // 生成した最初の１フレームは位置が(0, 0)なのでこのフレームでの設定は行わない

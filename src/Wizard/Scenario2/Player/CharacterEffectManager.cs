@@ -27,9 +27,9 @@ namespace Wizard.Scenario2.Player
         public CharacterEffect CreateOrGetEffect(CharacterEffectDefineData defineData, GameObject contentPrefab)
         {
             var effectId = defineData.Id;
-            CharacterEffect ret;
-            if (_effectDict.TryGetValue(effectId, out ret))
-                return ret;
+            CharacterEffect existingEffect;
+            if (_effectDict.TryGetValue(effectId, out existingEffect))
+                return existingEffect;
 
             var effect = CreateEffect(defineData, this.gameObject, _characterEffectPrefab, contentPrefab);
             effect.OnChangeFollowee += this.OnChangeFollowee;

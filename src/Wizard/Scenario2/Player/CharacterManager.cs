@@ -33,9 +33,9 @@ namespace Wizard.Scenario2.Player
         public Character CreateOrGetCharacter(CharacterDefineData defineData, GameObject contentPrefab)
         {
             var characterId = defineData.Id;
-            Character ret;
-            if (_characterDict.TryGetValue(characterId, out ret))
-                return ret;
+            Character existingCharacter;
+            if (_characterDict.TryGetValue(characterId, out existingCharacter))
+                return existingCharacter;
 
             var character = CreateCharacter(defineData, this.gameObject, _characterPrefab, contentPrefab);
             // Each character's events are forwarded to the manager's subscribers at creation time;

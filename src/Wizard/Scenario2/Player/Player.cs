@@ -218,8 +218,8 @@ namespace Wizard.Scenario2.Player
             // listeners never see Update still running commands.
             yield return StopPlayerCoroutine();
 
-			var end_info = CreateScenarioEndInfo(isRetired, isForceFinished, _lastChosenChoiceData);
-            OnFinish.Call(end_info);
+			var endInfo = CreateScenarioEndInfo(isRetired, isForceFinished, _lastChosenChoiceData);
+            OnFinish.Call(endInfo);
 		}
 
 		private static ScenarioEndInfo CreateScenarioEndInfo(bool isRetired, bool isForceFinished, ChoiceData chosenChoiceData)

@@ -34,9 +34,9 @@ namespace Wizard.Scenario2.Player
         public StillCharacter CreateOrGetCharacter(CharacterDefineData defineData, GameObject contentPrefab)
         {
             var characterId = defineData.Id;
-            StillCharacter ret;
-            if (_characterDict.TryGetValue(characterId, out ret))
-                return ret;
+            StillCharacter existingCharacter;
+            if (_characterDict.TryGetValue(characterId, out existingCharacter))
+                return existingCharacter;
 
             var character = CreateCharacter(defineData, this.gameObject, _stillCharacterPrefab, contentPrefab);
             character.OnChangePosition += this.OnChangePosition;

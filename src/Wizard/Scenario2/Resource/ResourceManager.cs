@@ -82,8 +82,8 @@ namespace Wizard.Scenario2.Resource
             }
 
             // ロード済みフラグをONにする
-            foreach (var it in handles)
-                it.IsLoaded = true;
+            foreach (var handle in handles)
+                handle.IsLoaded = true;
 
             // ロード済みのリストに追加する
             _loadedPaths.AddRange(paths);
@@ -208,8 +208,8 @@ namespace Wizard.Scenario2.Resource
                 yield return null;
 
             // Effectインスタンスを削除する
-            foreach (var it in effects)
-                Destroy(it);
+            foreach (var effect in effects)
+                Destroy(effect);
 
             // ロード済みのリストに追加する
             _loadedEffectMaterialPaths.AddRange(materialPaths);
