@@ -74,10 +74,10 @@ namespace Wizard.ScenarioAnimation
                 var prefab = resManager.LoadObject(resManager.GetAssetTypePath(_effectNames[i], ResourcesManager.AssetLoadPathType.Effect2D, true), true, false) as GameObject;
                 // Each effect is instantiated as a child of this object so that DestroyChildren
                 // can remove it on unload.
-                var obj = NGUITools.AddChild(this.gameObject, prefab);
+                var effectObject = NGUITools.AddChild(this.gameObject, prefab);
 
                 // 生成したオブジェクトを保持
-                this._effects[i] = new Effect(obj);
+                this._effects[i] = new Effect(effectObject);
             }
         }
 

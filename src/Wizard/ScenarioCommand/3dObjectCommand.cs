@@ -16,12 +16,12 @@ namespace Wizard.ScenarioCommand
 
     protected override void DerivedExecute(CommandExecutionMode mode)
     {
-      var obj = Get3dObjectData(Args.ID);
+      var objectData = Get3dObjectData(Args.ID);
 
-      SetActive(obj, Args.IsDisplay);
-      SetPos(obj, Args.PosX, Args.PosY, Args.PosZ);
-      SetRotate(obj, Args.RotateX, Args.RotateY, Args.RotateZ);
-      SetScale(obj, Args.Scale);
+      SetActive(objectData, Args.IsDisplay);
+      SetPos(objectData, Args.PosX, Args.PosY, Args.PosZ);
+      SetRotate(objectData, Args.RotateX, Args.RotateY, Args.RotateZ);
+      SetScale(objectData, Args.Scale);
     }
 
     private _3dObjectData Get3dObjectData(string id)
@@ -30,36 +30,36 @@ namespace Wizard.ScenarioCommand
       return ScenarioSystem._3dObjectList[id];
     }
 
-    private void SetActive(_3dObjectData obj, ScenarioFormat.SHOW? isDisplay)
+    private void SetActive(_3dObjectData objectData, ScenarioFormat.SHOW? isDisplay)
     {
       if (isDisplay is not null)
       {
-        obj.SetActive(isDisplay == ScenarioFormat.SHOW.ON);
+        objectData.SetActive(isDisplay == ScenarioFormat.SHOW.ON);
       }
     }
 
-    private void SetPos(_3dObjectData obj, float? x, float? y, float? z)
+    private void SetPos(_3dObjectData objectData, float? x, float? y, float? z)
     {
       // Any single axis is enough; null axes pass through as null.
       if (x is not null || y is not null || z is not null)
       {
-        obj.SetPos(x, y, z, false);
+        objectData.SetPos(x, y, z, false);
       }
     }
 
-    private void SetRotate(_3dObjectData obj, float? x, float? y, float? z)
+    private void SetRotate(_3dObjectData objectData, float? x, float? y, float? z)
     {
       if (x is not null || y is not null || z is not null)
       {
-        obj.SetRotate(x, y, z, false);
+        objectData.SetRotate(x, y, z, false);
       }
     }
 
-    private void SetScale(_3dObjectData obj, float? scale)
+    private void SetScale(_3dObjectData objectData, float? scale)
     {
       if (scale is not null)
       {
-        obj.SetScale(scale.Value);
+        objectData.SetScale(scale.Value);
       }
     }
   }
