@@ -860,10 +860,10 @@ namespace Wizard.Story.ChapterSelection.FlowChart
             // The flag only suppresses onCenter callbacks raised synchronously inside this call.
             // The original spring strength is restored immediately afterwards.
             _isUsedCenterOn = true;
-            var ss = _centerOnChild.springStrength;
+            var originalSpringStrength = _centerOnChild.springStrength;
             _centerOnChild.springStrength = springStrength;
             _centerOnChild.CenterOn(chapterObject.transform);
-            _centerOnChild.springStrength = ss;
+            _centerOnChild.springStrength = originalSpringStrength;
             _isUsedCenterOn = false;
         }
 

@@ -14,12 +14,12 @@ namespace Wizard.Story.ChapterSelection.FlowChart
 		/// </summary>
 		public void SetPartsUI(float height, float lineTextureWidth, float side2Height, float horizontalLineLength)
 		{
-			float side1XOffset = lineTextureWidth / 2f;
-			float side1XOffset2 = -lineTextureWidth / 2f;
+			float leftSide1XOffset = lineTextureWidth / 2f;
+			float rightSide1XOffset = -lineTextureWidth / 2f;
 			this._leftParts.SetPartsActive(true);
 			this._rightParts.SetPartsActive(true);
-			this._leftParts.SetPartsUI(height, lineTextureWidth, side2Height, -horizontalLineLength, -(lineTextureWidth / 2f), side1XOffset);
-			this._rightParts.SetPartsUI(height, lineTextureWidth, side2Height, horizontalLineLength, lineTextureWidth / 2f, side1XOffset2);
+			this._leftParts.SetPartsUI(height, lineTextureWidth, side2Height, -horizontalLineLength, -(lineTextureWidth / 2f), leftSide1XOffset);
+			this._rightParts.SetPartsUI(height, lineTextureWidth, side2Height, horizontalLineLength, lineTextureWidth / 2f, rightSide1XOffset);
 		}
 
 		public void SetTextures(Texture straightLineFrame, Texture leftCornerFrame, Texture rightCornerFrame, Texture leftStraightInside, Texture rightStraightInside, Texture leftCornerInside, Texture rightCornerInside)
