@@ -135,8 +135,7 @@ namespace Wizard.Story
         public StoryWorldData FindWorldDataByWorldId(int worldId)
         {
             // Returns null when no world has the id.
-            var worldData = WorldDatas.FirstOrDefault(worldData => worldData.Id == worldId);
-            return worldData;
+            return WorldDatas.FirstOrDefault(worldData => worldData.Id == worldId);
         }
 
         public StoryWorldData FindWorldDataBySectionId(int sectionId)
@@ -158,8 +157,7 @@ namespace Wizard.Story
                     StorySection.TUTORIAL_SECTION_ID, TUTORIAL_BACKGROUND_ID, UIManager.ViewScene.AreaSelect);
             }
             // Returns null when no section matches.
-            var section = SectionDatas.FirstOrDefault(sectionData => sectionData.Id == sectionId);
-            return section;
+            return SectionDatas.FirstOrDefault(sectionData => sectionData.Id == sectionId);
         }
     }
 }

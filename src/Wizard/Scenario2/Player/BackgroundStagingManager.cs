@@ -149,8 +149,7 @@ namespace Wizard.Scenario2.Player
 
 		public BackgroundStagingBase CreateOrGetStagingByImageName(string imageName)
 		{
-			string stagingPrefabNameMatchImageName = GetStagingPrefabNameMatchImageName(imageName);
-			return CreateOrGetStagingByPrefabName(stagingPrefabNameMatchImageName);
+			return CreateOrGetStagingByPrefabName(GetStagingPrefabNameMatchImageName(imageName));
 		}
 
 		private string GetStagingPrefabNameMatchImageName(string imageName)

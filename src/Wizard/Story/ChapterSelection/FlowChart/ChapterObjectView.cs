@@ -343,8 +343,7 @@ namespace Wizard.Story.ChapterSelection.FlowChart
             // Rows are returned highest number first. CreateChapterObjects relies on this order so
             // that the previous row minus the current row is positive, and the grid is filled from
             // the top.
-            var orderByReturnDatas = returnDatas.OrderByDescending(x => x.ChapterRowNum).ToArray();
-            return orderByReturnDatas;
+            return returnDatas.OrderByDescending(x => x.ChapterRowNum).ToArray();
         }
 
         /// <summary>
