@@ -23,13 +23,13 @@ namespace Wizard.Scenario2.Player
 
 		private void Update()
 		{
-			float y = _viewAnchorTop.transform.localPosition.y;
+			float viewTopY = _viewAnchorTop.transform.localPosition.y;
 			// The anchor's y is half the view height, so a change in it means the screen size or
 			// layout changed; comparing with Approximately avoids rescaling on float jitter every
 			// frame.
-			if (!Mathf.Approximately(this._backupViewTopY, y))
+			if (!Mathf.Approximately(this._backupViewTopY, viewTopY))
 			{
-				this._backupViewTopY = y;
+				this._backupViewTopY = viewTopY;
 				Adjust();
 			}
 		}

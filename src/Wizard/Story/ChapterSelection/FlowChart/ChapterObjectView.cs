@@ -494,12 +494,12 @@ namespace Wizard.Story.ChapterSelection.FlowChart
             // These are the chapter counts of the rows directly above and below. A single
             // non-branch node next to a multi-node row gets centering supporters on its empty
             // slots, so swiping there centres it.
-            var plus = displayChapters.Where(x => x.ChapterRowNum == currRow + 1).Count();
-            var minus = displayChapters.Where(x => x.ChapterRowNum == currRow - 1).Count();
+            var nextRowChapterCount = displayChapters.Where(x => x.ChapterRowNum == currRow + 1).Count();
+            var prevRowChapterCount = displayChapters.Where(x => x.ChapterRowNum == currRow - 1).Count();
 
             if (currCount == 1)
             {
-                if (plus > 1 || minus > 1)
+                if (nextRowChapterCount > 1 || prevRowChapterCount > 1)
                 {
                     return true;
                 }
