@@ -466,7 +466,7 @@ namespace Wizard.Story.ChapterSelection.FlowChart
             }
             // Each slot is 320 units apart horizontally. With a widest row of 3, slot 1 gives an
             // offset of -1, so it is shifted by -320, and slot 3 is shifted by +320.
-            chapterObject.transform.localPosition = new Vector3(chapterObject.transform.localPosition.x + 320 * PosToOffSet(displayPos, _maxSameRowChapterNum), chapterObject.transform.localPosition.y, chapterObject.transform.localPosition.z);
+            chapterObject.transform.localPosition = new Vector3(chapterObject.transform.localPosition.x + ChapterObject.OBJECT_WIDTH * PosToOffSet(displayPos, _maxSameRowChapterNum), chapterObject.transform.localPosition.y, chapterObject.transform.localPosition.z);
             chapterObject.name = CHAPTER_OBJECT_BASE_NAME + chapterData.ChapterId;
             var selectionText = string.IsNullOrEmpty(chapterData.SelectionTextId) ? null : Data.SystemText.Get(chapterData.SelectionTextId);
             chapterObject.Init(chapterData, texture, chapterTitle, selectionText, clickCallback);
@@ -526,7 +526,7 @@ namespace Wizard.Story.ChapterSelection.FlowChart
             {
                 var emptyColObj = NGUITools.AddChild(rowObjParent, emptySpaceColliderObject.gameObject);
                 emptyColObj.SetActive(true);
-                emptyColObj.transform.localPosition = new Vector3(emptySpaceColliderObject.transform.localPosition.x + 320 * PosToOffSet(noChapterDisplayPos, _maxSameRowChapterNum), emptyColObj.transform.localPosition.y, emptyColObj.transform.localPosition.z);
+                emptyColObj.transform.localPosition = new Vector3(emptySpaceColliderObject.transform.localPosition.x + ChapterObject.OBJECT_WIDTH * PosToOffSet(noChapterDisplayPos, _maxSameRowChapterNum), emptyColObj.transform.localPosition.y, emptyColObj.transform.localPosition.z);
                 if (isSetCenteringSupporter)
                 {
                     var script = emptyColObj.AddComponent<ChapterObjectCenteringSupporter>();
@@ -592,7 +592,7 @@ namespace Wizard.Story.ChapterSelection.FlowChart
                 {
                     var emptyColObj = NGUITools.AddChild(go, emptySpaceColliderObject.gameObject);
                     emptyColObj.SetActive(true);
-                    emptyColObj.transform.localPosition = new Vector3(emptySpaceColliderObject.transform.localPosition.x + 320 * PosToOffSet(displayPos, _maxSameRowChapterNum), emptyColObj.transform.localPosition.y, emptyColObj.transform.localPosition.z);
+                    emptyColObj.transform.localPosition = new Vector3(emptySpaceColliderObject.transform.localPosition.x + ChapterObject.OBJECT_WIDTH * PosToOffSet(displayPos, _maxSameRowChapterNum), emptyColObj.transform.localPosition.y, emptyColObj.transform.localPosition.z);
                 }
             }
         }
