@@ -399,12 +399,12 @@ namespace Wizard.Story.ChapterSelection.FlowChart
                             ref emptySpaceNum);
                     }
                     rowNumList.Add(displayChapters[i].ChapterRowNum);
-                    var go = NGUITools.AddChild(parent, rowObj.gameObject);
-                    go.SetActive(true);
+                    var rowInstance = NGUITools.AddChild(parent, rowObj.gameObject);
+                    rowInstance.SetActive(true);
                     // Row names count down from the number of distinct rows. emptySpaceNum is
                     // shared with CreateEmptyRowObjects through ref, so filler rows also consume
                     // numbers and the names stay consecutive.
-                    go.name = string.Format("{0}{1}", CHAPTER_OBJECT_BASE_NAME, rowObjectCount - emptySpaceNum);
+                    rowInstance.name = string.Format("{0}{1}", CHAPTER_OBJECT_BASE_NAME, rowObjectCount - emptySpaceNum);
                     emptySpaceNum++;
 
                     var rowChapters = displayChapters.Where(x => x.ChapterRowNum == displayChapters[i].ChapterRowNum).ToList();
@@ -421,7 +421,7 @@ namespace Wizard.Story.ChapterSelection.FlowChart
                     for (var j = 0; j < rowObjCount; j++)
                     {
                         var chapterObject = chapterObjects[parentCounter] =
-                            NGUITools.AddChild(go, prefab.gameObject).GetComponent<ChapterObject>();
+                            NGUITools.AddChild(rowInstance, prefab.gameObject).GetComponent<ChapterObject>();
                         target = chapterObject.transform;
                         var chapterData = rowChapters[j];
                         parentCounter++;
@@ -430,7 +430,7 @@ namespace Wizard.Story.ChapterSelection.FlowChart
                     // target is the last ChapterObject created in this row. When the row holds
                     // exactly one chapter, that chapter is the one the filler colliders point at.
                     var isSetCenteringSupporter = IsSetCenteringSupporter(displayChapters, displayChapters[i].ChapterRowNum, displayChapters[i].IsBranchChapter, rowObjCount);
-                    SetEmptyColliderObjects(emptyDisplayPosList, go, emptySpaceColliderObject, isSetCenteringSupporter, target);
+                    SetEmptyColliderObjects(emptyDisplayPosList, rowInstance, emptySpaceColliderObject, isSetCenteringSupporter, target);
                 }
             }
 
@@ -529,8 +529,8 @@ namespace Wizard.Story.ChapterSelection.FlowChart
                 emptyColObj.transform.localPosition = new Vector3(emptySpaceColliderObject.transform.localPosition.x + ChapterObject.OBJECT_WIDTH * PosToOffSet(noChapterDisplayPos, _maxSameRowChapterNum), emptyColObj.transform.localPosition.y, emptyColObj.transform.localPosition.z);
                 if (isSetCenteringSupporter)
                 {
-                    var script = emptyColObj.AddComponent<ChapterObjectCenteringSupporter>();
-                    script._targetTransform = target;
+                    var centeringSupporter = emptyColObj.AddComponent<ChapterObjectCenteringSupporter>();
+                    centeringSupporter._targetTransform = target;
                 }
             }
         }
@@ -584,13 +584,13 @@ namespace Wizard.Story.ChapterSelection.FlowChart
             // spacing.
             for (var i = 0; i < rowDiff - 1; i++)
             {
-                var go = NGUITools.AddChild(parent, rowObj.gameObject);
-                go.SetActive(true);
-                go.name = string.Format("{0}{1}", CHAPTER_OBJECT_BASE_NAME, rowNumMax - rowCounter);
+                var rowInstance = NGUITools.AddChild(parent, rowObj.gameObject);
+                rowInstance.SetActive(true);
+                rowInstance.name = string.Format("{0}{1}", CHAPTER_OBJECT_BASE_NAME, rowNumMax - rowCounter);
                 rowCounter++;
                 foreach (var displayPos in displayPosList)
                 {
-                    var emptyColObj = NGUITools.AddChild(go, emptySpaceColliderObject.gameObject);
+                    var emptyColObj = NGUITools.AddChild(rowInstance, emptySpaceColliderObject.gameObject);
                     emptyColObj.SetActive(true);
                     emptyColObj.transform.localPosition = new Vector3(emptySpaceColliderObject.transform.localPosition.x + ChapterObject.OBJECT_WIDTH * PosToOffSet(displayPos, _maxSameRowChapterNum), emptyColObj.transform.localPosition.y, emptyColObj.transform.localPosition.z);
                 }
