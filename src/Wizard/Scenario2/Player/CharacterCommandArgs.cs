@@ -55,9 +55,9 @@ namespace Wizard.Scenario2.Player
                 {
                     // A scale that does not parse is ignored and Scale stays null. This differs
                     // from other columns, which throw on a bad value.
-                    if (float.TryParse(value, NumberStyles.Float, CultureInfo.InvariantCulture, out var v))
+                    if (float.TryParse(value, NumberStyles.Float, CultureInfo.InvariantCulture, out var parsedScale))
                     {
-                        Scale = v;
+                        Scale = parsedScale;
                     }
                 },
                 value => Skin = CorrectSkinId(value),

@@ -50,9 +50,9 @@ namespace Wizard.Scenario2.Player
                 {
                     // A scale that does not parse leaves Scale null, so the scale is left as it
                     // is.
-                    if (float.TryParse(value, NumberStyles.Float, CultureInfo.InvariantCulture, out var v))
+                    if (float.TryParse(value, NumberStyles.Float, CultureInfo.InvariantCulture, out var parsedScale))
                     {
-                        Scale = v;
+                        Scale = parsedScale;
                     }
                 },
                 value => FolloweeCharacterId = value,
