@@ -14,9 +14,9 @@ namespace Wizard.ScenarioCommand
         protected override void DerivedExecute(CommandExecutionMode mode)
         {
             // 指定の環境音を再生する
-            string bgmName = this.GetEnvSoundName(this.Args.ID);
+            string envSoundName = this.GetEnvSoundName(this.Args.ID);
             // The ID must be a key in ScenarioSystem.EnvSoundList, otherwise the lookup throws.
-            this.PlayEnvSound(bgmName, this.Args.FadeInTimeSec, this.Args.StartTimeSec);
+            this.PlayEnvSound(envSoundName, this.Args.FadeInTimeSec, this.Args.StartTimeSec);
         }
 
         // 環境音のIDと環境音名の対応リストから環境音名を返す

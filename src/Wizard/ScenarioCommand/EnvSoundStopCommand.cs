@@ -14,9 +14,9 @@ namespace Wizard.ScenarioCommand
         protected override void DerivedExecute(CommandExecutionMode mode)
         {
             // 環境音を停止する
-            string bgmName = this.GetEnvSoundName(this.Args.ID);
+            string envSoundName = this.GetEnvSoundName(this.Args.ID);
             // Only the named ambient sound is stopped, so any others keep playing.
-            this.StopEnvSound(bgmName, this.Args.FadeOutTimeSec);
+            this.StopEnvSound(envSoundName, this.Args.FadeOutTimeSec);
         }
 
         // 環境音のIDと環境音名の対応リストから環境音名を返す

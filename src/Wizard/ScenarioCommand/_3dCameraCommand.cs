@@ -30,9 +30,9 @@ namespace Wizard.ScenarioCommand
             SetFarClip(camera, Args.FarClip);
         }
 
-        private void SetActive(Camera camera, ScenarioFormat.SWITCH? sw)
+        private void SetActive(Camera camera, ScenarioFormat.SWITCH? cameraSwitch)
         {
-            if (!sw.HasValue)
+            if (!cameraSwitch.HasValue)
             {
                 return;
             }
@@ -42,7 +42,7 @@ namespace Wizard.ScenarioCommand
             var backUiCamera = ScenarioView.GetBackUiCamera();
             var charaCamera = ScenarioView.GetCharaCamera();
 
-            var isOn = (sw.Value == ScenarioFormat.SWITCH.ON);
+            var isOn = (cameraSwitch.Value == ScenarioFormat.SWITCH.ON);
             camera.gameObject.SetActive(isOn);
             charaCamera.gameObject.SetActive(isOn);
 

@@ -88,10 +88,10 @@ namespace Wizard.ScenarioData
             if (isForce || (z != null && z != _posZ)) { _posZ = (float)z; isChange = true; }
             if (isChange)
             {
-                var scale = UIManager.GetInstance().UIManagerRoot.transform.localScale;
+                var rootScale = UIManager.GetInstance().UIManagerRoot.transform.localScale;
                 // Scenario units are multiplied by the root scale, so with a scale of 0.5, x 100
                 // lands at 50.
-                _gameObj.transform.position = new Vector3(_posX * scale.x, _posY * scale.y, _posZ * scale.z);
+                _gameObj.transform.position = new Vector3(_posX * rootScale.x, _posY * rootScale.y, _posZ * rootScale.z);
             }
         }
 
