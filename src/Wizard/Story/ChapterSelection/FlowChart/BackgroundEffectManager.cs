@@ -33,9 +33,9 @@ namespace Wizard.Story.ChapterSelection.FlowChart
 
         private void Clear()
         {
-            foreach (var x in _effectDict.Values)
+            foreach (var effect in _effectDict.Values)
             {
-                Destroy(x.GameObject);
+                Destroy(effect.GameObject);
             }
 
             _effectDict.Clear();
@@ -71,9 +71,9 @@ namespace Wizard.Story.ChapterSelection.FlowChart
                     for (var i = 0; i < effectIds.Count; i++)
                     {
                         var effectId = effectIds[i];
-                        var gameObject = createdEffects[i];
-                        _effectDict.Add(effectId, new Effect(effectId, gameObject));
-                        InitEffect(gameObject, this.gameObject);
+                        var effectObject = createdEffects[i];
+                        _effectDict.Add(effectId, new Effect(effectId, effectObject));
+                        InitEffect(effectObject, this.gameObject);
                     }
 
                     _loadedAssets.AddRange(loadedAssets);
