@@ -37,7 +37,7 @@ namespace Wizard.ScenarioEndProcessing
 		public override IEnumerator ExecuteCoroutine(EndProcessingParameter param)
 		{
 			// Shown only in the tutorial, and only when tutorial step is 1.
-			if (!param.StoryInfo.IsTutorial || Data.Load.data._userTutorial.tutorial_step != 1) yield break;
+			if (!param.StoryInfo.IsTutorial || Data.Load.data._userTutorial.tutorial_step != (int)TutorialMgr.TutorialMyPageStep.CHAPTER_1) yield break;
 
 			var isRunning = true;
 
