@@ -124,7 +124,7 @@ namespace Wizard.Scenario2.Player
 			// Fits the root rect to the UI root's manualHeight. A screen narrower than the rect
 			// scales by height; otherwise it scales by width. Example: for a 1920x1080 rect with
 			// manualHeight 1080 and aspect 2.0, the result is 1080*2/1920 = 1.125.
-			return ((!(screenAspect < rectAspect)) ? ((float)UIManager.GetInstance().UIManagerRoot.manualHeight * screenAspect / width) : ((float)UIManager.GetInstance().UIManagerRoot.manualHeight / height));
+			return ((!(screenAspect < rectAspect)) ? (UIManager.GetInstance().UIManagerRoot.manualHeight * screenAspect / width) : (UIManager.GetInstance().UIManagerRoot.manualHeight / height));
 		}
 	}
 }

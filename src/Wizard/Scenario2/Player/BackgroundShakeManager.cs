@@ -34,7 +34,7 @@ namespace Wizard.Scenario2.Player
 			_tweenPosition.style = UITweener.Style.Loop;
 			_tweenPosition.ResetToBeginning();
 			_tweenPosition.PlayForward();
-			_remainingTime = Mathf.Max(data.CycleTime * (float)data.Times - Time.deltaTime, 0f);
+			_remainingTime = Mathf.Max(data.CycleTime * data.Times - Time.deltaTime, 0f);
 		}
 
 		/// <summary>

@@ -47,9 +47,9 @@ namespace Wizard.Scenario2.Player
 		/// </summary>
 		private float GetAdjustedScale()
 		{
-			float screenAspect = (float)Screen.width / (float)Screen.height;
+			float screenAspect = (float)Screen.width / Screen.height;
 			// Throws or yields infinity if the texture width is zero.
-			return _viewAnchorTop.transform.localPosition.y * 2f * screenAspect / (float)this._spriteAnimationUiTexture.width;
+			return _viewAnchorTop.transform.localPosition.y * 2f * screenAspect / this._spriteAnimationUiTexture.width;
 		}
 	}
 }
