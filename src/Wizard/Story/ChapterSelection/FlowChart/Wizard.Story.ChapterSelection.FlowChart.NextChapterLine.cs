@@ -137,7 +137,7 @@ namespace Wizard.Story.ChapterSelection.FlowChart
 				int firstLineHeight = 80 + 180 * (this._lineLength - 1);
 				this._firstLine.SetDimensions(24, firstLineHeight);
 				this._secondLine.SetDimensions(24, 100);
-				this._secondLine.SetPos(0f, (float)firstLineHeight);
+				this._secondLine.SetPos(0f, firstLineHeight);
 				this._extraLine.SetActive(false);
 				break;
 			}
@@ -149,7 +149,7 @@ namespace Wizard.Story.ChapterSelection.FlowChart
 				// The horizontal arm sits at the top of the first piece, capped at 24 px below the
 				// full span. For length 1 the cap is 180 - 24 = 156 against a height of 60, so 60
 				// wins.
-				this._extraLine.SetPos((float)this.HALF_LINE_TEXTURE_WIDTH, Mathf.Min((float)(180 * this._lineLength - 24), this._firstLine.Height));
+				this._extraLine.SetPos(this.HALF_LINE_TEXTURE_WIDTH, Mathf.Min((float)(180 * this._lineLength - 24), this._firstLine.Height));
 				this._extraLine.SetDimensions(24, this.HORIZONTAL_LINE_LENGTH);
 				// The inside is half a texture width longer than the frame, so the fill reaches
 				// into the corner piece.
@@ -160,7 +160,7 @@ namespace Wizard.Story.ChapterSelection.FlowChart
 				this._extraLine.SetActive(true);
 				this._extraLine.SetRawPivot(UIWidget.Pivot.BottomLeft);
 				this._extraLine.SetRotation(Quaternion.Euler(0f, 0f, 90f));
-				this._extraLine.SetPos(-(float)this.HALF_LINE_TEXTURE_WIDTH, Mathf.Min((float)(180 * this._lineLength - 24), this._firstLine.Height));
+				this._extraLine.SetPos(-this.HALF_LINE_TEXTURE_WIDTH, Mathf.Min((float)(180 * this._lineLength - 24), this._firstLine.Height));
 				this._extraLine.SetDimensions(24, this.HORIZONTAL_LINE_LENGTH);
 				this._extraLine.SetInsideDimensions(24, this.HORIZONTAL_LINE_LENGTH + this.HALF_LINE_TEXTURE_WIDTH);
 				break;
@@ -176,7 +176,7 @@ namespace Wizard.Story.ChapterSelection.FlowChart
 				this._extraLine.SetRawPivot(UIWidget.Pivot.Bottom);
 				this._extraLine.SetRotation(Quaternion.Euler(0f, 0f, 0f));
 				this._extraLine.SetPos(0f, this._secondLine.Pos.y + 24f);
-				this._extraLine.SetPosInside(0f, this._secondLine.Pos.y + (float)this.HALF_LINE_TEXTURE_WIDTH);
+				this._extraLine.SetPosInside(0f, this._secondLine.Pos.y + this.HALF_LINE_TEXTURE_WIDTH);
 				// The extra line fills what is left of the span above the cross. For length 1 that
 				// is 180 - (60 + 24) = 96.
 				this._extraLine.SetDimensions(24, 180 * this._lineLength - (this._firstLine.Height + this._secondLine.Height));
@@ -208,7 +208,7 @@ namespace Wizard.Story.ChapterSelection.FlowChart
 					this._oneToThreeObject = NGUITools.AddChild(base.gameObject, this._oneToThreePrefab).GetComponent<OneToThreeObject>();
 				}
 				this._oneToThreeObject.gameObject.SetActive(true);
-				this._oneToThreeObject.SetPartsUI(this._secondLine.Pos.y, 24f, this._extraLine.Height, (float)this.HORIZONTAL_LINE_LENGTH);
+				this._oneToThreeObject.SetPartsUI(this._secondLine.Pos.y, 24f, this._extraLine.Height, this.HORIZONTAL_LINE_LENGTH);
 				break;
 			}
 			}
@@ -430,7 +430,7 @@ namespace Wizard.Story.ChapterSelection.FlowChart
 					{
 						(this._lineLength - 1) * 180 + 60,
 						24,
-						(int)((float)this.HORIZONTAL_LINE_LENGTH * 0.75f)
+						(int)(this.HORIZONTAL_LINE_LENGTH * 0.75f)
 					};
 					return;
 				default:
@@ -473,7 +473,7 @@ namespace Wizard.Story.ChapterSelection.FlowChart
 					this._lineAnimationHeightList = new List<int>
 					{
 						60 + this.HALF_LINE_TEXTURE_WIDTH + 2,
-						(int)((float)this.HORIZONTAL_LINE_LENGTH * 0.75f),
+						(int)(this.HORIZONTAL_LINE_LENGTH * 0.75f),
 						0
 					};
 					return;
