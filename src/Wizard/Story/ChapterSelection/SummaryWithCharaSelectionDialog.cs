@@ -48,11 +48,11 @@ namespace Wizard.Story.ChapterSelection
                 chapterData.IsEnableBattleSkip,
                 chapterData.ExistsStoryMovie,
                 chapterData, 
-                (ClassCharacterMasterData result) =>
+                (ClassCharacterMasterData pickedCharaData) =>
                 {
                     // The button lambdas capture this variable, so whatever was picked last is
                     // what the callback receives.
-                    selectedCharaData = result;
+                    selectedCharaData = pickedCharaData;
                 });
             
             return dialog;
