@@ -26,11 +26,11 @@ namespace Wizard.Scenario2.Player
         /// </summary>
         public string MotionName { get { return _animator.GetCurrentAnimatorClipInfo(0)[0].clip.name; } }
 
-        public CharacterSpine(GameObject obj)
+        public CharacterSpine(GameObject content)
         {
-            _meshRenderer = obj.GetComponent<MeshRenderer>();
-            _animator = obj.GetComponent<Animator>();
-            _skeleton = obj.GetComponent<Spine.Unity.SkeletonMecanim>().Skeleton;
+            _meshRenderer = content.GetComponent<MeshRenderer>();
+            _animator = content.GetComponent<Animator>();
+            _skeleton = content.GetComponent<Spine.Unity.SkeletonMecanim>().Skeleton;
         }
 
         public void SetSortingLayer(string layerName)
