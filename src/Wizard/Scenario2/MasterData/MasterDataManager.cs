@@ -28,7 +28,7 @@ namespace Wizard.Scenario2.MasterData {
 			DifferenceParamListMasterData differenceParamList = null;
 			
 			// The list must be loaded before the handles are built, because each param handle's
-			// second argument comes from list.Contains.
+			// second argument comes from differenceParamList.Contains.
 			yield return GetDifferenceParamListCoroutine(resourceManager, result => differenceParamList = result);
 
 			var scenarioMasterId = scenarioInfo.ScenarioId;
