@@ -23,13 +23,13 @@ namespace Wizard.Scenario2.Player
 
 		private void Update()
 		{
-			float y = _viewAnchorTop.transform.localPosition.y;
+			float viewTopY = _viewAnchorTop.transform.localPosition.y;
 			// The anchor's y is half the view height, so a change in it means the screen size or
 			// layout changed; comparing with Approximately avoids rescaling on float jitter every
 			// frame.
-			if (!Mathf.Approximately(this._backupViewTopY, y))
+			if (!Mathf.Approximately(this._backupViewTopY, viewTopY))
 			{
-				this._backupViewTopY = y;
+				this._backupViewTopY = viewTopY;
 				Adjust();
 			}
 		}
@@ -37,8 +37,8 @@ namespace Wizard.Scenario2.Player
 		private void Adjust()
 		{
 			float adjustedScale = GetAdjustedScale();
-			float num = adjustedScale * BASE_SCALE;
-			_scaleTransform.localScale = new Vector3(num, num, 1f);
+			float scale = adjustedScale * BASE_SCALE;
+			_scaleTransform.localScale = new Vector3(scale, scale, 1f);
 		}
 
 		/// <summary>
@@ -47,9 +47,9 @@ namespace Wizard.Scenario2.Player
 		/// </summary>
 		private float GetAdjustedScale()
 		{
-			float num = (float)Screen.width / (float)Screen.height;
+			float screenAspect = (float)Screen.width / Screen.height;
 			// Throws or yields infinity if the texture width is zero.
-			return _viewAnchorTop.transform.localPosition.y * 2f * num / (float)this._spriteAnimationUiTexture.width;
+			return _viewAnchorTop.transform.localPosition.y * 2f * screenAspect / this._spriteAnimationUiTexture.width;
 		}
 	}
 }

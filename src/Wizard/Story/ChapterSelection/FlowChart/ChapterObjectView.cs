@@ -343,8 +343,7 @@ namespace Wizard.Story.ChapterSelection.FlowChart
             // Rows are returned highest number first. CreateChapterObjects relies on this order so
             // that the previous row minus the current row is positive, and the grid is filled from
             // the top.
-            var orderByReturnDatas = returnDatas.OrderByDescending(x => x.ChapterRowNum).ToArray();
-            return orderByReturnDatas;
+            return returnDatas.OrderByDescending(x => x.ChapterRowNum).ToArray();
         }
 
         /// <summary>
@@ -400,12 +399,12 @@ namespace Wizard.Story.ChapterSelection.FlowChart
                             ref emptySpaceNum);
                     }
                     rowNumList.Add(displayChapters[i].ChapterRowNum);
-                    var go = NGUITools.AddChild(parent, rowObj.gameObject);
-                    go.SetActive(true);
+                    var rowInstance = NGUITools.AddChild(parent, rowObj.gameObject);
+                    rowInstance.SetActive(true);
                     // Row names count down from the number of distinct rows. emptySpaceNum is
                     // shared with CreateEmptyRowObjects through ref, so filler rows also consume
                     // numbers and the names stay consecutive.
-                    go.name = string.Format("{0}{1}", CHAPTER_OBJECT_BASE_NAME, rowObjectCount - emptySpaceNum);
+                    rowInstance.name = string.Format("{0}{1}", CHAPTER_OBJECT_BASE_NAME, rowObjectCount - emptySpaceNum);
                     emptySpaceNum++;
 
                     var rowChapters = displayChapters.Where(x => x.ChapterRowNum == displayChapters[i].ChapterRowNum).ToList();
@@ -422,7 +421,7 @@ namespace Wizard.Story.ChapterSelection.FlowChart
                     for (var j = 0; j < rowObjCount; j++)
                     {
                         var chapterObject = chapterObjects[parentCounter] =
-                            NGUITools.AddChild(go, prefab.gameObject).GetComponent<ChapterObject>();
+                            NGUITools.AddChild(rowInstance, prefab.gameObject).GetComponent<ChapterObject>();
                         target = chapterObject.transform;
                         var chapterData = rowChapters[j];
                         parentCounter++;
@@ -431,7 +430,7 @@ namespace Wizard.Story.ChapterSelection.FlowChart
                     // target is the last ChapterObject created in this row. When the row holds
                     // exactly one chapter, that chapter is the one the filler colliders point at.
                     var isSetCenteringSupporter = IsSetCenteringSupporter(displayChapters, displayChapters[i].ChapterRowNum, displayChapters[i].IsBranchChapter, rowObjCount);
-                    SetEmptyColliderObjects(emptyDisplayPosList, go, emptySpaceColliderObject, isSetCenteringSupporter, target);
+                    SetEmptyColliderObjects(emptyDisplayPosList, rowInstance, emptySpaceColliderObject, isSetCenteringSupporter, target);
                 }
             }
 
@@ -467,7 +466,7 @@ namespace Wizard.Story.ChapterSelection.FlowChart
             }
             // Each slot is 320 units apart horizontally. With a widest row of 3, slot 1 gives an
             // offset of -1, so it is shifted by -320, and slot 3 is shifted by +320.
-            chapterObject.transform.localPosition = new Vector3(chapterObject.transform.localPosition.x + 320 * PosToOffSet(displayPos, _maxSameRowChapterNum), chapterObject.transform.localPosition.y, chapterObject.transform.localPosition.z);
+            chapterObject.transform.localPosition = new Vector3(chapterObject.transform.localPosition.x + ChapterObject.OBJECT_WIDTH * PosToOffSet(displayPos, _maxSameRowChapterNum), chapterObject.transform.localPosition.y, chapterObject.transform.localPosition.z);
             chapterObject.name = CHAPTER_OBJECT_BASE_NAME + chapterData.ChapterId;
             var selectionText = string.IsNullOrEmpty(chapterData.SelectionTextId) ? null : Data.SystemText.Get(chapterData.SelectionTextId);
             chapterObject.Init(chapterData, texture, chapterTitle, selectionText, clickCallback);
@@ -495,12 +494,12 @@ namespace Wizard.Story.ChapterSelection.FlowChart
             // These are the chapter counts of the rows directly above and below. A single
             // non-branch node next to a multi-node row gets centering supporters on its empty
             // slots, so swiping there centres it.
-            var plus = displayChapters.Where(x => x.ChapterRowNum == currRow + 1).Count();
-            var minus = displayChapters.Where(x => x.ChapterRowNum == currRow - 1).Count();
+            var nextRowChapterCount = displayChapters.Where(x => x.ChapterRowNum == currRow + 1).Count();
+            var prevRowChapterCount = displayChapters.Where(x => x.ChapterRowNum == currRow - 1).Count();
 
             if (currCount == 1)
             {
-                if (plus > 1 || minus > 1)
+                if (nextRowChapterCount > 1 || prevRowChapterCount > 1)
                 {
                     return true;
                 }
@@ -527,11 +526,11 @@ namespace Wizard.Story.ChapterSelection.FlowChart
             {
                 var emptyColObj = NGUITools.AddChild(rowObjParent, emptySpaceColliderObject.gameObject);
                 emptyColObj.SetActive(true);
-                emptyColObj.transform.localPosition = new Vector3(emptySpaceColliderObject.transform.localPosition.x + 320 * PosToOffSet(noChapterDisplayPos, _maxSameRowChapterNum), emptyColObj.transform.localPosition.y, emptyColObj.transform.localPosition.z);
+                emptyColObj.transform.localPosition = new Vector3(emptySpaceColliderObject.transform.localPosition.x + ChapterObject.OBJECT_WIDTH * PosToOffSet(noChapterDisplayPos, _maxSameRowChapterNum), emptyColObj.transform.localPosition.y, emptyColObj.transform.localPosition.z);
                 if (isSetCenteringSupporter)
                 {
-                    var script = emptyColObj.AddComponent<ChapterObjectCenteringSupporter>();
-                    script._targetTransform = target;
+                    var centeringSupporter = emptyColObj.AddComponent<ChapterObjectCenteringSupporter>();
+                    centeringSupporter._targetTransform = target;
                 }
             }
         }
@@ -585,15 +584,15 @@ namespace Wizard.Story.ChapterSelection.FlowChart
             // spacing.
             for (var i = 0; i < rowDiff - 1; i++)
             {
-                var go = NGUITools.AddChild(parent, rowObj.gameObject);
-                go.SetActive(true);
-                go.name = string.Format("{0}{1}", CHAPTER_OBJECT_BASE_NAME, rowNumMax - rowCounter);
+                var rowInstance = NGUITools.AddChild(parent, rowObj.gameObject);
+                rowInstance.SetActive(true);
+                rowInstance.name = string.Format("{0}{1}", CHAPTER_OBJECT_BASE_NAME, rowNumMax - rowCounter);
                 rowCounter++;
                 foreach (var displayPos in displayPosList)
                 {
-                    var emptyColObj = NGUITools.AddChild(go, emptySpaceColliderObject.gameObject);
+                    var emptyColObj = NGUITools.AddChild(rowInstance, emptySpaceColliderObject.gameObject);
                     emptyColObj.SetActive(true);
-                    emptyColObj.transform.localPosition = new Vector3(emptySpaceColliderObject.transform.localPosition.x + 320 * PosToOffSet(displayPos, _maxSameRowChapterNum), emptyColObj.transform.localPosition.y, emptyColObj.transform.localPosition.z);
+                    emptyColObj.transform.localPosition = new Vector3(emptySpaceColliderObject.transform.localPosition.x + ChapterObject.OBJECT_WIDTH * PosToOffSet(displayPos, _maxSameRowChapterNum), emptyColObj.transform.localPosition.y, emptyColObj.transform.localPosition.z);
                 }
             }
         }
@@ -860,10 +859,10 @@ namespace Wizard.Story.ChapterSelection.FlowChart
             // The flag only suppresses onCenter callbacks raised synchronously inside this call.
             // The original spring strength is restored immediately afterwards.
             _isUsedCenterOn = true;
-            var ss = _centerOnChild.springStrength;
+            var originalSpringStrength = _centerOnChild.springStrength;
             _centerOnChild.springStrength = springStrength;
             _centerOnChild.CenterOn(chapterObject.transform);
-            _centerOnChild.springStrength = ss;
+            _centerOnChild.springStrength = originalSpringStrength;
             _isUsedCenterOn = false;
         }
 
