@@ -57,7 +57,7 @@ public class CardAllListUI : UIBase
         changeViewSceneParam.MyPageMenuIndex = 4;
         changeViewSceneParam.IsCutCardMotion = true;
         UIManager.GetInstance().CreateTopBar(base.gameObject, systemText.Get("Card_0074"), UIManager.ViewScene.MyPage, false, changeViewSceneParam, false).SetTitleLabelWidth(294);
-        string[] array = new string[]
+        string[] sellLabelKeys = new string[]
         {
             "Card_0093",
             "Card_0096",
@@ -65,9 +65,9 @@ public class CardAllListUI : UIBase
         };
         // Takes the shorter of the two lengths so a scene with fewer or more sell labels than text
         // keys does not go out of range.
-        for (int i = 0; i < Mathf.Min(this.LabelsSell.Length, array.Length); i++)
+        for (int i = 0; i < Mathf.Min(this.LabelsSell.Length, sellLabelKeys.Length); i++)
         {
-            this.LabelsSell[i].text = systemText.Get(array[i]);
+            this.LabelsSell[i].text = systemText.Get(sellLabelKeys[i]);
         }
         this._sellSurpluseItemName.text = systemText.Get("Card_0097");
         this._filter = UnityEngine.Object.Instantiate<FilterController>(this._prefabFilter);
@@ -707,16 +707,16 @@ public class CardAllListUI : UIBase
         }
         // Takes this page plus one card, 17 ids, so the card after the last one on the page can be
         // found.
-        List<int> list = this._filteringIdList.Skip(this.PageIndex * 16).Take(17).ToList<int>();
-        if (list.Contains(cardId))
+        List<int> pageIdList = this._filteringIdList.Skip(this.PageIndex * 16).Take(17).ToList<int>();
+        if (pageIdList.Contains(cardId))
         {
-            return list[list.IndexOf(cardId) + 1];
+            return pageIdList[pageIdList.IndexOf(cardId) + 1];
         }
         // A card not in the list (for example just converted) is placed by sort order to find its
         // neighbour.
-        list.Add(cardId);
-        list = UIManager.GetInstance().getUIBase_CardManager().SortIDList(list, CardMaster.CardMasterId.Default);
-        return list[list.IndexOf(cardId) + 1];
+        pageIdList.Add(cardId);
+        pageIdList = UIManager.GetInstance().getUIBase_CardManager().SortIDList(pageIdList, CardMaster.CardMasterId.Default);
+        return pageIdList[pageIdList.IndexOf(cardId) + 1];
     }
 
     private int PreviousDetailCardID(int cardId)
@@ -728,14 +728,14 @@ public class CardAllListUI : UIBase
         // Starts one before this page so the first card can find its predecessor; page 0 has none
         // and starts at 0.
         int index = (this.PageIndex == 0) ? 0 : (this.PageIndex * 16 - 1);
-        List<int> list = this._filteringIdList.Skip(index).Take(17).ToList<int>();
-        if (list.Contains(cardId))
+        List<int> pageIdList = this._filteringIdList.Skip(index).Take(17).ToList<int>();
+        if (pageIdList.Contains(cardId))
         {
-            return list[list.IndexOf(cardId) - 1];
+            return pageIdList[pageIdList.IndexOf(cardId) - 1];
         }
-        list.Add(cardId);
-        list = UIManager.GetInstance().getUIBase_CardManager().SortIDList(list, CardMaster.CardMasterId.Default);
-        return list[list.IndexOf(cardId) - 1];
+        pageIdList.Add(cardId);
+        pageIdList = UIManager.GetInstance().getUIBase_CardManager().SortIDList(pageIdList, CardMaster.CardMasterId.Default);
+        return pageIdList[pageIdList.IndexOf(cardId) - 1];
     }
 
     private bool IsHeadDetailCard(int cardId)
@@ -746,12 +746,12 @@ public class CardAllListUI : UIBase
         }
         // Head test by sort order rather than equality, so a card absent from the list still
         // compares correctly.
-        List<int> list = UIManager.GetInstance().getUIBase_CardManager().SortIDList(new List<int>
+        List<int> sortedIds = UIManager.GetInstance().getUIBase_CardManager().SortIDList(new List<int>
         {
             cardId,
             this._filteringIdList[0]
         }, CardMaster.CardMasterId.Default);
-        return cardId == list[0];
+        return cardId == sortedIds[0];
     }
 
     private bool IsTailDetailCard(int cardId)
@@ -760,12 +760,12 @@ public class CardAllListUI : UIBase
         {
             return true;
         }
-        List<int> list = UIManager.GetInstance().getUIBase_CardManager().SortIDList(new List<int>
+        List<int> sortedIds = UIManager.GetInstance().getUIBase_CardManager().SortIDList(new List<int>
         {
             cardId,
             this._filteringIdList[this._filteringIdList.Count - 1]
         }, CardMaster.CardMasterId.Default);
-        return cardId == list[1];
+        return cardId == sortedIds[1];
     }
 
     private bool IsChangePage(int changeCardId, bool changePrevCard)
@@ -907,13 +907,13 @@ public class CardAllListUI : UIBase
         List<int> possessionCardIdList = dataMgr.GetPossessionCardIdList(false);
         CardMaster instance = CardMaster.GetInstance(CardMaster.CardMasterId.Default);
         List<int> favoriteCardList = GameMgr.GetIns().GetDataMgr().FavoriteCardList;
-        foreach (int num in possessionCardIdList)
+        foreach (int cardId in possessionCardIdList)
         {
-            int possessionCardNum = dataMgr.GetPossessionCardNum(num, false);
-            CardParameter cardParameterFromId = instance.GetCardParameterFromId(num);
+            int possessionCardNum = dataMgr.GetPossessionCardNum(cardId, false);
+            CardParameter cardParameterFromId = instance.GetCardParameterFromId(cardId);
             // A card with no red ether cost and no red ether yield is treated as not sellable
             // here.
-            bool flag = cardParameterFromId.UseRedEther == 0 && cardParameterFromId.GetRedEther == 0;
+            bool isNoRedEther = cardParameterFromId.UseRedEther == 0 && cardParameterFromId.GetRedEther == 0;
             if (!cardParameterFromId.IsPreReleaseCard)
             {
                 int rarity = cardParameterFromId.Rarity;
@@ -923,17 +923,17 @@ public class CardAllListUI : UIBase
                 {
                     if (!cardParameterFromId.IsFoil)
                     {
-                        if (!flag)
+                        if (!isNoRedEther)
                         {
-                            if (!favoriteCardList.Contains(num))
+                            if (!favoriteCardList.Contains(cardId))
                             {
-                                long num2 = (long)(possessionCardNum - 3);
-                                string value = num2.ToString() + "," + possessionCardNum.ToString();
-                                this.DestructDict.Add(num.ToString(), value);
+                                long sellCount = (long)(possessionCardNum - 3);
+                                string sellInfo = sellCount.ToString() + "," + possessionCardNum.ToString();
+                                this.DestructDict.Add(cardId.ToString(), sellInfo);
                                 // Rarity is used as a 1-based index into four slots, so a rarity
                                 // outside 1..4 would go out of range.
-                                this.surplusList._cardCount[rarity - 1] += num2;
-                                this.surplusList._redEtherCount[rarity - 1] += num2 * (long)cardParameterFromId.GetRedEther;
+                                this.surplusList._cardCount[rarity - 1] += sellCount;
+                                this.surplusList._redEtherCount[rarity - 1] += sellCount * (long)cardParameterFromId.GetRedEther;
                             }
                         }
                     }
@@ -951,22 +951,22 @@ public class CardAllListUI : UIBase
         this.surplusListSave.CopyFrom(this.surplusList);
         this._redCountBeforeSurplusSell = PlayerStaticData.UserRedEtherCount;
         SystemText systemText = Data.SystemText;
-        long num = this.SurplusCardSellDialogReallityLabelSet(this.SellAllDialogObjs, this.surplusList);
+        long totalRedEther = this.SurplusCardSellDialogReallityLabelSet(this.SellAllDialogObjs, this.surplusList);
         this.LabelsValueSell[0].text = systemText.Get("Card_0079", new string[]
         {
-            num.ToString()
+            totalRedEther.ToString()
         });
         this.LabelsValueSell[1].text = PlayerStaticData.UserRedEtherCount.ToString();
         this.LabelsValueSell[2].text = systemText.Get("Card_0094", new string[]
         {
-            (PlayerStaticData.UserRedEtherCount + num).ToString()
+            (PlayerStaticData.UserRedEtherCount + totalRedEther).ToString()
         });
     }
 
     private long SurplusCardSellDialogReallityLabelSet(NguiObjs[] objs, CardAllListUI.SurplusList surpluseList)
     {
         SystemText systemText = Data.SystemText;
-        long num = 0L;
+        long totalRedEther = 0L;
         // Rows run from highest rarity down: row 0 shows rarity 4 and reads slot 3.
         for (int i = 0; i < 4; i++)
         {
@@ -981,9 +981,9 @@ public class CardAllListUI : UIBase
             });
             // The sum reads slot i, not 3-i; every slot is still added once, so the total is the
             // same.
-            num += (long)surpluseList._redEtherCount[i];
+            totalRedEther += (long)surpluseList._redEtherCount[i];
         }
-        return num;
+        return totalRedEther;
     }
 
     private void StartDestructAll()
@@ -1048,25 +1048,25 @@ public class CardAllListUI : UIBase
         int possessionCardNum = dataMgr.GetPossessionCardNum(card.CardId, false);
         int spotCardNum = dataMgr.SpotCardData.GetSpotCardNum(card.CardId);
         // The change flag compares with the count shown before the update.
-        bool flag = card.MainCardNum != possessionCardNum;
+        bool isChanged = card.MainCardNum != possessionCardNum;
         card.MainCardNum = possessionCardNum;
         card.SubCardNum = spotCardNum;
         this.SetCardNum(card.CardObj, possessionCardNum, spotCardNum);
-        return flag;
+        return isChanged;
     }
 
-    private void SetCardNum(GameObject card, int num, int spotCardNum)
+    private void SetCardNum(GameObject card, int possessionCardNum, int spotCardNum)
     {
         CardListTemplate component = card.GetComponent<CardListTemplate>();
         if (component == null)
         {
             return;
         }
-        component.SetNum(num, spotCardNum);
+        component.SetNum(possessionCardNum, spotCardNum);
         // In craft mode a card with no copies, owned or spot, is grayed and its count hidden.
         if (this.IsCraft)
         {
-            if (num + spotCardNum > 0)
+            if (possessionCardNum + spotCardNum > 0)
             {
                 component.AttachShaders(this._formatBehavior.CardMasterId);
                 component.ShowNum();
@@ -1188,39 +1188,39 @@ public class CardAllListUI : UIBase
         List<int> filteringIDList = this.GetFilteringIDList(false);
         int count = filteringIDList.Count;
         this.MaxPageIndex = (count - 1) / 16;
-        int num = 0;
-        bool item = false;
-        bool flag = false;
-        List<int> list = new List<int>();
-        num = 0;
+        int pageIndex = 0;
+        bool isFound = false;
+        bool isEnd = false;
+        List<int> pageIdList = new List<int>();
+        pageIndex = 0;
         while (true)
         {
-            list.Clear();
+            pageIdList.Clear();
             for (int j = 0; j < 16; j++)
             {
-                int num2 = num * 16 + j;
-                if (num2 >= count)
+                int idIndex = pageIndex * 16 + j;
+                if (idIndex >= count)
                 {
-                    flag = true;
+                    isEnd = true;
                     break;
                 }
-                list.Add(filteringIDList[num2]);
+                pageIdList.Add(filteringIDList[idIndex]);
                 for (int k = 0; k < this.Cards.CountKind; k++)
                 {
-                    // Once a match is found, item stays true for the rest of this page, so the
+                    // Once a match is found, isFound stays true for the rest of this page, so the
                     // page holding it is returned.
-                    item = (item || (this.Cards.FindWithIndex(k).CardId == filteringIDList[num2]));
+                    isFound = (isFound || (this.Cards.FindWithIndex(k).CardId == filteringIDList[idIndex]));
                 }
             }
-            if (item || flag)
+            if (isFound || isEnd)
             {
                 break;
             }
-            num++;
+            pageIndex++;
         }
-        if (item)
+        if (isFound)
         {
-            return num;
+            return pageIndex;
         }
         return 0;
     }
@@ -1253,12 +1253,12 @@ public class CardAllListUI : UIBase
         });
         // Arrows show only when a page exists in that direction; the grey versions take their
         // place otherwise.
-        bool flag = this.PageIndex + 1 <= this.MaxPageIndex;
-        bool flag2 = this.PageIndex - 1 >= 0;
-        this.BtnNextPage.gameObject.SetActive(flag);
-        this.BtnPrevPage.gameObject.SetActive(flag2);
-        this.BtnNextPageGrayout.gameObject.SetActive(!flag);
-        this.BtnPrevPageGrayout.gameObject.SetActive(!flag2);
+        bool hasNextPage = this.PageIndex + 1 <= this.MaxPageIndex;
+        bool hasPrevPage = this.PageIndex - 1 >= 0;
+        this.BtnNextPage.gameObject.SetActive(hasNextPage);
+        this.BtnPrevPage.gameObject.SetActive(hasPrevPage);
+        this.BtnNextPageGrayout.gameObject.SetActive(!hasNextPage);
+        this.BtnPrevPageGrayout.gameObject.SetActive(!hasPrevPage);
         this.NoCardLabel.gameObject.SetActive(this.Cards.CountKind <= 0);
         this.RepositionAllList(false);
         // Slides the new page in only while a page turn is running; filter changes appear in

@@ -212,10 +212,10 @@ public class RankMatchBattleResult : MonoBehaviour
 		BlackBg.alpha = 0f;
 		PromoRankIcon.alpha = 0f;
 		// The next-rank row is hidden at max rank, or at master when grand master is unavailable.
-		bool flag = !PlayerStaticData.IsMaxRank(format);
+		bool showNextRank = !PlayerStaticData.IsMaxRank(format);
 		if (!UserRank.IsGrandMasterAvailability)
 		{
-			flag = !PlayerStaticData.IsMasterRank(format);
+			showNextRank = !PlayerStaticData.IsMasterRank(format);
 		}
 
 		RankExpNextTitle.text = Data.SystemText.Get("Battle_0206");
@@ -223,9 +223,9 @@ public class RankMatchBattleResult : MonoBehaviour
 		WinsObj.labels[1].text = Data.SystemText.Get("Battle_0466");
 		RankExpBonusInfo.text = Data.SystemText.Get("Battle_0465");
 		RankExpTitle.text = Data.SystemText.Get(PlayerStaticData.IsMasterRank(format) ? "Common_0048" : "Common_0047");
-		RankGaugeParent.SetActive(flag && !PlayerStaticData.IsGrandMasterRank(format));
-		RankExpNextTitle.gameObject.SetActive(flag);
-		RankExpNextLabel.gameObject.SetActive(flag);
+		RankGaugeParent.SetActive(showNextRank && !PlayerStaticData.IsGrandMasterRank(format));
+		RankExpNextTitle.gameObject.SetActive(showNextRank);
+		RankExpNextLabel.gameObject.SetActive(showNextRank);
 	}
 
 	public void GetServerData()
@@ -304,27 +304,27 @@ public class RankMatchBattleResult : MonoBehaviour
 		_beforeRankExp = (PlayerStaticData.IsMasterRank(format) ? PlayerStaticData.UserMasterPoint(format) : PlayerStaticData.UserBattlePoint(format));
 		if (dataMgr.IsFormatEnableBattleType() && UserRank.IsGrandMasterAvailability && PlayerStaticData.IsMasterRank(format) && !PlayerStaticData.IsMaxRank(format))
 		{
-			int num2 = PlayerStaticData.UserBattlePointEachRankCurrentFormat();
-			int num3 = data.AfterMasterPoint - PlayerStaticData.UserMasterPointCurrentFormat();
+			int battlePointEachRank = PlayerStaticData.UserBattlePointEachRankCurrentFormat();
+			int gainedMasterPoint = data.AfterMasterPoint - PlayerStaticData.UserMasterPointCurrentFormat();
 			// Starting points here are the per-rank battle points less the master points gained in
 			// this match.
-			_beforeRankExp = num2 - num3;
+			_beforeRankExp = battlePointEachRank - gainedMasterPoint;
 		}
 		_rankExpList.Clear();
 		_rankInfoList = Data.Load.data.RankInfoList;
-		bool flag = true;
+		bool useMasterPoint = true;
 		if (Data.CurrentFormat == Format.Crossover)
 		{
 			_rankInfoList = Data.Crossover.GetRankInfoRawList();
-			flag = false;
+			useMasterPoint = false;
 		}
 		if (dataMgr.IsFormatEnableBattleType())
 		{
 			for (int i = 0; i < _rankInfoList.Count; i++)
 			{
-				// When the flag is set, entries from index 24 on count master points instead of
+				// When useMasterPoint is set, entries from index 24 on count master points instead of
 				// battle points; Crossover lists always use battle points.
-				if (flag && i >= 24)
+				if (useMasterPoint && i >= 24)
 				{
 					_rankExpList.Add(_rankInfoList[i]._necessaryMasterPoint);
 				}
@@ -614,15 +614,15 @@ public class RankMatchBattleResult : MonoBehaviour
 		yield return new WaitForSeconds(0.5f);
 	}
 
-	public void SetRankExp(int num, bool isLvUpCheck)
+	public void SetRankExp(int animatedExp, bool isLvUpCheck)
 	{
 		if (!GameMgr.GetIns().GetDataMgr().IsFormatEnableBattleType())
 		{
 			return;
 		}
-		// num is the animated amount from 0 up to BasicExp_and_SuperiorBonus, so the label and
+		// animatedExp is the animated amount from 0 up to BasicExp_and_SuperiorBonus, so the label and
 		// gauge move step by step.
-		_rankExp = _beforeRankExp + num;
+		_rankExp = _beforeRankExp + animatedExp;
 
 		// 現在ランクがマスターの場合、マスターフラグを除いて再計算
 		if (UserRank.IsGrandMasterAvailability && PlayerStaticData.IsMasterRankCurrentFormat())
@@ -632,17 +632,17 @@ public class RankMatchBattleResult : MonoBehaviour
 		}
 		_rankLv = GetRankLv(_rankExp);
 
-		int num2 = GetRankIndexFromRankID(_rankLv);
+		int rankIndex = GetRankIndexFromRankID(_rankLv);
 		_nowRankExp = GetRankExpNow(_rankExp);
 
 		CorrectGrandMasterRankLvAndExpNow();
 
 		// Points left to the next rank are clamped at zero so the label never shows a negative
 		// value once the gauge overshoots the rank's threshold.
-		_nextRankExp = Mathf.Max(0, _rankExpList[num2] - _nowRankExp);
+		_nextRankExp = Mathf.Max(0, _rankExpList[rankIndex] - _nowRankExp);
 		if (PlayerStaticData.IsMasterRankCurrentFormat())
 		{
-			RankExpLabel.text = (_beforeRankExp + num).ToString();
+			RankExpLabel.text = (_beforeRankExp + animatedExp).ToString();
 		}
 		else
 		{
@@ -655,16 +655,16 @@ public class RankMatchBattleResult : MonoBehaviour
 		{
 			// The add label shows what remains to be added, counting down toward zero; a leading
 			// plus is added only while the remainder is not negative.
-			RankExpAddLabel.text = (BasicExp_and_SuperiorBonus - num >= 0 ? "+" : "") + (BasicExp_and_SuperiorBonus - num).ToString();
+			RankExpAddLabel.text = (BasicExp_and_SuperiorBonus - animatedExp >= 0 ? "+" : "") + (BasicExp_and_SuperiorBonus - animatedExp).ToString();
 		}
 		else
 		{
-			RankExpAddLabel.text = (BasicExp_and_SuperiorBonus - num).ToString();
+			RankExpAddLabel.text = (BasicExp_and_SuperiorBonus - animatedExp).ToString();
 		}
 
 		// The gauge ratio is capped at 1 because the points into the rank can exceed its
 		// requirement, for example 1200 of 1000 still draws a full bar.
-		RankGaugeBar.Value = Mathf.Min((float)_nowRankExp / (float)_rankExpList[num2], 1f);
+		RankGaugeBar.Value = Mathf.Min((float)_nowRankExp / (float)_rankExpList[rankIndex], 1f);
 		// _rankLvPrev advances with each level reached, so the sound and effect play once per new
 		// level.
 		if (isLvUpCheck && _rankLv > _rankLvPrev)
@@ -686,11 +686,11 @@ public class RankMatchBattleResult : MonoBehaviour
 		return (int)rank >= Data.Load.data.RankInfoList.Count;
 	}
 
-	private void SetRankExpBonus(int num)
+	private void SetRankExpBonus(int animatedBonus)
 	{
 		// The bonus is added on top of the base amount and capped at the server's AfterExp, so the
 		// bar never passes the final value.
-		_rankExp = Mathf.Min(_beforeRankExp + BasicExp_and_SuperiorBonus + num, Data.RankMatchFinish.data.AfterExp);
+		_rankExp = Mathf.Min(_beforeRankExp + BasicExp_and_SuperiorBonus + animatedBonus, Data.RankMatchFinish.data.AfterExp);
 		RankExpLabel.text = _rankExp.ToString();
 
 		// 現在ランクがマスターの場合、マスターフラグを除いて再計算
@@ -702,14 +702,14 @@ public class RankMatchBattleResult : MonoBehaviour
 		_rankLv = GetRankLv(_rankExp);
 		_nowRankExp = GetRankExpNow(_rankExp);
 
-		int num2 = GetRankIndexFromRankID(_rankLv);
+		int rankIndex = GetRankIndexFromRankID(_rankLv);
 		CorrectGrandMasterRankLvAndExpNow();
-		_nextRankExp = Mathf.Max(0, _rankExpList[num2] - _nowRankExp);
+		_nextRankExp = Mathf.Max(0, _rankExpList[rankIndex] - _nowRankExp);
 		// Unlike SetRankExp, the max-rank check here uses the player's stored format.
 		RankExpNextLabel.text = (PlayerStaticData.IsMaxRank(Data.CurrentFormat) ? "-" : _nextRankExp.ToString());
-		// Shows the bonus still to be added, counting down toward zero as num rises.
-		RankExpBonusLabel.text = (RankExpBonus - num >= 0 ? "+" : "") + (RankExpBonus - num);
-		RankGaugeBar.Value = Mathf.Min((float)_nowRankExp / (float)_rankExpList[num2], 1f);
+		// Shows the bonus still to be added, counting down toward zero as animatedBonus rises.
+		RankExpBonusLabel.text = (RankExpBonus - animatedBonus >= 0 ? "+" : "") + (RankExpBonus - animatedBonus);
+		RankGaugeBar.Value = Mathf.Min((float)_nowRankExp / (float)_rankExpList[rankIndex], 1f);
 		// Unlike SetRankExp, the level-up effect here fires without a check flag.
 		if (_rankLv > _rankLvPrev)
 		{
@@ -755,9 +755,9 @@ public class RankMatchBattleResult : MonoBehaviour
 		// iTween calls UpdateRankExp by name with the eased value, so these method names must stay
 		// unchanged.
 		iTween.ValueTo(base.gameObject, iTween.Hash("from", 0, "to", BasicExp_and_SuperiorBonus, "time", 0.5f, "delay", 0.5f, "onstart", "StartRankExp", "onupdate", "UpdateRankExp", "oncomplete", "CompleteRankExp", "easetype", iTween.EaseType.easeOutQuad));
-		bool flag = BasicExp_and_SuperiorBonus >= 0;
-		RankExpAddLabel.text = (flag ? "+" : string.Empty) + BasicExp_and_SuperiorBonus.ToString();
-		RankExpAddLabel.color = (flag ? BattleResultUIController.PLUS_START_COLOR : BattleResultUIController.MINUS_START_COLOR);
+		bool isPlus = BasicExp_and_SuperiorBonus >= 0;
+		RankExpAddLabel.text = (isPlus ? "+" : string.Empty) + BasicExp_and_SuperiorBonus.ToString();
+		RankExpAddLabel.color = (isPlus ? BattleResultUIController.PLUS_START_COLOR : BattleResultUIController.MINUS_START_COLOR);
 		TweenAlpha.Begin(RankExpAddLabel.gameObject, 0.3f, 1f);
 		iTween.MoveFrom(RankExpAddLabel.gameObject, iTween.Hash("y", RankExpAddLabel.transform.localPosition.y - 10f, "time", 0.3f, "islocal", true, "easetype", iTween.EaseType.easeOutExpo));
 	}
@@ -787,14 +787,14 @@ public class RankMatchBattleResult : MonoBehaviour
 		RankGaugeEfc.Play();
 	}
 
-	private void UpdateRankExp(int num)
+	private void UpdateRankExp(int animatedExp)
 	{
-		SetRankExp(num, true);
+		SetRankExp(animatedExp, true);
 	}
 
-	private void UpdateRankExpBonus(int num)
+	private void UpdateRankExpBonus(int animatedBonus)
 	{
-		SetRankExpBonus(num);
+		SetRankExpBonus(animatedBonus);
 	}
 
 	private void CompleteRankExp()
@@ -833,28 +833,28 @@ public class RankMatchBattleResult : MonoBehaviour
 	/// </summary>
 	private int GetRankLv(int currentExp)
 	{
-		int num = 1;
-		int num2 = 0;
+		int rankLv = 1;
+		int expTotal = 0;
 		if (_isRankFix)
 		{
-			num = _rankLvPrev;
+			rankLv = _rankLvPrev;
 		}
 		else
 		{
-			num = _rankInfoList[0].RankId;
+			rankLv = _rankInfoList[0].RankId;
 			for (int i = 0; i < _rankExpList.Count; i++)
 			{
 				// The running total is cumulative, so with requirements 100, 200 and 300, 250
 				// points stop at the second entry and give the first rank's id plus one.
-				num2 += _rankExpList[i];
-				if (currentExp < num2)
+				expTotal += _rankExpList[i];
+				if (currentExp < expTotal)
 				{
 					break;
 				}
-				num = _rankInfoList[i].RankId + 1;
+				rankLv = _rankInfoList[i].RankId + 1;
 			}
 		}
-		return Mathf.Min(num, _rankLvMax);
+		return Mathf.Min(rankLv, _rankLvMax);
 	}
 
 	/// <summary>
@@ -864,37 +864,37 @@ public class RankMatchBattleResult : MonoBehaviour
 	/// </summary>
 	private int GetRankExpNow(int currentExp)
 	{
-		int num2;
+		int expNow;
 		if (_isRankFix)
 		{
 			// Rank ids start at 1 here, so the number of ranks below equals the id minus one;
 			// Crossover ids start elsewhere and are offset by its first id.
-			int num = _rankLv - 1;
+			int lowerRankCount = _rankLv - 1;
 			if (Data.CurrentFormat == Format.Crossover)
 			{
 				// クロスオーバーはランクIDが通常と異なる為、変換しておく
-				num = _rankLv - Data.Crossover.GetRankInfoRawList()[0].RankId;
+				lowerRankCount = _rankLv - Data.Crossover.GetRankInfoRawList()[0].RankId;
 			}
-			num2 = currentExp;
-			for (int i = 0; i < num; i++)
+			expNow = currentExp;
+			for (int i = 0; i < lowerRankCount; i++)
 			{
-				num2 -= _rankExpList[i];
+				expNow -= _rankExpList[i];
 			}
-			num2 = Mathf.Min(num2, _rankExpList[num]);
+			expNow = Mathf.Min(expNow, _rankExpList[lowerRankCount]);
 		}
 		else
 		{
-			num2 = currentExp;
+			expNow = currentExp;
 			for (int i = 0; i < _rankExpList.Count; i++)
 			{
-				if (num2 < _rankExpList[i])
+				if (expNow < _rankExpList[i])
 				{
 					break;
 				}
-				num2 -= _rankExpList[i];
+				expNow -= _rankExpList[i];
 			}
 		}
-		return num2;
+		return expNow;
 	}
 
 	/// <summary>
