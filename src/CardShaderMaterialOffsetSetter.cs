@@ -74,23 +74,23 @@ public class CardShaderMaterialOffsetSetter : MonoBehaviour
 		{
 			_childObjects = base.transform.GetComponentsInChildren<LineRenderer>();
 		}
-		int num = 0;
+		int lineIndex = 0;
 		LineRenderer[] childObjects = _childObjects;
 		foreach (LineRenderer lineRenderer in childObjects)
 		{
 			// Each stroke is 0.04 long, centred on the handle.
-			float num2 = 0.02f;
-			if (num == 0)
+			float halfLength = 0.02f;
+			if (lineIndex == 0)
 			{
-				lineRenderer.SetPosition(0, nowPoint + Vector3.down * num2);
-				lineRenderer.SetPosition(1, nowPoint + Vector3.up * num2);
+				lineRenderer.SetPosition(0, nowPoint + Vector3.down * halfLength);
+				lineRenderer.SetPosition(1, nowPoint + Vector3.up * halfLength);
 			}
 			else
 			{
-				lineRenderer.SetPosition(0, nowPoint + Vector3.right * num2);
-				lineRenderer.SetPosition(1, nowPoint + Vector3.left * num2);
+				lineRenderer.SetPosition(0, nowPoint + Vector3.right * halfLength);
+				lineRenderer.SetPosition(1, nowPoint + Vector3.left * halfLength);
 			}
-			num++;
+			lineIndex++;
 		}
 	}
 }

@@ -23,10 +23,10 @@ public class SetResetShader : MonoBehaviour
 			return;
 		}
 		bReset = false;
-		int num = iMode;
-		if (num != 0)
+		int mode = iMode;
+		if (mode != 0)
 		{
-			if (num != 1)
+			if (mode != 1)
 			{
 				return;
 			}
@@ -41,8 +41,8 @@ public class SetResetShader : MonoBehaviour
 					{
 					case "sleeve_1":
 					{
-						string name3 = ((UnityEngine.Object)material.shader).ToString().Replace(" (UnityEngine.Shader)", "");
-						material.shader = Shader.Find(name3);
+						string shaderName = ((UnityEngine.Object)material.shader).ToString().Replace(" (UnityEngine.Shader)", "");
+						material.shader = Shader.Find(shaderName);
 						break;
 					}
 					case "sleeve_2":
@@ -63,8 +63,8 @@ public class SetResetShader : MonoBehaviour
 			// A failure on one material is swallowed, so the remaining materials are still reset.
 			try
 			{
-				string name = ((UnityEngine.Object)material2.shader).ToString().Replace(" (UnityEngine.Shader)", "");
-				material2.shader = Shader.Find(name);
+				string shaderName = ((UnityEngine.Object)material2.shader).ToString().Replace(" (UnityEngine.Shader)", "");
+				material2.shader = Shader.Find(shaderName);
 			}
 			catch
 			{

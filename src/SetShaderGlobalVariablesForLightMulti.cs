@@ -58,23 +58,23 @@ public class SetShaderGlobalVariablesForLightMulti : MonoBehaviour
 	private void Update()
 	{
 		// A small shared jitter, never beyond ±0.001, is added to all six factors.
-		float num = Mathf.Sin(Time.timeSinceLevelLoad * 0.5f) * Mathf.Sin(Time.timeSinceLevelLoad * 5f) * 0.001f;
-		float num2 = Mathf.Cos(Time.timeSinceLevelLoad * m_ShaderProperty_Speed1);
-		float num3 = Mathf.Cos(Time.timeSinceLevelLoad * m_ShaderProperty_Speed2);
-		float num4 = Mathf.Cos(Time.timeSinceLevelLoad * m_ShaderProperty_Speed3);
+		float jitter = Mathf.Sin(Time.timeSinceLevelLoad * 0.5f) * Mathf.Sin(Time.timeSinceLevelLoad * 5f) * 0.001f;
+		float wave1 = Mathf.Cos(Time.timeSinceLevelLoad * m_ShaderProperty_Speed1);
+		float wave2 = Mathf.Cos(Time.timeSinceLevelLoad * m_ShaderProperty_Speed2);
+		float wave3 = Mathf.Cos(Time.timeSinceLevelLoad * m_ShaderProperty_Speed3);
 		// Factors 1–2, 3–4 and 5–6 are the x and y of waves 1, 2 and 3. Each is scaled by
 		// cos(time*speed)*amplitude.
-		float value = m_Direction1.x * num2 * m_ShaderProperty_Amplitude1 + num;
-		float value2 = m_Direction1.y * num2 * m_ShaderProperty_Amplitude1 + num;
-		float value3 = m_Direction2.x * num3 * m_ShaderProperty_Amplitude2 + num;
-		float value4 = m_Direction2.y * num3 * m_ShaderProperty_Amplitude2 + num;
-		float value5 = m_Direction3.x * num4 * m_ShaderProperty_Amplitude3 + num;
-		float value6 = m_Direction3.y * num4 * m_ShaderProperty_Amplitude3 + num;
-		Shader.SetGlobalFloat("_LightMulti_Factor1", value);
-		Shader.SetGlobalFloat("_LightMulti_Factor2", value2);
-		Shader.SetGlobalFloat("_LightMulti_Factor3", value3);
-		Shader.SetGlobalFloat("_LightMulti_Factor4", value4);
-		Shader.SetGlobalFloat("_LightMulti_Factor5", value5);
-		Shader.SetGlobalFloat("_LightMulti_Factor6", value6);
+		float factor1 = m_Direction1.x * wave1 * m_ShaderProperty_Amplitude1 + jitter;
+		float factor2 = m_Direction1.y * wave1 * m_ShaderProperty_Amplitude1 + jitter;
+		float factor3 = m_Direction2.x * wave2 * m_ShaderProperty_Amplitude2 + jitter;
+		float factor4 = m_Direction2.y * wave2 * m_ShaderProperty_Amplitude2 + jitter;
+		float factor5 = m_Direction3.x * wave3 * m_ShaderProperty_Amplitude3 + jitter;
+		float factor6 = m_Direction3.y * wave3 * m_ShaderProperty_Amplitude3 + jitter;
+		Shader.SetGlobalFloat("_LightMulti_Factor1", factor1);
+		Shader.SetGlobalFloat("_LightMulti_Factor2", factor2);
+		Shader.SetGlobalFloat("_LightMulti_Factor3", factor3);
+		Shader.SetGlobalFloat("_LightMulti_Factor4", factor4);
+		Shader.SetGlobalFloat("_LightMulti_Factor5", factor5);
+		Shader.SetGlobalFloat("_LightMulti_Factor6", factor6);
 	}
 }
