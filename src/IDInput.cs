@@ -136,8 +136,8 @@ public class IDInput : MonoBehaviour
     {
         if (InputIndex <= _maxIndex)
         {
-            var num = g.name;
-            _currentLayout._label[InputIndex].text = num;
+            var digit = g.name;
+            _currentLayout._label[InputIndex].text = digit;
             JoinNums();
             InputIndex++;
             GameMgr.GetIns().GetSoundMgr().PlaySe(Se.TYPE.SYS_TOGGLE_ON);

@@ -49,12 +49,12 @@ public partial class LoadingDownLoadCardView
 			SystemText textData = Data.SystemText;
 			_ = Data.Load.data.ResourceDlViewID;
 			CardParam = CardMaster.GetInstance(CardMaster.CardMasterId.Default).GetCardParameterFromId(cardId);
-			bool flag = CardParam.CharType == CardBasePrm.CharaType.NORMAL;
+			bool isFollower = CardParam.CharType == CardBasePrm.CharaType.NORMAL;
 			CardName = textData.Get(string.Format(FORMAT_CARD_NAME, cardId));
 			CardNormalDesc = textData.Get(string.Format(FORMAT_DESC_NORMAL, cardId));
 			// Only followers (NORMAL) have an evolved description; other card types get an empty
 			// string.
-			if (flag)
+			if (isFollower)
 			{
 				CardEvolDesc = textData.Get(string.Format(FORMAT_DESC_EVO, cardId));
 			}

@@ -120,15 +120,15 @@ public partial class LoadingDownLoadCardView : MonoBehaviour
 			TweenAlpha.Begin(CardObjectTransform.gameObject, 0f, 1f);
 			_cardDataAccessor = new LoadSceneCardDataAccessor(GetCardIdList());
 			ChangeLoadCardInfo(_cardDataAccessor.CurrentCardData, _cardDataAccessor.CurrentIndex);
-			GameObject gameObject = indicatorBase.transform.parent.gameObject;
+			GameObject indicatorParent = indicatorBase.transform.parent.gameObject;
 			_indicatorList.Add(indicatorBase);
 			// indicatorBase is the first dot, so only CardNum - 1 copies are added; with 3 cards,
 			// 2 clones are made.
 			for (int i = 1; i < _cardDataAccessor.CardNum; i++)
 			{
-				_indicatorList.Add(NGUITools.AddChild(gameObject, indicatorBase.gameObject).GetComponent<UIToggle>());
+				_indicatorList.Add(NGUITools.AddChild(indicatorParent, indicatorBase.gameObject).GetComponent<UIToggle>());
 			}
-			gameObject.GetComponent<UIGrid>().Reposition();
+			indicatorParent.GetComponent<UIGrid>().Reposition();
 			UpdateIndicator(_cardDataAccessor.CurrentIndex);
 			onReady.Call();
 		});
@@ -140,13 +140,13 @@ public partial class LoadingDownLoadCardView : MonoBehaviour
 	/// </summary>
 	private List<int> CreateCardIdList()
 	{
-		Dictionary<int, List<int>> dictionary = LoadCardIdList();
-		if (dictionary.TryGetValue(Data.Load.data.RotationLatestCardPackId, out var value))
+		Dictionary<int, List<int>> cardIdListByPack = LoadCardIdList();
+		if (cardIdListByPack.TryGetValue(Data.Load.data.RotationLatestCardPackId, out var cardIdList))
 		{
-			return value;
+			return cardIdList;
 		}
 		Debug.LogError($"カードパックID[{Data.Load.data.RotationLatestCardPackId}]が見つかりません");
-		return dictionary.FirstOrDefault().Value;
+		return cardIdListByPack.FirstOrDefault().Value;
 	}
 
 	private Dictionary<int, List<int>> LoadCardIdList()
@@ -154,26 +154,26 @@ public partial class LoadingDownLoadCardView : MonoBehaviour
 		// The second argument to ConvertCSV_Array is passed as true. Rows whose first column is
 		// not an integer are skipped, and cells that fail to parse are dropped, so a card ID list
 		// can come out shorter than its row.
-		List<string[]> list = Cute.Utility.ConvertCSV_Array((Resources.Load("CSV/load_card") as TextAsset).ToString(), true);
-		Dictionary<int, List<int>> dictionary = new Dictionary<int, List<int>>();
-		foreach (string[] item in list)
+		List<string[]> csvRows = Cute.Utility.ConvertCSV_Array((Resources.Load("CSV/load_card") as TextAsset).ToString(), true);
+		Dictionary<int, List<int>> cardIdListByPack = new Dictionary<int, List<int>>();
+		foreach (string[] row in csvRows)
 		{
-			if (!int.TryParse(item[0], out var result))
+			if (!int.TryParse(row[0], out var packId))
 			{
 				continue;
 			}
-			List<int> list2 = new List<int>(list.Count);
-			for (int i = 1; i < item.Length; i++)
+			List<int> cardIdList = new List<int>(csvRows.Count);
+			for (int i = 1; i < row.Length; i++)
 			{
-				if (int.TryParse(item[i], out var result2))
+				if (int.TryParse(row[i], out var cardId))
 				{
-					list2.Add(result2);
+					cardIdList.Add(cardId);
 				}
 			}
 			// A repeated pack ID overwrites the earlier row, so the last row wins.
-			dictionary[result] = list2;
+			cardIdListByPack[packId] = cardIdList;
 		}
-		return dictionary;
+		return cardIdListByPack;
 	}
 
 	/// <summary>
@@ -327,8 +327,8 @@ public partial class LoadingDownLoadCardView : MonoBehaviour
 			SetViewCardText(cardData.CardEvolDesc, _followerEvoSkillLabel, _evoTextLineCreater);
 			// The evolved section is placed 44 units below the bottom of the resized normal-skill
 			// label. For example, a label at y = -10 with height 60 puts it at y = -114.
-			float num = _followerNormalSkillLabel.transform.localPosition.y - (float)_followerNormalSkillLabel.height - 44f;
-			_followerEvoTopRootObj.transform.localPosition = new Vector3(_followerEvoTopRootObj.transform.localPosition.x, num);
+			float evoTopY = _followerNormalSkillLabel.transform.localPosition.y - (float)_followerNormalSkillLabel.height - 44f;
+			_followerEvoTopRootObj.transform.localPosition = new Vector3(_followerEvoTopRootObj.transform.localPosition.x, evoTopY);
 		}
 	}
 
@@ -360,14 +360,14 @@ public partial class LoadingDownLoadCardView : MonoBehaviour
 			_cardDataAccessor.UpdateIndexToNext();
 		}
 		GameMgr.GetIns().GetSoundMgr().PlaySe(Se.TYPE.SYS_SLIDE_BTN, false);
-		TweenPosition component = CardObjectTransform.GetComponent<TweenPosition>();
-		TweenRotation component2 = CardObjectTransform.GetComponent<TweenRotation>();
+		TweenPosition tweenPosition = CardObjectTransform.GetComponent<TweenPosition>();
+		TweenRotation tweenRotation = CardObjectTransform.GetComponent<TweenRotation>();
 		_defaultPosCardSprite = CardObjectTransform.transform.localPosition;
 		_defaultRotCardSprite = CardObjectTransform.transform.localRotation;
 		// The idle position and rotation tweens are paused while iTween moves the card; otherwise
 		// the two would fight over the transform. Both are re-enabled at the end.
-		component.enabled = false;
-		component2.enabled = false;
+		tweenPosition.enabled = false;
+		tweenRotation.enabled = false;
 		LoadingEffects[1].gameObject.SetActive(false);
 		// Turning an effect off and then on again restarts it from its first frame.
 		LoadingEffects[2].gameObject.SetActive(false);
@@ -401,8 +401,8 @@ public partial class LoadingDownLoadCardView : MonoBehaviour
 		yield return new WaitForSeconds(0.2f);
 		// The position is snapped back in case the tween stopped just short of the saved pose.
 		CardObjectTransform.transform.localPosition = _defaultPosCardSprite;
-		component.enabled = true;
-		component2.enabled = true;
+		tweenPosition.enabled = true;
+		tweenRotation.enabled = true;
 		IsAnimatingNow = false;
 	}
 

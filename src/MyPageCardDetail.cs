@@ -118,13 +118,13 @@ public class MyPageCardDetail : MonoBehaviour
 	{
 		if (m_IsDrag)
 		{
-			Vector3 vector = m_CardViewPortPoint - UICamera.currentCamera.ScreenToViewportPoint((Vector3)UICamera.lastEventPosition);
+			Vector3 dragOffset = m_CardViewPortPoint - UICamera.currentCamera.ScreenToViewportPoint((Vector3)UICamera.lastEventPosition);
 			// Drag offset in viewport units becomes a tilt: vertical movement turns about x,
 			// horizontal about y, at 100 degrees per full viewport.
-			Vector3 vector2 = new Vector3(0f - vector.y, vector.x, 0f) * 100f;
+			Vector3 tilt = new Vector3(0f - dragOffset.y, dragOffset.x, 0f) * 100f;
 			// Limits the tilt, e.g. an offset of 0.8 gives -80 on x, held at -65.
-			vector2 = new Vector3(Mathf.Clamp(vector2.x, -65f, 35f), Mathf.Clamp(vector2.y, -50f, 50f), 0f);
-			m_CardObj.transform.localEulerAngles = vector2;
+			tilt = new Vector3(Mathf.Clamp(tilt.x, -65f, 35f), Mathf.Clamp(tilt.y, -50f, 50f), 0f);
+			m_CardObj.transform.localEulerAngles = tilt;
 		}
 	}
 

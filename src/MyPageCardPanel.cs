@@ -81,31 +81,31 @@ public partial class MyPageCardPanel : MonoBehaviour
 		{
 			return;
 		}
-		bool flag = false;
+		bool isMaintenance = false;
 		if (Wizard.Data.MaintenanceCodeList.Contains(maintenanceType))
 		{
-			flag = true;
+			isMaintenance = true;
 		}
 		// The list counts only if every listed type is in maintenance; any one missing leaves the
 		// panel active unless the single type matched.
 		if (_maintenanceTypeList != null && _maintenanceTypeList.Length != 0)
 		{
-			bool flag2 = true;
+			bool isAllMaintenance = true;
 			Wizard.NetworkDefine.MAINTENANCE_TYPE[] maintenanceTypeList = _maintenanceTypeList;
 			for (int i = 0; i < maintenanceTypeList.Length; i++)
 			{
 				if (!Wizard.Data.MaintenanceCodeList.Contains(maintenanceTypeList[i]))
 				{
-					flag2 = false;
+					isAllMaintenance = false;
 					break;
 				}
 			}
-			if (flag2)
+			if (isAllMaintenance)
 			{
-				flag = true;
+				isMaintenance = true;
 			}
 		}
-		if (flag)
+		if (isMaintenance)
 		{
 			ShowMaintenance();
 		}

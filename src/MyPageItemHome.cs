@@ -227,19 +227,19 @@ public class MyPageItemHome : MyPageItem
 			CommonBackGround.Instance.EffectVisible = true;
 		}
 		GameObject[] customMyPageHideList = _customMyPageHideList;
-		foreach (GameObject gameObject in customMyPageHideList)
+		foreach (GameObject hideObject in customMyPageHideList)
 		{
-			if (gameObject != null)
+			if (hideObject != null)
 			{
-				gameObject.SetActive(!IsCustomMyPage);
+				hideObject.SetActive(!IsCustomMyPage);
 			}
 		}
 		GameObject[] customMyPageOnlyList = _customMyPageOnlyList;
-		foreach (GameObject gameObject2 in customMyPageOnlyList)
+		foreach (GameObject onlyObject in customMyPageOnlyList)
 		{
-			if (gameObject2 != null)
+			if (onlyObject != null)
 			{
-				gameObject2.SetActive(IsCustomMyPage);
+				onlyObject.SetActive(IsCustomMyPage);
 			}
 		}
 		// The home deck is touched only after its cards have loaded.
@@ -418,13 +418,13 @@ public class MyPageItemHome : MyPageItem
 		if (!_isFinishInitialize && _homeStatic.CardLoadFinish)
 		{
 			_isFinishInitialize = true;
-			GameObject gameObject = _giftButton.gameObject.transform.parent.gameObject;
-			bool activeSelf = gameObject.activeSelf;
+			GameObject giftButtonParent = _giftButton.gameObject.transform.parent.gameObject;
+			bool activeSelf = giftButtonParent.activeSelf;
 			// Toggling the parent off and on forces NGUI to re-run enable on its children, then
 			// restores the earlier active state.
-			gameObject.SetActive(value: false);
-			gameObject.SetActive(value: true);
-			gameObject.SetActive(activeSelf);
+			giftButtonParent.SetActive(value: false);
+			giftButtonParent.SetActive(value: true);
+			giftButtonParent.SetActive(activeSelf);
 		}
 	}
 
@@ -499,11 +499,11 @@ public class MyPageItemHome : MyPageItem
 	private void ToggleUIVisible(bool visible)
 	{
 		GameObject[] hideUIList = _hideUIList;
-		foreach (GameObject gameObject in hideUIList)
+		foreach (GameObject hideObject in hideUIList)
 		{
-			if (gameObject != null)
+			if (hideObject != null)
 			{
-				gameObject.SetActive(visible);
+				hideObject.SetActive(visible);
 			}
 		}
 		// The top bar and footer are hidden with the list; only the restore button is left to
