@@ -40,11 +40,11 @@ public class ArrowControl : MonoBehaviour
 		ArrowEfcList.Add(ArrowEfc);
 		for (int i = 1; i < DivideCnt; i++)
 		{
-			GameObject gameObject = UnityEngine.Object.Instantiate(ArrowEfc);
-			if (!(null == gameObject))
+			GameObject arrowEfcClone = UnityEngine.Object.Instantiate(ArrowEfc);
+			if (!(null == arrowEfcClone))
 			{
-				gameObject.transform.parent = base.transform;
-				ArrowEfcList.Add(gameObject);
+				arrowEfcClone.transform.parent = base.transform;
+				ArrowEfcList.Add(arrowEfcClone);
 			}
 		}
 		// ArrowTarList maps each effect to a curve point. Rotating it marches the effects along

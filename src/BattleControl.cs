@@ -117,18 +117,18 @@ public class BattleControl : UnityEngine.MonoBehaviour
             {
                 // Each tween entry is a hashtable, and its "target" value is the GameObject being
                 // animated.
-                UnityEngine.GameObject gameObject = (UnityEngine.GameObject)iTween.tweens[i]["target"];
-                if (gameObject != null)
+                UnityEngine.GameObject target = (UnityEngine.GameObject)iTween.tweens[i]["target"];
+                if (target != null)
                 {
-                    hashSet.Add(gameObject);
+                    hashSet.Add(target);
                 }
             }
         }
-        foreach (UnityEngine.GameObject gameObject2 in hashSet)
+        foreach (UnityEngine.GameObject target in hashSet)
         {
-            if (gameObject2 != null)
+            if (target != null)
             {
-                iTween.Stop(gameObject2);
+                iTween.Stop(target);
             }
         }
         // Any entries left behind, such as null ones or ones with no target, are dropped here.

@@ -242,15 +242,15 @@ public class BattleStageChoiceWindow : MonoBehaviour
         int tableSize = 1 + restStageNum / MAXNUM_STAGE_PER_TABLE;
         for (int i = 0; i < tableSize; i++)
         {
-            int num = restStageNum;
+            int stageNumInTable = restStageNum;
 
-            if (num >= MAXNUM_STAGE_PER_TABLE)
+            if (stageNumInTable >= MAXNUM_STAGE_PER_TABLE)
             {
-                num = MAXNUM_STAGE_PER_TABLE;
+                stageNumInTable = MAXNUM_STAGE_PER_TABLE;
             }
 
             //新規に参照ロード
-            AddStageTable(i, num);
+            AddStageTable(i, stageNumInTable);
 
             restStageNum -= MAXNUM_STAGE_PER_TABLE;
             if (restStageNum <= 0)
@@ -315,13 +315,13 @@ public class BattleStageChoiceWindow : MonoBehaviour
     private void UpdateStageOffView()
     {
         // Walks pages in creation order, so the running count matches each stage's global index.
-        int num = 0;
+        int stageIndex = 0;
 
         foreach (PageData pageData in _pageList)
         {
             foreach (BattleStageChoiceObject stageData in pageData.StageList)
             {
-                if (SettingOffStageIndexs[num])
+                if (SettingOffStageIndexs[stageIndex])
                 {
                     stageData.SettingOffSelect(true);
                 }
@@ -330,7 +330,7 @@ public class BattleStageChoiceWindow : MonoBehaviour
                     stageData.SettingOffSelect(false);
                 }
 
-                num++;
+                stageIndex++;
             }
         }
     }
@@ -489,16 +489,16 @@ public class BattleStageChoiceWindow : MonoBehaviour
             return false;
         }
 
-        int num = _radioIconClones.Count;
+        int pageCount = _radioIconClones.Count;
         bool isLoop = false;
         // The page wraps at both ends, e.g. going back from page 0 lands on the last page.
         if (newPage < 0)
         {
-            newPage = num - 1;
+            newPage = pageCount - 1;
             isLoop = true;
         }
 
-        if (newPage >= num)
+        if (newPage >= pageCount)
         {
             newPage = 0;
             isLoop = true;

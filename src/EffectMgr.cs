@@ -930,7 +930,7 @@ public partial class EffectMgr
         IList strBlock = JsonMgr.GetJSON("Json/TouchEffectData");
 
         // int オブジェクト数初期化.
-        int num = 0;
+        int effectCount = 0;
 
         // EffectType タイプ初期化.
         EffectType etype = EffectType.NONE;
@@ -955,18 +955,18 @@ public partial class EffectMgr
             string path = block["PATH"].ToString();
 
             // 個数.
-            num = int.Parse(block["NUM"].ToString());
+            effectCount = int.Parse(block["NUM"].ToString());
 
             // エフェクトオブジェクト取得.
             prefabMgr.Load(path);
-            GameObject obj = prefabMgr.Get(path) as GameObject;
+            GameObject effectPrefab = prefabMgr.Get(path) as GameObject;
 
             // インスタンス生成.
-            for (int i = 0; i < num; i++)
+            for (int i = 0; i < effectCount; i++)
             {
-                if (obj != null)
+                if (effectPrefab != null)
                 {
-                    GameObject ins = UnityEngine.Object.Instantiate(obj) as GameObject;
+                    GameObject ins = UnityEngine.Object.Instantiate(effectPrefab) as GameObject;
                     this.SetParticleShader(ins);
                     ins.SetActive(false);
                     ins.transform.parent = _effectContainer.transform;
@@ -1039,7 +1039,7 @@ public partial class EffectMgr
         // json 共通値.
         string path;
         string sePath;
-        int num = 0;
+        int effectCount = 0;
         bool isFollowScale = false;
 
         // efefctData のデータを追加.
@@ -1061,7 +1061,7 @@ public partial class EffectMgr
                 path = block["PATH"].ToString();
 
                 // 個数.
-                num = int.Parse(block["NUM"].ToString());
+                effectCount = int.Parse(block["NUM"].ToString());
 
                 // isFollowScale is reset for each entry, so an entry without SCALE_FOLLOW
                 // defaults to off.
@@ -1071,7 +1071,7 @@ public partial class EffectMgr
                     isFollowScale = block["SCALE_FOLLOW"].ToString() == "1";
                 }
 
-                EffectDetail effectDetail = new EffectDetail(eType, path, sePath, num, isFollowScale);
+                EffectDetail effectDetail = new EffectDetail(eType, path, sePath, effectCount, isFollowScale);
                 effectAssetPathList.Add(Toolbox.ResourcesManager.GetAssetTypePath(path, ResourcesManager.AssetLoadPathType.Effect2D));
                 effectDetailList.Add(effectDetail);
             }

@@ -59,12 +59,12 @@ public class InPlayCardControl
 			{
 				continue;
 			}
-			var gameObject = cardView.GameObject;
+			var cardObject = cardView.GameObject;
 			var position = GetLocalPosition(i, count);
-			iTween.Stop(gameObject);
+			iTween.Stop(cardObject);
 			if (time > 0f)
 			{
-				iTween.MoveTo(gameObject, iTween.Hash(
+				iTween.MoveTo(cardObject, iTween.Hash(
 					"position", position,
 					"time", time,
 					"islocal", true,
@@ -73,7 +73,7 @@ public class InPlayCardControl
 			}
 			else
 			{
-				gameObject.transform.localPosition = position;
+				cardObject.transform.localPosition = position;
 			}
 		}
 	}
