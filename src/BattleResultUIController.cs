@@ -767,12 +767,12 @@ public class BattleResultUIController : MonoBehaviour
 		dialog.ScrollView.panel.leftAnchor.absolute = MISSION_MARGIN;
 		dialog.ScrollView.panel.rightAnchor.absolute = -MISSION_MARGIN;
 
-		var obj = new GameObject("table");
+		var tableObject = new GameObject("table");
 		
 		dialog.ScrollView.contentPivot = UIWidget.Pivot.Top;
-		dialog.AttachToScrollView(obj.transform);	
+		dialog.AttachToScrollView(tableObject.transform);	
 		
-		var table = obj.AddComponent<UITable>();
+		var table = tableObject.AddComponent<UITable>();
 		table.columns = 1;
 		table.keepWithinPanel = true;
 		table.cellAlignment = UIWidget.Pivot.Center;
@@ -785,14 +785,14 @@ public class BattleResultUIController : MonoBehaviour
 		{
 			var missionData = Data.MissionInfo.data.user_mission_list[i];
 			
-			var obj2 = Instantiate(m_MissionBase) as GameObject;
-			obj2.transform.parent = table.transform;
-			obj2.transform.localPosition = Vector3.zero;
-			obj2.transform.localScale = Vector3.one;
-			obj2.SetActive(true);
+			var missionObject = Instantiate(m_MissionBase) as GameObject;
+			missionObject.transform.parent = table.transform;
+			missionObject.transform.localPosition = Vector3.zero;
+			missionObject.transform.localScale = Vector3.one;
+			missionObject.SetActive(true);
 			
-			obj2.GetComponent<UISprite>().width = MISSION_SPRITE_WIDTH;
-            var achievementWindow = obj2.GetComponent<AchievementWindowBase>();
+			missionObject.GetComponent<UISprite>().width = MISSION_SPRITE_WIDTH;
+            var achievementWindow = missionObject.GetComponent<AchievementWindowBase>();
             
             // The fourth argument is false only for the last mission in the list.
             achievementWindow.SetMission(missionData, resourceHandler, false, i != count-1, false);
@@ -893,7 +893,7 @@ public class BattleResultUIController : MonoBehaviour
 		// The level cap equals the number of entries in the experience table, which is rebuilt
 		// from load data each time.
 		_classLvMax = _classExpList.Count;
-		// Shows the pre-battle state (num = 0) with no level-up check, then records that level as
+		// Shows the pre-battle state (animatedExp = 0) with no level-up check, then records that level as
 		// the baseline for level-up detection.
 		SetClassExp(0, false);
 		_classLvPrev = _classLv;
@@ -996,17 +996,17 @@ public class BattleResultUIController : MonoBehaviour
 		ClassGaugeEfc.Play();
 	}
 
-	private void UpdateClassExp(int num)
+	private void UpdateClassExp(int animatedExp)
 	{
-		SetClassExp(num, true);
+		SetClassExp(animatedExp, true);
 	}
 
-	public void SetClassExp(int num, bool isLvUpCheck)
+	public void SetClassExp(int animatedExp, bool isLvUpCheck)
 	{
-		// num is the part of AddClassExp shown so far by the tween. The level and gauge are
+		// animatedExp is the part of AddClassExp shown so far by the tween. The level and gauge are
 		// recomputed from the pre-battle experience each frame, so the gauge follows the running
 		// total.
-		_classExp = _beforeClassExp + num;
+		_classExp = _beforeClassExp + animatedExp;
 		_classLv = GetClassLv(_classExp);
 		_nowClassExp = GetClassExpNow(_classExp);
 		// Indexing with _classLv - 1 is valid because GetClassLv never returns less than 1 or more
@@ -1018,14 +1018,14 @@ public class BattleResultUIController : MonoBehaviour
 		ClassExpNextLabel.text = _nextClassExp.ToString();
 		if (AddClassExp >= 0)
 		{
-			// The label counts down what is still left to add. For a gain of +30 with num at 12 it
+			// The label counts down what is still left to add. For a gain of +30 with animatedExp at 12 it
 			// shows "+18", and "+0" at the end. A negative gain skips the plus sign because
 			// ToString already adds the minus.
-			ClassExpAddLabel.text = ((AddClassExp - num) >= 0 ? "+" : "") + (AddClassExp - num).ToString();
+			ClassExpAddLabel.text = ((AddClassExp - animatedExp) >= 0 ? "+" : "") + (AddClassExp - animatedExp).ToString();
 		}
 		else
 		{
-			ClassExpAddLabel.text = (AddClassExp - num).ToString();
+			ClassExpAddLabel.text = (AddClassExp - animatedExp).ToString();
 		}
 
 		// The fill is a 0..1 ratio. A negative requirement fills the bar.
@@ -1103,7 +1103,7 @@ public class BattleResultUIController : MonoBehaviour
 		selectedClassPrm.SetClassCharaExp(_classExp);
 	}
 
-	private int GetClassLv(int num)
+	private int GetClassLv(int totalExp)
 	{
 		int rt = 1;
 		int sum = 0;
@@ -1111,7 +1111,7 @@ public class BattleResultUIController : MonoBehaviour
 		for (int i = 0; i < _classExpList.Count; ++i)
 		{
 			sum += _classExpList[i];
-			if (num < sum)
+			if (totalExp < sum)
 			{
 				break;
 			}
@@ -1130,10 +1130,10 @@ public class BattleResultUIController : MonoBehaviour
 	/// - 20). Past the last level nothing stops the subtraction, so the remainder can exceed that
 	/// level's requirement; SetClassExp clamps the gauge with Mathf.Min for that case.
 	/// </summary>
-	private int GetClassExpNow(int num)
+	private int GetClassExpNow(int totalExp)
 	{
 
-		int sum = num;
+		int sum = totalExp;
 
 		for (int i = 0; i < _classExpList.Count; ++i)
 		{

@@ -30,13 +30,13 @@ public class PlazField : BackGroundBase
 			this._fieldParticleSystemDictionary.Add("shake_1", this._fieldParticles.transform.Find("shake_1").GetComponent<ParticleSystem>());
 			// Keys are copied to a list so the dictionary's values can be read by index in key
 			// order.
-			List<string> list = new List<string>(this._fieldObjDictionary.Keys);
-			List<GameObject> list2 = new List<GameObject>();
+			List<string> fieldKeys = new List<string>(this._fieldObjDictionary.Keys);
+			List<GameObject> fieldObjects = new List<GameObject>();
 			for (int i = 0; i < this._fieldObjDictionary.Count; i++)
 			{
-				list2.Add(this._fieldObjDictionary[list[i]]);
+				fieldObjects.Add(this._fieldObjDictionary[fieldKeys[i]]);
 			}
-			GameMgr.GetIns().GetEffectMgr().SetUIParticleShader(list2, delegate
+			GameMgr.GetIns().GetEffectMgr().SetUIParticleShader(fieldObjects, delegate
 			{
 				this.SetShaderGlobalColorBG = this.Field.transform.Find("SetMaterialColorBGManager").GetComponent<SetShaderGlobalColorBG>();
 				// IsLoadDone is set last, only after the shader pass has finished and the colour

@@ -27,13 +27,13 @@ public class PriConnField : BackGroundBase
 			this._fieldParticles = this._fieldModel.transform.Find("Particles1003").gameObject;
 			// Only a shake system is registered, under the key RunFieldShake reads.
 			this._fieldParticleSystemDictionary.Add("shake", this._fieldParticles.transform.Find("shake").GetComponent<ParticleSystem>());
-			List<string> list = new List<string>(this._fieldObjDictionary.Keys);
-			List<GameObject> list2 = new List<GameObject>();
+			List<string> fieldKeys = new List<string>(this._fieldObjDictionary.Keys);
+			List<GameObject> fieldObjects = new List<GameObject>();
 			for (int i = 0; i < this._fieldObjDictionary.Count; i++)
 			{
-				list2.Add(this._fieldObjDictionary[list[i]]);
+				fieldObjects.Add(this._fieldObjDictionary[fieldKeys[i]]);
 			}
-			GameMgr.GetIns().GetEffectMgr().SetUIParticleShader(list2, delegate
+			GameMgr.GetIns().GetEffectMgr().SetUIParticleShader(fieldObjects, delegate
 			{
 				this.SetShaderGlobalColorBG = this.Field.transform.Find("SetMaterialColorBGManager").GetComponent<SetShaderGlobalColorBG>();
 				this.IsLoadDone = true;

@@ -535,8 +535,8 @@ public class ReplayBattlePlayer : BattlePlayer
             this._chosenCards.Add(this._choiceCards[chosenCardIndexList[index]]);
             if (chosenCardIndexList.Count > 1)
             {
-                GameObject gameObject = this.BattleView.GetCheckFromIndex(chosenCardIndexList[index]);
-                ChoiceUtility.ToggleChoiceButtonSprite((GameObject)null, gameObject, true, 0, false, false);
+                GameObject checkObject = this.BattleView.GetCheckFromIndex(chosenCardIndexList[index]);
+                ChoiceUtility.ToggleChoiceButtonSprite((GameObject)null, checkObject, true, 0, false, false);
             }
         }
         this._isTransformSelect = hasSelectionSkill;
@@ -554,16 +554,16 @@ public class ReplayBattlePlayer : BattlePlayer
             this._isSelectComplete = true;
         this._replayBattleMgr.IsChoiceSelecting = false;
         // Resources are unloaded only when no copy of the card is in hand.
-        bool flag = ChoiceUtility.DoesDuplicateCardNotExistInHand(card);
+        bool isNoDuplicateInHand = ChoiceUtility.DoesDuplicateCardNotExistInHand(card);
         ParallelVfxPlayer parallelVfx2 = ParallelVfxPlayer.Create();
         // Transform-type choices, including choice brave, become the played card; other choices
         // move the acting card to the chosen card's position.
-        bool flag2 = card.Skills.HaveChoiceTransformSkill() || isChoiceBrave;
+        bool isTransformChoice = card.Skills.HaveChoiceTransformSkill() || isChoiceBrave;
         foreach (BattleCardBase choiceCard in this._choiceCards)
         {
             if (this._chosenCards.Contains(choiceCard))
             {
-                if (flag2)
+                if (isTransformChoice)
                 {
                     if (!hasSelectionSkill && !isChoiceBrave)
                         card.BattleCardView.Transform.position = choiceCard.BattleCardView.Transform.position;
@@ -579,12 +579,12 @@ public class ReplayBattlePlayer : BattlePlayer
                 }
                 // If several cards are chosen, the last one in _choiceCards order is the one kept.
                 this._transformChoiceCard = choiceCard;
-                if (flag2 & hasSelectionSkill)
+                if (isTransformChoice & hasSelectionSkill)
                     battleCardBase1 = choiceCard;
             }
             if (battleCardBase1 != choiceCard)
             {
-                if (flag)
+                if (isNoDuplicateInHand)
                     choiceCard.UnloadResource();
                 parallelVfx2.Register(InstantVfx.Create((Action)(() => choiceCard.BattleCardView.GameObject.SetActive(false))));
             }

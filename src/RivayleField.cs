@@ -76,7 +76,7 @@ public class RivayleField : BackGroundBase
 
   protected override IEnumerator RunFieldGimic(GameObject obj)
   {
-    int num = 0;
+    int variation = 0;
     switch (obj.tag)
     {
       case "FieldGimic1":
@@ -85,11 +85,11 @@ public class RivayleField : BackGroundBase
         if (this._gimicCntDictionary[obj.tag] == 0)
         {
           ++this._gimicCntDictionary[obj.tag];
-          // The int overload excludes the upper bound, so num is 1 or 2.
-          num = Random.Range(1, 3);
-          // For example, with _str3DFieldNo "41" and num 2 this plays "se_field_41_gim_2".
-          GameMgr.GetIns().GetSoundMgr().PlaySeByStr(string.Format("se_field_{0}_gim_{1}", (object) this._str3DFieldNo, (object) num), "se_field_" + this._str3DFieldNo, 0.0f, 0L);
-          switch (num)
+          // The int overload excludes the upper bound, so variation is 1 or 2.
+          variation = Random.Range(1, 3);
+          // For example, with _str3DFieldNo "41" and variation 2 this plays "se_field_41_gim_2".
+          GameMgr.GetIns().GetSoundMgr().PlaySeByStr(string.Format("se_field_{0}_gim_{1}", (object) this._str3DFieldNo, (object) variation), "se_field_" + this._str3DFieldNo, 0.0f, 0L);
+          switch (variation)
           {
             case 1:
               this.m_FieldAnimatorDictionary["tub"].SetTrigger("tap");

@@ -45,14 +45,14 @@ public class Skill_special_lose : SkillBase
 
         // The effect is drawn on each target's class card, including targets whose loss was
         // replaced.
-        var targetCards2 = new List<BattleCardBase>();
+        var classCards = new List<BattleCardBase>();
         foreach (var card in targetCards)
         {
-            targetCards2.Add(card.SelfBattlePlayer.Class);
+            classCards.Add(card.SelfBattlePlayer.Class);
         }
         // Vibration is off here because the shake is added separately below and can be turned off
         // by option.
-        var skillEffect = CreateSkillEffect(SkillPrm.resourceMgr, targetCards2, isVib: false);
+        var skillEffect = CreateSkillEffect(SkillPrm.resourceMgr, classCards, isVib: false);
 
         VfxBase shakeScreen = SequentialVfxPlayer.Create(
             WaitVfx.Create(SkillPrm.buildInfo._effectTime),
@@ -71,11 +71,11 @@ public class Skill_special_lose : SkillBase
         if (!ignoreVibration)
             vfx.Register(shakeScreen);
 
-        var result2 = SequentialVfxPlayer.Create(
+        var sequence = SequentialVfxPlayer.Create(
             vfx,
             result
             );
 
-        return VfxWithLoading.Create(skillEffect.LoadingVfx, result2);
+        return VfxWithLoading.Create(skillEffect.LoadingVfx, sequence);
     }
 }
