@@ -707,7 +707,7 @@ public class CardAllListUI : UIBase
         }
         // Takes this page plus one card, 17 ids, so the card after the last one on the page can be
         // found.
-        List<int> pageIdList = this._filteringIdList.Skip(this.PageIndex * 16).Take(17).ToList<int>();
+        List<int> pageIdList = this._filteringIdList.Skip(this.PageIndex * CardNumPerPage).Take(17).ToList<int>();
         if (pageIdList.Contains(cardId))
         {
             return pageIdList[pageIdList.IndexOf(cardId) + 1];
@@ -727,7 +727,7 @@ public class CardAllListUI : UIBase
         }
         // Starts one before this page so the first card can find its predecessor; page 0 has none
         // and starts at 0.
-        int index = (this.PageIndex == 0) ? 0 : (this.PageIndex * 16 - 1);
+        int index = (this.PageIndex == 0) ? 0 : (this.PageIndex * CardNumPerPage - 1);
         List<int> pageIdList = this._filteringIdList.Skip(index).Take(17).ToList<int>();
         if (pageIdList.Contains(cardId))
         {
@@ -782,11 +782,11 @@ public class CardAllListUI : UIBase
         {
             // The card just before this page, index PageIndex*16-1, means the previous page; for
             // page 2 that is index 31.
-            return changeCardId == this._filteringIdList[this.PageIndex * 16 - 1];
+            return changeCardId == this._filteringIdList[this.PageIndex * CardNumPerPage - 1];
         }
         // The first card of the next page, index (PageIndex+1)*16, means a page turn; for page 0
         // that is index 16.
-        return changeCardId == this._filteringIdList[(this.PageIndex + 1) * 16];
+        return changeCardId == this._filteringIdList[(this.PageIndex + 1) * CardNumPerPage];
     }
 
     public void SwitchFilter()
@@ -1169,13 +1169,13 @@ public class CardAllListUI : UIBase
         int count = this.GetFilteringIDList(true).Count;
         // With 0 ids (count-1)/16 is 0 in integer division, so an empty list still has one page;
         // 33 ids give pages 0..2.
-        this.MaxPageIndex = (count - 1) / 16;
+        this.MaxPageIndex = (count - 1) / CardNumPerPage;
         this.PageIndex = ((page <= this.MaxPageIndex) ? page : this.MaxPageIndex);
     }
 
     private List<int> GetLoadCardIdList(int page, bool ignoreFilterCache = false)
     {
-        return this.GetFilteringIDList(ignoreFilterCache).Skip(page * 16).Take(16).ToList<int>();
+        return this.GetFilteringIDList(ignoreFilterCache).Skip(page * CardNumPerPage).Take(CardNumPerPage).ToList<int>();
     }
 
     private int FindCurrentPage()
@@ -1187,7 +1187,7 @@ public class CardAllListUI : UIBase
         }
         List<int> filteringIDList = this.GetFilteringIDList(false);
         int count = filteringIDList.Count;
-        this.MaxPageIndex = (count - 1) / 16;
+        this.MaxPageIndex = (count - 1) / CardNumPerPage;
         int pageIndex = 0;
         bool isFound = false;
         bool isEnd = false;
@@ -1196,9 +1196,9 @@ public class CardAllListUI : UIBase
         while (true)
         {
             pageIdList.Clear();
-            for (int j = 0; j < 16; j++)
+            for (int j = 0; j < CardNumPerPage; j++)
             {
-                int idIndex = pageIndex * 16 + j;
+                int idIndex = pageIndex * CardNumPerPage + j;
                 if (idIndex >= count)
                 {
                     isEnd = true;

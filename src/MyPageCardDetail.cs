@@ -46,7 +46,7 @@ public class MyPageCardDetail : MonoBehaviour
 	{
 		CardDetailWindow = NGUITools.AddChild(base.gameObject, prefabCardDetailWindow).GetComponent<SimpleCardDetail>();
 		// Places the detail window 88 units below this object.
-		CardDetailWindow.SetLocalOffset(Vector3.up * -88f);
+		CardDetailWindow.SetLocalOffset(Vector3.up * POSITION_Y);
 		CardDetailWindow.ActiveCraftPanel(active: false);
 		CardDetailWindow.ActiveCloseCollider(active: false);
 		SetTouchEvent();

@@ -283,7 +283,7 @@ public class RankMatchBattleResult : MonoBehaviour
 		RankExpBonus = (int)data.SuccessiveWinBonus;
 		Vector3 localPosition = WinsObj.labels[1].transform.localPosition;
 		// Same value as WIN_LABEL_POSITION_Y.
-		localPosition.y = -11f;
+		localPosition.y = WIN_LABEL_POSITION_Y;
 		WinsObj.labels[1].transform.localPosition = localPosition;
 
 		Format format = Data.CurrentFormat;
