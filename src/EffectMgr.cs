@@ -971,7 +971,7 @@ public partial class EffectMgr
                     ins.SetActive(false);
                     ins.transform.parent = _effectContainer.transform;
                     _effectList.Add(ins.AddComponent<Effect>());
-                    _effectList[_effectList.Count - 1].Init(etype, (ins as GameObject), "", false);
+                    _effectList[_effectList.Count - 1].Init(etype, ins, "", false);
                 }
             }
         }

@@ -683,7 +683,7 @@ public class RankMatchBattleResult : MonoBehaviour
 		{
 			return Data.Crossover.IsMaxRank(rank);
 		}
-		return (int)rank >= Data.Load.data.RankInfoList.Count;
+		return rank >= Data.Load.data.RankInfoList.Count;
 	}
 
 	private void SetRankExpBonus(int animatedBonus)

@@ -109,27 +109,27 @@ public class ReplayBattlePlayer : BattlePlayer
 
     public VfxBase AddPpTotal(BattleCardBase ownerCard, int addPpTotalCount, int pp, bool bySkill)
     {
-        return (VfxBase)this._replayBattleMgr.AddPpTotal(ownerCard, this, addPpTotalCount, pp, bySkill);
+        return this._replayBattleMgr.AddPpTotal(ownerCard, this, addPpTotalCount, pp, bySkill);
     }
 
     public VfxBase AddPp(BattleCardBase ownerCard, int addPpCount)
     {
-        return (VfxBase)this._replayBattleMgr.AddPp(ownerCard, this, addPpCount);
+        return this._replayBattleMgr.AddPp(ownerCard, this, addPpCount);
     }
 
     public VfxBase AddBp(BattleCardBase ownerCard, int addBpCount)
     {
-        return (VfxBase)this._replayBattleMgr.AddBp(ownerCard, this, addBpCount, true);
+        return this._replayBattleMgr.AddBp(ownerCard, this, addBpCount, true);
     }
 
     public VfxBase AddEp(BattleCardBase ownerCard, int addEpCount, NetworkBattleReceiver.EffectInfo effectInfo)
     {
-        return (VfxBase)this._replayBattleMgr.EpModifier(ownerCard, this, addEpCount, true, effectInfo);
+        return this._replayBattleMgr.EpModifier(ownerCard, this, addEpCount, true, effectInfo);
     }
 
     public VfxBase SetEp(BattleCardBase ownerCard, int addEpCount, NetworkBattleReceiver.EffectInfo effectInfo)
     {
-        return (VfxBase)this._replayBattleMgr.EpModifier(ownerCard, this, addEpCount, false, effectInfo);
+        return this._replayBattleMgr.EpModifier(ownerCard, this, addEpCount, false, effectInfo);
     }
 
     public VfxWithLoading DrawCard(List<BattleCardBase> drawList, List<NetworkBattleReceiver.CardInfo> cardInfoList, bool isOpenDrawSkill)
@@ -227,7 +227,7 @@ public class ReplayBattlePlayer : BattlePlayer
         if (playCard is SpellBattleCard)
             this._replayBattleMgr.HandCardToCemetery(this, playCard);
         sequentialVfx.Register(this.UpdateHandCardsCost(true, false));
-        return (VfxBase)sequentialVfx;
+        return sequentialVfx;
     }
 
     public VfxBase PlayChoiceBraveCard(int cost, int cardId, NetworkBattleReceiver.CardInfo cardInfo)
@@ -242,14 +242,14 @@ public class ReplayBattlePlayer : BattlePlayer
         // Shown in the play queue at once, before the queued BP spend and pick effects.
         this._replayBattleMgr.VfxMgr.RegisterImmediateVfx(this.BattleView.PlayQueueView.AddCardToViewVfx(playCard.BattleCardView, false, false, true, true));
         this._isSelectComplete = false;
-        this._transformChoiceCard = (BattleCardBase)null;
+        this._transformChoiceCard = null;
         sequentialVfxPlayer.Register(this.UseBp(cost, playCard.BaseParameter.IsVariableCost, true));
         sequentialVfxPlayer.Register(this._replayBattleMgr.CreatePick(playCard, cardInfo));
         sequentialVfxPlayer.Register(InstantVfx.Create((Action)(() => MotionUtils.SetLayerAll(playCard.BattleCardView.CardTemplate.CardNormalTemp.gameObject, 10))));
         // The card is recorded as a played choice brave after its effects are queued.
         this.ChoiceBraveCardList.Add(playCard);
         sequentialVfxPlayer.Register(this.UpdateHandCardsCost(true, false));
-        return (VfxBase)sequentialVfxPlayer;
+        return sequentialVfxPlayer;
     }
 
     public VfxWithLoading SummonToken(BattleCardBase ownerCard, List<NetworkBattleReceiver.CardInfo> cardInfoList, NetworkBattleReceiver.EffectInfo effectInfo, bool isOwnerEffect, bool isIgnoreVoice, bool isRandomVoice, bool isEvoVoice)
@@ -273,7 +273,7 @@ public class ReplayBattlePlayer : BattlePlayer
       BattleCardBase attackCard,
       BattleCardBase targetCard)
     {
-        return (VfxBase)this._replayBattleMgr.AttackStart(this, attackCard, targetCard);
+        return this._replayBattleMgr.AttackStart(this, attackCard, targetCard);
     }
 
     public VfxBase Attack(
@@ -286,7 +286,7 @@ public class ReplayBattlePlayer : BattlePlayer
       List<BattleCardBase> banishList,
       int drain, NetworkBattleReceiver.CardInfo attackCardInfo, List<NetworkBattleReceiver.SideLogSkillInfo> sideLogSkillInfoList, bool isAttackerDead, bool isTargetDead)
     {
-        return (VfxBase)this._replayBattleMgr.Attack(this, attackCard, targetCard, dealDamage, receiveDamage, destroyList, destroyTypeList, banishList, drain, attackCardInfo, sideLogSkillInfoList, isAttackerDead, isTargetDead);
+        return this._replayBattleMgr.Attack(this, attackCard, targetCard, dealDamage, receiveDamage, destroyList, destroyTypeList, banishList, drain, attackCardInfo, sideLogSkillInfoList, isAttackerDead, isTargetDead);
     }
 
     public VfxBase Evolve(
@@ -329,7 +329,7 @@ public class ReplayBattlePlayer : BattlePlayer
         // The hand is updated both before and after the evolve, with true and then false.
         sequentialVfx.Register((VfxBase)this._replayBattleMgr.UpdateHandEffect(this.HandCardList, handCardInfoList, false));
         sequentialVfx.Register(InstantVfx.Create((Action)(() => this.BattleView.UpdateChoiceBraveButtonPulsateEffectAndSprite())));
-        return (VfxBase)sequentialVfx;
+        return sequentialVfx;
     }
 
     public VfxBase StartSelect(BattleCardBase actCard, List<BattleCardBase> selectableCards, bool isEvolve, NetworkBattleReceiver.CardInfo cardInfo, bool isChoiceBrave)
@@ -358,7 +358,7 @@ public class ReplayBattlePlayer : BattlePlayer
         this._replayBattleMgr.IsSelecting = true;
         this._replayBattleMgr.ActCard = actCard;
         this._replayBattleMgr.IsEvolve = isEvolve;
-        return (VfxBase)sequentialVfxPlayer;
+        return sequentialVfxPlayer;
     }
 
     private VfxBase StartShowSelect(BattleCardBase actCard, List<BattleCardBase> selectableCards, bool isEvol, bool isFusion, NetworkBattleReceiver.CardInfo cardInfo)
@@ -389,7 +389,7 @@ public class ReplayBattlePlayer : BattlePlayer
         // A fixed one-second wait, in parallel with the other effects, so the select view shows
         // for at least that long.
         parallelVfx.Register(WaitVfx.Create(1f));
-        return (VfxBase)parallelVfx;
+        return parallelVfx;
     }
 
     /// <summary>
@@ -412,7 +412,7 @@ public class ReplayBattlePlayer : BattlePlayer
         sequentialVfxPlayer.Register(this._replayBattleMgr.OperateMgr.BattleCardSelect(actCard, selectedCard, true, false, false, isBurialRiteSkill, true));
         sequentialVfxPlayer.Register(InstantVfx.Create((Action)(() => this.BattleView.ShowAlert(PanelMgr.BattleAlertType.SelectChoiceCard, false, SystemText.Get("Battle_0501")))));
         sequentialVfxPlayer.Register(this.StartShowSelect(actCard, selectableCards, isEvolve, false, cardInfo));
-        return (VfxBase)sequentialVfxPlayer;
+        return sequentialVfxPlayer;
     }
 
     public VfxBase CompleteSelect(BattleCardBase actCard, BattleCardBase selectedCard, bool isEvol, bool isBurialRiteSkill, bool isChoiceBrave)
@@ -435,8 +435,8 @@ public class ReplayBattlePlayer : BattlePlayer
         this._replayBattleMgr.IsSelecting = false;
         // For a choice brave the picked card is kept, because PlayChoiceBraveCard still needs it.
         if(!isChoiceBrave)
-            this._transformChoiceCard = (BattleCardBase)null;
-        return (VfxBase)sequentialVfxPlayer;
+            this._transformChoiceCard = null;
+        return sequentialVfxPlayer;
     }
 
     public VfxBase CancelSelect(BattleCardBase actCard, bool isEvolve, bool isChoiceBrave, bool isMoveTurn = false)
@@ -445,10 +445,10 @@ public class ReplayBattlePlayer : BattlePlayer
             this.PlayerBattleView.SetCancelSkillChoiceTransformCards(actCard, this._transformChoiceCard);
         // For a transform selection, the choice card is the one that gets put back.
         VfxBase vfxBase = this.CancelSelectVfx(this._isTransformSelect ? this._transformChoiceCard : actCard, isEvolve, isMoveTurn, true);
-        this._dummySelectSkill = (SkillBase)null;
+        this._dummySelectSkill = null;
         this.BattleView.ClearSelectCardList();
         this._isTransformSelect = false;
-        this._transformChoiceCard = (BattleCardBase)null;
+        this._transformChoiceCard = null;
         this._replayBattleMgr.IsSelecting = false;
         this._isSelectComplete = false;
         return vfxBase;
@@ -482,7 +482,7 @@ public class ReplayBattlePlayer : BattlePlayer
         sequentialVfxPlayer.Register(InstantVfx.Create((Action)(() => this.ClassInformationUIController.SetIsSelect(false))));
         if (!isMoveTurn)
             sequentialVfxPlayer.Register(this._replayBattleMgr.ShowHandEffect());
-        return (VfxBase)sequentialVfxPlayer;
+        return sequentialVfxPlayer;
     }
 
     public VfxBase StartChoice(BattleCardBase actCard, List<NetworkBattleReceiver.CardInfo> cardInfoList, bool isEvolve)
@@ -502,7 +502,7 @@ public class ReplayBattlePlayer : BattlePlayer
         this._replayBattleMgr.IsChoiceSelecting = true;
         this._replayBattleMgr.ActCard = actCard;
         this._replayBattleMgr.IsEvolve = isEvolve;
-        return (VfxBase)sequentialVfx;
+        return sequentialVfx;
     }
 
     private VfxBase StartShowChoice(
@@ -525,7 +525,7 @@ public class ReplayBattlePlayer : BattlePlayer
         this._dummySelectSkill = this.CreateDummySkill(actCard);
         parallelVfx.Register(new StartChoiceSelectVfx(actCard, choiceCards, this._dummySelectSkill, (Action)null, actCard.IsInHand, isEvolve, false));
         parallelVfx.Register(this.BattleView.HandView.HandUnfocus());
-        return (VfxBase)parallelVfx;
+        return parallelVfx;
     }
 
     public VfxBase SelectChoice(List<int> chosenCardIndexList, bool hasSelectionSkill)
@@ -540,15 +540,15 @@ public class ReplayBattlePlayer : BattlePlayer
             }
         }
         this._isTransformSelect = hasSelectionSkill;
-        return (VfxBase)WaitVfx.Create(chosenCardIndexList.Count > 1 ? 0.5f : 0.0f);
+        return WaitVfx.Create(chosenCardIndexList.Count > 1 ? 0.5f : 0.0f);
     }
 
     public VfxBase CompleteChoice(BattleCardBase card, bool hasSelectionSkill, bool isEvolve, bool isChoiceBrave)
     {
-        BattleCardBase battleCardBase1 = (BattleCardBase)null;
+        BattleCardBase battleCardBase1 = null;
         card.BattleCardView.HideHandCardInfo();
         ChoiceUtility.StopChoiceEffects(this._choiceCards);
-        ParallelVfxPlayer parallelVfx1 = ParallelVfxPlayer.Create(this._replayBattleMgr.OperateMgr.BattleCardSelect(card, (List<BattleCardBase>)this._chosenCards, true, false, false, false, true));
+        ParallelVfxPlayer parallelVfx1 = ParallelVfxPlayer.Create(this._replayBattleMgr.OperateMgr.BattleCardSelect(card, this._chosenCards, true, false, false, false, true));
         this._dummySelectSkill.SelectCompleteFlag = true;
         if (!isEvolve && !isChoiceBrave)
             this._isSelectComplete = true;
@@ -606,7 +606,7 @@ public class ReplayBattlePlayer : BattlePlayer
         this._choiceCards = new List<BattleCardBase>();
         this._chosenCards = new List<BattleCardBase>();
         this.BattleView.ClearSelectCardList();
-        return (VfxBase)sequentialVfx;
+        return sequentialVfx;
     }
 
     public VfxBase CancelChoice(BattleCardBase actCard, bool isEvolve, bool isMoveTurn = false)
@@ -642,10 +642,10 @@ public class ReplayBattlePlayer : BattlePlayer
             parallelVfxPlayer.Register(this.CancelSelectVfx(actCard, isEvolve, isMoveTurn, is3DMove1));
         if (is3DMove1)
             this.PlayerBattleView.HideDetailPanel();
-        this._dummySelectSkill = (SkillBase)null;
+        this._dummySelectSkill = null;
         this._chosenCards = new List<BattleCardBase>();
         this._replayBattleMgr.IsChoiceSelecting = false;
-        return (VfxBase)parallelVfxPlayer;
+        return parallelVfxPlayer;
     }
 
     public VfxBase StartFusion(BattleCardBase actCard, List<BattleCardBase> selectableCards, NetworkBattleReceiver.CardInfo cardInfo)
@@ -671,12 +671,12 @@ public class ReplayBattlePlayer : BattlePlayer
         })));
         this._replayBattleMgr.IsFusionSelecting = true;
         this._replayBattleMgr.ActCard = actCard;
-        return (VfxBase)sequentialVfx;
+        return sequentialVfx;
     }
 
     public VfxBase SelectFusion(int index, bool isActive, int maxSelectCount, bool canFusionMetamorphose)
     {
-        return (VfxBase)InstantVfx.Create((Action)(() =>
+        return InstantVfx.Create((Action)(() =>
         {
             this.BattleView.SelectedFusionIngredientCard(index, isActive, maxSelectCount);
             if (this._replayBattleMgr.ActCard != null && this._replayBattleMgr.ActCard.BattleCardView != null)
@@ -701,7 +701,7 @@ public class ReplayBattlePlayer : BattlePlayer
         this.BattleView.ClearSelectCardList();
         sequentialVfxPlayer.Register(InstantVfx.Create((Action)(() => this.ClassInformationUIController.SetIsSelect(false))));
         this._replayBattleMgr.IsFusionSelecting = false;
-        return (VfxBase)sequentialVfxPlayer;
+        return sequentialVfxPlayer;
     }
 
     public VfxBase CancelFusion(BattleCardBase actCard, bool isMoveTurn = false)
@@ -713,29 +713,29 @@ public class ReplayBattlePlayer : BattlePlayer
         sequentialVfx.Register(InstantVfx.Create((Action)(() => this.PlayerBattleView.ForceStopShowSelect())));
         sequentialVfx.Register(InstantVfx.Create((Action)(() => this.ClassInformationUIController.SetIsSelect(false))));
         this._replayBattleMgr.IsFusionSelecting = false;
-        return (VfxBase)sequentialVfx;
+        return sequentialVfx;
     }
 
     public VfxBase UpdateDeck(BattleCardBase card, List<NetworkBattleReceiver.CardInfo> cardInfoList, bool isChange, bool isOpen, NetworkBattleReceiver.EffectInfo effectInfo)
     {
-        return (VfxBase)this._replayBattleMgr.UpdateDeck(this, card, cardInfoList, isChange, isOpen, effectInfo);
+        return this._replayBattleMgr.UpdateDeck(this, card, cardInfoList, isChange, isOpen, effectInfo);
     }
 
     public VfxBase Getoff(BattleCardBase attackCard, List<NetworkBattleReceiver.CardInfo> cardInfoList, NetworkBattleReceiver.EffectInfo effectInfo)
     {
-        return (VfxBase)this._replayBattleMgr.Getoff(this, attackCard, cardInfoList, effectInfo);
+        return this._replayBattleMgr.Getoff(this, attackCard, cardInfoList, effectInfo);
     }
 
     public VfxBase Unite(BattleCardBase card, List<BattleCardBase> targetCards, int uniteCardId, int uniteCardIndex, NetworkBattleReceiver.EffectInfo effectInfo)
     {
-        return (VfxBase)this._replayBattleMgr.Unite(this, card, targetCards, uniteCardId, uniteCardIndex, effectInfo);
+        return this._replayBattleMgr.Unite(this, card, targetCards, uniteCardId, uniteCardIndex, effectInfo);
     }
 
     public VfxBase OpenCard(BattleCardBase card)
     {
         SequentialVfxPlayer sequentialVfx = SequentialVfxPlayer.Create();
         sequentialVfx.Register(new LoadAndPlayEffectVfx(SkillPreprocessOpenCard.HAND_SKILL_1_EFFECT, SkillPreprocessOpenCard.HAND_SKILL_1_SE, card.BattleCardView.GameObject.transform, 0.5f, true));
-        return (VfxBase)sequentialVfx;
+        return sequentialVfx;
     }
 
     public VfxBase PlayEmotion(ClassCharaPrm.EmotionType emotionType)
