@@ -848,9 +848,9 @@ public class CardAllListUI : UIBase
         dia.SetSize(DialogBase.Size.S);
         dia.SetTitleLabel(Data.SystemText.Get("Dia_CardList_004_Title"));
         dia.SetButtonLayout(DialogBase.ButtonLayout.CloseBtn);
-        GameObject gameObject = UnityEngine.Object.Instantiate<GameObject>(this._prefabSelectDestructDialog.gameObject);
-        dia.SetObj(gameObject);
-        gameObject.GetComponent<SelectDestructModeView>().Init(existSellableCard, delegate
+        GameObject selectDestructObject = UnityEngine.Object.Instantiate<GameObject>(this._prefabSelectDestructDialog.gameObject);
+        dia.SetObj(selectDestructObject);
+        selectDestructObject.GetComponent<SelectDestructModeView>().Init(existSellableCard, delegate
         {
             UIManager.GetInstance().ChangeViewScene(UIManager.ViewScene.CardDestruct, null, null);
             GameMgr.GetIns().GetSoundMgr().PlaySe(Se.TYPE.SYS_COMMON_BUTTON, false);
@@ -871,9 +871,9 @@ public class CardAllListUI : UIBase
         dialogBase.SetButtonLayout(DialogBase.ButtonLayout.RedBtn_CancelBtn);
         dialogBase.SetButtonText(systemText.Get("Dia_CardList_001_Button"), null, null);
         this.UpdateSellAllDialog();
-        GameObject gameObject = UnityEngine.Object.Instantiate<GameObject>(this.SellAll);
-        gameObject.SetActive(true);
-        dialogBase.SetObj(gameObject);
+        GameObject sellAllObject = UnityEngine.Object.Instantiate<GameObject>(this.SellAll);
+        sellAllObject.SetActive(true);
+        dialogBase.SetObj(sellAllObject);
         dialogBase.onPushButton1 = delegate ()
         {
             this.StartDestructAll();
@@ -988,8 +988,8 @@ public class CardAllListUI : UIBase
 
     private void StartDestructAll()
     {
-        CardMake component = base.gameObject.GetComponent<CardMake>();
-        component.OnCardSellId = delegate (int cardId)
+        CardMake cardMake = base.gameObject.GetComponent<CardMake>();
+        cardMake.OnCardSellId = delegate (int cardId)
         {
             // Only cards with an entry here have their count label refreshed during the sale.
             if (this.AllCardObjDict.ContainsKey(cardId))
@@ -997,14 +997,14 @@ public class CardAllListUI : UIBase
                 this.AllCardObjDict[cardId].labels[5].text = GameMgr.GetIns().GetDataMgr().GetPossessionCardNum(cardId, false).ToString();
             }
         };
-        component.OnClose = delegate ()
+        cardMake.OnClose = delegate ()
         {
             this.UpdateRedEther();
             this.updateDestructDict();
             this.UpdateCardNum();
         };
         // The sale works from DestructDict as filled by the last scan.
-        component.StartDestructAll(this.DestructDict, new Action(this.OnDestuctAllFinish));
+        cardMake.StartDestructAll(this.DestructDict, new Action(this.OnDestuctAllFinish));
         this.SellAll.SetActive(false);
     }
 
@@ -1022,9 +1022,9 @@ public class CardAllListUI : UIBase
         {
             PlayerStaticData.UserRedEtherCount.ToString()
         });
-        GameObject gameObject = UnityEngine.Object.Instantiate<GameObject>(this._sellSurplusCardResultDialog);
-        gameObject.SetActive(true);
-        dialogBase.SetObj(gameObject);
+        GameObject resultDialogObject = UnityEngine.Object.Instantiate<GameObject>(this._sellSurplusCardResultDialog);
+        resultDialogObject.SetActive(true);
+        dialogBase.SetObj(resultDialogObject);
     }
 
     private bool UpdateCardNum()
@@ -1057,29 +1057,29 @@ public class CardAllListUI : UIBase
 
     private void SetCardNum(GameObject card, int possessionCardNum, int spotCardNum)
     {
-        CardListTemplate component = card.GetComponent<CardListTemplate>();
-        if (component == null)
+        CardListTemplate cardListTemplate = card.GetComponent<CardListTemplate>();
+        if (cardListTemplate == null)
         {
             return;
         }
-        component.SetNum(possessionCardNum, spotCardNum);
+        cardListTemplate.SetNum(possessionCardNum, spotCardNum);
         // In craft mode a card with no copies, owned or spot, is grayed and its count hidden.
         if (this.IsCraft)
         {
             if (possessionCardNum + spotCardNum > 0)
             {
-                component.AttachShaders(this._formatBehavior.CardMasterId);
-                component.ShowNum();
+                cardListTemplate.AttachShaders(this._formatBehavior.CardMasterId);
+                cardListTemplate.ShowNum();
             }
             else
             {
-                component.AttachGrayShader();
-                component.HideNum();
+                cardListTemplate.AttachGrayShader();
+                cardListTemplate.HideNum();
             }
         }
         else
         {
-            component.AttachShaders(this._formatBehavior.CardMasterId);
+            cardListTemplate.AttachShaders(this._formatBehavior.CardMasterId);
         }
     }
 
@@ -1146,11 +1146,11 @@ public class CardAllListUI : UIBase
         }, null, float.MaxValue, false);
         for (int i = 0; i < loadCardIdList.Count<int>(); i++)
         {
-            int num = loadCardIdList[i];
+            int cardId = loadCardIdList[i];
             // Collected while shown so that close can clear the new mark for every card seen.
-            if (GameMgr.GetIns().GetDataMgr().IsNewCard(num) && !this._listNewCardDisplayedIds.Contains(num))
+            if (GameMgr.GetIns().GetDataMgr().IsNewCard(cardId) && !this._listNewCardDisplayedIds.Contains(cardId))
             {
-                this._listNewCardDisplayedIds.Add(num);
+                this._listNewCardDisplayedIds.Add(cardId);
             }
         }
     }

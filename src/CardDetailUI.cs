@@ -702,28 +702,28 @@ public partial class CardDetailUI : UIBase
             CardNum.transform.localScale = new Vector3(1f, 1f, 1f);
         }
 
-        GameObject gameObject = null;
+        GameObject cardObject = null;
         CardBasePrm.CharaType charaType = CardData.CharType;
         if (CardBasePrm.IsFollowerCard(charaType))
         {
-            gameObject = UnitCardObject;
+            cardObject = UnitCardObject;
         }
         else if (CardBasePrm.IsSpellCard(charaType))
         {
-            gameObject = SpellCardObject;
+            cardObject = SpellCardObject;
         }
         else
         {
-            gameObject = FieldCardObject;
+            cardObject = FieldCardObject;
         }
-        gameObject.transform.localScale = new Vector3(1f, 1f, 1f);
-        iTween.Stop(gameObject);
-        iTween.ScaleTo(gameObject, iTween.Hash(
+        cardObject.transform.localScale = new Vector3(1f, 1f, 1f);
+        iTween.Stop(cardObject);
+        iTween.ScaleTo(cardObject, iTween.Hash(
             "islocal", true,
             "scale", new Vector3(kCARD_SCALE, kCARD_SCALE, 1f),
             "time", CARD_ANIMATION_TIME,
             "easetype", iTween.EaseType.easeOutExpo));
-        iTween.MoveTo(gameObject, iTween.Hash(
+        iTween.MoveTo(cardObject, iTween.Hash(
             "islocal", true,
             "x", 0f,
             "y", 0f,
@@ -1247,16 +1247,16 @@ public partial class CardDetailUI : UIBase
             return;
         }
 
-        CardListTemplate component = card2dObj.GetComponent<CardListTemplate>();
-        if (component != null && component.IsShowNum())
+        CardListTemplate cardListTemplate = card2dObj.GetComponent<CardListTemplate>();
+        if (cardListTemplate != null && cardListTemplate.IsShowNum())
         {
-            if (component.IsIncludingSpotCard)
+            if (cardListTemplate.IsIncludingSpotCard)
             {
-                SetCardNumLabel(component.GetNum(), component.GetSpotCardNum());
+                SetCardNumLabel(cardListTemplate.GetNum(), cardListTemplate.GetSpotCardNum());
             }
             else
             {
-                SetCardNumLabel(component.GetNum());
+                SetCardNumLabel(cardListTemplate.GetNum());
             }
         }
         else
@@ -1934,20 +1934,20 @@ public partial class CardDetailUI : UIBase
         GameMgr.GetIns().GetSoundMgr().PlaySe(Se.TYPE.SYS_BTN_CANCEL);
         var cardPrm = CardData;
         CardBasePrm.CharaType charaType = cardPrm.CharType;
-        GameObject gameObject = null;
+        GameObject cardObject = null;
         if (CardBasePrm.IsSpellCard(charaType))
         {
-            gameObject = SpellCardObject;
+            cardObject = SpellCardObject;
         }
         else if (CardBasePrm.IsAmuletCard(charaType))
         {
-            gameObject = FieldCardObject;
+            cardObject = FieldCardObject;
         }
         else if (CardBasePrm.IsFollowerCard(charaType))
         {
-            gameObject = UnitCardObject;
+            cardObject = UnitCardObject;
         }
-        iTween.MoveTo(gameObject, iTween.Hash(
+        iTween.MoveTo(cardObject, iTween.Hash(
             "islocal", true,
             "z", kCARD_POS_Z,
             "time", CARD_ANIMATION_TIME,
