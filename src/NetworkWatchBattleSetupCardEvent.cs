@@ -20,7 +20,7 @@ public class NetworkWatchBattleSetupCardEvent : NetworkBattleSetupCardEvent
 			return;
 		}
 		NetworkExecutionInfoCreator networkExecutionInfoCreator = skill._executionInfoCreator as NetworkExecutionInfoCreator;
-		bool flag = RegisterValidate.IsValidateCard(skill);
+		bool isValidateCard = RegisterValidate.IsValidateCard(skill);
 		NetworkBattleReceiver.ReceiveData receiveData = this.networkBattleData.GetReceiveData();
 		if (!GameMgr.GetIns().IsAdmin)
 		{
@@ -64,7 +64,7 @@ public class NetworkWatchBattleSetupCardEvent : NetworkBattleSetupCardEvent
 			// own deck.
 			if (!GameMgr.GetIns().IsAdmin || (GameMgr.GetIns().IsAdminWatch && skill.ApplyingTargetFilter is SkillTargetDeckSelfFilter))
 			{
-				if (flag && !(skill.ApplyingTargetFilter is SkillTargetDiscardThisTurnCardListFilter))
+				if (isValidateCard && !(skill.ApplyingTargetFilter is SkillTargetDiscardThisTurnCardListFilter))
 				{
 					// An opponent's burial rite skill skips its condition check instead of being
 					// marked unapproved.
@@ -86,10 +86,10 @@ public class NetworkWatchBattleSetupCardEvent : NetworkBattleSetupCardEvent
 				this._networkBattleSetupValidateEvent.OpponentPlayerIncludedValidateSkillToNotPlay(skill);
 			}
 			base.SettingUnapprovedRegisterLotEvent(skill, networkExecutionInfoCreator);
-			bool flag2 = (GameMgr.GetIns().IsAdmin || card.IsPlayer) && RegisterSkillConditionCheck.IsGameAddDeckCardsNumInvestigationSkill(skill);
+			bool isAddDeckCardsNumSkill = (GameMgr.GetIns().IsAdmin || card.IsPlayer) && RegisterSkillConditionCheck.IsGameAddDeckCardsNumInvestigationSkill(skill);
 			// The replace option is on only when the skill uses no private count and is not a
 			// deck-count skill the viewer may see.
-			this.SettingReplaceSkillOption(skill, card, networkExecutionInfoCreator, !RegisterSkillConditionCheck.DoesSkillUsePrivateCount(skill, true, false) && !flag2);
+			this.SettingReplaceSkillOption(skill, card, networkExecutionInfoCreator, !RegisterSkillConditionCheck.DoesSkillUsePrivateCount(skill, true, false) && !isAddDeckCardsNumSkill);
 			if (!card.IsPlayer && !GameMgr.GetIns().IsAdmin)
 			{
 				base.SettingBurialRiteSkillPlayOrNotPlay(skill, networkExecutionInfoCreator);

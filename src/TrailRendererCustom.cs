@@ -99,8 +99,8 @@ public class TrailRendererCustom : MonoBehaviour
 
             // 前フレームの位置から現在のフレームの位置まで、ベジェ曲線で補間する。
             // 細かすぎる間隔で更新しないため、最大移動距離に対する移動距離で補間数を調整します。
-            int num = (int)(Vector3.Distance(posPrevList[1], posPrevList[2]) / maxDist * 50);
-            inter = MotionUtils.GetBezierCubic(posPrevList[2], pos1, pos4, posPrevList[1], num + 2);
+            int interpolationCount = (int)(Vector3.Distance(posPrevList[1], posPrevList[2]) / maxDist * 50);
+            inter = MotionUtils.GetBezierCubic(posPrevList[2], pos1, pos4, posPrevList[1], interpolationCount + 2);
 
             for (int i = 1; i < inter.Length; i++)
             {

@@ -47,12 +47,12 @@ public class UserTicketCountDialog : MonoBehaviour
 		// チケットを表示する
 		for (int i = 0; i < Wizard.Data.Master.ItemList.Count; i++)
 		{
-			int num = Wizard.PlayerStaticData.GetItemNum (Data.Master.ItemList[i].UserGoodsId);
+			int itemNum = Wizard.PlayerStaticData.GetItemNum (Data.Master.ItemList[i].UserGoodsId);
 
-			if (num > 0 && Item.IsTicket (UserGoods.Type.Item, Data.Master.ItemList[i].UserGoodsId)) {
+			if (itemNum > 0 && Item.IsTicket (UserGoods.Type.Item, Data.Master.ItemList[i].UserGoodsId)) {
 				itemColumn.UserGoodsId = Wizard.Data.Master.ItemList [i].UserGoodsId;
 				itemColumn.IconTextureName = Wizard.Data.Master.ItemList [i].thumbnail;
-				itemColumn.PossetionNumber = num;
+				itemColumn.PossetionNumber = itemNum;
 				itemColumn.unitFormat = Wizard.Data.Master.ItemList [i].unitFormat;
 
 				string time = null;
