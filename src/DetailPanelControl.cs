@@ -407,8 +407,8 @@ public class DetailPanelControl : CardDetailBase, IDetailPanelControl
 		DefaultNorPanelPos = FollowerPanel.transform.localPosition;
 		DefaultEvoPanelPos = EvoPanel.transform.localPosition;
 
-		var text = Data.SystemText;
-		EvoTargetPanel.transform.Find( "Label" ).GetComponent<UILabel>().text = text.Get( "Battle_0117" );
+		var systemText = Data.SystemText;
+		EvoTargetPanel.transform.Find( "Label" ).GetComponent<UILabel>().text = systemText.Get( "Battle_0117" );
 
 		var atlasPanels = new List<GameObject>();
 		atlasPanels.Add( this.gameObject );

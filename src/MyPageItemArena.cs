@@ -702,12 +702,12 @@ public class MyPageItemArena : MyPageItem
 
     private void ShowConfirmCreateDeck(GatheringRule rule)
     {
-        SystemText text = Data.SystemText;
-        DialogBase dialog = UIManager.GetInstance().CreateConfirmationDialog(text.Get("Gathering_0021"));
+        SystemText systemText = Data.SystemText;
+        DialogBase dialog = UIManager.GetInstance().CreateConfirmationDialog(systemText.Get("Gathering_0021"));
         dialog.SetButtonLayout(DialogBase.ButtonLayout.BlueBtn_CancelBtn);
-        dialog.SetTitleLabel(text.Get("Gathering_0025"));
+        dialog.SetTitleLabel(systemText.Get("Gathering_0025"));
 
-        dialog.SetButtonText(text.Get("Gathering_0022"), null, null);
+        dialog.SetButtonText(systemText.Get("Gathering_0022"), null, null);
         dialog.onPushButton1 = () =>
             {
                 ShowDeckListDialog(rule);
@@ -797,7 +797,7 @@ public class MyPageItemArena : MyPageItem
     /// </summary>
     private void UpdateConventionCardPanelLabelOnConventionSelect()
     {
-        SystemText text = Data.SystemText;
+        SystemText systemText = Data.SystemText;
         if (Data.MyPageNotifications.data.GatheringMyPageInfo.IsEntry
             && Data.MyPage.data._conventionBattleStartTime == null)
         {
@@ -813,7 +813,7 @@ public class MyPageItemArena : MyPageItem
             {
                 //出場者登録表示
                 _deckEntryLimitRoot.SetActive(true);
-                _deckEntryLimitLabel.text = text.Get("Arena_0070", finishDate);
+                _deckEntryLimitLabel.text = systemText.Get("Arena_0070", finishDate);
             }
             else
             {
@@ -822,13 +822,13 @@ public class MyPageItemArena : MyPageItem
 
             if (Data.MyPage.data._isAdminWatcher)
             {
-                _conventionCardButtonTitle.text = text.Get("Arena_0128");
-                _conventionCardButtonSubTitle.text = text.Get("Arena_0129");
+                _conventionCardButtonTitle.text = systemText.Get("Arena_0128");
+                _conventionCardButtonSubTitle.text = systemText.Get("Arena_0129");
             }
             else
             {
-                _conventionCardButtonTitle.text = text.Get("MyPage_0024");
-                _conventionCardButtonSubTitle.text = text.Get("Arena_0127");
+                _conventionCardButtonTitle.text = systemText.Get("MyPage_0024");
+                _conventionCardButtonSubTitle.text = systemText.Get("Arena_0127");
             }
         }
     }
@@ -838,21 +838,21 @@ public class MyPageItemArena : MyPageItem
     {
         _deckEntryLimitRoot.SetActive(false);
         _gatheringEntryLimitRoot.SetActive(true);
-        SystemText text = Data.SystemText;
-        _conventionCardButtonTitle.text = text.Get("MyPage_0024");
-        _conventionCardButtonSubTitle.text = text.Get("Arena_0127");
+        SystemText systemText = Data.SystemText;
+        _conventionCardButtonTitle.text = systemText.Get("MyPage_0024");
+        _conventionCardButtonSubTitle.text = systemText.Get("Arena_0127");
         if (Data.MyPageNotifications.data.GatheringMyPageInfo.IsDeckEntry)
         {
-            _gatheringEntryLimitLabel.text = text.Get("Gathering_0023",
+            _gatheringEntryLimitLabel.text = systemText.Get("Gathering_0023",
                 Data.MyPageNotifications.data.GatheringMyPageInfo.DeckEntryFinishTime);
         }
         else if (Data.MyPageNotifications.data.GatheringMyPageInfo.IsOpening)
         {
-            _gatheringEntryLimitLabel.text = text.Get("Gathering_0032");
+            _gatheringEntryLimitLabel.text = systemText.Get("Gathering_0032");
         }
         else
         {
-            _gatheringEntryLimitLabel.text = text.Get("Gathering_0024",
+            _gatheringEntryLimitLabel.text = systemText.Get("Gathering_0024",
                 Data.MyPageNotifications.data.GatheringMyPageInfo.FinishTime);
         }
 
@@ -1360,18 +1360,18 @@ public class MyPageItemArena : MyPageItem
         // action uses it.
         Data.CurrentFormat = data.BattleParameterInstance.DeckFormat;
 
-        SystemText text = Data.SystemText;
+        SystemText systemText = Data.SystemText;
 
         // 表示文言を設定
         var formatName = UIUtil.GetFormatName(data.BattleParameterInstance.DeckFormat);
-        TopBar.SetTitleLabel(text.Get("MyPage_0042") + " " + formatName);
-        _conventionCardButtonTitle.text = text.Get("MyPage_0042");
-        _conventionCardButtonSubTitle.text = text.Get("MyPage_0044");
+        TopBar.SetTitleLabel(systemText.Get("MyPage_0042") + " " + formatName);
+        _conventionCardButtonTitle.text = systemText.Get("MyPage_0042");
+        _conventionCardButtonSubTitle.text = systemText.Get("MyPage_0044");
 
         if (data.Status == ConventionInfo.ConventionStatus.DeckEntry)
         {
             //出場者登録表示
-            _deckEntryLimitLabel.text = text.Get("Arena_0070", Data.MyPage.data._conventionBattleStartTime);
+            _deckEntryLimitLabel.text = systemText.Get("Arena_0070", Data.MyPage.data._conventionBattleStartTime);
             _deckEntryLimitRoot.SetActive(true);
         }
         else

@@ -35,8 +35,8 @@ public class NtDataTranslateInfo
 
     public static NtDataTranslateInfo Init()
     {
-        SystemText text = Data.SystemText;
-        System.Func<string, string> get = name => text == null ? string.Empty : text.Get(KEY + name);
+        SystemText systemText = Data.SystemText;
+        System.Func<string, string> get = name => systemText == null ? string.Empty : systemText.Get(KEY + name);
         var info = new NtDataTranslateInfo();
         info.serverUrl = Cute.CustomPreference.GetApplicationServerURL();
         info.buttonTitle = get("ButtonTitle");

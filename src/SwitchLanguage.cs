@@ -148,12 +148,12 @@ public class SwitchLanguage : MonoBehaviour
 
 	public void CreateSwitchLanguageDialog (DialogBase dialog, bool isForceConfirmDialog, bool isTitle, Action<bool> decideCallback, Action decideCallbackWhenSameChoice = null)
 	{
-		var text = Data.SystemText;
+		var systemText = Data.SystemText;
 		_switchLanguageDialog = dialog;
 		_switchLanguageDialog.SetSize (DialogBase.Size.M);
 		_switchLanguageDialog.SetButtonLayout (DialogBase.ButtonLayout.BlueBtn_CancelBtn);
-		_switchLanguageDialog.SetButtonText (text.Get ("Common_0004"));
-		_switchLanguageDialog.SetTitleLabel (text.Get ("Dia_Language_003_Title"));
+		_switchLanguageDialog.SetButtonText (systemText.Get ("Common_0004"));
+		_switchLanguageDialog.SetTitleLabel (systemText.Get ("Dia_Language_003_Title"));
 
 		_languageKeyList.Clear ();
 		_languageTextList.Clear ();
@@ -198,13 +198,13 @@ public class SwitchLanguage : MonoBehaviour
 
 			var dia = UIManager.GetInstance ().CreateDialogClose ();
 			dia.SetButtonLayout (DialogBase.ButtonLayout.BlueBtn_CancelBtn);
-			dia.SetTitleLabel (text.Get ("System_0040"));
+			dia.SetTitleLabel (systemText.Get ("System_0040"));
 			var selectTextLanguageViewText = GetTextLanguageViewText (_selectTextLanguage);
 			var selectTextVoiceViewText = GetVoiceLanguageViewText (_selectTextLanguage, _selectVoiceLanguage);
 			var smallResource = Data.SystemText.Get (after ? "System_0062" : "System_0061");
 			// 初回時はメッセージ内容違うパターン
 			var message = Wizard.PlayerPrefsCache.Instance.GetValue (Wizard.PlayerPrefsWrapper.SMALL_RESOURCE_STATUS) == 0 ? "System_0063" : "System_0041";
-			dia.SetText (string.Format (text.Get (message), selectTextLanguageViewText, selectTextVoiceViewText, smallResource), false);
+			dia.SetText (string.Format (systemText.Get (message), selectTextLanguageViewText, selectTextVoiceViewText, smallResource), false);
 
 			// Copied now so the confirm button applies the choice shown in the message, not
 			// whatever the fields hold when it is pressed.
@@ -213,7 +213,7 @@ public class SwitchLanguage : MonoBehaviour
 			// Captured before saving, because once ChangeLanguage writes the new keys the
 			// comparison would always report "same".
 			var isSameCurrentLanguage = IsSameCurrentLanguage ();
-			dia.SetButtonText (text.Get ("Common_0004"));
+			dia.SetButtonText (systemText.Get ("Common_0004"));
 			dia.SetButtonDelegate (() => {
                 if (UIManager.GetInstance().GetCurrentScene() != UIManager.ViewScene.Title) {
                     // Outside the title scene a server check runs first, and the language only
@@ -327,9 +327,9 @@ public class SwitchLanguage : MonoBehaviour
 			         ""
 		         );
 
-		var text = Data.SystemText;
-		dia.SetTitleLabel (text.Get ("Dia_Language_001_Text_Title"));
-		dia.SetButtonText (text.Get ("Common_0004"));
+		var systemText = Data.SystemText;
+		dia.SetTitleLabel (systemText.Get ("Dia_Language_001_Text_Title"));
+		dia.SetButtonText (systemText.Get ("Common_0004"));
 		dia.ResetBackViewAlpha ();
 
 		dia.onPushButton1 = () => {
@@ -382,9 +382,9 @@ public class SwitchLanguage : MonoBehaviour
 			         ""
 		         );
 
-		var text = Data.SystemText;
-		dia.SetTitleLabel (text.Get ("Dia_Language_002_Voice_Title"));
-		dia.SetButtonText (text.Get ("Common_0004"));
+		var systemText = Data.SystemText;
+		dia.SetTitleLabel (systemText.Get ("Dia_Language_002_Voice_Title"));
+		dia.SetButtonText (systemText.Get ("Common_0004"));
 		dia.ResetBackViewAlpha ();
 
 		dia.onPushButton1 = () => {

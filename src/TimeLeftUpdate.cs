@@ -20,7 +20,7 @@ public class TimeLeftUpdate : MonoBehaviour
         // With no mail data the label keeps its previous text.
         if (mailData != null)
         {
-            var text = Data.SystemText;
+            var systemText = Data.SystemText;
             // 時間制限モード.
             if (mailData.limit_type == 1)
             {
@@ -29,7 +29,7 @@ public class TimeLeftUpdate : MonoBehaviour
             else
             {
                 // Any limit_type other than 1 counts as untimed and shows the fixed system text.
-                this.timeLeft.text = text.Get("Mail_0030");
+                this.timeLeft.text = systemText.Get("Mail_0030");
             }
         }
     }
