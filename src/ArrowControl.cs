@@ -110,9 +110,9 @@ public class ArrowControl : MonoBehaviour
 		Vector3 vec = (!_isTargettingEnemy) ? position2 : position;
 		vec += Vector3.back * Vector3.Distance(position, position2);
 		vec += Vector3.down * Vector3.Distance(position, position2) * -0.5f;
-		Vector3[] array = new Vector3[DivideCnt];
-		array = MotionUtils.GetBezierQuad(position, vec, position2, DivideCnt);
-		for (int i = 0; i < array.Length; i++)
+		Vector3[] curvePoints = new Vector3[DivideCnt];
+		curvePoints = MotionUtils.GetBezierQuad(position, vec, position2, DivideCnt);
+		for (int i = 0; i < curvePoints.Length; i++)
 		{
 			// t rises from 0 to 1 over each step, sliding each effect from point k-1 to point k.
 			float t = 1f - ChangeTime;
@@ -120,12 +120,12 @@ public class ArrowControl : MonoBehaviour
 			if (ArrowTarList[i] != 0)
 			{
 				ArrowEfcList[i].SetActive(true);
-				ArrowEfcList[i].transform.position = (array[ArrowTarList[i]] - array[ArrowTarList[i] - 1]) * t + array[ArrowTarList[i] - 1];
+				ArrowEfcList[i].transform.position = (curvePoints[ArrowTarList[i]] - curvePoints[ArrowTarList[i] - 1]) * t + curvePoints[ArrowTarList[i] - 1];
 			}
 			else
 			{
 				ArrowEfcList[i].SetActive(false);
-				ArrowEfcList[i].transform.position = array[0];
+				ArrowEfcList[i].transform.position = curvePoints[0];
 			}
 		}
 	}

@@ -88,21 +88,21 @@ public class BattleChartUI : MonoBehaviour
 		this.m_matchOriginal.Parent.SetActive(true);
 		for(int i = 0; i < this.m_matchArray.Length; ++i)
 		{
-			var array = this.m_matchArray[i] = new MatchStruct();
+			var match = this.m_matchArray[i] = new MatchStruct();
 			
-			array.Parent = GameObject.Instantiate(this.m_matchOriginal.Parent) as GameObject;
-			array.Parent.transform.parent = this.m_matchOriginal.Parent.transform.parent;
-			array.Parent.transform.localPosition = localPos;
-			array.Parent.transform.localRotation = this.m_matchOriginal.Parent.transform.localRotation;
-			array.Parent.transform.localScale = this.m_matchOriginal.Parent.transform.localScale;
+			match.Parent = GameObject.Instantiate(this.m_matchOriginal.Parent) as GameObject;
+			match.Parent.transform.parent = this.m_matchOriginal.Parent.transform.parent;
+			match.Parent.transform.localPosition = localPos;
+			match.Parent.transform.localRotation = this.m_matchOriginal.Parent.transform.localRotation;
+			match.Parent.transform.localScale = this.m_matchOriginal.Parent.transform.localScale;
 			
 			// Children are found by the template's child names, so the copies keep the same
 			// hierarchy and names.
-			array.MatchCount = this.FindChildFromName<UILabel>(array.Parent, this.m_matchOriginal.MatchCount.name);
-			array.Orb = this.FindChildFromName<UISprite>(array.Parent, this.m_matchOriginal.Orb.name);
-			array.WinLabel = this.FindChildFromName<UILabel>(array.Parent, this.m_matchOriginal.WinLabel.name);
-			array.LoseLabel = this.FindChildFromName<UILabel>(array.Parent, this.m_matchOriginal.LoseLabel.name);
-			array.MatchCount.text = Wizard.Data.SystemText.Get("Battle_0209", new string[]{(i + 1).ToString()});
+			match.MatchCount = this.FindChildFromName<UILabel>(match.Parent, this.m_matchOriginal.MatchCount.name);
+			match.Orb = this.FindChildFromName<UISprite>(match.Parent, this.m_matchOriginal.Orb.name);
+			match.WinLabel = this.FindChildFromName<UILabel>(match.Parent, this.m_matchOriginal.WinLabel.name);
+			match.LoseLabel = this.FindChildFromName<UILabel>(match.Parent, this.m_matchOriginal.LoseLabel.name);
+			match.MatchCount.text = Wizard.Data.SystemText.Get("Battle_0209", new string[]{(i + 1).ToString()});
 			
 			localPos.x += interval;
 		}
@@ -121,20 +121,20 @@ public class BattleChartUI : MonoBehaviour
 	{
 		if(!this.m_isCreated){ return; }
 
-		var array = this.m_matchArray[matchNum];
-		array.WinLabel.gameObject.SetActive(result == eRESULT.WIN);
-		array.LoseLabel.gameObject.SetActive(result == eRESULT.LOSE);
+		var match = this.m_matchArray[matchNum];
+		match.WinLabel.gameObject.SetActive(result == eRESULT.WIN);
+		match.LoseLabel.gameObject.SetActive(result == eRESULT.LOSE);
 
 		switch(result)
 		{
 		case eRESULT.EMPTY:
-			array.Orb.spriteName = BattleChartUI.SPRITE_NAME_ORB_EMPTY;
+			match.Orb.spriteName = BattleChartUI.SPRITE_NAME_ORB_EMPTY;
 			break;
 		case eRESULT.WIN:
-			array.Orb.spriteName = BattleChartUI.SPRITE_NAME_ORB_WIN;
+			match.Orb.spriteName = BattleChartUI.SPRITE_NAME_ORB_WIN;
 			break;
 		case eRESULT.LOSE:
-			array.Orb.spriteName = BattleChartUI.SPRITE_NAME_ORB_LOSE;
+			match.Orb.spriteName = BattleChartUI.SPRITE_NAME_ORB_LOSE;
 			break;
 		}
 	}
@@ -150,14 +150,14 @@ public class BattleChartUI : MonoBehaviour
 		this.m_selecterOriginal.Parent.SetActive(false);
 		for(int i = 0; i < this.m_matchArray.Length; ++i)
 		{
-			var array = this.m_matchArray[i];
+			var match = this.m_matchArray[i];
 			if(i == matchNum)
 			{
 				this.m_selecterOriginal.Parent.SetActive(true);
 
 				//set position.
 				var p = this.m_selecterOriginal.Parent.transform.position;
-				p.x = array.Parent.transform.position.x;
+				p.x = match.Parent.transform.position.x;
 				this.m_selecterOriginal.Parent.transform.position = p;
 			}
 
@@ -168,7 +168,7 @@ public class BattleChartUI : MonoBehaviour
 				if(i > matchNum)
 				{
 					// Only future matches shrink their orb; the current one keeps its scale.
-					array.Orb.transform.localScale = Vector3.one * 0.32f;
+					match.Orb.transform.localScale = Vector3.one * 0.32f;
 				}
 			}
 		}

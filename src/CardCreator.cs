@@ -9,21 +9,21 @@ public class CardCreator
 {
 	public GameObject Create(int cardId, Transform parent, CardMaster.CardMasterId cardMasterId = CardMaster.CardMasterId.Default)
 	{
-		GameObject obj = new GameObject(cardId.ToString());
-		obj.transform.parent = parent;
-		obj.transform.localScale = Vector3.one;
-		SetCard(obj.AddComponent<CardListTemplate>(), cardId, cardMasterId);
-		return obj;
+		GameObject cardObject = new GameObject(cardId.ToString());
+		cardObject.transform.parent = parent;
+		cardObject.transform.localScale = Vector3.one;
+		SetCard(cardObject.AddComponent<CardListTemplate>(), cardId, cardMasterId);
+		return cardObject;
 	}
 
 	/// <summary>Gives a card plate its card: its id, the CharIdx a tap's detail reads, its name and stats.</summary>
 	public UIBase_CardManager.CardObjData SetCard(CardListTemplate template, int cardId, CardMaster.CardMasterId cardMasterId = CardMaster.CardMasterId.Default)
 	{
-		GameObject obj = template.gameObject;
+		GameObject cardObject = template.gameObject;
 		template.SetId(cardId);
 		// The card prefab carries its card id for the card detail a tap opens.
-		NGUITools.AddMissingComponent<CharIdx>(obj).SetCardId(cardId);
-		var data = new UIBase_CardManager.CardObjData(obj, cardId, cardMasterId);
+		NGUITools.AddMissingComponent<CharIdx>(cardObject).SetCardId(cardId);
+		var data = new UIBase_CardManager.CardObjData(cardObject, cardId, cardMasterId);
 		template._nameLabel.text = data.Names ?? string.Empty;
 		template._costLabel.text = data.Cost ?? string.Empty;
 		// Only a follower shows attack and life (a spell or an amulet has none), as ResourceDownloadCardFactory.

@@ -1387,11 +1387,11 @@ public class MyPageItemArena : MyPageItem
 
         // トゥイーンのリセット。ここを通ると一部ビジュアルが変になるから
 
-        UnityEngine.GameObject[] obj = { _conventionRoomCreateButton.gameObject, _conventionRoomJoinButton.gameObject, _conventionDeckViewButton.gameObject };
-        for (int i = 0; i < obj.Length; i++)
+        UnityEngine.GameObject[] conventionButtons = { _conventionRoomCreateButton.gameObject, _conventionRoomJoinButton.gameObject, _conventionDeckViewButton.gameObject };
+        for (int i = 0; i < conventionButtons.Length; i++)
         {
-            obj[i].SetActive(true);
-            ResetAlphaAndRemoveTween(obj[i].GetComponent<UISprite>());
+            conventionButtons[i].SetActive(true);
+            ResetAlphaAndRemoveTween(conventionButtons[i].GetComponent<UISprite>());
         }
 
         //大会作成or参加ボタン初期化
