@@ -32,12 +32,12 @@ public class SetRenderQueue : MonoBehaviour
 		// The final queue is base plus offset. For example, Transparent with +1 gives 3001.
 		int renderQueue = (int)eRenderQ + iRenderQPlus;
 		bAttachAllChild = bSetAttachAllChild;
-		Renderer component = base.gameObject.GetComponent<Renderer>();
-		if (component != null)
+		Renderer ownRenderer = base.gameObject.GetComponent<Renderer>();
+		if (ownRenderer != null)
 		{
 			// Renderer.material gives this renderer its own material instance, so the shared
 			// material keeps its queue.
-			component.material.renderQueue = renderQueue;
+			ownRenderer.material.renderQueue = renderQueue;
 		}
 		if (!bAttachAllChild)
 		{
@@ -45,8 +45,8 @@ public class SetRenderQueue : MonoBehaviour
 		}
 		// This includes this object's own renderer again. Inactive children are not visited.
 		Renderer[] componentsInChildren = base.gameObject.GetComponentsInChildren<Renderer>();
-		Renderer[] array = componentsInChildren;
-		foreach (Renderer renderer in array)
+		Renderer[] childRenderers = componentsInChildren;
+		foreach (Renderer renderer in childRenderers)
 		{
 			renderer.material.renderQueue = renderQueue;
 		}

@@ -30,8 +30,8 @@ public class SetResetShader : MonoBehaviour
 			{
 				return;
 			}
-			Material[] array = matResetMaterials;
-			foreach (Material material in array)
+			Material[] materials = matResetMaterials;
+			foreach (Material material in materials)
 			{
 				if (!(material == null) && (material.GetTexture("_MainTex") as Texture2D) != null)
 				{
@@ -57,14 +57,14 @@ public class SetResetShader : MonoBehaviour
 			}
 			return;
 		}
-		Material[] array2 = matResetMaterials;
-		foreach (Material material2 in array2)
+		Material[] resetMaterials = matResetMaterials;
+		foreach (Material material in resetMaterials)
 		{
 			// A failure on one material is swallowed, so the remaining materials are still reset.
 			try
 			{
-				string shaderName = ((UnityEngine.Object)material2.shader).ToString().Replace(" (UnityEngine.Shader)", "");
-				material2.shader = Shader.Find(shaderName);
+				string shaderName = ((UnityEngine.Object)material.shader).ToString().Replace(" (UnityEngine.Shader)", "");
+				material.shader = Shader.Find(shaderName);
 			}
 			catch
 			{
