@@ -33,11 +33,11 @@ public class ColosseumTwoPickCardSelect : TwoPickCardSelectBase
 		// Returning to BASE_INIT before copying the deck means the deck list is already updated
 		// when the base screen next runs, as long as that run happens after this method returns.
 		ColosseumUI.GetInstance().Step = ColosseumUI.STEP.BASE_INIT;
-		List<int> list = new List<int>();
+		List<int> cardIdList = new List<int>();
 		// The card ids are copied into a new list so the saved deck does not share the two-pick
 		// data's own collection.
-		list.AddRange(global::Wizard.Data.ArenaData.ColosseumData.TwoPickData.DeckData.cardIds);
-		global::Wizard.Data.ArenaData.ColosseumData.DeckList[0].SetCardIdList(list);
+		cardIdList.AddRange(global::Wizard.Data.ArenaData.ColosseumData.TwoPickData.DeckData.cardIds);
+		global::Wizard.Data.ArenaData.ColosseumData.DeckList[0].SetCardIdList(cardIdList);
 	}
 
 	protected override void ConnectTask(int selectedCardId)
@@ -58,9 +58,9 @@ public class ColosseumTwoPickCardSelect : TwoPickCardSelectBase
 	/// </summary>
 	private void CardSetSuccess(NetworkTask.ResultCode resultCode)
 	{
-		List<int> list = new List<int>();
-		list.AddRange(global::Wizard.Data.ArenaData.ColosseumData.TwoPickData.DeckData.cardIds);
-		global::Wizard.Data.ArenaData.ColosseumData.DeckList[0].SetCardIdList(list);
+		List<int> cardIdList = new List<int>();
+		cardIdList.AddRange(global::Wizard.Data.ArenaData.ColosseumData.TwoPickData.DeckData.cardIds);
+		global::Wizard.Data.ArenaData.ColosseumData.DeckList[0].SetCardIdList(cardIdList);
 		base.gameObject.SendMessage("returnPost");
 	}
 }

@@ -611,8 +611,8 @@ public class NewReplayOperationCollection
 		if (string.IsNullOrEmpty(card))
 			return null;
 
-		var list = IsPlayerCardName(card) ? ReplayBattlePlayer.AllCardsWithCemeteryAndBanish : ReplayBattleEnemy.AllCardsWithCemeteryAndBanish;
-		return _networkReplayBattleMgr.GetBattleCardIdx(list.ToList(), Convert.ToInt32(card.Substring(1)));
+		var sideCards = IsPlayerCardName(card) ? ReplayBattlePlayer.AllCardsWithCemeteryAndBanish : ReplayBattleEnemy.AllCardsWithCemeteryAndBanish;
+		return _networkReplayBattleMgr.GetBattleCardIdx(sideCards.ToList(), Convert.ToInt32(card.Substring(1)));
 	}
 
 	/// <summary>カードの名前リストからカードのリストを作って返します</summary>
@@ -626,8 +626,8 @@ public class NewReplayOperationCollection
 		var newList = new List<BattleCardBase>();
 		for (int i = 0; i < cardNameList.Count; i++)
 		{
-			var list = IsPlayerCardName(cardNameList[i]) ? ReplayBattlePlayer.AllCardsWithSkillIngredient : ReplayBattleEnemy.AllCardsWithSkillIngredient;
-			newList.Add(_networkReplayBattleMgr.GetBattleCardIdx(list, Convert.ToInt32(cardNameList[i].Substring(1))));
+			var sideCards = IsPlayerCardName(cardNameList[i]) ? ReplayBattlePlayer.AllCardsWithSkillIngredient : ReplayBattleEnemy.AllCardsWithSkillIngredient;
+			newList.Add(_networkReplayBattleMgr.GetBattleCardIdx(sideCards, Convert.ToInt32(cardNameList[i].Substring(1))));
 		}
 		return newList;
 	}
@@ -643,10 +643,10 @@ public class NewReplayOperationCollection
 		{
 			return null;
 		}
-		var list = IsPlayerCardName(cardName) ? ReplayBattlePlayer.AllCardsWithSkillIngredient : ReplayBattleEnemy.AllCardsWithSkillIngredient;
+		var sideCards = IsPlayerCardName(cardName) ? ReplayBattlePlayer.AllCardsWithSkillIngredient : ReplayBattleEnemy.AllCardsWithSkillIngredient;
 		// Convert.ToInt32 throws FormatException if the text after the side letter is not a whole
 		// number.
-		return _networkReplayBattleMgr.GetBattleCardIdx(list, Convert.ToInt32(cardName.Substring(1)));
+		return _networkReplayBattleMgr.GetBattleCardIdx(sideCards, Convert.ToInt32(cardName.Substring(1)));
 	}
 
 	/// <summary>文字列の先頭のみを取得して"p"と一致するか判定する</summary>
@@ -1025,13 +1025,13 @@ public class NewReplayOperationCollection
 
 	public void ChangeMaxAttackableCountOperation()
 	{
-		var list = GetCardListFromCardNameList(_receivedData.CardNameList);
+		var targetCards = GetCardListFromCardNameList(_receivedData.CardNameList);
 		// This changes the attack count data directly and queues no effect, so it takes effect
 		// before any earlier effects have played. The count set on each card is ChangeCount with a
 		// null source.
-		for (int i = 0; i < list.Count(); i++)
+		for (int i = 0; i < targetCards.Count(); i++)
 		{
-			list.ElementAt(i).attackCountinfo.Add(new BattleCardBase.SetAttackCountInfo(null, _receivedData.ChangeCount));
+			targetCards.ElementAt(i).attackCountinfo.Add(new BattleCardBase.SetAttackCountInfo(null, _receivedData.ChangeCount));
 		}
 	}
 
