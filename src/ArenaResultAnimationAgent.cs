@@ -162,12 +162,12 @@ public class ArenaResultAnimationAgent : ResultAnimationAgent
 			if( winnerReward == null)
 			{
 				int grade = Wizard.PlayerPrefsWrapper.GetValue( Wizard.PlayerPrefsWrapper.BATTLE_WINNER_REWARD_GRADE);
-				string text = Wizard.PlayerPrefsWrapper.GetValue( Wizard.PlayerPrefsWrapper.BATTLE_WINNER_REWARD_STRING);
-				if( grade != 0 && text != "")
+				string rewardText = Wizard.PlayerPrefsWrapper.GetValue( Wizard.PlayerPrefsWrapper.BATTLE_WINNER_REWARD_STRING);
+				if( grade != 0 && rewardText != "")
 				{
 					winnerReward = UIManager.GetInstance().createRankWinnerReward();
 					GameMgr.GetIns()._rankWinnerReward = winnerReward;
-					winnerReward.SetInfomation( grade, text);
+					winnerReward.SetInfomation( grade, rewardText);
 					// The rebuilt reward is stored on GameMgr and kept inactive, so a later run
 					// reuses it instead of reading preferences again.
 					winnerReward.gameObject.SetActive( false);

@@ -14,14 +14,14 @@ public class Skill_bp_modifier : SkillBase
 
     public override VfxWithLoading Start(CallParameter parameter)
     {
-        int value = OptionValue.GetInt(SkillFilterCreator.ContentKeyword.count, 0);
+        int addBpCount = OptionValue.GetInt(SkillFilterCreator.ContentKeyword.count, 0);
         var vfx = ParallelVfxPlayer.Create();
         var players = parameter.targetCards.Select(c => c.SelfBattlePlayer).Where(p => p != null).Distinct().ToList();
         foreach (var player in players)
         {
-            vfx.Register(AddBp(player, value));
+            vfx.Register(AddBp(player, addBpCount));
         }
-        IsActivity = players.Count > 0 && value != 0;
+        IsActivity = players.Count > 0 && addBpCount != 0;
         return VfxWithLoading.Create(vfx);
     }
 

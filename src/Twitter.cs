@@ -316,13 +316,13 @@ public class Twitter : MonoBehaviour
     {
         string imageFilename = GetImagePath();
         File.WriteAllBytes(imageFilename, _task.ImageBytes);
-        string text = _task.TwitterMessage;
+        string tweetMessage = _task.TwitterMessage;
         _task = null;
 
         StartCoroutine(
             CheckFileExistsAndExecute(() =>
             {
-                Post(text, "", "", imageFilename);
+                Post(tweetMessage, "", "", imageFilename);
                 UIManager.GetInstance().closeInSceneCenterLoading(true);
             },
                 imageFilename,
