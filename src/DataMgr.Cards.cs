@@ -35,8 +35,8 @@ public partial class DataMgr
 
 		public int GetSpotCardNum(int cardId)
 		{
-			int num;
-			return _cards.TryGetValue(cardId, out num) ? num : 0;
+			int spotCardNum;
+			return _cards.TryGetValue(cardId, out spotCardNum) ? spotCardNum : 0;
 		}
 	}
 

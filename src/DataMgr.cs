@@ -222,9 +222,9 @@ public partial class DataMgr
 		{
 			foreach (KeyValuePair<int, int> spot in _spotCardData)
 			{
-				int num;
-				cards.TryGetValue(spot.Key, out num);
-				cards[spot.Key] = num + spot.Value;
+				int ownNum;
+				cards.TryGetValue(spot.Key, out ownNum);
+				cards[spot.Key] = ownNum + spot.Value;
 			}
 		}
 		return cards;
@@ -244,14 +244,14 @@ public partial class DataMgr
 
 	public int GetPossessionCardNum(int cardId, bool isIncludingSpotCard = false)
 	{
-		int num;
-		_userOwnCardData.TryGetValue(cardId, out num);
+		int possessionNum;
+		_userOwnCardData.TryGetValue(cardId, out possessionNum);
 		int spot;
 		if (isIncludingSpotCard && _spotCardData.TryGetValue(cardId, out spot))
 		{
-			num += spot;
+			possessionNum += spot;
 		}
-		return num;
+		return possessionNum;
 	}
 
 	/// <summary>
