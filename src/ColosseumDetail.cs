@@ -331,7 +331,6 @@ public class ColosseumDetail : MonoBehaviour
 	{
 		// This wraps the text in an NGUI colour tag. "[-]" restores the previous colour, so
 		// several wrapped pieces can sit side by side in one label.
-		string result = "[fcd24a]" + inOriginalText + "[-]";
-		return result;
+		return "[fcd24a]" + inOriginalText + "[-]";
 	}
 }

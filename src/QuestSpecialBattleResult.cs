@@ -688,8 +688,7 @@ public class QuestSpecialBattleResult : MonoBehaviour
         }
         // Capped at the list length so that NecessaryPointList[questLv - 1] in the callers never
         // goes past the end, even when the points exceed every threshold.
-        var returnLv = Mathf.Min(questLv, necessaryPointList.Count);
-        return returnLv;
+        return Mathf.Min(questLv, necessaryPointList.Count);
     }
 
     /// <summary>
