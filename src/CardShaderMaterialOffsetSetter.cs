@@ -75,8 +75,7 @@ public class CardShaderMaterialOffsetSetter : MonoBehaviour
 			_childObjects = base.transform.GetComponentsInChildren<LineRenderer>();
 		}
 		int lineIndex = 0;
-		LineRenderer[] childObjects = _childObjects;
-		foreach (LineRenderer lineRenderer in childObjects)
+		foreach (LineRenderer lineRenderer in _childObjects)
 		{
 			// Each stroke is 0.04 long, centred on the handle.
 			float halfLength = 0.02f;

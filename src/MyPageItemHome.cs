@@ -226,16 +226,14 @@ public class MyPageItemHome : MyPageItem
 		{
 			CommonBackGround.Instance.EffectVisible = true;
 		}
-		GameObject[] customMyPageHideList = _customMyPageHideList;
-		foreach (GameObject hideObject in customMyPageHideList)
+		foreach (GameObject hideObject in _customMyPageHideList)
 		{
 			if (hideObject != null)
 			{
 				hideObject.SetActive(!IsCustomMyPage);
 			}
 		}
-		GameObject[] customMyPageOnlyList = _customMyPageOnlyList;
-		foreach (GameObject onlyObject in customMyPageOnlyList)
+		foreach (GameObject onlyObject in _customMyPageOnlyList)
 		{
 			if (onlyObject != null)
 			{
@@ -498,8 +496,7 @@ public class MyPageItemHome : MyPageItem
 
 	private void ToggleUIVisible(bool visible)
 	{
-		GameObject[] hideUIList = _hideUIList;
-		foreach (GameObject hideObject in hideUIList)
+		foreach (GameObject hideObject in _hideUIList)
 		{
 			if (hideObject != null)
 			{

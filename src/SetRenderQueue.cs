@@ -45,8 +45,7 @@ public class SetRenderQueue : MonoBehaviour
 		}
 		// This includes this object's own renderer again. Inactive children are not visited.
 		Renderer[] componentsInChildren = base.gameObject.GetComponentsInChildren<Renderer>();
-		Renderer[] childRenderers = componentsInChildren;
-		foreach (Renderer renderer in childRenderers)
+		foreach (Renderer renderer in componentsInChildren)
 		{
 			renderer.material.renderQueue = renderQueue;
 		}

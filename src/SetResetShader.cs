@@ -30,8 +30,7 @@ public class SetResetShader : MonoBehaviour
 			{
 				return;
 			}
-			Material[] materials = matResetMaterials;
-			foreach (Material material in materials)
+			foreach (Material material in matResetMaterials)
 			{
 				if (!(material == null) && (material.GetTexture("_MainTex") as Texture2D) != null)
 				{
@@ -57,8 +56,7 @@ public class SetResetShader : MonoBehaviour
 			}
 			return;
 		}
-		Material[] resetMaterials = matResetMaterials;
-		foreach (Material material in resetMaterials)
+		foreach (Material material in matResetMaterials)
 		{
 			// A failure on one material is swallowed, so the remaining materials are still reset.
 			try
