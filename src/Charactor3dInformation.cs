@@ -89,10 +89,10 @@ public class Charactor3dInformation : UnityEngine.MonoBehaviour
 		UnityEngine.MeshRenderer propMeshRender = null;
 		if (this.Prop != null)
 		{
-			var list = this.Prop.GetComponentsInChildren<UnityEngine.MeshRenderer>();
-			if (list.Length > 0)
+			var meshRenderers = this.Prop.GetComponentsInChildren<UnityEngine.MeshRenderer>();
+			if (meshRenderers.Length > 0)
 			{
-				propMeshRender = list[0];
+				propMeshRender = meshRenderers[0];
 			}
 		}
 		var matLength = 0;

@@ -39,17 +39,17 @@ public class DeckDecisionCompetition : MonoBehaviour
 	protected Wizard.Dialog.Setting.ItemToggle SettingToggle()
 	{
 		var systemText = Wizard.Data.SystemText;
-		var item = _toggle;
-		item.SetTitleLabel( systemText.Get( "Colosseum_0085" ) );
-		item.SetValue( Wizard.PlayerPrefsWrapper.GetBool( Wizard.PlayerPrefsWrapper.COMPETITION_PUBLISHED_SETTING ), true );
+		var toggle = _toggle;
+		toggle.SetTitleLabel( systemText.Get( "Colosseum_0085" ) );
+		toggle.SetValue( Wizard.PlayerPrefsWrapper.GetBool( Wizard.PlayerPrefsWrapper.COMPETITION_PUBLISHED_SETTING ), true );
 		// Each call adds another callback to the same toggle, so this should run once per dialog
 		// instance.
-		item.AddChangeCallback( ()=>
+		toggle.AddChangeCallback( ()=>
 			{
-				bool isOn = item.GetValue();
+				bool isOn = toggle.GetValue();
 				Wizard.PlayerPrefsWrapper.SetBool( Wizard.PlayerPrefsWrapper.COMPETITION_PUBLISHED_SETTING, isOn );
 			} );
-		item.SetActive_SeparatorLine( true );
-		return item;
+		toggle.SetActive_SeparatorLine( true );
+		return toggle;
 	}
 }

@@ -188,26 +188,26 @@ public partial class DeckDecisionUI : MonoBehaviour
 	protected ItemToggle SettingToggle_SimpleStage( bool isSperatorUse = true )
 	{
 		var systemText = Wizard.Data.SystemText;
-		var item = m_simpleStageToggle;
-		item.SetTitleLabel( systemText.Get( "OtherConfig_0022" ) );
+		var toggle = m_simpleStageToggle;
+		toggle.SetTitleLabel( systemText.Get( "OtherConfig_0022" ) );
         
         // Passes true as the second argument, as the competition dialog does when it loads the
         // stored value.
-        item.SetValue( PlayerPrefsWrapper.GetBool( PlayerPrefsWrapper.SIMPLE_STAGE ), true );
+        toggle.SetValue( PlayerPrefsWrapper.GetBool( PlayerPrefsWrapper.SIMPLE_STAGE ), true );
 
-		item.AddChangeCallback( ()=>
+		toggle.AddChangeCallback( ()=>
 			{
-				bool isOn = item.GetValue();
+				bool isOn = toggle.GetValue();
 
                 PlayerPrefsWrapper.SetBool( PlayerPrefsWrapper.SIMPLE_STAGE, isOn );
 			} );
 
 		if( isSperatorUse )
 		{
-			item.SetActive_SeparatorLine( true );
+			toggle.SetActive_SeparatorLine( true );
 		}
 
-		return item;
+		return toggle;
 	}
     
     //-------------------------------

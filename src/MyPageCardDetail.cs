@@ -130,11 +130,11 @@ public class MyPageCardDetail : MonoBehaviour
 
 	private void OnDragStart(GameObject gameObj)
 	{
-		iTween component = m_CardObj.GetComponent<iTween>();
-		if (null != component)
+		iTween tween = m_CardObj.GetComponent<iTween>();
+		if (null != tween)
 		{
 			// Pauses any running ease-back tween so it does not fight the drag.
-			component.enabled = false;
+			tween.enabled = false;
 		}
 		// The drag origin is the card's own screen point, so the tilt depends on the pointer's
 		// distance from the card.
@@ -144,10 +144,10 @@ public class MyPageCardDetail : MonoBehaviour
 
 	private void OnDragEnd(GameObject gameObj)
 	{
-		iTween component = m_CardObj.GetComponent<iTween>();
-		if (null != component)
+		iTween tween = m_CardObj.GetComponent<iTween>();
+		if (null != tween)
 		{
-			component.enabled = true;
+			tween.enabled = true;
 		}
 		IsCardObjRotateTween = true;
 		iTween.RotateTo(m_CardObj, iTween.Hash("rotation", Vector3.zero, "islocal", true, "time", 0.5f));

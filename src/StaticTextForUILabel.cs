@@ -8,11 +8,11 @@ public class StaticTextForUILabel : MonoBehaviour
 
     private void Start()
     {
-        UILabel component = GetComponent<UILabel>();
+        UILabel label = GetComponent<UILabel>();
         // Without a UILabel on the same object, the ID is ignored.
-        if ((bool)component)
+        if ((bool)label)
         {
-            component.text = Data.SystemText.Get(m_textID);
+            label.text = Data.SystemText.Get(m_textID);
         }
     }
 
