@@ -1212,7 +1212,7 @@ public class ColosseumUI : ArenaUIBase
 	/// </summary>
 	protected void ShowReceivedDialog()
 	{
-		List<ReceivedReward> list = Data.ArenaData.ColosseumData.RewardList;
+		List<ReceivedReward> rewardList = Data.ArenaData.ColosseumData.RewardList;
 		DialogBase dialog = UIManager.GetInstance().CreateDialogClose(false, false);
 
 		dialog.SetSize(DialogBase.Size.M);
@@ -1221,9 +1221,9 @@ public class ColosseumUI : ArenaUIBase
 		dialog.SetLayer("Loading");
 
 		RewardBase result = NGUITools.AddChild(dialog.gameObject, UIManager.GetInstance().GetRewardDialogPrefab().gameObject).GetComponent<RewardBase>();
-		for (int count = 0; count < list.Count; count++)
+		for (int count = 0; count < rewardList.Count; count++)
 		{
-			result.AddReward(list[count]);
+			result.AddReward(rewardList[count]);
 		}
 
 		result.EndCreate();

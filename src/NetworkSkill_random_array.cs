@@ -35,13 +35,13 @@ public class NetworkSkill_random_array : Skill_random_array
                 }
 
                 //アタッチしているスキルのIDを分割して保持
-                string[] text = cardData.AttachTarget.Split(',');
+                string[] attachTargets = cardData.AttachTarget.Split(',');
                 // AttachTarget holds comma-separated skill counters, so "12,15" gives two lookups.
-                for (var j = 0; j < text.Length; j++)
+                for (var j = 0; j < attachTargets.Length; j++)
                 {
                     int targetSkillCount;
                     // Entries that are not integers are skipped.
-                    if (!int.TryParse(text[j], out targetSkillCount))
+                    if (!int.TryParse(attachTargets[j], out targetSkillCount))
                     {
 						continue;
                     }

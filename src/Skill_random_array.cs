@@ -49,9 +49,9 @@ public class Skill_random_array : SkillBase
                 }
                 SelectedIndex[card] = indexes;
             }
-            var array = SelectedIndex[card].ToArray();
+            var randomIndexes = SelectedIndex[card].ToArray();
             if (preprocess != null)
-                preprocess.RandomIndexes = array;
+                preprocess.RandomIndexes = randomIndexes;
             if (IsBattleLog)
             {
                 var self = card.SelfBattlePlayer;
@@ -59,7 +59,7 @@ public class Skill_random_array : SkillBase
                     mgr.BattlePlayer.IsSelfTurn, self.IsSelfTurn ? self.Turn : card.OpponentBattlePlayer.Turn, LogType.RandomArray, string.Empty,
                     NewReplayBattleMgr.BattleLogItemType.SkillTarget,
                     card.IsEvolution ? BattleLogItem.CardTextureOption.ForceEvolution : BattleLogItem.CardTextureOption.ForceNormal,
-                    randomArray: array));
+                    randomArray: randomIndexes));
             }
         }
         return CreateSkillEffect(SkillPrm.resourceMgr, targets);
