@@ -148,8 +148,8 @@ public abstract partial class BackGroundBase
     {
         if (_runner == null)
         {
-            var obj = new GameObject("BackGroundCoroutineRunner");
-            _runner = obj.AddComponent<FieldCoroutineRunner>();
+            var runnerObject = new GameObject("BackGroundCoroutineRunner");
+            _runner = runnerObject.AddComponent<FieldCoroutineRunner>();
         }
         _runner.StartCoroutine(routine);
     }

@@ -24,9 +24,9 @@ public class BattleCoroutine {
 
 		// Checked on every call, so a host destroyed with its scene is re-created.
 		if(_coroutineObject == null) {
-			GameObject obj = Object.Instantiate(Resources.Load("Prefab/Game/_BattleCoroutine")) as GameObject;
-			if(obj != null) {
-				_coroutineObject = obj.GetComponent<MonoBehaviour>();
+			GameObject hostObject = Object.Instantiate(Resources.Load("Prefab/Game/_BattleCoroutine")) as GameObject;
+			if(hostObject != null) {
+				_coroutineObject = hostObject.GetComponent<MonoBehaviour>();
 			}
 			if(_coroutineObject == null) {
 				_coroutineObject = new GameObject("_BattleCoroutine").AddComponent<BattleCoroutineHost>();

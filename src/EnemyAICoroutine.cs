@@ -19,9 +19,9 @@ public class EnemyAICoroutine {
 		// re-created on the next GetInstance.
 		if(_coroutineObject == null) {
 
-			GameObject obj = Object.Instantiate(Resources.Load("Prefab/Game/_BattleCoroutine")) as GameObject;
-			if(obj != null) {
-				_coroutineObject = obj.GetComponent<MonoBehaviour>();
+			GameObject hostObject = Object.Instantiate(Resources.Load("Prefab/Game/_BattleCoroutine")) as GameObject;
+			if(hostObject != null) {
+				_coroutineObject = hostObject.GetComponent<MonoBehaviour>();
 			}
 		}
 

@@ -21,9 +21,9 @@ public partial class UIManager
 	{
 		if (_uiBaseCardManager == null)
 		{
-			GameObject obj = new GameObject("UIBase_CardManager");
-			obj.transform.parent = transform;
-			_uiBaseCardManager = obj.AddComponent<UIBase_CardManager>();
+			GameObject cardManagerObject = new GameObject("UIBase_CardManager");
+			cardManagerObject.transform.parent = transform;
+			_uiBaseCardManager = cardManagerObject.AddComponent<UIBase_CardManager>();
 		}
 		return _uiBaseCardManager;
 	}

@@ -33,17 +33,17 @@ public partial class UIManager
 		{
 			return;
 		}
-		GameObject obj = NGUITools.AddChild(_loadingLayerObject);
-		obj.name = "Fade";
-		_fadePanel = obj.AddComponent<UIPanel>();
+		GameObject fadeObject = NGUITools.AddChild(_loadingLayerObject);
+		fadeObject.name = "Fade";
+		_fadePanel = fadeObject.AddComponent<UIPanel>();
 		_fadePanel.depth = FADE_PANEL_DEPTH;
-		_fadeSprite = NGUITools.AddChild(obj).AddComponent<UISprite>();
+		_fadeSprite = NGUITools.AddChild(fadeObject).AddComponent<UISprite>();
 		_fadeSprite.name = "FadeSprite";
 		_fadeSprite.color = Color.black;
 		_fadeSprite.width = Screen.width;
 		_fadeSprite.height = Screen.height;
 		_fadeSprite.alpha = IsFadeClosed ? 1f : 0f;
-		obj.SetActive(IsFadeClosed);
+		fadeObject.SetActive(IsFadeClosed);
 	}
 
 	//! 黒で閉じる.

@@ -21,10 +21,10 @@ public partial class UIManager
 			GetView(ViewScene.CommonBackGround).gameObject.SetActive(true);
 			return;
 		}
-		GameObject obj = new GameObject(ViewScene.CommonBackGround.ToString());
-		obj.transform.parent = _viewLayerObject.transform;
-		obj.layer = _viewLayerObject.layer;
-		CommonBackGround background = obj.AddComponent<CommonBackGround>();
+		GameObject backGroundObject = new GameObject(ViewScene.CommonBackGround.ToString());
+		backGroundObject.transform.parent = _viewLayerObject.transform;
+		backGroundObject.layer = _viewLayerObject.layer;
+		CommonBackGround background = backGroundObject.AddComponent<CommonBackGround>();
 		background.ViewScene = ViewScene.CommonBackGround;
 		_views[ViewScene.CommonBackGround] = background;
 		background.FirstStartView();

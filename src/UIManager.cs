@@ -519,11 +519,11 @@ public partial class UIManager : MonoBehaviour
 		{
 			Type type = GetViewType(scene);
 			// The screen's prefab (a blank placeholder where the project ships none), copied under the view layer.
-			GameObject obj = Instantiate(Resources.Load<GameObject>(SCREEN_PREFAB_PATH + scene));
-			obj.name = scene.ToString();
-			obj.transform.parent = _viewLayerObject.transform;
-			obj.layer = _viewLayerObject.layer;
-			next = (UIBase)obj.AddComponent(type);
+			GameObject screenObject = Instantiate(Resources.Load<GameObject>(SCREEN_PREFAB_PATH + scene));
+			screenObject.name = scene.ToString();
+			screenObject.transform.parent = _viewLayerObject.transform;
+			screenObject.layer = _viewLayerObject.layer;
+			next = (UIBase)screenObject.AddComponent(type);
 			next.ViewScene = scene;
 			_views[scene] = next;
 			string[] parts;
@@ -532,7 +532,7 @@ public partial class UIManager : MonoBehaviour
 				foreach (string part in parts)
 				{
 					GameObject partObj = new GameObject(part);
-					partObj.transform.parent = obj.transform;
+					partObj.transform.parent = screenObject.transform;
 					partObj.AddComponent(typeof(UIManager).Assembly.GetType(part));
 				}
 			}

@@ -25,9 +25,9 @@ public class WizardNative : MonoBehaviour
 		{
 			if (_instance == null)
 			{
-				var obj = new GameObject("WizardNative");
-				DontDestroyOnLoad(obj);
-				_instance = obj.AddComponent<WizardNative>();
+				var nativeObject = new GameObject("WizardNative");
+				DontDestroyOnLoad(nativeObject);
+				_instance = nativeObject.AddComponent<WizardNative>();
 			}
 			return _instance;
 		}
