@@ -374,9 +374,9 @@ public class ArenaColosseum : ArenaEntryDataBase
 	public DialogBase CreateDetailDialog(GameObject prefab)
 	{
 		DialogBase dialog = UIManager.GetInstance().CreateDialogClose();
-		GameObject obj = Object.Instantiate(prefab);
-		ColosseumDetail detail = obj.GetComponent<ColosseumDetail>();
-		dialog.SetObj(obj);
+		GameObject detailObject = Object.Instantiate(prefab);
+		ColosseumDetail detail = detailObject.GetComponent<ColosseumDetail>();
+		dialog.SetObj(detailObject);
 		if (detail != null)
 		{
 			detail.Init(dialog);

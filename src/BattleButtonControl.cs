@@ -179,9 +179,9 @@ public class BattleButtonControl : MonoBehaviour
 
         _battlePlayerView.IsMenuOpen = true;
         _battlePlayerView.RearrangeHand();
-        GameObject obj = (GameObject)GameObject.Instantiate(Resources.Load("Prefab/UI/Menu/BattleMenu"), this.transform);
-        obj.transform.localScale = Vector3.one;
-        _battleMenu = obj.GetComponent<BattleMenuMgr>();
+        GameObject battleMenuObject = (GameObject)GameObject.Instantiate(Resources.Load("Prefab/UI/Menu/BattleMenu"), this.transform);
+        battleMenuObject.transform.localScale = Vector3.one;
+        _battleMenu = battleMenuObject.GetComponent<BattleMenuMgr>();
         // The close callback releases the hand block and restores touch unless an escape close was
         // flagged, then clears that flag. It shows the turn-end button again only on the player's
         // own turn once the turn-start effect has finished.

@@ -117,9 +117,9 @@ public class CachingCardBundle
 
 	private CardObject Make(int cardId)
 	{
-		GameObject obj = _creator.Create(cardId, _parent, _formatBehavior.CardMasterId);
-		obj.transform.localScale = Vector3.one * _scale;
-		CardObject card = new CardObject(cardId, obj);
+		GameObject cardObject = _creator.Create(cardId, _parent, _formatBehavior.CardMasterId);
+		cardObject.transform.localScale = Vector3.one * _scale;
+		CardObject card = new CardObject(cardId, cardObject);
 		card.MainCardNum = _formatBehavior.GetPossessionCardNum(cardId, false);
 		card.SubCardNum = _isIncludingSpotCard ? _formatBehavior.GetPossessionCardNum(cardId, true) - card.MainCardNum : 0;
 		_cache[cardId] = card;

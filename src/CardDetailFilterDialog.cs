@@ -46,10 +46,10 @@ public class CardDetailFilterDialog : MonoBehaviour
 		dialog.SetTitleLabel(Wizard.Data.SystemText.Get("Card_0227"));
 		dialog.SetButtonLayout(DialogBase.ButtonLayout.CloseBtn);
 		dialog.SetPanelDepth(DIALOG_PANEL_DEPTH, false);
-		GameObject obj = UnityEngine.Object.Instantiate(prefab);
-		dialog.SetObj(obj);
+		GameObject filterObject = UnityEngine.Object.Instantiate(prefab);
+		dialog.SetObj(filterObject);
 		
-		CardDetailFilterDialog filter = obj.GetComponent<CardDetailFilterDialog>();
+		CardDetailFilterDialog filter = filterObject.GetComponent<CardDetailFilterDialog>();
 		filter.Dialog = dialog;
 		filter._saveList = saveList;
 		filter._existKeyWordDictionary = existKeyWordDictionary;

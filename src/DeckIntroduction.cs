@@ -75,8 +75,8 @@ public class DeckIntroduction : MonoBehaviour
     /// </summary>
     public static void Create(GameObject prefab, GameObject parent, int seriesId = LATEST_SERIES_ID, Format format = Format.Max)
     {
-        var obj = NGUITools.AddChild(parent, prefab);
-        var introduction = obj.GetComponent<DeckIntroduction>();
+        var introductionObject = NGUITools.AddChild(parent, prefab);
+        var introduction = introductionObject.GetComponent<DeckIntroduction>();
         introduction.SetSeriesId(seriesId);
         introduction._formatState = format;
 
@@ -91,7 +91,7 @@ public class DeckIntroduction : MonoBehaviour
         dialog.TitleOnOff(false);
         dialog.CloseOnOff(false);
         dialog.SetSize(DialogBase.Size.XL);
-        dialog.OnClose += () => { UnityEngine.GameObject.Destroy(obj); };
+        dialog.OnClose += () => { UnityEngine.GameObject.Destroy(introductionObject); };
         dialog.SetObj(introduction._dialogAttachRoot);
         introduction._dialog = dialog;
 

@@ -531,10 +531,10 @@ public class DetailPanelControl : CardDetailBase, IDetailPanelControl
 		var gameMgr = GameMgr.GetIns();
 		var battleMgr = BattleManagerBase.GetIns();
 
-		var obj = gameMgr.GetGameObjMgr().AddUIContainerChildPrefab( PREFAB_PATH );
-		obj.transform.parent = battleMgr.BtlUIContainer.transform;
+		var panelObject = gameMgr.GetGameObjMgr().AddUIContainerChildPrefab( PREFAB_PATH );
+		panelObject.transform.parent = battleMgr.BtlUIContainer.transform;
 		// The new panel anchors under this one and becomes the next link in the chain.
-		this._nextPanel = obj.GetComponent<DetailPanelControl>();
+		this._nextPanel = panelObject.GetComponent<DetailPanelControl>();
 		this._nextPanel.SetParent( this );
 	}
 
@@ -1160,10 +1160,10 @@ public class DetailPanelControl : CardDetailBase, IDetailPanelControl
 		NGUITools.DestroyChildren( currentPanel._myRotationBonusIconGrid.transform );
 		foreach( var myRotationBonus in myRotationInfo.Abilities )
 		{
-			var obj = NGUITools.AddChild( currentPanel._myRotationBonusIconGrid.gameObject, currentPanel._myRotationBonusIconOriginal );
-			var bonusSprite = obj.GetComponent<UISprite>();
+			var bonusIcon = NGUITools.AddChild( currentPanel._myRotationBonusIconGrid.gameObject, currentPanel._myRotationBonusIconOriginal );
+			var bonusSprite = bonusIcon.GetComponent<UISprite>();
 			bonusSprite.spriteName = myRotationBonus.IconName;
-			obj.SetActive( true );
+			bonusIcon.SetActive( true );
 		}
 		currentPanel._myRotationBonusIconGrid.Reposition();
 		currentPanel._myRotationInfoGrid.Reposition();

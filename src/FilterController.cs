@@ -62,9 +62,9 @@ public class FilterController : MonoBehaviour
 		}
 		foreach (string keyWord in _keyWords)
 		{
-			GameObject obj = NGUITools.AddChild(_keyWordOffButtonGrid.gameObject, _keyWordOffButtonOriginal.gameObject);
-			obj.SetActive(true);
-			CardDetailFilterOffButton offButton = obj.GetComponent<CardDetailFilterOffButton>();
+			GameObject offButtonObject = NGUITools.AddChild(_keyWordOffButtonGrid.gameObject, _keyWordOffButtonOriginal.gameObject);
+			offButtonObject.SetActive(true);
+			CardDetailFilterOffButton offButton = offButtonObject.GetComponent<CardDetailFilterOffButton>();
 			offButton.Initialize(keyWord);
 			offButton.OnClick = k => SetKeyWords(_keyWords.Where(w => w != k).ToList());
 		}

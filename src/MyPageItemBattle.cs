@@ -1453,8 +1453,8 @@ public class MyPageItemBattle : MyPageItem
 	/// <param name="inResultCode"></param>
 	protected void CreateInviteFriendDialog(Cute.NetworkTask.ResultCode inResultCode)
 	{
-		var obj = Instantiate(_inviteReceveDialog);
-		RoomInviteReceiveDialog roomInviteReceive = obj.GetComponent<RoomInviteReceiveDialog>();
+		var inviteDialog = Instantiate(_inviteReceveDialog);
+		RoomInviteReceiveDialog roomInviteReceive = inviteDialog.GetComponent<RoomInviteReceiveDialog>();
 		roomInviteReceive.MyPageClass = Parent;
 		roomInviteReceive.SetFriendList();
 	}

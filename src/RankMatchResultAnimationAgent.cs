@@ -484,9 +484,9 @@ public class RankMatchResultAnimationAgent : ResultAnimationAgent {
 	            dialog.SetButtonLayout(DialogBase.ButtonLayout.OkBtn);
 	            dialog.SetTitleLabel(systemText.Get("SpeedChallenge_0001"));
 	            dialog.SetSize(DialogBase.Size.M);
-	            GameObject obj = Instantiate(Resources.Load("UI/layoutParts/Dialog/DialogSpeedChallenge")) as GameObject;
-	            dialog.SetObj(obj);
-	            Wizard.UI.Dialog.DialogSpeedChallenge dialogComp = obj.GetComponent<Wizard.UI.Dialog.DialogSpeedChallenge>();
+	            GameObject speedChallengeObject = Instantiate(Resources.Load("UI/layoutParts/Dialog/DialogSpeedChallenge")) as GameObject;
+	            dialog.SetObj(speedChallengeObject);
+	            Wizard.UI.Dialog.DialogSpeedChallenge dialogComp = speedChallengeObject.GetComponent<Wizard.UI.Dialog.DialogSpeedChallenge>();
 	            string endTime = Wizard.ConvertTime.ToLocal(Data.RankMatchFinish.data.SpeedChallengeAnnounceTime.Value, Wizard.ConvertTime.FORMAT.TIME_DATE_LONG_SPECIAL);
 	            string message = string.Format(systemText.Get("SpeedChallenge_0002"), endTime);
 	            dialogComp.SetText(message);
