@@ -1354,7 +1354,7 @@ public partial class AreaSelectUI : UIBase
 
     // Buttons from an earlier build are destroyed above, so a rebuild never leaves duplicate
     // buttons behind.
-    _chapterSelectButtonList = new List<ChapterSelectButton>(8);
+    _chapterSelectButtonList = new List<ChapterSelectButton>(CHAPTERLIST_CAPACITY_DEFAULT);
     nowAreaAllNum = 0;
     for (int i = 0; i < _chapterDataList.Count; i++)
     {

@@ -56,7 +56,7 @@ public class CardAllListUI : UIBase
         UIManager.ChangeViewSceneParam changeViewSceneParam = new UIManager.ChangeViewSceneParam();
         changeViewSceneParam.MyPageMenuIndex = 4;
         changeViewSceneParam.IsCutCardMotion = true;
-        UIManager.GetInstance().CreateTopBar(base.gameObject, systemText.Get("Card_0074"), UIManager.ViewScene.MyPage, false, changeViewSceneParam, false).SetTitleLabelWidth(294);
+        UIManager.GetInstance().CreateTopBar(base.gameObject, systemText.Get("Card_0074"), UIManager.ViewScene.MyPage, false, changeViewSceneParam, false).SetTitleLabelWidth(TOP_BAR_WIDTH);
         string[] sellLabelKeys = new string[]
         {
             "Card_0093",
@@ -592,7 +592,7 @@ public class CardAllListUI : UIBase
         {
             // Hold delay for the first repeat, 0.15 s including the load time already counted by
             // _pushTimer; later repeats fire as soon as each load ends.
-            while (this._pushTimer < 0.15f)
+            while (this._pushTimer < PUSH_WAIT_TIME)
             {
                 this._pushTimer += Time.deltaTime;
                 if (!this.IsPageChangeButtonPressed())
@@ -619,11 +619,11 @@ public class CardAllListUI : UIBase
         bool changePrevCard;
         // A drag of at least 70 units right goes to the previous card, at least 70 left to the
         // next; shorter drags are ignored.
-        if (dir.x >= 70f)
+        if (dir.x >= FLICK_MARGIN)
         {
             changePrevCard = true;
         }
-        else if (dir.x <= -70f)
+        else if (dir.x <= -FLICK_MARGIN)
         {
             changePrevCard = false;
         }
@@ -919,7 +919,7 @@ public class CardAllListUI : UIBase
                 int rarity = cardParameterFromId.Rarity;
                 // Only copies above three are surplus; a card with five copies gives 2 to sell and
                 // stores "2,5" (sell count, owned count).
-                if (possessionCardNum > 3)
+                if (possessionCardNum > SELL_ALL_CARD_LIMIT)
                 {
                     if (!cardParameterFromId.IsFoil)
                     {
@@ -927,7 +927,7 @@ public class CardAllListUI : UIBase
                         {
                             if (!favoriteCardList.Contains(cardId))
                             {
-                                long sellCount = (long)(possessionCardNum - 3);
+                                long sellCount = (long)(possessionCardNum - SELL_ALL_CARD_LIMIT);
                                 string sellInfo = sellCount.ToString() + "," + possessionCardNum.ToString();
                                 this.DestructDict.Add(cardId.ToString(), sellInfo);
                                 // Rarity is used as a 1-based index into four slots, so a rarity
@@ -968,7 +968,7 @@ public class CardAllListUI : UIBase
         SystemText systemText = Data.SystemText;
         long totalRedEther = 0L;
         // Rows run from highest rarity down: row 0 shows rarity 4 and reads slot 3.
-        for (int i = 0; i < 4; i++)
+        for (int i = 0; i < RARITY_COUNT; i++)
         {
             objs[i].labels[0].text = systemText.Get("Card_Rarity_000" + (4 - i).ToString());
             objs[i].labels[1].text = systemText.Get("Card_0047", new string[]
@@ -1089,12 +1089,12 @@ public class CardAllListUI : UIBase
         {
             // Same 70-unit threshold as the detail view: right drag or upward scroll goes back a
             // page.
-            if (d.x >= 70f)
+            if (d.x >= FLICK_MARGIN)
             {
                 this.OnPreviousPage(o);
                 return;
             }
-            if (d.x <= -70f)
+            if (d.x <= -FLICK_MARGIN)
             {
                 this.OnNextPage(o);
             }
@@ -1555,7 +1555,7 @@ public class CardAllListUI : UIBase
     {
         public void Clear()
         {
-            for (int i = 0; i < 4; i++)
+            for (int i = 0; i < RARITY_COUNT; i++)
             {
                 this._cardCount[i] = 0L;
                 this._redEtherCount[i] = 0L;
@@ -1564,16 +1564,16 @@ public class CardAllListUI : UIBase
 
         public void CopyFrom(CardAllListUI.SurplusList src)
         {
-            for (int i = 0; i < 4; i++)
+            for (int i = 0; i < RARITY_COUNT; i++)
             {
                 this._cardCount[i] = src._cardCount[i];
                 this._redEtherCount[i] = src._redEtherCount[i];
             }
         }
 
-        public long[] _cardCount = new long[4];
+        public long[] _cardCount = new long[RARITY_COUNT];
 
-        public long[] _redEtherCount = new long[4];
+        public long[] _redEtherCount = new long[RARITY_COUNT];
     }
 
     private enum SlideType

@@ -121,9 +121,9 @@ public class MyPageCardDetail : MonoBehaviour
 			Vector3 dragOffset = m_CardViewPortPoint - UICamera.currentCamera.ScreenToViewportPoint((Vector3)UICamera.lastEventPosition);
 			// Drag offset in viewport units becomes a tilt: vertical movement turns about x,
 			// horizontal about y, at 100 degrees per full viewport.
-			Vector3 tilt = new Vector3(0f - dragOffset.y, dragOffset.x, 0f) * 100f;
+			Vector3 tilt = new Vector3(0f - dragOffset.y, dragOffset.x, 0f) * CARD_ROTATION;
 			// Limits the tilt, e.g. an offset of 0.8 gives -80 on x, held at -65.
-			tilt = new Vector3(Mathf.Clamp(tilt.x, -65f, 35f), Mathf.Clamp(tilt.y, -50f, 50f), 0f);
+			tilt = new Vector3(Mathf.Clamp(tilt.x, CARD_ROTATION_MIN_X, CARD_ROTATION_MAX_X), Mathf.Clamp(tilt.y, CARD_ROTATION_MIN_Y, CARD_ROTATION_MAX_Y), 0f);
 			m_CardObj.transform.localEulerAngles = tilt;
 		}
 	}

@@ -462,9 +462,9 @@ public class MyPageItemHome : MyPageItem
 			_missionNumberLabel.gameObject.SetActive(unreceived_mission_reward_count > 0);
 			_missionNumberLabel.text = unreceived_mission_reward_count.ToString();
 			// For example, 120 shows as "99+"; 99 shows as "99".
-			if (unreceived_mission_reward_count > 99)
+			if (unreceived_mission_reward_count > MISSION_MAX_COUNT)
 			{
-				_missionNumberLabel.text = 99 + "+";
+				_missionNumberLabel.text = MISSION_MAX_COUNT + "+";
 				return;
 			}
 			_missionNumberLabel.text = unreceived_mission_reward_count.ToString();
@@ -630,9 +630,9 @@ public class MyPageItemHome : MyPageItem
 		if (!(_giftNumberRoot.gameObject == null))
 		{
 			_giftNumberRoot.gameObject.SetActive(count > 0);
-			if (count > 99)
+			if (count > GIFT_MAX_COUNT)
 			{
-				_giftNumber.text = 99 + "+";
+				_giftNumber.text = GIFT_MAX_COUNT + "+";
 			}
 			else
 			{
