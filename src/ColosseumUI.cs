@@ -1025,9 +1025,9 @@ public class ColosseumUI : ArenaUIBase
 			{
 				isWinOrLose = Data.ArenaData.ColosseumData.BattleResultList[count];
 
-				_obj.labels[0].gameObject.SetActive(true);
-				_obj.labels[1].gameObject.SetActive(isWinOrLose);
-				_obj.labels[2].gameObject.SetActive(!isWinOrLose);
+				_obj.labels[TITLE_LABEL].gameObject.SetActive(true);
+				_obj.labels[WIN_LABEL].gameObject.SetActive(isWinOrLose);
+				_obj.labels[LOSE_LABEL].gameObject.SetActive(!isWinOrLose);
 
 				// オーブUISprite切り替え
 				UISprite ICON_SPRITE = _obj.sprites[0];
@@ -1047,9 +1047,9 @@ public class ColosseumUI : ArenaUIBase
 			}
 			else if (count > _battleMax)
 			{
-				_obj.labels[0].gameObject.SetActive(true);
-				_obj.labels[1].gameObject.SetActive(false);
-				_obj.labels[2].gameObject.SetActive(false);
+				_obj.labels[TITLE_LABEL].gameObject.SetActive(true);
+				_obj.labels[WIN_LABEL].gameObject.SetActive(false);
+				_obj.labels[LOSE_LABEL].gameObject.SetActive(false);
 
 				_obj.sprites[0].spriteName = ICON_NORMAL_SPRITE;
 				_obj.sprites[0].width = ORB_MIN_SIZE;
@@ -1060,9 +1060,9 @@ public class ColosseumUI : ArenaUIBase
 				//決勝で敗退した場合特別な処理
 				if ((Data.ArenaData.ColosseumData.IsFinalRound() == true) && (_battleMax - _winBattleNum >= Data.ArenaData.ColosseumData.FinalRoundEliminateCount))
 				{
-					_obj.labels[0].gameObject.SetActive(true);
-					_obj.labels[1].gameObject.SetActive(false);
-					_obj.labels[2].gameObject.SetActive(false);
+					_obj.labels[TITLE_LABEL].gameObject.SetActive(true);
+					_obj.labels[WIN_LABEL].gameObject.SetActive(false);
+					_obj.labels[LOSE_LABEL].gameObject.SetActive(false);
 
 					_obj.sprites[0].spriteName = ICON_NORMAL_SPRITE;
 					_obj.sprites[0].width = ORB_MIN_SIZE;
@@ -1072,9 +1072,9 @@ public class ColosseumUI : ArenaUIBase
 				}
 				else
 				{
-					_obj.labels[0].gameObject.SetActive(true);
-					_obj.labels[1].gameObject.SetActive(false);
-					_obj.labels[2].gameObject.SetActive(false);
+					_obj.labels[TITLE_LABEL].gameObject.SetActive(true);
+					_obj.labels[WIN_LABEL].gameObject.SetActive(false);
+					_obj.labels[LOSE_LABEL].gameObject.SetActive(false);
 
 					_obj.sprites[0].spriteName = ICON_NORMAL_SPRITE;
 

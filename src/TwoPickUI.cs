@@ -225,7 +225,7 @@ public class TwoPickUI : ArenaUIBase
 		for (int i = 0; i < BattleOrbs.Length; ++i)
 		{
 			// Orb labels are numbered from 1, so the first orb reads as battle 1.
-			BattleOrbs[i].labels[0].text = st.Get("Common_0103", new string[]{ string.Format("{0}", i+1)});
+			BattleOrbs[i].labels[TITLE_LABEL].text = st.Get("Common_0103", new string[]{ string.Format("{0}", i+1)});
 		}
 
 		DeckViewBtnObj.labels[0].text = st.Get("Arena_0009");
@@ -458,9 +458,9 @@ public class TwoPickUI : ArenaUIBase
 					// Shows the next battle's number: after 2 finished battles the button reads
 					// battle 3.
 					BattleBtnObj.labels[0].text = Wizard.Data.SystemText.Get("Arena_0051", new string[]{ string.Format("{0}", Wizard.Data.TwoPickInfo.battleResult.resultList.Count+1)});
-					RewardGrpObj.objs[0].SetActive(true);
-					RewardGrpObj.objs[1].SetActive(true);
-					RewardGrpObj.objs[2].SetActive(true);
+					RewardGrpObj.objs[REWARD_GET_BASE_OBJ].SetActive(true);
+					RewardGrpObj.objs[REWARD_ARROW_OBJ].SetActive(true);
+					RewardGrpObj.objs[REWARD_NEXT_BASE_OBJ].SetActive(true);
 					RewardGrpObj.labels[0].text = Wizard.Data.SystemText.Get("Arena_0017");
 					RewardGrpObj.labels[1].text = Wizard.Data.SystemText.Get("Arena_0018");
 					UIManager.GetInstance().ShowFooterMenu(true);		// フッター表示
@@ -482,9 +482,9 @@ public class TwoPickUI : ArenaUIBase
 					{
 						BattleBtnObj.labels[0].text = Wizard.Data.SystemText.Get("Arena_0027");
 					}
-					RewardGrpObj.objs[0].SetActive(true);
-					RewardGrpObj.objs[1].SetActive(false);
-					RewardGrpObj.objs[2].SetActive(false);
+					RewardGrpObj.objs[REWARD_GET_BASE_OBJ].SetActive(true);
+					RewardGrpObj.objs[REWARD_ARROW_OBJ].SetActive(false);
+					RewardGrpObj.objs[REWARD_NEXT_BASE_OBJ].SetActive(false);
 				}
 				break;
 		}
@@ -761,20 +761,20 @@ public class TwoPickUI : ArenaUIBase
 				 ResourcesManager.GetAssetTypePath(loadEffectName, Cute.ResourcesManager.AssetLoadPathType.Effect2D, true), true
 			 ) as GameObject
 		) as GameObject;
-		tresureEffectObject.transform.SetParent(RewardGrpObj.objs[4].transform);
+		tresureEffectObject.transform.SetParent(RewardGrpObj.objs[REWARD_GET_ITEM_OBJ].transform);
 		tresureEffectObject.transform.localPosition = Vector3.zero;
 		assetPathList.AddRange( GameMgr.GetIns().GetEffectMgr().SetUIParticleShader( tresureEffectObject, null, false ) );
 		tresureEffectObject.SetActive(false);
 
 		if(isRetire == true) {
 			// 演出に不要な文章を非表示に。
-			RewardGrpObj.objs[1].SetActive(false);
-			RewardGrpObj.objs[2].SetActive(false);
+			RewardGrpObj.objs[REWARD_ARROW_OBJ].SetActive(false);
+			RewardGrpObj.objs[REWARD_NEXT_BASE_OBJ].SetActive(false);
 		}
 		
-		RewardGrpObj.objs[0].SetActive(true);
-		RewardGrpObj.objs[3].SetActive(false);
-		iTween.MoveTo(RewardGrpObj.objs[0].gameObject,
+		RewardGrpObj.objs[REWARD_GET_BASE_OBJ].SetActive(true);
+		RewardGrpObj.objs[REWARD_GET_TITLE_OBJ].SetActive(false);
+		iTween.MoveTo(RewardGrpObj.objs[REWARD_GET_BASE_OBJ].gameObject,
 					  iTween.Hash("position"	, TRESURE_BOX_TARGET_POS	,
 								  "time"		, 0.5f						,
 								  "delay"		, 0.0f						,
@@ -787,7 +787,7 @@ public class TwoPickUI : ArenaUIBase
 		// the box sprite is swapped for the opening effect.
 		yield return new WaitForSeconds(1.0f);
 
-		RewardGrpObj.objs[4].GetComponent<UISprite>().enabled = false;
+		RewardGrpObj.objs[REWARD_GET_ITEM_OBJ].GetComponent<UISprite>().enabled = false;
 		tresureEffectObject.SetActive(true);
 
 		// Input stays blocked through the whole opening effect so the run cannot be left halfway
@@ -874,7 +874,7 @@ public class TwoPickUI : ArenaUIBase
 		
 		// Five is the battle cap used here regardless of entryInfo.maxBattleCount; the selector
 		// only shows while battles remain.
-		if(battleCount < 5)
+		if(battleCount < MAX_BATTLE_COUNT)
 		{
 			SelecterObj.gameObject.SetActive(true);		
 		}else{
@@ -886,7 +886,7 @@ public class TwoPickUI : ArenaUIBase
 		// zero.
 		_loadEffectNum		= 0;
 		// スロットの勝利数表示
-		for(int i = 0; i < 5; ++i)
+		for(int i = 0; i < MAX_BATTLE_COUNT; ++i)
 		{
 			BattleOrbs[i].objs[(int)eBattleButtonObjIndex.WaitEffect  ].SetActive(false);
 			BattleOrbs[i].objs[(int)eBattleButtonObjIndex.DecideEffect].SetActive(false);
@@ -897,7 +897,7 @@ public class TwoPickUI : ArenaUIBase
 				// きちんと背景を小さく
 				BattleOrbs[i].sprites[0].width 		    = OrbNormalSize;
 				BattleOrbs[i].sprites[0].height			= OrbNormalSize;
-				BattleOrbs[i].labels[0].gameObject.SetActive(true);
+				BattleOrbs[i].labels[TITLE_LABEL].gameObject.SetActive(true);
 				BattleOrbs[i].sprites[0].spriteName		= (Wizard.Data.TwoPickInfo.battleResult.resultList[i]) ? IconWinStr : IconLoseStr;
 				// 光沢エフェクトの数をプラスする
 				_loadEffectNum++;
@@ -905,8 +905,8 @@ public class TwoPickUI : ArenaUIBase
 				if(Wizard.Data.TwoPickInfo.battleResult.resultList[i])
 				{
 					// 勝利時の演出
-					BattleOrbs[i].labels[1].gameObject.SetActive(true);
-					BattleOrbs[i].labels[2].gameObject.SetActive(false);
+					BattleOrbs[i].labels[WIN_LABEL].gameObject.SetActive(true);
+					BattleOrbs[i].labels[LOSE_LABEL].gameObject.SetActive(false);
 					assetPathList.AddRange( GameMgr.GetIns().GetEffectMgr().SetUIParticleShader( BattleOrbs[i].objs[0].gameObject, () => {
 						_effectObjectList.Add(BattleOrbs[orbNumber].objs[0]);
 						// 光沢エフェクトの数をマイナスする
@@ -916,8 +916,8 @@ public class TwoPickUI : ArenaUIBase
 				else
 				{
 					// 負け時の演出
-					BattleOrbs[i].labels[1].gameObject.SetActive(false);
-					BattleOrbs[i].labels[2].gameObject.SetActive(true);
+					BattleOrbs[i].labels[WIN_LABEL].gameObject.SetActive(false);
+					BattleOrbs[i].labels[LOSE_LABEL].gameObject.SetActive(true);
 					assetPathList.AddRange( GameMgr.GetIns().GetEffectMgr().SetUIParticleShader( BattleOrbs[i].objs[1].gameObject, () => {
 						_effectObjectList.Add(BattleOrbs[orbNumber].objs[1]);
 						// 光沢エフェクトの数をマイナスする
@@ -925,16 +925,16 @@ public class TwoPickUI : ArenaUIBase
 					} ) );
 				}
 			} else if (i > battleCount) {
-				BattleOrbs[i].labels[0].gameObject.SetActive(true);
-				BattleOrbs[i].labels[1].gameObject.SetActive(false);
-				BattleOrbs[i].labels[2].gameObject.SetActive(false);
+				BattleOrbs[i].labels[TITLE_LABEL].gameObject.SetActive(true);
+				BattleOrbs[i].labels[WIN_LABEL].gameObject.SetActive(false);
+				BattleOrbs[i].labels[LOSE_LABEL].gameObject.SetActive(false);
 				BattleOrbs[i].sprites[0].spriteName		= IconNormalStr;
 				BattleOrbs[i].sprites[0].width		    = OrbMinSize;
 				BattleOrbs[i].sprites[0].height			= OrbMinSize;
 			} else {
-				BattleOrbs[i].labels[0].gameObject.SetActive(true);
-				BattleOrbs[i].labels[1].gameObject.SetActive(false);
-				BattleOrbs[i].labels[2].gameObject.SetActive(false);
+				BattleOrbs[i].labels[TITLE_LABEL].gameObject.SetActive(true);
+				BattleOrbs[i].labels[WIN_LABEL].gameObject.SetActive(false);
+				BattleOrbs[i].labels[LOSE_LABEL].gameObject.SetActive(false);
 				BattleOrbs[i].sprites[0].spriteName		= IconNormalStr;
 				SelecterObj.transform.SetParent(BattleOrbs[i].gameObject.transform);
 				SelecterObj.transform.localPosition = BattleOrbs[i].sprites[0].transform.localPosition;
@@ -948,18 +948,18 @@ public class TwoPickUI : ArenaUIBase
 		MatchingPanel.alpha = 0;
 		
 		// 宝箱スプライトの設定
-		RewardGrpObj.objs[4].GetComponent<UISprite>().spriteName = string.Format(ITEM_BOX_FILE_NAME, winCount.ToString("00"));
+		RewardGrpObj.objs[REWARD_GET_ITEM_OBJ].GetComponent<UISprite>().spriteName = string.Format(ITEM_BOX_FILE_NAME, winCount.ToString("00"));
 		// From five battles on, the run is over and no next box is shown, so the next-box sprite
 		// is only set while battles remain. Example: 2 wins gives "box_2pick_02_close" now and
 		// "box_2pick_03_close" next.
-		if (battleCount < 5)
+		if (battleCount < MAX_BATTLE_COUNT)
 		{
-			RewardGrpObj.objs[5].GetComponent<UISprite>().spriteName = string.Format(ITEM_BOX_FILE_NAME, string.Format("{0:00}", winCount + 1));
+			RewardGrpObj.objs[REWARD_NEXT_ITEM_OBJ].GetComponent<UISprite>().spriteName = string.Format(ITEM_BOX_FILE_NAME, string.Format("{0:00}", winCount + 1));
 		}
 
 		// A full set of battles or a retired run skips straight to the result step, which greys
 		// out Retire and turns the battle button into the finish button.
-		if (battleCount >= 5 || isRetire)
+		if (battleCount >= MAX_BATTLE_COUNT || isRetire)
 		{
 			Step = STEP.SCENE_RESULT;
 		}
