@@ -240,12 +240,12 @@ public class AchievementWindowBase : MonoBehaviour
         SetReward((UserGoods.Type)reward.reward_type, reward.rewardUserGoodsId, reward.reward_count, resourceHandler);
     }
 
-    private void SetReward(UserGoods.Type type, long goodsId, int num, ResourceHandler resourceHandler)
+    private void SetReward(UserGoods.Type type, long goodsId, int rewardNum, ResourceHandler resourceHandler)
     {
         SetRewardVisible(true);
         if (_labelReward != null)
         {
-            _labelReward.text = UserGoods.getUserGoodsName(type, goodsId) + " ×" + num;
+            _labelReward.text = UserGoods.getUserGoodsName(type, goodsId) + " ×" + rewardNum;
         }
         if (_rewardTexture == null)
         {

@@ -1323,10 +1323,10 @@ public partial class CardDetailUI : UIBase
         return GetPosessionCardNum(CardData.CardId, isIncludingSpotCard);
     }
 
-    private void SetCardNumLabel(int num)
+    private void SetCardNumLabel(int cardNum)
     {
-        SetCardNumActive(num > 0);
-        _cardNumLabel.text = num.ToString();
+        SetCardNumActive(cardNum > 0);
+        _cardNumLabel.text = cardNum.ToString();
     }
 
     /// <summary>
