@@ -103,15 +103,15 @@ public class ArrowControl : MonoBehaviour
 			ArrowTarList.RemoveAt(0);
 		}
 		ArrowHead.transform.position = ToObj.transform.position;
-		Vector3 position = FromObj.transform.position;
-		Vector3 position2 = ToObj.transform.position;
+		Vector3 fromPosition = FromObj.transform.position;
+		Vector3 toPosition = ToObj.transform.position;
 		// The control point starts at the source when targeting an enemy, otherwise at the target.
 		// It is then pushed back by the distance and raised by half of it.
-		Vector3 vec = (!_isTargettingEnemy) ? position2 : position;
-		vec += Vector3.back * Vector3.Distance(position, position2);
-		vec += Vector3.down * Vector3.Distance(position, position2) * -0.5f;
+		Vector3 controlPoint = (!_isTargettingEnemy) ? toPosition : fromPosition;
+		controlPoint += Vector3.back * Vector3.Distance(fromPosition, toPosition);
+		controlPoint += Vector3.down * Vector3.Distance(fromPosition, toPosition) * -0.5f;
 		Vector3[] curvePoints = new Vector3[DivideCnt];
-		curvePoints = MotionUtils.GetBezierQuad(position, vec, position2, DivideCnt);
+		curvePoints = MotionUtils.GetBezierQuad(fromPosition, controlPoint, toPosition, DivideCnt);
 		for (int i = 0; i < curvePoints.Length; i++)
 		{
 			// t rises from 0 to 1 over each step, sliding each effect from point k-1 to point k.

@@ -110,7 +110,7 @@ public class BattleControl : UnityEngine.MonoBehaviour
     private void StopAllTweens()
     {
         // Targets go into a set so that an object with several tweens is stopped only once.
-        System.Collections.Generic.HashSet<UnityEngine.GameObject> hashSet = new System.Collections.Generic.HashSet<UnityEngine.GameObject>();
+        System.Collections.Generic.HashSet<UnityEngine.GameObject> tweenTargets = new System.Collections.Generic.HashSet<UnityEngine.GameObject>();
         for (int i = 0; i < iTween.tweens.Count; i++)
         {
             if (iTween.tweens[i] != null)
@@ -120,11 +120,11 @@ public class BattleControl : UnityEngine.MonoBehaviour
                 UnityEngine.GameObject target = (UnityEngine.GameObject)iTween.tweens[i]["target"];
                 if (target != null)
                 {
-                    hashSet.Add(target);
+                    tweenTargets.Add(target);
                 }
             }
         }
-        foreach (UnityEngine.GameObject target in hashSet)
+        foreach (UnityEngine.GameObject target in tweenTargets)
         {
             if (target != null)
             {
