@@ -40,11 +40,11 @@ public class ArrowControl : MonoBehaviour
 		ArrowEfcList.Add(ArrowEfc);
 		for (int i = 1; i < DivideCnt; i++)
 		{
-			GameObject gameObject = UnityEngine.Object.Instantiate(ArrowEfc);
-			if (!(null == gameObject))
+			GameObject arrowEfcClone = UnityEngine.Object.Instantiate(ArrowEfc);
+			if (!(null == arrowEfcClone))
 			{
-				gameObject.transform.parent = base.transform;
-				ArrowEfcList.Add(gameObject);
+				arrowEfcClone.transform.parent = base.transform;
+				ArrowEfcList.Add(arrowEfcClone);
 			}
 		}
 		// ArrowTarList maps each effect to a curve point. Rotating it marches the effects along
@@ -103,16 +103,16 @@ public class ArrowControl : MonoBehaviour
 			ArrowTarList.RemoveAt(0);
 		}
 		ArrowHead.transform.position = ToObj.transform.position;
-		Vector3 position = FromObj.transform.position;
-		Vector3 position2 = ToObj.transform.position;
+		Vector3 fromPosition = FromObj.transform.position;
+		Vector3 toPosition = ToObj.transform.position;
 		// The control point starts at the source when targeting an enemy, otherwise at the target.
 		// It is then pushed back by the distance and raised by half of it.
-		Vector3 vec = (!_isTargettingEnemy) ? position2 : position;
-		vec += Vector3.back * Vector3.Distance(position, position2);
-		vec += Vector3.down * Vector3.Distance(position, position2) * -0.5f;
-		Vector3[] array = new Vector3[DivideCnt];
-		array = MotionUtils.GetBezierQuad(position, vec, position2, DivideCnt);
-		for (int i = 0; i < array.Length; i++)
+		Vector3 controlPoint = (!_isTargettingEnemy) ? toPosition : fromPosition;
+		controlPoint += Vector3.back * Vector3.Distance(fromPosition, toPosition);
+		controlPoint += Vector3.down * Vector3.Distance(fromPosition, toPosition) * -0.5f;
+		Vector3[] curvePoints = new Vector3[DivideCnt];
+		curvePoints = MotionUtils.GetBezierQuad(fromPosition, controlPoint, toPosition, DivideCnt);
+		for (int i = 0; i < curvePoints.Length; i++)
 		{
 			// t rises from 0 to 1 over each step, sliding each effect from point k-1 to point k.
 			float t = 1f - ChangeTime;
@@ -120,12 +120,12 @@ public class ArrowControl : MonoBehaviour
 			if (ArrowTarList[i] != 0)
 			{
 				ArrowEfcList[i].SetActive(true);
-				ArrowEfcList[i].transform.position = (array[ArrowTarList[i]] - array[ArrowTarList[i] - 1]) * t + array[ArrowTarList[i] - 1];
+				ArrowEfcList[i].transform.position = (curvePoints[ArrowTarList[i]] - curvePoints[ArrowTarList[i] - 1]) * t + curvePoints[ArrowTarList[i] - 1];
 			}
 			else
 			{
 				ArrowEfcList[i].SetActive(false);
-				ArrowEfcList[i].transform.position = array[0];
+				ArrowEfcList[i].transform.position = curvePoints[0];
 			}
 		}
 	}

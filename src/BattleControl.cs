@@ -110,25 +110,25 @@ public class BattleControl : UnityEngine.MonoBehaviour
     private void StopAllTweens()
     {
         // Targets go into a set so that an object with several tweens is stopped only once.
-        System.Collections.Generic.HashSet<UnityEngine.GameObject> hashSet = new System.Collections.Generic.HashSet<UnityEngine.GameObject>();
+        System.Collections.Generic.HashSet<UnityEngine.GameObject> tweenTargets = new System.Collections.Generic.HashSet<UnityEngine.GameObject>();
         for (int i = 0; i < iTween.tweens.Count; i++)
         {
             if (iTween.tweens[i] != null)
             {
                 // Each tween entry is a hashtable, and its "target" value is the GameObject being
                 // animated.
-                UnityEngine.GameObject gameObject = (UnityEngine.GameObject)iTween.tweens[i]["target"];
-                if (gameObject != null)
+                UnityEngine.GameObject target = (UnityEngine.GameObject)iTween.tweens[i]["target"];
+                if (target != null)
                 {
-                    hashSet.Add(gameObject);
+                    tweenTargets.Add(target);
                 }
             }
         }
-        foreach (UnityEngine.GameObject gameObject2 in hashSet)
+        foreach (UnityEngine.GameObject target in tweenTargets)
         {
-            if (gameObject2 != null)
+            if (target != null)
             {
-                iTween.Stop(gameObject2);
+                iTween.Stop(target);
             }
         }
         // Any entries left behind, such as null ones or ones with no target, are dropped here.

@@ -46,7 +46,7 @@ public class MyPageCardDetail : MonoBehaviour
 	{
 		CardDetailWindow = NGUITools.AddChild(base.gameObject, prefabCardDetailWindow).GetComponent<SimpleCardDetail>();
 		// Places the detail window 88 units below this object.
-		CardDetailWindow.SetLocalOffset(Vector3.up * -88f);
+		CardDetailWindow.SetLocalOffset(Vector3.up * POSITION_Y);
 		CardDetailWindow.ActiveCraftPanel(active: false);
 		CardDetailWindow.ActiveCloseCollider(active: false);
 		SetTouchEvent();
@@ -118,23 +118,23 @@ public class MyPageCardDetail : MonoBehaviour
 	{
 		if (m_IsDrag)
 		{
-			Vector3 vector = m_CardViewPortPoint - UICamera.currentCamera.ScreenToViewportPoint((Vector3)UICamera.lastEventPosition);
+			Vector3 dragOffset = m_CardViewPortPoint - UICamera.currentCamera.ScreenToViewportPoint((Vector3)UICamera.lastEventPosition);
 			// Drag offset in viewport units becomes a tilt: vertical movement turns about x,
 			// horizontal about y, at 100 degrees per full viewport.
-			Vector3 vector2 = new Vector3(0f - vector.y, vector.x, 0f) * 100f;
+			Vector3 tilt = new Vector3(0f - dragOffset.y, dragOffset.x, 0f) * CARD_ROTATION;
 			// Limits the tilt, e.g. an offset of 0.8 gives -80 on x, held at -65.
-			vector2 = new Vector3(Mathf.Clamp(vector2.x, -65f, 35f), Mathf.Clamp(vector2.y, -50f, 50f), 0f);
-			m_CardObj.transform.localEulerAngles = vector2;
+			tilt = new Vector3(Mathf.Clamp(tilt.x, CARD_ROTATION_MIN_X, CARD_ROTATION_MAX_X), Mathf.Clamp(tilt.y, CARD_ROTATION_MIN_Y, CARD_ROTATION_MAX_Y), 0f);
+			m_CardObj.transform.localEulerAngles = tilt;
 		}
 	}
 
 	private void OnDragStart(GameObject gameObj)
 	{
-		iTween component = m_CardObj.GetComponent<iTween>();
-		if (null != component)
+		iTween tween = m_CardObj.GetComponent<iTween>();
+		if (null != tween)
 		{
 			// Pauses any running ease-back tween so it does not fight the drag.
-			component.enabled = false;
+			tween.enabled = false;
 		}
 		// The drag origin is the card's own screen point, so the tilt depends on the pointer's
 		// distance from the card.
@@ -144,10 +144,10 @@ public class MyPageCardDetail : MonoBehaviour
 
 	private void OnDragEnd(GameObject gameObj)
 	{
-		iTween component = m_CardObj.GetComponent<iTween>();
-		if (null != component)
+		iTween tween = m_CardObj.GetComponent<iTween>();
+		if (null != tween)
 		{
-			component.enabled = true;
+			tween.enabled = true;
 		}
 		IsCardObjRotateTween = true;
 		iTween.RotateTo(m_CardObj, iTween.Hash("rotation", Vector3.zero, "islocal", true, "time", 0.5f));

@@ -226,20 +226,18 @@ public class MyPageItemHome : MyPageItem
 		{
 			CommonBackGround.Instance.EffectVisible = true;
 		}
-		GameObject[] customMyPageHideList = _customMyPageHideList;
-		foreach (GameObject gameObject in customMyPageHideList)
+		foreach (GameObject hideObject in _customMyPageHideList)
 		{
-			if (gameObject != null)
+			if (hideObject != null)
 			{
-				gameObject.SetActive(!IsCustomMyPage);
+				hideObject.SetActive(!IsCustomMyPage);
 			}
 		}
-		GameObject[] customMyPageOnlyList = _customMyPageOnlyList;
-		foreach (GameObject gameObject2 in customMyPageOnlyList)
+		foreach (GameObject onlyObject in _customMyPageOnlyList)
 		{
-			if (gameObject2 != null)
+			if (onlyObject != null)
 			{
-				gameObject2.SetActive(IsCustomMyPage);
+				onlyObject.SetActive(IsCustomMyPage);
 			}
 		}
 		// The home deck is touched only after its cards have loaded.
@@ -418,13 +416,13 @@ public class MyPageItemHome : MyPageItem
 		if (!_isFinishInitialize && _homeStatic.CardLoadFinish)
 		{
 			_isFinishInitialize = true;
-			GameObject gameObject = _giftButton.gameObject.transform.parent.gameObject;
-			bool activeSelf = gameObject.activeSelf;
+			GameObject giftButtonParent = _giftButton.gameObject.transform.parent.gameObject;
+			bool activeSelf = giftButtonParent.activeSelf;
 			// Toggling the parent off and on forces NGUI to re-run enable on its children, then
 			// restores the earlier active state.
-			gameObject.SetActive(value: false);
-			gameObject.SetActive(value: true);
-			gameObject.SetActive(activeSelf);
+			giftButtonParent.SetActive(value: false);
+			giftButtonParent.SetActive(value: true);
+			giftButtonParent.SetActive(activeSelf);
 		}
 	}
 
@@ -464,9 +462,9 @@ public class MyPageItemHome : MyPageItem
 			_missionNumberLabel.gameObject.SetActive(unreceived_mission_reward_count > 0);
 			_missionNumberLabel.text = unreceived_mission_reward_count.ToString();
 			// For example, 120 shows as "99+"; 99 shows as "99".
-			if (unreceived_mission_reward_count > 99)
+			if (unreceived_mission_reward_count > MISSION_MAX_COUNT)
 			{
-				_missionNumberLabel.text = 99 + "+";
+				_missionNumberLabel.text = MISSION_MAX_COUNT + "+";
 				return;
 			}
 			_missionNumberLabel.text = unreceived_mission_reward_count.ToString();
@@ -498,12 +496,11 @@ public class MyPageItemHome : MyPageItem
 
 	private void ToggleUIVisible(bool visible)
 	{
-		GameObject[] hideUIList = _hideUIList;
-		foreach (GameObject gameObject in hideUIList)
+		foreach (GameObject hideObject in _hideUIList)
 		{
-			if (gameObject != null)
+			if (hideObject != null)
 			{
-				gameObject.SetActive(visible);
+				hideObject.SetActive(visible);
 			}
 		}
 		// The top bar and footer are hidden with the list; only the restore button is left to
@@ -633,9 +630,9 @@ public class MyPageItemHome : MyPageItem
 		if (!(_giftNumberRoot.gameObject == null))
 		{
 			_giftNumberRoot.gameObject.SetActive(count > 0);
-			if (count > 99)
+			if (count > GIFT_MAX_COUNT)
 			{
-				_giftNumber.text = 99 + "+";
+				_giftNumber.text = GIFT_MAX_COUNT + "+";
 			}
 			else
 			{
