@@ -282,7 +282,6 @@ public class RankMatchBattleResult : MonoBehaviour
 		WinsObj.GetComponent<UITable>().Reposition();
 		RankExpBonus = (int)data.SuccessiveWinBonus;
 		Vector3 localPosition = WinsObj.labels[1].transform.localPosition;
-		// Same value as WIN_LABEL_POSITION_Y.
 		localPosition.y = WIN_LABEL_POSITION_Y;
 		WinsObj.labels[1].transform.localPosition = localPosition;
 
