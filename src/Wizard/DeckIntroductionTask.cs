@@ -118,43 +118,43 @@ namespace Wizard
 			JsonData jsonData = ResponseData["data"];
 			DisplaySeriesId = jsonData["series_id"].ToInt();
 			DisplayFormat = Data.ParseApiFormat(jsonData["display_format"].ToInt());
-			JsonData jsonData2 = jsonData["display_deck_list"];
-			for (int i = 0; i < jsonData2.Count; i++)
+			JsonData deckListJson = jsonData["display_deck_list"];
+			for (int i = 0; i < deckListJson.Count; i++)
 			{
-				JsonData jsonData3 = jsonData2[i];
+				JsonData deckJson = deckListJson[i];
 				DeckData deck = new DeckData(Format.Max, DeckAttributeType.Invalid);
-				deck.Initialize(jsonData3);
-				string playerName = jsonData3["player_name"].ToString();
-				string detail = jsonData3["introduction"].ToString();
-				int topCardId = jsonData3["thumbnail_card_id"].ToInt();
-				IntroductionData item = new IntroductionData(deck, playerName, detail, topCardId);
-				_result.Add(item);
+				deck.Initialize(deckJson);
+				string playerName = deckJson["player_name"].ToString();
+				string detail = deckJson["introduction"].ToString();
+				int topCardId = deckJson["thumbnail_card_id"].ToInt();
+				IntroductionData introductionData = new IntroductionData(deck, playerName, detail, topCardId);
+				_result.Add(introductionData);
 			}
 			ResultDeckSeriesIdList = new List<int>();
 			ResultDeckSeriesNameList = new List<string>();
 			IsTimeSlipRotationList = new List<bool>();
-			JsonData jsonData4 = jsonData["series_list"];
-			for (int j = 0; j < jsonData4.Count; j++)
+			JsonData seriesListJson = jsonData["series_list"];
+			for (int j = 0; j < seriesListJson.Count; j++)
 			{
-				JsonData jsonData5 = jsonData4[j];
-				int item2 = jsonData5["series_id"].ToInt();
-				string item3 = jsonData5["series_name"].ToString();
+				JsonData seriesJson = seriesListJson[j];
+				int seriesId = seriesJson["series_id"].ToInt();
+				string seriesName = seriesJson["series_name"].ToString();
 				// Only the integer 1 counts as a rotation series; any other value, including 0,
 				// gives false.
-				bool item4 = jsonData5["is_ts_rotation"].ToInt() == 1;
-				ResultDeckSeriesIdList.Add(item2);
-				ResultDeckSeriesNameList.Add(item3);
-				IsTimeSlipRotationList.Add(item4);
+				bool isTimeSlipRotation = seriesJson["is_ts_rotation"].ToInt() == 1;
+				ResultDeckSeriesIdList.Add(seriesId);
+				ResultDeckSeriesNameList.Add(seriesName);
+				IsTimeSlipRotationList.Add(isTimeSlipRotation);
 			}
-			if (jsonData.TryGetValue("alternative_list", out JsonData value))
+			if (jsonData.TryGetValue("alternative_list", out JsonData alternativeList))
 			{
 				AlternativeFormatAndSeries = new Dictionary<Format, string>();
 				// If a format appears twice, the later entry's series name overwrites the earlier
 				// one.
-				foreach (JsonData item5 in value)
+				foreach (JsonData alternativeJson in alternativeList)
 				{
-					Format key = Data.ParseApiFormat(item5["alternative_format"].ToInt());
-					AlternativeFormatAndSeries[key] = item5["alternative_series_name"].ToString();
+					Format key = Data.ParseApiFormat(alternativeJson["alternative_format"].ToInt());
+					AlternativeFormatAndSeries[key] = alternativeJson["alternative_series_name"].ToString();
 				}
 			}
 			return result;

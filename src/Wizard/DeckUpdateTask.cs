@@ -108,17 +108,17 @@ namespace Wizard
 		/// </summary>
 		protected override int Parse()
 		{
-			int num = base.Parse();
-			if (num != 1)
+			int result = base.Parse();
+			if (result != 1)
 			{
-				return num;
+				return result;
 			}
 			// Deck info, achievements and rewards are all read from the same "data" object, in
 			// this order.
 			DeckListUtility.ParseDeckInfoResponceData(ResponseData["data"], _updateDeckFormat);
 			AchievedInfo = new AchievedInfo(ResponseData["data"]["achieved_info"]);
 			PlayerStaticData.UpdateHaveUserGoodsNumByJsonData(ResponseData["data"]["reward_list"]);
-			return num;
+			return result;
 		}
 	}
 }

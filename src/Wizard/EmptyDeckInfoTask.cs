@@ -27,14 +27,14 @@ namespace Wizard
 
 		protected override int Parse()
 		{
-			int num = base.Parse();
-			if (num != 1)
+			int result = base.Parse();
+			if (result != 1)
 			{
-				return num;
+				return result;
 			}
 			// The server's "empty_deck_num" is stored in EmptyDeckID as is.
 			Data.EmptyDeckInfo.EmptyDeckID = ResponseData["data"]["empty_deck_num"].ToInt();
-			return num;
+			return result;
 		}
 	}
 }

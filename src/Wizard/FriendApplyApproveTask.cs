@@ -51,9 +51,9 @@ namespace Wizard
 			if (jsonData.Keys.Contains("rewards"))
 			{
 				RewardList = new List<ReceivedReward>();
-				foreach (JsonData item2 in jsonData["rewards"])
+				foreach (JsonData rewardJson in jsonData["rewards"])
 				{
-					RewardList.Add(new ReceivedReward(item2["reward_type"].ToInt(), item2["reward_detail_id"].ToLong(), item2["reward_number"].ToInt()));
+					RewardList.Add(new ReceivedReward(rewardJson["reward_type"].ToInt(), rewardJson["reward_detail_id"].ToLong(), rewardJson["reward_number"].ToInt()));
 				}
 			}
 			// Goods counts are updated separately from RewardList and only when "reward_list"

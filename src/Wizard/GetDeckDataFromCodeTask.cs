@@ -36,34 +36,34 @@ namespace Wizard
 
 		protected override int Parse()
 		{
-			int num = base.Parse();
-			if (num != 1)
+			int result = base.Parse();
+			if (result != 1)
 			{
-				return num;
+				return result;
 			}
 			// A new object replaces the old one first, so no field from an earlier code survives.
 			Data.DeckDataFromDeckCode = new DeckBuilder.GetDeckDataFromCode();
 			JsonData jsonData = ResponseData["data"]["deck"];
 			// int.Parse throws if "clan" is not an integer string.
-			int num2 = int.Parse(jsonData["clan"].ToString());
+			int clanId = int.Parse(jsonData["clan"].ToString());
 			// If "sub_clan" is missing, 10 is used. IsSubClanSet then depends only on whether that
 			// class type is usable.
-			int valueOrDefault = jsonData.GetValueOrDefault("sub_clan", 10);
-			Data.DeckDataFromDeckCode.ClanId = num2;
-			Data.DeckDataFromDeckCode.SubClanId = valueOrDefault;
+			int subClanId = jsonData.GetValueOrDefault("sub_clan", 10);
+			Data.DeckDataFromDeckCode.ClanId = clanId;
+			Data.DeckDataFromDeckCode.SubClanId = subClanId;
 			Data.DeckDataFromDeckCode.IsSubClanSet = CardBasePrm.ClanTypeIsUseable((CardBasePrm.ClanType)Data.DeckDataFromDeckCode.SubClanId);
 			string defaultValue = null;
 			// MyRotationId is null when the deck has no rotation_id.
 			Data.DeckDataFromDeckCode.MyRotationId = jsonData.GetValueOrDefault("rotation_id", defaultValue);
-			JsonData jsonData2 = jsonData["cardID"];
-			int count = jsonData2.Count;
+			JsonData cardIdListJson = jsonData["cardID"];
+			int count = cardIdListJson.Count;
 			Data.DeckDataFromDeckCode.CardIds = new int[count];
 			// CardIds keeps the server's order and length; an empty cardID gives an empty array.
 			for (int i = 0; i < count; i++)
 			{
-				Data.DeckDataFromDeckCode.CardIds[i] = jsonData2[i].ToInt();
+				Data.DeckDataFromDeckCode.CardIds[i] = cardIdListJson[i].ToInt();
 			}
-			return num;
+			return result;
 		}
 	}
 }
