@@ -14,17 +14,17 @@ namespace Wizard
     {
         public static List<string> GetDegreeResourceList(long id, DegreeType type, bool isFetch)
         {
-            List<string> list = new List<string> {
+            List<string> pathList = new List<string> {
                 GetDegreePath(id, type, isFetch)
             };
             // Premium badges also need a material and a mask. The list order is texture, material,
             // mask.
             if (Data.Master.DegreeMgr.Get((int) id).IsPremium)
             {
-                list.Add(GetDegreeMaterialPath(id, type, isFetch));
-                list.Add(GetMaskPath(id, isFetch));
+                pathList.Add(GetDegreeMaterialPath(id, type, isFetch));
+                pathList.Add(GetMaskPath(id, isFetch));
             }
-            return list;
+            return pathList;
         }
 
         private static string GetDegreeMaterialPath(long id, DegreeType type, bool isFetch)
@@ -67,11 +67,11 @@ namespace Wizard
             texture.mainTexture = Cute.Toolbox.ResourcesManager.LoadObject<Texture>(path, true, false);
             if (Data.Master.DegreeMgr.Get((int) id).IsPremium)
             {
-                string str2 = GetDegreeMaterialPath(id, type, true);
-                texture.material = Cute.Toolbox.ResourcesManager.LoadObject<Material>(str2, true, false);
-                Texture texture2 = Cute.Toolbox.ResourcesManager.LoadObject<Texture>(GetMaskPath(id, true), true, false);
+                string materialPath = GetDegreeMaterialPath(id, type, true);
+                texture.material = Cute.Toolbox.ResourcesManager.LoadObject<Material>(materialPath, true, false);
+                Texture maskTexture = Cute.Toolbox.ResourcesManager.LoadObject<Texture>(GetMaskPath(id, true), true, false);
                 // The mask texture goes into the material's "_MaskTex" slot.
-                texture.material.SetTexture("_MaskTex", texture2);
+                texture.material.SetTexture("_MaskTex", maskTexture);
             }
             else
             {

@@ -44,15 +44,15 @@ namespace Wizard
                 // Copies the keys into a list so the objects can be gathered by index. The
                 // particle systems are not in this dictionary, so only the gate and tub get the
                 // shader pass.
-                List<string> list = new List<string>(this._fieldObjDictionary.Keys);
-                var list2 = new System.Collections.Generic.List<UnityEngine.GameObject>();
+                List<string> keys = new List<string>(this._fieldObjDictionary.Keys);
+                var fieldObjects = new System.Collections.Generic.List<UnityEngine.GameObject>();
                 for (int i = 0; i < this._fieldObjDictionary.Count; i++)
                 {
-                    list2.Add(this._fieldObjDictionary[list[i]]);
+                    fieldObjects.Add(this._fieldObjDictionary[keys[i]]);
                 }
                 // IsLoadDone is set only after the shader pass calls back, so the field does not
                 // count as loaded before its materials are swapped.
-                GameMgr.GetIns().GetEffectMgr().SetUIParticleShader(list2, delegate ()
+                GameMgr.GetIns().GetEffectMgr().SetUIParticleShader(fieldObjects, delegate ()
                 {
                     this.SetShaderGlobalColorBG = this.Field.transform.Find("SetMaterialColorBGManager").GetComponent<SetShaderGlobalColorBG>();
                     this.IsLoadDone = true;

@@ -42,14 +42,14 @@ namespace Wizard
                 this._fieldParticleSystemDictionary.Add("opening", this._fieldParticles.transform.Find("opening").GetComponent<ParticleSystem>());
                 this._fieldParticleSystemDictionary.Add("shake", this._fieldParticles.transform.Find("shake").GetComponent<ParticleSystem>());
                 this._fieldParticleSystemDictionary.Add("gimic_1", this._fieldParticles.transform.Find("gimic_1").GetComponent<ParticleSystem>());
-                List<string> list = new List<string>(this._fieldObjDictionary.Keys);
-                var list2 = new System.Collections.Generic.List<UnityEngine.GameObject>();
+                List<string> keys = new List<string>(this._fieldObjDictionary.Keys);
+                var fieldObjects = new System.Collections.Generic.List<UnityEngine.GameObject>();
                 for (int i = 0; i < this._fieldObjDictionary.Count; i++)
                 {
-                    list2.Add(this._fieldObjDictionary[list[i]]);
+                    fieldObjects.Add(this._fieldObjDictionary[keys[i]]);
                 }
                 // The field reports as loaded only after the shader swap calls back.
-                GameMgr.GetIns().GetEffectMgr().SetUIParticleShader(list2, delegate ()
+                GameMgr.GetIns().GetEffectMgr().SetUIParticleShader(fieldObjects, delegate ()
                 {
                     this.SetShaderGlobalColorBG = this.Field.transform.Find("SetMaterialColorBGManager").GetComponent<SetShaderGlobalColorBG>();
                     this.IsLoadDone = true;
