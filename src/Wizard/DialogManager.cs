@@ -102,10 +102,10 @@ namespace Wizard
 		/// </summary>
 		public void dialogAllClear()
 		{
-			foreach( DialogBase num in dialogObjList )
+			foreach( DialogBase dialog in dialogObjList )
 			{
-				if( num == null ) continue;
-				GameObject.Destroy( num.gameObject );
+				if( dialog == null ) continue;
+				GameObject.Destroy( dialog.gameObject );
 			}
 			
 			dialogObjList = new List<DialogBase>();
@@ -117,10 +117,10 @@ namespace Wizard
 		/// </summary>
 		public void ActiveChangeDialogAll( bool active )
 		{
-			foreach( DialogBase num in dialogObjList )
+			foreach( DialogBase dialog in dialogObjList )
 			{
-				if( num == null ) continue;
-				num.SetActive( active );
+				if( dialog == null ) continue;
+				dialog.SetActive( active );
 			}
 		}
 		
