@@ -205,11 +205,11 @@ namespace Wizard
 					}
 					else
 					{
-						DialogBase dialogBase2 = UIManager.GetInstance().CreateDialogClose(false, false);
-						dialogBase2.SetButtonLayout(DialogBase.ButtonLayout.BlueBtn_RedBtn);
+						DialogBase takeoverOrUnlinkDialog = UIManager.GetInstance().CreateDialogClose(false, false);
+						takeoverOrUnlinkDialog.SetButtonLayout(DialogBase.ButtonLayout.BlueBtn_RedBtn);
 						// The second and third delegates both unlink, so the red button and the
 						// close button take the same path.
-						dialogBase2.SetButtonDelegate(delegate
+						takeoverOrUnlinkDialog.SetButtonDelegate(delegate
 						{
 							this.UpdateAccountBySocialAccountConfirm();
 						}, delegate
@@ -219,11 +219,11 @@ namespace Wizard
 						{
 							this.DisconnectAccountBySocialAccountConfirm();
 						}, null);
-						dialogBase2.SetButtonText(systemText.Get("Account_0050"), systemText.Get("Account_0054"), null);
-						dialogBase2.SetTitleLabel(systemText.Get("Account_0052"));
+						takeoverOrUnlinkDialog.SetButtonText(systemText.Get("Account_0050"), systemText.Get("Account_0054"), null);
+						takeoverOrUnlinkDialog.SetTitleLabel(systemText.Get("Account_0052"));
 						if (PressedTransitongButton == CuteNetworkDefine.ACCOUNT_TYPE.FACEBOOK)
 						{
-							dialogBase2.SetText(string.Format(systemText.Get("Account_0061"), new object[]
+							takeoverOrUnlinkDialog.SetText(string.Format(systemText.Get("Account_0061"), new object[]
 							{
 								GetGameDataBySocialAccountTask.ChainedPlayData.ChainedViewerId,
 								GetGameDataBySocialAccountTask.ChainedPlayData.UserName,
@@ -233,7 +233,7 @@ namespace Wizard
 						}
 						else if (PressedTransitongButton == CuteNetworkDefine.ACCOUNT_TYPE.GOOGLE_PLAY)
 						{
-							dialogBase2.SetText(string.Format(systemText.Get("Account_0051"), new object[]
+							takeoverOrUnlinkDialog.SetText(string.Format(systemText.Get("Account_0051"), new object[]
 							{
 								GetGameDataBySocialAccountTask.ChainedPlayData.ChainedViewerId,
 								GetGameDataBySocialAccountTask.ChainedPlayData.UserName,
@@ -243,7 +243,7 @@ namespace Wizard
 						}
 						else if (PressedTransitongButton == CuteNetworkDefine.ACCOUNT_TYPE.APPLE_ID)
 						{
-							dialogBase2.SetText(string.Format(systemText.Get("Account_0155"), new object[]
+							takeoverOrUnlinkDialog.SetText(string.Format(systemText.Get("Account_0155"), new object[]
 							{
 								GetGameDataBySocialAccountTask.ChainedPlayData.ChainedViewerId,
 								GetGameDataBySocialAccountTask.ChainedPlayData.UserName,
@@ -251,17 +251,17 @@ namespace Wizard
 								GetGameDataBySocialAccountTask.ChainedPlayData.UserRankUnlimited
 							}), false);
 						}
-						dialogBase2.SetSize(DialogBase.Size.M);
-						dialogBase2.SetPanelDepth(3000, false);
+						takeoverOrUnlinkDialog.SetSize(DialogBase.Size.M);
+						takeoverOrUnlinkDialog.SetPanelDepth(3000, false);
 					}
 				}
 			}
 			else
 			{
-				DialogBase dialogBase3 = UIManager.GetInstance().CreateDialogClose(false, false);
-				dialogBase3.SetButtonLayout(DialogBase.ButtonLayout.BlueBtn_CancelBtn);
-				dialogBase3.SetButtonText(Data.SystemText.Get("Dia_Transfer_006_Button"), null, null);
-				dialogBase3.SetButtonDelegate(delegate
+				DialogBase addAccountDialog = UIManager.GetInstance().CreateDialogClose(false, false);
+				addAccountDialog.SetButtonLayout(DialogBase.ButtonLayout.BlueBtn_CancelBtn);
+				addAccountDialog.SetButtonText(Data.SystemText.Get("Dia_Transfer_006_Button"), null, null);
+				addAccountDialog.SetButtonDelegate(delegate
 				{
 					this.AddAccountBySocialAccountConfirm();
 				}, delegate
@@ -273,24 +273,24 @@ namespace Wizard
 				}, null);
 				// Closing the dialog without choosing also signs out, so a half-finished sign-in
 				// is never left active.
-				dialogBase3.onCloseWithoutSelect = delegate
+				addAccountDialog.onCloseWithoutSelect = delegate
 				{
 					this.CancelAccountBySocialAccount();
 				};
 				if (PressedTransitongButton == CuteNetworkDefine.ACCOUNT_TYPE.FACEBOOK)
 				{
-					dialogBase3.SetText(systemText.Get("Account_0057"), false);
+					addAccountDialog.SetText(systemText.Get("Account_0057"), false);
 				}
 				else if (PressedTransitongButton == CuteNetworkDefine.ACCOUNT_TYPE.GOOGLE_PLAY)
 				{
-					dialogBase3.SetText(systemText.Get("Account_0042"), false);
+					addAccountDialog.SetText(systemText.Get("Account_0042"), false);
 				}
 				else if (PressedTransitongButton == CuteNetworkDefine.ACCOUNT_TYPE.APPLE_ID)
 				{
-					dialogBase3.SetText(systemText.Get("Account_0156"), false);
+					addAccountDialog.SetText(systemText.Get("Account_0156"), false);
 				}
-				dialogBase3.SetSize(DialogBase.Size.M);
-				dialogBase3.SetPanelDepth(3000, false);
+				addAccountDialog.SetSize(DialogBase.Size.M);
+				addAccountDialog.SetPanelDepth(3000, false);
 			}
 		}
 
@@ -619,22 +619,22 @@ namespace Wizard
 		{
 			DialogBase prefabDialog = UIManager.GetInstance().CreateDialogClose(false, false);
 			prefabDialog.SetButtonLayout(DialogBase.ButtonLayout.OkBtn);
-			SystemText text = Data.SystemText;
+			SystemText systemText = Data.SystemText;
 
 			if (PressedTransitongButton == CuteNetworkDefine.ACCOUNT_TYPE.FACEBOOK)
 			{
-				prefabDialog.SetTitleLabel(text.Get("Account_0058"));
-				prefabDialog.SetText(text.Get("Account_0063"), false);
+				prefabDialog.SetTitleLabel(systemText.Get("Account_0058"));
+				prefabDialog.SetText(systemText.Get("Account_0063"), false);
 			}
 			else if (PressedTransitongButton == CuteNetworkDefine.ACCOUNT_TYPE.GOOGLE_PLAY)
 			{
-				prefabDialog.SetTitleLabel(text.Get("Account_0015"));
-				prefabDialog.SetText(text.Get("Account_0016"), false);
+				prefabDialog.SetTitleLabel(systemText.Get("Account_0015"));
+				prefabDialog.SetText(systemText.Get("Account_0016"), false);
 			}
 			else if (PressedTransitongButton == CuteNetworkDefine.ACCOUNT_TYPE.APPLE_ID)
 			{
-				prefabDialog.SetTitleLabel(text.Get("Account_0158"));
-				prefabDialog.SetText(text.Get("Account_0159"), false);
+				prefabDialog.SetTitleLabel(systemText.Get("Account_0158"));
+				prefabDialog.SetText(systemText.Get("Account_0159"), false);
 			}
 
 			prefabDialog.OnClose = delegate ()
@@ -646,13 +646,13 @@ namespace Wizard
 					UIManager.GetInstance()._updateSocialAccountTask.AchievedInfo._rewards.Count > 0)
 				{
 					DialogBase dialogBase = UIManager.GetInstance().CreateDialogClose(false, false);
-					dialogBase.SetTitleLabel(text.Get("Story_0029"));
+					dialogBase.SetTitleLabel(systemText.Get("Story_0029"));
 					dialogBase.SetButtonLayout(DialogBase.ButtonLayout.OkBtn);
 					// On the title screen only a short text is shown, and no reward list is built.
 					if (UIManager.GetInstance().GetCurrentScene() == UIManager.ViewScene.Title)
 					{
 						dialogBase.SetSize(DialogBase.Size.S);
-						dialogBase.SetText(text.Get("Mission_0040"), false);
+						dialogBase.SetText(systemText.Get("Mission_0040"), false);
 					}
 					else
 					{
@@ -660,12 +660,12 @@ namespace Wizard
 						// list is built inside the dialog.
 						UIManager.GetInstance().createInSceneCenterLoading(false, false, true, null);
 						dialogBase.SetSize(DialogBase.Size.M);
-						RewardBase component = global::NGUITools.AddChild(dialogBase.gameObject, UIManager.GetInstance().GetRewardDialogPrefab().gameObject).GetComponent<RewardBase>();
+						RewardBase rewardView = global::NGUITools.AddChild(dialogBase.gameObject, UIManager.GetInstance().GetRewardDialogPrefab().gameObject).GetComponent<RewardBase>();
 						for (int i = 0; i < UIManager.GetInstance()._updateSocialAccountTask.AchievedInfo._rewards.Count; i++)
 						{
-							component.AddReward(UIManager.GetInstance()._updateSocialAccountTask.AchievedInfo._rewards[i]);
+							rewardView.AddReward(UIManager.GetInstance()._updateSocialAccountTask.AchievedInfo._rewards[i]);
 						}
-						component.EndCreate();
+						rewardView.EndCreate();
 					}
 				}
 			};
