@@ -85,9 +85,9 @@ namespace Wizard
 			}
 
 			DialogBase dialog = UIManager.GetInstance().CreateDialogClose(true, false);
-			SystemText text = Data.SystemText;
+			SystemText systemText = Data.SystemText;
 			// Without a dialog or texts the player could not confirm, so the quit goes ahead.
-			if (dialog == null || text == null)
+			if (dialog == null || systemText == null)
 			{
 				// 終了できるようにしておく
 				return true;
@@ -109,9 +109,9 @@ namespace Wizard
 			dialog.SetPanelDepth(7000, false);
 			dialog.SetPanelSortingOrder(QUIT_DIALOG_SORTING_ORDER);
 			dialog.SetButtonLayout(DialogBase.ButtonLayout.RedBtn_CancelBtn);
-			dialog.SetTitleLabel(text.Get("Dia_close_001_Title"));
-			dialog.SetText(text.Get("System_0036"), false);
-			dialog.SetButtonText(text.Get("Dia_close_001_Button"));
+			dialog.SetTitleLabel(systemText.Get("Dia_close_001_Title"));
+			dialog.SetText(systemText.Get("System_0036"), false);
+			dialog.SetButtonText(systemText.Get("Dia_close_001_Button"));
 			dialog.onPushButton1 = () =>
 			{
 				// Marks quitting as allowed, then releases the mutex before the forced kill, which

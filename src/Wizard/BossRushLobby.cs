@@ -960,10 +960,10 @@ namespace Wizard
 
             var soruceObject = UnityEngine.Object.Instantiate(_stageSelectPrefab);
 
-            var text = Data.SystemText;
+            var systemText = Data.SystemText;
             DialogBase dialog = UIManager.GetInstance().CreateDialogClose(false, false);
             dialog.SetObj(soruceObject);
-            dialog.SetTitleLabel( text.Get("Common_0021"));
+            dialog.SetTitleLabel( systemText.Get("Common_0021"));
             dialog.SetButtonLayout( DialogBase.ButtonLayout.OkBtn);
         }
 
@@ -973,11 +973,11 @@ namespace Wizard
 
             if (string.IsNullOrEmpty(_lobbyData.AnnounceId)){
 
-                var text = Data.SystemText;
+                var systemText = Data.SystemText;
                 DialogBase dialog = UIManager.GetInstance().CreateDialogClose(false, false);
                 dialog.SetSize(DialogBase.Size.M);
-                dialog.SetTitleLabel(text.Get("Quest_0033"));
-                dialog.SetText(text.Get("Quest_0034"));
+                dialog.SetTitleLabel(systemText.Get("Quest_0033"));
+                dialog.SetText(systemText.Get("Quest_0034"));
                 dialog.SetButtonLayout(DialogBase.ButtonLayout.OkBtn);
 
             }else{

@@ -131,12 +131,12 @@ namespace Wizard
             GatheringCreateDialog instance = GameObject.Instantiate(prefab).GetComponent<GatheringCreateDialog>();
             instance._dialog = dialog;
 
-            SystemText text = Data.SystemText;
+            SystemText systemText = Data.SystemText;
             dialog.SetObj(instance.gameObject);
             dialog.SetSize(DialogBase.Size.M);
             dialog.SetButtonLayout(DialogBase.ButtonLayout.BlueBtn_CancelBtn);
-            dialog.SetButtonText(text.Get("Gathering_0020"));
-            dialog.SetTitleLabel(text.Get("Gathering_0006"));
+            dialog.SetButtonText(systemText.Get("Gathering_0020"));
+            dialog.SetTitleLabel(systemText.Get("Gathering_0006"));
 
             // Saved choices are loaded first, but the start time is always reset to a fresh
             // default because a remembered time would already be past.
@@ -466,10 +466,10 @@ namespace Wizard
 			// OnDecideWatchSetting adds the 1 back.
 			int currentSelected = (int)_rule.WatchSetting - 1;
 			List<string> textList = new List<string>();
-			SystemText text = Data.SystemText;
-			textList.Add(text.Get("Gathering_0015"));
-			textList.Add(text.Get("Gathering_0016"));
-			textList.Add(text.Get("Gathering_0017"));
+			SystemText systemText = Data.SystemText;
+			textList.Add(systemText.Get("Gathering_0015"));
+			textList.Add(systemText.Get("Gathering_0016"));
+			textList.Add(systemText.Get("Gathering_0017"));
 			DialogBase dialog = DrumrollDialog.Create(textList, currentSelected, null, null, OnDecideWatchSetting, Data.SystemText.Get("Gathering_0042"));
 			OnDrumUICommonSetting(dialog);
 		}
@@ -524,13 +524,13 @@ namespace Wizard
 
 		private void Refresh()
 		{
-			SystemText text = Data.SystemText;
+			SystemText systemText = Data.SystemText;
 			_typeLabel.text = _rule.GetGatheringTypeString();
-			_maxMemberLabel.text = text.Get("Gathering_0008", _rule.MaxMember.ToString());
+			_maxMemberLabel.text = systemText.Get("Gathering_0008", _rule.MaxMember.ToString());
 			_battleStyleLabel.text = RoomRuleSetting.GetWinTypeString(_rule.BattleParameterInstance.Rule);
 			_formatLabel.text = FormatBehaviorManager.GetFormatName(_rule.BattleParameterInstance.DeckFormat);
 			_ownerEntryBattleToggle.value = _rule.IsOwnerEntryBattle;
-			_battleHourLabel.text = text.Get("Gathering_0013", _rule.BattleTimeHour.ToString());
+			_battleHourLabel.text = systemText.Get("Gathering_0013", _rule.BattleTimeHour.ToString());
 			_isEntryDeckOnlyToggle.value = _rule.IsEntryDeckOnly;
 			_battleStartTimeLabel.text = ConvertTime.ToLocal(_rule.BattleStartUtcTime, ConvertTime.FORMAT.TIME_DATE_LONG);
 			// Tournaments hide the entry-deck and time-limit rows; CreateGathering forces
@@ -543,15 +543,15 @@ namespace Wizard
             switch (_rule.WatchSetting)
 			{
 				case GatheringRule.eWatchSetting.ALL_MEMBER:
-					_watchLabel.text = text.Get("Gathering_0016");
+					_watchLabel.text = systemText.Get("Gathering_0016");
 					break;
 
 				case GatheringRule.eWatchSetting.NONE:
-					_watchLabel.text = text.Get("Gathering_0017");
+					_watchLabel.text = systemText.Get("Gathering_0017");
 					break;
 
 				case GatheringRule.eWatchSetting.OWNER_ONLY:
-					_watchLabel.text = text.Get("Gathering_0015");
+					_watchLabel.text = systemText.Get("Gathering_0015");
 					break;
 			}
 		}

@@ -29,7 +29,7 @@ namespace Wizard
 		
 		public void SetGatheringInfo(GatheringInfo info)
 		{
-			SystemText text = Data.SystemText;
+			SystemText systemText = Data.SystemText;
 			
 			// SetRule writes _baseRule and _memberCount without null checks, so both must be
 			// assigned in every prefab that uses this view.
@@ -51,7 +51,7 @@ namespace Wizard
 			{
 				// Tournaments and non-tournament gatherings use different headings for the time
 				// field.
-				_timeTitle.text = info.Rule.IsTournament? text.Get("Gathering_0009"): text.Get("Gathering_0012");
+				_timeTitle.text = info.Rule.IsTournament? systemText.Get("Gathering_0009"): systemText.Get("Gathering_0012");
 			}
 			if(_startTime != null)
 			{
@@ -65,11 +65,11 @@ namespace Wizard
 			// tournaments they keep whatever text they already had.
 			if(_battlePeriodLabel != null && !info.Rule.IsTournament)
 			{
-				_battlePeriodLabel.text = text.Get("Gathering_Information_0005", info.BattleStartTime, info.FinishTime);
+				_battlePeriodLabel.text = systemText.Get("Gathering_Information_0005", info.BattleStartTime, info.FinishTime);
 			}
 			if(_battlePeriodLabelSingleLine != null && !info.Rule.IsTournament)
 			{
-				_battlePeriodLabelSingleLine.text = text.Get("Gathering_Information_0014", info.BattleStartTime, info.FinishTime);
+				_battlePeriodLabelSingleLine.text = systemText.Get("Gathering_Information_0014", info.BattleStartTime, info.FinishTime);
 			}
 			if(_ownerWatchBattle != null)
 			{
@@ -77,13 +77,13 @@ namespace Wizard
 				switch(info.Rule.WatchSetting)
 				{
 				case GatheringRule.eWatchSetting.ALL_MEMBER:
-					_ownerWatchBattle.text = text.Get("Gathering_0016");
+					_ownerWatchBattle.text = systemText.Get("Gathering_0016");
 					break;
 				case GatheringRule.eWatchSetting.OWNER_ONLY:
-					_ownerWatchBattle.text = text.Get("Gathering_0015");
+					_ownerWatchBattle.text = systemText.Get("Gathering_0015");
 					break;
 				case GatheringRule.eWatchSetting.NONE:
-					_ownerWatchBattle.text = text.Get("Gathering_0017");
+					_ownerWatchBattle.text = systemText.Get("Gathering_0017");
 					break;
 				}
 			}
@@ -135,15 +135,15 @@ namespace Wizard
 		/// <param name="memberCount">Member count.</param>
 		void SetRule(GatheringRule rule, int memberCount)
 		{
-			SystemText text = Data.SystemText;
+			SystemText systemText = Data.SystemText;
 			
 			_baseRule.text = Wizard.RoomMatch.RoomRuleSetting.GetWinTypeString(rule.BattleParameterInstance.Rule) + "  " + FormatBehaviorManager.GetFormatName(rule.BattleParameterInstance.DeckFormat);
 
-			_memberCount.text = text.Get("Gathering_Information_0003", memberCount.ToString() , rule.MaxMember.ToString() );
+			_memberCount.text = systemText.Get("Gathering_Information_0003", memberCount.ToString() , rule.MaxMember.ToString() );
 			if(_ownerIsEntryBattle != null)
 			{
 				// Says whether the owner also takes part in the battles.
-				_ownerIsEntryBattle.text = rule.IsOwnerEntryBattle? text.Get("Gathering_Information_0008"): text.Get("Gathering_Information_0009");
+				_ownerIsEntryBattle.text = rule.IsOwnerEntryBattle? systemText.Get("Gathering_Information_0008"): systemText.Get("Gathering_Information_0009");
 			}
 			if(_isDeckEntryRoot != null)
 			{
@@ -152,7 +152,7 @@ namespace Wizard
 			}
 			if(_isDeckEntryLabel != null)
 			{
-				_isDeckEntryLabel.text = rule.IsEntryDeckOnly ? text.Get("Gathering_Information_0022"): text.Get("Gathering_Information_0023");
+				_isDeckEntryLabel.text = rule.IsEntryDeckOnly ? systemText.Get("Gathering_Information_0022"): systemText.Get("Gathering_Information_0023");
 			}
 		}
 	}

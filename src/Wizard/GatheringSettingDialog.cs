@@ -58,10 +58,10 @@ namespace Wizard
 
 			var dialog = UIManager.GetInstance().CreateDialogClose(false, false);
 
-			var text = Data.SystemText;
+			var systemText = Data.SystemText;
 			dialog.SetButtonLayout(DialogBase.ButtonLayout.RedBtn_CancelBtn);
-			dialog.SetButtonText( text.Get("Gathering_Information_0018"), text.Get("Common_0005"), null );
-			dialog.SetText( text.Get("Gathering_Information_0017"), false );
+			dialog.SetButtonText( systemText.Get("Gathering_Information_0018"), systemText.Get("Common_0005"), null );
+			dialog.SetText( systemText.Get("Gathering_Information_0017"), false );
 			dialog.SetTitleLabel( Data.SystemText.Get("Gathering_Information_0020") );
 			dialog.SetSize(DialogBase.Size.S);
 			dialog.SetPanelDepth( ADDITIONAL_DIALOG_DEPTH, false );
