@@ -40,14 +40,14 @@ namespace Wizard
 			_onDestructCardAllCallback = onDestructALL;
 
 			// resultカードの錬金ストック対応
-			foreach(var obj in cardIdDict)
+			foreach(var cardIdNum in cardIdDict)
 			{
 				// Cards flagged IsNotCraftDestruct are left out of the dismantle set and the
 				// total, yet the list view still receives every entry of cardIdDict. Keys come
 				// from a dictionary, so Add never sees a duplicate.
-				if(! CardMaster.GetInstance(_formatBehavior.CardMasterId).GetCardParameterFromId(obj.Key).IsNotCraftDestruct)
+				if(! CardMaster.GetInstance(_formatBehavior.CardMasterId).GetCardParameterFromId(cardIdNum.Key).IsNotCraftDestruct)
 				{
-					_dictDestructCardIdNum.Add(obj.Key, obj.Value);
+					_dictDestructCardIdNum.Add(cardIdNum.Key, cardIdNum.Value);
 				}
 			}
 
@@ -68,12 +68,12 @@ namespace Wizard
 			int getRedetherNum = this.CalculateTotalGetRedetherNum();
 			int beforeRedetherNum = PlayerStaticData.UserRedEtherCount;
 
-			SystemText text = Data.SystemText;
-			_labelExplain_1.text = text.Get("Dia_DestructMode_002_Body1", getRedetherNum.ToString());
-			_labelExplain_2.text = text.Get("Dia_DestructMode_002_Body2");
+			SystemText systemText = Data.SystemText;
+			_labelExplain_1.text = systemText.Get("Dia_DestructMode_002_Body1", getRedetherNum.ToString());
+			_labelExplain_2.text = systemText.Get("Dia_DestructMode_002_Body2");
 
 			_labelBeforeRedetherNum.text = beforeRedetherNum.ToString();
-			_labelAfterRedetherNum.text = text.Get("Shop_0045", (beforeRedetherNum + getRedetherNum).ToString());
+			_labelAfterRedetherNum.text = systemText.Get("Shop_0045", (beforeRedetherNum + getRedetherNum).ToString());
 		}
 
 		/// <summary>
@@ -86,9 +86,9 @@ namespace Wizard
 			foreach (var data in _dictDestructCardIdNum)
 			{
 				int cardId = data.Key;
-				int num = data.Value;
+				int cardNum = data.Value;
 				int redetheCount = CardMaster.GetInstance(_formatBehavior.CardMasterId).GetCardParameterFromId(cardId).GetRedEther;
-				totalRedetherCount += redetheCount * num;
+				totalRedetherCount += redetheCount * cardNum;
 			}
 			return totalRedetherCount;
 		}
