@@ -359,16 +359,16 @@ namespace Wizard
 			RecreateCardViews(BattleEnemy.HandCardList);
 			RecreateCardViews(BattleEnemy.DeckCardList);
 			RecreateCardViews(BattleEnemy.ReservedCardList);
-			RefreshHealthVfx refreshHealthVfx = new RefreshHealthVfx(BattlePlayer, isWithDraw: false);
-			RefreshHealthVfx refreshHealthVfx2 = new RefreshHealthVfx(BattleEnemy, isWithDraw: false);
-			ParallelVfxPlayer vfx = ParallelVfxPlayer.Create(BattlePlayer.BattleView.Recovery(isAnim: false, forAi: true), BattleEnemy.BattleView.Recovery(isAnim: false, forAi: true), refreshHealthVfx, refreshHealthVfx2);
+			RefreshHealthVfx playerHealthVfx = new RefreshHealthVfx(BattlePlayer, isWithDraw: false);
+			RefreshHealthVfx enemyHealthVfx = new RefreshHealthVfx(BattleEnemy, isWithDraw: false);
+			ParallelVfxPlayer recoveryViewVfx = ParallelVfxPlayer.Create(BattlePlayer.BattleView.Recovery(isAnim: false, forAi: true), BattleEnemy.BattleView.Recovery(isAnim: false, forAi: true), playerHealthVfx, enemyHealthVfx);
 			// The thinking effect is shown only if the recovered state is in the AI's turn.
-			VfxBase vfxBase = ((!BattleEnemy.IsSelfTurn) ? NullVfx.GetInstance() : BattleEnemy.CreateThinkingVfx(this));
-			SequentialVfxPlayer vfx2 = SequentialVfxPlayer.Create(RecoveryAfterMulliganPhase.RestoreUI(this), vfx, HandViewBase.CreateHideCardMeshesVfx(BattleEnemy.HandCardList), vfxBase, InstantVfx.Create(delegate
+			VfxBase thinkingVfx = ((!BattleEnemy.IsSelfTurn) ? NullVfx.GetInstance() : BattleEnemy.CreateThinkingVfx(this));
+			SequentialVfxPlayer recoverySequenceVfx = SequentialVfxPlayer.Create(RecoveryAfterMulliganPhase.RestoreUI(this), recoveryViewVfx, HandViewBase.CreateHideCardMeshesVfx(BattleEnemy.HandCardList), thinkingVfx, InstantVfx.Create(delegate
 			{
 				ResetLeaderAnimation(BattlePlayer, BattleEnemy);
 			}));
-			VfxMgr.RegisterSequentialVfx(vfx2);
+			VfxMgr.RegisterSequentialVfx(recoverySequenceVfx);
 		}
 
 		public override void RecoveryEnd()
@@ -381,19 +381,19 @@ namespace Wizard
 			// Replaces the recovery data with live battle data, carrying over the mulligan flags,
 			// received data and first-turn flag. The setup card event must then point at the new
 			// instance.
-			NetworkBattleData networkBattleData = base.networkBattleData;
+			NetworkBattleData oldNetworkBattleData = base.networkBattleData;
 			base.networkBattleData = new NetworkBattleData(this);
-			base.networkBattleData.isPlayerMulliganEnd = networkBattleData.isPlayerMulliganEnd;
-			base.networkBattleData.isOppoMulliganEnd = networkBattleData.isOppoMulliganEnd;
-			base.networkBattleData.SetReceiveData(networkBattleData.GetReceiveData());
-			base.networkBattleData.isEnemyFirstTurn = networkBattleData.isEnemyFirstTurn;
+			base.networkBattleData.isPlayerMulliganEnd = oldNetworkBattleData.isPlayerMulliganEnd;
+			base.networkBattleData.isOppoMulliganEnd = oldNetworkBattleData.isOppoMulliganEnd;
+			base.networkBattleData.SetReceiveData(oldNetworkBattleData.GetReceiveData());
+			base.networkBattleData.isEnemyFirstTurn = oldNetworkBattleData.isEnemyFirstTurn;
 			base._networkBattleSetupCardEventBase.OverwriteNetworkBattleData(base.networkBattleData);
 			SetupCreateBattleCardFunc(useVirtualValue: false);
-			OperateMgr operateMgr = OperateMgr;
+			OperateMgr oldOperateMgr = OperateMgr;
 			// The new OperateMgr takes its recovery events from the old one, so the old one is
 			// kept until SetUpRecoveryEvent has run.
 			OperateMgr = CreateOperateMgr();
-			OperateMgr.SetUpRecoveryEvent(operateMgr);
+			OperateMgr.SetUpRecoveryEvent(oldOperateMgr);
 			StartRecoveryRecording();
 			OperateReceive = new OperateReceive(this, base.RegisterActionManager, OperateMgr, base.networkBattleData);
 			if (_phase is NetworkMulliganPhase)
@@ -472,8 +472,8 @@ namespace Wizard
 			{
 				if (turnEndTimeController == null)
 				{
-					TurnEndButtonUI componentInChildren = SBattleLoad.m_TurnEndBtnUI.GetComponent<TurnEndButtonUI>();
-					turnEndTimeController = new TurnEndTimeController(this, BattlePlayer, componentInChildren);
+					TurnEndButtonUI turnEndButton = SBattleLoad.m_TurnEndBtnUI.GetComponent<TurnEndButtonUI>();
+					turnEndTimeController = new TurnEndTimeController(this, BattlePlayer, turnEndButton);
 				}
 				if (!turnEndTimeController.IsCountdownRunning())
 				{
@@ -490,7 +490,7 @@ namespace Wizard
 
 		public override VfxBase StartBattle()
 		{
-			SequentialVfxPlayer sequentialVfxPlayer = (SequentialVfxPlayer)SequentialVfxPlayer.Create();
+			SequentialVfxPlayer sequentialVfxPlayer = SequentialVfxPlayer.Create();
 			// Trace logging starts at turn 1.
 			LocalLog.SetLastTraceLogTurn(1);
 			sequentialVfxPlayer.Register(ChangePhase(PhaseCreator.CreateMainPhase()));
@@ -529,17 +529,17 @@ namespace Wizard
 			CardParameter cardParameterFromId = CardMaster.GetInstanceForBattle().GetCardParameterFromId(info.Id);
 			BattlePlayerBase battlePlayer = GetBattlePlayer(info.IsPlayer);
 			int cardIndex = SetupCardIndex(battlePlayer, indexInfo.AddIndex);
-			GameObject gameObject = null;
+			GameObject cardObject = null;
 			// A card object is skipped only for a virtual card during recovery. The card is then
 			// built with a null object, and its materials are not set.
 			if (!base.IsRecovery || !isVirtual)
 			{
-				gameObject = CreateBaseCardGameObject(cardParameterFromId, info.IsPlayer, cardIndex);
+				cardObject = CreateBaseCardGameObject(cardParameterFromId, info.IsPlayer, cardIndex);
 			}
-			BattleCardBase battleCardBase = CreateBattleCard(info.Id, info.IsPlayer, gameObject, cardParameterFromId, battlePlayer, cardIndex);
+			BattleCardBase battleCardBase = CreateBattleCard(info.Id, info.IsPlayer, cardObject, cardParameterFromId, battlePlayer, cardIndex);
 			if (!base.IsRecovery || !isVirtual)
 			{
-				SetupCardObjectMaterials(gameObject, battleCardBase);
+				SetupCardObjectMaterials(cardObject, battleCardBase);
 			}
 			return battleCardBase;
 		}
