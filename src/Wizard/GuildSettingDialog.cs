@@ -79,9 +79,9 @@ namespace Wizard
     private static GuildSettingDialog CreateSettingDialog()
     {
       GameObject original = Resources.Load("UI/layoutParts/Guild/GuildSettingDialog") as GameObject;
-      GuildSettingDialog component = (UnityEngine.Object.Instantiate((UnityEngine.Object) original) as GameObject).GetComponent<GuildSettingDialog>();
-      component.CreateDialog();
-      return component;
+      GuildSettingDialog settingDialog = (UnityEngine.Object.Instantiate((UnityEngine.Object) original) as GameObject).GetComponent<GuildSettingDialog>();
+      settingDialog.CreateDialog();
+      return settingDialog;
     }
 
     private void CreateDialog()
@@ -209,16 +209,16 @@ namespace Wizard
     private void CreateDrumrollDialog(string titleLabel, List<string> textList, int currentIndex, Action<int> onUpdateIndex)
     {
       this._dialog.SetDisp(false);
-      int num = currentIndex;
-      // The selection is tracked in the captured local 'num' and committed only when the decision
+      int selectedIndex = currentIndex;
+      // The selection is tracked in the captured local 'selectedIndex' and committed only when the decision
       // button is pressed.
-      DialogBase dia = DrumrollDialog.Create(textList, currentIndex, (Action<int>) (i => num = i), (Action) null, (Action<int>) null, "");
+      DialogBase dia = DrumrollDialog.Create(textList, currentIndex, (Action<int>) (i => selectedIndex = i), (Action) null, (Action<int>) null, "");
       dia.SetTitleLabel(titleLabel);
       dia.SetButtonLayout(DialogBase.ButtonLayout.DecisionBtn);
       dia.onPushButton1 = (Action) (() =>
       {
-        if (num != currentIndex)
-          EventExtension.Call<int>(onUpdateIndex, num);
+        if (selectedIndex != currentIndex)
+          EventExtension.Call<int>(onUpdateIndex, selectedIndex);
         this._dialog.ReOpen(true);
         dia.InactiveBackView();
       });

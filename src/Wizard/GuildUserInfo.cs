@@ -35,18 +35,18 @@ namespace Wizard
     public override List<string> GetUserAssetPathList()
     {
       List<string> stringList = new List<string>();
-      string assetTypePath1 = Toolbox.ResourcesManager.GetAssetTypePath(this.EmblemId.ToString(), ResourcesManager.AssetLoadPathType.Emblem_S, false);
-      stringList.Add(assetTypePath1);
+      string emblemPath = Toolbox.ResourcesManager.GetAssetTypePath(this.EmblemId.ToString(), ResourcesManager.AssetLoadPathType.Emblem_S, false);
+      stringList.Add(emblemPath);
       // Rank is zero-padded to two digits, so rank 5 becomes "05".
-      string assetTypePath2 = Toolbox.ResourcesManager.GetAssetTypePath(this.Rank.ToString("00"), ResourcesManager.AssetLoadPathType.RankIcon_S, false);
-      stringList.Add(assetTypePath2);
-      stringList.AddRange((IEnumerable<string>) DegreeHelper.GetDegreeResourceList(this.DegreeId, DegreeHelper.DegreeType.SMALL, false));
+      string rankPath = Toolbox.ResourcesManager.GetAssetTypePath(this.Rank.ToString("00"), ResourcesManager.AssetLoadPathType.RankIcon_S, false);
+      stringList.Add(rankPath);
+      stringList.AddRange(DegreeHelper.GetDegreeResourceList(this.DegreeId, DegreeHelper.DegreeType.SMALL, false));
       // The country icon is optional. It is requested only when a country code exists, matching
       // GetUserCountryTexture returning null in that case.
       if (!string.IsNullOrEmpty(this.CountryCode))
       {
-        string assetTypePath3 = Toolbox.ResourcesManager.GetAssetTypePath(this.CountryCode, ResourcesManager.AssetLoadPathType.Country_S, false);
-        stringList.Add(assetTypePath3);
+        string countryPath = Toolbox.ResourcesManager.GetAssetTypePath(this.CountryCode, ResourcesManager.AssetLoadPathType.Country_S, false);
+        stringList.Add(countryPath);
       }
       return stringList;
     }
