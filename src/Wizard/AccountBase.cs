@@ -425,8 +425,8 @@ namespace Wizard
 
             //英数字
             var numCount = 0;
-            var alphaCount = 0;
-            var alphaCount2 = 0;
+            var lowerAlphaCount = 0;
+            var upperAlphaCount = 0;
             foreach (var c in firstPass)
             {
                 if ('0' <= c && c <= '9')
@@ -437,13 +437,13 @@ namespace Wizard
 
                 if ('a' <= c && c <= 'z')
                 {
-                    alphaCount++;
+                    lowerAlphaCount++;
                     continue;
                 }
 
                 if ('A' <= c && c <= 'Z')
                 {
-                    alphaCount2++;
+                    upperAlphaCount++;
                     continue;
                 }
                 //条件外の文字がある
@@ -451,7 +451,7 @@ namespace Wizard
             }
 
             //英数字がそれぞれ１文字以上
-            if (numCount <= 0 || alphaCount <= 0 || alphaCount2 <= 0)
+            if (numCount <= 0 || lowerAlphaCount <= 0 || upperAlphaCount <= 0)
             {
                 return false;
             }

@@ -55,26 +55,26 @@ namespace Wizard
       UIManager.ViewScene nextScene,
       UIManager.ChangeViewSceneParam param)
     {
-      Bgm.BGM_TYPE[] bgmList1 = this.GetBgmList(currentScene);
-      Bgm.BGM_TYPE[] bgmList2 = this.GetBgmList(nextScene);
+      Bgm.BGM_TYPE[] currentBgmList = this.GetBgmList(currentScene);
+      Bgm.BGM_TYPE[] nextBgmList = this.GetBgmList(nextScene);
       // On this early return _nextPlayBGM is left as it was.
-      if (bgmList1 == bgmList2 && currentScene != UIManager.ViewScene.Battle && nextScene != UIManager.ViewScene.Battle)
+      if (currentBgmList == nextBgmList && currentScene != UIManager.ViewScene.Battle && nextScene != UIManager.ViewScene.Battle)
         return;
       SoundMgr soundMgr = GameMgr.GetIns().GetSoundMgr();
-      if (bgmList2 != null)
+      if (nextBgmList != null)
       {
         // Only the first entry is played when the UI unlocks. Later entries, such as SYS_WIN_LOOP
         // in BATTLE_LIST, are loaded but not started here.
-        this._nextPlayBGM = bgmList2[0];
-        for (int index = 0; index < bgmList2.Length; ++index)
+        this._nextPlayBGM = nextBgmList[0];
+        for (int index = 0; index < nextBgmList.Length; ++index)
         {
           // One lock per track, released in its load callback, so the view change waits until
           // every track is loaded.
           UIManager.GetInstance().Increment_LockCountChangeView();
-          soundMgr.LoadBGM(bgmList2[index], (System.Action) (() => UIManager.GetInstance().Decrement_LockCountChangeView()));
+          soundMgr.LoadBGM(nextBgmList[index], (System.Action) (() => UIManager.GetInstance().Decrement_LockCountChangeView()));
         }
       }
-      if (bgmList1 == null)
+      if (currentBgmList == null)
         return;
       // The old tracks are unloaded only after StopBGM (called with 2f) has finished, and the view
       // lock is held until then. A null list, as for the scenario scenes, skips both loading and
@@ -82,8 +82,8 @@ namespace Wizard
       UIManager.GetInstance().Increment_LockCountChangeView();
       soundMgr.StopBGM((System.Action) (() =>
       {
-        for (int index = 0; index < bgmList1.Length; ++index)
-          soundMgr.UnloadBGM(bgmList1[index]);
+        for (int index = 0; index < currentBgmList.Length; ++index)
+          soundMgr.UnloadBGM(currentBgmList[index]);
         UIManager.GetInstance().Decrement_LockCountChangeView();
       }), 2f);
     }

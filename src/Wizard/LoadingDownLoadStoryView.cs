@@ -32,11 +32,11 @@ namespace Wizard
 		public void Initialize() 
 		{
 			var systemText = Data.SystemText;
-			var num = 0;
-			// If the text does not parse, num stays 0 and no stories or indicators are made.
-			int.TryParse(Data.SystemText.Get(FORMAT_STORY_NUMBER), out num);
+			var storyCount = 0;
+			// If the text does not parse, storyCount stays 0 and no stories or indicators are made.
+			int.TryParse(Data.SystemText.Get(FORMAT_STORY_NUMBER), out storyCount);
 			GameObject indicatorBase = _indicatorBase.transform.parent.gameObject;
-			for(var i=1; i <= num; i++)
+			for(var i=1; i <= storyCount; i++)
 			{
 				_loadSceneStoryDatas.Add(new LoadSceneStoryData(i));
 				var indicator = NGUITools.AddChild(indicatorBase, _indicatorBase.gameObject);
