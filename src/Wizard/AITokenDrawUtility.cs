@@ -57,9 +57,9 @@ namespace Wizard
                         }
                         else
                         {
-                            var token1 = new EnemyHandVirtualCard(token.BaseCard, field);
-                            token1.InitAtDrawToken(tagOwner, situation);
-                            token = token1;
+                            var virtualToken = new EnemyHandVirtualCard(token.BaseCard, field);
+                            virtualToken.InitAtDrawToken(tagOwner, situation);
+                            token = virtualToken;
                         }
 
                         tokenCards = AIParamQuery.AddElementToList(token, tokenCards, false);

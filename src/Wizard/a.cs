@@ -129,9 +129,9 @@ namespace Wizard
             foreach (var classData in _data.ClassList)
             {
                 var classObj = NGUITools.AddChild(_classSelectGrid.gameObject, _classSelectPrefab);
-                var classData2 = classObj.GetComponent<HeroesGrandPrixClassSelectSingle>();
-                _allSingleClass.Add(classData2);
-                classData2.Initialize(classData, OnSelectClass);
+                var classSelectSingle = classObj.GetComponent<HeroesGrandPrixClassSelectSingle>();
+                _allSingleClass.Add(classSelectSingle);
+                classSelectSingle.Initialize(classData, OnSelectClass);
             }
             // Positions must be read only after Reposition, or every tile would record its unlaid
             // position.
