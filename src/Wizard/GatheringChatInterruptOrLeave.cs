@@ -76,12 +76,12 @@ namespace Wizard
 			// and success stops it.
 			PauseChatPolling();
 
-			var data = Data.SystemText;
+			var systemText = Data.SystemText;
 
 			var confirmDialog = UIManager.GetInstance().CreateDialogClose();
-			confirmDialog.SetTitleLabel(data.Get("Gathering_Chat_0012"));
-			confirmDialog.SetText(data.Get("Gathering_Chat_0013"));
-			confirmDialog.SetButtonText(data.Get("Gathering_Chat_0014"), data.Get("Common_0005"));
+			confirmDialog.SetTitleLabel(systemText.Get("Gathering_Chat_0012"));
+			confirmDialog.SetText(systemText.Get("Gathering_Chat_0013"));
+			confirmDialog.SetButtonText(systemText.Get("Gathering_Chat_0014"), systemText.Get("Common_0005"));
 			confirmDialog.SetButtonLayout(DialogBase.ButtonLayout.RedBtn_CancelBtn);
 			confirmDialog.SetSize(DialogBase.Size.S);
 			confirmDialog.onPushButton1 = () =>
@@ -93,7 +93,7 @@ namespace Wizard
 				{
 					// Stop rather than reset so retries inside the controller still work.
 					StopChatPolling();
-					ChangeViewWithDialog(data.Get("Gathering_Chat_0019"));
+					ChangeViewWithDialog(systemText.Get("Gathering_Chat_0019"));
 				});
 
 			};
@@ -112,12 +112,12 @@ namespace Wizard
 
 			PauseChatPolling();
 
-			var data = Data.SystemText;
+			var systemText = Data.SystemText;
 
 			var confirmDialog = UIManager.GetInstance().CreateDialogClose();
-			confirmDialog.SetTitleLabel(data.Get("Gathering_Chat_0016"));
-			confirmDialog.SetText(data.Get("Gathering_Chat_0017"));
-			confirmDialog.SetButtonText(data.Get("Gathering_Chat_0018"), data.Get("Common_0005"));
+			confirmDialog.SetTitleLabel(systemText.Get("Gathering_Chat_0016"));
+			confirmDialog.SetText(systemText.Get("Gathering_Chat_0017"));
+			confirmDialog.SetButtonText(systemText.Get("Gathering_Chat_0018"), systemText.Get("Common_0005"));
 			confirmDialog.SetButtonLayout(DialogBase.ButtonLayout.BlueBtn_CancelBtn);
 			confirmDialog.SetSize(DialogBase.Size.S);
 			confirmDialog.onPushButton1 = () =>
@@ -128,7 +128,7 @@ namespace Wizard
 				_chatConnectController.StartConnectCommon(task, (result) =>
 				{
 					StopChatPolling();
-					ChangeViewWithDialog(data.Get("Gathering_Chat_0020"));
+					ChangeViewWithDialog(systemText.Get("Gathering_Chat_0020"));
 				});
 					
 			};
