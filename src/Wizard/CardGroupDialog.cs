@@ -458,24 +458,24 @@ namespace Wizard {
 
 	public static DialogBase CreateDeckCopyDialog(DeckCopyDialog deckCopyDialogPrefab, DeckData srcDeck)
 	{
-		DeckCopyDialog component = Object.Instantiate(deckCopyDialogPrefab.gameObject).GetComponent<DeckCopyDialog>();
-		return CreateDialog(component, srcDeck);
+		DeckCopyDialog copyDialog = Object.Instantiate(deckCopyDialogPrefab.gameObject).GetComponent<DeckCopyDialog>();
+		return CreateDialog(copyDialog, srcDeck);
 	}
 
 	public static DialogBase CreateDeckCopyDialogForMyRotation(DeckCopyDialog deckCopyDialogPrefab, DeckData srcDeck)
 	{
-		DeckCopyDialog component = Object.Instantiate(deckCopyDialogPrefab.gameObject).GetComponent<DeckCopyDialog>();
-		DialogBase result = CreateDialog(component, srcDeck);
+		DeckCopyDialog copyDialog = Object.Instantiate(deckCopyDialogPrefab.gameObject).GetComponent<DeckCopyDialog>();
+		DialogBase result = CreateDialog(copyDialog, srcDeck);
 		// Runs after CreateDialog so it replaces the default text.
-		component.SetText(Data.SystemText.Get("MyRotation_ID_06", srcDeck.GetDeckName()));
+		copyDialog.SetText(Data.SystemText.Get("MyRotation_ID_06", srcDeck.GetDeckName()));
 		return result;
 	}
 
 	public static DialogBase CreateDeckCopyDialogUseSubClass(DeckCopyDialog useSubClassDeckCopyDialogPrefab, DeckData srcDeck)
 	{
-		DeckCopyDialog component = Object.Instantiate(useSubClassDeckCopyDialogPrefab.gameObject).GetComponent<DeckCopyDialog>();
-		DialogBase result = CreateDialog(component, srcDeck);
-		component.SetClassesIconAndName(srcDeck);
+		DeckCopyDialog copyDialog = Object.Instantiate(useSubClassDeckCopyDialogPrefab.gameObject).GetComponent<DeckCopyDialog>();
+		DialogBase result = CreateDialog(copyDialog, srcDeck);
+		copyDialog.SetClassesIconAndName(srcDeck);
 		result.SetSize(DialogBase.Size.M);
 		return result;
 	}

@@ -67,13 +67,13 @@ namespace Wizard
 		        if (period.IsSamePeriod(defaultSelectPeriod))
 			        defaultSelectIndex = i;
 	        }
-	        var gameObject = Instantiate(Resources.Load("UI/layoutParts/MyPage/ChallengeRankingPeriodSelectDialog")) as GameObject;
-	        var dialog = gameObject.GetComponentInChildren<ChallengeRankingPeriodSelectDialog>();
+	        var dialogObject = Instantiate(Resources.Load("UI/layoutParts/MyPage/ChallengeRankingPeriodSelectDialog")) as GameObject;
+	        var dialog = dialogObject.GetComponentInChildren<ChallengeRankingPeriodSelectDialog>();
 	        // Rows read this list through GetPeriod, so it must be set before the drum builds its
 	        // rows.
 	        dialog._periodList = periodList;
 	        dialog._onSelect = onSelect;
-	        DialogBase dialogBase = DrumrollDialog.Create(gameObject.GetComponent<DrumrollDialog>(), displayStringList, defaultSelectIndex, dialog.OnSelect, null, null, "");
+	        DialogBase dialogBase = DrumrollDialog.Create(dialogObject.GetComponent<DrumrollDialog>(), displayStringList, defaultSelectIndex, dialog.OnSelect, null, null, "");
 	        dialogBase.SetButtonLayout(DialogBase.ButtonLayout.DecisionBtn);
 	        // Fires the caller's callback right away with the default index, so it runs once
 	        // before the player picks anything.

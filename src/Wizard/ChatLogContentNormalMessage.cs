@@ -46,13 +46,13 @@ namespace Wizard
             string freelyText = _labelMessageResizeFreely.text;
 
             // 縮小チェック用文字列描画
-            UILabel uILabel = SetNormalText(info.Message);
-            Vector2 uILabelSize = new Vector2(uILabel.width, uILabel.height);
+            UILabel messageLabel = SetNormalText(info.Message);
+            Vector2 messageLabelSize = new Vector2(messageLabel.width, messageLabel.height);
 
             // 描画データを復元
             _labelMessageResizeHeight.text = heightText;
             _labelMessageResizeFreely.text = freelyText;
-            return uILabelSize;
+            return messageLabelSize;
         }
 
         /// <summary>

@@ -61,9 +61,9 @@ namespace Wizard
       {
         // Labels are cloned from a template child, which is hidden afterwards so only the clones
         // appear in the grid.
-        UILabel component = NGUITools.AddChild(this._characterNameLabelGrid.gameObject, this._characterLabelOriginal).GetComponent<UILabel>();
-        component.text = deck.CharacterData.chara_name;
-        ClassCharaPrm.SetClassLabelSetting(component, type);
+        UILabel nameLabel = NGUITools.AddChild(this._characterNameLabelGrid.gameObject, this._characterLabelOriginal).GetComponent<UILabel>();
+        nameLabel.text = deck.CharacterData.chara_name;
+        ClassCharaPrm.SetClassLabelSetting(nameLabel, type);
       }
       this._characterTexture.mainTexture = Toolbox.ResourcesManager.LoadObject(HeroesGrandPrixClassSelectSingle.GetClassTexturePath(data, true), true, false) as Texture;
       this._characterNameLabelGrid.Reposition();
