@@ -91,12 +91,12 @@ namespace Wizard
 			if (!_bgEffects.TryGetValue(type, out effect) || effect == null)
 			{
 				GameObject prefab = Resources.Load<GameObject>(EFFECT_PATH + type);
-				GameObject obj = prefab != null ? (GameObject)Instantiate(prefab) : new GameObject("BGEffect_" + type);
-				obj.transform.parent = transform;
-				effect = obj.GetComponent<ParticleSystem>() ?? obj.AddComponent<ParticleSystem>();
-				if (obj.GetComponent<EffectSetUp>() == null)
+				GameObject effectObject = prefab != null ? Instantiate(prefab) : new GameObject("BGEffect_" + type);
+				effectObject.transform.parent = transform;
+				effect = effectObject.GetComponent<ParticleSystem>() ?? effectObject.AddComponent<ParticleSystem>();
+				if (effectObject.GetComponent<EffectSetUp>() == null)
 				{
-					obj.AddComponent<EffectSetUp>();
+					effectObject.AddComponent<EffectSetUp>();
 				}
 				_bgEffects[type] = effect;
 			}
