@@ -98,15 +98,15 @@ namespace Wizard
         {
             get
             {
-                var text = new System.Text.StringBuilder();
+                var hashBuilder = new System.Text.StringBuilder();
                 int id = CardId;
                 do
                 {
-                    text.Insert(0, HashDigits[id % HashDigits.Length]);
+                    hashBuilder.Insert(0, HashDigits[id % HashDigits.Length]);
                     id /= HashDigits.Length;
                 }
                 while (id > 0);
-                return text.ToString();
+                return hashBuilder.ToString();
             }
         }
 

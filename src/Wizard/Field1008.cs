@@ -73,10 +73,10 @@ namespace Wizard
                     {
                         // Find must succeed for every path here, or GetComponent throws. The null
                         // check only covers a missing MeshRenderer.
-                        var obj = _fieldModel.transform.Find(MONITOR_OBJECT_PATH_LIST[i]).GetComponent<MeshRenderer>();
+                        var monitorRenderer = _fieldModel.transform.Find(MONITOR_OBJECT_PATH_LIST[i]).GetComponent<MeshRenderer>();
                         // Setting .material gives each renderer its own material instance, so the
                         // shared material is left as it was.
-                        if (obj != null) obj.material.SetTexture("_MainTex", texture);
+                        if (monitorRenderer != null) monitorRenderer.material.SetTexture("_MainTex", texture);
                     }
                 }
 
