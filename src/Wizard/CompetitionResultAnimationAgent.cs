@@ -129,7 +129,7 @@ namespace Wizard
 
             if (battleResultControl.IsDraw)
             {
-                GameMgr.GetIns().GetEffectMgr().Start(EffectMgr.EffectType.CMN_RESULT_TITLE_3, Vector3.zero, (GameObject)null);
+                GameMgr.GetIns().GetEffectMgr().Start(EffectMgr.EffectType.CMN_RESULT_TITLE_3, Vector3.zero, null);
                 // Scale is reset to 1 so the 2 s linear grow to 1.1 always starts from the same
                 // size.
                 battleResultControl.TitleDraw.transform.localScale = Vector3.one;
@@ -141,7 +141,7 @@ namespace Wizard
             }
             else if (isWin)
             {
-                GameMgr.GetIns().GetEffectMgr().Start(EffectMgr.EffectType.CMN_RESULT_TITLE_1, Vector3.zero, (GameObject)null);
+                GameMgr.GetIns().GetEffectMgr().Start(EffectMgr.EffectType.CMN_RESULT_TITLE_1, Vector3.zero, null);
                 battleResultControl.TitleWin.transform.localScale = Vector3.one;
                 iTween.ScaleTo(battleResultControl.TitleWin.gameObject, iTween.Hash(
                     "scale", Vector3.one * 1.1f,
@@ -151,7 +151,7 @@ namespace Wizard
             }
             else
             {
-                GameMgr.GetIns().GetEffectMgr().Start(EffectMgr.EffectType.CMN_RESULT_TITLE_2, Vector3.zero, (GameObject)null);
+                GameMgr.GetIns().GetEffectMgr().Start(EffectMgr.EffectType.CMN_RESULT_TITLE_2, Vector3.zero, null);
                 battleResultControl.TitleLose.transform.localScale = Vector3.one;
                 iTween.ScaleTo(battleResultControl.TitleLose.gameObject, iTween.Hash(
                     "scale", Vector3.one * 1.1f,

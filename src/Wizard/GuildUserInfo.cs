@@ -71,7 +71,7 @@ namespace Wizard
     public override Texture GetUserCountryTexture()
     {
       if (string.IsNullOrEmpty(this.CountryCode))
-        return (Texture) null;
+        return null;
       string assetTypePath = Toolbox.ResourcesManager.GetAssetTypePath(this.CountryCode, ResourcesManager.AssetLoadPathType.Country_S, true);
       return Toolbox.ResourcesManager.LoadObject<Texture>(assetTypePath, true, false);
     }

@@ -102,10 +102,10 @@ namespace Wizard
     /// </summary>
     private IEnumerator SetUserTexture(GuildUserInfo userData, List<string> loadedList)
     {
-      this._textureEmblem.mainTexture = (Texture) null;
-      this._textureRank.mainTexture = (Texture) null;
-      this._textureDegree.mainTexture = (Texture) null;
-      this._textureCountry.mainTexture = (Texture) null;
+      this._textureEmblem.mainTexture = null;
+      this._textureRank.mainTexture = null;
+      this._textureDegree.mainTexture = null;
+      this._textureCountry.mainTexture = null;
       List<string> pathList = userData.GetUserAssetPathList();
       for (int i = 0; i < pathList.Count; i++)
       {
