@@ -71,7 +71,7 @@ namespace Wizard
           // One lock per track, released in its load callback, so the view change waits until
           // every track is loaded.
           UIManager.GetInstance().Increment_LockCountChangeView();
-          soundMgr.LoadBGM(nextBgmList[index], (System.Action) (() => UIManager.GetInstance().Decrement_LockCountChangeView()));
+          soundMgr.LoadBGM(nextBgmList[index], () => UIManager.GetInstance().Decrement_LockCountChangeView());
         }
       }
       if (currentBgmList == null)
@@ -80,12 +80,12 @@ namespace Wizard
       // lock is held until then. A null list, as for the scenario scenes, skips both loading and
       // unloading.
       UIManager.GetInstance().Increment_LockCountChangeView();
-      soundMgr.StopBGM((System.Action) (() =>
+      soundMgr.StopBGM(() =>
       {
         for (int index = 0; index < currentBgmList.Length; ++index)
           soundMgr.UnloadBGM(currentBgmList[index]);
         UIManager.GetInstance().Decrement_LockCountChangeView();
-      }), 2f);
+      }, 2f);
     }
 
     public void OnChangeSceneStart() => this._nextPlayBGM = Bgm.BGM_TYPE.NONE;

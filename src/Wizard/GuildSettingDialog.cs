@@ -190,7 +190,7 @@ namespace Wizard
       // Enum values start at 1 and drumroll indices start at 0, so subtract 1 here and add 1 back
       // in the callback. For example, index 0 maps to ActivityType value 1.
       int currentIndex = (int) (this._activity - 1);
-      this.CreateDrumrollDialog(Data.SystemText.Get("Guild_Find_List_0002"), activityTextList, currentIndex, (Action<int>) (i => this.SetActivity((GuildDetailInfo.ActivityType) (i + 1))));
+      this.CreateDrumrollDialog(Data.SystemText.Get("Guild_Find_List_0002"), activityTextList, currentIndex, i => this.SetActivity((GuildDetailInfo.ActivityType) (i + 1)));
     }
 
     private void OnClickSelectJoinCondition()
@@ -199,7 +199,7 @@ namespace Wizard
       List<string> conditionTextList = GuildDetailInfo.GetJoinConditionTextList();
       // Same 1-based enum to 0-based index shift as the activity selector.
       int currentIndex = (int) (this._join - 1);
-      this.CreateDrumrollDialog(Data.SystemText.Get("Guild_Find_List_0003"), conditionTextList, currentIndex, (Action<int>) (i => this.SetJoinCondition((GuildDetailInfo.JoinConditionType) (i + 1))));
+      this.CreateDrumrollDialog(Data.SystemText.Get("Guild_Find_List_0003"), conditionTextList, currentIndex, i => this.SetJoinCondition((GuildDetailInfo.JoinConditionType) (i + 1)));
     }
 
     /// <summary>
@@ -212,21 +212,21 @@ namespace Wizard
       int selectedIndex = currentIndex;
       // The selection is tracked in the captured local 'selectedIndex' and committed only when the decision
       // button is pressed.
-      DialogBase dia = DrumrollDialog.Create(textList, currentIndex, (Action<int>) (i => selectedIndex = i), (Action) null, (Action<int>) null, "");
+      DialogBase dia = DrumrollDialog.Create(textList, currentIndex, i => selectedIndex = i, null, null, "");
       dia.SetTitleLabel(titleLabel);
       dia.SetButtonLayout(DialogBase.ButtonLayout.DecisionBtn);
-      dia.onPushButton1 = (Action) (() =>
+      dia.onPushButton1 = () =>
       {
         if (selectedIndex != currentIndex)
           EventExtension.Call<int>(onUpdateIndex, selectedIndex);
         this._dialog.ReOpen(true);
         dia.InactiveBackView();
-      });
-      dia.onCloseWithoutSelect = (Action) (() =>
+      };
+      dia.onCloseWithoutSelect = () =>
       {
         this._dialog.ReOpen(true);
         dia.InactiveBackView();
-      });
+      };
     }
 
     private void SetActivity(GuildDetailInfo.ActivityType type)
@@ -260,13 +260,13 @@ namespace Wizard
       dia.SetPanelDepth(30, false);
       dia.SetButtonLayout(DialogBase.ButtonLayout.RedBtn_CancelBtn);
       dia.SetButtonText(Data.SystemText.Get("Guild_Member_0020"));
-      dia.onPushButton1 = (Action) (() =>
+      dia.onPushButton1 = () =>
       {
         // The caller's breakup callback is handed straight to Connect and receives the result
         // code.
         this.StartCoroutine(Toolbox.NetworkManager.Connect((NetworkTask) new GuildBreakupTask(), this._onSuccessBreakupTask, (Action<NetworkTask.ResultCode>) null, (Action<int>) null, true, false, true, true));
         this._dialog.Close();
-      });
+      };
     }
   }
 }
