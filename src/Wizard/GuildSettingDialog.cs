@@ -138,15 +138,15 @@ namespace Wizard
       this.SetActivity(this._activity);
       this.SetJoinCondition(this._join);
       this._btnSelectActivity.onClick.Clear();
-      this._btnSelectActivity.onClick.Add(new EventDelegate((EventDelegate.Callback) (() => this.OnClickSelectActivity())));
+      this._btnSelectActivity.onClick.Add(new EventDelegate(() => this.OnClickSelectActivity()));
       this._btnSelectJoinCondition.onClick.Clear();
-      this._btnSelectJoinCondition.onClick.Add(new EventDelegate((EventDelegate.Callback) (() => this.OnClickSelectJoinCondition())));
+      this._btnSelectJoinCondition.onClick.Add(new EventDelegate(() => this.OnClickSelectJoinCondition()));
       this._inputGuildName.onChange.Clear();
-      this._inputGuildName.onChange.Add(new EventDelegate((EventDelegate.Callback) (() => this.ValidateGuildNameLength())));
+      this._inputGuildName.onChange.Add(new EventDelegate(() => this.ValidateGuildNameLength()));
       this._inputGuildName.onDeselect.Clear();
-      this._inputGuildName.onDeselect.Add(new EventDelegate((EventDelegate.Callback) (() => this.ValidateGuildNameLength())));
+      this._inputGuildName.onDeselect.Add(new EventDelegate(() => this.ValidateGuildNameLength()));
       this._btnBreakup.onClick.Clear();
-      this._btnBreakup.onClick.Add(new EventDelegate((EventDelegate.Callback) (() => this.OnClickBreakup())));
+      this._btnBreakup.onClick.Add(new EventDelegate(() => this.OnClickBreakup()));
     }
 
     /// <summary>

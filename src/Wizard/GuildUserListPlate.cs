@@ -84,16 +84,16 @@ namespace Wizard
     {
       this._btnLeft.onClick.Clear();
       this._labelLeftButton.text = labelText;
-      this._btnLeft.onClick.Add(new EventDelegate((EventDelegate.Callback) (() => EventExtension.Call(onClick))));
-      UIManager.SetObjectToGrey(this._btnLeft.gameObject, isDisable, new Color?(), (System.Action) null);
+      this._btnLeft.onClick.Add(new EventDelegate(() => EventExtension.Call(onClick)));
+      UIManager.SetObjectToGrey(this._btnLeft.gameObject, isDisable, new Color?(), null);
     }
 
     public void SetRightButton(string labelText, Action onClick, bool isDisable = false)
     {
       this._btnRight.onClick.Clear();
       this._labelRightButton.text = labelText;
-      this._btnRight.onClick.Add(new EventDelegate((EventDelegate.Callback) (() => EventExtension.Call(onClick))));
-      UIManager.SetObjectToGrey(this._btnRight.gameObject, isDisable, new Color?(), (System.Action) null);
+      this._btnRight.onClick.Add(new EventDelegate(() => EventExtension.Call(onClick)));
+      UIManager.SetObjectToGrey(this._btnRight.gameObject, isDisable, new Color?(), null);
     }
 
     /// <summary>

@@ -71,7 +71,7 @@ namespace Wizard
       this._classIcon.spriteName = ClassCharaPrm.GetIconSpriteName(type);
       this._className.text = data.DeckList[0].CharacterData._className;
       ClassCharaPrm.SetClassLabelSetting(this._className, type);
-      this._selectButton.onClick.Add(new EventDelegate((EventDelegate.Callback) (() => EventExtension.Call<HeroesGrandPrixDeckSelectClassData>(onSelect, data))));
+      this._selectButton.onClick.Add(new EventDelegate(() => EventExtension.Call<HeroesGrandPrixDeckSelectClassData>(onSelect, data)));
       // Captured after setup so the animations can raise the panel by one and later restore it.
       this._defaultPanelDepth = this._panel.depth;
     }
