@@ -35,11 +35,11 @@ namespace Wizard
             dialog.SetSize(DialogBase.Size.M);
             dialog.SetButtonLayout(DialogBase.ButtonLayout.RedBtn_CancelBtn);
             dialog.SetButtonText(systemText.Get("MyPage_0090"));
-            GameObject obj = GameObject.Instantiate(UnityEngine.Resources.Load("UI/layoutParts/MyPage/AccountDeleteConfirmDialog")) as GameObject;
-            dialog.SetObj(obj);
+            GameObject dialogObject = GameObject.Instantiate(UnityEngine.Resources.Load("UI/layoutParts/MyPage/AccountDeleteConfirmDialog")) as GameObject;
+            dialog.SetObj(dialogObject);
             // The component needs the host dialog so it can toggle the red button; Start runs
             // after this assignment, so _dialog is set before it is used.
-            obj.GetComponent<AccountDeleteConfirmDialog>()._dialog = dialog;
+            dialogObject.GetComponent<AccountDeleteConfirmDialog>()._dialog = dialog;
             dialog.onPushButton1 = ConfirmDeleteAccount;
         }
 

@@ -83,11 +83,11 @@ namespace Wizard
             };    
 
             // 表示する内容の作成
-            GameObject obj = Instantiate(Resources.Load("UI/layoutParts/BattlePass/BattlePassAppealDialog")) as GameObject;
-            dialog.SetObj(obj);
+            GameObject dialogObject = Instantiate(Resources.Load("UI/layoutParts/BattlePass/BattlePassAppealDialog")) as GameObject;
+            dialog.SetObj(dialogObject);
 
             // ダイアログ初期化
-            obj.GetComponent<BattlePassAppealDialog>().Initalize(task);
+            dialogObject.GetComponent<BattlePassAppealDialog>().Initalize(task);
         }
 
         /// <summary>

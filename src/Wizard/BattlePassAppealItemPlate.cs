@@ -52,8 +52,8 @@ namespace Wizard
                 int cnt = columnSize - _itemObjList.Count;
                 for (int i = 0; i < cnt; i++)
                 {
-                    GameObject obj = NGUITools.AddChild(_gridRoot.gameObject, _itemOrigin.gameObject);
-                    _itemObjList.Add(obj.GetComponent<BattlePassAppealRewardItem>());
+                    GameObject itemObject = NGUITools.AddChild(_gridRoot.gameObject, _itemOrigin.gameObject);
+                    _itemObjList.Add(itemObject.GetComponent<BattlePassAppealRewardItem>());
                 }
             }
             _gridRoot.Reposition();

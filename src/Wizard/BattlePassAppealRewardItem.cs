@@ -111,19 +111,19 @@ namespace Wizard
                     continue;
                 }
 
-                GameObject obj = data.CardObj;
-                obj.transform.parent = _objCardRoot.transform;
-                obj.transform.localPosition = Vector3.zero;
+                GameObject cardObject = data.CardObj;
+                cardObject.transform.parent = _objCardRoot.transform;
+                cardObject.transform.localPosition = Vector3.zero;
                 // Sets world rotation to an all-zero quaternion, not the identity.
-                obj.transform.rotation = CARDOBJECT_ROTATION_QUATERNION;
-                obj.transform.localScale = Vector3.one;
+                cardObject.transform.rotation = CARDOBJECT_ROTATION_QUATERNION;
+                cardObject.transform.localScale = Vector3.one;
 
                 // パーティクルも描画したいので.見えて無くてもオブジェクト表示をアクティブにする
-                NGUITools.AddMissingComponent<UIDragScrollView>(obj);
+                NGUITools.AddMissingComponent<UIDragScrollView>(cardObject);
                 // Kept active even when scrolled out of view so the card's particles still render.
-                obj.SetActive(true);
+                cardObject.SetActive(true);
 
-                _cardObj = obj;
+                _cardObj = cardObject;
 
                 return;
             }

@@ -288,9 +288,9 @@ namespace Wizard
 			// method runs once per screen open, so calling it again would add four more plates.
 			for (int i = 0; i < 4; i++)
 			{
-				GameObject obj = NGUITools.AddChild(_wrapContent.gameObject, _missionObjOriginal.gameObject);
-				obj.GetComponent<BeginnerMissionItemPlate>().Init(_resourceHandler, OnClickFriendApply, OnClickFriendApplyCancel);
-				obj.SetActive(false);
+				GameObject plateObject = NGUITools.AddChild(_wrapContent.gameObject, _missionObjOriginal.gameObject);
+				plateObject.GetComponent<BeginnerMissionItemPlate>().Init(_resourceHandler, OnClickFriendApply, OnClickFriendApplyCancel);
+				plateObject.SetActive(false);
 			}
 			// The template stays in the hierarchy but is hidden, so it never shows up as a fifth
 			// item.
@@ -625,10 +625,10 @@ namespace Wizard
 			LoadAssetPlayerInfo(playerData, (List<string> loadedAssetList) =>
 			{
 				// インスタンス生成
-				var obj = Instantiate(_dialogFriendData);
-				dialog.SetObj(obj.gameObject);
+				var friendDataDialog = Instantiate(_dialogFriendData);
+				dialog.SetObj(friendDataDialog.gameObject);
 
-				obj.GetComponent<Wizard.UIFriend.FriendDataDialog>().SetPlayerData(loadedAssetList, playerData, mainTextID);
+				friendDataDialog.GetComponent<Wizard.UIFriend.FriendDataDialog>().SetPlayerData(loadedAssetList, playerData, mainTextID);
 
 				// 閉じるときにアセットを解放
 				dialog.OnClose = () =>

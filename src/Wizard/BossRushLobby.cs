@@ -946,9 +946,9 @@ namespace Wizard
             // with the wrong shader.
             GameMgr.GetIns().GetEffectMgr().SetUIParticleShader(orbList, () => 
             {
-                foreach(var obj in orbList)
+                foreach(var orbObject in orbList)
                 {
-                    obj.SetActive(true);
+                    orbObject.SetActive(true);
                 }
             }, false, false);
             _orbGrid.Reposition();

@@ -143,14 +143,14 @@ namespace Wizard
 			}
 
 			// Clones are off for one frame and back on before onFinish runs.
-			foreach(var obj in cloneCardList)
+			foreach(var cloneCard in cloneCardList)
 			{
-				obj.SetActive(false);
+				cloneCard.SetActive(false);
 			}
 			yield return null;
-			foreach (var obj in cloneCardList)
+			foreach (var cloneCard in cloneCardList)
 			{
-				obj.SetActive(true);
+				cloneCard.SetActive(true);
 			}
 			onFinish();
 		}

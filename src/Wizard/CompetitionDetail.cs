@@ -105,8 +105,8 @@ namespace Wizard
             };
 
             // カードリワード情報
-            var obj = NGUITools.AddChild(_rewardRoot, _prefabRewardDialog);
-            var rewardDialog = obj.GetComponent<RewardBase>();
+            var rewardObject = NGUITools.AddChild(_rewardRoot, _prefabRewardDialog);
+            var rewardDialog = rewardObject.GetComponent<RewardBase>();
             // The card detail UI is set before rewards are added, so every added reward has it
             // available.
             rewardDialog.SetCardDetailUI(_cardDetailDialog);

@@ -704,9 +704,9 @@ namespace Wizard
 
             GameMgr.GetIns().GetEffectMgr().SetUIParticleShader(orbList, () =>
             {
-                foreach (GameObject obj in orbList)
+                foreach (GameObject orb in orbList)
                 {
-                    obj.SetActive(true);
+                    orb.SetActive(true);
                 }
             }, false, false);
 
@@ -1087,9 +1087,9 @@ namespace Wizard
             GameMgr.GetIns().GetSoundMgr().PlaySe(Se.TYPE.SYS_BTN_DECIDE, false);
 
             DialogBase dialog = UIManager.GetInstance().CreateDialogClose();
-            GameObject obj = Instantiate(_competitionDetailPrefab);
-            dialog.SetObj(obj);
-            obj.GetComponent<CompetitionDetail>().Init(dialog, _lobbyData.CompetitionInfo, true);
+            GameObject detailObject = Instantiate(_competitionDetailPrefab);
+            dialog.SetObj(detailObject);
+            detailObject.GetComponent<CompetitionDetail>().Init(dialog, _lobbyData.CompetitionInfo, true);
         }
 
         /// <summary>

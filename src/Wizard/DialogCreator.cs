@@ -17,16 +17,16 @@ namespace Wizard
 		public static CardDetailUI CreateCardDetailDialog(GameObject parent, string layerName)
 		{
 			GameObject prefab = ResourcesManager.LoadObject<GameObject>(ResourcesLoadPathDefine.CARD_DETAIL_DIALOG);
-			GameObject obj = NGUITools.AddChild(parent, prefab);
-			obj.SetLayer(LayerMask.NameToLayer(layerName));
-			CardDetailUI cardDetail = obj.GetComponent<CardDetailUI>();
+			GameObject cardDetailObject = NGUITools.AddChild(parent, prefab);
+			cardDetailObject.SetLayer(LayerMask.NameToLayer(layerName));
+			CardDetailUI cardDetail = cardDetailObject.GetComponent<CardDetailUI>();
 			if (cardDetail == null)
 			{
-				cardDetail = obj.AddComponent<CardDetailUI>();
+				cardDetail = cardDetailObject.AddComponent<CardDetailUI>();
 			}
 			// Its card models and buttons are made on its layer, as a tap on a card then shows them.
 			cardDetail.Initialize(LayerMask.NameToLayer(layerName), CardMaster.CardMasterId.Default);
-			obj.SetActive(false);
+			cardDetailObject.SetActive(false);
 			return cardDetail;
 		}
 

@@ -17,8 +17,8 @@ namespace Wizard
 		/// <param name="onPushRightBtn">ダイアログの右のボタンを押したコールバック</param>
 		public static void Create(string title, string rightBtnText, System.Action<int> onPushRightBtn)
 		{
-			var obj = Resources.Load("UI/layoutParts/DialogInputViewerId") as GameObject;
-			var dialog = (Instantiate(obj) as GameObject).GetComponent<DialogInputViewerId>();
+			var prefab = Resources.Load("UI/layoutParts/DialogInputViewerId") as GameObject;
+			var dialog = (Instantiate(prefab) as GameObject).GetComponent<DialogInputViewerId>();
 
 			dialog.Init(title, rightBtnText, onPushRightBtn);
 		}

@@ -73,8 +73,8 @@ namespace Wizard
 
 		private void OnGetEntryGetheringInfo(GatheringGetInfoTask task)
 		{
-			GameObject obj = Object.Instantiate(_entryConfirmPrefab);
-			_entryConfirm = obj.GetComponent<GatheringEntryConfirm>();
+			GameObject entryConfirmObject = Object.Instantiate(_entryConfirmPrefab);
+			_entryConfirm = entryConfirmObject.GetComponent<GatheringEntryConfirm>();
 			_entryConfirm.StartConfirm(task);
 		}
 
