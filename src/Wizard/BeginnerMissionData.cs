@@ -63,10 +63,10 @@ namespace Wizard
             Description = json.ContainsKey("description") ? json["description"].ToString() : string.Empty;
             if (json.ContainsKey("mission_list") && json["mission_list"].IsArray)
             {
-                JsonData list = json["mission_list"];
-                for (int i = 0; i < list.Count; i++)
+                JsonData missionListJson = json["mission_list"];
+                for (int i = 0; i < missionListJson.Count; i++)
                 {
-                    MissionList.Add(new MissionData(list[i]));
+                    MissionList.Add(new MissionData(missionListJson[i]));
                 }
             }
         }

@@ -76,12 +76,12 @@ namespace Wizard
 			var reward = info["reward_step_info"];
 			// MaxWinCount comes from max_reward_step, not from a win count.
 			MaxWinCount = reward["max_reward_step"].ToInt();
-			var list = reward["reward_step_list"];
+			var rewardStepList = reward["reward_step_list"];
 			// Sized to the server list, so an empty list gives an empty array.
-			RewardStep = new int[list.Count];
-			for (var i = 0; i < list.Count; i++)
+			RewardStep = new int[rewardStepList.Count];
+			for (var i = 0; i < rewardStepList.Count; i++)
 			{
-				RewardStep[i] = list[i].ToInt();
+				RewardStep[i] = rewardStepList[i].ToInt();
 			}
 			
 			return ret;

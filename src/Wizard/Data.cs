@@ -85,16 +85,16 @@ namespace Wizard
 
 		public static List<NetworkDefine.MAINTENANCE_TYPE> ParseMaintenance(JsonData maintenanceList)
 		{
-			List<NetworkDefine.MAINTENANCE_TYPE> list = new List<NetworkDefine.MAINTENANCE_TYPE>();
+			List<NetworkDefine.MAINTENANCE_TYPE> maintenanceTypeList = new List<NetworkDefine.MAINTENANCE_TYPE>();
 			if (maintenanceList == null || !maintenanceList.IsArray)
 			{
-				return list;
+				return maintenanceTypeList;
 			}
 			for (int i = 0; i < maintenanceList.Count; i++)
 			{
-				list.Add((NetworkDefine.MAINTENANCE_TYPE)maintenanceList[i].ToInt());
+				maintenanceTypeList.Add((NetworkDefine.MAINTENANCE_TYPE)maintenanceList[i].ToInt());
 			}
-			return list;
+			return maintenanceTypeList;
 		}
 
 		/// <summary>

@@ -46,14 +46,14 @@ namespace Wizard
             {
                 data.SetDeckSubClassID(PlayerPrefsWrapper.GetValue(_subClassNoKey));
             }
-            string str = PlayerPrefsWrapper.GetValue(_myRotationIdKey);
+            string myRotationId = PlayerPrefsWrapper.GetValue(_myRotationIdKey);
             // An empty string is what Save writes for "no rotation", so it is turned back into
             // null here.
-            data.MyRotationId = string.IsNullOrEmpty(str) ? null : str;
+            data.MyRotationId = string.IsNullOrEmpty(myRotationId) ? null : myRotationId;
             if (_cardIdListKey != null)
             {
-                List<int> list = JsonMapper.ToObject<List<int>>(PlayerPrefsWrapper.GetValue(_cardIdListKey.Value));
-                data.SetCardIdList(list);
+                List<int> cardIdList = JsonMapper.ToObject<List<int>>(PlayerPrefsWrapper.GetValue(_cardIdListKey.Value));
+                data.SetCardIdList(cardIdList);
             }
             return data;
         }
