@@ -36,10 +36,10 @@ namespace Wizard
             /// </summary>
             public static List<DeckViewData> CreateDeckViewList(List<DeckData> deckList, bool isVisibleCreateNew)
             {
-                var list = new List<DeckViewData>();
+                var viewList = new List<DeckViewData>();
                 if (deckList == null)
                 {
-                    return list;
+                    return viewList;
                 }
                 bool createNewAdded = false;
                 foreach (DeckData deck in deckList)
@@ -50,23 +50,23 @@ namespace Wizard
                     }
                     if (!deck.IsNoCard())
                     {
-                        list.Add(new DeckViewData(eViewType.Normal, deck));
+                        viewList.Add(new DeckViewData(eViewType.Normal, deck));
                     }
                     else if (isVisibleCreateNew && !createNewAdded)
                     {
-                        list.Add(new DeckViewData(eViewType.CreateNew, deck));
+                        viewList.Add(new DeckViewData(eViewType.CreateNew, deck));
                         createNewAdded = true;
                     }
                     else
                     {
-                        list.Add(new DeckViewData(eViewType.Empty, deck));
+                        viewList.Add(new DeckViewData(eViewType.Empty, deck));
                     }
                 }
                 // Normal decks first, then the create frame, then the empty slots.
                 var ordered = new List<DeckViewData>();
-                ordered.AddRange(list.FindAll(d => d.ViewType == eViewType.Normal));
-                ordered.AddRange(list.FindAll(d => d.ViewType == eViewType.CreateNew));
-                ordered.AddRange(list.FindAll(d => d.ViewType == eViewType.Empty));
+                ordered.AddRange(viewList.FindAll(d => d.ViewType == eViewType.Normal));
+                ordered.AddRange(viewList.FindAll(d => d.ViewType == eViewType.CreateNew));
+                ordered.AddRange(viewList.FindAll(d => d.ViewType == eViewType.Empty));
                 return ordered;
             }
         }

@@ -46,24 +46,24 @@ namespace Wizard {
     public void RemoveDeck( int deckId ) {
       // Builds a new list of the same length; the matching slot becomes an empty deck with the
       // same id.
-      List<DeckData> list = this.DeckList;
+      List<DeckData> oldDeckList = this.DeckList;
 
-      int count = list.Count;
+      int count = oldDeckList.Count;
       // Takes the format from the first slot, so the list must not be empty.
-      Format deckFormat = list[ 0 ].Format;
+      Format deckFormat = oldDeckList[ 0 ].Format;
 
       // あたらしい選択デッキの空リストを生成.
       this.DeckList = new List<DeckData>();
 
       for( int i =0; i < count; i++ ) {
 
-        if ( list[ i ].GetDeckID() == deckId ) {
+        if ( oldDeckList[ i ].GetDeckID() == deckId ) {
           // 空デッキを入れ替える.
           DeckData emptyDeck = new DeckData( deckFormat, DeckAttributeType.Invalid );
           emptyDeck.SetDeckID( deckId );
           this.DeckList.Add( emptyDeck );
         } else {
-          this.DeckList.Add( list[ i ] );
+          this.DeckList.Add( oldDeckList[ i ] );
         }
       }
     }

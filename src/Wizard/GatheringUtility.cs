@@ -14,35 +14,35 @@ namespace Wizard
         /// </summary>
         public static List<RuleTypeInfo> GetAllGatheringRule()
         {
-            List<RuleTypeInfo> list = new List<RuleTypeInfo>();
+            List<RuleTypeInfo> ruleList = new List<RuleTypeInfo>();
             // Order follows the enum declaration order, which sets the order shown in any list
             // built from this.
-            foreach (GatheringRule.eType v in System.Enum.GetValues(typeof(GatheringRule.eType)))
+            foreach (GatheringRule.eType ruleType in System.Enum.GetValues(typeof(GatheringRule.eType)))
             {
-                if (v == GatheringRule.eType.TOURNAMENT)
+                if (ruleType == GatheringRule.eType.TOURNAMENT)
                 {
-                    foreach (GatheringRule.eTournamentType t in System.Enum.GetValues(typeof(GatheringRule.eTournamentType)))
+                    foreach (GatheringRule.eTournamentType tournamentType in System.Enum.GetValues(typeof(GatheringRule.eTournamentType)))
                     {
-                        if (t != GatheringRule.eTournamentType.NONE)
+                        if (tournamentType != GatheringRule.eTournamentType.NONE)
                         {
-                            if (t == GatheringRule.eTournamentType.DOUBLE_ELIMINATION)
+                            if (tournamentType == GatheringRule.eTournamentType.DOUBLE_ELIMINATION)
                             {
-                                list.Add(new RuleTypeInfo(v, t, true));
-                                list.Add(new RuleTypeInfo(v, t));
+                                ruleList.Add(new RuleTypeInfo(ruleType, tournamentType, true));
+                                ruleList.Add(new RuleTypeInfo(ruleType, tournamentType));
                             }
                             else
                             {
-                                list.Add(new RuleTypeInfo(v, t));
+                                ruleList.Add(new RuleTypeInfo(ruleType, tournamentType));
                             }
                         }
                     }
                 }
                 else
                 {
-                    list.Add(new RuleTypeInfo(v));
+                    ruleList.Add(new RuleTypeInfo(ruleType));
                 }
             }
-            return list;
+            return ruleList;
         }
 
         /// <summary>
