@@ -46,19 +46,19 @@ namespace Wizard
             // look up any viewer in either bracket.
             Dictionary<int, (string name, long emblemId)> userInfo = CollectUserInfo(data);
             
-            List<TournamentData> list = new List<TournamentData>();
+            List<TournamentData> tournamentList = new List<TournamentData>();
             // Key "1" is the winners bracket and "2" the losers bracket. When both exist the list
             // holds winners first; a missing key just leaves that entry out.
             if (data.TryGetValue("1", out JsonData winnersData))
             {
-                list.Add(ParseTournamentData(winnersData, true, userInfo));
+                tournamentList.Add(ParseTournamentData(winnersData, true, userInfo));
             }
             if (data.TryGetValue("2", out JsonData losersData))
             {
-                list.Add(ParseTournamentData(losersData, false, userInfo));
+                tournamentList.Add(ParseTournamentData(losersData, false, userInfo));
             }
             
-            return list;
+            return tournamentList;
         }
         
         /// <summary> 括りデータ作成 </summary>
@@ -105,14 +105,14 @@ namespace Wizard
             CreateCell(rounds[roundCount - 1], finalMatch.WinnerViewerId, finalMatch.MatchId, finallyWinnerCellState, isWinners, userInfo, cellMatchIdDict).IsTerminal = true;
 
             // 後ろの戦から順に、戦績に紐づくセルの子供として１つ前の戦のセルを作成します。
-            for (int num = matches.Length - 1; num >= 0; num--)
+            for (int roundIndex = matches.Length - 1; roundIndex >= 0; roundIndex--)
             {
                 // Walks from the final back to the first round, giving each linked cell in
-                // rounds[num + 1] two children in rounds[num]. Only the final winner's cell gets
+                // rounds[roundIndex + 1] two children in rounds[roundIndex]. Only the final winner's cell gets
                 // isChampion, and only in the winners bracket.
-                Match[] arr = matches[num]; // 処理している戦の戦績
-                TournamentRoundData childRound = rounds[num + 1]; // 処理している戦のlist内のindex + 1が、下の戦が格納されてるので取得
-                TournamentRoundData round = rounds[num]; // 上の戦のlist内のindex
+                Match[] roundMatches = matches[roundIndex]; // 処理している戦の戦績
+                TournamentRoundData childRound = rounds[roundIndex + 1]; // 処理している戦のlist内のindex + 1が、下の戦が格納されてるので取得
+                TournamentRoundData round = rounds[roundIndex]; // 上の戦のlist内のindex
 				// 上の戦の作成されているセルすべての子供を作成する
                 foreach (TournamentCellData childCell in childRound.Cells)
                 {
@@ -126,9 +126,9 @@ namespace Wizard
 
 					// 戦績が一致してる上の戦を探す
                     int matchId = cellMatchIdDict[childCell];
-                    // A child's id was found by GetParentMatchId in matches[num], or is the
+                    // A child's id was found by GetParentMatchId in matches[roundIndex], or is the
                     // final's own id, so it is looked up in this round's matches.
-                    Match linkedMatch = arr.FirstOrDefault(m => m.MatchId == matchId);
+                    Match linkedMatch = roundMatches.FirstOrDefault(m => m.MatchId == matchId);
 
                     // ラウンド(上の戦)セル作成（下）
                     // 戦績と紐付けて作成
@@ -169,15 +169,15 @@ namespace Wizard
                     // 延長戦の場合、１つ前の戦のセルも作成します。
                     if (linkedMatch.IsExtra)
                     {
-                        // num and matchId are also read by GetParentMatchId, so the cells below
-                        // look one round further back. Since the loop steps num back again, the
+                        // roundIndex and matchId are also read by GetParentMatchId, so the cells below
+                        // look one round further back. Since the loop steps roundIndex back again, the
                         // pass that would give the extra-round cells children is skipped, and the
                         // next pass uses the pre-extra cells as its child round.
-                        num--;
+                        roundIndex--;
                         // The round before an extra match is read as holding a single match.
-                        linkedMatch = matches[num][0];
+                        linkedMatch = matches[roundIndex][0];
                         matchId = linkedMatch.MatchId;
-                        round = rounds[num];
+                        round = rounds[roundIndex];
                         
                         // ラウンド(上の戦)セル作成（下）
                         cell1 = CreateCell(round, linkedMatch.ViewerId1, GetParentMatchId(1), GetCellState(linkedMatch, linkedMatch.ViewerId1, linkedMatch.IsForceLose1), false, userInfo, cellMatchIdDict);
@@ -205,13 +205,13 @@ namespace Wizard
                     {
                         // First-round cells have no feeding match, so 0 keeps them out of the dict
                         // and they stay leaves.
-                        if (num == 0)
+                        if (roundIndex == 0)
                         {
                             return 0;
                         }
                         // User index 1 feeds the lower cell and 2 the upper one. With no feeding
                         // match the result is 0 and the cell becomes a leaf.
-                        Match parentMatch = matches[num - 1].FirstOrDefault(m => m.ParentMatchId == matchId && m.ParentMatchUserIndex == parentMatchUserIndex);
+                        Match parentMatch = matches[roundIndex - 1].FirstOrDefault(m => m.ParentMatchId == matchId && m.ParentMatchUserIndex == parentMatchUserIndex);
                         return parentMatch?.MatchId ?? 0;
                     }
                 }
