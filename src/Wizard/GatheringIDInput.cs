@@ -62,20 +62,20 @@ namespace Wizard
 		private void Paste()
 		{
 			GameMgr.GetIns().GetSoundMgr().PlaySe(Se.TYPE.SYS_BTN_DECIDE, false);
-			string text = ClipboardHelper.Clipboard;
+			string clipboardText = ClipboardHelper.Clipboard;
 			// Maps full-width digits to ASCII by subtracting 65296 (U+FF10) and adding 48 ('0'),
 			// so a pasted "１２３４５６" becomes "123456".
-			text = System.Text.RegularExpressions.Regex.Replace(text, "[０-９]", (System.Text.RegularExpressions.Match match) => ((char)((int)match.Value[0] - 65296 + 48)).ToString());
+			clipboardText = System.Text.RegularExpressions.Regex.Replace(clipboardText, "[０-９]", (System.Text.RegularExpressions.Match match) => ((char)((int)match.Value[0] - 65296 + 48)).ToString());
 			// Whitespace is stripped after the digit mapping, so "123 456" still counts as six
 			// digits.
-			text = System.Text.RegularExpressions.Regex.Replace(text, "\\s", "");
-			if (!UIUtil.IsValidIdDigits(text, 6))
+			clipboardText = System.Text.RegularExpressions.Regex.Replace(clipboardText, "\\s", "");
+			if (!UIUtil.IsValidIdDigits(clipboardText, 6))
 			{
 				// Clipboard text that is not a valid six-digit ID is dropped silently and the
 				// field keeps its old value.
 				return;
 			}
-			this._idInput.value = text;
+			this._idInput.value = clipboardText;
 			// Setting value from code is followed by an explicit refresh so the search button
 			// state always matches the pasted ID.
 			this.OnChangeInputId();

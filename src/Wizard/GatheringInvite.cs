@@ -95,7 +95,7 @@ namespace Wizard
 			// The empty-state panel is shown only when there are no pending invitations.
 			this._inviteNoneRoot.SetActive(task.InviteUserInfoList.Count == 0);
 
-			string text = Data.SystemText.Get("Guild_List_0014");
+			string buttonText = Data.SystemText.Get("Guild_List_0014");
 
 			var userList = new List<UserInfoBase>();
 			foreach (GatheringInviteUserListTask.InviteUserInfo info in task.InviteUserInfoList)
@@ -108,7 +108,7 @@ namespace Wizard
 				base.gameObject,
 				userList,
 				(userInfo) => OnClickInviteCancel(userInfo),
-				text);
+				buttonText);
 		}
 
 		private void OnClickInviteCancel(UserInfoBase userInfo)
@@ -170,13 +170,13 @@ namespace Wizard
 				userList.Add(info);
 			}
 
-			var text = Data.SystemText.Get("Guild_List_0007");
+			var buttonText = Data.SystemText.Get("Guild_List_0007");
 
 			var friendList = UserListView.CreateDialog(
 				this._friendListDialogPrefab,
 				userList,
 				(userInfo) => OnSelectInviteFriend(userInfo),
-				text);
+				buttonText);
 			friendList.Dialog.SetPanelDepth(FRIEND_SELECT_PANEL_DEPTH, false);
 			friendList.Dialog.SetTitleLabel(Data.SystemText.Get("Guild_List_0006"));
 			// The list's own panel must sit one depth above its dialog so the plates draw over the
