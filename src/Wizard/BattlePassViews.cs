@@ -104,12 +104,12 @@ namespace Wizard
             {
                 return string.Empty;
             }
-            string text = reward.UserGoodsData.Name + " ×" + reward.RewardNumber;
+            string rewardText = reward.UserGoodsData.Name + " ×" + reward.RewardNumber;
             if (reward.IsReceived)
             {
-                return text + " (received)";
+                return rewardText + " (received)";
             }
-            return isReachable ? text : text + " (locked)";
+            return isReachable ? rewardText : rewardText + " (locked)";
         }
 
         private static void SetLabel(NguiObjs row, int index, string text)

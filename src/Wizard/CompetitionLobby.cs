@@ -672,8 +672,8 @@ namespace Wizard
                 // Orbs with an index below WinCount are lit. With WinCount 3, orbs 0, 1 and 2 show
                 // ON and the rest show OFF. A WinCount of zero leaves every orb OFF.
                 CompetitionOrbData.OrbStatus orbStatus = (order < lobbyData.WinCount) ? CompetitionOrbData.OrbStatus.ON : CompetitionOrbData.OrbStatus.OFF;
-                string text = Data.SystemText.Get("Arena_0043", (order + 1).ToString());
-                CompetitionOrbData orbData = new CompetitionOrbData(orbStatus, text);
+                string winTitleText = Data.SystemText.Get("Arena_0043", (order + 1).ToString());
+                CompetitionOrbData orbData = new CompetitionOrbData(orbStatus, winTitleText);
                 competitionOrb.Initialize(orbData, false);
                 orbList.Add(orb);
             }

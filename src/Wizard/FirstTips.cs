@@ -91,12 +91,12 @@ namespace Wizard
             for (int i = 0; i < PAGE_NUM_MAX; i++)
             {
                 string key = string.Format(TEXT_KEY_FORMAT, type, i + 1);
-                string text = Data.SystemText.Get(key, textParam.ToString());
-                if (string.IsNullOrEmpty(text) || text == key)
+                string pageText = Data.SystemText.Get(key, textParam.ToString());
+                if (string.IsNullOrEmpty(pageText) || pageText == key)
                 {
                     break;
                 }
-                _pageTexts.Add(text);
+                _pageTexts.Add(pageText);
             }
             if (_titleLabel != null)
             {

@@ -588,13 +588,13 @@ namespace Wizard
                             _layoutPurchaseFree10PacksButton.SetFreePackLeaderSkinVisible(isFreePackLeaderSkin);
                             if (packConfig.Category == PackCategory.LeaderSkinPack)
                             {
-                                string text = Data.SystemText.Get("Shop_0251");
-                                _layoutPurchaseFree10PacksButton.SetFreePackLeaderSkinText(text);
+                                string leaderSkinText = Data.SystemText.Get("Shop_0251");
+                                _layoutPurchaseFree10PacksButton.SetFreePackLeaderSkinText(leaderSkinText);
                             }
                             else if (packConfig.Category == PackCategory.LegendAndLeaderSkinSinglePack)
                             {
-                                string text = Data.SystemText.Get("Shop_0252");
-                                _layoutPurchaseFree10PacksButton.SetFreePackLeaderSkinText(text);
+                                string leaderSkinText = Data.SystemText.Get("Shop_0252");
+                                _layoutPurchaseFree10PacksButton.SetFreePackLeaderSkinText(leaderSkinText);
                             }
                             _layoutPurchaseFree10PacksButton.SetIconActive(gachaInfo.IsShowAnniversaryIcon, gachaInfo.AnniversaryIconSpriteName);
 
