@@ -108,7 +108,7 @@ namespace Wizard
 
 
             // スクロール範囲外に出た量から回転量を計算する
-            float value = 0f;
+            float rotationZ = 0f;
             float BUTTON_HEIGHT = 80f;
             float OVERSCROLL_OFFSET = 50f;
 
@@ -117,17 +117,17 @@ namespace Wizard
             // the top, areaY −85 gives about −12.1. Values between the thresholds give 0.
             if(areaY >= chapterCount * BUTTON_HEIGHT - OVERSCROLL_OFFSET)
             {
-                value = chapterCount * BUTTON_HEIGHT - OVERSCROLL_OFFSET - areaY;
-                value /= SCROLL_ROTATE_REVISION;
-                value *= -1;
+                rotationZ = chapterCount * BUTTON_HEIGHT - OVERSCROLL_OFFSET - areaY;
+                rotationZ /= SCROLL_ROTATE_REVISION;
+                rotationZ *= -1;
             }
             else if ( areaY <= -OVERSCROLL_OFFSET )
             {
-                value = areaY;
-                value /= SCROLL_ROTATE_REVISION;
+                rotationZ = areaY;
+                rotationZ /= SCROLL_ROTATE_REVISION;
             }
             // 回転を反映する
-            iTween.RotateUpdate(_bodySprite.gameObject, new Vector3(0, 0, value), 0.2f);
+            iTween.RotateUpdate(_bodySprite.gameObject, new Vector3(0, 0, rotationZ), 0.2f);
         }
 
         /// <summary>
