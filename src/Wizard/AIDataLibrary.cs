@@ -39,9 +39,9 @@ namespace Wizard
 					int id;
 					if (int.TryParse(token, out id) && master.CardExists(id))
 					{
-						int num;
-						deck.CardDic.TryGetValue(id, out num);
-						deck.CardDic[id] = num + 1;
+						int copyCount;
+						deck.CardDic.TryGetValue(id, out copyCount);
+						deck.CardDic[id] = copyCount + 1;
 					}
 				}
 			}
