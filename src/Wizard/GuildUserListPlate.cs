@@ -111,7 +111,7 @@ namespace Wizard
       {
         while (!loadedList.Contains(pathList[i]))
         {
-          yield return (object) null;
+          yield return null;
           // Stops if the plate has been given another user while waiting, so stale icons never
           // overwrite the new user's.
           if (userData.ViewerId != this._userInfo.ViewerId)
