@@ -177,8 +177,7 @@ namespace Wizard
             // a null selection.
             StartDeckSelect();
             UpdateTopBar(isClassSelect: false);
-            UIButton[] backButtons = _backButtons;
-            foreach (var btn in backButtons)
+            foreach (var btn in _backButtons)
             {
                 // Clear before Add, otherwise each class pick would stack another handler holding
                 // an older classData.
@@ -234,10 +233,10 @@ namespace Wizard
             // from the last back action.
             for (int j = 0; j < _selectClass.DeckList.Count; j++)
             {
-                HeroesGrandPrixDeckSelectDeckData heroesGrandPrixDeckSelectDeckData = _selectClass.DeckList[j];
+                HeroesGrandPrixDeckSelectDeckData deckData = _selectClass.DeckList[j];
                 HeroesGrandPrixDeckSingle deckSingle = _deckSelectAllDeck[j];
                 deckSingle.gameObject.SetActive(true);
-                deckSingle.Initialize(heroesGrandPrixDeckSelectDeckData, _deckViewHelper);
+                deckSingle.Initialize(deckData, _deckViewHelper);
                 deckSingle.OnSelect = OnSelectDeck;
             }
             _deckSelectGrid.Reposition();
