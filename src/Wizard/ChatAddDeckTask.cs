@@ -31,8 +31,7 @@ namespace Wizard
 
     protected override int Parse()
     {
-      var ret = base.Parse();
-      return ret;
+      return base.Parse();
     }
   }
 }

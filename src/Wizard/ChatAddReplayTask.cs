@@ -29,8 +29,7 @@ namespace Wizard
 
     protected override int Parse()
     {
-      var ret = base.Parse();
-      return ret;
+      return base.Parse();
     }
   }
 }

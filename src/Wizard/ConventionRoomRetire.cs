@@ -10,8 +10,7 @@ namespace Wizard
         protected override int Parse()
         {
             // There are no response fields to read; only the base result code is returned.
-            var ret = base.Parse();
-            return ret;
+            return base.Parse();
         }
     }
 }

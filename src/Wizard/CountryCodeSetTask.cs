@@ -22,8 +22,7 @@ namespace Wizard
 
         protected override int Parse()
         {
-            int ret = base.Parse();
-            return ret;
+            return base.Parse();
         }
 
         public class CountryCodeSetTaskParam : BaseParam

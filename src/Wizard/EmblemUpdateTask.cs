@@ -24,8 +24,7 @@ namespace Wizard
 
         protected override int Parse()
         {
-            int ret = base.Parse();
-            return ret;
+            return base.Parse();
         }
 
         public class EmblemUpdateTaskParam : BaseParam
