@@ -28,8 +28,7 @@ namespace Wizard
 
         protected override int Parse()
         {
-            var ret = base.Parse();
-            return ret;
+            return base.Parse();
         }
 
         public class FriendApplyRejectAllTaskParam : BaseParam
@@ -58,8 +57,7 @@ namespace Wizard
 
         protected override int Parse()
         {
-            var ret = base.Parse();
-            return ret;
+            return base.Parse();
         }
 
         public class FriendApplyRejectTaskParam : BaseParam
@@ -85,8 +83,7 @@ namespace Wizard
 
         protected override int Parse()
         {
-            var ret = base.Parse();
-            return ret;
+            return base.Parse();
         }
 
         public class FriendApplySendTaskParam : BaseParam
@@ -165,8 +162,7 @@ namespace Wizard
 
         protected override int Parse()
         {
-            var ret = base.Parse();
-            return ret;
+            return base.Parse();
         }
 
         public class FriendRejectTaskParam : BaseParam
@@ -196,8 +192,7 @@ namespace Wizard
 
         protected override int Parse()
         {
-            var ret = base.Parse();
-            return ret;
+            return base.Parse();
         }
 
         public class FriendRequestTaskParam : BaseParam

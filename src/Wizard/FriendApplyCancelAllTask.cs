@@ -25,8 +25,7 @@ namespace Wizard
 
 		protected override int Parse()
 		{
-			int result = base.Parse();
-			return result;
+			return base.Parse();
 		}
 	}
 }

@@ -28,8 +28,7 @@ namespace Wizard
 
 		protected override int Parse()
 		{
-			int result = base.Parse();
-			return result;
+			return base.Parse();
 		}
 	}
 }

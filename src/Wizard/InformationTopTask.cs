@@ -32,8 +32,7 @@ namespace Wizard
         protected override int Parse()
         {
             // Nothing is read beyond what BaseTask parses; the result passes through unchanged.
-            int result = base.Parse();
-            return result;
+            return base.Parse();
         }
         
         /// <summary>

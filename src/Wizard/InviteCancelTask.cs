@@ -37,8 +37,7 @@ namespace Wizard
         protected override int Parse()
         {
             // Nothing is read beyond what BaseTask parses.
-            var result = base.Parse();
-            return result;
+            return base.Parse();
         }
 
         public class InviteCancelTaskParam : BaseParam

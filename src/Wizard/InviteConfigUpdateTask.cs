@@ -39,8 +39,7 @@ namespace Wizard
         /// </summary>
         protected override int Parse()
         {
-            var result = base.Parse();
-            return result;
+            return base.Parse();
         }
         
         public class InviteConfigUpdateTaskParam : BaseParam

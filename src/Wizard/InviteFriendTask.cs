@@ -35,8 +35,7 @@ namespace Wizard
         protected override int Parse()
         {
             // Nothing is read beyond what BaseTask parses.
-            int result = base.Parse();
-            return result;
+            return base.Parse();
         }
 
         public class InviteFriendTaskParam : BaseParam
