@@ -390,11 +390,11 @@ namespace Wizard
                     dialog.SetSize(DialogBase.Size.M);
                     dialog.SetButtonLayout(DialogBase.ButtonLayout.OkBtn);
                     NguiObjs nguiObjs = NGUITools.AddChild(dialog.gameObject, GameMgr.GetIns().GetPrefabMgr().Get("UI/layoutParts/Dialog/PasswordConfirm")).GetComponent<NguiObjs>();
-                    nguiObjs.labels[0].text = systemText.Get("Account_0108");
-                    nguiObjs.labels[1].text = systemText.Get("Account_0109");
-                    nguiObjs.labels[2].text = systemText.Get("Profile_0008") + ":  " + VideoHostingUtil.GetUserIDHidden(string.Format("{0:#,0}", PlayerStaticData.UserViewerID).Replace(",", " "));
-                    nguiObjs.labels[3].text = systemText.Get("Account_0110");
-                    nguiObjs.labels[4].text = systemText.Get("Profile_0009");
+                    nguiObjs.labels[INDEX_TOP_LABEL].text = systemText.Get("Account_0108");
+                    nguiObjs.labels[INDEX_MID_LABEL].text = systemText.Get("Account_0109");
+                    nguiObjs.labels[INDEX_INPUT_LABEL].text = systemText.Get("Profile_0008") + ":  " + VideoHostingUtil.GetUserIDHidden(string.Format("{0:#,0}", PlayerStaticData.UserViewerID).Replace(",", " "));
+                    nguiObjs.labels[INDEX_BOTTOM_LABEL].text = systemText.Get("Account_0110");
+                    nguiObjs.labels[INDEX_BUTTON_LABEL].text = systemText.Get("Profile_0009");
 
                     nguiObjs.buttons[0].onClick.Add(new EventDelegate(() =>
                         {

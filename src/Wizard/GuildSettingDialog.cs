@@ -257,7 +257,7 @@ namespace Wizard
       dia.SetTitleLabel(Data.SystemText.Get("Common_0021"));
       dia.SetText(Data.SystemText.Get("Guild_Member_0019"), false);
       dia.SetSize(DialogBase.Size.S);
-      dia.SetPanelDepth(30, false);
+      dia.SetPanelDepth(DEPTH_BREAKUP_DIALOG, false);
       dia.SetButtonLayout(DialogBase.ButtonLayout.RedBtn_CancelBtn);
       dia.SetButtonText(Data.SystemText.Get("Guild_Member_0020"));
       dia.onPushButton1 = () =>
