@@ -179,17 +179,17 @@ namespace Wizard
             else if (nextUnixTime < (SECONDS_PER_MINUTE * 60 * 24))
             {
                 // Hours are floored. 5400 s shows 1.
-                timeText = systemText.Get("Colosseum_0057", new[] { ((int)(nextUnixTime / (60 * 60))).ToString() });
+                timeText = systemText.Get("Colosseum_0057", new[] { ((int)(nextUnixTime / (SECONDS_PER_MINUTE * 60))).ToString() });
             }
             // それより以上
             else
             {
                 // Days are floored. 100000 s shows 1.
-                timeText = systemText.Get("Colosseum_0044", new[] { ((int)(nextUnixTime / (60 * 60 * 24))).ToString() });
+                timeText = systemText.Get("Colosseum_0044", new[] { ((int)(nextUnixTime / (SECONDS_PER_MINUTE * 60 * 24))).ToString() });
             }
 
             // テキスト更新のタイマー設定
-            float updateCardTextTime = (float)(SECONDS_PER_MINUTE - nowUnixTime % 60);
+            float updateCardTextTime = (float)(SECONDS_PER_MINUTE - nowUnixTime % SECONDS_PER_MINUTE);
             if (_panelImageUpdateCoroutine != null) StopCoroutine(_panelImageUpdateCoroutine);
             _panelImageUpdateCoroutine = StartCoroutine(PanelImageUpdateTimer(updateCardTextTime));
 

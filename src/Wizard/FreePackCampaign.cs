@@ -629,7 +629,7 @@ namespace Wizard
 				// Centers the label and item row, then offsets by 35. With a label 200 wide: -(80
 				// + 55 + 200) / 2 + 35 = -132.5. The row then slides 10 further left when it fades
 				// in.
-				position.x = (-1f) * (SUB_ITEM_WIDTH + 55f + subLabel.width)/2f + 35f;
+				position.x = (-1f) * (SUB_ITEM_WIDTH + ITEM_TEXT_DIST + subLabel.width)/2f + 35f;
 				grid.gameObject.transform.localPosition = position;
 
 				subReward.mainTexture = Toolbox.ResourcesManager.LoadObject(GetFreeCardPackTexturePath(_subPrizeName, true)) as Texture;
@@ -660,10 +660,10 @@ namespace Wizard
 
 				yield return new WaitForSeconds(0.5f);
 
-				TweenAlpha.Begin(subLabel.gameObject, 0.5f, 1);
-				TweenAlpha.Begin(subReward.gameObject, 0.5f, 1);
+				TweenAlpha.Begin(subLabel.gameObject, ITEM_ANIMATION_SPEED, 1);
+				TweenAlpha.Begin(subReward.gameObject, ITEM_ANIMATION_SPEED, 1);
 
-				iTween.MoveTo(grid.gameObject ,iTween.Hash("x",grid.gameObject.transform.localPosition.x - SLIDE_SUB_REWARD_DISTANCE,"time",0.5f,"islocal",true,"easetype",iTween.EaseType.easeOutExpo));
+				iTween.MoveTo(grid.gameObject ,iTween.Hash("x",grid.gameObject.transform.localPosition.x - SLIDE_SUB_REWARD_DISTANCE,"time",ITEM_ANIMATION_SPEED,"islocal",true,"easetype",iTween.EaseType.easeOutExpo));
 			}
 
 			// ExitPopUp starts 0.5 seconds after the last animation begins, so the exit prompt

@@ -103,8 +103,8 @@ namespace Wizard
       this._panel.depth = this._defaultPanelDepth + 1;
       // Only the move tween reports completion; both tweens share the same time and easing, so
       // they finish together.
-      iTween.MoveTo(this.gameObject, iTween.Hash("position", position, "time", 0.5f, "islocal", true, "easetype", iTween.EaseType.easeOutExpo, "oncomplete", "OnFinishTransformAnimation", "oncompletetarget", this.gameObject));
-      iTween.ScaleTo(this.gameObject, iTween.Hash("scale", scale, "islocal", true, "time", 0.5f, "easetype", iTween.EaseType.easeOutExpo));
+      iTween.MoveTo(this.gameObject, iTween.Hash("position", position, "time", ANIMATION_TIME, "islocal", true, "easetype", iTween.EaseType.easeOutExpo, "oncomplete", "OnFinishTransformAnimation", "oncompletetarget", this.gameObject));
+      iTween.ScaleTo(this.gameObject, iTween.Hash("scale", scale, "islocal", true, "time", ANIMATION_TIME, "easetype", iTween.EaseType.easeOutExpo));
     }
 
     private void OnFinishTransformAnimation()
