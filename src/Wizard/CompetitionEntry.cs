@@ -594,10 +594,10 @@ namespace Wizard
             // place, and the UI is moved under the prefab's parent.
             completeDeckDecideDialog.DecisionUI.gameObject.GetComponent<UIWidget>().alpha = 0f;
 
-            DeckDecisionCompetition tmp = UnityEngine.Object.Instantiate(Toolbox.ResourcesManager.LoadObject<DeckDecisionCompetition>("UI/DeckList/DeckDecisionCompetition", false));
-            completeDeckDecideDialog.Dialog.SetObj(tmp.gameObject);
-            tmp.Init(deck);
-            completeDeckDecideDialog.DecisionUI.transform.SetParent(tmp.transform.parent.transform);
+            DeckDecisionCompetition deckDecision = UnityEngine.Object.Instantiate(Toolbox.ResourcesManager.LoadObject<DeckDecisionCompetition>("UI/DeckList/DeckDecisionCompetition", false));
+            completeDeckDecideDialog.Dialog.SetObj(deckDecision.gameObject);
+            deckDecision.Init(deck);
+            completeDeckDecideDialog.DecisionUI.transform.SetParent(deckDecision.transform.parent.transform);
         }
 
         /// <summary>
@@ -637,9 +637,9 @@ namespace Wizard
             // 詳細表示
             GameMgr.GetIns().GetSoundMgr().PlaySe(Se.TYPE.SYS_BTN_DECIDE, false);
             DialogBase dialog = UIManager.GetInstance().CreateDialogClose(false, false);
-            GameObject tmp = UnityEngine.Object.Instantiate(_detailPrefab);
-            dialog.SetObj(tmp);
-            tmp.GetComponent<CompetitionDetail>().Init(dialog, Data.ArenaData.CompetitionData, _isEntry);
+            GameObject detailObject = UnityEngine.Object.Instantiate(_detailPrefab);
+            dialog.SetObj(detailObject);
+            detailObject.GetComponent<CompetitionDetail>().Init(dialog, Data.ArenaData.CompetitionData, _isEntry);
         }
 
         /// <summary>

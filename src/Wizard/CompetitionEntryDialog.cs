@@ -150,11 +150,11 @@ namespace Wizard
             DialogBase dialog = UIManager.GetInstance().CreateDialogClose(false, false);
             dialog.SetSize(DialogBase.Size.M);
             dialog.SetTitleLabel(Data.SystemText.Get("Competition_0018")); // 大会にエントリしました
-            var tmp = UnityEngine.Object.Instantiate(_competitionEntryCompleteDialog);
-            dialog.SetObj(tmp);
+            var completeDialogObject = UnityEngine.Object.Instantiate(_competitionEntryCompleteDialog);
+            dialog.SetObj(completeDialogObject);
             dialog.SetButtonLayout(DialogBase.ButtonLayout.OkBtn);
-            SetRewardInfo(tmp, false, true);
-            tmp.transform.localPosition = new Vector3(0f, 0f, 10f);
+            SetRewardInfo(completeDialogObject, false, true);
+            completeDialogObject.transform.localPosition = new Vector3(0f, 0f, 10f);
 
             dialog.OnClose = () =>
             {

@@ -178,16 +178,16 @@ namespace Wizard
 
 				cardObject.transform.parent = _cardObjectRoot.transform;
 
-				CardListTemplate temp = cardObject.GetComponent<CardListTemplate>();
-				temp.HideNum();
-				temp._newLabel.gameObject.SetActive(false);
-				temp.SetId(_cardObjectList[i].ids);
-				temp.SetScale(CARD_OBJECT_SCALE);
-				temp.AddDepth(CARD_OBJECT_DEPTH);
+				CardListTemplate cardTemplate = cardObject.GetComponent<CardListTemplate>();
+				cardTemplate.HideNum();
+				cardTemplate._newLabel.gameObject.SetActive(false);
+				cardTemplate.SetId(_cardObjectList[i].ids);
+				cardTemplate.SetScale(CARD_OBJECT_SCALE);
+				cardTemplate.AddDepth(CARD_OBJECT_DEPTH);
 				// Copied per iteration so each closure keeps its own index rather than the last
 				// value of i.
 				int tempIndex = i;
-				temp.AddColliderToFrame(CARD_OBJECT_COLLIDER_SCALE).onClick = (g)=>
+				cardTemplate.AddColliderToFrame(CARD_OBJECT_COLLIDER_SCALE).onClick = (g)=>
 				{
 					_cardDetailIndex = tempIndex;
 					_cardDetail.OnPushCardDetailOn (cardObject);
@@ -341,9 +341,9 @@ namespace Wizard
 				return;
 			}
 
-			GachaPointExchangePlate temp = plate.GetComponent<GachaPointExchangePlate> ();
-			temp.SetData (cardList [index], OnClickConfirmExchangeButton, _packConfig.GachaPointData.IsExchangeableGachaPoint);
-			temp.SetCardObject(_cardObjectList[index].CardObj, _cardObjectRoot);
+			GachaPointExchangePlate exchangePlate = plate.GetComponent<GachaPointExchangePlate> ();
+			exchangePlate.SetData (cardList [index], OnClickConfirmExchangeButton, _packConfig.GachaPointData.IsExchangeableGachaPoint);
+			exchangePlate.SetCardObject(_cardObjectList[index].CardObj, _cardObjectRoot);
 		}
 
 		private void OnClickConfirmExchangeButton(GachaPointExchangeInfo gachaPointExchangeInfo)
