@@ -238,9 +238,9 @@ namespace Wizard
             float radius = 200;
             if (posY < radius)
             {
-                float tmp = radius - Mathf.Sqrt(radius * radius - posY * posY);
-                tmp *= 2.5f;
-                position.x = CHAPTERLIST_X_IN_CIRCLE + tmp;
+                float offsetX = radius - Mathf.Sqrt(radius * radius - posY * posY);
+                offsetX *= 2.5f;
+                position.x = CHAPTERLIST_X_IN_CIRCLE + offsetX;
             }
             else
             {

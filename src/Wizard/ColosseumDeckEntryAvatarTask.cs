@@ -34,13 +34,13 @@ namespace Wizard
 		    ColosseumDeckEntryHOFTaskParam param = new ColosseumDeckEntryHOFTaskParam();
 
             // デッキデータリストからデッキ番号配列を作成.
-            var tmpList = new List<int>();
+            var deckNoList = new List<int>();
             // deckList must not be null. Deck IDs keep the list order; an empty list gives "[]".
             for( var i = 0; i < deckList.Count; i++ ) {
-                tmpList.Add( deckList[i].GetDeckID() );
+                deckNoList.Add( deckList[i].GetDeckID() );
             }
             // Sent as a JSON array string, e.g. IDs 3 and 7 become "[3,7]".
-            param.deck_no_list = LitJson.JsonMapper.ToJson(tmpList) ;
+            param.deck_no_list = LitJson.JsonMapper.ToJson(deckNoList) ;
 		    this.Params = param;
 		}
 	}

@@ -43,13 +43,13 @@ namespace Wizard
 		    ColosseumDeckEntryTaskParam param = new ColosseumDeckEntryTaskParam();
 
             // デッキデータリストからデッキ番号配列を作成.
-            var tmpList = new List<int>();
+            var deckNoList = new List<int>();
             // deckList must not be null. Deck IDs keep the list order; an empty list gives "[]".
             for( var i = 0; i < deckList.Count; i++ ) {
-                tmpList.Add( deckList[i].GetDeckID() );
+                deckNoList.Add( deckList[i].GetDeckID() );
             }
             // Sent as a JSON array string, e.g. IDs 3 and 7 become "[3,7]".
-            param.deck_no_list = JsonMapper.ToJson(tmpList) ;
+            param.deck_no_list = JsonMapper.ToJson(deckNoList) ;
 			// The publish flag is sent as a bool, unlike the 1/0 int flags used by other tasks.
 			param.is_published = isPublished;
 		    this.Params = param;
