@@ -176,8 +176,8 @@ namespace Wizard
 			// インジケータをPage数分作る
 			for (int i = 1; i < m_CardPackListPerPage.Count; i++)
 			{
-				UIToggle t = NGUITools.AddChild(indicatorGridRoot, m_IndicatorBase.gameObject).GetComponent<UIToggle>();
-				m_IndicaatorList.Add(t);
+				UIToggle indicator = NGUITools.AddChild(indicatorGridRoot, m_IndicatorBase.gameObject).GetComponent<UIToggle>();
+				m_IndicaatorList.Add(indicator);
 			}
 
 			// Gridなのでリポジション
@@ -358,11 +358,11 @@ namespace Wizard
 			for (int i = 0; i < cardList.Count; i++)
 			{
 				var card = cardList[i].CardObj;
-				CardListTemplate ctmp = card.GetComponent<CardListTemplate>();
+				CardListTemplate cardTemplate = card.GetComponent<CardListTemplate>();
 
-				ctmp.SetNum(m_CardId_Num_Dictionary[cardList[i].ids], 0);
+				cardTemplate.SetNum(m_CardId_Num_Dictionary[cardList[i].ids], 0);
 
-				card.AddComponent<BoxCollider>().size = ctmp._cardTexture.localSize;
+				card.AddComponent<BoxCollider>().size = cardTemplate._cardTexture.localSize;
 				UIEventListener.Get(card).onClick = m_cardDetailUI.OnPushCardDetailOn;
 
 				card.transform.parent = cardObjPool.transform;
@@ -652,8 +652,8 @@ namespace Wizard
 				if (GameMgr.GetIns().GetDataMgr().IsNewCard(cardObjList[i].ids))
 				{
 					// NEWマークの位置をY軸-150に移動する
-					CardListTemplate ctmp = card.GetComponent<CardListTemplate>();
-					ctmp._newLabel.transform.localPosition = NEW_LABEL_POSITION;
+					CardListTemplate cardTemplate = card.GetComponent<CardListTemplate>();
+					cardTemplate._newLabel.transform.localPosition = NEW_LABEL_POSITION;
 				}
 
 				card.SetActive(true);
