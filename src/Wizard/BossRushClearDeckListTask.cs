@@ -29,17 +29,17 @@ namespace Wizard
       
       for (var i = 0; i < data.Count; ++i)
       {
-        JsonData d = data[i];
+        JsonData deckJson = data[i];
         // The deck attribute is not in the reply, so it stays Invalid.
-        DeckData deck = new DeckData(Data.ParseApiFormat(d["deck_format"].ToInt()), DeckAttributeType.Invalid);
-        deck.Initialize(d);
+        DeckData deck = new DeckData(Data.ParseApiFormat(deckJson["deck_format"].ToInt()), DeckAttributeType.Invalid);
+        deck.Initialize(deckJson);
         // The deck ID is overwritten with the challenge count, so AbilityDictionary keys match
         // GetDeckID() on the listed decks.
-        deck.SetDeckID(d["challenge_count_num"].ToInt());
+        deck.SetDeckID(deckJson["challenge_count_num"].ToInt());
 
         DeckList.Add(deck);
         
-        var abilityDatas = d["special_ability_list"];
+        var abilityDatas = deckJson["special_ability_list"];
 
         List<BossRushLobbyAbilityData> abilityList = new List<BossRushLobbyAbilityData>();
         

@@ -277,10 +277,10 @@ namespace Wizard
                     JsonData matchData = roundData[matchKey]; // 戦単位で情報が取得できるようになる
                     for (int i = 0; i < matchData.Count; i++)
                     {
-                        JsonData m = matchData[i]; // 戦績単位で情報が取得できる
+                        JsonData matchJson = matchData[i]; // 戦績単位で情報が取得できる
                         // A null user1 or user2 is skipped by AddToInfoDict.
-                        AddToInfoDict(m["user1"], dict);
-                        AddToInfoDict(m["user2"], dict);
+                        AddToInfoDict(matchJson["user1"], dict);
+                        AddToInfoDict(matchJson["user2"], dict);
                     }
                 }
             }

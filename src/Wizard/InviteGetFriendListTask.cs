@@ -45,8 +45,8 @@ namespace Wizard
 			// 受け取ったデータを保存
 			for(int i = 0; i < friends.Count; i ++)
 			{
-				var f = new UserFriend(friends[i]);
-				Data.FriendInfo.data.friendList.Add(f);
+				var friend = new UserFriend(friends[i]);
+				Data.FriendInfo.data.friendList.Add(friend);
 			}
 
 			// The server time is stored as an int.

@@ -45,8 +45,8 @@ namespace Wizard
 			// 受け取ったデータを保存
 			for(int i = 0; i < data.Count; i ++)
 			{
-				var f = new UserFriend(data[i]);
-				Data.FriendInfo.data.friendList.Add(f);
+				var friend = new UserFriend(data[i]);
+				Data.FriendInfo.data.friendList.Add(friend);
 			}
 
 			Data.FriendInfo.servertime = ResponseData["data_headers"]["servertime"].ToInt();
