@@ -722,11 +722,11 @@ namespace Wizard
             GameMgr.GetIns().GetSoundMgr().PlaySe(Se.TYPE.SYS_BTN_DECIDE, false);
 
             GameObject stageSelect = UnityEngine.Object.Instantiate(_stageSelectPrefab);
-            SystemText SText = Data.SystemText;
-            DialogBase __dialog = UIManager.GetInstance().CreateDialogClose();
-            __dialog.SetObj(stageSelect);
-            __dialog.SetTitleLabel(SText.Get("Common_0021"));
-            __dialog.SetButtonLayout(DialogBase.ButtonLayout.OkBtn);
+            SystemText systemText = Data.SystemText;
+            DialogBase dialog = UIManager.GetInstance().CreateDialogClose();
+            dialog.SetObj(stageSelect);
+            dialog.SetTitleLabel(systemText.Get("Common_0021"));
+            dialog.SetButtonLayout(DialogBase.ButtonLayout.OkBtn);
         }
 
         private void OnClickDeckViewButton()
@@ -828,11 +828,11 @@ namespace Wizard
         {
             GameMgr.GetIns().GetSoundMgr().PlaySe(Se.TYPE.SYS_BTN_DECIDE, false);
 
-            var SText = Data.SystemText;
+            var systemText = Data.SystemText;
             var dialog = UIManager.GetInstance().CreateDialogClose();
-            dialog.SetTitleLabel(SText.Get("Common_0051"));
+            dialog.SetTitleLabel(systemText.Get("Common_0051"));
             dialog.SetButtonLayout(DialogBase.ButtonLayout.RedBtn_CancelBtn);
-            dialog.SetButtonText(SText.Get("Dia_Arena_006_Button"));
+            dialog.SetButtonText(systemText.Get("Dia_Arena_006_Button"));
             string explainMsg = String.Empty;
             String winCountMsg = GetWinCountMessage();
             // A challenge count of zero leads to a retire request followed by rewards or a return.
