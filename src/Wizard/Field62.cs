@@ -50,7 +50,7 @@ namespace Wizard
 						this._fieldModel = this.Field.transform.Find("md_bf_0062_root").gameObject;
 
 						// エフェクト
-						this._fieldParticles = this._fieldModel.transform.Find("Particles" + (int)this.FieldId).gameObject;
+						this._fieldParticles = this._fieldModel.transform.Find("Particles" + this.FieldId).gameObject;
 						// Dictionary.Add throws on a duplicate key, so each key may be registered
 						// only once per instance.
 						this._fieldParticleSystemDictionary.Add("opening", this._fieldParticles.transform.Find("opening").GetComponent<ParticleSystem>());

@@ -43,7 +43,7 @@ namespace Wizard
 						this._fieldModel = this.Field.transform.Find("md_bf_0071_root").gameObject;
 
 						// エフェクト
-						this._fieldParticles = this._fieldModel.transform.Find("Particles" + (int)this.FieldId).gameObject;
+						this._fieldParticles = this._fieldModel.transform.Find("Particles" + this.FieldId).gameObject;
 						// These paths register the particle objects in _fieldObjDictionary, so the
 						// shader loop below receives them.
 						this.AddParticleToFieldObjDictionary("gimic_1/Null_Adjust/ef_circle4_mlt_inv_1");

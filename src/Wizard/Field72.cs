@@ -40,7 +40,7 @@ namespace Wizard
 
 						// MOC (3D)
 						this._fieldModel = this.Field.transform.Find("md_bf_0072_root").gameObject;
-						this._fieldParticles = this._fieldModel.transform.Find("Particles" + (int)this.FieldId).gameObject;
+						this._fieldParticles = this._fieldModel.transform.Find("Particles" + this.FieldId).gameObject;
 						// The fence is added to _fieldObjDictionary, so it also goes through the
 						// UI particle shader pass below.
 						this._fieldObjDictionary.Add("fence", this._fieldModel.transform.Find("md_bf_0072_01_fence").gameObject);

@@ -42,7 +42,7 @@ namespace Wizard
 						this._fieldModel = this.Field.transform.Find("md_bf_0073_root").gameObject;
 
 						// エフェクト
-						this._fieldParticles = this._fieldModel.transform.Find("Particles" + (int)this.FieldId).gameObject;
+						this._fieldParticles = this._fieldModel.transform.Find("Particles" + this.FieldId).gameObject;
 						this._fieldParticleSystemDictionary.Add("gimic_1", this._fieldParticles.transform.Find("gimic_1").GetComponent<ParticleSystem>());
 						// The shake effect is keyed "shake_1" here, unlike the other fields, and
 						// RunFieldShake must use the same key.

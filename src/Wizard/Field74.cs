@@ -42,7 +42,7 @@ namespace Wizard
 						this._fieldModel = this.Field.transform.Find("md_bf_0074_01").gameObject;
 
 						// エフェクト
-						this._fieldParticles = this._fieldModel.transform.Find("Particles" + (int)this.FieldId).gameObject;
+						this._fieldParticles = this._fieldModel.transform.Find("Particles" + this.FieldId).gameObject;
 						this._fieldParticleSystemDictionary.Add("opening", this._fieldParticles.transform.Find("opening").GetComponent<ParticleSystem>());
 						this._fieldParticleSystemDictionary.Add("shake", this._fieldParticles.transform.Find("shake").GetComponent<ParticleSystem>());
 
