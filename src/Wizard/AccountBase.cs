@@ -390,11 +390,11 @@ namespace Wizard
                     dialog.SetSize(DialogBase.Size.M);
                     dialog.SetButtonLayout(DialogBase.ButtonLayout.OkBtn);
                     NguiObjs nguiObjs = NGUITools.AddChild(dialog.gameObject, GameMgr.GetIns().GetPrefabMgr().Get("UI/layoutParts/Dialog/PasswordConfirm")).GetComponent<NguiObjs>();
-                    nguiObjs.labels[0].text = systemText.Get("Account_0108");
-                    nguiObjs.labels[1].text = systemText.Get("Account_0109");
-                    nguiObjs.labels[2].text = systemText.Get("Profile_0008") + ":  " + VideoHostingUtil.GetUserIDHidden(string.Format("{0:#,0}", PlayerStaticData.UserViewerID).Replace(",", " "));
-                    nguiObjs.labels[3].text = systemText.Get("Account_0110");
-                    nguiObjs.labels[4].text = systemText.Get("Profile_0009");
+                    nguiObjs.labels[INDEX_TOP_LABEL].text = systemText.Get("Account_0108");
+                    nguiObjs.labels[INDEX_MID_LABEL].text = systemText.Get("Account_0109");
+                    nguiObjs.labels[INDEX_INPUT_LABEL].text = systemText.Get("Profile_0008") + ":  " + VideoHostingUtil.GetUserIDHidden(string.Format("{0:#,0}", PlayerStaticData.UserViewerID).Replace(",", " "));
+                    nguiObjs.labels[INDEX_BOTTOM_LABEL].text = systemText.Get("Account_0110");
+                    nguiObjs.labels[INDEX_BUTTON_LABEL].text = systemText.Get("Profile_0009");
 
                     nguiObjs.buttons[0].onClick.Add(new EventDelegate(() =>
                         {
@@ -425,8 +425,8 @@ namespace Wizard
 
             //英数字
             var numCount = 0;
-            var alphaCount = 0;
-            var alphaCount2 = 0;
+            var lowerAlphaCount = 0;
+            var upperAlphaCount = 0;
             foreach (var c in firstPass)
             {
                 if ('0' <= c && c <= '9')
@@ -437,13 +437,13 @@ namespace Wizard
 
                 if ('a' <= c && c <= 'z')
                 {
-                    alphaCount++;
+                    lowerAlphaCount++;
                     continue;
                 }
 
                 if ('A' <= c && c <= 'Z')
                 {
-                    alphaCount2++;
+                    upperAlphaCount++;
                     continue;
                 }
                 //条件外の文字がある
@@ -451,7 +451,7 @@ namespace Wizard
             }
 
             //英数字がそれぞれ１文字以上
-            if (numCount <= 0 || alphaCount <= 0 || alphaCount2 <= 0)
+            if (numCount <= 0 || lowerAlphaCount <= 0 || upperAlphaCount <= 0)
             {
                 return false;
             }

@@ -672,8 +672,8 @@ namespace Wizard
                 // Orbs with an index below WinCount are lit. With WinCount 3, orbs 0, 1 and 2 show
                 // ON and the rest show OFF. A WinCount of zero leaves every orb OFF.
                 CompetitionOrbData.OrbStatus orbStatus = (order < lobbyData.WinCount) ? CompetitionOrbData.OrbStatus.ON : CompetitionOrbData.OrbStatus.OFF;
-                string text = Data.SystemText.Get("Arena_0043", (order + 1).ToString());
-                CompetitionOrbData orbData = new CompetitionOrbData(orbStatus, text);
+                string winTitleText = Data.SystemText.Get("Arena_0043", (order + 1).ToString());
+                CompetitionOrbData orbData = new CompetitionOrbData(orbStatus, winTitleText);
                 competitionOrb.Initialize(orbData, false);
                 orbList.Add(orb);
             }
@@ -704,9 +704,9 @@ namespace Wizard
 
             GameMgr.GetIns().GetEffectMgr().SetUIParticleShader(orbList, () =>
             {
-                foreach (GameObject obj in orbList)
+                foreach (GameObject orb in orbList)
                 {
-                    obj.SetActive(true);
+                    orb.SetActive(true);
                 }
             }, false, false);
 
@@ -722,11 +722,11 @@ namespace Wizard
             GameMgr.GetIns().GetSoundMgr().PlaySe(Se.TYPE.SYS_BTN_DECIDE, false);
 
             GameObject stageSelect = UnityEngine.Object.Instantiate(_stageSelectPrefab);
-            SystemText SText = Data.SystemText;
-            DialogBase __dialog = UIManager.GetInstance().CreateDialogClose();
-            __dialog.SetObj(stageSelect);
-            __dialog.SetTitleLabel(SText.Get("Common_0021"));
-            __dialog.SetButtonLayout(DialogBase.ButtonLayout.OkBtn);
+            SystemText systemText = Data.SystemText;
+            DialogBase dialog = UIManager.GetInstance().CreateDialogClose();
+            dialog.SetObj(stageSelect);
+            dialog.SetTitleLabel(systemText.Get("Common_0021"));
+            dialog.SetButtonLayout(DialogBase.ButtonLayout.OkBtn);
         }
 
         private void OnClickDeckViewButton()
@@ -828,11 +828,11 @@ namespace Wizard
         {
             GameMgr.GetIns().GetSoundMgr().PlaySe(Se.TYPE.SYS_BTN_DECIDE, false);
 
-            var SText = Data.SystemText;
+            var systemText = Data.SystemText;
             var dialog = UIManager.GetInstance().CreateDialogClose();
-            dialog.SetTitleLabel(SText.Get("Common_0051"));
+            dialog.SetTitleLabel(systemText.Get("Common_0051"));
             dialog.SetButtonLayout(DialogBase.ButtonLayout.RedBtn_CancelBtn);
-            dialog.SetButtonText(SText.Get("Dia_Arena_006_Button"));
+            dialog.SetButtonText(systemText.Get("Dia_Arena_006_Button"));
             string explainMsg = String.Empty;
             String winCountMsg = GetWinCountMessage();
             // A challenge count of zero leads to a retire request followed by rewards or a return.
@@ -1087,9 +1087,9 @@ namespace Wizard
             GameMgr.GetIns().GetSoundMgr().PlaySe(Se.TYPE.SYS_BTN_DECIDE, false);
 
             DialogBase dialog = UIManager.GetInstance().CreateDialogClose();
-            GameObject obj = Instantiate(_competitionDetailPrefab);
-            dialog.SetObj(obj);
-            obj.GetComponent<CompetitionDetail>().Init(dialog, _lobbyData.CompetitionInfo, true);
+            GameObject detailObject = Instantiate(_competitionDetailPrefab);
+            dialog.SetObj(detailObject);
+            detailObject.GetComponent<CompetitionDetail>().Init(dialog, _lobbyData.CompetitionInfo, true);
         }
 
         /// <summary>

@@ -79,9 +79,9 @@ namespace Wizard
     private static GuildSettingDialog CreateSettingDialog()
     {
       GameObject original = Resources.Load("UI/layoutParts/Guild/GuildSettingDialog") as GameObject;
-      GuildSettingDialog component = (UnityEngine.Object.Instantiate((UnityEngine.Object) original) as GameObject).GetComponent<GuildSettingDialog>();
-      component.CreateDialog();
-      return component;
+      GuildSettingDialog settingDialog = (UnityEngine.Object.Instantiate((UnityEngine.Object) original) as GameObject).GetComponent<GuildSettingDialog>();
+      settingDialog.CreateDialog();
+      return settingDialog;
     }
 
     private void CreateDialog()
@@ -138,15 +138,15 @@ namespace Wizard
       this.SetActivity(this._activity);
       this.SetJoinCondition(this._join);
       this._btnSelectActivity.onClick.Clear();
-      this._btnSelectActivity.onClick.Add(new EventDelegate((EventDelegate.Callback) (() => this.OnClickSelectActivity())));
+      this._btnSelectActivity.onClick.Add(new EventDelegate(() => this.OnClickSelectActivity()));
       this._btnSelectJoinCondition.onClick.Clear();
-      this._btnSelectJoinCondition.onClick.Add(new EventDelegate((EventDelegate.Callback) (() => this.OnClickSelectJoinCondition())));
+      this._btnSelectJoinCondition.onClick.Add(new EventDelegate(() => this.OnClickSelectJoinCondition()));
       this._inputGuildName.onChange.Clear();
-      this._inputGuildName.onChange.Add(new EventDelegate((EventDelegate.Callback) (() => this.ValidateGuildNameLength())));
+      this._inputGuildName.onChange.Add(new EventDelegate(() => this.ValidateGuildNameLength()));
       this._inputGuildName.onDeselect.Clear();
-      this._inputGuildName.onDeselect.Add(new EventDelegate((EventDelegate.Callback) (() => this.ValidateGuildNameLength())));
+      this._inputGuildName.onDeselect.Add(new EventDelegate(() => this.ValidateGuildNameLength()));
       this._btnBreakup.onClick.Clear();
-      this._btnBreakup.onClick.Add(new EventDelegate((EventDelegate.Callback) (() => this.OnClickBreakup())));
+      this._btnBreakup.onClick.Add(new EventDelegate(() => this.OnClickBreakup()));
     }
 
     /// <summary>
@@ -190,7 +190,7 @@ namespace Wizard
       // Enum values start at 1 and drumroll indices start at 0, so subtract 1 here and add 1 back
       // in the callback. For example, index 0 maps to ActivityType value 1.
       int currentIndex = (int) (this._activity - 1);
-      this.CreateDrumrollDialog(Data.SystemText.Get("Guild_Find_List_0002"), activityTextList, currentIndex, (Action<int>) (i => this.SetActivity((GuildDetailInfo.ActivityType) (i + 1))));
+      this.CreateDrumrollDialog(Data.SystemText.Get("Guild_Find_List_0002"), activityTextList, currentIndex, i => this.SetActivity((GuildDetailInfo.ActivityType) (i + 1)));
     }
 
     private void OnClickSelectJoinCondition()
@@ -199,7 +199,7 @@ namespace Wizard
       List<string> conditionTextList = GuildDetailInfo.GetJoinConditionTextList();
       // Same 1-based enum to 0-based index shift as the activity selector.
       int currentIndex = (int) (this._join - 1);
-      this.CreateDrumrollDialog(Data.SystemText.Get("Guild_Find_List_0003"), conditionTextList, currentIndex, (Action<int>) (i => this.SetJoinCondition((GuildDetailInfo.JoinConditionType) (i + 1))));
+      this.CreateDrumrollDialog(Data.SystemText.Get("Guild_Find_List_0003"), conditionTextList, currentIndex, i => this.SetJoinCondition((GuildDetailInfo.JoinConditionType) (i + 1)));
     }
 
     /// <summary>
@@ -209,24 +209,24 @@ namespace Wizard
     private void CreateDrumrollDialog(string titleLabel, List<string> textList, int currentIndex, Action<int> onUpdateIndex)
     {
       this._dialog.SetDisp(false);
-      int num = currentIndex;
-      // The selection is tracked in the captured local 'num' and committed only when the decision
+      int selectedIndex = currentIndex;
+      // The selection is tracked in the captured local 'selectedIndex' and committed only when the decision
       // button is pressed.
-      DialogBase dia = DrumrollDialog.Create(textList, currentIndex, (Action<int>) (i => num = i), (Action) null, (Action<int>) null, "");
+      DialogBase dia = DrumrollDialog.Create(textList, currentIndex, i => selectedIndex = i, null, null, "");
       dia.SetTitleLabel(titleLabel);
       dia.SetButtonLayout(DialogBase.ButtonLayout.DecisionBtn);
-      dia.onPushButton1 = (Action) (() =>
+      dia.onPushButton1 = () =>
       {
-        if (num != currentIndex)
-          EventExtension.Call<int>(onUpdateIndex, num);
+        if (selectedIndex != currentIndex)
+          EventExtension.Call<int>(onUpdateIndex, selectedIndex);
         this._dialog.ReOpen(true);
         dia.InactiveBackView();
-      });
-      dia.onCloseWithoutSelect = (Action) (() =>
+      };
+      dia.onCloseWithoutSelect = () =>
       {
         this._dialog.ReOpen(true);
         dia.InactiveBackView();
-      });
+      };
     }
 
     private void SetActivity(GuildDetailInfo.ActivityType type)
@@ -257,16 +257,16 @@ namespace Wizard
       dia.SetTitleLabel(Data.SystemText.Get("Common_0021"));
       dia.SetText(Data.SystemText.Get("Guild_Member_0019"), false);
       dia.SetSize(DialogBase.Size.S);
-      dia.SetPanelDepth(30, false);
+      dia.SetPanelDepth(DEPTH_BREAKUP_DIALOG, false);
       dia.SetButtonLayout(DialogBase.ButtonLayout.RedBtn_CancelBtn);
       dia.SetButtonText(Data.SystemText.Get("Guild_Member_0020"));
-      dia.onPushButton1 = (Action) (() =>
+      dia.onPushButton1 = () =>
       {
         // The caller's breakup callback is handed straight to Connect and receives the result
         // code.
         this.StartCoroutine(Toolbox.NetworkManager.Connect((NetworkTask) new GuildBreakupTask(), this._onSuccessBreakupTask, (Action<NetworkTask.ResultCode>) null, (Action<int>) null, true, false, true, true));
         this._dialog.Close();
-      });
+      };
     }
   }
 }

@@ -84,16 +84,16 @@ namespace Wizard
     {
       this._btnLeft.onClick.Clear();
       this._labelLeftButton.text = labelText;
-      this._btnLeft.onClick.Add(new EventDelegate((EventDelegate.Callback) (() => EventExtension.Call(onClick))));
-      UIManager.SetObjectToGrey(this._btnLeft.gameObject, isDisable, new Color?(), (System.Action) null);
+      this._btnLeft.onClick.Add(new EventDelegate(() => EventExtension.Call(onClick)));
+      UIManager.SetObjectToGrey(this._btnLeft.gameObject, isDisable, new Color?(), null);
     }
 
     public void SetRightButton(string labelText, Action onClick, bool isDisable = false)
     {
       this._btnRight.onClick.Clear();
       this._labelRightButton.text = labelText;
-      this._btnRight.onClick.Add(new EventDelegate((EventDelegate.Callback) (() => EventExtension.Call(onClick))));
-      UIManager.SetObjectToGrey(this._btnRight.gameObject, isDisable, new Color?(), (System.Action) null);
+      this._btnRight.onClick.Add(new EventDelegate(() => EventExtension.Call(onClick)));
+      UIManager.SetObjectToGrey(this._btnRight.gameObject, isDisable, new Color?(), null);
     }
 
     /// <summary>
@@ -102,16 +102,16 @@ namespace Wizard
     /// </summary>
     private IEnumerator SetUserTexture(GuildUserInfo userData, List<string> loadedList)
     {
-      this._textureEmblem.mainTexture = (Texture) null;
-      this._textureRank.mainTexture = (Texture) null;
-      this._textureDegree.mainTexture = (Texture) null;
-      this._textureCountry.mainTexture = (Texture) null;
+      this._textureEmblem.mainTexture = null;
+      this._textureRank.mainTexture = null;
+      this._textureDegree.mainTexture = null;
+      this._textureCountry.mainTexture = null;
       List<string> pathList = userData.GetUserAssetPathList();
       for (int i = 0; i < pathList.Count; i++)
       {
         while (!loadedList.Contains(pathList[i]))
         {
-          yield return (object) null;
+          yield return null;
           // Stops if the plate has been given another user while waiting, so stale icons never
           // overwrite the new user's.
           if (userData.ViewerId != this._userInfo.ViewerId)

@@ -61,9 +61,9 @@ namespace Wizard
       {
         // Labels are cloned from a template child, which is hidden afterwards so only the clones
         // appear in the grid.
-        UILabel component = NGUITools.AddChild(this._characterNameLabelGrid.gameObject, this._characterLabelOriginal).GetComponent<UILabel>();
-        component.text = deck.CharacterData.chara_name;
-        ClassCharaPrm.SetClassLabelSetting(component, type);
+        UILabel nameLabel = NGUITools.AddChild(this._characterNameLabelGrid.gameObject, this._characterLabelOriginal).GetComponent<UILabel>();
+        nameLabel.text = deck.CharacterData.chara_name;
+        ClassCharaPrm.SetClassLabelSetting(nameLabel, type);
       }
       this._characterTexture.mainTexture = Toolbox.ResourcesManager.LoadObject(HeroesGrandPrixClassSelectSingle.GetClassTexturePath(data, true), true, false) as Texture;
       this._characterNameLabelGrid.Reposition();
@@ -71,7 +71,7 @@ namespace Wizard
       this._classIcon.spriteName = ClassCharaPrm.GetIconSpriteName(type);
       this._className.text = data.DeckList[0].CharacterData._className;
       ClassCharaPrm.SetClassLabelSetting(this._className, type);
-      this._selectButton.onClick.Add(new EventDelegate((EventDelegate.Callback) (() => EventExtension.Call<HeroesGrandPrixDeckSelectClassData>(onSelect, data))));
+      this._selectButton.onClick.Add(new EventDelegate(() => EventExtension.Call<HeroesGrandPrixDeckSelectClassData>(onSelect, data)));
       // Captured after setup so the animations can raise the panel by one and later restore it.
       this._defaultPanelDepth = this._panel.depth;
     }
@@ -103,8 +103,8 @@ namespace Wizard
       this._panel.depth = this._defaultPanelDepth + 1;
       // Only the move tween reports completion; both tweens share the same time and easing, so
       // they finish together.
-      iTween.MoveTo(this.gameObject, iTween.Hash((object) "position", (object) position, (object) "time", (object) 0.5f, (object) "islocal", (object) true, (object) "easetype", (object) iTween.EaseType.easeOutExpo, (object) "oncomplete", (object) "OnFinishTransformAnimation", (object) "oncompletetarget", (object) this.gameObject));
-      iTween.ScaleTo(this.gameObject, iTween.Hash((object) "scale", (object) scale, (object) "islocal", (object) true, (object) "time", (object) 0.5f, (object) "easetype", (object) iTween.EaseType.easeOutExpo));
+      iTween.MoveTo(this.gameObject, iTween.Hash("position", position, "time", ANIMATION_TIME, "islocal", true, "easetype", iTween.EaseType.easeOutExpo, "oncomplete", "OnFinishTransformAnimation", "oncompletetarget", this.gameObject));
+      iTween.ScaleTo(this.gameObject, iTween.Hash("scale", scale, "islocal", true, "time", ANIMATION_TIME, "easetype", iTween.EaseType.easeOutExpo));
     }
 
     private void OnFinishTransformAnimation()
