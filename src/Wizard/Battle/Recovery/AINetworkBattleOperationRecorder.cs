@@ -30,20 +30,20 @@ namespace Wizard.Battle.Recovery
 				// it is read, and the list stays empty when it is absent.
 				if (jsonData.Keys.Any((string a) => a == "operations"))
 				{
-					foreach (object obj in jsonData["operations"])
+					foreach (object operation in jsonData["operations"])
 					{
-						JsonData jsonData2 = (JsonData)obj;
-						this._operationJsonDataList.Add(jsonData2);
+						JsonData operationJsonData = (JsonData)operation;
+						this._operationJsonDataList.Add(operationJsonData);
 					}
 				}
 				// WriteJsonData writes "skill_targets" only when the list is non-empty, so a file
 				// with no targets lacks this key entirely.
 				if (jsonData.Keys.Any((string a) => a == "skill_targets"))
 				{
-					foreach (object obj2 in jsonData["skill_targets"])
+					foreach (object skillTargetData in jsonData["skill_targets"])
 					{
-						string item = ((JsonData)obj2).ToString();
-						this._skillTargetList.Add(item);
+						string skillTarget = ((JsonData)skillTargetData).ToString();
+						this._skillTargetList.Add(skillTarget);
 					}
 				}
 			}
@@ -142,18 +142,18 @@ namespace Wizard.Battle.Recovery
 			// cards added below end up in the setup.
 			this._setupJsonData[playerName]["deck"] = jsonData;
 			jsonData.SetJsonType(JsonType.Array);
-			int num = 1;
-			foreach (int num2 in cardIds)
+			int position = 1;
+			foreach (int cardId in cardIds)
 			{
-				JsonData jsonData2 = new JsonData();
-				jsonData2.SetJsonType(JsonType.Object);
-				jsonData2["index"] = indexHeadChar.ToString() + num.ToString();
-				jsonData2["id"] = num2;
+				JsonData cardJsonData = new JsonData();
+				cardJsonData.SetJsonType(JsonType.Object);
+				cardJsonData["index"] = indexHeadChar.ToString() + position.ToString();
+				cardJsonData["id"] = cardId;
 				// Looks up each card name from the card master. An id with no entry would fail
 				// here before the file is written.
-				jsonData2["name"] = CardMaster.GetInstanceForBattle().GetCardParameterFromId(num2).CardName;
-				jsonData.Add(jsonData2);
-				num++;
+				cardJsonData["name"] = CardMaster.GetInstanceForBattle().GetCardParameterFromId(cardId).CardName;
+				jsonData.Add(cardJsonData);
+				position++;
 			}
 			this.WriteJsonData();
 		}
@@ -280,14 +280,14 @@ namespace Wizard.Battle.Recovery
 			jsonData.SetJsonType(JsonType.Array);
 			foreach (BossRushSpecialSkill bossRushSpecialSkill in skills)
 			{
-				JsonData jsonData2 = new JsonData();
-				jsonData2.SetJsonType(JsonType.Object);
-				jsonData2["original_card_id"] = bossRushSpecialSkill.OriginalCardId;
-				jsonData2["name"] = bossRushSpecialSkill.Name;
-				jsonData2["skill_text"] = bossRushSpecialSkill.SkillText;
-				jsonData2["skill_desc_text"] = bossRushSpecialSkill.SkillDescText;
-				jsonData2["is_foil"] = bossRushSpecialSkill.IsFoil;
-				jsonData.Add(jsonData2);
+				JsonData skillJsonData = new JsonData();
+				skillJsonData.SetJsonType(JsonType.Object);
+				skillJsonData["original_card_id"] = bossRushSpecialSkill.OriginalCardId;
+				skillJsonData["name"] = bossRushSpecialSkill.Name;
+				skillJsonData["skill_text"] = bossRushSpecialSkill.SkillText;
+				skillJsonData["skill_desc_text"] = bossRushSpecialSkill.SkillDescText;
+				skillJsonData["is_foil"] = bossRushSpecialSkill.IsFoil;
+				jsonData.Add(skillJsonData);
 			}
 			this.WriteJsonData();
 		}
@@ -360,13 +360,13 @@ namespace Wizard.Battle.Recovery
 				jsonData.Add(battleCardBase.GetName());
 			}
 			this._setupJsonData["player_mulligan_abandon"] = jsonData;
-			JsonData jsonData2 = new JsonData();
-			jsonData2.SetJsonType(JsonType.Array);
-			foreach (int num in completeCards)
+			JsonData completeJsonData = new JsonData();
+			completeJsonData.SetJsonType(JsonType.Array);
+			foreach (int index in completeCards)
 			{
-				jsonData2.Add("p" + num.ToString());
+				completeJsonData.Add("p" + index.ToString());
 			}
-			this._setupJsonData["player_mulligan_complete"] = jsonData2;
+			this._setupJsonData["player_mulligan_complete"] = completeJsonData;
 			this.WriteJsonData();
 		}
 
@@ -382,13 +382,13 @@ namespace Wizard.Battle.Recovery
 				jsonData.Add(battleCardBase.GetName());
 			}
 			this._setupJsonData["enemy_mulligan_abandon"] = jsonData;
-			JsonData jsonData2 = new JsonData();
-			jsonData2.SetJsonType(JsonType.Array);
-			foreach (int num in completeCards)
+			JsonData completeJsonData = new JsonData();
+			completeJsonData.SetJsonType(JsonType.Array);
+			foreach (int index in completeCards)
 			{
-				jsonData2.Add("e" + num.ToString());
+				completeJsonData.Add("e" + index.ToString());
 			}
-			this._setupJsonData["enemy_mulligan_complete"] = jsonData2;
+			this._setupJsonData["enemy_mulligan_complete"] = completeJsonData;
 			this.WriteJsonData();
 		}
 
@@ -577,9 +577,9 @@ namespace Wizard.Battle.Recovery
 			jsonData["setup"] = this._setupJsonData;
 			jsonData["operations"] = new JsonData();
 			jsonData["operations"].SetJsonType(JsonType.Array);
-			foreach (JsonData value in this._operationJsonDataList)
+			foreach (JsonData operation in this._operationJsonDataList)
 			{
-				jsonData["operations"].Add(value);
+				jsonData["operations"].Add(operation);
 			}
 			jsonData["check"] = new JsonData();
 			jsonData["check"]["player"] = new JsonData();
@@ -591,45 +591,45 @@ namespace Wizard.Battle.Recovery
 			// method, or the constructor, writes.
 			BattlePlayer battlePlayer = BattleManagerBase.GetIns().BattlePlayer;
 			BattleEnemy battleEnemy = BattleManagerBase.GetIns().BattleEnemy;
-			JsonData jsonData2 = new JsonData();
-			jsonData2.SetJsonType(JsonType.Array);
-			JsonData jsonData3 = new JsonData();
-			jsonData3.SetJsonType(JsonType.Array);
-			JsonData jsonData4 = new JsonData();
-			jsonData4.SetJsonType(JsonType.Array);
-			JsonData jsonData5 = new JsonData();
-			jsonData5.SetJsonType(JsonType.Array);
-			foreach (BattleCardBase battleCardBase in battlePlayer.HandCardList)
+			JsonData playerHand = new JsonData();
+			playerHand.SetJsonType(JsonType.Array);
+			JsonData playerInPlay = new JsonData();
+			playerInPlay.SetJsonType(JsonType.Array);
+			JsonData enemyHand = new JsonData();
+			enemyHand.SetJsonType(JsonType.Array);
+			JsonData enemyInPlay = new JsonData();
+			enemyInPlay.SetJsonType(JsonType.Array);
+			foreach (BattleCardBase card in battlePlayer.HandCardList)
 			{
-				jsonData2.Add(battleCardBase.GetName());
+				playerHand.Add(card.GetName());
 			}
-			foreach (BattleCardBase battleCardBase2 in battlePlayer.InPlayCards)
+			foreach (BattleCardBase card in battlePlayer.InPlayCards)
 			{
-				jsonData3.Add(battleCardBase2.GetName());
+				playerInPlay.Add(card.GetName());
 			}
-			foreach (BattleCardBase battleCardBase3 in battleEnemy.HandCardList)
+			foreach (BattleCardBase card in battleEnemy.HandCardList)
 			{
-				jsonData4.Add(battleCardBase3.GetName());
+				enemyHand.Add(card.GetName());
 			}
-			foreach (BattleCardBase battleCardBase4 in battleEnemy.InPlayCards)
+			foreach (BattleCardBase card in battleEnemy.InPlayCards)
 			{
-				jsonData5.Add(battleCardBase4.GetName());
+				enemyInPlay.Add(card.GetName());
 			}
-			jsonData["check"]["player"]["hand"] = jsonData2;
-			jsonData["check"]["player"]["inplay"] = jsonData3;
-			jsonData["check"]["enemy"]["hand"] = jsonData4;
-			jsonData["check"]["enemy"]["inplay"] = jsonData5;
-			JsonData jsonData6 = new JsonData();
-			jsonData6.SetJsonType(JsonType.Array);
-			foreach (string value2 in this._skillTargetList)
+			jsonData["check"]["player"]["hand"] = playerHand;
+			jsonData["check"]["player"]["inplay"] = playerInPlay;
+			jsonData["check"]["enemy"]["hand"] = enemyHand;
+			jsonData["check"]["enemy"]["inplay"] = enemyInPlay;
+			JsonData skillTargets = new JsonData();
+			skillTargets.SetJsonType(JsonType.Array);
+			foreach (string skillTarget in this._skillTargetList)
 			{
-				jsonData6.Add(value2);
+				skillTargets.Add(skillTarget);
 			}
 			// The key is left out when the list is empty, which matches the presence check on
 			// load.
-			if (jsonData6.Count > 0)
+			if (skillTargets.Count > 0)
 			{
-				jsonData["skill_targets"] = jsonData6;
+				jsonData["skill_targets"] = skillTargets;
 			}
 			this.WriteJsonDataToFile(jsonData, "");
 		}

@@ -27,23 +27,23 @@ namespace Wizard.Battle.Replay
 				BuffInfo buffInfo = buffInfoList[i];
 				if (buffInfo.IsCopied)
 				{
-					List<int> list = new List<int>();
+					List<int> valueList = new List<int>();
 					// Rebuilds the value list from the previous owner's base skill text as the
 					// copying card sees it now. An empty result leaves the stored list untouched,
 					// so text with no numeric values never counts as a change.
-					buffInfo.OwnerCard.CopiedSkillDescription(buffInfo.PreviousOwner.BaseParameter.SkillDescription, list);
-					if (list.Count > 0 && !buffInfo.CopiedSkillDescriptionValueList.SequenceEqual(list))
+					buffInfo.OwnerCard.CopiedSkillDescription(buffInfo.PreviousOwner.BaseParameter.SkillDescription, valueList);
+					if (valueList.Count > 0 && !buffInfo.CopiedSkillDescriptionValueList.SequenceEqual(valueList))
 					{
-						buffInfo.CopiedSkillDescriptionValueList = list;
+						buffInfo.CopiedSkillDescriptionValueList = valueList;
 						result = true;
 					}
 					// The evolved skill text is compared on its own, so a change in either list
 					// alone is enough to report an update.
-					List<int> list2 = new List<int>();
-					buffInfo.OwnerCard.CopiedEvoSkillDescription(buffInfo.PreviousOwner.BaseParameter.EvoSkillDescription, list2);
-					if (list2.Count > 0 && !buffInfo.CopiedEvoSkillDescriptionValueList.SequenceEqual(list2))
+					List<int> evoValueList = new List<int>();
+					buffInfo.OwnerCard.CopiedEvoSkillDescription(buffInfo.PreviousOwner.BaseParameter.EvoSkillDescription, evoValueList);
+					if (evoValueList.Count > 0 && !buffInfo.CopiedEvoSkillDescriptionValueList.SequenceEqual(evoValueList))
 					{
-						buffInfo.CopiedEvoSkillDescriptionValueList = list2;
+						buffInfo.CopiedEvoSkillDescriptionValueList = evoValueList;
 						result = true;
 					}
 				}
@@ -62,8 +62,8 @@ namespace Wizard.Battle.Replay
 			SkillApplyInformation skillApplyInformation = card.SkillApplyInformation as SkillApplyInformation;
 			if (skillApplyInformation != null)
 			{
-				JsonData jsonData2 = new JsonData();
-				jsonData2.SetJsonType(JsonType.Array);
+				JsonData unionBurstCounts = new JsonData();
+				unionBurstCounts.SetJsonType(JsonType.Array);
 				for (int i = 0; i < skillApplyInformation.UnionBurstCountModifierList.Count; i++)
 				{
 					// Modifiers of any other type in the list are skipped, so the array can be
@@ -71,43 +71,43 @@ namespace Wizard.Battle.Replay
 					UnionBurstCountAddModifier unionBurstCountAddModifier = skillApplyInformation.UnionBurstCountModifierList[i] as UnionBurstCountAddModifier;
 					if (unionBurstCountAddModifier != null)
 					{
-						jsonData2.Add(unionBurstCountAddModifier.UnionBurstCount);
+						unionBurstCounts.Add(unionBurstCountAddModifier.UnionBurstCount);
 					}
 				}
-				if (jsonData2.Count > 0)
+				if (unionBurstCounts.Count > 0)
 				{
 					result = true;
-					jsonData[11.ToString()] = jsonData2;
+					jsonData[11.ToString()] = unionBurstCounts;
 				}
-				JsonData jsonData3 = new JsonData();
-				jsonData3.SetJsonType(JsonType.Array);
+				JsonData skyboundArtCounts = new JsonData();
+				skyboundArtCounts.SetJsonType(JsonType.Array);
 				for (int j = 0; j < skillApplyInformation.SkyboundArtCountModifierList.Count; j++)
 				{
 					SkyboundArtCountAddModifier skyboundArtCountAddModifier = skillApplyInformation.SkyboundArtCountModifierList[j] as SkyboundArtCountAddModifier;
 					if (skyboundArtCountAddModifier != null)
 					{
-						jsonData3.Add(skyboundArtCountAddModifier.SkyboundArtCount);
+						skyboundArtCounts.Add(skyboundArtCountAddModifier.SkyboundArtCount);
 					}
 				}
-				if (jsonData3.Count > 0)
+				if (skyboundArtCounts.Count > 0)
 				{
 					result = true;
-					jsonData[12.ToString()] = jsonData3;
+					jsonData[12.ToString()] = skyboundArtCounts;
 				}
-				JsonData jsonData4 = new JsonData();
-				jsonData4.SetJsonType(JsonType.Array);
+				JsonData superSkyboundArtCounts = new JsonData();
+				superSkyboundArtCounts.SetJsonType(JsonType.Array);
 				for (int k = 0; k < skillApplyInformation.SuperSkyboundArtCountModifierList.Count; k++)
 				{
 					SuperSkyboundArtCountAddModifier superSkyboundArtCountAddModifier = skillApplyInformation.SuperSkyboundArtCountModifierList[k] as SuperSkyboundArtCountAddModifier;
 					if (superSkyboundArtCountAddModifier != null)
 					{
-						jsonData4.Add(superSkyboundArtCountAddModifier.SuperSkyboundArtCount);
+						superSkyboundArtCounts.Add(superSkyboundArtCountAddModifier.SuperSkyboundArtCount);
 					}
 				}
-				if (jsonData4.Count > 0)
+				if (superSkyboundArtCounts.Count > 0)
 				{
 					result = true;
-					jsonData[13.ToString()] = jsonData4;
+					jsonData[13.ToString()] = superSkyboundArtCounts;
 				}
 			}
 			return result;
@@ -169,8 +169,8 @@ namespace Wizard.Battle.Replay
 			{
 				// The resonance-change flag is never reported for turn-start snapshots, even when
 				// the stored per-side flag is set.
-				bool flag = (isPlayer ? _playerChangeResonance : _enemyChangeResonance) && !isTurnStartInfo;
-				jsonData[75.ToString()] = (flag ? 1 : 0);
+				bool isChangeResonance = (isPlayer ? _playerChangeResonance : _enemyChangeResonance) && !isTurnStartInfo;
+				jsonData[75.ToString()] = (isChangeResonance ? 1 : 0);
 			}
 			return jsonData;
 		}
@@ -192,35 +192,35 @@ namespace Wizard.Battle.Replay
 		{
 			JsonData jsonData = new JsonData();
 			jsonData.SetJsonType(JsonType.Array);
-			List<JsonData> list = new List<JsonData>();
+			List<JsonData> allBonusInfoList = new List<JsonData>();
 			for (int i = 0; i < player.BonusConditionList.Count; i++)
 			{
 				BattlePlayerBase.MyRotationBonusCondition bonusCondition = player.BonusConditionList[i];
-				JsonData jsonData2 = CreateMyRotationBonusInfo(bonusCondition, true);
-				list.Add(jsonData2);
+				JsonData playerBonusInfo = CreateMyRotationBonusInfo(bonusCondition, true);
+				allBonusInfoList.Add(playerBonusInfo);
 				if (isTurnStartInfo)
 				{
-					jsonData.Add(jsonData2);
+					jsonData.Add(playerBonusInfo);
 				}
-				else if (IsUpdateMyRotationBonusInfo(jsonData2))
+				else if (IsUpdateMyRotationBonusInfo(playerBonusInfo))
 				{
 					_isUpdatePlayerMyRotationBonus = true;
-					jsonData.Add(jsonData2);
+					jsonData.Add(playerBonusInfo);
 				}
 			}
 			for (int j = 0; j < enemy.BonusConditionList.Count; j++)
 			{
-				BattlePlayerBase.MyRotationBonusCondition bonusCondition2 = enemy.BonusConditionList[j];
-				JsonData jsonData3 = CreateMyRotationBonusInfo(bonusCondition2, false);
-				list.Add(jsonData3);
+				BattlePlayerBase.MyRotationBonusCondition enemyBonusCondition = enemy.BonusConditionList[j];
+				JsonData enemyBonusInfo = CreateMyRotationBonusInfo(enemyBonusCondition, false);
+				allBonusInfoList.Add(enemyBonusInfo);
 				if (isTurnStartInfo)
 				{
-					jsonData.Add(jsonData3);
+					jsonData.Add(enemyBonusInfo);
 				}
-				else if (IsUpdateMyRotationBonusInfo(jsonData3))
+				else if (IsUpdateMyRotationBonusInfo(enemyBonusInfo))
 				{
 					_isUpdateEnemyMyRotationBonus = true;
-					jsonData.Add(jsonData3);
+					jsonData.Add(enemyBonusInfo);
 				}
 			}
 			// The comparison baseline is replaced with the full list, including unchanged entries,
@@ -228,7 +228,7 @@ namespace Wizard.Battle.Replay
 			// the next change.
 			if (!isTurnStartInfo)
 			{
-				_latestMyRotationBonusInfoList = list;
+				_latestMyRotationBonusInfoList = allBonusInfoList;
 			}
 			return jsonData;
 		}
@@ -241,18 +241,18 @@ namespace Wizard.Battle.Replay
 		{
 			JsonData jsonData = new JsonData();
 			jsonData.SetJsonType(JsonType.Object);
-			int num = 108;
-			jsonData[num.ToString()] = bonusCondition.MyRotationBonus.AbilityId;
-			num = 2;
-			jsonData[num.ToString()] = (isSelf ? 1 : 0);
-			num = 109;
-			jsonData[num.ToString()] = bonusCondition.RemainingIncreaseAddPptotalTurn;
-			num = 110;
-			jsonData[num.ToString()] = (bonusCondition.IsRemainIncreaseAddPptotalTurn ? 1 : 0);
-			num = 111;
-			jsonData[num.ToString()] = bonusCondition.RemainingSkillCount;
-			num = 112;
-			jsonData[num.ToString()] = (bonusCondition.IsRemainSkill ? 1 : 0);
+			int key = 108;
+			jsonData[key.ToString()] = bonusCondition.MyRotationBonus.AbilityId;
+			key = 2;
+			jsonData[key.ToString()] = (isSelf ? 1 : 0);
+			key = 109;
+			jsonData[key.ToString()] = bonusCondition.RemainingIncreaseAddPptotalTurn;
+			key = 110;
+			jsonData[key.ToString()] = (bonusCondition.IsRemainIncreaseAddPptotalTurn ? 1 : 0);
+			key = 111;
+			jsonData[key.ToString()] = bonusCondition.RemainingSkillCount;
+			key = 112;
+			jsonData[key.ToString()] = (bonusCondition.IsRemainSkill ? 1 : 0);
 			return jsonData;
 		}
 
@@ -286,16 +286,16 @@ namespace Wizard.Battle.Replay
 		{
 			JsonData jsonData = new JsonData();
 			jsonData[0.ToString()] = 75;
-			bool flag = false;
-			JsonData jsonData3 = new JsonData();
-			jsonData3.SetJsonType(JsonType.Object);
-			flag |= CreateAvatarBattleDescInfo(jsonData3, player, true);
-			jsonData[78.ToString()] = jsonData3;
-			JsonData jsonData4 = new JsonData();
-			jsonData4.SetJsonType(JsonType.Object);
-			flag |= CreateAvatarBattleDescInfo(jsonData4, enemy, false);
-			jsonData[79.ToString()] = jsonData4;
-			if (flag)
+			bool isChanged = false;
+			JsonData playerDescInfo = new JsonData();
+			playerDescInfo.SetJsonType(JsonType.Object);
+			isChanged |= CreateAvatarBattleDescInfo(playerDescInfo, player, true);
+			jsonData[78.ToString()] = playerDescInfo;
+			JsonData enemyDescInfo = new JsonData();
+			enemyDescInfo.SetJsonType(JsonType.Object);
+			isChanged |= CreateAvatarBattleDescInfo(enemyDescInfo, enemy, false);
+			jsonData[79.ToString()] = enemyDescInfo;
+			if (isChanged)
 			{
 				_currentOperationJsonData.Add(jsonData);
 			}
@@ -303,20 +303,20 @@ namespace Wizard.Battle.Replay
 
 		private bool CreateAvatarBattleDescInfo(JsonData jsonData, BattlePlayerBase player, bool isSelf, bool isTurnStartInfo = false)
 		{
-			bool flag = false;
-			JsonData jsonData2 = new JsonData();
-			flag |= CreateAvatarBattleDescriptionValueListText(jsonData2, player.AvatarBattlePassiveSkillDescInfo, player.Class, isSelf, !isTurnStartInfo);
-			jsonData[26.ToString()] = jsonData2;
-			JsonData jsonData3 = new JsonData();
-			jsonData3.SetJsonType(JsonType.Array);
+			bool isChanged = false;
+			JsonData passiveDescInfo = new JsonData();
+			isChanged |= CreateAvatarBattleDescriptionValueListText(passiveDescInfo, player.AvatarBattlePassiveSkillDescInfo, player.Class, isSelf, !isTurnStartInfo);
+			jsonData[26.ToString()] = passiveDescInfo;
+			JsonData choiceBraveDescInfoList = new JsonData();
+			choiceBraveDescInfoList.SetJsonType(JsonType.Array);
 			for (int i = 0; i < player.ChoiceBraveSkillDescInfoList.Count; i++)
 			{
 				JsonData json = new JsonData();
-				flag |= CreateAvatarBattleDescriptionValueListText(json, player.ChoiceBraveSkillDescInfoList[i], player.Class, isSelf, !isTurnStartInfo);
-				jsonData3.Add(json);
+				isChanged |= CreateAvatarBattleDescriptionValueListText(json, player.ChoiceBraveSkillDescInfoList[i], player.Class, isSelf, !isTurnStartInfo);
+				choiceBraveDescInfoList.Add(json);
 			}
-			jsonData[27.ToString()] = jsonData3;
-			return flag;
+			jsonData[27.ToString()] = choiceBraveDescInfoList;
+			return isChanged;
 		}
 
 		/// <summary>
@@ -328,25 +328,25 @@ namespace Wizard.Battle.Replay
 		{
 			jsonData.SetJsonType(JsonType.Array);
 			bool result = false;
-			List<int> list = new List<int>();
+			List<int> valueList = new List<int>();
 			BattleCardBase.ConvertSkillDescriptionText(skillDescInfo.DescText, delegate(SkillOptionValue optionValue)
 			{
 				SkillCollectionBase.SetupOptionValue(optionValue, new BattlePlayerReadOnlyInfoPair(targetCard.SelfBattlePlayer, targetCard.OpponentBattlePlayer), targetCard, null, null, false);
-			}, isPlayer, "", list, null);
+			}, isPlayer, "", valueList, null);
 			List<int> replaySkillDescriptionValueList = skillDescInfo.ReplaySkillDescriptionValueList;
-			if (list.Count > 0)
+			if (valueList.Count > 0)
 			{
-				for (int i = 0; i < list.Count; i++)
+				for (int i = 0; i < valueList.Count; i++)
 				{
-					jsonData.Add(list[i]);
+					jsonData.Add(valueList[i]);
 				}
 				if (isUpdate)
 				{
-					skillDescInfo.ReplaySkillDescriptionValueList = list;
+					skillDescInfo.ReplaySkillDescriptionValueList = valueList;
 				}
 				// The previous list is read before the replacement so that the comparison is
 				// against the old values.
-				result = (!replaySkillDescriptionValueList.SequenceEqual(list) || !isUpdate);
+				result = (!replaySkillDescriptionValueList.SequenceEqual(valueList) || !isUpdate);
 			}
 			return result;
 		}
