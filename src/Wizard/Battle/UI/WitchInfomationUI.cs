@@ -82,11 +82,11 @@ namespace Wizard.Battle.UI
 				this._informationButton.onRelease.Add(new EventDelegate(new EventDelegate.Callback(this.HideCount)));
 				this._informationButton.onRelease.Add(new EventDelegate(new EventDelegate.Callback(this.HideAlert)));
 				GameMgr.GetIns().GetPrefabMgr().Load("UI/Battle/SpellBoostCount");
-				BoxCollider component = this._infomationUI.GetComponent<BoxCollider>();
-				UISprite component2 = this._infomationUI.GetComponent<UISprite>();
+				BoxCollider boxCollider = this._infomationUI.GetComponent<BoxCollider>();
+				UISprite sprite = this._infomationUI.GetComponent<UISprite>();
 				// The collider is resized to the sprite so the press area covers the whole panel.
-				component.size = new Vector3((float)component2.localSize.x, (float)component2.localSize.y, 1f);
-				component.center = new Vector3(0f, 0f, 0f);
+				boxCollider.size = new Vector3((float)sprite.localSize.x, (float)sprite.localSize.y, 1f);
+				boxCollider.center = new Vector3(0f, 0f, 0f);
 				List<GameObject> gameObjects = new List<GameObject>
 				{
 					this._infomationUI
@@ -134,38 +134,38 @@ namespace Wizard.Battle.UI
 			if (this.CanShowOtherInfo)
 			{
 				IEnumerable<BattleCardBase> source = this.SelectSpellBoostCard(this._player.HandCardList);
-				List<BattleCardBase> list = this.SelectOtherInfoTarget(source.ToList<BattleCardBase>());
-				List<GameObject> list2 = new List<GameObject>();
-				for (int i = 0; i < list.Count; i++)
+				List<BattleCardBase> targetCards = this.SelectOtherInfoTarget(source.ToList<BattleCardBase>());
+				List<GameObject> newCountObjects = new List<GameObject>();
+				for (int i = 0; i < targetCards.Count; i++)
 				{
 					// Each card's count object is created once and reused; only new ones need the
 					// atlas attached.
-					if (!list[i].BattleCardView.HasChild("SpellBoostCount"))
+					if (!targetCards[i].BattleCardView.HasChild("SpellBoostCount"))
 					{
-						GameObject gameObject = UnityEngine.Object.Instantiate<GameObject>(GameMgr.GetIns().GetPrefabMgr().Get("UI/Battle/SpellBoostCount"));
+						GameObject countObject = UnityEngine.Object.Instantiate<GameObject>(GameMgr.GetIns().GetPrefabMgr().Get("UI/Battle/SpellBoostCount"));
 						// This position is applied before AttachChild, so it only holds if
 						// AttachChild keeps the local position.
-						gameObject.transform.localPosition = this.SPELL_CHARGE_COUNT_POSITION;
-						list2.Add(gameObject);
-						list[i].BattleCardView.AttachChild("SpellBoostCount", gameObject, false);
+						countObject.transform.localPosition = this.SPELL_CHARGE_COUNT_POSITION;
+						newCountObjects.Add(countObject);
+						targetCards[i].BattleCardView.AttachChild("SpellBoostCount", countObject, false);
 					}
-					this.SpellBoostCountChange(list[i].SpellChargeCount, list[i].BattleCardView.GetChild("SpellBoostCount"));
+					this.SpellBoostCountChange(targetCards[i].SpellChargeCount, targetCards[i].BattleCardView.GetChild("SpellBoostCount"));
 				}
-				UIManager.GetInstance().AttachAtlas(list2, true);
+				UIManager.GetInstance().AttachAtlas(newCountObjects, true);
 			}
 		}
 
 		private void HideCount()
 		{
-			List<BattleCardBase> list = new List<BattleCardBase>();
+			List<BattleCardBase> cards = new List<BattleCardBase>();
 			// Covers hand and in-play cards, since a card that left the hand while pressed may
 			// still carry a visible count.
-			list.AddRange(this._player.HandCardList);
-			list.AddRange(this._player.ClassAndInPlayCardList);
-			List<BattleCardBase> list2 = Enumerable.ToList<BattleCardBase>(this.SelectSpellBoostCard(list));
-			for (int i = 0; i < list2.Count; i++)
+			cards.AddRange(this._player.HandCardList);
+			cards.AddRange(this._player.ClassAndInPlayCardList);
+			List<BattleCardBase> spellBoostCards = Enumerable.ToList<BattleCardBase>(this.SelectSpellBoostCard(cards));
+			for (int i = 0; i < spellBoostCards.Count; i++)
 			{
-				GameObject child = list2[i].BattleCardView.GetChild("SpellBoostCount");
+				GameObject child = spellBoostCards[i].BattleCardView.GetChild("SpellBoostCount");
 				if (child != null)
 				{
 					child.SetActive(false);
@@ -176,12 +176,12 @@ namespace Wizard.Battle.UI
 		private void HideAllCount()
 		{
 			// Also covers the deck, so counts on cards returned there get hidden too.
-			List<BattleCardBase> list = Enumerable.ToList<BattleCardBase>(this._player.HandCardList);
-			list.AddRange(Enumerable.ToList<BattleCardBase>(this._player.InPlayCards));
-			list.AddRange(Enumerable.ToList<BattleCardBase>(this._player.DeckCardList));
-			for (int i = 0; i < list.Count; i++)
+			List<BattleCardBase> cards = Enumerable.ToList<BattleCardBase>(this._player.HandCardList);
+			cards.AddRange(Enumerable.ToList<BattleCardBase>(this._player.InPlayCards));
+			cards.AddRange(Enumerable.ToList<BattleCardBase>(this._player.DeckCardList));
+			for (int i = 0; i < cards.Count; i++)
 			{
-				GameObject child = list[i].BattleCardView.GetChild("SpellBoostCount");
+				GameObject child = cards[i].BattleCardView.GetChild("SpellBoostCount");
 				if (child != null)
 				{
 					child.SetActive(false);
