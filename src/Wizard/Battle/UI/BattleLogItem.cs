@@ -1057,7 +1057,7 @@ namespace Wizard.Battle.UI
 			// ストライプを消す
 			_separator.gameObject.SetActive(false);
 		}
-		private void _SetInnerCard(LogType logType, int num)
+		private void _SetInnerCard(LogType logType, int count)
 		{
 			_logType = logType;
 			// 説明文
@@ -1065,7 +1065,7 @@ namespace Wizard.Battle.UI
 
 			_desc.text = Global.GetConvertWrapText(_desc, cardName);
 
-			UpdateBattleLogCardCount(num);
+			UpdateBattleLogCardCount(count);
 
 			_SetupDescStyle(DescStyle.Normal);
 
@@ -1076,17 +1076,17 @@ namespace Wizard.Battle.UI
 		/// <summary>
 		/// 戦闘の全てのログを見る
 		/// </summary>
-		public void SetBattleLogCardList(int num = 1)
+		public void SetBattleLogCardList(int count = 1)
 		{
-			_SetInnerCard(LogType.BattleLogCardList, num);
+			_SetInnerCard(LogType.BattleLogCardList, count);
 		}
 
 		/// <summary>
 		/// デッキ召喚カードをみる
 		/// </summary>
-		public void SetDeckSummonCardList(int num = 1)
+		public void SetDeckSummonCardList(int count = 1)
 		{
-			_SetInnerCard(LogType.DeckSummonCardList, num);
+			_SetInnerCard(LogType.DeckSummonCardList, count);
 		}
 
 		/// <summary>
@@ -1105,10 +1105,10 @@ namespace Wizard.Battle.UI
 		/// <summary>
 		/// ログの数を更新
 		/// </summary>
-		/// <param name="num"></param>
-		public void UpdateBattleLogCardCount(int num)
+		/// <param name="count"></param>
+		public void UpdateBattleLogCardCount(int count)
 		{
-			_num.text = "×" + num.ToString();
+			_num.text = "×" + count.ToString();
 		}
 
 		//////////////////
@@ -1222,12 +1222,12 @@ namespace Wizard.Battle.UI
 			this._logSkill = skill;
 			_SetInnerOnSkillTarget( LogType.BanishHand, true);
 		}
-		public void SetChangeCemetery(int num, SkillBase skill)
+		public void SetChangeCemetery(int amount, SkillBase skill)
 		{
 			this._logSkill = skill;
 			// Positive values get "+"; negative values already print "-"; zero prints "0".
-			string str = num > 0 ? "+" + num.ToString() : num.ToString();
-			_SetInnerOnSkillTarget(LogType.ChangeCemetery, rightValueText: str);
+			string valueText = amount > 0 ? "+" + amount.ToString() : amount.ToString();
+			_SetInnerOnSkillTarget(LogType.ChangeCemetery, rightValueText: valueText);
 		}
 
 		public void SetClearDestroyedCardList(SkillBase skill)
@@ -1242,33 +1242,33 @@ namespace Wizard.Battle.UI
 			_SetInnerOnSkillTarget(LogType.ClearSummonedCardList);
 		}
 
-		public void SetChangeChantCount(int num, SkillBase skill)
+		public void SetChangeChantCount(int amount, SkillBase skill)
 		{
 			this._logSkill = skill;
-			string str = num > 0 ? "+" + num.ToString() : num.ToString();
-			_SetInnerOnSkillTarget(LogType.ChantCount, rightValueText: str);
+			string valueText = amount > 0 ? "+" + amount.ToString() : amount.ToString();
+			_SetInnerOnSkillTarget(LogType.ChantCount, rightValueText: valueText);
 		}
 
 		/// <summary>
 		/// 白き祈りの儀 スタック数変化
 		/// </summary>
-		/// <param name="num"></param>
+		/// <param name="amount"></param>
 		/// <param name="skill"></param>
 		/// <param name="isDebuffSkill"></param>
-		public void SetChangeWhiteRitualStack(int num, SkillBase skill, bool isDebuffSkill)
+		public void SetChangeWhiteRitualStack(int amount, SkillBase skill, bool isDebuffSkill)
 		{
 			this._logSkill = skill;
-			string str = num > 0 ? "+" + num.ToString() : num.ToString();
+			string valueText = amount > 0 ? "+" + amount.ToString() : amount.ToString();
 			// A debuff skill is logged as a max-life change and gets the minus icon.
 			_SetInnerOnSkillTarget(isDebuffSkill ? LogType.BuffAddMaxLife: LogType.ChangeWhiteRitualStack, isDebuffSkill,
-				rightValueText: str);
+				rightValueText: valueText);
 		}
 
-		public void SetChangePP(int num, bool isTotal, SkillBase skill)
+		public void SetChangePP(int amount, bool isTotal, SkillBase skill)
 		{
 			this._logSkill = skill;
-			string str = num > 0 ? "+" + num.ToString() : num.ToString();
-			_SetInnerOnSkillTarget(isTotal ? LogType.ChangeMaxPP : LogType.ChangePP, rightValueText: str);
+			string valueText = amount > 0 ? "+" + amount.ToString() : amount.ToString();
+			_SetInnerOnSkillTarget(isTotal ? LogType.ChangeMaxPP : LogType.ChangePP, rightValueText: valueText);
 		}
 
 		/// <summary>
@@ -1298,8 +1298,8 @@ namespace Wizard.Battle.UI
 
 		public void SetFusion(int materialCount)
 		{
-			var str = "+" + materialCount.ToString();
-			_SetInner(LogType.Fusion, () => BattleLogUtility.BuildTextFusion(), rightValueText: str);
+			var valueText = "+" + materialCount.ToString();
+			_SetInner(LogType.Fusion, () => BattleLogUtility.BuildTextFusion(), rightValueText: valueText);
 		}
 
 		/// <summary>
@@ -1368,14 +1368,14 @@ namespace Wizard.Battle.UI
 		{
 			this._logSkill = skill;
 
-			string str = string.Empty;
+			string valueText = string.Empty;
 			// A dead target gets no stat text, so no right label is shown.
 			if(isDead == false)
 			{
-				str = BattleLogUtility.BuildTextBuffAdd(addAttack, addLife, isMinusZeroAttack, isMinusZeroLife);
+				valueText = BattleLogUtility.BuildTextBuffAdd(addAttack, addLife, isMinusZeroAttack, isMinusZeroLife);
 			}
 
-			_SetInnerOnSkillTarget(LogType.BuffAdd, isMinus, null, str);
+			_SetInnerOnSkillTarget(LogType.BuffAdd, isMinus, null, valueText);
 		}
 
 		public void SetBuffAdd(int addAttack, int addLife, int gainAttack, int gainLife, SkillBase skill, bool isInHand)
@@ -1392,11 +1392,11 @@ namespace Wizard.Battle.UI
 			resultAttack = addAttack != -1 && gainAttack == -1 ? addAttack : -gainAttack;
 			resultLife = addLife != -1 && gainLife == -1 ? addLife : -gainLife;
 
-			var str = BattleLogUtility.BuildTextBuffAdd(resultAttack, resultLife, false, false);
+			var valueText = BattleLogUtility.BuildTextBuffAdd(resultAttack, resultLife, false, false);
 
 			LogType logType = isInHand ? LogType.BuffInHandAdd : LogType.BuffAdd;
 
-			_SetInnerOnSkillTarget(logType, false, null, str);
+			_SetInnerOnSkillTarget(logType, false, null, valueText);
 		}
 
 		public void SetBuffMultiply(int multiplyAttack, int multiplyLife, SkillBase skill)
@@ -1421,8 +1421,8 @@ namespace Wizard.Battle.UI
 		{
 			this._logSkill = skill;
 			// Dead targets get an empty string, so no label is shown.
-			var str = isDead ? string.Empty : ((addMaxLife > 0) ? "+" + addMaxLife.ToString() : addMaxLife.ToString());
-			_SetInnerOnSkillTarget(LogType.BuffAddMaxLife, isDebuffSkill, null, str);
+			var valueText = isDead ? string.Empty : ((addMaxLife > 0) ? "+" + addMaxLife.ToString() : addMaxLife.ToString());
+			_SetInnerOnSkillTarget(LogType.BuffAddMaxLife, isDebuffSkill, null, valueText);
 		}
 
 		public void SetBuffInHandAdd(int addAttack, int addLife, SkillBase skill = null, bool isTargetInOpponentHand = false)
@@ -1525,11 +1525,11 @@ namespace Wizard.Battle.UI
 			_SetInnerOnSkillTarget(LogType.ChangeTribe);
 		}
 
-		public void SetChangePlayCount(int num, SkillBase skill)
+		public void SetChangePlayCount(int amount, SkillBase skill)
 		{
 			this._logSkill = skill;
-			string str = num > 0 ? "+" + num.ToString() : num.ToString();
-			_SetInnerOnSkillTarget(LogType.ChangePlayCount, rightValueText: str);
+			string valueText = amount > 0 ? "+" + amount.ToString() : amount.ToString();
+			_SetInnerOnSkillTarget(LogType.ChangePlayCount, rightValueText: valueText);
 		}
 
 		public void SetGain(SkillGainType type, BattleCardBase gainFrom, int val1 = 0, SkillBase skill = null)
@@ -1600,25 +1600,25 @@ namespace Wizard.Battle.UI
 		/// <summary>
 		/// コスト軽減反映結果
 		/// </summary>
-		public void SetCostChangeCalculate(int num, SkillBase skill = null, bool isTargetInOpponentHand = false)
+		public void SetCostChangeCalculate(int amount, SkillBase skill = null, bool isTargetInOpponentHand = false)
 		{
-			string str;
-			if (num > 0)
+			string valueText;
+			if (amount > 0)
 			{
-				str = "+" + num.ToString();
+				valueText = "+" + amount.ToString();
 			}
-			else if (num == 0)
+			else if (amount == 0)
 			{
 				// Zero is shown as "-0".
-				str = "-0";
+				valueText = "-0";
 			}
 			else
 			{
-				str = num.ToString(); // ここで - を付けてくれてる
+				valueText = amount.ToString(); // ここで - を付けてくれてる
 			}
 
 			this._logSkill = skill;
-			_SetInnerOnSkillTarget(LogType.AddCost, rightValueText: str);
+			_SetInnerOnSkillTarget(LogType.AddCost, rightValueText: valueText);
 		}
 
 		public void SetCostChange(SkillBase skill)
