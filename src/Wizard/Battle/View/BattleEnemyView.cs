@@ -429,11 +429,11 @@ public class BattleEnemyView : BattlePlayerViewBase
         EnemyChoiceBraveButtonUI.UpdateSprite();
     }
 
-    public override VfxBase SetBp(int num)
+    public override VfxBase SetBp(int bp)
     {
         // Outside the Avatar format no points are shown, and a no-op effect is returned.
         if (Data.CurrentFormat != Format.Avatar) { return NullVfx.GetInstance(); }
-        return InstantVfx.Create(() => EnemyChoiceBraveButtonUI.SetBp(num));
+        return InstantVfx.Create(() => EnemyChoiceBraveButtonUI.SetBp(bp));
     }
 
     public override Vector3 GetBPLabelPosition()

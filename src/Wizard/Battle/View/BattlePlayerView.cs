@@ -248,19 +248,19 @@ namespace Wizard.Battle.View
         /// </summary>
         public void ReverseDetailCard()
         {
-            GameObject obj = null;
+            GameObject detailObject = null;
             // The face that is currently active is the one flipped. The field detail is the
             // fallback.
             if (BattleMgr.DetailMgr.DetailNormal.activeSelf)
-                obj = BattleMgr.DetailMgr.DetailNormal;
+                detailObject = BattleMgr.DetailMgr.DetailNormal;
             else if (BattleMgr.DetailMgr.DetailSkill.activeSelf)
-                obj = BattleMgr.DetailMgr.DetailSkill;
+                detailObject = BattleMgr.DetailMgr.DetailSkill;
             else
-                obj = BattleMgr.DetailMgr.DetailField;
+                detailObject = BattleMgr.DetailMgr.DetailField;
 
             isDetailRotating = true;
 
-            VfxBase vfx = new ReverseCardVfx(obj);
+            VfxBase vfx = new ReverseCardVfx(detailObject);
             BattleMgr.VfxMgr.RegisterImmediateVfx(vfx);
         }
 
@@ -1010,11 +1010,11 @@ namespace Wizard.Battle.View
 
             // Only the first matching accessory marker is appended again, so a keyword carrying
             // one of them still lines up with its tag layout.
-            foreach (var item in accessoriesList)
+            foreach (var accessory in accessoriesList)
             {
-                if (getKeywordText.Contains(item))
+                if (getKeywordText.Contains(accessory))
                 {
-                    keywordText += item;
+                    keywordText += accessory;
                     break;
                 }
             }
@@ -1586,12 +1586,12 @@ namespace Wizard.Battle.View
             PlayerChoiceBraveButtonUI.DisablePulsateEffect();
         }
 
-        public override VfxBase SetBp(int num)
+        public override VfxBase SetBp(int bp)
         {
             if (Data.CurrentFormat != Format.Avatar) return NullVfx.GetInstance();
             return InstantVfx.Create(() =>
             {
-                PlayerChoiceBraveButtonUI.SetBp(num);
+                PlayerChoiceBraveButtonUI.SetBp(bp);
                 UpdateChoiceBraveButtonPulsateEffectAndSprite();
             });
         }

@@ -188,7 +188,7 @@ namespace Wizard.Battle.View
 
         public abstract void HideChoiceBraveButtonPulsateEffect();
 
-        public abstract VfxBase SetBp(int num);
+        public abstract VfxBase SetBp(int bp);
 
         protected abstract HandViewBase CreateHandView(GameObject gameObject);
 
@@ -260,11 +260,11 @@ namespace Wizard.Battle.View
                     // The object is turned off while it is reparented to the hand grid and moved
                     // to layer 10, then turned back on, so the change takes effect when it is
                     // shown again.
-                    GameObject obj = actCardView.GameObject;
-                    obj.SetActive(false);
-                    obj.transform.SetParent(view.HandDeck.transform);
-                    MotionUtils.SetLayerAll(obj, 10);
-                    obj.SetActive(true);
+                    GameObject cardObject = actCardView.GameObject;
+                    cardObject.SetActive(false);
+                    cardObject.transform.SetParent(view.HandDeck.transform);
+                    MotionUtils.SetLayerAll(cardObject, 10);
+                    cardObject.SetActive(true);
 
                     // During a replay turn move the card is put back in the hand grid but is not
                     // shown again, since the replay rebuilds the hand on its own.
@@ -392,9 +392,9 @@ namespace Wizard.Battle.View
                 parallelVfxPlayer.Register(_battlePlayer.Class.RecoveryInPlay());
             parallelVfxPlayer.Register(RecoveryInPlayCards());
             parallelVfxPlayer.Register(RecoveryClassAndInPlayCardAttachSkillEffect());
-            var result2 = RecoveryInHandCards();
-            var result3 = RecoveryBattleUI();
-            return ParallelVfxPlayer.Create(new[] { parallelVfxPlayer, result2, result3 });
+            var handRecoveryVfx = RecoveryInHandCards();
+            var battleUIRecoveryVfx = RecoveryBattleUI();
+            return ParallelVfxPlayer.Create(new[] { parallelVfxPlayer, handRecoveryVfx, battleUIRecoveryVfx });
         }
 
         public void SetNotCancelCollider(List<BattleCardBase> cards, bool isEnable)
@@ -990,8 +990,8 @@ namespace Wizard.Battle.View
                 for (int i = 0; i < UseCreateCount; ++i)
                 {
                     prefabMgr.Load(choiceButtonPath);
-                    GameObject obj = NGUITools.AddChild(battleMgr.BtlUIContainer, prefabMgr.Get(choiceButtonPath));
-                    _choiceButtons.Add(obj);
+                    GameObject choiceButton = NGUITools.AddChild(battleMgr.BtlUIContainer, prefabMgr.Get(choiceButtonPath));
+                    _choiceButtons.Add(choiceButton);
                 }
             }
 
@@ -1007,14 +1007,14 @@ namespace Wizard.Battle.View
 
                 for (int i = 0; i < choiceCards.Count; i++)
                 {
-                    var obj = _choiceButtons[i];
-                    var objTrans = obj.transform;
-                    objTrans.SetParent(battleMgr.BtlUIContainer.transform, true);
+                    var choiceButton = _choiceButtons[i];
+                    var choiceButtonTransform = choiceButton.transform;
+                    choiceButtonTransform.SetParent(battleMgr.BtlUIContainer.transform, true);
 
                     var cardCenterCutin = cinCinTransform.TransformPoint(cardCentersCutin[i]);
                     var cardYTranslationCutin = cinCinTransform.TransformPoint(CHOICE_BUTTON_POSITION);
 
-                    var updater = obj.AddMissingComponent<UpdatePositionWithFunc>();
+                    var updater = choiceButton.AddMissingComponent<UpdatePositionWithFunc>();
                     // The position is worked out again every frame from the cut-in camera to the
                     // UI camera, so the button stays under its card if either camera moves.
                     updater.GetPosition = () =>
@@ -1027,15 +1027,15 @@ namespace Wizard.Battle.View
                         return uiCamera.ScreenToWorldPoint(cardCenterScreen) + cardYTranslationUi;
                     };
 
-                    objTrans.position = updater.GetPosition();
+                    choiceButtonTransform.position = updater.GetPosition();
 
-                    obj.SetActive(true);
+                    choiceButton.SetActive(true);
 
                     // ちょいスの選択ボタン表示設定
-                    UIButton button = obj.GetComponent<UIButton>();
+                    UIButton button = choiceButton.GetComponent<UIButton>();
                     button.normalSprite = "btn_common_02_m2_off";
                     button.pressedSprite = "btn_common_02_m2_on";
-                    obj.GetComponent<UILabel>().text = Data.SystemText.Get("Arena_0029");
+                    choiceButton.GetComponent<UILabel>().text = Data.SystemText.Get("Arena_0029");
                     button.isEnabled = true;
                     UIManager.SetObjectToGrey(button.gameObject, false);
 
@@ -1290,11 +1290,11 @@ namespace Wizard.Battle.View
             BattleCoroutine.GetInstance().StopCoroutine(cardView._waitUntilCardIsInQueueCoroutine);
             PlayQueueView.RemoveCardFromView(cardView, false);
 
-            GameObject obj = cardView.GameObject;
-            obj.SetActive(false);
-            obj.transform.SetParent(HandDeck.transform);
-            MotionUtils.SetLayerAll(obj, 10);
-            obj.SetActive(true);
+            GameObject cardObject = cardView.GameObject;
+            cardObject.SetActive(false);
+            cardObject.transform.SetParent(HandDeck.transform);
+            MotionUtils.SetLayerAll(cardObject, 10);
+            cardObject.SetActive(true);
 
             HandView.UnhideCardFromView(cardView, 0.2f);
         }

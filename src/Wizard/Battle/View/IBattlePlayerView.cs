@@ -66,6 +66,6 @@ namespace Wizard.Battle.View
         void ShowChoiceBraveButton(bool isNewReplay);
         void UpdateChoiceBraveButtonPulsateEffectAndSprite();
         void HideChoiceBraveButtonPulsateEffect();
-        VfxBase SetBp(int num);
+        VfxBase SetBp(int bp);
     }
 }

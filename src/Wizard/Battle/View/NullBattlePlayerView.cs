@@ -444,7 +444,7 @@ namespace Wizard.Battle.View
         public void HideChoiceBraveButtonPulsateEffect() {
         }
 
-        public VfxBase SetBp(int num) {
+        public VfxBase SetBp(int bp) {
             return NullVfx.GetInstance();
         }
     }

@@ -298,7 +298,7 @@ namespace Wizard.Battle.View
 		}
 
 		/// <summary> BPの更新処理 </summary>
-		public override VfxBase SetBp( int num )
+		public override VfxBase SetBp( int bp )
 		{
 			// The BP value is ignored; nothing is displayed or stored.
 			return NullVfx.GetInstance();
