@@ -374,58 +374,58 @@ namespace Wizard.Battle.Replay
 			jsonData[45.ToString()].SetJsonType(JsonType.Array);
 			for (int i = 0; i < player.HandCardList.Count; i++)
 			{
-				JsonData jsonData2 = CreateCardInfo(player.HandCardList[i], true, false, false, false, true);
-				jsonData2[2.ToString()] = ((!player.HandCardList[i].IsPlayer) ? 0 : 1);
-				RecordUnionBurstAndSkyboundArt(player.HandCardList[i], jsonData2);
-				JsonData jsonData3 = CreateDetailInfo(player.BattleMgr.DetailMgr.DetailPanelControl, player.HandCardList[i], true);
+				JsonData handCardInfo = CreateCardInfo(player.HandCardList[i], true, false, false, false, true);
+				handCardInfo[2.ToString()] = ((!player.HandCardList[i].IsPlayer) ? 0 : 1);
+				RecordUnionBurstAndSkyboundArt(player.HandCardList[i], handCardInfo);
+				JsonData detailInfo = CreateDetailInfo(player.BattleMgr.DetailMgr.DetailPanelControl, player.HandCardList[i], true);
 				// Detail-panel data is attached only when it has at least one key, which keeps
 				// unchanged hand cards small.
-				if (jsonData3.Keys.Count > 0)
+				if (detailInfo.Keys.Count > 0)
 				{
-					jsonData2[28.ToString()] = jsonData3;
+					handCardInfo[28.ToString()] = detailInfo;
 				}
-				jsonData[45.ToString()].Add(jsonData2);
+				jsonData[45.ToString()].Add(handCardInfo);
 			}
 			jsonData[46.ToString()] = new JsonData();
 			jsonData[46.ToString()].SetJsonType(JsonType.Array);
 			for (int j = 0; j < player.ClassAndInPlayCardList.Count; j++)
 			{
-				JsonData jsonData4 = CreateCardInfo(player.ClassAndInPlayCardList[j], false, false, false, false);
-				CreateInplayCardData(jsonData4, player.ClassAndInPlayCardList[j], player, true, false, false);
-				RecordUnionBurstAndSkyboundArt(player.ClassAndInPlayCardList[j], jsonData4);
-				jsonData[46.ToString()].Add(jsonData4);
+				JsonData inPlayCardInfo = CreateCardInfo(player.ClassAndInPlayCardList[j], false, false, false, false);
+				CreateInplayCardData(inPlayCardInfo, player.ClassAndInPlayCardList[j], player, true, false, false);
+				RecordUnionBurstAndSkyboundArt(player.ClassAndInPlayCardList[j], inPlayCardInfo);
+				jsonData[46.ToString()].Add(inPlayCardInfo);
 			}
 			jsonData[52.ToString()] = new JsonData();
 			jsonData[52.ToString()].SetJsonType(JsonType.Array);
 			for (int k = 0; k < player.DeckCardList.Count; k++)
 			{
-				JsonData jsonData5 = CreateCardInfo(player.DeckCardList[k], false, true, false, true, true);
+				JsonData deckCardInfo = CreateCardInfo(player.DeckCardList[k], false, true, false, true, true);
 				if (player.DeckSkillCardList.Contains(player.DeckCardList[k]) || player.GameAddUpdateDeckCards.Contains(player.DeckCardList[k]))
 				{
-					RecordSkillDescriptionValueListText(player.DeckCardList[k], jsonData5, false, false, null);
+					RecordSkillDescriptionValueListText(player.DeckCardList[k], deckCardInfo, false, false, null);
 				}
-				jsonData[52.ToString()].Add(jsonData5);
+				jsonData[52.ToString()].Add(deckCardInfo);
 			}
 			List<BattleCardBase> playerPlayedCard = BattleLogManager.GetInstance().PlayerPlayedCard;
-			JsonData jsonData6 = new JsonData();
-			jsonData6.SetJsonType(JsonType.Array);
-			JsonData jsonData7 = new JsonData();
-			jsonData7.SetJsonType(JsonType.Array);
+			JsonData playedIndexes = new JsonData();
+			playedIndexes.SetJsonType(JsonType.Array);
+			JsonData playedCardIds = new JsonData();
+			playedCardIds.SetJsonType(JsonType.Array);
 			for (int l = 0; l < playerPlayedCard.Count; l++)
 			{
-				jsonData6.Add(playerPlayedCard[l].Index);
-				jsonData7.Add(playerPlayedCard[l].EquitedCardId);
+				playedIndexes.Add(playerPlayedCard[l].Index);
+				playedCardIds.Add(playerPlayedCard[l].EquitedCardId);
 			}
-			jsonData[101.ToString()] = jsonData6;
-			jsonData[102.ToString()] = jsonData7;
+			jsonData[101.ToString()] = playedIndexes;
+			jsonData[102.ToString()] = playedCardIds;
 			List<BattleCardBase> playerDestroyedCard = BattleLogManager.GetInstance().PlayerDestroyedCard;
-			JsonData jsonData8 = new JsonData();
-			jsonData8.SetJsonType(JsonType.Array);
+			JsonData destroyedIndexes = new JsonData();
+			destroyedIndexes.SetJsonType(JsonType.Array);
 			for (int m = 0; m < playerDestroyedCard.Count; m++)
 			{
-				jsonData8.Add(playerDestroyedCard[m].Index);
+				destroyedIndexes.Add(playerDestroyedCard[m].Index);
 			}
-			jsonData[103.ToString()] = jsonData8;
+			jsonData[103.ToString()] = destroyedIndexes;
 			jsonData[104.ToString()] = CreateFusionCardData(BattleLogManager.GetInstance().PlayerFusionCard);
 			return jsonData;
 		}
@@ -452,9 +452,9 @@ namespace Wizard.Battle.Replay
 			jsonData[45.ToString()].SetJsonType(JsonType.Array);
 			for (int i = 0; i < enemy.HandCardList.Count; i++)
 			{
-				JsonData jsonData2 = CreateCardInfo(enemy.HandCardList[i], true, true, false, false, true);
-				jsonData2[2.ToString()] = ((!enemy.HandCardList[i].IsPlayer) ? 0 : 1);
-				jsonData[45.ToString()].Add(jsonData2);
+				JsonData handCardInfo = CreateCardInfo(enemy.HandCardList[i], true, true, false, false, true);
+				handCardInfo[2.ToString()] = ((!enemy.HandCardList[i].IsPlayer) ? 0 : 1);
+				jsonData[45.ToString()].Add(handCardInfo);
 			}
 			// The hand size is stored separately from the hand array.
 			jsonData[47.ToString()] = enemy.HandCardList.Count();
@@ -462,10 +462,10 @@ namespace Wizard.Battle.Replay
 			jsonData[46.ToString()].SetJsonType(JsonType.Array);
 			for (int j = 0; j < enemy.ClassAndInPlayCardList.Count; j++)
 			{
-				JsonData jsonData3 = CreateCardInfo(enemy.ClassAndInPlayCardList[j], false, false, false, false, true);
-				CreateInplayCardData(jsonData3, enemy.ClassAndInPlayCardList[j], enemy, true, false, false);
-				RecordUnionBurstAndSkyboundArt(enemy.ClassAndInPlayCardList[j], jsonData3);
-				jsonData[46.ToString()].Add(jsonData3);
+				JsonData inPlayCardInfo = CreateCardInfo(enemy.ClassAndInPlayCardList[j], false, false, false, false, true);
+				CreateInplayCardData(inPlayCardInfo, enemy.ClassAndInPlayCardList[j], enemy, true, false, false);
+				RecordUnionBurstAndSkyboundArt(enemy.ClassAndInPlayCardList[j], inPlayCardInfo);
+				jsonData[46.ToString()].Add(inPlayCardInfo);
 			}
 			jsonData[52.ToString()] = new JsonData();
 			jsonData[52.ToString()].SetJsonType(JsonType.Array);
@@ -474,25 +474,25 @@ namespace Wizard.Battle.Replay
 				jsonData[52.ToString()].Add(CreateCardInfo(enemy.DeckCardList[k], false, true, false, true, true));
 			}
 			List<BattleCardBase> enemyPlayedCard = BattleLogManager.GetInstance().EnemyPlayedCard;
-			JsonData jsonData4 = new JsonData();
-			jsonData4.SetJsonType(JsonType.Array);
-			JsonData jsonData5 = new JsonData();
-			jsonData5.SetJsonType(JsonType.Array);
+			JsonData playedIndexes = new JsonData();
+			playedIndexes.SetJsonType(JsonType.Array);
+			JsonData playedCardIds = new JsonData();
+			playedCardIds.SetJsonType(JsonType.Array);
 			for (int l = 0; l < enemyPlayedCard.Count; l++)
 			{
-				jsonData4.Add(enemyPlayedCard[l].Index);
-				jsonData5.Add(enemyPlayedCard[l].EquitedCardId);
+				playedIndexes.Add(enemyPlayedCard[l].Index);
+				playedCardIds.Add(enemyPlayedCard[l].EquitedCardId);
 			}
-			jsonData[101.ToString()] = jsonData4;
-			jsonData[102.ToString()] = jsonData5;
+			jsonData[101.ToString()] = playedIndexes;
+			jsonData[102.ToString()] = playedCardIds;
 			List<BattleCardBase> enemyDestroyedCard = BattleLogManager.GetInstance().EnemyDestroyedCard;
-			JsonData jsonData6 = new JsonData();
-			jsonData6.SetJsonType(JsonType.Array);
+			JsonData destroyedIndexes = new JsonData();
+			destroyedIndexes.SetJsonType(JsonType.Array);
 			for (int m = 0; m < enemyDestroyedCard.Count; m++)
 			{
-				jsonData6.Add(enemyDestroyedCard[m].Index);
+				destroyedIndexes.Add(enemyDestroyedCard[m].Index);
 			}
-			jsonData[103.ToString()] = jsonData6;
+			jsonData[103.ToString()] = destroyedIndexes;
 			jsonData[104.ToString()] = CreateFusionCardData(BattleLogManager.GetInstance().EnemyFusionCard);
 			return jsonData;
 		}
@@ -508,20 +508,20 @@ namespace Wizard.Battle.Replay
 			int index = 0;
 			for (int count = fusionCardList.Count; index < count; index++)
 			{
-				JsonData jsonData2 = new JsonData();
+				JsonData fusionCardInfo = new JsonData();
 				BattleCardBase battleCardBase = fusionCardList[index];
-				jsonData2[0.ToString()] = battleCardBase.CardId;
-				jsonData2[1.ToString()] = battleCardBase.Index;
+				fusionCardInfo[0.ToString()] = battleCardBase.CardId;
+				fusionCardInfo[1.ToString()] = battleCardBase.Index;
 				if (!(battleCardBase is NullBattleCard) && battleCardBase.FusionIngredients.Count > 0)
 				{
-					jsonData2[14.ToString()] = CreateFusionIngredientCardData(battleCardBase.FusionIngredients);
+					fusionCardInfo[14.ToString()] = CreateFusionIngredientCardData(battleCardBase.FusionIngredients);
 				}
 				// The flag stays set only while the description values are recorded, and is
 				// cleared right after for each card.
 				battleCardBase.IsRecordingFusionInfo = true;
-				RecordSkillDescriptionValueListText(battleCardBase, jsonData2, false, false, null);
+				RecordSkillDescriptionValueListText(battleCardBase, fusionCardInfo, false, false, null);
 				battleCardBase.IsRecordingFusionInfo = false;
-				jsonData.Add(jsonData2);
+				jsonData.Add(fusionCardInfo);
 			}
 			return jsonData;
 		}
@@ -555,13 +555,13 @@ namespace Wizard.Battle.Replay
 			{
 				if (card.Tribe != null)
 				{
-					JsonData jsonData2 = new JsonData();
-					jsonData2.SetJsonType(JsonType.Array);
+					JsonData tribes = new JsonData();
+					tribes.SetJsonType(JsonType.Array);
 					for (int i = 0; i < card.Tribe.Count; i++)
 					{
-						jsonData2.Add((int)card.Tribe.ElementAt(i));
+						tribes.Add((int)card.Tribe.ElementAt(i));
 					}
-					jsonData[92.ToString()] = jsonData2;
+					jsonData[92.ToString()] = tribes;
 				}
 			}
 			if (card.IsChantField && card.IsInplay)
@@ -595,10 +595,10 @@ namespace Wizard.Battle.Replay
 			{
 				jsonData[8.ToString()] = ((!card.IsEvolution) ? 0 : 1);
 			}
-			JsonData jsonData3 = CreateParameterModifierList(card);
-			if (jsonData3.Count > 0)
+			JsonData modifierList = CreateParameterModifierList(card);
+			if (modifierList.Count > 0)
 			{
-				jsonData[10.ToString()] = jsonData3;
+				jsonData[10.ToString()] = modifierList;
 			}
 			// A card with id 0 and index 0 stops after cost and stat modifiers, so it never gets a
 			// fixed-cost index, frame effect or description values.
@@ -640,92 +640,92 @@ namespace Wizard.Battle.Replay
 			{
 				for (int i = 0; i < card.SkillApplyInformation.OffenseModifierList.Count; i++)
 				{
-					JsonData jsonData3 = new JsonData();
+					JsonData offenseModifier = new JsonData();
 					OffenseAddModifier offenseAddModifier = card.SkillApplyInformation.OffenseModifierList[i] as OffenseAddModifier;
 					if (offenseAddModifier != null)
 					{
-						jsonData3[117.ToString()] = 0;
-						jsonData3[118.ToString()] = offenseAddModifier.Offense;
+						offenseModifier[117.ToString()] = 0;
+						offenseModifier[118.ToString()] = offenseAddModifier.Offense;
 					}
 					else
 					{
 						OffenseSetModifier offenseSetModifier = card.SkillApplyInformation.OffenseModifierList[i] as OffenseSetModifier;
 						if (offenseSetModifier != null)
 						{
-							jsonData3[117.ToString()] = 2;
-							jsonData3[118.ToString()] = offenseSetModifier.Offense;
+							offenseModifier[117.ToString()] = 2;
+							offenseModifier[118.ToString()] = offenseSetModifier.Offense;
 						}
 						else
 						{
 							OffenseMultiplyModifier offenseMultiplyModifier = card.SkillApplyInformation.OffenseModifierList[i] as OffenseMultiplyModifier;
 							if (offenseMultiplyModifier != null)
 							{
-								jsonData3[117.ToString()] = 1;
-								jsonData3[118.ToString()] = offenseMultiplyModifier.Multipli;
+								offenseModifier[117.ToString()] = 1;
+								offenseModifier[118.ToString()] = offenseMultiplyModifier.Multipli;
 							}
 						}
 					}
-					jsonData.Add(jsonData3);
+					jsonData.Add(offenseModifier);
 				}
 			}
 			if (card.IsUnit || card.IsClass)
 			{
 				for (int j = 0; j < card.SkillApplyInformation.LifeModifierList.Count; j++)
 				{
-					JsonData jsonData4 = new JsonData();
+					JsonData lifeModifier = new JsonData();
 					MaxLifeAddModifier maxLifeAddModifier = card.SkillApplyInformation.LifeModifierList[j] as MaxLifeAddModifier;
 					if (maxLifeAddModifier != null)
 					{
-						jsonData4[117.ToString()] = 6;
-						jsonData4[118.ToString()] = maxLifeAddModifier.Life;
+						lifeModifier[117.ToString()] = 6;
+						lifeModifier[118.ToString()] = maxLifeAddModifier.Life;
 					}
 					else
 					{
 						MaxLifeSetModifier maxLifeSetModifier = card.SkillApplyInformation.LifeModifierList[j] as MaxLifeSetModifier;
 						if (maxLifeSetModifier != null)
 						{
-							jsonData4[117.ToString()] = 7;
-							jsonData4[118.ToString()] = maxLifeSetModifier.Life;
+							lifeModifier[117.ToString()] = 7;
+							lifeModifier[118.ToString()] = maxLifeSetModifier.Life;
 						}
 						else
 						{
 							LifeAddModifier lifeAddModifier = card.SkillApplyInformation.LifeModifierList[j] as LifeAddModifier;
 							if (lifeAddModifier != null)
 							{
-								jsonData4[117.ToString()] = 3;
-								jsonData4[118.ToString()] = lifeAddModifier.Life;
+								lifeModifier[117.ToString()] = 3;
+								lifeModifier[118.ToString()] = lifeAddModifier.Life;
 							}
 							else
 							{
 								LifeSetModifier lifeSetModifier = card.SkillApplyInformation.LifeModifierList[j] as LifeSetModifier;
 								if (lifeSetModifier != null)
 								{
-									jsonData4[117.ToString()] = 5;
-									jsonData4[118.ToString()] = lifeSetModifier.Life;
+									lifeModifier[117.ToString()] = 5;
+									lifeModifier[118.ToString()] = lifeSetModifier.Life;
 								}
 								else
 								{
 									LifeMultiplyModifier lifeMultiplyModifier = card.SkillApplyInformation.LifeModifierList[j] as LifeMultiplyModifier;
 									if (lifeMultiplyModifier != null)
 									{
-										jsonData4[117.ToString()] = 4;
-										jsonData4[118.ToString()] = lifeMultiplyModifier.Multipli;
+										lifeModifier[117.ToString()] = 4;
+										lifeModifier[118.ToString()] = lifeMultiplyModifier.Multipli;
 									}
 									else
 									{
 										DamageCardParameterModifier damageCardParameterModifier = card.SkillApplyInformation.LifeModifierList[j] as DamageCardParameterModifier;
 										if (damageCardParameterModifier != null)
 										{
-											jsonData4[117.ToString()] = 8;
-											jsonData4[118.ToString()] = damageCardParameterModifier.Value;
+											lifeModifier[117.ToString()] = 8;
+											lifeModifier[118.ToString()] = damageCardParameterModifier.Value;
 										}
 										else
 										{
 											HealCardParameterModifier healCardParameterModifier = card.SkillApplyInformation.LifeModifierList[j] as HealCardParameterModifier;
 											if (healCardParameterModifier != null)
 											{
-												jsonData4[117.ToString()] = 9;
-												jsonData4[118.ToString()] = healCardParameterModifier.Value;
+												lifeModifier[117.ToString()] = 9;
+												lifeModifier[118.ToString()] = healCardParameterModifier.Value;
 											}
 										}
 									}
@@ -733,7 +733,7 @@ namespace Wizard.Battle.Replay
 							}
 						}
 					}
-					jsonData.Add(jsonData4);
+					jsonData.Add(lifeModifier);
 				}
 			}
 			// As in CreateCardInfo, a card with id 0 and index 0 gets no cost modifiers.
@@ -743,32 +743,32 @@ namespace Wizard.Battle.Replay
 			}
 			for (int k = 0; k < card.CostModifierList.Count; k++)
 			{
-				JsonData jsonData5 = new JsonData();
+				JsonData costModifier = new JsonData();
 				if (card.CostModifierList[k] is CostHalfRoundUpModifier)
 				{
-					jsonData5[117.ToString()] = 10;
+					costModifier[117.ToString()] = 10;
 					// Halving the cost carries no amount, so -1 fills the value slot.
-					jsonData5[118.ToString()] = -1;
+					costModifier[118.ToString()] = -1;
 				}
 				else
 				{
 					CostAddModifier costAddModifier = card.CostModifierList[k] as CostAddModifier;
 					if (costAddModifier != null)
 					{
-						jsonData5[117.ToString()] = 11;
-						jsonData5[118.ToString()] = costAddModifier.Cost;
+						costModifier[117.ToString()] = 11;
+						costModifier[118.ToString()] = costAddModifier.Cost;
 					}
 					else
 					{
 						CostSetModifier costSetModifier = card.CostModifierList[k] as CostSetModifier;
 						if (costSetModifier != null)
 						{
-							jsonData5[117.ToString()] = 12;
-							jsonData5[118.ToString()] = costSetModifier.Cost;
+							costModifier[117.ToString()] = 12;
+							costModifier[118.ToString()] = costSetModifier.Cost;
 						}
 					}
 				}
-				jsonData.Add(jsonData5);
+				jsonData.Add(costModifier);
 			}
 			return jsonData;
 		}
