@@ -23,13 +23,13 @@ namespace Wizard.Battle.Replay
             // the key as optional rather than expect an empty array.
             if (recordParameter.RandomArray != null)
             {
-                JsonData jsonData2 = new JsonData();
-                jsonData2.SetJsonType(JsonType.Array);
+                JsonData randomArray = new JsonData();
+                randomArray.SetJsonType(JsonType.Array);
                 for (int i = 0; i < recordParameter.RandomArray.Count(); i++)
                 {
-                    jsonData2.Add(recordParameter.RandomArray[i]);
+                    randomArray.Add(recordParameter.RandomArray[i]);
                 }
-                jsonData[((int)Key.RandomArray).ToString()] = jsonData2;
+                jsonData[((int)Key.RandomArray).ToString()] = randomArray;
             }
             jsonData[((int)Key.CardWithCount).ToString()] = recordParameter.CardWithCount;
             jsonData[((int)Key.LogItemType).ToString()] = (int)recordParameter.LogItemType;
@@ -54,20 +54,20 @@ namespace Wizard.Battle.Replay
             // drain battle and a drain entry exists, that entry is taken out, the new entry is
             // appended, and the drain entry is appended again after it. With no earlier drain
             // entry, IsDrainBattle is forced to false so nothing is removed or re-added.
-            LitJson.JsonData jsonData3 = _currentBattleLogJsonDataList.LastOrDefault((JsonData j) => j[((int)Key.IsDrain).ToString()].ToInt() == 1);
+            LitJson.JsonData drainLog = _currentBattleLogJsonDataList.LastOrDefault((JsonData j) => j[((int)Key.IsDrain).ToString()].ToInt() == 1);
             // The &= clears the caller's IsDrainBattle flag on the parameter object itself
             // whenever no drain entry was found, so the caller sees the adjusted value after this
             // call.
-            recordParameter.IsDrainBattle &= (jsonData3 != null);
+            recordParameter.IsDrainBattle &= (drainLog != null);
             if (recordParameter.IsDrainBattle)
             {
-                _currentBattleLogJsonDataList.Remove(jsonData3);
+                _currentBattleLogJsonDataList.Remove(drainLog);
             }
 
             _currentBattleLogJsonDataList.Add(jsonData);
             if (recordParameter.IsDrainBattle)
             {
-                _currentBattleLogJsonDataList.Add(jsonData3);
+                _currentBattleLogJsonDataList.Add(drainLog);
             }
         }
 
@@ -171,13 +171,13 @@ namespace Wizard.Battle.Replay
             LitJson.JsonData jsonData = new LitJson.JsonData();
             jsonData[((int)Key.ReplayOperationType).ToString()] = 56;
             jsonData[((int)Key.OwnerCardName).ToString()] = ownerCard.GetName();
-            LitJson.JsonData jsonData2 = new LitJson.JsonData();
-            jsonData2.SetJsonType(JsonType.Array);
+            LitJson.JsonData targetCardNames = new LitJson.JsonData();
+            targetCardNames.SetJsonType(JsonType.Array);
             for (int i = 0; i < targetCards.Count; i++)
             {
-                jsonData2.Add(targetCards[i].GetName());
+                targetCardNames.Add(targetCards[i].GetName());
             }
-            jsonData[((int)Key.TargetCardNameList).ToString()] = jsonData2;
+            jsonData[((int)Key.TargetCardNameList).ToString()] = targetCardNames;
             _currentOperationJsonData.Add(jsonData);
         }
 
@@ -277,13 +277,13 @@ namespace Wizard.Battle.Replay
             jsonData[((int)Key.ReplayOperationType).ToString()] = 57;
             jsonData[((int)Key.IsPlayer).ToString()] = ((!card.IsPlayer) ? 0 : 1);
             jsonData[((int)Key.OwnerCardName).ToString()] = card.GetName();
-            LitJson.JsonData jsonData2 = new LitJson.JsonData();
-            jsonData2.SetJsonType(JsonType.Array);
+            LitJson.JsonData targetCardNames = new LitJson.JsonData();
+            targetCardNames.SetJsonType(JsonType.Array);
             for (int i = 0; i < targetCards.Count; i++)
             {
-                jsonData2.Add(targetCards[i].GetName());
+                targetCardNames.Add(targetCards[i].GetName());
             }
-            jsonData[((int)Key.TargetCardNameList).ToString()] = jsonData2;
+            jsonData[((int)Key.TargetCardNameList).ToString()] = targetCardNames;
             // A show-skill-effect operation is recorded only when a staged effect exists. Without
             // one the operation is dropped entirely, unlike the other callers of SetEffectData.
             if (SetEffectData(jsonData))
@@ -328,13 +328,13 @@ namespace Wizard.Battle.Replay
         {
             LitJson.JsonData jsonData = new LitJson.JsonData();
             jsonData[((int)Key.ReplayOperationType).ToString()] = 59;
-            LitJson.JsonData jsonData2 = new LitJson.JsonData();
-            jsonData2.SetJsonType(JsonType.Array);
+            LitJson.JsonData targetCardNames = new LitJson.JsonData();
+            targetCardNames.SetJsonType(JsonType.Array);
             for (int i = 0; i < cards.Count; i++)
             {
-                jsonData2.Add(cards[i].GetName());
+                targetCardNames.Add(cards[i].GetName());
             }
-            jsonData[((int)Key.TargetCardNameList).ToString()] = jsonData2;
+            jsonData[((int)Key.TargetCardNameList).ToString()] = targetCardNames;
             _currentOperationJsonData.Add(jsonData);
         }
 
@@ -349,24 +349,24 @@ namespace Wizard.Battle.Replay
             // are stored together as a nested object.
             if (tribe.TribeTypeList != null)
             {
-                LitJson.JsonData jsonData2 = new LitJson.JsonData();
-                LitJson.JsonData jsonData3 = new LitJson.JsonData();
-                jsonData3.SetJsonType(JsonType.Array);
+                LitJson.JsonData tribeInfo = new LitJson.JsonData();
+                LitJson.JsonData tribeTypes = new LitJson.JsonData();
+                tribeTypes.SetJsonType(JsonType.Array);
                 for (int j = 0; j < tribe.TribeTypeList.Count; j++)
                 {
-                    jsonData3.Add((int)tribe.TribeTypeList.ElementAt(j));
+                    tribeTypes.Add((int)tribe.TribeTypeList.ElementAt(j));
                 }
-                jsonData2[((int)Key.TribeChangeType).ToString()] = (int)tribe.ChangeType;
-                jsonData2[((int)Key.TribeTypeList).ToString()] = jsonData3;
-                jsonData[((int)Key.TribeInfo).ToString()] = jsonData2;
+                tribeInfo[((int)Key.TribeChangeType).ToString()] = (int)tribe.ChangeType;
+                tribeInfo[((int)Key.TribeTypeList).ToString()] = tribeTypes;
+                jsonData[((int)Key.TribeInfo).ToString()] = tribeInfo;
             }
-            LitJson.JsonData jsonData4 = new LitJson.JsonData();
-            jsonData4.SetJsonType(JsonType.Array);
+            LitJson.JsonData targetCardNames = new LitJson.JsonData();
+            targetCardNames.SetJsonType(JsonType.Array);
             for (int k = 0; k < targetCards.Count; k++)
             {
-                jsonData4.Add(targetCards[k].GetName());
+                targetCardNames.Add(targetCards[k].GetName());
             }
-            jsonData[((int)Key.TargetCardNameList).ToString()] = jsonData4;
+            jsonData[((int)Key.TargetCardNameList).ToString()] = targetCardNames;
             // The staged effect is attached if there is one, but the operation is recorded either
             // way.
             SetEffectData(jsonData);
@@ -382,13 +382,13 @@ namespace Wizard.Battle.Replay
             }
             LitJson.JsonData jsonData = new LitJson.JsonData();
             jsonData[((int)Key.ReplayOperationType).ToString()] = 61;
-            LitJson.JsonData jsonData2 = new LitJson.JsonData();
-            jsonData2.SetJsonType(JsonType.Array);
+            LitJson.JsonData targetCardNames = new LitJson.JsonData();
+            targetCardNames.SetJsonType(JsonType.Array);
             for (int i = 0; i < targetCards.Count; i++)
             {
-                jsonData2.Add(targetCards[i].GetName());
+                targetCardNames.Add(targetCards[i].GetName());
             }
-            jsonData[((int)Key.TargetCardNameList).ToString()] = jsonData2;
+            jsonData[((int)Key.TargetCardNameList).ToString()] = targetCardNames;
             _currentOperationJsonData.Add(jsonData);
         }
 
@@ -406,13 +406,13 @@ namespace Wizard.Battle.Replay
             jsonData[((int)Key.ReplayOperationType).ToString()] = 63;
             jsonData[((int)Key.IsPlayer).ToString()] = ((!ownerCard.IsPlayer) ? 0 : 1);
             jsonData[((int)Key.OwnerCardName).ToString()] = ownerCard.GetName();
-            LitJson.JsonData jsonData2 = new LitJson.JsonData();
-            jsonData2.SetJsonType(JsonType.Array);
+            LitJson.JsonData targetCardNames = new LitJson.JsonData();
+            targetCardNames.SetJsonType(JsonType.Array);
             for (int i = 0; i < targetCards.Count; i++)
             {
-                jsonData2.Add(targetCards[i].GetName());
+                targetCardNames.Add(targetCards[i].GetName());
             }
-            jsonData[((int)Key.TargetCardNameList).ToString()] = jsonData2;
+            jsonData[((int)Key.TargetCardNameList).ToString()] = targetCardNames;
             SetEffectData(jsonData);
             _currentOperationJsonData.Add(jsonData);
         }
@@ -423,13 +423,13 @@ namespace Wizard.Battle.Replay
             jsonData[((int)Key.ReplayOperationType).ToString()] = 64;
             jsonData[((int)Key.IsPlayer).ToString()] = ((!ownerCard.IsPlayer) ? 0 : 1);
             jsonData[((int)Key.OwnerCardName).ToString()] = ownerCard.GetName();
-            LitJson.JsonData jsonData2 = new LitJson.JsonData();
-            jsonData2.SetJsonType(JsonType.Array);
+            LitJson.JsonData targetCardNames = new LitJson.JsonData();
+            targetCardNames.SetJsonType(JsonType.Array);
             for (int i = 0; i < targetCards.Count; i++)
             {
-                jsonData2.Add(targetCards[i].GetName());
+                targetCardNames.Add(targetCards[i].GetName());
             }
-            jsonData[((int)Key.TargetCardNameList).ToString()] = jsonData2;
+            jsonData[((int)Key.TargetCardNameList).ToString()] = targetCardNames;
             _currentOperationJsonData.Add(jsonData);
         }
 
@@ -439,13 +439,13 @@ namespace Wizard.Battle.Replay
             jsonData[((int)Key.ReplayOperationType).ToString()] = 65;
             jsonData[((int)Key.IsPlayer).ToString()] = ((!ownerCard.IsPlayer) ? 0 : 1);
             jsonData[((int)Key.OwnerCardName).ToString()] = ownerCard.GetName();
-            LitJson.JsonData jsonData2 = new LitJson.JsonData();
-            jsonData2.SetJsonType(JsonType.Array);
+            LitJson.JsonData targetCardNames = new LitJson.JsonData();
+            targetCardNames.SetJsonType(JsonType.Array);
             for (int i = 0; i < targetCards.Count; i++)
             {
-                jsonData2.Add(targetCards[i].GetName());
+                targetCardNames.Add(targetCards[i].GetName());
             }
-            jsonData[((int)Key.TargetCardNameList).ToString()] = jsonData2;
+            jsonData[((int)Key.TargetCardNameList).ToString()] = targetCardNames;
             SetEffectData(jsonData);
             _currentOperationJsonData.Add(jsonData);
         }
@@ -454,8 +454,8 @@ namespace Wizard.Battle.Replay
         {
             LitJson.JsonData jsonData = new LitJson.JsonData();
             jsonData[((int)Key.ReplayOperationType).ToString()] = 66;
-            LitJson.JsonData jsonData2 = new LitJson.JsonData();
-            jsonData2.SetJsonType(JsonType.Array);
+            LitJson.JsonData cardInfoList = new LitJson.JsonData();
+            cardInfoList.SetJsonType(JsonType.Array);
             for (int i = 0; i < player.HandCardList.Count; i++)
             {
                 // At turn start every player hand card is listed. Otherwise cards just added to
@@ -464,20 +464,20 @@ namespace Wizard.Battle.Replay
                 if (_isTurnStart || !_addToHandCardIndex.Contains(player.HandCardList[i].Index))
                 {
                     BattleCardView battleCardView = player.HandCardList[i].BattleCardView;
-                    LitJson.JsonData jsonData3 = new LitJson.JsonData();
-                    jsonData3[((int)Key.CardIndex).ToString()] = player.HandCardList[i].Index;
-                    jsonData3[((int)Key.IsPlayer).ToString()] = 1;
-                    jsonData3[((int)Key.HandCardFrameEffectType).ToString()] = (int)player.HandCardList[i].GetHandCardFrameEffectType(true);
-                    jsonData3[((int)Key.IsPlayable).ToString()] = ((!player.HandCardList[i].Movable(true, false, BattleCardBase.CHECK_CONDITION_MUTATIONSKILL_TYPE.NONE, true)) ? 0 : 1);
-                    RecordSkillDescriptionValueListText(player.HandCardList[i], jsonData3, true, false, null);
-                    RecordUnionBurstAndSkyboundArt(player.HandCardList[i], jsonData3);
-                    LitJson.JsonData jsonData4 = CreateDetailInfo(player.BattleMgr.DetailMgr.DetailPanelControl, player.HandCardList[i], false);
+                    LitJson.JsonData playerCardInfo = new LitJson.JsonData();
+                    playerCardInfo[((int)Key.CardIndex).ToString()] = player.HandCardList[i].Index;
+                    playerCardInfo[((int)Key.IsPlayer).ToString()] = 1;
+                    playerCardInfo[((int)Key.HandCardFrameEffectType).ToString()] = (int)player.HandCardList[i].GetHandCardFrameEffectType(true);
+                    playerCardInfo[((int)Key.IsPlayable).ToString()] = ((!player.HandCardList[i].Movable(true, false, BattleCardBase.CHECK_CONDITION_MUTATIONSKILL_TYPE.NONE, true)) ? 0 : 1);
+                    RecordSkillDescriptionValueListText(player.HandCardList[i], playerCardInfo, true, false, null);
+                    RecordUnionBurstAndSkyboundArt(player.HandCardList[i], playerCardInfo);
+                    LitJson.JsonData detailInfo = CreateDetailInfo(player.BattleMgr.DetailMgr.DetailPanelControl, player.HandCardList[i], false);
                     // Detail info is written only when it is non-empty.
-                    if (jsonData4.Keys.Count > 0)
+                    if (detailInfo.Keys.Count > 0)
                     {
-                        jsonData3[((int)Key.DetailInfo).ToString()] = jsonData4;
+                        playerCardInfo[((int)Key.DetailInfo).ToString()] = detailInfo;
                     }
-                    jsonData2.Add(jsonData3);
+                    cardInfoList.Add(playerCardInfo);
                 }
             }
             for (int j = 0; j < enemy.HandCardList.Count; j++)
@@ -487,21 +487,21 @@ namespace Wizard.Battle.Replay
                 if (BattleLogManager.GetInstance().EnemyFusionCard.Any((BattleCardBase c) => c.Index == enemy.HandCardList[j].Index))
                 {
                     BattleCardView battleCardView2 = enemy.HandCardList[j].BattleCardView;
-                    LitJson.JsonData jsonData5 = new LitJson.JsonData();
-                    jsonData5[((int)Key.CardIndex).ToString()] = enemy.HandCardList[j].Index;
-                    jsonData5[((int)Key.IsPlayer).ToString()] = 0;
-                    RecordSkillDescriptionValueListText(enemy.HandCardList[j], jsonData5, true, false, null);
-                    jsonData2.Add(jsonData5);
+                    LitJson.JsonData enemyCardInfo = new LitJson.JsonData();
+                    enemyCardInfo[((int)Key.CardIndex).ToString()] = enemy.HandCardList[j].Index;
+                    enemyCardInfo[((int)Key.IsPlayer).ToString()] = 0;
+                    RecordSkillDescriptionValueListText(enemy.HandCardList[j], enemyCardInfo, true, false, null);
+                    cardInfoList.Add(enemyCardInfo);
                 }
             }
-            jsonData[((int)Key.CardInfoList).ToString()] = jsonData2;
+            jsonData[((int)Key.CardInfoList).ToString()] = cardInfoList;
             // This is 1 only when immediate and not in a composite selection.
             jsonData[((int)Key.IsPlayabilityWithTaskActionRegion).ToString()] = ((!_isImmediate || _isCompSelect) ? 0 : 1);
             if (_latestEvolveData != null)
             {
                 // The latest evolve entry shares the same card info array object, not a copy.
-                // Later edits to jsonData2 therefore show in both places.
-                _latestEvolveData[((int)Key.CardInfoList).ToString()] = jsonData2;
+                // Later edits to cardInfoList therefore show in both places.
+                _latestEvolveData[((int)Key.CardInfoList).ToString()] = cardInfoList;
             }
             if (!_isTurnStart && _latestAddToHandCardInfoList.Count > 0)
             {
@@ -509,17 +509,17 @@ namespace Wizard.Battle.Replay
                 {
                     // The card index is read back as a string and parsed, so it matches whether it
                     // was stored as a number or as text.
-                    LitJson.JsonData jsonData7 = _latestAddToHandCardInfoList.FirstOrDefault((JsonData d) => Convert.ToInt32(d[((int)Key.CardIndex).ToString()].ToString()) == player.HandCardList[k].Index);
-                    if (jsonData7 != null)
+                    LitJson.JsonData addedCardInfo = _latestAddToHandCardInfoList.FirstOrDefault((JsonData d) => Convert.ToInt32(d[((int)Key.CardIndex).ToString()].ToString()) == player.HandCardList[k].Index);
+                    if (addedCardInfo != null)
                     {
-                        jsonData7[((int)Key.IsPlayer).ToString()] = ((!player.HandCardList[k].IsPlayer) ? 0 : 1);
-                        jsonData7[((int)Key.HandCardFrameEffectType).ToString()] = (int)player.HandCardList[k].GetHandCardFrameEffectType(true);
-                        jsonData7[((int)Key.IsPlayable).ToString()] = ((!player.HandCardList[k].Movable(true, false, BattleCardBase.CHECK_CONDITION_MUTATIONSKILL_TYPE.NONE, true)) ? 0 : 1);
-                        RecordSkillDescriptionValueListText(player.HandCardList[k], jsonData7, true, false, null);
-                        LitJson.JsonData jsonData8 = CreateDetailInfo(player.BattleMgr.DetailMgr.DetailPanelControl, player.HandCardList[k], false);
-                        if (jsonData8.Keys.Count > 0)
+                        addedCardInfo[((int)Key.IsPlayer).ToString()] = ((!player.HandCardList[k].IsPlayer) ? 0 : 1);
+                        addedCardInfo[((int)Key.HandCardFrameEffectType).ToString()] = (int)player.HandCardList[k].GetHandCardFrameEffectType(true);
+                        addedCardInfo[((int)Key.IsPlayable).ToString()] = ((!player.HandCardList[k].Movable(true, false, BattleCardBase.CHECK_CONDITION_MUTATIONSKILL_TYPE.NONE, true)) ? 0 : 1);
+                        RecordSkillDescriptionValueListText(player.HandCardList[k], addedCardInfo, true, false, null);
+                        LitJson.JsonData detailInfo = CreateDetailInfo(player.BattleMgr.DetailMgr.DetailPanelControl, player.HandCardList[k], false);
+                        if (detailInfo.Keys.Count > 0)
                         {
-                            jsonData7[((int)Key.DetailInfo).ToString()] = jsonData8;
+                            addedCardInfo[((int)Key.DetailInfo).ToString()] = detailInfo;
                         }
                     }
                 }
