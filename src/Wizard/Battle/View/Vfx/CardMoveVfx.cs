@@ -35,11 +35,11 @@ namespace Wizard.Battle.View.Vfx
 		public override void Play ()
 		{
 			Transform transform = this._cardView.GameObject.transform;
-			Vector3 vector = this._pos - transform.position;
-			float num = Mathf.Clamp (vector.y * 100f, -15f, 15f);
-			float num2 = Mathf.Clamp (vector.x * -100f, -15f, 15f);
-			transform.rotation = Quaternion.Euler (num, num2, 0f);
-			transform.position += vector * 0.5f;
+			Vector3 offset = this._pos - transform.position;
+			float tiltX = Mathf.Clamp (offset.y * 100f, -15f, 15f);
+			float tiltY = Mathf.Clamp (offset.x * -100f, -15f, 15f);
+			transform.rotation = Quaternion.Euler (tiltX, tiltY, 0f);
+			transform.position += offset * 0.5f;
 			// The card must be a BattleCardBase owned by a BattlePlayer, or the casts throw.
 			GameObject cardMoveEffect = ((BattlePlayer)((BattleCardBase)this._cardView.CardInfo).SelfBattlePlayer).PlayerBattleView.CardMoveEffect;
 			if (null != cardMoveEffect) {
@@ -48,8 +48,8 @@ namespace Wizard.Battle.View.Vfx
 			}
 			// Distance from the effect's previous spot sets slide speed; 0.05 units gives 0.5, 0.1
 			// or more caps at 1.
-			float num3 = Vector2.Distance (this.oldPoint, this._pos);
-			float p = Mathf.Min (1f, num3 * 10f);
+			float moveDistance = Vector2.Distance (this.oldPoint, this._pos);
+			float p = Mathf.Min (1f, moveDistance * 10f);
 			GameMgr.GetIns ().GetSoundMgr ().SetAisac (Se.TYPE.SYS_DRAG_SLIDE, "Speed", p);
 			base.IsEnd = true;
 		}

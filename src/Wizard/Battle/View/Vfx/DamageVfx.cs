@@ -185,10 +185,10 @@ namespace Wizard.Battle.View.Vfx
                 // Example: 235 gives digits 5, 3, 2 on children 0, 1, 2.
                 if (i < numberDigit)
                 {
-                    float num = Mathf.Floor(absoluteValue / Mathf.Pow(10f, i)) % 10f;
+                    float digit = Mathf.Floor(absoluteValue / Mathf.Pow(10f, i)) % 10f;
                     ParticleSystem.TextureSheetAnimationModule textureSheetAnimation = damageChildren[i].textureSheetAnimation;
                     // The digit picks a frame in a sheet of 16 frames, so frame = digit / 16.
-                    ParticleSystem.MinMaxCurve startFrame = new ParticleSystem.MinMaxCurve(num / TEXTURE_SHEET_MAX);
+                    ParticleSystem.MinMaxCurve startFrame = new ParticleSystem.MinMaxCurve(digit / TEXTURE_SHEET_MAX);
                     var xPos = 0f;
                     var particle = damageChildren[i].GetComponent<ParticleSystemRenderer>();
 
@@ -350,11 +350,11 @@ namespace Wizard.Battle.View.Vfx
             int numSections = pts.Length - 3;
             int curPt = Mathf.Min(Mathf.FloorToInt(t * (float)numSections), numSections - 1);
             float u = t * (float)numSections - (float)curPt;
-            float num = pts[curPt];
-            float num2 = pts[curPt + 1];
-            float num3 = pts[curPt + 2];
-            float num4 = pts[curPt + 3];
-            return 0.5f * ((-num + 3f * num2 - 3f * num3 + num4) * (u * u * u) + (2f * num - 5f * num2 + 4f * num3 - num4) * (u * u) + (-num + num3) * u + 2f * num2);
+            float p0 = pts[curPt];
+            float p1 = pts[curPt + 1];
+            float p2 = pts[curPt + 2];
+            float p3 = pts[curPt + 3];
+            return 0.5f * ((-p0 + 3f * p1 - 3f * p2 + p3) * (u * u * u) + (2f * p0 - 5f * p1 + 4f * p2 - p3) * (u * u) + (-p0 + p2) * u + 2f * p1);
         }
     }
 

@@ -149,17 +149,17 @@ namespace Wizard.Battle.View.Vfx
 			{
 				GameObjectExtension.SetLayer(effect1GameObject, 10, true);
 				GameObjectExtension.SetLayer(effect2GameObject, 31, true);
-				ParticleSystem.MainModule main2 = effect2GameObject.GetComponent<ParticleSystem>().main;
+				ParticleSystem.MainModule effect2Main = effect2GameObject.GetComponent<ParticleSystem>().main;
 				// The main particle system and each direct child are shrunk to 0.65 to match the
 				// 0.65 card scale set below; deeper descendants are not visited.
-				main2.startSizeMultiplier *= 0.65f;
-				foreach (Transform item in effect2GameObject.transform)
+				effect2Main.startSizeMultiplier *= 0.65f;
+				foreach (Transform child in effect2GameObject.transform)
 				{
-					ParticleSystem component = item.GetComponent<ParticleSystem>();
-					if (component != null)
+					ParticleSystem childParticleSystem = child.GetComponent<ParticleSystem>();
+					if (childParticleSystem != null)
 					{
-						ParticleSystem.MainModule main3 = component.main;
-						main3.startSizeMultiplier *= 0.65f;
+						ParticleSystem.MainModule childMain = childParticleSystem.main;
+						childMain.startSizeMultiplier *= 0.65f;
 					}
 				}
 				GameObjectExtension.SetLayer(effect3GameObject, 31, true);
@@ -277,24 +277,24 @@ namespace Wizard.Battle.View.Vfx
 				card.BattleCardView.GameObject.transform.localPosition = cardPos;
 				card.BattleCardView.GameObject.transform.rotation = Quaternion.identity;
 				card.BattleCardView.CardWrapObject.SetActive(value: false);
-				GameObject gameObject = GameMgr.GetIns().GetEffectMgr().Start(EffectMgr.EffectType.CMN_CARD_SET_2, cardToPos).GetGameObjIns();
-				gameObject.transform.rotation = Quaternion.identity;
+				GameObject cardSetEffect = GameMgr.GetIns().GetEffectMgr().Start(EffectMgr.EffectType.CMN_CARD_SET_2, cardToPos).GetGameObjIns();
+				cardSetEffect.transform.rotation = Quaternion.identity;
 				// Scale goes from 0.5 up by 0.5 to 1.0 almost instantly.
 				iTween.ScaleAdd(card.BattleCardView.GameObject, iTween.Hash("x", 0.5f, "y", 0.5f, "z", 0.5f, "time", 0.01f, "easetype", iTween.EaseType.easeInOutExpo));
 			}));
 			Register(new EvolveUnitMaskCardInPlayVfx(card.BattleCardView, true));
 			Register(InstantVfx.Create(delegate
 			{
-				GameObject gameObject2 = GameMgr.GetIns().GetEffectMgr().Start(EffectMgr.EffectType.CMN_CARD_SET_3, cardToPos).GetGameObjIns();
+				GameObject fallingEffect = GameMgr.GetIns().GetEffectMgr().Start(EffectMgr.EffectType.CMN_CARD_SET_3, cardToPos).GetGameObjIns();
 				float angle = UnityEngine.Random.value * 360f;
 				// The final field slot is computed here, at play time, and shared through the
 				// captured local with the landing, field effect and evolve effect steps that
 				// follow.
 				cardFinalGlobalPosition = card.SelfBattlePlayer.BattleView.InPlayView.GetPositionInView(card.BattleCardView, isGlobal: true);
 				Vector3 b = cardFinalGlobalPosition + (Vector3)MotionUtils.GetPositionByAngle(angle);
-				Vector3[] path = MotionUtils.GetBezierQuad(gameObject2.transform.position, b, cardFinalGlobalPosition, 10);
+				Vector3[] path = MotionUtils.GetBezierQuad(fallingEffect.transform.position, b, cardFinalGlobalPosition, 10);
 				GameMgr.GetIns().GetSoundMgr().PlaySe(Se.TYPE.SYS_SUMMON_FALL, isLoop: false);
-				iTween.MoveTo(gameObject2, iTween.Hash("path", path, "time", 0.4f, "easetype", iTween.EaseType.easeInQuad));
+				iTween.MoveTo(fallingEffect, iTween.Hash("path", path, "time", 0.4f, "easetype", iTween.EaseType.easeInQuad));
 			}));
 			Register(WaitVfx.Create(0.4f));
 			// Shake strength grows with card cost: cost 5 gives 0.15.
@@ -311,11 +311,11 @@ namespace Wizard.Battle.View.Vfx
 			{
 				card.BattleCardView.GameObject.transform.SetParent(BattleManagerBase.GetIns().GetBattlePlayer(card.IsPlayer).BattleView.SetDeck.transform);
 				MotionUtils.SetLayerAll(card.BattleCardView.GameObject, 10);
-				GameObject gameObject3 = card.BattleCardView.GameObject;
+				GameObject cardObject = card.BattleCardView.GameObject;
 				// Each axis gets a random tilt between -20 and 20 degrees before the card falls
 				// flat.
 				Vector3 eulerAngles = new Vector3(UnityEngine.Random.value * 40f - 20f, UnityEngine.Random.value * 40f - 20f, 0f);
-				gameObject3.transform.position = cardFinalGlobalPosition;
+				cardObject.transform.position = cardFinalGlobalPosition;
 				cardTemplate.SkillIconTemp.gameObject.SetActive(value: false);
 				card.BattleCardView.CardWrapObject.SetActive(value: true);
 				iTween.MoveTo(card.BattleCardView.GameObject, iTween.Hash("z", -0.2f, "time", 0.2f, "easetype", iTween.EaseType.easeOutQuad));
