@@ -100,8 +100,8 @@ namespace Wizard.Battle.Player.ClassCharacter
                 //ラッパー内のクラスのアウトライン表示部分
                 Transform outSide = com.transform.GetChild(0);
                 //烏賊の場合
-                string meshName2 = IsSnCollabSkin ? "md_Encampment_sn_Outside" : "md_Encampment_outside";
-                outSide.GetComponent<MeshFilter>().sharedMesh = Cute.Toolbox.ResourcesManager.LoadObject<Mesh>(Cute.Toolbox.ResourcesManager.GetAssetTypePath(meshName2, Cute.ResourcesManager.AssetLoadPathType.ClassCharaMesh, true), true, false);
+                string outsideMeshName = IsSnCollabSkin ? "md_Encampment_sn_Outside" : "md_Encampment_outside";
+                outSide.GetComponent<MeshFilter>().sharedMesh = Cute.Toolbox.ResourcesManager.LoadObject<Mesh>(Cute.Toolbox.ResourcesManager.GetAssetTypePath(outsideMeshName, Cute.ResourcesManager.AssetLoadPathType.ClassCharaMesh, true), true, false);
                 MotionUtils.SetLayerAll(outSide.gameObject, 10);
 
                 //カードテンプレート
@@ -127,14 +127,14 @@ namespace Wizard.Battle.Player.ClassCharacter
 
                 //追加パーツを適用
                 //烏賊の場合
-                string meshName3 = IsSnCollabSkin ? "mt_Encampment_sn_Frame" : "mt_Encampment_Frame";
+                string frameMaterialName = IsSnCollabSkin ? "mt_Encampment_sn_Frame" : "mt_Encampment_Frame";
                 //烏賊の場合
                 string texName = IsSnCollabSkin ? "tx_Encampment_sn_Frame" : "tx_Encampment_Frame";
 
                 MeshRenderer meshRenderer = com.GetComponent<MeshRenderer>();
                 MeshRenderer meshRendererOutline = outSide.GetComponent<MeshRenderer>();
 
-                var frameMat = Cute.Toolbox.ResourcesManager.LoadObject(Cute.Toolbox.ResourcesManager.GetAssetTypePath(meshName3, Cute.ResourcesManager.AssetLoadPathType.ClassCharaMaterial, true), true, false) as Material;
+                var frameMat = Cute.Toolbox.ResourcesManager.LoadObject(Cute.Toolbox.ResourcesManager.GetAssetTypePath(frameMaterialName, Cute.ResourcesManager.AssetLoadPathType.ClassCharaMaterial, true), true, false) as Material;
                 if (frameMat != null)
                 {
                     frameMat.mainTexture = Cute.Toolbox.ResourcesManager.LoadObject<Texture>(Cute.Toolbox.ResourcesManager.GetAssetTypePath(texName, Cute.ResourcesManager.AssetLoadPathType.ClassCharaFrameTexture, true), true, false);

@@ -149,18 +149,18 @@ namespace Wizard.Battle.Player.ClassCharacter
 				// created and _spineObject still null.
 				if (character is HighRankSpineClassCharacter)
 				{
-					GameObject gameObject = null;
-					foreach (Transform item in original.transform)
+					GameObject sideObject = null;
+					foreach (Transform child in original.transform)
 					{
-						if (item.gameObject.name == (IsBack ? "back" : "front"))
+						if (child.gameObject.name == (IsBack ? "back" : "front"))
 						{
-							gameObject = item.gameObject;
+							sideObject = child.gameObject;
 							break;
 						}
 					}
-					if (gameObject != null)
+					if (sideObject != null)
 					{
-						original = gameObject;
+						original = sideObject;
 					}
 					else
 					{
@@ -182,11 +182,11 @@ namespace Wizard.Battle.Player.ClassCharacter
 				{
 					_skeletonMecanim.transform.localPosition = OPPONENT_MECANIM_POSITION;
 				}
-				MeshRenderer component = _skeletonMecanim.GetComponent<MeshRenderer>();
-				component.sortingOrder = character.GetSpineSortingOrder(IsBack);
+				MeshRenderer meshRenderer = _skeletonMecanim.GetComponent<MeshRenderer>();
+				meshRenderer.sortingOrder = character.GetSpineSortingOrder(IsBack);
 				_animator = transform.GetComponentInChildren<Animator>();
 				_animator.speed = 1f;
-				SetMaterialInfo(component, character.GetStencil());
+				SetMaterialInfo(meshRenderer, character.GetStencil());
 				// The evolve scale follows the AnimationTransform's own scale, stretches y by the
 				// ortho factor, then enlarges by 1.3. With a unit AnimationTransform, x = 6.42 *
 				// 1.3 = 8.34. This throws if the prefab has no child named AnimationTransform.
@@ -232,30 +232,30 @@ namespace Wizard.Battle.Player.ClassCharacter
 			// Cleared before loading, so a failed load leaves _spineObject null; other methods
 			// check for this.
 			_spineObject = null;
-			GameObject gameObject = Cute.Toolbox.ResourcesManager.LoadObject<GameObject>(Cute.Toolbox.ResourcesManager.GetAssetTypePath(skinId, Cute.ResourcesManager.AssetLoadPathType.ClassCharaSpine, true), true, false);
-			if (gameObject != null)
+			GameObject original = Cute.Toolbox.ResourcesManager.LoadObject<GameObject>(Cute.Toolbox.ResourcesManager.GetAssetTypePath(skinId, Cute.ResourcesManager.AssetLoadPathType.ClassCharaSpine, true), true, false);
+			if (original != null)
 			{
 				if (character is HighRankSpineClassCharacter)
 				{
-					GameObject gameObject2 = null;
-					foreach (Transform item in gameObject.transform)
+					GameObject sideObject = null;
+					foreach (Transform child in original.transform)
 					{
-						if (item.gameObject.name == (IsBack ? "back" : "front"))
+						if (child.gameObject.name == (IsBack ? "back" : "front"))
 						{
-							gameObject2 = item.gameObject;
+							sideObject = child.gameObject;
 							break;
 						}
 					}
-					if (gameObject2 != null)
+					if (sideObject != null)
 					{
-						gameObject = gameObject2;
+						original = sideObject;
 					}
 					else
 					{
 						return;
 					}
 				}
-				_spineObject = Object.Instantiate(gameObject);
+				_spineObject = Object.Instantiate(original);
 				_animationTransform = _spineObject.transform.Find(ANIMATION_TRANSFORM_NAME);
 				MotionUtils.SetLayerAll(_spineObject, 15);
 				Transform transform = _spineObject.transform;
@@ -268,11 +268,11 @@ namespace Wizard.Battle.Player.ClassCharacter
 				{
 					_skeletonMecanim.transform.localPosition = OPPONENT_MECANIM_POSITION;
 				}
-				MeshRenderer component = _skeletonMecanim.GetComponent<MeshRenderer>();
-				component.sortingOrder = character.GetSpineSortingOrder(IsBack);
+				MeshRenderer meshRenderer = _skeletonMecanim.GetComponent<MeshRenderer>();
+				meshRenderer.sortingOrder = character.GetSpineSortingOrder(IsBack);
 				_animator = transform.GetComponentInChildren<Animator>();
 				_animator.speed = 1f;
-				SetMaterialInfo(component, character.GetStencil());
+				SetMaterialInfo(meshRenderer, character.GetStencil());
 				_spineEvolveScale = new Vector3(SPINE_DEFAULT_SCALE.x * Mathf.Abs(_animationTransform.localScale.x), SPINE_DEFAULT_SCALE.y * Mathf.Abs(_animationTransform.localScale.y) * 1.1207f, SPINE_DEFAULT_SCALE.z * Mathf.Abs(_animationTransform.localScale.z)) * 1.3f;
 			}
 		}
