@@ -102,11 +102,11 @@ namespace Wizard.Battle.UI
 		public override void SetUpEvent(BattlePlayerBase player)
 		{
 			base.SetUpEvent(player);
-			ClassBattleCardBase player2 = (ClassBattleCardBase)player.Class;
+			ClassBattleCardBase classCard = (ClassBattleCardBase)player.Class;
 			// Both berserk checks and combat value changes refresh the count; the returned vfx
 			// lets the caller queue the effect.
-			player2.OnBerserkCheck += new Func<bool, VfxBase>((bool isNowForceVerserk) => this.UpdateRevengeCount(isNowForceVerserk, player.IsPlayer));
-			player2.SkillApplyInformation.OnGiveCombatValueModifire += new Func<bool, VfxBase>((bool isNowForceVerserk) => this.UpdateRevengeCount(isNowForceVerserk, player.IsPlayer));
+			classCard.OnBerserkCheck += new Func<bool, VfxBase>((bool isNowForceVerserk) => this.UpdateRevengeCount(isNowForceVerserk, player.IsPlayer));
+			classCard.SkillApplyInformation.OnGiveCombatValueModifire += new Func<bool, VfxBase>((bool isNowForceVerserk) => this.UpdateRevengeCount(isNowForceVerserk, player.IsPlayer));
 		}
 
 		public override void Recovery()

@@ -498,21 +498,21 @@ namespace Wizard.Battle.View
             var battleCardView = attackCard.BattleCardView;
             // The arrow start and the attack voice run in parallel. The voice waits until its
             // resource has loaded.
-            VfxBase vfx1 = new StartArrowMoveVfx(battleMgr,      // 矢印始点の位置設定
+            VfxBase arrowStartVfx = new StartArrowMoveVfx(battleMgr,      // 矢印始点の位置設定
                                             attackCard.BattleCardView.CardWrapObject, arrowHead, true);
-            VfxBase vfx2 = SequentialVfxPlayer.Create
+            VfxBase attackVoiceVfx = SequentialVfxPlayer.Create
             (
                 new WaitLoadVoiceResourceVfx(battleCardView, battleCardView.VoiceInfo.VoiceId),
                 new PlayCRISoundVfx(battleCardView, battleCardView.VoiceInfo.GetAttackVoice(attackCard.IsEvolution).Voice)
             );
-            BattleMgr.VfxMgr.RegisterImmediateVfx(ParallelVfxPlayer.Create(vfx1,vfx2));
+            BattleMgr.VfxMgr.RegisterImmediateVfx(ParallelVfxPlayer.Create(arrowStartVfx,attackVoiceVfx));
         }
 
         public void DragArrowStart(BattleManagerBase battleMgr, GameObject startObject, GameObject arrowHead, bool isTargettingEnemy = true)
         {
-            VfxBase vfx1 = new StartArrowMoveVfx(battleMgr,      // 矢印始点の位置設定
+            VfxBase arrowStartVfx = new StartArrowMoveVfx(battleMgr,      // 矢印始点の位置設定
                                             startObject, arrowHead, isTargettingEnemy);
-            BattleMgr.VfxMgr.RegisterImmediateVfx(vfx1);
+            BattleMgr.VfxMgr.RegisterImmediateVfx(arrowStartVfx);
         }
 
         public void DragArrow(BattleManagerBase battleMgr, GameObject arrowHead, Vector3 pos)
@@ -1459,28 +1459,28 @@ namespace Wizard.Battle.View
         public override VfxBase RecoveryInHandCards()
         {
             ParallelVfxPlayer vfxList = ParallelVfxPlayer.Create();
-            ParallelVfxPlayer vfxList2 = ParallelVfxPlayer.Create();
+            ParallelVfxPlayer handAttachVfxList = ParallelVfxPlayer.Create();
             foreach (BattleCardBase card in _battlePlayer.HandCardList)
             {
-                var he = card.BattleCardView;
+                var cardView = card.BattleCardView;
                 card.SetOnDraw(false);
                 vfxList.Register(card.BattleCardView.RecoveryInHand());
 
                 var handAddtionVfxList = SequentialVfxPlayer.Create();
-                handAddtionVfxList.Register(new PlayerDrawCardToHandVfx.ChangePlayerHandCardParentVfx(he));
+                handAddtionVfxList.Register(new PlayerDrawCardToHandVfx.ChangePlayerHandCardParentVfx(cardView));
                 handAddtionVfxList.Register(InstantVfx.Create(() =>
                 {
                     // Each card is re-parented first, then added to the hand view at index 0 and
                     // attached to hand control.
-                    HandView.AddCardToView(he, 0, false);
-                    _battlePlayer.HandControl.AttachCardView(he);
+                    HandView.AddCardToView(cardView, 0, false);
+                    _battlePlayer.HandControl.AttachCardView(cardView);
                 }));
-                vfxList2.Register<SequentialVfxPlayer>(handAddtionVfxList);
+                handAttachVfxList.Register<SequentialVfxPlayer>(handAddtionVfxList);
             }
 
             // Card resources load before the in-hand recovery, and that recovery runs before the
             // hand re-attachment.
-            return SequentialVfxPlayer.Create(BattleMgr.LoadCardResources(_battlePlayer.HandCardList), vfxList, vfxList2);
+            return SequentialVfxPlayer.Create(BattleMgr.LoadCardResources(_battlePlayer.HandCardList), vfxList, handAttachVfxList);
         }
 
         public override VfxBase RecoveryMulligan()
