@@ -23,12 +23,12 @@ namespace Wizard.Battle.View.Vfx
 			SequentialVfxPlayer drawTokenPlayer = SequentialVfxPlayer.Create (new VfxBase[0]);
 			this._isVisible = isVisible;
 			drawTokenPlayer.Register<InstantVfx> (InstantVfx.Create (delegate {
-				int num = drawList.Count - 1;
-				for (int i = num; i >= 0; i--) {
+				int lastIndex = drawList.Count - 1;
+				for (int i = lastIndex; i >= 0; i--) {
 					BattleCardBase battleCardBase = drawList [i];
 					// Later list entries sit nearer; with 3 cards, z becomes -330, -325, -320 for
 					// indices 2, 1, 0.
-					battleCardBase.BattleCardView.GameObject.transform.localPosition = new Vector3 (0f, -50f, -330f + (float)(num - i) * 5f);
+					battleCardBase.BattleCardView.GameObject.transform.localPosition = new Vector3 (0f, -50f, -330f + (float)(lastIndex - i) * 5f);
 					battleCardBase.BattleCardView.GameObject.transform.localRotation = Quaternion.Euler (-10f, this.GetRotationY, 1.5f);
 				}
 			}));

@@ -26,9 +26,9 @@ namespace Wizard.Battle.View.Vfx
 
 		private void MoveArrow (GameObject arrowHead)
 		{
-			Vector3 vector = this._pos - arrowHead.transform.position;
-			arrowHead.transform.rotation = Quaternion.Euler (vector.y * 100f, vector.x * -100f, 0f);
-			arrowHead.transform.position += vector * 0.5f;
+			Vector3 offset = this._pos - arrowHead.transform.position;
+			arrowHead.transform.rotation = Quaternion.Euler (offset.y * 100f, offset.x * -100f, 0f);
+			arrowHead.transform.position += offset * 0.5f;
 		}
 	}
 }

@@ -69,20 +69,20 @@ namespace Wizard.Battle.View.Vfx
             }
             return InstantVfx.Create(() =>
             {
-                var gameObject = actCard.BattleCardView.GameObject;
+                var actCardObject = actCard.BattleCardView.GameObject;
                 var battlePlayerView = actCard.SelfBattlePlayer.BattleView;
-                if (gameObject != null)
+                if (actCardObject != null)
                 {
-                    gameObject.SetActive(false);
+                    actCardObject.SetActive(false);
                     // The object is deactivated while it is reparented and its layer is changed,
                     // then activated again.
-                    gameObject.transform.SetParent(battlePlayerView.HandDeck.transform);
-                    MotionUtils.SetLayerAll(gameObject, 10);
-                    gameObject.SetActive(true);
+                    actCardObject.transform.SetParent(battlePlayerView.HandDeck.transform);
+                    MotionUtils.SetLayerAll(actCardObject, 10);
+                    actCardObject.SetActive(true);
                 }
 
                 var cancelUserGameObject = transformCard.BattleCardView.GameObject;
-                if (gameObject != null)
+                if (actCardObject != null)
                 {
                     // The transformed card becomes a child of the act card so that it rotates with
                     // it in the hand.

@@ -44,10 +44,10 @@ namespace Wizard.Battle.View.Vfx
 			{
 				// A random point one unit from the card, pulled toward the camera, bends the curve
 				// so that each flight looks different.
-				var vector = (Vector3)MotionUtils.GetPositionByAngle(UnityEngine.Random.value * 360) + targetToDestroyView.Transform.position + Vector3.back;
+				var controlPoint = (Vector3)MotionUtils.GetPositionByAngle(UnityEngine.Random.value * 360) + targetToDestroyView.Transform.position + Vector3.back;
 				// The curve has 10 points from the card to the vehicle and is traveled in 0.3
 				// seconds.
-				var bezierPath = MotionUtils.GetBezierQuad(targetToDestroyView.Transform.position, vector, vehicleCardTrans.position, 10);
+				var bezierPath = MotionUtils.GetBezierQuad(targetToDestroyView.Transform.position, controlPoint, vehicleCardTrans.position, 10);
 
 				getonEffect.transform.position = targetToDestroyView.Transform.position;
 				iTween.MoveTo(getonEffect, iTween.Hash(

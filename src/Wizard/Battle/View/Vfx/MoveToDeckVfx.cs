@@ -92,17 +92,17 @@ namespace Wizard.Battle.View.Vfx
                 vfx.Register(InstantVfx.Create(() =>
                 {
                     var effectObj = GameMgr.GetIns().GetEffectMgr().Start(EffectMgr.EffectType.CMN_CARD_MOVE_2);
-                    var gameObject = (effectObj != null ? effectObj.GetGameObjIns() : null);
+                    var effectObject = (effectObj != null ? effectObj.GetGameObjIns() : null);
 
                     // If the effect fails to start, the card still moves without it.
-                    if (gameObject != null)
+                    if (effectObject != null)
                     {
                         var trans = effectObj.transform;
                         trans.position = cardTransform.position;
                         trans.rotation = cardTransform.rotation;
                         trans.Rotate(0, EFFECT_ROTATE_DIFF, 0);
 
-                        iTween.MoveTo(gameObject, iTween.Hash(
+                        iTween.MoveTo(effectObject, iTween.Hash(
                         "position", cardHolderPos,
                         "time", CARD_MOVE_TIME,
                         "easetype", iTween.EaseType.easeInOutCubic));

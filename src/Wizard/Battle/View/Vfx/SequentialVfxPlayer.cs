@@ -150,7 +150,7 @@ namespace Wizard.Battle.View.Vfx
 
         public override List<string> GetVfxNames()
         {
-            var list = new List<string>();
+            var vfxNames = new List<string>();
             if (_currentVfx != null)
             {
                 VfxBase vfx = _currentVfx;
@@ -158,15 +158,15 @@ namespace Wizard.Battle.View.Vfx
                 // also expanded into their inner names.
                 if ((vfx.GetType().ToString()).Contains("ParallelVfxPlayer"))
                 {
-                    list.AddRange(((ParallelVfxPlayer)vfx).GetVfxNames());
+                    vfxNames.AddRange(((ParallelVfxPlayer)vfx).GetVfxNames());
 
                 }
                 else if ((vfx.GetType().ToString()).Contains("SequentialVfxPlayer"))
                 {
-                    list.AddRange(((SequentialVfxPlayer)vfx).GetVfxNames());
+                    vfxNames.AddRange(((SequentialVfxPlayer)vfx).GetVfxNames());
                 }
 
-                list.Add(vfx.GetType().ToString());
+                vfxNames.Add(vfx.GetType().ToString());
             }
 
             foreach (var val in _vfxQueue)
@@ -179,40 +179,40 @@ namespace Wizard.Battle.View.Vfx
                 {
                     if ((val.GetType().ToString()).Contains("ParallelVfxPlayer"))
                     {
-                        list.AddRange(((ParallelVfxPlayer)val).GetVfxNames());
+                        vfxNames.AddRange(((ParallelVfxPlayer)val).GetVfxNames());
 
                     }
                     else if ((val.GetType().ToString()).Contains("SequentialVfxPlayer"))
                     {
-                        list.AddRange(((SequentialVfxPlayer)val).GetVfxNames());
+                        vfxNames.AddRange(((SequentialVfxPlayer)val).GetVfxNames());
                     }
 
-                    list.Add(val.GetType().ToString());
+                    vfxNames.Add(val.GetType().ToString());
                 }
             }
-            return list;
+            return vfxNames;
         }
 
         public Queue<VfxBase> GetVfxQueue()
         {
-            var list = new Queue<VfxBase>();
+            var vfxQueue = new Queue<VfxBase>();
             if (_currentVfx != null)
             {
                 if (_currentVfx is ParallelVfxPlayer)
                 {
-                    foreach (var item in ((ParallelVfxPlayer)_currentVfx).GetVfxQueue())
+                    foreach (var innerVfx in ((ParallelVfxPlayer)_currentVfx).GetVfxQueue())
                     {
-                        list.Enqueue(item);
+                        vfxQueue.Enqueue(innerVfx);
                     }
                 }
                 else if (_currentVfx is SequentialVfxPlayer)
                 {
-                    foreach (var item in ((SequentialVfxPlayer)_currentVfx).GetVfxQueue())
+                    foreach (var innerVfx in ((SequentialVfxPlayer)_currentVfx).GetVfxQueue())
                     {
-                        list.Enqueue(item);
+                        vfxQueue.Enqueue(innerVfx);
                     }
                 }
-                list.Enqueue(_currentVfx);
+                vfxQueue.Enqueue(_currentVfx);
             }
 
             foreach (var val in _vfxQueue)
@@ -225,24 +225,24 @@ namespace Wizard.Battle.View.Vfx
                 {
                     if (val is ParallelVfxPlayer)
                     {
-                        foreach (var item in ((ParallelVfxPlayer)val).GetVfxQueue())
+                        foreach (var innerVfx in ((ParallelVfxPlayer)val).GetVfxQueue())
                         {
-                            list.Enqueue(item);
+                            vfxQueue.Enqueue(innerVfx);
                         }
                     }
                     else if (val is SequentialVfxPlayer)
                     {
-                        foreach (var item in ((SequentialVfxPlayer)val).GetVfxQueue())
+                        foreach (var innerVfx in ((SequentialVfxPlayer)val).GetVfxQueue())
                         {
-                            list.Enqueue(item);
+                            vfxQueue.Enqueue(innerVfx);
                         }
                     }
 
-                    list.Enqueue(val);
+                    vfxQueue.Enqueue(val);
                 }
             }
 
-            return list;
+            return vfxQueue;
         }
 
         public static SequentialVfxPlayer Create(IEnumerable<VfxBase> vfxCollection)

@@ -193,38 +193,38 @@ namespace Wizard.Battle.View.Vfx
 		{
 			// Indices 0 to 3 pick their own colour; any higher index reuses colour 0.
 			Color color = ((index == 0) ? EFFECT_COLOR_0 : ((index == 1) ? EFFECT_COLOR_1 : ((index == 2) ? EFFECT_COLOR_2 : ((index == 3) ? EFFECT_COLOR_3 : EFFECT_COLOR_0))));
-			GameObject gameObject = cardView.GameObject;
+			GameObject cardObject = cardView.GameObject;
 			Effect effect;
 			if (cardView.CardInfo.IsUnit)
 			{
-				effect = GameMgr.GetIns().GetEffectMgr().StartBuff(EffectMgr.EffectType.CMN_FRAME_CHOICE_1, gameObject);
+				effect = GameMgr.GetIns().GetEffectMgr().StartBuff(EffectMgr.EffectType.CMN_FRAME_CHOICE_1, cardObject);
 			}
 			else if (cardView.CardInfo.IsField)
 			{
-				effect = GameMgr.GetIns().GetEffectMgr().StartBuff(EffectMgr.EffectType.CMN_FRAME_CHOICE_2, gameObject);
+				effect = GameMgr.GetIns().GetEffectMgr().StartBuff(EffectMgr.EffectType.CMN_FRAME_CHOICE_2, cardObject);
 			}
 			else
 			{
 				BattleCardBase targetCard = m_TargetCards.ElementAt(index);
 				if (CardMaster.IsChoiceBraveCardCheck(targetCard.CardId))
 				{
-					effect = GameMgr.GetIns().GetEffectMgr().StartBuff(EffectMgr.EffectType.CMN_FRAME_HEROSKILL_1, gameObject);
+					effect = GameMgr.GetIns().GetEffectMgr().StartBuff(EffectMgr.EffectType.CMN_FRAME_HEROSKILL_1, cardObject);
 					if (!targetCard.CanPlayAsChoiceBraveCard)
 					{
 						// The hero-skill frame is started and then stopped for cards that cannot
 						// be played this way, and the color and scale go to the effect StopBuff
 						// returns.
-						effect = GameMgr.GetIns().GetEffectMgr().StopBuff(EffectMgr.EffectType.CMN_FRAME_HEROSKILL_1, gameObject);
+						effect = GameMgr.GetIns().GetEffectMgr().StopBuff(EffectMgr.EffectType.CMN_FRAME_HEROSKILL_1, cardObject);
 					}
 				}
 				else
 				{
-					effect = GameMgr.GetIns().GetEffectMgr().StartBuff(EffectMgr.EffectType.CMN_FRAME_CHOICE_3, gameObject);
+					effect = GameMgr.GetIns().GetEffectMgr().StartBuff(EffectMgr.EffectType.CMN_FRAME_CHOICE_3, cardObject);
 				}
 			}
 			// The effect takes the card's layer so it renders with the card in the cut-in layer.
 			effect.transform.localScale = EFFECT_SCALE;
-			effect.gameObject.SetLayer(gameObject.layer, true);
+			effect.gameObject.SetLayer(cardObject.layer, true);
 			effect.ChangeParticleColor(color);
 		}
 
@@ -237,11 +237,11 @@ namespace Wizard.Battle.View.Vfx
 			{
 				return null;
 			}
-			IList<Vector3> list = new List<Vector3>();
+			IList<Vector3> positions = new List<Vector3>();
 			if (count == 1)
 			{
-				list.Add(new Vector3(0f, 0f, -20f));
-				return list;
+				positions.Add(new Vector3(0f, 0f, -20f));
+				return positions;
 			}
 			// At most four columns; nine cards use rows of five, spread across the same width.
 			int columnCount = ((count <= 3) ? count : 4);
@@ -281,9 +281,9 @@ namespace Wizard.Battle.View.Vfx
 					// becomes y (−35+50)·1.7 = 25.5, z −34.
 					position *= 1.7f;
 				}
-				list.Add(position);
+				positions.Add(position);
 			}
-			return list;
+			return positions;
 		}
 	}
 }

@@ -20,7 +20,7 @@ namespace Wizard.Battle.View.Vfx
 
 		public override void Play()
 		{
-			GameObject obj = GameMgr.GetIns().GetEffectMgr().StartBuff(
+			GameObject epEffect = GameMgr.GetIns().GetEffectMgr().StartBuff(
 				EffectMgr.EffectType.CMN_UI_EP_2,
 				_epIconObject
 			).GetGameObjIns();
@@ -30,11 +30,11 @@ namespace Wizard.Battle.View.Vfx
 			if (_isExeption)
 			{
 				//エフェクト発光を微弱な青色にする
-				obj.ChangeParticleSystemColor(new Color(0, 0.2f, 0.4f));
+				epEffect.ChangeParticleSystemColor(new Color(0, 0.2f, 0.4f));
 			}
 			else
 			{
-				obj.ChangeParticleSystemColor(new Color(1, 0.8f, 0.2f));
+				epEffect.ChangeParticleSystemColor(new Color(1, 0.8f, 0.2f));
 			}
 
 			// Play ends at once; the buff effect keeps running until StopEvolutionChoiceEffectVfx
