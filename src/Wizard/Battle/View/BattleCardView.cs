@@ -473,9 +473,9 @@ namespace Wizard.Battle.View
 
         public void DestroyChild (string objectName)
         {
-            GameObject gameObject = DetachChild (objectName);
-            if (gameObject != null) {
-                UnityEngine.Object.Destroy (gameObject);
+            GameObject child = DetachChild (objectName);
+            if (child != null) {
+                UnityEngine.Object.Destroy (child);
             }
         }
 

@@ -757,20 +757,20 @@ namespace Wizard.Battle.View
         /// </summary>
         public void ShowTurnEndDialog(GameObject return_obj = null)
         {
-            SystemText text = Data.SystemText;
+            SystemText systemText = Data.SystemText;
 
             // Later checks override earlier ones. The hero-skill message wins over the
             // attackable-cards message, and both win over the default.
-            string bodyText = text.Get("Battle_0110");
+            string bodyText = systemText.Get("Battle_0110");
 
             if (BattleMgr.BattlePlayer.CheckAttackableCards())
             {
-                bodyText = text.Get("Battle_0132");
+                bodyText = systemText.Get("Battle_0132");
             }
 
             if (this.IsShowTurnEndDialogOfNotUsingHeroSkill)
             {
-                bodyText = text.Get("Battle_0133");
+                bodyText = systemText.Get("Battle_0133");
             }
 
             SoundMgr.PlaySe(Se.TYPE.SYS_TURN_END_CONFIRM, false);
@@ -779,10 +779,10 @@ namespace Wizard.Battle.View
                 false
             );
 
-            dialogTurnEnd.SetTitleLabel(text.Get("Dia_Battle_001_Title"));
+            dialogTurnEnd.SetTitleLabel(systemText.Get("Dia_Battle_001_Title"));
             dialogTurnEnd.SetText(bodyText);
             dialogTurnEnd.SetButtonLayout(DialogBase.ButtonLayout.BlueBtn_CancelBtn);
-            dialogTurnEnd.SetButtonText(text.Get("Dia_Battle_001_Button"));
+            dialogTurnEnd.SetButtonText(systemText.Get("Dia_Battle_001_Button"));
             dialogTurnEnd.SetReturnMsg(return_obj, "TurnEndConfirm");
             // Cards cannot be touched while the dialog is open. Closing the dialog ends the
             // blocking vfx.
@@ -1314,7 +1314,7 @@ namespace Wizard.Battle.View
         /// </summary>
         public DialogBase ShowRetireConfirmPanel()
         {
-            SystemText text = Data.SystemText;
+            SystemText systemText = Data.SystemText;
 
             DialogBase dialog = UIManager.GetInstance().CreateDialogClose (false, false);
             // The retire handler fires on the first button in every variant: replay, watch, puzzle
@@ -1323,32 +1323,32 @@ namespace Wizard.Battle.View
 
             if (GameMgr.GetIns().IsReplayBattle)
             {
-                dialog.SetTitleLabel(text.Get("Common_0021"));
-                dialog.SetText(text.Get("Battle_0471"));
+                dialog.SetTitleLabel(systemText.Get("Common_0021"));
+                dialog.SetText(systemText.Get("Battle_0471"));
                 dialog.SetButtonLayout(DialogBase.ButtonLayout.RedBtn);
-                dialog.SetButtonText(text.Get("Dia_Battle_003_Button_2"));
+                dialog.SetButtonText(systemText.Get("Dia_Battle_003_Button_2"));
             }
             else if (GameMgr.GetIns().IsWatchBattle)
             {
-                dialog.SetTitleLabel(text.Get("Common_0021"));
-                dialog.SetText(text.Get("Battle_0462"));
+                dialog.SetTitleLabel(systemText.Get("Common_0021"));
+                dialog.SetText(systemText.Get("Battle_0462"));
                 dialog.SetButtonLayout(DialogBase.ButtonLayout.RedBtn);
-                dialog.SetButtonText(text.Get("Dia_Battle_003_Button_2"));
+                dialog.SetButtonText(systemText.Get("Dia_Battle_003_Button_2"));
             }
             else
             {
-                dialog.SetTitleLabel(text.Get("Battle_0099"));
+                dialog.SetTitleLabel(systemText.Get("Battle_0099"));
                 if (BattleManagerBase.GetIns().IsPuzzleMgr)
                 {
                     // 詰将バトルの場合は専用の投了確認ダイアログを表示する
-                    dialog.SetText(text.Get("Puzzle_Retire"));
+                    dialog.SetText(systemText.Get("Puzzle_Retire"));
                 }
                 else
                 {
-                    dialog.SetText(text.Get("Battle_0100"));
+                    dialog.SetText(systemText.Get("Battle_0100"));
                 }
                 dialog.SetButtonLayout(DialogBase.ButtonLayout.RedBtn);
-                dialog.SetButtonText(text.Get("Dia_Battle_003_Button"));
+                dialog.SetButtonText(systemText.Get("Dia_Battle_003_Button"));
             }
 
             AddPopUpPanel(dialog, BattleDialogItem.Retire); // ダイアログを選択不可にするための対象に追加
@@ -1521,12 +1521,12 @@ namespace Wizard.Battle.View
         public DialogBase ShowFusionCardPlayDialog(EventDelegate onClickOk, System.Action onClose)
         {
             SoundMgr.PlaySe(Se.TYPE.SYS_TURN_END_CONFIRM, false);
-            SystemText text = Data.SystemText;
+            SystemText systemText = Data.SystemText;
             DialogBase dialog = UIManager.GetInstance().CreateDialogClose(false, false);
-            dialog.SetTitleLabel(text.Get("Battle_0510"));
-            dialog.SetText(text.Get("Battle_0511"));
+            dialog.SetTitleLabel(systemText.Get("Battle_0510"));
+            dialog.SetText(systemText.Get("Battle_0511"));
             dialog.SetButtonLayout(DialogBase.ButtonLayout.BlueBtn_CancelBtn);
-            dialog.SetButtonText(text.Get("Battle_0512"));
+            dialog.SetButtonText(systemText.Get("Battle_0512"));
             dialog.SetButtonDelegate(onClickOk);
             dialog.OnClose += onClose;
 
