@@ -26,7 +26,7 @@ namespace Wizard.Battle.UI
 
 		public void SetText(BattleCardBase targetCard)
 		{
-			string str = Global.GetConvertWrapText(_desc, BattleCardBase.ConvertSkillDescriptionText(SkillDescInfo.DescText, delegate(SkillOptionValue optionValue)
+			string descText = Global.GetConvertWrapText(_desc, BattleCardBase.ConvertSkillDescriptionText(SkillDescInfo.DescText, delegate(SkillOptionValue optionValue)
 			{
 				SkillCollectionBase.SetupOptionValue(optionValue, new BattlePlayerReadOnlyInfoPair(targetCard.SelfBattlePlayer, targetCard.OpponentBattlePlayer), targetCard);
 			}, false, "", null, SkillDescInfo.ReplaySkillDescriptionValueList));
@@ -36,7 +36,7 @@ namespace Wizard.Battle.UI
 			// nothing.
 			if (SkillDescInfo.DescText != string.Empty && cantChoiceBraveText != string.Empty)
 			{
-				_desc.text = cantChoiceBraveText + "\n" + Data.SystemText.Get("Battle_0526") + "\n" + str;
+				_desc.text = cantChoiceBraveText + "\n" + Data.SystemText.Get("Battle_0526") + "\n" + descText;
 			}
 			else if (SkillDescInfo.DescText == string.Empty && cantChoiceBraveText != string.Empty)
 			{
@@ -44,7 +44,7 @@ namespace Wizard.Battle.UI
 			}
 			else if (SkillDescInfo.DescText != string.Empty && cantChoiceBraveText == string.Empty)
 			{
-				_desc.text = str;
+				_desc.text = descText;
 			}
 			else
 			{

@@ -331,16 +331,16 @@ namespace Wizard.Battle.UI
 
 		protected List<BattleCardBase> SelectOtherInfoTarget(List<BattleCardBase> cards)
 		{
-			List<BattleCardBase> list = new List<BattleCardBase>();
+			List<BattleCardBase> targets = new List<BattleCardBase>();
 			for (int i = 0; i < cards.Count; i++)
 			{
 				// Cards on layer 31 are excluded from the other-info targets.
 				if (cards[i].BattleCardView.CardTemplate.CardNormalTemp.gameObject.layer != 31)
 				{
-					list.Add(cards[i]);
+					targets.Add(cards[i]);
 				}
 			}
-			return list;
+			return targets;
 		}
 
         public virtual void NewReplayUpdateInfomation(NetworkBattleReceiver.ClassInfoUiInfo classInfo)

@@ -42,10 +42,10 @@ namespace Wizard.Battle.UI
 			// and button 2 is greyed.
 			if (!this.IsPossibleToClose)
 			{
-				int num = LayerMask.NameToLayer("Loading");
-				this._dialog.gameObject.SetLayer(num, true);
+				int loadingLayer = LayerMask.NameToLayer("Loading");
+				this._dialog.gameObject.SetLayer(loadingLayer, true);
 				this._dialog.SetPanelDepth(1000, false);
-				this._dialog.SetBackViewLayer(num);
+				this._dialog.SetBackViewLayer(loadingLayer);
 				this._dialog.Button2Grey = true;
 			}
 			// Captured per Show so closing returns the marker to whatever parent it had before.

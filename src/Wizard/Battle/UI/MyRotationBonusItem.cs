@@ -63,9 +63,9 @@ namespace Wizard.Battle.UI
 		{
 			// The bonus counts as live while either the skill or the turn-based PP increase is
 			// still unused; the icon goes dark only when both are spent.
-			bool flag = MyRotationBonusCondition.IsRemainSkill || MyRotationBonusCondition.IsRemainIncreaseAddPptotalTurn;
-			_icon.spriteName = flag ? MyRotationBonusCondition.MyRotationBonus.IconName : MyRotationBonusCondition.MyRotationBonus.DarkIconName;
-			_desc.color = flag ? Color.white : Color.gray;
+			bool isRemaining = MyRotationBonusCondition.IsRemainSkill || MyRotationBonusCondition.IsRemainIncreaseAddPptotalTurn;
+			_icon.spriteName = isRemaining ? MyRotationBonusCondition.MyRotationBonus.IconName : MyRotationBonusCondition.MyRotationBonus.DarkIconName;
+			_desc.color = isRemaining ? Color.white : Color.gray;
 		}
     }
 }

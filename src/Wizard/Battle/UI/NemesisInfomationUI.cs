@@ -87,9 +87,9 @@ namespace Wizard.Battle.UI
 
 				// Both panels get the same label text, so swapping panels never changes the
 				// wording.
-				string text = Data.SystemText.Get("Battle_0487");
-				_notResonatePanel.transform.Find("Label_1").gameObject.GetComponent<UILabel>().text = text;
-				_resonatePanel.transform.Find("Label_1").gameObject.GetComponent<UILabel>().text = text;
+				string labelText = Data.SystemText.Get("Battle_0487");
+				_notResonatePanel.transform.Find("Label_1").gameObject.GetComponent<UILabel>().text = labelText;
+				_resonatePanel.transform.Find("Label_1").gameObject.GetComponent<UILabel>().text = labelText;
 
 
 				List<GameObject> AttachAtlasList = new List<GameObject>();
