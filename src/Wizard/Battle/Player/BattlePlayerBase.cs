@@ -932,12 +932,12 @@ namespace Wizard.Battle.Player
                     return ReturnToHand(card, skillProcessor);
                 case CARD_MANAGEMENT.SUMMON:
                     var cards = summonInfo != null ? summonInfo.Cards : new List<BattleCardBase> { card };
-                    var list = summonInfo != null ? summonInfo.SummonedCardsList : null;
-                    var summoned = Summon(cards.Where(c => c != null), skillProcessor, list == null, skillOwner);
-                    if (list != null)
+                    var summonedCardsList = summonInfo != null ? summonInfo.SummonedCardsList : null;
+                    var summoned = Summon(cards.Where(c => c != null), skillProcessor, summonedCardsList == null, skillOwner);
+                    if (summonedCardsList != null)
                     {
-                        list.MoveToOverflow(cards.Except(summoned).ToList());
-                        CallOnSummonTokenCards(skillOwner, summoned, list.overflowCards.ToList(), summonInfo.IsIgnoreVoice, summonInfo.IsRandomVoice);
+                        summonedCardsList.MoveToOverflow(cards.Except(summoned).ToList());
+                        CallOnSummonTokenCards(skillOwner, summoned, summonedCardsList.overflowCards.ToList(), summonInfo.IsIgnoreVoice, summonInfo.IsRandomVoice);
                     }
                     // The summoned cards' effects are loaded before the summon shows.
                     var load = VfxWithLoadingSequential.Create();

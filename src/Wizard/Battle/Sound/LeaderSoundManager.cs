@@ -18,10 +18,10 @@ namespace Wizard.Battle.Sound
 			}
 			// Builds a cue-sheet path such as "v/vo_<id>.acb" or "s/se_<id>.acb". A load is only
 			// queued when the path is not already in the battle asset list.
-			string text = string.Concat(isSe ? "s/se_" : "v/vo_", voiceId, ".acb");
-			if (!Cute.Toolbox.ResourcesManager.BattleListAssetPathList.Contains(text))
+			string cueSheetPath = string.Concat(isSe ? "s/se_" : "v/vo_", voiceId, ".acb");
+			if (!Cute.Toolbox.ResourcesManager.BattleListAssetPathList.Contains(cueSheetPath))
 			{
-				return new WaitLoadResourceVfx(text);
+				return new WaitLoadResourceVfx(cueSheetPath);
 			}
 			return NullVfx.GetInstance();
 		}

@@ -133,21 +133,21 @@ namespace Wizard.Battle.Player.ClassCharacter
                 if (_enviromentLabel != null)
                 {
                     _enviromentLabel.layer = LayerMask.NameToLayer("FrontUI");
-                    var text = string.Empty;
+                    var messageText = string.Empty;
 
                     if (IsRecovery)
                     {
-                        text = Data.SystemText.Get("Battle_0473");
+                        messageText = Data.SystemText.Get("Battle_0473");
                     }
                     else if (IsWaiting)
                     {
-                        text = Data.SystemText.Get("Battle_0445");
+                        messageText = Data.SystemText.Get("Battle_0445");
                     }
 
                     // Visibility is decided by whether any text was chosen, so a flag whose system
                     // text resolves to empty also hides the label.
-                    _enviromentLabel.SetActive(text != string.Empty);
-                    _enviromentLabel.transform.Find("Scale/MessageLabel").GetComponent<UILabel>().text = text;
+                    _enviromentLabel.SetActive(messageText != string.Empty);
+                    _enviromentLabel.transform.Find("Scale/MessageLabel").GetComponent<UILabel>().text = messageText;
                     _enviromentLabel.transform.position = MessagePosition;
                 }
             });

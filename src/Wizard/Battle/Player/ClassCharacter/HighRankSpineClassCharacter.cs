@@ -270,8 +270,8 @@ namespace Wizard.Battle.Player.ClassCharacter
                     continue;
                 }
 
-                UnityEngine.Object obj = Cute.Toolbox.ResourcesManager.LoadObject(Cute.Toolbox.ResourcesManager.GetAssetTypePath(effect.Prefab, Cute.ResourcesManager.AssetLoadPathType.Effect2D, true), true);
-                GameObject instantiateObject = UnityEngine.Object.Instantiate(obj) as GameObject;
+                UnityEngine.Object effectPrefab = Cute.Toolbox.ResourcesManager.LoadObject(Cute.Toolbox.ResourcesManager.GetAssetTypePath(effect.Prefab, Cute.ResourcesManager.AssetLoadPathType.Effect2D, true), true);
+                GameObject instantiateObject = UnityEngine.Object.Instantiate(effectPrefab) as GameObject;
                 EffectBattle effObject = instantiateObject.AddComponent<EffectBattle>();
                 // Kept inactive until the sequenced vfx below sets it up, so it does not show
                 // before its delay.
@@ -384,15 +384,15 @@ namespace Wizard.Battle.Player.ClassCharacter
             GameObject clickObj = NGUITools.AddChild(BattleManagerBase.GetIns().Battle3DContainer);
             clickObj.name = "ClassCharacterRoot";
 
-            var obj = GameMgr.GetIns().GetPrefabMgr().CloneObjectToParent(rootObj, clickObj);
+            var clone = GameMgr.GetIns().GetPrefabMgr().CloneObjectToParent(rootObj, clickObj);
 
             SetUpAnchor(clickObj);
             AttachOtherUI(clickObj);
 
-            GameObject classObj       = obj.transform.Find("ClassObj").gameObject;
-            GameObject boxCollider    = obj.transform.Find("Collider").gameObject;
+            GameObject classObj       = clone.transform.Find("ClassObj").gameObject;
+            GameObject boxCollider    = clone.transform.Find("Collider").gameObject;
             var        boxColliderObj = boxCollider.transform;
-            GameObject = obj;
+            GameObject = clone;
             GameObject.tag = GetTagName();
             GameObject.transform.localPosition = GetPosition();
             _initPosition = GameObject.transform.position;
@@ -415,7 +415,7 @@ namespace Wizard.Battle.Player.ClassCharacter
 
             boxColliderObj.tag = GetTagName();
 
-            CardTemplate cardTemp = obj.AddComponent<CardTemplate>();
+            CardTemplate cardTemp = clone.AddComponent<CardTemplate>();
             cardTemp.CardWrapObjTemp = classObj;
 
             cardTemp.Collider = boxColliderObj.GetComponent<BoxCollider>();

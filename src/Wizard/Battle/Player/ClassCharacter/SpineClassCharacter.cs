@@ -72,7 +72,7 @@ namespace Wizard.Battle.Player.ClassCharacter
                 SetUpAnchor(rootClassObject);
                 AttachOtherUI(rootClassObject);
                 //ラッパー
-                GameObject obj = clone.transform.Find("ClassObj").gameObject;
+                GameObject wrapObject = clone.transform.Find("ClassObj").gameObject;
                 //コライダー
                 GameObject col = clone.transform.Find("Collider").gameObject;
                 // Later members use GameObject for the whole card. Its tag must match the wrapper
@@ -84,12 +84,12 @@ namespace Wizard.Battle.Player.ClassCharacter
                 // Records the world position after the local position is applied. This becomes the
                 // reference point for moving back on screen.
                 _initPosition = GameObject.transform.position;
-                obj.transform.localScale = Global.CLASS_BATTLE_SCALE;
-                obj.tag = GetTagName();
+                wrapObject.transform.localScale = Global.CLASS_BATTLE_SCALE;
+                wrapObject.tag = GetTagName();
                 col.tag = GetTagName();
 
                 //ラッパー内のクラス表示部分
-                Component com = obj.transform.Find("Class");
+                Component com = wrapObject.transform.Find("Class");
                 //烏賊の場合
                 string meshName = IsSnCollabSkin ? "md_Encampment_sn_Base" : "md_Encampment_Base";
                 com.GetComponent<MeshFilter>().sharedMesh = Cute.Toolbox.ResourcesManager.LoadObject<Mesh>(Cute.Toolbox.ResourcesManager.GetAssetTypePath(meshName, Cute.ResourcesManager.AssetLoadPathType.ClassCharaMesh, true), true, false);
@@ -106,7 +106,7 @@ namespace Wizard.Battle.Player.ClassCharacter
 
                 //カードテンプレート
                 CardTemplate tmpl = clone.AddComponent<CardTemplate>();
-                tmpl.CardWrapObjTemp = obj;
+                tmpl.CardWrapObjTemp = wrapObject;
                 tmpl.Collider = col.GetComponent<BoxCollider>();
 
                 //裏面
@@ -116,7 +116,7 @@ namespace Wizard.Battle.Player.ClassCharacter
                 rotate.localRotation = ConvertBackPanelRotation(rotate.localRotation);
 
                 //ラッパー内のバリア部分
-                GameObject shield = obj.transform.Find("Shield").gameObject;
+                GameObject shield = wrapObject.transform.Find("Shield").gameObject;
                 shield.GetComponent<MeshFilter>().sharedMesh = Cute.Toolbox.ResourcesManager.LoadObject<Mesh>(Cute.Toolbox.ResourcesManager.GetAssetTypePath("md_Encampment_Shield", Cute.ResourcesManager.AssetLoadPathType.ClassCharaMesh, true), true, false);
                 shield.GetComponent<MeshRenderer>().sharedMaterial = Cute.Toolbox.ResourcesManager.LoadObject<Material>(Cute.Toolbox.ResourcesManager.GetAssetTypePath("mt_Encampment_Shield", Cute.ResourcesManager.AssetLoadPathType.ClassCharaMaterial, true), true, false);
                 shield.GetComponent<MeshRenderer>().sharedMaterial.mainTexture = Cute.Toolbox.ResourcesManager.LoadObject<Texture>(Cute.Toolbox.ResourcesManager.GetAssetTypePath("tx_Encampment_Shield", Cute.ResourcesManager.AssetLoadPathType.ClassCharaTexture, true), true, false);
@@ -150,7 +150,7 @@ namespace Wizard.Battle.Player.ClassCharacter
                 SBattleLoad loader = BattleManagerBase.GetIns().SBattleLoad;
                 GameObject spriteFlame = GameMgr.GetIns().GetPrefabMgr().CloneObjectToParent(Cute.Toolbox.ResourcesManager.LoadObject<GameObject>(Cute.Toolbox.ResourcesManager.GetAssetTypePath("cmn_frame_class_1", Cute.ResourcesManager.AssetLoadPathType.Effect2D, true), true, false), BattleManagerBase.GetIns().Battle3DContainer);
                 GameMgr.GetIns().GetEffectMgr().SetUIParticleShader(spriteFlame, null, true, true);
-                spriteFlame.transform.parent = obj.transform;
+                spriteFlame.transform.parent = wrapObject.transform;
                 spriteFlame.transform.localPosition = new Vector3(0, 0.1f, 0.15f);
                 spriteFlame.transform.localRotation = GetMaskImageRotation();
                 spriteFlame.transform.localScale = new Vector3(6.4f, 6.4f, 20.48f);
@@ -169,7 +169,7 @@ namespace Wizard.Battle.Player.ClassCharacter
                 lifeIcon.transform.localPosition = GetLifeIconPosition();
 
                 //シールド情報
-                obj.transform.localScale = new Vector3(80f, 80f, 25f);
+                wrapObject.transform.localScale = new Vector3(80f, 80f, 25f);
                 col.transform.localScale = new Vector3(80f, 80f, 25f);
 
                 CardParameter param = CardMaster.GetInstanceForBattle().GetCardParameterFromId(0);
@@ -183,7 +183,7 @@ namespace Wizard.Battle.Player.ClassCharacter
                 _spine = new SpineObject();
                 // Spine is loaded by skin id onto the wrapper. ClearResourceObject later releases
                 // it.
-                _spine.LoadAndSet(GetSkinId().ToString(), this, obj.transform, false);
+                _spine.LoadAndSet(GetSkinId().ToString(), this, wrapObject.transform, false);
 
                 //感情メッセージの設定
                 GameMgr.GetIns().GetPrefabMgr().Load("UI/Battle/EmotionMessage");
