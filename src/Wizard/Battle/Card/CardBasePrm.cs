@@ -101,17 +101,17 @@ namespace Wizard.Battle.Card
             /// </summary>
             public static TribeInfo Parse(string text)
             {
-                var list = new List<TribeType>();
+                var tribes = new List<TribeType>();
                 if (!string.IsNullOrEmpty(text))
                 {
                     foreach (var s in text.Split(new[] { ',', '|' }, StringSplitOptions.RemoveEmptyEntries))
                     {
                         TribeType t;
                         if (Enum.TryParse(s.Trim(), true, out t))
-                            list.Add(t);
+                            tribes.Add(t);
                     }
                 }
-                return new TribeInfo(list);
+                return new TribeInfo(tribes);
             }
 
             public bool Has(TribeType tribe)

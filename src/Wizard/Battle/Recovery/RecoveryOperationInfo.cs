@@ -59,15 +59,15 @@ namespace Wizard.Battle.Recovery
 				JsonData targets;
 				if (!_jsonData.TryGetValue("skill_target", out targets) || !targets.IsArray)
 					return null;
-				var list = new List<BattleCardBase>();
+				var targetCards = new List<BattleCardBase>();
 				for (int i = 0; i < targets.Count; i++)
 				{
 					bool isPlayer;
 					var card = targets[i].IsString ? FindCard(battleMgr, (string) targets[i], out isPlayer) : null;
 					if (card != null)
-						list.Add(card);
+						targetCards.Add(card);
 				}
-				return list;
+				return targetCards;
 			}
 		}
 

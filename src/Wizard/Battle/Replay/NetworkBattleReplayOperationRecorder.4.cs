@@ -185,7 +185,7 @@ namespace Wizard.Battle.Replay
         {
             // These are the operation type codes that may carry an attached effect. Code 29 is
             // handled apart below because it also depends on the destroy check.
-            List<int> list = new List<int>
+            List<int> effectOperationTypes = new List<int>
             {
                 9,
                 10,
@@ -217,12 +217,12 @@ namespace Wizard.Battle.Replay
             // next operation that takes one, replacing any effect still held.
             if (addToLastOperation && latestJsonData != null && latestJsonData.Keys.Contains(((int)Key.ReplayOperationType).ToString()))
             {
-                int num = latestJsonData[((int)Key.ReplayOperationType).ToString()].ToInt();
+                int operationType = latestJsonData[((int)Key.ReplayOperationType).ToString()].ToInt();
                 // For code 29 the effect attaches only if IsNoEffectDestroyType says the entry is
                 // not a no-effect destroy. The second argument tells it whether this skill's type
                 // is "destroy".
-                bool flag = num == 29 && !IsNoEffectDestroyType(latestJsonData, buildInfo._type == "destroy");
-                if ((list.Contains(num) || flag) && !latestJsonData.Keys.Contains(((int)Key.EffectData).ToString()))
+                bool isEffectDestroy = operationType == 29 && !IsNoEffectDestroyType(latestJsonData, buildInfo._type == "destroy");
+                if ((effectOperationTypes.Contains(operationType) || isEffectDestroy) && !latestJsonData.Keys.Contains(((int)Key.EffectData).ToString()))
                 {
                     latestJsonData[((int)Key.EffectData).ToString()] = jsonData;
                 }

@@ -432,8 +432,8 @@ namespace Wizard.Battle.Replay
         /// </summary>
         public void RecordMulliganStart(BattlePlayerBase player, List<BattleCardBase> cards)
         {
-            var list = new JsonData();
-            list.SetJsonType(JsonType.Array);
+            var handCards = new JsonData();
+            handCards.SetJsonType(JsonType.Array);
 
             var key = string.Empty;
 
@@ -447,7 +447,7 @@ namespace Wizard.Battle.Replay
                     var card = new JsonData();
                     card[BattleReplayKey.Index.ToString()] = cards[i].Index;
                     RecordSkillDescriptionValueListText(cards[i], card);
-                    list.Add(card);
+                    handCards.Add(card);
                 }
             }
             else
@@ -456,7 +456,7 @@ namespace Wizard.Battle.Replay
 
                 for (var i = 0; i < cards.Count; i++)
                 {
-                    list.Add(cards[i].Index);
+                    handCards.Add(cards[i].Index);
                 }
             }
 
@@ -465,14 +465,14 @@ namespace Wizard.Battle.Replay
                                                                                       d[BattleReplayKey.OperationKey.ToString()].ToInt() == (int)OperationKey.MulliganStart);
             if (latestMulliganJsonData != null)
             {
-                latestMulliganJsonData[key] = list;
+                latestMulliganJsonData[key] = handCards;
                 RecordCurrentOperationJsonData(false);
                 return;
             }
 
             var json = new JsonData();
             json[BattleReplayKey.OperationKey.ToString()] = (int)OperationKey.MulliganStart;
-            json[key] = list;
+            json[key] = handCards;
             _currentOperationJsonData.Add(json);
         }
 
@@ -647,8 +647,8 @@ namespace Wizard.Battle.Replay
             json[BattleReplayKey.CardUniqueIDName.ToString()] = card.GetName();
             json[BattleReplayKey.IsBurialRite.ToString()] = isBurialRite ? 1 : 0;
 
-            var list = new JsonData();
-            list.SetJsonType(JsonType.Array);
+            var summonCardList = new JsonData();
+            summonCardList.SetJsonType(JsonType.Array);
             for (var i = 0; i < Enumerable.Count(summonCards); i++)
             {
                 // Each summoned card gets its own InplayCardEffectData, which is also kept in
@@ -661,10 +661,10 @@ namespace Wizard.Battle.Replay
                 jsonSummonCard[BattleReplayKey.SkillEffectDataList.ToString()] = CreateInplaySkillEffectData(summonCard, effectData);
                 // 誘発元の印となる数値を保存する.
                 jsonSummonCard[BattleReplayKey.InductionLabelNumber.ToString()] = summonCard.GetInductionLabelNumber();
-                list.Add(jsonSummonCard);
+                summonCardList.Add(jsonSummonCard);
             }
 
-            json[BattleReplayKey.CardDataList.ToString()] = list;
+            json[BattleReplayKey.CardDataList.ToString()] = summonCardList;
             json[BattleReplayKey.IsIgnoreVoice.ToString()] = isIgnoreVoice ? 1 : 0;
             // This adds to the list rather than replacing it, so cards from several summons build
             // up until the list is cleared somewhere else.

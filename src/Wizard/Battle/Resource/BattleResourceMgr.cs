@@ -79,14 +79,14 @@ namespace Wizard.Battle.Resource
 
         public GameObject GetSharedObject(string path)
         {
-            GameObject obj;
-            return path != null && _sharedObjects.TryGetValue(path, out obj) ? obj : null;
+            GameObject sharedObject;
+            return path != null && _sharedObjects.TryGetValue(path, out sharedObject) ? sharedObject : null;
         }
 
         public GameObject InstantiateSharedObject(string path)
         {
-            var obj = GetSharedObject(path);
-            return obj != null ? UnityEngine.Object.Instantiate(obj) : null;
+            var sharedObject = GetSharedObject(path);
+            return sharedObject != null ? UnityEngine.Object.Instantiate(sharedObject) : null;
         }
 
         /// <summary>The card frame material of a rarity (battle or hand frame, follower or spell, choice brave).</summary>

@@ -247,12 +247,12 @@ namespace Wizard.Battle.Touch {
 						battlePlayerView.OnCancelSkillTargetSelect += isNewReplayMoveTurn => {
 							_battleManager.VfxMgr.RegisterImmediateVfx( InstantVfx.Create( () => {
 								_transformCard.SelfBattlePlayer.BattleView.PlayQueueView.ForceRemoveCardFromView( _transformCard.BattleCardView );
-								var obj = _transformCard.BattleCardView.GameObject;
-								iTween.Stop( obj );
+								var cardObject = _transformCard.BattleCardView.GameObject;
+								iTween.Stop( cardObject );
 								iTween.Stop( _transformCard.BattleCardView.CardWrapObject );//初期位置のずれを解消するために、選択中にキャンセルしたらwrapも一旦戻す
-								obj.SetActive( false );
+								cardObject.SetActive( false );
 								_transformCard.BattleCardView.CardWrapObject.SetActive( true );
-								obj.transform.SetParent( BattleManagerBase.GetIns().ChoiceCardHolder.transform );
+								cardObject.transform.SetParent( BattleManagerBase.GetIns().ChoiceCardHolder.transform );
 							} ) );
 						};
 						// The choice-brave path returns here without registering the
@@ -585,19 +585,19 @@ namespace Wizard.Battle.Touch {
 			// on the player's clan pick the text, and spectators always get their own text.
 			if ( allCardFilterOK && clanFilterOK ) {
 				//"Clan"と"="と"NoyClan"
-				string text = "";
+				string clanOperator = "";
 				foreach ( var datas in _selectSkill.ApplyCardFilterList ) {
 					if ( datas is SkillClanFilter ) {
 						SkillClanFilter mingleData = ( datas as SkillClanFilter );
 						if ( mingleData._clan == Card.CLAN.PLAYER ) {
-							text = mingleData.OptionText;//"="か"!="になる
+							clanOperator = mingleData.OptionText;//"="か"!="になる
 						}
 					}
 				}
-				if ( text == "=" ) {
+				if ( clanOperator == "=" ) {
 					message = SystemText.Get( "Battle_0475" ); ;
 				}
-				else if ( text == "!=" ) {
+				else if ( clanOperator == "!=" ) {
 					message = SystemText.Get( "Battle_0476" );
 				}
 
