@@ -102,7 +102,7 @@ namespace Wizard.Battle.UI
 		public override void SetUpEvent(BattlePlayerBase player)
 		{
 			base.SetUpEvent(player);
-			ClassBattleCardBase classCard = (ClassBattleCardBase)player.Class;
+			ClassBattleCardBase classCard = player.Class;
 			// Both berserk checks and combat value changes refresh the count; the returned vfx
 			// lets the caller queue the effect.
 			classCard.OnBerserkCheck += new Func<bool, VfxBase>((bool isNowForceVerserk) => this.UpdateRevengeCount(isNowForceVerserk, player.IsPlayer));

@@ -85,7 +85,7 @@ namespace Wizard.Battle.UI
 				BoxCollider boxCollider = this._infomationUI.GetComponent<BoxCollider>();
 				UISprite sprite = this._infomationUI.GetComponent<UISprite>();
 				// The collider is resized to the sprite so the press area covers the whole panel.
-				boxCollider.size = new Vector3((float)sprite.localSize.x, (float)sprite.localSize.y, 1f);
+				boxCollider.size = new Vector3(sprite.localSize.x, sprite.localSize.y, 1f);
 				boxCollider.center = new Vector3(0f, 0f, 0f);
 				List<GameObject> gameObjects = new List<GameObject>
 				{

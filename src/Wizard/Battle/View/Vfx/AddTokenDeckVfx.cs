@@ -28,7 +28,7 @@ namespace Wizard.Battle.View.Vfx
 					BattleCardBase battleCardBase = drawList [i];
 					// Later list entries sit nearer; with 3 cards, z becomes -330, -325, -320 for
 					// indices 2, 1, 0.
-					battleCardBase.BattleCardView.GameObject.transform.localPosition = new Vector3 (0f, -50f, -330f + (float)(lastIndex - i) * 5f);
+					battleCardBase.BattleCardView.GameObject.transform.localPosition = new Vector3 (0f, -50f, -330f + (lastIndex - i) * 5f);
 					battleCardBase.BattleCardView.GameObject.transform.localRotation = Quaternion.Euler (-10f, this.GetRotationY, 1.5f);
 				}
 			}));

@@ -348,8 +348,8 @@ namespace Wizard.Battle.View.Vfx
         private float Interp(float[] pts, float t)
         {
             int numSections = pts.Length - 3;
-            int curPt = Mathf.Min(Mathf.FloorToInt(t * (float)numSections), numSections - 1);
-            float u = t * (float)numSections - (float)curPt;
+            int curPt = Mathf.Min(Mathf.FloorToInt(t * numSections), numSections - 1);
+            float u = t * numSections - curPt;
             float p0 = pts[curPt];
             float p1 = pts[curPt + 1];
             float p2 = pts[curPt + 2];

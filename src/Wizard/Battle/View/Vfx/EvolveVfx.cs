@@ -161,7 +161,7 @@ namespace Wizard.Battle.View.Vfx
                     break;
             }
 
-            var classCard = (ClassBattleCardBase)card.SelfBattlePlayer.Class;
+            var classCard = card.SelfBattlePlayer.Class;
             //--ドレスコード別の進化音声は、skinSuffixで切り分ける
             var skinId = card.SelfBattlePlayer.IsPlayer ? GameMgr.GetIns().GetDataMgr().GetPlayerSkinId() : GameMgr.GetIns().GetDataMgr().GetEnemySkinId();
             startEmotionVfx.Register(classCard.ClassBattleCardView.ClassCharacter.PlaySkinEvolveSe(skinId.ToString(), skinSuffix));

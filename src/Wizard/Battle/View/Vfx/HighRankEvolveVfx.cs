@@ -120,7 +120,7 @@ namespace Wizard.Battle.View.Vfx
 				startEmotionVfx.Register(card.SelfBattlePlayer.Emotion.PlayEmotion(ClassCharaPrm.EmotionType.EVOLUTION_1, SHOW_EMOTION_TIME));
 				break;
 			}
-			ClassBattleCardBase classCard = (ClassBattleCardBase)card.SelfBattlePlayer.Class;
+			ClassBattleCardBase classCard = card.SelfBattlePlayer.Class;
 			int id = (card.SelfBattlePlayer.IsPlayer ? GameMgr.GetIns().GetDataMgr().GetPlayerSkinId() : GameMgr.GetIns().GetDataMgr().GetEnemySkinId());
 			startEmotionVfx.Register(classCard.ClassBattleCardView.ClassCharacter.PlaySkinEvolveSe(id.ToString(), evolReplaceColor));
 			int evolutionDelayFrame = GameMgr.GetIns().GetDataMgr().GetEvolutionDelayFrame(true);
@@ -129,7 +129,7 @@ namespace Wizard.Battle.View.Vfx
 			// fps adds a 0.5 s wait.
 			if (evolutionDelayFrame > 0 && frameRate > 0)
 			{
-				startEmotionVfx.Register(WaitVfx.Create((float)evolutionDelayFrame / (float)frameRate));
+				startEmotionVfx.Register(WaitVfx.Create((float)evolutionDelayFrame / frameRate));
 			}
 			startEmotionVfx.Register(SequentialVfxPlayer.Create(WaitVfx.Create(0.04f), InstantVfx.Create(delegate
 			{
@@ -202,7 +202,7 @@ namespace Wizard.Battle.View.Vfx
 			// build into a growing tremor.
 			for (int i = 0; i < 5; i++)
 			{
-				parallelVfxPlayer2.Register(card.BattleCardView.m_BattleCamera.ShakeCamera(Vector3.one * ((float)i * 0.02f), 0.1f, (float)i * 0.1f));
+				parallelVfxPlayer2.Register(card.BattleCardView.m_BattleCamera.ShakeCamera(Vector3.one * (i * 0.02f), 0.1f, i * 0.1f));
 			}
 			// Position is read through a lambda when the effect plays, and the small negative z
 			// keeps it in front of the card.
@@ -298,7 +298,7 @@ namespace Wizard.Battle.View.Vfx
 			}));
 			Register(WaitVfx.Create(0.4f));
 			// Shake strength grows with card cost: cost 5 gives 0.15.
-			Register(ParallelVfxPlayer.Create(card.BattleCardView.m_BattleCamera.ShakeCamera(Vector3.one * ((float)card.Cost * 0.03f), 0.3f), InstantVfx.Create(delegate
+			Register(ParallelVfxPlayer.Create(card.BattleCardView.m_BattleCamera.ShakeCamera(Vector3.one * (card.Cost * 0.03f), 0.3f), InstantVfx.Create(delegate
 			{
 				card.BattleCardView.m_BackGround.StartFieldSetEffect(cardFinalGlobalPosition);
 			})));

@@ -247,14 +247,14 @@ namespace Wizard.Battle.View.Vfx
 			int columnCount = ((count <= 3) ? count : 4);
 			int rowLength = ((count == 9) ? 5 : columnCount);
 			// Half width shrinks by 100 per missing column: 3 columns give ±250, 2 give ±150.
-			float halfWidth = 350f - (float)(4 - columnCount) * 100f;
+			float halfWidth = 350f - (4 - columnCount) * 100f;
 			float width = halfWidth * 2f;
 			int rowCount = ((count <= 4) ? 1 : 2);
 			for (int i = 0; i < count; i++)
 			{
 				int column = i % rowLength;
 				// With 4 columns x is -350, -116.7, 116.7, 350.
-				float x = -halfWidth + (float)column / ((float)rowLength - 1f) * width;
+				float x = -halfWidth + column / (rowLength - 1f) * width;
 				float y = 0f;
 				if (rowCount == 1)
 				{
