@@ -669,7 +669,7 @@ namespace Wizard.Battle.Player.ClassCharacter
             return isBack ? -9 : -1;
         }
 
-        public override void SetTrigger(string str)
+        public override void SetTrigger(string triggerName)
         {
         }
 

@@ -97,15 +97,15 @@ namespace Wizard.Battle.Player.ClassCharacter
         /// The waiting and recovery flags feed one shared caption, so every setter rebuilds it
         /// instead of toggling the label directly.
         /// </summary>
-        public VfxBase SetWaiting(bool flag)
+        public VfxBase SetWaiting(bool isWaiting)
         {
-            IsWaiting = flag;
+            IsWaiting = isWaiting;
             return UpdateEnviromentMessage();
         }
 
-        public VfxBase SetRecovery(bool flag)
+        public VfxBase SetRecovery(bool isRecovery)
         {
-            IsRecovery = flag;
+            IsRecovery = isRecovery;
             return UpdateEnviromentMessage();
         }
 
@@ -159,7 +159,7 @@ namespace Wizard.Battle.Player.ClassCharacter
         public abstract void PlayMotion(MotionType motionType);
         public abstract void ResetMotion();
 
-        public abstract void SetTrigger(string str);
+        public abstract void SetTrigger(string triggerName);
 
         public abstract IEnumerator WaitMotionEnd();
 

@@ -551,10 +551,10 @@ namespace Wizard.Battle.Player.ClassCharacter
             _backSpineObject.OutFrame();
         }
 
-        public override void SetTrigger(string str)
+        public override void SetTrigger(string triggerName)
         {
-            _frontSpineObject._animator.SetTrigger(str);
-            _backSpineObject._animator.SetTrigger(str);
+            _frontSpineObject._animator.SetTrigger(triggerName);
+            _backSpineObject._animator.SetTrigger(triggerName);
         }
 
         public override IEnumerator WaitChangeFace(ClassCharaPrm.FaceType faceType)

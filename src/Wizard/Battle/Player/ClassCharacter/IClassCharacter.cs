@@ -20,7 +20,7 @@ namespace Wizard.Battle.Player.ClassCharacter
         VfxBase CreateLoadVoiceResource(string voiceId);
         VfxBase PlayVoice(string voiceId, bool forcePlay = false);
         VfxBase PlaySkinEvolveSe(string skineId, string suffix);
-        VfxBase SetWaiting(bool flag);
-        VfxBase SetRecovery(bool flag);
+        VfxBase SetWaiting(bool isWaiting);
+        VfxBase SetRecovery(bool isRecovery);
     }
 }

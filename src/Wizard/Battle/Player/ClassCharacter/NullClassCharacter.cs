@@ -74,12 +74,12 @@ namespace Wizard.Battle.Player.ClassCharacter
             return NullVfx.GetInstance();
         }
 
-        public VfxBase SetWaiting(bool flag)
+        public VfxBase SetWaiting(bool isWaiting)
         {
             return NullVfx.GetInstance();
         }
 
-        public VfxBase SetRecovery(bool flag)
+        public VfxBase SetRecovery(bool isRecovery)
         {
             return NullVfx.GetInstance();
         }

@@ -253,10 +253,10 @@ namespace Wizard.Battle.Player.ClassCharacter
         /// アニメーターのSetTriggerを呼び出します
         /// クリップや指定済みのトランジションなら、開始時間だけ変えて再生できるので使う
         /// </summary>
-        /// <param name="str"></param>
-        public override void SetTrigger(string str)
+        /// <param name="triggerName"></param>
+        public override void SetTrigger(string triggerName)
         {
-            _spine._animator.SetTrigger(str);
+            _spine._animator.SetTrigger(triggerName);
         }
 
         /// <summary>
