@@ -321,11 +321,11 @@ namespace Wizard.Battle.UI
 			this._inCardFocus = flg;
 		}
 
-		public virtual void SetTouchable(bool flag)
+		public virtual void SetTouchable(bool enable)
 		{
 			if (this._informationButton != null)
 			{
-				this._informationButton.isEnabled = flag;
+				this._informationButton.isEnabled = enable;
 			}
 		}
 

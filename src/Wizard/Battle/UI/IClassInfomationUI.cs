@@ -17,7 +17,7 @@ namespace Wizard.Battle.UI
 		void Recovery();
 		void SetIsSelect(bool flg);
 		void SetInCardFocus(bool flg);
-		void SetTouchable(bool flag);
+		void SetTouchable(bool enable);
 		void NewReplayUpdateInfomation(NetworkBattleReceiver.ClassInfoUiInfo classInfo);
 	}
 }

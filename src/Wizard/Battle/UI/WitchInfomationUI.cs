@@ -118,7 +118,7 @@ namespace Wizard.Battle.UI
 			base.Recovery();
 		}
 
-		public override void SetTouchable(bool flag)
+		public override void SetTouchable(bool enable)
 		{
 			// Keeps the opponent's disabled button from being turned back on when several panels
 			// are shown.
@@ -126,7 +126,7 @@ namespace Wizard.Battle.UI
 			{
 				return;
 			}
-			base.SetTouchable(flag);
+			base.SetTouchable(enable);
 		}
 
 		private void ShowCount()

@@ -183,10 +183,10 @@ namespace Wizard.Battle.View.Vfx
     {
         readonly bool _isPlayer;
         readonly int m_num;
-        public DummyDeckRemoveCardVfx(bool isPlayer, int num)
+        public DummyDeckRemoveCardVfx(bool isPlayer, int count)
         {
             _isPlayer = isPlayer;
-            m_num = num;
+            m_num = count;
         }
         public override void Play()
         {
