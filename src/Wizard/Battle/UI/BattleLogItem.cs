@@ -986,11 +986,11 @@ namespace Wizard.Battle.UI
 			// The count is read back from the text after the last '×'. With no '×' the current
 			// count is taken as 1. Example: "Name×2" with summonCount 1 becomes 3. Text after '×'
 			// that is not a number makes int.Parse throw.
-			string[] str = _desc.text.Split( new char[]{ '×' } );
+			string[] descParts = _desc.text.Split( new char[]{ '×' } );
 			int preNum = 1;
-			if (2 <= str.Length)
+			if (2 <= descParts.Length)
 			{
-				preNum = int.Parse( str[ str.Length - 1 ] );
+				preNum = int.Parse( descParts[ descParts.Length - 1 ] );
 			}
 			preNum += summonCount;
 			_desc.text = BattleLogUtility.GetCardWithCountText(this._card, preNum);

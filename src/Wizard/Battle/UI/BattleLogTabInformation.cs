@@ -642,11 +642,11 @@ namespace Wizard.Battle.UI
         /// Returns the position of the first item whose normal id matches, or -1 when there is
         /// none.
         /// </summary>
-        private static int GetDeckSkillCardObjectIndex(List<BattleLogItem> list, int id)
+        private static int GetDeckSkillCardObjectIndex(List<BattleLogItem> logItems, int id)
         {
-            for (var i = 0; i < list.Count; ++i)
+            for (var i = 0; i < logItems.Count; ++i)
             {
-                if (BattleLogManager.ConvertPremiumIdToNormalId(list[i].GetCard().CardId) == id)
+                if (BattleLogManager.ConvertPremiumIdToNormalId(logItems[i].GetCard().CardId) == id)
                 {
                     return i;
                 }
@@ -654,11 +654,11 @@ namespace Wizard.Battle.UI
             return -1;
         }
 
-        private static int GetFusionCardObjectIndex(List<BattleLogItem> list, int index)
+        private static int GetFusionCardObjectIndex(List<BattleLogItem> logItems, int index)
         {
-            for (var i = 0; i < list.Count; ++i)
+            for (var i = 0; i < logItems.Count; ++i)
             {
-                if (index == list[i].GetCard().Index)
+                if (index == logItems[i].GetCard().Index)
                 {
                     return i;
                 }

@@ -953,12 +953,12 @@ namespace Wizard.Battle.View
         private static void SetKeyWordView(UILabel label, BattleKeywordInfoListMgr keywordInfo, out string keywordText, out int startIndex, out int endIndex)
         {
             endIndex = startIndex = 0;
-            string temp = label.text;
+            string labelText = label.text;
 
             var index = new List<int[]>();
 
 
-            index = GetKeyWordIndexList(temp);
+            index = GetKeyWordIndexList(labelText);
             if (index.Count == 0) {
                 keywordText = string.Empty;
                 endIndex = startIndex = 0;
@@ -983,7 +983,7 @@ namespace Wizard.Battle.View
             startIndex = tempStartIndex;
             endIndex = tempEndIndex;
             // The end index is inclusive, so 1 is added to the length.
-            string getKeywordText = temp.Substring(tempStartIndex, (tempEndIndex - tempStartIndex) + 1);
+            string getKeywordText = labelText.Substring(tempStartIndex, (tempEndIndex - tempStartIndex) + 1);
             keywordText = getKeywordText;
 
             // Checks for the doubled and tripled close tags before the regex strips them, so the
