@@ -10,8 +10,8 @@ namespace Wizard.Battle.View.Vfx
         /// The replay's choice start: no accelerate card; onStarted, when given, runs once the
         /// selection is shown.
         /// </summary>
-        public StartChoiceSelectVfx(BattleCardBase actCard, IList<BattleCardBase> list, SkillBase skill, Action onStarted, bool isHandSelect, bool isEvolve, bool isChoiceBrave)
-            : this(actCard, list, skill, (BattleCardBase)null, isHandSelect, isEvolve, isChoiceBrave)
+        public StartChoiceSelectVfx(BattleCardBase actCard, IList<BattleCardBase> targetCards, SkillBase skill, Action onStarted, bool isHandSelect, bool isEvolve, bool isChoiceBrave)
+            : this(actCard, targetCards, skill, (BattleCardBase)null, isHandSelect, isEvolve, isChoiceBrave)
         {
             if (onStarted != null)
             {

@@ -23,7 +23,7 @@ namespace Wizard.Battle.View.Vfx
 
         public const float CHOICE_UI_TIME = 0.3f;//UIが出現するまでの時間
 
-        public StartChoiceSelectVfx(BattleCardBase actCard, IList<BattleCardBase> list, SkillBase skill, BattleCardBase accelerateCard, bool isHandSelect, bool isEvolve, bool isChoiceBrave)
+        public StartChoiceSelectVfx(BattleCardBase actCard, IList<BattleCardBase> targetCards, SkillBase skill, BattleCardBase accelerateCard, bool isHandSelect, bool isEvolve, bool isChoiceBrave)
         {
             // Nothing is registered during recovery, so the effect plays nothing and the target
             // fields stay null.
@@ -32,7 +32,7 @@ namespace Wizard.Battle.View.Vfx
                 return;
             }
 
-            _targetCards = list;
+            _targetCards = targetCards;
             _actCard = actCard;
             _accelerateCard = accelerateCard;
 
@@ -104,13 +104,13 @@ namespace Wizard.Battle.View.Vfx
                     var cardTemplate = card.BattleCardView.CardTemplate;
                     var material = card.ResourceMgr.GetCardImageMaterial(card.BaseParameter.CardId, true, true);
                     CardShaderDefine.ReplaceShader(material);
-                    foreach (var item in ((Component)cardTemplate.CardNormalTemp).GetComponent<LODGroup>().GetLODs())
+                    foreach (var lod in ((Component)cardTemplate.CardNormalTemp).GetComponent<LODGroup>().GetLODs())
                     {
-                        var materials = item.renderers[0].materials;
+                        var materials = lod.renderers[0].materials;
                         // Material slot 1 of the first renderer at every LOD level is replaced
                         // with the evolved image material.
                         materials[1] = material;
-                        item.renderers[0].materials = materials;
+                        lod.renderers[0].materials = materials;
                     }
                 }));
                 (card as UnitBattleCard).Evolution(true);
