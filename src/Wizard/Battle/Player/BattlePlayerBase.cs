@@ -226,8 +226,7 @@ namespace Wizard.Battle.Player
 
         protected virtual BattleCardBase CreateCard(CardBasePrm prm)
         {
-            var card = BattleCardBase.CreateByType(new BattleCardBase.BuildInfo(prm, IsPlayer, _nextIndex++, ResourceMgr));
-            return card;
+            return BattleCardBase.CreateByType(new BattleCardBase.BuildInfo(prm, IsPlayer, _nextIndex++, ResourceMgr));
         }
 
         /// <summary>

@@ -194,8 +194,7 @@ namespace Wizard.Battle.View.Vfx
 		/// <param name="evolvedCard">進化カード</param>
 		protected Vector3 GetEpPanelPosition(BattleCardBase evolvedCard)
 		{
-			var pos = evolvedCard.SelfBattlePlayer.BattleView.EpIcon.transform.position;
-			return pos;
+			return evolvedCard.SelfBattlePlayer.BattleView.EpIcon.transform.position;
 		}
 	}
 }
