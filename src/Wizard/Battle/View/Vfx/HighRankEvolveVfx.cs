@@ -197,17 +197,17 @@ namespace Wizard.Battle.View.Vfx
 				card.BattleCardView.GameObject.SetActive(value: true);
 			}));
 			Register(WaitVfx.Create(0.25f));
-			ParallelVfxPlayer parallelVfxPlayer2 = ParallelVfxPlayer.Create(Array.Empty<VfxBase>());
+			ParallelVfxPlayer shakeVfx = ParallelVfxPlayer.Create(Array.Empty<VfxBase>());
 			// Five overlapping shakes with amplitude rising 0.00 to 0.08 and delays 0.0 to 0.4 s
 			// build into a growing tremor.
 			for (int i = 0; i < 5; i++)
 			{
-				parallelVfxPlayer2.Register(card.BattleCardView.m_BattleCamera.ShakeCamera(Vector3.one * (i * 0.02f), 0.1f, i * 0.1f));
+				shakeVfx.Register(card.BattleCardView.m_BattleCamera.ShakeCamera(Vector3.one * (i * 0.02f), 0.1f, i * 0.1f));
 			}
 			// Position is read through a lambda when the effect plays, and the small negative z
 			// keeps it in front of the card.
-			parallelVfxPlayer2.Register(new PlayEffectVfx(() => effect2GameObject, () => card.BattleCardView.Transform.position + EFFECT_POSITION_OFFSET));
-			Register(parallelVfxPlayer2);
+			shakeVfx.Register(new PlayEffectVfx(() => effect2GameObject, () => card.BattleCardView.Transform.position + EFFECT_POSITION_OFFSET));
+			Register(shakeVfx);
 			Register(InstantVfx.Create(delegate
 			{
 				// Halts the move tween started earlier so the scale reset is not fought by it.
