@@ -75,7 +75,7 @@ namespace Wizard.Battle.UI
 
 			// Maps the middle range linearly onto 0..1, e.g. allTurn 20: turn 4 gives 0/13=0 and
 			// turn 17 gives 13/13=1.
-			float value = (float)(currentTurn - displayNumber - 1) / (float)((allTurn - displayNumber * 2) - 1);
+			float value = (float)(currentTurn - displayNumber - 1) / ((allTurn - displayNumber * 2) - 1);
 
 			_scrollBar.value = value;
 		}

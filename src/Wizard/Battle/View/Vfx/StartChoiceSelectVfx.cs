@@ -104,7 +104,7 @@ namespace Wizard.Battle.View.Vfx
                     var cardTemplate = card.BattleCardView.CardTemplate;
                     var material = card.ResourceMgr.GetCardImageMaterial(card.BaseParameter.CardId, true, true);
                     CardShaderDefine.ReplaceShader(material);
-                    foreach (var lod in ((Component)cardTemplate.CardNormalTemp).GetComponent<LODGroup>().GetLODs())
+                    foreach (var lod in cardTemplate.CardNormalTemp.GetComponent<LODGroup>().GetLODs())
                     {
                         var materials = lod.renderers[0].materials;
                         // Material slot 1 of the first renderer at every LOD level is replaced
