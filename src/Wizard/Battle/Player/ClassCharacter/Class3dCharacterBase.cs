@@ -271,7 +271,7 @@ namespace Wizard.Battle.Player.ClassCharacter
                     true, false));
                 // The color id is padded to two digits. For example, ClassColorId 3 loads "03".
                 encampMaterial.mainTexture = ResourcesManager.LoadObject<Texture>(ResourcesManager.GetAssetTypePath(
-                    ((int) charaData.ClassColorId).ToString("00"),
+                    charaData.ClassColorId.ToString("00"),
                     Cute.ResourcesManager.AssetLoadPathType.ClassCharaEncampment), true, false);
 
                 CardCreatorBase.SetupClassMaterialToCenterCharacterMesh(cardMeshRenderer, backRenderer,

@@ -444,7 +444,7 @@ namespace Wizard.Battle.Player.ClassCharacter
             var classMesh = (Material)Cute.Toolbox.ResourcesManager.LoadObject(Cute.Toolbox.ResourcesManager.GetAssetTypePath(GetTextureName(), Cute.ResourcesManager.AssetLoadPathType.ClassCharaMaterial));
             // Class color id is formatted as two digits, e.g. 3 becomes "03", to form the
             // encampment texture name.
-            classMesh.mainTexture = (Texture)Cute.Toolbox.ResourcesManager.LoadObject(Cute.Toolbox.ResourcesManager.GetAssetTypePath(((int)data.ClassColorId).ToString("00"), Cute.ResourcesManager.AssetLoadPathType.ClassCharaEncampment));
+            classMesh.mainTexture = (Texture)Cute.Toolbox.ResourcesManager.LoadObject(Cute.Toolbox.ResourcesManager.GetAssetTypePath(data.ClassColorId.ToString("00"), Cute.ResourcesManager.AssetLoadPathType.ClassCharaEncampment));
 
             CardCreatorBase.SetupClassMaterialToCenterCharacterMesh(
                 classMeshRend,

@@ -142,7 +142,7 @@ namespace Wizard.Battle.Player.ClassCharacter
                 Material charaMat = Cute.Toolbox.ResourcesManager.LoadObject<Material>(Cute.Toolbox.ResourcesManager.GetAssetTypePath(GetTextureName(), Cute.ResourcesManager.AssetLoadPathType.ClassCharaMaterial, true), true, false);
                 // The texture name is the class color id padded to two digits. For example, 3
                 // becomes "03".
-                charaMat.mainTexture = Cute.Toolbox.ResourcesManager.LoadObject<Texture>(Cute.Toolbox.ResourcesManager.GetAssetTypePath(((int)classCharacterMasterData.ClassColorId).ToString("00"), Cute.ResourcesManager.AssetLoadPathType.ClassCharaEncampment, true), true, false);
+                charaMat.mainTexture = Cute.Toolbox.ResourcesManager.LoadObject<Texture>(Cute.Toolbox.ResourcesManager.GetAssetTypePath(classCharacterMasterData.ClassColorId.ToString("00"), Cute.ResourcesManager.AssetLoadPathType.ClassCharaEncampment, true), true, false);
                 // Only frameMat is checked for null before this call.
                 CardCreatorBase.SetupClassMaterialToCenterCharacterMesh(meshRenderer, meshRendererOutline, charaMat, frameMat);
                 shield.SetActive(true);
