@@ -355,9 +355,9 @@ namespace Wizard.Battle.Recovery
 		{
 			JsonData jsonData = new JsonData();
 			jsonData.SetJsonType(JsonType.Array);
-			foreach (BattleCardBase battleCardBase in replaceCards)
+			foreach (BattleCardBase card in replaceCards)
 			{
-				jsonData.Add(battleCardBase.GetName());
+				jsonData.Add(card.GetName());
 			}
 			this._setupJsonData["player_mulligan_abandon"] = jsonData;
 			JsonData completeJsonData = new JsonData();
@@ -377,9 +377,9 @@ namespace Wizard.Battle.Recovery
 		{
 			JsonData jsonData = new JsonData();
 			jsonData.SetJsonType(JsonType.Array);
-			foreach (BattleCardBase battleCardBase in replaceCards)
+			foreach (BattleCardBase card in replaceCards)
 			{
-				jsonData.Add(battleCardBase.GetName());
+				jsonData.Add(card.GetName());
 			}
 			this._setupJsonData["enemy_mulligan_abandon"] = jsonData;
 			JsonData completeJsonData = new JsonData();
@@ -516,9 +516,9 @@ namespace Wizard.Battle.Recovery
 		/// </summary>
 		public override void RecordSkillTargets(IEnumerable<BattleCardBase> targetCards)
 		{
-			foreach (BattleCardBase battleCardBase in targetCards)
+			foreach (BattleCardBase targetCard in targetCards)
 			{
-				this._skillTargetList.Add(battleCardBase.GetName());
+				this._skillTargetList.Add(targetCard.GetName());
 			}
 			this.WriteJsonData();
 		}

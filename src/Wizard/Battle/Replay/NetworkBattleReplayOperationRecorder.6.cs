@@ -509,18 +509,18 @@ namespace Wizard.Battle.Replay
 			for (int count = fusionCardList.Count; index < count; index++)
 			{
 				JsonData fusionCardInfo = new JsonData();
-				BattleCardBase battleCardBase = fusionCardList[index];
-				fusionCardInfo[0.ToString()] = battleCardBase.CardId;
-				fusionCardInfo[1.ToString()] = battleCardBase.Index;
-				if (!(battleCardBase is NullBattleCard) && battleCardBase.FusionIngredients.Count > 0)
+				BattleCardBase fusionCard = fusionCardList[index];
+				fusionCardInfo[0.ToString()] = fusionCard.CardId;
+				fusionCardInfo[1.ToString()] = fusionCard.Index;
+				if (!(fusionCard is NullBattleCard) && fusionCard.FusionIngredients.Count > 0)
 				{
-					fusionCardInfo[14.ToString()] = CreateFusionIngredientCardData(battleCardBase.FusionIngredients);
+					fusionCardInfo[14.ToString()] = CreateFusionIngredientCardData(fusionCard.FusionIngredients);
 				}
 				// The flag stays set only while the description values are recorded, and is
 				// cleared right after for each card.
-				battleCardBase.IsRecordingFusionInfo = true;
-				RecordSkillDescriptionValueListText(battleCardBase, fusionCardInfo, false, false, null);
-				battleCardBase.IsRecordingFusionInfo = false;
+				fusionCard.IsRecordingFusionInfo = true;
+				RecordSkillDescriptionValueListText(fusionCard, fusionCardInfo, false, false, null);
+				fusionCard.IsRecordingFusionInfo = false;
 				jsonData.Add(fusionCardInfo);
 			}
 			return jsonData;

@@ -25,11 +25,11 @@ namespace Wizard.Battle.View.Vfx
 			drawTokenPlayer.Register<InstantVfx> (InstantVfx.Create (delegate {
 				int lastIndex = drawList.Count - 1;
 				for (int i = lastIndex; i >= 0; i--) {
-					BattleCardBase battleCardBase = drawList [i];
+					BattleCardBase card = drawList [i];
 					// Later list entries sit nearer; with 3 cards, z becomes -330, -325, -320 for
 					// indices 2, 1, 0.
-					battleCardBase.BattleCardView.GameObject.transform.localPosition = new Vector3 (0f, -50f, -330f + (lastIndex - i) * 5f);
-					battleCardBase.BattleCardView.GameObject.transform.localRotation = Quaternion.Euler (-10f, this.GetRotationY, 1.5f);
+					card.BattleCardView.GameObject.transform.localPosition = new Vector3 (0f, -50f, -330f + (lastIndex - i) * 5f);
+					card.BattleCardView.GameObject.transform.localRotation = Quaternion.Euler (-10f, this.GetRotationY, 1.5f);
 				}
 			}));
 			drawTokenPlayer.Register<VfxBase> (spawnEffectVfx);
