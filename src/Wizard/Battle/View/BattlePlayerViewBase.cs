@@ -263,7 +263,7 @@ namespace Wizard.Battle.View
                     GameObject cardObject = actCardView.GameObject;
                     cardObject.SetActive(false);
                     cardObject.transform.SetParent(view.HandDeck.transform);
-                    MotionUtils.SetLayerAll(cardObject, 10);
+                    MotionUtils.SetLayerAll(cardObject, (int)Global.Layer.CARD_FRONT);
                     cardObject.SetActive(true);
 
                     // During a replay turn move the card is put back in the hand grid but is not
@@ -328,7 +328,7 @@ namespace Wizard.Battle.View
                     // when it exists; outside replays it is always touched.
                     if (!isNewReplayMoveTurn || actCard.BattleCardView.CardTemplate.CardNormalTemp != null)
                     {
-                        MotionUtils.SetLayerAll(actCard.BattleCardView.CardTemplate.CardNormalTemp.gameObject, 10);
+                        MotionUtils.SetLayerAll(actCard.BattleCardView.CardTemplate.CardNormalTemp.gameObject, (int)Global.Layer.CARD_FRONT);
                     }
                 }
                 stopSkillSelectVfx.Register(_battlePlayer.UpdateHandCardsCost(true));
@@ -735,7 +735,7 @@ namespace Wizard.Battle.View
             {
                 var playCardObj = fusionCardView.GameObject;
                 playCardObj.SetActive(false);
-                MotionUtils.SetLayerAll(playCardObj, 10);
+                MotionUtils.SetLayerAll(playCardObj, (int)Global.Layer.CARD_FRONT);
                 playCardObj.SetActive(true);
             }));
             playFusionEffect.Register(WaitVfx.Create(0.2f));
@@ -1293,7 +1293,7 @@ namespace Wizard.Battle.View
             GameObject cardObject = cardView.GameObject;
             cardObject.SetActive(false);
             cardObject.transform.SetParent(HandDeck.transform);
-            MotionUtils.SetLayerAll(cardObject, 10);
+            MotionUtils.SetLayerAll(cardObject, (int)Global.Layer.CARD_FRONT);
             cardObject.SetActive(true);
 
             HandView.UnhideCardFromView(cardView, 0.2f);

@@ -77,7 +77,7 @@ namespace Wizard.Battle.View.Vfx
                     // The object is deactivated while it is reparented and its layer is changed,
                     // then activated again.
                     actCardObject.transform.SetParent(battlePlayerView.HandDeck.transform);
-                    MotionUtils.SetLayerAll(actCardObject, 10);
+                    MotionUtils.SetLayerAll(actCardObject, (int)Global.Layer.CARD_FRONT);
                     actCardObject.SetActive(true);
                 }
 
