@@ -193,7 +193,7 @@ namespace Wizard.Battle.Recovery {
 
             // The recovery data handler is created only when the opening starts, so the battle
             // manager is fully set up before recovered data is replayed into it.
-            BattleManagerBase.GetIns().OnStartOpening += (flag) =>
+            BattleManagerBase.GetIns().OnStartOpening += (isFirst) =>
             {
                 _networkBattleMgr._recoveryController = this;
                 RecoveryDataHandlerInstance = new RecoveryDataHandler(_networkBattleMgr, OnFinishRecoveringData, OnFinishRecoveryLogSync, AIBattleRecoveryData);

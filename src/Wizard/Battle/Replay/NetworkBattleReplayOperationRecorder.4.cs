@@ -486,7 +486,7 @@ namespace Wizard.Battle.Replay
                 // They carry only index, side and description text, with no playability.
                 if (BattleLogManager.GetInstance().EnemyFusionCard.Any((BattleCardBase c) => c.Index == enemy.HandCardList[j].Index))
                 {
-                    BattleCardView battleCardView2 = enemy.HandCardList[j].BattleCardView;
+                    BattleCardView battleCardView = enemy.HandCardList[j].BattleCardView;
                     LitJson.JsonData enemyCardInfo = new LitJson.JsonData();
                     enemyCardInfo[((int)Key.CardIndex).ToString()] = enemy.HandCardList[j].Index;
                     enemyCardInfo[((int)Key.IsPlayer).ToString()] = 0;

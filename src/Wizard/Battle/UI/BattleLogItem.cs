@@ -1532,7 +1532,7 @@ namespace Wizard.Battle.UI
 			_SetInnerOnSkillTarget(LogType.ChangePlayCount, rightValueText: valueText);
 		}
 
-		public void SetGain(SkillGainType type, BattleCardBase gainFrom, int val1 = 0, SkillBase skill = null)
+		public void SetGain(SkillGainType type, BattleCardBase gainFrom, int gainValue = 0, SkillBase skill = null)
 		{
 			// These gain types get the debuff icon; all others get the buff icon.
 			var isMinus = type == SkillGainType.CantActivateFanfare ||
