@@ -27,23 +27,23 @@ namespace Wizard.Battle.Replay
 				BuffInfo buffInfo = buffInfoList[i];
 				if (buffInfo.IsCopied)
 				{
-					List<int> list = new List<int>();
+					List<int> valueList = new List<int>();
 					// Rebuilds the value list from the previous owner's base skill text as the
 					// copying card sees it now. An empty result leaves the stored list untouched,
 					// so text with no numeric values never counts as a change.
-					buffInfo.OwnerCard.CopiedSkillDescription(buffInfo.PreviousOwner.BaseParameter.SkillDescription, list);
-					if (list.Count > 0 && !buffInfo.CopiedSkillDescriptionValueList.SequenceEqual(list))
+					buffInfo.OwnerCard.CopiedSkillDescription(buffInfo.PreviousOwner.BaseParameter.SkillDescription, valueList);
+					if (valueList.Count > 0 && !buffInfo.CopiedSkillDescriptionValueList.SequenceEqual(valueList))
 					{
-						buffInfo.CopiedSkillDescriptionValueList = list;
+						buffInfo.CopiedSkillDescriptionValueList = valueList;
 						result = true;
 					}
 					// The evolved skill text is compared on its own, so a change in either list
 					// alone is enough to report an update.
-					List<int> list2 = new List<int>();
-					buffInfo.OwnerCard.CopiedEvoSkillDescription(buffInfo.PreviousOwner.BaseParameter.EvoSkillDescription, list2);
-					if (list2.Count > 0 && !buffInfo.CopiedEvoSkillDescriptionValueList.SequenceEqual(list2))
+					List<int> evoValueList = new List<int>();
+					buffInfo.OwnerCard.CopiedEvoSkillDescription(buffInfo.PreviousOwner.BaseParameter.EvoSkillDescription, evoValueList);
+					if (evoValueList.Count > 0 && !buffInfo.CopiedEvoSkillDescriptionValueList.SequenceEqual(evoValueList))
 					{
-						buffInfo.CopiedEvoSkillDescriptionValueList = list2;
+						buffInfo.CopiedEvoSkillDescriptionValueList = evoValueList;
 						result = true;
 					}
 				}
@@ -62,8 +62,8 @@ namespace Wizard.Battle.Replay
 			SkillApplyInformation skillApplyInformation = card.SkillApplyInformation as SkillApplyInformation;
 			if (skillApplyInformation != null)
 			{
-				JsonData jsonData2 = new JsonData();
-				jsonData2.SetJsonType(JsonType.Array);
+				JsonData unionBurstCounts = new JsonData();
+				unionBurstCounts.SetJsonType(JsonType.Array);
 				for (int i = 0; i < skillApplyInformation.UnionBurstCountModifierList.Count; i++)
 				{
 					// Modifiers of any other type in the list are skipped, so the array can be
@@ -71,43 +71,43 @@ namespace Wizard.Battle.Replay
 					UnionBurstCountAddModifier unionBurstCountAddModifier = skillApplyInformation.UnionBurstCountModifierList[i] as UnionBurstCountAddModifier;
 					if (unionBurstCountAddModifier != null)
 					{
-						jsonData2.Add(unionBurstCountAddModifier.UnionBurstCount);
+						unionBurstCounts.Add(unionBurstCountAddModifier.UnionBurstCount);
 					}
 				}
-				if (jsonData2.Count > 0)
+				if (unionBurstCounts.Count > 0)
 				{
 					result = true;
-					jsonData[11.ToString()] = jsonData2;
+					jsonData[11.ToString()] = unionBurstCounts;
 				}
-				JsonData jsonData3 = new JsonData();
-				jsonData3.SetJsonType(JsonType.Array);
+				JsonData skyboundArtCounts = new JsonData();
+				skyboundArtCounts.SetJsonType(JsonType.Array);
 				for (int j = 0; j < skillApplyInformation.SkyboundArtCountModifierList.Count; j++)
 				{
 					SkyboundArtCountAddModifier skyboundArtCountAddModifier = skillApplyInformation.SkyboundArtCountModifierList[j] as SkyboundArtCountAddModifier;
 					if (skyboundArtCountAddModifier != null)
 					{
-						jsonData3.Add(skyboundArtCountAddModifier.SkyboundArtCount);
+						skyboundArtCounts.Add(skyboundArtCountAddModifier.SkyboundArtCount);
 					}
 				}
-				if (jsonData3.Count > 0)
+				if (skyboundArtCounts.Count > 0)
 				{
 					result = true;
-					jsonData[12.ToString()] = jsonData3;
+					jsonData[12.ToString()] = skyboundArtCounts;
 				}
-				JsonData jsonData4 = new JsonData();
-				jsonData4.SetJsonType(JsonType.Array);
+				JsonData superSkyboundArtCounts = new JsonData();
+				superSkyboundArtCounts.SetJsonType(JsonType.Array);
 				for (int k = 0; k < skillApplyInformation.SuperSkyboundArtCountModifierList.Count; k++)
 				{
 					SuperSkyboundArtCountAddModifier superSkyboundArtCountAddModifier = skillApplyInformation.SuperSkyboundArtCountModifierList[k] as SuperSkyboundArtCountAddModifier;
 					if (superSkyboundArtCountAddModifier != null)
 					{
-						jsonData4.Add(superSkyboundArtCountAddModifier.SuperSkyboundArtCount);
+						superSkyboundArtCounts.Add(superSkyboundArtCountAddModifier.SuperSkyboundArtCount);
 					}
 				}
-				if (jsonData4.Count > 0)
+				if (superSkyboundArtCounts.Count > 0)
 				{
 					result = true;
-					jsonData[13.ToString()] = jsonData4;
+					jsonData[13.ToString()] = superSkyboundArtCounts;
 				}
 			}
 			return result;
@@ -169,8 +169,8 @@ namespace Wizard.Battle.Replay
 			{
 				// The resonance-change flag is never reported for turn-start snapshots, even when
 				// the stored per-side flag is set.
-				bool flag = (isPlayer ? _playerChangeResonance : _enemyChangeResonance) && !isTurnStartInfo;
-				jsonData[75.ToString()] = (flag ? 1 : 0);
+				bool isChangeResonance = (isPlayer ? _playerChangeResonance : _enemyChangeResonance) && !isTurnStartInfo;
+				jsonData[75.ToString()] = (isChangeResonance ? 1 : 0);
 			}
 			return jsonData;
 		}
@@ -192,35 +192,35 @@ namespace Wizard.Battle.Replay
 		{
 			JsonData jsonData = new JsonData();
 			jsonData.SetJsonType(JsonType.Array);
-			List<JsonData> list = new List<JsonData>();
+			List<JsonData> allBonusInfoList = new List<JsonData>();
 			for (int i = 0; i < player.BonusConditionList.Count; i++)
 			{
 				BattlePlayerBase.MyRotationBonusCondition bonusCondition = player.BonusConditionList[i];
-				JsonData jsonData2 = CreateMyRotationBonusInfo(bonusCondition, true);
-				list.Add(jsonData2);
+				JsonData playerBonusInfo = CreateMyRotationBonusInfo(bonusCondition, true);
+				allBonusInfoList.Add(playerBonusInfo);
 				if (isTurnStartInfo)
 				{
-					jsonData.Add(jsonData2);
+					jsonData.Add(playerBonusInfo);
 				}
-				else if (IsUpdateMyRotationBonusInfo(jsonData2))
+				else if (IsUpdateMyRotationBonusInfo(playerBonusInfo))
 				{
 					_isUpdatePlayerMyRotationBonus = true;
-					jsonData.Add(jsonData2);
+					jsonData.Add(playerBonusInfo);
 				}
 			}
 			for (int j = 0; j < enemy.BonusConditionList.Count; j++)
 			{
-				BattlePlayerBase.MyRotationBonusCondition bonusCondition2 = enemy.BonusConditionList[j];
-				JsonData jsonData3 = CreateMyRotationBonusInfo(bonusCondition2, false);
-				list.Add(jsonData3);
+				BattlePlayerBase.MyRotationBonusCondition enemyBonusCondition = enemy.BonusConditionList[j];
+				JsonData enemyBonusInfo = CreateMyRotationBonusInfo(enemyBonusCondition, false);
+				allBonusInfoList.Add(enemyBonusInfo);
 				if (isTurnStartInfo)
 				{
-					jsonData.Add(jsonData3);
+					jsonData.Add(enemyBonusInfo);
 				}
-				else if (IsUpdateMyRotationBonusInfo(jsonData3))
+				else if (IsUpdateMyRotationBonusInfo(enemyBonusInfo))
 				{
 					_isUpdateEnemyMyRotationBonus = true;
-					jsonData.Add(jsonData3);
+					jsonData.Add(enemyBonusInfo);
 				}
 			}
 			// The comparison baseline is replaced with the full list, including unchanged entries,
@@ -228,7 +228,7 @@ namespace Wizard.Battle.Replay
 			// the next change.
 			if (!isTurnStartInfo)
 			{
-				_latestMyRotationBonusInfoList = list;
+				_latestMyRotationBonusInfoList = allBonusInfoList;
 			}
 			return jsonData;
 		}
@@ -241,18 +241,18 @@ namespace Wizard.Battle.Replay
 		{
 			JsonData jsonData = new JsonData();
 			jsonData.SetJsonType(JsonType.Object);
-			int num = 108;
-			jsonData[num.ToString()] = bonusCondition.MyRotationBonus.AbilityId;
-			num = 2;
-			jsonData[num.ToString()] = (isSelf ? 1 : 0);
-			num = 109;
-			jsonData[num.ToString()] = bonusCondition.RemainingIncreaseAddPptotalTurn;
-			num = 110;
-			jsonData[num.ToString()] = (bonusCondition.IsRemainIncreaseAddPptotalTurn ? 1 : 0);
-			num = 111;
-			jsonData[num.ToString()] = bonusCondition.RemainingSkillCount;
-			num = 112;
-			jsonData[num.ToString()] = (bonusCondition.IsRemainSkill ? 1 : 0);
+			int key = 108;
+			jsonData[key.ToString()] = bonusCondition.MyRotationBonus.AbilityId;
+			key = 2;
+			jsonData[key.ToString()] = (isSelf ? 1 : 0);
+			key = 109;
+			jsonData[key.ToString()] = bonusCondition.RemainingIncreaseAddPptotalTurn;
+			key = 110;
+			jsonData[key.ToString()] = (bonusCondition.IsRemainIncreaseAddPptotalTurn ? 1 : 0);
+			key = 111;
+			jsonData[key.ToString()] = bonusCondition.RemainingSkillCount;
+			key = 112;
+			jsonData[key.ToString()] = (bonusCondition.IsRemainSkill ? 1 : 0);
 			return jsonData;
 		}
 
@@ -286,16 +286,16 @@ namespace Wizard.Battle.Replay
 		{
 			JsonData jsonData = new JsonData();
 			jsonData[0.ToString()] = 75;
-			bool flag = false;
-			JsonData jsonData3 = new JsonData();
-			jsonData3.SetJsonType(JsonType.Object);
-			flag |= CreateAvatarBattleDescInfo(jsonData3, player, true);
-			jsonData[78.ToString()] = jsonData3;
-			JsonData jsonData4 = new JsonData();
-			jsonData4.SetJsonType(JsonType.Object);
-			flag |= CreateAvatarBattleDescInfo(jsonData4, enemy, false);
-			jsonData[79.ToString()] = jsonData4;
-			if (flag)
+			bool isChanged = false;
+			JsonData playerDescInfo = new JsonData();
+			playerDescInfo.SetJsonType(JsonType.Object);
+			isChanged |= CreateAvatarBattleDescInfo(playerDescInfo, player, true);
+			jsonData[78.ToString()] = playerDescInfo;
+			JsonData enemyDescInfo = new JsonData();
+			enemyDescInfo.SetJsonType(JsonType.Object);
+			isChanged |= CreateAvatarBattleDescInfo(enemyDescInfo, enemy, false);
+			jsonData[79.ToString()] = enemyDescInfo;
+			if (isChanged)
 			{
 				_currentOperationJsonData.Add(jsonData);
 			}
@@ -303,20 +303,20 @@ namespace Wizard.Battle.Replay
 
 		private bool CreateAvatarBattleDescInfo(JsonData jsonData, BattlePlayerBase player, bool isSelf, bool isTurnStartInfo = false)
 		{
-			bool flag = false;
-			JsonData jsonData2 = new JsonData();
-			flag |= CreateAvatarBattleDescriptionValueListText(jsonData2, player.AvatarBattlePassiveSkillDescInfo, player.Class, isSelf, !isTurnStartInfo);
-			jsonData[26.ToString()] = jsonData2;
-			JsonData jsonData3 = new JsonData();
-			jsonData3.SetJsonType(JsonType.Array);
+			bool isChanged = false;
+			JsonData passiveDescInfo = new JsonData();
+			isChanged |= CreateAvatarBattleDescriptionValueListText(passiveDescInfo, player.AvatarBattlePassiveSkillDescInfo, player.Class, isSelf, !isTurnStartInfo);
+			jsonData[26.ToString()] = passiveDescInfo;
+			JsonData choiceBraveDescInfoList = new JsonData();
+			choiceBraveDescInfoList.SetJsonType(JsonType.Array);
 			for (int i = 0; i < player.ChoiceBraveSkillDescInfoList.Count; i++)
 			{
 				JsonData json = new JsonData();
-				flag |= CreateAvatarBattleDescriptionValueListText(json, player.ChoiceBraveSkillDescInfoList[i], player.Class, isSelf, !isTurnStartInfo);
-				jsonData3.Add(json);
+				isChanged |= CreateAvatarBattleDescriptionValueListText(json, player.ChoiceBraveSkillDescInfoList[i], player.Class, isSelf, !isTurnStartInfo);
+				choiceBraveDescInfoList.Add(json);
 			}
-			jsonData[27.ToString()] = jsonData3;
-			return flag;
+			jsonData[27.ToString()] = choiceBraveDescInfoList;
+			return isChanged;
 		}
 
 		/// <summary>
@@ -328,25 +328,25 @@ namespace Wizard.Battle.Replay
 		{
 			jsonData.SetJsonType(JsonType.Array);
 			bool result = false;
-			List<int> list = new List<int>();
+			List<int> valueList = new List<int>();
 			BattleCardBase.ConvertSkillDescriptionText(skillDescInfo.DescText, delegate(SkillOptionValue optionValue)
 			{
 				SkillCollectionBase.SetupOptionValue(optionValue, new BattlePlayerReadOnlyInfoPair(targetCard.SelfBattlePlayer, targetCard.OpponentBattlePlayer), targetCard, null, null, false);
-			}, isPlayer, "", list, null);
+			}, isPlayer, "", valueList, null);
 			List<int> replaySkillDescriptionValueList = skillDescInfo.ReplaySkillDescriptionValueList;
-			if (list.Count > 0)
+			if (valueList.Count > 0)
 			{
-				for (int i = 0; i < list.Count; i++)
+				for (int i = 0; i < valueList.Count; i++)
 				{
-					jsonData.Add(list[i]);
+					jsonData.Add(valueList[i]);
 				}
 				if (isUpdate)
 				{
-					skillDescInfo.ReplaySkillDescriptionValueList = list;
+					skillDescInfo.ReplaySkillDescriptionValueList = valueList;
 				}
 				// The previous list is read before the replacement so that the comparison is
 				// against the old values.
-				result = (!replaySkillDescriptionValueList.SequenceEqual(list) || !isUpdate);
+				result = (!replaySkillDescriptionValueList.SequenceEqual(valueList) || !isUpdate);
 			}
 			return result;
 		}
@@ -374,58 +374,58 @@ namespace Wizard.Battle.Replay
 			jsonData[45.ToString()].SetJsonType(JsonType.Array);
 			for (int i = 0; i < player.HandCardList.Count; i++)
 			{
-				JsonData jsonData2 = CreateCardInfo(player.HandCardList[i], true, false, false, false, true);
-				jsonData2[2.ToString()] = ((!player.HandCardList[i].IsPlayer) ? 0 : 1);
-				RecordUnionBurstAndSkyboundArt(player.HandCardList[i], jsonData2);
-				JsonData jsonData3 = CreateDetailInfo(player.BattleMgr.DetailMgr.DetailPanelControl, player.HandCardList[i], true);
+				JsonData handCardInfo = CreateCardInfo(player.HandCardList[i], true, false, false, false, true);
+				handCardInfo[2.ToString()] = ((!player.HandCardList[i].IsPlayer) ? 0 : 1);
+				RecordUnionBurstAndSkyboundArt(player.HandCardList[i], handCardInfo);
+				JsonData detailInfo = CreateDetailInfo(player.BattleMgr.DetailMgr.DetailPanelControl, player.HandCardList[i], true);
 				// Detail-panel data is attached only when it has at least one key, which keeps
 				// unchanged hand cards small.
-				if (jsonData3.Keys.Count > 0)
+				if (detailInfo.Keys.Count > 0)
 				{
-					jsonData2[28.ToString()] = jsonData3;
+					handCardInfo[28.ToString()] = detailInfo;
 				}
-				jsonData[45.ToString()].Add(jsonData2);
+				jsonData[45.ToString()].Add(handCardInfo);
 			}
 			jsonData[46.ToString()] = new JsonData();
 			jsonData[46.ToString()].SetJsonType(JsonType.Array);
 			for (int j = 0; j < player.ClassAndInPlayCardList.Count; j++)
 			{
-				JsonData jsonData4 = CreateCardInfo(player.ClassAndInPlayCardList[j], false, false, false, false);
-				CreateInplayCardData(jsonData4, player.ClassAndInPlayCardList[j], player, true, false, false);
-				RecordUnionBurstAndSkyboundArt(player.ClassAndInPlayCardList[j], jsonData4);
-				jsonData[46.ToString()].Add(jsonData4);
+				JsonData inPlayCardInfo = CreateCardInfo(player.ClassAndInPlayCardList[j], false, false, false, false);
+				CreateInplayCardData(inPlayCardInfo, player.ClassAndInPlayCardList[j], player, true, false, false);
+				RecordUnionBurstAndSkyboundArt(player.ClassAndInPlayCardList[j], inPlayCardInfo);
+				jsonData[46.ToString()].Add(inPlayCardInfo);
 			}
 			jsonData[52.ToString()] = new JsonData();
 			jsonData[52.ToString()].SetJsonType(JsonType.Array);
 			for (int k = 0; k < player.DeckCardList.Count; k++)
 			{
-				JsonData jsonData5 = CreateCardInfo(player.DeckCardList[k], false, true, false, true, true);
+				JsonData deckCardInfo = CreateCardInfo(player.DeckCardList[k], false, true, false, true, true);
 				if (player.DeckSkillCardList.Contains(player.DeckCardList[k]) || player.GameAddUpdateDeckCards.Contains(player.DeckCardList[k]))
 				{
-					RecordSkillDescriptionValueListText(player.DeckCardList[k], jsonData5, false, false, null);
+					RecordSkillDescriptionValueListText(player.DeckCardList[k], deckCardInfo, false, false, null);
 				}
-				jsonData[52.ToString()].Add(jsonData5);
+				jsonData[52.ToString()].Add(deckCardInfo);
 			}
 			List<BattleCardBase> playerPlayedCard = BattleLogManager.GetInstance().PlayerPlayedCard;
-			JsonData jsonData6 = new JsonData();
-			jsonData6.SetJsonType(JsonType.Array);
-			JsonData jsonData7 = new JsonData();
-			jsonData7.SetJsonType(JsonType.Array);
+			JsonData playedIndexes = new JsonData();
+			playedIndexes.SetJsonType(JsonType.Array);
+			JsonData playedCardIds = new JsonData();
+			playedCardIds.SetJsonType(JsonType.Array);
 			for (int l = 0; l < playerPlayedCard.Count; l++)
 			{
-				jsonData6.Add(playerPlayedCard[l].Index);
-				jsonData7.Add(playerPlayedCard[l].EquitedCardId);
+				playedIndexes.Add(playerPlayedCard[l].Index);
+				playedCardIds.Add(playerPlayedCard[l].EquitedCardId);
 			}
-			jsonData[101.ToString()] = jsonData6;
-			jsonData[102.ToString()] = jsonData7;
+			jsonData[101.ToString()] = playedIndexes;
+			jsonData[102.ToString()] = playedCardIds;
 			List<BattleCardBase> playerDestroyedCard = BattleLogManager.GetInstance().PlayerDestroyedCard;
-			JsonData jsonData8 = new JsonData();
-			jsonData8.SetJsonType(JsonType.Array);
+			JsonData destroyedIndexes = new JsonData();
+			destroyedIndexes.SetJsonType(JsonType.Array);
 			for (int m = 0; m < playerDestroyedCard.Count; m++)
 			{
-				jsonData8.Add(playerDestroyedCard[m].Index);
+				destroyedIndexes.Add(playerDestroyedCard[m].Index);
 			}
-			jsonData[103.ToString()] = jsonData8;
+			jsonData[103.ToString()] = destroyedIndexes;
 			jsonData[104.ToString()] = CreateFusionCardData(BattleLogManager.GetInstance().PlayerFusionCard);
 			return jsonData;
 		}
@@ -452,9 +452,9 @@ namespace Wizard.Battle.Replay
 			jsonData[45.ToString()].SetJsonType(JsonType.Array);
 			for (int i = 0; i < enemy.HandCardList.Count; i++)
 			{
-				JsonData jsonData2 = CreateCardInfo(enemy.HandCardList[i], true, true, false, false, true);
-				jsonData2[2.ToString()] = ((!enemy.HandCardList[i].IsPlayer) ? 0 : 1);
-				jsonData[45.ToString()].Add(jsonData2);
+				JsonData handCardInfo = CreateCardInfo(enemy.HandCardList[i], true, true, false, false, true);
+				handCardInfo[2.ToString()] = ((!enemy.HandCardList[i].IsPlayer) ? 0 : 1);
+				jsonData[45.ToString()].Add(handCardInfo);
 			}
 			// The hand size is stored separately from the hand array.
 			jsonData[47.ToString()] = enemy.HandCardList.Count();
@@ -462,10 +462,10 @@ namespace Wizard.Battle.Replay
 			jsonData[46.ToString()].SetJsonType(JsonType.Array);
 			for (int j = 0; j < enemy.ClassAndInPlayCardList.Count; j++)
 			{
-				JsonData jsonData3 = CreateCardInfo(enemy.ClassAndInPlayCardList[j], false, false, false, false, true);
-				CreateInplayCardData(jsonData3, enemy.ClassAndInPlayCardList[j], enemy, true, false, false);
-				RecordUnionBurstAndSkyboundArt(enemy.ClassAndInPlayCardList[j], jsonData3);
-				jsonData[46.ToString()].Add(jsonData3);
+				JsonData inPlayCardInfo = CreateCardInfo(enemy.ClassAndInPlayCardList[j], false, false, false, false, true);
+				CreateInplayCardData(inPlayCardInfo, enemy.ClassAndInPlayCardList[j], enemy, true, false, false);
+				RecordUnionBurstAndSkyboundArt(enemy.ClassAndInPlayCardList[j], inPlayCardInfo);
+				jsonData[46.ToString()].Add(inPlayCardInfo);
 			}
 			jsonData[52.ToString()] = new JsonData();
 			jsonData[52.ToString()].SetJsonType(JsonType.Array);
@@ -474,25 +474,25 @@ namespace Wizard.Battle.Replay
 				jsonData[52.ToString()].Add(CreateCardInfo(enemy.DeckCardList[k], false, true, false, true, true));
 			}
 			List<BattleCardBase> enemyPlayedCard = BattleLogManager.GetInstance().EnemyPlayedCard;
-			JsonData jsonData4 = new JsonData();
-			jsonData4.SetJsonType(JsonType.Array);
-			JsonData jsonData5 = new JsonData();
-			jsonData5.SetJsonType(JsonType.Array);
+			JsonData playedIndexes = new JsonData();
+			playedIndexes.SetJsonType(JsonType.Array);
+			JsonData playedCardIds = new JsonData();
+			playedCardIds.SetJsonType(JsonType.Array);
 			for (int l = 0; l < enemyPlayedCard.Count; l++)
 			{
-				jsonData4.Add(enemyPlayedCard[l].Index);
-				jsonData5.Add(enemyPlayedCard[l].EquitedCardId);
+				playedIndexes.Add(enemyPlayedCard[l].Index);
+				playedCardIds.Add(enemyPlayedCard[l].EquitedCardId);
 			}
-			jsonData[101.ToString()] = jsonData4;
-			jsonData[102.ToString()] = jsonData5;
+			jsonData[101.ToString()] = playedIndexes;
+			jsonData[102.ToString()] = playedCardIds;
 			List<BattleCardBase> enemyDestroyedCard = BattleLogManager.GetInstance().EnemyDestroyedCard;
-			JsonData jsonData6 = new JsonData();
-			jsonData6.SetJsonType(JsonType.Array);
+			JsonData destroyedIndexes = new JsonData();
+			destroyedIndexes.SetJsonType(JsonType.Array);
 			for (int m = 0; m < enemyDestroyedCard.Count; m++)
 			{
-				jsonData6.Add(enemyDestroyedCard[m].Index);
+				destroyedIndexes.Add(enemyDestroyedCard[m].Index);
 			}
-			jsonData[103.ToString()] = jsonData6;
+			jsonData[103.ToString()] = destroyedIndexes;
 			jsonData[104.ToString()] = CreateFusionCardData(BattleLogManager.GetInstance().EnemyFusionCard);
 			return jsonData;
 		}
@@ -508,20 +508,20 @@ namespace Wizard.Battle.Replay
 			int index = 0;
 			for (int count = fusionCardList.Count; index < count; index++)
 			{
-				JsonData jsonData2 = new JsonData();
-				BattleCardBase battleCardBase = fusionCardList[index];
-				jsonData2[0.ToString()] = battleCardBase.CardId;
-				jsonData2[1.ToString()] = battleCardBase.Index;
-				if (!(battleCardBase is NullBattleCard) && battleCardBase.FusionIngredients.Count > 0)
+				JsonData fusionCardInfo = new JsonData();
+				BattleCardBase fusionCard = fusionCardList[index];
+				fusionCardInfo[0.ToString()] = fusionCard.CardId;
+				fusionCardInfo[1.ToString()] = fusionCard.Index;
+				if (!(fusionCard is NullBattleCard) && fusionCard.FusionIngredients.Count > 0)
 				{
-					jsonData2[14.ToString()] = CreateFusionIngredientCardData(battleCardBase.FusionIngredients);
+					fusionCardInfo[14.ToString()] = CreateFusionIngredientCardData(fusionCard.FusionIngredients);
 				}
 				// The flag stays set only while the description values are recorded, and is
 				// cleared right after for each card.
-				battleCardBase.IsRecordingFusionInfo = true;
-				RecordSkillDescriptionValueListText(battleCardBase, jsonData2, false, false, null);
-				battleCardBase.IsRecordingFusionInfo = false;
-				jsonData.Add(jsonData2);
+				fusionCard.IsRecordingFusionInfo = true;
+				RecordSkillDescriptionValueListText(fusionCard, fusionCardInfo, false, false, null);
+				fusionCard.IsRecordingFusionInfo = false;
+				jsonData.Add(fusionCardInfo);
 			}
 			return jsonData;
 		}
@@ -555,13 +555,13 @@ namespace Wizard.Battle.Replay
 			{
 				if (card.Tribe != null)
 				{
-					JsonData jsonData2 = new JsonData();
-					jsonData2.SetJsonType(JsonType.Array);
+					JsonData tribes = new JsonData();
+					tribes.SetJsonType(JsonType.Array);
 					for (int i = 0; i < card.Tribe.Count; i++)
 					{
-						jsonData2.Add((int)card.Tribe.ElementAt(i));
+						tribes.Add((int)card.Tribe.ElementAt(i));
 					}
-					jsonData[92.ToString()] = jsonData2;
+					jsonData[92.ToString()] = tribes;
 				}
 			}
 			if (card.IsChantField && card.IsInplay)
@@ -595,10 +595,10 @@ namespace Wizard.Battle.Replay
 			{
 				jsonData[8.ToString()] = ((!card.IsEvolution) ? 0 : 1);
 			}
-			JsonData jsonData3 = CreateParameterModifierList(card);
-			if (jsonData3.Count > 0)
+			JsonData modifierList = CreateParameterModifierList(card);
+			if (modifierList.Count > 0)
 			{
-				jsonData[10.ToString()] = jsonData3;
+				jsonData[10.ToString()] = modifierList;
 			}
 			// A card with id 0 and index 0 stops after cost and stat modifiers, so it never gets a
 			// fixed-cost index, frame effect or description values.
@@ -640,92 +640,92 @@ namespace Wizard.Battle.Replay
 			{
 				for (int i = 0; i < card.SkillApplyInformation.OffenseModifierList.Count; i++)
 				{
-					JsonData jsonData3 = new JsonData();
+					JsonData offenseModifier = new JsonData();
 					OffenseAddModifier offenseAddModifier = card.SkillApplyInformation.OffenseModifierList[i] as OffenseAddModifier;
 					if (offenseAddModifier != null)
 					{
-						jsonData3[117.ToString()] = 0;
-						jsonData3[118.ToString()] = offenseAddModifier.Offense;
+						offenseModifier[117.ToString()] = 0;
+						offenseModifier[118.ToString()] = offenseAddModifier.Offense;
 					}
 					else
 					{
 						OffenseSetModifier offenseSetModifier = card.SkillApplyInformation.OffenseModifierList[i] as OffenseSetModifier;
 						if (offenseSetModifier != null)
 						{
-							jsonData3[117.ToString()] = 2;
-							jsonData3[118.ToString()] = offenseSetModifier.Offense;
+							offenseModifier[117.ToString()] = 2;
+							offenseModifier[118.ToString()] = offenseSetModifier.Offense;
 						}
 						else
 						{
 							OffenseMultiplyModifier offenseMultiplyModifier = card.SkillApplyInformation.OffenseModifierList[i] as OffenseMultiplyModifier;
 							if (offenseMultiplyModifier != null)
 							{
-								jsonData3[117.ToString()] = 1;
-								jsonData3[118.ToString()] = offenseMultiplyModifier.Multipli;
+								offenseModifier[117.ToString()] = 1;
+								offenseModifier[118.ToString()] = offenseMultiplyModifier.Multipli;
 							}
 						}
 					}
-					jsonData.Add(jsonData3);
+					jsonData.Add(offenseModifier);
 				}
 			}
 			if (card.IsUnit || card.IsClass)
 			{
 				for (int j = 0; j < card.SkillApplyInformation.LifeModifierList.Count; j++)
 				{
-					JsonData jsonData4 = new JsonData();
+					JsonData lifeModifier = new JsonData();
 					MaxLifeAddModifier maxLifeAddModifier = card.SkillApplyInformation.LifeModifierList[j] as MaxLifeAddModifier;
 					if (maxLifeAddModifier != null)
 					{
-						jsonData4[117.ToString()] = 6;
-						jsonData4[118.ToString()] = maxLifeAddModifier.Life;
+						lifeModifier[117.ToString()] = 6;
+						lifeModifier[118.ToString()] = maxLifeAddModifier.Life;
 					}
 					else
 					{
 						MaxLifeSetModifier maxLifeSetModifier = card.SkillApplyInformation.LifeModifierList[j] as MaxLifeSetModifier;
 						if (maxLifeSetModifier != null)
 						{
-							jsonData4[117.ToString()] = 7;
-							jsonData4[118.ToString()] = maxLifeSetModifier.Life;
+							lifeModifier[117.ToString()] = 7;
+							lifeModifier[118.ToString()] = maxLifeSetModifier.Life;
 						}
 						else
 						{
 							LifeAddModifier lifeAddModifier = card.SkillApplyInformation.LifeModifierList[j] as LifeAddModifier;
 							if (lifeAddModifier != null)
 							{
-								jsonData4[117.ToString()] = 3;
-								jsonData4[118.ToString()] = lifeAddModifier.Life;
+								lifeModifier[117.ToString()] = 3;
+								lifeModifier[118.ToString()] = lifeAddModifier.Life;
 							}
 							else
 							{
 								LifeSetModifier lifeSetModifier = card.SkillApplyInformation.LifeModifierList[j] as LifeSetModifier;
 								if (lifeSetModifier != null)
 								{
-									jsonData4[117.ToString()] = 5;
-									jsonData4[118.ToString()] = lifeSetModifier.Life;
+									lifeModifier[117.ToString()] = 5;
+									lifeModifier[118.ToString()] = lifeSetModifier.Life;
 								}
 								else
 								{
 									LifeMultiplyModifier lifeMultiplyModifier = card.SkillApplyInformation.LifeModifierList[j] as LifeMultiplyModifier;
 									if (lifeMultiplyModifier != null)
 									{
-										jsonData4[117.ToString()] = 4;
-										jsonData4[118.ToString()] = lifeMultiplyModifier.Multipli;
+										lifeModifier[117.ToString()] = 4;
+										lifeModifier[118.ToString()] = lifeMultiplyModifier.Multipli;
 									}
 									else
 									{
 										DamageCardParameterModifier damageCardParameterModifier = card.SkillApplyInformation.LifeModifierList[j] as DamageCardParameterModifier;
 										if (damageCardParameterModifier != null)
 										{
-											jsonData4[117.ToString()] = 8;
-											jsonData4[118.ToString()] = damageCardParameterModifier.Value;
+											lifeModifier[117.ToString()] = 8;
+											lifeModifier[118.ToString()] = damageCardParameterModifier.Value;
 										}
 										else
 										{
 											HealCardParameterModifier healCardParameterModifier = card.SkillApplyInformation.LifeModifierList[j] as HealCardParameterModifier;
 											if (healCardParameterModifier != null)
 											{
-												jsonData4[117.ToString()] = 9;
-												jsonData4[118.ToString()] = healCardParameterModifier.Value;
+												lifeModifier[117.ToString()] = 9;
+												lifeModifier[118.ToString()] = healCardParameterModifier.Value;
 											}
 										}
 									}
@@ -733,7 +733,7 @@ namespace Wizard.Battle.Replay
 							}
 						}
 					}
-					jsonData.Add(jsonData4);
+					jsonData.Add(lifeModifier);
 				}
 			}
 			// As in CreateCardInfo, a card with id 0 and index 0 gets no cost modifiers.
@@ -743,32 +743,32 @@ namespace Wizard.Battle.Replay
 			}
 			for (int k = 0; k < card.CostModifierList.Count; k++)
 			{
-				JsonData jsonData5 = new JsonData();
+				JsonData costModifier = new JsonData();
 				if (card.CostModifierList[k] is CostHalfRoundUpModifier)
 				{
-					jsonData5[117.ToString()] = 10;
+					costModifier[117.ToString()] = 10;
 					// Halving the cost carries no amount, so -1 fills the value slot.
-					jsonData5[118.ToString()] = -1;
+					costModifier[118.ToString()] = -1;
 				}
 				else
 				{
 					CostAddModifier costAddModifier = card.CostModifierList[k] as CostAddModifier;
 					if (costAddModifier != null)
 					{
-						jsonData5[117.ToString()] = 11;
-						jsonData5[118.ToString()] = costAddModifier.Cost;
+						costModifier[117.ToString()] = 11;
+						costModifier[118.ToString()] = costAddModifier.Cost;
 					}
 					else
 					{
 						CostSetModifier costSetModifier = card.CostModifierList[k] as CostSetModifier;
 						if (costSetModifier != null)
 						{
-							jsonData5[117.ToString()] = 12;
-							jsonData5[118.ToString()] = costSetModifier.Cost;
+							costModifier[117.ToString()] = 12;
+							costModifier[118.ToString()] = costSetModifier.Cost;
 						}
 					}
 				}
-				jsonData.Add(jsonData5);
+				jsonData.Add(costModifier);
 			}
 			return jsonData;
 		}

@@ -248,19 +248,19 @@ namespace Wizard.Battle.View
         /// </summary>
         public void ReverseDetailCard()
         {
-            GameObject obj = null;
+            GameObject detailObject = null;
             // The face that is currently active is the one flipped. The field detail is the
             // fallback.
             if (BattleMgr.DetailMgr.DetailNormal.activeSelf)
-                obj = BattleMgr.DetailMgr.DetailNormal;
+                detailObject = BattleMgr.DetailMgr.DetailNormal;
             else if (BattleMgr.DetailMgr.DetailSkill.activeSelf)
-                obj = BattleMgr.DetailMgr.DetailSkill;
+                detailObject = BattleMgr.DetailMgr.DetailSkill;
             else
-                obj = BattleMgr.DetailMgr.DetailField;
+                detailObject = BattleMgr.DetailMgr.DetailField;
 
             isDetailRotating = true;
 
-            VfxBase vfx = new ReverseCardVfx(obj);
+            VfxBase vfx = new ReverseCardVfx(detailObject);
             BattleMgr.VfxMgr.RegisterImmediateVfx(vfx);
         }
 
@@ -498,21 +498,21 @@ namespace Wizard.Battle.View
             var battleCardView = attackCard.BattleCardView;
             // The arrow start and the attack voice run in parallel. The voice waits until its
             // resource has loaded.
-            VfxBase vfx1 = new StartArrowMoveVfx(battleMgr,      // 矢印始点の位置設定
+            VfxBase arrowStartVfx = new StartArrowMoveVfx(battleMgr,      // 矢印始点の位置設定
                                             attackCard.BattleCardView.CardWrapObject, arrowHead, true);
-            VfxBase vfx2 = SequentialVfxPlayer.Create
+            VfxBase attackVoiceVfx = SequentialVfxPlayer.Create
             (
                 new WaitLoadVoiceResourceVfx(battleCardView, battleCardView.VoiceInfo.VoiceId),
                 new PlayCRISoundVfx(battleCardView, battleCardView.VoiceInfo.GetAttackVoice(attackCard.IsEvolution).Voice)
             );
-            BattleMgr.VfxMgr.RegisterImmediateVfx(ParallelVfxPlayer.Create(vfx1,vfx2));
+            BattleMgr.VfxMgr.RegisterImmediateVfx(ParallelVfxPlayer.Create(arrowStartVfx,attackVoiceVfx));
         }
 
         public void DragArrowStart(BattleManagerBase battleMgr, GameObject startObject, GameObject arrowHead, bool isTargettingEnemy = true)
         {
-            VfxBase vfx1 = new StartArrowMoveVfx(battleMgr,      // 矢印始点の位置設定
+            VfxBase arrowStartVfx = new StartArrowMoveVfx(battleMgr,      // 矢印始点の位置設定
                                             startObject, arrowHead, isTargettingEnemy);
-            BattleMgr.VfxMgr.RegisterImmediateVfx(vfx1);
+            BattleMgr.VfxMgr.RegisterImmediateVfx(arrowStartVfx);
         }
 
         public void DragArrow(BattleManagerBase battleMgr, GameObject arrowHead, Vector3 pos)
@@ -757,20 +757,20 @@ namespace Wizard.Battle.View
         /// </summary>
         public void ShowTurnEndDialog(GameObject return_obj = null)
         {
-            SystemText text = Data.SystemText;
+            SystemText systemText = Data.SystemText;
 
             // Later checks override earlier ones. The hero-skill message wins over the
             // attackable-cards message, and both win over the default.
-            string bodyText = text.Get("Battle_0110");
+            string bodyText = systemText.Get("Battle_0110");
 
             if (BattleMgr.BattlePlayer.CheckAttackableCards())
             {
-                bodyText = text.Get("Battle_0132");
+                bodyText = systemText.Get("Battle_0132");
             }
 
             if (this.IsShowTurnEndDialogOfNotUsingHeroSkill)
             {
-                bodyText = text.Get("Battle_0133");
+                bodyText = systemText.Get("Battle_0133");
             }
 
             SoundMgr.PlaySe(Se.TYPE.SYS_TURN_END_CONFIRM, false);
@@ -779,10 +779,10 @@ namespace Wizard.Battle.View
                 false
             );
 
-            dialogTurnEnd.SetTitleLabel(text.Get("Dia_Battle_001_Title"));
+            dialogTurnEnd.SetTitleLabel(systemText.Get("Dia_Battle_001_Title"));
             dialogTurnEnd.SetText(bodyText);
             dialogTurnEnd.SetButtonLayout(DialogBase.ButtonLayout.BlueBtn_CancelBtn);
-            dialogTurnEnd.SetButtonText(text.Get("Dia_Battle_001_Button"));
+            dialogTurnEnd.SetButtonText(systemText.Get("Dia_Battle_001_Button"));
             dialogTurnEnd.SetReturnMsg(return_obj, "TurnEndConfirm");
             // Cards cannot be touched while the dialog is open. Closing the dialog ends the
             // blocking vfx.
@@ -953,12 +953,12 @@ namespace Wizard.Battle.View
         private static void SetKeyWordView(UILabel label, BattleKeywordInfoListMgr keywordInfo, out string keywordText, out int startIndex, out int endIndex)
         {
             endIndex = startIndex = 0;
-            string temp = label.text;
+            string labelText = label.text;
 
             var index = new List<int[]>();
 
 
-            index = GetKeyWordIndexList(temp);
+            index = GetKeyWordIndexList(labelText);
             if (index.Count == 0) {
                 keywordText = string.Empty;
                 endIndex = startIndex = 0;
@@ -983,7 +983,7 @@ namespace Wizard.Battle.View
             startIndex = tempStartIndex;
             endIndex = tempEndIndex;
             // The end index is inclusive, so 1 is added to the length.
-            string getKeywordText = temp.Substring(tempStartIndex, (tempEndIndex - tempStartIndex) + 1);
+            string getKeywordText = labelText.Substring(tempStartIndex, (tempEndIndex - tempStartIndex) + 1);
             keywordText = getKeywordText;
 
             // Checks for the doubled and tripled close tags before the regex strips them, so the
@@ -1010,11 +1010,11 @@ namespace Wizard.Battle.View
 
             // Only the first matching accessory marker is appended again, so a keyword carrying
             // one of them still lines up with its tag layout.
-            foreach (var item in accessoriesList)
+            foreach (var accessory in accessoriesList)
             {
-                if (getKeywordText.Contains(item))
+                if (getKeywordText.Contains(accessory))
                 {
-                    keywordText += item;
+                    keywordText += accessory;
                     break;
                 }
             }
@@ -1314,7 +1314,7 @@ namespace Wizard.Battle.View
         /// </summary>
         public DialogBase ShowRetireConfirmPanel()
         {
-            SystemText text = Data.SystemText;
+            SystemText systemText = Data.SystemText;
 
             DialogBase dialog = UIManager.GetInstance().CreateDialogClose (false, false);
             // The retire handler fires on the first button in every variant: replay, watch, puzzle
@@ -1323,32 +1323,32 @@ namespace Wizard.Battle.View
 
             if (GameMgr.GetIns().IsReplayBattle)
             {
-                dialog.SetTitleLabel(text.Get("Common_0021"));
-                dialog.SetText(text.Get("Battle_0471"));
+                dialog.SetTitleLabel(systemText.Get("Common_0021"));
+                dialog.SetText(systemText.Get("Battle_0471"));
                 dialog.SetButtonLayout(DialogBase.ButtonLayout.RedBtn);
-                dialog.SetButtonText(text.Get("Dia_Battle_003_Button_2"));
+                dialog.SetButtonText(systemText.Get("Dia_Battle_003_Button_2"));
             }
             else if (GameMgr.GetIns().IsWatchBattle)
             {
-                dialog.SetTitleLabel(text.Get("Common_0021"));
-                dialog.SetText(text.Get("Battle_0462"));
+                dialog.SetTitleLabel(systemText.Get("Common_0021"));
+                dialog.SetText(systemText.Get("Battle_0462"));
                 dialog.SetButtonLayout(DialogBase.ButtonLayout.RedBtn);
-                dialog.SetButtonText(text.Get("Dia_Battle_003_Button_2"));
+                dialog.SetButtonText(systemText.Get("Dia_Battle_003_Button_2"));
             }
             else
             {
-                dialog.SetTitleLabel(text.Get("Battle_0099"));
+                dialog.SetTitleLabel(systemText.Get("Battle_0099"));
                 if (BattleManagerBase.GetIns().IsPuzzleMgr)
                 {
                     // 詰将バトルの場合は専用の投了確認ダイアログを表示する
-                    dialog.SetText(text.Get("Puzzle_Retire"));
+                    dialog.SetText(systemText.Get("Puzzle_Retire"));
                 }
                 else
                 {
-                    dialog.SetText(text.Get("Battle_0100"));
+                    dialog.SetText(systemText.Get("Battle_0100"));
                 }
                 dialog.SetButtonLayout(DialogBase.ButtonLayout.RedBtn);
-                dialog.SetButtonText(text.Get("Dia_Battle_003_Button"));
+                dialog.SetButtonText(systemText.Get("Dia_Battle_003_Button"));
             }
 
             AddPopUpPanel(dialog, BattleDialogItem.Retire); // ダイアログを選択不可にするための対象に追加
@@ -1459,28 +1459,28 @@ namespace Wizard.Battle.View
         public override VfxBase RecoveryInHandCards()
         {
             ParallelVfxPlayer vfxList = ParallelVfxPlayer.Create();
-            ParallelVfxPlayer vfxList2 = ParallelVfxPlayer.Create();
+            ParallelVfxPlayer handAttachVfxList = ParallelVfxPlayer.Create();
             foreach (BattleCardBase card in _battlePlayer.HandCardList)
             {
-                var he = card.BattleCardView;
+                var cardView = card.BattleCardView;
                 card.SetOnDraw(false);
                 vfxList.Register(card.BattleCardView.RecoveryInHand());
 
                 var handAddtionVfxList = SequentialVfxPlayer.Create();
-                handAddtionVfxList.Register(new PlayerDrawCardToHandVfx.ChangePlayerHandCardParentVfx(he));
+                handAddtionVfxList.Register(new PlayerDrawCardToHandVfx.ChangePlayerHandCardParentVfx(cardView));
                 handAddtionVfxList.Register(InstantVfx.Create(() =>
                 {
                     // Each card is re-parented first, then added to the hand view at index 0 and
                     // attached to hand control.
-                    HandView.AddCardToView(he, 0, false);
-                    _battlePlayer.HandControl.AttachCardView(he);
+                    HandView.AddCardToView(cardView, 0, false);
+                    _battlePlayer.HandControl.AttachCardView(cardView);
                 }));
-                vfxList2.Register<SequentialVfxPlayer>(handAddtionVfxList);
+                handAttachVfxList.Register<SequentialVfxPlayer>(handAddtionVfxList);
             }
 
             // Card resources load before the in-hand recovery, and that recovery runs before the
             // hand re-attachment.
-            return SequentialVfxPlayer.Create(BattleMgr.LoadCardResources(_battlePlayer.HandCardList), vfxList, vfxList2);
+            return SequentialVfxPlayer.Create(BattleMgr.LoadCardResources(_battlePlayer.HandCardList), vfxList, handAttachVfxList);
         }
 
         public override VfxBase RecoveryMulligan()
@@ -1521,12 +1521,12 @@ namespace Wizard.Battle.View
         public DialogBase ShowFusionCardPlayDialog(EventDelegate onClickOk, System.Action onClose)
         {
             SoundMgr.PlaySe(Se.TYPE.SYS_TURN_END_CONFIRM, false);
-            SystemText text = Data.SystemText;
+            SystemText systemText = Data.SystemText;
             DialogBase dialog = UIManager.GetInstance().CreateDialogClose(false, false);
-            dialog.SetTitleLabel(text.Get("Battle_0510"));
-            dialog.SetText(text.Get("Battle_0511"));
+            dialog.SetTitleLabel(systemText.Get("Battle_0510"));
+            dialog.SetText(systemText.Get("Battle_0511"));
             dialog.SetButtonLayout(DialogBase.ButtonLayout.BlueBtn_CancelBtn);
-            dialog.SetButtonText(text.Get("Battle_0512"));
+            dialog.SetButtonText(systemText.Get("Battle_0512"));
             dialog.SetButtonDelegate(onClickOk);
             dialog.OnClose += onClose;
 
@@ -1586,12 +1586,12 @@ namespace Wizard.Battle.View
             PlayerChoiceBraveButtonUI.DisablePulsateEffect();
         }
 
-        public override VfxBase SetBp(int num)
+        public override VfxBase SetBp(int bp)
         {
             if (Data.CurrentFormat != Format.Avatar) return NullVfx.GetInstance();
             return InstantVfx.Create(() =>
             {
-                PlayerChoiceBraveButtonUI.SetBp(num);
+                PlayerChoiceBraveButtonUI.SetBp(bp);
                 UpdateChoiceBraveButtonPulsateEffectAndSprite();
             });
         }

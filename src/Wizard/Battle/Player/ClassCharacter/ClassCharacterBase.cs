@@ -97,15 +97,15 @@ namespace Wizard.Battle.Player.ClassCharacter
         /// The waiting and recovery flags feed one shared caption, so every setter rebuilds it
         /// instead of toggling the label directly.
         /// </summary>
-        public VfxBase SetWaiting(bool flag)
+        public VfxBase SetWaiting(bool isWaiting)
         {
-            IsWaiting = flag;
+            IsWaiting = isWaiting;
             return UpdateEnviromentMessage();
         }
 
-        public VfxBase SetRecovery(bool flag)
+        public VfxBase SetRecovery(bool isRecovery)
         {
-            IsRecovery = flag;
+            IsRecovery = isRecovery;
             return UpdateEnviromentMessage();
         }
 
@@ -133,21 +133,21 @@ namespace Wizard.Battle.Player.ClassCharacter
                 if (_enviromentLabel != null)
                 {
                     _enviromentLabel.layer = LayerMask.NameToLayer("FrontUI");
-                    var text = string.Empty;
+                    var messageText = string.Empty;
 
                     if (IsRecovery)
                     {
-                        text = Data.SystemText.Get("Battle_0473");
+                        messageText = Data.SystemText.Get("Battle_0473");
                     }
                     else if (IsWaiting)
                     {
-                        text = Data.SystemText.Get("Battle_0445");
+                        messageText = Data.SystemText.Get("Battle_0445");
                     }
 
                     // Visibility is decided by whether any text was chosen, so a flag whose system
                     // text resolves to empty also hides the label.
-                    _enviromentLabel.SetActive(text != string.Empty);
-                    _enviromentLabel.transform.Find("Scale/MessageLabel").GetComponent<UILabel>().text = text;
+                    _enviromentLabel.SetActive(messageText != string.Empty);
+                    _enviromentLabel.transform.Find("Scale/MessageLabel").GetComponent<UILabel>().text = messageText;
                     _enviromentLabel.transform.position = MessagePosition;
                 }
             });
@@ -159,7 +159,7 @@ namespace Wizard.Battle.Player.ClassCharacter
         public abstract void PlayMotion(MotionType motionType);
         public abstract void ResetMotion();
 
-        public abstract void SetTrigger(string str);
+        public abstract void SetTrigger(string triggerName);
 
         public abstract IEnumerator WaitMotionEnd();
 

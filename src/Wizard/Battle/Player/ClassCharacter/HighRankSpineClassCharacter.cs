@@ -270,8 +270,8 @@ namespace Wizard.Battle.Player.ClassCharacter
                     continue;
                 }
 
-                UnityEngine.Object obj = Cute.Toolbox.ResourcesManager.LoadObject(Cute.Toolbox.ResourcesManager.GetAssetTypePath(effect.Prefab, Cute.ResourcesManager.AssetLoadPathType.Effect2D, true), true);
-                GameObject instantiateObject = UnityEngine.Object.Instantiate(obj) as GameObject;
+                UnityEngine.Object effectPrefab = Cute.Toolbox.ResourcesManager.LoadObject(Cute.Toolbox.ResourcesManager.GetAssetTypePath(effect.Prefab, Cute.ResourcesManager.AssetLoadPathType.Effect2D, true), true);
+                GameObject instantiateObject = UnityEngine.Object.Instantiate(effectPrefab) as GameObject;
                 EffectBattle effObject = instantiateObject.AddComponent<EffectBattle>();
                 // Kept inactive until the sequenced vfx below sets it up, so it does not show
                 // before its delay.
@@ -384,15 +384,15 @@ namespace Wizard.Battle.Player.ClassCharacter
             GameObject clickObj = NGUITools.AddChild(BattleManagerBase.GetIns().Battle3DContainer);
             clickObj.name = "ClassCharacterRoot";
 
-            var obj = GameMgr.GetIns().GetPrefabMgr().CloneObjectToParent(rootObj, clickObj);
+            var clone = GameMgr.GetIns().GetPrefabMgr().CloneObjectToParent(rootObj, clickObj);
 
             SetUpAnchor(clickObj);
             AttachOtherUI(clickObj);
 
-            GameObject classObj       = obj.transform.Find("ClassObj").gameObject;
-            GameObject boxCollider    = obj.transform.Find("Collider").gameObject;
+            GameObject classObj       = clone.transform.Find("ClassObj").gameObject;
+            GameObject boxCollider    = clone.transform.Find("Collider").gameObject;
             var        boxColliderObj = boxCollider.transform;
-            GameObject = obj;
+            GameObject = clone;
             GameObject.tag = GetTagName();
             GameObject.transform.localPosition = GetPosition();
             _initPosition = GameObject.transform.position;
@@ -415,7 +415,7 @@ namespace Wizard.Battle.Player.ClassCharacter
 
             boxColliderObj.tag = GetTagName();
 
-            CardTemplate cardTemp = obj.AddComponent<CardTemplate>();
+            CardTemplate cardTemp = clone.AddComponent<CardTemplate>();
             cardTemp.CardWrapObjTemp = classObj;
 
             cardTemp.Collider = boxColliderObj.GetComponent<BoxCollider>();
@@ -444,7 +444,7 @@ namespace Wizard.Battle.Player.ClassCharacter
             var classMesh = (Material)Cute.Toolbox.ResourcesManager.LoadObject(Cute.Toolbox.ResourcesManager.GetAssetTypePath(GetTextureName(), Cute.ResourcesManager.AssetLoadPathType.ClassCharaMaterial));
             // Class color id is formatted as two digits, e.g. 3 becomes "03", to form the
             // encampment texture name.
-            classMesh.mainTexture = (Texture)Cute.Toolbox.ResourcesManager.LoadObject(Cute.Toolbox.ResourcesManager.GetAssetTypePath(((int)data.ClassColorId).ToString("00"), Cute.ResourcesManager.AssetLoadPathType.ClassCharaEncampment));
+            classMesh.mainTexture = (Texture)Cute.Toolbox.ResourcesManager.LoadObject(Cute.Toolbox.ResourcesManager.GetAssetTypePath(data.ClassColorId.ToString("00"), Cute.ResourcesManager.AssetLoadPathType.ClassCharaEncampment));
 
             CardCreatorBase.SetupClassMaterialToCenterCharacterMesh(
                 classMeshRend,
@@ -551,10 +551,10 @@ namespace Wizard.Battle.Player.ClassCharacter
             _backSpineObject.OutFrame();
         }
 
-        public override void SetTrigger(string str)
+        public override void SetTrigger(string triggerName)
         {
-            _frontSpineObject._animator.SetTrigger(str);
-            _backSpineObject._animator.SetTrigger(str);
+            _frontSpineObject._animator.SetTrigger(triggerName);
+            _backSpineObject._animator.SetTrigger(triggerName);
         }
 
         public override IEnumerator WaitChangeFace(ClassCharaPrm.FaceType faceType)

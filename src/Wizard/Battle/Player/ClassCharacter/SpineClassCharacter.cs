@@ -72,7 +72,7 @@ namespace Wizard.Battle.Player.ClassCharacter
                 SetUpAnchor(rootClassObject);
                 AttachOtherUI(rootClassObject);
                 //ラッパー
-                GameObject obj = clone.transform.Find("ClassObj").gameObject;
+                GameObject wrapObject = clone.transform.Find("ClassObj").gameObject;
                 //コライダー
                 GameObject col = clone.transform.Find("Collider").gameObject;
                 // Later members use GameObject for the whole card. Its tag must match the wrapper
@@ -84,12 +84,12 @@ namespace Wizard.Battle.Player.ClassCharacter
                 // Records the world position after the local position is applied. This becomes the
                 // reference point for moving back on screen.
                 _initPosition = GameObject.transform.position;
-                obj.transform.localScale = Global.CLASS_BATTLE_SCALE;
-                obj.tag = GetTagName();
+                wrapObject.transform.localScale = Global.CLASS_BATTLE_SCALE;
+                wrapObject.tag = GetTagName();
                 col.tag = GetTagName();
 
                 //ラッパー内のクラス表示部分
-                Component com = obj.transform.Find("Class");
+                Component com = wrapObject.transform.Find("Class");
                 //烏賊の場合
                 string meshName = IsSnCollabSkin ? "md_Encampment_sn_Base" : "md_Encampment_Base";
                 com.GetComponent<MeshFilter>().sharedMesh = Cute.Toolbox.ResourcesManager.LoadObject<Mesh>(Cute.Toolbox.ResourcesManager.GetAssetTypePath(meshName, Cute.ResourcesManager.AssetLoadPathType.ClassCharaMesh, true), true, false);
@@ -100,13 +100,13 @@ namespace Wizard.Battle.Player.ClassCharacter
                 //ラッパー内のクラスのアウトライン表示部分
                 Transform outSide = com.transform.GetChild(0);
                 //烏賊の場合
-                string meshName2 = IsSnCollabSkin ? "md_Encampment_sn_Outside" : "md_Encampment_outside";
-                outSide.GetComponent<MeshFilter>().sharedMesh = Cute.Toolbox.ResourcesManager.LoadObject<Mesh>(Cute.Toolbox.ResourcesManager.GetAssetTypePath(meshName2, Cute.ResourcesManager.AssetLoadPathType.ClassCharaMesh, true), true, false);
+                string outsideMeshName = IsSnCollabSkin ? "md_Encampment_sn_Outside" : "md_Encampment_outside";
+                outSide.GetComponent<MeshFilter>().sharedMesh = Cute.Toolbox.ResourcesManager.LoadObject<Mesh>(Cute.Toolbox.ResourcesManager.GetAssetTypePath(outsideMeshName, Cute.ResourcesManager.AssetLoadPathType.ClassCharaMesh, true), true, false);
                 MotionUtils.SetLayerAll(outSide.gameObject, 10);
 
                 //カードテンプレート
                 CardTemplate tmpl = clone.AddComponent<CardTemplate>();
-                tmpl.CardWrapObjTemp = obj;
+                tmpl.CardWrapObjTemp = wrapObject;
                 tmpl.Collider = col.GetComponent<BoxCollider>();
 
                 //裏面
@@ -116,7 +116,7 @@ namespace Wizard.Battle.Player.ClassCharacter
                 rotate.localRotation = ConvertBackPanelRotation(rotate.localRotation);
 
                 //ラッパー内のバリア部分
-                GameObject shield = obj.transform.Find("Shield").gameObject;
+                GameObject shield = wrapObject.transform.Find("Shield").gameObject;
                 shield.GetComponent<MeshFilter>().sharedMesh = Cute.Toolbox.ResourcesManager.LoadObject<Mesh>(Cute.Toolbox.ResourcesManager.GetAssetTypePath("md_Encampment_Shield", Cute.ResourcesManager.AssetLoadPathType.ClassCharaMesh, true), true, false);
                 shield.GetComponent<MeshRenderer>().sharedMaterial = Cute.Toolbox.ResourcesManager.LoadObject<Material>(Cute.Toolbox.ResourcesManager.GetAssetTypePath("mt_Encampment_Shield", Cute.ResourcesManager.AssetLoadPathType.ClassCharaMaterial, true), true, false);
                 shield.GetComponent<MeshRenderer>().sharedMaterial.mainTexture = Cute.Toolbox.ResourcesManager.LoadObject<Texture>(Cute.Toolbox.ResourcesManager.GetAssetTypePath("tx_Encampment_Shield", Cute.ResourcesManager.AssetLoadPathType.ClassCharaTexture, true), true, false);
@@ -127,14 +127,14 @@ namespace Wizard.Battle.Player.ClassCharacter
 
                 //追加パーツを適用
                 //烏賊の場合
-                string meshName3 = IsSnCollabSkin ? "mt_Encampment_sn_Frame" : "mt_Encampment_Frame";
+                string frameMaterialName = IsSnCollabSkin ? "mt_Encampment_sn_Frame" : "mt_Encampment_Frame";
                 //烏賊の場合
                 string texName = IsSnCollabSkin ? "tx_Encampment_sn_Frame" : "tx_Encampment_Frame";
 
                 MeshRenderer meshRenderer = com.GetComponent<MeshRenderer>();
                 MeshRenderer meshRendererOutline = outSide.GetComponent<MeshRenderer>();
 
-                var frameMat = Cute.Toolbox.ResourcesManager.LoadObject(Cute.Toolbox.ResourcesManager.GetAssetTypePath(meshName3, Cute.ResourcesManager.AssetLoadPathType.ClassCharaMaterial, true), true, false) as Material;
+                var frameMat = Cute.Toolbox.ResourcesManager.LoadObject(Cute.Toolbox.ResourcesManager.GetAssetTypePath(frameMaterialName, Cute.ResourcesManager.AssetLoadPathType.ClassCharaMaterial, true), true, false) as Material;
                 if (frameMat != null)
                 {
                     frameMat.mainTexture = Cute.Toolbox.ResourcesManager.LoadObject<Texture>(Cute.Toolbox.ResourcesManager.GetAssetTypePath(texName, Cute.ResourcesManager.AssetLoadPathType.ClassCharaFrameTexture, true), true, false);
@@ -142,7 +142,7 @@ namespace Wizard.Battle.Player.ClassCharacter
                 Material charaMat = Cute.Toolbox.ResourcesManager.LoadObject<Material>(Cute.Toolbox.ResourcesManager.GetAssetTypePath(GetTextureName(), Cute.ResourcesManager.AssetLoadPathType.ClassCharaMaterial, true), true, false);
                 // The texture name is the class color id padded to two digits. For example, 3
                 // becomes "03".
-                charaMat.mainTexture = Cute.Toolbox.ResourcesManager.LoadObject<Texture>(Cute.Toolbox.ResourcesManager.GetAssetTypePath(((int)classCharacterMasterData.ClassColorId).ToString("00"), Cute.ResourcesManager.AssetLoadPathType.ClassCharaEncampment, true), true, false);
+                charaMat.mainTexture = Cute.Toolbox.ResourcesManager.LoadObject<Texture>(Cute.Toolbox.ResourcesManager.GetAssetTypePath(classCharacterMasterData.ClassColorId.ToString("00"), Cute.ResourcesManager.AssetLoadPathType.ClassCharaEncampment, true), true, false);
                 // Only frameMat is checked for null before this call.
                 CardCreatorBase.SetupClassMaterialToCenterCharacterMesh(meshRenderer, meshRendererOutline, charaMat, frameMat);
                 shield.SetActive(true);
@@ -150,7 +150,7 @@ namespace Wizard.Battle.Player.ClassCharacter
                 SBattleLoad loader = BattleManagerBase.GetIns().SBattleLoad;
                 GameObject spriteFlame = GameMgr.GetIns().GetPrefabMgr().CloneObjectToParent(Cute.Toolbox.ResourcesManager.LoadObject<GameObject>(Cute.Toolbox.ResourcesManager.GetAssetTypePath("cmn_frame_class_1", Cute.ResourcesManager.AssetLoadPathType.Effect2D, true), true, false), BattleManagerBase.GetIns().Battle3DContainer);
                 GameMgr.GetIns().GetEffectMgr().SetUIParticleShader(spriteFlame, null, true, true);
-                spriteFlame.transform.parent = obj.transform;
+                spriteFlame.transform.parent = wrapObject.transform;
                 spriteFlame.transform.localPosition = new Vector3(0, 0.1f, 0.15f);
                 spriteFlame.transform.localRotation = GetMaskImageRotation();
                 spriteFlame.transform.localScale = new Vector3(6.4f, 6.4f, 20.48f);
@@ -169,7 +169,7 @@ namespace Wizard.Battle.Player.ClassCharacter
                 lifeIcon.transform.localPosition = GetLifeIconPosition();
 
                 //シールド情報
-                obj.transform.localScale = new Vector3(80f, 80f, 25f);
+                wrapObject.transform.localScale = new Vector3(80f, 80f, 25f);
                 col.transform.localScale = new Vector3(80f, 80f, 25f);
 
                 CardParameter param = CardMaster.GetInstanceForBattle().GetCardParameterFromId(0);
@@ -183,7 +183,7 @@ namespace Wizard.Battle.Player.ClassCharacter
                 _spine = new SpineObject();
                 // Spine is loaded by skin id onto the wrapper. ClearResourceObject later releases
                 // it.
-                _spine.LoadAndSet(GetSkinId().ToString(), this, obj.transform, false);
+                _spine.LoadAndSet(GetSkinId().ToString(), this, wrapObject.transform, false);
 
                 //感情メッセージの設定
                 GameMgr.GetIns().GetPrefabMgr().Load("UI/Battle/EmotionMessage");
@@ -253,10 +253,10 @@ namespace Wizard.Battle.Player.ClassCharacter
         /// アニメーターのSetTriggerを呼び出します
         /// クリップや指定済みのトランジションなら、開始時間だけ変えて再生できるので使う
         /// </summary>
-        /// <param name="str"></param>
-        public override void SetTrigger(string str)
+        /// <param name="triggerName"></param>
+        public override void SetTrigger(string triggerName)
         {
-            _spine._animator.SetTrigger(str);
+            _spine._animator.SetTrigger(triggerName);
         }
 
         /// <summary>
