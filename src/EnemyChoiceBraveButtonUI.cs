@@ -149,8 +149,8 @@ public class EnemyChoiceBraveButtonUI : UIBase
         widget.UpdateAnchors();
     }
 
-    public void SetBp(int num)
+    public void SetBp(int bp)
     {
-        _bpLabel.text = num.ToString();
+        _bpLabel.text = bp.ToString();
     }
 }

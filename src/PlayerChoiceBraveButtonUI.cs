@@ -209,8 +209,8 @@ public class PlayerChoiceBraveButtonUI : UIBase
 	}
 
 	// ボタンのテキスト
-	public void SetBp(int num)
+	public void SetBp(int bp)
 	{
-		_bpLabel.text = num.ToString ();
+		_bpLabel.text = bp.ToString ();
 	}
 }

@@ -197,11 +197,11 @@ namespace Wizard
         /// Switches the state suffix, e.g. "btn_gacha_other_off" with isEnable true becomes
         /// "btn_gacha_other_on". Names without the suffix stay as they are.
         /// </summary>
-        private string RenameSpriteString(string str, bool isEnable)
+        private string RenameSpriteString(string spriteName, bool isEnable)
         {
             var beforeText = isEnable ? "_off" : "_on";
             var afterText = isEnable ? "_on" : "_off";
-            return str.Replace(beforeText, afterText);
+            return spriteName.Replace(beforeText, afterText);
         }
 
         private void UpdateFormatBtnSprite(FormatCategory inFormatCategory)
