@@ -19,7 +19,7 @@ public class GetDataTranslateTask : BaseTask
     protected override int Parse()
     {
         int result = base.Parse();
-        if (result != 1)
+        if (result != ReturnCodeDef.Success)
         {
             return result;
         }

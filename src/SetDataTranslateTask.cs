@@ -23,7 +23,7 @@ public class SetDataTranslateTask : BaseTask
     protected override int Parse()
     {
         int result = base.Parse();
-        if (result == 1)
+        if (result == ReturnCodeDef.Success)
         {
             var manager = NtDataTranslateManager.GetInstance();
             manager.curBindEmail = ((SetDataTranslateTaskParam)Params).email_address;

@@ -109,7 +109,7 @@ namespace Wizard
 			int ret = base.Parse();
 			// Any result other than 1 is passed back unchanged, and no local agreement state is
 			// touched.
-			if (ret != 1) {
+			if (ret != ReturnCodeDef.Success) {
 				return ret;
 			}
 			// Only the state of the agreed type is set to Agreed.

@@ -91,7 +91,7 @@ namespace Wizard
       GameMgr.GetIns().GetDataMgr().ClearSpecialBattleSettingInfo();
 
       int ret = base.Parse();
-      if (ret != 1)
+      if (ret != ReturnCodeDef.Success)
       {
         // On failure the local recovery file is removed only if the status shows the battle has
         // already ended.

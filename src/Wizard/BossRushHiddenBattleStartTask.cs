@@ -43,7 +43,7 @@ namespace Wizard
       // the call fails.
       DataMgr dataMgr = GameMgr.GetIns().GetDataMgr();
       dataMgr.ClearSpecialBattleSettingInfo();
-      if (ret != 1)
+      if (ret != ReturnCodeDef.Success)
         return ret;
 
       GameMgr.GetIns().GetDataMgr().m_BattleType = DataMgr.BattleType.SecretBossQuest;

@@ -20,7 +20,7 @@ namespace Wizard
         {
             int ret = base.Parse();
 
-            if (ret != 1)
+            if (ret != ReturnCodeDef.Success)
                 return ret;
 
             var dataObj = ResponseData["data"];

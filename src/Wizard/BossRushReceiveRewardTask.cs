@@ -22,7 +22,7 @@ namespace Wizard
     {
       int ret = base.Parse();
 
-      if (ret != 1)
+      if (ret != ReturnCodeDef.Success)
         return ret;
 
       var data = ResponseData["data"];

@@ -26,7 +26,7 @@ namespace Wizard
       // Special battle settings are cleared before the status check, so they are gone even when
       // the call fails.
       dataMgr.ClearSpecialBattleSettingInfo();
-      if (ret != 1)
+      if (ret != ReturnCodeDef.Success)
         return ret;
 
       var skillList = new List<string>();

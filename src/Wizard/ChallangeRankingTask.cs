@@ -33,7 +33,7 @@ namespace Wizard
 		protected override int Parse()
 		{
 			var ret = base.Parse();
-			if (ret != 1)
+			if (ret != ReturnCodeDef.Success)
 			{
 				return ret;
 			}

@@ -56,7 +56,7 @@ namespace Wizard
     protected override int Parse()
     {
       var ret = base.Parse();
-      if (ret != 1)
+      if (ret != ReturnCodeDef.Success)
         return ret;
 
       // Maintenance card IDs are refreshed before the chat info is built.

@@ -28,7 +28,7 @@ namespace Wizard
 		{
 			int returnCode = base.Parse();
 
-			if (returnCode != 1)
+			if (returnCode != ReturnCodeDef.Success)
 			{
 				return returnCode;
 			}

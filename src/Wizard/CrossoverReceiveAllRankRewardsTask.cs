@@ -24,7 +24,7 @@ namespace Wizard
 		protected override int Parse()
 		{
 			int returnCode = base.Parse();
-			if (returnCode != 1)
+			if (returnCode != ReturnCodeDef.Success)
 			{
 				return returnCode;
 			}

@@ -47,7 +47,7 @@ namespace Wizard
 		protected override int Parse()
 		{
 			int ret = base.Parse();
-			if (ret != 1) { return ret; }
+			if (ret != ReturnCodeDef.Success) { return ret; }
 			JsonData data = ResponseData["data"];
 			var decks = new Dictionary<int, DeckData>();
 			var pool = new Dictionary<int, int>();

@@ -109,7 +109,7 @@ namespace Wizard
 		protected override int Parse()
 		{
 			int result = base.Parse();
-			if (result != 1)
+			if (result != ReturnCodeDef.Success)
 			{
 				return result;
 			}

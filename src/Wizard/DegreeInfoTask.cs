@@ -27,7 +27,7 @@ namespace Wizard
         protected override int Parse()
         {
             int ret = base.Parse();
-            if (ret != 1)
+            if (ret != ReturnCodeDef.Success)
             {
                 return ret;
             }

@@ -21,7 +21,7 @@ namespace Wizard
             int ret = base.Parse();
             // Any result other than 1 from the base parse is returned as is, so the data block is
             // read only after a successful response.
-            if (ret != 1)
+            if (ret != ReturnCodeDef.Success)
             {
                 return ret;
             }

@@ -112,7 +112,7 @@ namespace Wizard
         protected override int Parse()
         {
             var ret = base.Parse();
-            if (ret != 1)
+            if (ret != ReturnCodeDef.Success)
             {
                 return ret;
             }
@@ -222,7 +222,7 @@ namespace Wizard
         protected override int Parse()
         {
             var ret = base.Parse();
-            if (ret != 1)
+            if (ret != ReturnCodeDef.Success)
             {
                 return ret;
             }
@@ -262,7 +262,7 @@ namespace Wizard
         protected override int Parse()
         {
             var ret = base.Parse();
-            if (ret != 1)
+            if (ret != ReturnCodeDef.Success)
             {
                 return ret;
             }
@@ -304,7 +304,7 @@ namespace Wizard
         protected override int Parse()
         {
             var ret = base.Parse();
-            if (ret != 1)
+            if (ret != ReturnCodeDef.Success)
             {
                 return ret;
             }
@@ -361,7 +361,7 @@ namespace Wizard
         protected override int Parse()
         {
             var ret = base.Parse();
-            if (ret != 1)
+            if (ret != ReturnCodeDef.Success)
             {
                 return ret;
             }

@@ -17,7 +17,7 @@ namespace Wizard
 		protected override int Parse()
 		{
 			int ret = base.Parse();
-			if (ret != 1)
+			if (ret != ReturnCodeDef.Success)
 			{
 				return ret;
 			}
@@ -118,7 +118,7 @@ namespace Wizard
 		protected override int Parse()
 		{
 			int ret = base.Parse();
-			if (ret != 1)
+			if (ret != ReturnCodeDef.Success)
 			{
 				return ret;
 			}
@@ -192,7 +192,7 @@ namespace Wizard
 		protected override int Parse()
 		{
 			int ret = base.Parse();
-			if (ret != 1)
+			if (ret != ReturnCodeDef.Success)
 			{
 				return ret;
 			}
@@ -222,7 +222,7 @@ namespace Wizard
 		protected override int Parse()
 		{
 			int ret = base.Parse();
-			if (ret != 1)
+			if (ret != ReturnCodeDef.Success)
 			{
 				return ret;
 			}
@@ -280,7 +280,7 @@ namespace Wizard
 		protected override int Parse()
 		{
 			int ret = base.Parse();
-			if (ret != 1)
+			if (ret != ReturnCodeDef.Success)
 			{
 				return ret;
 			}
@@ -303,7 +303,7 @@ namespace Wizard
 		protected override int Parse()
 		{
 			int ret = base.Parse();
-			if (ret != 1)
+			if (ret != ReturnCodeDef.Success)
 			{
 				return ret;
 			}
@@ -355,7 +355,7 @@ namespace Wizard
 		protected override int Parse()
 		{
 			int ret = base.Parse();
-			if (ret != 1)
+			if (ret != ReturnCodeDef.Success)
 			{
 				return ret;
 			}
@@ -498,7 +498,7 @@ namespace Wizard
 		protected override int Parse()
 		{
 			int ret = base.Parse();
-			if (ret != 1)
+			if (ret != ReturnCodeDef.Success)
 			{
 				return ret;
 			}
@@ -586,7 +586,7 @@ namespace Wizard
 		protected override int Parse()
 		{
 			int ret = base.Parse();
-			if (ret != 1)
+			if (ret != ReturnCodeDef.Success)
 			{
 				return ret;
 			}

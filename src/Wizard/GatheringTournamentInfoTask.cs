@@ -22,7 +22,7 @@ namespace Wizard
         {
             // Any result other than 1 is returned as is, and TournamentDataList is left unset.
             int result = base.Parse();
-            if (result != 1)
+            if (result != ReturnCodeDef.Success)
             {
                 return result;
             }

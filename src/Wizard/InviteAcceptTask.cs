@@ -34,7 +34,7 @@ namespace Wizard
         {
             var result = base.Parse();
             // The shared invite data is written only when the result is 1.
-            if(result != 1)
+            if(result != ReturnCodeDef.Success)
             {
                 return result;
             }

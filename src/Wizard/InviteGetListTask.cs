@@ -31,7 +31,7 @@ namespace Wizard
 		protected override int Parse()
 		{
 			var result = base.Parse();
-			if(result != 1)
+			if(result != ReturnCodeDef.Success)
 			{
 				return result;
 			}
