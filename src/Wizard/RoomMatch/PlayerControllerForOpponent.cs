@@ -112,15 +112,15 @@ namespace Wizard.RoomMatch
 			PlayerController.ROOM_URI room_URI = (PlayerController.ROOM_URI)Enum.Parse(typeof(PlayerController.ROOM_URI), received["uri"].ToString());
 			PlayerControllerForOwn playerControllerForOwn = this._roomConnectController.OwnCtrl as PlayerControllerForOwn;
 			NetworkBattleDefine.ReceiveNodeResultCode receiveNodeResultCode = (NetworkBattleDefine.ReceiveNodeResultCode)Enum.Parse(typeof(NetworkBattleDefine.ReceiveNodeResultCode), received[NetworkBattleDefine.NetworkParameterNames[NetworkBattleDefine.NetworkParameter.resultCode]].ToString());
-			bool flag = false;
+			bool isTournamentAutoJoin = false;
 			// The flag is true only for an auto-join into a tournament gathering. Such a
 			// GatheringEntry is treated as an entry and not as a create, even for the owner.
 			if (playerControllerForOwn.GatheringAutoJoinTaskInfo != null)
 			{
-				flag = (playerControllerForOwn.GatheringAutoJoinTaskInfo.IsEntryRoom && playerControllerForOwn.GatheringAutoJoinTaskInfo.GatheringInfo.Rule.Type == GatheringRule.eType.TOURNAMENT);
+				isTournamentAutoJoin = (playerControllerForOwn.GatheringAutoJoinTaskInfo.IsEntryRoom && playerControllerForOwn.GatheringAutoJoinTaskInfo.GatheringInfo.Rule.Type == GatheringRule.eType.TOURNAMENT);
 			}
 			// Owner path: RoomCreate, or a GatheringEntry that is not a tournament auto-join.
-			if (room_URI == ROOM_URI.RoomCreate || (room_URI == ROOM_URI.GatheringEntry && !flag))
+			if (room_URI == ROOM_URI.RoomCreate || (room_URI == ROOM_URI.GatheringEntry && !isTournamentAutoJoin))
 			{
 				if (playerControllerForOwn.Target.IsOwner)
 				{
@@ -140,9 +140,9 @@ namespace Wizard.RoomMatch
 				}
 			}
 			// Guest path, plus the tournament auto-join, where the owner flag is ignored.
-			if (room_URI == ROOM_URI.RoomEntry || (room_URI == ROOM_URI.GatheringEntry && flag))
+			if (room_URI == ROOM_URI.RoomEntry || (room_URI == ROOM_URI.GatheringEntry && isTournamentAutoJoin))
 			{
-				if (!playerControllerForOwn.Target.IsOwner || flag)
+				if (!playerControllerForOwn.Target.IsOwner || isTournamentAutoJoin)
 				{
 					if (receiveNodeResultCode == NetworkBattleDefine.ReceiveNodeResultCode.Success)
 					{
@@ -205,14 +205,14 @@ namespace Wizard.RoomMatch
 			}
 			this.IsRecoveryOpponentStatusOffLineForExitRoom = false;
 			// A state value of 201 means ready. Any other value counts as not ready.
-			bool flag = ConvertValue.ToInt(dictionary[base.Target.ViewerId.ToString()]) == 201;
+			bool isOpponentReady = ConvertValue.ToInt(dictionary[base.Target.ViewerId.ToString()]) == 201;
 			if (received.ContainsKey("isMultiInitialize"))
 			{
 				base.Target.NeedRoomRecoverHistoryClear = ConvertValue.ToBool(received["isMultiInitialize"]);
 			}
 			// Calls Ready or CancelReady only when the recovered state differs from the local one,
 			// so a matching state raises no extra ready events.
-			if (flag != base.Target.IsReady)
+			if (isOpponentReady != base.Target.IsReady)
 			{
 				if (base.Target.IsReady)
 				{
@@ -225,7 +225,7 @@ namespace Wizard.RoomMatch
 			}
 			if (base.Target.EventHolder.OnRoomRecovery != null)
 			{
-				base.Target.EventHolder.OnRoomRecovery(flag);
+				base.Target.EventHolder.OnRoomRecovery(isOpponentReady);
 			}
 		}
 
@@ -300,16 +300,16 @@ namespace Wizard.RoomMatch
 				deckData.SetDeckID(i + 1);
 				if (dictionary.ContainsKey("cardIdList"))
 				{
-					List<object> list2 = dictionary["cardIdList"] as List<object>;
-					List<int> list3 = new List<int>();
-					foreach (object value in list2)
+					List<object> receivedCardIds = dictionary["cardIdList"] as List<object>;
+					List<int> cardIds = new List<int>();
+					foreach (object cardId in receivedCardIds)
 					{
-						list3.Add(ConvertValue.ToInt(value));
+						cardIds.Add(ConvertValue.ToInt(cardId));
 					}
 					// Card ids are sorted with the format's default master before storing, so the
 					// order sent by the server is not kept.
-					list3 = UIManager.GetInstance().getUIBase_CardManager().SortIDList(list3, FormatBehaviorManager.GetDefaultBehaviour(controller.BattleParameterInstance.DeckFormat).CardMasterId);
-					deckData.SetCardIdList(list3);
+					cardIds = UIManager.GetInstance().getUIBase_CardManager().SortIDList(cardIds, FormatBehaviorManager.GetDefaultBehaviour(controller.BattleParameterInstance.DeckFormat).CardMasterId);
+					deckData.SetCardIdList(cardIds);
 					deckData.SetDeckIsComplete(true);
 				}
 				list.Add(deckData);
@@ -388,12 +388,12 @@ namespace Wizard.RoomMatch
 			{
 				receiveNodeResultCode = (NetworkBattleDefine.ReceiveNodeResultCode)Enum.Parse(typeof(NetworkBattleDefine.ReceiveNodeResultCode), received[NetworkBattleDefine.NetworkParameterNames[NetworkBattleDefine.NetworkParameter.resultCode]].ToString());
 			}
-			bool flag = false;
+			bool isSelf = false;
 			// isSelf equal to 1 marks an echo of this client's own action. Several cases branch on
 			// it.
 			if (received.Keys.Contains(NetworkBattleDefine.NetworkParameterNames[NetworkBattleDefine.NetworkParameter.isSelf]))
 			{
-				flag = (ConvertValue.ToInt(received[NetworkBattleDefine.NetworkParameterNames[NetworkBattleDefine.NetworkParameter.isSelf]]) == 1);
+				isSelf = (ConvertValue.ToInt(received[NetworkBattleDefine.NetworkParameterNames[NetworkBattleDefine.NetworkParameter.isSelf]]) == 1);
 			}
 			// Any exception in a handler is swallowed, so a malformed message leaves state partly
 			// updated and produces no error.
@@ -433,13 +433,13 @@ namespace Wizard.RoomMatch
 					base.EnterRoomServer("");
 					return;
 				case PlayerController.ROOM_URI.DeckSelect:
-					if (!flag)
+					if (!isSelf)
 					{
 						base.SelectDeckOpen();
 					}
 					break;
 				case PlayerController.ROOM_URI.BeginCreateDeck:
-					if (!flag)
+					if (!isSelf)
 					{
 						// Two Pick back-draft clears the opponent's chosen deck before deck
 						// selection reopens.
@@ -459,7 +459,7 @@ namespace Wizard.RoomMatch
 					base.SelectDeckClose();
 					break;
 				case PlayerController.ROOM_URI.SetupComplete:
-					if (flag)
+					if (isSelf)
 					{
 						playerControllerForOwn.ReceiveSelfSetupComplete();
 					}
@@ -469,7 +469,7 @@ namespace Wizard.RoomMatch
 					}
 					break;
 				case PlayerController.ROOM_URI.SetupCancel:
-					if (flag)
+					if (isSelf)
 					{
 						playerControllerForOwn.ReceiveSelfSetupCancel();
 					}
@@ -495,7 +495,7 @@ namespace Wizard.RoomMatch
 						// a failed kick still reaches the owner path and shows the error dialog.
 						if (!this._roomConnectController.RoomUIClass.IsTournament || receiveNodeResultCode == NetworkBattleDefine.ReceiveNodeResultCode.Success)
 						{
-							if (playerControllerForOwn.Target.IsOwner || (this._roomConnectController.RoomUIClass.IsTournament && flag))
+							if (playerControllerForOwn.Target.IsOwner || (this._roomConnectController.RoomUIClass.IsTournament && isSelf))
 							{
 								if (receiveNodeResultCode == NetworkBattleDefine.ReceiveNodeResultCode.Success)
 								{
@@ -535,7 +535,7 @@ namespace Wizard.RoomMatch
 				case PlayerController.ROOM_URI.Leave:
 					if (this._roomConnectController.RoomUIClass.IsTournament)
 					{
-						if (flag)
+						if (isSelf)
 						{
 							this.StopReceive(playerControllerForOwn, receiveNodeResultCode);
 						}
@@ -616,19 +616,19 @@ namespace Wizard.RoomMatch
 					break;
 				case PlayerController.ROOM_URI.ChatStamp:
 				{
-					int num2 = ConvertValue.ToInt((received["chatStamp"] as Dictionary<string, object>)["stamp"]);
-					base.Target.LastEmoteId = num2;
-					base.Emote(num2);
+					int stampId = ConvertValue.ToInt((received["chatStamp"] as Dictionary<string, object>)["stamp"]);
+					base.Target.LastEmoteId = stampId;
+					base.Emote(stampId);
 					break;
 				}
 				case PlayerController.ROOM_URI.SelectClass:
-					if (flag)
+					if (isSelf)
 					{
 						this.RecoveryReSendCheckDataInstance.ReceiveScene = PlayerControllerForOpponent.RecoveryReSendCheckData.RECEIVE_SCENE.RECEIVE_SELECT_CLASS;
 					}
 					break;
 				case PlayerController.ROOM_URI.SelectCardSet:
-					if (!flag)
+					if (!isSelf)
 					{
 						if (received.ContainsKey("deckNumber"))
 						{

@@ -40,17 +40,17 @@ namespace Wizard.RoomMatch
 			GameMgr.GetIns().GetSoundMgr().PlaySe(Se.TYPE.SYS_BTN_DECIDE, false);
 			// Cycles the first-turn value through 1, 2, 3 and wraps 4 back to 1, so NONE (0) is
 			// never sent from here.
-			int num = (int)(this.ConnectController.FirstTurnType + 1);
-			if (num == 4)
+			int nextFirstTurn = (int)(this.ConnectController.FirstTurnType + 1);
+			if (nextFirstTurn == 4)
 			{
-				num = 1;
+				nextFirstTurn = 1;
 			}
 			PlayerControllerForOwn playerControllerForOwn = (PlayerControllerForOwn)this.ConnectController.OwnCtrl;
 			if (playerControllerForOwn == null)
 			{
 				return;
 			}
-			playerControllerForOwn.FirstTurnSelect(num);
+			playerControllerForOwn.FirstTurnSelect(nextFirstTurn);
 			// Stays blocked until UpdateFirstTurnSetting receives the server's echo, so rapid
 			// clicks cannot queue several changes.
 			this._isFirstTurnResponseWait = true;
@@ -84,14 +84,14 @@ namespace Wizard.RoomMatch
 			case RoomConnectController.FirstTurn.OWNER_FIRST_TURN:
 			case RoomConnectController.FirstTurn.VISITOR_FIRST_TURN:
 			{
-				bool flag = turn == RoomConnectController.FirstTurn.OWNER_FIRST_TURN;
+				bool isOwnFirstTurn = turn == RoomConnectController.FirstTurn.OWNER_FIRST_TURN;
 				// Owner/visitor values are absolute, so the visitor flips them to show "you go
 				// first" or "opponent goes first" from its own view.
 				if (this._parent.OwnRole == RoomConnectController.PositionMode.VISITOR)
 				{
-					flag = !flag;
+					isOwnFirstTurn = !isOwnFirstTurn;
 				}
-				if (flag)
+				if (isOwnFirstTurn)
 				{
 					this._parent._firstTurnLabel.text = Data.SystemText.Get("Battle_0430");
 					return;
@@ -109,30 +109,30 @@ namespace Wizard.RoomMatch
 			{
 				return;
 			}
-			bool flag = true;
+			bool canChangeFirstTurn = true;
 			// Changing the order is locked once either player has pressed ready, or while a change
 			// awaits its reply.
 			if (this._parent.IsReady)
 			{
-				flag = false;
+				canChangeFirstTurn = false;
 			}
 			if (this.ConnectController.OppoCtrl.Target.IsReady)
 			{
-				flag = false;
+				canChangeFirstTurn = false;
 			}
 			if (this._isFirstTurnResponseWait)
 			{
-				flag = false;
+				canChangeFirstTurn = false;
 			}
 			if (this._parent._firstTurnChangeButton != null)
 			{
-				UIManager.SetObjectToGrey(this._parent._firstTurnChangeButton.gameObject, !flag, null, null);
+				UIManager.SetObjectToGrey(this._parent._firstTurnChangeButton.gameObject, !canChangeFirstTurn, null, null);
 			}
 			if (this._parent._firstTurnChangeButtonBG != null)
 			{
 				// Disabling the background collider blocks clicks; greying alone only changes the
 				// look.
-				this._parent._firstTurnChangeButtonBG.gameObject.GetComponent<BoxCollider>().enabled = flag;
+				this._parent._firstTurnChangeButtonBG.gameObject.GetComponent<BoxCollider>().enabled = canChangeFirstTurn;
 			}
 		}
 		private RoomConnectController ConnectController
