@@ -91,11 +91,11 @@ namespace Wizard.CardDestruct
             {
                 yield return null;
             }
-            string num = 3000011.ToString();
-            _resourcePathList = new List<string> { Cute.Toolbox.ResourcesManager.GetAssetTypePath(num, Cute.ResourcesManager.AssetLoadPathType.SleeveTexture, false) };
+            string sleeveId = 3000011.ToString();
+            _resourcePathList = new List<string> { Cute.Toolbox.ResourcesManager.GetAssetTypePath(sleeveId, Cute.ResourcesManager.AssetLoadPathType.SleeveTexture, false) };
             _resourcePathList.AddRange(GetEffectAssetPathList());
             yield return StartCoroutine(Cute.Toolbox.ResourcesManager.LoadAssetGroupAsync(_resourcePathList, null, true));
-            m_sleeveOriginal.mainTexture = Cute.Toolbox.ResourcesManager.LoadObject<Texture>(Cute.Toolbox.ResourcesManager.GetAssetTypePath(num, Cute.ResourcesManager.AssetLoadPathType.SleeveTexture, true), true, false);
+            m_sleeveOriginal.mainTexture = Cute.Toolbox.ResourcesManager.LoadObject<Texture>(Cute.Toolbox.ResourcesManager.GetAssetTypePath(sleeveId, Cute.ResourcesManager.AssetLoadPathType.SleeveTexture, true), true, false);
             isEffectSetupEnd = false;
             SetupEffect(() => isEffectSetupEnd = true);
             // Waits for the effect setup callback before the balance, tips and state are shown.
@@ -140,10 +140,10 @@ namespace Wizard.CardDestruct
         /// </summary>
         public override int InsertToSelectionArea(global::Wizard.DeckCardEdit.CardObject card)
         {
-            int num = base.InsertToSelectionArea(card);
+            int cardNum = base.InsertToSelectionArea(card);
             UpdateAfterRedetherNum();
             UpdateDestructBtn();
-            return num;
+            return cardNum;
         }
 
         /// <summary>
@@ -151,10 +151,10 @@ namespace Wizard.CardDestruct
         /// </summary>
         public override int RemoveFromSelectionArea(global::Wizard.DeckCardEdit.CardObject card)
         {
-            int num = base.RemoveFromSelectionArea(card);
+            int cardNum = base.RemoveFromSelectionArea(card);
             UpdateAfterRedetherNum();
             UpdateDestructBtn();
-            return num;
+            return cardNum;
         }
 
         protected override void AccordCardInfo()
@@ -168,21 +168,21 @@ namespace Wizard.CardDestruct
         private void UpdateAfterRedetherNum()
         {
             Dictionary<int, int> dictCardIdNum = _cardBundle.SelectionAreaList.DictCardIdNum;
-            int num = 0;
+            int totalRedEther = 0;
             foreach (KeyValuePair<int, int> keyValuePair in dictCardIdNum)
             {
-                int key = keyValuePair.Key;
-                int value = keyValuePair.Value;
+                int cardId = keyValuePair.Key;
+                int cardCount = keyValuePair.Value;
                 // Total is the sum of each picked id's red ether times its picked count. Two
                 // copies at 50 and one at 200 give 300.
-                num += CardMaster.GetInstance(_formatBehavior.CardMasterId).GetCardParameterFromId(key).GetRedEther * value;
+                totalRedEther += CardMaster.GetInstance(_formatBehavior.CardMasterId).GetCardParameterFromId(cardId).GetRedEther * cardCount;
             }
             // The label shows the balance after destruction (300 picked plus 1000 held shows
             // 1300). It is hidden when the picked total is zero, including an empty selection.
-            if (num > 0)
+            if (totalRedEther > 0)
             {
                 _labelGetRedetherNum.gameObject.SetActive(true);
-                _labelGetRedetherNum.text = (num + PlayerStaticData.UserRedEtherCount).ToString();
+                _labelGetRedetherNum.text = (totalRedEther + PlayerStaticData.UserRedEtherCount).ToString();
                 return;
             }
             _labelGetRedetherNum.gameObject.SetActive(false);
@@ -351,20 +351,20 @@ namespace Wizard.CardDestruct
             // id list, so they never reach the paging area and cannot be picked.
             return base.GetFilteringIDList(formatBehavior).FindAll(delegate (int id)
             {
-                bool flag = GameMgr.GetIns().GetDataMgr().FavoriteCardList.Contains(id);
-                return !CardMaster.GetInstance(formatBehavior.CardMasterId).GetCardParameterFromId(id).IsNotCraftDestruct && !flag;
+                bool isFavorite = GameMgr.GetIns().GetDataMgr().FavoriteCardList.Contains(id);
+                return !CardMaster.GetInstance(formatBehavior.CardMasterId).GetCardParameterFromId(id).IsNotCraftDestruct && !isFavorite;
             });
         }
         
         protected override void UpdateCardInfo(global::Wizard.DeckCardEdit.CardObject card)
         {
             int possessionCardNum = global::GameMgr.GetIns().GetDataMgr().GetPossessionCardNum(card.CardId, false);
-            int num = this.CountCardNumInSelectionArea(card.CardId, true);
+            int selectionCardNum = this.CountCardNumInSelectionArea(card.CardId, true);
             global::DataMgr dataMgr = global::GameMgr.GetIns().GetDataMgr();
             bool isMaintenanceCard = dataMgr.IsMaintenanceCard(card.CardId);
             // True only when none are owned and a spot card exists for this id.
-            bool flag = possessionCardNum == 0 && dataMgr.SpotCardData.ExistsSpotCard(card.CardId);
-            card.UpdateCardInfoDestruct(this._cardInfoOriginal, possessionCardNum, num, isMaintenanceCard, flag);
+            bool isSpotCardOnly = possessionCardNum == 0 && dataMgr.SpotCardData.ExistsSpotCard(card.CardId);
+            card.UpdateCardInfoDestruct(this._cardInfoOriginal, possessionCardNum, selectionCardNum, isMaintenanceCard, isSpotCardOnly);
         }
     }
 }

@@ -85,8 +85,8 @@ namespace Wizard.DeckCardEdit
 
         public int GetCardNum(int cardId)
         {
-            int num;
-            return _cardNumDict.TryGetValue(cardId, out num) ? num : 0;
+            int cardNum;
+            return _cardNumDict.TryGetValue(cardId, out cardNum) ? cardNum : 0;
         }
 
         public Dictionary<int, int> CloneCardNumDict()
@@ -115,33 +115,33 @@ namespace Wizard.DeckCardEdit
             {
                 return -1;
             }
-            int num = GetCardNum(card.CardId) + 1;
-            _cardNumDict[card.CardId] = num;
+            int cardNum = GetCardNum(card.CardId) + 1;
+            _cardNumDict[card.CardId] = cardNum;
             SelectionAreaList?.Refresh(card.CardId);
             UpdateCardInfo(card);
-            return num;
+            return cardNum;
         }
 
         /// <summary>Takes one copy of the card out; gives the new count, or -1 when there is none.</summary>
         public virtual int RemoveFromSelectionArea(CardObject card)
         {
-            int num = GetCardNum(card.CardId);
-            if (num <= 0)
+            int cardNum = GetCardNum(card.CardId);
+            if (cardNum <= 0)
             {
                 return -1;
             }
-            num--;
-            if (num == 0)
+            cardNum--;
+            if (cardNum == 0)
             {
                 _cardNumDict.Remove(card.CardId);
             }
             else
             {
-                _cardNumDict[card.CardId] = num;
+                _cardNumDict[card.CardId] = cardNum;
             }
             SelectionAreaList?.Refresh(card.CardId);
             UpdateCardInfo(card);
-            return num;
+            return cardNum;
         }
 
         //! Whether one more copy may go in; the paging bundles take every copy the player holds.
@@ -186,12 +186,12 @@ namespace Wizard.DeckCardEdit
             {
                 return false;
             }
-            int num = GetCardNum(cardId);
-            if (num >= _formatBehavior.DeckSameKindCardNumMax)
+            int cardNum = GetCardNum(cardId);
+            if (cardNum >= _formatBehavior.DeckSameKindCardNumMax)
             {
                 return false;
             }
-            return CanUseNonPossessionCard || num < _formatBehavior.GetPossessionCardNum(cardId, true);
+            return CanUseNonPossessionCard || cardNum < _formatBehavior.GetPossessionCardNum(cardId, true);
         }
 
         /// <summary>
