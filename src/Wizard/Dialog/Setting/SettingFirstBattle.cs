@@ -42,38 +42,38 @@ namespace Wizard.Dialog.Setting
 		/// </summary>
 		private void Start()
 		{
-			bool flag = true;
-			bool flag2 = false;
-			bool flag3 = false;
+			bool showLeaderAnimation = true;
+			bool showBattleEffect = false;
+			bool isFrameRate60 = false;
 			switch (GetBattleQualityLevel())
 			{
 			case eBattleQualityLevel.Level_1:
-				flag = false;
-				flag2 = true;
+				showLeaderAnimation = false;
+				showBattleEffect = true;
 				break;
 			case eBattleQualityLevel.Level_2:
-				flag3 = true;
+				isFrameRate60 = true;
 				break;
 			}
-			PlayerPrefsWrapper.SetBool(PlayerPrefsWrapper.SHOW_BATTLE_EFFECT, flag2);
-			PlayerPrefsWrapper.SetBool(PlayerPrefsWrapper.SHOW_LEADER_ANIMATION, flag);
-			PlayerPrefsWrapper.SetBool(PlayerPrefsWrapper.FRAMERATE, flag3);
-			this.InitUIToggle(this._toggleBattleEffectDisplay, flag2, delegate ()
+			PlayerPrefsWrapper.SetBool(PlayerPrefsWrapper.SHOW_BATTLE_EFFECT, showBattleEffect);
+			PlayerPrefsWrapper.SetBool(PlayerPrefsWrapper.SHOW_LEADER_ANIMATION, showLeaderAnimation);
+			PlayerPrefsWrapper.SetBool(PlayerPrefsWrapper.FRAMERATE, isFrameRate60);
+			this.InitUIToggle(this._toggleBattleEffectDisplay, showBattleEffect, delegate ()
 			{
 				PlayerPrefsWrapper.SetBool(PlayerPrefsWrapper.SHOW_BATTLE_EFFECT, this._toggleBattleEffectDisplay.value);
 			});
-			this.InitUIToggle(this._toggleBattleLeaderAnimation, flag, delegate ()
+			this.InitUIToggle(this._toggleBattleLeaderAnimation, showLeaderAnimation, delegate ()
 			{
 				PlayerPrefsWrapper.SetBool(PlayerPrefsWrapper.SHOW_LEADER_ANIMATION, this._toggleBattleLeaderAnimation.value);
 			});
-			this.InitUIToggle(this._toggleFrameRate60, flag3, delegate ()
+			this.InitUIToggle(this._toggleFrameRate60, isFrameRate60, delegate ()
 			{
 				PlayerPrefsWrapper.SetBool(PlayerPrefsWrapper.FRAMERATE, this._toggleFrameRate60.value);
 				// Checked means 60, unchecked means 30. Unity and QualityManager both get the
 				// value so they stay in step.
-				int num = (this._toggleFrameRate60.value ? 60 : 30);
-				Application.targetFrameRate = num;
-				Cute.Toolbox.QualityManager.SetFrameRate(num);
+				int frameRate = (this._toggleFrameRate60.value ? 60 : 30);
+				Application.targetFrameRate = frameRate;
+				Cute.Toolbox.QualityManager.SetFrameRate(frameRate);
 			});
 		}
 
