@@ -65,13 +65,13 @@ namespace Wizard.RoomMatch
 
         private void OnSelectDeck(DialogBase dialogBase, DeckData deck)
         {
-            int num = this.SearchDeckIndex(deck);
-            if (num >= 0)
+            int selectedIndex = this.SearchDeckIndex(deck);
+            if (selectedIndex >= 0)
             {
-                this._multiDeckRuleDeck[num] = null;
+                this._multiDeckRuleDeck[selectedIndex] = null;
                 // Later picks shift down one slot, keeping filled slots packed at the front. For
                 // example, removing B from [A,B,C] gives [A,C,null].
-                for (int i = num + 1; i < this._multiDeckRuleDeck.Count; i++)
+                for (int i = selectedIndex + 1; i < this._multiDeckRuleDeck.Count; i++)
                 {
                     this._multiDeckRuleDeck[i - 1] = this._multiDeckRuleDeck[i];
                     this._multiDeckRuleDeck[i] = null;
@@ -142,18 +142,18 @@ namespace Wizard.RoomMatch
                 return;
             }
             DeckData deck = deckUI.Deck;
-            bool flag = deck.IsUsable(RoomBase.ConnectController.CanUseNonPossessionCard);
-            deckUI.SetSelectable(flag);
-            if (!flag)
+            bool isUsable = deck.IsUsable(RoomBase.ConnectController.CanUseNonPossessionCard);
+            deckUI.SetSelectable(isUsable);
+            if (!isUsable)
             {
                 return;
             }
-            int num = this.SearchDeckIndex(deck);
-            if (num >= 0)
+            int selectedIndex = this.SearchDeckIndex(deck);
+            if (selectedIndex >= 0)
             {
                 // Already-picked decks show their 1-based slot and stay selectable, greyed, so a
                 // tap removes them.
-                deckUI.SetTextCenterLabe(Data.SystemText.Get("RoomBattle_0084", new[] { (num + 1).ToString() }));
+                deckUI.SetTextCenterLabe(Data.SystemText.Get("RoomBattle_0084", new[] { (selectedIndex + 1).ToString() }));
                 deckUI.SetSelectable(true);
                 deckUI.SetColorToGrey(true);
                 return;

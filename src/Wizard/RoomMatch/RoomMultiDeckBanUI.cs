@@ -22,16 +22,16 @@ namespace Wizard.RoomMatch
 		{
 			base.Initialize();
 			// Watchers get separate player and enemy prefabs from participants.
-			GameObject gameObject = (OwnRole == RoomConnectController.PositionMode.WATCHER) ? this._roomMultiDeckPlayerWatchPrefab : this._roomMultiDeckPlayerPrefab;
-			GameObject gameObject2 = (OwnRole == RoomConnectController.PositionMode.WATCHER) ? this._roomMultiDeckEnemyWatchPrefab : this._roomMultiDeckEnemyPrefab;
-			this._playerDisplay = NGUITools.AddChild(base.gameObject, gameObject).GetComponent<RoomMultiDeckBanPlayerDisplay>();
-			this._enemyDisplay = NGUITools.AddChild(base.gameObject, gameObject2).GetComponent<RoomMultiDeckBanPlayerDisplay>();
+			GameObject playerPrefab = (OwnRole == RoomConnectController.PositionMode.WATCHER) ? this._roomMultiDeckPlayerWatchPrefab : this._roomMultiDeckPlayerPrefab;
+			GameObject enemyPrefab = (OwnRole == RoomConnectController.PositionMode.WATCHER) ? this._roomMultiDeckEnemyWatchPrefab : this._roomMultiDeckEnemyPrefab;
+			this._playerDisplay = NGUITools.AddChild(base.gameObject, playerPrefab).GetComponent<RoomMultiDeckBanPlayerDisplay>();
+			this._enemyDisplay = NGUITools.AddChild(base.gameObject, enemyPrefab).GetComponent<RoomMultiDeckBanPlayerDisplay>();
 			this._roomDisplayBasePlayer = this._playerDisplay;
 			this._roomDisplayBaseEnemy = this._enemyDisplay;
 			Player target = RoomBase.ConnectController.OwnCtrl.Target;
-			Player target2 = RoomBase.ConnectController.OppoCtrl.Target;
+			Player oppoTarget = RoomBase.ConnectController.OppoCtrl.Target;
 			this._playerDisplay.Initialize(this, target);
-			this._enemyDisplay.Initialize(this, target2);
+			this._enemyDisplay.Initialize(this, oppoTarget);
 			this._playerDisplay.OnClickEmptyDeck = new Action(this.OnClickDeckSelect);
 			UIEventListener.Get(this._deckSetButton.gameObject).onClick = delegate(GameObject g)
 			{
@@ -135,15 +135,15 @@ namespace Wizard.RoomMatch
 		{
 			base.UpdateUIBody();
 			Player target = RoomBase.ConnectController.OwnCtrl.Target;
-			Player target2 = RoomBase.ConnectController.OppoCtrl.Target;
-			bool flag = RoomBase.ConnectController.PositionModeValue == RoomConnectController.PositionMode.WATCHER;
+			Player oppoTarget = RoomBase.ConnectController.OppoCtrl.Target;
+			bool isWatcher = RoomBase.ConnectController.PositionModeValue == RoomConnectController.PositionMode.WATCHER;
 			// Derives everything from one state so the buttons and displays stay consistent.
 			RoomMultiDeckBanUI.State state = this.GetState();
-			this._playerDisplay.UpdateUI(target, state == RoomMultiDeckBanUI.State.WaitReadyPush && !flag);
+			this._playerDisplay.UpdateUI(target, state == RoomMultiDeckBanUI.State.WaitReadyPush && !isWatcher);
 			// While a friend is being invited, the enemy slot keeps its invite display untouched.
-			if (!target2.IsFriendInviting)
+			if (!oppoTarget.IsFriendInviting)
 			{
-				this._enemyDisplay.UpdateUI(target2, state == RoomMultiDeckBanUI.State.SelectBanDeck && !flag);
+				this._enemyDisplay.UpdateUI(oppoTarget, state == RoomMultiDeckBanUI.State.SelectBanDeck && !isWatcher);
 				this._enemyDisplay.SetReadyLabel(Data.SystemText.Get("RoomBattle_0023"));
 			}
 			this.UpdateCenterButton(state);
@@ -157,31 +157,31 @@ namespace Wizard.RoomMatch
 		private RoomMultiDeckBanUI.State GetState()
 		{
 			Player target = RoomBase.ConnectController.OwnCtrl.Target;
-			Player target2 = RoomBase.ConnectController.OppoCtrl.Target;
+			Player oppoTarget = RoomBase.ConnectController.OppoCtrl.Target;
 			if (RoomBase.ConnectController.IsTournamentSettled)
 			{
 				return RoomMultiDeckBanUI.State.ReturnTournament;
 			}
-			if (!target2.IsValid)
+			if (!oppoTarget.IsValid)
 			{
 				return RoomMultiDeckBanUI.State.NoGuest;
 			}
-			if (target2.BanDeckStatus == Player.eBanDeckStatus.DecideBoth)
+			if (oppoTarget.BanDeckStatus == Player.eBanDeckStatus.DecideBoth)
 			{
 				// After both bans, a winner on either side means the series is over; watchers fall
 				// through to WaitReadyPush.
-				if (target.IsMultiDeckWinner(RoomBase.ConnectController) || target2.IsMultiDeckWinner(RoomBase.ConnectController))
+				if (target.IsMultiDeckWinner(RoomBase.ConnectController) || oppoTarget.IsMultiDeckWinner(RoomBase.ConnectController))
 				{
 					if (RoomBase.ConnectController.PositionModeValue != RoomConnectController.PositionMode.WATCHER)
 					{
 						// IsOwnerRematchSelected is from the owner's view, so the visitor inverts
 						// it to learn whether it has already asked.
-						bool flag = target.IsOwnerRematchSelected;
+						bool isOwnRematchSelected = target.IsOwnerRematchSelected;
 						if (RoomBase.ConnectController.PositionModeValue != RoomConnectController.PositionMode.OWNER)
 						{
-							flag = !flag;
+							isOwnRematchSelected = !isOwnRematchSelected;
 						}
-						if (flag)
+						if (isOwnRematchSelected)
 						{
 							return RoomMultiDeckBanUI.State.FinishBattleWaitRematch;
 						}
@@ -190,12 +190,12 @@ namespace Wizard.RoomMatch
 				}
 				return RoomMultiDeckBanUI.State.WaitReadyPush;
 			}
-			if (target2.BanDeckStatus == Player.eBanDeckStatus.Select)
+			if (oppoTarget.BanDeckStatus == Player.eBanDeckStatus.Select)
 			{
 				return RoomMultiDeckBanUI.State.SelectBanDeckAfter;
 			}
 			// The opponent's decks have arrived but no ban has been made yet, so we may ban.
-			if (target2.DeckList != null)
+			if (oppoTarget.DeckList != null)
 			{
 				return RoomMultiDeckBanUI.State.SelectBanDeck;
 			}
@@ -260,16 +260,16 @@ namespace Wizard.RoomMatch
 			};
 			if (this.OwnRole == RoomConnectController.PositionMode.WATCHER)
 			{
-				Player target2 = RoomBase.ConnectController.OwnCtrl.Target;
-				target2.EventHolder.OnMultiDeckWatch = delegate(List<DeckData> ownerdeck, List<DeckData> guestDeck)
+				Player ownTarget = RoomBase.ConnectController.OwnCtrl.Target;
+				ownTarget.EventHolder.OnMultiDeckWatch = delegate(List<DeckData> ownerdeck, List<DeckData> guestDeck)
 				{
 					this.UpdateUI();
 				};
-				target2.EventHolder.OnBanDeckDecideWatch = delegate(DeckData ownerBanDeck, DeckData guestBanDeck)
+				ownTarget.EventHolder.OnBanDeckDecideWatch = delegate(DeckData ownerBanDeck, DeckData guestBanDeck)
 				{
 					this.UpdateUI();
 				};
-				target2.EventHolder.OnMultiDeckRematchDecide = delegate
+				ownTarget.EventHolder.OnMultiDeckRematchDecide = delegate
 				{
 					this.UpdateUI();
 				};
