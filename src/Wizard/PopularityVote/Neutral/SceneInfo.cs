@@ -52,25 +52,25 @@ namespace Wizard.PopularityVote.Neutral
         private static int[] GetVotePoints(JsonData data)
         {
             var n = data.Count;
-            var array = new int[n];
+            var votePoints = new int[n];
             for (var i = 0; i < n; i++)
             {
-                array[i] = data[i].ToInt();
+                votePoints[i] = data[i].ToInt();
             }
 
-            return array;
+            return votePoints;
         }
 
         private static CardInfo[] GetCandidateCardInfos(JsonData data)
         {
             var n = data.Count;
-            var array = new CardInfo[n];
+            var candidateCardInfos = new CardInfo[n];
             for (var i = 0; i < n; i++)
             {
-                array[i] = new CardInfo(data[i]);
+                candidateCardInfos[i] = new CardInfo(data[i]);
             }
 
-            return array;
+            return candidateCardInfos;
         }
 
         private static CardInfo[] GetVotedCardInfos(JsonData data, IEnumerable<CardInfo> allCardInfos)
@@ -81,16 +81,16 @@ namespace Wizard.PopularityVote.Neutral
                 return null;
             }
 
-            var array = new CardInfo[n];
+            var votedCardInfos = new CardInfo[n];
             for (var i = 0; i < n; i++)
             {
                 var cardId = data[i]["card_id"].ToInt();
                 // Voted cards must be among the candidates; Single throws if a card id is missing
                 // or appears more than once.
-                array[i] = allCardInfos.Single(x => x.CardId == cardId);
+                votedCardInfos[i] = allCardInfos.Single(x => x.CardId == cardId);
             }
 
-            return array;
+            return votedCardInfos;
         }
     }
 }

@@ -31,19 +31,19 @@ namespace Wizard.PopularityVote.Neutral
         private static CardInfo[][] SplitCardInfosByPage(int itemNumPerPage, IEnumerable<CardInfo> cardInfos)
         {
             // 端数も1ページとして数える。件数が0ならページ数も0。
-            var num = cardInfos.Count();
+            var cardCount = cardInfos.Count();
             // Example: 17 cards at 8 per page gives (16 / 8) + 1 = 3 pages of 8, 8 and 1.
-            var pageNum = num != 0 ? (num - 1) / itemNumPerPage + 1 : 0;
+            var pageNum = cardCount != 0 ? (cardCount - 1) / itemNumPerPage + 1 : 0;
 
-            var array = new CardInfo[pageNum][];
+            var cardInfosByPage = new CardInfo[pageNum][];
             for (var i = 0; i < pageNum; i++)
             {
                 // Skip and Take enumerate the source again for every page, so a lazy source is
                 // re-evaluated each time.
-                array[i] = cardInfos.Skip(i * itemNumPerPage).Take(itemNumPerPage).ToArray();
+                cardInfosByPage[i] = cardInfos.Skip(i * itemNumPerPage).Take(itemNumPerPage).ToArray();
             }
 
-            return array;
+            return cardInfosByPage;
         }
 
         public void ChangePreviousPage()
