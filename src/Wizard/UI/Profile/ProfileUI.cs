@@ -104,10 +104,10 @@ namespace Wizard.UI.Profile
             // each click handler keeps its own index rather than sharing the loop variable.
             for (int i = 0; i < 9; i++)
             {
-                bool flag = i == 0;
+                bool isMain = i == 0;
                 int newIdx = i;
-                string str = (flag ? "Main" : ("Class_" + i)) + "(Clone)";
-                this._tabList.AddTab(g => this.ChangePage(newIdx, true), "class_tab_" + i.ToString("00")).name = str;
+                string tabName = (isMain ? "Main" : ("Class_" + i)) + "(Clone)";
+                this._tabList.AddTab(g => this.ChangePage(newIdx, true), "class_tab_" + i.ToString("00")).name = tabName;
             }
         }
 
@@ -131,9 +131,9 @@ namespace Wizard.UI.Profile
         {
             // The blocker is hidden only when the count drops to zero or below, so one expiring
             // timer cannot end another transition's block.
-            int num = this._preventTouchActiveCnt - 1;
-            this._preventTouchActiveCnt = num;
-            if ((num <= 0) && this._preventTouchObject.activeSelf)
+            int preventTouchActiveCnt = this._preventTouchActiveCnt - 1;
+            this._preventTouchActiveCnt = preventTouchActiveCnt;
+            if ((preventTouchActiveCnt <= 0) && this._preventTouchObject.activeSelf)
             {
                 this._preventTouchObject.SetActive(false);
             }

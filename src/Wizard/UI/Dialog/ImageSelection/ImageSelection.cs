@@ -677,8 +677,8 @@ namespace Wizard.UI.Dialog.ImageSelection
 		{
 			foreach (string key in keyList)
 			{
-				int num;
-				PageItem item = FindItemWithKey(key, out num);
+				int pageNo;
+				PageItem item = FindItemWithKey(key, out pageNo);
 				if (item != null)
 				{
 					item.IsSelected = true;
@@ -765,13 +765,13 @@ namespace Wizard.UI.Dialog.ImageSelection
 		// ページNoを範囲内に収める
 		private int GetNormalizedPageNo(int pageNo)
 		{
-			int num = _pageList.Count;
+			int pageCount = _pageList.Count;
 			// Wraps any page number into 0..Count-1 by repeated add/subtract, so a step of one
 			// past either end lands on the other end; with 5 pages, -1 becomes 4 and 5 becomes 0.
 			// Requires at least one page, which the dummy page guarantees; with an empty list the
 			// first loop never ends.
-			for (; num <= pageNo; pageNo -= num) {}
-			for (; pageNo < 0; pageNo += num) {}
+			for (; pageCount <= pageNo; pageNo -= pageCount) {}
+			for (; pageNo < 0; pageNo += pageCount) {}
 			return pageNo;
 		}
 
