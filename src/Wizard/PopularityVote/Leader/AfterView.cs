@@ -60,9 +60,9 @@ namespace Wizard.PopularityVote.Leader
 
         private static VoteResultItem[] CreateResultItems(GameObject parent, VoteResultItem prefab, System.Collections.Generic.IReadOnlyList<CardWithClassId> cards)
         {
-            int num = cards.Count;
-            var resultItems = new VoteResultItem[num];
-            for (var i = 0; i < num; i++)
+            int cardCount = cards.Count;
+            var resultItems = new VoteResultItem[cardCount];
+            for (var i = 0; i < cardCount; i++)
             {
                 var child = NGUITools.AddChild(parent, prefab.gameObject);
                 var item = child.GetComponent<VoteResultItem>();

@@ -30,10 +30,10 @@ namespace Wizard.PopularityVote.Leader
             _itemGrid.Reposition();
         }
 
-        private static SelectionItem[] CreateItems(GameObject parent, SelectionItem prefab, int num, Action<CardInfo> clickCallback)
+        private static SelectionItem[] CreateItems(GameObject parent, SelectionItem prefab, int itemNum, Action<CardInfo> clickCallback)
         {
-            var items = new SelectionItem[num];
-            for (var i = 0; i < num; i++)
+            var items = new SelectionItem[itemNum];
+            for (var i = 0; i < itemNum; i++)
             {
                 var item = NGUITools.AddChild(parent, prefab.gameObject).GetComponent<SelectionItem>();
                 item.Init(clickCallback);

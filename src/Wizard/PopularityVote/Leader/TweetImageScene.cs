@@ -78,11 +78,11 @@ namespace Wizard.PopularityVote.Leader
 
         private static VoteResultItem[] CreateResultItems(GameObject parent, VoteResultItem prefab, IReadOnlyList<CardWithClassId> cards)
         {
-            var num = cards.Count;
+            var cardCount = cards.Count;
 
-            var resultItems = new VoteResultItem[num];
+            var resultItems = new VoteResultItem[cardCount];
 
-            for (var i = 0; i < num; i++)
+            for (var i = 0; i < cardCount; i++)
             {
                 var item = NGUITools.AddChild(parent, prefab.gameObject).GetComponent<VoteResultItem>();
                 item.Init(cards[i]);

@@ -25,9 +25,9 @@ namespace Wizard.PopularityVote.Neutral
         private static VoteResultItem[] CreateResultItems(GameObject parent, VoteResultItem prefab,
             System.Collections.Generic.IReadOnlyList<CardInfo> cardInfos)
         {
-            var num = cardInfos.Count;
-            var items = new VoteResultItem[num];
-            for (var i = 0; i < num; i++)
+            var cardCount = cardInfos.Count;
+            var items = new VoteResultItem[cardCount];
+            for (var i = 0; i < cardCount; i++)
             {
                 var go = NGUITools.AddChild(parent, prefab.gameObject);
                 var item = go.GetComponent<VoteResultItem>();

@@ -25,10 +25,10 @@ namespace Wizard.PopularityVote.Neutral
             _itemGrid.Reposition();
         }
         
-        private static SelectionItem[] CreateItems(GameObject parent, SelectionItem prefab, int num, System.Action<CardInfo> clickCallback)
+        private static SelectionItem[] CreateItems(GameObject parent, SelectionItem prefab, int itemNum, System.Action<CardInfo> clickCallback)
         {
-            var items = new SelectionItem[num];
-            for (var i = 0; i < num; i++)
+            var items = new SelectionItem[itemNum];
+            for (var i = 0; i < itemNum; i++)
             {
                 var go = NGUITools.AddChild(parent, prefab.gameObject);
                 var item = go.GetComponent<SelectionItem>();

@@ -97,10 +97,10 @@ namespace Wizard.PopularityVote.Neutral
             }
         }
 
-        private static SelectionItemSelectedMark[] CreateItemSelectedMarks(GameObject parent, SelectionItemSelectedMark prefab, int num)
+        private static SelectionItemSelectedMark[] CreateItemSelectedMarks(GameObject parent, SelectionItemSelectedMark prefab, int markNum)
         {
-            var createdMarks = new SelectionItemSelectedMark[num];
-            for (var i = 0; i < num; i++)
+            var createdMarks = new SelectionItemSelectedMark[markNum];
+            for (var i = 0; i < markNum; i++)
             {
                 var child = NGUITools.AddChild(parent, prefab.gameObject);
                 var mark = child.GetComponent<SelectionItemSelectedMark>();

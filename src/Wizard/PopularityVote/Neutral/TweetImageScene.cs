@@ -33,9 +33,9 @@ namespace Wizard.PopularityVote.Neutral
         /// </summary>
         private static VoteResultItem[] CreateResultItems(GameObject parent, VoteResultItem prefab, IReadOnlyList<CardInfo> cardInfos)
         {
-            int num = cardInfos.Count;
-            var resultItems = new VoteResultItem[num];
-            for (var i = 0; i < num; i++)
+            int cardCount = cardInfos.Count;
+            var resultItems = new VoteResultItem[cardCount];
+            for (var i = 0; i < cardCount; i++)
             {
                 var child = NGUITools.AddChild(parent, prefab.gameObject);
                 var item = child.GetComponent<VoteResultItem>();

@@ -24,10 +24,10 @@ namespace Wizard.PopularityVote.Neutral
             _slotInfos = CreateSlotInfos(slotNum);
         }
 
-        private static VoteSlotInfo[] CreateSlotInfos(int num)
+        private static VoteSlotInfo[] CreateSlotInfos(int slotNum)
         {
-            var slotInfos = new VoteSlotInfo[num];
-            for (var i = 0; i < num; i++)
+            var slotInfos = new VoteSlotInfo[slotNum];
+            for (var i = 0; i < slotNum; i++)
             {
                 slotInfos[i] = new VoteSlotInfo(i);
             }

@@ -29,9 +29,9 @@ namespace Wizard.PopularityVote.Neutral
 
         private static VoteSlot[] CreateSlots(GameObject parent, VoteSlot prefab, IReadOnlyList<VoteSlotInfo> slotInfos, Action<VoteSlot> slotClickCallback)
         {
-            var num = slotInfos.Count;
-            var createdSlots = new VoteSlot[num];
-            for (var i = 0; i < num; i++)
+            var slotCount = slotInfos.Count;
+            var createdSlots = new VoteSlot[slotCount];
+            for (var i = 0; i < slotCount; i++)
             {
                 var child = NGUITools.AddChild(parent, prefab.gameObject);
                 var slot = child.GetComponent<VoteSlot>();
