@@ -162,11 +162,11 @@ namespace Wizard.DeckCardEdit
         /// <summary>The card's object follows its count: made at the first copy, gone (or hidden when cached) at none.</summary>
         public void Refresh(int cardId)
         {
-            int num;
-            _cardNumDict.TryGetValue(cardId, out num);
+            int cardNum;
+            _cardNumDict.TryGetValue(cardId, out cardNum);
             CardObject card;
             _objects.TryGetValue(cardId, out card);
-            if (num <= 0)
+            if (cardNum <= 0)
             {
                 if (card != null && !_isCacheCard)
                 {
@@ -185,11 +185,11 @@ namespace Wizard.DeckCardEdit
                 _objects[cardId] = card;
                 OnCreateCard.Call(card);
             }
-            card.MainCardNum = num;
+            card.MainCardNum = cardNum;
             CardListTemplate template = card.CardObj.GetComponent<CardListTemplate>();
             if (template != null)
             {
-                template.SetNum(num, 0);
+                template.SetNum(cardNum, 0);
             }
             ApplyFilter(_filterParameter);
         }

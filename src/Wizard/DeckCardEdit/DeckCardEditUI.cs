@@ -244,18 +244,18 @@ namespace Wizard.DeckCardEdit
 
         public int AddCard(int cardId)
         {
-            int num = _bundle.InsertToSelectionArea(new CardObject(cardId));
+            int cardNum = _bundle.InsertToSelectionArea(new CardObject(cardId));
             UpdateCardNum();
             ShowDeckCards();
-            return num;
+            return cardNum;
         }
 
         public int RemoveCard(int cardId)
         {
-            int num = _bundle.RemoveFromSelectionArea(new CardObject(cardId));
+            int cardNum = _bundle.RemoveFromSelectionArea(new CardObject(cardId));
             UpdateCardNum();
             ShowDeckCards();
-            return num;
+            return cardNum;
         }
 
         public void OnPushSave()
