@@ -168,7 +168,7 @@ namespace Wizard.Replay
             // The replay buttons and data handler are created only once the opening starts, when
             // the manager can be cast to NetworkReplayBattleMgr. The handler is attached per
             // event, so a second opening would create another handler.
-            BattleManagerBase.GetIns().OnStartOpening += (flag) =>
+            BattleManagerBase.GetIns().OnStartOpening += (isFirst) =>
             {
                 _networkBattleMgr = BattleManagerBase.GetIns() as NetworkReplayBattleMgr;
                 _networkBattleMgr.ReplayForwardBtn.gameObject.SetActive(true);

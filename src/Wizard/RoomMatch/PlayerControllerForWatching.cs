@@ -1157,7 +1157,7 @@ namespace Wizard.RoomMatch
 
 			// The battle receiver is created only once the opening starts. Until then
 			// _watchDataHandler is null, so StartWatch keeps sending room Watch polls.
-			BattleManagerBase.GetIns().OnStartOpening += delegate (bool flag)
+			BattleManagerBase.GetIns().OnStartOpening += delegate (bool isFirst)
 			{
 				// Admin accounts poll ten times as often, 0.2 instead of 2.0.
 				_watchEmitInterval = GameMgr.GetIns().HasAuthAdmin ? ADMIN_WATCH_INTERVAL : WATCH_INTERVAL;
