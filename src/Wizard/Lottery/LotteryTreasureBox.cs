@@ -129,10 +129,10 @@ namespace Wizard.Lottery
 		{
 			// Applied and WaitResult both show a foreground overlay on a blank thumbnail instead
 			// of a reward image.
-			bool flag = _lotteryRewardData.state == LotteryRewardData.eLotteryRewardState.WaitResult || _lotteryRewardData.state == LotteryRewardData.eLotteryRewardState.Applied;
+			bool isAppliedOrWaitResult = _lotteryRewardData.state == LotteryRewardData.eLotteryRewardState.WaitResult || _lotteryRewardData.state == LotteryRewardData.eLotteryRewardState.Applied;
 			if (_textureRewardImageFg != null)
 			{
-				_textureRewardImageFg.gameObject.SetActive(flag);
+				_textureRewardImageFg.gameObject.SetActive(isAppliedOrWaitResult);
 			}
 			if (_touchObject != null)
 			{
@@ -170,7 +170,7 @@ namespace Wizard.Lottery
 				}
 				SetTextureRewardImage(imagePath);
 			}
-			else if (_textureRewardImageFg != null && flag)
+			else if (_textureRewardImageFg != null && isAppliedOrWaitResult)
 			{
 				_labelRewardNum.gameObject.SetActive(false);
 				string imagePath2 = Cute.Toolbox.ResourcesManager.GetAssetTypePath("thumbnail_blank", ResourcesManager.AssetLoadPathType.Lottery, true);

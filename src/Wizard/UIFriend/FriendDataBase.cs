@@ -66,18 +66,18 @@ namespace Wizard.UIFriend
 				{
 					yield break;
 				}
-				bool flag = true;
-				foreach (string item in degreeList)
+				bool isDegreeLoaded = true;
+				foreach (string degreeFileName in degreeList)
 				{
-					if (!LoadFileList.Contains(item))
+					if (!LoadFileList.Contains(degreeFileName))
 					{
-						flag = false;
+						isDegreeLoaded = false;
 						break;
 					}
 				}
 				// An empty country is never waited for, so players without one still get their
 				// other images.
-				if (LoadFileList.Contains(emblem_file_name) && flag && LoadFileList.Contains(rank_file_name) && (string.IsNullOrEmpty(in_PlayerData.Country) || LoadFileList.Contains(country_file_name)))
+				if (LoadFileList.Contains(emblem_file_name) && isDegreeLoaded && LoadFileList.Contains(rank_file_name) && (string.IsNullOrEmpty(in_PlayerData.Country) || LoadFileList.Contains(country_file_name)))
 				{
 					break;
 				}

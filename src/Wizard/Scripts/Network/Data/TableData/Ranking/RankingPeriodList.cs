@@ -33,14 +33,14 @@ namespace Wizard.Scripts.Network.Data.TableData.Ranking
 		private static List<RankingPeriod> Read(JsonData data, string key)
 		{
 			List<RankingPeriod> list = new List<RankingPeriod>();
-			JsonData array;
-			if (data == null || !data.IsObject || !data.TryGetValue(key, out array) || array == null || !array.IsArray)
+			JsonData periodsData;
+			if (data == null || !data.IsObject || !data.TryGetValue(key, out periodsData) || periodsData == null || !periodsData.IsArray)
 			{
 				return list;
 			}
-			for (int i = 0; i < array.Count; i++)
+			for (int i = 0; i < periodsData.Count; i++)
 			{
-				list.Add(new RankingPeriod(array[i]));
+				list.Add(new RankingPeriod(periodsData[i]));
 			}
 			return list;
 		}
