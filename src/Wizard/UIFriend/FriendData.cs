@@ -89,8 +89,8 @@ namespace Wizard.UIFriend
 				RightButton.gameObject.SetActive(true);
 				LeftButton.gameObject.SetActive(false);
 				RightButtonLabel.text = systemText.Get("OtherFriend_0035");
-				EventDelegate value = new EventDelegate(this, "FriendRemoveButtonCallBack");
-				EventDelegate.Set(RightButton.onClick, value);
+				EventDelegate buttonCallback = new EventDelegate(this, "FriendRemoveButtonCallBack");
+				EventDelegate.Set(RightButton.onClick, buttonCallback);
 				break;
 			}
 			case Friend.CATEGORY.APPLY_RECEIVED:
@@ -99,10 +99,10 @@ namespace Wizard.UIFriend
 				LeftButton.gameObject.SetActive(true);
 				RightButtonLabel.text = systemText.Get("OtherFriend_0037");
 				LeftButtonLabel.text = systemText.Get("OtherFriend_0036");
-				EventDelegate value = new EventDelegate(this, "FriendAddButtonCallBack");
-				EventDelegate.Set(RightButton.onClick, value);
-				value = new EventDelegate(this, "FriendAddCancelButtonCallBack");
-				EventDelegate.Set(LeftButton.onClick, value);
+				EventDelegate buttonCallback = new EventDelegate(this, "FriendAddButtonCallBack");
+				EventDelegate.Set(RightButton.onClick, buttonCallback);
+				buttonCallback = new EventDelegate(this, "FriendAddCancelButtonCallBack");
+				EventDelegate.Set(LeftButton.onClick, buttonCallback);
 				break;
 			}
 			case Friend.CATEGORY.APPLY_OUT:
@@ -110,8 +110,8 @@ namespace Wizard.UIFriend
 				RightButton.gameObject.SetActive(true);
 				LeftButton.gameObject.SetActive(false);
 				RightButtonLabel.text = systemText.Get("OtherFriend_0038");
-				EventDelegate value = new EventDelegate(this, "FriendApplyRemoveButtonCallBack");
-				EventDelegate.Set(RightButton.onClick, value);
+				EventDelegate buttonCallback = new EventDelegate(this, "FriendApplyRemoveButtonCallBack");
+				EventDelegate.Set(RightButton.onClick, buttonCallback);
 				break;
 			}
 			case Friend.CATEGORY.BATTLE_PLAYER:
@@ -119,8 +119,8 @@ namespace Wizard.UIFriend
 				RightButton.gameObject.SetActive(true);
 				LeftButton.gameObject.SetActive(false);
 				RightButtonLabel.text = systemText.Get("OtherFriend_0031");
-				EventDelegate value = new EventDelegate(this, "FriendApplyButtonCallBack");
-				EventDelegate.Set(RightButton.onClick, value);
+				EventDelegate buttonCallback = new EventDelegate(this, "FriendApplyButtonCallBack");
+				EventDelegate.Set(RightButton.onClick, buttonCallback);
 				break;
 			}
 			}
@@ -136,10 +136,10 @@ namespace Wizard.UIFriend
 					LeftButton.gameObject.SetActive(true);
 					RightButtonLabel.text = systemText.Get("OtherFriend_0037");
 					LeftButtonLabel.text = systemText.Get("OtherFriend_0036");
-					EventDelegate value = new EventDelegate(this, "FriendAddButtonCallBack");
-					EventDelegate.Set(RightButton.onClick, value);
-					value = new EventDelegate(this, "FriendAddCancelButtonCallBack");
-					EventDelegate.Set(LeftButton.onClick, value);
+					EventDelegate buttonCallback = new EventDelegate(this, "FriendAddButtonCallBack");
+					EventDelegate.Set(RightButton.onClick, buttonCallback);
+					buttonCallback = new EventDelegate(this, "FriendAddCancelButtonCallBack");
+					EventDelegate.Set(LeftButton.onClick, buttonCallback);
 					isFriendObject.SetActive(value: false);
 					isFriendApplyObject.SetActive(value: false);
 				}
@@ -200,22 +200,22 @@ namespace Wizard.UIFriend
 		/// </summary>
 		private void SetTimeText()
 		{
-			string text = "";
+			string timeText = "";
 			switch (FriendClass.ChoiceCategory)
 			{
 			case Friend.CATEGORY.APPLY_RECEIVED:
 				// Request times are shown as elapsed time, while the battle time below is a short
 				// local date followed by the battle type.
-				text = Data.SystemText.Get("OtherFriend_0045", ConvertTime.DateTimeToAgoText(PlayerData.ApplyReceivedTime.ToLocalTime()));
+				timeText = Data.SystemText.Get("OtherFriend_0045", ConvertTime.DateTimeToAgoText(PlayerData.ApplyReceivedTime.ToLocalTime()));
 				break;
 			case Friend.CATEGORY.APPLY_OUT:
-				text = Data.SystemText.Get("OtherFriend_0043", ConvertTime.DateTimeToAgoText(PlayerData.ApplyTime.ToLocalTime()));
+				timeText = Data.SystemText.Get("OtherFriend_0043", ConvertTime.DateTimeToAgoText(PlayerData.ApplyTime.ToLocalTime()));
 				break;
 			case Friend.CATEGORY.BATTLE_PLAYER:
-				text = Data.SystemText.Get("OtherFriend_0044", ConvertTime.ToLocal(PlayerData.BattleTime, ConvertTime.FORMAT.DATE_SHORT), UIUtil.GetBattleTypeName(PlayerData.BattleParameter.BattleType));
+				timeText = Data.SystemText.Get("OtherFriend_0044", ConvertTime.ToLocal(PlayerData.BattleTime, ConvertTime.FORMAT.DATE_SHORT), UIUtil.GetBattleTypeName(PlayerData.BattleParameter.BattleType));
 				break;
 			}
-			TimeText.text = text;
+			TimeText.text = timeText;
 		}
 
 		protected void FriendRemoveButtonCallBack()
@@ -378,27 +378,27 @@ namespace Wizard.UIFriend
 
 		private void CreateRewardDialog(List<ReceivedReward> rewardList)
 		{
-			string story29 = string.Empty;
+			string dialogTitle = string.Empty;
 			if (PlayerData.MissionType == (int)MissionType.BeginnerMission)
 			{
-				story29 = Data.SystemText.Get("Mission_0072");
+				dialogTitle = Data.SystemText.Get("Mission_0072");
 			}
 			else
 			{
-				story29 = Data.SystemText.Get("Story_0029");
+				dialogTitle = Data.SystemText.Get("Story_0029");
 			}
 			DialogBase dialogBase = UIManager.GetInstance().CreateDialogClose(false, false);
-			dialogBase.SetTitleLabel(story29);
+			dialogBase.SetTitleLabel(dialogTitle);
 			dialogBase.SetSize(DialogBase.Size.M);
 			dialogBase.SetButtonLayout(DialogBase.ButtonLayout.OkBtn);
-			GameObject gameObject = UnityEngine.Object.Instantiate(UIManager.GetInstance().GetRewardDialogPrefab().gameObject);
-			dialogBase.SetObj(gameObject);
-			RewardBase component = gameObject.GetComponent<RewardBase>();
+			GameObject rewardObject = UnityEngine.Object.Instantiate(UIManager.GetInstance().GetRewardDialogPrefab().gameObject);
+			dialogBase.SetObj(rewardObject);
+			RewardBase rewardBase = rewardObject.GetComponent<RewardBase>();
 			foreach (ReceivedReward reward in rewardList)
 			{
-				component.AddReward(reward);
+				rewardBase.AddReward(reward);
 			}
-			component.EndCreate();
+			rewardBase.EndCreate();
 		}
 
 		private void DecrementReceiveFriendApplyCount()
