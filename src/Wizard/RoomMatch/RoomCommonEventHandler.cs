@@ -43,15 +43,15 @@ namespace Wizard.RoomMatch
         public void OnBtnShowComments(GameObject g)
         {
             GameMgr.GetIns().GetSoundMgr().PlaySe(Se.TYPE.SYS_BTN_DECIDE, false);
-            var obj = UnityEngine.Object.Instantiate<GameObject>(_parent.m_commentDialog);
-            var dialog = _parent.CreateDialog(Data.SystemText.Get("RoomBattle_0016"), null, obj);
+            var commentDialogObject = UnityEngine.Object.Instantiate<GameObject>(_parent.m_commentDialog);
+            var dialog = _parent.CreateDialog(Data.SystemText.Get("RoomBattle_0016"), null, commentDialogObject);
             dialog.SetButtonLayout(DialogBase.ButtonLayout.CloseBtn);
             dialog.SetSize(DialogBase.Size.M);
             // Expects the comment prefab to have children named Button0 to Button5, each with a
             // Label child. A missing child makes Find return null and the GetComponent call throw.
             for (var i = 0; i < COMMENT_NUM; i++)
             {
-                var button = obj.transform.Find("Button" + i).GetComponent<UIButton>();
+                var button = commentDialogObject.transform.Find("Button" + i).GetComponent<UIButton>();
                  
                 var label = button.transform.Find("Label").GetComponent<UILabel>();
                 // Copied into a local so each click handler captures its own index rather than the
@@ -72,9 +72,9 @@ namespace Wizard.RoomMatch
         public void OnBtnStageSelect(GameObject g)
         {
             GameMgr.GetIns().GetSoundMgr().PlaySe(Se.TYPE.SYS_BTN_DECIDE, false);
-            var obj = UnityEngine.Object.Instantiate<GameObject>(_parent._stageSelectPrefab);
-            var text = Data.SystemText;
-            var dialog = _parent.CreateDialog(text.Get("Common_0021"), null, obj);
+            var stageSelectObject = UnityEngine.Object.Instantiate<GameObject>(_parent._stageSelectPrefab);
+            var systemText = Data.SystemText;
+            var dialog = _parent.CreateDialog(systemText.Get("Common_0021"), null, stageSelectObject);
             dialog.SetButtonLayout(DialogBase.ButtonLayout.OkBtn);
             // Kept so other room code can reach the open stage dialog. It is replaced on each
             // open.

@@ -37,23 +37,23 @@ namespace Wizard.RoomMatch
 		protected void CreateDeckButton(int count, Action<int> onClickSelectedDeck, Action onClickDeckSelectButton, RoomBase ui)
 		{
 			this._deckButtonList = new List<RoomDeckDisplay>();
-			Vector3 vector = this._deckDisplayOriginal.transform.localPosition;
+			Vector3 deckPosition = this._deckDisplayOriginal.transform.localPosition;
 			GameObject parent = this._deckDisplayOriginal.transform.parent.gameObject;
 			for (int i = 0; i < count; i++)
 			{
 				// Buttons are cloned from the template and spaced 125 units downward; the template
 				// is hidden afterwards.
-				GameObject gameObject = NGUITools.AddChild(parent, this._deckDisplayOriginal.gameObject);
-				RoomDeckDisplay component = gameObject.GetComponent<RoomDeckDisplay>();
-				component.transform.localPosition = vector;
-				component.gameObject.name = "Deck" + (i + 1);
-				component.OnDeckSelect = onClickSelectedDeck;
-				component.OnDeckChangeButton = onClickDeckSelectButton;
-				component.SetDeckIndexLabel(i + 1);
-				component.SetEmpty();
-				vector += RoomMultiDeckPlayerDisplayBase.DECK_DISPLAY_OFFSET;
-				component.Initialize(ui, i);
-				this._deckButtonList.Add(component);
+				GameObject deckObject = NGUITools.AddChild(parent, this._deckDisplayOriginal.gameObject);
+				RoomDeckDisplay deckDisplay = deckObject.GetComponent<RoomDeckDisplay>();
+				deckDisplay.transform.localPosition = deckPosition;
+				deckDisplay.gameObject.name = "Deck" + (i + 1);
+				deckDisplay.OnDeckSelect = onClickSelectedDeck;
+				deckDisplay.OnDeckChangeButton = onClickDeckSelectButton;
+				deckDisplay.SetDeckIndexLabel(i + 1);
+				deckDisplay.SetEmpty();
+				deckPosition += RoomMultiDeckPlayerDisplayBase.DECK_DISPLAY_OFFSET;
+				deckDisplay.Initialize(ui, i);
+				this._deckButtonList.Add(deckDisplay);
 			}
 			this._deckDisplayOriginal.gameObject.SetActive(false);
 		}
