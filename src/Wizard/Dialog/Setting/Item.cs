@@ -428,32 +428,32 @@ namespace Wizard.Dialog.Setting
 			{
 				_items = new List<GameObject>();
 			}
-			var list = new List<string>(possibleValues);
+			var values = new List<string>(possibleValues);
 			// For upward lists, rows are built last-first for the upward table. PossibleValues is
 			// reversed back afterwards, so it keeps the caller's order.
 			if (_isOpenDirectionUp)
 			{
-				list.Reverse();
+				values.Reverse();
 			}
-			for (int i = 0; i < list.Count; i++)
+			for (int i = 0; i < values.Count; i++)
 			{
-				if (!string.IsNullOrEmpty(list[i]))
+				if (!string.IsNullOrEmpty(values[i]))
 				{
 					var item = NGUITools.AddChild(_table.gameObject, _resolutionItem);
 					_items.Add(item);
-					var text = list[i];
+					var displayText = values[i];
 					if (textChange != null)
 					{
-						text = textChange(text);
+						displayText = textChange(displayText);
 					}
-					_possibleValues.Add(text);
+					_possibleValues.Add(displayText);
 
 					item.transform.Find("width").gameObject.SetActive(false);
 					item.transform.Find("height").gameObject.SetActive(false);
 
 					var label = item.transform.Find("center").gameObject.GetComponent<UILabel>();
 					label.width = NORMAL_ITEM_SIZE;
-					label.text = text;
+					label.text = displayText;
 
 					item.SetActive(true);
 
@@ -472,7 +472,7 @@ namespace Wizard.Dialog.Setting
 						GameMgr.GetIns().GetSoundMgr().PlaySe(Se.TYPE.SYS_TOGGLE_ON);
 						item.GetComponentInChildren<UISprite>().enabled = false;
 						SetListVisible(false);
-						SetValue(text);
+						SetValue(displayText);
 
 						if (_onClick != null)
 						{
@@ -535,9 +535,9 @@ namespace Wizard.Dialog.Setting
 
 			_panel.depth = b ? PANEL_DEPTH_OPEN : PANEL_DEPTH_CLOSE;
 
-			var obj = _list.GetComponent<UISprite>();
-			obj.ResetAndUpdateAnchors();
-			obj.gameObject.SetActive(b);
+			var listSprite = _list.GetComponent<UISprite>();
+			listSprite.ResetAndUpdateAnchors();
+			listSprite.gameObject.SetActive(b);
 		}
 		/// <summary>
 		/// サポートされた解像度データをセットします。
