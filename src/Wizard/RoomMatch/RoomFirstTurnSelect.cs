@@ -41,9 +41,9 @@ namespace Wizard.RoomMatch
 			// Cycles the first-turn value through 1, 2, 3 and wraps 4 back to 1, so NONE (0) is
 			// never sent from here.
 			int nextFirstTurn = (int)(this.ConnectController.FirstTurnType + 1);
-			if (nextFirstTurn == 4)
+			if (nextFirstTurn == (int)RoomConnectController.FirstTurn.MAX)
 			{
-				nextFirstTurn = 1;
+				nextFirstTurn = (int)RoomConnectController.FirstTurn.RANDOM;
 			}
 			PlayerControllerForOwn playerControllerForOwn = (PlayerControllerForOwn)this.ConnectController.OwnCtrl;
 			if (playerControllerForOwn == null)

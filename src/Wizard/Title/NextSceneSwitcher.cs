@@ -91,15 +91,15 @@ namespace Wizard.Title
             }
 
             // Step 100 means the tutorial is complete; other values route into the tutorial.
-            if (m_tutorialInfo.tutorial_step != 100)
+            if (m_tutorialInfo.tutorial_step != UserTutorial.TUTORIAL_END)
             {
-                if (m_tutorialInfo.tutorial_step == 1)
+                if (m_tutorialInfo.tutorial_step == UserTutorial.TUTORIAL_STEP0)
                 {
                     nextViewScene = UIManager.ViewScene.Prologue;
                     changeViewSceneParam.BeforeOpening += OnChangePrologue;
                 }
 
-                else if (m_tutorialInfo.TutorialStep == 31 || m_tutorialInfo.TutorialStep == 41)
+                else if (m_tutorialInfo.TutorialStep == UserTutorial.TUTORIAL_STEP_RECEIVE_GIFT || m_tutorialInfo.TutorialStep == UserTutorial.TUTORIAL_STEP_BUY_CARD_PACK)
                 {
                     nextViewScene = UIManager.ViewScene.MyPage;
                 }

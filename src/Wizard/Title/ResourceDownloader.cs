@@ -268,7 +268,7 @@ namespace Wizard.Title
 					});
 				}
 
-			}, Data.Load.data._userTutorial.tutorial_step != 100));
+			}, Data.Load.data._userTutorial.tutorial_step != UserTutorial.TUTORIAL_END));
 		}
 
 		/// <summary>
