@@ -181,8 +181,8 @@ namespace Wizard.RoomMatch
 				dialogBase.SetFadeButtonEnabled(false);
 				if (this._roomConnectController.IsGathering)
 				{
-					GatheringGetSelfInfoTask task2 = new GatheringGetSelfInfoTask(true);
-					base.ConnectAPI(task2, null);
+					GatheringGetSelfInfoTask selfInfoTask = new GatheringGetSelfInfoTask(true);
+					base.ConnectAPI(selfInfoTask, null);
 				}
 				this._roomConnectController.DestroyRealTimeNetwork();
 			});
@@ -512,8 +512,8 @@ namespace Wizard.RoomMatch
 									}
 									else
 									{
-										OpenRoomBattleKickRoomTask task2 = new OpenRoomBattleKickRoomTask(this._roomConnectController);
-										base.ConnectAPI(task2, delegate
+										OpenRoomBattleKickRoomTask kickTask = new OpenRoomBattleKickRoomTask(this._roomConnectController);
+										base.ConnectAPI(kickTask, delegate
 										{
 											this.OnExitGuest();
 											playerControllerForOwn.PlayKick();
@@ -580,8 +580,8 @@ namespace Wizard.RoomMatch
 						playerControllerForOwn.StopEscapeRoomReceiveCorutineAndCloseDialog();
 						if (receiveNodeResultCode == NetworkBattleDefine.ReceiveNodeResultCode.Success)
 						{
-							OpenRoomBattleCloseRoomTask task3 = new OpenRoomBattleCloseRoomTask(this._roomConnectController);
-							base.ConnectAPI(task3, delegate
+							OpenRoomBattleCloseRoomTask closeRoomTask = new OpenRoomBattleCloseRoomTask(this._roomConnectController);
+							base.ConnectAPI(closeRoomTask, delegate
 							{
 								playerControllerForOwn.ReleaseRoom();
 							});
@@ -694,14 +694,14 @@ namespace Wizard.RoomMatch
 					{
 						if (this._roomConnectController.IsMultiDeckRule && this._roomConnectController.IsTwoPick)
 						{
-							OpenRoomInitializeOwnerRoomRelationsTask task4 = new OpenRoomInitializeOwnerRoomRelationsTask();
-							base.ConnectAPI(task4, null);
+							OpenRoomInitializeOwnerRoomRelationsTask initializeRelationsTask = new OpenRoomInitializeOwnerRoomRelationsTask();
+							base.ConnectAPI(initializeRelationsTask, null);
 						}
 						else
 						{
-							OpenRoomBattleResetHistoryTask openRoomBattleResetHistoryTask2 = new OpenRoomBattleResetHistoryTask(this._roomConnectController);
-							openRoomBattleResetHistoryTask2.SetParameter(true);
-							base.ConnectAPI(openRoomBattleResetHistoryTask2, null);
+							OpenRoomBattleResetHistoryTask resetHistoryTask = new OpenRoomBattleResetHistoryTask(this._roomConnectController);
+							resetHistoryTask.SetParameter(true);
+							base.ConnectAPI(resetHistoryTask, null);
 						}
 					}
 					break;

@@ -119,12 +119,12 @@ namespace Wizard.RoomMatch
                 }
                 else if (this.ConnectController.BattleParameterInstance.DeckFormat == Format.Windfall)
                 {
-                    PlayerControllerForOwn ownCtrl2 = this.ConnectController.OwnCtrl as PlayerControllerForOwn;
-                    if (ownCtrl2 != null)
+                    PlayerControllerForOwn ownCtrl = this.ConnectController.OwnCtrl as PlayerControllerForOwn;
+                    if (ownCtrl != null)
                     {
-                        OpenRoomGetWindFallDeck task2 = new OpenRoomGetWindFallDeck();
+                        OpenRoomGetWindFallDeck task = new OpenRoomGetWindFallDeck();
                         bool finish = false;
-                        ownCtrl2.ConnectAPI(task2, delegate ()
+                        ownCtrl.ConnectAPI(task, delegate ()
                         {
                             finish = true;
                         });
@@ -132,19 +132,19 @@ namespace Wizard.RoomMatch
                         {
                             yield return null;
                         }
-                        this.WindFallDeckList = task2.DeckList;
+                        this.WindFallDeckList = task.DeckList;
                         this.DeckGroupListData = new DeckGroupListData(new DeckGroup(this.WindFallDeckList, Format.Windfall, DeckAttributeType.CustomDeck));
                         this.EnableFirstViewLastUseDeck = false;
                     }
                 }
                 else if (this.ConnectController.BattleParameterInstance.DeckFormat == Format.Avatar)
                 {
-                    PlayerControllerForOwn ownCtrl3 = this.ConnectController.OwnCtrl as PlayerControllerForOwn;
-                    if (ownCtrl3 != null)
+                    PlayerControllerForOwn ownCtrl = this.ConnectController.OwnCtrl as PlayerControllerForOwn;
+                    if (ownCtrl != null)
                     {
-                        OpenRoomGetAvatarDeck task3 = new OpenRoomGetAvatarDeck();
+                        OpenRoomGetAvatarDeck task = new OpenRoomGetAvatarDeck();
                         bool finish = false;
-                        ownCtrl3.ConnectAPI(task3, delegate ()
+                        ownCtrl.ConnectAPI(task, delegate ()
                         {
                             finish = true;
                         });
@@ -152,20 +152,20 @@ namespace Wizard.RoomMatch
                         {
                             yield return null;
                         }
-                        this.AvatarDeckList = task3.DeckList;
+                        this.AvatarDeckList = task.DeckList;
                         this.DeckGroupListData = new DeckGroupListData(new DeckGroup(this.AvatarDeckList, Format.Avatar, DeckAttributeType.CustomDeck));
                         this.EnableFirstViewLastUseDeck = false;
                     }
                 }
                 else
                 {
-                    PlayerControllerForOwn ownCtrl4 = this.ConnectController.OwnCtrl as PlayerControllerForOwn;
-                    if (ownCtrl4 != null)
+                    PlayerControllerForOwn ownCtrl = this.ConnectController.OwnCtrl as PlayerControllerForOwn;
+                    if (ownCtrl != null)
                     {
-                        DeckInfoTask task4 = new DeckInfoTask(true);
-                        task4.SetParameter(this.ConnectController.BattleParameterInstance.DeckFormat);
+                        DeckInfoTask task = new DeckInfoTask(true);
+                        task.SetParameter(this.ConnectController.BattleParameterInstance.DeckFormat);
                         bool finish = false;
-                        ownCtrl4.ConnectAPI(task4, delegate ()
+                        ownCtrl.ConnectAPI(task, delegate ()
                         {
                             finish = true;
                         });
@@ -173,7 +173,7 @@ namespace Wizard.RoomMatch
                         {
                             yield return null;
                         }
-                        this.DeckGroupListData = task4.DeckGroupListData;
+                        this.DeckGroupListData = task.DeckGroupListData;
                         // Only the normal-format path lets the UI open on the last used deck
                         // first.
                         this.EnableFirstViewLastUseDeck = true;
