@@ -574,16 +574,16 @@ namespace Wizard.RoomMatch
             {
                 return new List<int>();
             }
-            var list = new List<int>();
+            var winClassIds = new List<int>();
             foreach (InitializeRoomBattle.Result result in resultMap[targetViewerId])
             {
                 if (result._result != EventBattleResult.Win)
                 {
                     continue;
                 }
-                list.Add(result._classId);
+                winClassIds.Add(result._classId);
             }
-            return list;
+            return winClassIds;
         }
 
         private static Dictionary<string, object> CreateSendDeckParameter(DeckData deckData)
@@ -1348,12 +1348,12 @@ namespace Wizard.RoomMatch
             {
                 // Only the most recent send for the URI is resent, and it is taken off the list
                 // first; EmitMsg then records it again, so a repeated retry still finds an entry.
-                var list = _alreadyEmitList.FindLast(x => x.Uri == uri);
+                var lastEmitData = _alreadyEmitList.FindLast(x => x.Uri == uri);
 
-                if (list != null)
+                if (lastEmitData != null)
                 {
-                    _alreadyEmitList.Remove(list);
-                    EmitMsg(list.Uri, list.Data);
+                    _alreadyEmitList.Remove(lastEmitData);
+                    EmitMsg(lastEmitData.Uri, lastEmitData.Data);
                 }
             }
         }

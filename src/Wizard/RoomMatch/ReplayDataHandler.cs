@@ -141,26 +141,26 @@ namespace Wizard.RoomMatch
 	        object battleListParam;
 	        if (!received.TryGetValue("playlist", out battleListParam)) return;
 
-	        var list = battleListParam as List<object>;
-	        if (null != list)
+	        var playlist = battleListParam as List<object>;
+	        if (null != playlist)
 	        {
-		        for (var i = 0; i < list.Count; i++)
+		        for (var i = 0; i < playlist.Count; i++)
 		        {
-			        var wrk = list[i] as Dictionary<string, object>;
+			        var playData = playlist[i] as Dictionary<string, object>;
 			        // The "seq" entry must exist and parse as an int, or the whole playlist parse
 			        // throws partway through.
-			        var recvSeqNo = int.Parse(wrk["seq"].ToString());
+			        var recvSeqNo = int.Parse(playData["seq"].ToString());
 			        // 最大値を更新
 			        if (receivedMaxSequenceNum < recvSeqNo)
 			        {
-				        receivedMaxSequenceNum = int.Parse(wrk["seq"].ToString());
+				        receivedMaxSequenceNum = int.Parse(playData["seq"].ToString());
 			        }
 			        // 受信データをストック
-			        if (stockReceiveMessageMgr.CheckStockData(wrk))
+			        if (stockReceiveMessageMgr.CheckStockData(playData))
 			        {
 				        // Only entries that pass CheckStockData are stocked; the max sequence
 				        // number is still raised for rejected entries.
-				        stockReceiveMessageMgr.StockData(wrk);
+				        stockReceiveMessageMgr.StockData(playData);
 			        }
 		        }
 	        }

@@ -130,9 +130,9 @@ namespace Wizard.RoomMatch
 				return;
 			}
 			Player target = RoomBase.ConnectController.OwnCtrl.Target;
-			Player target2 = RoomBase.ConnectController.OppoCtrl.Target;
+			Player oppoTarget = RoomBase.ConnectController.OppoCtrl.Target;
 			// Deck changes are ignored once either side has won the series.
-			if (target.IsMultiDeckWinner(RoomBase.ConnectController) || target2.IsMultiDeckWinner(RoomBase.ConnectController))
+			if (target.IsMultiDeckWinner(RoomBase.ConnectController) || oppoTarget.IsMultiDeckWinner(RoomBase.ConnectController))
 			{
 				return;
 			}
