@@ -157,8 +157,8 @@ namespace Wizard.Lottery
 				// from the prize site.
 				if (_lotteryRewardData.IsSpecial)
 				{
-					string assetName2 = "thumbnail_lottery";
-					imagePath = Cute.Toolbox.ResourcesManager.GetAssetTypePath(assetName2, ResourcesManager.AssetLoadPathType.Lottery, true);
+					string thumbnailAssetName = "thumbnail_lottery";
+					imagePath = Cute.Toolbox.ResourcesManager.GetAssetTypePath(thumbnailAssetName, ResourcesManager.AssetLoadPathType.Lottery, true);
 					_labelRewardNum.gameObject.SetActive(false);
 				}
 				else if (_lotteryRewardData.NormalGotRewardList.Count > 0)
@@ -173,15 +173,15 @@ namespace Wizard.Lottery
 			else if (_textureRewardImageFg != null && isAppliedOrWaitResult)
 			{
 				_labelRewardNum.gameObject.SetActive(false);
-				string imagePath2 = Cute.Toolbox.ResourcesManager.GetAssetTypePath("thumbnail_blank", ResourcesManager.AssetLoadPathType.Lottery, true);
-				SetTextureRewardImage(imagePath2);
-				string imagePath3 = Cute.Toolbox.ResourcesManager.GetAssetTypePath("box_lottery_01_close", ResourcesManager.AssetLoadPathType.Lottery, true);
-				SetTextureRewardImageFg(imagePath3);
+				string blankImagePath = Cute.Toolbox.ResourcesManager.GetAssetTypePath("thumbnail_blank", ResourcesManager.AssetLoadPathType.Lottery, true);
+				SetTextureRewardImage(blankImagePath);
+				string closedBoxImagePath = Cute.Toolbox.ResourcesManager.GetAssetTypePath("box_lottery_01_close", ResourcesManager.AssetLoadPathType.Lottery, true);
+				SetTextureRewardImageFg(closedBoxImagePath);
 			}
 			else
 			{
-				string assetName3 = "thumbnail_blank";
-				imagePath = Cute.Toolbox.ResourcesManager.GetAssetTypePath(assetName3, ResourcesManager.AssetLoadPathType.Lottery, true);
+				string blankAssetName = "thumbnail_blank";
+				imagePath = Cute.Toolbox.ResourcesManager.GetAssetTypePath(blankAssetName, ResourcesManager.AssetLoadPathType.Lottery, true);
 				_labelRewardNum.gameObject.SetActive(false);
 				SetTextureRewardImage(imagePath);
 			}

@@ -143,18 +143,18 @@ namespace Wizard.UI.Profile
             ResourcesManager resMgr = Toolbox.ResourcesManager;
             for (int j = 0; j < Data.Master.ClassCharacterList.Count; j++)
             {
-                var charaPrm2 = Data.Master.ClassCharacterList[j];
-                if (charaPrm2.is_usable && charaPrm2.class_id == this._classId && charaPrm2.IsAcquired)
+                var skinCharaPrm = Data.Master.ClassCharacterList[j];
+                if (skinCharaPrm.is_usable && skinCharaPrm.class_id == this._classId && skinCharaPrm.IsAcquired)
                 {
                     // The item key is the skin ID as a string. OnClickChangeSkinBtn parses it back
                     // with int.Parse.
-                    var key = charaPrm2.skin_id.ToString();
+                    var key = skinCharaPrm.skin_id.ToString();
                     var assetLoadPathType = ResourcesManager.AssetLoadPathType.ClassCharaSkinThumbnail;
                     this.SkinSelection.AddItem(key, null, true,
-                            new ImageSelection.IsNewItemDelegate(() => { return charaPrm2.IsNew; }),
+                            new ImageSelection.IsNewItemDelegate(() => { return skinCharaPrm.IsNew; }),
                         resMgr.GetAssetTypePath(key, assetLoadPathType),
                         resMgr.GetAssetTypePath(key, assetLoadPathType, true),
-                        false, charaPrm2.chara_name, null, () => { charaPrm2.UnsetNew(); }, null, null);
+                        false, skinCharaPrm.chara_name, null, () => { skinCharaPrm.UnsetNew(); }, null, null);
                 }
             }
 
