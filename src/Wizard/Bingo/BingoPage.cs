@@ -1217,7 +1217,7 @@ namespace Wizard.Bingo
             animationInstance.Play();
             _inProcessTweenAnimationGroup.Add(animationInstance);
 
-            GameObject bingoEffectObj = (GameObject)Instantiate(
+            GameObject bingoEffectObj = Instantiate(
                 Toolbox.ResourcesManager.LoadObject(Toolbox.ResourcesManager.GetAssetTypePath(
                                                 BINGO_EFFECT,
                                                 ResourcesManager.AssetLoadPathType.Effect2D,

@@ -831,7 +831,7 @@ namespace Wizard.Lottery
 			}
 
 			//告知文言(baseDepth調整)
-			var label = table.labels[0] as UILabel;
+			var label = table.labels[0];
 			label.text = message;
 
 			//アルファ設定(baseDepth調整)

@@ -1036,7 +1036,7 @@ namespace Wizard.RoomMatch
             {
                 _backEffectObject =
                     UnityEngine.Object.Instantiate(rm.LoadObject(rm.GetAssetTypePath(
-                        BG_MATERIAL_NAME,ResourcesManager.AssetLoadPathType.Effect2D, true), true, false) as GameObject) as GameObject;
+                        BG_MATERIAL_NAME,ResourcesManager.AssetLoadPathType.Effect2D, true), true, false) as GameObject);
 
                 _backEffectObject.transform.SetParent(_BgEffect.transform);
                 // The effect's added shader paths are appended to the room list so ReleaseResource

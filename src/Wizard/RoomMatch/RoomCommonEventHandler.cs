@@ -17,7 +17,7 @@ namespace Wizard.RoomMatch
         /// Static, so every handler instance refills the same array. The emote id sent is the index
         /// into this array, so the slot order must match the ids the opponent expects.
         /// </summary>
-        public static string[] COMMENT = new string[(int)COMMENT_NUM];
+        public static string[] COMMENT = new string[COMMENT_NUM];
 
         [HideInInspector]
         public DialogBase StageSelectDialog { get; set; }

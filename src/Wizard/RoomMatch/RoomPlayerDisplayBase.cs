@@ -746,7 +746,7 @@ namespace Wizard.RoomMatch
                 Wizard.Data.SystemText.Get("RoomBattle_0119"), string.Empty);
             dialog.SetButtonLayout(DialogBase.ButtonLayout.CloseBtn);
 
-            GameObject obj = UnityEngine.Object.Instantiate(parent.RoomRoot.GuildAndFriendInvitePrefab) as GameObject;
+            GameObject obj = UnityEngine.Object.Instantiate(parent.RoomRoot.GuildAndFriendInvitePrefab);
             dialog.SetObj(obj);
 
             RoomInviteGuildAndFriendDialog cmp = obj.GetComponent<RoomInviteGuildAndFriendDialog>();

@@ -228,7 +228,7 @@ namespace Wizard.RoomMatch {
 			// RoomTwoPickDraftPlayerDisplay.
 			UiCardList.SetMaxCardNum(30);
 			////カードセレクトオブジェクトを生成
-			GameObject cardObject = Instantiate(_cardSelectPrefab) as GameObject;
+			GameObject cardObject = Instantiate(_cardSelectPrefab);
 			_cardSelectClass = cardObject.AddComponent<RoomCardSelect>();
 			RoomCardSelect scriptCardSelect = _cardSelectClass;
 

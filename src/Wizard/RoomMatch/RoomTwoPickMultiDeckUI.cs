@@ -811,7 +811,7 @@ namespace Wizard.RoomMatch
             dialog.SetSize(DialogBase.Size.M);
             dialog.SetPanelDepth(-1, false);
 
-            GameObject content = Instantiate(_resultDeckListPrefab) as GameObject;
+            GameObject content = Instantiate(_resultDeckListPrefab);
             dialog.SetObj(content);
 
             RoomResultDeckListDialog listObj = content.GetComponent<RoomResultDeckListDialog>();

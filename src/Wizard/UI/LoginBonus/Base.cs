@@ -489,7 +489,7 @@ namespace Wizard.UI.LoginBonus
             GameObject effectParent = _mainScript.GetEffect(isLargeReward ? LoginBonusUI.EffectType.ICON_2 : LoginBonusUI.EffectType.ICON_1);
 
             //エフェクト表示
-            GameObject effectGameObject = (GameObject)Instantiate(effectParent);
+            GameObject effectGameObject = Instantiate(effectParent);
             _allEffect.Add(effectGameObject);
             effectGameObject.transform.parent = effectParent.transform.parent;
             effectGameObject.transform.localScale = effectParent.transform.localScale;

@@ -307,13 +307,13 @@ namespace Wizard.UI.Profile
         {
             if (isAnimate)
             {
-                ta.from = isAppear ? ((float) 0) : ((float) 1);
-                ta.to = isAppear ? ((float) 1) : ((float) 0);
+                ta.from = isAppear ? 0f : 1f;
+                ta.to = isAppear ? 1f : 0f;
                 ta.duration = isAppear ? this._appearTime : this._disappearTime;
             }
             else
             {
-                ta.to = ta.from = isAppear ? ((float) 1) : ((float) 0);
+                ta.to = ta.from = isAppear ? 1f : 0f;
                 ta.duration = 0f;
             }
             ta.ResetToBeginning();
