@@ -89,9 +89,9 @@ namespace Wizard.Title
             dialog.SetButtonLayout(DialogBase.ButtonLayout.BlueBtn_CancelBtn);
             dialog.SetButtonText(systemText.Get("Title_0020"), systemText.Get("Title_0021"), null);
 
-            UnityEngine.GameObject obj = UnityEngine.Object.Instantiate(UnityEngine.Resources.Load("UI/layoutParts/Dialog/DialogSubText")) as UnityEngine.GameObject;
-            dialog.SetObj(obj);
-            obj.GetComponent<DialogSubText>().SetSubText(systemText.Get("Title_0035"));
+            UnityEngine.GameObject subTextObject = UnityEngine.Object.Instantiate(UnityEngine.Resources.Load("UI/layoutParts/Dialog/DialogSubText")) as UnityEngine.GameObject;
+            dialog.SetObj(subTextObject);
+            subTextObject.GetComponent<DialogSubText>().SetSubText(systemText.Get("Title_0035"));
 
             return dialog;
         }

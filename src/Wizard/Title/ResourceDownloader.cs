@@ -568,9 +568,9 @@ namespace Wizard.Title
 			dialog.SetButtonLayout(DialogBase.ButtonLayout.BlueBtn_CancelBtn);
 			dialog.SetText(systemText.Get("RoomBattle_0115"), false);
 			dialog.SetButtonText(systemText.Get("RoomBattle_0116"), systemText.Get("RoomBattle_0117"));
-			GameObject obj = Object.Instantiate(Resources.Load("UI/layoutParts/Dialog/DialogSubText")) as GameObject;
-			dialog.SetObj(obj);
-			obj.GetComponent<DialogSubText>().SetSubText(systemText.Get("Title_0035"));
+			GameObject subTextObject = Object.Instantiate(Resources.Load("UI/layoutParts/Dialog/DialogSubText")) as GameObject;
+			dialog.SetObj(subTextObject);
+			subTextObject.GetComponent<DialogSubText>().SetSubText(systemText.Get("Title_0035"));
 			dialog.onPushButton1 = actOk;
 			dialog.onPushButton2 = actNg;
 			dialog.onCloseWithoutSelect = delegate ()
