@@ -1943,12 +1943,12 @@ namespace Wizard.RoomMatch
             CloseAllDialog();
 
             string alternativeText = GetAlternativeChangeSceneDialogText();
-            string text;
+            string dialogText;
 
             if (ConnectController.PositionModeValue == RoomConnectController.PositionMode.OWNER && !IsTournament)
             {
-                text = alternativeText ?? systemText.Get("RoomBattle_0034");
-                var dialog = CreateDialog(systemText.Get("RoomBattle_0025"), text);
+                dialogText = alternativeText ?? systemText.Get("RoomBattle_0034");
+                var dialog = CreateDialog(systemText.Get("RoomBattle_0025"), dialogText);
                 dialog.SetButtonText(systemText.Get("RoomBattle_0038"));
                 dialog.SetButtonLayout(DialogBase.ButtonLayout.BlueBtn_CancelBtn);
                 dialog.ClickSe_Btn1 = Se.TYPE.SYS_BTN_CANCEL_TRANS;
@@ -1960,8 +1960,8 @@ namespace Wizard.RoomMatch
             }
             else
             {
-                text = alternativeText ?? systemText.Get("RoomBattle_0036");
-                var dialog = CreateDialog(systemText.Get("RoomBattle_0035"), text);
+                dialogText = alternativeText ?? systemText.Get("RoomBattle_0036");
+                var dialog = CreateDialog(systemText.Get("RoomBattle_0035"), dialogText);
                 dialog.SetButtonText(systemText.Get("RoomBattle_0037"));
                 dialog.SetButtonLayout(DialogBase.ButtonLayout.BlueBtn_CancelBtn);
                 dialog.ClickSe_Btn1 = Se.TYPE.SYS_BTN_CANCEL_TRANS;

@@ -176,18 +176,18 @@ namespace Wizard.UI.Profile
 		public void Init( ProfileTask profileTask ) {
 			ResourcesManager resourcesManager = Toolbox.ResourcesManager;
 
-			List<string> list = new List<string>();
-			list.AddRange( ProfileRankList.GetResourceList( ProfileRankList.DisplayType.Default ) );
+			List<string> resourceList = new List<string>();
+			resourceList.AddRange( ProfileRankList.GetResourceList( ProfileRankList.DisplayType.Default ) );
 			// Rank icons for both formats are queued with the rank list assets so the format menus
 			// find them loaded; ToString("00") zero-pads the rank, so rank 7 becomes "07".
-			list.Add( Toolbox.ResourcesManager.GetAssetTypePath( PlayerStaticData.UserRank( Format.Rotation ).ToString( "00" ), ResourcesManager.AssetLoadPathType.RankIcon_L ) );
-			list.Add( Toolbox.ResourcesManager.GetAssetTypePath( PlayerStaticData.UserRank( Format.Unlimited ).ToString( "00" ), ResourcesManager.AssetLoadPathType.RankIcon_L ) );
+			resourceList.Add( Toolbox.ResourcesManager.GetAssetTypePath( PlayerStaticData.UserRank( Format.Rotation ).ToString( "00" ), ResourcesManager.AssetLoadPathType.RankIcon_L ) );
+			resourceList.Add( Toolbox.ResourcesManager.GetAssetTypePath( PlayerStaticData.UserRank( Format.Unlimited ).ToString( "00" ), ResourcesManager.AssetLoadPathType.RankIcon_L ) );
 
 			// Lock stays held until the asset group finishes loading; the callback below is the
 			// only place in this method that releases it.
 			this._mainScript.Lock();
-			this._mainScript.AddToLoadList( list );
-			resourcesManager.StartCoroutine_LoadAssetGroupAsync( list, delegate () {
+			this._mainScript.AddToLoadList( resourceList );
+			resourcesManager.StartCoroutine_LoadAssetGroupAsync( resourceList, delegate () {
 				this._mainScript.Unlock();
 				// The menu index is cast to Format, so array slot 0 must correspond to the first
 				// Format value, slot 1 to the second, and so on; reordering either breaks the
