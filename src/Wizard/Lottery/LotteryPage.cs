@@ -351,12 +351,12 @@ namespace Wizard.Lottery
 					Is6thAnniversary() ? Data.SystemText.Get(MISSION_6TH_ANNIVERSARY_TEXT[i])
 						: Data.SystemText.Get(MISSION_TREASURE_BOX_CATEGORY_TEXT[i]);
 				var parent = _missionListParent.gameObject;
-				var obj = NGUITools.AddChild(parent, _missionListTreasureBoxOriginal);
-				obj.transform.localPosition = _isBigChance ? MISSION_TREASURE_BOX_POSITION_WITH_BIG_CHANCE[i] :
+				var boxObject = NGUITools.AddChild(parent, _missionListTreasureBoxOriginal);
+				boxObject.transform.localPosition = _isBigChance ? MISSION_TREASURE_BOX_POSITION_WITH_BIG_CHANCE[i] :
 					Is6thAnniversary() ? MISSION_TREASURE_BOX_POSITION_6TH_ANNIVERSARY[i]
 					: MISSION_TREASURE_BOX_POSITION[i];
 
-				var box = obj.GetComponent<LotteryMissionTreasureBox>();
+				var box = boxObject.GetComponent<LotteryMissionTreasureBox>();
 				box.Initialize(rewardData, category, () =>
 					{
 						this.OnClickTreasureBox(box, BoxType.MISSION);
@@ -747,9 +747,9 @@ namespace Wizard.Lottery
 				// active.
 				dialog.OnClose = this.HideBoxEffect;
 
-				var obj = UnityEngine.Object.Instantiate(_prefabSpecialRewardDialog.gameObject);
-				dialog.SetObj(obj);
-				obj.GetComponent<LotterySpecialRewardDialog>().Init(lotteryRewardData);
+				var dialogObject = UnityEngine.Object.Instantiate(_prefabSpecialRewardDialog.gameObject);
+				dialog.SetObj(dialogObject);
+				dialogObject.GetComponent<LotterySpecialRewardDialog>().Init(lotteryRewardData);
 			}
 			else {
 				var dialog = UIManager.GetInstance().CreateDialogClose(false);
@@ -759,9 +759,9 @@ namespace Wizard.Lottery
 				dialog.SetLayer("Loading");
 				dialog.OnClose = this.HideBoxEffect;
 
-				var obj = UnityEngine.Object.Instantiate(UIManager.GetInstance().GetRewardDialogPrefab().gameObject);
-				dialog.SetObj(obj);
-				var rewardDialog = obj.GetComponent<RewardBase>();
+				var dialogObject = UnityEngine.Object.Instantiate(UIManager.GetInstance().GetRewardDialogPrefab().gameObject);
+				dialog.SetObj(dialogObject);
+				var rewardDialog = dialogObject.GetComponent<RewardBase>();
 
 				for(var i = 0; i < lotteryRewardData.NormalGotRewardList.Count; i++) {
 					var rewardData = lotteryRewardData.NormalGotRewardList[i];
@@ -800,8 +800,8 @@ namespace Wizard.Lottery
 
 			// Loaded with Resources.Load rather than through ResourcesManager, so this prefab is
 			// not part of _loadedResourceList.
-			var obj = Resources.Load("UI/layoutParts/RankWinnerRewardResultPanel") as GameObject;
-			_boxOpenEffectObj = NGUITools.AddChild(this.gameObject, obj);
+			var panelPrefab = Resources.Load("UI/layoutParts/RankWinnerRewardResultPanel") as GameObject;
+			_boxOpenEffectObj = NGUITools.AddChild(this.gameObject, panelPrefab);
 
 			// The prefab's NguiObjs slots are fixed by position: sprites 0 background, 1 window, 2
 			// box, textures 0 ticket, labels 0 message. Reordering the prefab breaks this method

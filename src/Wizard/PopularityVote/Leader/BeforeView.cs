@@ -164,8 +164,8 @@ namespace Wizard.PopularityVote.Leader
             // it closes only after the dialog is set up.
             UIManager.GetInstance().createInSceneCenterLoading(false, false, true, null);
 
-            var obj = NGUITools.AddChild(gameObject, _confirmDialogPrefab.gameObject);
-            var contents = obj.GetComponent<ConfirmDialogContents>();
+            var dialogObject = NGUITools.AddChild(gameObject, _confirmDialogPrefab.gameObject);
+            var contents = dialogObject.GetComponent<ConfirmDialogContents>();
             yield return contents.InitCoroutine(_slotInfoManager.SlotCardInfos, _isDisplayPremiumCard, _cardClickCallback);
 
             var systemText = Data.SystemText;
@@ -178,7 +178,7 @@ namespace Wizard.PopularityVote.Leader
             // Only the vote button gets a callback; the other button just closes the dialog
             // without sending anything.
             dlg.SetButtonDelegate(voteButtonClickCallback);
-            dlg.SetObj(obj);
+            dlg.SetObj(dialogObject);
             dlg.SetLayer("Loading");
 
             UIManager.GetInstance().closeInSceneCenterLoading(true, false);
@@ -242,8 +242,8 @@ namespace Wizard.PopularityVote.Leader
         {
             UIManager.GetInstance().createInSceneCenterLoading(false, false, true, null);
 
-            var obj = NGUITools.AddChild(gameObject, _completeDialogPrefab.gameObject);
-            var contents = obj.GetComponent<CompleteDialogContents>();
+            var dialogObject = NGUITools.AddChild(gameObject, _completeDialogPrefab.gameObject);
+            var contents = dialogObject.GetComponent<CompleteDialogContents>();
             yield return contents.InitCoroutine(_slotInfoManager.SlotCardInfos, _isDisplayPremiumCard, _cardClickCallback);
 
             var systemText = Data.SystemText;
@@ -254,7 +254,7 @@ namespace Wizard.PopularityVote.Leader
             dlg.SetButtonLayout(DialogBase.ButtonLayout.OkBtn);
             // Closing the completion dialog ends the flow through the vote-complete callback.
             dlg.OnClose = closeButtonClickCallback;
-            dlg.SetObj(obj);
+            dlg.SetObj(dialogObject);
             dlg.SetLayer("Loading");
 
             UIManager.GetInstance().closeInSceneCenterLoading(true, false);

@@ -72,8 +72,8 @@ namespace Wizard.PopularityVote.Leader
             var resultItems = new VoteResultItem[count];
             for (int i = 0; i < count; i++)
             {
-                var obj = NGUITools.AddChild(parent, prefab.gameObject);
-                var resultItem = obj.GetComponent<VoteResultItem>();
+                var itemObject = NGUITools.AddChild(parent, prefab.gameObject);
+                var resultItem = itemObject.GetComponent<VoteResultItem>();
                 resultItems[i] = resultItem;
 
                 resultItem.Init(cards[i]);
