@@ -205,7 +205,7 @@ namespace Wizard.RoomMatch
 			}
 			this.IsRecoveryOpponentStatusOffLineForExitRoom = false;
 			// A state value of 201 means ready. Any other value counts as not ready.
-			bool isOpponentReady = ConvertValue.ToInt(dictionary[base.Target.ViewerId.ToString()]) == 201;
+			bool isOpponentReady = ConvertValue.ToInt(dictionary[base.Target.ViewerId.ToString()]) == (int)PlayerControllerForWatching.STATE.READY;
 			if (received.ContainsKey("isMultiInitialize"))
 			{
 				base.Target.NeedRoomRecoverHistoryClear = ConvertValue.ToBool(received["isMultiInitialize"]);

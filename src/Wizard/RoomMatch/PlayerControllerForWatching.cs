@@ -817,7 +817,7 @@ namespace Wizard.RoomMatch
 
 						// Both sides must report 400 (BATTLE). Only the owner-side controller
 						// starts the battle request, so it happens once.
-						if ((own.GetCurrentState() == 400) && (opp.GetCurrentState() == 400))
+						if ((own.GetCurrentState() == (int)STATE.BATTLE) && (opp.GetCurrentState() == (int)STATE.BATTLE))
 						{
 							_roomConnectController.RemoveWatchEventDispath(Target.IsOwner);
 
@@ -970,7 +970,7 @@ namespace Wizard.RoomMatch
 
 					// If both players reached battle (400 or above), the match ended, so go to
 					// MyPage. Otherwise go back to the room after dropping both watch dispatchers.
-					if ((own.GetCurrentState() >= 400) && (opp.GetCurrentState() >= 400))
+					if ((own.GetCurrentState() >= (int)STATE.BATTLE) && (opp.GetCurrentState() >= (int)STATE.BATTLE))
 					{
 						// マイページへ
 						UIManager.GetInstance().ChangeViewScene(UIManager.ViewScene.MyPage, systemParam);
@@ -1252,7 +1252,7 @@ namespace Wizard.RoomMatch
 
 							// A newly seen opponent is shown entering only once its state is 200
 							// (PREPARATION) or more.
-							if (isEnterOpponent && state >= 200)
+							if (isEnterOpponent && state >= (int)STATE.PREPARATION)
 							{
 								Target.EnterRoom();
 							}
@@ -1555,7 +1555,7 @@ namespace Wizard.RoomMatch
 				//カード候補のどちらを選択したか判定
 				pickData = new TwoPickChoice(oldDeckList);
 			}
-			else if (oldDeckList.Count == 0 || oldDeckList.Count == 30)
+			else if (oldDeckList.Count == 0 || oldDeckList.Count == FormatBehaviorManager.TWO_PICK_MAX)
 			{
 				//前に把握した時のデッキから変更が無いのでスキップ
 				return; //上記処理で_saveTwoPickDeckに情報を入れていないので入れてはいけない

@@ -226,7 +226,7 @@ namespace Wizard.RoomMatch {
 
 			// A drafted deck holds 30 cards; the same count greys out the opponent's counter in
 			// RoomTwoPickDraftPlayerDisplay.
-			UiCardList.SetMaxCardNum(30);
+			UiCardList.SetMaxCardNum(FormatBehaviorManager.TWO_PICK_MAX);
 			////カードセレクトオブジェクトを生成
 			GameObject cardObject = Instantiate(_cardSelectPrefab);
 			_cardSelectClass = cardObject.AddComponent<RoomCardSelect>();

@@ -228,7 +228,7 @@ namespace Wizard.RoomMatch
             _cardCountLabel.text = count.ToString();
             
             // 30 is the full draft size; a count of 30 greys out the counter.
-            var countIsMax = count == 30;
+            var countIsMax = count == FormatBehaviorManager.TWO_PICK_MAX;
             UIManager.SetObjectToGrey(_cardCountGreyRoot, countIsMax);
         }
 

@@ -201,7 +201,7 @@ namespace Wizard.RoomMatch
 
                 // A full two-pick deck holds 30 cards, so anything shorter means the draft was cut
                 // off. For example, 12 saved cards reopens card select and reloads those 12 picks.
-                if (resultDeck.cardIds.Length < 30)
+                if (resultDeck.cardIds.Length < FormatBehaviorManager.TWO_PICK_MAX)
                 {//カード作成中
                     Data.RoomTwoPickInfo.candidateCardInfo = RecoveryTask.CandidateCardInfo;
 

@@ -161,10 +161,10 @@ namespace Wizard.RoomMatch
 
             _deckNumberLabel.text = deckNumber.ToString();
             // The maximum shown is the fixed deck size of 30.
-            _deckNumberMaxLabel.text = "/" + 30.ToString();
+            _deckNumberMaxLabel.text = "/" + FormatBehaviorManager.TWO_PICK_MAX.ToString();
 
             // The counter greys out exactly at 30, when the deck is complete.
-            if (deckNumber == 30)
+            if (deckNumber == FormatBehaviorManager.TWO_PICK_MAX)
             {
                 UIManager.SetObjectToGrey(_deckNumberRoot, true);
             }

@@ -76,7 +76,7 @@ namespace Wizard.RoomMatch{
 
 				// Fewer than 30 cards means the draft is unfinished. With exactly 30 or more, the
 				// deck is treated as complete and set as the selected deck.
-				if ( RecoveryTask.TwoPickSelectedDeck.cardIds.Length < 30 )
+				if ( RecoveryTask.TwoPickSelectedDeck.cardIds.Length < FormatBehaviorManager.TWO_PICK_MAX )
 				{
 					Data.RoomTwoPickInfo.candidateCardInfo = RecoveryTask.CandidateCardInfo;
 

@@ -61,7 +61,7 @@ namespace Wizard.RoomMatch
 			// Players, not spectators, have their own count set to 30 after a battle, marking the
 			// deck as complete.
 			if ( isBattleEnd && !RoomBase.ConnectController.IsWatch )
-                SetDeckCreateNumber(30);
+                SetDeckCreateNumber(FormatBehaviorManager.TWO_PICK_MAX);
         }
 
         protected override void CreateDisplayPrefabInstance ()
