@@ -556,11 +556,11 @@ namespace Wizard.RoomMatch
 					}
 				};
 			}
-			else if (in_ErrorNo == 5304)
+			else if (in_ErrorNo == Matching_Room.RESULT_CODE_GATHERING_NOT_JOIN)
 			{
 				this.OnGatheringError(in_ErrorNo, UIManager.ViewScene.MyPage);
 			}
-			else if (in_ErrorNo == 5311)
+			else if (in_ErrorNo == Matching_Room.RESULT_CODE_GATHERING_EXPIRE)
 			{
 				this.OnGatheringError(in_ErrorNo, UIManager.ViewScene.Gathering);
 			}

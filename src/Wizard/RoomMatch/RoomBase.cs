@@ -2570,7 +2570,7 @@ namespace Wizard.RoomMatch
         }
         public void OnGatheringDeckListIsEmpty()
         {
-            ConnectController.OwnCtrl.OnGatheringErrorCloseOrExitWithErrorDialog(5304,
+            ConnectController.OwnCtrl.OnGatheringErrorCloseOrExitWithErrorDialog(Matching_Room.RESULT_CODE_GATHERING_NOT_JOIN,
                 UIManager.ViewScene.MyPage);
         }
         public DeckData GetDeckByDeckId(int deckId)

@@ -1533,7 +1533,7 @@ namespace Wizard.RoomMatch
             {
             // 自分が退室させられた
             case NetworkBattleDefine.ReceiveNodeResultCode.FoundRemovedUserErrorWatcher:
-                watcher.OnGatheringError( 5304, UIManager.ViewScene.MyPage );
+                watcher.OnGatheringError( Matching_Room.RESULT_CODE_GATHERING_NOT_JOIN, UIManager.ViewScene.MyPage );
                 DestroyRealTimeNetwork();
                 return true;
             // ルームが削除されている

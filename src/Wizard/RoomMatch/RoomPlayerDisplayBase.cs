@@ -714,7 +714,7 @@ namespace Wizard.RoomMatch
                 var errorDialog = ErrorDialog.Dialog.Create(errorId);
 
                 //招待者が自分と同じギルドに参加している場合、「ギルドの脱退を促す画面」で必要なコンポーネント類がない為例外処理
-                if (errorId == 4453 || errorId == 4468)
+                if (errorId == GuildErrorId.ALREADY_LEAVE_GUILD_INVITE_ERROR_ID || errorId == GuildErrorId.NOT_SUBLEADER_INVITE_ERROR_ID)
                 {
                     errorDialog.SetButtonLayout(DialogBase.ButtonLayout.OkBtn);
 
