@@ -110,9 +110,9 @@ namespace Wizard.ErrorDialog
 			{
 				return;
 			}
-			SystemText text = Wizard.Data.SystemText;
-			dialog.SetTitleLabel(text.Get(data.TitleId));
-			dialog.SetText(text.Get(data.BodyId), false);
+			SystemText systemText = Wizard.Data.SystemText;
+			dialog.SetTitleLabel(systemText.Get(data.TitleId));
+			dialog.SetText(systemText.Get(data.BodyId), false);
 
 			bool hasMain = data.MainButton != Data.ButtonType._NONE_;
 			bool hasSub = data.SubButton != Data.ButtonType._NONE_;
@@ -147,16 +147,16 @@ namespace Wizard.ErrorDialog
 
 		private static string GetButtonText(Data.ButtonType type)
 		{
-			SystemText text = Wizard.Data.SystemText;
+			SystemText systemText = Wizard.Data.SystemText;
 			switch (type)
 			{
-			case Data.ButtonType.リトライ: return text.Get("Common_Retry");
-			case Data.ButtonType.タイトルへ戻る: return text.Get("Common_BackToTitle");
-			case Data.ButtonType.ホームへ戻る: return text.Get("Common_BackToHome");
-			case Data.ButtonType.アプリ終了: return text.Get("Common_QuitApp");
-			case Data.ButtonType.バージョンアップ: return text.Get("Common_VersionUp");
-			case Data.ButtonType.推奨端末一覧: return text.Get("Common_RecommendedDevices");
-			default: return text.Get("Common_OK");
+			case Data.ButtonType.リトライ: return systemText.Get("Common_Retry");
+			case Data.ButtonType.タイトルへ戻る: return systemText.Get("Common_BackToTitle");
+			case Data.ButtonType.ホームへ戻る: return systemText.Get("Common_BackToHome");
+			case Data.ButtonType.アプリ終了: return systemText.Get("Common_QuitApp");
+			case Data.ButtonType.バージョンアップ: return systemText.Get("Common_VersionUp");
+			case Data.ButtonType.推奨端末一覧: return systemText.Get("Common_RecommendedDevices");
+			default: return systemText.Get("Common_OK");
 			}
 		}
 

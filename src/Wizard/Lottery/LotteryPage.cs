@@ -1193,11 +1193,11 @@ namespace Wizard.Lottery
 			}
 			else {
 				//ページがない場合もダイアログくらいは出す
-				var text = Data.SystemText;
+				var systemText = Data.SystemText;
 				var dialog = UIManager.GetInstance().CreateDialogClose(false);
 				dialog.SetSize(DialogBase.Size.M);
-				dialog.SetTitleLabel(text.Get("Bingo_0007"));
-				dialog.SetText(text.Get("Quest_0034"));
+				dialog.SetTitleLabel(systemText.Get("Bingo_0007"));
+				dialog.SetText(systemText.Get("Quest_0034"));
 				dialog.SetButtonLayout(DialogBase.ButtonLayout.OkBtn);
 				this.SetExceptionDialog(dialog);
 			}

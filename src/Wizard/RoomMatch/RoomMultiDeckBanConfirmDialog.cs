@@ -13,8 +13,8 @@ namespace Wizard.RoomMatch
 
 		public static void Create(GameObject prefab, Action<DeckData> onDecideDeck, DeckData deck, RoomBase ui)
 		{
-			SystemText text = Data.SystemText;
-			DialogBase dialogBase = ui.CreateDialog(text.Get("RoomBattle_0165"), string.Empty, null);
+			SystemText systemText = Data.SystemText;
+			DialogBase dialogBase = ui.CreateDialog(systemText.Get("RoomBattle_0165"), string.Empty, null);
 			GameObject gameObject = UnityEngine.Object.Instantiate<GameObject>(prefab);
 			RoomMultiDeckBanConfirmDialog component = gameObject.GetComponent<RoomMultiDeckBanConfirmDialog>();
 			dialogBase.SetObj(gameObject);

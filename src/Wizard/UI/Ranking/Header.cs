@@ -13,10 +13,10 @@ namespace Wizard.UI.Ranking
 		[SerializeField] private UILabel _label_seasonSelectBtn;
 
 		void Awake() {
-			SystemText text = Data.SystemText;
+			SystemText systemText = Data.SystemText;
 			// Default notice; SetNoticeText overwrites it later.
-			_label_notice.text = text.Get("Ranking_0201");
-			_label_seasonSelectBtn.text = text.Get("Ranking_0303");
+			_label_notice.text = systemText.Get("Ranking_0201");
+			_label_seasonSelectBtn.text = systemText.Get("Ranking_0303");
 		}
 
 		// タイトル文字列の変更

@@ -37,12 +37,12 @@ namespace Wizard.UI.ReportToManagement
 		/// </summary>
 		public static DialogBase Create(long battleId = UNSET_BATTLE_ID)
 		{
-			var text = Data.SystemText;
+			var systemText = Data.SystemText;
 			var dialog = UIManager.GetInstance().CreateDialogClose();
 			dialog.SetSize(DialogBase.Size.XL);
-			dialog.SetTitleLabel(text.Get("Con_Management_002_Title"));
+			dialog.SetTitleLabel(systemText.Get("Con_Management_002_Title"));
 			dialog.SetButtonLayout(DialogBase.ButtonLayout.BlueBtn_CancelBtn);
-			dialog.SetButtonText(text.Get("Con_Management_005_Button"));
+			dialog.SetButtonText(systemText.Get("Con_Management_005_Button"));
 
 			var obj = UnityEngine.Object.Instantiate(UIManager.GetInstance().DialogReportToManagement.gameObject);
 			// Focusing the field places the caret without selecting the text already typed.
@@ -114,14 +114,14 @@ namespace Wizard.UI.ReportToManagement
 			}
 
 			// 確認画面を表示
-			var text = Data.SystemText;
+			var systemText = Data.SystemText;
 			var childDialog = UIManager.GetInstance().CreateDialogClose();
 			// Five above the root dialog so the confirmation draws on top of it.
 			childDialog.SetPanelDepth(this._rootDialog.GetPanelDepth() + 5);
-			childDialog.SetTitleLabel(text.Get("Con_Management_002_Title"));
-			childDialog.SetText(text.Get("Con_Management_006_Body"));
+			childDialog.SetTitleLabel(systemText.Get("Con_Management_002_Title"));
+			childDialog.SetText(systemText.Get("Con_Management_006_Body"));
 			childDialog.SetButtonLayout(DialogBase.ButtonLayout.BlueBtn_CancelBtn);
-			childDialog.SetButtonText(text.Get("Con_Management_004_Button"));
+			childDialog.SetButtonText(systemText.Get("Con_Management_004_Button"));
 			// 「通報する」をタップ時
 			childDialog.onPushButton1 = () =>
 			{
@@ -140,10 +140,10 @@ namespace Wizard.UI.ReportToManagement
 			PlayerPrefsWrapper.SetValue(PlayerPrefsWrapper.LAST_REPORT_DATETIME, DateTime.Now.ToString());
 
 			// 「運営報告完了」のポップアップ表示
-			var text = Data.SystemText;
+			var systemText = Data.SystemText;
 			var completeDialog = UIManager.GetInstance().CreateDialogClose();
-			completeDialog.SetTitleLabel(text.Get("Con_Management_003_Title"));
-			completeDialog.SetText(text.Get("Con_Management_007_Body"));
+			completeDialog.SetTitleLabel(systemText.Get("Con_Management_003_Title"));
+			completeDialog.SetText(systemText.Get("Con_Management_007_Body"));
 			completeDialog.SetButtonLayout(DialogBase.ButtonLayout.OkBtn);
 
 			_rootDialog.Close();
