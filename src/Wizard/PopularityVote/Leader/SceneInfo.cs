@@ -51,21 +51,20 @@ namespace Wizard.PopularityVote.Leader
 
         private static CardInfosWithClassId[] GetCandidateCardInfosPerClass(JsonData data)
         {
-            var tmp = new List<CardInfosWithClassId>();
+            var cardInfosPerClass = new List<CardInfosWithClassId>();
             foreach (string key in data.Keys)
             {
                 // The TryParse result is ignored. A key that is not a class name gets the enum's
                 // default value and is still added.
                 CardBasePrm.ClanType.TryParse(key, out CardBasePrm.ClanType classId);
                 var cardInfos = GetCandidateCardInfos(data[key]);
-                tmp.Add(new CardInfosWithClassId(classId, cardInfos));
+                cardInfosPerClass.Add(new CardInfosWithClassId(classId, cardInfos));
             }
             // Sorted by class so each class appears in a fixed order whatever order the JSON keys
             // come in.
-            tmp = tmp.OrderBy(x => x.ClassId).ToList();
+            cardInfosPerClass = cardInfosPerClass.OrderBy(x => x.ClassId).ToList();
 
-            var result = tmp.ToArray();
-            return result;
+            return cardInfosPerClass.ToArray();
         }
 
         private static CardInfo[] GetCandidateCardInfos(JsonData data)
@@ -89,19 +88,17 @@ namespace Wizard.PopularityVote.Leader
                 return null;
             }
 
-            var tmp = new List<CardInfoWithClassId>();
+            var votedCardInfos = new List<CardInfoWithClassId>();
             for (var i = 0; i < count; i++)
             {
                 var cardId = data[i]["card_id"].ToInt();
                 // The class comes from the candidate list that holds the card. A card id missing
                 // there yields a null card with class NONE.
                 var cardInfo = FindCardInfo(cardInfosTable, cardId, out CardBasePrm.ClanType classId);
-                tmp.Add(new CardInfoWithClassId(classId, cardInfo));
+                votedCardInfos.Add(new CardInfoWithClassId(classId, cardInfo));
             }
-            tmp = tmp.OrderBy(x => x.ClassId).ToList();
-            var result = tmp.ToArray();
-
-            return result;
+            votedCardInfos = votedCardInfos.OrderBy(x => x.ClassId).ToList();
+            return votedCardInfos.ToArray();
         }
 
         private static CardInfo FindCardInfo(IEnumerable<CardInfosWithClassId> cardInfosTable, int cardId, out CardBasePrm.ClanType classId)
