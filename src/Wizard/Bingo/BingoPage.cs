@@ -535,12 +535,12 @@ namespace Wizard.Bingo
                                                   ResourcesManager.AssetLoadPathType.QuestAtlas,
                                                   true),
                 true).GetComponent<UIAtlas>();
-            var list = new[]
+            var targetObjects = new[]
             {
                 new UISpriteAtlasOverwriter.TargetObject(UIManager.GetInstance().UIManagerRoot.gameObject, true),
                 new UISpriteAtlasOverwriter.TargetObject(UIManager.GetInstance().UIRootSystem.gameObject, true),
             };
-            _spriteAtlasOverwriter.Init(uiAtlas, list);
+            _spriteAtlasOverwriter.Init(uiAtlas, targetObjects);
         }
 
         private void AddSeCueSheet()

@@ -32,16 +32,16 @@ namespace Wizard.Lottery {
 		private void Initialize(Wizard.Lottery.LotteryInfoTask.LotteryInfoData lotteryData){
 			// The list is copied so that adding the big-chance mission leaves the source list
 			// unchanged.
-			List<LotteryMissionData> list = new List<LotteryMissionData>(lotteryData.LotteryMissionList);
+			List<LotteryMissionData> missionList = new List<LotteryMissionData>(lotteryData.LotteryMissionList);
 			if (lotteryData.BigChanceMission != null) {
 				// The big-chance mission, when present, always comes last.
-				list.Add(lotteryData.BigChanceMission);
+				missionList.Add(lotteryData.BigChanceMission);
 			}
 			
-			for(int i = 0;i < list.Count;i++){
-				LotteryMissionData data = list[i];
+			for(int i = 0;i < missionList.Count;i++){
+				LotteryMissionData data = missionList[i];
 				// Every item except the last gets a separator; an empty list builds nothing.
-				bool isEndItem = (i + 1) == list.Count;
+				bool isEndItem = (i + 1) == missionList.Count;
 				AchievementWindowBase achievementWindow = NGUITools.AddChild (_grid.gameObject, _lotteryMissionItemPrefab).GetComponent<AchievementWindowBase> ();
 				achievementWindow.gameObject.SetActive(true);
 				achievementWindow.SetLottery(data,!isEndItem);

@@ -130,16 +130,16 @@ namespace Wizard.UI.LoginBonus
             _parts_grid_row.gameObject.SetActive(true);
 
             // リワード行グリッドの構築
-            var list = _data.RewardList;
+            var rewardList = _data.RewardList;
             // Rows are balanced rather than filled greedily. Example: 7 rewards with maxPerLine 5
             // give lineCount 2 and eachLineNum 3, so the first row holds 4 and the second 3.
             var rewardMaxPerLine = _parts_grid_row.maxPerLine; // 最大LINE数
-            var allRewardNum = list.Count; // 報酬数
+            var allRewardNum = rewardList.Count; // 報酬数
             // An empty reward list gives lineCount 1 and eachLineNum 0, so no items are made, but
             // _itemList[ThisTimeRewardIndex] below then fails.
             var lineCount = ((allRewardNum - 1) / rewardMaxPerLine) + 1; // ライン数を取得
             var eachLineNum = allRewardNum / lineCount; // 1ラインあたりの数
-            var tmpReward = 0;
+            var rewardIndex = 0;
             for (int i = 0; i < lineCount; ++i)
             {
                 // 行を生成
@@ -152,17 +152,17 @@ namespace Wizard.UI.LoginBonus
                 for (int j = 0; j < holdNum; ++j)
                 {
                     // 報酬データを取得
-                    var rewardData = list[tmpReward];
+                    var rewardData = rewardList[rewardIndex];
 
                     var item = NGUITools.AddChild(grid.gameObject, _mainScript.ItemParts.gameObject).GetComponent<Item>();
                     // Naming items by index keeps NGUI grid ordering by name consistent with
                     // reward order.
-                    item.name = tmpReward.ToString();
+                    item.name = rewardIndex.ToString();
                     // Rewards before today's index are shown as already obtained.
-                    item.Initialize(rewardData, _mainScript.GetRewardTexture(rewardData.UserGoodsData.Thumbnail), (tmpReward < _data.ThisTimeRewardIndex));
+                    item.Initialize(rewardData, _mainScript.GetRewardTexture(rewardData.UserGoodsData.Thumbnail), (rewardIndex < _data.ThisTimeRewardIndex));
 
                     _itemList.Add(item);
-                    ++tmpReward;
+                    ++rewardIndex;
                 }
             }
             _parts_grid_row.gameObject.SetActive(false);
