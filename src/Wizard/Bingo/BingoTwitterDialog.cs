@@ -34,14 +34,14 @@ namespace Wizard.Bingo
             dialogBase.SetSize(DialogBase.Size.S);
             dialogBase.SetTitleLabel(Data.SystemText.Get("Mission_0063"));
             dialogBase.SetButtonLayout(DialogBase.ButtonLayout.OkBtn);
-            var prefab = Instantiate(Resources.Load("UI/layoutParts/Dialog/BingoTwitterDialog")) as GameObject;
-            var component = prefab.GetComponent<BingoTwitterDialog>();
-            dialogBase.SetObj(prefab);
+            var dialogObject = Instantiate(Resources.Load("UI/layoutParts/Dialog/BingoTwitterDialog")) as GameObject;
+            var twitterDialog = dialogObject.GetComponent<BingoTwitterDialog>();
+            dialogBase.SetObj(dialogObject);
 
             // These fields are set inside Create, before Unity calls Start on the new object, so
             // the banner name is ready when loading begins.
-            component._bannerName = bannerName;
-            component._dialog = dialogBase;
+            twitterDialog._bannerName = bannerName;
+            twitterDialog._dialog = dialogBase;
         }
 
         private void Start()

@@ -34,11 +34,11 @@ namespace Wizard.Lottery
 			dialogBase.SetSize(DialogBase.Size.S);
 			dialogBase.SetTitleLabel(Data.SystemText.Get("Mission_0063"));
 			dialogBase.SetButtonLayout(DialogBase.ButtonLayout.OkBtn);
-			GameObject gameObject = Object.Instantiate(Resources.Load("UI/layoutParts/Dialog/LotteryTwitterDialog")) as GameObject;
-			LotteryTwitterDialog component = gameObject.GetComponent<LotteryTwitterDialog>();
-			dialogBase.SetObj(gameObject);
-			component._bannerName = bannerName;
-			component._dialog = dialogBase;
+			GameObject dialogObject = Object.Instantiate(Resources.Load("UI/layoutParts/Dialog/LotteryTwitterDialog")) as GameObject;
+			LotteryTwitterDialog twitterDialog = dialogObject.GetComponent<LotteryTwitterDialog>();
+			dialogBase.SetObj(dialogObject);
+			twitterDialog._bannerName = bannerName;
+			twitterDialog._dialog = dialogBase;
 		}
 
 		/// <summary>

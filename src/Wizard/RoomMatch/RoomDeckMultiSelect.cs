@@ -15,8 +15,8 @@ namespace Wizard.RoomMatch
 
         public static RoomDeckMultiSelect Create(int deckCount, List<DeckData> currentSelect, RoomBase room)
         {
-            UnityEngine.GameObject gameObject = new UnityEngine.GameObject();
-            RoomDeckMultiSelect roomDeckMultiSelect = gameObject.AddComponent<RoomDeckMultiSelect>();
+            UnityEngine.GameObject selectObject = new UnityEngine.GameObject();
+            RoomDeckMultiSelect roomDeckMultiSelect = selectObject.AddComponent<RoomDeckMultiSelect>();
             roomDeckMultiSelect.Initialize(deckCount, currentSelect, room);
             return roomDeckMultiSelect;
         }

@@ -15,9 +15,9 @@ namespace Wizard.RoomMatch
 		{
 			SystemText systemText = Data.SystemText;
 			DialogBase dialogBase = ui.CreateDialog(systemText.Get("RoomBattle_0165"), string.Empty, null);
-			GameObject gameObject = UnityEngine.Object.Instantiate<GameObject>(prefab);
-			RoomMultiDeckBanConfirmDialog component = gameObject.GetComponent<RoomMultiDeckBanConfirmDialog>();
-			dialogBase.SetObj(gameObject);
+			GameObject dialogObject = UnityEngine.Object.Instantiate<GameObject>(prefab);
+			RoomMultiDeckBanConfirmDialog confirmDialog = dialogObject.GetComponent<RoomMultiDeckBanConfirmDialog>();
+			dialogBase.SetObj(dialogObject);
 			dialogBase.SetButtonLayout(DialogBase.ButtonLayout.BlueBtn_CancelBtn);
 			dialogBase.SetButtonText(Data.SystemText.Get("Common_0004"), null, null);
 			// Only the blue confirm button calls onDecideDeck; cancel passes no callback, so
@@ -27,7 +27,7 @@ namespace Wizard.RoomMatch
 				onDecideDeck(deck);
 			}, null, null, null);
 			// Runs after SetObj so the display is filled in on the object the dialog now holds.
-			component.Initialize(deck, ui);
+			confirmDialog.Initialize(deck, ui);
 		}
 
 		private void Initialize(DeckData deck, RoomBase ui)
