@@ -13,11 +13,11 @@ namespace Wizard.Dialog.Setting
 		/// </summary>
 		public static void Create(Action onClose)
 		{
-			SettingFirstBattle obj = UnityEngine.Object.Instantiate(UIManager.GetInstance().SettingFirstBattle);
+			SettingFirstBattle setting = UnityEngine.Object.Instantiate(UIManager.GetInstance().SettingFirstBattle);
 			DialogBase dialog = UIManager.GetInstance().CreateDialogClose();
 			dialog.SetSize(DialogBase.Size.M);
 			dialog.SetTitleLabel(Data.SystemText.Get("OtherTop_0034"));
-			dialog.SetObj(obj.gameObject, obj.transform.localPosition);
+			dialog.SetObj(setting.gameObject, setting.transform.localPosition);
 			dialog.SetFadeButtonEnabled(false);
 			dialog.SetButtonLayout(DialogBase.ButtonLayout.OkBtn);
 			dialog.ClickSe_Btn1 = Se.TYPE.SYS_BTN_DECIDE_TRANS;

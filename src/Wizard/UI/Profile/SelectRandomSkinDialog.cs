@@ -31,11 +31,11 @@ namespace Wizard.UI.Profile
 			dialog.SetButtonLayout(DialogBase.ButtonLayout.BlueBtn_CancelBtn);
 			dialog.SetButtonText(Data.SystemText.Get("Common_0004"), Data.SystemText.Get("Common_0005"));
 
-			GameObject obj = new GameObject("SelectRandomSkinDialog");
-			SelectRandomSkinDialog content = obj.AddComponent<SelectRandomSkinDialog>();
+			GameObject dialogObject = new GameObject("SelectRandomSkinDialog");
+			SelectRandomSkinDialog content = dialogObject.AddComponent<SelectRandomSkinDialog>();
 			content._dialog = dialog;
 			content.Build(skinIdList, selectedSkinIdList ?? new List<int>());
-			dialog.SetObj(obj);
+			dialog.SetObj(dialogObject);
 			dialog.onPushButton1 = () =>
 			{
 				onDecide.Call(content.GetSelectedSkinIdList());

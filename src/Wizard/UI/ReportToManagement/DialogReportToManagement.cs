@@ -44,12 +44,12 @@ namespace Wizard.UI.ReportToManagement
 			dialog.SetButtonLayout(DialogBase.ButtonLayout.BlueBtn_CancelBtn);
 			dialog.SetButtonText(systemText.Get("Con_Management_005_Button"));
 
-			var obj = UnityEngine.Object.Instantiate(UIManager.GetInstance().DialogReportToManagement.gameObject);
+			var dialogObject = UnityEngine.Object.Instantiate(UIManager.GetInstance().DialogReportToManagement.gameObject);
 			// Focusing the field places the caret without selecting the text already typed.
-			obj.GetComponentInChildren<UIInput>().selectAllTextOnFocus = false;
-			var dialogScript = obj.GetComponent<DialogReportToManagement>();
+			dialogObject.GetComponentInChildren<UIInput>().selectAllTextOnFocus = false;
+			var dialogScript = dialogObject.GetComponent<DialogReportToManagement>();
 			dialogScript.Init(dialog, battleId);
-			dialog.SetObj(obj);
+			dialog.SetObj(dialogObject);
 			dialog.onPushButton1 = () => dialogScript.OnPushConfirmButton();
 			// Button1 leaves the root dialog open; it is closed only in OnReportFinished.
 			dialog.isNotCloseWindowButton1 = true;
