@@ -44,7 +44,7 @@ namespace Cute
 		protected override int Parse()
 		{
 			int ret = base.Parse();
-			if (ret != 1)
+			if (ret != NetworkManager.RESULT_CODE_SUCCESS)
 			{
 				return ret;
 			}

@@ -32,7 +32,7 @@ namespace Cute
 		protected override int Parse ()
 		{
 			int resultCode = base.Parse ();
-			if (resultCode != 1) {
+			if (resultCode != NetworkManager.RESULT_CODE_SUCCESS) {
 				return resultCode;
 			}
 

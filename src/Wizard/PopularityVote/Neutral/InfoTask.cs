@@ -19,7 +19,7 @@ namespace Wizard.PopularityVote.Neutral
         protected override int Parse()
         {
             var ret = base.Parse();
-            if (ret == 1)
+            if (ret == Cute.NetworkManager.RESULT_CODE_SUCCESS)
             {
                 SceneInfo = new SceneInfo(ResponseData["data"]);
             }
