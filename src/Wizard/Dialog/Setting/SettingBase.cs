@@ -300,13 +300,13 @@ namespace Wizard.Dialog.Setting
 			{
 				// *バトル中メニュー時* ----------------------------
 
-				setting = Instantiate(UIManager.GetInstance().OptionSettingPrefab) as SettingBase;
+				setting = Instantiate(UIManager.GetInstance().OptionSettingPrefab);
 
 				// ------------------------------------------------
 			}
 			else
 			{
-				setting = Instantiate(UIManager.GetInstance().SettingPrefab) as SettingBase;
+				setting = Instantiate(UIManager.GetInstance().SettingPrefab);
 			}
 
 			// Items are built before the dialog exists, so item callbacks that read _dialogObject
