@@ -335,9 +335,9 @@ namespace Wizard.RoomMatch
 			{
 				return;
 			}
-			string s = received["uri"].ToString();
+			string uriName = received["uri"].ToString();
 			// Once the room is initialized and ready-complete, only ChatStamp gets through.
-			if (RoomBase.GetInstance() != null && RoomBase.GetInstance().IsInitializeDone && RoomBase.GetInstance().IsRoomReadyComplete && s != RoomParamKey.UriNames[PlayerController.ROOM_URI.ChatStamp])
+			if (RoomBase.GetInstance() != null && RoomBase.GetInstance().IsInitializeDone && RoomBase.GetInstance().IsRoomReadyComplete && uriName != RoomParamKey.UriNames[PlayerController.ROOM_URI.ChatStamp])
 			{
 				LocalLog.AccumulateLastTraceLog("PlayerControllerForOpponent OnReceived IsRoomReadyComplete");
 				return;
@@ -354,11 +354,11 @@ namespace Wizard.RoomMatch
 			// The sequence number is recorded before the URI check and the skip check, so unknown
 			// or skipped messages still advance it.
 			this._networkAgent.UpdateReciveSeqNumber(received, true);
-			if (!Enum.IsDefined(typeof(PlayerController.ROOM_URI), s) || this.CheckSeqSkip(received))
+			if (!Enum.IsDefined(typeof(PlayerController.ROOM_URI), uriName) || this.CheckSeqSkip(received))
 			{
 				return;
 			}
-			PlayerController.ROOM_URI room_URI = (PlayerController.ROOM_URI)Enum.Parse(typeof(PlayerController.ROOM_URI), s);
+			PlayerController.ROOM_URI room_URI = (PlayerController.ROOM_URI)Enum.Parse(typeof(PlayerController.ROOM_URI), uriName);
 			// After a timeout release, only Leave is handled in a tournament, and only Release
 			// otherwise.
 			if (RoomBase.GetInstance() != null && RoomBase.GetInstance().IsTimeoutRelease)
@@ -380,7 +380,7 @@ namespace Wizard.RoomMatch
 			// dispatched.
 			if (received.ContainsKey("retry"))
 			{
-				UIManager.GetInstance().StartCoroutine(playerControllerForOwn.EmitRetry(s));
+				UIManager.GetInstance().StartCoroutine(playerControllerForOwn.EmitRetry(uriName));
 				return;
 			}
 			NetworkBattleDefine.ReceiveNodeResultCode receiveNodeResultCode = NetworkBattleDefine.ReceiveNodeResultCode.None;

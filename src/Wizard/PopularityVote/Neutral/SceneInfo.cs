@@ -51,9 +51,9 @@ namespace Wizard.PopularityVote.Neutral
 
         private static int[] GetVotePoints(JsonData data)
         {
-            var n = data.Count;
-            var votePoints = new int[n];
-            for (var i = 0; i < n; i++)
+            var count = data.Count;
+            var votePoints = new int[count];
+            for (var i = 0; i < count; i++)
             {
                 votePoints[i] = data[i].ToInt();
             }
@@ -63,9 +63,9 @@ namespace Wizard.PopularityVote.Neutral
 
         private static CardInfo[] GetCandidateCardInfos(JsonData data)
         {
-            var n = data.Count;
-            var candidateCardInfos = new CardInfo[n];
-            for (var i = 0; i < n; i++)
+            var count = data.Count;
+            var candidateCardInfos = new CardInfo[count];
+            for (var i = 0; i < count; i++)
             {
                 candidateCardInfos[i] = new CardInfo(data[i]);
             }
@@ -75,14 +75,14 @@ namespace Wizard.PopularityVote.Neutral
 
         private static CardInfo[] GetVotedCardInfos(JsonData data, IEnumerable<CardInfo> allCardInfos)
         {
-            var n = data.Count;
-            if (n == 0)
+            var count = data.Count;
+            if (count == 0)
             {
                 return null;
             }
 
-            var votedCardInfos = new CardInfo[n];
-            for (var i = 0; i < n; i++)
+            var votedCardInfos = new CardInfo[count];
+            for (var i = 0; i < count; i++)
             {
                 var cardId = data[i]["card_id"].ToInt();
                 // Voted cards must be among the candidates; Single throws if a card id is missing

@@ -476,10 +476,10 @@ namespace Wizard.UI.Profile
                 tween.PlayForward();
             }
 
-            GameObject g = _obj_backgroundEffect;
-            g.SetActive(true);
+            GameObject backgroundEffect = _obj_backgroundEffect;
+            backgroundEffect.SetActive(true);
             float fadeDur = _durationList_appearAnim[0];
-            iTween.FadeTo(g, iTween.Hash("alpha", 1.0f, "time", fadeDur));
+            iTween.FadeTo(backgroundEffect, iTween.Hash("alpha", 1.0f, "time", fadeDur));
 
             TweenScale tweenScale = _tweenScale_line;
             // The centre line uses the third entry's timing and scales in 40% of that duration,

@@ -971,9 +971,9 @@ namespace Wizard.UI.Ranking
 			}
 			for (int i = 0; i < originalPeriodList.Count; i++)
 			{
-				var p = originalPeriodList[i];
-				periodIdList.Add(p.id);
-				var periodText = ConvertTime.GetLocalPeriod(p.beginTime, p.endTime, ConvertTime.FORMAT.TIME_DATE_LONG);
+				var period = originalPeriodList[i];
+				periodIdList.Add(period.id);
+				var periodText = ConvertTime.GetLocalPeriod(period.beginTime, period.endTime, ConvertTime.FORMAT.TIME_DATE_LONG);
 				periodNameList.Add(periodText);
 			}
 
