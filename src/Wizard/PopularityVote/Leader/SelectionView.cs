@@ -139,9 +139,9 @@ namespace Wizard.PopularityVote.Leader
         {
             // The true argument includes inactive children, so colliders that are hidden now still
             // receive drags later.
-            foreach (var component in _pageRoot.GetComponentsInChildren<BoxCollider>(true))
+            foreach (var boxCollider in _pageRoot.GetComponentsInChildren<BoxCollider>(true))
             {
-                UIEventListener.Get(component.gameObject).onDrag = OnDragPage;
+                UIEventListener.Get(boxCollider.gameObject).onDrag = OnDragPage;
             }
         }
 
@@ -322,9 +322,9 @@ namespace Wizard.PopularityVote.Leader
 
         private static void AttachShaderToCards(IEnumerable<CardWithInfo> cards)
         {
-            foreach (var component in cards)
+            foreach (var cardWithInfo in cards)
             {
-                var card = component.Card;
+                var card = cardWithInfo.Card;
 
                 // デフォルトのシェーダがついてしまっているマテリアルをつけなおす
                 card.AttachShaders(CardMaster.CardMasterId.Default);
@@ -337,9 +337,9 @@ namespace Wizard.PopularityVote.Leader
 
         private static void DetachShaderFromCards(IEnumerable<CardWithInfo> cards)
         {
-            foreach (var component in cards)
+            foreach (var cardWithInfo in cards)
             {
-                var card = component.Card;
+                var card = cardWithInfo.Card;
 
                 // シェーダ付きのマテリアルから外す
                 card.ReplaceMaterialToTexture();
