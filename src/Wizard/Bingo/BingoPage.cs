@@ -535,12 +535,12 @@ namespace Wizard.Bingo
                                                   ResourcesManager.AssetLoadPathType.QuestAtlas,
                                                   true),
                 true).GetComponent<UIAtlas>();
-            var list = new[]
+            var targetObjects = new[]
             {
                 new UISpriteAtlasOverwriter.TargetObject(UIManager.GetInstance().UIManagerRoot.gameObject, true),
                 new UISpriteAtlasOverwriter.TargetObject(UIManager.GetInstance().UIRootSystem.gameObject, true),
             };
-            _spriteAtlasOverwriter.Init(uiAtlas, list);
+            _spriteAtlasOverwriter.Init(uiAtlas, targetObjects);
         }
 
         private void AddSeCueSheet()
@@ -1217,7 +1217,7 @@ namespace Wizard.Bingo
             animationInstance.Play();
             _inProcessTweenAnimationGroup.Add(animationInstance);
 
-            GameObject bingoEffectObj = (GameObject)Instantiate(
+            GameObject bingoEffectObj = Instantiate(
                 Toolbox.ResourcesManager.LoadObject(Toolbox.ResourcesManager.GetAssetTypePath(
                                                 BINGO_EFFECT,
                                                 ResourcesManager.AssetLoadPathType.Effect2D,

@@ -129,10 +129,10 @@ namespace Wizard.Lottery
 		{
 			// Applied and WaitResult both show a foreground overlay on a blank thumbnail instead
 			// of a reward image.
-			bool flag = _lotteryRewardData.state == LotteryRewardData.eLotteryRewardState.WaitResult || _lotteryRewardData.state == LotteryRewardData.eLotteryRewardState.Applied;
+			bool isAppliedOrWaitResult = _lotteryRewardData.state == LotteryRewardData.eLotteryRewardState.WaitResult || _lotteryRewardData.state == LotteryRewardData.eLotteryRewardState.Applied;
 			if (_textureRewardImageFg != null)
 			{
-				_textureRewardImageFg.gameObject.SetActive(flag);
+				_textureRewardImageFg.gameObject.SetActive(isAppliedOrWaitResult);
 			}
 			if (_touchObject != null)
 			{
@@ -157,8 +157,8 @@ namespace Wizard.Lottery
 				// from the prize site.
 				if (_lotteryRewardData.IsSpecial)
 				{
-					string assetName2 = "thumbnail_lottery";
-					imagePath = Cute.Toolbox.ResourcesManager.GetAssetTypePath(assetName2, ResourcesManager.AssetLoadPathType.Lottery, true);
+					string thumbnailAssetName = "thumbnail_lottery";
+					imagePath = Cute.Toolbox.ResourcesManager.GetAssetTypePath(thumbnailAssetName, ResourcesManager.AssetLoadPathType.Lottery, true);
 					_labelRewardNum.gameObject.SetActive(false);
 				}
 				else if (_lotteryRewardData.NormalGotRewardList.Count > 0)
@@ -170,18 +170,18 @@ namespace Wizard.Lottery
 				}
 				SetTextureRewardImage(imagePath);
 			}
-			else if (_textureRewardImageFg != null && flag)
+			else if (_textureRewardImageFg != null && isAppliedOrWaitResult)
 			{
 				_labelRewardNum.gameObject.SetActive(false);
-				string imagePath2 = Cute.Toolbox.ResourcesManager.GetAssetTypePath("thumbnail_blank", ResourcesManager.AssetLoadPathType.Lottery, true);
-				SetTextureRewardImage(imagePath2);
-				string imagePath3 = Cute.Toolbox.ResourcesManager.GetAssetTypePath("box_lottery_01_close", ResourcesManager.AssetLoadPathType.Lottery, true);
-				SetTextureRewardImageFg(imagePath3);
+				string blankImagePath = Cute.Toolbox.ResourcesManager.GetAssetTypePath("thumbnail_blank", ResourcesManager.AssetLoadPathType.Lottery, true);
+				SetTextureRewardImage(blankImagePath);
+				string closedBoxImagePath = Cute.Toolbox.ResourcesManager.GetAssetTypePath("box_lottery_01_close", ResourcesManager.AssetLoadPathType.Lottery, true);
+				SetTextureRewardImageFg(closedBoxImagePath);
 			}
 			else
 			{
-				string assetName3 = "thumbnail_blank";
-				imagePath = Cute.Toolbox.ResourcesManager.GetAssetTypePath(assetName3, ResourcesManager.AssetLoadPathType.Lottery, true);
+				string blankAssetName = "thumbnail_blank";
+				imagePath = Cute.Toolbox.ResourcesManager.GetAssetTypePath(blankAssetName, ResourcesManager.AssetLoadPathType.Lottery, true);
 				_labelRewardNum.gameObject.SetActive(false);
 				SetTextureRewardImage(imagePath);
 			}

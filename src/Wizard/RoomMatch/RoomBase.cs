@@ -1036,7 +1036,7 @@ namespace Wizard.RoomMatch
             {
                 _backEffectObject =
                     UnityEngine.Object.Instantiate(rm.LoadObject(rm.GetAssetTypePath(
-                        BG_MATERIAL_NAME,ResourcesManager.AssetLoadPathType.Effect2D, true), true, false) as GameObject) as GameObject;
+                        BG_MATERIAL_NAME,ResourcesManager.AssetLoadPathType.Effect2D, true), true, false) as GameObject);
 
                 _backEffectObject.transform.SetParent(_BgEffect.transform);
                 // The effect's added shader paths are appended to the room list so ReleaseResource
@@ -1943,12 +1943,12 @@ namespace Wizard.RoomMatch
             CloseAllDialog();
 
             string alternativeText = GetAlternativeChangeSceneDialogText();
-            string text;
+            string dialogText;
 
             if (ConnectController.PositionModeValue == RoomConnectController.PositionMode.OWNER && !IsTournament)
             {
-                text = alternativeText ?? systemText.Get("RoomBattle_0034");
-                var dialog = CreateDialog(systemText.Get("RoomBattle_0025"), text);
+                dialogText = alternativeText ?? systemText.Get("RoomBattle_0034");
+                var dialog = CreateDialog(systemText.Get("RoomBattle_0025"), dialogText);
                 dialog.SetButtonText(systemText.Get("RoomBattle_0038"));
                 dialog.SetButtonLayout(DialogBase.ButtonLayout.BlueBtn_CancelBtn);
                 dialog.ClickSe_Btn1 = Se.TYPE.SYS_BTN_CANCEL_TRANS;
@@ -1960,8 +1960,8 @@ namespace Wizard.RoomMatch
             }
             else
             {
-                text = alternativeText ?? systemText.Get("RoomBattle_0036");
-                var dialog = CreateDialog(systemText.Get("RoomBattle_0035"), text);
+                dialogText = alternativeText ?? systemText.Get("RoomBattle_0036");
+                var dialog = CreateDialog(systemText.Get("RoomBattle_0035"), dialogText);
                 dialog.SetButtonText(systemText.Get("RoomBattle_0037"));
                 dialog.SetButtonLayout(DialogBase.ButtonLayout.BlueBtn_CancelBtn);
                 dialog.ClickSe_Btn1 = Se.TYPE.SYS_BTN_CANCEL_TRANS;
@@ -2570,7 +2570,7 @@ namespace Wizard.RoomMatch
         }
         public void OnGatheringDeckListIsEmpty()
         {
-            ConnectController.OwnCtrl.OnGatheringErrorCloseOrExitWithErrorDialog(5304,
+            ConnectController.OwnCtrl.OnGatheringErrorCloseOrExitWithErrorDialog(Matching_Room.RESULT_CODE_GATHERING_NOT_JOIN,
                 UIManager.ViewScene.MyPage);
         }
         public DeckData GetDeckByDeckId(int deckId)

@@ -714,7 +714,7 @@ namespace Wizard.RoomMatch
                 var errorDialog = ErrorDialog.Dialog.Create(errorId);
 
                 //招待者が自分と同じギルドに参加している場合、「ギルドの脱退を促す画面」で必要なコンポーネント類がない為例外処理
-                if (errorId == 4453 || errorId == 4468)
+                if (errorId == GuildErrorId.ALREADY_LEAVE_GUILD_INVITE_ERROR_ID || errorId == GuildErrorId.NOT_SUBLEADER_INVITE_ERROR_ID)
                 {
                     errorDialog.SetButtonLayout(DialogBase.ButtonLayout.OkBtn);
 
@@ -746,7 +746,7 @@ namespace Wizard.RoomMatch
                 Wizard.Data.SystemText.Get("RoomBattle_0119"), string.Empty);
             dialog.SetButtonLayout(DialogBase.ButtonLayout.CloseBtn);
 
-            GameObject obj = UnityEngine.Object.Instantiate(parent.RoomRoot.GuildAndFriendInvitePrefab) as GameObject;
+            GameObject obj = UnityEngine.Object.Instantiate(parent.RoomRoot.GuildAndFriendInvitePrefab);
             dialog.SetObj(obj);
 
             RoomInviteGuildAndFriendDialog cmp = obj.GetComponent<RoomInviteGuildAndFriendDialog>();

@@ -51,46 +51,46 @@ namespace Wizard.PopularityVote.Neutral
 
         private static int[] GetVotePoints(JsonData data)
         {
-            var n = data.Count;
-            var array = new int[n];
-            for (var i = 0; i < n; i++)
+            var count = data.Count;
+            var votePoints = new int[count];
+            for (var i = 0; i < count; i++)
             {
-                array[i] = data[i].ToInt();
+                votePoints[i] = data[i].ToInt();
             }
 
-            return array;
+            return votePoints;
         }
 
         private static CardInfo[] GetCandidateCardInfos(JsonData data)
         {
-            var n = data.Count;
-            var array = new CardInfo[n];
-            for (var i = 0; i < n; i++)
+            var count = data.Count;
+            var candidateCardInfos = new CardInfo[count];
+            for (var i = 0; i < count; i++)
             {
-                array[i] = new CardInfo(data[i]);
+                candidateCardInfos[i] = new CardInfo(data[i]);
             }
 
-            return array;
+            return candidateCardInfos;
         }
 
         private static CardInfo[] GetVotedCardInfos(JsonData data, IEnumerable<CardInfo> allCardInfos)
         {
-            var n = data.Count;
-            if (n == 0)
+            var count = data.Count;
+            if (count == 0)
             {
                 return null;
             }
 
-            var array = new CardInfo[n];
-            for (var i = 0; i < n; i++)
+            var votedCardInfos = new CardInfo[count];
+            for (var i = 0; i < count; i++)
             {
                 var cardId = data[i]["card_id"].ToInt();
                 // Voted cards must be among the candidates; Single throws if a card id is missing
                 // or appears more than once.
-                array[i] = allCardInfos.Single(x => x.CardId == cardId);
+                votedCardInfos[i] = allCardInfos.Single(x => x.CardId == cardId);
             }
 
-            return array;
+            return votedCardInfos;
         }
     }
 }
