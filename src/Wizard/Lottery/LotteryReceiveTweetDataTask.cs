@@ -20,7 +20,7 @@ namespace Wizard.Lottery
         protected override int Parse()
         {
             var ret = base.Parse();
-            if( ret != Cute.NetworkManager.RESULT_CODE_SUCCESS)
+            if( ret != ReturnCodeDef.Success)
             {
                 return ret;
             }

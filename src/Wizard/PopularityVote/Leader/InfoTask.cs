@@ -17,7 +17,7 @@ namespace Wizard.PopularityVote.Leader
         {
             var status = base.Parse();
             // Only a status of 1 is treated as success; for any other status SceneInfo stays null.
-            if (status == NetworkManager.RESULT_CODE_SUCCESS)
+            if (status == ReturnCodeDef.Success)
             {
                 SceneInfo = new SceneInfo(ResponseData["data"]);
             }

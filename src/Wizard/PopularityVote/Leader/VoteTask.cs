@@ -34,7 +34,7 @@ namespace Wizard.PopularityVote.Leader
         protected override int Parse()
         {
             var status = base.Parse();
-            if (status != NetworkManager.RESULT_CODE_SUCCESS)
+            if (status != ReturnCodeDef.Success)
                 return status;
 
             var data = ResponseData["data"];

@@ -19,7 +19,7 @@ namespace Wizard.PopularityVote.Neutral
         protected override int Parse()
         {
             var ret = base.Parse();
-            if (ret == Cute.NetworkManager.RESULT_CODE_SUCCESS)
+            if (ret == ReturnCodeDef.Success)
             {
                 SceneInfo = new SceneInfo(ResponseData["data"]);
             }

@@ -17,7 +17,7 @@ namespace Wizard.PopularityVote.Neutral
         {
             var ret = base.Parse();
             // A status other than 1 is returned before "data" is touched.
-            if (ret != NetworkManager.RESULT_CODE_SUCCESS) return ret;
+            if (ret != ReturnCodeDef.Success) return ret;
 
             // mission_result is optional. Without it AchievedInfo stays null, while reward_list is
             // still read.

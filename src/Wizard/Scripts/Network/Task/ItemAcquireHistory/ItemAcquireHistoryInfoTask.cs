@@ -34,7 +34,7 @@ namespace Wizard.Scripts.Network.Task.ItemAcquireHistory
         {
             int result = base.Parse();
 
-            if (result != Cute.NetworkManager.RESULT_CODE_SUCCESS)
+            if (result != ReturnCodeDef.Success)
             {
                 return result;
             }

@@ -37,7 +37,7 @@ namespace Wizard.Scripts.Network.Task.Arena.Competition
 		{
 			int result = base.Parse();
 
-			if (result != Cute.NetworkManager.RESULT_CODE_SUCCESS)
+			if (result != ReturnCodeDef.Success)
 			{
 				return result;
 			}

@@ -32,7 +32,7 @@ namespace Wizard.Scripts.Network.Task.Arena.TwoPick
         {
             int result = base.Parse();
 
-            if (result != Cute.NetworkManager.RESULT_CODE_SUCCESS)
+            if (result != ReturnCodeDef.Success)
             {
                 return result;
             }
