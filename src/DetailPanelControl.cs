@@ -2732,12 +2732,14 @@ public class DetailPanelControl : CardDetailBase, IDetailPanelControl
 		else
 		{
             // A regular (non battle log) request for a path that is still loading stops the
-            // running coroutine and drops its entry. Callbacks queued on that entry never run. A
-            // fresh coroutine is then started below with only this request's callback.
+            // running coroutine and drops its entry. The callbacks queued on that entry are
+            // carried over to the fresh coroutine started below, ahead of this request's callback.
+            List<Action> stoppedActions = null;
             if (!isBattleLogHeader && loadHeaderCoroutine.ContainsKey(cardAssetPath))
             {
                 var coroutine = loadHeaderCoroutine[cardAssetPath]._coroutine;
                 BattleCoroutine.GetInstance().StopCoroutine(coroutine);
+                stoppedActions = loadHeaderCoroutine[cardAssetPath]._actions;
                 loadHeaderCoroutine.Remove(cardAssetPath);
             }
 
@@ -2761,6 +2763,10 @@ public class DetailPanelControl : CardDetailBase, IDetailPanelControl
             else
             {
                 var coroutineActions = new CoroutineActions(addAction);
+                if (stoppedActions != null)
+                {
+                    coroutineActions._actions.InsertRange(0, stoppedActions);
+                }
                 coroutineActions._coroutine = BattleCoroutine.GetInstance().StartCoroutine(
                     resMgr.LoadAssetAsync(cardAssetPath, () =>
                     {

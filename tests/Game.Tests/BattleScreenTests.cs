@@ -295,6 +295,31 @@ namespace Game.Tests
         }
 
         /// <summary>
+        /// Two chained detail panels show the same follower while its header's bundle is still loading:
+        /// the second panel's load restarts the first's, and both panels still show.
+        /// </summary>
+        [Fact]
+        public void TwoChainedDetailPanelsShowTheSameCardWhileItsHeaderLoads()
+        {
+            var mgr = BootAndSetUpSoloBattle();
+            mgr.SetAutoPlay(false);
+            var battleLoad = UnityEngine.Object.Instantiate(UnityEngine.Resources.Load<UnityEngine.GameObject>("BattleLoad")).AddComponent<SBattleLoad>();
+            Assert.True(PlayerLoopRunner.RunUntil(() => battleLoad.isLoadEnd, 10));
+            battleLoad.StartBattleScene();
+            Assert.True(PlayerLoopRunner.RunUntil(() => mgr.BattlePlayer.IsSelfTurn && mgr.VfxMgr.IsEnd, 3000));
+            var card = mgr.BattlePlayer.HandCardList.First(c => c.IsUnit);
+            var resources = Cute.Toolbox.ResourcesManager;
+            var path = resources.GetAssetTypePath(Wizard.CardMaster.GetInstanceForBattle().GetCardParameterFromId(card.BaseParameter.NormalCardId).ResourceCardId.ToString(), Cute.ResourcesManager.AssetLoadPathType.UnitCardMaterial);
+            while (resources.IsLoadedAssetBundle(path))
+                resources.RemoveAsset(path);
+            var detail = mgr.DetailMgr.DetailPanelControl;
+            detail.CreateNextPanel();
+            detail.ShowList(mgr, mgr.OperateMgr, new List<BattleCardBase> { card, card }, DetailPanelControl.ShowRequest.NORMAL, null);
+            Assert.True(PlayerLoopRunner.RunUntil(() => detail.IsShow && detail._card == card, 100));
+            Assert.Equal(2, UnityEngine.Object.FindObjectsOfType<DetailPanelControl>().Count(d => d.IsShow && d._card == card));
+        }
+
+        /// <summary>
         /// The status panels on the battle scene show the PP that the rules keep: it grows each turn
         /// and the cards played spend it. The player's panel in the scene holds a PP sprite for each
         /// point up to the rules' maximum; those up to the turn's maximum show, lit up to the PP.
