@@ -55,7 +55,7 @@ public class Skill_discard : SkillBase
         // This adds the owner card if it discarded itself, and null otherwise.
         SkillPrm.selfBattlePlayer.SelfDiscardList.Add(targetCardsList.SingleOrDefault(s => s == SkillPrm.ownerCard));
 
-        // Only own-side targets are passed to DESTROY here.
-        return VfxWithLoading.Create(SkillPrm.selfBattlePlayer.CardManagement(targetCardsList, parameter.skillProcessor, BattlePlayerBase.CARD_MANAGEMENT.DESTROY, UsedRandom, skillBase: this));
+        // Both sides' targets are passed to DESTROY; each card is destroyed by its own side.
+        return VfxWithLoading.Create(SkillPrm.selfBattlePlayer.CardManagement(targetCardsList.Concat(opponentTargetCardsList).ToList(), parameter.skillProcessor, BattlePlayerBase.CARD_MANAGEMENT.DESTROY, UsedRandom, skillBase: this));
     }
 }

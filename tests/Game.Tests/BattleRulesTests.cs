@@ -501,6 +501,25 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void DiscardDestroysTheTargetedHandCardsOfBothSides()
+        {
+            var mgr = NewRuleBattle();
+            var player = mgr.BattlePlayer;
+            var enemy = mgr.BattleEnemy;
+            var own = GiveToHand(player, 100011010);
+            var theirs = GiveToHand(enemy, 100011010);
+            var discard = new SkillCreator(own, player, enemy, null)
+                .Create(new CardBasePrm.SkillData("discard", "when_play", "none", "character=both&target=hand", ""));
+
+            discard.Start(new SkillBase.CallParameter(new[] { own, theirs }, mgr.SkillProcessor));
+            mgr.SkillProcessor.Run();
+
+            Assert.Contains(own, player.CemeteryList);
+            Assert.DoesNotContain(theirs, enemy.HandCardList);
+            Assert.Contains(theirs, enemy.CemeteryList);
+        }
+
+        [Fact]
         public void DrawingFromAnEmptyDeckLoses()
         {
             var mgr = NewRuleBattle();
