@@ -30,9 +30,9 @@ namespace Wizard
                 return ret;
             }
 
-            // On success the cached config is replaced by a new UserConfig, and no field from the
-            // response is copied into it.
-            Data.Load.data._userConfig = new UserConfig();
+            // On success the cached config takes the settings that the answer carries; the others keep
+            // their values.
+            Data.Load.data._userConfig.Parse(ResponseData[data_str]);
            
             return ret;
         }

@@ -261,6 +261,20 @@ namespace Game.Tests
 			Assert.Equal(Data.Master.CountryList[1]._countryId, PlayerStaticData.UserCountryCode);
 		}
 
+		[Fact]
+		public void SkipGachaEffectSet_KeepsTheCachedPreferences()
+		{
+			ConfigUpdateFoilPreferredTask foil = new ConfigUpdateFoilPreferredTask();
+			foil.SetParameter(true);
+			Send(foil);
+			Send(new LoadTask());
+			Assert.True(Data.Load.data._userConfig.IsFoilPreferred);
+			ConfigUpdateTask task = new ConfigUpdateTask();
+			task.SetParameter(1);
+			Send(task);
+			Assert.True(Data.Load.data._userConfig.IsFoilPreferred);
+		}
+
 		// The result code of a request the server refuses (the program shows its error dialog).
 		private static int Refused(NetworkTask task)
 		{
