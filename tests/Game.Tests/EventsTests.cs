@@ -275,6 +275,23 @@ namespace Game.Tests
 			Assert.True(Data.Load.data._userConfig.IsFoilPreferred);
 		}
 
+		[Fact]
+		public void PastMasterRanking_OpenedAgain_ListsEachPastSeasonOnce()
+		{
+			string season = "{\"period_num\":N,\"begin_time\":\"2020-01-01 00:00:00\",\"end_time\":\"2020-02-01 00:00:00\"}";
+			var saved = Data.RankingMasterMyHistories[Format.Rotation];
+			Data.RankingMasterMyHistories[Format.Rotation] = new Wizard.Scripts.Network.Data.TaskData.Ranking.MyMasterPointHistories(
+				LitJson.JsonMapper.ToObject("{\"periods\":{\"normal\":[" + season.Replace("N", "3") + "," + season.Replace("N", "2") + "," + season.Replace("N", "1") + "]}}"), Format.Rotation);
+			var past = new GameObject("MasterMenu").AddComponent<Wizard.UI.Profile.PastMasterRanking>();
+			past.transform.Find("_scrollView").gameObject.AddComponent<FlexibleGrid>();
+			past.Open(Format.Rotation);
+			UIManager.GetInstance().NowOpenDialog.Close();
+			PlayerLoopRunner.Step();
+			past.Open(Format.Rotation);
+			Data.RankingMasterMyHistories[Format.Rotation] = saved;
+			Assert.Equal(2, past.GetComponentsInChildren<Wizard.UI.Profile.PastMasterRankingItem>().Length);
+		}
+
 		// The result code of a request the server refuses (the program shows its error dialog).
 		private static int Refused(NetworkTask task)
 		{

@@ -79,8 +79,8 @@ namespace Wizard.UI.Profile
                 dialog.OnClose = delegate
                 {
                     backup.Restore(this.transform);
-                    this.gameObject.SetActive(false);
                     this.DestroyRankingList();
+                    this.gameObject.SetActive(false);
                     IsOpened = false;
                 };
                 dialog.SetObj(this.gameObject, this.transform.localPosition);
