@@ -4,6 +4,7 @@ using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using Cute;
 using LitJson;
 using UnityEngine;
@@ -237,6 +238,35 @@ namespace Game.Tests
                 Assert.True(ClickUntil("DialogPrefab(Clone)/button1", () => ui.GetCurrentScene() != UIManager.ViewScene.Scenario2));
                 Assert.Equal(UIManager.ViewScene.StoryChapterSelectionFlowChart, ui.GetCurrentScene());
                 Assert.True(RunFramesUntil(() => Data.StoryInfo.ChapterDataList.Any(x => x.ChapterId == "1" && x.IsCleared)));
+            });
+        }
+
+        /// <summary>
+        /// A first load of every command (as for a player opened at a line) with the background
+        /// load started while it runs loads each command's resources once.
+        /// </summary>
+        [Fact]
+        public void ScenarioFirstLoadOfEveryCommand_WithTheBackgroundLoadStartedMeanwhile_LoadsOnce()
+        {
+            InChapterSelection((ui, info) =>
+            {
+                Assert.True(ClickUntil("Chapter 1/_focusedParts/_collider", () => LabelText("DialogPrefab(Clone)/_titleLabel") == "Story_0028"));
+                Assert.True(ClickUntil("button1", () => ui.GetCurrentScene() == UIManager.ViewScene.Scenario2));
+                Assert.True(RunFramesUntil(() => LabelText("_messageLabel") == "The wind carried the first cards across the plain."));
+                var scenario = UnityEngine.Object.FindObjectOfType<Wizard.Scenario2.Scenario>();
+                var field = BindingFlags.NonPublic | BindingFlags.Instance;
+                var commands = (CommandManager)typeof(Wizard.Scenario2.Player.Player).GetField("_commandManager", field).GetValue(scenario.Player);
+                var resources = scenario.gameObject.AddComponent<Wizard.Scenario2.Resource.ResourceManager>();
+                var loads = scenario.gameObject.AddComponent<LoadManager>();
+                loads.Init(resources, commands);
+
+                var loaded = false;
+                loads.StartCoroutine(loads.FirstLoadCoroutine(true, null, result => loaded = true));
+                loads.StartLoad();
+                Assert.True(RunFramesUntil(() => loaded));
+                PlayerLoopRunner.RunFrames(10);
+                var handles = (IList)typeof(Wizard.Scenario2.Resource.ResourceManager).GetField("_loadedHandles", field).GetValue(resources);
+                Assert.Equal(commands.Commands.Sum(x => x.ResourceHandles.Count), handles.Count);
             });
         }
 

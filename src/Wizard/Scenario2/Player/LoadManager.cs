@@ -38,6 +38,8 @@ namespace Wizard.Scenario2.Player
         public IEnumerator FirstLoadCoroutine(bool isLoadAll, IReadOnlyList<IResourceHandle> additionalHandles, Action<IReadOnlyList<ICommand>> finishCallback)
         {
             IsLoading = true;
+            // Marked at once, so a StartLoad during this coroutine does not load every command again.
+            _isLoadedAll = isLoadAll;
             // With isLoadAll every command is loaded here and background loading is never needed;
             // otherwise _nextCommand moves past the first groups.
             IReadOnlyList<ICommand> executeCommandGroup = isLoadAll
@@ -58,9 +60,6 @@ namespace Wizard.Scenario2.Player
                 command.OnLoadResource.Call();
             }
 
-            // Set only after loading, so StartLoad during this coroutine still runs the background
-            // loop.
-            _isLoadedAll = isLoadAll;
             IsLoading = false;
             finishCallback.Call(executeCommandGroup);
         }
