@@ -242,6 +242,39 @@ namespace Game.Tests
         }
 
         /// <summary>
+        /// A scenario player opened at a line (its start text id) begins there: made for chapter 1's
+        /// scenario at its second line, as the scenario screen makes its player, it shows that line
+        /// first.
+        /// </summary>
+        [Fact]
+        public void ScenarioPlayerOpenedAtALine_BeginsThere()
+        {
+            InChapterSelection((ui, info) =>
+            {
+                Assert.True(ClickUntil("Chapter 1/_focusedParts/_collider", () => LabelText("DialogPrefab(Clone)/_titleLabel") == "Story_0028"));
+                Assert.True(ClickUntil("button1", () => ui.GetCurrentScene() == UIManager.ViewScene.Scenario2));
+                Assert.True(RunFramesUntil(() => LabelText("_messageLabel") == "The wind carried the first cards across the plain."));
+                var scenario = UnityEngine.Object.FindObjectOfType<Wizard.Scenario2.Scenario>();
+                var type = typeof(Wizard.Scenario2.Scenario);
+                var field = BindingFlags.NonPublic | BindingFlags.Instance;
+                var resources = (Wizard.Scenario2.Resource.ResourceManager)type.GetField("_resourceManager", field).GetValue(scenario);
+                // Torn down as the screen's reset does, then made anew at the line.
+                UnityEngine.Object.DestroyImmediate(scenario.Player.gameObject);
+                resources.UnloadAll();
+                Wizard.Scenario2.Player.Player player = null;
+                scenario.StartCoroutine((IEnumerator)type.GetMethod("CreatePlayerCoroutine", BindingFlags.NonPublic | BindingFlags.Static).Invoke(null, new object[]
+                {
+                    scenario.gameObject, type.GetField("_playerPrefab", field).GetValue(scenario), resources,
+                    type.GetField("_scenarioInfo", field).GetValue(scenario), "t002", null, (Action<Wizard.Scenario2.Player.Player>)(p => player = p),
+                }));
+                Assert.True(RunFramesUntil(() => player != null));
+                player.Play();
+                Assert.True(RunFramesUntil(() => !string.IsNullOrEmpty(LabelText("_messageLabel"))));
+                Assert.Equal("So this is where the journey starts.", LabelText("_messageLabel"));
+            });
+        }
+
+        /// <summary>
         /// A first load of every command (as for a player opened at a line) with the background
         /// load started while it runs loads each command's resources once.
         /// </summary>

@@ -111,9 +111,9 @@ namespace Wizard.Scenario2.Player
             // CommandManager takes this player, so MasterDataManager must already be set before it
             // is built.
             _commandManager = new CommandManager(this);
-            // Execution always begins at the first command; startTextId only decides whether
-            // resources are loaded up front.
-            _nextCommand = _commandManager.FirstCommand;
+            // Execution begins at the command of the line startTextId names, else at the first
+            // command.
+            _nextCommand = (startTextId != null) ? _commandManager.Commands.First(x => x.MessageTextId == startTextId) : _commandManager.FirstCommand;
             _additionalReverberationTime = _commandManager.AdditionalReverberationTime;
 
             SetCallback();
