@@ -640,5 +640,12 @@ namespace Game.Tests
                 System.Globalization.CultureInfo.CurrentCulture = culture;
             }
         }
+
+        [Fact]
+        public void SeStopCommand_WithoutAFadeOutTime_LeavesItToTheSeManagersDefault()
+        {
+            var args = new SeStopCommandArgs(new Dictionary<int, string> { { 0, "se_001" } });
+            Assert.Equal((float?)null, args.FadeOutTime);
+        }
     }
 }

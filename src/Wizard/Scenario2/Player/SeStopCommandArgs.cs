@@ -34,7 +34,7 @@ namespace Wizard.Scenario2.Player
 	{
 		public string FileName { get; private set; }
 
-		public float FadeOutTime { get; private set; }
+		public float? FadeOutTime { get; private set; }
 
 		public float ExecutionDelayTime { get; private set; }
 
